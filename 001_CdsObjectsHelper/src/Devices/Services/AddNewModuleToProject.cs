@@ -1,0 +1,62 @@
+namespace CdsObjectsHelper.Devices.Services
+{
+    using _3S.ElreVia;
+    using _3S.ElreVia.Core.Components;
+    using _3S.ElreVia.DeviceObject;
+
+    using CodeObject;
+
+    using CommunityToolkit.Diagnostics;
+
+    /// <summary>
+    /// Adds a module by resolving it inside the newest matching parent device description and
+    /// adding it as a device.
+    /// </summary>
+    [TypeGuid("{2BBA46B9-2111-482B-B79D-F768E4831377}")]
+    internal class AddNewModuleToProject
+        : IAddNewModuleToProject
+    {
+        private readonly IAddNewDeviceToProject addNewDevice;
+        private readonly IGetNewestModuleDescription getNewestModuleDescription;
+
+        public AddNewModuleToProject()
+            : this(
+                AP.Deps.AddNewDeviceToProject,
+                AP.Deps.GetNewestModuleDescription)
+        {
+        }
+
+        public AddNewModuleToProject(
+            IAddNewDeviceToProject addNewDevice,
+            IGetNewestModuleDescription getNewestModuleDescription)
+        {
+            Guard.IsNotNull(addNewDevice, nameof(addNewDevice));
+            Guard.IsNotNull(getNewestModuleDescription, nameof(getNewestModuleDescription));
+            this.addNewDevice = addNewDevice;
+            this.getNewestModuleDescription = getNewestModuleDescription;
+        }
+
+        /// <summary>
+        /// The module description comes from the repository; a null result fails the guard in the
+        /// device add.
+        /// </summary>
+        public ObjectRef Execute(ObjectRef parentRef, string baseName, int deviceType, string deviceId, string moduleId)
+        {
+            IDeviceDescription newestModuleDescription =
+                this.getNewestModuleDescription.Execute(deviceType, deviceId, moduleId);
+            ObjectRef deviceRef = this.addNewDevice.Execute(parentRef, baseName, newestModuleDescription);
+            return deviceRef;
+        }
+
+        /// <summary>
+        /// Same as above, with the parent device narrowed by a semantic version.
+        /// </summary>
+        public ObjectRef Execute(ObjectRef parentRef, string baseName, int deviceType, string deviceId, string moduleId, string deviceSemanticVersion)
+        {
+            IDeviceDescription newestModuleDescription =
+                this.getNewestModuleDescription.Execute(deviceType, deviceId, moduleId, deviceSemanticVersion);
+            ObjectRef deviceRef = this.addNewDevice.Execute(parentRef, baseName, newestModuleDescription);
+            return deviceRef;
+        }
+    }
+}

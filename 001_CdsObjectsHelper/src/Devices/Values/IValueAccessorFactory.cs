@@ -1,0 +1,16 @@
+namespace CdsObjectsHelper.Devices.Values
+{
+    using _3S.ElreVia.DeviceObject;
+
+    using CdsObjectsHelper.Editors;
+
+    /// <summary>
+    /// An accessor can be built over an open editor or directly over a description.
+    /// </summary>
+    public interface IValueAccessorFactory
+    {
+        IValueAccessor Create(IEditorDevice editor);
+
+        IValueAccessor Create(IDeviceDescription deviceDescription);
+    }
+}

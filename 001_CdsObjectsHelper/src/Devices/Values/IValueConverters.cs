@@ -1,0 +1,10 @@
+namespace CdsObjectsHelper.Devices.Values
+{
+    public interface IValueConverters
+    {
+        /// <summary>
+        /// Returns the converter registered for TValue.
+        /// </summary>
+        IValueConverter<TValue> GetConverter<TValue>();
+    }
+}

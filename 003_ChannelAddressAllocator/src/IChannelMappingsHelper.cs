@@ -1,0 +1,19 @@
+namespace ChannelAddressAllocator;
+
+using System.Collections.Generic;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceObject;
+
+/// <summary>
+/// Interface that defines helper methods for retrieving and handling channel mappings.
+/// </summary>
+public interface IChannelMappingsHelper
+{
+    /// <summary>
+    /// Gets the IO mapping connector parameter pair from the device meta object stub.
+    /// </summary>
+    /// <param name="deviceStub">Device meta object stub.</param>
+    /// <returns>The IO mapping connector parameter pair.</returns>
+    IEnumerable<(IConnector Connector, IParameter Parameter)> GetIoMappingsConnectorParameterPair(
+        IMetaObjectStub deviceStub);
+}

@@ -1,0 +1,13 @@
+namespace CodeBase.Enuns
+{
+    /// <summary>
+    /// Invalid comes last, so the other values keep their ordinals 0 to 2.
+    /// </summary>
+    public enum RedundancyInfoEnum
+    {
+        NotRedundant,
+        ClusterRedundant,
+        CpuRedundant,
+        Invalid
+    }
+}

@@ -1,0 +1,10 @@
+namespace CodeBase.Expressions
+{
+    /// <summary>
+    /// Turns expression text into an ExpressionResume.
+    /// </summary>
+    public interface IExpressionResumeFactory
+    {
+        ExpressionResume GetExpression(string expressionText);
+    }
+}

@@ -1,0 +1,28 @@
+namespace CodeBase.Helper
+{
+    /// <summary>
+    /// Verifications Result.
+    /// </summary>
+    public enum VerificationsResult
+    {
+        /// <summary>
+        /// No Error
+        /// </summary>
+        NoError,
+
+        /// <summary>
+        /// Invalid Value
+        /// </summary>
+        InvalidValue,
+
+        /// <summary>
+        /// Out Of Range
+        /// </summary>
+        OutOfRange,
+
+        /// <summary>
+        /// Length Exceeded.
+        /// </summary>
+        LengthExceeded
+    }
+}

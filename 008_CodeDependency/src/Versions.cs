@@ -1,0 +1,33 @@
+internal static class Versions {
+
+    #region Versions
+
+    public const string V360 = "3.60.300.00";
+    public const string V361 = "3.61.300.00";
+    public const string V362 = "3.62.300.00";
+    public const string V363 = "3.63.300.00";
+    public const string V370 = "3.70.300.00";
+    public const string V371 = "3.71.300.00";
+    public const string V375 = "3.75.300.00";
+    public const string V376 = "3.76.300.00";
+    /// <summary>
+    /// Unlike the earlier entries, this build number is 201, not 300.
+    /// </summary>
+    public const string V377 = "3.77.201.00";
+    public const string V400_Version = "4.0.0.20";
+    public const string V400_Stage = "beta";
+    public const string V400_Target = "4.0.0.20";
+
+    #endregion
+
+    #region Current Versions
+
+    /// <summary>
+    /// The current version, stage and target must change together when moving to another release's
+    /// constants.
+    /// </summary>
+    public const string CurrentVersion =  V400_Version;
+	public const string CurrentStage =  V400_Stage;
+	public const string CurrentTarget =  V400_Target;
+	#endregion
+}

@@ -1,0 +1,35 @@
+using _3S.ElreVia.Core.LanguageModel;
+
+namespace _3S.ElreVia.CodeSpy
+{
+    /// <summary>
+    /// Pairs a loaded compiled application set with the file name it came from.
+    /// </summary>
+    internal sealed class LoadedCompiledApplicationSet
+    {
+        private ILMCompiledApplicationSet _loadedCompiledApplicationSet;
+        private string                    _stFileName;
+
+        internal LoadedCompiledApplicationSet(string stFileName, ILMCompiledApplicationSet loadedCompiledApplicationSet)
+        {
+            this._stFileName = stFileName;
+            this._loadedCompiledApplicationSet = loadedCompiledApplicationSet;
+        }
+
+        internal string FileName
+        {
+            get
+            {
+                return this._stFileName;
+            }
+        }
+
+        internal ILMCompiledApplicationSet CompiledApplicationSet
+        {
+            get
+            {
+                return this._loadedCompiledApplicationSet;
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace _3S.ElreVia.CodeSpy.Nodes
+{
+    /// <summary>
+    /// Base interface for anything that can expose a language model node.
+    /// </summary>
+    public interface ILanguageModelNodeContainingNode
+    {
+        ILanguageModelNode LanguageModelNode { get; }
+    }
+}

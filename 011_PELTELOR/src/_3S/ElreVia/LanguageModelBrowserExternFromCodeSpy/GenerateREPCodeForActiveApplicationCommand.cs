@@ -1,0 +1,189 @@
+namespace _3S.ElreVia.LanguageModelBrowserExternFromCodeSpy
+{
+	using System;
+	using System.ComponentModel;
+	using System.Diagnostics;
+	using System.Drawing;
+
+	using _3S.ElreVia.CodeSpy;
+	using _3S.ElreVia.Core;
+	using _3S.ElreVia.Core.Commands;
+	using _3S.ElreVia.Core.Components;
+	using _3S.ElreVia.Core.LanguageModel;
+	using _3S.ElreVia.Core.Objects;
+
+    /// <summary>
+    /// Generates code for the active application again and again.
+    /// </summary>
+	[TypeGuid("{4F5B874E-D4C4-47F3-872C-524C4755AFAC}")]
+    [System.Diagnostics.CodeAnalysis.SuppressMessage("AP.Patterns", "Pat002")]
+	public class GenerateREPCodeForActiveApplicationCommand : IStandardCommand
+    {
+		/// <summary>
+		/// Shares its batch path with the other code generation commands and the toggle command.
+		/// </summary>
+		private static readonly string[] BATCH_COMMAND = new string[] { "project", "generatecodeactiveapp" };
+
+        #region ICommand Members
+        /// <summary>
+        /// Called when the command has been added to the user interface.
+        /// </summary>
+        public void AddedToUI()
+        {
+            
+        }
+
+        /// <summary>
+        /// Called when the command has been removed from the user interface.
+        /// </summary>
+        public void RemovedFromUI()
+        {
+            
+        }
+
+        /// <summary>
+        /// Creates the batch arguments of the command.
+        /// </summary>
+        /// <returns>An empty argument list.</returns>
+        public string[] CreateBatchArguments()
+        {
+            return new string[0];
+        }
+
+        /// <summary>
+        /// Gets the command string to indicate tooltip text in the UI. 
+        /// </summary>
+        /// <returns>Tooltip text of he command.</returns>
+        public string ToolTipText
+        {
+            get { return Name; }
+        }
+        
+        /// <summary>
+        /// Gets the large icon of the command. 
+        /// </summary>
+        /// <returns>Large Icon of the command.</returns>
+        public Icon LargeIcon
+        {
+            get { return SmallIcon; }
+        }
+
+		/// <summary>
+		/// Comment of the command. 
+		/// </summary>
+		public string Description
+		{
+			// The German text says it is only for the author, for compiling without a target and
+			// producing data for the language model browser.
+			get { return "NUR FÜR MICH: ZUM ÜBERSETZEN OHNE TARGET UND ZUM GENERIEREN VON INFO FÜR DEN LMBROWSER"; }
+		}
+
+        /// <summary>
+        /// Evaluates the visibility of the command.
+        /// </summary>
+        /// <param name="bContextMenu">true if command comes from context menu.</param>
+        /// <returns>Returns an indicator telling if the command can be executed in the current context.</returns>
+		public bool IsVisible(bool bContextMenu)
+        {
+            return !bContextMenu;
+        }
+
+        /// <summary>
+        /// Gets the name of the command.
+        /// </summary>
+        /// <returns>Name of the command.</returns>
+        /// <include file='doc\CommandView.uex' path='docs/doc[@for="CommandView.Name"]/*' />
+		public string Name
+        {
+			get { return "TODO: GENERIERE ENDLOS CODE"; }
+        }
+
+        /// <summary>
+        /// Determines if this command is available in the current user interface context.
+        /// Gets an indicator telling if the command is currently available.
+        /// </summary>
+        /// <returns>Returns true if the command can be executed.</returns>
+        /// <include file='doc\CommandView.uex' path='docs/doc[@for="CommandView.Enabled"]/*' />
+        public bool Enabled
+        {
+			// Disabled without an active application.
+			get { return CommandHelper.ActiveApplicationGuid != Guid.Empty; }
+        }
+
+        /// <summary>
+        /// Executes the command with given attributes.
+        /// </summary>
+        /// <param name="arguments">Arguments for the command.</param>
+        /// <remarks>This method is called by executing a batch file in ElreVia.</remarks>
+		public void ExecuteBatch(string[] arguments)
+        {
+            // bContinue is set only in the catch, so code is generated again and again until some
+            // step throws.
+            bool bContinue = false;
+            while (!bContinue)
+            {
+                try
+                {
+                    // Argument errors are thrown inside the try, so they end the loop at once
+                    // without generating code.
+                    if (arguments == null)
+                        throw new ArgumentNullException("arguments");
+
+                    if (arguments.Length != 0)
+                        throw new BatchTooManyArgumentsException(BATCH_COMMAND, arguments.Length, 0);
+
+                    // The download context is cleared before every pass, so each pass starts from
+                    // the same state.
+                    APEnvironment.LanguageModelMgr.ClearDownloadContext(CommandHelper.ActiveApplicationGuid);
+                    Debug.Assert(CommandHelper.ApplicationName != CommandHelper.NoActiveApplication);
+                    // Same call as the single-run command except the last flag is true.
+                    CommandHelper.GenerateCode(CommandHelper.ActiveApplicationGuid, false, true);
+                }
+                catch
+                {
+                    // The first exception of any kind ends the loop and is not passed on.
+                    bContinue = true;
+
+                }
+            }
+            
+        }
+
+        #endregion
+        
+        /// <summary>
+        /// Gets the command to indicate small icon in the UI. 
+        /// </summary>
+        /// <returns>Small icon of the command.</returns>
+        /// <include file='doc\ToggleCommand.uex' path='docs/doc[@for="ToggleCommand.SmallIcon"]/*' />
+        public Icon SmallIcon
+        {
+            get
+            {
+                return null;
+            }
+        }
+
+        #region IStandardCommand Members
+        /// <summary>
+        /// Gets the guid of the command group which the command bitmap is stored under.
+        /// </summary>
+        public Guid Category
+        {
+            get { return CommandHelper.BuildCommandCategory; }
+        }
+
+        /// <summary>
+        /// Returns command path and name string
+        /// </summary>
+        public string[] BatchCommand
+        {
+            get
+            {
+                return BATCH_COMMAND;
+            }
+        }
+
+        #endregion
+    }
+}

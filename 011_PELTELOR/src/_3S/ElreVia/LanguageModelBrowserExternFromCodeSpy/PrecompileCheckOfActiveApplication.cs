@@ -1,0 +1,172 @@
+namespace _3S.ElreVia.LanguageModelBrowserExternFromCodeSpy
+{
+	using System;
+	using System.ComponentModel;
+	using System.Drawing;
+
+	using _3S.ElreVia.CodeSpy;
+	using _3S.ElreVia.Core;
+	using _3S.ElreVia.Core.Commands;
+	using _3S.ElreVia.Core.Components;
+	using _3S.ElreVia.Core.LanguageModel;
+	using _3S.ElreVia.Core.Objects;
+
+    /// <summary>
+    /// Runs the precompile check of the active application.
+    /// </summary>
+	[TypeGuid("{812A3CB9-3A01-4EB0-A392-6C0FD193BA3C}")]
+    [System.Diagnostics.CodeAnalysis.SuppressMessage("AP.Patterns", "Pat002")]
+	public class PrecompileCheckOfActiveApplication : IStandardCommand
+    {
+		/// <summary>
+		/// Batch path under which this check runs from a batch file.
+		/// </summary>
+		private static readonly string[] BATCH_COMMAND = new string[] { "project", "precomcheck" };
+
+        #region ICommand Members
+        /// <summary>
+        /// Called when the command has been added to the user interface.
+        /// </summary>
+        public void AddedToUI()
+        {
+            
+        }
+
+        /// <summary>
+        /// Called when the command has been removed from the user interface.
+        /// </summary>
+        public void RemovedFromUI()
+        {
+            
+        }
+
+        /// <summary>
+        /// Creates the batch arguments of the command.
+        /// </summary>
+        /// <returns>An empty argument list.</returns>
+        public string[] CreateBatchArguments()
+        {
+            // The check needs no input, so the batch form has no arguments.
+            return new string[0];
+        }
+
+        /// <summary>
+        /// Gets the command string to indicate tooltip text in the UI. 
+        /// </summary>
+        /// <returns>Tooltip text of he command.</returns>
+        public string ToolTipText
+        {
+            get { return Name; }
+        }
+        
+        /// <summary>
+        /// Gets the large icon of the command. 
+        /// </summary>
+        /// <returns>Large Icon of the command.</returns>
+        public Icon LargeIcon
+        {
+            get { return SmallIcon; }
+        }
+
+		/// <summary>
+		/// Comment of the command. 
+		/// </summary>
+		public string Description
+		{
+			get { return "precompile check of active application"; }
+		}
+
+        /// <summary>
+        /// Evaluates the visibility of the command.
+        /// </summary>
+        /// <param name="bContextMenu">true if command comes from context menu.</param>
+        /// <returns>Returns an indicator telling if the command can be executed in the current context.</returns>
+		public bool IsVisible(bool bContextMenu)
+        {
+            // Offered only outside context menus.
+            return !bContextMenu;
+        }
+
+        /// <summary>
+        /// Gets the name of the command.
+        /// </summary>
+        /// <returns>Name of the command.</returns>
+        /// <include file='doc\CommandView.uex' path='docs/doc[@for="CommandView.Name"]/*' />
+		public string Name
+        {
+			get { return "TODO: Precompile check of active application"; }
+        }
+
+        /// <summary>
+        /// Determines if this command is available in the current user interface context.
+        /// Gets an indicator telling if the command is currently available.
+        /// </summary>
+        /// <returns>Returns true if the command can be executed.</returns>
+        /// <include file='doc\CommandView.uex' path='docs/doc[@for="CommandView.Enabled"]/*' />
+        public bool Enabled
+        {
+            // Always enabled, even with no active application; the helper then receives whatever
+            // Guid is active, possibly Guid.Empty.
+            get { return true; }
+        }
+
+        /// <summary>
+        /// Executes the command with given attributes.
+        /// </summary>
+        /// <param name="arguments">Arguments for the command.</param>
+        /// <exception cref="ArgumentNullException"><paramref name="arguments"/> is <see langword="null"/>.</exception>
+        /// <exception cref="BatchTooManyArgumentsException"><paramref name="arguments"/> contains surplus elements.</exception>
+        /// <remarks>This method is called by executing a batch file in ElreVia.</remarks>
+		public void ExecuteBatch(string[] arguments)
+        {
+            // A null array is rejected before its length is read.
+            if (arguments == null)
+                throw new ArgumentNullException("arguments");
+
+            // Any argument is surplus; the expected count passed is zero.
+            if (arguments.Length != 0)
+                throw new BatchTooManyArgumentsException(BATCH_COMMAND, arguments.Length, 0);
+
+            // Runs against the application that is active at call time, not one chosen by
+            // argument.
+            CommandHelper.CheckPrecom(CommandHelper.ActiveApplicationGuid);
+        }
+
+        #endregion
+        
+        /// <summary>
+        /// Gets the command to indicate small icon in the UI. 
+        /// </summary>
+        /// <returns>Small icon of the command.</returns>
+        /// <include file='doc\ToggleCommand.uex' path='docs/doc[@for="ToggleCommand.SmallIcon"]/*' />
+        public Icon SmallIcon
+        {
+            get
+            {
+                return null;
+            }
+        }
+
+        #region IStandardCommand Members
+        /// <summary>
+        /// Gets the guid of the command group which the command bitmap is stored under.
+        /// </summary>
+        public Guid Category
+        {
+            get { return CommandHelper.BuildCommandCategory; }
+        }
+
+        /// <summary>
+        /// Returns command path and name string
+        /// </summary>
+        public string[] BatchCommand
+        {
+            get
+            {
+                return BATCH_COMMAND;
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace DeviceBinding.Verifiers
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class NoVerifyAttribute : Attribute
+    {
+    }
+}

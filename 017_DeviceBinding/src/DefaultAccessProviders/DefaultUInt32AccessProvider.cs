@@ -1,0 +1,34 @@
+using System.Globalization;
+using DeviceBinding.AccessProviders;
+
+namespace DeviceBinding.DefaultAccessProviders
+{
+    /// <summary>
+    /// UInt32 values are stored as invariant decimal text.
+    /// </summary>
+    class DefaultUInt32AccessProvider : IValueAccessProvider
+    {
+        public string FormatValue(object value)
+        {
+            return System.Convert.ToUInt32(value, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
+        }
+
+        public string FormatValue(IDeviceEditorWrapper deviceEditor, ParameterReference paramRef, object value)
+        {
+            return string.Empty;
+        }
+
+        public object GetValue(IDeviceEditorWrapper deviceEditor, ParameterReference paramRef)
+        {
+            // Empty or negative stored text throws instead of reading as 0.
+            return uint.Parse(deviceEditor.GetDataElementValue(paramRef), CultureInfo.InvariantCulture);
+        }
+
+        public void SetValue(IDeviceEditorWrapper deviceEditor, ParameterReference paramRef, object value)
+        {
+            // Values outside 0..4294967295 throw OverflowException.
+            var stringValue = System.Convert.ToUInt32(value, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
+            deviceEditor.SetDataElementValue(stringValue, paramRef);
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+using System.Reflection;
+using _3S.ElreVia.Core.LanguageModel;
+using DeviceBinding;
+using DeviceObject;
+
+namespace DeviceBinding.Mappings
+{
+    /// <summary>
+    /// Looks up device binding types and the fields each type maps.
+    /// </summary>
+    public interface IMappingRepository
+    {
+        ICollection<Type> GetDeviceBindingTypes();
+
+        IList<FieldInfo> GetFields(Type deviceBindingType);
+    }
+}

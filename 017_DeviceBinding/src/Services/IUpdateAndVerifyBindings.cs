@@ -1,0 +1,15 @@
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Messages;
+using _3S.ElreVia.Core.Objects;
+using CdsObjectsHelper.Messages;
+
+namespace DeviceBinding.Services
+{
+    /// <summary>
+    /// Runs the update and checks for one device, reporting through the given messager.
+    /// </summary>
+    public interface IUpdateAndVerifyBindings
+    {
+        void Execute(IDeviceAdapter deviceAdapter, IMetaObjectStub stub, IMessager messager);
+    }
+}

@@ -1,0 +1,15 @@
+using DeviceBinding.Verifiers;
+using _3S.ElreVia.Core;
+using CdsObjectsHelper.Diagnostic;
+using CommunityToolkit.Diagnostics;
+
+namespace DeviceBinding.Verifiers.Services
+{
+    /// <summary>
+    /// Builds the device adapter that is used for checking.
+    /// </summary>
+    public interface ICreateVerifiableDeviceAdapter
+    {
+        DeviceBinding.IDeviceAdapter Execute();
+    }
+}

@@ -1,0 +1,13 @@
+using PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.PropertyGridHelper;
+
+namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice
+{
+    /// <summary>
+    /// Readable is 0 and Writeable is 1, one value per direction.
+    /// </summary>
+    public enum SdoAccessType
+    {
+        Readable,
+        Writeable
+    }
+}

@@ -1,0 +1,3 @@
+namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
+{
+}

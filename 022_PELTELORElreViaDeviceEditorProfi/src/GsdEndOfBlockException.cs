@@ -1,0 +1,16 @@
+namespace PELTELOR.ElreVia.DeviceEditorProfibus
+{
+	/// <summary>
+	/// Signals that a block ended where the reader still expected content.
+	/// </summary>
+	public class GsdEndOfBlockException : GsdException
+	{
+		/// <summary>
+		/// Always carries END_OF_BLOCK_SN, whatever arguments are passed.
+		/// </summary>
+		public GsdEndOfBlockException(string stBlock, int nLine) : 
+			base(GsdErrorID.END_OF_BLOCK_SN)
+		{
+		}
+	}
+}

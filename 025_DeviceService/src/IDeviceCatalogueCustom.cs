@@ -1,0 +1,12 @@
+using _3S.ElreVia.Core.Objects;
+
+namespace DeviceService
+{
+    public interface IDeviceCatalogueCustom
+    {
+		/// <summary>
+		/// Decides whether a catalogue stub counts as a parent for relationship checks.
+		/// </summary>
+		bool IsRelationshipForParent(IMetaObjectStub stub);
+    }
+}

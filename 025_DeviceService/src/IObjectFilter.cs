@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using _3S.ElreVia.Core.Objects;
+
+namespace DeviceService
+{
+    /// <summary>
+    /// Object factories listed here are excluded for the controller.
+    /// </summary>
+    public interface IObjectFilter
+    {
+		IEnumerable<IObjectFactory> Excludes
+		{
+			get;
+		}
+    }
+}

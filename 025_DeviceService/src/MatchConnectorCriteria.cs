@@ -1,0 +1,9 @@
+using _3S.ElreVia.DeviceObject;
+
+namespace DeviceService
+{
+	/// <summary>
+	/// Predicate used to pick out the explicit connectors a rule applies to.
+	/// </summary>
+	public delegate bool MatchConnectorCriteria(IExplicitConnector explicitConnector);
+}

@@ -1,0 +1,7 @@
+namespace DeviceService
+{
+    /// <summary>
+    /// Predicate over a library's display name.
+    /// </summary>
+    public delegate bool MatchLibraryCriteria(string displayName);
+}

@@ -1,0 +1,15 @@
+using _3S.ElreVia.Core;
+using _3S.ElreVia.DeviceObject;
+
+namespace Dnp3.Client.Bindings
+{
+    /// <summary>
+    /// Numeric values are fixed, so they must not be renumbered.
+    /// </summary>
+    public enum Dnp3ConfirmationMode
+    {
+        Never = 0,
+        Sometimes = 1,
+        Always = 2
+    }
+}

@@ -1,0 +1,57 @@
+namespace Iec104.Client.Bindings
+{
+    using _3S.ElreVia.Core;
+    using _3S.ElreVia.Core.Components;
+    using _3S.ElreVia.Core.Objects;
+
+    using AP.Deps;
+
+    using DeviceBinding;
+    using DeviceBinding.Mappings;
+
+    /// <summary>
+    /// Represents a device binding for client.
+    /// </summary>
+    [TypeGuid("{ADA9C84F-B03F-409D-ACC6-E3E752339E2E}")]
+    [DeviceBind("160E 1042", "")]
+    [ConnectorBind("Pelrito.IEC104_CLIENT")]
+    public sealed class Iec104ClientBinding : IDeviceBinding, IDeviceDiagnostic
+    {
+        /// <summary>
+        /// Default constructor.
+        /// </summary>
+        public Iec104ClientBinding()
+        {
+            // Uses the same flags as the controlled station binding; the two differ only in the
+            // device binding attribute.
+            DiagnosticMappingVariable = MappingVariableFactory.Create(false, false, false, false, false, false, true, false);
+        }
+
+        /// <inheritdoc />
+        public IMetaObject MetaObject { get; private set; }
+
+        /// <inheritdoc/>
+        public string DiagnosticVariable
+        {
+            get { return DiagnosticMappingVariable.VariableName; }
+            set
+            {
+                DiagnosticMappingVariable.VariableName = value;
+            }
+        }
+
+        /// <inheritdoc/>
+        [ParameterBind(2147483670L)]
+        [MappingVariableAccessProvider]
+        public IMappingVariable DiagnosticMappingVariable { get; private set; }
+
+        /// <inheritdoc />
+        public void SetDeviceBinding(IMetaObject metaObject)
+        {
+            MetaObject = metaObject;
+            // The mapping variable must get the same meta object so it resolves the variable
+            // against this device.
+            DiagnosticMappingVariable.SetMetaObject(metaObject);
+        }
+    }
+}

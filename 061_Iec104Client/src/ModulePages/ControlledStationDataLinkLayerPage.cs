@@ -1,0 +1,115 @@
+namespace Iec104.Client.ModulePages
+{
+    using System;
+    using System.Drawing;
+    using System.Windows.Forms;
+
+    using _3S.ElreVia.DeviceEditor;
+
+    using CodeBaseUI.DeviceEditor;
+
+    /// <summary>
+    /// Editor page that owns its control and forwards reload, save and selection to it. Mark,
+    /// UnmarkAll and the standard commands do nothing.
+    /// </summary>
+    public class ControlledStationDataLinkLayerPage : ICodeBaseEditorPage
+    {
+        private ControlledStationDataLinkLayerControl _control;
+
+        public ControlledStationDataLinkLayerPage(IDeviceEditorFrame deviceEditorFrame)
+        {
+            this._control = new ControlledStationDataLinkLayerControl(deviceEditorFrame);
+        }
+
+        public Control Control
+        {
+            get { return this._control; }
+        }
+
+        public Icon Icon
+        {
+            get { return null; }
+        }
+
+        public string PageName
+        {
+            get { return Strings.ControlledStationDataLinkLayer_PageName; }
+        }
+
+        public string PageIdentifier
+        {
+            // Fixed identifier, distinct from the sector page's "SectorDataLinkLayer".
+            get { return "ControlledStationDataLinkLayer"; }
+        }
+
+        public void Reload()
+        {
+            this._control.Reload();
+        }
+
+        public void Save()
+        {
+            this._control.Save();
+        }
+
+        public bool CanExecuteStandardCommand(Guid commandGuid)
+        {
+            // No standard commands are supported, so ExecuteStandardCommand is left empty.
+            return false;
+        }
+
+        public void ExecuteStandardCommand(Guid commandGuid)
+        {
+        }
+
+        public void Mark(long nPosition, int nLength, object tag)
+        {
+        }
+
+        public void Select(long nPosition, int nLength)
+        {
+            this._control.SelectPosition(nPosition, nLength);
+        }
+
+        public void UnmarkAll(object tag)
+        {
+        }
+
+        public void GetSelection(out long lPosition, out short sOffset, out int nLength)
+        {
+            // Always reports no selection: position -1 and zero length.
+            lPosition = -1;
+            sOffset = 0;
+            nLength = 0;
+        }
+
+        public bool CanSelect(long position, int length)
+        {
+            return this._control.CanSelectPosition(position, length);
+        }
+
+        #region IDisposable Members
+
+        public void Dispose()
+        {
+            this.Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                // The null check and clearing the field make a second Dispose harmless. After
+                // Dispose, Control returns null and Reload or Save would throw.
+                if (this._control != null)
+                {
+                    this._control.Dispose();
+                    this._control = null;
+                }
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,21 @@
+namespace Iec104.Client.ModulePages
+{
+    using _3S.ElreVia.Core;
+    using _3S.ElreVia.Core.Components;
+    using _3S.ElreVia.Core.DeviceRegistry;
+
+    /// <summary>
+    /// Represents a factory for create the device editors for <see cref="ControlledStationDeviceEditor"/>.
+    /// </summary>
+    [TypeGuid("{6c6b4a87-4711-4935-aacd-e619e073d813}")]
+    public class ControlledStationDeviceEditorFactory : AbstractDeviceEditorFactory
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ControlledStationDeviceEditorFactory"/> class.
+        /// </summary>
+        public ControlledStationDeviceEditorFactory()
+            : base("0", typeof(ControlledStationDeviceEditor))
+        {
+        }
+    }
+}

@@ -1,0 +1,35 @@
+namespace LantaLor.DeviceData.Modules.PowerSupply
+{
+    using System;
+    using Evsatro.Devices.DeviceData;
+    using IDependencies = LantaLor.IDependencies;
+
+    /// <summary>
+    /// HX8325 device data
+    /// </summary>
+    [Serializable]
+    public class HX8325Data : HadronPowerSupplyBEDataBase
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="HX8325Data"/> class.
+        /// </summary>
+        public HX8325Data() :
+            base()
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="HX8325Data"/> class.
+        /// </summary>
+        /// <param name="uniqueId">
+        /// Device unique id
+        /// </param>
+        /// <param name="configuration">
+        /// Configuration class this device belongs to
+        /// </param>
+        public HX8325Data(Guid uniqueId, Configuration configuration) :
+            base(uniqueId, configuration)
+        {
+        }
+    }
+}

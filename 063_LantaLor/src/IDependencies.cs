@@ -1,0 +1,21 @@
+namespace LantaLor
+{
+    using _3S.ElreVia.Core;
+    using Evsatro.DiagramEditor.Licensing;
+
+    /// <summary>
+    /// Check dependencies interface
+    /// </summary>
+    internal interface IDependencies
+    {
+        /// <summary>
+        /// Gets Reference to Elrevia engine.
+        /// </summary>
+        IEngine Engine { get; }
+
+        /// <summary>
+        /// Gets a reference to the <see cref="ILicenseFeatures" /> class.
+        /// </summary>
+        ILicenseFeatures LicenseFeatures { get; }
+    }
+}

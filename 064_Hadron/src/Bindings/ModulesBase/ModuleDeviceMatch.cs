@@ -1,0 +1,28 @@
+namespace Hadron.Bindings.ModulesBase
+{
+    using _3S.ElreVia.Core.Device;
+    using _3S.ElreVia.DeviceObject;
+    using DeviceBinding;
+
+    internal class ModuleDeviceMatch : IDeviceMatch
+    {
+        private readonly ConnectorBindAttribute connectorBind;
+
+        public ModuleDeviceMatch()
+        {
+            // Binds to the connector named by this string, the same one used by the I/O module
+            // bindings.
+            this.connectorBind = new ConnectorBindAttribute("Nexto.WHSB");
+        }
+
+        public IConnector FindConnector(IConnectorCollection connectorCollection)
+        {
+            return this.connectorBind.FindConnector(connectorCollection);
+        }
+
+        public bool IsMatch(IDeviceIdentification deviceIdentification)
+        {
+            return AP.NextoVickie.Looks.Module.IsDevice(deviceIdentification);
+        }
+    }
+}

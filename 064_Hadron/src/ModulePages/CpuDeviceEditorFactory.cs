@@ -1,0 +1,31 @@
+using Hadron.ModulePages;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Device;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.DeviceObject;
+
+namespace Hadron.ModulePages
+{
+    [TypeGuid("{62733089-C792-47a8-B836-0FBFE825AD21}")]
+    public class CpuDeviceEditorFactory : IDeviceEditorFactory
+    {
+        public IDeviceEditor Create(IDeviceObject deviceObject, HideParameterDelegate paramFilter)
+        {
+            return new CpuDeviceEditor();
+        }
+
+        public int GetMatch(IDeviceObject deviceObject)
+        {
+            int match = -1;
+
+            // A module identification with the same id is refused, so this editor applies only to
+            // the top-level device and never to a module entry.
+            if (deviceObject.DeviceIdentification.Id == "074B HX3040" && !(deviceObject.DeviceIdentification is IModuleIdentification))
+            {
+                match = 1000;
+            }
+
+            return match;
+        }
+    }
+}

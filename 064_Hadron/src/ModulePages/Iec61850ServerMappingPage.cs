@@ -1,0 +1,154 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using _3S.ElreVia.DeviceEditor;
+using CodeBaseUI.DeviceEditor;
+using CodeBaseUI.Eca;
+
+namespace Hadron.ModulePages
+{
+    /// <summary>
+    /// The type GUID identifies this page type to the component framework, so it must differ from
+    /// the GUIDs of the other pages.
+    /// </summary>
+    [_3S.ElreVia.Core.Components.TypeGuid("{0cfbe8f9-fade-447a-bb5b-520e606ebe2a}")]
+    public class Iec61850ServerMappingPage : ICodeBaseEditorPage
+    {
+        /// <summary>
+        /// Set to null by Dispose; after that, Control returns null and every forwarding member
+        /// throws.
+        /// </summary>
+        private Iec61850ServerMappingControl _control;
+
+        public Iec61850ServerMappingPage(IDeviceEditorFrame deviceEditorFrame)
+        {
+            _control = new Iec61850ServerMappingControl(deviceEditorFrame);
+        }
+
+        public Control Control
+        {
+            get { return _control; }
+        }
+
+        public Icon Icon
+        {
+            get { return null; }
+        }
+
+        public string PageName
+        {
+            get { return "IEC 61850 Variables Mapping"; }
+        }
+
+        public string PageIdentifier
+        {
+            // A fixed key that is separate from the display text in PageName.
+            get { return "IecMapping"; }
+        }
+
+        public IList<Control> OnlineModeExcludeList
+        {
+            get { return _control.OnlineModeExcludeList; }
+        }
+
+        public bool IsOnline
+        {
+            // Write-only. The control's online manager enables or disables the grid to match the
+            // online state.
+            set { _control.UpdateOnlineMode(value); }
+        }
+
+        [Obsolete("This property is not more used by IEditorPageAppearance3 and it always returns FALSE.")]
+        public bool HasOnlineMode
+        {
+            get { return false; }
+        }
+
+        #region IEditorPage Members
+
+        public void Reload()
+        {
+            _control.Reload();
+        }
+
+        public void Save()
+        {
+            _control.Save();
+        }
+
+        public bool CanExecuteStandardCommand(Guid commandGuid)
+        {
+            return _control.CanExecuteStandardCommand(commandGuid);
+        }
+
+        public void ExecuteStandardCommand(Guid commandGuid)
+        {
+            _control.ExecuteStandardCommand(commandGuid);
+        }
+
+        #endregion
+
+        #region IEditorPage2 Members
+
+        /// <summary>
+        /// Mark and UnmarkAll do nothing, so markers set by the host never appear on this page.
+        /// </summary>
+        public void Mark(long nPosition, int nLength, object tag)
+        {
+        }
+
+        public void Select(long nPosition, int nLength)
+        {
+            _control.SelectPosition(nPosition, nLength);
+        }
+
+        public void UnmarkAll(object tag)
+        {
+        }
+
+        #endregion
+
+        #region IEditorPage3 Members
+
+        /// <summary>
+        /// Always reports position, offset and length 0, whatever is selected in the grid.
+        /// </summary>
+        public void GetSelection(out long lPosition, out short sOffset, out int nLength)
+        {
+            lPosition = 0;
+            sOffset = 0;
+            nLength = 0;
+        }
+
+        public bool CanSelect(long position, int length)
+        {
+            return _control.CanSelectPosition(position, length);
+        }
+
+        #endregion
+
+        #region IDisposable Implementation
+
+        public void Dispose()
+        {
+            Dispose(true);
+            System.GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                // The null check makes a second Dispose call do nothing.
+                if (_control != null)
+                {
+                    _control.Dispose();
+                    _control = null;
+                }
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,21 @@
+namespace Hadron
+{
+    using _3S.ElreVia.Core.Components;
+    using MqttWizard;
+    using static AP.NextoHX.Looks;
+
+    /// <summary>
+    /// Implements the MqttWizard constraints.
+    /// </summary>
+    [TypeGuid("{774F3CCF-FED5-48E5-9DE5-C1AE6619FFAA}")]
+    public class MqttWizardConstraints : IMqttWizardConstraints
+    {
+        /// <inheritdoc />
+        public bool ShouldDisableMqttWizardFeature(_3S.ElreVia.Core.Device.IDeviceIdentification targetIdent)
+        {
+            // The wizard is disabled exactly on the target device family and left enabled for
+            // every other controller.
+            return Target.IsDevice(targetIdent);
+        }
+    }
+}

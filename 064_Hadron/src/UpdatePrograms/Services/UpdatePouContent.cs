@@ -1,0 +1,72 @@
+namespace Hadron.UpdatePrograms.Services;
+
+using CdsObjectsHelper.Messages;
+using CdsObjectsHelper.Objects;
+using CdsObjectsHelper.Pous;
+using CodeBase;
+using CodeObject;
+using CommunityToolkit.Diagnostics;
+using _3S.ElreVia.Core.Messages;
+using _3S.ElreVia.Core.Objects;
+using Protocols.PreventModification;
+using _3S.ElreVia.UserManagement;
+
+internal class UpdatePouContent : IUpdatePouContent
+{
+    private readonly IPreventObjectModification preventObjectModification;
+    private readonly IPouHelper pouHelper;
+    private readonly IMessager messager;
+
+    public UpdatePouContent()
+        : this(AP.Deps.PreventObjectModification, AP.Deps.PouHelper, AP.Deps.Messager)
+    {
+    }
+
+    public UpdatePouContent(
+        IPreventObjectModification preventObjectModification,
+        IPouHelper pouHelper,
+        IMessager messager)
+    {
+        Guard.IsNotNull(preventObjectModification, nameof(preventObjectModification));
+        Guard.IsNotNull(pouHelper, nameof(pouHelper));
+        Guard.IsNotNull(messager, nameof(messager));
+
+        this.preventObjectModification = preventObjectModification;
+        this.pouHelper = pouHelper;
+        this.messager = messager;
+    }
+
+    /// <summary>
+    /// A missing POU is silently skipped. Otherwise the edit goes through the modification guard,
+    /// which opens the editor and saves the object.
+    /// </summary>
+    public void Execute(IFinder finder, string pouName, string interfaceContent, string implementationContent)
+    {
+        Guard.IsNotNull(finder, nameof(finder));
+
+        var pouStub = finder.GetPou(pouName);
+        if (pouStub is null)
+        {
+            return;
+        }
+
+        this.preventObjectModification.TryModifyAndSaveObject(pouStub, (pouEditor) => this.Execute(pouEditor, interfaceContent, implementationContent));
+    }
+
+    /// <summary>
+    /// Replaces both the declaration and the body of the POU.
+    /// </summary>
+    public void Execute(IEditor pouEditor, string interfaceContent, string implementationContent)
+    {
+        Guard.IsNotNull(pouEditor, nameof(pouEditor));
+
+        try
+        {
+            this.pouHelper.UpdateST(pouEditor, interfaceContent, implementationContent);
+        }
+        catch (PermissionNotGrantedException)
+        {
+            this.messager.Add(pouEditor.ToObjectRef(), Severity.Error, Strings.MetaObjectExtension_PermissionNotGrantedException, pouEditor.GetObjectToRead().Name);
+        }
+    }
+}

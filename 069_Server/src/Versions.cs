@@ -1,0 +1,30 @@
+internal static class Versions
+{
+    public const string V360 = "3.60.300.00";
+    public const string V361 = "3.61.300.00";
+    public const string V362 = "3.62.300.00";
+    public const string V363 = "3.63.300.00";
+    public const string V370 = "3.70.300.00";
+    public const string V371 = "3.71.300.00";
+    public const string V375 = "3.75.300.00";
+    public const string V376 = "3.76.300.00";
+
+    /// <summary>
+    /// The third component here is 201, not the 300 used by the releases above.
+    /// </summary>
+    public const string V377 = "3.77.201.00";
+    public const string V400_Version = "4.0.0.20";
+    public const string V400_Stage = "beta";
+    /// <summary>
+    /// The target is an alias of the version, so changing V400_Version also changes CurrentTarget.
+    /// </summary>
+    public const string V400_Target = V400_Version;
+
+    /// <summary>
+    /// The Current constants are what consumers read. Repointing them to a newer release updates
+    /// version, stage and target together.
+    /// </summary>
+    public const string CurrentVersion = V400_Version;
+    public const string CurrentStage = V400_Stage;
+    public const string CurrentTarget = V400_Target;
+}

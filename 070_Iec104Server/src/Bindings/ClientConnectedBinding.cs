@@ -1,0 +1,28 @@
+namespace Iec104.Server.Bindings
+{
+	using _3S.ElreVia.Core.Components;
+	using _3S.ElreVia.Core.Objects;
+	using DeviceBinding;
+	using DeviceBinding.Mappings.Verifiers;
+
+	[TypeGuid("{3517742C-56BD-46DF-B4CB-53FB4736499C}")]
+	[DeviceBind(Pelrito.IEC104_SERVER_DEVICE_ID, Pelrito.IEC104_SERVER_DEVICE_VERSION)]
+	[ConnectorBind(Pelrito.IEC104_SERVER_CONNECTOR)]
+	[OverlapIndexVerifier(typeof(ClientConnectedMappingBinding), "ObjectAddress")]
+	public sealed class ClientConnectedBinding : IDeviceBinding
+	{
+		#region IDeviceBinding implementation
+
+		public IMetaObject MetaObject { get; private set; }
+
+		/// <summary>
+		/// Only stores the meta object; this binding holds no settings of its own.
+		/// </summary>
+		public void SetDeviceBinding(IMetaObject metaObject)
+		{
+			MetaObject = metaObject;
+		}
+
+		#endregion
+	}
+}

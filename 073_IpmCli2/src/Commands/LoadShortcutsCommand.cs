@@ -1,0 +1,35 @@
+using IpmCli2.Elrevia;
+using IpmCli2.Elrevia.Guids;
+using _3S.ElreVia.Core.Commands;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Views;
+
+namespace IpmCli2.Commands
+{
+    [CommandNames("loadshortcuts")]
+    public class LoadShortcutsCommand : ICommand
+    {
+        /// <summary>
+        /// Holds the configuration loaded by this command for other commands in the same process.
+        /// If none has been loaded, the frame's own configuration is loaded on each call.
+        /// </summary>
+        static IShortcutConfiguration shortcutConfiguration;
+
+        public static IShortcutConfiguration GetShortcutConfiguration()
+        {
+            return shortcutConfiguration ?? Elrevia.AP.Frame.Configuration.LoadShortcutConfiguration(null, null);
+        }
+
+        public int Execute(CommandLine commandLine)
+        {
+            var parameters = CommandFactory.ProcessCommandOptions(commandLine, SettingsInfo.ProcessCommandOptions);
+            ElreviaHelper.StartFrame(parameters.ProfileName);
+            var reader = ComponentManager.Singleton.CreateInstance<IArchiveReader>(Objects.XmlArchiveReader);
+            reader.Initialize(parameters.File);
+            // The cast throws if the archive does not hold a shortcut configuration.
+            shortcutConfiguration = (IShortcutConfiguration)reader.Load();
+            return 0;
+        }
+    }
+}

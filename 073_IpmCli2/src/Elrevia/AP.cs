@@ -1,0 +1,34 @@
+using System;
+
+using _3S.ElreVia.Core.ComponentModel;
+
+namespace IpmCli2.Elrevia
+{
+    /// <summary>
+    /// Lazy access to IDE services; the dependency bag is created on first use, which must happen
+    /// after the engine's component model is set up.
+    /// </summary>
+    static class AP
+    {
+        public static _3S.ElreVia.Core.LanguageModel.ICompilerVersionManager CompilerVersionManager => LazyBag.Value.CompilerVersionMgrProvider.Value;
+
+        public static _3S.ElreVia.DeviceObject.IDeviceRepository5 DeviceRepository => LazyBag.Value.DeviceRepositoryProvider.Value;
+
+        public static _3S.ElreVia.Core.IEngine2 Engine => LazyBag.Value.EngineProvider.Value;
+
+        public static _3S.ElreVia.Core.Views.IFrame7 Frame => LazyBag.Value.FrameProvider.Value;
+
+        public static _3S.ElreVia.LibManObject.IManagedLibraryManager14 LibraryManager => LazyBag.Value.LibraryManagerProvider.Value;
+
+        public static _3S.ElreVia.Core.Options.IOptionStorage OptionStorage => LazyBag.Value.OptionStorage.Value;
+
+        public static _3S.ElreVia.VersionCompatibilityManager.IVersionCompatibilityManager VersionCompatibilityManager => LazyBag.Value.VersionCompatibilityManager.Value;
+
+        public static _3S.ElreVia.Core.Components.Profile Profile => LazyBag.Value.ProfileInformation.Profile;
+
+        /// <summary>
+        /// The Lazy default mode is thread-safe, so concurrent first uses create only one bag.
+        /// </summary>
+        static readonly Lazy<DependencyBag> LazyBag = new Lazy<DependencyBag>();
+    }
+}

@@ -1,0 +1,28 @@
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Options;
+using _3S.ElreVia.Core.Views;
+using License.OccurrenceRegistry;
+
+namespace License
+{
+    /// <summary>
+    /// Services the plugin reaches through AP.Deps; the occurrence service uses ObjectMgr for the
+    /// project's auxiliary file entries.
+    /// </summary>
+    internal interface IDependencies
+    {
+        // Core
+
+        IEngine3 Engine { get; }
+        IWinFormWrapper FrameForm { get; }
+        IObjectManager ObjectMgr { get; }
+        IOptionStorage OptionStorage { get; }
+        ILicenseInfo LicenseInfo { get; }
+
+        // OccurrenceRegistry
+
+        IOccurrenceRegistryService OccurrenceRegistryService { get; }
+    }
+}

@@ -1,0 +1,32 @@
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.DeviceObject;
+using CodeObject;
+using System.Collections.Generic;
+using System.Linq;
+using Evsatro.Devices;
+
+namespace MMS.Client
+{
+    /// <summary>
+    /// Finds the MMS client devices sitting under explicit connectors of the given object.
+    /// </summary>
+    [TypeGuid("{B1F3A0D2-8E6C-4F5B-9A7B-3F5D7E8A9B0C}")]
+    public class GetMmsClientDevices : IGetMmsClientDevices
+    {
+        public IList<IMetaObjectStub> Execute(IMetaObjectStub referenceStub)
+        {
+            // Only connectors passing IsExplicitConnector(60000) are searched, and only children
+            // matching IsDevice(43514, "160E 1850") are kept; an object with no such connector
+            // yields an empty list.
+            return referenceStub.GetExplicitConnectorsFrom()
+                .Where(explicitConn => explicitConn.IsExplicitConnector(60000))             
+                .SelectMany(explicitConn => explicitConn.GetChildren<IDeviceObject>(), (explicitConn, child) => new { explicitConn, child})
+                .Where(b => b.child.IsDevice(43514, "160E 1850"))
+                .Select(b => b.child)
+                .ToList();
+        }
+
+
+    }
+}

@@ -1,0 +1,46 @@
+using System;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.Core.Device;
+using _3S.ElreVia.Core.Objects;
+using CodeBase;
+using CodeObject;
+using MMS.Client.Serializers;
+using Evsatro.Devices;
+
+namespace MMS.Client.IEDs
+{
+    [TypeGuid("{A542DEA7-D0F5-42C2-94B7-68151719FA2F}")]
+    public class IEDFactory : IIEDFactory
+    {
+        public bool TryCreate(IMetaObjectStub mmsClientStub, IED ied)
+        {
+            // Without an installed device description the user sees an error and nothing is added.
+            IDeviceIdentification devIdent = GetIedDevIdent();
+            if (devIdent == null)
+            {
+                AP.Deps.MessageError.Show(Strings.IedDontInstalledError);
+                return false;
+            }
+
+            _3S.ElreVia.DeviceObject.IDeviceObject mmsClientDevIdent = AP.Deps.DeviceHelper.CreateDevice(devIdent);
+            var lGuid = Guid.NewGuid();
+            int pHandle = ((IEngine)AP.Deps.Engine).Projects.PrimaryProject.Handle;
+            // The new device is placed under the client object, with -1 passed as the position
+            // argument; its GUID is generated here so the stub can be rebuilt afterwards.
+            ElreViaDeviceHelper.AddDeviceToProject(pHandle, mmsClientStub.ObjectGuid, lGuid, "IED", mmsClientDevIdent, -1);
+            IMetaObjectStub stub = Stubber.ToStub(pHandle, lGuid);
+            // The new entry is filled from the IED data only after it exists in the primary
+            // project.
+            AP.Deps.UpdateIED.Execute(stub, ied);
+            return true;
+        }
+
+        private IDeviceIdentification GetIedDevIdent()
+        {
+            // The newest installed version of the description is used, so the result depends on
+            // which versions are installed.
+            return ElreViaDeviceHelper.GetNewestDeviceDescription(43512, "160E 1851")?.DeviceIdentification;
+        }
+    }
+}

@@ -1,0 +1,15 @@
+namespace MMS.Client.IEDs
+{
+    using System.Net;
+    using _3S.ElreVia.Core.Objects;
+
+    /// <summary>
+    /// Looks up an IED's IP address by name and parses parameter strings into IPAddress.
+    /// </summary>
+    public interface IGetIpAddress
+    {
+        string GetIpByIEDName(IMetaObjectStub referenceStub, string iedName);
+
+        IPAddress GetFormattedIpAddress(string ipAddressParameterValue);
+    }
+}

@@ -1,0 +1,12 @@
+namespace MMS.Client.IEDs
+{
+    using _3S.ElreVia.Core.Objects;
+
+    /// <summary>
+    /// Returns the TCP port of the named IED under the reference device.
+    /// </summary>
+    public interface IGetTcpPort
+    {
+        int Execute(IMetaObjectStub referenceStub, string iedName);
+    }
+}

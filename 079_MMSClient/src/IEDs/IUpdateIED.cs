@@ -1,0 +1,13 @@
+namespace MMS.Client.IEDs
+{
+    using _3S.ElreVia.Core.Objects;
+    using MMS.Client.Serializers;
+
+    /// <summary>
+    /// Writes the IED's data onto an existing device stub.
+    /// </summary>
+    public interface IUpdateIED
+    {
+        void Execute(IMetaObjectStub iedStub, IED ied);
+    }
+}

@@ -1,0 +1,16 @@
+namespace MMS.Client
+{
+    using _3S.ElreVia.Core.Objects;
+
+    /// <summary>
+    /// Reads an IED device's name, address and port from its stub.
+    /// </summary>
+    public interface IIEDService
+    {
+        string GetIedName(IMetaObjectStub iedStub);
+
+        string GetIpAddress(IMetaObjectStub iedStub);
+
+        int GetTcpPort(IMetaObjectStub iedStub);
+    }
+}

@@ -1,0 +1,41 @@
+using _3S.ElreVia.Core.Components;
+using _3S.ElreVia.DeviceEditor;
+using _3S.ElreVia.DeviceObject;
+using CodeBaseUI.DeviceEditor;
+using CodeObject;
+
+namespace MMS.Client.ModulePages
+{
+  /// <summary>
+  /// Editor showing only the general parameters page.
+  /// </summary>
+  internal class MmsClientDeviceEditor : AbstractDeviceEditor
+  {
+    protected override void CreatePages()
+    {
+      AddEditorPages(new MmsClientGeneralParametersPage(DeviceEditorFrame));
+    }
+  }
+
+  [TypeGuid("{2BB54E62-6CA6-4D51-B3E6-B56029291BED}")]
+  public class MmsClientDeviceEditorFactory : IDeviceEditorFactory
+  {
+    public IDeviceEditor Create(IDeviceObject deviceObject, HideParameterDelegate paramFilter)
+    {
+      return new MmsClientDeviceEditor();
+    }
+
+    /// <summary>
+    /// Returns 1000 for devices identified by 43514 and "160E 1850", and -1 for any other device.
+    /// </summary>
+    public int GetMatch(IDeviceObject deviceObject)
+    {
+      if (!deviceObject.DeviceIdentification.IsDevice(43514, "160E 1850"))
+      {
+        return -1;
+      }
+
+      return 1000;
+    }
+  }
+}

@@ -1,0 +1,12 @@
+namespace MMS.Client.SCD
+{
+    using _3S.ElreVia.Core.Objects;
+
+    /// <summary>
+    /// Brings an SCD file into the client device.
+    /// </summary>
+    public interface IImportSCDService
+    {
+        void Import(IMetaObjectStub mmsClientDeviceStub);
+    }
+}

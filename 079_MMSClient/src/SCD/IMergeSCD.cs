@@ -1,0 +1,14 @@
+namespace MMS.Client.SCD
+{
+    using System.Xml.Linq;
+    using _3S.ElreVia.Core.Objects;
+    using MMS.Client.SCLs;
+
+    /// <summary>
+    /// Merges an imported IED element, under its name, into the client's SCD.
+    /// </summary>
+    public interface IMergeSCD
+    {
+        void Execute(IMetaObjectStub mmsClientStub, ISCLDocument sclImportedDocument, XElement iedImportedXelement, string iedImportedName);
+    }
+}

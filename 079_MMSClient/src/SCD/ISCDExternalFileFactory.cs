@@ -1,0 +1,12 @@
+namespace MMS.Client.SCD
+{
+    using _3S.ElreVia.Core.Objects;
+
+    /// <summary>
+    /// Adds the SCD file at the path to the project as an external file.
+    /// </summary>
+    public interface ISCDExternalFileFactory
+    {
+        void Create(IMetaObjectStub mmsClientStub, string scdFilePath);
+    }
+}

@@ -1,0 +1,12 @@
+namespace MMS.Client.SCLs
+{
+    using _3S.ElreVia.Core.Objects;
+
+    /// <summary>
+    /// Re-checks whether the IED's SCL is out of date.
+    /// </summary>
+    public interface IRefreshSclUpdateStatus
+    {
+        void Execute(IMetaObjectStub iedStub);
+    }
+}

@@ -1,0 +1,14 @@
+namespace MMS.Client.SCLs
+{
+    using _3S.ElreVia.Core.Objects;
+
+    /// <summary>
+    /// NeedUpdate controls whether Execute runs, unless ignoreNeedUpdate is set.
+    /// </summary>
+    public interface IUpdateSCL
+    {
+        bool NeedUpdate { get; set; }
+
+        void Execute(IMetaObjectStub mmsClientStub, bool ignoreNeedUpdate = false);
+    }
+}

@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+
+namespace NetExtensions {
+	public static class CollectionExtension {
+		/// <summary>
+		/// Items are added one at a time in enumeration order, so if Add throws, the earlier items
+		/// stay added.
+		/// </summary>
+		public static void AddRange<T>(this ICollection<T> collection, IEnumerable<T> items) {
+			Contracts.RequireArgNotNull(collection, nameof(collection));
+			Contracts.RequireArgNotNull(items, nameof(items));
+
+			foreach (T item in items) {
+				collection.Add(item);
+			}
+		}
+
+	}
+}

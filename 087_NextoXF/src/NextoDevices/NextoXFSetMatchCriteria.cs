@@ -1,0 +1,34 @@
+namespace NextoXF.NextoDevices
+{
+	using System.Linq;
+	using _3S.ElreVia.Core.Components;
+	using _3S.ElreVia.Core.Device;
+	using CodeObject;
+	using NextoSet;
+
+	[TypeGuid("{5f848ced-7994-4526-86ae-337ff963278a}")]
+	internal class NextoXFSetMatchCriteria : INextoSetMatchCriteria
+	{
+		public bool IsTargetDevice(IDeviceIdentification deviceIdentification)
+		{
+			// Non-PLC identifications are rejected before the id lookup.
+			if (!deviceIdentification.IsPlcDevice())
+				return false;
+
+			return deviceIdentification.IsDevice(4096, NextoXfTargetCpus.TargetDeviceIds.ToArray());
+		}
+
+		public bool IsBusDevice(IDeviceIdentification deviceIdentification) => false;
+
+		public bool IsCpuDevice(IDeviceIdentification deviceIdentification)
+		{
+			// Unlike targets, CPUs are not also required to be PLC devices.
+			return deviceIdentification.IsDevice(43700, NextoXfTargetCpus.CpuDeviceIds.ToArray());
+		}
+
+		/// <summary>
+		/// Any device of type 43702 counts as a module; no id list narrows it.
+		/// </summary>
+		public bool IsModuleDevice(IDeviceIdentification deviceIdentification) => deviceIdentification.IsDevice(43702);
+	}
+}

@@ -1,0 +1,27 @@
+namespace NextoXF.OemSettings
+{
+	using System.Linq;
+	using _3S.ElreVia.Core.Components;
+	using CdsObjectsHelper.Devices;
+	using CdsObjectsHelper.Environment;
+	using OEMSettings;
+	using NextoSet;
+
+	[TypeGuid("{CECC07AD-5F4B-4EAA-BA69-AD7166EAA4CD}")]
+	internal class OEMSettingsLoader : IOEMSettingsLoader
+	{
+		private static void LoadAndAddSettingsToContext(string filePath, MatchDeviceCriteria matchTarget, ref (
+			IFileLoader yamlFileLoader,
+			IOEMSettingsBuilder builder) p)
+		{
+			var settings = p.yamlFileLoader.LoadSettingsFromFile(filePath);
+			p.builder.AddTargetSettings(matchTarget, settings);
+		}
+
+		/// <summary>
+		/// Matches by target device id only; the CPU ids in the pairs are not considered. The id
+		/// list is projected again on every call.
+		/// </summary>
+		internal static MatchDeviceCriteria NextoXFDevices(TargetCpuPair[] targetCpuPairs) => device => targetCpuPairs.Select(p => p.TargetDeviceId).Contains(device.Id);
+	}
+}

@@ -1,0 +1,6 @@
+namespace OEMSettings.Converters
+{
+	internal class StringsConverter : BaseCollectionConverter<string>
+	{
+	}
+}

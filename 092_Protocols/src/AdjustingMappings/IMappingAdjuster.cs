@@ -1,0 +1,12 @@
+using _3S.ElreVia.Core.Objects;
+
+namespace Protocols.AdjustingMappings
+{
+    /// <summary>
+    /// Builds mapping arguments for a given object stub.
+    /// </summary>
+    public interface IMappingAdjuster
+    {
+        IMappingAdjustArgs CreatesMappingAdjustArguments(IMetaObjectStub stub);
+    }
+}

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using _3S.ElreVia.Core.Device;
+
+namespace Protocols.AdjustingMappings
+{
+    public interface IMappingAdjusterService
+    {
+        /// <summary>
+        /// Combines options, initialization lines and base arguments into one argument set.
+        /// </summary>
+        IMappingAdjustArgs CreateArguments(AdjustingOptions options, IEnumerable<string> initializations, string baseMappingArguments);
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using DeviceBinding;
+
+namespace Protocols.DataLocation
+{
+	public interface IDataLocationUpdate
+	{
+		/// <summary>
+		/// Registers another binding type whose data locations need updating.
+		/// </summary>
+		void AddDeviceBindingType(Type deviceBindingType);
+	}
+}

@@ -1,0 +1,14 @@
+using System;
+using _3S.ElreVia.Core.Objects;
+
+namespace Protocols.PreventModification
+{
+    /// <summary>
+    /// Projects that carry this property crash when opened in ELREVIA.
+    /// </summary>
+    [Obsolete("Don't use this property. The project with this property crash when open on ELREVIA.")]
+    public interface IPreventModificationProperty : IObjectProperty
+    {
+        ModificationOption ModificationOption { get; }
+    }
+}

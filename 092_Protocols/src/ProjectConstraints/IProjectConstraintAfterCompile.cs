@@ -1,0 +1,12 @@
+using _3S.ElreVia.Core.LanguageModel;
+
+namespace Protocols.ProjectConstraints
+{
+    public interface IProjectConstraintAfterCompile
+    {
+        /// <summary>
+        /// Runs after compiling to check the project against its rules.
+        /// </summary>
+        void VerifyOnAfterCompile(int projectHandle, CompileEventArgs compileEventArgs);
+    }
+}

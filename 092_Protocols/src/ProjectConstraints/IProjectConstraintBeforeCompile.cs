@@ -1,0 +1,12 @@
+using _3S.ElreVia.Core.LanguageModel;
+
+namespace Protocols.ProjectConstraints
+{
+    public interface IProjectConstraintBeforeCompile
+    {
+        /// <summary>
+        /// Runs before compiling, so problems show up before the build starts.
+        /// </summary>
+        void VerifyOnBeforeCompile(int projectHandle, CompileEventArgs compileEventArgs);
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace Protocols.UpdateParameters
+{
+    public interface IBindingTypeProvider
+    {
+        /// <summary>
+        /// Binding types whose parameters must be refreshed.
+        /// </summary>
+        Type[] GetBindingsForUpdate();
+    }
+}

@@ -1,0 +1,31 @@
+using System.Runtime.CompilerServices;
+
+
+internal static class Versions
+{
+    public const string V360 = "3.60.300.00";   // v3.60
+    public const string V361 = "3.61.300.00";   // v3.61
+    public const string V362 = "3.62.300.00";   // v3.62
+    public const string V363 = "3.63.300.00";   // v3.63
+    public const string V370 = "3.70.300.00";   // v3.70
+    public const string V371 = "3.71.300.00";   // v3.71
+    public const string V375 = "3.75.300.00";   // v3.75
+    public const string V376 = "3.76.300.00";   // v3.76
+    /// <summary>
+    /// This entry uses build 201 where the earlier entries use 300.
+    /// </summary>
+    public const string V377 = "3.77.201.00";
+    public const string V400_Version = "4.0.0.20";
+    /// <summary>
+    /// The stage is a separate label, not part of the four-part version string.
+    /// </summary>
+    public const string V400_Stage = "beta";
+    public const string V400_Target = "4.0.0.20";
+    /// <summary>
+    /// The Current constants alias the V400 entries, so moving to a new release means editing only
+    /// these three lines.
+    /// </summary>
+    public const string CurrentVersion = V400_Version;
+    public const string CurrentStage = V400_Stage;
+    public const string CurrentTarget = V400_Target;
+}

@@ -1,0 +1,43 @@
+#region Using Directives
+
+using _3S.ElreVia;
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Core.Objects;
+using _3S.ElreVia.Core.Views;
+
+using CdsObjectsHelper.Devices.Services;
+
+using CodeBase.CommonInterfaces;
+
+using Evsatro.DiagramEditor.Licensing;
+
+using Evsatro.WHSB.Srv;
+#endregion
+
+namespace SafetySupport
+{
+    /// <summary>
+    /// Host services the plug-in needs, exposed as one interface so callers receive them together
+    /// instead of looking each one up.
+    /// </summary>
+    internal interface IDependencies
+    {
+        IAddNewDeviceToProject AddNewDeviceToProject { get; }
+
+        IEngine Engine { get; }
+
+        IEventManager EventMgr { get; }
+
+        ILicenseFeatures LicenseFeatures { get; }
+
+        IWinFormWrapper FrameForm { get; }
+
+        IObjectsImportedManager ObjectsImportedManager { get; }
+
+        /// <summary>
+        /// Typed as IObjectManager8, so hosts that only provide an older object manager interface
+        /// cannot satisfy this.
+        /// </summary>
+        IObjectManager8 ObjectMgr { get; }
+    }
+}   

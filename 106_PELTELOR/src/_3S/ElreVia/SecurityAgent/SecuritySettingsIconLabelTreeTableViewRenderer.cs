@@ -1,0 +1,42 @@
+using System;
+using System.Windows.Forms;
+using System.Drawing;
+
+using _3S.ElreVia.Core;
+using _3S.ElreVia.Controls.Controls;
+using _3S.ElreVia.Core.Online;
+
+namespace _3S.ElreVia.SecurityAgent
+{
+    /// <summary>
+    /// Name column renderer that draws a changed setting's name in bold.
+    /// </summary>
+    public class SecuritySettingsIconLabelTreeTableViewRenderer : IconLabelTreeTableViewRenderer
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="SecuritySettingsIconLabelTreeTableViewRenderer"/> class.
+        /// </summary>
+        public SecuritySettingsIconLabelTreeTableViewRenderer() : base(false) {}
+
+        /// <summary>
+        /// Gets the font style.
+        /// </summary>
+        /// <param name="node">The node.</param>
+        /// <param name="nColumnIndex">Index of the n column.</param>
+        /// <returns></returns>
+        protected override FontStyle GetFontStyle(TreeTableViewNode node, int nColumnIndex)
+        {
+            TreeTableView view = node.View;
+            if (view?.GetModelNode(node) is SecuritySettingsNode)
+            {
+                if ((view?.GetModelNode(node) as SecuritySettingsNode).ChangedInIDE)
+                {
+                    // Only the name column is made bold; other columns use the base style.
+                    if (nColumnIndex == 0)
+                        return FontStyle.Bold;
+                }
+            }
+            return base.GetFontStyle(node, nColumnIndex);
+        }
+    }
+}

@@ -1,0 +1,447 @@
+using System;
+using System.Collections.Generic;
+
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ProjectHandling;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.FlagPools;
+using PELTELOR.ElreVia.Core;
+
+namespace PELTELOR.ElreVia.SFCObject
+{
+	/// <summary>
+	/// Property
+	/// </summary>
+	[TypeGuid("{58548D2C-F1B1-453d-9195-66C94E2A3AE0}")]
+	[StorageVersion(Common.VERSION_3_3_0_0)]
+	public class SFCProperty : GenericObject2, ISFCProperty2
+	{
+        [DefaultSerialization("Title"), StorageVersion(Common.VERSION_3_3_0_0), DefaultDuplication(DuplicationMethod.Reference)]
+        protected string _stTitle;
+        [DefaultSerialization("Company"), StorageVersion(Common.VERSION_3_3_0_0), DefaultDuplication(DuplicationMethod.Reference)]
+        protected string _stCompany;
+        [DefaultSerialization("Version"), StorageVersion(Common.VERSION_3_3_0_0), DefaultDuplication(DuplicationMethod.Reference)]
+        protected string _stVersion;
+		[DefaultSerialization("Namespace"), StorageVersion(Common.VERSION_3_3_0_0), DefaultDuplication(DuplicationMethod.Reference)]
+		protected string _stNamespace;
+		[DefaultSerialization("CalcActiveTransOnly"), StorageVersion(Common.VERSION_3_3_0_0), DefaultDuplication(DuplicationMethod.Reference)]
+		protected bool _bCalcActiveTransOnly;
+		[DefaultSerialization("UseDefaults"), StorageVersion(Common.VERSION_3_5_3_0), StorageIgnorable,
+			DefaultDuplication(DuplicationMethod.Reference)]
+		protected bool _bUseDefaults;
+
+		private static Guid _guid;
+		
+		#region serialize methods
+
+		[DefaultSerialization("SFCErrorAnalyzation"), StorageVersion(Common.VERSION_3_5_3_40), StorageDefaultValue(null),
+		 DefaultDuplication(DuplicationMethod.Serialize)]
+		protected ISFCPropertyFlagData SFCErrorAnalyzation_ForSerializationOnly
+		{
+			get
+			{
+				ISFCPropertyFlagData data;
+				// Only flags whose Use is set are written under this separate name. An unused flag
+				// serializes as null, which matches StorageDefaultValue(null).
+				if(_flags.TryGetValue(Flags.SFCErrorAnalyzation, out data) && data.Use)
+				{
+					return data;
+				}
+				return null;
+			}
+			// On load this writes into _flags even when the value is null, so a null entry can sit
+			// in the dictionary.
+			set { _flags[Flags.SFCErrorAnalyzation] = value; }
+		}
+
+		[DefaultSerialization("SFCErrorAnalyzationTable"), StorageVersion(Common.VERSION_3_5_3_40), StorageDefaultValue(null),
+		 DefaultDuplication(DuplicationMethod.Serialize)]
+		protected ISFCPropertyFlagData SFCErrorAnalyzationTable_ForSerializationOnly
+		{
+			get
+			{
+				ISFCPropertyFlagData data;
+				if(_flags.TryGetValue(Flags.SFCErrorAnalyzationTable, out data) && data.Use)
+				{
+					return data;
+				}
+				return null;
+			}
+			set { _flags[Flags.SFCErrorAnalyzationTable] = value; }
+		}
+
+		[DefaultSerialization("SFCCurrentSteps"), StorageVersion(Common.VERSION_4_0_0_0), StorageDefaultValue(null),
+		 DefaultDuplication(DuplicationMethod.Serialize)]
+		protected ISFCPropertyFlagData SFCCurrentSteps_ForSerializationOnly
+		{
+			get
+			{
+				ISFCPropertyFlagData data;
+				if(_flags.TryGetValue(Flags.SFCCurrentSteps, out data) 
+                    && data.Use)
+				{
+					return data;
+				}
+				return null;
+			}
+			set { _flags[Flags.SFCCurrentSteps] = value; }
+		}
+
+        [DefaultSerialization("SFCMetaSteps"), StorageVersion("4.3.0.0"), StorageDefaultValue(null), DefaultDuplication(DuplicationMethod.Serialize)]
+        protected ISFCPropertyFlagData SFCMetaSteps_ForSerializationOnly
+        {
+            get
+            {
+                ISFCPropertyFlagData data;
+                if (_flags.TryGetValue(Flags.SFCMetaSteps, out data) 
+                    && data.Use)
+                {
+                    return data;
+                }
+                return null;
+            }
+            set { _flags[Flags.SFCMetaSteps] = value; }
+        }
+
+		#endregion
+
+        [DefaultSerialization("Flags"), StorageVersion(Common.VERSION_3_3_0_0)]
+        [StorageSaveAsNonGenericCollection("3.3.0.0-3.5.0.255")]
+        [DefaultDuplication( DuplicationMethod.Serialize )]
+        protected LDictionary<Flags, ISFCPropertyFlagData> _flags = new LDictionary<Flags, ISFCPropertyFlagData>();
+		/// <summary>
+		/// Lazily filled copies of the global flag options used while UseDefaults is set. This map
+		/// carries no serialization attribute.
+		/// </summary>
+		private LDictionary<Flags, ISFCPropertyFlagData> _flagsGlobal = new LDictionary<Flags, ISFCPropertyFlagData>();
+		
+        public SFCProperty()
+        {
+            // Starts from built-in library values with every flag off. Global options are applied
+            // only by SetToCurrentDefaults.
+            SetEmptyDefaults();
+        }
+		
+        public string LibTitle
+        {
+            // Reads a global option while UseDefaults is set. A value just assigned is then
+            // invisible until UseDefaults is cleared.
+            get { return _bUseDefaults ? DefaultTitle : _stTitle; }
+            set { _stTitle = value; }
+        }
+        public string LibCompany
+        {
+            get { return _bUseDefaults ? DefaultCompany : _stCompany; }
+            set { _stCompany = value; }
+        }
+        public string LibVersion
+        {
+            get { return _bUseDefaults ? DefaultVersion : _stVersion; }
+            set { _stVersion = value; }
+        }
+		public string LibNamespace
+		{
+			get { return _bUseDefaults ? DefaultNamespace : _stNamespace; }
+			set { _stNamespace = value; }
+		}
+		public bool CalcActiveTransOnly
+		{
+			get { return _bUseDefaults ? DefaultCalcActiveTransOnly : _bCalcActiveTransOnly; }
+			set { _bCalcActiveTransOnly = value; }
+		}
+		
+		public bool UseDefaults
+		{
+			get { return _bUseDefaults; }
+			set { _bUseDefaults = value; }
+		}
+		
+		public string DefaultTitle
+		{
+			get { return OptionsHelper.LibraryTitle; }
+		}
+
+		public string DefaultCompany
+		{
+			get { return OptionsHelper.LibraryCompany; }
+		}
+
+		public string DefaultVersion
+		{
+			get { return OptionsHelper.LibraryVersion; }
+		}
+
+		public string DefaultNamespace
+		{
+			get { return OptionsHelper.LibraryNamespace; }
+		}
+		
+		public bool DefaultCalcActiveTransOnly
+		{
+			get { return OptionsHelper.CalcActiveTransOnly; }
+		}
+		/// <summary>
+		/// Resolved once from this class's TypeGuid attribute and then cached. An empty Guid means
+		/// the value has not been resolved yet.
+		/// </summary>
+		public static Guid Guid
+		{
+			get
+			{
+				if(_guid == Guid.Empty)
+					_guid = ((TypeGuidAttribute)typeof(SFCProperty).GetCustomAttributes(typeof(TypeGuidAttribute), false)[0]).Guid;
+				return _guid;
+			}
+		}
+
+		/// <summary>
+		/// Never returns a missing entry; a flag absent from the active map is created on first
+		/// access. In default mode the entry comes from the global options, otherwise it is added
+		/// to _flags with Use and Declare false.
+		/// </summary>
+		public ISFCPropertyFlagData GetFlagData(Flags flag)
+		{
+			ISFCPropertyFlagData data;
+			if(_bUseDefaults)
+			{
+				if(!_flagsGlobal.TryGetValue(flag, out data))
+				{
+					data = AddFlagGlobal(flag);
+				}
+			}
+			else
+			{
+				if(!_flags.TryGetValue(flag, out data))
+				{
+					data = AddFlagDefault(flag, true);
+				}
+			}
+			return data;
+		}
+
+        /// <summary>
+        /// Copies each flag into whichever map this instance currently exposes. With UseDefaults
+        /// set, the copy lands in _flagsGlobal and is never persisted.
+        /// </summary>
+        public void AssignFlagPropertiesFrom(ISFCProperty source)
+        {
+            GetFlagData(Flags.SFCError).AssignFrom(source.GetFlagData(Flags.SFCError));
+            GetFlagData(Flags.SFCEvaluation).AssignFrom(source.GetFlagData(Flags.SFCEvaluation));
+            GetFlagData(Flags.SFCInit).AssignFrom(source.GetFlagData(Flags.SFCInit));
+            GetFlagData(Flags.SFCReset).AssignFrom(source.GetFlagData(Flags.SFCReset));
+            GetFlagData(Flags.SFCTrans).AssignFrom(source.GetFlagData(Flags.SFCTrans));
+            GetFlagData(Flags.SFCAction).AssignFrom(source.GetFlagData(Flags.SFCAction));
+            GetFlagData(Flags.SFCConfig).AssignFrom(source.GetFlagData(Flags.SFCConfig));
+            GetFlagData(Flags.SFCEditor).AssignFrom(source.GetFlagData(Flags.SFCEditor));
+            GetFlagData(Flags.SFCErrorPlaceholder).AssignFrom(source.GetFlagData(Flags.SFCErrorPlaceholder));
+            GetFlagData(Flags.SFCErrorPlaceholderEdit).AssignFrom(source.GetFlagData(Flags.SFCErrorPlaceholderEdit));
+            GetFlagData(Flags.SFCListing).AssignFrom(source.GetFlagData(Flags.SFCListing));
+            GetFlagData(Flags.SFCPause).AssignFrom(source.GetFlagData(Flags.SFCPause));
+            GetFlagData(Flags.SFCErrorAnalyzation).AssignFrom(source.GetFlagData(Flags.SFCErrorAnalyzation));
+            GetFlagData(Flags.SFCErrorAnalyzationTable).AssignFrom(source.GetFlagData(Flags.SFCErrorAnalyzationTable));
+            GetFlagData(Flags.SFCCurrentSteps).AssignFrom(source.GetFlagData(Flags.SFCCurrentSteps));
+            GetFlagData(Flags.SFCMetaSteps).AssignFrom(source.GetFlagData(Flags.SFCMetaSteps));
+        }
+        
+        public void SetToCurrentDefaults()
+        {
+            // Build options are set before the flags. Both read the global options, and the stored
+            // values are replaced even when UseDefaults is set.
+            SetBuildToCurrentDefaults();
+            SetFlagsToCurrentDefaults();
+        }
+        public void SetBuildToCurrentDefaults()
+        {
+            SetBuildOptionsToDefaults(false);
+        }
+        public void SetFlagsToCurrentDefaults()
+        {
+            // Clears _flags first, so flags not listed in AddFlagDefaults, or excluded by a
+            // disabled feature, are dropped.
+            AddFlagDefaults(true, false);
+        }
+		
+        private void SetEmptyDefaults()
+        {
+            SetBuildOptionsToDefaults(true);
+            // bEmpty true gives every flag Use and Declare false, not the global options.
+            AddFlagDefaults(true, true);
+        }
+		private ISFCPropertyFlagData AddFlagDefault(Flags flag, bool bEmpty)
+		{
+			ISFCPropertyFlagData data;
+			// An existing entry is kept unchanged; bEmpty only affects newly created entries.
+			if(!_flags.TryGetValue(flag, out data))
+			{
+				data = new SFCPropertyFlagData
+				{
+					Use = bEmpty ? false : OptionsHelper.GetFlagUse(flag),
+					Declare = bEmpty ? false : OptionsHelper.GetFlagDeclare(flag)
+				};
+				_flags.Add(flag, data);
+			}
+			return data;
+		}
+		private ISFCPropertyFlagData AddFlagGlobal(Flags flag)
+		{
+			ISFCPropertyFlagData data;
+			if(!_flagsGlobal.TryGetValue(flag, out data))
+			{
+				data = new SFCPropertyFlagData
+				{
+					Use = OptionsHelper.GetFlagUse(flag),
+					Declare = OptionsHelper.GetFlagDeclare(flag)
+				};
+				_flagsGlobal.Add(flag, data);
+			}
+			return data;
+		}
+
+        internal void ResetGlobalFlags()
+        {
+            // Clearing forces the next GetFlagData in default mode to re-read the current global
+            // options.
+            if(_flagsGlobal != null)
+                _flagsGlobal.Clear();
+        }
+
+        private void SetBuildOptionsToDefaults(bool bEmpty)
+        {
+            if (bEmpty)
+            {
+                // These setters write only the stored fields, whatever the state of UseDefaults.
+                LibTitle = IecSfcLibHelper.Title;
+                LibCompany = IecSfcLibHelper.Company;
+                LibVersion = IecSfcLibHelper.Version;
+                LibNamespace = IecSfcLibHelper.DefaultNamespace;
+                CalcActiveTransOnly = OptionsHelper.DEFAULT_CALCACTIVETRANSONLY;
+            }
+            else
+            {
+                LibTitle = DefaultTitle;
+                LibCompany = DefaultCompany;
+                LibVersion = DefaultVersion;
+                LibNamespace = DefaultNamespace;
+                CalcActiveTransOnly = DefaultCalcActiveTransOnly;
+            }
+		}
+
+		private void AddFlagDefaults(bool bClear, bool bEmpty)
+		{
+			if(bClear)
+                _flags.Clear();
+            AddFlagDefault(Flags.SFCError, bEmpty);
+            AddFlagDefault(Flags.SFCEvaluation, bEmpty);
+            AddFlagDefault(Flags.SFCInit, bEmpty);
+			AddFlagDefault(Flags.SFCReset, bEmpty);
+			AddFlagDefault(Flags.SFCTrans, bEmpty);
+            AddFlagDefault(Flags.SFCAction, bEmpty);
+            AddFlagDefault(Flags.SFCConfig, bEmpty);
+            AddFlagDefault(Flags.SFCEditor, bEmpty);
+            AddFlagDefault(Flags.SFCErrorPlaceholder, bEmpty);
+            AddFlagDefault(Flags.SFCErrorPlaceholderEdit, bEmpty);
+            AddFlagDefault(Flags.SFCListing, bEmpty);
+            AddFlagDefault(Flags.SFCPause, bEmpty);
+
+            // The analyzation and meta-step flags exist only when their features are enabled. The
+            // same conditions are used by SFCPropertiesFlagsProvider.
+            if (Common.UseAnalyzationFeature)
+            {
+                AddFlagDefault(Flags.SFCErrorAnalyzation, bEmpty);
+                AddFlagDefault(Flags.SFCErrorAnalyzationTable, bEmpty);
+            }
+
+            AddFlagDefault(Flags.SFCCurrentSteps, bEmpty);
+
+            if (Common.MetaStepsFeatureEnabled())
+            {
+                AddFlagDefault(Flags.SFCMetaSteps, bEmpty);
+            }
+		}
+
+		#region SerializationHelper
+        public override object GetSerializableValue(string stValueName, IArchiveVersionInfo info, IArchiveReporter reporter)
+		{
+			const string flagsName = "Flags";
+			if(stValueName == flagsName)
+			{
+				if(info != null && info.GetTargetVersion(this) < new Version(3, 5, 17, 0))
+				{
+					LDictionary<Flags, ISFCPropertyFlagData> dictionary;
+					if(info.GetTargetVersion(this) < new Version(3, 5, 3, 0))
+					{
+						dictionary = new LDictionary<Flags, ISFCPropertyFlagData>(_bUseDefaults ? _flagsGlobal : _flags);
+					}
+					else
+					{
+						dictionary = new LDictionary<Flags, ISFCPropertyFlagData>(_flags);
+					}
+					//remove this flag as it is saved separately
+					if(dictionary.ContainsKey(Flags.SFCCurrentSteps))
+					{
+						dictionary.Remove(Flags.SFCCurrentSteps);
+					}
+					if(info.GetTargetVersion(this) < new Version(3, 5, 2, 0))
+					{
+						if(dictionary.ContainsKey(Flags.SFCErrorAnalyzation))
+						{
+							dictionary.Remove(Flags.SFCErrorAnalyzation);
+						}
+						if(dictionary.ContainsKey(Flags.SFCErrorAnalyzationTable))
+						{
+							dictionary.Remove(Flags.SFCErrorAnalyzationTable);
+						}
+					}
+					return dictionary;
+				}
+			}
+			
+			const string calcActiveTransOnlyName = "CalcActiveTransOnly";
+            if(stValueName == calcActiveTransOnlyName && info != null && info.GetTargetVersion(this) < new Version(3, 5, 3, 0))
+			{
+				return CalcActiveTransOnly;
+				
+			}
+			const string titleName = "Title";
+            if (stValueName == titleName && info != null && info.GetTargetVersion(this) < new Version(3, 5, 3, 0))
+			{
+				return LibTitle;
+				
+			}
+			const string companyName = "Company";
+            if (stValueName == companyName && info != null && info.GetTargetVersion(this) < new Version(3, 5, 3, 0))
+			{
+				return LibCompany;
+				
+			}
+			const string versionName = "Version";
+            if (stValueName == versionName && info != null && info.GetTargetVersion(this) < new Version(3, 5, 3, 0))
+			{
+				return LibVersion;
+			}
+			const string namespaceName = "Namespace";
+            if (stValueName == namespaceName && info != null && info.GetTargetVersion(this) < new Version(3, 5, 3, 0))
+			{
+				return LibNamespace;
+			}
+			return base.GetSerializableValue(stValueName, info, reporter);
+		}
+		#endregion SerializationHelper
+	}
+	#region deprecated
+	/// <summary>
+	/// deprecated
+	/// </summary>
+	/// 
+	/// <exclude />
+	[TypeGuid("{70A2F410-22AA-43c6-81B4-86102E8FFC1F}")]
+    [StorageVersion(Common.VERSION_3_3_0_0)]
+	public class SFCLibraryProperty : SFCProperty
+	{
+		public SFCLibraryProperty()
+		{
+		}
+	}
+	#endregion deprecated
+}

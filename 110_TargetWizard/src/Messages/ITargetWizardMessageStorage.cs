@@ -1,0 +1,12 @@
+using _3S.ElreVia.Core.Messages;
+
+namespace TargetWizard.Messages
+{
+    /// <summary>
+    /// Collects wizard messages together with their severity.
+    /// </summary>
+    public interface ITargetWizardMessageStorage
+    {
+        void AddMessage(Severity severity, string message);
+    }
+}

@@ -1,0 +1,13 @@
+using _3S.ElreVia.Core;
+using System.Xml.Linq;
+
+namespace TargetWizard.Services
+{
+  /// <summary>
+  /// Creates a project file at the path from the wizard document.
+  /// </summary>
+  public interface ICreateProject
+  {
+    IProject Execute(string projectFilePath, XDocument wizardXmlDoc);
+  }
+}

@@ -1,0 +1,10 @@
+namespace TargetWizard.TargetModels
+{
+    /// <summary>
+    /// Fills the builder with the available models.
+    /// </summary>
+    public interface ITargetWizardModelsInitializer
+    {
+        void Initialize(ITargetWizardModelsBuilder builder);
+    }
+}

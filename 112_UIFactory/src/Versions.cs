@@ -1,0 +1,26 @@
+internal static class Versions
+{
+    public const string V360 = "3.60.300.00";
+    public const string V361 = "3.61.300.00";
+    public const string V362 = "3.62.300.00";
+    public const string V363 = "3.63.300.00";
+    public const string V370 = "3.70.300.00";
+    public const string V371 = "3.71.300.00";
+    public const string V375 = "3.75.300.00";
+    public const string V376 = "3.76.300.00";
+    public const string V377 = "3.77.201.00";
+
+    /// <summary>
+    /// The V400 triple and the Current triple hold the same values.
+    /// </summary>
+    public const string V400_Version = "4.0.0.20";
+    public const string V400_Stage = "beta";
+    public const string V400_Target = "4.0.0.20";
+
+    /// <summary>
+    /// Current constants describe this release: version, stage and target.
+    /// </summary>
+    public const string CurrentVersion = "4.0.0.20";
+    public const string CurrentStage = "beta";
+    public const string CurrentTarget = "4.0.0.20";
+}
