@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.ComponentModel;
 
 namespace CdsObjectsHelper
 {
@@ -46,7 +46,7 @@ namespace CdsObjectsHelper
 
             public Objects.Services.IAddObjectToProject AddObjectToProject => AP.LazyBag.Value.AddObjectToProjectProvider.Value;
 
-            public _3S.ElreVia.Core.Messages.IMessageCategory CompileMessageCategory => AP.LazyBag.Value.CompileMessageCategoryProvider.Value;
+            public PELTELOR.ElreVia.Core.Messages.IMessageCategory CompileMessageCategory => AP.LazyBag.Value.CompileMessageCategoryProvider.Value;
 
             public Devices.Services.ICreateDeviceArguments CreateDeviceArguments => AP.LazyBag.Value.CreateDeviceArgumentsProvider.Value;
 
@@ -54,9 +54,9 @@ namespace CdsObjectsHelper
 
             public Devices.IDeviceHelper DeviceHelper => AP.LazyBag.Value.DeviceHelperProvider.Value;
 
-            public _3S.ElreVia.Core.Objects.IObjectFactory DeviceObjectFactory => AP.LazyBag.Value.DeviceObjectFactoryProvider.Value;
+            public PELTELOR.ElreVia.Core.Objects.IObjectFactory DeviceObjectFactory => AP.LazyBag.Value.DeviceObjectFactoryProvider.Value;
 
-            public _3S.ElreVia.DeviceObject.IDeviceRepository DeviceRepository => AP.LazyBag.Value.DeviceRepositoryProvider.Value;
+            public PELTELOR.ElreVia.DeviceObject.IDeviceRepository DeviceRepository => AP.LazyBag.Value.DeviceRepositoryProvider.Value;
 
             public Devices.IDevicer Devicer => AP.LazyBag.Value.DevicerProvider.Value;
 
@@ -64,7 +64,7 @@ namespace CdsObjectsHelper
 
             public Editors.IEditorHelper EditorHelper => AP.LazyBag.Value.EditorHelperProvider.Value;
 
-            public _3S.ElreVia.Core.IEngine3 Engine => AP.LazyBag.Value.EngineProvider.Value;
+            public PELTELOR.ElreVia.Core.IEngine3 Engine => AP.LazyBag.Value.EngineProvider.Value;
 
             public CodeBase.CommonInterfaces.IEventManager EventMgr => AP.LazyBag.Value.EventMgrProvider.Value;
 
@@ -74,7 +74,7 @@ namespace CdsObjectsHelper
             /// This member reads through the frame-form proxy instead of a single-instance
             /// provider. The proxy is read again on each access.
             /// </summary>
-            public _3S.ElreVia.Core.Views.IWinFormWrapper FrameForm => AP.LazyBag.Value.FrameFormProxy.FrameForm;
+            public PELTELOR.ElreVia.Core.Views.IWinFormWrapper FrameForm => AP.LazyBag.Value.FrameFormProxy.FrameForm;
 
             public CdsObjectsHelper.LanguageModel.Services.IGetArrayDimensionEvaluator GetArrayDimensionEvaluator => AP.LazyBag.Value.GetArrayDimensionEvaluatorProvider.Value;
 
@@ -90,21 +90,21 @@ namespace CdsObjectsHelper
 
             public Pous.IIecLanguageResolver IecLanguageResolver => AP.LazyBag.Value.IecLanguageResolverProvider.Value;
 
-            public _3S.ElreVia.LanguageModelUtilities.ILanguageModelUtilities LanguageModelUtilities => AP.LazyBag.Value.LanguageModelUtilitiesProvider.Value;
+            public PELTELOR.ElreVia.LanguageModelUtilities.ILanguageModelUtilities LanguageModelUtilities => AP.LazyBag.Value.LanguageModelUtilitiesProvider.Value;
 
             public Devices.IMatchDeviceFactory MatchDeviceFactory => AP.LazyBag.Value.MatchDeviceFactoryProvider.Value;
 
             public Messages.IMessageFactory MessageFactory => AP.LazyBag.Value.MessageFactoryProvider.Value;
 
-            public _3S.ElreVia.Core.Messages.IMessageStorage MessageStorage => AP.LazyBag.Value.MessageStorageProvider.Value;
+            public PELTELOR.ElreVia.Core.Messages.IMessageStorage MessageStorage => AP.LazyBag.Value.MessageStorageProvider.Value;
 
             public Messages.IMessager Messager => AP.LazyBag.Value.MessagerProvider.Value;
 
             public Objects.Services.IMoveObjectInProject MoveObjectInProject => AP.LazyBag.Value.MoveObjectInProjectProvider.Value;
 
-            public _3S.ElreVia.Core.Objects.IObjectManager8 ObjectMgr => AP.LazyBag.Value.ObjectMgrProvider.Value;
+            public PELTELOR.ElreVia.Core.Objects.IObjectManager8 ObjectMgr => AP.LazyBag.Value.ObjectMgrProvider.Value;
 
-            public _3S.ElreVia.Core.Online.IOnlineManager8 OnlineMgr => AP.LazyBag.Value.OnlineMgrProvider.Value;
+            public PELTELOR.ElreVia.Core.Online.IOnlineManager8 OnlineMgr => AP.LazyBag.Value.OnlineMgrProvider.Value;
 
             public Devices.IParameterHelper ParameterHelper => AP.LazyBag.Value.ParameterHelperProvider.Value;
 
@@ -194,7 +194,7 @@ namespace CdsObjectsHelper
             public IMultipleInstancesProvider<Verifications.IOnBeforeCompileVerifier> BeforeCompilerVerifiersProvider { get; private set; }
 
             [InjectSingleInstance(Shared = true, Optional = false)]
-            public ISharedSingleInstanceProvider<_3S.ElreVia.Core.Messages.IMessageCategory> CompileMessageCategoryProvider { get; private set; }
+            public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.Messages.IMessageCategory> CompileMessageCategoryProvider { get; private set; }
 
             [InjectSingleInstance(Shared = true, Optional = false)]
             public ISharedSingleInstanceProvider<Devices.Services.ICreateDeviceArguments> CreateDeviceArgumentsProvider { get; private set; }
@@ -206,10 +206,10 @@ namespace CdsObjectsHelper
             public ISharedSingleInstanceProvider<Devices.IDeviceHelper> DeviceHelperProvider { get; private set; }
 
             [InjectSingleInstance(Shared = true, Optional = false)]
-            public ISharedSingleInstanceProvider<_3S.ElreVia.Core.Objects.IObjectFactory> DeviceObjectFactoryProvider { get; private set; }
+            public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.Objects.IObjectFactory> DeviceObjectFactoryProvider { get; private set; }
 
             [InjectSingleInstance(Shared = true, Optional = false)]
-            public ISharedSingleInstanceProvider<_3S.ElreVia.DeviceObject.IDeviceRepository> DeviceRepositoryProvider { get; private set; }
+            public ISharedSingleInstanceProvider<PELTELOR.ElreVia.DeviceObject.IDeviceRepository> DeviceRepositoryProvider { get; private set; }
 
             [InjectSingleInstance(Shared = true, Optional = false)]
             public ISharedSingleInstanceProvider<Devices.IDevicer> DevicerProvider { get; private set; }
@@ -221,7 +221,7 @@ namespace CdsObjectsHelper
             public ISharedSingleInstanceProvider<Editors.IEditorHelper> EditorHelperProvider { get; private set; }
 
             [InjectSingleInstance(Shared = true, Optional = false)]
-            public ISharedSingleInstanceProvider<_3S.ElreVia.Core.IEngine3> EngineProvider { get; private set; }
+            public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.IEngine3> EngineProvider { get; private set; }
 
             [InjectSingleInstance(Shared = true, Optional = false)]
             public ISharedSingleInstanceProvider<CodeBase.CommonInterfaces.IEventManager> EventMgrProvider { get; private set; }
@@ -258,7 +258,7 @@ namespace CdsObjectsHelper
             public ISharedSingleInstanceProvider<Pous.IIecLanguageResolver> IecLanguageResolverProvider { get; private set; }
 
             [InjectSingleInstance(Shared = true, Optional = false)]
-            public ISharedSingleInstanceProvider<_3S.ElreVia.LanguageModelUtilities.ILanguageModelUtilities> LanguageModelUtilitiesProvider { get; private set; }
+            public ISharedSingleInstanceProvider<PELTELOR.ElreVia.LanguageModelUtilities.ILanguageModelUtilities> LanguageModelUtilitiesProvider { get; private set; }
 
             [InjectSingleInstance(Shared = true, Optional = false)]
             public ISharedSingleInstanceProvider<Devices.IMatchDeviceFactory> MatchDeviceFactoryProvider { get; private set; }
@@ -267,7 +267,7 @@ namespace CdsObjectsHelper
             public ISharedSingleInstanceProvider<Messages.IMessageFactory> MessageFactoryProvider { get; private set; }
 
             [InjectSingleInstance(Shared = true, Optional = false)]
-            public ISharedSingleInstanceProvider<_3S.ElreVia.Core.Messages.IMessageStorage> MessageStorageProvider { get; private set; }
+            public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.Messages.IMessageStorage> MessageStorageProvider { get; private set; }
 
             [InjectSingleInstance(Shared = true, Optional = false)]
             public ISharedSingleInstanceProvider<Messages.IMessager> MessagerProvider { get; private set; }
@@ -276,10 +276,10 @@ namespace CdsObjectsHelper
             public ISharedSingleInstanceProvider<Objects.Services.IMoveObjectInProject> MoveObjectInProjectProvider { get; private set; }
 
             [InjectSingleInstance(Shared = true, Optional = false)]
-            public ISharedSingleInstanceProvider<_3S.ElreVia.Core.Objects.IObjectManager8> ObjectMgrProvider { get; private set; }
+            public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.Objects.IObjectManager8> ObjectMgrProvider { get; private set; }
 
             [InjectSingleInstance(Shared = true, Optional = false)]
-            public ISharedSingleInstanceProvider<_3S.ElreVia.Core.Online.IOnlineManager8> OnlineMgrProvider { get; private set; }
+            public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.Online.IOnlineManager8> OnlineMgrProvider { get; private set; }
 
             [InjectSingleInstance(Shared = true, Optional = false)]
             public ISharedSingleInstanceProvider<Devices.IParameterHelper> ParameterHelperProvider { get; private set; }

@@ -1,13 +1,13 @@
 namespace CdsObjectsHelper
 {
     using System.Collections.Generic;
-    using _3S.ElreVia;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Messages;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.Core.Online;
-    using _3S.ElreVia.DeviceObject;
-    using _3S.ElreVia.LanguageModelUtilities;
+    using PELTELOR.ElreVia;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Messages;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Online;
+    using PELTELOR.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.LanguageModelUtilities;
 
     using CdsObjectsHelper.Devices;
     using CdsObjectsHelper.Devices.Services;
@@ -22,7 +22,7 @@ namespace CdsObjectsHelper
     using CdsObjectsHelper.Verifications;
     using DependencyInjection.Services;
     using CodeBase.CommonInterfaces;
-    using _3S.ElreVia.Core.Views;
+    using PELTELOR.ElreVia.Core.Views;
     using CdsObjectsHelper.Dialogs.Services;
 
     /// <summary>

@@ -7,15 +7,15 @@ using CdsObjectsHelper.Objects.Services;
 using CdsObjectsHelper.Pous.Services;
 using CdsObjectsHelper.Tasks.Service;
 
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 using CommunityToolkit.Diagnostics;
 
 using DependencyInjection;
 
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using CdsObjectsHelper.Folders.Services;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core;
 using CdsObjectsHelper.Devices;
 using CdsObjectsHelper.Devices.Services;
 using CdsObjectsHelper.Dialogs.Services;

@@ -1,13 +1,13 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Views;
 
 using CommunityToolkit.Diagnostics;
 
 using DependencyInjection;
-using _3S.ElreVia.Core.Engine;
+using PELTELOR.ElreVia.Core.Engine;
 
 namespace CdsObjectsHelper
 {

@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.CFCEditor;
 using PELTELOR.ElreVia.Core.Objects;
 
-namespace PELTELOR.ELREVIA.CFCEditor
+namespace PELTELOR.ElreVia.CFCEditor
 {
 	/// <summary>
 	/// Component that removes stale collapsed-element monitoring options when the primary project closes.

@@ -4,7 +4,7 @@ using System.Linq;
 
 using PELTELOR.ElreVia.CFCObject;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ELREVIA.CFCEditor;
+using PELTELOR.ElreVia.CFCEditor;
 
 namespace PELTELOR.ElreVia.CFCEditor
 {

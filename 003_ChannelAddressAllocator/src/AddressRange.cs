@@ -1,4 +1,4 @@
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceObject;
 using Evsatro.Utilities.IecVar;
 
 namespace ChannelAddressAllocator
@@ -70,7 +70,7 @@ namespace ChannelAddressAllocator
 	{
 		#region Constructors
 
-		public AffectedDevice(_3S.ElreVia.Core.Objects.IPSChange change, _3S.ElreVia.Core.Objects.PSChangeAction changeAction, _3S.ElreVia.Core.Objects.IMetaObjectStub stub)
+		public AffectedDevice(PELTELOR.ElreVia.Core.Objects.IPSChange change, PELTELOR.ElreVia.Core.Objects.PSChangeAction changeAction, PELTELOR.ElreVia.Core.Objects.IMetaObjectStub stub)
 		{
 			Change = change;
 			ChangeAction = changeAction;
@@ -81,9 +81,9 @@ namespace ChannelAddressAllocator
 
 		#region Properties
 
-		public _3S.ElreVia.Core.Objects.IPSChange Change { get; private set; }
-		public _3S.ElreVia.Core.Objects.PSChangeAction ChangeAction { get; set; }
-		public _3S.ElreVia.Core.Objects.IMetaObjectStub Stub { get; set; }
+		public PELTELOR.ElreVia.Core.Objects.IPSChange Change { get; private set; }
+		public PELTELOR.ElreVia.Core.Objects.PSChangeAction ChangeAction { get; set; }
+		public PELTELOR.ElreVia.Core.Objects.IMetaObjectStub Stub { get; set; }
 
 		#endregion Properties
 	}
@@ -94,7 +94,7 @@ namespace ChannelAddressAllocator
 
         public Mapping() {}
 
-        public Mapping(_3S.ElreVia.Core.Objects.IMetaObjectStub deviceStub, IConnector conn, IParameter param)
+        public Mapping(PELTELOR.ElreVia.Core.Objects.IMetaObjectStub deviceStub, IConnector conn, IParameter param)
 		{
             DeviceStub = deviceStub;
             ConectorId = conn.ConnectorId;
@@ -112,7 +112,7 @@ namespace ChannelAddressAllocator
 
         #region Properties
 
-        public _3S.ElreVia.Core.Objects.IMetaObjectStub DeviceStub { get; set; }
+        public PELTELOR.ElreVia.Core.Objects.IMetaObjectStub DeviceStub { get; set; }
         public long ConectorId { get; set; }
 		public long ParameterId { get; set; }
         public bool IsFromExplicitConnector { get; set; }

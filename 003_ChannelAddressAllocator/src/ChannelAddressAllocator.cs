@@ -1,13 +1,13 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 using CdsObjectsHelper.Editors;
 using CodeBase.CommonInterfaces;
 using System.Collections.Generic;
 using System.Linq;
 using Evsatro.Utilities.IecVar;
 using CodeBase.Helper;
-using _3S.ElreVia.Core.Extensions;
+using PELTELOR.ElreVia.Core.Extensions;
 using CodeObject;
 
 namespace ChannelAddressAllocator

@@ -1,6 +1,6 @@
 namespace ChannelAddressAllocator
 {
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
     using System.Collections.Generic;
 
     /// <summary>

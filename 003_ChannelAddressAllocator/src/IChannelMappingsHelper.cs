@@ -1,8 +1,8 @@
 namespace ChannelAddressAllocator;
 
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 
 /// <summary>
 /// Interface that defines helper methods for retrieving and handling channel mappings.

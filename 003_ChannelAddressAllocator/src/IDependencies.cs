@@ -1,5 +1,5 @@
-using _3S.ElreVia.Core.TargetSettings;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.DeviceObject;
 using CdsObjectsHelper.Editors;
 using CdsObjectsHelper.Objects;
 using CodeBase.CommonInterfaces;

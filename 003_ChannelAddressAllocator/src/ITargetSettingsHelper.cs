@@ -1,5 +1,5 @@
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.TargetSettings;
 using Nexto.CodeObjectExtended;
 
 namespace ChannelAddressAllocator

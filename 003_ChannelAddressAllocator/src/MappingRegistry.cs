@@ -1,7 +1,7 @@
 namespace ChannelAddressAllocator
 {
     using System.Collections.Generic;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
     /// Class that describes allocator registry.

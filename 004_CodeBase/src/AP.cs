@@ -1,18 +1,18 @@
 using System;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.LanguageModelUtilities;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using DeviceBinding;
 using OEMSettings;
-using _3S.ElreVia.Core.TargetSettings;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.VersionCompatibilityManager;
+using PELTELOR.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.VersionCompatibilityManager;
 
 namespace CodeBase
 {
@@ -37,7 +37,7 @@ namespace CodeBase
 		/// <summary>
 		/// Shortcut that resolves the engine through the lazily built dependency bag on every call.
 		/// </summary>
-		public static _3S.ElreVia.Core.IProjects Projects
+		public static PELTELOR.ElreVia.Core.IProjects Projects
 		{
 			get
 			{
@@ -49,9 +49,9 @@ namespace CodeBase
 		/// The object manager's result is cast to IProjectStructure2, so an instance that lacks
 		/// that interface throws InvalidCastException here.
 		/// </summary>
-		public static _3S.ElreVia.Core.Objects.IProjectStructure2 GetProjectStructure(int projectHandle)
+		public static PELTELOR.ElreVia.Core.Objects.IProjectStructure2 GetProjectStructure(int projectHandle)
 		{
-			return (_3S.ElreVia.Core.Objects.IProjectStructure2) Deps.ObjectMgr.GetProjectStructure(projectHandle);
+			return (PELTELOR.ElreVia.Core.Objects.IProjectStructure2) Deps.ObjectMgr.GetProjectStructure(projectHandle);
 		}
 
 		/// <summary>

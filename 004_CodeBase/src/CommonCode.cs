@@ -10,18 +10,18 @@ namespace CodeBase
     using System.Runtime.InteropServices;
     using System.Text.RegularExpressions;
     using System.Windows.Forms;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.LanguageModel;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.Core.Views;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Views;
     using CodeBase.Expressions;
     using CodeBase.Extensions;
     using CodeBase.Guids;
     using CodeBase.Helper;
-    using _3S.ElreVia.DeviceObject;
-    using _3S.ElreVia.GVLObject;
-    using _3S.ElreVia.VarDeclObject;
+    using PELTELOR.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.GVLObject;
+    using PELTELOR.ElreVia.VarDeclObject;
 
     /// <summary>
     /// Common code is a collection of utility methods and constants for code assistant
@@ -736,7 +736,7 @@ namespace CodeBase
             gvlITextDeclaration.TextDocument.Text = Strings.GVLVFInitText;
 
             // Add build property.
-            var buildProperty = ComponentManager.Singleton.CreateInstance<_3S.ElreVia.Core.LanguageModel.IBuildProperty3>(ObjectGuids.BuildPropertyGuid);
+            var buildProperty = ComponentManager.Singleton.CreateInstance<PELTELOR.ElreVia.Core.LanguageModel.IBuildProperty3>(ObjectGuids.BuildPropertyGuid);
             // Link Always keeps the GVL in the compiled application even when no code refers to
             // it.
             buildProperty.LinkAlways = true;

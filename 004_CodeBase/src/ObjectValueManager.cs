@@ -9,7 +9,7 @@ using CodeObject;
 
 using NetExtensions;
 
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace CodeBase
 {

@@ -4,9 +4,9 @@ namespace CodeBase
     using System.Diagnostics.CodeAnalysis;
     using System.IO;
     using System.Text;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.PLCopenXML;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.PLCopenXML;
 
     /// <summary>
     /// Service for importing PLCopen XML content into a project.

@@ -3,7 +3,7 @@ using System;
 namespace CodeBase
 {
     using System;
-    using _3S.ElreVia.VersionCompatibilityManager;
+    using PELTELOR.ElreVia.VersionCompatibilityManager;
 
     /// <summary>
     ///     Compatibility handler for using VCM inside a command handler.

@@ -2,9 +2,9 @@ namespace CodeObject
 {
     using System;
     using System.Collections.Specialized;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Device;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Device;
+    using PELTELOR.ElreVia.DeviceObject;
     using NetExtensions;
 
     /// <summary>

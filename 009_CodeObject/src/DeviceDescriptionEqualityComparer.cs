@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceObject;
 using NetExtensions.Collections.Generic;
 using NetExtensions.Object;
 

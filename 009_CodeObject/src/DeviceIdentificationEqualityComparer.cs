@@ -2,7 +2,7 @@ namespace CodeObject
 {
     using System;
     using System.Collections.Generic;
-    using _3S.ElreVia.Core.Device;
+    using PELTELOR.ElreVia.Core.Device;
 
     /// <summary>
     /// Determines whether two device identification objects are considered equal.

@@ -4,10 +4,10 @@ namespace CodeObject
     using System.Collections.Generic;
     using System.Linq;
     using CodeDependency;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Device;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Device;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.DeviceObject;
 
     /// <summary>
     /// Utilities for device object.

@@ -2,17 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DUTObject;
-using _3S.ElreVia.GVLObject;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.POUObject;
-using _3S.ElreVia.TaskConfig;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.PlcLogicObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DUTObject;
+using PELTELOR.ElreVia.GVLObject;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.POUObject;
+using PELTELOR.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.PlcLogicObject;
 
 namespace CodeObject {
     [Obsolete("Static class is an incorrect approach for this case. Use 'IFinder' or 'IFinderFactory'.")]

@@ -1,7 +1,7 @@
 namespace CodeObject
 {
     using System.Collections.Generic;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
     /// Two meta objects are equal when they share a project handle and an object guid; other

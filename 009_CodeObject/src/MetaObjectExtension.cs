@@ -1,8 +1,8 @@
 namespace CodeObject
 {
     using System;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core;
 
     /// <summary>
     /// Extends methods for MetaObject.

@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Dependencies;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Dependencies;
+using PELTELOR.ElreVia.Core.Objects;
 using NetExtensions;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,7 @@
 using System;
 
-using _3S.ElreVia;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core.Objects;
 
 using NetExtensions;
 

@@ -1,7 +1,7 @@
 namespace CodeObject
 {
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
     /// Extends methods for <see cref="IProject"/>.

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
 using CodeObject;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.PlcLogicObject;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.PlcLogicObject;
 
 namespace CodeObject {
     [Obsolete("Static class is an incorrect approach for this case. Use 'IStubber'.")]

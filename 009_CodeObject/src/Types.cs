@@ -1,6 +1,6 @@
 using System;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 
 namespace CodeObject {
     public delegate bool MatchStub(IMetaObjectStub stub);

@@ -1,13 +1,13 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DUTObject;
-using _3S.ElreVia.GVLObject;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.PlcLogicObject;
-using _3S.ElreVia.POUObject;
-using _3S.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DUTObject;
+using PELTELOR.ElreVia.GVLObject;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.PlcLogicObject;
+using PELTELOR.ElreVia.POUObject;
+using PELTELOR.ElreVia.TaskConfig;
 
 /// <summary>
 /// Version strings of the plug-in. The current values point at the 4.0 entries, with stage given

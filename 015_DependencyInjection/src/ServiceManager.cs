@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using CommunityToolkit.Diagnostics;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using Microsoft.Extensions.DependencyInjection;
 using NetExtensions;
 

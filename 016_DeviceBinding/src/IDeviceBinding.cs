@@ -1,6 +1,6 @@
 namespace DeviceBinding {
-    using _3S.ElreVia.Core.LanguageModel;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
     /// DeviceBinding base interface

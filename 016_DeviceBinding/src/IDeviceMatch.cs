@@ -1,7 +1,7 @@
 namespace DeviceBinding
 {
-    using _3S.ElreVia.Core.Device;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core.Device;
+    using PELTELOR.ElreVia.DeviceObject;
 
     /// <summary>
     /// Decides whether a device identification matches, and picks the connector of that device to

@@ -1,8 +1,8 @@
 namespace DeviceBinding
 {
     using System.Reflection;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.DeviceObject;
 
     /// <summary>
     /// Interface para armazenar as descrições das propriedades dos DeviceBindings

@@ -1,5 +1,5 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.ComponentModel;
 using CdsObjectsHelper.LanguageModel.Services;
 using CdsObjectsHelper.Messages;
 using CdsObjectsHelper.Objects;
@@ -81,12 +81,12 @@ namespace DeviceBinding
                 get { return LazyBag.Value.FinderFactoryProvider.Value; }
             }
 
-            public _3S.ElreVia.Core.LanguageModel.ILanguageModelManager6 LanguageModelMgr
+            public PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager6 LanguageModelMgr
             {
                 get { return LazyBag.Value.LanguageModelMgrProvider.Value; }
             }
 
-            public _3S.ElreVia.LibManObject.IManagedLibraryManager ManagedLibraryMgr
+            public PELTELOR.ElreVia.LibManObject.IManagedLibraryManager ManagedLibraryMgr
             {
                 get { return LazyBag.Value.ManagedLibraryMgrProvider.Value; }
             }
@@ -106,7 +106,7 @@ namespace DeviceBinding
                 get { return LazyBag.Value.MessagerProvider.Value; }
             }
 
-            public _3S.ElreVia.Core.Objects.IObjectManager ObjectMgr
+            public PELTELOR.ElreVia.Core.Objects.IObjectManager ObjectMgr
             {
                 get { return LazyBag.Value.ObjectMgrProvider.Value; }
             }
@@ -212,10 +212,10 @@ namespace DeviceBinding
             public IMultipleInstancesProvider<IIgnorePropertyProvider> IgnorePropertyProvidersProvider { get; private set; }
 
             [InjectSingleInstance(Shared = true, Optional = false)]
-            public ISharedSingleInstanceProvider<_3S.ElreVia.Core.LanguageModel.ILanguageModelManager6> LanguageModelMgrProvider { get; private set; }
+            public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager6> LanguageModelMgrProvider { get; private set; }
 
             [InjectSingleInstance(Shared = true, Optional = false)]
-            public ISharedSingleInstanceProvider<_3S.ElreVia.LibManObject.IManagedLibraryManager> ManagedLibraryMgrProvider { get; private set; }
+            public ISharedSingleInstanceProvider<PELTELOR.ElreVia.LibManObject.IManagedLibraryManager> ManagedLibraryMgrProvider { get; private set; }
 
             [InjectSingleInstance(Shared = true, Optional = false)]
             public ISharedSingleInstanceProvider<IMappingRepository> MappingRepositoryProvider { get; private set; }
@@ -227,7 +227,7 @@ namespace DeviceBinding
             public ISharedSingleInstanceProvider<IMessager> MessagerProvider { get; private set; }
 
             [InjectSingleInstance(Shared = true, Optional = false)]
-            public ISharedSingleInstanceProvider<_3S.ElreVia.Core.Objects.IObjectManager> ObjectMgrProvider { get; private set; }
+            public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.Objects.IObjectManager> ObjectMgrProvider { get; private set; }
 
             [InjectSingleInstance(Shared = true, Optional = false)]
             public ISharedSingleInstanceProvider<ISourcePositionFactory> SourcePositionFactoryProvider { get; private set; }

@@ -32,12 +32,12 @@ namespace DeviceBinding
     using NetExtensions.PropertyChange;
     using ObjectsHelper.MetaObjects;
     using ObjectsHelper.Objects;
-    using _3S.ElreVia;
-    using _3S.ElreVia.Core.Device;
-    using _3S.ElreVia.Core.Messages;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.DeviceObject;
-    using _3S.ElreVia.Utilities;
+    using PELTELOR.ElreVia;
+    using PELTELOR.ElreVia.Core.Device;
+    using PELTELOR.ElreVia.Core.Messages;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Utilities;
 
     /// <summary>
     /// <see cref="IDeviceAdapter"/> imeplementation.

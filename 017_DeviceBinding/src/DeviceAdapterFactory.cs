@@ -2,9 +2,9 @@ namespace DeviceBinding
 {
     using DeviceBinding.ParameterBinding;
     using DeviceBinding.SavingDevices;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.DeviceObject;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -3,7 +3,7 @@ namespace DeviceBinding
     using CommunityToolkit.Diagnostics;
     using DeviceBinding.Services;
     using DeviceBinding.Verifiers.Services;
-    using _3S.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Components;
     using CdsObjectsHelper.Verifications;
 
     /// <summary>

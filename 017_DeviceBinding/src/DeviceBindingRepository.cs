@@ -2,7 +2,7 @@ namespace DeviceBinding
 {
     using CommunityToolkit.Diagnostics;
     using DeviceBinding.Verifiers;
-    using _3S.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Components;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;

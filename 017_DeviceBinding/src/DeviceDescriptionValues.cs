@@ -1,8 +1,8 @@
 namespace DeviceBinding
 {
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Device;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Device;
+    using PELTELOR.ElreVia.DeviceObject;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -1,7 +1,7 @@
 namespace DeviceBinding
 {
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.DeviceObject;
     using CodeBase.Helper;
     using CodeBase.Extensions;
     using System;

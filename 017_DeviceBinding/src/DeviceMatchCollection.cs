@@ -1,7 +1,7 @@
 namespace DeviceBinding
 {
-    using _3S.ElreVia.Core.Device;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core.Device;
+    using PELTELOR.ElreVia.DeviceObject;
     using NetExtensions;
     using System.Collections.Generic;
     using System.Linq;

@@ -1,7 +1,7 @@
 namespace DeviceBinding
 {
-    using _3S.ElreVia.DeviceObject;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core.Objects;
     using System;
     using System.Collections.Generic;
     using CodeBase.Extensions;

@@ -8,8 +8,8 @@ namespace DeviceBinding
     using DeviceBinding.Verifiers;
     using DeviceIdentification.Core.Objects;
     using ObjectsHelper.MetaObjects;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.DeviceObject;
 
     /// <summary>
     /// Interface for the device adapter.

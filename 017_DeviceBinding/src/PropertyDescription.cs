@@ -1,7 +1,7 @@
 using CodeBase.Helper;
 using DeviceBinding.PropertyBindings;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 using System.Reflection;
 
 namespace DeviceBinding

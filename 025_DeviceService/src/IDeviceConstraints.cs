@@ -1,7 +1,7 @@
 using CdsObjectsHelper;
 using CdsObjectsHelper.Devices;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.DeviceObject;
 using DeviceService.Services;
 
 namespace DeviceService

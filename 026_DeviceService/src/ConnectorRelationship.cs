@@ -1,6 +1,6 @@
 using System;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.DeviceObject;
 namespace DeviceService
 {
 	/// <summary>

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
 using System.Xml.XPath;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.DeviceObject;
 using CdsObjectsHelper.Devices;
 namespace DeviceService
 {

@@ -1,6 +1,6 @@
 using System;
 using CdsObjectsHelper.Devices;
-using _3S.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Device;
 
 namespace DeviceService
 {

@@ -1,7 +1,7 @@
 using System;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using CodeBase;
-using _3S.ElreVia.LibManObject;
+using PELTELOR.ElreVia.LibManObject;
 
 namespace DeviceService
 {

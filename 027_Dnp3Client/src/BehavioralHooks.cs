@@ -1,7 +1,7 @@
 using System;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.DataExchange;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.DataExchange;
 using Dnp3.Client.Bindings;
 using Protocols.DataLocation;
 
@@ -33,7 +33,7 @@ namespace Dnp3.Client
         /// </summary>
         static void AddTypesToDataLocationUpdate()
         {
-            var dataLocationUpdate = _3S.ElreVia.Core.Components.ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IDataLocationUpdate>();
+            var dataLocationUpdate = PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IDataLocationUpdate>();
 
             dataLocationUpdate.AddDeviceBindingType(typeof(Dnp3ClientBinding));
             dataLocationUpdate.AddDeviceBindingType(typeof(OutstationCustomRequestBinding));

@@ -4,13 +4,13 @@ using System.Globalization;
 using System.Linq;
 using CodeBase;
 using CodeBase.Messages;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.DeviceObject;
-using IProject = _3S.ElreVia.Core.IProject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.DeviceObject;
+using IProject = PELTELOR.ElreVia.Core.IProject;
 
 namespace Dnp3.Client
 {

@@ -1,6 +1,6 @@
 using System;
 using System.CodeDom.Compiler;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using Dnp3.Client.Bindings;
 using Protocols.UpdateParameters;
 

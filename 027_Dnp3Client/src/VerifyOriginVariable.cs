@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.CodeDom.Compiler;
 using Dnp3.Client.Bindings;
 using Protocols.Verifiers;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using DeviceBinding;
 
 namespace Dnp3.Client

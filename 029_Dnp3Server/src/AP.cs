@@ -1,10 +1,10 @@
 using System;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using DeviceBinding;
 using DeviceBinding.Mappings;
-using IEngine = _3S.ElreVia.Core.IEngine;
+using IEngine = PELTELOR.ElreVia.Core.IEngine;
 
 namespace Dnp3.Server
 {

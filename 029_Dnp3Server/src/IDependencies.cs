@@ -2,8 +2,8 @@ namespace Dnp3.Server
 {
     using DeviceBinding;
     using DeviceBinding.Mappings;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Objects;
     
     /// <summary>
     /// Access to the engine, object manager and factories the verifiers use, such as the mapping

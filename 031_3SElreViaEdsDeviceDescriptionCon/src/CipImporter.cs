@@ -1,7 +1,7 @@
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DeviceObject.DeviceDescriptionBuilder;
-using _3S.ElreVia.IniFiles;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder;
+using PELTELOR.ElreVia.IniFiles;
+using PELTELOR.ElreVia.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -9,7 +9,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 
-namespace _3S.ElreVia.EdsDeviceDescriptionConverter
+namespace PELTELOR.ElreVia.EdsDeviceDescriptionConverter
 {
     public class CipImporter : IDeviceDescriptionConverter3
     {

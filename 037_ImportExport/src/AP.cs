@@ -1,5 +1,5 @@
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Objects;
 
 using DeviceBinding;
 using DeviceBinding.Mappings;
@@ -26,15 +26,15 @@ namespace ImportExport
         {
             public IDeviceAdapterFactory DeviceAdapterFactory => LazyBag.Value.DeviceAdapterFactoryProvider.Value;
 
-            public _3S.ElreVia.Core.IEngine Engine => LazyBag.Value.EngineProvider.Value;
+            public PELTELOR.ElreVia.Core.IEngine Engine => LazyBag.Value.EngineProvider.Value;
 
-            public _3S.ElreVia.Core.LanguageModel.ILanguageModelManager LanguageModelMgr => LazyBag.Value.LanguageModelMgrProvider.Value;
+            public PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager LanguageModelMgr => LazyBag.Value.LanguageModelMgrProvider.Value;
 
             public IMappingVariableFactory MappingVariableFactory => LazyBag.Value.MappingVariableFactoryProvider.Value;
 
             public IObjectManager8 ObjectMgr => LazyBag.Value.ObjectMgrProvider.Value;
 
-            public _3S.ElreVia.Core.Online.IOnlineManager OnlineMgr => LazyBag.Value.OnlineMgrProvider.Value;
+            public PELTELOR.ElreVia.Core.Online.IOnlineManager OnlineMgr => LazyBag.Value.OnlineMgrProvider.Value;
         }
 
         /// <summary>
@@ -56,10 +56,10 @@ namespace ImportExport
             public ISharedSingleInstanceProvider<IDeviceAdapterFactory> DeviceAdapterFactoryProvider { get; private set; }
 
             [InjectSingleInstance(Shared = true, Optional = false)]
-            public ISharedSingleInstanceProvider<_3S.ElreVia.Core.IEngine> EngineProvider { get; private set; }
+            public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.IEngine> EngineProvider { get; private set; }
 
             [InjectSingleInstance(Shared = true, Optional = false)]
-            public ISharedSingleInstanceProvider<_3S.ElreVia.Core.LanguageModel.ILanguageModelManager> LanguageModelMgrProvider { get; private set; }
+            public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager> LanguageModelMgrProvider { get; private set; }
 
             [InjectSingleInstance(Shared = true, Optional = false)]
             public ISharedSingleInstanceProvider<IMappingVariableFactory> MappingVariableFactoryProvider { get; private set; }
@@ -68,7 +68,7 @@ namespace ImportExport
             public ISharedSingleInstanceProvider<IObjectManager8> ObjectMgrProvider { get; private set; }
 
             [InjectSingleInstance(Shared = true, Optional = false)]
-            public ISharedSingleInstanceProvider<_3S.ElreVia.Core.Online.IOnlineManager> OnlineMgrProvider { get; private set; }
+            public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.Online.IOnlineManager> OnlineMgrProvider { get; private set; }
 
             public void InjectionComplete()
             {

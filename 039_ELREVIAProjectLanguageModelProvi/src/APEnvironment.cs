@@ -17,7 +17,7 @@ namespace ELREVIA.ProjectLanguageModelProvider
 
 		#region properties
 		
-        public static _3S.ElreVia.Core.IEngine10 Engine
+        public static PELTELOR.ElreVia.Core.IEngine10 Engine
 		{
 			get
 			{
@@ -27,7 +27,7 @@ namespace ELREVIA.ProjectLanguageModelProvider
 			}
 		}
 		
-        public static _3S.ElreVia.Core.IMessageServiceWithKeys MessageService
+        public static PELTELOR.ElreVia.Core.IMessageServiceWithKeys MessageService
 		{
 			get
 			{
@@ -35,7 +35,7 @@ namespace ELREVIA.ProjectLanguageModelProvider
 			}
 		}
 		
-        public static _3S.ElreVia.Core.LanguageModel.ILMServiceProvider2 LMServiceProvider
+        public static PELTELOR.ElreVia.Core.LanguageModel.ILMServiceProvider2 LMServiceProvider
 		{
 			get
 			{
@@ -43,7 +43,7 @@ namespace ELREVIA.ProjectLanguageModelProvider
 			}
 		}
 		
-        public static _3S.ElreVia.Core.LanguageModel.ICompilerVersionManager7 CompilerVersionMgr
+        public static PELTELOR.ElreVia.Core.LanguageModel.ICompilerVersionManager7 CompilerVersionMgr
 		{
 			get
 			{
@@ -51,7 +51,7 @@ namespace ELREVIA.ProjectLanguageModelProvider
 			}
 		}
 		
-        public static _3S.ElreVia.Core.Objects.IObjectManager8 ObjectMgr
+        public static PELTELOR.ElreVia.Core.Objects.IObjectManager8 ObjectMgr
 		{
 			get
 			{
@@ -59,7 +59,7 @@ namespace ELREVIA.ProjectLanguageModelProvider
 			}
 		}
 		
-        public static _3S.ElreVia.Core.LanguageModel.ILanguageModelManager22 LanguageModelMgr
+        public static PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager22 LanguageModelMgr
 		{
 			get
 			{
@@ -83,7 +83,7 @@ namespace ELREVIA.ProjectLanguageModelProvider
         /// Returns the one message category bound by its fixed identifier in DependencyBag, not any
         /// category of this type.
         /// </summary>
-        public static _3S.ElreVia.Core.Messages.IMessageCategory CompilerMessageCategory
+        public static PELTELOR.ElreVia.Core.Messages.IMessageCategory CompilerMessageCategory
 		{
 			get
 			{
@@ -91,7 +91,7 @@ namespace ELREVIA.ProjectLanguageModelProvider
 			}
 		}
 		
-        public static _3S.ElreVia.Core.Messages.IMessageStorage MessageStorage
+        public static PELTELOR.ElreVia.Core.Messages.IMessageStorage MessageStorage
 		{
 			get
 			{
@@ -99,7 +99,7 @@ namespace ELREVIA.ProjectLanguageModelProvider
 			}
 		}
 		
-        public static _3S.ElreVia.Core.Options.IOptionStorage OptionStorage
+        public static PELTELOR.ElreVia.Core.Options.IOptionStorage OptionStorage
 		{
 			get
 			{
@@ -107,7 +107,7 @@ namespace ELREVIA.ProjectLanguageModelProvider
 			}
 		}
 		
-        public static _3S.ElreVia.Core.LanguageModel.ILMDownloadedApplicationService2 LMDownloadedApplicationService
+        public static PELTELOR.ElreVia.Core.LanguageModel.ILMDownloadedApplicationService2 LMDownloadedApplicationService
 		{
 			get
 			{
@@ -115,7 +115,7 @@ namespace ELREVIA.ProjectLanguageModelProvider
 			}
 		}
 		
-        public static _3S.ElreVia.ObjectManagerUtilities.IObjectManagerUtilities ObjectMgrUtilities
+        public static PELTELOR.ElreVia.ObjectManagerUtilities.IObjectManagerUtilities ObjectMgrUtilities
 		{
 			get
 			{
@@ -123,7 +123,7 @@ namespace ELREVIA.ProjectLanguageModelProvider
 			}
 		}
 		
-        public static _3S.ElreVia.Core.TargetSettings.ITargetSettingsManager TargetSettingsMgr
+        public static PELTELOR.ElreVia.Core.TargetSettings.ITargetSettingsManager TargetSettingsMgr
 		{
 			get
 			{
@@ -131,7 +131,7 @@ namespace ELREVIA.ProjectLanguageModelProvider
 			}
 		}
 		
-        public static _3S.ElreVia.Core.TargetSettings.ITargetSettingsProvider TargetSettingsProvider
+        public static PELTELOR.ElreVia.Core.TargetSettings.ITargetSettingsProvider TargetSettingsProvider
 		{
 			get
 			{

@@ -1,6 +1,6 @@
 namespace ELREVIA.ProjectLanguageModelProvider
 {
-	using _3S.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Components;
     using ELREVIA.InstallerIntegration;
     using System;
     using System.Collections.Generic;
@@ -17,14 +17,14 @@ namespace ELREVIA.ProjectLanguageModelProvider
             // A set, so several devices naming the same code generator contribute it only once.
             HashSet<Guid> requiredTypeGuids = new HashSet<Guid>();
 
-            foreach(_3S.ElreVia.Core.Objects.IObject deviceObject in  APEnvironment.ObjectMgrUtilities.GetAllObjects(projectHandle, typeof(_3S.ElreVia.DeviceObject.IDeviceObject)))
+            foreach(PELTELOR.ElreVia.Core.Objects.IObject deviceObject in  APEnvironment.ObjectMgrUtilities.GetAllObjects(projectHandle, typeof(PELTELOR.ElreVia.DeviceObject.IDeviceObject)))
             {
                 // Objects that are not device objects or have no identification are skipped rather
                 // than failing the whole query.
-                _3S.ElreVia.Core.Device.IDeviceIdentification identification = (deviceObject as _3S.ElreVia.DeviceObject.IDeviceObject)?.DeviceIdentification;
+                PELTELOR.ElreVia.Core.Device.IDeviceIdentification identification = (deviceObject as PELTELOR.ElreVia.DeviceObject.IDeviceObject)?.DeviceIdentification;
                 if(identification != null)
                 {
-                    _3S.ElreVia.Core.TargetSettings.ITargetSettings settings = APEnvironment.TargetSettingsMgr.Settings.GetTargetSettingsById(identification);
+                    PELTELOR.ElreVia.Core.TargetSettings.ITargetSettings settings = APEnvironment.TargetSettingsMgr.Settings.GetTargetSettingsById(identification);
                     if (settings != null)
                     {
                         // codegenerator guid

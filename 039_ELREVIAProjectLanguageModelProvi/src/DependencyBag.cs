@@ -1,9 +1,9 @@
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Options;
 
 
 namespace ELREVIA.ProjectLanguageModelProvider
@@ -43,22 +43,22 @@ namespace ELREVIA.ProjectLanguageModelProvider
         /// it out through Value only when requested, not at injection time.
         /// </summary>
         [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<_3S.ElreVia.Core.IEngine10> EngineProvider { get; private set; }
+        public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.IEngine10> EngineProvider { get; private set; }
 		
 		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<_3S.ElreVia.Core.IMessageServiceWithKeys > MessageServiceProvider { get; private set; }
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.IMessageServiceWithKeys > MessageServiceProvider { get; private set; }
 		
 		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<_3S.ElreVia.Core.LanguageModel.ILMServiceProvider2 > LMServiceProviderProvider { get; private set; }
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.LanguageModel.ILMServiceProvider2 > LMServiceProviderProvider { get; private set; }
 		
 		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<_3S.ElreVia.Core.LanguageModel.ICompilerVersionManager7 > CompilerVersionMgrProvider { get; private set; }
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.LanguageModel.ICompilerVersionManager7 > CompilerVersionMgrProvider { get; private set; }
 		
 		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<_3S.ElreVia.Core.Objects.IObjectManager8 > ObjectMgrProvider { get; private set; }
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.Objects.IObjectManager8 > ObjectMgrProvider { get; private set; }
 		
 		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<_3S.ElreVia.Core.LanguageModel.ILanguageModelManager22 > LanguageModelMgrProvider { get; private set; }
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager22 > LanguageModelMgrProvider { get; private set; }
 		
 		[InjectSingleInstance(Shared = true)]
 		public ISharedSingleInstanceProvider<IProjectLanguageModelProvider> ProjectLanguageModelProvider { get; private set; }
@@ -68,25 +68,25 @@ namespace ELREVIA.ProjectLanguageModelProvider
         /// because several message categories share the interface.
         /// </summary>
         [InjectSpecificInstance("{97f48d64-a2a3-4856-b640-75c046e37ea9}", Shared = true)]
-		public ISharedSingleInstanceProvider<_3S.ElreVia.Core.Messages.IMessageCategory > CompilerMessageCategoryProvider { get; private set; }
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.Messages.IMessageCategory > CompilerMessageCategoryProvider { get; private set; }
 		
 		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<_3S.ElreVia.Core.Messages.IMessageStorage > MessageStorageProvider { get; private set; }
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.Messages.IMessageStorage > MessageStorageProvider { get; private set; }
 		
 		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<_3S.ElreVia.Core.Options.IOptionStorage > OptionStorageProvider { get; private set; }
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.Options.IOptionStorage > OptionStorageProvider { get; private set; }
 		
 		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<_3S.ElreVia.Core.LanguageModel.ILMDownloadedApplicationService2 > LMDownloadedApplicationServiceProvider { get; private set; }
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.LanguageModel.ILMDownloadedApplicationService2 > LMDownloadedApplicationServiceProvider { get; private set; }
 		
 		[InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<_3S.ElreVia.ObjectManagerUtilities.IObjectManagerUtilities> ObjectMgrUtilitiesProvider { get; private set; }
+        public ISharedSingleInstanceProvider<PELTELOR.ElreVia.ObjectManagerUtilities.IObjectManagerUtilities> ObjectMgrUtilitiesProvider { get; private set; }
 
 		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<_3S.ElreVia.Core.TargetSettings.ITargetSettingsManager> TargetSettingsMgrProvider { get; private set; }
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.TargetSettings.ITargetSettingsManager> TargetSettingsMgrProvider { get; private set; }
 
 		[InjectSingleInstance(Shared = true)]
-		public ISharedSingleInstanceProvider<_3S.ElreVia.Core.TargetSettings.ITargetSettingsProvider> TargetSettingsProviderProvider { get; private set; }
+		public ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.TargetSettings.ITargetSettingsProvider> TargetSettingsProviderProvider { get; private set; }
 		#endregion
 	}
 }

@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Utilities;
 using System;
 
 namespace ELREVIA.ProjectLanguageModelProvider
@@ -35,7 +35,7 @@ namespace ELREVIA.ProjectLanguageModelProvider
                 APEnvironment.ObjectMgr.GetProjectStructure(e.ProjectHandle).Changed -= OnProjectStructureChanged;
         }
 
-        public static void OnPrimaryProjectSwitched(_3S.ElreVia.Core.IProject oldProject, _3S.ElreVia.Core.IProject newProject)
+        public static void OnPrimaryProjectSwitched(PELTELOR.ElreVia.Core.IProject oldProject, PELTELOR.ElreVia.Core.IProject newProject)
         {
             // Cached entries may belong to the old project, so the cache is dropped before
             // subscribing to the new one.

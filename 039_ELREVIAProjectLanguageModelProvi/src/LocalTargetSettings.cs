@@ -1,7 +1,7 @@
 namespace ELREVIA.ProjectLanguageModelProvider
 {
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.TargetSettings;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.TargetSettings;
 
     /// <summary>
     /// Gives access to the registered code generator settings read from device descriptions.

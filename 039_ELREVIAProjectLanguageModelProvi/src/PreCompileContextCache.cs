@@ -1,8 +1,8 @@
-using _3S.ElreVia.Compression.Checksums;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Compression.Checksums;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Objects;
 using System;
 using System.IO;
 using System.IO.Compression;

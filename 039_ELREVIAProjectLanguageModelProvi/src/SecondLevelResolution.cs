@@ -1,12 +1,12 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.TargetSettings;
 using System;
 using System.Collections.Generic;
 
 namespace ELREVIA.ProjectLanguageModelProvider
 {
-    [_3S.ElreVia.Core.Components.TypeGuid("{59A86042-F01D-46A6-8A9B-BBE7D8D3E2EE}")]
+    [PELTELOR.ElreVia.Core.Components.TypeGuid("{59A86042-F01D-46A6-8A9B-BBE7D8D3E2EE}")]
     public class EssentialsCompilerDependentSecondLevelResolution : ISecondLevelPlaceholderResolution2
     {
         internal static readonly Dictionary<string, LibraryResolutionInfo> Resolutions = new Dictionary<string, LibraryResolutionInfo>

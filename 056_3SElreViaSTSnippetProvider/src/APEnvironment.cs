@@ -1,8 +1,8 @@
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.ComponentModel;
 
 
-namespace _3S.ElreVia.STSnippetProvider
+namespace PELTELOR.ElreVia.STSnippetProvider
 {
 	/// <summary>
 	/// Static access point to injected services; the dependency bag is built lazily on first use,
@@ -17,7 +17,7 @@ namespace _3S.ElreVia.STSnippetProvider
 		public static ICompilerVersionManager6 CompilerVersionMgr { get { return s_bag.Value.CompilerVersionMgrProvider.Value; } }
 		static System.Lazy<DependencyBag> s_bag = new System.Lazy<DependencyBag>(() => { return new DependencyBag(); });
 	}
-	class DependencyBag : _3S.ElreVia.Core.ComponentModel.IDependencyInjectable
+	class DependencyBag : PELTELOR.ElreVia.Core.ComponentModel.IDependencyInjectable
 	{
 		/// <summary>
 		/// Injection fills the attributed properties during construction, so they are set before

@@ -1,12 +1,12 @@
 using System;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.TextDocument;
-using _3S.ElreVia.STSnippetProvider;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.TextDocument;
+using PELTELOR.ElreVia.STSnippetProvider;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using System.Diagnostics;
 using System.Text;
 
-namespace _3S.ElreVia.STSnippetProvider
+namespace PELTELOR.ElreVia.STSnippetProvider
 {
 	[TypeGuid("{A74FEBE2-C68C-48be-868E-A2DBD099AD27}")]
 	public class STSnippetProvider : ISTSnippetProvider

@@ -2,7 +2,7 @@ using CefSharp;
 using System;
 using System.Linq;
 
-namespace PELTELOR.ELREVIA.WebBrowserIntegration
+namespace PELTELOR.ElreVia.WebBrowserIntegration
 {
     // The navigated URL must fulfil one of the following preconditions:
     // - it points to https://www.elrevia.com, one of the store addresses or http://localhost

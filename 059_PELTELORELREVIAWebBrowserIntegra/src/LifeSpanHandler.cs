@@ -3,7 +3,7 @@ using CefSharp;
 using CefSharp.WinForms;
 using System;
 
-namespace PELTELOR.ELREVIA.WebBrowserIntegration
+namespace PELTELOR.ElreVia.WebBrowserIntegration
 {
     public class LifeSpanHandler : ILifeSpanHandler
     {

@@ -3,7 +3,7 @@ using CefSharp;
 using System;
 using System.Net;
 
-namespace PELTELOR.ELREVIA.WebBrowserIntegration
+namespace PELTELOR.ElreVia.WebBrowserIntegration
 {
     public class RequestHandler : IRequestHandler
     {

@@ -1,10 +1,10 @@
-using PELTELOR.ELREVIA.WebBrowserIntegration;
+using PELTELOR.ElreVia.WebBrowserIntegration;
 using CefSharp;
 using System;
 using System.Collections.Specialized;
 using PELTELOR.ElreVia;
 
-namespace PELTELOR.ELREVIA.WebBrowserIntegration
+namespace PELTELOR.ElreVia.WebBrowserIntegration
 {
     class WBIWebBrowser : IWBIWebBrowser2, IWBIWebbrowserExtension
     {

@@ -1,14 +1,14 @@
 using PELTELOR.ElreVia;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.DeviceReporting;
-using PELTELOR.ELREVIA.WebBrowserIntegration;
+using PELTELOR.ElreVia.WebBrowserIntegration;
 using CefSharp;
 using CefSharp.WinForms;
 using System;
 using System.Net;
 using System.Text;
 
-namespace PELTELOR.ELREVIA.WebBrowserIntegration
+namespace PELTELOR.ElreVia.WebBrowserIntegration
 {
     [TypeGuid("{D2AF7249-BFB7-4A65-BCCD-BD4D79BD80B2}")]
     public class WebBrowserIntegration : IWebBrowserIntegration3

@@ -3,7 +3,7 @@ namespace Iec104.Client
 {
     using DeviceBinding;
     using DeviceBinding.Mappings;
-    using _3S.ElreVia.Core;
+    using PELTELOR.ElreVia.Core;
 
     /// <summary>
     /// The services the plugin takes from its environment: the device adapter factory, the engine

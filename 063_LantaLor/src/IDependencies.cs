@@ -1,6 +1,6 @@
 namespace LantaLor
 {
-    using _3S.ElreVia.Core;
+    using PELTELOR.ElreVia.Core;
     using Evsatro.DiagramEditor.Licensing;
 
     /// <summary>

@@ -1,12 +1,12 @@
 using System;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.ComponentManagement;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Projects;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.ComponentManagement;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Projects;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
 using CdsObjectsHelper.Messages;
 using CdsObjectsHelper.Pous;
@@ -24,7 +24,7 @@ using NextoVickie;
 
 using Protocols.PreventModification;
 
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceObject;
 
 using Evsatro.DiagramEditor;
 using Evsatro.DiagramEditor.Licensing;

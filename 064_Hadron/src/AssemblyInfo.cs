@@ -1,2 +1,2 @@
 using System.Runtime.CompilerServices;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;

@@ -1,8 +1,8 @@
 using CodeBase;
 using CodeBase.Extensions;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using Evsatro.Devices.ProjectUpdate;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceObject;
 using CodeBase.Objects;
 using CodeObject.Online;
 using System;

@@ -1,6 +1,6 @@
-using _3S.ElreVia.NavigatorControl;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.NavigatorControl;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace Hadron
 {

@@ -1,6 +1,6 @@
 namespace Hadron
 {
-    using _3S.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Components;
     using Iec104.Server;
     using static AP.NextoHX.Looks;
 

@@ -1,11 +1,11 @@
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using Evsatro.DiagramEditor;
 using Evsatro.Devices.DeviceData.DevicesBase;
 using Evsatro.Devices.ShapeControllers.ConfigBase;
 using Evsatro.Devices.ShapeControllers.DevicesBase;
 using Evsatro.Devices.ShapeControllers.Modules;
 using Evsatro.Devices.ShapeControllers.Racks;
-using _3S.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Device;
 using CodeObject;
 using NextoVickie;
 

@@ -1,7 +1,7 @@
 namespace Hadron
 {
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Objects;
     using CodeBase.Enuns;
     using CodeBase.Objects;
     using CodeObject;
@@ -131,8 +131,8 @@ namespace Hadron
             var objectManager = AP.Deps.ObjectMgr;
             var obj = objectManager.GetObjectToRead(mainPrgStub.ProjectHandle, mainPrgStub.ObjectGuid);
             // Assumes MainPrg is an ST POU; any other kind fails when its implementation is read.
-            var mainPrgProject = obj.Object as _3S.ElreVia.POUObject.IPOUObject;
-            var implementation = mainPrgProject.Implementation as _3S.ElreVia.STObject.ISTImplementationObject;
+            var mainPrgProject = obj.Object as PELTELOR.ElreVia.POUObject.IPOUObject;
+            var implementation = mainPrgProject.Implementation as PELTELOR.ElreVia.STObject.ISTImplementationObject;
 
             return this.FormatString(implementation.TextDocument.Text);
         }

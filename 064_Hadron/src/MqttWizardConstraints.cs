@@ -1,6 +1,6 @@
 namespace Hadron
 {
-    using _3S.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Components;
     using MqttWizard;
     using static AP.NextoHX.Looks;
 
@@ -11,7 +11,7 @@ namespace Hadron
     public class MqttWizardConstraints : IMqttWizardConstraints
     {
         /// <inheritdoc />
-        public bool ShouldDisableMqttWizardFeature(_3S.ElreVia.Core.Device.IDeviceIdentification targetIdent)
+        public bool ShouldDisableMqttWizardFeature(PELTELOR.ElreVia.Core.Device.IDeviceIdentification targetIdent)
         {
             // The wizard is disabled exactly on the target device family and left enabled for
             // every other controller.

@@ -11,10 +11,10 @@ namespace Hadron
     using System.Diagnostics.CodeAnalysis;
     using System.Globalization;
     using System.Linq;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.LanguageModel;
-    using _3S.ElreVia.Core.Messages;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.Messages;
     using CodeBase;
     using CodeBase.CommonInterfaces;
     using CodeBase.Enuns;
@@ -76,12 +76,12 @@ namespace Hadron
         }
 
         /// <inheritdoc/>
-        protected override void OnBeforeCompile(object sender, _3S.ElreVia.Core.LanguageModel.CompileEventArgs e)
+        protected override void OnBeforeCompile(object sender, PELTELOR.ElreVia.Core.LanguageModel.CompileEventArgs e)
         {
             // The flag is set before the target check, so it is also true while compiling projects
             // for other devices; it is reset in OnAfterCompile either way.
             this._isCompiling = true;
-            var primaryProject = ((_3S.ElreVia.Core.IEngine)AP.Deps.Engine).Projects.PrimaryProject;
+            var primaryProject = ((PELTELOR.ElreVia.Core.IEngine)AP.Deps.Engine).Projects.PrimaryProject;
             var plcIdentification = CodeObject.Finder.GetPlcDeviceIdentificationFrom(CodeObject.Stubber.ToStub(primaryProject, e.ApplicationGuid));
             // Every check below applies only when the application's controller is the target
             // device.
@@ -116,10 +116,10 @@ namespace Hadron
         }
 
         [Obsolete("MULTI-TARGET.")]
-        private static void VerifyRedundancy(_3S.ElreVia.Core.IProject project, Guid applicationGuid)
+        private static void VerifyRedundancy(PELTELOR.ElreVia.Core.IProject project, Guid applicationGuid)
         {
             var redundancyInfo = RedundancyHelper.GetRedundancyInfo(project.Handle);
-            var redundancyObject = ObjectMgrHelper.FindObject<_3S.ElreVia.Redundancy.IRedundancyObject>(project.Handle);
+            var redundancyObject = ObjectMgrHelper.FindObject<PELTELOR.ElreVia.Redundancy.IRedundancyObject>(project.Handle);
 
             var primaryProjectHandle = project.Handle;
             // The IO redundancy area is refreshed before the constraints are checked, even when
@@ -131,7 +131,7 @@ namespace Hadron
         }
 
         [Obsolete("MULTI-TARGET.")]
-        private static void VerifyRedundancyConstraints(int projectHandle, _3S.ElreVia.Redundancy.IRedundancyObject redundancyObject, RedundancyInfoEnum redundancyInfo)
+        private static void VerifyRedundancyConstraints(int projectHandle, PELTELOR.ElreVia.Redundancy.IRedundancyObject redundancyObject, RedundancyInfoEnum redundancyInfo)
         {
             // A redundancy object in a project marked non-redundant is an error; a missing object
             // is not an error in any mode.
@@ -217,12 +217,12 @@ namespace Hadron
         [Obsolete("MULTI-TARGET.")]
         private static void VerifyProtTask()
         {
-            var projectHandle = ((_3S.ElreVia.Core.IEngine)AP.Deps.Engine).Projects.PrimaryProject.Handle;
+            var projectHandle = ((PELTELOR.ElreVia.Core.IEngine)AP.Deps.Engine).Projects.PrimaryProject.Handle;
 
             // Looked up by name; a project with ProtPrg but without a task named ProtTask fails
             // the compile.
-            var protPrgProject = ((_3S.ElreVia.Core.Objects.IObjectManager)AP.Deps.ObjectMgr).GetFirstObject<_3S.ElreVia.POUObject.IPOUObject>(projectHandle, "ProtPrg");
-            var protTaskExists = ((_3S.ElreVia.Core.Objects.IObjectManager)AP.Deps.ObjectMgr).GetFirstObject<_3S.ElreVia.TaskConfig.ITaskObject>(projectHandle, "ProtTask") != null;
+            var protPrgProject = ((PELTELOR.ElreVia.Core.Objects.IObjectManager)AP.Deps.ObjectMgr).GetFirstObject<PELTELOR.ElreVia.POUObject.IPOUObject>(projectHandle, "ProtPrg");
+            var protTaskExists = ((PELTELOR.ElreVia.Core.Objects.IObjectManager)AP.Deps.ObjectMgr).GetFirstObject<PELTELOR.ElreVia.TaskConfig.ITaskObject>(projectHandle, "ProtTask") != null;
 
             if (protPrgProject != null && !protTaskExists)
             {
@@ -255,7 +255,7 @@ namespace Hadron
 
                 if (publisherParameters != null)
                 {
-                    foreach (var publisher in publisherParameters.SubElements.OfType<_3S.ElreVia.DeviceObject.IDataElement>())
+                    foreach (var publisher in publisherParameters.SubElements.OfType<PELTELOR.ElreVia.DeviceObject.IDataElement>())
                     {
                         // A missing or non-numeric GCBInfo leaves gcbInfo at 0, so that publisher
                         // is treated as not using fast GOOSE.
@@ -509,13 +509,13 @@ namespace Hadron
             }
         }
 
-        private void OnObjectModified(object sender, _3S.ElreVia.Core.Objects.ObjectModifiedEventArgs e)
+        private void OnObjectModified(object sender, PELTELOR.ElreVia.Core.Objects.ObjectModifiedEventArgs e)
         {
-            _3S.ElreVia.Core.Objects.IMetaObject metaObject = AP.Deps.ObjectMgr.GetObjectToRead(e.ProjectHandle, e.ObjectGuid);
-            _3S.ElreVia.Core.Device.IDeviceIdentification deviceIdentification = CodeObject.Finder.GetPlcDeviceIdentificationFrom(CodeObject.Stubber.ToStub(metaObject));
+            PELTELOR.ElreVia.Core.Objects.IMetaObject metaObject = AP.Deps.ObjectMgr.GetObjectToRead(e.ProjectHandle, e.ObjectGuid);
+            PELTELOR.ElreVia.Core.Device.IDeviceIdentification deviceIdentification = CodeObject.Finder.GetPlcDeviceIdentificationFrom(CodeObject.Stubber.ToStub(metaObject));
 
             // Redundancy objects on other controllers, or other objects, are ignored.
-            if (AP.NextoHX.Looks.Target.IsDevice(deviceIdentification) && metaObject.Object is _3S.ElreVia.Redundancy.IRedundancyObject redundancyObject)
+            if (AP.NextoHX.Looks.Target.IsDevice(deviceIdentification) && metaObject.Object is PELTELOR.ElreVia.Redundancy.IRedundancyObject redundancyObject)
             {
                 this.VerifyRegisteredAreas(e.ProjectHandle, redundancyObject);
             }
@@ -533,7 +533,7 @@ namespace Hadron
         /// <param name="e">Compile event arguments.</param>
         private void OnAfterLocation(object sender, CompileEventArgs e)
         {
-            var primaryProject = ((_3S.ElreVia.Core.IEngine)AP.Deps.Engine).Projects.PrimaryProject;
+            var primaryProject = ((PELTELOR.ElreVia.Core.IEngine)AP.Deps.Engine).Projects.PrimaryProject;
             var plcIdentification = CodeObject.Finder.GetPlcDeviceIdentificationFrom(CodeObject.Stubber.ToStub(primaryProject, e.ApplicationGuid));
             if (!AP.NextoHX.Looks.Target.IsDevice(plcIdentification))
             {
@@ -554,20 +554,20 @@ namespace Hadron
         }
 
         [Obsolete("MULTI-TARGET.")]
-        private void VerifyRegisteredAreas(int projectHandle, _3S.ElreVia.Redundancy.IRedundancyObject redundancyObject)
+        private void VerifyRegisteredAreas(int projectHandle, PELTELOR.ElreVia.Redundancy.IRedundancyObject redundancyObject)
         {
             // Modifications outside a compile produce no messages.
             if (this._isCompiling)
             {
                 // Objects missing from the project are null here and filtered out below.
-                var deviceObjects = new List<_3S.ElreVia.Core.Objects.IObject>
+                var deviceObjects = new List<PELTELOR.ElreVia.Core.Objects.IObject>
                 {
-                    ((_3S.ElreVia.Core.Objects.IObjectManager)AP.Deps.ObjectMgr).GetFirstObject<_3S.ElreVia.GVLObject.IGVLObject>(projectHandle, "Module_Diagnostics"),
-                    ((_3S.ElreVia.Core.Objects.IObjectManager)AP.Deps.ObjectMgr).GetFirstObject<_3S.ElreVia.GVLObject.IGVLObject>(projectHandle, "Qualities"),
-                    ((_3S.ElreVia.Core.Objects.IObjectManager)AP.Deps.ObjectMgr).GetFirstObject<_3S.ElreVia.GVLObject.IGVLObject>(projectHandle, "Disables"),
-                    ((_3S.ElreVia.Core.Objects.IObjectManager)AP.Deps.ObjectMgr).GetFirstObject<_3S.ElreVia.GVLObject.IGVLObject>(projectHandle, "IOQualities"),
-                    ((_3S.ElreVia.Core.Objects.IObjectManager)AP.Deps.ObjectMgr).GetFirstObject<_3S.ElreVia.POUObject.IPOUObject>(projectHandle, "UserProtPrg"),
-                    ((_3S.ElreVia.Core.Objects.IObjectManager)AP.Deps.ObjectMgr).GetFirstObject<_3S.ElreVia.POUObject.IPOUObject>(projectHandle, "UserPrg"),
+                    ((PELTELOR.ElreVia.Core.Objects.IObjectManager)AP.Deps.ObjectMgr).GetFirstObject<PELTELOR.ElreVia.GVLObject.IGVLObject>(projectHandle, "Module_Diagnostics"),
+                    ((PELTELOR.ElreVia.Core.Objects.IObjectManager)AP.Deps.ObjectMgr).GetFirstObject<PELTELOR.ElreVia.GVLObject.IGVLObject>(projectHandle, "Qualities"),
+                    ((PELTELOR.ElreVia.Core.Objects.IObjectManager)AP.Deps.ObjectMgr).GetFirstObject<PELTELOR.ElreVia.GVLObject.IGVLObject>(projectHandle, "Disables"),
+                    ((PELTELOR.ElreVia.Core.Objects.IObjectManager)AP.Deps.ObjectMgr).GetFirstObject<PELTELOR.ElreVia.GVLObject.IGVLObject>(projectHandle, "IOQualities"),
+                    ((PELTELOR.ElreVia.Core.Objects.IObjectManager)AP.Deps.ObjectMgr).GetFirstObject<PELTELOR.ElreVia.POUObject.IPOUObject>(projectHandle, "UserProtPrg"),
+                    ((PELTELOR.ElreVia.Core.Objects.IObjectManager)AP.Deps.ObjectMgr).GetFirstObject<PELTELOR.ElreVia.POUObject.IPOUObject>(projectHandle, "UserPrg"),
                 };
 
                 var existingDeviceObjectGuids = deviceObjects.Where(deviceObject => deviceObject != null).Select(deviceObject => deviceObject.MetaObject.ObjectGuid);
@@ -579,7 +579,7 @@ namespace Hadron
                 {
                     // The wording of the message depends on whether the object is a global
                     // variable list or a POU.
-                    var message = (unregisteredDeviceObject is _3S.ElreVia.GVLObject.IGVLObject) ?
+                    var message = (unregisteredDeviceObject is PELTELOR.ElreVia.GVLObject.IGVLObject) ?
                         string.Format(CultureInfo.InvariantCulture, Strings.RedundancyConfiguration_UnregisteredGvl, unregisteredDeviceObject.MetaObject.Name) :
                         string.Format(CultureInfo.InvariantCulture, Strings.RedundancyConfiguration_UnregisteredPou, unregisteredDeviceObject.MetaObject.Name);
 

@@ -5,15 +5,15 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Text.RegularExpressions;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Redundancy;
-using _3S.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Redundancy;
+using PELTELOR.ElreVia.TaskConfig;
 using CodeBase.Messages;
 using CodeBase.Helper;
 using CodeBase.Extensions;
 using Evsatro.Utilities;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceObject;
 using ParameterHelper = Evsatro.Devices.Configurations.Helpers.ParameterHelper;
 
 namespace Hadron
@@ -144,12 +144,12 @@ namespace Hadron
             // checks ran in.
             foreach (var message in infoMessages)
             {
-                CompilationMessageStore.AddMessage(new Message(projectHandle, Guid.Empty, message, _3S.ElreVia.Core.Messages.Severity.Information));
+                CompilationMessageStore.AddMessage(new Message(projectHandle, Guid.Empty, message, PELTELOR.ElreVia.Core.Messages.Severity.Information));
             }
 
             foreach (var message in errorMessages)
             {
-                CompilationMessageStore.AddMessage(new Message(projectHandle, Guid.Empty, message, _3S.ElreVia.Core.Messages.Severity.Error));
+                CompilationMessageStore.AddMessage(new Message(projectHandle, Guid.Empty, message, PELTELOR.ElreVia.Core.Messages.Severity.Error));
             }
         }
 

@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using NextoVickie;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core;
 using Evsatro.Devices;
 using Evsatro.DiagramEditor;
 using Evsatro.DiagramEditor.IoMappings;
@@ -8,10 +8,10 @@ using LantaLor;
 using CodeBase.Messages;
 using CodeBase.Commands;
 using Evsatro.Utilities;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using CodeBase.Helper;
-using _3S.ElreVia.Redundancy;
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Redundancy;
+using PELTELOR.ElreVia.Core.Messages;
 
 namespace Hadron
 {
@@ -34,7 +34,7 @@ namespace Hadron
         {
             // Fetches the module list only here, after every system instance exists. Fetching it
             // in the constructor could run before the list instance has been created.
-            var ioModulesList = _3S.ElreVia.Core.Components.ComponentManager.Singleton.GetSystemInstance<Evsatro.DiagramEditor.IoMappings.IIoModulesList>();
+            var ioModulesList = PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.GetSystemInstance<Evsatro.DiagramEditor.IoMappings.IIoModulesList>();
             ioModulesList.AddIoModule("074B HX1100");
             ioModulesList.AddIoModule("074B HX1120");
             ioModulesList.AddIoModule("074B HX2200");

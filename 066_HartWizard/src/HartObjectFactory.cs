@@ -7,14 +7,14 @@ using CodeBase.Helper;
 using CodeObject;
 using System.Linq;
 using System.Drawing;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.POUObject;
-using _3S.ElreVia.Redundancy;
-using _3S.ElreVia.VarDeclObject;
-using _3S.ElreVia.ImplementationObject;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.POUObject;
+using PELTELOR.ElreVia.Redundancy;
+using PELTELOR.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.ImplementationObject;
 
 namespace HartWizard
 {

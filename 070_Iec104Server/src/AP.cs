@@ -1,9 +1,9 @@
 using System;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
 using DeviceBinding.Mappings;
 using DeviceBinding;
@@ -42,7 +42,7 @@ namespace Iec104.Server
             {
                 // Injection runs inside the constructor, so the first read of LazyBag.Value
                 // already has all four providers set.
-                _3S.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType());
+                PELTELOR.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType());
             }
             /// <summary>
             /// Optional = false makes every provider mandatory; a missing service fails injection

@@ -6,7 +6,7 @@ namespace Iec104.Server
     ///<summary>
     /// class that registers the server binding types for data location updates once all system instances are created
     ///</summary>
-    [_3S.ElreVia.Core.Components.TypeGuid("{F3B05BFC-6E50-4E46-B60A-59F5043D515E}"), _3S.ElreVia.Core.Components.SystemInterface("Iec104.Server.BehavioralHooks")]
+    [PELTELOR.ElreVia.Core.Components.TypeGuid("{F3B05BFC-6E50-4E46-B60A-59F5043D515E}"), PELTELOR.ElreVia.Core.Components.SystemInterface("Iec104.Server.BehavioralHooks")]
     public class BehavioralHooks
     {
         /// <summary>
@@ -16,13 +16,13 @@ namespace Iec104.Server
         {
             // Registration is deferred to this event because IDataLocationUpdate may not exist yet
             // while this instance is being constructed.
-            _3S.ElreVia.Core.Components.ComponentManager.Singleton.AllSystemInstancesCreated += OnAllSystemInstancesCreated;
+            PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.AllSystemInstancesCreated += OnAllSystemInstancesCreated;
         }
 
         private static void AddTypesToDataLocationUpdate()
         {
             // add DataLocation type info
-            IDataLocationUpdate dataLocationUpdate = _3S.ElreVia.Core.Components.ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IDataLocationUpdate>();
+            IDataLocationUpdate dataLocationUpdate = PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IDataLocationUpdate>();
             // Only the server binding and the mapping binding are added here;
             // ClientConnectedSettingsBinding is registered with the listen and export stores
             // instead.

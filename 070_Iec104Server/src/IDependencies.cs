@@ -1,7 +1,7 @@
 namespace Iec104.Server
 {
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Objects;
     using DeviceBinding;
     using DeviceBinding.Mappings;
 

@@ -9,9 +9,9 @@ using CodeBase.Messages;
 using DeviceBinding;
 using ImportExport;
 using Iec104.Server.Bindings;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
 
 namespace Iec104.Server
 {
@@ -108,14 +108,14 @@ namespace Iec104.Server
 
         private void AttachListenDeviceBinding()
         {
-            Protocols.IStoreListenDeviceBinding device = _3S.ElreVia.Core.Components.ComponentManager.Singleton.InstanceFactory.GetSystemInstance<Protocols.IStoreListenDeviceBinding>();
+            Protocols.IStoreListenDeviceBinding device = PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.InstanceFactory.GetSystemInstance<Protocols.IStoreListenDeviceBinding>();
             device.Add(typeof(Iec104.Server.Bindings.Iec104ServerBinding));
             device.Add(typeof(Iec104.Server.Bindings.ClientConnectedSettingsBinding));
         }
 
         private void AttachExportableDeviceBinding()
         {
-            IStoreExportableDeviceBinding exportableBindingTypes = _3S.ElreVia.Core.Components.ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IStoreExportableDeviceBinding>();
+            IStoreExportableDeviceBinding exportableBindingTypes = PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IStoreExportableDeviceBinding>();
             exportableBindingTypes.Add(typeof(Iec104.Server.Bindings.Iec104ServerBinding));
             exportableBindingTypes.Add(typeof(Iec104.Server.Bindings.ClientConnectedSettingsBinding));
             exportableBindingTypes.Add(typeof(Iec104.Server.Bindings.ClientConnectedMappingBinding));

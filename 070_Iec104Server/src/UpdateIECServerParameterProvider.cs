@@ -1,7 +1,7 @@
 #region using
 
 using System;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using Protocols.UpdateParameters;
 
 #endregion

@@ -1,5 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using InternalPoints.Bindings;
 using Protocols.DataLocation;
 

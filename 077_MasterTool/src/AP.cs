@@ -1,6 +1,6 @@
 using System;
-using _3SCore = _3S.ElreVia.Core;
-using _3SComponentModel = _3S.ElreVia.Core.ComponentModel;
+using _3SCore = PELTELOR.ElreVia.Core;
+using _3SComponentModel = PELTELOR.ElreVia.Core.ComponentModel;
 
 namespace MasterTool
 {

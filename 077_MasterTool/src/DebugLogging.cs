@@ -16,11 +16,11 @@ namespace MasterTool
     /// </remarks>
     internal static class DebugLogging
     {
-        private static _3S.ElreVia.Core.Components.ComponentManager ComponentMgr
+        private static PELTELOR.ElreVia.Core.Components.ComponentManager ComponentMgr
         {
             get
             {
-                return _3S.ElreVia.Core.Components.ComponentManager.Singleton;
+                return PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton;
             }
         }
 
@@ -82,9 +82,9 @@ namespace MasterTool
             // This handler runs for every system instance created, so each attach is guarded by
             // its own flag and happens at most once. The three calls are independent, so their
             // order does not matter.
-            TryAttachSystemInstance<_3S.ElreVia.Core.IEngine11>(ref isEngineAttached, AttachEngineEvents);
-            TryAttachSystemInstance<_3S.ElreVia.Core.LanguageModel.ILanguageModelManager15>(ref isLanguageModelManagerAttached, AttachLanguageModelManagerEvents);
-            TryAttachSystemInstance<_3S.ElreVia.Core.Objects.IObjectManager13>(ref isObjectManagerAttached, AttachObjectManagerEvents);
+            TryAttachSystemInstance<PELTELOR.ElreVia.Core.IEngine11>(ref isEngineAttached, AttachEngineEvents);
+            TryAttachSystemInstance<PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager15>(ref isLanguageModelManagerAttached, AttachLanguageModelManagerEvents);
+            TryAttachSystemInstance<PELTELOR.ElreVia.Core.Objects.IObjectManager13>(ref isObjectManagerAttached, AttachObjectManagerEvents);
         }
 
         /// <summary>
@@ -104,12 +104,12 @@ namespace MasterTool
             isAttached = true;
         }
 
-        private static void AttachEngineEvents(_3S.ElreVia.Core.IEngine11 engine)
+        private static void AttachEngineEvents(PELTELOR.ElreVia.Core.IEngine11 engine)
         {
             DebugLogging.engine = engine;
 
             // This cast throws if the command manager does not implement ICommandManager7.
-            var commandMgr = (_3S.ElreVia.Core.ICommandManager7)engine.CommandManager;
+            var commandMgr = (PELTELOR.ElreVia.Core.ICommandManager7)engine.CommandManager;
 
             // All three events go to LogCommand. It begins a session when a command is executing
             // and ends it when the command has executed or raised an exception, so each command
@@ -121,7 +121,7 @@ namespace MasterTool
             engine.Projects.PrimaryProjectSwitched += LogProjectSwitch;
         }
 
-        private static void AttachLanguageModelManagerEvents(_3S.ElreVia.Core.LanguageModel.ILanguageModelManager15 languageModelMgr)
+        private static void AttachLanguageModelManagerEvents(PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager15 languageModelMgr)
         {
             languageModelMgr.BeforeCompile += (s, e) => LogCompile("ap_lang_before_compile", e);
             languageModelMgr.AfterCompile += (s, e) => LogCompile("ap_lang_after_compile", e);
@@ -130,7 +130,7 @@ namespace MasterTool
             languageModelMgr.AfterGenerateCode += (s, e) => LogCompile("ap_lang_after_generate_code", e);
         }
 
-        private static void AttachObjectManagerEvents(_3S.ElreVia.Core.Objects.IObjectManager13 objectMgr)
+        private static void AttachObjectManagerEvents(PELTELOR.ElreVia.Core.Objects.IObjectManager13 objectMgr)
         {
             // For these events the stub is looked up through the sender, which must be an
             // IObjectManager. Removal instead logs the meta object carried by the event.
@@ -146,15 +146,15 @@ namespace MasterTool
 
         private static void LogObject(string tag, object sender, int projectHandle, Guid objectGuid)
         {
-            LogObject(tag, ((_3S.ElreVia.Core.Objects.IObjectManager)sender).GetMetaObjectStub(projectHandle, objectGuid));
+            LogObject(tag, ((PELTELOR.ElreVia.Core.Objects.IObjectManager)sender).GetMetaObjectStub(projectHandle, objectGuid));
         }
 
-        private static void LogObject(string tag, _3S.ElreVia.Core.Objects.IMetaObject metaObject, params LogProperty[] properties)
+        private static void LogObject(string tag, PELTELOR.ElreVia.Core.Objects.IMetaObject metaObject, params LogProperty[] properties)
         {
             LogObject(tag, metaObject.Name, metaObject.Object.GetType().Name, properties);
         }
 
-        private static void LogObject(string tag, _3S.ElreVia.Core.Objects.IMetaObjectStub stub)
+        private static void LogObject(string tag, PELTELOR.ElreVia.Core.Objects.IMetaObjectStub stub)
         {
             LogObject(tag, stub.Name, stub.ObjectType.Name);
         }
@@ -166,14 +166,14 @@ namespace MasterTool
             MasterLogger.Log.Add(tag, new LogProperty[] { ("name", name + "(" + typeName + ")") }.Concat(properties));
         }
 
-        private static void LogCompile(string tag, _3S.ElreVia.Core.LanguageModel.CompileEventArgs e)
+        private static void LogCompile(string tag, PELTELOR.ElreVia.Core.LanguageModel.CompileEventArgs e)
         {
             MasterLogger.Log.Add(tag, e.ApplicationGuid.GetLogPropertyForApplication());
         }
 
         static readonly Guid LoginCommandGuid = Guid.Parse("{c0130d68-f78b-4e12-9c50-ac27371eea79}");
 
-        private static void LogCommand(_3S.ElreVia.Core.AbstractCommandExecutionEventArgs e)
+        private static void LogCommand(PELTELOR.ElreVia.Core.AbstractCommandExecutionEventArgs e)
         {
             var name = e.Command.GetType().Name;
             // Commands without batch arguments log an empty array rather than null.
@@ -181,16 +181,16 @@ namespace MasterTool
 
             switch (e)
             {
-                case _3S.ElreVia.Core.CommandExceptionEventArgs a:
+                case PELTELOR.ElreVia.Core.CommandExceptionEventArgs a:
                     MasterLogger.Sessions.End(("error", a.Exception.Message));
                     break;
 
                 // It's important to check this branch after the previous as it's superclass
-                case _3S.ElreVia.Core.CommandExecutedEventArgs a:
+                case PELTELOR.ElreVia.Core.CommandExecutedEventArgs a:
                     MasterLogger.Sessions.End();
                     break;
 
-                case _3S.ElreVia.Core.CommandExecutingEventArgs a:
+                case PELTELOR.ElreVia.Core.CommandExecutingEventArgs a:
                     MasterLogger.Sessions.Begin("ap_command",
                         ("name", name),
                         ("args", args));
@@ -203,7 +203,7 @@ namespace MasterTool
             }
         }
 
-        private static string[] GetCommandBatchArguments(_3S.ElreVia.Core.AbstractCommandExecutionEventArgs e)
+        private static string[] GetCommandBatchArguments(PELTELOR.ElreVia.Core.AbstractCommandExecutionEventArgs e)
         {
             // Arguments of the command with LoginCommandGuid are replaced by a single masked
             // entry, so they never reach the log files.
@@ -212,7 +212,7 @@ namespace MasterTool
             return e.BatchArguments;
         }
 
-        private static void LogProjectSwitch(_3S.ElreVia.Core.IProject oldProject, _3S.ElreVia.Core.IProject newProject)
+        private static void LogProjectSwitch(PELTELOR.ElreVia.Core.IProject oldProject, PELTELOR.ElreVia.Core.IProject newProject)
         {
             // On a switch both the open and the close are logged, open first. A null on either
             // side means there is no project on that side.
@@ -247,7 +247,7 @@ namespace MasterTool
         }
         #endregion
 
-        static _3S.ElreVia.Core.IEngine engine;
+        static PELTELOR.ElreVia.Core.IEngine engine;
         static bool isEngineAttached = false;
         static bool isLanguageModelManagerAttached = false;
         static bool isObjectManagerAttached = false;

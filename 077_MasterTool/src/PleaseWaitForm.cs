@@ -5,7 +5,7 @@ namespace MasterTool
   using System.ComponentModel;
   using System.Drawing;
 
-  using _3S.ElreVia;
+  using PELTELOR.ElreVia;
 
   using Evsatro.Forms;
 

@@ -13,13 +13,13 @@ namespace MasterTool
     {
       // All encoding of id and offset into one long is left to the ElreVia helper, so the results
       // match that helper's own positions.
-      return _3S.ElreVia.Utilities.PositionHelper.CombinePosition(positionId, positionOffset);
+      return PELTELOR.ElreVia.Utilities.PositionHelper.CombinePosition(positionId, positionOffset);
     }
 
     /// <inheritdoc/>
     public void SplitPosition(long position, out long positionId, out short positionOffset)
     {
-      _3S.ElreVia.Utilities.PositionHelper.SplitPosition(position, out positionId, out positionOffset);
+      PELTELOR.ElreVia.Utilities.PositionHelper.SplitPosition(position, out positionId, out positionOffset);
     }
   }
 }

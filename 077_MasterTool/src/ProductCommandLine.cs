@@ -2,7 +2,7 @@ using System;
 
 namespace MasterTool
 {
-  using _3S.ElreVia.Utilities;
+  using PELTELOR.ElreVia.Utilities;
 
   /// <summary>
   /// Static class to check commandline parameters

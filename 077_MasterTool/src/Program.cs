@@ -1,4 +1,4 @@
-using _3S.ElreVia;
+using PELTELOR.ElreVia;
 using MasterTool.ElreviaLicensing;
 using MasterTool.Properties;
 using System;
@@ -16,8 +16,8 @@ using System.Security.Permissions;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32.SafeHandles;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.PInvoke;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.PInvoke;
 using Evsatro.Forms.Views;
 using DebugLogging = MasterTool.Logging.DebugLogging;
 
@@ -226,11 +226,11 @@ namespace MasterTool
         /// other message, including non-error script messages, goes to stderr as "category:
         /// severity: text".
         /// </summary>
-        private static void OnMessageAdded(_3S.ElreVia.Core.Messages.IMessageCategory category, _3S.ElreVia.Core.Messages.IMessage message)
+        private static void OnMessageAdded(PELTELOR.ElreVia.Core.Messages.IMessageCategory category, PELTELOR.ElreVia.Core.Messages.IMessage message)
         {
-            if (message.Severity == _3S.ElreVia.Core.Messages.Severity.Error)
+            if (message.Severity == PELTELOR.ElreVia.Core.Messages.Severity.Error)
             {
-                var typeGuid = _3S.ElreVia.Core.Components.TypeGuidAttribute.FromObject(category);
+                var typeGuid = PELTELOR.ElreVia.Core.Components.TypeGuidAttribute.FromObject(category);
                 if (typeGuid != null)
                 {
                     if (GuidScriptMessageCategory.Equals(typeGuid.Guid))
@@ -274,7 +274,7 @@ namespace MasterTool
             // *.import.opt file is imported and then deleted. If deletion fails, the file is
             // imported again on the next start. If an import throws, the loop stops and the
             // remaining files are left in place.
-            var storage = (_3S.ElreVia.Core.Options.IOptionStorage4)AP.Deps.OptionStorage;
+            var storage = (PELTELOR.ElreVia.Core.Options.IOptionStorage4)AP.Deps.OptionStorage;
             var optionFiles = Directory.GetFiles(CodeBase.ProductDef.CommonApplicationFolder, "*.import.opt");
             foreach (var alternatePath in optionFiles)
             {
@@ -293,7 +293,7 @@ namespace MasterTool
             string subKeyName,
             Type subKeyType)
         {
-            var userPreferencesOptionKey = AP.Deps.OptionStorage.GetRootKey(_3S.ElreVia.Core.Options.OptionRoot.User);
+            var userPreferencesOptionKey = AP.Deps.OptionStorage.GetRootKey(PELTELOR.ElreVia.Core.Options.OptionRoot.User);
             var key = userPreferencesOptionKey.CreateSubKey(rootKeyGuid);
             // The value is written only when the subkey has no value of the given type, so an
             // existing user setting is kept. A null key, or a type other than ArrayList or string,
@@ -409,7 +409,7 @@ namespace MasterTool
                 AP.Deps.Engine.Initialize();
 
                 //send an message to signal that UI is ready
-                ((_3S.ElreVia.Core.IEngine7)AP.Deps.Engine).ReportConsoleReady();
+                ((PELTELOR.ElreVia.Core.IEngine7)AP.Deps.Engine).ReportConsoleReady();
                 return;
             }
             catch (Exception ex)
@@ -516,7 +516,7 @@ namespace MasterTool
                     {
                         Splasher.SetStatusInfo(Evsatro.Resources.Strings.Program_Starting, 1, 1);
                         AP.Deps.Engine.Initialize();
-                        AP.Deps.Engine.Frame = _componentManager.CreateInstance<_3S.ElreVia.Core.Views.IFrame>(EngineFrameGuid);
+                        AP.Deps.Engine.Frame = _componentManager.CreateInstance<PELTELOR.ElreVia.Core.Views.IFrame>(EngineFrameGuid);
                         CodeBase.Helper.PackageManagerHelper.SuppressProductRatingWindow();
                         AP.Deps.Engine.UIReady += Engine_UIReady;
 
@@ -577,11 +577,11 @@ namespace MasterTool
             // The exception types registered below are the ones the crash handling shows as a
             // plain message.
             Crash.CrashCustom.AddExceptionToShowAsMessage(typeof(UnauthorizedAccessException));
-            Crash.CrashCustom.AddExceptionToShowAsMessage(typeof(_3S.ElreVia.Core.Online.DeviceNotConnectedException));
+            Crash.CrashCustom.AddExceptionToShowAsMessage(typeof(PELTELOR.ElreVia.Core.Online.DeviceNotConnectedException));
             Crash.CrashCustom.AddExceptionToShowAsMessage(typeof(ExternalException));
-            Crash.CrashCustom.AddExceptionToShowAsMessage(typeof(_3S.ElreVia.Core.CancelledByUserException));
-            Crash.CrashCustom.AddExceptionToShowAsMessage(typeof(_3S.ElreVia.Core.Online.GWNotConnectedException));
-            Crash.CrashCustom.AddExceptionToShowAsMessage(typeof(_3S.ElreVia.UserManagement.PermissionNotGrantedException));
+            Crash.CrashCustom.AddExceptionToShowAsMessage(typeof(PELTELOR.ElreVia.Core.CancelledByUserException));
+            Crash.CrashCustom.AddExceptionToShowAsMessage(typeof(PELTELOR.ElreVia.Core.Online.GWNotConnectedException));
+            Crash.CrashCustom.AddExceptionToShowAsMessage(typeof(PELTELOR.ElreVia.UserManagement.PermissionNotGrantedException));
         }
 
         private void Form_Shown(object sender, EventArgs e)
@@ -733,7 +733,7 @@ namespace MasterTool
                 String assemblyFileName)
             {
                 // Filter assemblies that are nor loaded into CDS
-                if(_3S.ElreVia.Core.Components.ComponentManager.Singleton != null || !string.IsNullOrWhiteSpace(assemblyName.CultureName))
+                if(PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton != null || !string.IsNullOrWhiteSpace(assemblyName.CultureName))
                 {
                     // This resolver only answers before the ComponentManager singleton exists, and
                     // never for satellite assemblies that carry a culture name. In every other

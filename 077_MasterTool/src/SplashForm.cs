@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
-using _3S.ElreVia;
+using PELTELOR.ElreVia;
 using Key;
 using MasterTool.VisualEffects;
 using Evsatro.Forms;

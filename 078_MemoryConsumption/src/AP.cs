@@ -1,10 +1,10 @@
 namespace MemoryConsumption
 {
     using System;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.ComponentModel;
-    using _3S.ElreVia.Core.Messages;
-    using _3S.ElreVia.Core.TargetSettings;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.ComponentModel;
+    using PELTELOR.ElreVia.Core.Messages;
+    using PELTELOR.ElreVia.Core.TargetSettings;
     using CodeBase.CommonInterfaces;
     using NextoSet;
 

@@ -2,9 +2,9 @@ using CodeBase.CommonInterfaces;
 using MemoryConsumption;
 using NextoSet;
 using System.Collections.Generic;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.TargetSettings;
 using MemoryConsumption.Resources;
 
 namespace MemoryConsumption

@@ -1,10 +1,10 @@
 using System;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.ExternalFileObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ExternalFileObject;
 using CdsObjectsHelper.Devices;
 using CdsObjectsHelper.Devices.Services;
 using CdsObjectsHelper.Editors;

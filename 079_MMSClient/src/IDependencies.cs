@@ -1,8 +1,8 @@
 namespace MMS.Client
 {
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.ExternalFileObject;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.ExternalFileObject;
     using CdsObjectsHelper.Devices;
     using CdsObjectsHelper.Devices.Services;
     using CdsObjectsHelper.Editors;

@@ -1,7 +1,7 @@
 namespace MMS.Client
 {
     using System.Collections.Generic;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
 
     public interface IGetMmsClientDevices
     {

@@ -1,6 +1,6 @@
 namespace MMS.Client
 {
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
     /// Reads an IED device's name, address and port from its stub.

@@ -1,6 +1,6 @@
 namespace MMS.Client
 {
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
     /// Applies a new SCD file to an existing IED device's configuration.

@@ -1,9 +1,9 @@
 using System;
 
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.NavigatorControl;
-using NavigatorControlFilterCallback = _3S.ElreVia.NavigatorControl.NavigatorControlFilterCallback;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.NavigatorControl;
+using NavigatorControlFilterCallback = PELTELOR.ElreVia.NavigatorControl.NavigatorControlFilterCallback;
 
 namespace MMS.Client
 {

@@ -4,7 +4,7 @@ using Protocols.Verifiers;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace MMS.Client
 {

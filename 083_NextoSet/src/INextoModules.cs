@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using CodeObject;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace NextoSet
 {

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using CdsObjectsHelper.Devices;
 using NetExtensions;
 
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.DeviceObject;
 
 namespace NextoSet
 {

@@ -1,4 +1,4 @@
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceObject;
 using CdsObjectsHelper.Devices;
 using System.Collections.Generic;
 

@@ -7,7 +7,7 @@ using NetExtensions;
 
 using CdsObjectsHelper.Editors;
 using CdsObjectsHelper.Objects;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
 
 using CodeObject;

@@ -7,7 +7,7 @@ using NetExtensions;
 
 using CdsObjectsHelper.Devices;
 using CdsObjectsHelper.Objects;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace NextoSet
 {

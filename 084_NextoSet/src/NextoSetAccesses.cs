@@ -3,7 +3,7 @@ using System.Linq;
 
 using NetExtensions;
 
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace NextoSet
 {

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 
 using NetExtensions;
 
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace NextoSet
 {

@@ -4,7 +4,7 @@ using CommunityToolkit.Diagnostics;
 using NetExtensions;
 using CdsObjectsHelper.Devices;
 
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace NextoSet
 {

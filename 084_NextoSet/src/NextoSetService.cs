@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Device;
 using CdsObjectsHelper.Devices;
 using CommunityToolkit.Diagnostics;
 using NetExtensions;

@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core.Version;
+using PELTELOR.ElreVia.Core.Version;
 
 internal static class Versions
 {

@@ -1,8 +1,8 @@
 namespace NextoXF
 {
 	using System;
-	using _3S.ElreVia.Core.ComponentModel;
-	using _3S.ElreVia.DeviceEditor;
+	using PELTELOR.ElreVia.Core.ComponentModel;
+	using PELTELOR.ElreVia.DeviceEditor;
 	using DeviceBinding.Mappings;
 	using NextoSet;
 

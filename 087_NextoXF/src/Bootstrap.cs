@@ -1,7 +1,7 @@
 namespace NextoXF
 {
 	using System.Linq;
-	using _3S.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Components;
 	using Evsatro.Utilities;
 
 	[TypeGuid("{4ff94a9d-de41-401e-b00e-3bfa377fcd0d}")]

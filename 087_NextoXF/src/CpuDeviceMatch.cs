@@ -1,7 +1,7 @@
 namespace NextoXF
 {
-	using _3S.ElreVia.Core.Device;
-	using _3S.ElreVia.DeviceObject;
+	using PELTELOR.ElreVia.Core.Device;
+	using PELTELOR.ElreVia.DeviceObject;
 	using DeviceBinding;
 	using CodeObject;
 	using CodeBase.Extensions;

@@ -1,6 +1,6 @@
 namespace NextoXF
 {
-	using _3S.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Components;
 	using Evsatro.Protocols.Core;
 	using DependencyInjection;
 	using NextoSet;

@@ -1,6 +1,6 @@
 namespace OEMSettings
 {
-	using _3S.ElreVia.Core.ComponentModel;
+	using PELTELOR.ElreVia.Core.ComponentModel;
 	using System;
 
 	internal static class AP

@@ -1,7 +1,7 @@
 namespace OEMSettings
 {
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Core.Device;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Device;
 	using CodeBase;
 	using System;
 	using System.Collections.Generic;

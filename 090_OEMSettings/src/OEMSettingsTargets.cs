@@ -1,7 +1,7 @@
 #nullable enable
 using System.Collections.Generic;
-using _3S.ElreVia.SettingsManagement;
-using _3S.ElreVia.Core.Device;
+using PELTELOR.ElreVia.SettingsManagement;
+using PELTELOR.ElreVia.Core.Device;
 using CommunityToolkit.Diagnostics;
 using CdsObjectsHelper.Devices;
 

@@ -1,6 +1,6 @@
 namespace OEMSettings
 {
-	using _3S.ElreVia.Core.Device;
+	using PELTELOR.ElreVia.Core.Device;
 	using CommunityToolkit.Diagnostics;
 
 	/// <summary>

@@ -4,7 +4,7 @@ using ProjectUpdate.Actions;
 using ProjectUpdate.Confirmations;
 using ProjectUpdate.Handlers;
 using ProjectUpdate.Services;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace ProjectUpdate;
 

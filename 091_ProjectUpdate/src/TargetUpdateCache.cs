@@ -2,7 +2,7 @@ using System.Collections.ObjectModel;
 using CdsObjectsHelper.Objects;
 using CommunityToolkit.Diagnostics;
 using NetExtensions;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace ProjectUpdate;
 

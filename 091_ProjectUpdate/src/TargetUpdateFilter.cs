@@ -2,9 +2,9 @@ using System.Linq;
 using CodeBase.Customization.Helpers;
 using CommunityToolkit.Diagnostics;
 using NextoSystem.Modeling;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.DeviceObject;
 
 namespace ProjectUpdate
 {

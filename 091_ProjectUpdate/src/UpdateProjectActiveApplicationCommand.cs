@@ -1,7 +1,7 @@
 using System.Windows.Forms;
 using ProjectUpdate.Services;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace ProjectUpdate;
 
@@ -67,7 +67,7 @@ public class UpdateProjectActiveApplicationCommand : IStandardCommand
 
         var isLoggedIn = AP.Deps.OnlineMgr.GetApplication(activeApplication.ObjectGuid).IsLoggedIn;
         var inSimulation = CodeObject.Finder.GetPlcDeviceFrom(activeApplication)
-            .To<_3S.ElreVia.DeviceObject.IDeviceObject4>().SimulationMode;
+            .To<PELTELOR.ElreVia.DeviceObject.IDeviceObject4>().SimulationMode;
 
         return !(isLoggedIn || inSimulation);
     }

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core.TargetSettings;
 
 using CodeBase.CommonInterfaces;
 
@@ -27,19 +27,19 @@ namespace Protocols
 		public static IDependencies Deps
 			=> LazyDeps.Value;
 
-		public static _3S.ElreVia.Core.IProject PrimaryProject =>
+		public static PELTELOR.ElreVia.Core.IProject PrimaryProject =>
 			Projects.PrimaryProject;
 		/// <summary>
 		/// Engine is provided as IEngine3 but is cast to IEngine here to reach Projects.
 		/// </summary>
 		public static IProjects Projects =>
-			((_3S.ElreVia.Core.IEngine)Deps.Engine).Projects;
+			((PELTELOR.ElreVia.Core.IEngine)Deps.Engine).Projects;
 		/// <summary>
 		/// The hard cast throws InvalidCastException if the engine's command manager does not
 		/// implement ICommandManager11.
 		/// </summary>
 		public static ICommandManager11 CommandMgr =>
-			(ICommandManager11)((_3S.ElreVia.Core.IEngine)Deps.Engine).CommandManager;
+			(ICommandManager11)((PELTELOR.ElreVia.Core.IEngine)Deps.Engine).CommandManager;
 
 		/// <summary>
 		/// Where is deferred, so IsMatch is evaluated again on every enumeration. The result is
@@ -64,12 +64,12 @@ namespace Protocols
 		{
 			public DeviceBinding.IDeviceAdapterFactory DeviceAdapterFactory => LazyBag.Value.DeviceAdapterFactoryProvider.Value;
 			public DeviceBinding.IDeviceEditorWrapperFactory DeviceEditorWrapperFactory => LazyBag.Value.DeviceEditorWrapperFactoryProvider.Value;
-			public _3S.ElreVia.DeviceObject.IDeviceRepository DeviceRepository => LazyBag.Value.DeviceRepositoryProvider.Value;
+			public PELTELOR.ElreVia.DeviceObject.IDeviceRepository DeviceRepository => LazyBag.Value.DeviceRepositoryProvider.Value;
 			public IEnumerable<IDiagnosticVariableSettings> DiagnosticVariableSettings => LazyBag.Value.DiagnosticVariableSettingsProvider.Value;
-			public _3S.ElreVia.Core.IEngine3 Engine => LazyBag.Value.EngineProvider.Value;
+			public PELTELOR.ElreVia.Core.IEngine3 Engine => LazyBag.Value.EngineProvider.Value;
 			public CodeBase.CommonInterfaces.IEventManager EventMgr => LazyBag.Value.EventMgrProvider.Value;
 			public CdsObjectsHelper.Editors.IGroupEditorsManager GroupEditorsMgr => LazyBag.Value.GroupEditorsMgrProvider.Value;
-			public _3S.ElreVia.Core.LanguageModel.ILanguageModelManager21 LanguageModelMgr => LazyBag.Value.LanguageModelMgrProvider.Value;
+			public PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21 LanguageModelMgr => LazyBag.Value.LanguageModelMgrProvider.Value;
 			public IEnumerable<AdjustingMappings.IMappingAdjusterFactory> MappingAdjusterFactories => LazyBag.Value.MappingAdjusterFactoriesProvider.Value;
 			public DeviceBinding.Mappings.IMappingVariableFactory MappingVariableFactory => LazyBag.Value.MappingVariableFactoryProvider.Value;
 			public IObjectManager8 ObjectMgr => LazyBag.Value.ObjectMgrProvider.Value;
@@ -107,72 +107,72 @@ namespace Protocols
 		/// The constructor fills the private setters through the component model. The properties
 		/// hold providers, not services, so each service is only resolved when its Value is read.
 		/// </summary>
-		private class DependencyBag : _3S.ElreVia.Core.ComponentModel.IDependencyInjectable
+		private class DependencyBag : PELTELOR.ElreVia.Core.ComponentModel.IDependencyInjectable
 		{
 			public DependencyBag()
-				=> _3S.ElreVia.Core.ComponentModel.ComponentModel.Singleton
+				=> PELTELOR.ElreVia.Core.ComponentModel.ComponentModel.Singleton
 						.InjectDependencies(this, GetType());
 
 			/// <summary>
 			/// Optional multiple-instance provider: it may yield no instances.
 			/// </summary>
-			[_3S.ElreVia.Core.ComponentModel.InjectMultipleInstances(Shared = false, Optional = true)]
-			public _3S.ElreVia.Core.ComponentModel.IMultipleInstancesProvider<DataLocation.IDataLocationProvider> DataLocationProvidersProvider { get; private set; }
+			[PELTELOR.ElreVia.Core.ComponentModel.InjectMultipleInstances(Shared = false, Optional = true)]
+			public PELTELOR.ElreVia.Core.ComponentModel.IMultipleInstancesProvider<DataLocation.IDataLocationProvider> DataLocationProvidersProvider { get; private set; }
 
-			[_3S.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = false)]
-			public _3S.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<DeviceBinding.IDeviceAdapterFactory> DeviceAdapterFactoryProvider { get; private set; }
-			[_3S.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = false)]
-			public _3S.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<DeviceBinding.IDeviceEditorWrapperFactory> DeviceEditorWrapperFactoryProvider { get; private set; }
-			[_3S.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = false)]
-			public _3S.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<_3S.ElreVia.DeviceObject.IDeviceRepository> DeviceRepositoryProvider { get; private set; }
+			[PELTELOR.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = false)]
+			public PELTELOR.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<DeviceBinding.IDeviceAdapterFactory> DeviceAdapterFactoryProvider { get; private set; }
+			[PELTELOR.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = false)]
+			public PELTELOR.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<DeviceBinding.IDeviceEditorWrapperFactory> DeviceEditorWrapperFactoryProvider { get; private set; }
+			[PELTELOR.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = false)]
+			public PELTELOR.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<PELTELOR.ElreVia.DeviceObject.IDeviceRepository> DeviceRepositoryProvider { get; private set; }
 
-			[_3S.ElreVia.Core.ComponentModel.InjectMultipleInstances(Shared = false, Optional = true)]
-			public _3S.ElreVia.Core.ComponentModel.IMultipleInstancesProvider<IDiagnosticVariableFormPluginProvider> DiagnosticVariableFormPluginProvidersProvider { get; private set; }
-			[_3S.ElreVia.Core.ComponentModel.InjectMultipleInstances(Shared = true, Optional = true)]
-			public _3S.ElreVia.Core.ComponentModel.ISharedMultipleInstancesProvider<IDiagnosticVariableSettings> DiagnosticVariableSettingsProvider { get; private set; }
+			[PELTELOR.ElreVia.Core.ComponentModel.InjectMultipleInstances(Shared = false, Optional = true)]
+			public PELTELOR.ElreVia.Core.ComponentModel.IMultipleInstancesProvider<IDiagnosticVariableFormPluginProvider> DiagnosticVariableFormPluginProvidersProvider { get; private set; }
+			[PELTELOR.ElreVia.Core.ComponentModel.InjectMultipleInstances(Shared = true, Optional = true)]
+			public PELTELOR.ElreVia.Core.ComponentModel.ISharedMultipleInstancesProvider<IDiagnosticVariableSettings> DiagnosticVariableSettingsProvider { get; private set; }
 
-			[_3S.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = false)]
-			public _3S.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<_3S.ElreVia.Core.IEngine3> EngineProvider { get; private set; }
-			[_3S.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = false)]
-			public _3S.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<CodeBase.CommonInterfaces.IEventManager> EventMgrProvider { get; private set; }
+			[PELTELOR.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = false)]
+			public PELTELOR.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.IEngine3> EngineProvider { get; private set; }
+			[PELTELOR.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = false)]
+			public PELTELOR.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<CodeBase.CommonInterfaces.IEventManager> EventMgrProvider { get; private set; }
 
-			[_3S.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = false)]
-			public _3S.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<CdsObjectsHelper.Editors.IGroupEditorsManager> GroupEditorsMgrProvider { get; private set; }
-			[_3S.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = false)]
-			public _3S.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<_3S.ElreVia.Core.LanguageModel.ILanguageModelManager21> LanguageModelMgrProvider { get; private set; }
+			[PELTELOR.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = false)]
+			public PELTELOR.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<CdsObjectsHelper.Editors.IGroupEditorsManager> GroupEditorsMgrProvider { get; private set; }
+			[PELTELOR.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = false)]
+			public PELTELOR.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager21> LanguageModelMgrProvider { get; private set; }
 
-			[_3S.ElreVia.Core.ComponentModel.InjectMultipleInstances(Shared = true, Optional = true)]
-			public _3S.ElreVia.Core.ComponentModel.ISharedMultipleInstancesProvider<AdjustingMappings.IMappingAdjusterFactory> MappingAdjusterFactoriesProvider { get; private set; }
-			[_3S.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = false)]
-			public _3S.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<DeviceBinding.Mappings.IMappingVariableFactory> MappingVariableFactoryProvider { get; private set; }
+			[PELTELOR.ElreVia.Core.ComponentModel.InjectMultipleInstances(Shared = true, Optional = true)]
+			public PELTELOR.ElreVia.Core.ComponentModel.ISharedMultipleInstancesProvider<AdjustingMappings.IMappingAdjusterFactory> MappingAdjusterFactoriesProvider { get; private set; }
+			[PELTELOR.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = false)]
+			public PELTELOR.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<DeviceBinding.Mappings.IMappingVariableFactory> MappingVariableFactoryProvider { get; private set; }
 
-			[_3S.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = false)]
-			public _3S.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<_3S.ElreVia.Core.Objects.IObjectManager8> ObjectMgrProvider { get; private set; }
-			[_3S.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = false)]
-			public _3S.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<_3S.ElreVia.Core.Options.IOptionStorage> OptionStorageProvider { get; private set; }
-			[_3S.ElreVia.Core.ComponentModel.InjectMultipleInstances(Shared = true, Optional = true)]
+			[PELTELOR.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = false)]
+			public PELTELOR.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.Objects.IObjectManager8> ObjectMgrProvider { get; private set; }
+			[PELTELOR.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = false)]
+			public PELTELOR.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.Options.IOptionStorage> OptionStorageProvider { get; private set; }
+			[PELTELOR.ElreVia.Core.ComponentModel.InjectMultipleInstances(Shared = true, Optional = true)]
 			[System.Obsolete("Legacy code. It was kept only to allow opening of old projects.")]
-			public _3S.ElreVia.Core.ComponentModel.ISharedMultipleInstancesProvider<PreventModification.IOverridePreventModificationProperty> OverridePreventModificationPropertyProvider { get; private set; }
-			[_3S.ElreVia.Core.ComponentModel.InjectMultipleInstances(Shared = true, Optional = true)]
-			public _3S.ElreVia.Core.ComponentModel.ISharedMultipleInstancesProvider<PreventModification.IOverridePreventModification> OverridePreventModificationsProvider { get; private set; }
-			[_3S.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = false)]
-			public _3S.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<PreventModification.IPreventObjectModification> PreventObjectModificationProvider { get; private set; }
+			public PELTELOR.ElreVia.Core.ComponentModel.ISharedMultipleInstancesProvider<PreventModification.IOverridePreventModificationProperty> OverridePreventModificationPropertyProvider { get; private set; }
+			[PELTELOR.ElreVia.Core.ComponentModel.InjectMultipleInstances(Shared = true, Optional = true)]
+			public PELTELOR.ElreVia.Core.ComponentModel.ISharedMultipleInstancesProvider<PreventModification.IOverridePreventModification> OverridePreventModificationsProvider { get; private set; }
+			[PELTELOR.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = false)]
+			public PELTELOR.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<PreventModification.IPreventObjectModification> PreventObjectModificationProvider { get; private set; }
 
 			/// <summary>
 			/// Optional single instance. Value may be null, which is why it is exposed as
 			/// SeparatedDiagnosticVariableOrNull.
 			/// </summary>
-			[_3S.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = true)]
-			public _3S.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<ISeparatedDiagnosticVariable> SeparatedDiagnosticVariableProvider { get; private set; }
-			[_3S.ElreVia.Core.ComponentModel.InjectMultipleInstances(Shared = false, Optional = true)]
-			public _3S.ElreVia.Core.ComponentModel.IMultipleInstancesProvider<IServerDiagnosticProvider> ServerDiagnosticProvidersProvider { get; private set; }
-			[_3S.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = false)]
-			public _3S.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<IStoreDiagnosticVariable> StoreDiagnosticVariableProvider { get; private set; }
+			[PELTELOR.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = true)]
+			public PELTELOR.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<ISeparatedDiagnosticVariable> SeparatedDiagnosticVariableProvider { get; private set; }
+			[PELTELOR.ElreVia.Core.ComponentModel.InjectMultipleInstances(Shared = false, Optional = true)]
+			public PELTELOR.ElreVia.Core.ComponentModel.IMultipleInstancesProvider<IServerDiagnosticProvider> ServerDiagnosticProvidersProvider { get; private set; }
+			[PELTELOR.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = false)]
+			public PELTELOR.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<IStoreDiagnosticVariable> StoreDiagnosticVariableProvider { get; private set; }
 
-			[_3S.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = false)]
-			public _3S.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<_3S.ElreVia.Core.TargetSettings.ITargetSettingsManager2> TargetSettingsMgrProvider { get; private set; }
-			[_3S.ElreVia.Core.ComponentModel.InjectMultipleInstances(Shared = true, Optional = true)]
-			public _3S.ElreVia.Core.ComponentModel.ISharedMultipleInstancesProvider<UpdateParameters.IBindingTypeProvider> UpdateParameterAddressTypeProvider { get; private set; }
+			[PELTELOR.ElreVia.Core.ComponentModel.InjectSingleInstance(Shared = true, Optional = false)]
+			public PELTELOR.ElreVia.Core.ComponentModel.ISharedSingleInstanceProvider<PELTELOR.ElreVia.Core.TargetSettings.ITargetSettingsManager2> TargetSettingsMgrProvider { get; private set; }
+			[PELTELOR.ElreVia.Core.ComponentModel.InjectMultipleInstances(Shared = true, Optional = true)]
+			public PELTELOR.ElreVia.Core.ComponentModel.ISharedMultipleInstancesProvider<UpdateParameters.IBindingTypeProvider> UpdateParameterAddressTypeProvider { get; private set; }
 
 			/// <summary>
 			/// Required by IDependencyInjectable. Nothing needs to be done after injection because

@@ -1,8 +1,8 @@
 using CodeBase.CommonInterfaces;
 
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
 
 using System;
 
@@ -210,7 +210,7 @@ namespace Protocols
 		}
 
 		private void
-		OnPrimaryProjectSwitched(_3S.ElreVia.Core.IProject oldProject, _3S.ElreVia.Core.IProject newProject)
+		OnPrimaryProjectSwitched(PELTELOR.ElreVia.Core.IProject oldProject, PELTELOR.ElreVia.Core.IProject newProject)
 		{
 			// newProject is null when no primary project remains. In that case there is nothing to
 			// subscribe to.

@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
 using CodeBase.CommonInterfaces;
 
@@ -16,8 +16,8 @@ namespace Protocols
 		/// Creates a new instance.
 		/// </summary>
 		/// <param name="compileEventArgs">
-		/// Arguments as handled by <see cref="_3S.ElreVia.Core.LanguageModel.ILanguageModelManager.AfterCompile"/>
-		/// and <see cref="_3S.ElreVia.Core.LanguageModel.ILanguageModelManager.BeforeCompile"/>.
+		/// Arguments as handled by <see cref="PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager.AfterCompile"/>
+		/// and <see cref="PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager.BeforeCompile"/>.
 		/// </param>
 		/// <param name="groupEditors">
 		/// Contains access to editors that are used for accessing objects.
@@ -44,7 +44,7 @@ namespace Protocols
 		ApplicationGuid =>
 			CompileEventArgs.ApplicationGuid;
 		/// <summary>
-		/// Underlying <see cref="_3S.ElreVia.Core.LanguageModel.CompileEventArgs"/>.
+		/// Underlying <see cref="PELTELOR.ElreVia.Core.LanguageModel.CompileEventArgs"/>.
 		/// </summary>
 		public CompileEventArgs
 		CompileEventArgs

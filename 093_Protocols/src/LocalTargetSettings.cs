@@ -1,7 +1,7 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.TargetSettings;
 using System;
 using System.Collections.Generic;
 
@@ -18,12 +18,12 @@ namespace Protocols
 
 		internal static bool
 		ShouldInstallGvlModuleDiagnostics(
-			_3S.ElreVia.Core.Device.IDeviceIdentification deviceIdentification
+			PELTELOR.ElreVia.Core.Device.IDeviceIdentification deviceIdentification
 		)
 			=> GetBoolValue(deviceIdentification, LocalTargetSettings.GvlModuleDiagnosticsPath);
 		
 		internal static bool
-		GetBoolValue(_3S.ElreVia.Core.Device.IDeviceIdentification deviceIdentification, string path)
+		GetBoolValue(PELTELOR.ElreVia.Core.Device.IDeviceIdentification deviceIdentification, string path)
 		{
 			var result = GetValue(
 				deviceIdentification,
@@ -40,9 +40,9 @@ namespace Protocols
 		/// </summary>
 		internal static TValue
 		GetValue<TValue>(
-			_3S.ElreVia.Core.Device.IDeviceIdentification deviceIdentification,
+			PELTELOR.ElreVia.Core.Device.IDeviceIdentification deviceIdentification,
 			string path,
-			Func<_3S.ElreVia.Core.TargetSettings.IRegisteredTargetSetting, _3S.ElreVia.Core.TargetSettings.ITargetSettings, TValue> getValue
+			Func<PELTELOR.ElreVia.Core.TargetSettings.IRegisteredTargetSetting, PELTELOR.ElreVia.Core.TargetSettings.ITargetSettings, TValue> getValue
 		)
 		{
 			var registeredSettings = Settings.Value[path];

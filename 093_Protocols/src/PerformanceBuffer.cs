@@ -1,5 +1,5 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using CodeBase.CommonInterfaces;
 using System;
 using System.Collections.Generic;
@@ -36,7 +36,7 @@ namespace Protocols
 
 
 		/// <summary>
-		/// Gets the stored information <see cref="_3S.ElreVia.Core.LanguageModel.IIdentifierInfo"/>
+		/// Gets the stored information <see cref="PELTELOR.ElreVia.Core.LanguageModel.IIdentifierInfo"/>
 		/// for the given <paramref name="accessPath"/>.
 		/// </summary>
 		/// <param name="accessPath"></param>
@@ -79,7 +79,7 @@ namespace Protocols
 		}
 
 
-		private Dictionary<string, _3S.ElreVia.Core.LanguageModel.IIdentifierInfo> _identifierInfoDict;
+		private Dictionary<string, PELTELOR.ElreVia.Core.LanguageModel.IIdentifierInfo> _identifierInfoDict;
 		private IEventManager _eventManager;
 	}
 }

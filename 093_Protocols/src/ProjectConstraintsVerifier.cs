@@ -5,10 +5,10 @@ namespace Protocols
 	using CodeObject;
 	using DeviceBinding;
 	using Protocols.Verifiers;
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Core.Messages;
-	using _3S.ElreVia.Core.Objects;
-	using _3S.ElreVia.DeviceObject;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Messages;
+	using PELTELOR.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.DeviceObject;
 	using System;
 	using System.Collections.Generic;
 	using System.Globalization;
@@ -36,7 +36,7 @@ namespace Protocols
 				// empty string, so null is never cached and the lookup is not repeated.
 				if (_ethernetInterfaceName == null)
 				{
-					var Engine = (_3S.ElreVia.Core.IEngine3)AP.Deps.Engine;
+					var Engine = (PELTELOR.ElreVia.Core.IEngine3)AP.Deps.Engine;
 					var itfName = Engine.OEMCustomization.GetValue("Connectors", "EthernetInterfaceName");
 					_ethernetInterfaceName = itfName != null ? itfName.ToString() : string.Empty;
 				}

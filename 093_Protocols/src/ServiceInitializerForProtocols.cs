@@ -1,7 +1,7 @@
 namespace Protocols
 {
 	using Protocols.PreventModification;
-	using _3S.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Components;
 	using DependencyInjection;
 	using Protocols.Diagnostic;
 

@@ -1,6 +1,6 @@
 namespace Protocols
 {
-	using _3S.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Components;
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;

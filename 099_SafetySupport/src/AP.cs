@@ -4,11 +4,11 @@ namespace SafetySupport
     using CdsObjectsHelper.Devices.Services;
     using CodeBase.CommonInterfaces;
     using Evsatro.DiagramEditor.Licensing;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.ComponentModel;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.Core.Views;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.ComponentModel;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Views;
 
     /// <summary>
     /// Static access point for host services. Nothing is resolved when the type loads; injection

@@ -2,11 +2,11 @@ namespace SafetySupport
 {
 	using System;
 	using Evsatro.Devices.ShapeControllers.Modules;
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Core.LanguageModel;
-	using _3S.ElreVia.Core.Objects;
-	using _3S.ElreVia.DeviceObject;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.LanguageModel;
+	using PELTELOR.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.DeviceObject;
 
 	/// <summary>
 	/// The type GUID identifies this component, so it must stay unchanged.

@@ -3,8 +3,8 @@ namespace SafetySupport
     using System;
     using System.Linq;
     using Evsatro.Devices.ShapeControllers.Modules;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.DeviceObject;
 
     /// <summary>
     /// Matches objects by the identification held in their device property.

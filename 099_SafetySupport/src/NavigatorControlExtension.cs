@@ -2,10 +2,10 @@ namespace SafetySupport
 {
 	using System.Drawing;
 	using Evsatro.Devices.ShapeControllers.Modules;
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Core.Objects;
-	using _3S.ElreVia.NavigatorControl;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.NavigatorControl;
 
 	[TypeGuid("{5a32b138-bf59-4d5b-830c-5b9f0938bb7e}")]
 	public class NavigatorControlExtension : INavigatorControlExtension2

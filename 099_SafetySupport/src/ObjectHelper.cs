@@ -5,7 +5,7 @@ namespace SafetySupport
     using System.Diagnostics.CodeAnalysis;
     using System.Linq;
     using CodeBase.Extensions;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
 
     internal static class ObjectHelper
     {

@@ -7,12 +7,12 @@ namespace SafetySupport
   using System.Linq;
   using System.Xml.Linq;
 
-  using _3S.ElreVia;
-  using _3S.ElreVia.Core;
-  using _3S.ElreVia.Core.Components;
-  using _3S.ElreVia.Core.LanguageModel;
-  using _3S.ElreVia.Core.Objects;
-  using _3S.ElreVia.DeviceObject;
+  using PELTELOR.ElreVia;
+  using PELTELOR.ElreVia.Core;
+  using PELTELOR.ElreVia.Core.Components;
+  using PELTELOR.ElreVia.Core.LanguageModel;
+  using PELTELOR.ElreVia.Core.Objects;
+  using PELTELOR.ElreVia.DeviceObject;
 
   using CodeBase;
   using CodeBase.Guids;
@@ -680,7 +680,7 @@ namespace SafetySupport
             CompilationMessageStore.AddMessage(
               _projectHandle,
               moduleInfo.ObjectGuid,
-              _3S.ElreVia.Core.Messages.Severity.Error,
+              PELTELOR.ElreVia.Core.Messages.Severity.Error,
               Strings.ObjectsImportedManager_CanNotMoveModuleErrorMessage,
               moduleInfo.RackSlot);
           }

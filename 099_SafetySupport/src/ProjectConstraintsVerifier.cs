@@ -5,9 +5,9 @@ namespace SafetySupport
 	using CodeBase.Extensions;
 	using CodeBase.Messages;
 	using Evsatro.Utilities;
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Core.LanguageModel;
-	using _3S.ElreVia.DeviceObject;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.LanguageModel;
+	using PELTELOR.ElreVia.DeviceObject;
 
 	/// <summary>
 	/// System instance registered under a fixed type GUID and interface name. Both must stay stable
@@ -122,7 +122,7 @@ namespace SafetySupport
 						CompilationMessageStore.AddMessage(
 							projectHandle,
 							work.Guid,
-							_3S.ElreVia.Core.Messages.Severity.Error,
+							PELTELOR.ElreVia.Core.Messages.Severity.Error,
 							Strings.ProjectConstraintsVerifier_DuplicateProfiSafeAddress,
 							addressValue,
 							table[addressValue],

@@ -7,7 +7,7 @@ namespace SafetySupport
     /// <summary>
     /// Implements <see cref="IServiceInitializer"/>
     /// </summary>
-    [_3S.ElreVia.Core.Components.TypeGuid("{38E4FB14-8684-4789-BBF4-CF8716ABB9FB}")]
+    [PELTELOR.ElreVia.Core.Components.TypeGuid("{38E4FB14-8684-4789-BBF4-CF8716ABB9FB}")]
     internal class ServiceInitializerForSafetySupport : IServiceInitializer
     {
         #region IServiceInitializer Members

@@ -9,10 +9,10 @@ using TargetWizard.TargetModels;
 using TargetWizard.TargetPages;
 using TargetWizard.TargetPages.PageService;
 using TargetWizard.TargetPages.SelectTargetPage.Factories;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
 using System.Collections.Generic;
 
 namespace TargetWizard

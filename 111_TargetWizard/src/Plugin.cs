@@ -5,12 +5,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml.Linq;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
 using TargetWizard.Handlers;
 using TargetWizard.Messages;
 using TargetWizard.Programs;
@@ -22,7 +22,7 @@ namespace TargetWizard
     /// <summary>
     /// The TargetWizard project wizard implementation
     /// </summary>
-    /// <seealso cref="_3S.ElreVia.Core.Objects.IProjectWizard" />
+    /// <seealso cref="PELTELOR.ElreVia.Core.Objects.IProjectWizard" />
     [TypeGuid("{46C805DE-F0D1-4602-9121-F2035D5AF239}")]
     internal class ProjectWizard : IProjectWizard
     {

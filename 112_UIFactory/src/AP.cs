@@ -1,7 +1,7 @@
 namespace UIFactory
 {
     using System;
-    using _3S.ElreVia.Core.ComponentModel;
+    using PELTELOR.ElreVia.Core.ComponentModel;
     using Evsatro.DiagramEditor;
 
     #region Declarations

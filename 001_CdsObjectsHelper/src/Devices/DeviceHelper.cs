@@ -1,13 +1,13 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 using CodeObject;
 using CommunityToolkit.Diagnostics;
 using System.Collections.Generic;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core;
 using CdsObjectsHelper.Devices.Services;
 using CdsObjectsHelper.Editors;
-using _3S.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Device;
 
 namespace CdsObjectsHelper.Devices
 {

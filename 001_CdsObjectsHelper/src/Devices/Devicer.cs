@@ -1,9 +1,9 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DeviceObject.ContainerHelper;
-using _3S.ElreVia.Types;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceObject.ContainerHelper;
+using PELTELOR.ElreVia.Types;
 using CodeObject;
 
 namespace CdsObjectsHelper.Devices

@@ -1,7 +1,7 @@
 namespace CdsObjectsHelper.Devices
 {
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.DeviceObject;
     using CommunityToolkit.Diagnostics;
     using System;
 

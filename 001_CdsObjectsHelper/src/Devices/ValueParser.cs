@@ -1,6 +1,6 @@
 namespace CdsObjectsHelper.Devices
 {
-    using _3S.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Components;
     using CdsObjectsHelper.Devices.Values;
     using CommunityToolkit.Diagnostics;
     using System;

@@ -2,8 +2,8 @@ using System;
 
 using CommunityToolkit.Diagnostics;
 
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
 
 namespace CdsObjectsHelper.Messages
 {

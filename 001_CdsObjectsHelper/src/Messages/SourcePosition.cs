@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.CodeModel.Hierarchy;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.CodeModel.Hierarchy;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Utilities;
 using System;
 
 namespace CdsObjectsHelper.Messages {

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 
 using CommunityToolkit.Diagnostics;
 
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace CdsObjectsHelper.Objects
 {

@@ -1,9 +1,9 @@
 using CdsObjectsHelper.Online;
 
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
 using CommunityToolkit.Diagnostics;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace CdsObjectsHelper.Online
 {

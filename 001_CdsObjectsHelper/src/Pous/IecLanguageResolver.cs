@@ -4,7 +4,7 @@ using System.Linq;
 
 using CommunityToolkit.Diagnostics;
 
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 using CodeBase.Guids;
 

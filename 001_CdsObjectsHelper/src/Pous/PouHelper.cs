@@ -2,9 +2,9 @@ using CdsObjectsHelper.Editors;
 
 using CommunityToolkit.Diagnostics;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 
 using CodeBase.Helper;
 using CodeObject;

@@ -2,8 +2,8 @@ namespace ChannelAddressAllocator.Helpers
 {
     using System.Collections.Generic;
     using System.Linq;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.DeviceObject;
 
     /// <summary>
     /// Helper class that facilitates the search for free ranges within address ranges.

@@ -1,8 +1,8 @@
 namespace ChannelAddressAllocator.Helpers
 {
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.DeviceObject;
 
     /// <summary>
     /// Helper class that facilitates creation of range filters.

@@ -1,14 +1,14 @@
 namespace ChannelAddressAllocator.Verifications
 {
     using System.Linq;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Objects;
     using CdsObjectsHelper.Verifications;
     using CodeObject;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.DeviceObject;
     using Evsatro.Utilities.IecVar;
 
-    using _3S.ElreVia.Core.Messages;
+    using PELTELOR.ElreVia.Core.Messages;
 
     /// <summary>
     /// Verifier for checking channel addresses of the bridge device with redundancy enabled.

@@ -1,5 +1,5 @@
 using System;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using CdsObjectsHelper.Editors;
 
 namespace CodeBase.CommonInterfaces

@@ -2,8 +2,8 @@ namespace CodeBase.Comparers
 {
     using System;
     using System.Collections.Generic;
-    using _3S.ElreVia.Core.LanguageModel;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
     /// Orders locations by area, then offset, then bit; null sorts before any location.

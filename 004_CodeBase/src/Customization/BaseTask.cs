@@ -1,9 +1,9 @@
 using CodeBase.Customization.Serializable;
 using CodeObject;
 using System.Globalization;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia;
-using _3S.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.TaskConfig;
 using CodeBase.Extensions;
 
 namespace CodeBase.Customization

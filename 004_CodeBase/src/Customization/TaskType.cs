@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using _3S.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.TaskConfig;
 using CodeBase.Customization.Serializable;
 using CodeBase.Helper;
 

@@ -2,7 +2,7 @@ using System;
 
 namespace CodeBase.Expressions
 {
-    using _3S.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.LanguageModel;
 
     /// <summary>
     /// Parses expression text and resolves its memory location, type and size. The application,

@@ -3,7 +3,7 @@ namespace CodeBase.Extensions
     using System;
     using System.Diagnostics.CodeAnalysis;
     using System.Linq;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.DeviceObject;
 
     /// <summary>
     /// Defines the <see cref="ConnectorCollectionExtension"/> class used to customize standard ELREVIA <see cref="IConnectorCollection"/> object.

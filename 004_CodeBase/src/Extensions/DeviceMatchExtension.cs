@@ -1,8 +1,8 @@
 namespace CodeBase.Extensions
 {
     using System.Linq;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.DeviceObject;
     using CodeBase.Helper;
     using DeviceBinding;
 

@@ -2,7 +2,7 @@ namespace CodeBase.Extensions
 {
     using System;
     using System.Linq;
-    using _3S.ElreVia.Core;
+    using PELTELOR.ElreVia.Core;
 
     /// <summary>Defines the <see cref="EditorManagerExtension" /> class used to customize standard ELREVIA <see cref="IEditorManager"/> object.</summary>
     public static class EditorManagerExtension
@@ -11,7 +11,7 @@ namespace CodeBase.Extensions
         /// Returns the editor whose object was opened for modification, else the first editor, or
         /// null when there is none.
         /// </summary>
-        public static _3S.ElreVia.Core.Objects.IEditor GetCurrentEditor(this IEditorManager editorManager, int projectHandle, Guid objectId)
+        public static PELTELOR.ElreVia.Core.Objects.IEditor GetCurrentEditor(this IEditorManager editorManager, int projectHandle, Guid objectId)
         {
             // GetEditors is enumerated twice, once in the loop and once by FirstOrDefault.
             var editors = editorManager.GetEditors(projectHandle, objectId);

@@ -1,7 +1,7 @@
 namespace CodeBase.Extensions
 {
     using System.Globalization;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
     using CodeBase.Messages;
 
     /// <summary>Defines the <see cref="MetaObjectExtension" /> class used to customize standard ELREVIA <see cref="IMetaObject"/> object.</summary>
@@ -17,7 +17,7 @@ namespace CodeBase.Extensions
             {
                 return AP.Deps.ObjectMgr.GetObjectToModify(mo.ProjectHandle, mo.ObjectGuid);
             }
-            catch (_3S.ElreVia.UserManagement.PermissionNotGrantedException ex)
+            catch (PELTELOR.ElreVia.UserManagement.PermissionNotGrantedException ex)
             {
                 // mo.Name fills the first placeholder in the localized text; ex.Message is added
                 // to that text before formatting, so braces in it affect the format.
@@ -29,7 +29,7 @@ namespace CodeBase.Extensions
                             System.Globalization.CultureInfo.InvariantCulture,
                             @Strings.MetaObjectExtension_PermissionNotGrantedException + ": " + ex.Message,
                             mo.Name),
-                        severity: _3S.ElreVia.Core.Messages.Severity.Exception,
+                        severity: PELTELOR.ElreVia.Core.Messages.Severity.Exception,
                         isCompileMessage: true,
                         lineNumber: -1,
                         columnNumber: 0,

@@ -3,8 +3,8 @@ namespace CodeBase.Extensions
     using System.Collections.Generic;
     using System.Diagnostics.CodeAnalysis;
     using System.Linq;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>Defines the <see cref="MetaObjectStubExtension" /> class used to customize standard ELREVIA <see cref="IMetaObjectStub"/> object.</summary>
     public static class MetaObjectStubExtension

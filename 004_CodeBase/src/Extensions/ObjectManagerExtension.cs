@@ -1,11 +1,11 @@
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using _3S.ElreVia;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.Device;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Device;
 using CodeObject;
 
 namespace CodeBase.Extensions

@@ -1,6 +1,6 @@
 namespace CodeBase.Extensions
 {
-    using _3S.ElreVia.Core;
+    using PELTELOR.ElreVia.Core;
 
     /// <summary>
     /// Defines the <see cref="OemCustomizationExtension"/> class used to customize standard ELREVIA OEMCustomization object.

@@ -1,6 +1,6 @@
 namespace CodeBase.Extensions
 {
-    using _3S.ElreVia.Core.Options;
+    using PELTELOR.ElreVia.Core.Options;
 
     /// <summary>
     /// Defines the <see cref="OptionKeyExtensions"/> class

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using CodeObject;
 using NetExtensions;
 

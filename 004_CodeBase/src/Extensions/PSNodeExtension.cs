@@ -3,8 +3,8 @@ namespace CodeBase.Extensions
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.DeviceObject;
     using CodeObject;
     using NetExtensions;
 

@@ -3,7 +3,7 @@ namespace CodeBase.Extensions
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using _3S.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Components;
 
     /// <summary>
     /// Defines the <see cref="PlugInCacheExtension" /> class used

@@ -2,7 +2,7 @@ namespace CodeBase.Extensions
 {
     using System;
     using System.Collections.Generic;
-    using _3S.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.LanguageModel;
 
     /// <summary>Defines the <see cref="ScannerExtension" /> class used to customize standard ELREVIA Scanner object.</summary>
     public static class ScannerExtension

@@ -1,9 +1,9 @@
 namespace CodeBase.Extensions
 {
     using System.Diagnostics.CodeAnalysis;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.Core.TargetSettings;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.TargetSettings;
 
     /// <summary>
     /// Defines the <see cref="TargetSettingsManagerExtension" /> class

@@ -3,8 +3,8 @@ namespace CodeBase.Extensions
     using System;
     using System.Diagnostics.CodeAnalysis;
     using System.Globalization;
-    using _3S.ElreVia.Core.LanguageModel;
-    using _3S.ElreVia.TaskConfig;
+    using PELTELOR.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.TaskConfig;
 
     /// <summary>
     /// Defines the <see cref="TaskObjectExtension"/> class

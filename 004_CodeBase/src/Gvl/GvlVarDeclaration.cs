@@ -1,6 +1,6 @@
 namespace CodeBase.Gvl
 {
-    using _3S.ElreVia.VarDeclObject;
+    using PELTELOR.ElreVia.VarDeclObject;
 
     /// <summary>
     ///     Implementation of a variable declaration for GVL.

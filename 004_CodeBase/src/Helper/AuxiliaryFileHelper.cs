@@ -1,6 +1,6 @@
 using System.IO;
 using System.Xml.Linq;
-using _3S.ElreVia;
+using PELTELOR.ElreVia;
 
 namespace CodeBase.Helper
 {

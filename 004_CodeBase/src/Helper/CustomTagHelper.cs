@@ -1,6 +1,6 @@
 using System;
 using System.Text.RegularExpressions;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceObject;
 
 namespace CodeBase.Helper
 {

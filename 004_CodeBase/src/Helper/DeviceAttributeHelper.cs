@@ -3,8 +3,8 @@ using CodeObject;
 using DeviceBinding;
 using System;
 using System.Globalization;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 using NetExtensions;
 
 namespace CodeBase.Helper

@@ -2,7 +2,7 @@ using System;
 using CodeBase.Extensions;
 using CodeBase.Objects;
 using CodeObject;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using NetExtensions;
 
 namespace CodeBase.Helper

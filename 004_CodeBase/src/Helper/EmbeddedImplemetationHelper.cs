@@ -1,9 +1,9 @@
 using System;
 using System.Linq;
-using _3S.ElreVia;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.TextDocument;
-using _3S.ElreVia.STObject;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.TextDocument;
+using PELTELOR.ElreVia.STObject;
 
 namespace CodeBase.Helper
 {

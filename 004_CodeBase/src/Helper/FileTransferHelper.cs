@@ -2,9 +2,9 @@ namespace CodeBase.Helper
 {
     using System.IO;
 
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.DeviceIdentification;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.DeviceIdentification;
 
     /// <summary>
     /// File transfer helper class.

@@ -3,8 +3,8 @@ using System.Linq;
 using CodeBase.Guids;
 using CodeObject;
 using NetExtensions;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace CodeBase.Helper
 {

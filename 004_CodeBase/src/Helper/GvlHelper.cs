@@ -5,14 +5,14 @@ namespace CodeBase.Helper
     using System.Diagnostics.CodeAnalysis;
     using System.Globalization;
     using System.Linq;
-    using _3S.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.LanguageModel;
     using CodeBase.Extensions;
     using CodeBase.Guids;
     using CodeBase.Gvl;
     using NetExtensions;
-    using _3S.ElreVia.GVLObject;
-    using _3S.ElreVia.VarDeclObject;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.GVLObject;
+    using PELTELOR.ElreVia.VarDeclObject;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>GVL Helper.</summary>
     public class GvlHelper

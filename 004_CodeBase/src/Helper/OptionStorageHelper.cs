@@ -3,7 +3,7 @@ namespace CodeBase.Helper
     using System;
     using System.Collections.Generic;
     using System.Diagnostics.CodeAnalysis;
-    using _3S.ElreVia.Core.Options;
+    using PELTELOR.ElreVia.Core.Options;
     using CodeBase.Guids;
 
     /// <summary>

@@ -3,7 +3,7 @@ namespace CodeBase.Helper
     using System;
     using System.Globalization;
 
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.DeviceObject;
 
     /// <summary>
     /// Helper Class to get parameter values.

@@ -1,6 +1,6 @@
 using System;
 using CodeObject;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core;
 
 namespace CodeBase.Helper
 {

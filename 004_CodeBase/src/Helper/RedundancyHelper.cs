@@ -5,8 +5,8 @@ namespace CodeBase.Helper
     using System.Diagnostics.CodeAnalysis;
     using System.Linq;
 
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.DeviceObject;
 
     /// <summary>
     /// Helper for redundancy specific elements.

@@ -2,7 +2,7 @@ namespace CodeBase.Helper
 {
     using System;
     using System.Collections.Generic;
-    using _3S.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Components;
 
     /// <summary>Help attaching to system instances.</summary>
     public class SystemInterfaceHooks

@@ -1,7 +1,7 @@
 namespace CodeBase.IoMappings
 {
     using System.Diagnostics.CodeAnalysis;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.DeviceObject;
 
     /// <summary>
     /// A IoMapping is the bridge between an ADD-ON variable and a device.

@@ -4,8 +4,8 @@ namespace CodeBase.IoMappings
     using System.Collections.Generic;
     using System.Globalization;
     using System.Linq;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.DeviceObject;
     using CodeBase.Extensions;
 
     /// <summary>
@@ -29,7 +29,7 @@ namespace CodeBase.IoMappings
         /// </summary>
         /// <param name="deviceObjects">The device objects.</param>
         /// <returns>A dictionary where the key is the device and the value a list of the device's IO mappings.</returns>
-        public static Dictionary<IMetaObject, List<IoMapping>> GetIoMappings(IEnumerable<_3S.ElreVia.DeviceObject.IDeviceObject> deviceObjects)
+        public static Dictionary<IMetaObject, List<IoMapping>> GetIoMappings(IEnumerable<PELTELOR.ElreVia.DeviceObject.IDeviceObject> deviceObjects)
         {
             // A device whose MetaObject equals an earlier one overwrites that device's list rather
             // than merging with it.

@@ -4,11 +4,11 @@ namespace CodeBase.Mappings
     using System.Diagnostics.CodeAnalysis;
     using System.Drawing;
     using System.Windows.Forms;
-    using _3S.ElreVia;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.InputAssistant;
-    using _3S.ElreVia.IECTextEditor;
+    using PELTELOR.ElreVia;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.InputAssistant;
+    using PELTELOR.ElreVia.IECTextEditor;
 
     /// <summary>
     /// The editing control for variable inputs.

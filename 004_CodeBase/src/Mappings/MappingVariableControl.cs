@@ -7,13 +7,13 @@ namespace CodeBase.Mappings
     using System.Diagnostics.CodeAnalysis;
     using System.Drawing;
     using System.Windows.Forms;
-    using _3S.ElreVia;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.LanguageModel;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.InputAssistant;
-    using _3S.ElreVia.IECTextEditor;
+    using PELTELOR.ElreVia;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.InputAssistant;
+    using PELTELOR.ElreVia.IECTextEditor;
 
     /// <summary>
     /// Provides shared functionality for the <see cref="MappingVariableEditingControl"/>.

@@ -9,11 +9,11 @@ using CodeBase.Helper;
 using DeviceBinding;
 using DeviceBinding.Mappings;
 using DeviceBinding.SavingDevices;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.GVLObject;
-using _3S.ElreVia.Redundancy;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.GVLObject;
+using PELTELOR.ElreVia.Redundancy;
 
 namespace CodeBase.Mappings
 {

@@ -1,7 +1,7 @@
 namespace CodeBase.MessageService
 {
     using System.Diagnostics.CodeAnalysis;
-    using _3S.ElreVia.Core;
+    using PELTELOR.ElreVia.Core;
 
     /// <inheritdoc/>
     public class CustomMessageService : IMessageService6

@@ -5,9 +5,9 @@ using System.Globalization;
 using System.Linq;
 using CodeBase.Guids;
 using static AP.Deps;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
 
 namespace CodeBase.Messages
 {

@@ -1,7 +1,7 @@
 using DeviceBinding.Messages;
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Messages;
 using NetExtensions;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using System;
 
 namespace CodeBase.Messages

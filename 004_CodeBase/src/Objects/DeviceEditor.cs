@@ -5,9 +5,9 @@ namespace CodeBase.Objects
     using System.Globalization;
     using System.Linq;
 
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.DeviceObject;
 
     /// <summary>
     /// Device editor that caches the last connector and parameter it looked up; the cache is

@@ -2,8 +2,8 @@ namespace CodeBase.Objects
 {
     using System;
     using System.Diagnostics.CodeAnalysis;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
     /// Holds one object by project handle and GUID and loads a read-only or modifiable meta object

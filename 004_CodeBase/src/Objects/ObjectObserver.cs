@@ -2,7 +2,7 @@ namespace CodeBase.Objects
 {
     using System;
 
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
     /// Tracks one object by project handle, GUID and modification counter to detect changes between

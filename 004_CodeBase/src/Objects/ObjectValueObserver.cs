@@ -2,7 +2,7 @@ namespace CodeBase.Objects
 {
     using System;
 
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
     /// Caches a value derived from an object and recomputes it only when the observer reports a

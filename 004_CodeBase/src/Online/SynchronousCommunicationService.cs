@@ -1,6 +1,6 @@
 namespace CodeBase.Online
 {
-    using _3S.ElreVia.Core.Online;
+    using PELTELOR.ElreVia.Core.Online;
 
     public static class SynchronousCommunicationService
     {

@@ -1,6 +1,6 @@
 namespace CodeBase.OptionKey
 {
-    using _3S.ElreVia.Core.Options;
+    using PELTELOR.ElreVia.Core.Options;
 
     public static class OptionKeyHelper
     {

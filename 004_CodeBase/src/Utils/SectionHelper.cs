@@ -1,6 +1,6 @@
 namespace CodeBase.Utils
 {
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.DeviceObject;
 
     /// <summary>
     /// Some very useful helper methods when using IParameterSet.

@@ -1,6 +1,6 @@
 using System;
 using DeviceBinding;
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Messages;
 using DeviceBinding.Messages;
 using DeviceBinding.Mappings;
 using System.Globalization;

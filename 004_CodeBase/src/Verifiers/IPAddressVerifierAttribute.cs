@@ -9,7 +9,7 @@ namespace CodeBase.Verifiers
     using DeviceBinding;
     using DeviceBinding.Verifiers;
     using global::AP.Deps;
-    using _3S.ElreVia.Core.Messages;
+    using PELTELOR.ElreVia.Core.Messages;
 
     /// <summary>
     /// Represents an attribute that adds an verification to an IP address property.

@@ -7,7 +7,7 @@ namespace CodeBase.Verifiers
     using CodeBase.Properties;
     using DeviceBinding;
     using DeviceBinding.Verifiers;
-    using _3S.ElreVia.Core.Messages;
+    using PELTELOR.ElreVia.Core.Messages;
 
     /// <summary>
     /// Represents an attribute that adds a range verification to an integer property.

@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core.Options;
 using CodeBase;
 using CodeBase.Extensions;
 using System;

@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core.Options;
 using System.Windows.Forms;
 
 namespace CodeBaseUI.ControlUserStatus

@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.InputAssistant;
-using _3S.ElreVia.IECTextEditor;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.IECTextEditor;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceEditor;
 
 namespace CodeBaseUI.DeviceEditor
 {

@@ -1,6 +1,6 @@
 using System;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Components;
 using NetExtensions;
 
 namespace CodeDependency {
@@ -27,7 +27,7 @@ namespace CodeDependency {
         }
 
         private static void InjectDependenciesByElrevia(IDependencyInjectable injectable) {
-            _3S.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(injectable, injectable.GetType());
+            PELTELOR.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(injectable, injectable.GetType());
         }
     }
 }

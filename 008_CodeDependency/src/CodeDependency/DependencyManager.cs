@@ -1,6 +1,6 @@
 using System;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace CodeDependency {
 

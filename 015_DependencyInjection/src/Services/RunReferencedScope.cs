@@ -1,7 +1,7 @@
 using System;
 using CodeObject;
 using CommunityToolkit.Diagnostics;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace DependencyInjection.Services
 {

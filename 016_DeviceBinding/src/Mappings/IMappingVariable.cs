@@ -1,7 +1,7 @@
 namespace DeviceBinding.Mappings {
     using System.Collections.ObjectModel;
-    using _3S.ElreVia.Core.LanguageModel;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
     /// Variable name given for a device mapping, resolved against the project object it belongs to.

@@ -1,6 +1,6 @@
 namespace DeviceBinding.Messages
 {
-    using _3S.ElreVia.Core.Messages;
+    using PELTELOR.ElreVia.Core.Messages;
 
     /// <summary>
     /// Extendido interface <see cref="IMessage"/> e acrescenta <see cref="IsDeniedSave"/>

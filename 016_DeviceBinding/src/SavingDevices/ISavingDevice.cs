@@ -1,6 +1,6 @@
 namespace DeviceBinding.SavingDevices
 {
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
     using DeviceBinding.ParameterBinding;
 
     /// <summary>

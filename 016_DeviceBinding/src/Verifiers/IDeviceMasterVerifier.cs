@@ -2,7 +2,7 @@ namespace DeviceBinding.Verifiers
 {
     using System.Collections.Generic;
     using CdsObjectsHelper.Messages;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
     /// Runs every registered verifier over bindings and collects the messages.

@@ -1,5 +1,5 @@
 namespace DeviceBinding.Verifiers {
-    using _3S.ElreVia.Core.Messages;
+    using PELTELOR.ElreVia.Core.Messages;
 
     /// <summary>
     /// A message can block saving through IsDeniedSave, as well as through its Severity.

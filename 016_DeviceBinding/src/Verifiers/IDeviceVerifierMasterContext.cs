@@ -4,8 +4,8 @@ namespace DeviceBinding.Verifiers
     using System.Collections.Generic;
     using System.Reflection;
     using CdsObjectsHelper.Objects;
-    using _3S.ElreVia.Core.LanguageModel;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
     /// O contexto que é propagado entre todos os verificadores, e presente todos os dados que elas precisam

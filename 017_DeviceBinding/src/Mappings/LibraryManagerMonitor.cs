@@ -1,7 +1,7 @@
 using CodeBase.Extensions;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.LibManObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.LibManObject;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;

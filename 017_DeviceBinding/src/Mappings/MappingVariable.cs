@@ -5,8 +5,8 @@ namespace DeviceBinding.Mappings
     using System.Collections.ObjectModel;
     using System.Diagnostics.CodeAnalysis;
     using System.Globalization;
-    using _3S.ElreVia.Core.LanguageModel;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.Objects;
     using CodeBase;
     using CodeBase.Helper;
     using DeviceBinding.AP;

@@ -1,6 +1,6 @@
 namespace DeviceBinding.Mappings
 {
-    using _3S.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Components;
 
     /// <summary>
     /// Responsible for creating instances of MappingVariable.

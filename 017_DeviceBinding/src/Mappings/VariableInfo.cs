@@ -2,7 +2,7 @@ namespace DeviceBinding.Mappings
 {
     using System.Collections.ObjectModel;
     using System.Diagnostics.CodeAnalysis;
-    using _3S.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.LanguageModel;
 
     /// <summary>
     /// Responsible to determine the information of a variable with the ELREVIA structure.

@@ -1,5 +1,5 @@
 using System;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceObject;
 
 namespace DeviceBinding.ParameterBinding
 {

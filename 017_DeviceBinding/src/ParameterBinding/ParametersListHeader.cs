@@ -1,5 +1,5 @@
 using System.Globalization;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceObject;
 using CodeBase.Extensions;
 using DeviceBinding.ParameterBinding;
 

@@ -1,7 +1,7 @@
 using DeviceBinding.Services;
 using System.Collections;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using CodeBase.Extensions;
 using CodeBase.Objects;
 

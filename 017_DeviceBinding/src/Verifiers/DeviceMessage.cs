@@ -1,5 +1,5 @@
 using CommunityToolkit.Diagnostics;
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Messages;
 
 namespace DeviceBinding.Verifiers
 {

@@ -8,8 +8,8 @@ using DeviceBinding.PropertyBindings;
 using System.Reflection;
 using DeviceBinding.ParameterBinding;
 using CommunityToolkit.Diagnostics;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 using DeviceBinding.AP.Deps;
 
 namespace DeviceBinding.Verifiers

@@ -1,8 +1,8 @@
 using System;
 using DeviceBinding;
 using ImportExport.Attributes;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using DeviceBinding.Mappings;
 using AP.Deps;
 

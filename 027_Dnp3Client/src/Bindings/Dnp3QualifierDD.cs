@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core;
 using System;
 
 namespace Dnp3.Client.Bindings

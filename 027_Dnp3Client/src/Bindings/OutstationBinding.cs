@@ -2,8 +2,8 @@ using System;
 using System.Linq;
 using DeviceBinding;
 using ImportExport.Attributes;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using DeviceBinding.Mappings;
 using DeviceBinding.Mappings.Verifiers;
 using AP.Deps;
@@ -18,7 +18,7 @@ namespace Dnp3.Client.Bindings
 	/// </summary>
 	[TypeGuid("{E795BC0A-DBB6-402B-83BF-7B713629DB2D}")]
 	[DeviceBind("1026 8002", "0")]
-	[ConnectorBind("Pelrito.DNP3_CLIENT", _3S.ElreVia.DeviceObject.ConnectorRole.Child)]
+	[ConnectorBind("Pelrito.DNP3_CLIENT", PELTELOR.ElreVia.DeviceObject.ConnectorRole.Child)]
 	[DeviceExportable("DnpClientOutstation")]
 	[OverlapIndexVerifier(typeof(OutstationMappingBinding), nameof(OutstationMappingBinding.DnpIndex))]
 	public sealed class OutstationBinding : IDeviceBinding, IAllowVerifier

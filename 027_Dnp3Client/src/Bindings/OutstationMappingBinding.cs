@@ -8,8 +8,8 @@ using DeviceBinding.AccessProviders;
 using DeviceBinding.Mappings;
 using DeviceBinding.Mappings.Verifiers;
 using ImportExport.Attributes;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using Dnp3.Client.Bindings.Verifiers;
 using AP.Deps;
 

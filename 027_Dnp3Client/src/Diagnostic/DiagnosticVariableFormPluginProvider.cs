@@ -1,5 +1,5 @@
 using Protocols.Diagnostic;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace Dnp3.Client.Diagnostic
 {

@@ -2,7 +2,7 @@ using System.CodeDom.Compiler;
 using System.Diagnostics.CodeAnalysis;
 using CodeBase.DeviceEditor;
 using CodeBaseUI.DeviceEditor;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace Dnp3.Client.ModulePages
 {

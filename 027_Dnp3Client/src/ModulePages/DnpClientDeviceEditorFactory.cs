@@ -1,7 +1,7 @@
 using System.CodeDom.Compiler;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
 
 namespace Dnp3.Client.ModulePages
 {
@@ -20,7 +20,7 @@ namespace Dnp3.Client.ModulePages
         {
             // Matches the client device itself, not its module entry with the same Id, which the
             // device count reads instead; 1000 ranks it above editors that return lower values.
-            return deviceObject.DeviceIdentification.Id == "1026 8002" && !(deviceObject.DeviceIdentification is _3S.ElreVia.Core.Device.IModuleIdentification) ? 1000 : -1;
+            return deviceObject.DeviceIdentification.Id == "1026 8002" && !(deviceObject.DeviceIdentification is PELTELOR.ElreVia.Core.Device.IModuleIdentification) ? 1000 : -1;
         }
         #endregion
     }

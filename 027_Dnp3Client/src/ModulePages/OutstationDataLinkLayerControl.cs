@@ -4,9 +4,9 @@ using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 
-using _3S.ElreVia;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.DeviceEditor;
 
 using CodeBaseUI.Loader;
 

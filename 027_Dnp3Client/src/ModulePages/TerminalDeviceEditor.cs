@@ -1,10 +1,10 @@
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Object;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Object;
+using PELTELOR.ElreVia.DeviceObject;
 using CodeBaseUI.DeviceEditor;
 using System.Diagnostics.CodeAnalysis;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceEditor;
 
 namespace Dnp3.Client.ModulePages
 {

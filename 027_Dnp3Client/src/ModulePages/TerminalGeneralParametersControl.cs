@@ -8,9 +8,9 @@ namespace Dnp3.Client.ModulePages
 
     using CodeBaseUI.Loader;
 
-    using _3S.ElreVia;
-    using _3S.ElreVia.Core.OnlineHelp;
-    using _3S.ElreVia.DeviceEditor;
+    using PELTELOR.ElreVia;
+    using PELTELOR.ElreVia.Core.OnlineHelp;
+    using PELTELOR.ElreVia.DeviceEditor;
 
     using Dnp3.Client.Bindings;
 

@@ -1,7 +1,7 @@
 namespace Dnp3.Server.Bindings
 {
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Objects;
     using DeviceBinding;
     using DeviceBinding.Mappings.Verifiers;
     using Dnp3.Server.Bindings.Verifiers;

@@ -3,8 +3,8 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Resources;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.DeviceEditor;
 using CodeBaseUI.DeviceEditor;
 
 namespace Dnp3.Server.ModulePages

@@ -1,5 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using CodeBaseUI.DeviceEditor;
 
 namespace Dnp3.Server.ModulePages

@@ -1,8 +1,8 @@
-using _3S.ElreVia.Compiler;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.Compiler;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.DeviceEditor;
 using AP.Deps;
 using CodeBaseUI.Loader;
 using CodeBaseUI.Validators;

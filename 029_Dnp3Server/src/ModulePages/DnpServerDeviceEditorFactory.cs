@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
 
 namespace Dnp3.Server.ModulePages
 {
@@ -20,7 +20,7 @@ namespace Dnp3.Server.ModulePages
             string id = deviceObject.DeviceIdentification.Id;
             // Scores 1000 only for the id "1026 8001" when the identification is not a module
             // identification. Every other device gets -1.
-            return (id == "1026 8001" && !(deviceObject.DeviceIdentification is _3S.ElreVia.Core.Device.IModuleIdentification)) ? 1000 : -1;
+            return (id == "1026 8001" && !(deviceObject.DeviceIdentification is PELTELOR.ElreVia.Core.Device.IModuleIdentification)) ? 1000 : -1;
         }
     }
 }

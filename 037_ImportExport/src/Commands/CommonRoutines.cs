@@ -12,13 +12,13 @@ namespace ImportExport.Commands
     using System.Linq;
     using System.Reflection;
     using System.Text;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.DeviceObject;
-    using _3S.ElreVia.GVLObject;
-    using _3S.ElreVia.POUObject;
-    using _3S.ElreVia.STObject;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.GVLObject;
+    using PELTELOR.ElreVia.POUObject;
+    using PELTELOR.ElreVia.STObject;
     using CodeBase;
     using CodeBase.Extensions;
     using CodeBase.Grid;
@@ -480,7 +480,7 @@ namespace ImportExport.Commands
                 if (prim != null)
                 {
                     IMetaObjectStub nameProject = AP.Deps.ObjectMgr.GetMetaObjectStub(AP.Deps.Engine.Projects.PrimaryProject.Handle, guid);
-                    IPreventObjectModification manager = _3S.ElreVia.Core.Components.ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IPreventObjectModification>();
+                    IPreventObjectModification manager = PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IPreventObjectModification>();
                     ModificationOption modificationOption = manager.GetModificationOption(projectHandle, nameProject.ObjectGuid);
                     if ((nameProject.ObjectType.Name == "POUObject") || (nameProject.ObjectType.Name == "GVLObject"))
                     {
@@ -2165,7 +2165,7 @@ namespace ImportExport.Commands
                     {
                         if (mos.Name.ToUpper(CultureInfo.InvariantCulture) == name.ToUpper(CultureInfo.InvariantCulture) && existingObjects.IndexOf(mos) < 0)
                         {
-                            IPreventObjectModification manager = _3S.ElreVia.Core.Components.ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IPreventObjectModification>();
+                            IPreventObjectModification manager = PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IPreventObjectModification>();
                             ModificationOption modificationOption = manager.GetModificationOption(projectHandle, mos.ObjectGuid);
                             // Objects that have both modification flags set, and the PID retain
                             // GVL, are recorded as locked rows and are never created or written.
@@ -2356,7 +2356,7 @@ namespace ImportExport.Commands
 
                         if (mos.Name.ToUpper(CultureInfo.InvariantCulture) == name.ToUpper(CultureInfo.InvariantCulture))
                         {
-                            IPreventObjectModification manager = _3S.ElreVia.Core.Components.ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IPreventObjectModification>();
+                            IPreventObjectModification manager = PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IPreventObjectModification>();
                             ModificationOption modificationOption = manager.GetModificationOption(projectHandle, mos.ObjectGuid);
                             string failedRow = string.Empty;
                             if (!modificationOption.HasFlag(ModificationOption.ExportModify | ModificationOption.SetModify))

@@ -4,9 +4,9 @@ using System.Drawing;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace ImportExport.Commands
 {
@@ -122,7 +122,7 @@ namespace ImportExport.Commands
                 // selection silently does nothing.
                 if (project != null && project.SelectedSVNodes.Length == 1)
                 {
-                    _3S.ElreVia.Core.Objects.ISVNode node = project.SelectedSVNodes[0];
+                    PELTELOR.ElreVia.Core.Objects.ISVNode node = project.SelectedSVNodes[0];
                     handle = node.ProjectHandle;
                     subObjectGuid = node.ObjectGuid;
                     success = true;

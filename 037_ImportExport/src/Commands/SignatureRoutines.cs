@@ -7,16 +7,16 @@ namespace ImportExport.Commands
     using System.IO;
     using System.Linq;
     using System.Text;
-    using _3S.ElreVia;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.LanguageModel;
-    using _3S.ElreVia.Core.Messages;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.GVLObject;
-    using _3S.ElreVia.POUObject;
-    using _3S.ElreVia.STObject;
-    using _3S.ElreVia.VarDeclObject;
+    using PELTELOR.ElreVia;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.Messages;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.GVLObject;
+    using PELTELOR.ElreVia.POUObject;
+    using PELTELOR.ElreVia.STObject;
+    using PELTELOR.ElreVia.VarDeclObject;
     using Protocols.PreventModification;
 
     /// <summary>

@@ -3,9 +3,9 @@ namespace Iec104.Client.Bindings
     using System.Diagnostics.CodeAnalysis;
     using System.Globalization;
 
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Objects;
 
     using AP.Deps;
 

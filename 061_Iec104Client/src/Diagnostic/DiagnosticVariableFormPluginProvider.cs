@@ -1,7 +1,7 @@
 namespace Iec104.Client.Diagnostic
 {
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Components;
 
     using Protocols.Diagnostic;
 

@@ -2,12 +2,12 @@ namespace Iec104.Client.ModulePages
 {
     using System.Security.Permissions;
 
-    using _3S.ElreVia;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.DeviceRegistry;
-    using _3S.ElreVia.DeviceEditor;
-    using _3S.ElreVia.Utilities;
+    using PELTELOR.ElreVia;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.DeviceRegistry;
+    using PELTELOR.ElreVia.DeviceEditor;
+    using PELTELOR.ElreVia.Utilities;
 
     using CodeBaseUI.DeviceEditor;
 

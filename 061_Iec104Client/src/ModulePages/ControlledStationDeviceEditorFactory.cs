@@ -1,8 +1,8 @@
 namespace Iec104.Client.ModulePages
 {
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.DeviceRegistry;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.DeviceRegistry;
 
     /// <summary>
     /// Represents a factory for create the device editors for <see cref="ControlledStationDeviceEditor"/>.

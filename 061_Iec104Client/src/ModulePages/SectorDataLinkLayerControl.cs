@@ -2,9 +2,9 @@ namespace Iec104.Client.ModulePages
 {
     using System.Windows.Forms;
 
-    using _3S.ElreVia.DeviceEditor;
-    using _3S.ElreVia.Core.OnlineHelp;
-    using _3S.ElreVia.Core.Views;
+    using PELTELOR.ElreVia.DeviceEditor;
+    using PELTELOR.ElreVia.Core.OnlineHelp;
+    using PELTELOR.ElreVia.Core.Views;
 
     using CodeBaseUI.Loader;
 

@@ -4,7 +4,7 @@ namespace Iec104.Client.ModulePages
     using System.Drawing;
     using System.Windows.Forms;
 
-    using _3S.ElreVia.DeviceEditor;
+    using PELTELOR.ElreVia.DeviceEditor;
 
     using CodeBaseUI.DeviceEditor;
 

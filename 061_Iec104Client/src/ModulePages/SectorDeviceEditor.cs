@@ -1,6 +1,6 @@
 namespace Iec104.Client.ModulePages
 {
-    using _3S.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Components;
 
     using CodeBaseUI.DeviceEditor;
 

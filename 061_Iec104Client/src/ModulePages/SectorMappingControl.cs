@@ -8,9 +8,9 @@ namespace Iec104.Client.ModulePages
     using CodeBaseUI.ControlUserStatus;
     using CodeBaseUI.OnlineMode;
 
-    using _3S.ElreVia.DeviceEditor;
-    using _3S.ElreVia.Core.OnlineHelp;
-    using _3S.ElreVia.Core.Views;
+    using PELTELOR.ElreVia.DeviceEditor;
+    using PELTELOR.ElreVia.Core.OnlineHelp;
+    using PELTELOR.ElreVia.Core.Views;
 
     public partial class SectorMappingControl : UserControl, IHasAssociatedOnlineHelpTopic
     {

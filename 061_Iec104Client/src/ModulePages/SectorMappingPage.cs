@@ -5,7 +5,7 @@ namespace Iec104.Client.ModulePages
     using System.Drawing;
     using System.Windows.Forms;
 
-    using _3S.ElreVia.DeviceEditor;
+    using PELTELOR.ElreVia.DeviceEditor;
 
     /// <summary>
     /// Represents a page for editing an signals list of 104 client.

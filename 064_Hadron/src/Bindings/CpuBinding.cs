@@ -1,10 +1,10 @@
 using System;
 using System.Linq;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.VirtualTree;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.VirtualTree;
+using PELTELOR.ElreVia.DeviceObject;
 using CodeBase.Verifiers;
 using DeviceBinding;
 using Hadron.Bindings.Verifiers;

@@ -4,9 +4,9 @@ using DeviceBinding;
 using DeviceBinding.Mappings;
 using DeviceBinding.Mappings.Verifiers;
 using Hadron.Bindings.Verifiers;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
 using CodeBaseUI.Grid;
 
 namespace Hadron.Bindings

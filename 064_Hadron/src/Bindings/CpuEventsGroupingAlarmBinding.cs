@@ -2,8 +2,8 @@ using DeviceBinding;
 using DeviceBinding.Mappings;
 using DeviceBinding.Mappings.Verifiers;
 using Hadron.Bindings.Verifiers;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using CodeBase.Verifiers;
 using CodeBaseUI.Grid;
 

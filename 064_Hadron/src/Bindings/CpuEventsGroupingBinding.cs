@@ -4,8 +4,8 @@ namespace Hadron.Bindings
   using System.Collections.Generic;
   using System.Linq;
 
-  using _3S.ElreVia.Core.Components;
-  using _3S.ElreVia.Core.Objects;
+  using PELTELOR.ElreVia.Core.Components;
+  using PELTELOR.ElreVia.Core.Objects;
 
   using CodeBase.Verifiers;
 

@@ -3,8 +3,8 @@ using DeviceBinding.Mappings;
 using DeviceBinding.Mappings.Verifiers;
 using ImportExport.Attributes;
 using Hadron.Bindings.Verifiers;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using Hadron.Objects.EventConfiguration;
 using CodeBaseUI.Grid;
 

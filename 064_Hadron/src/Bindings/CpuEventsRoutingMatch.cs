@@ -2,8 +2,8 @@ namespace Hadron.Bindings
 {
   using System;
 
-  using _3S.ElreVia.Core.Device;
-  using _3S.ElreVia.DeviceObject;
+  using PELTELOR.ElreVia.Core.Device;
+  using PELTELOR.ElreVia.DeviceObject;
 
   using DeviceBinding;
 

@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using CodeBase.CommonInterfaces.Types;
 using CodeBaseUI.Grid;
 using DeviceBinding;

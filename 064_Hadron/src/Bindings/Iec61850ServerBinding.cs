@@ -1,7 +1,7 @@
 using DeviceBinding;
 using DeviceBinding.Mappings;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
 using Hadron.Bindings.Properties;
 
 namespace Hadron.Bindings

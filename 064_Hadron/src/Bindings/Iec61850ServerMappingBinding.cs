@@ -1,9 +1,9 @@
 using DeviceBinding;
 using DeviceBinding.Mappings;
 using DeviceBinding.Mappings.Verifiers;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Engineering.Common;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Engineering.Common;
+using PELTELOR.ElreVia.Core.Objects;
 using Hadron.Bindings.Properties;
 using OEM;
 using System;

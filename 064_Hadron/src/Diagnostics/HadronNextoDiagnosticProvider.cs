@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using Evsatro.DiagramEditor;
 
 namespace Hadron.Diagnostics
@@ -10,7 +10,7 @@ namespace Hadron.Diagnostics
         /// <summary>
         /// Symbolic diagnostics are used only for matching target devices.
         /// </summary>
-        public bool UseSymbolicDiagnostic(_3S.ElreVia.Core.Device.IDeviceIdentification plcIdentification)
+        public bool UseSymbolicDiagnostic(PELTELOR.ElreVia.Core.Device.IDeviceIdentification plcIdentification)
         {
             return AP.NextoHX.Looks.Target.IsDevice(plcIdentification);
         }

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.DeviceEditor;
 using CodeBaseUI.DeviceEditor;
 using CodeBaseUI.Eca;
 
@@ -13,7 +13,7 @@ namespace Hadron.ModulePages
     /// Forwards every editor-page call to a CpuAlarmsControl. The type GUID identifies this page to
     /// the component framework and must differ from the other pages'.
     /// </summary>
-    [_3S.ElreVia.Core.Components.TypeGuid("{de03bc88-5edd-4a5d-a55f-07cd3264eca8}")]
+    [PELTELOR.ElreVia.Core.Components.TypeGuid("{de03bc88-5edd-4a5d-a55f-07cd3264eca8}")]
     public class CpuAlarmsPage : ICodeBaseEditorPage
     {
         /// <summary>

@@ -1,8 +1,8 @@
 using System.Diagnostics.CodeAnalysis;
 using Hadron.Bindings;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.DeviceObject;
 using CodeBaseUI.DeviceEditor;
 
 namespace Hadron.ModulePages

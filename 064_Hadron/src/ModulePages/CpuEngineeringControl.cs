@@ -7,9 +7,9 @@ using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using CodeBaseUI.OnlineMode;
 using CodeBaseUI.ControlUserStatus;
-using _3S.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.OnlineHelp;
 using CodeBaseUI.DeviceEditor;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceEditor;
 using CodeBaseUI.Common;
 using CodeBaseUI.UpdateControl;
 #endregion

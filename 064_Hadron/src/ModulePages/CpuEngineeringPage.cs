@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.DeviceEditor;
 using CodeBaseUI.DeviceEditor;
 using CodeBaseUI.Eca;
 
@@ -13,7 +13,7 @@ namespace Hadron.ModulePages
     /// Forwards every editor-page call to a CpuEngineeringControl. The type GUID identifies this
     /// page to the component framework and must differ from the other pages'.
     /// </summary>
-    [_3S.ElreVia.Core.Components.TypeGuid("{1b72cac3-762e-43dc-9f1d-ff39011eecd5}")]
+    [PELTELOR.ElreVia.Core.Components.TypeGuid("{1b72cac3-762e-43dc-9f1d-ff39011eecd5}")]
     public class CpuEngineeringPage : ICodeBaseEditorPage
     {
         /// <summary>

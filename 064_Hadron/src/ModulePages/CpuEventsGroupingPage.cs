@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.DeviceEditor;
 using CodeBaseUI.DeviceEditor;
 using System;
 using System.Collections.Generic;
@@ -12,7 +12,7 @@ namespace Hadron.ModulePages
    /// <summary>
    /// Implements the IEditorPage interface for the control.
    /// </summary>
-   [_3S.ElreVia.Core.Components.TypeGuid("{3d22e649-19c3-4ceb-870f-c4f0242204f4}")]
+   [PELTELOR.ElreVia.Core.Components.TypeGuid("{3d22e649-19c3-4ceb-870f-c4f0242204f4}")]
    public class CpuEventsGroupingPage : ICodeBaseEditorPage
    {
       private CpuEventsGroupingControl _control;

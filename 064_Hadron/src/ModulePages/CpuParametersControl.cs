@@ -1,9 +1,9 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Localization;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Localization;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.DeviceEditor;
 using CodeBaseUI.Loader;
 using Evsatro.Devices.Configurations.Helpers;
 using System;
@@ -121,7 +121,7 @@ namespace Hadron.ModulePages
          return AP.Deps.ObjectMgr.GetMetaObjectStub(editor.ProjectHandle, editor.GetObjectToRead().ParentObjectGuid);
       }
 
-      private bool IsNextoBusConnector(_3S.ElreVia.DeviceObject.IConnector connector)
+      private bool IsNextoBusConnector(PELTELOR.ElreVia.DeviceObject.IConnector connector)
       {
          // Both module type and interface name must match for a connector to be used.
          return connector.ModuleType == 40064 && connector.Interface == "Nexto.MII";
@@ -177,7 +177,7 @@ namespace Hadron.ModulePages
                editor.Save(true);
             }
          }
-         catch (_3S.ElreVia.UserManagement.PermissionNotGrantedException)
+         catch (PELTELOR.ElreVia.UserManagement.PermissionNotGrantedException)
          {
             // On a permission denial the checkbox is reverted to the stored value. Other
             // exceptions propagate to the caller.
@@ -300,7 +300,7 @@ namespace Hadron.ModulePages
                error = false;
             }
          }
-         catch (_3S.ElreVia.UserManagement.PermissionNotGrantedException)
+         catch (PELTELOR.ElreVia.UserManagement.PermissionNotGrantedException)
          {
          }
          if (error)

@@ -4,8 +4,8 @@ using DeviceBinding;
 using AP.Deps;
 using CodeBaseUI.Loader;
 using CodeBus;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceEditor;
 using UtilityUI.Controls;
 
 namespace Hadron.ModulePages

@@ -3,9 +3,9 @@ using System.Drawing;
 using System.Windows.Forms;
 using CodeBaseUI.DeviceEditor;
 using CodeBus;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceEditor;
 
 namespace Hadron.ModulePages
 {

@@ -1,11 +1,11 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
 
 namespace Hadron.ModulePages
 {
     [TypeGuid("{23cc0f7b-96fb-41ac-8ce9-b966b9fd7f40}")]
-    public class Iec61850ServerDeviceEditorFactory : _3S.ElreVia.DeviceEditor.IDeviceEditorFactory
+    public class Iec61850ServerDeviceEditorFactory : PELTELOR.ElreVia.DeviceEditor.IDeviceEditorFactory
     {
         public IDeviceEditor Create(IDeviceObject deviceObject, HideParameterDelegate paramFilter)
         {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceEditor;
 using CodeBaseUI.DeviceEditor;
 using CodeBaseUI.Eca;
 
@@ -12,7 +12,7 @@ namespace Hadron.ModulePages
     /// The type GUID identifies this page type to the component framework, so it must differ from
     /// the GUIDs of the other pages.
     /// </summary>
-    [_3S.ElreVia.Core.Components.TypeGuid("{0cfbe8f9-fade-447a-bb5b-520e606ebe2a}")]
+    [PELTELOR.ElreVia.Core.Components.TypeGuid("{0cfbe8f9-fade-447a-bb5b-520e606ebe2a}")]
     public class Iec61850ServerMappingPage : ICodeBaseEditorPage
     {
         /// <summary>

@@ -1,6 +1,6 @@
 namespace Hadron.ShapeMakers;
 
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using ShapeMakerManager;
 using LantaLor.ShapeControllers;
 using LantaLor.ShapeControllers.Acessories;

@@ -1,7 +1,7 @@
 namespace Hadron.Verifiers;
 
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using CodeBase.Verifiers;
 using Evsatro.Devices.Configurations.Helpers;
 

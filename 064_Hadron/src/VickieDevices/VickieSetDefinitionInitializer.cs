@@ -1,6 +1,6 @@
 namespace Hadron.VickieDevices;
 
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using NextoVickie;
 using Evsatro.Devices;
 using Evsatro.Devices.ShapeControllers;

@@ -1,9 +1,9 @@
 using System.ComponentModel.Composition;
 using Veltebex.Hadron.PluginDevices;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Device;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Device;
 using Evsatro.Devices;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceObject;
 using Evsatro.DiagramEditor.Wizard.IoConfiguration;
 using NextoSet;
 using Hadron.VickieDevices;

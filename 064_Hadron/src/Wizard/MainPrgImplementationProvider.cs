@@ -1,6 +1,6 @@
 using CodeBase.Enuns;
 using System.Composition;
-using _3S.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Device;
 using Evsatro.DiagramEditor.Wizard;
 using Evsatro.Utilities;
 using Veltebex.Hadron.PluginDevices;

@@ -5,15 +5,15 @@ namespace Iec104.Server.Bindings
 	using System.Globalization;
 	using System.Linq;
 
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Objects;
 	using CodeBase.Mappings;
 	using CodeBase.Verifiers;
 	using CodeBaseUI.Grid;
 	using DeviceBinding;
 	using DeviceBinding.Mappings;
 	using DeviceBinding.Mappings.Verifiers;
-	using _3S.ElreVia.DeviceObject;
+	using PELTELOR.ElreVia.DeviceObject;
 	using Iec104.Common;
 	using Iec104.Common.Verifiers;
 	using ImportExport.Attributes;

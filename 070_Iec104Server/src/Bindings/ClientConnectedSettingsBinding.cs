@@ -3,10 +3,10 @@ namespace Iec104.Server.Bindings
 	using System.Collections.Generic;
 	using System.Linq;
 
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Objects;
 	using DeviceBinding;
-	using _3S.ElreVia.Devices;
+	using PELTELOR.ElreVia.Devices;
 	using Iec104.Common;
 	using Iec104.Common.Verifiers;
 	using ImportExport.Attributes;

@@ -1,8 +1,8 @@
 namespace Iec104.Server.Bindings
 {
     using System.Collections.Generic;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Objects;
     using DeviceBinding;
     using DeviceBinding.Mappings;
     using ImportExport.Attributes;

@@ -3,8 +3,8 @@ namespace Iec104.Server.Categories
 	using System;
 	using System.Drawing;
 
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.DeviceObject;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.DeviceObject;
 
 	[TypeGuid("{57140fbb-1f0f-4dcf-a96c-cc5ba40d4666}")]
 	public class Iec61850ServerCategory : IDeviceCategory

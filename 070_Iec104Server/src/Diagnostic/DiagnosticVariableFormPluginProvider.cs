@@ -1,6 +1,6 @@
 namespace Iec104.Server.Diagnostic
 {
-	using _3S.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Components;
 	using Protocols.Diagnostic;
 
 	[TypeGuid("{16c3a701-9d50-4553-8553-1750df85b36e}")]

@@ -9,15 +9,15 @@ using CodeBaseUI.OnlineMode;
 using DeviceBinding;
 using System.Windows.Forms;
 using Iec104.Server.Bindings;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.PropertySystem.Objects;
-using _3S.ElreVia.Core.UserAdministration;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.PropertyInfrastructure;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.PropertySystem.Objects;
+using PELTELOR.ElreVia.Core.UserAdministration;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.PropertyInfrastructure;
 
 namespace Iec104.Server.ModulePages
 {

@@ -6,9 +6,9 @@ using CodeBaseUI.ControlUserStatus;
 using CodeBaseUI.OnlineMode;
 using DeviceBinding;
 using Iec104.Server.Bindings;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.DeviceEditor;
 
 namespace Iec104.Server.ModulePages
 {

@@ -5,11 +5,11 @@ using System.Windows.Forms;
 using CodeBaseUI.DeviceEditor;
 using CodeBaseUI.Pages;
 using CodeBaseUI.Registration;
-using _3S.ElreVia.Core.Applications;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.Core.Applications;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.DeviceEditor;
 
 namespace Iec104.Server.ModulePages
 {

@@ -1,5 +1,5 @@
 using CodeBaseUI.DeviceEditor;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using System.Diagnostics.CodeAnalysis;
 
 namespace Iec104.Server.ModulePages

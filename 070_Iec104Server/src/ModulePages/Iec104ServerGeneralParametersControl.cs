@@ -1,12 +1,12 @@
 using System;
 using System.Windows.Forms;
 using System.Diagnostics.CodeAnalysis;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.DeviceEditor;
 using DeviceBinding;
 using Iec104.Server.Bindings;
 using CodeBaseUI.Loader;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Views;
 using System.Globalization;
 
 namespace Iec104.Server.ModulePages

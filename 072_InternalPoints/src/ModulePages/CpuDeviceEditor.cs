@@ -1,6 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.DeviceEditor;
 using CodeBaseUI.DeviceEditor;
 
 namespace InternalPoints.ModulePages

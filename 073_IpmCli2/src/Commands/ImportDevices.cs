@@ -3,10 +3,10 @@ using IpmCli2.Elrevia.Guids;
 using System;
 using System.Collections.Generic;
 using System.IO;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Frame;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Frame;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Commands;
 using IpmCli2.Commands.Helpers;
 
 namespace IpmCli2.Commands

@@ -1,6 +1,6 @@
 using System;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Views;
 using IpmCli2.Elrevia;
 using System.Globalization;
 

@@ -1,8 +1,8 @@
 using IpmCli2.Elrevia;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Frame;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Frame;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace IpmCli2.Commands
 {

@@ -2,10 +2,10 @@ using IpmCli2.Elrevia;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Frame;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Frame;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Components;
 using System.IO;
 using IpmCli2.Commands.Helpers;
 

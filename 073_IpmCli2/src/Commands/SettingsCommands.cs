@@ -1,10 +1,10 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using IpmCli2;
 using IpmCli2.Elrevia;
 using System.IO;
 using System.Text;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Views;
 
 namespace IpmCli2.Commands
 {

@@ -1,6 +1,6 @@
 using System;
 
-using _3S.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.ComponentModel;
 
 namespace IpmCli2.Elrevia
 {
@@ -10,21 +10,21 @@ namespace IpmCli2.Elrevia
     /// </summary>
     static class AP
     {
-        public static _3S.ElreVia.Core.LanguageModel.ICompilerVersionManager CompilerVersionManager => LazyBag.Value.CompilerVersionMgrProvider.Value;
+        public static PELTELOR.ElreVia.Core.LanguageModel.ICompilerVersionManager CompilerVersionManager => LazyBag.Value.CompilerVersionMgrProvider.Value;
 
-        public static _3S.ElreVia.DeviceObject.IDeviceRepository5 DeviceRepository => LazyBag.Value.DeviceRepositoryProvider.Value;
+        public static PELTELOR.ElreVia.DeviceObject.IDeviceRepository5 DeviceRepository => LazyBag.Value.DeviceRepositoryProvider.Value;
 
-        public static _3S.ElreVia.Core.IEngine2 Engine => LazyBag.Value.EngineProvider.Value;
+        public static PELTELOR.ElreVia.Core.IEngine2 Engine => LazyBag.Value.EngineProvider.Value;
 
-        public static _3S.ElreVia.Core.Views.IFrame7 Frame => LazyBag.Value.FrameProvider.Value;
+        public static PELTELOR.ElreVia.Core.Views.IFrame7 Frame => LazyBag.Value.FrameProvider.Value;
 
-        public static _3S.ElreVia.LibManObject.IManagedLibraryManager14 LibraryManager => LazyBag.Value.LibraryManagerProvider.Value;
+        public static PELTELOR.ElreVia.LibManObject.IManagedLibraryManager14 LibraryManager => LazyBag.Value.LibraryManagerProvider.Value;
 
-        public static _3S.ElreVia.Core.Options.IOptionStorage OptionStorage => LazyBag.Value.OptionStorage.Value;
+        public static PELTELOR.ElreVia.Core.Options.IOptionStorage OptionStorage => LazyBag.Value.OptionStorage.Value;
 
-        public static _3S.ElreVia.VersionCompatibilityManager.IVersionCompatibilityManager VersionCompatibilityManager => LazyBag.Value.VersionCompatibilityManager.Value;
+        public static PELTELOR.ElreVia.VersionCompatibilityManager.IVersionCompatibilityManager VersionCompatibilityManager => LazyBag.Value.VersionCompatibilityManager.Value;
 
-        public static _3S.ElreVia.Core.Components.Profile Profile => LazyBag.Value.ProfileInformation.Profile;
+        public static PELTELOR.ElreVia.Core.Components.Profile Profile => LazyBag.Value.ProfileInformation.Profile;
 
         /// <summary>
         /// The Lazy default mode is thread-safe, so concurrent first uses create only one bag.

@@ -1,7 +1,7 @@
 using System;
 
-using _3S.ElreVia;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core;
 
 namespace IpmCli2.Elrevia
 {

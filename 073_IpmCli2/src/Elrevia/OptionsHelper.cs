@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.Options;
-using static _3S.ElreVia.Core.Options.OptionRoot;
-using IOptionKey = _3S.ElreVia.Core.Options.IOptionKey;
+using PELTELOR.ElreVia.Core.Options;
+using static PELTELOR.ElreVia.Core.Options.OptionRoot;
+using IOptionKey = PELTELOR.ElreVia.Core.Options.IOptionKey;
 
 namespace IpmCli2.Elrevia
 {

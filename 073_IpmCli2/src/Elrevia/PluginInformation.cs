@@ -1,8 +1,8 @@
 using System;
 using System.Reflection;
 using System.Runtime.InteropServices;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.DeviceObject;
 using System.IO;
 
 namespace IpmCli2.Elrevia

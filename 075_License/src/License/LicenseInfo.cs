@@ -1,8 +1,8 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Engine;
-using _3S.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Engine;
+using PELTELOR.ElreVia.Core.Options;
 using System.Diagnostics.CodeAnalysis;
 using System.Net.NetworkInformation;
 
@@ -23,7 +23,7 @@ namespace License {
 		}
 
 
-		private static _3S.ElreVia.Core.Options.IOptionKey configLicenseKey = null;
+		private static PELTELOR.ElreVia.Core.Options.IOptionKey configLicenseKey = null;
 		/// <summary>
 		/// The user-scope subkey is created on first access and then cached in a static field
 		/// shared by all instances.

@@ -2,9 +2,9 @@ namespace MemoryConsumption.LocalTargetSettings
 {
     using System;
     using System.Collections.Generic;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Device;
-    using _3S.ElreVia.Core.TargetSettings;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Device;
+    using PELTELOR.ElreVia.Core.TargetSettings;
 
     /// <summary>
     /// Reads per-device memory limits from the target settings. The three settings are registered

@@ -3,8 +3,8 @@ namespace MemoryConsumption.MemoryValuesLoad
     using System;
     using System.Globalization;
     using System.Text.RegularExpressions;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Components;
     using MemoryConsumption.Enums;
 
     [TypeGuid("{6FECF866-57F5-41AC-86A6-C497F15A3E13}")]
@@ -25,10 +25,10 @@ namespace MemoryConsumption.MemoryValuesLoad
             AP.Deps.Engine.Projects.PrimaryProjectSwitched += this.OnPrimaryProjectSwitched;
         }
 
-        private void OnMessageAdded(_3S.ElreVia.Core.Messages.IMessageCategory category, _3S.ElreVia.Core.Messages.IMessage message)
+        private void OnMessageAdded(PELTELOR.ElreVia.Core.Messages.IMessageCategory category, PELTELOR.ElreVia.Core.Messages.IMessage message)
         {
             // Only informational messages are checked for area reports.
-            if (message.Severity != _3S.ElreVia.Core.Messages.Severity.Information)
+            if (message.Severity != PELTELOR.ElreVia.Core.Messages.Severity.Information)
             {
                 return;
             }
@@ -80,7 +80,7 @@ namespace MemoryConsumption.MemoryValuesLoad
             MemoryValuesCache.CodeMemoryAreaHighestAddress = 0;
         }
 
-        private static bool TryParseMessageIntoStringAddreess(int areaNumber, out string highestUsedAddress, _3S.ElreVia.Core.Messages.IMessage message)
+        private static bool TryParseMessageIntoStringAddreess(int areaNumber, out string highestUsedAddress, PELTELOR.ElreVia.Core.Messages.IMessage message)
         {
             // For areaNumber 6, text like "area 6 ... address: 4096" matches and captures "4096".
             // Only digits are captured.

@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using DeviceBinding;
 using DeviceBinding.Mappings;
 using ImportExport.Attributes;
@@ -35,9 +35,9 @@ namespace MMS.Client.Bindings
         [MappingVariableAccessProvider]
         public DeviceBinding.Mappings.IMappingVariable DiagnosticMappingVariable { get; private set; }
 
-        public _3S.ElreVia.Core.Objects.IMetaObject MetaObject { get; private set; }
+        public PELTELOR.ElreVia.Core.Objects.IMetaObject MetaObject { get; private set; }
 
-        public void SetDeviceBinding(_3S.ElreVia.Core.Objects.IMetaObject metaObject)
+        public void SetDeviceBinding(PELTELOR.ElreVia.Core.Objects.IMetaObject metaObject)
         {
             // The mapping variable must share the device's meta object so that it resolves against
             // this device.

@@ -1,5 +1,5 @@
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
 using CodeBase.Guids;
 using MMS.Client.Services.Interfaces;
 using System;

@@ -1,7 +1,7 @@
 namespace MMS.Client.Commands
 {
     using System;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
 
     public interface IImportCommandHelper
     {

@@ -1,7 +1,7 @@
 using System.Linq;
 using System.Net;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using CodeBase.Helper;
 using MMS.Client.SCLs;
 using MMS.Client.Serializers;

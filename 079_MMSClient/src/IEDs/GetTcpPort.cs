@@ -1,6 +1,6 @@
 using System.Linq;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using MMS.Client.SCLs;
 using MMS.Client.Serializers;
 

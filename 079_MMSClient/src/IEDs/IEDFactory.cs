@@ -1,8 +1,8 @@
 using System;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Objects;
 using CodeBase;
 using CodeObject;
 using MMS.Client.Serializers;
@@ -23,7 +23,7 @@ namespace MMS.Client.IEDs
                 return false;
             }
 
-            _3S.ElreVia.DeviceObject.IDeviceObject mmsClientDevIdent = AP.Deps.DeviceHelper.CreateDevice(devIdent);
+            PELTELOR.ElreVia.DeviceObject.IDeviceObject mmsClientDevIdent = AP.Deps.DeviceHelper.CreateDevice(devIdent);
             var lGuid = Guid.NewGuid();
             int pHandle = ((IEngine)AP.Deps.Engine).Projects.PrimaryProject.Handle;
             // The new device is placed under the client object, with -1 passed as the position

@@ -1,7 +1,7 @@
 namespace MMS.Client.IEDs
 {
     using System.Net;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
     /// Looks up an IED's IP address by name and parses parameter strings into IPAddress.

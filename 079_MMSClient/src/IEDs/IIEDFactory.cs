@@ -1,6 +1,6 @@
 namespace MMS.Client.IEDs
 {
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
     using MMS.Client.Serializers;
 
     /// <summary>

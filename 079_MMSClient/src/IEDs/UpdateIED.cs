@@ -7,18 +7,18 @@ using System.Linq;
 
 namespace MMS.Client.IEDs
 {
-	[_3S.ElreVia.Core.Components.TypeGuid("{30AE15CF-719A-4215-ACA4-DB15DA35FECE}")]
+	[PELTELOR.ElreVia.Core.Components.TypeGuid("{30AE15CF-719A-4215-ACA4-DB15DA35FECE}")]
 	public class UpdateIED : IUpdateIED
 	{
 		/// <summary>
 		/// Parameters are written first inside one modify-and-save, and the rename follows only
 		/// after that edit has finished.
 		/// </summary>
-		public void Execute(_3S.ElreVia.Core.Objects.IMetaObjectStub iedStub, IED ied)
+		public void Execute(PELTELOR.ElreVia.Core.Objects.IMetaObjectStub iedStub, IED ied)
 		{
 			AP.Deps.EditorHelper.TryModifyAndSaveDevice(iedStub, editor =>
 			{
-				var deviceObject = editor.GetObject<_3S.ElreVia.DeviceObject.IDeviceObject>(withCreate: true);
+				var deviceObject = editor.GetObject<PELTELOR.ElreVia.DeviceObject.IDeviceObject>(withCreate: true);
 				// The connector may be null when the device object is missing, and it is passed on
 				// to the setters as it is.
 				var iedConnector = deviceObject?.Connectors.GetConnector(43512, null);
@@ -35,7 +35,7 @@ namespace MMS.Client.IEDs
 			AP.Deps.ObjectMgr.RenameObject(iedStub.ProjectHandle, iedStub.ObjectGuid, uniqueName);
 		}
 
-		private void UpdateStringParameterValues(_3S.ElreVia.Core.Objects.IMetaObjectStub referenceStub, _3S.ElreVia.DeviceObject.IConnector connector, IED ied)
+		private void UpdateStringParameterValues(PELTELOR.ElreVia.Core.Objects.IMetaObjectStub referenceStub, PELTELOR.ElreVia.DeviceObject.IConnector connector, IED ied)
 		{
 			var properties = GetProperties(referenceStub, ied);
 
@@ -48,7 +48,7 @@ namespace MMS.Client.IEDs
 			}
 		}
 
-		private void UpdateIntParameterValues(_3S.ElreVia.Core.Objects.IMetaObjectStub referenceStub, _3S.ElreVia.DeviceObject.IConnector connector, IED ied)
+		private void UpdateIntParameterValues(PELTELOR.ElreVia.Core.Objects.IMetaObjectStub referenceStub, PELTELOR.ElreVia.DeviceObject.IConnector connector, IED ied)
 		{
 			var port = GetPort(referenceStub, ied);
 			// The port is the only integer parameter and is written to parameter id 3.
@@ -67,7 +67,7 @@ namespace MMS.Client.IEDs
 		/// Null fields become empty strings, so a parameter that was set before is cleared and not
 		/// left stale.
 		/// </summary>
-		private Dictionary<int, string> GetProperties(_3S.ElreVia.Core.Objects.IMetaObjectStub referenceStub, IED ied)
+		private Dictionary<int, string> GetProperties(PELTELOR.ElreVia.Core.Objects.IMetaObjectStub referenceStub, IED ied)
 			=> new Dictionary<int, string>
 			{
 				{ 2, GetParseIpAddress(referenceStub, ied) },
@@ -78,12 +78,12 @@ namespace MMS.Client.IEDs
 				{ 7, ied.ConfigVersion ?? string.Empty }
 			};
 
-		private string GetParseIpAddress(_3S.ElreVia.Core.Objects.IMetaObjectStub referenceStub, IED ied)
+		private string GetParseIpAddress(PELTELOR.ElreVia.Core.Objects.IMetaObjectStub referenceStub, IED ied)
 		{
 			return CodeBase.Helper.ParameterHelper.FromIPAddress(AP.Deps.GetIpAddress.GetIpByIEDName(referenceStub, ied.Name));
 		}
 
-		private int GetPort(_3S.ElreVia.Core.Objects.IMetaObjectStub referenceStub, IED ied)
+		private int GetPort(PELTELOR.ElreVia.Core.Objects.IMetaObjectStub referenceStub, IED ied)
 		{
 			return AP.Deps.GetTcpPort.Execute(referenceStub, ied.Name);
 		}

@@ -18,7 +18,7 @@ namespace MMS.Client.Nodes
             AddButton = new System.Windows.Forms.Button();
             cancelButton = new System.Windows.Forms.Button();
             MainTableLayoutPanel = new System.Windows.Forms.TableLayoutPanel();
-            PropertiesGroupBox = new _3S.ElreVia.Controls.Controls.ExpandableGroupBox();
+            PropertiesGroupBox = new PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox();
             tableLayoutPanel3 = new System.Windows.Forms.TableLayoutPanel();
             label3 = new System.Windows.Forms.Label();
             label2 = new System.Windows.Forms.Label();
@@ -149,7 +149,7 @@ namespace MMS.Client.Nodes
         private System.Windows.Forms.TableLayoutPanel tableLayoutPanel2;
         private System.Windows.Forms.Button AddButton;
         private System.Windows.Forms.TableLayoutPanel MainTableLayoutPanel;
-        private _3S.ElreVia.Controls.Controls.ExpandableGroupBox PropertiesGroupBox;
+        private PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox PropertiesGroupBox;
         private System.Windows.Forms.TextBox NodePath;
         private System.Windows.Forms.TreeView TreeView;
         private System.Windows.Forms.ImageList TreeViewImageList;

@@ -107,7 +107,7 @@ namespace MMS.Client.Nodes
         private void OnNodeMouseDoubleClick(object sender, TreeNodeMouseClickEventArgs e)
         {
             // The prompt defaults to No, so the dialog closes only after an explicit Yes.
-            if (AP.Deps.Engine.MessageService.Prompt(Strings.AddDataTtributeNodes, _3S.ElreVia.Core.PromptChoice.YesNo, _3S.ElreVia.Core.PromptResult.No) == _3S.ElreVia.Core.PromptResult.Yes)
+            if (AP.Deps.Engine.MessageService.Prompt(Strings.AddDataTtributeNodes, PELTELOR.ElreVia.Core.PromptChoice.YesNo, PELTELOR.ElreVia.Core.PromptResult.No) == PELTELOR.ElreVia.Core.PromptResult.Yes)
             {
                 this.SelectedNodes = this.GetPaths(this.TreeView.SelectedNode);
                 this.DialogResult = DialogResult.OK;

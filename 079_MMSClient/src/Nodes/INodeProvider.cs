@@ -1,7 +1,7 @@
 namespace MMS.Client.Nodes
 {
     using System.Windows.Forms;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
     using CodeBaseUI.Grid;
 
     /// <summary>

@@ -1,6 +1,6 @@
 namespace MMS.Client.Nodes
 {
-    using _3S.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Components;
     using MMS.Client.Serializers;
 
     [TypeGuid("{208E86BA-0924-4A84-83A1-885372F8FAFB}")]

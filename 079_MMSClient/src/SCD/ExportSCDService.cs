@@ -1,6 +1,6 @@
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using MMS.Client.SCD;
 
 namespace MMS.Client.SCD
@@ -13,7 +13,7 @@ namespace MMS.Client.SCD
 			// When the SCL is out of date the user must confirm before exporting; Cancel aborts.
 			if (AP.Deps.UpdateSCL.NeedUpdate)
 			{
-				if (AP.Deps.Engine.MessageService.Prompt(Strings.Iec61850CodeGenErrorMessage, _3S.ElreVia.Core.PromptChoice.OKCancel, _3S.ElreVia.Core.PromptResult.Cancel) == _3S.ElreVia.Core.PromptResult.OK)
+				if (AP.Deps.Engine.MessageService.Prompt(Strings.Iec61850CodeGenErrorMessage, PELTELOR.ElreVia.Core.PromptChoice.OKCancel, PELTELOR.ElreVia.Core.PromptResult.Cancel) == PELTELOR.ElreVia.Core.PromptResult.OK)
 				{
 					ExportSCD(mmsClientStub);
 				}

@@ -2,9 +2,9 @@ using System;
 using System.Linq;
 using CodeBase.Extensions;
 using CodeObject;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 using MMS.Client.SCD;
 
 namespace MMS.Client.SCD

@@ -1,6 +1,6 @@
 namespace MMS.Client.SCD
 {
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
     /// Writes the client's configuration out as an SCD file.

@@ -1,6 +1,6 @@
 namespace MMS.Client.SCD
 {
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
     /// Returns the IED's SCD path, creating the file if it is not there yet.

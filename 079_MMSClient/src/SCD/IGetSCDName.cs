@@ -1,7 +1,7 @@
 namespace MMS.Client.SCD
 {
     using System;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
     /// SCD files are identified by GUID instead of a file name.

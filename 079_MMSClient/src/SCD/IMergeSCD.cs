@@ -1,7 +1,7 @@
 namespace MMS.Client.SCD
 {
     using System.Xml.Linq;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
     using MMS.Client.SCLs;
 
     /// <summary>

@@ -1,6 +1,6 @@
 namespace MMS.Client.SCD
 {
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
     /// Adds the SCD file at the path to the project as an external file.

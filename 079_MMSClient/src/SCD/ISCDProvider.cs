@@ -2,8 +2,8 @@ namespace MMS.Client.SCD
 {
     using System;
     using System.Collections.Generic;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.ExternalFileObject;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.ExternalFileObject;
 
     /// <summary>
     /// Caches the current SCD external file and finds or removes the SCD files of an application.

@@ -1,5 +1,5 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using MMS.Client.SCD;
 using MMS.Client.Serializers;
 
@@ -36,7 +36,7 @@ namespace MMS.Client.SCD
 		private bool ShouldOverrideNetworkConfiguration(IMetaObjectStub mmsclientDeviceStub)
 		{
 			// An empty client device needs no confirmation.
-			if (mmsclientDeviceStub.SubObjectGuids.Length > 0 && AP.Deps.Engine.MessageService.Prompt(Strings.ImportSCDMessage, _3S.ElreVia.Core.PromptChoice.OKCancel, _3S.ElreVia.Core.PromptResult.Cancel) != _3S.ElreVia.Core.PromptResult.OK)
+			if (mmsclientDeviceStub.SubObjectGuids.Length > 0 && AP.Deps.Engine.MessageService.Prompt(Strings.ImportSCDMessage, PELTELOR.ElreVia.Core.PromptChoice.OKCancel, PELTELOR.ElreVia.Core.PromptResult.Cancel) != PELTELOR.ElreVia.Core.PromptResult.OK)
 				return false;
 			return true;
 		}

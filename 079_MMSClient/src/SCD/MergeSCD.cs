@@ -1,7 +1,7 @@
 using System.IO;
 using System.Xml.Linq;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using MMS.Client.SCLs;
 
 namespace MMS.Client.SCD

@@ -3,10 +3,10 @@ using System.IO;
 using System.IO.Compression;
 using System.Threading;
 using CodeObject;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.External;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.ExternalFileObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.External;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ExternalFileObject;
 using MMS.Client.SCD;
 
 namespace MMS.Client.SCD

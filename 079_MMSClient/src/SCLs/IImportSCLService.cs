@@ -1,6 +1,6 @@
 namespace MMS.Client.SCLs
 {
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
     /// Imports an SCL file into the IED device.

@@ -1,6 +1,6 @@
 namespace MMS.Client.SCLs
 {
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
     /// Re-checks whether the IED's SCL is out of date.

@@ -1,6 +1,6 @@
 namespace MMS.Client.SCLs
 {
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
     /// Caches SCL nodes per device; ClearSclCache makes later reads load the file again.

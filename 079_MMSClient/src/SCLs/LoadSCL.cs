@@ -1,7 +1,7 @@
 using System;
 using System.Xml.Linq;
 using System.Xml.Serialization;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using CommunityToolkit.Diagnostics;
 
 namespace MMS.Client.SCLs;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace MMS.Client.SCLs;
 
@@ -12,7 +12,7 @@ public class SCLProvider : ISCLProvider
         sclNodesCache.Clear();
     }
 
-    public ISCLNode GetSclNodeCacheFrom(_3S.ElreVia.Core.Objects.IMetaObjectStub referenceStub)
+    public ISCLNode GetSclNodeCacheFrom(PELTELOR.ElreVia.Core.Objects.IMetaObjectStub referenceStub)
     {
         // A null stub yields null instead of throwing.
         if (referenceStub == null!)
@@ -34,7 +34,7 @@ public class SCLProvider : ISCLProvider
         return sclNodesCache.TryGetValue(objKey, out sclNode) ? sclNode : null!;
     }
 
-    public void UpdateSclInformationFrom(_3S.ElreVia.Core.Objects.IMetaObjectStub referenceStub)
+    public void UpdateSclInformationFrom(PELTELOR.ElreVia.Core.Objects.IMetaObjectStub referenceStub)
     {
         if (referenceStub == null!)
         {
@@ -54,7 +54,7 @@ public class SCLProvider : ISCLProvider
         UpdateSclInformation(referenceStub);
     }
 
-    private void UpdateSclInformation(_3S.ElreVia.Core.Objects.IMetaObjectStub referenceStub)
+    private void UpdateSclInformation(PELTELOR.ElreVia.Core.Objects.IMetaObjectStub referenceStub)
     {
         var tempFile = AP.Deps.SCDProvider.GetTemporaryScdFile();
         OverloadSclNodeCache(referenceStub, tempFile);
@@ -63,7 +63,7 @@ public class SCLProvider : ISCLProvider
         File.Delete(tempFile);
     }
 
-    private void OverloadSclNodeCache(_3S.ElreVia.Core.Objects.IMetaObjectStub referenceStub, string tempFilePath)
+    private void OverloadSclNodeCache(PELTELOR.ElreVia.Core.Objects.IMetaObjectStub referenceStub, string tempFilePath)
     {
         var scl = AP.Deps.LoadSCL.Execute(tempFilePath);
         var application = CodeObject.Finder.GetApplicationFrom(referenceStub);

@@ -1,7 +1,7 @@
 namespace MMS.Client.Types
 {
     using System.Windows.Forms;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
     /// Finds a type tree node by its full path.

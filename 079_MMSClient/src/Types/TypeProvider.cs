@@ -3,8 +3,8 @@ namespace MMS.Client.Types
     using System;
     using System.Linq;
     using System.Windows.Forms;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Objects;
     using MMS.Client.SCLs;
 
     [TypeGuid("{DAEE9630-3AC1-4088-9559-9724E4C4A557}")]

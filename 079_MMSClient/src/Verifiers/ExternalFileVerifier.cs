@@ -1,11 +1,11 @@
 using System;
 using System.Globalization;
 using System.IO;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.ExternalFileObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ExternalFileObject;
 using CodeObject;
 using CodeBase.Guids;
 using System.Linq;
@@ -20,7 +20,7 @@ namespace MMS.Client.Verifiers
     [SystemInterface("MMS.Client.Verifiers")]
     public class ExternalFileVerifier : ISystemInstanceRequiresInitialization
     {
-        private void OnPrimaryProjectSwitched(_3S.ElreVia.Core.IProject oldProject, _3S.ElreVia.Core.IProject newProject)
+        private void OnPrimaryProjectSwitched(PELTELOR.ElreVia.Core.IProject oldProject, PELTELOR.ElreVia.Core.IProject newProject)
         {
             AP.Deps.SCLProvider.ClearSclCache();
         }
@@ -29,7 +29,7 @@ namespace MMS.Client.Verifiers
         /// Removing a device matching IsDevice(43512, 43514) marks the SCL data as needing an
         /// update; all other removals are ignored.
         /// </summary>
-        private void OnObjectRemoved(object sender, _3S.ElreVia.Core.Objects.ObjectRemovedEventArgs e)
+        private void OnObjectRemoved(object sender, PELTELOR.ElreVia.Core.Objects.ObjectRemovedEventArgs e)
         {
             var removedObject = e?.MetaObject?.Object as IDeviceObject;
             if (removedObject is null)

@@ -4,9 +4,9 @@ namespace MMS.Client.Verifiers
     using System.Collections.Generic;
     using System.Globalization;
     using System.Linq;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Messages;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Messages;
+    using PELTELOR.ElreVia.Core.Objects;
     using CdsObjectsHelper.Verifications;
     using CodeObject;
     using DeviceBinding;

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.DeviceObject;
 
 using NextoSet;
 

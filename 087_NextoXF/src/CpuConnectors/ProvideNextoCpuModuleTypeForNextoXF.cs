@@ -1,7 +1,7 @@
 namespace NextoXF.CpuConnectors
 {
 	using CommunityToolkit.Diagnostics;
-	using _3S.ElreVia.Core.Device;
+	using PELTELOR.ElreVia.Core.Device;
 	using CodeObject;
 	using NextoSet;
 	using NextoSystem.CpuConnectors;

@@ -1,7 +1,7 @@
 namespace NextoXF.Diagnostic
 {
-	using _3S.ElreVia.Common;
-	using _3S.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.Common;
+	using PELTELOR.ElreVia.Core.Objects;
 	using DeviceBinding;
 	using DeviceBinding.Mappings;
 

@@ -1,6 +1,6 @@
 namespace NextoXF.Diagnostic
 {
-	using _3S.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Components;
 	using Protocols.Diagnostic;
 
 	[TypeGuid("{713311fc-ebc9-4711-9f86-f94fe6e893d9}")]

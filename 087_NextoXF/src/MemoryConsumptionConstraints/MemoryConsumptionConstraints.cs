@@ -1,7 +1,7 @@
 namespace NextoXF.MemoryConsumptionConstraints
 {
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Core.Device;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Device;
 	using MemoryConsumption;
 
 	[TypeGuid("{0B778223-933F-4650-B832-F573778B9582}")]

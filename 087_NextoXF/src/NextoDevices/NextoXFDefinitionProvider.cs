@@ -2,7 +2,7 @@ namespace NextoXF.NextoDevices
 {
 	using System;
 	using System.Collections.Generic;
-	using _3S.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Components;
 	using NextoSet;
 
 	[TypeGuid("{3789483D-B95C-4586-9E38-E592D4A8C05A}")]

@@ -1,11 +1,11 @@
 namespace NextoXF.NextoDevices
 {
 	using System.Collections.Generic;
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Core.Device;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Device;
 	using CodeObject;
-	using _3S.ElreVia.Core.Objects;
-	using _3S.ElreVia.DeviceObject;
+	using PELTELOR.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.DeviceObject;
 	using NextoSet;
 	using CommunityToolkit.Diagnostics;
 

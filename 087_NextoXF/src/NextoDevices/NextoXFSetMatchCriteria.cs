@@ -1,8 +1,8 @@
 namespace NextoXF.NextoDevices
 {
 	using System.Linq;
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Core.Device;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Device;
 	using CodeObject;
 	using NextoSet;
 

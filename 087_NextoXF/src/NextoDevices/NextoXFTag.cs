@@ -1,6 +1,6 @@
 namespace NextoXF.NextoDevices
 {
-	using _3S.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Components;
 	using NextoSet;
 	using NextoSystem;
 

@@ -1,7 +1,7 @@
 namespace NextoXF.OemSettings
 {
 	using System.Linq;
-	using _3S.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Components;
 	using CdsObjectsHelper.Devices;
 	using CdsObjectsHelper.Environment;
 	using OEMSettings;

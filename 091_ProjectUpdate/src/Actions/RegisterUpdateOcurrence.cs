@@ -1,8 +1,8 @@
 using CdsObjectsHelper.Objects;
 using CommunityToolkit.Diagnostics;
 using License.OccurrenceRegistry;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace ProjectUpdate.Actions
 {

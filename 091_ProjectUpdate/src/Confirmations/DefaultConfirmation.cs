@@ -1,10 +1,10 @@
 using System.Globalization;
 using System.Windows.Forms;
 using CommunityToolkit.Diagnostics;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.MessageService;
-using _3S.ElreVia.MessageService.Message;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.MessageService;
+using PELTELOR.ElreVia.MessageService.Message;
 
 namespace ProjectUpdate.Confirmations;
 

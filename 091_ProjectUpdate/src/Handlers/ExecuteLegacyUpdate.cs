@@ -1,5 +1,5 @@
 using CommunityToolkit.Diagnostics;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core;
 
 namespace ProjectUpdate.Handlers;
 

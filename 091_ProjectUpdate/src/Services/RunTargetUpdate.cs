@@ -1,5 +1,5 @@
 using CommunityToolkit.Diagnostics;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace ProjectUpdate.Services;
 

@@ -3,7 +3,7 @@ using CommunityToolkit.Diagnostics;
 using DependencyInjection;
 using DependencyInjection.Services;
 using ProjectUpdate.Handlers;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace ProjectUpdate.Services;
 

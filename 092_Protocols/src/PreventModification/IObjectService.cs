@@ -1,7 +1,7 @@
 using CodeObject;
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace Protocols.PreventModification
 {
@@ -32,7 +32,7 @@ namespace Protocols.PreventModification
         /// Same as above, and also returns the guid of the object that was written.
         /// </summary>
         void UpdateObjectFromPlc(IMetaObjectStub referenceStub, string interfaceContent,
-            _3S.ElreVia.ImplementationObject.IImplementationObject implementationObject, out Guid objectGuid,
+            PELTELOR.ElreVia.ImplementationObject.IImplementationObject implementationObject, out Guid objectGuid,
             Action<IEditor> afterUpdate = null);
     }
 }

@@ -2,7 +2,7 @@ using CodeObject;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace Protocols.PreventModification
 {

@@ -9,7 +9,7 @@ namespace Protocols.Verifiers
     /// Base for plug-ins that report origin variables; it registers itself with the store once
     /// every system instance exists.
     /// </summary>
-    public class BaseVerifyOriginVariable : _3S.ElreVia.Core.Components.ISystemInstanceRequiresInitialization, IVerifyOriginVariable
+    public class BaseVerifyOriginVariable : PELTELOR.ElreVia.Core.Components.ISystemInstanceRequiresInitialization, IVerifyOriginVariable
     {
         public BaseVerifyOriginVariable()
         {
@@ -112,7 +112,7 @@ namespace Protocols.Verifiers
         /// </summary>
         private void AttachOriginVariable()
         {
-            var store = _3S.ElreVia.Core.Components.ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IStoreOriginVariable>();
+            var store = PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IStoreOriginVariable>();
             store.AddVerifyOriginVariables(this);
         }
     }

@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using CommunityToolkit.Diagnostics;
 using NetExtensions;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.VarDeclObject;
 using static Protocols.AP;
 
 namespace Protocols.Diagnostic

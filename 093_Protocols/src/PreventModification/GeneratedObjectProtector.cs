@@ -1,8 +1,8 @@
 namespace Protocols.PreventModification
 {
     using System.Globalization;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
     /// Service that is used by the ELREVIA core system and that verifies if a certain object cannot be modified. 

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
 
 using CodeBase;
 using CodeBase.Extensions;
@@ -114,7 +114,7 @@ namespace Protocols.PreventModification
       }
     }
 
-    public void UpdateObjectFromPlc(IMetaObjectStub referenceStub, string interfaceContent, _3S.ElreVia.ImplementationObject.IImplementationObject implementationObject, out System.Guid objectGuid, System.Action<IEditor> afterUpdate = null)
+    public void UpdateObjectFromPlc(IMetaObjectStub referenceStub, string interfaceContent, PELTELOR.ElreVia.ImplementationObject.IImplementationObject implementationObject, out System.Guid objectGuid, System.Action<IEditor> afterUpdate = null)
     {
       int projectHandle = referenceStub.ProjectHandle;
       // The guid is reported even if the update then fails, so the caller can still find the
@@ -165,7 +165,7 @@ namespace Protocols.PreventModification
 
       // Create object ...
       IMetaObjectStub appStub = Finder.GetApplicationFrom(referenceStub);
-      _3S.ElreVia.Core.Objects.IPSNode folder = FolderHelper.GetFolderNode(appStub.ProjectHandle, appStub.ObjectGuid, FolderName, create: true);
+      PELTELOR.ElreVia.Core.Objects.IPSNode folder = FolderHelper.GetFolderNode(appStub.ProjectHandle, appStub.ObjectGuid, FolderName, create: true);
       // Falls back to the application itself when no folder node comes back.
       IPSNode parentNode = folder ?? appStub.ToPSNode();
       IPSNode node = CreateObject(parentNode);
@@ -189,7 +189,7 @@ namespace Protocols.PreventModification
       return null;
     }
 
-    private void UpdateObject(IEditor editor, string interfaceContent, _3S.ElreVia.ImplementationObject.IImplementationObject implementationObject)
+    private void UpdateObject(IEditor editor, string interfaceContent, PELTELOR.ElreVia.ImplementationObject.IImplementationObject implementationObject)
     {
       switch (objectType)
       {

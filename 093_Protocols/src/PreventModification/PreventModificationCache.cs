@@ -4,9 +4,9 @@ using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 
 using CodeBase;
 using CodeBase.Extensions;
@@ -126,7 +126,7 @@ namespace Protocols.PreventModification
 
     private static bool IsCodeObject(IMetaObjectStub stub)
     {
-      return stub.IsAnyTypes<_3S.ElreVia.POUObject.IPOUObject, _3S.ElreVia.GVLObject.IGVLObject, _3S.ElreVia.DUTObject.IDUTObject>();
+      return stub.IsAnyTypes<PELTELOR.ElreVia.POUObject.IPOUObject, PELTELOR.ElreVia.GVLObject.IGVLObject, PELTELOR.ElreVia.DUTObject.IDUTObject>();
     }
 
     private static Names CreateNamesToPlc(ObjectRef plcRef)

@@ -3,9 +3,9 @@ namespace Protocols.ProjectConstraints
     using System;
     using System.Collections;
     using System.Linq;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.LanguageModel;
     using CodeBase.Extensions;
 
     /// <summary>

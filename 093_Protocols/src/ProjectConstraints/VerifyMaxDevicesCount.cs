@@ -5,11 +5,11 @@ namespace Protocols.ProjectConstraints
     using System.Globalization;
     using System.Linq;
     using System.Xml.Linq;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Device;
-    using _3S.ElreVia.Core.LanguageModel;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Device;
+    using PELTELOR.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.DeviceObject;
     using CodeBase;
     using CodeBase.Extensions;
     using CodeBase.Messages;
@@ -70,7 +70,7 @@ namespace Protocols.ProjectConstraints
                 string message = string.Format(CultureInfo.InvariantCulture, Protocols.Strings.ProjectConstraints_MaxDevicesCount, group.Name, group.MaxCount, count);
                 // The error is attached to the PLC device object instead of the offending devices,
                 // since a group can span many of them.
-                var projectMessage = new Message(projectHandle, plcDevice.MetaObject.ObjectGuid, message, _3S.ElreVia.Core.Messages.Severity.Error);
+                var projectMessage = new Message(projectHandle, plcDevice.MetaObject.ObjectGuid, message, PELTELOR.ElreVia.Core.Messages.Severity.Error);
                 CompilationMessageStore.AddMessage(projectMessage);
             }
         }

@@ -2,10 +2,10 @@ namespace Protocols.UpdateParameters
 {
     using System.Collections.Generic;
     using System.Linq;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Device;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Device;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.DeviceObject;
     using CodeObject;
     using DeviceBinding;
     using NetExtensions;

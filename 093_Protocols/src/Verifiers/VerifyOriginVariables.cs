@@ -3,10 +3,10 @@ namespace Protocols.Verifiers
 	using CodeBase;
 	using CodeBase.Expressions;
 	using CodeBase.Messages;
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Core.LanguageModel;
-	using _3S.ElreVia.Core.Messages;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.LanguageModel;
+	using PELTELOR.ElreVia.Core.Messages;
 	using System;
 	using System.Collections.Generic;
 	using System.Globalization;
@@ -148,7 +148,7 @@ namespace Protocols.Verifiers
 			Protocols.AP.Deps.EventMgr.AfterLocation += OnAfterLocation;
 		}
 
-		private void OnAfterLocation(object sender, _3S.ElreVia.Core.LanguageModel.CompileEventArgs e)
+		private void OnAfterLocation(object sender, PELTELOR.ElreVia.Core.LanguageModel.CompileEventArgs e)
 		{
 			var originsByAreas = GetOriginsByAreas();
 			VerifyOrigin(originsByAreas);

@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.ProjectArchive;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.ProjectArchive;
+using PELTELOR.ElreVia.Utilities;
 using RestorePoints.ArchiveComponents;
 using RestorePoints.Helper;
 using System;

@@ -1,5 +1,5 @@
 using System;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core;
 
 namespace RestorePoints.RestorePoint
 {

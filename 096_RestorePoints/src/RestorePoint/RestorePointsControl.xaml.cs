@@ -1,8 +1,8 @@
-using _3S.ElreVia;
-using _3S.ElreVia.Core;
-using AP = _3S.ElreVia.ArchiveProject.Plugin;
-using _3S.ElreVia.ProjectArchive;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core;
+using AP = PELTELOR.ElreVia.ArchiveProject.Plugin;
+using PELTELOR.ElreVia.ProjectArchive;
+using PELTELOR.ElreVia.Utilities;
 using System;
 using System.Collections.Generic;
 using System.IO;

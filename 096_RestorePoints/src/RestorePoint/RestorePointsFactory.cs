@@ -1,7 +1,7 @@
 using System.Drawing;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Views;
-using AP = _3S.ElreVia.ArchiveProject.Plugin;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Views;
+using AP = PELTELOR.ElreVia.ArchiveProject.Plugin;
 using RestorePoints.Properties;
 
 namespace RestorePoints.RestorePoint
@@ -9,7 +9,7 @@ namespace RestorePoints.RestorePoint
     /// <summary>
     /// The TypeGuid attribute identifies this factory type to the ELREVIA component system.
     /// </summary>
-    [_3S.ElreVia.Core.Components.TypeGuid("{e19b9ceb-f938-41aa-806c-f19383f91853}")]
+    [PELTELOR.ElreVia.Core.Components.TypeGuid("{e19b9ceb-f938-41aa-806c-f19383f91853}")]
     public class RestorePointsFactory : IViewFactory
     {
         public string Name

@@ -3,8 +3,8 @@ namespace SafetySupport.Commands
     using System;
     using System.Diagnostics.CodeAnalysis;
     using System.Drawing;
-    using _3S.ElreVia.Core.Commands;
-    using _3S.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Commands;
+    using PELTELOR.ElreVia.Core.Components;
 
     /// <summary>
     /// Implements <see cref="IStandardCommand"/>

@@ -8,17 +8,17 @@ namespace SafetySupport.Commands
     using System.IO;
     using System.Linq;
     using System.Windows.Forms;
-    using _3S.ElreVia.ApplicationObject;
-    using _3S.ElreVia.Compression.Zip;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Commands;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Device;
-    using _3S.ElreVia.Core.Messages;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.Core.Views;
-    using _3S.ElreVia.DeviceObject;
-    using _3S.ElreVia.ProjectArchive;
+    using PELTELOR.ElreVia.ApplicationObject;
+    using PELTELOR.ElreVia.Compression.Zip;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Commands;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Device;
+    using PELTELOR.ElreVia.Core.Messages;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Views;
+    using PELTELOR.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.ProjectArchive;
     using CodeBase.Extensions;
     using CodeBase.Messages;
     using CodeObject;
@@ -182,7 +182,7 @@ namespace SafetySupport.Commands
                 throw new InvalidOperationException(Strings.ImportSafetyProjectCommand_NoProjectException);
             }
 
-            Evsatro.WHSB.IObjectsModifyingManager objectsModifyingManager = _3S.ElreVia.Core.Components.ComponentManager.Singleton.InstanceFactory.GetSystemInstance<Evsatro.WHSB.IObjectsModifyingManager>();
+            Evsatro.WHSB.IObjectsModifyingManager objectsModifyingManager = PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.InstanceFactory.GetSystemInstance<Evsatro.WHSB.IObjectsModifyingManager>();
 
             try
             {

@@ -1,7 +1,7 @@
 namespace SafetySupport.ModulePages
 {
     using System.Diagnostics.CodeAnalysis;
-    using _3S.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Components;
     using CodeBaseUI.DeviceEditor;
 
     /// <summary>

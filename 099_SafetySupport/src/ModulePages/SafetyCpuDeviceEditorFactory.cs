@@ -1,8 +1,8 @@
 namespace SafetySupport.ModulePages
 {
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.DeviceEditor;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.DeviceEditor;
+    using PELTELOR.ElreVia.DeviceObject;
 
     /// <summary>
     /// Implements <see cref="IDeviceEditorFactory" />

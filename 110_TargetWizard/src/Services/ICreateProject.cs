@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core;
 using System.Xml.Linq;
 
 namespace TargetWizard.Services

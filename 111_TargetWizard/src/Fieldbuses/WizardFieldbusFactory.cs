@@ -1,7 +1,7 @@
 using CommunityToolkit.Diagnostics;
 
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Device;
 
 using System.Collections;
 using System.Collections.Generic;

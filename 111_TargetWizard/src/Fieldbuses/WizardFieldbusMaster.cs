@@ -1,6 +1,6 @@
 using CommunityToolkit.Diagnostics;
 
-using _3S.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Device;
 
 using System.Collections.Generic;
 using System.Diagnostics;

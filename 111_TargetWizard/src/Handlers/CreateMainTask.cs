@@ -4,7 +4,7 @@ using CdsObjectsHelper.Tasks.Service;
 
 using CommunityToolkit.Diagnostics;
 
-using _3S.ElreVia.TaskConfig;
+using PELTELOR.ElreVia.TaskConfig;
 
 namespace TargetWizard.Handlers
 {

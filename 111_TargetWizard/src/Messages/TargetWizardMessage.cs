@@ -1,6 +1,6 @@
 namespace TargetWizard.Messages
 {
-    using _3S.ElreVia.Core.Messages;
+    using PELTELOR.ElreVia.Core.Messages;
     using System;
 
     public class TargetWizardMessage : IMessage

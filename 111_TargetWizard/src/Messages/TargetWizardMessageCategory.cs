@@ -1,8 +1,8 @@
 namespace TargetWizard.Messages
 {
     using System.Drawing;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Messages;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Messages;
 
     [TypeGuid("{0FF36952-057B-4A63-8C2F-140101642428}")]
     public class TargetWizardMessageCategory : IMessageCategory

@@ -1,7 +1,7 @@
 namespace TargetWizard.Messages;
 
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Messages;
 
 using global::TargetWizard.AP;
 using CommunityToolkit.Diagnostics;

@@ -1,6 +1,6 @@
 using System.Xml.Linq;
 using CodeObject;
-using _3S.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Device;
 
 namespace TargetWizard.Services
 {

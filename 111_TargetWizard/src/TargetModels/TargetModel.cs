@@ -1,7 +1,7 @@
 namespace TargetWizard.TargetModels
 {
     using System.Collections.Generic;
-    using _3S.ElreVia.Core.Device;
+    using PELTELOR.ElreVia.Core.Device;
     using CommunityToolkit.Diagnostics;
     using NetExtensions;
 

@@ -4,7 +4,7 @@ using TargetWizard.TargetModels;
 using TargetWizard.TargetPages.ProgramsWizardPage;
 using TargetWizard.TargetPages.ProgramsWizardPage.ProgramModels;
 
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core;
 
 using CodingIntegrityHelpers;
 

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using UtilityUI.Controls;
 
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceObject;
 using UIFactory.Resources;
 namespace UIFactory.Modbus
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceObject;
 using ModbusHelper;
 using UIFactory.Resources;
 namespace UIFactory.Modbus
@@ -16,14 +16,14 @@ namespace UIFactory.Modbus
 		/// <summary>
 		/// Creates an instance.
 		/// </summary>
-		public ModbusChannelEditorForm(_3S.ElreVia.DeviceObject.IParameter parameter)
+		public ModbusChannelEditorForm(PELTELOR.ElreVia.DeviceObject.IParameter parameter)
 		{
 			this.InitializeComponent();
 			// For a null parameter, or one that is not an IParameter21 of the channel type, the
 			// form keeps its designer placeholder texts and both properties stay null.
 			if (parameter == null)
 				return;
-			IParameter21 param = parameter as _3S.ElreVia.DeviceObject.IParameter21;
+			IParameter21 param = parameter as PELTELOR.ElreVia.DeviceObject.IParameter21;
 			if (param != null && param.ParamType == ModbusChannelPacked.ParameterType)
 			{
 				string triggerText = param.SubElements[ModbusChannelPacked.Trigger].Value;

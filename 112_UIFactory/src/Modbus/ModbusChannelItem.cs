@@ -2,7 +2,7 @@ using System;
 
 namespace UIFactory.Modbus
 {
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.DeviceObject;
     using ModbusHelper;
 
     /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Windows;
 
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceObject;
 
 using ModbusHelper;
 

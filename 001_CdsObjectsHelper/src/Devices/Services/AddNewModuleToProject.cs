@@ -1,8 +1,8 @@
 namespace CdsObjectsHelper.Devices.Services
 {
-    using _3S.ElreVia;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.DeviceObject;
 
     using CodeObject;
 

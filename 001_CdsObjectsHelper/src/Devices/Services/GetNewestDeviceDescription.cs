@@ -2,10 +2,10 @@ namespace CdsObjectsHelper.Devices.Services
 {
     using System;
     using System.Linq;
-    using _3S.ElreVia;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Device;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Device;
+    using PELTELOR.ElreVia.DeviceObject;
 
     using CdsObjectsHelper.Devices;
 

@@ -1,9 +1,9 @@
 namespace CdsObjectsHelper.Devices.Services
 {
-    using _3S.ElreVia;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Device;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Device;
+    using PELTELOR.ElreVia.DeviceObject;
 
     using CommunityToolkit.Diagnostics;
 

@@ -1,9 +1,9 @@
 namespace CdsObjectsHelper.Devices.Services
 {
-    using _3S.ElreVia;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.DeviceObject;
 
     using CdsObjectsHelper.Objects;
     using CdsObjectsHelper.Objects.Services;

@@ -1,9 +1,9 @@
 namespace CdsObjectsHelper.Devices.Services
 {
     using System;
-    using _3S.ElreVia;
-    using _3S.ElreVia.Core.Device;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia;
+    using PELTELOR.ElreVia.Core.Device;
+    using PELTELOR.ElreVia.Core.Objects;
     using CodeBase.Guids;
     using CodeObject;
     using CommunityToolkit.Diagnostics;
@@ -14,9 +14,9 @@ namespace CdsObjectsHelper.Devices.Services
     internal class ReplaceDevice 
         : IReplaceDevice
     {
-        private readonly _3S.ElreVia.Core.ICommandManager2 commandManager;
+        private readonly PELTELOR.ElreVia.Core.ICommandManager2 commandManager;
 
-        public ReplaceDevice(_3S.ElreVia.Core.ICommandManager2 commandManager)
+        public ReplaceDevice(PELTELOR.ElreVia.Core.ICommandManager2 commandManager)
         {
             Guard.IsNotNull(commandManager, nameof(commandManager));
             this.commandManager = commandManager;

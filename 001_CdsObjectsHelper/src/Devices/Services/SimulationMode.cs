@@ -1,7 +1,7 @@
 namespace CdsObjectsHelper.Devices.Services
 {
-    using _3S.ElreVia;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia;
+    using PELTELOR.ElreVia.DeviceObject;
 
     using CdsObjectsHelper.Objects;
     using CdsObjectsHelper.Objects.Services;

@@ -1,6 +1,6 @@
 namespace CdsObjectsHelper.Devices.Values
 {
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.DeviceObject;
 
     public interface IConnectorProvider
     {

@@ -1,6 +1,6 @@
 namespace CdsObjectsHelper.Devices.Values
 {
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.DeviceObject;
 
     /// <summary>
     /// Values are addressed by connector id, parameter id and sub-element path.

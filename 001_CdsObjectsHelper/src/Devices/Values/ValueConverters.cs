@@ -1,6 +1,6 @@
 namespace CdsObjectsHelper.Devices.Values
 {
-    using _3S.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Components;
     using CommunityToolkit.Diagnostics;
     using System;
     using System.Collections.Generic;

@@ -1,6 +1,6 @@
 using System;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Views;
 using CommunityToolkit.Diagnostics;
 using System.Windows.Forms;
 

@@ -2,7 +2,7 @@ using System;
 
 using CommunityToolkit.Diagnostics;
 
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace CdsObjectsHelper.Objects.Services
 {

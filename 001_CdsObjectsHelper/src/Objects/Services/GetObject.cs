@@ -1,6 +1,6 @@
 using CommunityToolkit.Diagnostics;
 
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
 using CdsObjectsHelper.Editors;
 

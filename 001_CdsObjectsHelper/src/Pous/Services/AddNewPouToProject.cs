@@ -5,9 +5,9 @@ using CodeBase.Guids;
 
 using CommunityToolkit.Diagnostics;
 
-using _3S.ElreVia.POUObject;
-using _3S.ElreVia.STObject;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.POUObject;
+using PELTELOR.ElreVia.STObject;
+using PELTELOR.ElreVia.Core.Objects;
 
 using CdsObjectsHelper.Objects.Services;
 

@@ -2,7 +2,7 @@ using System;
 
 using CommunityToolkit.Diagnostics;
 
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 using CodeBase.Guids;
 

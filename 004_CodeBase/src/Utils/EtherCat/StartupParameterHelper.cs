@@ -1,4 +1,4 @@
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceObject;
 using CodeBase.Extensions;
 using NetExtensions;
 using System.Collections.Generic;

@@ -1,7 +1,7 @@
 namespace DeviceBinding.Mappings.Services
 {
     using System.Collections.Generic;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
     /// Refreshes mapping variables, either for bindings given or for those loaded from a reference

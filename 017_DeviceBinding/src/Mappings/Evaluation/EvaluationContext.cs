@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
 using CodeBase.CommonInterfaces;
-using Operator = _3S.ElreVia.Core.LanguageModel.Operator;
+using Operator = PELTELOR.ElreVia.Core.LanguageModel.Operator;
 
 namespace DeviceBinding.Mappings.Evaluation
 {
@@ -172,10 +172,10 @@ namespace DeviceBinding.Mappings.Evaluation
                     }
                 }
 
-                var gvlObjectType = typeof(_3S.ElreVia.GVLObject.IGVLObject);
-                var dvlObjectType = typeof(_3S.ElreVia.DeviceObject.ILogicalGVLObject);
-                var pouObjectType = typeof(_3S.ElreVia.POUObject.IPOUObject);
-                var applicationObjectType = typeof(_3S.ElreVia.ApplicationObject.IApplicationObject);
+                var gvlObjectType = typeof(PELTELOR.ElreVia.GVLObject.IGVLObject);
+                var dvlObjectType = typeof(PELTELOR.ElreVia.DeviceObject.ILogicalGVLObject);
+                var pouObjectType = typeof(PELTELOR.ElreVia.POUObject.IPOUObject);
+                var applicationObjectType = typeof(PELTELOR.ElreVia.ApplicationObject.IApplicationObject);
 
                 foreach (Guid id in DeviceBinding.AP.Deps.ObjectMgr.GetAllObjects(_projectHandle))
                 {

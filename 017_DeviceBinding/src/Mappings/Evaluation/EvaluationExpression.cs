@@ -7,7 +7,7 @@ namespace DeviceBinding.Mappings.Evaluation
     using System.Linq;
     using CodeBase.Helper;
     using DeviceBinding.AP;
-    using _3S.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.LanguageModel;
 
     /// <summary>
     /// Provides evaluation of IExpression. If successful, it can produce information

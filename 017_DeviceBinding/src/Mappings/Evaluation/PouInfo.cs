@@ -1,6 +1,6 @@
 namespace DeviceBinding.Mappings.Evaluation
 {
-    using _3S.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.LanguageModel;
 
     /// <summary>
     /// Provides information if an identifier name specifies a POU name

@@ -3,8 +3,8 @@ namespace DeviceBinding.Mappings.Services
     using System;
     using CommunityToolkit.Diagnostics;
     using DeviceBinding.AP;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.LanguageModel;
 
     [TypeGuid("{DAC5881E-9962-48F1-9115-ED3D4E5752B0}")]
     internal class CountElementsOfType : ICountElementsOfType

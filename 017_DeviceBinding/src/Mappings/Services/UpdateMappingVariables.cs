@@ -5,8 +5,8 @@ namespace DeviceBinding.Mappings.Services
     using CommunityToolkit.Diagnostics;
     using DeviceBinding.AP;
     using DeviceBinding.Mappings;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Objects;
 
     [TypeGuid("{F081A85F-3193-4A75-A62A-7E3C9BC47D6A}")]
     internal class UpdateMappingVariables : IUpdateMappingVariables

@@ -56,7 +56,7 @@ namespace DeviceBinding.Mappings.Verifiers
         /// <summary>
         /// Gets the severity of verification result.
         /// </summary>
-        public _3S.ElreVia.Core.Messages.Severity Severity { get; private set; }
+        public PELTELOR.ElreVia.Core.Messages.Severity Severity { get; private set; }
 
         /// <summary>
         /// Gets a value indicating whether determines whether or not to deny the user to save and compile the binding.
@@ -100,7 +100,7 @@ namespace DeviceBinding.Mappings.Verifiers
                 {
                     FullMessage = string.Format(CultureInfo.InvariantCulture, Strings.DiagnosticsVerifierAttribute_VariableType, mandatoryDataLength);
                     ShortMessage = string.Format(CultureInfo.InvariantCulture, Strings.DiagnosticsVerifierAttribute_VariableType, mandatoryDataLength);
-                    Severity = _3S.ElreVia.Core.Messages.Severity.Error;
+                    Severity = PELTELOR.ElreVia.Core.Messages.Severity.Error;
                     IsDeniedSave = false;
 
                     return false;

@@ -2,7 +2,7 @@ namespace DeviceBinding.Mappings.Verifiers
 {
     using System.Diagnostics.CodeAnalysis;
     using System.Reflection;
-    using _3S.ElreVia.Core.Messages;
+    using PELTELOR.ElreVia.Core.Messages;
     using CommunityToolkit.Diagnostics;
     using DeviceBinding.AP;
     using DeviceBinding.Verifiers;

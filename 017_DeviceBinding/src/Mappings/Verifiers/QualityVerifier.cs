@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using System.Reflection;
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Messages;
 using CodeBase.Mappings;
 using DeviceBinding.Mappings;
 using DeviceBinding.Verifiers;

@@ -1,5 +1,5 @@
 using DeviceBinding.Verifiers;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core;
 using CdsObjectsHelper.Diagnostic;
 using CommunityToolkit.Diagnostics;
 

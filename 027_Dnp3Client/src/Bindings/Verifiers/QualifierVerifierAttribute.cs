@@ -1,11 +1,11 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.DeviceObject;
 using DeviceBinding;
 using DeviceBinding.Verifiers;
 using Dnp3.Common.Verifiers;
 using Dnp3.Common;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Messages;
 using System;
 using System.Globalization;
 

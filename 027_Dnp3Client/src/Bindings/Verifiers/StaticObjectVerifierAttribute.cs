@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core;
 using CodeBase;
 using DeviceBinding;
 using Dnp3.Common;
@@ -54,7 +54,7 @@ namespace Dnp3.Client.Bindings.Verifiers
             // The same text serves as the full and the short message; saving is still allowed.
             FullMessage = Strings.StaticObjectVerifierAttribute_DnpIsNotFromLib;
             ShortMessage = Strings.StaticObjectVerifierAttribute_DnpIsNotFromLib;
-            Severity = _3S.ElreVia.Core.Messages.Severity.Error;
+            Severity = PELTELOR.ElreVia.Core.Messages.Severity.Error;
             IsDeniedSave = false;
             return false;
         }

@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
 using DeviceBinding;
 using DeviceBinding.Verifiers;
 

@@ -7,7 +7,7 @@ namespace Dnp3.Server.Bindings.Verifiers
     using DeviceBinding;
     using DeviceBinding.Mappings;
     using DeviceBinding.Verifiers;
-    using MessageStorage = _3S.ElreVia.Core.Messages;
+    using MessageStorage = PELTELOR.ElreVia.Core.Messages;
 
     /// <summary>
     /// Device verifier of the dead band variable.

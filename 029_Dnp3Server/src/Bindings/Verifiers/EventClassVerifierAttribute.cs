@@ -6,7 +6,7 @@ namespace Dnp3.Server.Bindings.Verifiers
     using CodeBaseUI.Grid;
     using DeviceBinding;
     using DeviceBinding.Verifiers;
-    using MessageStorage = _3S.ElreVia.Core.Messages;
+    using MessageStorage = PELTELOR.ElreVia.Core.Messages;
 
     /// <summary>
     /// Device verifier of the dnp3 event class variable.

@@ -4,7 +4,7 @@ namespace Dnp3.Server.Bindings.Verifiers
     using CodeBase;
     using DeviceBinding;
     using Dnp3.Common.Verifiers;
-    using MessageStorage = _3S.ElreVia.Core.Messages;
+    using MessageStorage = PELTELOR.ElreVia.Core.Messages;
 
     /// <summary>
     /// Provides the verification code for the given static object types.

@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using DeviceBinding;
 using Evsatro.Devices.ModuleBindings;
 

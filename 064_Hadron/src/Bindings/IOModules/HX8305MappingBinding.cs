@@ -1,6 +1,6 @@
 namespace Hadron.Bindings.IOModules
 {
-    using _3S.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Components;
     using DeviceBinding;
     using Evsatro.Devices.ModuleBindings;
 

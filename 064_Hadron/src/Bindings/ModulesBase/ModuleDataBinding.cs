@@ -1,7 +1,7 @@
 namespace Hadron.Bindings.ModulesBase
 {
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Objects;
     using DeviceBinding;
     using DeviceBinding.Mappings;
     using DeviceBinding.Mappings.Verifiers;

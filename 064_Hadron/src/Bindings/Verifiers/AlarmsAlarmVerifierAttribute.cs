@@ -2,7 +2,7 @@ using System;
 using Hadron.Bindings.Properties;
 using DeviceBinding;
 using DeviceBinding.Verifiers;
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Messages;
 using CodeBase.Mappings;
 using CodeBase.Helper;
 

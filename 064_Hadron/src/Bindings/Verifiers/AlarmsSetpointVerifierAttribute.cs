@@ -29,7 +29,7 @@ namespace Hadron.Bindings.Verifiers
 
         public string ShortMessage { get; private set; }
 
-        public _3S.ElreVia.Core.Messages.Severity Severity { get; private set; }
+        public PELTELOR.ElreVia.Core.Messages.Severity Severity { get; private set; }
 
         public bool IsDeniedSave { get; private set; }
 
@@ -48,7 +48,7 @@ namespace Hadron.Bindings.Verifiers
                 {
                     this.FullMessage = Strings.AlarmsSetpointVerifier_NumericLimitsMessage;
                     this.ShortMessage = Strings.AlarmsSetpointVerifier_NumericLimitsMessage;
-                    this.Severity = _3S.ElreVia.Core.Messages.Severity.Error;
+                    this.Severity = PELTELOR.ElreVia.Core.Messages.Severity.Error;
                     this.IsDeniedSave = false;
                     return false;
                 }
@@ -65,7 +65,7 @@ namespace Hadron.Bindings.Verifiers
             {
                 this.FullMessage = Strings.AlarmsSetpointVerifier_TypesMessage;
                 this.ShortMessage = Strings.AlarmsSetpointVerifier_TypesMessage;
-                this.Severity = _3S.ElreVia.Core.Messages.Severity.Error;
+                this.Severity = PELTELOR.ElreVia.Core.Messages.Severity.Error;
                 this.IsDeniedSave = false;
                 return false;
             }
@@ -76,7 +76,7 @@ namespace Hadron.Bindings.Verifiers
             {
                 this.FullMessage = Strings.AlarmsSetpointVerifier_SizeMessage;
                 this.ShortMessage = Strings.AlarmsSetpointVerifier_SizeMessage;
-                this.Severity = _3S.ElreVia.Core.Messages.Severity.Error;
+                this.Severity = PELTELOR.ElreVia.Core.Messages.Severity.Error;
                 this.IsDeniedSave = false;
                 return false;
             }

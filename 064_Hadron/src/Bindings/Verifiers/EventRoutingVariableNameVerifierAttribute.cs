@@ -24,7 +24,7 @@ namespace Hadron.Bindings.Verifiers
 
         public string ShortMessage { get; private set; }
 
-        public _3S.ElreVia.Core.Messages.Severity Severity { get; private set; }
+        public PELTELOR.ElreVia.Core.Messages.Severity Severity { get; private set; }
 
         public bool IsDeniedSave { get; private set; }
 
@@ -47,7 +47,7 @@ namespace Hadron.Bindings.Verifiers
                     mappingVariable.VariableName);
                 this.FullMessage = errorMessage;
                 this.ShortMessage = errorMessage;
-                this.Severity = _3S.ElreVia.Core.Messages.Severity.Error;
+                this.Severity = PELTELOR.ElreVia.Core.Messages.Severity.Error;
                 this.IsDeniedSave = false;
                 return false;
             }

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using DeviceBinding;
 using DeviceBinding.Verifiers;
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Messages;
 using Hadron.Bindings.Properties;
 using CodeBase.Mappings;
 

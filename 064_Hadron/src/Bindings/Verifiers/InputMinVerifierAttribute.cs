@@ -1,7 +1,7 @@
 using System;
 using DeviceBinding;
 using DeviceBinding.Verifiers;
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Messages;
 using CodeBase.Mappings;
 using Hadron.Bindings.Properties;
 

@@ -58,7 +58,7 @@ namespace Hadron.Bindings.Verifiers
         /// <summary>
         /// Gets Severity.
         /// </summary>
-        public _3S.ElreVia.Core.Messages.Severity Severity { get; private set; }
+        public PELTELOR.ElreVia.Core.Messages.Severity Severity { get; private set; }
 
         /// <summary>
         /// Gets a value indicating whether IsDeniedSave.
@@ -165,7 +165,7 @@ namespace Hadron.Bindings.Verifiers
                         {
                             FullMessage = message,
                             ShortMessage = message,
-                            Severity = _3S.ElreVia.Core.Messages.Severity.Error,
+                            Severity = PELTELOR.ElreVia.Core.Messages.Severity.Error,
                             Position = this.FirstMappingParameterId + deviceIndexed.Index,
                             PositionOffset = this.IndexColumnOffset,
                             IsDeniedSave = false,

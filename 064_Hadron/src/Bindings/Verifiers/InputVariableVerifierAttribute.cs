@@ -19,7 +19,7 @@ namespace Hadron.Bindings.Verifiers
 
         public string ShortMessage { get; private set; }
 
-        public _3S.ElreVia.Core.Messages.Severity Severity { get; private set; }
+        public PELTELOR.ElreVia.Core.Messages.Severity Severity { get; private set; }
 
         public bool IsDeniedSave { get; private set; }
 
@@ -58,7 +58,7 @@ namespace Hadron.Bindings.Verifiers
                 {
                     this.FullMessage = Hadron.Strings.InputVerifier_InvalidVariable_FullMessage;
                     this.ShortMessage = Hadron.Strings.InputVerifier_InvalidVariable_ShortMessage;
-                    this.Severity = _3S.ElreVia.Core.Messages.Severity.Error;
+                    this.Severity = PELTELOR.ElreVia.Core.Messages.Severity.Error;
                     this.IsDeniedSave = false;
                     return false;
                 }
@@ -67,7 +67,7 @@ namespace Hadron.Bindings.Verifiers
             {
                 this.FullMessage = Hadron.Strings.InputVerifier_Empty;
                 this.ShortMessage = Hadron.Strings.InputVerifier_Empty;
-                this.Severity = _3S.ElreVia.Core.Messages.Severity.Error;
+                this.Severity = PELTELOR.ElreVia.Core.Messages.Severity.Error;
                 this.IsDeniedSave = false;
                 return false;
             }

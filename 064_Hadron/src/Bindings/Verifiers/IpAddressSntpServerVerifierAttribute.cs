@@ -18,7 +18,7 @@ namespace Hadron.Bindings.Verifiers
 
         public string ShortMessage { get; private set; }
 
-        public _3S.ElreVia.Core.Messages.Severity Severity { get; private set; }
+        public PELTELOR.ElreVia.Core.Messages.Severity Severity { get; private set; }
 
         public bool IsDeniedSave { get; private set; }
 
@@ -45,7 +45,7 @@ namespace Hadron.Bindings.Verifiers
                         CultureInfo.InvariantCulture,
                         Strings.IPAddressSntpServerVerifier_SntpServersSameIpAddress);
 
-                    this.Severity = _3S.ElreVia.Core.Messages.Severity.Error;
+                    this.Severity = PELTELOR.ElreVia.Core.Messages.Severity.Error;
                     this.IsDeniedSave = false;
                     return false;
                 }

@@ -33,7 +33,7 @@ namespace Hadron.Bindings.Verifiers
         /// <summary>
         /// Gets Severity.
         /// </summary>
-        public _3S.ElreVia.Core.Messages.Severity Severity { get; private set; }
+        public PELTELOR.ElreVia.Core.Messages.Severity Severity { get; private set; }
 
         /// <summary>
         /// Gets a value indicating whether IsDeniedSave.
@@ -109,7 +109,7 @@ namespace Hadron.Bindings.Verifiers
             this.ShortMessage = string.Format(
                 CultureInfo.InvariantCulture,
                 Strings.PriorityVerifier_SynchronismSourcesSamePriority);
-            this.Severity = _3S.ElreVia.Core.Messages.Severity.Error;
+            this.Severity = PELTELOR.ElreVia.Core.Messages.Severity.Error;
             this.IsDeniedSave = false;
             return false;
         }

@@ -5,8 +5,8 @@ namespace Hadron.Bindings.Verifiers
     using System.Globalization;
     using System.Linq;
     using System.Text.RegularExpressions;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.DeviceObject;
     using DeviceBinding;
     using DeviceBinding.Verifiers;
 
@@ -21,7 +21,7 @@ namespace Hadron.Bindings.Verifiers
 
         public string ShortMessage { get; private set; }
 
-        public _3S.ElreVia.Core.Messages.Severity Severity { get; private set; }
+        public PELTELOR.ElreVia.Core.Messages.Severity Severity { get; private set; }
 
         public bool IsDeniedSave { get; private set; }
 
@@ -65,7 +65,7 @@ namespace Hadron.Bindings.Verifiers
 
                     this.FullMessage = message;
                     this.ShortMessage = message;
-                    this.Severity = _3S.ElreVia.Core.Messages.Severity.Error;
+                    this.Severity = PELTELOR.ElreVia.Core.Messages.Severity.Error;
                     this.IsDeniedSave = false;
                     this.Position = 0x80000501;
                     this.PositionOffset = 3;
@@ -82,7 +82,7 @@ namespace Hadron.Bindings.Verifiers
 
                     this.FullMessage = message;
                     this.ShortMessage = message;
-                    this.Severity = _3S.ElreVia.Core.Messages.Severity.Error;
+                    this.Severity = PELTELOR.ElreVia.Core.Messages.Severity.Error;
                     this.IsDeniedSave = false;
                     this.Position = 0x80000507;
                     this.PositionOffset = 2;

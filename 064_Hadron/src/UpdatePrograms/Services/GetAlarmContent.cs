@@ -53,13 +53,13 @@ internal class GetAlarmContent : IGetAlarmContent
                     // borders must be literal expressions or the cast throws. The upper borders
                     // are printed as they are.
                     stringBuilder_content.AppendFormat(CultureInfo.InvariantCulture, pstrTemplate, alarm.AlarmArrayDimensions[0].LowerBorder, alarm.AlarmArrayDimensions[0].UpperBorder, alarm.Alarm, alarm.Input,
-                        ((_3S.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.InputArrayDimensions[0].LowerBorder).LongValue - ((_3S.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.AlarmArrayDimensions[0].LowerBorder).LongValue, yValue);
+                        ((PELTELOR.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.InputArrayDimensions[0].LowerBorder).LongValue - ((PELTELOR.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.AlarmArrayDimensions[0].LowerBorder).LongValue, yValue);
                     // The setpoint is indexed only when its dimension count equals the alarm's.
                     // When it has no dimensions, a scalar setpoint is used in every iteration.
                     if (alarm.SetpointArrayDimensions.Count == 1)
                     {
                         pstrTemplate = "{0}[I + {1}];\r\nEND_FOR;\r\n";
-                        stringBuilder_content.AppendFormat(CultureInfo.InvariantCulture, pstrTemplate, alarm.Setpoint, (((_3S.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.SetpointArrayDimensions[0].LowerBorder).LongValue - ((_3S.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.AlarmArrayDimensions[0].LowerBorder).LongValue));
+                        stringBuilder_content.AppendFormat(CultureInfo.InvariantCulture, pstrTemplate, alarm.Setpoint, (((PELTELOR.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.SetpointArrayDimensions[0].LowerBorder).LongValue - ((PELTELOR.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.AlarmArrayDimensions[0].LowerBorder).LongValue));
                     }
                     else if (alarm.SetpointArrayDimensions.Count == 0)
                     {
@@ -70,12 +70,12 @@ internal class GetAlarmContent : IGetAlarmContent
                 case 2:
                     pstrTemplate = "FOR I := {0} TO {1} DO\r\n\tFOR J :={2} TO {3} DO\r\n\t\t{4}[I, J] := {5}[I + {6}, J + {7}] {8} ";
                     stringBuilder_content.AppendFormat(CultureInfo.InvariantCulture, pstrTemplate, alarm.AlarmArrayDimensions[0].LowerBorder, alarm.AlarmArrayDimensions[0].UpperBorder,
-                        alarm.AlarmArrayDimensions[1].LowerBorder, alarm.AlarmArrayDimensions[1].UpperBorder, alarm.Alarm, alarm.Input, ((_3S.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.InputArrayDimensions[0].LowerBorder).LongValue - ((_3S.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.AlarmArrayDimensions[0].LowerBorder).LongValue,
-                        ((_3S.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.InputArrayDimensions[1].LowerBorder).LongValue - ((_3S.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.AlarmArrayDimensions[1].LowerBorder).LongValue, yValue);
+                        alarm.AlarmArrayDimensions[1].LowerBorder, alarm.AlarmArrayDimensions[1].UpperBorder, alarm.Alarm, alarm.Input, ((PELTELOR.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.InputArrayDimensions[0].LowerBorder).LongValue - ((PELTELOR.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.AlarmArrayDimensions[0].LowerBorder).LongValue,
+                        ((PELTELOR.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.InputArrayDimensions[1].LowerBorder).LongValue - ((PELTELOR.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.AlarmArrayDimensions[1].LowerBorder).LongValue, yValue);
                     if (alarm.SetpointArrayDimensions.Count == 2)
                     {
                         pstrTemplate = "{0}[I + {1}, J + {2}];\r\n\tEND_FOR;\r\nEND_FOR;\r\n";
-                        stringBuilder_content.AppendFormat(CultureInfo.InvariantCulture, pstrTemplate, alarm.Setpoint, (((_3S.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.SetpointArrayDimensions[0].LowerBorder).LongValue - ((_3S.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.AlarmArrayDimensions[0].LowerBorder).LongValue), (((_3S.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.SetpointArrayDimensions[1].LowerBorder).LongValue - ((_3S.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.AlarmArrayDimensions[1].LowerBorder).LongValue));
+                        stringBuilder_content.AppendFormat(CultureInfo.InvariantCulture, pstrTemplate, alarm.Setpoint, (((PELTELOR.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.SetpointArrayDimensions[0].LowerBorder).LongValue - ((PELTELOR.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.AlarmArrayDimensions[0].LowerBorder).LongValue), (((PELTELOR.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.SetpointArrayDimensions[1].LowerBorder).LongValue - ((PELTELOR.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.AlarmArrayDimensions[1].LowerBorder).LongValue));
                     }
                     else if (alarm.SetpointArrayDimensions.Count == 0)
                     {
@@ -87,13 +87,13 @@ internal class GetAlarmContent : IGetAlarmContent
                     pstrTemplate = "FOR I := {0} TO {1} DO\r\n\tFOR J := {2} TO {3} DO\r\n\t\tFOR K := {4} TO {5} DO\r\n\t\t\t{6}[I, J, K] := {7}[I + {8}, J + {9}, K + {10}] {11} ";
                     stringBuilder_content.AppendFormat(CultureInfo.InvariantCulture, pstrTemplate, alarm.AlarmArrayDimensions[0].LowerBorder, alarm.AlarmArrayDimensions[0].UpperBorder,
                         alarm.AlarmArrayDimensions[1].LowerBorder, alarm.AlarmArrayDimensions[1].UpperBorder, alarm.AlarmArrayDimensions[2].LowerBorder, alarm.AlarmArrayDimensions[2].UpperBorder, alarm.Alarm, alarm.Input,
-                        ((_3S.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.InputArrayDimensions[0].LowerBorder).LongValue - ((_3S.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.AlarmArrayDimensions[0].LowerBorder).LongValue, ((_3S.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.InputArrayDimensions[1].LowerBorder).LongValue - ((_3S.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.AlarmArrayDimensions[1].LowerBorder).LongValue,
-                        ((_3S.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.InputArrayDimensions[2].LowerBorder).LongValue - ((_3S.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.AlarmArrayDimensions[2].LowerBorder).LongValue, yValue);
+                        ((PELTELOR.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.InputArrayDimensions[0].LowerBorder).LongValue - ((PELTELOR.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.AlarmArrayDimensions[0].LowerBorder).LongValue, ((PELTELOR.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.InputArrayDimensions[1].LowerBorder).LongValue - ((PELTELOR.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.AlarmArrayDimensions[1].LowerBorder).LongValue,
+                        ((PELTELOR.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.InputArrayDimensions[2].LowerBorder).LongValue - ((PELTELOR.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.AlarmArrayDimensions[2].LowerBorder).LongValue, yValue);
                     if (alarm.SetpointArrayDimensions.Count == 3)
                     {
                         pstrTemplate = "{0}[I + {1}, J + {2}, K + {3}];\r\n\t\tEND_FOR;\r\n\tEND_FOR;\r\nEND_FOR;\r\n";
-                        stringBuilder_content.AppendFormat(CultureInfo.InvariantCulture, pstrTemplate, alarm.Setpoint, ((_3S.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.SetpointArrayDimensions[0].LowerBorder).LongValue - ((_3S.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.AlarmArrayDimensions[0].LowerBorder).LongValue,
-                            ((_3S.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.SetpointArrayDimensions[1].LowerBorder).LongValue - ((_3S.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.AlarmArrayDimensions[1].LowerBorder).LongValue, ((_3S.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.SetpointArrayDimensions[2].LowerBorder).LongValue - ((_3S.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.AlarmArrayDimensions[2].LowerBorder).LongValue);
+                        stringBuilder_content.AppendFormat(CultureInfo.InvariantCulture, pstrTemplate, alarm.Setpoint, ((PELTELOR.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.SetpointArrayDimensions[0].LowerBorder).LongValue - ((PELTELOR.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.AlarmArrayDimensions[0].LowerBorder).LongValue,
+                            ((PELTELOR.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.SetpointArrayDimensions[1].LowerBorder).LongValue - ((PELTELOR.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.AlarmArrayDimensions[1].LowerBorder).LongValue, ((PELTELOR.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.SetpointArrayDimensions[2].LowerBorder).LongValue - ((PELTELOR.ElreVia.Core.LanguageModel.ILiteralExpression)alarm.AlarmArrayDimensions[2].LowerBorder).LongValue);
                     }
                     else if (alarm.SetpointArrayDimensions.Count == 0)
                     {

@@ -2,7 +2,7 @@ namespace Hadron.UpdatePrograms.Services;
 
 using DeviceBinding;
 using Hadron.Bindings;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -6,10 +6,10 @@ using CdsObjectsHelper.Pous;
 using CodeBase;
 using CodeObject;
 using CommunityToolkit.Diagnostics;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
 using Protocols.PreventModification;
-using _3S.ElreVia.UserManagement;
+using PELTELOR.ElreVia.UserManagement;
 
 internal class UpdatePouContent : IUpdatePouContent
 {

@@ -2,7 +2,7 @@ using CdsObjectsHelper.Pous;
 using Hadron.VickieDevices;
 using NextoSet;
 using System.Composition;
-using _3S.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Device;
 using TargetWizard.Programs;
 using TargetWizard.Programs.Services;
 using Evsatro.DiagramEditor.Wizard;

@@ -2,7 +2,7 @@ namespace Iec104.Server.Bindings.Verifiers
 {
     using System;
     using System.Linq;
-    using _3S.ElreVia.Core.Messages;
+    using PELTELOR.ElreVia.Core.Messages;
     using DeviceBinding;
     using DeviceBinding.Mappings;
     using DeviceBinding.Verifiers;

@@ -6,7 +6,7 @@ namespace Iec104.Server.Bindings.Verifiers
     using System.Net;
     using CodeBase;
     using CodeBase.Helper;
-    using _3S.ElreVia.Core.Messages;
+    using PELTELOR.ElreVia.Core.Messages;
     using DeviceBinding;
     using DeviceBinding.Verifiers;
 

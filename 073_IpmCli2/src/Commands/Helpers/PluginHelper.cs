@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using IpmCli2.Elrevia;
 using IpmCli2.Commands.Shared;
 using System;

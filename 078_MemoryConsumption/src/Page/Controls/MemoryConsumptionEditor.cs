@@ -1,6 +1,6 @@
 namespace MemoryConsumption.Page.Controls
 {
-    using _3S.ElreVia.DeviceEditor;
+    using PELTELOR.ElreVia.DeviceEditor;
 
     internal class MemoryConsumptionEditor : IDeviceEditor
     {

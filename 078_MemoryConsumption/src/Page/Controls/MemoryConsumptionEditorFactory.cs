@@ -1,9 +1,9 @@
 namespace MemoryConsumption.Page.Controls
 {
     using System.Linq;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.DeviceEditor;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.DeviceEditor;
+    using PELTELOR.ElreVia.DeviceObject;
 
     [TypeGuid("{9E1A0AE8-CFFC-43B9-90E7-90857AC42F67}")]
     internal class MemoryConsumptionEditorFactory : IDeviceEditorFactory

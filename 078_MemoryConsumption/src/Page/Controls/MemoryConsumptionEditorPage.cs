@@ -2,7 +2,7 @@ namespace MemoryConsumption.Page.Controls
 {
     using System.Drawing;
     using System.Windows.Forms;
-    using _3S.ElreVia.DeviceEditor;
+    using PELTELOR.ElreVia.DeviceEditor;
     using MemoryConsumption.Resources;
 
     internal class MemoryConsumptionEditorPage : IEditorPage, IEditorPageAppearance

@@ -23,10 +23,10 @@ using Evsatro.Devices.DeviceAccess;
 using Evsatro.Devices.DeviceAccess.Fake.Signals;
 using Evsatro.Devices.Symbols;
 using Evsatro.Utilities;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject.EventArgsClasses;
-using _3S.ElreVia.DeviceObject.Symbols;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject.EventArgsClasses;
+using PELTELOR.ElreVia.DeviceObject.Symbols;
 
 namespace MMS.Client.IEDs.Bindings
 {

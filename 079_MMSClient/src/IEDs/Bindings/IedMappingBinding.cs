@@ -14,8 +14,8 @@ using ImportExport.Attributes;
 using MessageService.Interfaces;
 using MMS.Client.IEDs.Verifiers;
 using ParameterAccess;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 
 using CodeBase.Symbols;
 using System.Globalization;

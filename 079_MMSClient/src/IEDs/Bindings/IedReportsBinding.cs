@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 using CmmsDevice;
 using CodeBase.Helper;
 using CodeBase.Mappings;
@@ -92,7 +92,7 @@ namespace MMS.Client.IEDs.Bindings
         [MappingVariableAccessProvider]
         public IMappingVariable MappingVariable { get; private set; }
 
-        public _3S.ElreVia.Core.Objects.IMetaObject MetaObject { get; private set; }
+        public PELTELOR.ElreVia.Core.Objects.IMetaObject MetaObject { get; private set; }
 
         public int Index { get; set; }
 
@@ -100,7 +100,7 @@ namespace MMS.Client.IEDs.Bindings
         /// Both mapping variables must receive the same meta object as the binding, or they would
         /// resolve against a different device than the one being verified.
         /// </summary>
-        public void SetDeviceBinding(_3S.ElreVia.Core.Objects.IMetaObject metaObject)
+        public void SetDeviceBinding(PELTELOR.ElreVia.Core.Objects.IMetaObject metaObject)
         {
             MetaObject = metaObject;
             MappingVariable.SetMetaObject(metaObject);

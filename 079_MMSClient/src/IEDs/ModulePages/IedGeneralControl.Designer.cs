@@ -4,7 +4,7 @@ namespace MMS.Client.IEDs.ModulePages
     {
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.TableLayoutPanel MainTableLayoutPanel;
-        private _3S.ElreVia.Controls.Controls.ExpandableGroupBox expandableGroupBox2;
+        private PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox expandableGroupBox2;
         private System.Windows.Forms.TableLayoutPanel tableLayoutPanel4;
         private System.Windows.Forms.Label label13;
         private System.Windows.Forms.Label label12;
@@ -15,7 +15,7 @@ namespace MMS.Client.IEDs.ModulePages
         private System.Windows.Forms.TextBox ManufacturerLbl;
         private System.Windows.Forms.TextBox VersionLbl;
         private System.Windows.Forms.TextBox DescriptionTbt;
-        private _3S.ElreVia.Controls.Controls.ExpandableGroupBox expandableGroupBox4;
+        private PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox expandableGroupBox4;
         private System.Windows.Forms.TableLayoutPanel tableLayoutPanel6;
         private System.Windows.Forms.Label label18;
         private iptb.IPTextBox IPTextBox;
@@ -25,7 +25,7 @@ namespace MMS.Client.IEDs.ModulePages
         private System.Windows.Forms.Button button1;
         private System.Windows.Forms.ErrorProvider IpAddressError;
         private System.Windows.Forms.TextBox ServerNameLbl;
-        private _3S.ElreVia.Controls.Controls.ExpandableGroupBox expandableGroupBox1;
+        private PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox expandableGroupBox1;
         private System.Windows.Forms.TableLayoutPanel tableLayoutPanel3;
         private System.Windows.Forms.TableLayoutPanel tableLayoutPanel8;
         private System.Windows.Forms.TableLayoutPanel tableLayoutPanel1;
@@ -54,7 +54,7 @@ namespace MMS.Client.IEDs.ModulePages
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(IedGeneralControl));
             this.MainTableLayoutPanel = new System.Windows.Forms.TableLayoutPanel();
-            this.expandableGroupBox1 = new _3S.ElreVia.Controls.Controls.ExpandableGroupBox();
+            this.expandableGroupBox1 = new PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox();
             this.tableLayoutPanel3 = new System.Windows.Forms.TableLayoutPanel();
             this.tableLayoutPanel8 = new System.Windows.Forms.TableLayoutPanel();
             this.StatusCheckLbl = new System.Windows.Forms.Label();
@@ -64,13 +64,13 @@ namespace MMS.Client.IEDs.ModulePages
             this.MessageTimeoutTimeValue = new UtilityUI.Controls.NumericUpDownExtended();
             this.MessageTimeoutLbl = new System.Windows.Forms.Label();
             this.EnableStatusCheckCb = new System.Windows.Forms.CheckBox();
-            this.expandableGroupBox4 = new _3S.ElreVia.Controls.Controls.ExpandableGroupBox();
+            this.expandableGroupBox4 = new PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox();
             this.tableLayoutPanel6 = new System.Windows.Forms.TableLayoutPanel();
             this.label18 = new System.Windows.Forms.Label();
             this.IPTextBox = new iptb.IPTextBox();
             this.label17 = new System.Windows.Forms.Label();
             this.TcpPortNmeric = new UtilityUI.Controls.NumericUpDownExtended();
-            this.expandableGroupBox2 = new _3S.ElreVia.Controls.Controls.ExpandableGroupBox();
+            this.expandableGroupBox2 = new PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox();
             this.tableLayoutPanel7 = new System.Windows.Forms.TableLayoutPanel();
             this.button1 = new System.Windows.Forms.Button();
             this.tableLayoutPanel4 = new System.Windows.Forms.TableLayoutPanel();

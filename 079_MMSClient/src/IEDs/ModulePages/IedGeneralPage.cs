@@ -4,8 +4,8 @@ using System.Windows.Forms;
 
 using CodeBaseUI.DeviceEditor;
 
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceEditor;
 
 namespace MMS.Client.IEDs.ModulePages
 {

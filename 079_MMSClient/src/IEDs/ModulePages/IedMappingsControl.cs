@@ -1,7 +1,7 @@
 using System;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 using System.Windows.Forms;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceEditor;
 using MMS.Client.IEDs.Bindings;
 using CodeBaseUI.Grid;
 using MMS.Client.Nodes;

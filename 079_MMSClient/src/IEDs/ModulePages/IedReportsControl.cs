@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceEditor;
 using MMS.Client.IEDs.Bindings;
 using CodeBaseUI.Grid;
 using MMS.Client.Nodes;
@@ -10,8 +10,8 @@ using CodeObject;
 using CodeBaseUI.OnlineMode;
 using System.Globalization;
 using CodeBaseUI.ControlUserStatus;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 using System.ComponentModel;
 using System.Drawing;
 

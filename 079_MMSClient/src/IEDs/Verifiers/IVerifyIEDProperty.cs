@@ -1,6 +1,6 @@
 namespace MMS.Client.IEDs.Verifiers
 {
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
     /// True only if the path given in the property value is found in the device's SCL file.

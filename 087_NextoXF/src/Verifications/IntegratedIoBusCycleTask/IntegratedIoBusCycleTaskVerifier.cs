@@ -2,11 +2,11 @@ namespace NextoXF.Verifications.IntegratedIoBusCycleTask
 {
 	using System;
 	using System.Linq;
-	using _3S.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Components;
 	using CdsObjectsHelper.Verifications;
-	using _3S.ElreVia.Core.Device;
+	using PELTELOR.ElreVia.Core.Device;
 	using CodeObject;
-	using _3S.ElreVia.DeviceObject;
+	using PELTELOR.ElreVia.DeviceObject;
 
 	[TypeGuid("{BBDC575C-898A-4A82-A384-3FAD4A4956D4}")]
 	public sealed class IntegratedIoBusCycleTaskVerifier : IOnBeforeCompileVerifier
@@ -32,7 +32,7 @@ namespace NextoXF.Verifications.IntegratedIoBusCycleTask
 			if (!integratedIoConnector.DriverInfo.BusCycleTask.Equals("MainTask", StringComparison.InvariantCulture))
 			{
 				// Reported as an error on the CPU device, not on the connector.
-				context.Messager.Add(cpuDevice.ToObjectRef(), _3S.ElreVia.Core.Messages.Severity.Error, Strings.BusCycleTaskError);
+				context.Messager.Add(cpuDevice.ToObjectRef(), PELTELOR.ElreVia.Core.Messages.Severity.Error, Strings.BusCycleTaskError);
 			}			
 		}
 	}

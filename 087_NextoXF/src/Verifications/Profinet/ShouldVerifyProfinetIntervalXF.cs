@@ -1,7 +1,7 @@
 namespace NextoXF.Verifications.Profinet
 {
 	using CommunityToolkit.Diagnostics;
-	using _3S.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Components;
 	using CdsObjectsHelper.Objects;
 	using Evsatro.DiagramEditor.Verifications;
 	using NextoSet;

@@ -1,4 +1,4 @@
-using _3S.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.ComponentModel;
 using CommunityToolkit.Diagnostics;
 using DevicesShapeMakers.ShapeMakers.DevicesBase;
 using DevicesShapeMakers.Wrappers;

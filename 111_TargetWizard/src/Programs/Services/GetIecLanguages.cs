@@ -6,7 +6,7 @@ using DependencyInjection.Extensions;
 
 using System.Collections.Generic;
 
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace TargetWizard.Programs.Services
 {

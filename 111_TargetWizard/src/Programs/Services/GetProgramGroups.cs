@@ -6,7 +6,7 @@ using DependencyInjection;
 using DependencyInjection.Extensions;
 using DependencyInjection.Services;
 
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 using System.Collections.Generic;
 using System.Linq;

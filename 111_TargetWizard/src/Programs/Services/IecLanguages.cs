@@ -7,7 +7,7 @@ using System.Linq;
 
 using NetExtensions;
 
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace TargetWizard.Programs.Services
 {

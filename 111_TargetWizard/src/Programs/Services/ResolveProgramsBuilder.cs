@@ -2,7 +2,7 @@ using CdsObjectsHelper.Pous;
 
 using CommunityToolkit.Diagnostics;
 
-using _3S.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Device;
 
 using System.Collections.Generic;
 

@@ -1,7 +1,7 @@
 namespace CdsObjectsHelper.Devices.Values.BuiltInConverters
 {
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.DeviceObject;
     using CdsObjectsHelper.Devices;
     using CdsObjectsHelper.Devices.Services;
     using CdsObjectsHelper.Editors;

@@ -1,12 +1,12 @@
 using System;
 using System.Diagnostics;
-using _3S.ElreVia;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.VirtualFileSystem;
-using _3S.ElreVia.GVLObject;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.VirtualFileSystem;
+using PELTELOR.ElreVia.GVLObject;
 
-namespace _3S.ElreVia.CFCEditor
+namespace PELTELOR.ElreVia.CFCEditor
 {
     [TypeGuid("{194B65EA-F64B-4F01-B107-1082D6FAA002}")]
     public class ConnectionMarkGvlHiddenObjectAdorner : IHiddenObjectAdorner

@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.CFCEditor
+namespace PELTELOR.ElreVia.CFCEditor
 {
 	/// <summary>
 	/// Pens for drawing monitoring values and flow-control state. Each colour comes from the editor

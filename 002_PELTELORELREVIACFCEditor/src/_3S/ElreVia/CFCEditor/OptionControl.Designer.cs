@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.CFCEditor
+namespace PELTELOR.ElreVia.CFCEditor
 {
 	
 	
@@ -10,7 +10,7 @@ namespace _3S.ElreVia.CFCEditor
 		System.Windows.Forms.TabPage tabPageGeneral;
 		System.Windows.Forms.TabPage tabPagePrint;
 		System.Windows.Forms.GroupBox groupBox1;
-		_3S.ElreVia.Controls.Controls.IconComboBox _fitMethodIconComboBox;
+		PELTELOR.ElreVia.Controls.Controls.IconComboBox _fitMethodIconComboBox;
 		System.Windows.Forms.Label _fitMethodLabel;
 		System.Windows.Forms.Label _lbScale;
 		CustomNumericUpDown _numericScale;
@@ -57,9 +57,9 @@ namespace _3S.ElreVia.CFCEditor
 			this._displayGridPointsCheckBox = new System.Windows.Forms.CheckBox();
 			this.tabPagePrint = new System.Windows.Forms.TabPage();
 			this.groupBox1 = new System.Windows.Forms.GroupBox();
-			this._numericScale = new _3S.ElreVia.CFCEditor.CustomNumericUpDown();
+			this._numericScale = new PELTELOR.ElreVia.CFCEditor.CustomNumericUpDown();
 			this._lbScale = new System.Windows.Forms.Label();
-			this._fitMethodIconComboBox = new _3S.ElreVia.Controls.Controls.IconComboBox();
+			this._fitMethodIconComboBox = new PELTELOR.ElreVia.Controls.Controls.IconComboBox();
 			this._fitMethodLabel = new System.Windows.Forms.Label();
 			this.tabPageMonitoring = new System.Windows.Forms.TabPage();
 			this._labelStringLengthUnit = new System.Windows.Forms.Label();

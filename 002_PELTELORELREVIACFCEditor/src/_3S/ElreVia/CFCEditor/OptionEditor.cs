@@ -2,12 +2,12 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core;
 
 
-namespace _3S.ElreVia.CFCEditor
+namespace PELTELOR.ElreVia.CFCEditor
 {
 	[TypeGuid("{81F76C90-BDAD-4f44-A345-2C4EB9A3AA68}")]
 	public class OptionEditor : IOptionEditor

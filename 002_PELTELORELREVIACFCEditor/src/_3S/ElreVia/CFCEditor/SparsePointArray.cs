@@ -1,11 +1,11 @@
-using _3S.ElreVia.CFCObject;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.CFCObject;
+using PELTELOR.ElreVia.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 
-namespace _3S.ElreVia.CFCEditor
+namespace PELTELOR.ElreVia.CFCEditor
 {
     /// <summary>
     /// Holds all routing information for a routing surface.

@@ -4,13 +4,13 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
 
-using _3S.ElreVia;
-using _3S.ElreVia.InputAssistant;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Views;
 
-namespace _3S.ElreVia.CFCEditor
+namespace PELTELOR.ElreVia.CFCEditor
 {
 	/// <summary>
 	/// Routes editor actions to the drawing surface (GfxEdAdapter) and, when set, the page list
@@ -75,28 +75,28 @@ namespace _3S.ElreVia.CFCEditor
 			GfxEdAdapter.Save(commit);
 		}
 
-		internal void HandleCurrentImplementationObjectReplaced(_3S.ElreVia.CFCObject.ICFCImplementationObject implObj, bool changed)
+		internal void HandleCurrentImplementationObjectReplaced(PELTELOR.ElreVia.CFCObject.ICFCImplementationObject implObj, bool changed)
 		{
 			if (PageSelectionAdapter != null)
 				PageSelectionAdapter.HandleCurrentImplementationObjectReplaced(implObj, changed);
 			GfxEdAdapter.HandleCurrentImplementationObjectReplaced(implObj, changed);
 		}
 
-		internal void HandleItemAdded(_3S.ElreVia.CFCObject.CFCItemEventArgs e)
+		internal void HandleItemAdded(PELTELOR.ElreVia.CFCObject.CFCItemEventArgs e)
 		{
 			if (PageSelectionAdapter != null)
 				PageSelectionAdapter.HandleItemAdded(e);
 			GfxEdAdapter.HandleItemAdded(e);
 		}
 
-		internal void HandleItemChanged(_3S.ElreVia.CFCObject.CFCItemChangedEventArgs e)
+		internal void HandleItemChanged(PELTELOR.ElreVia.CFCObject.CFCItemChangedEventArgs e)
 		{
 			if (PageSelectionAdapter != null)
 				PageSelectionAdapter.HandleItemChanged(e);
 			GfxEdAdapter.HandleItemChanged(e);
 		}
 
-		internal void HandleItemRemoved(_3S.ElreVia.CFCObject.CFCItemEventArgs e)
+		internal void HandleItemRemoved(PELTELOR.ElreVia.CFCObject.CFCItemEventArgs e)
 		{
 			if (PageSelectionAdapter != null)
 				PageSelectionAdapter.HandleItemRemoved(e);

@@ -1,7 +1,7 @@
-using _3S.ElreVia.CFCObject;
+using PELTELOR.ElreVia.CFCObject;
 using System.Drawing;
 
-namespace _3S.ElreVia.CFCEditor
+namespace PELTELOR.ElreVia.CFCEditor
 {
     /// <summary>
     /// Describes a connection the router could not place, kept with its end points and id so it can

@@ -2,13 +2,13 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.ObjectStore;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.ObjectStore;
+using PELTELOR.ElreVia.Utilities;
 
 
-namespace _3S.ElreVia.CodeCortexM3
+namespace PELTELOR.ElreVia.CodeCortexM3
 {
 	#region #*** CodeARM ***#
 
@@ -235,7 +235,7 @@ namespace _3S.ElreVia.CodeCortexM3
 		}
 
 		public void Setup(
-			_3S.ElreVia.Core.TargetSettings.ITargetSettings targetSettings)
+			PELTELOR.ElreVia.Core.TargetSettings.ITargetSettings targetSettings)
 		{
 			// With null settings, all options keep their previous values.
 			if (targetSettings == null)

@@ -1,9 +1,9 @@
-using _3S.ElreVia.Core.TargetSettings;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Utilities;
 
 
-namespace _3S.ElreVia.CodeCortexM3
+namespace PELTELOR.ElreVia.CodeCortexM3
 {
     [TypeGuid("{09FBDBB7-EB91-487F-B04A-1B2AEBE4CD64}")]
     [SystemInterface("_3S.ElreVia.CodeCortexM3.TargetSettings.ITargetSettingsProvider")]

@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
-namespace _3S.ElreVia.CodeCortexM3
+namespace PELTELOR.ElreVia.CodeCortexM3
 {
 	#region Enumerations
 

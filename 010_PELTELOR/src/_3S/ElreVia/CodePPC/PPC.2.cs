@@ -1,10 +1,10 @@
 using System;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Utilities;
 
-namespace _3S.ElreVia.CodePPC
+namespace PELTELOR.ElreVia.CodePPC
 {
     public partial class PPC : IRiscBackEnd12, ICodeRelocater, IRiscBackEndDisassembler, IRiscBackEndExceptionInfo {
 

@@ -1,16 +1,16 @@
 using System;
 using System.IO;
 using System.Text;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.CoProject;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.TargetSettings;
-using _3S.ElreVia.ObjectMgr;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.CoProject;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.TargetSettings;
+using PELTELOR.ElreVia.ObjectMgr;
 
-namespace _3S.ElreVia.CodePPC
+namespace PELTELOR.ElreVia.CodePPC
 {
     public partial class PPC : IRiscBackEnd12, ICodeRelocater, IRiscBackEndDisassembler, IRiscBackEndExceptionInfo
     {

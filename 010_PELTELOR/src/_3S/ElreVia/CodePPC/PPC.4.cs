@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.CodePPC
+namespace PELTELOR.ElreVia.CodePPC
 {
 	using System;
 	using System.IO;
@@ -6,9 +6,9 @@ namespace _3S.ElreVia.CodePPC
 	using System.Collections;
 	using System.Collections.Generic;
 	using System.Diagnostics;
-	using _3S.ElreVia.Utilities;
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.LanguageModel;
+	using PELTELOR.ElreVia.Utilities;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.LanguageModel;
 
 	#region PPC
 	/// <summary>

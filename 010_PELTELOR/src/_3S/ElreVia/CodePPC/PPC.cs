@@ -1,13 +1,13 @@
-using _3S.ElreVia;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.ObjectManager;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Application;
-using _3S.ElreVia.Core.Controls;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.ObjectManager;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Application;
+using PELTELOR.ElreVia.Core.Controls;
+using PELTELOR.ElreVia.Core.Components;
 
-namespace _3S.ElreVia.CodePPC
+namespace PELTELOR.ElreVia.CodePPC
 {
 	public partial class PPC : IRiscBackEnd12
 	{

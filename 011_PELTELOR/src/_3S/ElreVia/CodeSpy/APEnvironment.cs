@@ -1,21 +1,21 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using _3S.ElreVia.CodeSpy.Common;
-using _3S.ElreVia.ObjectManagerUtilities;
-using _3S.ElreVia.Core.TargetSettings;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.ApplicationObject;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.Core.Options;
+using PELTELOR.ElreVia.CodeSpy.Common;
+using PELTELOR.ElreVia.ObjectManagerUtilities;
+using PELTELOR.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Options;
 
-namespace _3S.ElreVia.CodeSpy
+namespace PELTELOR.ElreVia.CodeSpy
 {
     /// <summary>
     /// Static access to platform services, all taken from one DependencyBag created lazily on first

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Views;
 using System.Windows.Forms;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
 
-namespace _3S.ElreVia.CodeSpy
+namespace PELTELOR.ElreVia.CodeSpy
 {
     /// <summary>
     /// Controller state carried from a closed view to the next one through EventListener.

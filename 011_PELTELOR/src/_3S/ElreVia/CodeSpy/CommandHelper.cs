@@ -1,7 +1,7 @@
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core;
 
-namespace _3S.ElreVia.CodeSpy
+namespace PELTELOR.ElreVia.CodeSpy
 {
     internal abstract class CommandHelper
     {

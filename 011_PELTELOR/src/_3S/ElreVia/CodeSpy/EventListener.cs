@@ -1,16 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.CodeSpy.EventHandlerContexts;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.CodeSpy.Common;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.CodeSpy.EventHandlerContexts;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.CodeSpy.Common;
 
-namespace _3S.ElreVia.CodeSpy
+namespace PELTELOR.ElreVia.CodeSpy
 {
     /// <summary>
     /// Singleton listener that turns environment events into throttled updates of whichever code

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.CodeSpy.Nodes;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.CodeSpy.Nodes;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
-namespace _3S.ElreVia.CodeSpy
+namespace PELTELOR.ElreVia.CodeSpy
 {
     internal class LanguageModelNodeComparer : IComparer<ILanguageModelNode>
     {

@@ -1,12 +1,12 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
-using _3S.ElreVia.CodeSpy.Common;
+using PELTELOR.ElreVia.CodeSpy.Common;
 
-namespace _3S.ElreVia.CodeSpy
+namespace PELTELOR.ElreVia.CodeSpy
 {
     [TypeGuid("{6E10D806-F437-47F8-BCAA-37BC8EDF48AA}")]
     [SuppressMessage("AP.Patterns", "Pat002")]

@@ -1,5 +1,5 @@
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using System.Text.RegularExpressions;
 using System.Reflection;
 
-namespace _3S.ElreVia.LanguageModelBrowserExternFromCodeSpy
+namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
 {
     /// <summary>
     /// Leaf or branch row of the two-column tree table; column 0 is the name, column 1 the value

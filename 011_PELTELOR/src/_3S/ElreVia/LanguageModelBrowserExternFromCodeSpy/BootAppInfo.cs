@@ -1,8 +1,8 @@
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Utilities;
 using System;
 
-namespace _3S.ElreVia.LanguageModelBrowserExternFromCodeSpy
+namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
 {
     /// <summary>
     /// Area index plus offset within that area.

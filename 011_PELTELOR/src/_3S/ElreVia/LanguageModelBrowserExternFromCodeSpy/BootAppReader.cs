@@ -1,16 +1,16 @@
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Diagnostics;
 using System.IO;
-using _3S.ElreVia.CodeSpy;
+using PELTELOR.ElreVia.CodeSpy;
 
-namespace _3S.ElreVia.LanguageModelBrowserExternFromCodeSpy
+namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
 {
     /// <summary>
     /// Parses a boot application file into a BootAppInfo. Call Read once, then Close.

@@ -1,15 +1,15 @@
-namespace _3S.ElreVia.LanguageModelBrowserExternFromCodeSpy
+namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
 {
     using System;
     using System.Drawing;
-    using _3S.ElreVia.CodeSpy;
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Commands;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.LanguageModel;
-    using _3S.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.CodeSpy;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Commands;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.Objects;
     using System.IO;
-    using _3S.ElreVia.Utilities;
+    using PELTELOR.ElreVia.Utilities;
 
     /// <summary>
     /// Writes the non-generated, non-stub signatures of the active application to a file next to

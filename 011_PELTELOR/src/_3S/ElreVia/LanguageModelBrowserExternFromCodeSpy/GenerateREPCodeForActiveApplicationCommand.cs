@@ -1,16 +1,16 @@
-namespace _3S.ElreVia.LanguageModelBrowserExternFromCodeSpy
+namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
 {
 	using System;
 	using System.ComponentModel;
 	using System.Diagnostics;
 	using System.Drawing;
 
-	using _3S.ElreVia.CodeSpy;
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.Commands;
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Core.LanguageModel;
-	using _3S.ElreVia.Core.Objects;
+	using PELTELOR.ElreVia.CodeSpy;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.Commands;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.LanguageModel;
+	using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
     /// Generates code for the active application again and again.

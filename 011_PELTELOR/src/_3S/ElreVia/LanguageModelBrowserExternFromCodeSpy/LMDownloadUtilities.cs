@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.LanguageModelBrowserExternFromCodeSpy
+namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
 {
     /// <summary>
     /// The same numbers recur across these enums (0x81 is both ApplicationDesc and

@@ -1,20 +1,20 @@
-namespace _3S.ElreVia.LanguageModelBrowserExternFromCodeSpy
+namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
 {
 	using System;
 	using System.ComponentModel;
 	using System.Diagnostics;
 	using System.Drawing;
 
-	using _3S.ElreVia.CodeSpy;
-	using _3S.ElreVia.Core;
-	using _3S.ElreVia.Core.Commands;
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Core.LanguageModel;
-	using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.POUObject;
-    using _3S.ElreVia.MethodObject;
-    using _3S.ElreVia.InterfaceObject;
-    using _3S.ElreVia.GVLObject;
+	using PELTELOR.ElreVia.CodeSpy;
+	using PELTELOR.ElreVia.Core;
+	using PELTELOR.ElreVia.Core.Commands;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.LanguageModel;
+	using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.POUObject;
+    using PELTELOR.ElreVia.MethodObject;
+    using PELTELOR.ElreVia.InterfaceObject;
+    using PELTELOR.ElreVia.GVLObject;
 
 
     /// <summary>

@@ -1,11 +1,11 @@
-namespace _3S.ElreVia.LanguageModelBrowserExternFromCodeSpy
+namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
 {
     using System;
     using System.Drawing;
 
-    using _3S.ElreVia.CodeSpy;
-    using _3S.ElreVia.Core.Commands;
-    using _3S.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.CodeSpy;
+    using PELTELOR.ElreVia.Core.Commands;
+    using PELTELOR.ElreVia.Core.Components;
 
     /// <summary>
     /// This command opens the Language Model Browser.

@@ -1,5 +1,5 @@
-using _3S.ElreVia.DeviceEditorCANbus.Controls;
-namespace _3S.ElreVia.DeviceEditorCANbus
+using PELTELOR.ElreVia.DeviceEditorCANbus.Controls;
+namespace PELTELOR.ElreVia.DeviceEditorCANbus
 {
     partial class BusEditorPage
     {
@@ -32,15 +32,15 @@ namespace _3S.ElreVia.DeviceEditorCANbus
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(BusEditorPage));
             this._errorProvider1 = new System.Windows.Forms.ErrorProvider(this.components);
-            this._grbGeneral = new _3S.ElreVia.Controls.Controls.ExpandableGroupBox();
+            this._grbGeneral = new PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox();
             this._lbBaudrate = new System.Windows.Forms.Label();
             this._numNetID = new System.Windows.Forms.NumericUpDown();
             this._lblNetId = new System.Windows.Forms.Label();
             this.label1 = new System.Windows.Forms.Label();
             this._cbbBaudrate = new System.Windows.Forms.ComboBox();
             this._ckbBlockSdo = new System.Windows.Forms.CheckBox();
-            this._grbFDT = new _3S.ElreVia.Controls.Controls.ExpandableGroupBox();
-            this.pictureBox1 = new _3S.ElreVia.DeviceEditorCANbus.Controls.HighQualitySmoothPictureBox();
+            this._grbFDT = new PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox();
+            this.pictureBox1 = new PELTELOR.ElreVia.DeviceEditorCANbus.Controls.HighQualitySmoothPictureBox();
             ((System.ComponentModel.ISupportInitialize)(this._errorProvider1)).BeginInit();
             this._grbGeneral.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this._numNetID)).BeginInit();
@@ -131,7 +131,7 @@ namespace _3S.ElreVia.DeviceEditorCANbus
             // 
             // pictureBox1
             // 
-            this.pictureBox1.Image = global::_3S.ElreVia.DeviceEditorCANbus.Strings.CAN;
+            this.pictureBox1.Image = global::PELTELOR.ElreVia.DeviceEditorCANbus.Strings.CAN;
             resources.ApplyResources(this.pictureBox1, "pictureBox1");
             this.pictureBox1.Name = "pictureBox1";
             this.pictureBox1.TabStop = false;
@@ -158,11 +158,11 @@ namespace _3S.ElreVia.DeviceEditorCANbus
         private System.Windows.Forms.Label label1;
         private System.Windows.Forms.ComboBox _cbbBaudrate;
         private System.Windows.Forms.ErrorProvider _errorProvider1;
-        private _3S.ElreVia.Controls.Controls.ExpandableGroupBox _grbFDT;
+        private PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox _grbFDT;
         private System.Windows.Forms.CheckBox _ckbBlockSdo;
         private System.Windows.Forms.NumericUpDown _numNetID;
         private System.Windows.Forms.Label _lblNetId;
-        private _3S.ElreVia.Controls.Controls.ExpandableGroupBox _grbGeneral;
+        private PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox _grbGeneral;
         private HighQualitySmoothPictureBox pictureBox1;
         private System.Windows.Forms.Label _lbBaudrate;
     }

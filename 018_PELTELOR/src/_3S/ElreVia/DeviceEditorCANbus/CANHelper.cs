@@ -1,13 +1,13 @@
 using System;
 using System.Text;
 using System.Xml;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 
-namespace _3S.ElreVia.DeviceEditorCANbus
+namespace PELTELOR.ElreVia.DeviceEditorCANbus
 {
 	/// <summary>
 	/// Static helpers for the CANbus device editor. Most lookups swallow exceptions and fall back
@@ -126,7 +126,7 @@ namespace _3S.ElreVia.DeviceEditorCANbus
 					IMetaObjectStub mosLibManager = APEnvironment.ObjectMgr.GetMetaObjectStub(mos.ProjectHandle, guid);
 					// Returns the first sub-object whose type implements ILibManObject, or
 					// Guid.Empty if there is none or the application stub is missing.
-					if (typeof(_3S.ElreVia.LibManObject.ILibManObject).IsAssignableFrom(mosLibManager.ObjectType))
+					if (typeof(PELTELOR.ElreVia.LibManObject.ILibManObject).IsAssignableFrom(mosLibManager.ObjectType))
 					{
 						return guid;
 					}

@@ -1,17 +1,17 @@
 using System.IO;
-using _3S.ElreVia.CanEdsFile;
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.DeviceIdentification;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.LibraryManagement;
-using _3S.ElreVia.FdtCommunicationManager;
+using PELTELOR.ElreVia.CanEdsFile;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.DeviceIdentification;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.LibraryManagement;
+using PELTELOR.ElreVia.FdtCommunicationManager;
 using File = System.IO.File;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects;
 
-namespace _3S.ElreVia.DeviceEditorCANbus
+namespace PELTELOR.ElreVia.DeviceEditorCANbus
 {
     public partial class CANopenCreateDevDescFactory : IFdtCreateDevDescFactory3
     {

@@ -2,20 +2,20 @@ using System;
 using System.Linq;
 using System.Xml;
 
-namespace _3S.ElreVia.DeviceEditorCANbus {
+namespace PELTELOR.ElreVia.DeviceEditorCANbus {
     using System.IO;
 
-    using _3S.ElreVia.Core;
-    using _3S.ElreVia.Core.Components;
-    using _3S.ElreVia.Core.Device;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.Core.Online;
-    using _3S.ElreVia.CANopenCommon;
+    using PELTELOR.ElreVia.Core;
+    using PELTELOR.ElreVia.Core.Components;
+    using PELTELOR.ElreVia.Core.Device;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.Core.Online;
+    using PELTELOR.ElreVia.CANopenCommon;
 
-    using _3S.ElreVia.DeviceObject;
-    using _3S.ElreVia.FdtCommunicationManager;
-    using _3S.ElreVia.FdtIntegration;
-    using _3S.ElreVia.Utilities;
+    using PELTELOR.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.FdtCommunicationManager;
+    using PELTELOR.ElreVia.FdtIntegration;
+    using PELTELOR.ElreVia.Utilities;
     
     [TypeGuid("{01326E21-54DF-454e-B68C-98F7AD1D5F1F}")]
     public partial class CANopenCreateDevDescFactory : IFdtCreateDevDescFactory3, IFdtCreateDevDescFactory2, IFdtCreateDevDescFactory

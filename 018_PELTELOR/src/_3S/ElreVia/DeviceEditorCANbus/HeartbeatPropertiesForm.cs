@@ -3,10 +3,10 @@ using System.Drawing;
 using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Controls.Controls;
 
-namespace _3S.ElreVia.DeviceEditorCANbus
+namespace PELTELOR.ElreVia.DeviceEditorCANbus
 {
     /// <summary>
     /// Dialog for heartbeat consumer entries. The table edits clones, so the caller's objects stay
@@ -166,7 +166,7 @@ namespace _3S.ElreVia.DeviceEditorCANbus
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(HeartbeatPropertiesForm));
             this._btCancel = new System.Windows.Forms.Button();
             this._btOK = new System.Windows.Forms.Button();
-            this._parametersTree = new _3S.ElreVia.Controls.Controls.TreeTableView();
+            this._parametersTree = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
             this.SuspendLayout();
             // 
             // _btCancel

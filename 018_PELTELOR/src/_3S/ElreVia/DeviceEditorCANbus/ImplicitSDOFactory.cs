@@ -1,8 +1,8 @@
-using _3S.ElreVia.EdsFiles;
+using PELTELOR.ElreVia.EdsFiles;
 using System;
 using System.Collections.Generic;
 
-namespace _3S.ElreVia.DeviceEditorCANbus
+namespace PELTELOR.ElreVia.DeviceEditorCANbus
 {
     /// <summary>
     /// Hands out implicit SDOs taken from a reference list, each stored entry at most once, and

@@ -1,8 +1,8 @@
 using System;
-using _3S.ElreVia.EdsFiles;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.EdsFiles;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
-namespace _3S.ElreVia.DeviceEditorCANbus
+namespace PELTELOR.ElreVia.DeviceEditorCANbus
 {
     // Stores data objects uiType, uiName, uiValue in string representation as it is given in EDS file
     //
@@ -173,7 +173,7 @@ namespace _3S.ElreVia.DeviceEditorCANbus
             {
 
                 object value;
-                _3S.ElreVia.Core.LanguageModel.TypeClass type;
+                PELTELOR.ElreVia.Core.LanguageModel.TypeClass type;
 
                 // ToUpperInvariant runs first so both "0x" and "0X" become "16#"; lower-case hex
                 // digits become upper case too.
@@ -202,7 +202,7 @@ namespace _3S.ElreVia.DeviceEditorCANbus
             try
             {
                 object value;
-                _3S.ElreVia.Core.LanguageModel.TypeClass type;
+                PELTELOR.ElreVia.Core.LanguageModel.TypeClass type;
 
                 APEnvironment.LanguageModelMgr.GetConverterFromIEC().GetInteger(s.ToUpperInvariant().Replace("0X", "16#"), out value,out type);
 

@@ -1,8 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
-using _3S.ElreVia.DeviceEditorCANbus.Safety;
+using PELTELOR.ElreVia.DeviceEditorCANbus.Safety;
 
-namespace _3S.ElreVia.DeviceEditorCANbus
+namespace PELTELOR.ElreVia.DeviceEditorCANbus
 {
     /// <summary>
     /// Holds the objects of one device description, grouped by index, with each group an ArrayList

@@ -2,7 +2,7 @@ using System.Collections.Concurrent;
 using System.Windows.Forms;
 using System.Runtime.CompilerServices;
 
-namespace _3S.ElreVia.DeviceEditorCANbus
+namespace PELTELOR.ElreVia.DeviceEditorCANbus
 {
   public class SDOChannelProperties
   {

@@ -16,7 +16,7 @@ namespace Dnp3.Common.Verifiers
         public string FullMessage { get; protected set; }
         public string ShortMessage { get; protected set; }
 
-        public _3S.ElreVia.Core.Messages.Severity Severity { get; protected set; }
+        public PELTELOR.ElreVia.Core.Messages.Severity Severity { get; protected set; }
         public bool IsDeniedSave { get; protected set; }
 
         protected DnpObjectVerifierAttribute()
@@ -46,7 +46,7 @@ namespace Dnp3.Common.Verifiers
                 // The text templates take the value as {0}.
                 FullMessage = string.Format(CultureInfo.InvariantCulture, fullMessageText, value);
                 ShortMessage = string.Format(CultureInfo.InvariantCulture, shortMessageText, value);
-                Severity = _3S.ElreVia.Core.Messages.Severity.Error;
+                Severity = PELTELOR.ElreVia.Core.Messages.Severity.Error;
                 // The severity is Error, but saving is still allowed.
                 IsDeniedSave = false;
 

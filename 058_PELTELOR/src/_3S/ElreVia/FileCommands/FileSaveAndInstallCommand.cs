@@ -1,12 +1,12 @@
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Commands;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
 using System;
 using System.Drawing;
 using System.IO;
-using _3S.ElreVia.LibManObject;
+using PELTELOR.ElreVia.LibManObject;
 
-namespace _3S.ElreVia.FileCommands
+namespace PELTELOR.ElreVia.FileCommands
 {
 	/// <summary>
 	/// Command that saves the primary project when it is writable and then installs the project

@@ -4,13 +4,13 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Resources;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Engine;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Engine;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Options;
 
-namespace _3S.ElreVia.FileCommands
+namespace PELTELOR.ElreVia.FileCommands
 {
 	[AssociatedOnlineHelpTopic("elrevia.chm::/_cds_dlg_options_load_save.htm")]
 	[AssociatedOnlineHelpTopic("core.Frame.Preferences.Options.chm::/options_load_and_save.htm")]

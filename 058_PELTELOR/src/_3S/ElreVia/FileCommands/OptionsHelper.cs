@@ -3,13 +3,13 @@ using System.ComponentModel;
 using System.Text;
 using System.Collections;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Options;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Engine;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Engine;
 
-namespace _3S.ElreVia.FileCommands
+namespace PELTELOR.ElreVia.FileCommands
 {
 	/// <summary>
 	/// Static access to the load and save settings. Values are stored under SUB_KEY of the
@@ -310,7 +310,7 @@ namespace _3S.ElreVia.FileCommands
 		static OptionsHelper()
 			{
 				APEnvironment.ObjectMgr.ProjectCreated += new ProjectCreatedEventHandler(OnProjectCreated);
-				APEnvironment.ObjectMgr.ProjectLoaded += new _3S.ElreVia.Core.Objects.ProjectLoadedEventHandler(OnProjectLoaded);
+				APEnvironment.ObjectMgr.ProjectLoaded += new PELTELOR.ElreVia.Core.Objects.ProjectLoadedEventHandler(OnProjectLoaded);
 			}
 
 		static void OnProjectCreated(object sender, ProjectCreatedEventArgs e)
@@ -329,13 +329,13 @@ namespace _3S.ElreVia.FileCommands
 			switch (OptionsHelper.ProjectCompressionLevel)
 			{
 				case ProjectCompressionLevel.Least:
-					APEnvironment.ObjectMgr.SetProjectCompressionLevel(nProjectHandle, _3S.ElreVia.Core.Objects.ProjectCompressionLevel.Least);
+					APEnvironment.ObjectMgr.SetProjectCompressionLevel(nProjectHandle, PELTELOR.ElreVia.Core.Objects.ProjectCompressionLevel.Least);
 					break;
 				case ProjectCompressionLevel.Medium:
-					APEnvironment.ObjectMgr.SetProjectCompressionLevel(nProjectHandle, _3S.ElreVia.Core.Objects.ProjectCompressionLevel.Medium);
+					APEnvironment.ObjectMgr.SetProjectCompressionLevel(nProjectHandle, PELTELOR.ElreVia.Core.Objects.ProjectCompressionLevel.Medium);
 					break;
 				case ProjectCompressionLevel.Most:
-					APEnvironment.ObjectMgr.SetProjectCompressionLevel(nProjectHandle, _3S.ElreVia.Core.Objects.ProjectCompressionLevel.Most);
+					APEnvironment.ObjectMgr.SetProjectCompressionLevel(nProjectHandle, PELTELOR.ElreVia.Core.Objects.ProjectCompressionLevel.Most);
 					break;
 			}
 		}

@@ -4,8 +4,8 @@ namespace LantaLor.DeviceData.Modules.Cpu
     using System.Collections.Generic;
     using System.Diagnostics.CodeAnalysis;
     using System.Globalization;
-    using _3S.ElreVia.DeviceObject;
-    using _3S.ElreVia.Redundancy;
+    using PELTELOR.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Redundancy;
     using CodeBase.Enuns;
     using LantaLor.DeviceData.DevicesBase;
     using LantaLor.ShapeControllers.Modules.Cpu;
@@ -146,7 +146,7 @@ namespace LantaLor.DeviceData.Modules.Cpu
         /// </summary>
         /// <param name="verifier">Verifier reference.</param>
         /// <param name="visibleEditorView">Currently visible editor view implementation of the transition.</param>
-        public void Verify(IVerifier verifier, _3S.ElreVia.Core.Views.IEditorView visibleEditorView)
+        public void Verify(IVerifier verifier, PELTELOR.ElreVia.Core.Views.IEditorView visibleEditorView)
         {
             this.PrepareLayout(verifier);
         }

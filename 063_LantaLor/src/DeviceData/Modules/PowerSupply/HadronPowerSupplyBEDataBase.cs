@@ -4,8 +4,8 @@ namespace LantaLor.DeviceData.Modules.PowerSupply
     using System.Collections.Generic;
     using System.Diagnostics.CodeAnalysis;
     using System.Globalization;
-    using _3S.ElreVia.Core.Objects;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.Core.Objects;
+    using PELTELOR.ElreVia.DeviceObject;
     using CodeBase.Objects;
     using Evsatro.Devices;
     using Evsatro.Devices.Configurations.Helpers;

@@ -3,7 +3,7 @@ namespace LantaLor.DeviceData.Modules.PowerSupply
     using System;
     using System.Collections.Generic;
     using System.Globalization;
-    using _3S.ElreVia.DeviceObject;
+    using PELTELOR.ElreVia.DeviceObject;
     using Evsatro.Devices.Configurations.Helpers;
     using Evsatro.Devices.DeviceData;
     using Evsatro.Devices.DeviceData.DevicesBase;
@@ -75,7 +75,7 @@ namespace LantaLor.DeviceData.Modules.PowerSupply
                 {
                     IConnector masterConector = ParameterHelper.GetMasterToolConnector(this.MetaObject.Object as IDeviceObject);
 
-                    _3S.ElreVia.DeviceObject.IParameter paramReserver1 = ParameterHelper.GetConnectorParameter(2231369733L, masterConector);
+                    PELTELOR.ElreVia.DeviceObject.IParameter paramReserver1 = ParameterHelper.GetConnectorParameter(2231369733L, masterConector);
 
                     int powerSupply2SupplyCurrent;
 

@@ -3,7 +3,7 @@ using System.Globalization;
 using System.Linq;
 using DeviceBinding;
 using DeviceBinding.Verifiers;
-using _3S.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Messages;
 using static Iec104.Common.Iec104Types;
 
 namespace Iec104.Common.Verifiers

@@ -3,8 +3,8 @@ using System.Linq;
 using CommunityToolkit.Diagnostics;
 using CdsObjectsHelper.Devices;
 using CdsObjectsHelper.Objects.Services;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
 using NextoSet;
 
 namespace NextoSystem.CpuConnectors.Services

@@ -5,12 +5,12 @@ using System.Collections.Generic;
 using System.Diagnostics;
 #endif
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.NWLObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.NWLObject;
 
-namespace _3S.ElreVia.NWLObject
+namespace PELTELOR.ElreVia.NWLObject
 {
 
 	/// <summary>
@@ -1630,7 +1630,7 @@ namespace _3S.ElreVia.NWLObject
             }
         }
 
-        protected override void Process(_3S.ElreVia.NWLObject.IBoxTreeDemux ibtdm, _3S.ElreVia.Core.LanguageModel.IExpression expression)
+        protected override void Process(PELTELOR.ElreVia.NWLObject.IBoxTreeDemux ibtdm, PELTELOR.ElreVia.Core.LanguageModel.IExpression expression)
         {
             SetPosition(ibtdm, NWLElementPosition.AllOnelineDefault);
 
@@ -1663,7 +1663,7 @@ namespace _3S.ElreVia.NWLObject
             }
         }
 
-        protected override void Process(_3S.ElreVia.NWLObject.IBoxTreeTerminator ibtt, _3S.ElreVia.Core.LanguageModel.IExpression expression, bool bIsTopLevel)
+        protected override void Process(PELTELOR.ElreVia.NWLObject.IBoxTreeTerminator ibtt, PELTELOR.ElreVia.Core.LanguageModel.IExpression expression, bool bIsTopLevel)
         {
             SetPosition(ibtt, NWLElementPosition.AllOnelineDefault);
 

@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.Redundancy
+namespace PELTELOR.ElreVia.Redundancy
 {
   partial class RedundancyCommunicationPage
   {

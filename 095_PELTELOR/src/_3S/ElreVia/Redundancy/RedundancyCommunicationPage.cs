@@ -2,21 +2,21 @@ using System;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Drawing;
-using _3S.ElreVia;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceCommunicationEditor;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Compiler;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Controls.Common;
-using _3S.ElreVia.Commands;
-using _3S.ElreVia.PlcLogicObject;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceCommunicationEditor;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Compiler;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Controls.Common;
+using PELTELOR.ElreVia.Commands;
+using PELTELOR.ElreVia.PlcLogicObject;
 
-namespace _3S.ElreVia.Redundancy
+namespace PELTELOR.ElreVia.Redundancy
 {
   public partial class RedundancyCommunicationPage : UserControl, IBaseRedundancyEditor
   {

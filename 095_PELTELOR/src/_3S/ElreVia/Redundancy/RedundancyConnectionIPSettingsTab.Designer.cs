@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.Redundancy
+namespace PELTELOR.ElreVia.Redundancy
 {
     partial class RedundancyConnectionIPSettingsTab
     {
@@ -19,15 +19,15 @@ namespace _3S.ElreVia.Redundancy
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(RedundancyConnectionIPSettingsTab));
             this._firstRedundancyLinkGroupBox = new System.Windows.Forms.GroupBox();
-            this._ipAddressPlc2FirstLinkControl = new _3S.ElreVia.Controls.Controls.IPAddressControl();
-            this._ipAddressPlc1FirstLinkControl = new _3S.ElreVia.Controls.Controls.IPAddressControl();
+            this._ipAddressPlc2FirstLinkControl = new PELTELOR.ElreVia.Controls.Controls.IPAddressControl();
+            this._ipAddressPlc1FirstLinkControl = new PELTELOR.ElreVia.Controls.Controls.IPAddressControl();
             this._portFirstLinkTextBox = new System.Windows.Forms.TextBox();
             this._portFirstLinkLabel = new System.Windows.Forms.Label();
             this._ipAddressPlc1FirstLinkLabel = new System.Windows.Forms.Label();
             this._ipAddressPlc2FirstLinkLabel = new System.Windows.Forms.Label();
             this._secondRedundancyLinkGroupBox = new System.Windows.Forms.GroupBox();
-            this._ipAddressPlc2SecondLinkControl = new _3S.ElreVia.Controls.Controls.IPAddressControl();
-            this._ipAddressPlc1SecondLinkControl = new _3S.ElreVia.Controls.Controls.IPAddressControl();
+            this._ipAddressPlc2SecondLinkControl = new PELTELOR.ElreVia.Controls.Controls.IPAddressControl();
+            this._ipAddressPlc1SecondLinkControl = new PELTELOR.ElreVia.Controls.Controls.IPAddressControl();
             this._portSecondLinkTextBox = new System.Windows.Forms.TextBox();
             this._portSecondLinkLabel = new System.Windows.Forms.Label();
             this._ipAddressPlc1SecondLinkLabel = new System.Windows.Forms.Label();
@@ -55,7 +55,7 @@ namespace _3S.ElreVia.Redundancy
             resources.ApplyResources(this._ipAddressPlc2FirstLinkControl, "_ipAddressPlc2FirstLinkControl");
             this._ipAddressPlc2FirstLinkControl.Name = "_ipAddressPlc2FirstLinkControl";
             this._ipAddressPlc2FirstLinkControl.ReadOnly = false;
-            this._ipAddressPlc2FirstLinkControl.FieldChangedEvent += new System.EventHandler<_3S.ElreVia.Controls.Controls.FieldChangedEventArgs>(this.OnIpAddressPlc2FirstLinkFieldChanged);
+            this._ipAddressPlc2FirstLinkControl.FieldChangedEvent += new System.EventHandler<PELTELOR.ElreVia.Controls.Controls.FieldChangedEventArgs>(this.OnIpAddressPlc2FirstLinkFieldChanged);
             // 
             // _ipAddressPlc1FirstLinkControl
             // 
@@ -64,7 +64,7 @@ namespace _3S.ElreVia.Redundancy
             resources.ApplyResources(this._ipAddressPlc1FirstLinkControl, "_ipAddressPlc1FirstLinkControl");
             this._ipAddressPlc1FirstLinkControl.Name = "_ipAddressPlc1FirstLinkControl";
             this._ipAddressPlc1FirstLinkControl.ReadOnly = false;
-            this._ipAddressPlc1FirstLinkControl.FieldChangedEvent += new System.EventHandler<_3S.ElreVia.Controls.Controls.FieldChangedEventArgs>(this.OnIpAddressPlc1FirstLinkFieldChanged);
+            this._ipAddressPlc1FirstLinkControl.FieldChangedEvent += new System.EventHandler<PELTELOR.ElreVia.Controls.Controls.FieldChangedEventArgs>(this.OnIpAddressPlc1FirstLinkFieldChanged);
             // 
             // _portFirstLinkTextBox
             // 
@@ -106,7 +106,7 @@ namespace _3S.ElreVia.Redundancy
             resources.ApplyResources(this._ipAddressPlc2SecondLinkControl, "_ipAddressPlc2SecondLinkControl");
             this._ipAddressPlc2SecondLinkControl.Name = "_ipAddressPlc2SecondLinkControl";
             this._ipAddressPlc2SecondLinkControl.ReadOnly = false;
-            this._ipAddressPlc2SecondLinkControl.FieldChangedEvent += new System.EventHandler<_3S.ElreVia.Controls.Controls.FieldChangedEventArgs>(this.OnIpAddressPlc2SecondLinkFieldChanged);
+            this._ipAddressPlc2SecondLinkControl.FieldChangedEvent += new System.EventHandler<PELTELOR.ElreVia.Controls.Controls.FieldChangedEventArgs>(this.OnIpAddressPlc2SecondLinkFieldChanged);
             // 
             // _ipAddressPlc1SecondLinkControl
             // 
@@ -115,7 +115,7 @@ namespace _3S.ElreVia.Redundancy
             resources.ApplyResources(this._ipAddressPlc1SecondLinkControl, "_ipAddressPlc1SecondLinkControl");
             this._ipAddressPlc1SecondLinkControl.Name = "_ipAddressPlc1SecondLinkControl";
             this._ipAddressPlc1SecondLinkControl.ReadOnly = false;
-            this._ipAddressPlc1SecondLinkControl.FieldChangedEvent += new System.EventHandler<_3S.ElreVia.Controls.Controls.FieldChangedEventArgs>(this.OnIpAddressPlc1SecondLinkFieldChanged);
+            this._ipAddressPlc1SecondLinkControl.FieldChangedEvent += new System.EventHandler<PELTELOR.ElreVia.Controls.Controls.FieldChangedEventArgs>(this.OnIpAddressPlc1SecondLinkFieldChanged);
             // 
             // _portSecondLinkTextBox
             // 
@@ -155,15 +155,15 @@ namespace _3S.ElreVia.Redundancy
         #endregion
 
         private System.Windows.Forms.GroupBox _firstRedundancyLinkGroupBox;
-        private _3S.ElreVia.Controls.Controls.IPAddressControl _ipAddressPlc2FirstLinkControl;
-        private _3S.ElreVia.Controls.Controls.IPAddressControl _ipAddressPlc1FirstLinkControl;
+        private PELTELOR.ElreVia.Controls.Controls.IPAddressControl _ipAddressPlc2FirstLinkControl;
+        private PELTELOR.ElreVia.Controls.Controls.IPAddressControl _ipAddressPlc1FirstLinkControl;
         private System.Windows.Forms.TextBox _portFirstLinkTextBox;
         private System.Windows.Forms.Label _portFirstLinkLabel;
         private System.Windows.Forms.Label _ipAddressPlc1FirstLinkLabel;
         private System.Windows.Forms.Label _ipAddressPlc2FirstLinkLabel;
         private System.Windows.Forms.GroupBox _secondRedundancyLinkGroupBox;
-        private _3S.ElreVia.Controls.Controls.IPAddressControl _ipAddressPlc2SecondLinkControl;
-        private _3S.ElreVia.Controls.Controls.IPAddressControl _ipAddressPlc1SecondLinkControl;
+        private PELTELOR.ElreVia.Controls.Controls.IPAddressControl _ipAddressPlc2SecondLinkControl;
+        private PELTELOR.ElreVia.Controls.Controls.IPAddressControl _ipAddressPlc1SecondLinkControl;
         private System.Windows.Forms.TextBox _portSecondLinkTextBox;
         private System.Windows.Forms.Label _portSecondLinkLabel;
         private System.Windows.Forms.Label _ipAddressPlc1SecondLinkLabel;

@@ -1,9 +1,9 @@
 using System;
 using System.Text;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Online;
 
-namespace _3S.ElreVia.Redundancy
+namespace PELTELOR.ElreVia.Redundancy
 {
     /// <summary>
     /// Writes the redundancy link settings as device settings tags and reads them back. The write

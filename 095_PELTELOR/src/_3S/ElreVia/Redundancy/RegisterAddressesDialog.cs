@@ -1,13 +1,13 @@
 using System;
 using System.Windows.Forms;
 
-namespace _3S.ElreVia.Redundancy
+namespace PELTELOR.ElreVia.Redundancy
 {
 	/// <summary>
 	/// Asks for an area start address and size. OK stays disabled until both boxes hold text. It
 	/// closes the dialog only when the start parses as an address expression.
 	/// </summary>
-	[_3S.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic("elrevia.chm::/_cds_f_obj_redundancy.htm")]
+	[PELTELOR.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic("elrevia.chm::/_cds_f_obj_redundancy.htm")]
 	public class RegisterAddressesDialog : System.Windows.Forms.Form
 	{
         /// <summary>
@@ -99,13 +99,13 @@ namespace _3S.ElreVia.Redundancy
         /// </summary>
         private void OnOKButtonClick(object sender, EventArgs e)
         {
-            _3S.ElreVia.Core.LanguageModel.IScanner pScanner = APEnvironment.LanguageModelMgr.CreateScanner(_addressStartTextBox.Text.Trim(), false, false, false, false);
-            _3S.ElreVia.Core.LanguageModel.IParser2 pParser = APEnvironment.LanguageModelMgr.CreateParser(pScanner) as _3S.ElreVia.Core.LanguageModel.IParser2;
-            _3S.ElreVia.Core.LanguageModel.IExpression pExpression = pParser.ParseExpression();
-            if (!(pExpression is _3S.ElreVia.Core.LanguageModel.IAddressExpression))
+            PELTELOR.ElreVia.Core.LanguageModel.IScanner pScanner = APEnvironment.LanguageModelMgr.CreateScanner(_addressStartTextBox.Text.Trim(), false, false, false, false);
+            PELTELOR.ElreVia.Core.LanguageModel.IParser2 pParser = APEnvironment.LanguageModelMgr.CreateParser(pScanner) as PELTELOR.ElreVia.Core.LanguageModel.IParser2;
+            PELTELOR.ElreVia.Core.LanguageModel.IExpression pExpression = pParser.ParseExpression();
+            if (!(pExpression is PELTELOR.ElreVia.Core.LanguageModel.IAddressExpression))
             {
-                _3S.ElreVia.Core.IEngine pEngine = ((_3S.ElreVia.Core.IEngine)APEnvironment.Engine);
-                pEngine.MessageService.Error(string.Format(_3S.ElreVia.Redundancy.Properties.Resources.ErrorInvalidAddress, _addressStartTextBox.Text.Trim()));
+                PELTELOR.ElreVia.Core.IEngine pEngine = ((PELTELOR.ElreVia.Core.IEngine)APEnvironment.Engine);
+                pEngine.MessageService.Error(string.Format(PELTELOR.ElreVia.Redundancy.Properties.Resources.ErrorInvalidAddress, _addressStartTextBox.Text.Trim()));
                 _addressStartTextBox.Focus();
                 _addressStartTextBox.SelectAll();
             }

@@ -3,12 +3,12 @@ using System.ComponentModel;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Utilities;
 
-namespace _3S.ElreVia.Redundancy
+namespace PELTELOR.ElreVia.Redundancy
 {
     /// <summary>
     /// Lists the programs and global variable lists of the redundancy object. A cleared check box
@@ -116,7 +116,7 @@ namespace _3S.ElreVia.Redundancy
             //only handle objects of the correct type
             IMetaObject mo = APEnvironment.ObjectMgr.GetObjectToRead(e.ProjectHandle, e.ObjectGuid);
 
-            if (((mo.Object is _3S.ElreVia.GVLObject.IGVLObject) || ((mo.Object is _3S.ElreVia.POUObject.IPOUObject) && IsPLCPRG(mo.Object))))
+            if (((mo.Object is PELTELOR.ElreVia.GVLObject.IGVLObject) || ((mo.Object is PELTELOR.ElreVia.POUObject.IPOUObject) && IsPLCPRG(mo.Object))))
             {
                 IRedundancyObject redObj = _editorFrame.GetRedundancyObject(false);
                 LList<Guid> gList = new LList<Guid>();
@@ -139,7 +139,7 @@ namespace _3S.ElreVia.Redundancy
 
             IMetaObject mo = APEnvironment.ObjectMgr.GetObjectToRead(e.ProjectHandle, e.ObjectGuid);
 
-            if (((mo.Object is _3S.ElreVia.GVLObject.IGVLObject) || ((mo.Object is _3S.ElreVia.POUObject.IPOUObject) && IsPLCPRG(mo.Object))))
+            if (((mo.Object is PELTELOR.ElreVia.GVLObject.IGVLObject) || ((mo.Object is PELTELOR.ElreVia.POUObject.IPOUObject) && IsPLCPRG(mo.Object))))
             {
                 // Every row whose object guid matches is refreshed by its position in the view.
                 foreach (TreeTableViewNode nde in _areasView.Nodes)
@@ -158,8 +158,8 @@ namespace _3S.ElreVia.Redundancy
         /// </summary>
         private void OnObjectRemoved(object sender, ObjectRemovedEventArgs e)
         {
-            if ((e.MetaObject.Object is _3S.ElreVia.GVLObject.IGVLObject) || 
-                ((e.MetaObject.Object is _3S.ElreVia.POUObject.IPOUObject) && IsPLCPRG(e.MetaObject.Object)))
+            if ((e.MetaObject.Object is PELTELOR.ElreVia.GVLObject.IGVLObject) || 
+                ((e.MetaObject.Object is PELTELOR.ElreVia.POUObject.IPOUObject) && IsPLCPRG(e.MetaObject.Object)))
             {
                 Guid[] gArr = APEnvironment.ObjectMgr.GetAllObjects(e.MetaObject.ProjectHandle);
                 IMetaObjectStub mos = null;
@@ -202,12 +202,12 @@ namespace _3S.ElreVia.Redundancy
         /// </summary>
         private static bool IsPLCPRG(ElreVia.Core.Objects.IObject obj)
         {
-            _3S.ElreVia.POUObject.IPOUObject PLCPrgPOU = obj as _3S.ElreVia.POUObject.IPOUObject;
+            PELTELOR.ElreVia.POUObject.IPOUObject PLCPrgPOU = obj as PELTELOR.ElreVia.POUObject.IPOUObject;
             if (obj == null)
             {
                 return false;
             }
-            String st = (PLCPrgPOU.Interface as _3S.ElreVia.Core.LanguageModel.ILanguageModelSnippetProvider).GetDeclarationSnippet();
+            String st = (PLCPrgPOU.Interface as PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelSnippetProvider).GetDeclarationSnippet();
             if (st != null)
             {
                 ElreVia.Core.LanguageModel.IScanner pScanner = APEnvironment.LanguageModelMgr.CreateScanner(st, false, false, false, false);
@@ -361,7 +361,7 @@ namespace _3S.ElreVia.Redundancy
                 {
                     IMetaObjectStub mos = APEnvironment.ObjectMgr.GetMetaObjectStub(objNode.ProjectHandle, objNode.ObjGuid);
                     ObjectType ot;
-                    if (typeof(_3S.ElreVia.GVLObject.IGVLObject).IsAssignableFrom(mos.ObjectType))
+                    if (typeof(PELTELOR.ElreVia.GVLObject.IGVLObject).IsAssignableFrom(mos.ObjectType))
                     {
                         ot = ObjectType.GVLObject;
                     }
@@ -425,7 +425,7 @@ namespace _3S.ElreVia.Redundancy
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(RegisteredVariablesTab));
-            this._areasView = new _3S.ElreVia.Controls.Controls.TreeTableView();
+            this._areasView = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
             this._selectAllCheckBox = new System.Windows.Forms.CheckBox();
             this._deleteAllButton = new System.Windows.Forms.Button();
             this._addDefaultButton = new System.Windows.Forms.Button();

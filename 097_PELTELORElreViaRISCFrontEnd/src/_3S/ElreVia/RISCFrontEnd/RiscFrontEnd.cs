@@ -1,6 +1,6 @@
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
-namespace _3S.ElreVia.RISCFrontEnd
+namespace PELTELOR.ElreVia.RISCFrontEnd
 {
 	/// <summary>
 	/// Generic codegenerator that translates the compiler representation of the program into assembler code for a specific

@@ -1,9 +1,9 @@
 using System;
 using System.Linq;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.ScriptEngine.BasicFunctionality;
-namespace _3S.ElreVia.ScriptDriverDeviceObject
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.ScriptEngine.BasicFunctionality;
+namespace PELTELOR.ElreVia.ScriptDriverDeviceObject
 {
 	/// <summary>Holds device or module identification</summary>
 	internal sealed class DeviceId : IDeviceId

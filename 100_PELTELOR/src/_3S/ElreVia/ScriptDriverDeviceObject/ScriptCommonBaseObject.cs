@@ -1,11 +1,11 @@
 using System;
 using System.Globalization;
-using _3S.ElreVia.Core.Device;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.ScriptEngine.BasicFunctionality;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ScriptEngine.BasicFunctionality;
 
-namespace _3S.ElreVia.ScriptDriverDeviceObject
+namespace PELTELOR.ElreVia.ScriptDriverDeviceObject
 {
 	/// <summary>
 	/// Base for script wrappers around project objects; equality is defined by the wrapped script

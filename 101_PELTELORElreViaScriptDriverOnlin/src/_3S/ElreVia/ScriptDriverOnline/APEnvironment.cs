@@ -1,25 +1,25 @@
 using System;
 using System.Linq;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Breakpoints;
-using _3S.ElreVia.Core.ComponentModel;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Security;
-using _3S.ElreVia.DeviceCommunicationEditor;
-using _3S.ElreVia.LanguageModelUtilities;
-using _3S.ElreVia.OnlineCommands;
-using _3S.ElreVia.OnlineUI;
-using _3S.ElreVia.ScriptEngine;
-using _3S.ElreVia.LicenseManagement;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Breakpoints;
+using PELTELOR.ElreVia.Core.ComponentModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Security;
+using PELTELOR.ElreVia.DeviceCommunicationEditor;
+using PELTELOR.ElreVia.LanguageModelUtilities;
+using PELTELOR.ElreVia.OnlineCommands;
+using PELTELOR.ElreVia.OnlineUI;
+using PELTELOR.ElreVia.ScriptEngine;
+using PELTELOR.ElreVia.LicenseManagement;
 
-namespace _3S.ElreVia.ScriptDriverOnline
+namespace PELTELOR.ElreVia.ScriptDriverOnline
 {
     #region Environment
 
     /// <summary>
-    /// Extends <see cref="_3S.ElreVia.Core.AP"/>.
+    /// Extends <see cref="PELTELOR.ElreVia.Core.AP"/>.
     /// </summary>
     /// <remarks>
     /// This class gets its instances provided by the dependency injection container. <para/>
@@ -147,7 +147,7 @@ namespace _3S.ElreVia.ScriptDriverOnline
     /// Contains all the dependencies this application requires.
     /// </summary>
     /// <remarks>
-    /// This class is annotated to <see cref="_3S.ElreVia.Core.ComponentModel.IDependencyInjectable"/>.
+    /// This class is annotated to <see cref="PELTELOR.ElreVia.Core.ComponentModel.IDependencyInjectable"/>.
     /// </remarks>
     class DependencyBag : IDependencyInjectable
     {
@@ -161,7 +161,7 @@ namespace _3S.ElreVia.ScriptDriverOnline
         public DependencyBag()
         {
             // ALWAYS, INJECT DEPENDENCIES!
-            _3S.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType());
+            PELTELOR.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType());
         }
 
         #endregion

@@ -1,14 +1,14 @@
 using System;
 using System.Collections.Generic;
 
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Utilities;
 using System.Windows.Forms;
 using System.Drawing;
 
-namespace _3S.ElreVia.SecurityAgent
+namespace PELTELOR.ElreVia.SecurityAgent
 {
     /// <summary>
     /// Supplies the in-place editor for the value column: a combo box for list settings, a text box

@@ -2,11 +2,11 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Online;
 
-namespace _3S.ElreVia.SecurityAgent
+namespace PELTELOR.ElreVia.SecurityAgent
 {
     /// <summary>
     /// Value column renderer that draws a changed setting's value in bold.

@@ -1,11 +1,11 @@
 using System;
 using System.Collections.Generic;
 
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core;
 
-namespace _3S.ElreVia.SecurityAgent
+namespace PELTELOR.ElreVia.SecurityAgent
 {
     /// <summary>
     /// Reads and sends security settings, opening a shared connection for one call and closing it

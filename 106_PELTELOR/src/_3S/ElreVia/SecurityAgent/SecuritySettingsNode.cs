@@ -1,4 +1,4 @@
-using Resources = _3S.ElreVia.SecurityAgent.Properties.Resources;
+using Resources = PELTELOR.ElreVia.SecurityAgent.Properties.Resources;
 
 using System;
 using System.Collections.Generic;
@@ -6,10 +6,10 @@ using System.Drawing;
 using System.Linq;
 using System.Text.RegularExpressions;
 
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Controls.Controls;
 
-namespace _3S.ElreVia.SecurityAgent
+namespace PELTELOR.ElreVia.SecurityAgent
 {
     /// <summary>
     /// Tree-table model node for one security setting; a node with no parent acts as the root of a

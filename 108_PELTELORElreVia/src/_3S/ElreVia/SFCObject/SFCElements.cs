@@ -1,18 +1,18 @@
 using System;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Storage;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Utilities.SerializableNameValueCollections;
-using _3S.ElreVia.InputAssistant;
-using _3S.ElreVia.PropertyObject;
-using _3S.ElreVia.ActionObject;
-using _3S.ElreVia.TransitionObject;
-using _3S.ElreVia.SFCObject.InputAssistantCategories;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Storage;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities.SerializableNameValueCollections;
+using PELTELOR.ElreVia.InputAssistant;
+using PELTELOR.ElreVia.PropertyObject;
+using PELTELOR.ElreVia.ActionObject;
+using PELTELOR.ElreVia.TransitionObject;
+using PELTELOR.ElreVia.SFCObject.InputAssistantCategories;
 
-namespace _3S.ElreVia.SFCObject
+namespace PELTELOR.ElreVia.SFCObject
 {
 	[StorageVersion("3.3.0.0")]
 	[TypeGuid("{FFE28A0D-D625-4244-83CC-C873A2EB9ACE}")]

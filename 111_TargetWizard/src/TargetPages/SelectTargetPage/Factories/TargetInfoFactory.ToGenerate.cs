@@ -4,8 +4,8 @@ using System.Linq;
 using System.Text;
 using CommunityToolkit.Diagnostics;
 using OEMSettings;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Device;
 
 namespace TargetWizard.TargetPages.SelectTargetPage.Factories;
 

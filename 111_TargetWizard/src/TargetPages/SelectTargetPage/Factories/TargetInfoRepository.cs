@@ -1,6 +1,6 @@
 using CodingIntegrityHelpers;
 
-using _3S.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Device;
 
 namespace TargetWizard.TargetPages.SelectTargetPage.Factories
 {

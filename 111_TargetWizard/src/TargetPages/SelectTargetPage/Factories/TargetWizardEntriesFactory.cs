@@ -4,7 +4,7 @@ using System.Linq;
 using CommunityToolkit.Diagnostics;
 using TargetWizard.TargetModels;
 using TargetWizard.TargetPages.SelectTargetPage.TargetEntries;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace TargetWizard.TargetPages.SelectTargetPage.Factories;
 

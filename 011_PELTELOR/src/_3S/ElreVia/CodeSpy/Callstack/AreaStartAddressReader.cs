@@ -1,9 +1,9 @@
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core;
 using System;
-using _3S.ElreVia;
+using PELTELOR.ElreVia;
 
-namespace _3S.ElreVia.CodeSpy.Callstack
+namespace PELTELOR.ElreVia.CodeSpy.Callstack
 {
     partial class AreaStartAddressReader
     {

@@ -1,10 +1,10 @@
 using System.Drawing;
 
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Views;
 
-namespace _3S.ElreVia.CodeSpy.Nodes
+namespace PELTELOR.ElreVia.CodeSpy.Nodes
 {
     /// <summary>
     /// Adds display, path and pou-set data to a tree table node; LanguageModelNode is declared

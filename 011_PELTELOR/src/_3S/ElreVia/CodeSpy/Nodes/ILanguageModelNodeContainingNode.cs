@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.CodeSpy.Nodes
+namespace PELTELOR.ElreVia.CodeSpy.Nodes
 {
     /// <summary>
     /// Base interface for anything that can expose a language model node.

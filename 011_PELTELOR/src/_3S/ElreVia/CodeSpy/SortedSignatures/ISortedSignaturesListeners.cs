@@ -1,7 +1,7 @@
-using _3S.ElreVia.CodeSpy.SortedSignatures.TableModel;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.CodeSpy.SortedSignatures.TableModel;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
-namespace _3S.ElreVia.CodeSpy.SortedSignatures
+namespace PELTELOR.ElreVia.CodeSpy.SortedSignatures
 {
     internal interface ISortedSignaturesModelListener
     {

@@ -1,16 +1,16 @@
 using System;
 using System.Collections.Generic;
 
-using _3S.ElreVia;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Objects.Helpers;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.DeviceEditorCANbus;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Objects.Helpers;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.DeviceEditorCANbus;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.DeviceEditor;
 
-namespace _3S.ElreVia.DeviceEditorCANbus.Safety
+namespace PELTELOR.ElreVia.DeviceEditorCANbus.Safety
 {
     public static class CompileHelper
     {

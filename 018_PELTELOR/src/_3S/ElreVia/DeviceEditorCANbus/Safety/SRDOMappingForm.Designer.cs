@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.DeviceEditorCANbus.Safety
+namespace PELTELOR.ElreVia.DeviceEditorCANbus.Safety
 {
     partial class SRDOMappingForm
     {
@@ -32,7 +32,7 @@ namespace _3S.ElreVia.DeviceEditorCANbus.Safety
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(SRDOMappingForm));
 			this._btOK = new System.Windows.Forms.Button();
 			this._btCancel = new System.Windows.Forms.Button();
-			this._MappingView = new _3S.ElreVia.Controls.Controls.TreeTableView();
+			this._MappingView = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
 			this._lbText = new System.Windows.Forms.Label();
 			this._ErrorPanel = new System.Windows.Forms.Panel();
 			this._pictureBox = new System.Windows.Forms.PictureBox();
@@ -80,8 +80,8 @@ namespace _3S.ElreVia.DeviceEditorCANbus.Safety
 			this._MappingView.ShowPlusMinus = true;
 			this._MappingView.ShowRootLines = false;
 			this._MappingView.ToggleOnDblClk = false;
-			this._MappingView.AfterEditAccepted += new _3S.ElreVia.Controls.Controls.TreeTableViewEditEventHandler(this._MappingView_AfterEditAccepted);
-			this._MappingView.BeforeCollapse += new _3S.ElreVia.Controls.Controls.TreeTableViewCancelEventHandler(this._MappingView_BeforeCollapse);
+			this._MappingView.AfterEditAccepted += new PELTELOR.ElreVia.Controls.Controls.TreeTableViewEditEventHandler(this._MappingView_AfterEditAccepted);
+			this._MappingView.BeforeCollapse += new PELTELOR.ElreVia.Controls.Controls.TreeTableViewCancelEventHandler(this._MappingView_BeforeCollapse);
 			this._MappingView.KeyDown += new System.Windows.Forms.KeyEventHandler(this._MappingView_KeyDown);
 			// 
 			// _lbText
@@ -135,7 +135,7 @@ namespace _3S.ElreVia.DeviceEditorCANbus.Safety
 
         private System.Windows.Forms.Button _btOK;
         private System.Windows.Forms.Button _btCancel;
-		private _3S.ElreVia.Controls.Controls.TreeTableView _MappingView;
+		private PELTELOR.ElreVia.Controls.Controls.TreeTableView _MappingView;
         private System.Windows.Forms.Label _lbText;
         private System.Windows.Forms.Panel _ErrorPanel;
         private System.Windows.Forms.PictureBox _pictureBox;

@@ -3,13 +3,13 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.DeviceEditorCANbus;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.CANopenCommon;
-using _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.DeviceEditorCANbus;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.CANopenCommon;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
-namespace _3S.ElreVia.DeviceEditorCANbus.Safety
+namespace PELTELOR.ElreVia.DeviceEditorCANbus.Safety
 {
 	/// <summary>
 	/// Eigenschaftendialog für SRDO-Mappings

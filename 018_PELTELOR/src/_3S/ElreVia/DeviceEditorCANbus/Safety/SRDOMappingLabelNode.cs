@@ -1,9 +1,9 @@
 using System;
 
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.CANopenCommon;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.CANopenCommon;
 
-namespace _3S.ElreVia.DeviceEditorCANbus.Safety
+namespace PELTELOR.ElreVia.DeviceEditorCANbus.Safety
 {
     /// <summary>
     /// A root row in the mapping tree, one for the plain side and one for the inverted side. It

@@ -1,11 +1,11 @@
 using System;
 
 
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.CANopenCommon;
-using _3S.ElreVia.DeviceEditorCANbus;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.CANopenCommon;
+using PELTELOR.ElreVia.DeviceEditorCANbus;
 
-namespace _3S.ElreVia.DeviceEditorCANbus.Safety
+namespace PELTELOR.ElreVia.DeviceEditorCANbus.Safety
 {
     /// <summary>
     /// The single data row under a label node, showing the object mapped on that side.
@@ -30,7 +30,7 @@ namespace _3S.ElreVia.DeviceEditorCANbus.Safety
                 {
                     // On success the out parameter holds the safety name. On failure it is
                     // overwritten with the raw type.
-                    if (!_3S.ElreVia.DeviceEditorCANbus.SRDOHelper.CheckSafetyDataType(odobject.sDataType, out this._sDatatype))
+                    if (!PELTELOR.ElreVia.DeviceEditorCANbus.SRDOHelper.CheckSafetyDataType(odobject.sDataType, out this._sDatatype))
                     {
                         this._sDatatype = odobject.sDataType;
                     }
@@ -169,7 +169,7 @@ namespace _3S.ElreVia.DeviceEditorCANbus.Safety
                     frmRemoteDeviceSDOSelect.GetFormData(odo);
 
                     string sND;
-                    if (_3S.ElreVia.DeviceEditorCANbus.SRDOHelper.CheckSafetyDataType(odo.sDataType, out sND))
+                    if (PELTELOR.ElreVia.DeviceEditorCANbus.SRDOHelper.CheckSafetyDataType(odo.sDataType, out sND))
                     {
                         if (this._LabelNode.IsPlainObject)
                         {

@@ -1,10 +1,10 @@
 using System;
 using System.Windows.Forms;
 
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.CANopenCommon;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.CANopenCommon;
 
-namespace _3S.ElreVia.DeviceEditorCANbus.Safety
+namespace PELTELOR.ElreVia.DeviceEditorCANbus.Safety
 {
     /// <summary>
     /// A tree model with a plain root and an inverse root. The COLUMN_ constants must match the

@@ -1,11 +1,11 @@
 using System.Windows.Forms;
 using System.Drawing;
 
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.IniFile;
-using _3S.ElreVia.CANopenCommon;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.IniFile;
+using PELTELOR.ElreVia.CANopenCommon;
 
-namespace _3S.ElreVia.DeviceEditorCANbus.Safety
+namespace PELTELOR.ElreVia.DeviceEditorCANbus.Safety
 {
     /// <summary>
     /// Shared by all columns through the single static instance.

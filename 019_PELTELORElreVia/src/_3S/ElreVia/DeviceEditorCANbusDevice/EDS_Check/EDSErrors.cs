@@ -6,12 +6,12 @@ using System.Diagnostics;
 using System.Text.RegularExpressions;
 using System.Globalization;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Components;
 
 
-namespace _3S.ElreVia.DeviceEditorCANbusDevice.EDS_Check
+namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.EDS_Check
 {
     [TypeGuid("{6D231BB7-5DEE-4273-BA07-9F0F320F81FC}")]
     class EDSErrorCategory : IMessageCategory

@@ -2,9 +2,9 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using _3S.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceEditor;
 
-namespace _3S.ElreVia.DeviceEditorCANbusDevice.EditorPages
+namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.EditorPages
 {
     public class EditorPageBase : UserControl, IEditorPage3, IEditorPage2, IEditorPage
     {

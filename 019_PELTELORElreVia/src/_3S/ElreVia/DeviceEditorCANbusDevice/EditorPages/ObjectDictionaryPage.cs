@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceEditorCANbusDevice.Controls;
-using _3S.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls;
+using PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary;
 
-namespace _3S.ElreVia.DeviceEditorCANbusDevice.EditorPages
+namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.EditorPages
 {
 	[AssociatedOnlineHelpTopic("core_canbus_configuration_editor.chm::/_can_edt_canopen_local_device_object_directory.htm")]
 	public class ObjectDictionaryPage : EditorPageBase, IEditorPageAppearance3
@@ -178,7 +178,7 @@ namespace _3S.ElreVia.DeviceEditorCANbusDevice.EditorPages
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager _resources = new System.ComponentModel.ComponentResourceManager( typeof( ObjectDictionaryPage ) );
-            this._ODView = new _3S.ElreVia.DeviceEditorCANbusDevice.Controls.ODView();
+            this._ODView = new PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.ODView();
             this.SuspendLayout();
             // 
             // _ODView

@@ -7,15 +7,15 @@ using System.Linq;
 using System.Globalization;
 using System.Reflection;
 
-using _3S.ElreVia;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DeviceEditorCANbusDevice.Safety.ObjectDictionary;
-using _3S.ElreVia.DeviceEditorCANbusDevice.Safety;
-using _3S.ElreVia.IniFiles;
-using LanguageModel = _3S.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.ObjectDictionary;
+using PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety;
+using PELTELOR.ElreVia.IniFiles;
+using LanguageModel = PELTELOR.ElreVia.Core.LanguageModel;
 
-namespace _3S.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
+namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
 {
     /// <summary>
     /// Object dictionary of one device, keyed by main index. Sub-objects are not stored in the

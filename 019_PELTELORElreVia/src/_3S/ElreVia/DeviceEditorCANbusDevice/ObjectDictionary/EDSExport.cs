@@ -3,14 +3,14 @@ using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
 using System.Linq;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DeviceEditorCANbusDevice.Controls;
-using _3S.ElreVia.DeviceEditorCANbusDevice.UpdateDevice;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls;
+using PELTELOR.ElreVia.DeviceEditorCANbusDevice.UpdateDevice;
+using PELTELOR.ElreVia.Utilities;
 
-namespace _3S.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
+namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
 {
 	/// <summary>
 	/// Writes the slave's object dictionary to an EDS file, or installs it as a device description

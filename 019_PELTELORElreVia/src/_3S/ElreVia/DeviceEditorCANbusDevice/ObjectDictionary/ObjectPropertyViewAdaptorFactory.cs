@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
-using _3S.ElreVia.Controls.PropertyBrowser;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.DeviceEditorCANbusDevice.Controls;
-using _3S.ElreVia.DeviceEditorCANbusDevice.ObjectValues;
+using PELTELOR.ElreVia.Controls.PropertyBrowser;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls;
+using PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectValues;
 
-namespace _3S.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
+namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
 {
 	public static class ObjectPropertyViewAdaptorFactory
 	{

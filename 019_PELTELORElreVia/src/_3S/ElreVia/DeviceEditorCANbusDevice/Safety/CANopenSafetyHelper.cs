@@ -1,11 +1,11 @@
-using _3S.ElreVia.DeviceEditorCANbusDevice.Safety.ObjectDictionary;
-using _3S.ElreVia.LibManObject;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.ObjectDictionary;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
 using System;
 using System.Collections.Generic;
 
-namespace _3S.ElreVia.DeviceEditorCANbusDevice.Safety
+namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety
 {
     public static class CANopenSafetyEvents
     {

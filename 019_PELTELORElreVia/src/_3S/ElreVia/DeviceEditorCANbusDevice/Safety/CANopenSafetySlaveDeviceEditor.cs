@@ -1,12 +1,12 @@
 using System;
 using System.Windows.Forms;
 
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceEditorCANbusDevice.Safety.EditorPages;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.EditorPages;
 
-namespace _3S.ElreVia.DeviceEditorCANbusDevice.Safety
+namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety
 {
     /// <summary>
     /// CANopenSafety device editor must be instance of IConnectorEditor

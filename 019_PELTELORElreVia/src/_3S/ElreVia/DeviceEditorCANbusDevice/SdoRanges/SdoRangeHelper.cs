@@ -1,10 +1,10 @@
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary;
 using System;
 using System.Collections.Generic;
 
-namespace _3S.ElreVia.DeviceEditorCANbusDevice.SdoRanges
+namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.SdoRanges
 {
     public partial class SdoRangeHelper
     {

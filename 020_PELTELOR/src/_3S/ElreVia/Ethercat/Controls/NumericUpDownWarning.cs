@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Windows.Forms;
 using System.Diagnostics;
 
-namespace _3S.ElreVia.Ethercat.Controls
+namespace PELTELOR.ElreVia.Ethercat.Controls
 {
     /// <summary>
     /// NumericUpDown with its own decimal backing field, so the displayed text and the value stay

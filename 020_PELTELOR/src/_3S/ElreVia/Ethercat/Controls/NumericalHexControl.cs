@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Windows.Forms;
 
-namespace _3S.ElreVia.Ethercat.Controls
+namespace PELTELOR.ElreVia.Ethercat.Controls
 {
     /// <summary>
     /// Unsigned 32-bit up-down control that shows hexadecimal as "16#" followed by upper-case

@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.Ethercat.EL6224
+namespace PELTELOR.ElreVia.Ethercat.EL6224
 {
     partial class EL6224SettingsPage
     {
@@ -22,10 +22,10 @@ namespace _3S.ElreVia.Ethercat.EL6224
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(EL6224SettingsPage));
-            this._groupboxSettings = new _3S.ElreVia.Controls.Controls.ExpandableGroupBox();
+            this._groupboxSettings = new PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox();
             this.label2 = new System.Windows.Forms.Label();
             this.label1 = new System.Windows.Forms.Label();
-            this._numCycleTime = new _3S.ElreVia.Ethercat.Controls.NumericUpDownWarning();
+            this._numCycleTime = new PELTELOR.ElreVia.Ethercat.Controls.NumericUpDownWarning();
             this._ckbDeviceID = new System.Windows.Forms.CheckBox();
             this._ckbCheckVendor = new System.Windows.Forms.CheckBox();
             this._groupboxSettings.SuspendLayout();
@@ -92,9 +92,9 @@ namespace _3S.ElreVia.Ethercat.EL6224
 
         #endregion
 
-        private _3S.ElreVia.Controls.Controls.ExpandableGroupBox _groupboxSettings;
+        private PELTELOR.ElreVia.Controls.Controls.ExpandableGroupBox _groupboxSettings;
         private System.Windows.Forms.Label label1;
-        private _3S.ElreVia.Ethercat.Controls.NumericUpDownWarning _numCycleTime;
+        private PELTELOR.ElreVia.Ethercat.Controls.NumericUpDownWarning _numCycleTime;
         private System.Windows.Forms.CheckBox _ckbDeviceID;
         private System.Windows.Forms.CheckBox _ckbCheckVendor;
         private System.Windows.Forms.Label label2;

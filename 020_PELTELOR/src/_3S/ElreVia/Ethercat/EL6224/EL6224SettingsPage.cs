@@ -4,15 +4,15 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Diagnostics;
 
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Ethercat;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.Ethercat;
 
 
-namespace _3S.ElreVia.Ethercat.EL6224
+namespace PELTELOR.ElreVia.Ethercat.EL6224
 {
     /// <summary>
     /// Editor page to change EL6224 settings

@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.DeviceEditorModbusTCPSlave.EditorPages {
+namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave.EditorPages {
     partial class ConfigPage {
         private System.ComponentModel.IContainer components;
 
@@ -29,7 +29,7 @@ namespace _3S.ElreVia.DeviceEditorModbusTCPSlave.EditorPages {
             this.modbusTCPSlaveModelBindingSource = new System.Windows.Forms.BindingSource(this.components);
             this.ioScanner = new System.Windows.Forms.CheckBox();
             this.enableTimeOut = new System.Windows.Forms.CheckBox();
-            this.IPMasterAddress = new _3S.ElreVia.Controls.Controls.IPAddressControl();
+            this.IPMasterAddress = new PELTELOR.ElreVia.Controls.Controls.IPAddressControl();
             this.iPMasterAddressLabel = new System.Windows.Forms.Label();
             this.slavePortLabel = new System.Windows.Forms.Label();
             this.panel1 = new System.Windows.Forms.Panel();
@@ -63,7 +63,7 @@ namespace _3S.ElreVia.DeviceEditorModbusTCPSlave.EditorPages {
             this.UnitIDStatusTextBox = new System.Windows.Forms.TextBox();
             this.modbusTCPSlaveStatusModelBindingSource = new System.Windows.Forms.BindingSource(this.components);
             this.IOScannerStatusCheckBox = new System.Windows.Forms.CheckBox();
-            this.ipMasterStatus = new _3S.ElreVia.Controls.Controls.IPAddressControl();
+            this.ipMasterStatus = new PELTELOR.ElreVia.Controls.Controls.IPAddressControl();
             this.IPMasterStatusLabel = new System.Windows.Forms.Label();
             this.label8 = new System.Windows.Forms.Label();
             this.panel2 = new System.Windows.Forms.Panel();
@@ -606,7 +606,7 @@ namespace _3S.ElreVia.DeviceEditorModbusTCPSlave.EditorPages {
 
         private System.Windows.Forms.BindingSource modbusTCPSlaveModelBindingSource;
         private System.Windows.Forms.TableLayoutPanel tableLayoutPanel1;
-        private _3S.ElreVia.Controls.Controls.IPAddressControl IPMasterAddress;
+        private PELTELOR.ElreVia.Controls.Controls.IPAddressControl IPMasterAddress;
         private System.Windows.Forms.CheckBox enableTimeOut;
         private System.Windows.Forms.NumericUpDown timeOut;
         private System.Windows.Forms.CheckBox ioScanner;
@@ -624,7 +624,7 @@ namespace _3S.ElreVia.DeviceEditorModbusTCPSlave.EditorPages {
         private System.Windows.Forms.TableLayoutPanel tableLayoutPanel3;
         private System.Windows.Forms.TextBox UnitIDStatusTextBox;
         private System.Windows.Forms.CheckBox IOScannerStatusCheckBox;
-        private _3S.ElreVia.Controls.Controls.IPAddressControl ipMasterStatus;
+        private PELTELOR.ElreVia.Controls.Controls.IPAddressControl ipMasterStatus;
         private System.Windows.Forms.Label IPMasterStatusLabel;
         private System.Windows.Forms.Label label8;
         private System.Windows.Forms.Panel panel2;

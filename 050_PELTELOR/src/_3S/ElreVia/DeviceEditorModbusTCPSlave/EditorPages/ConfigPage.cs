@@ -2,21 +2,21 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-using _3S.ElreVia;
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Controls.BindingConverter;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Online;
-using _3S.ElreVia.Core.Scripting;
-using _3S.ElreVia.Core.Workbench;
-using _3S.ElreVia.Core.OnlineHelp;
-using _3S.ElreVia.DeviceEditor;
-using _3S.ElreVia.DeviceObject;
-using _3S.ElreVia.DeviceEditor.Util;
-using _3S.ElreVia.Comp;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.Controls.BindingConverter;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Scripting;
+using PELTELOR.ElreVia.Core.Workbench;
+using PELTELOR.ElreVia.Core.OnlineHelp;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditor.Util;
+using PELTELOR.ElreVia.Comp;
 
-namespace _3S.ElreVia.DeviceEditorModbusTCPSlave.EditorPages {
+namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave.EditorPages {
    [AssociatedOnlineHelpTopic(@"core_modbus_configuration_editor.chm::/_mod_edt_slave_device_tcp.htm")]
     [AssociatedOnlineHelpTopic(@"core.DeviceEditorModbusTCPSlave.editor.chm::/ModbusTCP.htm")]
    public partial class ConfigPage : UserControl, IEditorPage, IEditorPageAppearance {

@@ -1,9 +1,9 @@
 namespace Evsatro.DiagramEditor.ModulePages.CPU
 {
-	using _3S.ElreVia.Core.Components;
-	using _3S.ElreVia.Core.Device;
-	using _3S.ElreVia.DeviceEditor;
-	using _3S.ElreVia.DeviceObject;
+	using PELTELOR.ElreVia.Core.Components;
+	using PELTELOR.ElreVia.Core.Device;
+	using PELTELOR.ElreVia.DeviceEditor;
+	using PELTELOR.ElreVia.DeviceObject;
 
 	[TypeGuid("{98F68DD9-D1B0-4251-A421-257CE6B91827}")]
 	public class CpuDeviceEditorFactory : IDeviceEditorFactory

@@ -4,14 +4,14 @@ using System.Diagnostics;
 using System.Linq;
 using System.Xml;
 
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.PLCopenXML;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.PLCopenXML;
+using PELTELOR.ElreVia.Utilities;
 using ELREVIA.PLCopenXMLCommon;
 using System.Diagnostics.CodeAnalysis;
 
-namespace _3S.ElreVia.NWLObject.PLCopenXML
+namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 {
     /// <summary>
     /// Contains a collection of objects which are part of a PLCopen XML graph body.
@@ -284,27 +284,27 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
                 bool bHasReturnValue;
                 switch (ibtb.CallType)
                 {
-                    case _3S.ElreVia.Core.LanguageModel.Operator.Program:
+                    case PELTELOR.ElreVia.Core.LanguageModel.Operator.Program:
                         callType = "program";
                         bHasReturnValue = false;
                         break;
-                    case _3S.ElreVia.Core.LanguageModel.Operator.FunctionBlock:
+                    case PELTELOR.ElreVia.Core.LanguageModel.Operator.FunctionBlock:
                         callType = "functionblock";
                         bHasReturnValue = false;
                         break;
-                    case _3S.ElreVia.Core.LanguageModel.Operator.Function:
+                    case PELTELOR.ElreVia.Core.LanguageModel.Operator.Function:
                         callType = "function";
                         bHasReturnValue = true;
                         break;
-                    case _3S.ElreVia.Core.LanguageModel.Operator.Action:
+                    case PELTELOR.ElreVia.Core.LanguageModel.Operator.Action:
                         callType = "action";
                         bHasReturnValue = false;
                         break;
-                    case _3S.ElreVia.Core.LanguageModel.Operator.Method:
+                    case PELTELOR.ElreVia.Core.LanguageModel.Operator.Method:
                         callType = "method";
                         bHasReturnValue = true;
                         break;
-                    case _3S.ElreVia.Core.LanguageModel.Operator.SuperCall:
+                    case PELTELOR.ElreVia.Core.LanguageModel.Operator.SuperCall:
                         callType = "super";
                         bHasReturnValue = true;
                         break;

@@ -5,15 +5,15 @@ using System.Xml;
 using System.Linq;
 using System.Diagnostics;
 
-using _3S.ElreVia;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.PLCopenXML;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.PLCopenXML;
 
 using ELREVIA.PLCopenXMLCommon;
 
-namespace _3S.ElreVia.NWLObject.PLCopenXML
+namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 {
 	/// <summary>
 	/// Holds the graphical objects of one LD body, filled either from imported PLCopen XML or from
@@ -106,7 +106,7 @@ namespace _3S.ElreVia.NWLObject.PLCopenXML
 		/// <param name="element">The xml element from which the  graph is to be constructed.</param>
 		/// <param name="owningObject">The containging graphical language object owningObject</param>
 		/// <param name="reporter">a logger where messages can be appended by the function</param>
-		internal LD(System.Xml.XmlElement element, _3S.ElreVia.Core.Objects.IObject owningObject, IPLCopenXMLImportReporter reporter)
+		internal LD(System.Xml.XmlElement element, PELTELOR.ElreVia.Core.Objects.IObject owningObject, IPLCopenXMLImportReporter reporter)
 		{
 			// All three arguments are checked before any state is set, so a null argument leaves
 			// nothing half built.

@@ -1,15 +1,15 @@
 using System;
 using System.Collections.Generic;
 
-using _3S.ElreVia;
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.PLCopenXML;
+using PELTELOR.ElreVia;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.PLCopenXML;
 
 using ELREVIA.PLCopenXMLCommon;
 
-namespace _3S.ElreVia.NWLObject.PLCopenXML
+namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 {
     /// <summary>
     /// Describes one parallel branch found on import: its own local id, its operation mode, the

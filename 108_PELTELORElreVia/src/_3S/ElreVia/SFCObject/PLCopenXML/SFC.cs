@@ -3,13 +3,13 @@ using System.Xml;
 using System.Diagnostics;
 using System.Collections.Generic;
 using System.Linq;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.PLCopenXML;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.SFCObject;
-using _3S.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.PLCopenXML;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.SFCObject;
+using PELTELOR.ElreVia.Core.Objects;
 
-namespace _3S.ElreVia.SFCObject.PLCopenXML
+namespace PELTELOR.ElreVia.SFCObject.PLCopenXML
 {
 	/// <summary>
 	/// Im- and exporter for SFC

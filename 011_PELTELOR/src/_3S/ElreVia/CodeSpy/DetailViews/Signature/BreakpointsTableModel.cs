@@ -1,12 +1,12 @@
 using System.Collections.Generic;
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.CodeSpy.CodeAnalysis.Common;
-using _3S.ElreVia.CodeSpy.Common;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.CodeSpy.CodeAnalysis.Common;
+using PELTELOR.ElreVia.CodeSpy.Common;
 using System.Windows.Forms;
 using System.Collections;
 using System.IO;
 
-namespace _3S.ElreVia.CodeSpy.DetailViews.Signature
+namespace PELTELOR.ElreVia.CodeSpy.DetailViews.Signature
 {
 	/// <summary>
 	/// Sortable, exportable table of breakpoints. The base is given 8, which matches the eight

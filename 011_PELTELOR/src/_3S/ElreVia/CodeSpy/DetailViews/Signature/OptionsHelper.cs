@@ -1,9 +1,9 @@
-using _3S.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core.Options;
 using System;
 using System.Drawing;
 using System.ComponentModel;
 
-namespace _3S.ElreVia.CodeSpy.DetailViews.Signature
+namespace PELTELOR.ElreVia.CodeSpy.DetailViews.Signature
 {
 	/// <summary>
 	/// Each element kind has a foreground and a background property with the same shape: if a

@@ -6,22 +6,22 @@ using System.Diagnostics;
 using System.Xml;
 using System.Drawing;
 using System.Windows.Forms;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.DeviceObject;
 /* .NET specific namespaces */
-using _3S.ElreVia.Core;
-using _3S.ElreVia.Core.Components;
-using _3S.ElreVia.CodeSpy.Common;
-using _3S.ElreVia.CodeSpy.Manager;
-using _3S.ElreVia.CodeSpy.Nodes;
-using _3S.ElreVia.CodeSpy.Disassembler;
-using _3S.ElreVia.CodeSpy.CodeSpy.DetailViews.Signature;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Views;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.CodeSpy.Common;
+using PELTELOR.ElreVia.CodeSpy.Manager;
+using PELTELOR.ElreVia.CodeSpy.Nodes;
+using PELTELOR.ElreVia.CodeSpy.Disassembler;
+using PELTELOR.ElreVia.CodeSpy.CodeSpy.DetailViews.Signature;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Utilities;
 
-namespace _3S.ElreVia.CodeSpy.DetailViews.Signature
+namespace PELTELOR.ElreVia.CodeSpy.DetailViews.Signature
 {
     internal class SignatureDetailsController : AbstractCodeSpyController, ISignatureDetailsViewListener, IZoomControlListener
     {

@@ -1,9 +1,9 @@
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.CodeSpy.Common;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.CodeSpy.Common;
 using System.Windows.Forms;
-using _3S.ElreVia.CodeSpy.CodeAnalysis.Common;
+using PELTELOR.ElreVia.CodeSpy.CodeAnalysis.Common;
 
-namespace _3S.ElreVia.CodeSpy.DetailViews.Signature
+namespace PELTELOR.ElreVia.CodeSpy.DetailViews.Signature
 {
 	/// <summary>
 	/// Table model for the virtual function table view with three columns: offset, content and

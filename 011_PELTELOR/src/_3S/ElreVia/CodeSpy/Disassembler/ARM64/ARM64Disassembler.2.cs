@@ -1,10 +1,10 @@
 using System;
-using _3S.ElreVia.Controls;
-using _3S.ElreVia.Utilities;
-using _3S.ElreVia.Core.Object;
-using _3S.ElreVia.Disassembler;
+using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Object;
+using PELTELOR.ElreVia.Disassembler;
 
-namespace _3S.ElreVia.CodeSpy.Disassembler.ARM64
+namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
 {
     public partial class ARM64Disassembler : ICodeBytesOnlyDisassembler
     {

@@ -1,4 +1,4 @@
-namespace _3S.ElreVia.CodeSpy.Disassembler.ARM64
+namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
 {
     public partial class ARM64Disassembler : ICodeBytesOnlyDisassembler
     {

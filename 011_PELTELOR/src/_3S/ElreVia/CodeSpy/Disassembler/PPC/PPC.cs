@@ -1,16 +1,16 @@
 using System;
 
-using _3S.ElreVia.Core.Engine;
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.CodeSpy.Disassembler;
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Core.Engine;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.CodeSpy.Disassembler;
+using PELTELOR.ElreVia.Utilities;
 
 
-using _3S.ElreVia.Core.ObjectManager;
+using PELTELOR.ElreVia.Core.ObjectManager;
 
 
-namespace _3S.ElreVia.CodeSpy.Disassembler.PPC
+namespace PELTELOR.ElreVia.CodeSpy.Disassembler.PPC
 {
     partial class PPC : IRiscBackEnd12
     {

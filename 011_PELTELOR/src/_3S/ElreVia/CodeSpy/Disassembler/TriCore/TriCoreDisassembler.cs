@@ -1,8 +1,8 @@
-using _3S.ElreVia.Utilities;
+using PELTELOR.ElreVia.Utilities;
 using System;
 using System.Text;
 
-namespace _3S.ElreVia.CodeSpy.Disassembler.TriCore
+namespace PELTELOR.ElreVia.CodeSpy.Disassembler.TriCore
 {
     public class TriCoreDisassembler : ICodeBytesOnlyDisassembler
     {

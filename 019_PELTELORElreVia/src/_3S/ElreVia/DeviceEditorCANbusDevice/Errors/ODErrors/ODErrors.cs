@@ -1,12 +1,12 @@
 using System;
 
-using _3S.ElreVia.Core.LanguageModel;
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.Core.Objects;
-using _3S.ElreVia.DeviceEditorCANbusDevice.EditorPages;
-using _3S.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceEditorCANbusDevice.EditorPages;
+using PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary;
 
-namespace _3S.ElreVia.DeviceEditorCANbusDevice.Errors.ODErrors
+namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Errors.ODErrors
 {
     public abstract class ODCANErrorBase : CANErrorBase
     {

@@ -1,9 +1,9 @@
 using System;
 
-using _3S.ElreVia.Core.Messages;
-using _3S.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary;
 
-namespace _3S.ElreVia.DeviceEditorCANbusDevice.Errors.PDOErrors
+namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Errors.PDOErrors
 {
     public class PDOErrorUnknownMappingObject : PDOErrorBase
     {

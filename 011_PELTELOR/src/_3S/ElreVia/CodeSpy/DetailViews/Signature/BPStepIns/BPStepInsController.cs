@@ -1,9 +1,9 @@
 using System.Collections.Generic;
-using _3S.ElreVia.CodeSpy.Nodes;
-using _3S.ElreVia.CodeSpy.Common;
+using PELTELOR.ElreVia.CodeSpy.Nodes;
+using PELTELOR.ElreVia.CodeSpy.Common;
 using System.Linq;
 
-namespace _3S.ElreVia.CodeSpy.DetailViews.Signature.BPStepIns
+namespace PELTELOR.ElreVia.CodeSpy.DetailViews.Signature.BPStepIns
 {
 	/// <summary>
 	/// Fills the step-in table from the given nodes and passes selection, open and sort requests on

@@ -1,13 +1,13 @@
 using System.Collections.Generic;
-using _3S.ElreVia.CodeSpy.Common;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.CodeSpy.Common;
+using PELTELOR.ElreVia.Controls.Controls;
 using System.Windows.Forms;
-using _3S.ElreVia.CodeSpy.CodeAnalysis.Analysis.ObjectCoding;
+using PELTELOR.ElreVia.CodeSpy.CodeAnalysis.Analysis.ObjectCoding;
 using System.Collections;
 using System.IO;
-using _3S.ElreVia.CodeSpy.CodeAnalysis.Analysis.ObjectCoding.GenericAssembler;
+using PELTELOR.ElreVia.CodeSpy.CodeAnalysis.Analysis.ObjectCoding.GenericAssembler;
 
-namespace _3S.ElreVia.CodeSpy.DetailViews.Signature.BPStepIns
+namespace PELTELOR.ElreVia.CodeSpy.DetailViews.Signature.BPStepIns
 {
 	/// <summary>
 	/// Two-column table of step-in targets, showing name and path. The base is given 2 to match the
@@ -52,7 +52,7 @@ namespace _3S.ElreVia.CodeSpy.DetailViews.Signature.BPStepIns
         /// </summary>
         internal override IComparer GetComparer(int iSortByWhichColumn, bool bAscending)
         {
-            return new _3S.ElreVia.CodeSpy.FindSignature.BPComparer(iSortByWhichColumn, bAscending);
+            return new PELTELOR.ElreVia.CodeSpy.FindSignature.BPComparer(iSortByWhichColumn, bAscending);
         }
 
         #endregion methods

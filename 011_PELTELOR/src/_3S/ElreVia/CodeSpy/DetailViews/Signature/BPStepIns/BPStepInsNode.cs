@@ -1,8 +1,8 @@
-using _3S.ElreVia.Controls.Controls;
-using _3S.ElreVia.CodeSpy.Nodes;
-using _3S.ElreVia.CodeSpy.CodeAnalysis.Common;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.CodeSpy.Nodes;
+using PELTELOR.ElreVia.CodeSpy.CodeAnalysis.Common;
 
-namespace _3S.ElreVia.CodeSpy.DetailViews.Signature.BPStepIns
+namespace PELTELOR.ElreVia.CodeSpy.DetailViews.Signature.BPStepIns
 {
 	/// <summary>
 	/// A flat table row that wraps a language model node so the view can open its details. It has

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
-using _3S.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Controls.Controls;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Diagnostics;
 using System.Text.RegularExpressions;
 
-namespace _3S.ElreVia.CodeSpy.DetailViews.Signature.STCode
+namespace PELTELOR.ElreVia.CodeSpy.DetailViews.Signature.STCode
 {
 	/// <summary>
 	/// Colours structured-text lines from tokens that were already produced, instead of lexing the
@@ -101,7 +101,7 @@ namespace _3S.ElreVia.CodeSpy.DetailViews.Signature.STCode
         /// using running column offsets within the line. Line breaks are skipped so they do not
         /// advance the column.
         /// </summary>
-        public object MarkTokens(object prevContext, object currentContext, _3S.ElreVia.Controls.Controls.ITokenHandler tokenHandler, int nLine, string stLine, System.Drawing.Graphics graphics, out bool bNextLineRequested)
+        public object MarkTokens(object prevContext, object currentContext, PELTELOR.ElreVia.Controls.Controls.ITokenHandler tokenHandler, int nLine, string stLine, System.Drawing.Graphics graphics, out bool bNextLineRequested)
 		{
             if (_bColoringFailed)
             {
@@ -192,33 +192,33 @@ namespace _3S.ElreVia.CodeSpy.DetailViews.Signature.STCode
 			}
 		}
 
-        public bool AfterKeyDown(_3S.ElreVia.Controls.Controls.SynEdControl syned, System.Windows.Forms.KeyEventArgs e)
+        public bool AfterKeyDown(PELTELOR.ElreVia.Controls.Controls.SynEdControl syned, System.Windows.Forms.KeyEventArgs e)
 		{
 			return false;
 		}
 
-        public bool AfterUserInput(_3S.ElreVia.Controls.Controls.SynEdControl control, char ch)
+        public bool AfterUserInput(PELTELOR.ElreVia.Controls.Controls.SynEdControl control, char ch)
 		{
 			return false;
 		}
 
-        public string AutoIndent(_3S.ElreVia.Controls.Controls.SynEdControl control, int nLine)
+        public string AutoIndent(PELTELOR.ElreVia.Controls.Controls.SynEdControl control, int nLine)
 		{
 			return "null";
 		}
 
-        public bool BeforeUserInput(_3S.ElreVia.Controls.Controls.SynEdControl control, char ch)
+        public bool BeforeUserInput(PELTELOR.ElreVia.Controls.Controls.SynEdControl control, char ch)
 		{
 			return false;
 		}
 
-        public void FindMatchingBracket(_3S.ElreVia.Controls.Controls.SynEdControl control, int nLine, int nLineOffset, bool bCancelIfTooSlow, out int nBracketOffset, out int nBracketLength)
+        public void FindMatchingBracket(PELTELOR.ElreVia.Controls.Controls.SynEdControl control, int nLine, int nLineOffset, bool bCancelIfTooSlow, out int nBracketOffset, out int nBracketLength)
 		{
 			nBracketOffset = -1;
 			nBracketLength = -1;
 		}
 
-        public _3S.ElreVia.Controls.Controls.Token FindPreSelectionToken(_3S.ElreVia.Controls.Controls.SynEdControl syned, int nPosition, out int nLineToken)
+        public PELTELOR.ElreVia.Controls.Controls.Token FindPreSelectionToken(PELTELOR.ElreVia.Controls.Controls.SynEdControl syned, int nPosition, out int nLineToken)
 		{
 			nLineToken = 0;
 			return new Token((byte)(0),0,0);
@@ -229,7 +229,7 @@ namespace _3S.ElreVia.CodeSpy.DetailViews.Signature.STCode
         /// does not start with a tab. For example, a token "\t\tx" adds 2, because splitting it on
         /// tabs gives 3 parts.
         /// </summary>
-        public int GetIndentForLine(_3S.ElreVia.Controls.Controls.SynEdControl control, int nLine)
+        public int GetIndentForLine(PELTELOR.ElreVia.Controls.Controls.SynEdControl control, int nLine)
 		{
 			int iIndentCount = 0;
 			if(nLine < _lines.Count)
@@ -248,21 +248,21 @@ namespace _3S.ElreVia.CodeSpy.DetailViews.Signature.STCode
 			return iIndentCount;
 		}
 
-        public bool OpenIntellisenseOnUserInput(_3S.ElreVia.Controls.Controls.SynEdControl syned)
+        public bool OpenIntellisenseOnUserInput(PELTELOR.ElreVia.Controls.Controls.SynEdControl syned)
 		{
 			return false;
 		}
 
-        public bool QueryContinueQuickTip(_3S.ElreVia.Controls.Controls.SynEdControl syned, int position, ref _3S.ElreVia.Controls.Controls.QuickTipData quickTipData, ref int quickTipPosition)
+        public bool QueryContinueQuickTip(PELTELOR.ElreVia.Controls.Controls.SynEdControl syned, int position, ref PELTELOR.ElreVia.Controls.Controls.QuickTipData quickTipData, ref int quickTipPosition)
 		{
 			return false;
 		}
 
-        public void QueryStartQuickTip(_3S.ElreVia.Controls.Controls.SynEdControl syned, int position)
+        public void QueryStartQuickTip(PELTELOR.ElreVia.Controls.Controls.SynEdControl syned, int position)
 		{
 		}
 
-        public bool ReplaceIntelliSenseToken(_3S.ElreVia.Controls.Controls.SynEdControl control, _3S.ElreVia.Controls.Controls.Token token)
+        public bool ReplaceIntelliSenseToken(PELTELOR.ElreVia.Controls.Controls.SynEdControl control, PELTELOR.ElreVia.Controls.Controls.Token token)
 		{
 			return false;
 		}
