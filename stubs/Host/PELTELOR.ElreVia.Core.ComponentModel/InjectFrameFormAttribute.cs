@@ -1,0 +1,7 @@
+// Stands in for the host framework's InjectFrameFormAttribute.
+namespace PELTELOR.ElreVia.Core.ComponentModel
+{
+	public class InjectFrameFormAttribute : InjectionAttribute
+	{
+	}
+}

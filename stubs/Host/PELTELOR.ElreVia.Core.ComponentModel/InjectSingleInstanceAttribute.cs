@@ -1,0 +1,7 @@
+// Stands in for the host framework's InjectSingleInstanceAttribute.
+namespace PELTELOR.ElreVia.Core.ComponentModel
+{
+	public class InjectSingleInstanceAttribute : InjectionAttribute
+	{
+	}
+}

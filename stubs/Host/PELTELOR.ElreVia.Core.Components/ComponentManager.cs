@@ -1,0 +1,171 @@
+// Stands in for the host framework's component manager: it finds the admitted parts' classes by their [TypeGuid] and [SystemInterface] attributes.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using PELTELOR.ElreVia.Core.ComponentModel;
+
+namespace PELTELOR.ElreVia.Core.Components
+{
+	public class ComponentManager
+	{
+		private static ComponentManager s_singleton;
+
+		private readonly object _lock = new object();
+		private Dictionary<Guid, Type> _typesByGuid;
+		private List<Type> _systemTypes;
+		private readonly Dictionary<Type, object> _sharedInstances = new Dictionary<Type, object>();
+
+		protected ComponentManager()
+		{
+			s_singleton = this;
+		}
+
+		public static ComponentManager Singleton
+		{
+			get { return s_singleton ?? new ComponentManager(); }
+		}
+
+		/// <summary>
+		/// The classes of every loaded assembly that is, or builds on, the product assembly and carries a [TypeGuid].
+		/// </summary>
+		public IEnumerable<Type> ComponentTypes
+		{
+			get
+			{
+				Scan();
+				return _typesByGuid.Values;
+			}
+		}
+
+		public Type GetTypeFromGuid(Guid typeGuid)
+		{
+			Scan();
+			Type type;
+			return _typesByGuid.TryGetValue(typeGuid, out type) ? type : null;
+		}
+
+		public object CreateInstance(Guid typeGuid)
+		{
+			Type type = GetTypeFromGuid(typeGuid);
+			if (type == null)
+				throw new ArgumentException("No component has the type guid " + typeGuid.ToString("B"));
+			return Create(type);
+		}
+
+		public T CreateInstance<T>(Guid typeGuid) where T : class
+		{
+			return (T)CreateInstance(typeGuid);
+		}
+
+		public object TryCreateInstance(Guid typeGuid)
+		{
+			Type type = GetTypeFromGuid(typeGuid);
+			return type != null ? Create(type) : null;
+		}
+
+		public T GetSystemInstance<T>() where T : class
+		{
+			T instance = TryGetSystemInstance<T>();
+			if (instance == null)
+				throw new InvalidOperationException("No system instance implements " + typeof(T).FullName);
+			return instance;
+		}
+
+		public T TryGetSystemInstance<T>() where T : class
+		{
+			return (T)TryGetSystemInstance(typeof(T));
+		}
+
+		public object TryGetSystemInstance(Type type)
+		{
+			Scan();
+			Type impl = _systemTypes.FirstOrDefault(t => type.IsAssignableFrom(t));
+			return impl != null ? GetShared(impl) : null;
+		}
+
+		/// <summary>
+		/// The component classes that can be assigned to the given type, system instances first.
+		/// </summary>
+		public IEnumerable<Type> FindImplementations(Type type)
+		{
+			Scan();
+			return _systemTypes.Where(t => type.IsAssignableFrom(t))
+				.Concat(_typesByGuid.Values.Where(t => type.IsAssignableFrom(t) && !_systemTypes.Contains(t)).OrderBy(t => t.FullName));
+		}
+
+		/// <summary>
+		/// Returns the one instance of a component class that all shared users get.
+		/// </summary>
+		public object GetShared(Type impl)
+		{
+			lock (_lock)
+			{
+				object instance;
+				if (!_sharedInstances.TryGetValue(impl, out instance))
+				{
+					instance = Create(impl);
+					_sharedInstances[impl] = instance;
+				}
+				return instance;
+			}
+		}
+
+		/// <summary>
+		/// Creates a new, not shared instance of a component class.
+		/// </summary>
+		public object Instantiate(Type type)
+		{
+			return Create(type);
+		}
+
+		protected virtual object Create(Type type)
+		{
+			object instance = Activator.CreateInstance(type, true);
+			IDependencyInjectable injectable = instance as IDependencyInjectable;
+			if (injectable != null)
+				ComponentModel.ComponentModel.Singleton.InjectDependencies(instance, type);
+			return instance;
+		}
+
+		private void Scan()
+		{
+			lock (_lock)
+			{
+				if (_typesByGuid != null)
+					return;
+				Assembly product = typeof(ComponentManager).Assembly;
+				string productName = product.GetName().Name;
+				var typesByGuid = new Dictionary<Guid, Type>();
+				var systemTypes = new List<Type>();
+				foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+				{
+					if (assembly != product && !assembly.GetReferencedAssemblies().Any(a => a.Name == productName))
+						continue;
+					Type[] types;
+					try
+					{
+						types = assembly.GetTypes();
+					}
+					catch (ReflectionTypeLoadException ex)
+					{
+						types = ex.Types.Where(t => t != null).ToArray();
+					}
+					foreach (Type type in types)
+					{
+						if (type.IsAbstract || type.IsInterface || type.ContainsGenericParameters)
+							continue;
+						TypeGuidAttribute guid = (TypeGuidAttribute)Attribute.GetCustomAttribute(type, typeof(TypeGuidAttribute), false);
+						if (guid != null && !typesByGuid.ContainsKey(guid.Guid))
+							typesByGuid.Add(guid.Guid, type);
+						if (Attribute.IsDefined(type, typeof(SystemInterfaceAttribute), false))
+							systemTypes.Add(type);
+					}
+				}
+				systemTypes.Sort((a, b) => string.CompareOrdinal(a.FullName, b.FullName));
+				_systemTypes = systemTypes;
+				_typesByGuid = typesByGuid;
+			}
+		}
+	}
+}
