@@ -103,7 +103,7 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
 				get
 				{
 					Type impl = Implementations().FirstOrDefault();
-					return impl != null ? TypeGuidAttribute.FromType(impl) : Guid.Empty;
+					return impl != null && TypeGuidAttribute.FromType(impl) != null ? TypeGuidAttribute.FromType(impl).Guid : Guid.Empty;
 				}
 			}
 

@@ -26,6 +26,8 @@ namespace PELTELOR.ElreVia.Core.Components
 			get { return s_singleton ?? new ComponentManager(); }
 		}
 
+		public PlugInCache PlugInCache { get; } = new PlugInCache();
+
 		/// <summary>
 		/// The classes of every loaded assembly that is, or builds on, the product assembly and carries a [TypeGuid].
 		/// </summary>

@@ -13,15 +13,14 @@ namespace PELTELOR.ElreVia.Core.Components
 
 		public Guid Guid { get; }
 
-		public static Guid FromObject(object obj)
+		public static TypeGuidAttribute FromObject(object obj)
 		{
 			return FromType(obj.GetType());
 		}
 
-		public static Guid FromType(Type type)
+		public static TypeGuidAttribute FromType(Type type)
 		{
-			TypeGuidAttribute attr = (TypeGuidAttribute)GetCustomAttribute(type, typeof(TypeGuidAttribute), false);
-			return attr != null ? attr.Guid : Guid.Empty;
+			return (TypeGuidAttribute)GetCustomAttribute(type, typeof(TypeGuidAttribute), false);
 		}
 	}
 }

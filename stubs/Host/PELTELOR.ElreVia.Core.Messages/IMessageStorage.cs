@@ -4,5 +4,10 @@ namespace PELTELOR.ElreVia.Core.Messages
 {
 	public interface IMessageStorage
 	{
+		void AddMessage(IMessageCategory category, IMessage message);
+
+		void ClearMessages(IMessageCategory category);
+
+		IMessage[] GetMessages(IMessageCategory category);
 	}
 }

@@ -6,5 +6,15 @@ namespace PELTELOR.ElreVia.Core
 	public interface IEngine
 	{
 		IFrame Frame { get; }
+
+		IOEMCustomization OEMCustomization { get; }
+
+		IProjects Projects { get; }
+
+		IMessageService MessageService { get; }
+
+		IEditorManager EditorManager { get; }
+
+		IResourceManager ResourceManager { get; }
 	}
 }

@@ -4,5 +4,8 @@ namespace PELTELOR.ElreVia.Core
 {
 	public interface IMessageServiceWithKeys
 	{
+		void Error(string stMessage, string stMessageKey, params object[] messageArguments);
+
+		void ErrorWithDetails(string stMessage, System.EventHandler detailsHandler, System.EventArgs detailsArgs, string stMessageKey, params object[] messageArguments);
 	}
 }

@@ -1,0 +1,13 @@
+// Stands in for the host framework's CompileAttributes.
+
+namespace PELTELOR.ElreVia.Compiler
+{
+	/// <summary>The names of the pragma attributes that the code generators read from a signature.</summary>
+	public static class CompileAttributes
+	{
+		public const string ATTRIBUTE_CPPCOMPATIBLE = "cppcompatible";
+		public const string ATTRIBUTE_CPPEXTERNAL = "cppexternal";
+		public const string ATTRIBUTE_C_CALLING_CONVENTION = "c_calling_convention";
+		public const string ATTRIBUTE_DIRECTCALL = "directcall";
+	}
+}

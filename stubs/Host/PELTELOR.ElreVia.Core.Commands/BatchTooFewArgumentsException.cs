@@ -1,0 +1,16 @@
+// Stands in for the host framework's BatchTooFewArgumentsException.
+using System;
+
+namespace PELTELOR.ElreVia.Core.Commands
+{
+	public class BatchTooFewArgumentsException : Exception
+	{
+		public BatchTooFewArgumentsException(string[] batchCommand, int nActual, int nExpected)
+			: base(string.Format("The command '{0}' got {1} arguments and expects {2}.", string.Join(".", batchCommand), nActual, nExpected))
+		{
+			BatchCommand = batchCommand;
+		}
+
+		public string[] BatchCommand { get; }
+	}
+}

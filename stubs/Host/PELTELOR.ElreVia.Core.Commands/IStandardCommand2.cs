@@ -1,0 +1,9 @@
+// Stands in for the host framework's IStandardCommand2.
+using System;
+
+namespace PELTELOR.ElreVia.Core.Commands
+{
+	public interface IStandardCommand2
+	{
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's IDeviceIdentification.
+using System;
+
+namespace PELTELOR.ElreVia.Core.Device
+{
+	public interface IDeviceIdentification
+	{
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's CompileEventArgs.
+using System;
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public class CompileEventArgs : EventArgs
+	{
+	}
+}

@@ -1,0 +1,8 @@
+// Stands in for the host framework's IBreakPointStatement.
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface IBreakPointStatement : IStatement
+	{
+	}
+}

@@ -1,0 +1,8 @@
+// Stands in for the host framework's ICaseLabelStatement.
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface ICaseLabelStatement : IStatement
+	{
+	}
+}

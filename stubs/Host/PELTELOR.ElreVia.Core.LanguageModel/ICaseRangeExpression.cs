@@ -1,0 +1,8 @@
+// Stands in for the host framework's ICaseRangeExpression.
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface ICaseRangeExpression : IExpression
+	{
+	}
+}

@@ -1,0 +1,8 @@
+// Stands in for the host framework's ICodeAdapter4.
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface ICodeAdapter4 : ICodeAdapter2
+	{
+	}
+}

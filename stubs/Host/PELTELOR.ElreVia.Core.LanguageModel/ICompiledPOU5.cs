@@ -1,0 +1,8 @@
+// Stands in for the host framework's ICompiledPOU5.
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface ICompiledPOU5 : ICompiledPOU
+	{
+	}
+}

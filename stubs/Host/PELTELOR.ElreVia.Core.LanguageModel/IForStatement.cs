@@ -1,0 +1,8 @@
+// Stands in for the host framework's IForStatement.
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface IForStatement : IStatement
+	{
+	}
+}

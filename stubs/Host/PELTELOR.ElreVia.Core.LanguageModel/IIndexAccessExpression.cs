@@ -1,0 +1,9 @@
+// Stands in for the host framework's IIndexAccessExpression.
+using System;
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface IIndexAccessExpression
+	{
+	}
+}

@@ -1,0 +1,8 @@
+// Stands in for the host framework's IJumpStatement.
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface IJumpStatement : IStatement
+	{
+	}
+}

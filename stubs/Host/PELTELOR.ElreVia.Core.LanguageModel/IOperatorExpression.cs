@@ -1,0 +1,8 @@
+// Stands in for the host framework's IOperatorExpression.
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface IOperatorExpression : IExpression
+	{
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's IRelocationList.
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface IRelocationList
+	{
+		int Count { get; }
+	}
+}

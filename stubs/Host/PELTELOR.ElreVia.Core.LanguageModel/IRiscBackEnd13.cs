@@ -1,0 +1,15 @@
+// Stands in for the host framework's IRiscBackEnd13.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Text;
+using System.IO;
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface IRiscBackEnd13 : IRiscBackEnd12
+	{
+		IRegister GenerateExternalFunctionCall(ICallExpression call, ISignature signToCall, IExpression expCallTarget);
+		IRegister GenerateExternalFunctionCall(ICallExpression call, ISignature signToCall, IExpression expCallTarget, params IRegister[] regsLocked);
+	}
+}

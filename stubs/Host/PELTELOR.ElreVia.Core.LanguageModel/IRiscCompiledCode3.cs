@@ -1,0 +1,8 @@
+// Stands in for the host framework's IRiscCompiledCode3.
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface IRiscCompiledCode3 : IRiscCompiledCode2
+	{
+	}
+}

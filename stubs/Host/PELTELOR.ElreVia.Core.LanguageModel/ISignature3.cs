@@ -1,0 +1,9 @@
+// Stands in for the host framework's ISignature3.
+using System;
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface ISignature3 : ISignature
+	{
+	}
+}

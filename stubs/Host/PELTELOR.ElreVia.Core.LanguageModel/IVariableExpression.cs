@@ -1,0 +1,8 @@
+// Stands in for the host framework's IVariableExpression.
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface IVariableExpression : IExpression
+	{
+	}
+}

@@ -1,0 +1,8 @@
+// Stands in for the host framework's IWhileStatement.
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface IWhileStatement : IStatement
+	{
+	}
+}

@@ -1,0 +1,38 @@
+// Stands in for the host framework's message storage (the message view's contents): it keeps the messages added to each category.
+using System.Collections.Generic;
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.Core.Messages
+{
+	[SystemInterface("PELTELOR.ElreVia.Core.Messages.IMessageStorage")]
+	public class HostMessageStorage : IMessageStorage
+	{
+		private readonly Dictionary<IMessageCategory, List<IMessage>> _messages = new Dictionary<IMessageCategory, List<IMessage>>();
+
+		public void AddMessage(IMessageCategory category, IMessage message)
+		{
+			lock (_messages)
+			{
+				List<IMessage> list;
+				if (!_messages.TryGetValue(category, out list))
+					_messages[category] = list = new List<IMessage>();
+				list.Add(message);
+			}
+		}
+
+		public void ClearMessages(IMessageCategory category)
+		{
+			lock (_messages)
+				_messages.Remove(category);
+		}
+
+		public IMessage[] GetMessages(IMessageCategory category)
+		{
+			lock (_messages)
+			{
+				List<IMessage> list;
+				return _messages.TryGetValue(category, out list) ? list.ToArray() : new IMessage[0];
+			}
+		}
+	}
+}

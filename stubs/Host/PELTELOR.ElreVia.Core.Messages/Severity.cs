@@ -1,0 +1,12 @@
+// Stands in for the host framework's Severity: a flags value, so that a set of severities can filter messages.
+using System;
+
+namespace PELTELOR.ElreVia.Core.Messages
+{
+	[Flags]
+	public enum Severity
+	{
+		Error = 1, Warning = 2, Information = 4, Text = 8, FatalError = 16, Ignore = 32,
+		All = Error | Warning | Information | Text | FatalError | Ignore
+	}
+}

@@ -1,0 +1,8 @@
+// Stands in for the host framework's IArchiveReporter.
+
+namespace PELTELOR.ElreVia.Core.Objects
+{
+	public interface IArchiveReporter
+	{
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's IEditor.
+using System;
+
+namespace PELTELOR.ElreVia.Core.Objects
+{
+	public interface IEditor
+	{
+	}
+}

@@ -1,0 +1,11 @@
+// Stands in for the host framework's IObject.
+
+namespace PELTELOR.ElreVia.Core.Objects
+{
+	public interface IObject
+	{
+		IMetaObject MetaObject { get; }
+
+		IUniqueIdGenerator UniqueIdGenerator { get; }
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's OnlineCancelEventArgs.
+using System;
+
+namespace PELTELOR.ElreVia.Core.Online
+{
+	public class OnlineCancelEventArgs : System.ComponentModel.CancelEventArgs
+	{
+	}
+}

@@ -1,0 +1,8 @@
+// Stands in for the host framework's ITargetSettings.
+
+namespace PELTELOR.ElreVia.Core.TargetSettings
+{
+	public interface ITargetSettings
+	{
+	}
+}

@@ -1,0 +1,11 @@
+// Stands in for the host framework's editor manager: the stand-in opens no editors, so there is nothing to save.
+
+namespace PELTELOR.ElreVia.Core
+{
+	public class HostEditorManager : IEditorManager
+	{
+		public void SaveAllEditors(bool bSilent)
+		{
+		}
+	}
+}

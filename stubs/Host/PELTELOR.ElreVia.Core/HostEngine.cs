@@ -1,0 +1,63 @@
+// Stands in for the host framework's engine: the system instance of IEngine that holds the host's services; members return what is set on them.
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Views;
+
+namespace PELTELOR.ElreVia.Core
+{
+	[SystemInterface("PELTELOR.ElreVia.Core.IEngine")]
+	public class HostEngine : IEngine9
+	{
+		public IFrame Frame { get; set; }
+
+		public IOEMCustomization OEMCustomization { get; set; } = new HostOEMCustomization();
+
+		public IProjects Projects { get; set; } = new HostProjects();
+
+		public IMessageService MessageService { get; set; } = new HostMessageService();
+
+		public IEditorManager EditorManager { get; set; } = new HostEditorManager();
+
+		public IResourceManager ResourceManager { get; set; } = new HostResourceManager();
+
+		public ICommandLineManager CommandLineManager { get; set; } = new HostCommandLineManager(System.Environment.GetCommandLineArgs());
+
+		public ITemporaryFileService TemporaryFileService { get; set; } = new HostTemporaryFileService();
+
+		public event System.Action UIReady;
+
+		public event System.Action ConsoleReady;
+
+		/// <summary>
+		/// Raised by the program's start once its window, or its console, is ready.
+		/// </summary>
+		public void RaiseUIReady()
+		{
+			UIReady?.Invoke();
+		}
+
+		public void RaiseConsoleReady()
+		{
+			ConsoleReady?.Invoke();
+		}
+
+		public IProgressCallback StartLengthyOperation()
+		{
+			return new HostProgressCallback();
+		}
+
+		/// <summary>
+		/// The stand-in has no message loop of its own: the call runs on the calling thread.
+		/// </summary>
+		public object InvokeInPrimaryThread(System.Delegate method, object[] args, bool bSynchronous)
+		{
+			return method.DynamicInvoke(args);
+		}
+
+		public bool IsShutDown { get; private set; }
+
+		public void Shutdown()
+		{
+			IsShutDown = true;
+		}
+	}
+}

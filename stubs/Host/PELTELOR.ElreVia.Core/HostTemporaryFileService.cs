@@ -1,0 +1,15 @@
+// Stands in for the host framework's temporary file service: named folders under the system's temporary folder.
+using System.IO;
+
+namespace PELTELOR.ElreVia.Core
+{
+	public class HostTemporaryFileService : ITemporaryFileService
+	{
+		public string GetTempFolder(string stName)
+		{
+			string stFolder = Path.Combine(Path.GetTempPath(), stName);
+			Directory.CreateDirectory(stFolder);
+			return stFolder;
+		}
+	}
+}

@@ -1,0 +1,22 @@
+// Stands in for the host framework's IEngine9.
+using System;
+
+namespace PELTELOR.ElreVia.Core
+{
+	public interface IEngine9 : IEngine3
+	{
+		ICommandLineManager CommandLineManager { get; }
+
+		ITemporaryFileService TemporaryFileService { get; }
+
+		event Action UIReady;
+
+		event Action ConsoleReady;
+
+		IProgressCallback StartLengthyOperation();
+
+		object InvokeInPrimaryThread(Delegate method, object[] args, bool bSynchronous);
+
+		void Shutdown();
+	}
+}

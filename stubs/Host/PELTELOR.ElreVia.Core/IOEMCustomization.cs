@@ -1,0 +1,13 @@
+// Stands in for the host framework's IOEMCustomization.
+
+namespace PELTELOR.ElreVia.Core
+{
+	public interface IOEMCustomization
+	{
+		string ProductPathComponent { get; }
+
+		bool HasValue(string stSection, string stKey);
+
+		object GetValue(string stSection, string stKey);
+	}
+}

@@ -1,0 +1,12 @@
+// Stands in for the host framework's IProject.
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.Core
+{
+	public interface IProject
+	{
+		int Handle { get; }
+
+		bool GetProfile(out Profile profile, out string stProfileName);
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's IProjects.
+
+namespace PELTELOR.ElreVia.Core
+{
+	public interface IProjects
+	{
+		IProject PrimaryProject { get; }
+	}
+}

@@ -1,0 +1,11 @@
+// Stands in for the host framework's IResourceManager.
+using System;
+using System.Drawing;
+
+namespace PELTELOR.ElreVia.Core
+{
+	public interface IResourceManager
+	{
+		Icon GetIcon(Type type, string stResourceName);
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's IDeviceCommunicationEditorFactory.
+using System;
+
+namespace PELTELOR.ElreVia.DeviceCommunicationEditor
+{
+	public interface IDeviceCommunicationEditorFactory
+	{
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's IDeviceEditorFrame.
+using System;
+
+namespace PELTELOR.ElreVia.DeviceEditor
+{
+	public interface IDeviceEditorFrame
+	{
+	}
+}

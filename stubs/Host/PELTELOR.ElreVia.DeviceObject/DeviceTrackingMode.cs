@@ -1,0 +1,10 @@
+// Stands in for the host framework's DeviceTrackingMode.
+using System;
+
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	public enum DeviceTrackingMode
+	{
+		Error, SystemAddress, IpAddressPublic, DeviceName
+	}
+}

@@ -1,0 +1,10 @@
+// Stands in for the host framework's ILibraryLoader.
+using System;
+
+namespace PELTELOR.ElreVia.LibManObject
+{
+	public interface ILibraryLoader
+	{
+		event EventHandler<LoadLibrariesEventArgs> AfterLoadingAllLibraries;
+	}
+}

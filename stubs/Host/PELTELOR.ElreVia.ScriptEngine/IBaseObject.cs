@@ -1,0 +1,8 @@
+// Stands in for the host framework's IBaseObject.
+
+namespace PELTELOR.ElreVia.ScriptEngine
+{
+	public interface IBaseObject<T>
+	{
+	}
+}

@@ -1,0 +1,11 @@
+// Stands in for the host framework's IndexedPropertiesAttribute, a marker for the scripting API.
+using System;
+
+namespace PELTELOR.ElreVia.ScriptEngine
+{
+	[AttributeUsage(AttributeTargets.All, AllowMultiple = false)]
+	public class IndexedPropertiesAttribute : Attribute
+	{
+
+	}
+}

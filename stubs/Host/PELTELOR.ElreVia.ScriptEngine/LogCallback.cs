@@ -1,0 +1,6 @@
+// Stands in for the host framework's LogCallback.
+
+namespace PELTELOR.ElreVia.ScriptEngine
+{
+	public delegate void LogCallback(string stMessage);
+}

@@ -1,0 +1,43 @@
+// Stands in for the host framework's AuthFile, file access that goes to System.IO.File.
+using System.IO;
+
+namespace PELTELOR.ElreVia.Utilities
+{
+	public static class AuthFile
+	{
+		public static bool Exists(string path)
+		{
+			return File.Exists(path);
+		}
+
+		public static void Delete(string path)
+		{
+			File.Delete(path);
+		}
+
+		public static string[] ReadAllLines(string path)
+		{
+			return File.ReadAllLines(path);
+		}
+
+		public static void WriteAllLines(string path, string[] contents)
+		{
+			File.WriteAllLines(path, contents);
+		}
+
+		public static string ReadAllText(string path, System.Text.Encoding encoding)
+		{
+			return File.ReadAllText(path, encoding);
+		}
+
+		public static void WriteAllText(string path, string contents, System.Text.Encoding encoding)
+		{
+			File.WriteAllText(path, contents, encoding);
+		}
+
+		public static FileStream OpenRead(string path)
+		{
+			return File.OpenRead(path);
+		}
+	}
+}
