@@ -1,5 +1,5 @@
 // Stands in for the host framework's namespaces that the parts name in using directives but take no type from.
-// Not declared here: PELTELOR.ElreVia.Core.Object, which would hide System.Object inside PELTELOR.ElreVia.Core.* namespaces (053 uses Object there).
+// DO NOT declare PELTELOR.ElreVia.Core.Object here: it hides System.Object inside PELTELOR.ElreVia.Core.* namespaces and breaks 053 (admitted). A part that says "using PELTELOR.ElreVia.Core.Object;" gets that using line dropped instead.
 namespace PELTELOR.ElreVia.ApplicationObject { }
 namespace PELTELOR.ElreVia.Commands { }
 namespace PELTELOR.ElreVia.Compiler { }
@@ -56,3 +56,15 @@ namespace PELTELOR.ElreVia.Symbolics { }
 namespace PELTELOR.ElreVia.TargetSettingsPlugin { }
 namespace PELTELOR.ElreVia.Core.AddInManagement { }
 namespace PELTELOR.ElreVia.Core.Projects { }
+namespace PELTELOR.ElreVia.Core.Language { }
+namespace PELTELOR.ElreVia.Core.PropertyPages { }
+namespace PELTELOR.ElreVia.Core.Settings.RecipeManagement { }
+namespace PELTELOR.ElreVia.ProjectHandling { }
+namespace PELTELOR.ElreVia.SFC.Analyzation { }
+namespace PELTELOR.ElreVia.Core.Engine { }
+namespace PELTELOR.ElreVia.Utilities.SerializableNameValueCollections { }
+namespace PELTELOR.ElreVia.Core.Reporting { }
+namespace PELTELOR.ElreVia.ObjectsWin.ObjectComparison { }
+namespace PELTELOR.ElreVia.Core.ObjectStorage { }
+namespace PELTELOR.ElreVia.Core.MessageStorage { }
+namespace PELTELOR.ElreVia.FlagPools { }

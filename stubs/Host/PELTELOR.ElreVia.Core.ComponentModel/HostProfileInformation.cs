@@ -7,5 +7,7 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
 	public class HostProfileInformation : IProfileInformation
 	{
 		public string ProfileName { get; set; } = "ELREVIA";
+
+		public Profile Profile { get; set; } = new Profile();
 	}
 }

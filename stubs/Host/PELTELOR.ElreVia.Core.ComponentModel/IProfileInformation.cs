@@ -6,5 +6,7 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
 	public interface IProfileInformation
 	{
 		string ProfileName { get; }
+
+		PELTELOR.ElreVia.Core.Components.Profile Profile { get; }
 	}
 }

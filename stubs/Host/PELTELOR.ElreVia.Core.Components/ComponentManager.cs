@@ -9,6 +9,7 @@ namespace PELTELOR.ElreVia.Core.Components
 {
 	public class ComponentManager
 	{
+		private static readonly object s_singletonLock = new object();
 		private static ComponentManager s_singleton;
 
 		private readonly object _lock = new object();
@@ -23,10 +24,21 @@ namespace PELTELOR.ElreVia.Core.Components
 
 		public static ComponentManager Singleton
 		{
-			get { return s_singleton ?? new ComponentManager(); }
+			get
+			{
+				lock (s_singletonLock)
+				{
+					return s_singleton ?? new ComponentManager();
+				}
+			}
 		}
 
 		public PlugInCache PlugInCache { get; } = new PlugInCache();
+
+		/// <summary>
+		/// The folder the program is installed in: the folder of the running program's files.
+		/// </summary>
+		public string RootFolder { get; set; } = AppDomain.CurrentDomain.BaseDirectory;
 
 		/// <summary>
 		/// The classes of every loaded assembly that is, or builds on, the product assembly and carries a [TypeGuid].
@@ -45,6 +57,22 @@ namespace PELTELOR.ElreVia.Core.Components
 			Scan();
 			Type type;
 			return _typesByGuid.TryGetValue(typeGuid, out type) ? type : null;
+		}
+
+		/// <summary>
+		/// Raised by the host once every system instance has been created; the stand-in never creates them all at once.
+		/// </summary>
+		public event EventHandler AllSystemInstancesCreated;
+
+		/// <summary>
+		/// The component class with the type guid, or null (or an exception when throwIfMissing) when none has it.
+		/// </summary>
+		public Type GetPlugInType(Guid typeGuid, bool throwIfMissing)
+		{
+			Type type = GetTypeFromGuid(typeGuid);
+			if (type == null && throwIfMissing)
+				throw new ArgumentException("No component has the type guid " + typeGuid.ToString("B"));
+			return type;
 		}
 
 		public object CreateInstance(Guid typeGuid)

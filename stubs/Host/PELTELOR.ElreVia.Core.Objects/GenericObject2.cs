@@ -69,6 +69,14 @@ namespace PELTELOR.ElreVia.Core.Objects
 		{
 		}
 
+		/// <summary>
+		/// Generic objects have no order of their own: only the same instance compares as equal.
+		/// </summary>
+		public virtual int CompareTo(object obj)
+		{
+			return ReferenceEquals(this, obj) ? 0 : -1;
+		}
+
 		private MemberInfo FindMember(string stValueName)
 		{
 			MemberInfo member = Members().FirstOrDefault(m => Serialization(m).Name == stValueName);

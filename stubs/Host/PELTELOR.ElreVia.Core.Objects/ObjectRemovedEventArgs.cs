@@ -5,5 +5,11 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
 	public class ObjectRemovedEventArgs : EventArgs
 	{
+		public ObjectRemovedEventArgs(IMetaObject metaObject)
+		{
+			MetaObject = metaObject;
+		}
+
+		public IMetaObject MetaObject { get; }
 	}
 }

@@ -14,7 +14,7 @@ namespace PELTELOR.ElreVia.ScriptEngine
 
 		IList<string> DefaultSearchPath { get; }
 
-		IComparable CreateSlice(object start, object stop, object step);
+		object CreateSlice(object start, object stop, object step);
 
 		bool ParseSlice(object candidate, out object start, out object stop, out object step);
 

@@ -1,0 +1,17 @@
+// Stands in for the host framework's Jump.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Xml;
+using PELTELOR.ElreVia.PLCopenXML;
+
+namespace ELREVIA.PLCopenXMLCommon
+{
+	public class Jump : GraphicalObjectBase
+	{
+		public Jump(XmlElement element, IPLCopenXMLImportReporter reporter, bool bRequiresGeometrics) : base(element, reporter, bRequiresGeometrics) { }
+
+		public override T CreateImplementationPart<T>(IImplementationPartFactory<T> factory) { return factory.CreateImplementationPart(this); }
+	}
+}

@@ -1,0 +1,10 @@
+// Stands in for the host framework's GenericValueChangedEventHandler.
+using System;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.LanguageModel;
+
+namespace PELTELOR.ElreVia.CommonUtility.GenericValue
+{
+	public delegate void GenericValueChangedEventHandler(object sender, GenericValueChangedEventArgs e);
+}

@@ -1,0 +1,19 @@
+// Stands in for the host framework's ObjectAddedEventArgs.
+using System;
+
+namespace PELTELOR.ElreVia.Core.Objects
+{
+	public class ObjectAddedEventArgs : ObjectEventArgs
+	{
+		public ObjectAddedEventArgs(int nProjectHandle, Guid objectGuid, object pastedObject)
+			: base(nProjectHandle, objectGuid)
+		{
+			PastedObject = pastedObject;
+		}
+
+		/// <summary>
+		/// The pasted object the new object comes from, or null when it was not pasted.
+		/// </summary>
+		public object PastedObject { get; }
+	}
+}

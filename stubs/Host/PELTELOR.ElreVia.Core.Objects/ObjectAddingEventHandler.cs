@@ -1,0 +1,10 @@
+// Stands in for the host framework's ObjectAddingEventHandler.
+using System;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.LanguageModel;
+
+namespace PELTELOR.ElreVia.Core.Objects
+{
+	public delegate void ObjectAddingEventHandler(object sender, ObjectAddingEventArgs e);
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's PromptResult.
+
+namespace PELTELOR.ElreVia.Core
+{
+	public enum PromptResult
+	{
+		OK, Cancel, Yes, No
+	}
+}

@@ -1,0 +1,8 @@
+// Stands in for the host framework's Formatting.
+
+namespace PELTELOR.ElreVia.DocExport
+{
+	public enum Formatting
+	{
+	}
+}

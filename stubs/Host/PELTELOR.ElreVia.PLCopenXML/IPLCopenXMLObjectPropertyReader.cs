@@ -1,0 +1,12 @@
+// Stands in for the host framework's IPLCopenXMLObjectPropertyReader.
+using System;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.LanguageModel;
+
+namespace PELTELOR.ElreVia.PLCopenXML
+{
+	public interface IPLCopenXMLObjectPropertyReader
+	{
+	}
+}

@@ -1,0 +1,16 @@
+// Stands in for the host framework's ISFCAttributeDescription3.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using PELTELOR.ElreVia.CommonUtility.GenericValue;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.InputAssistant;
+
+namespace PELTELOR.ElreVia.SFCObject
+{
+	public interface ISFCAttributeDescription3 : ISFCAttributeDescription
+	{
+		bool EditorVisibilityHint { get; set; }
+		bool MultiLineEdit { get; set; }
+	}
+}

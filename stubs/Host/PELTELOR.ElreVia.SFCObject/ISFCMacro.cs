@@ -1,0 +1,15 @@
+// Stands in for the host framework's ISFCMacro.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using PELTELOR.ElreVia.CommonUtility.GenericValue;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.InputAssistant;
+
+namespace PELTELOR.ElreVia.SFCObject
+{
+	public interface ISFCMacro : ISFCSegmentElement
+	{
+		ISFCSegment GetSegment();
+	}
+}

@@ -1,0 +1,14 @@
+// Stands in for the host framework's ISFCProperty2.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using PELTELOR.ElreVia.CommonUtility.GenericValue;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.InputAssistant;
+
+namespace PELTELOR.ElreVia.SFCObject
+{
+	public interface ISFCProperty2 : ISFCProperty
+	{
+	}
+}

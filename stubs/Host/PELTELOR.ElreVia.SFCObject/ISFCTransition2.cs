@@ -1,0 +1,16 @@
+// Stands in for the host framework's ISFCTransition2.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using PELTELOR.ElreVia.CommonUtility.GenericValue;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.InputAssistant;
+
+namespace PELTELOR.ElreVia.SFCObject
+{
+	public interface ISFCTransition2 : ISFCTransition
+	{
+		IObject EmbeddedTransition { get; }
+		IList<IObjectProperty> EmbeddedTransitionProperties { get; }
+	}
+}

@@ -1,0 +1,19 @@
+// Stands in for the host framework's SFCReferencedObjectType.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using PELTELOR.ElreVia.CommonUtility.GenericValue;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.InputAssistant;
+
+namespace PELTELOR.ElreVia.SFCObject
+{
+	public enum SFCReferencedObjectType
+	{
+		Transition,
+		MainAction,
+		EntryAction,
+		ExitAction,
+		AssociatedAction
+	}
+}

@@ -1,0 +1,15 @@
+// Stands in for the host framework's TransitionMonitoringType.
+using System;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.LanguageModel;
+
+namespace PELTELOR.ElreVia.TransitionObject
+{
+	public enum TransitionMonitoringType
+	{
+		NoMonitoring,
+		MonitoringByCall,
+		MonitoringByDirectAccess
+	}
+}
