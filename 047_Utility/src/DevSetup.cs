@@ -39,7 +39,7 @@ namespace Utility
 
             // The Config folder four levels above the assembly directory is tried first, then the
             // assembly's own directory; the first existing file wins.
-            return new[] { @"..\..\..\..\Config\", @".\" }
+            return new[] { Path.Combine("..", "..", "..", "..", "Config"), "." }
                 .Select(p => Path.Combine(assemblyDir, p, fileName))
                 .Select(Path.GetFullPath)
                 .Where(File.Exists)

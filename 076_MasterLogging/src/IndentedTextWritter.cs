@@ -197,8 +197,9 @@ namespace MasterLogging
                 var count = i - start;
                 this.WriteSlice(this.indentedEntries, start, count);
 
-                // Skips forward to and past the next entry of the canceled session, which is
-                // expected to be its end entry.
+                // Steps past the canceled session's begin entry, then skips forward to and past
+                // the next entry of that session, which is expected to be its end entry.
+                i++;
                 while (i < this.indentedEntries.Count)
                 {
                     if (ReferenceEquals(this.indentedEntries[i].Session, canceledSession))

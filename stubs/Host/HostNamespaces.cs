@@ -68,3 +68,4 @@ namespace PELTELOR.ElreVia.ObjectsWin.ObjectComparison { }
 namespace PELTELOR.ElreVia.Core.ObjectStorage { }
 namespace PELTELOR.ElreVia.Core.MessageStorage { }
 namespace PELTELOR.ElreVia.FlagPools { }
+namespace PELTELOR.ElreVia.Core.Dependencies { }

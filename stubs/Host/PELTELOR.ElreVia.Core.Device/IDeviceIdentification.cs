@@ -5,5 +5,10 @@ namespace PELTELOR.ElreVia.Core.Device
 {
 	public interface IDeviceIdentification
 	{
+		int Type { get; }
+
+		string Id { get; }
+
+		string Version { get; }
 	}
 }

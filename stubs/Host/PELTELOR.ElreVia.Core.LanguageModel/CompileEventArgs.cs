@@ -5,5 +5,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public class CompileEventArgs : EventArgs
 	{
+		public CompileEventArgs(Guid applicationGuid)
+		{
+			ApplicationGuid = applicationGuid;
+		}
+
+		public Guid ApplicationGuid { get; }
 	}
 }

@@ -5,6 +5,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public enum DataSegmentFlags
 	{
-		None = 0
+		None = 0,
+		CD_Exclusive = 1,
 	}
 }

@@ -3,7 +3,10 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface IArrayType
+	public interface IArrayType : IType
 	{
+		IType Base { get; }
+
+		IArrayDimension[] Dimensions { get; }
 	}
 }

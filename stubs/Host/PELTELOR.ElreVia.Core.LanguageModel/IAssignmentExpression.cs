@@ -4,5 +4,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IAssignmentExpression : IExpression
 	{
+		IExpression LValue { get; }
+		IExpression RValue { get; }
 	}
 }

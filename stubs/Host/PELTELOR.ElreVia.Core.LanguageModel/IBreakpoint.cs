@@ -4,5 +4,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IBreakpoint
 	{
+		void AddAssemblySuccessor(int nOffset);
+		int Offset { get; set; }
 	}
 }

@@ -4,5 +4,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ICallExpression : IExpression
 	{
+		IExpression Condition { get; }
+		IAssignmentExpression[] InputAssigns { get; }
+		IAssignmentExpression[] OutputAssigns { get; }
 	}
 }

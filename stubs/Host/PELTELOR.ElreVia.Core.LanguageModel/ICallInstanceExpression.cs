@@ -4,5 +4,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ICallInstanceExpression : IExpression
 	{
+		IIntermediateValueLocation IntermediateValueLocation { get; }
+		bool WriteAccess { get; }
 	}
 }

@@ -4,5 +4,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ICaseRangeExpression : IExpression
 	{
+		IExpression High { get; }
+		IExpression Low { get; }
 	}
 }

@@ -4,5 +4,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ICaseStatement : IStatement
 	{
+		ICase[] Cases { get; }
+		IStatement Else { get; }
+		IExpression Switch { get; }
 	}
 }

@@ -4,5 +4,23 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ICodeAdapter
 	{
+		ICompiledPOU CurrentPOU { get; }
+		IExprement CurrentExpression { get; }
+		IDataManager DataManager { get; }
+		ISignature FindSignature(int nSignatureId);
+		void Generate(IExprement expr);
+		int GetInstancePtrOffset(ISignature signature);
+		string GetOperatorText(Operator op);
+		int GetTypeSize(TypeClass tc);
+		bool IsCommutative(Operator op);
+		bool IsComparison(Operator op);
+		bool IsLType(TypeClass tc);
+		bool IsReal(TypeClass tc);
+		bool IsScalar(TypeClass tc);
+		bool IsSigned(TypeClass tc);
+		bool IsString(TypeClass tc);
+		IJumpTable[] MakeJumpTables(ICaseStatement casest, int nMinEntries);
+		string MakeUniqueLabel(string stPrefix);
+		Operator NegateCondition(Operator op);
 	}
 }

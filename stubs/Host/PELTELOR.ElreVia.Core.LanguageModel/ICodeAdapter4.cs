@@ -4,5 +4,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ICodeAdapter4 : ICodeAdapter2
 	{
+		bool AddError(string stError);
+		bool IsLInteger(TypeClass tc);
+		bool IsLikeScalar(ICompiledType type);
 	}
 }

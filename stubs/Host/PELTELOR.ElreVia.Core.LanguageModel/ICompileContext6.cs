@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ICompileContext6 : ICompileContext
 	{
+		Guid ApplicationGuid { get; }
 	}
 }

@@ -4,5 +4,15 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ICompiledPOU
 	{
+		string Name { get; }
+
+		int SignatureId { get; }
+
+		ICompiledCode CompiledCode { get; set; }
+
+		bool GetFlag(CompiledPOUFlags flag);
+
+
+		int ScratchSize { get; }
 	}
 }

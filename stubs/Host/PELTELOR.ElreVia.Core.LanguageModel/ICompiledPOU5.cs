@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ICompiledPOU5 : ICompiledPOU
 	{
+		int CodeGeneratorStackSize { get; set; }
 	}
 }

@@ -2,7 +2,8 @@
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface ICompiledType
+	public interface ICompiledType : IType
 	{
+		ICompiledType DeRefType { get; }
 	}
 }

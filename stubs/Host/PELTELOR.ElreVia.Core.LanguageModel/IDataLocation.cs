@@ -4,5 +4,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IDataLocation
 	{
+		int Area { get; }
+		int Offset { get; }
 	}
 }

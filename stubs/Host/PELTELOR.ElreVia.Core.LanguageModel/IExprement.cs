@@ -4,5 +4,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IExprement
 	{
+		ICodeGeneratorAttributes CGAttributes { get; set; }
+		IBreakpoint SetBreakpoint(int nLine, int nColumn);
 	}
 }

@@ -4,5 +4,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IForStatement : IStatement
 	{
+		IExpression By { get; }
+		IExpression Condition { get; }
+		IStatement Controlled { get; }
+		IStatement Counter { get; }
+		IExpression CounterStart { get; }
+		IExpression UpperBound { get; }
 	}
 }

@@ -3,7 +3,12 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface IIfStatement
+	public interface IIfStatement : IStatement
 	{
+		IStatement IfThen { get; }
+
+		IStatement IfElse { get; }
+
+		IElseIf[] ElseIf { get; }
 	}
 }

@@ -4,5 +4,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IIndexInfo
 	{
+		int BaseSize { get; }
+		IExpression IndexExpression { get; }
 	}
 }

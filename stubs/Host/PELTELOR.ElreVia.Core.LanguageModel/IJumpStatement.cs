@@ -4,5 +4,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IJumpStatement : IStatement
 	{
+		IExpression Condition { get; }
+		string Label { get; }
 	}
 }

@@ -1,8 +1,19 @@
 // Stands in for the host framework's ILanguageModelManager.
 
+using System;
+
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ILanguageModelManager
 	{
+		IScanner CreateScanner(string stText, bool bIncludeComments, bool bIncludePragmas, bool bIncludeWhitespaces, bool bVerbose);
+
+		IPreCompileContext GetPrecompileContext(Guid applicationGuid);
+
+		ICompileContext GetCompileContext(Guid applicationGuid);
+
+		void PutLanguageModel(PELTELOR.ElreVia.Core.Objects.ILanguageModelProvider provider, bool bCompile);
+
+		void RemoveLanguageModelOfObject(int nProjectHandle, Guid objectGuid);
 	}
 }

@@ -4,5 +4,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ILiteralExpression : IExpression
 	{
+		long LongValue { get; }
+		ILiteralValue LiteralValue { get; }
+		double RealValue { get; }
 	}
 }

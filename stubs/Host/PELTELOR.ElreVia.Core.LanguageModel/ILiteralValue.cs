@@ -4,5 +4,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ILiteralValue
 	{
+		bool Bool { get; }
+		double Float { get; }
+		KindOfLiteral KindOf { get; }
+		long SignedLong { get; }
+		string String { get; }
+		ulong UnsignedLong { get; }
 	}
 }

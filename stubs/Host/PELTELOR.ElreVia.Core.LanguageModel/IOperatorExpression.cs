@@ -4,5 +4,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IOperatorExpression : IExpression
 	{
+		Operator Code { get; }
+		IExpression[] Operands { get; }
 	}
 }

@@ -8,5 +8,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IPreCompileContext
 	{
+		IPrecompileScope CreatePrecompileScope(Guid objectGuid);
 	}
 }

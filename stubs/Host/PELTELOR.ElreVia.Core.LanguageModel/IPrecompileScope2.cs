@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IPrecompileScope2 : IPrecompileScope
 	{
+		ISignature FindSignatureGlobal(string stName);
 	}
 }

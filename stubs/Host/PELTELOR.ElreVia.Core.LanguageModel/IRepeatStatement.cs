@@ -4,5 +4,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IRepeatStatement : IStatement
 	{
+		IExpression Condition { get; }
+		IStatement Controlled { get; }
 	}
 }

@@ -5,5 +5,18 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IScanner
 	{
+		TokenType GetNext(out IToken token);
+
+		Operator GetOperator(IToken token);
+
+		void GetDuration(IToken token, ref uint uiDuration, ref bool bOverflow);
+
+		void GetInteger(IToken token, out ulong ulValue, out bool bUnsigned, out Operator type, out bool bOverflow);
+
+		int Match(TokenType tokenType, bool bIgnoreCase, out IToken token);
+
+		void Initialize(string stText);
+
+		bool IncludeWhitespaces { get; set; }
 	}
 }

@@ -4,5 +4,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IScope
 	{
+		ISignature[] FindSignature(string stName);
+		ISignature this[int nSignatureId] { get; }
 	}
 }

@@ -1,8 +1,29 @@
 // Stands in for the host framework's ISignature.
 
+using System;
+
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ISignature
 	{
+		IVariable[] All { get; }
+
+		string LibraryPath { get; }
+
+		Guid ObjectGuid { get; }
+
+		Operator POUType { get; }
+
+		string Name { get; }
+		IVariable this[string stName] { get; }
+		IVariable[] AllInputs { get; }
+		int CalleeSize { get; }
+		DataLocation FPDataLocation { get; }
+		bool GetFlag(SignatureFlag flag);
+		bool HasAttribute(string stAttribute);
+		int Id { get; }
+		IVariable[] Outputs { get; }
+		int ParentSignatureId { get; }
+		int Size { get; }
 	}
 }

@@ -4,5 +4,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IStatement : IExprement
 	{
+		void AcceptVisitor(IExprVisitor visitor);
+		void AddError(string stError);
 	}
 }

@@ -4,5 +4,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IType
 	{
+		TypeClass Class { get; }
+
+		IType BaseType { get; }
 	}
 }

@@ -6,7 +6,8 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface IUserdefType
+	public interface IUserdefType : IType, ICompiledType
 	{
+		int SignatureId { get; }
 	}
 }

@@ -4,5 +4,20 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IVariable
 	{
+		string OrgName { get; }
+
+		IType OriginalType { get; }
+
+		IDirectVariable Address { get; }
+
+		bool GetFlag(VarFlag flag);
+
+		ICompiledType CompiledType { get; }
+
+		IDataLocation DataLocation { get; }
+
+		bool HasAttribute(string stAttribute);
+
+		ICompiledType Type { get; }
 	}
 }

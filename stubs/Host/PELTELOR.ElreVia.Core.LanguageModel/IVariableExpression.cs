@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IVariableExpression : IExpression
 	{
+		IVariable GetVariable(IScope scope);
 	}
 }

@@ -4,5 +4,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IWhileStatement : IStatement
 	{
+		IExpression Condition { get; }
+		IStatement Controlled { get; }
 	}
 }

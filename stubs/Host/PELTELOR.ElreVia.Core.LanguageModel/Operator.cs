@@ -261,6 +261,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		ne = NE,
 		@or = BIT_OR,
 		scrol = ROL,
-		sub = SUB
+		sub = SUB,
+		FunctionBlock,
+		Struct,
+		None
 	}
 }

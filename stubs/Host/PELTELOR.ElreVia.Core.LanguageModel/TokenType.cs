@@ -5,6 +5,14 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public enum TokenType
 	{
 		None,
-		Comment
+		Comment,
+		EOF,
+		Identifier,
+		Keyword,
+		No_More_Tokens,
+		Operator,
+		TOKEN_DURATION,
+		TOKEN_INTEGER,
+		TOKEN_NONE,
 	}
 }

@@ -101,6 +101,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		VECTOR = T_VECTOR,
 		Vector = T_VECTOR,
 		WString = T_WSTRING,
-		Word = T_WORD
+		Word = T_WORD,
+		Array = T_ARRAY,
+		UserDef = T_USERDEF
 	}
 }

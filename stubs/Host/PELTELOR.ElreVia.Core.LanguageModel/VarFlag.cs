@@ -8,5 +8,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public enum VarFlag
 	{
+		VAR_IS_TEMPLATE,
+		VAR_IS_REFERENCE,
+		CONSTANT,
+		AT_OFFSET,
 	}
 }

@@ -5,5 +5,8 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
 	public interface IEditor
 	{
+		int ProjectHandle { get; }
+
+		Guid ObjectGuid { get; }
 	}
 }

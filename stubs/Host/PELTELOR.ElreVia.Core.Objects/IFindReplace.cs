@@ -8,5 +8,6 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
 	public interface IFindReplace
 	{
+		SearchableTextBlock[] GetSearchableTextBlocks();
 	}
 }

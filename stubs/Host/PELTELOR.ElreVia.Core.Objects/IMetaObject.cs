@@ -3,10 +3,14 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.Objects
 {
-	public interface IMetaObject
+	public interface IMetaObject : IMetaObjectStub
 	{
 		Guid ObjectGuid { get; }
 
 		int ProjectHandle { get; }
+
+		IObject Object { get; }
+
+		bool IsToModify { get; }
 	}
 }

@@ -5,5 +5,18 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
 	public interface IMetaObjectStub
 	{
+		int ProjectHandle { get; }
+
+		Guid ObjectGuid { get; }
+
+		Guid ParentObjectGuid { get; }
+
+		string Name { get; }
+
+		Type ObjectType { get; }
+
+		Guid[] SubObjectGuids { get; }
+
+		IObjectProperty[] Properties { get; }
 	}
 }

@@ -5,5 +5,10 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
 	public interface IObjectFactory
 	{
+		string Name { get; }
+
+		IObject Create();
+
+		IObject Create(string[] stBatchArguments);
 	}
 }

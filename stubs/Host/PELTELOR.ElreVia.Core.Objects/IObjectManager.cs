@@ -1,6 +1,8 @@
 // Stands in for the host framework's IObjectManager.
 using System.IO;
 
+using System;
+
 namespace PELTELOR.ElreVia.Core.Objects
 {
 	public interface IObjectManager
@@ -16,5 +18,25 @@ namespace PELTELOR.ElreVia.Core.Objects
 		event ProjectLoadFinishedEventHandler ProjectLoadFinished;
 
 		event ProjectSavingEventHandler ProjectSaving;
+
+		IMetaObjectStub GetMetaObjectStub(int nProjectHandle, Guid objectGuid);
+
+		IMetaObject GetObjectToRead(int nProjectHandle, Guid objectGuid);
+
+		IMetaObject GetObjectToModify(int nProjectHandle, Guid objectGuid);
+
+		void SetObject(IMetaObject metaObject, bool bRelease, object tag);
+
+		Guid AddObject(int nProjectHandle, Guid parentObjectGuid, Guid objectGuid, IObject obj, string stName, int nIndex);
+
+		void RemoveObject(int nProjectHandle, Guid objectGuid);
+
+		bool ExistsObject(int nProjectHandle, Guid objectGuid);
+
+		Guid[] GetAllObjects(int nProjectHandle);
+
+		IObjectFactoryManager ObjectFactoryManager { get; }
+
+		Guid[] GetAllObjects(int nProjectHandle, string stName);
 	}
 }

@@ -8,5 +8,6 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
 	public interface IPastedObject2
 	{
+		Guid SrcParentSVNodeGuid { get; }
 	}
 }

@@ -8,5 +8,10 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
 	public class SearchableTextBlock
 	{
+		public string Text { get; set; }
+
+		public int[] PositionOffsets { get; set; }
+
+		public long[] PositionIds { get; set; }
 	}
 }

@@ -5,5 +5,11 @@ namespace PELTELOR.ElreVia.Core.Online
 {
 	public class OnlineCancelEventArgs : System.ComponentModel.CancelEventArgs
 	{
+		public OnlineCancelEventArgs(Guid objectGuid)
+		{
+			ObjectGuid = objectGuid;
+		}
+
+		public Guid ObjectGuid { get; }
 	}
 }

@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.Core.TargetSettings
 {
 	public interface ITargetSettings
 	{
+		string GetStringValue(string stKey, string stDefault);
 	}
 }

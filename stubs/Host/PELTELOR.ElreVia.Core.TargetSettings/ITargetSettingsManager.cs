@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.Core.TargetSettings
 {
 	public interface ITargetSettingsManager
 	{
+		ITargetSettingsCollection Settings { get; }
 	}
 }

@@ -23,6 +23,19 @@ namespace PELTELOR.ElreVia.Core
 
 		public ITemporaryFileService TemporaryFileService { get; set; } = new HostTemporaryFileService();
 
+		public ICommandManager CommandManager { get; set; }
+
+		/// <summary>
+		/// Hands the object's language model to the language model manager, when the host has one.
+		/// </summary>
+		public void UpdateLanguageModel(int nProjectHandle, System.Guid objectGuid)
+		{
+			LanguageModel.ILanguageModelManager languageModelManager = Components.ComponentManager.Singleton.TryGetSystemInstance<LanguageModel.ILanguageModelManager>();
+			Objects.IObjectManager objectManager = Components.ComponentManager.Singleton.TryGetSystemInstance<Objects.IObjectManager>();
+			if (languageModelManager != null && objectManager != null)
+				languageModelManager.PutLanguageModel(objectManager.GetObjectToRead(nProjectHandle, objectGuid).Object as Objects.ILanguageModelProvider, true);
+		}
+
 		public event System.Action UIReady;
 
 		public event System.Action ConsoleReady;

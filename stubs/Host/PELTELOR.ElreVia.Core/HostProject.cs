@@ -7,6 +7,8 @@ namespace PELTELOR.ElreVia.Core
 	{
 		public int Handle { get; set; }
 
+		public System.Guid ActiveApplication { get; set; }
+
 		public Profile Profile { get; set; }
 
 		public string ProfileName { get; set; }

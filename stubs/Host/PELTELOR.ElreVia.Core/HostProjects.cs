@@ -4,6 +4,31 @@ namespace PELTELOR.ElreVia.Core
 {
 	public class HostProjects : IProjects
 	{
-		public IProject PrimaryProject { get; set; }
+		private IProject _primaryProject;
+
+		/// <summary>
+		/// Setting another project raises AfterPrimaryProjectSwitched, as opening or closing a project does.
+		/// </summary>
+		public IProject PrimaryProject
+		{
+			get { return _primaryProject; }
+			set
+			{
+				IProject oldProject = _primaryProject;
+				_primaryProject = value;
+				if (oldProject != value)
+					AfterPrimaryProjectSwitched?.Invoke(oldProject, value);
+			}
+		}
+
+		public event PrimaryProjectSwitchedEventHandler AfterPrimaryProjectSwitched;
+
+		/// <summary>
+		/// The stand-in holds one project: the primary one, when its handle matches.
+		/// </summary>
+		public IProject GetProjectByHandle(int nProjectHandle)
+		{
+			return _primaryProject != null && _primaryProject.Handle == nProjectHandle ? _primaryProject : null;
+		}
 	}
 }

@@ -5,5 +5,8 @@ namespace PELTELOR.ElreVia.Core
 {
 	public interface IEngine2 : IEngine
 	{
+		void UpdateLanguageModel(int nProjectHandle, Guid objectGuid);
+
+		ICommandManager CommandManager { get; }
 	}
 }

@@ -7,6 +7,8 @@ namespace PELTELOR.ElreVia.Core
 	{
 		int Handle { get; }
 
+		System.Guid ActiveApplication { get; }
+
 		bool GetProfile(out Profile profile, out string stProfileName);
 	}
 }

@@ -5,5 +5,9 @@ namespace PELTELOR.ElreVia.Core
 	public interface IProjects
 	{
 		IProject PrimaryProject { get; }
+
+		IProject GetProjectByHandle(int nProjectHandle);
+
+		event PrimaryProjectSwitchedEventHandler AfterPrimaryProjectSwitched;
 	}
 }

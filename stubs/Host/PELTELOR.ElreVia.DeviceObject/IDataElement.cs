@@ -5,5 +5,10 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface IDataElement
 	{
+		bool HasSubElements { get; }
+
+		IIoMapping IoMapping { get; }
+
+		IDataElementCollection SubElements { get; }
 	}
 }

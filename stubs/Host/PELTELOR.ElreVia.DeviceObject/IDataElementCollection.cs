@@ -3,7 +3,7 @@ using System;
 
 namespace PELTELOR.ElreVia.DeviceObject
 {
-	public interface IDataElementCollection
+	public interface IDataElementCollection : System.Collections.IEnumerable
 	{
 	}
 }

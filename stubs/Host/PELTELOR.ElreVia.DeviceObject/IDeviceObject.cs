@@ -3,7 +3,12 @@ using System;
 
 namespace PELTELOR.ElreVia.DeviceObject
 {
-	public interface IDeviceObject
+	public interface IDeviceObject : PELTELOR.ElreVia.Core.Objects.IObject
 	{
+		PELTELOR.ElreVia.Core.Device.IDeviceIdentification DeviceIdentification { get; }
+
+		IConnectorCollection Connectors { get; }
+
+		ICustomItemList CustomItems { get; }
 	}
 }

@@ -3,7 +3,8 @@ using System;
 
 namespace PELTELOR.ElreVia.DeviceObject
 {
-	public interface IParameter
+	public interface IParameter : IDataElement
 	{
+		ChannelType ChannelType { get; }
 	}
 }

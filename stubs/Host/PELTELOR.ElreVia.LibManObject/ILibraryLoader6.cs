@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.LibManObject
 {
 	public interface ILibraryLoader6
 	{
+		void LoadSystemPlaceholderLibrary(string stPlaceholder, string stVersion, int nProjectHandle, Guid parentObjectGuid, Guid libManObjectGuid);
 	}
 }

@@ -8,5 +8,6 @@ namespace PELTELOR.ElreVia.POUObject
 {
 	public interface IPOUObject
 	{
+		PELTELOR.ElreVia.VarDeclObject.IInterface Interface { get; }
 	}
 }

@@ -18,7 +18,10 @@ namespace PELTELOR.ElreVia.Utilities
 		[FieldOffset(0)] public uint m_uint0;
 
 		/// <summary>All eight bytes zero.</summary>
-		public static readonly Int64Union Empty = new Int64Union();
+		public static Int64Union Empty()
+		{
+			return new Int64Union();
+		}
 
 		public byte[] GetBytes()
 		{

@@ -1,6 +1,6 @@
 // Stands in for the host framework's CompileAttributes.
 
-namespace PELTELOR.ElreVia.Compiler
+namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	/// <summary>The names of the pragma attributes that the code generators read from a signature.</summary>
 	public static class CompileAttributes

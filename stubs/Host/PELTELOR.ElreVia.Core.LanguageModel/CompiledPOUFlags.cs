@@ -1,0 +1,11 @@
+// Stands in for the host framework's CompiledPOUFlags.
+using System;
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public enum CompiledPOUFlags
+	{
+		ContainsCode1,
+		K_BIG_STACK_FRAME,
+	}
+}

@@ -1,0 +1,10 @@
+// Stands in for the host framework's DataLocation.
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public class DataLocation : IDataLocation
+	{
+		public int Area { get; set; }
+		public int Offset { get; set; }
+	}
+}

@@ -1,0 +1,15 @@
+// Stands in for the host framework's KindOfLiteral.
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public enum KindOfLiteral
+	{
+		BOOL,
+		INTEGER,
+		UINT,
+		REAL,
+		STRING,
+		K_STRING_LITERAL = STRING,
+		KindOf_StringLit = STRING
+	}
+}

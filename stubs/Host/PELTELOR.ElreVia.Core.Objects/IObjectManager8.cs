@@ -1,0 +1,15 @@
+// Stands in for the host framework's IObjectManager8.
+
+namespace PELTELOR.ElreVia.Core.Objects
+{
+	public interface IObjectManager8 : IObjectManager
+	{
+		event ObjectEventHandler ObjectAdded;
+
+		event ObjectEventHandler ObjectModifying;
+
+		event ObjectRemovedEventHandler ObjectRemoved;
+
+		IProjectStructure GetProjectStructure(int nProjectHandle);
+	}
+}

@@ -1,0 +1,14 @@
+// Stands in for the host framework's IPSNode (a node of the project structure).
+using System;
+
+namespace PELTELOR.ElreVia.Core.Objects
+{
+	public interface IPSNode
+	{
+		int ProjectHandle { get; }
+
+		Guid ObjectGuid { get; }
+
+		IObject GetObject(bool bToModify);
+	}
+}

@@ -1,0 +1,10 @@
+// Stands in for the host framework's IProjectStructure.
+using System;
+
+namespace PELTELOR.ElreVia.Core.Objects
+{
+	public interface IProjectStructure
+	{
+		IPSNode FindNode(Guid objectGuid, bool includePreviews);
+	}
+}

@@ -1,0 +1,12 @@
+// Stands in for the host framework's ISVNode (a node of a structured view).
+using System;
+
+namespace PELTELOR.ElreVia.Core.Objects
+{
+	public interface ISVNode
+	{
+		int ProjectHandle { get; }
+
+		Guid ObjectGuid { get; }
+	}
+}

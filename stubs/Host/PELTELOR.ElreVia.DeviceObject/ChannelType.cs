@@ -1,0 +1,12 @@
+// Stands in for the host framework's ChannelType.
+using System;
+
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	public enum ChannelType
+	{
+		None,
+		Input,
+		Output,
+	}
+}

@@ -1,0 +1,11 @@
+// Stands in for the host framework's ConnectorRole.
+using System;
+
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	public enum ConnectorRole
+	{
+		Parent,
+		Child,
+	}
+}

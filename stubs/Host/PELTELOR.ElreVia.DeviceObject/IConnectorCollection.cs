@@ -1,0 +1,9 @@
+// Stands in for the host framework's IConnectorCollection.
+using System;
+
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	public interface IConnectorCollection : System.Collections.IEnumerable
+	{
+	}
+}

@@ -1,0 +1,19 @@
+// Stands in for the host framework's IDeviceRepository.
+using System;
+using PELTELOR.ElreVia.Core.Device;
+
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	public interface IDeviceRepository
+	{
+		event EventHandler<DeviceRepositoryEventArgs> DescriptionInstalled;
+
+		event EventHandler<DeviceRepositoryEventArgs> DescriptionUninstalled;
+
+		event EventHandler<DeviceRepositoryEventArgs> DescriptionUpdated;
+
+		IDeviceDescription GetDevice(IDeviceIdentification deviceId);
+
+		IDeviceDescription[] GetAllDevices();
+	}
+}

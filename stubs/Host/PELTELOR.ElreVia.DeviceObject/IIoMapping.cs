@@ -1,0 +1,10 @@
+// Stands in for the host framework's IIoMapping.
+using System;
+
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	public interface IIoMapping
+	{
+		string IecAddress { get; }
+	}
+}

@@ -1,0 +1,16 @@
+// Stands in for the host framework's IIoModuleIterator.
+using System;
+
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	public interface IIoModuleIterator
+	{
+		IIoModuleReference Current { get; }
+
+		bool MoveToFirstChild();
+
+		bool MoveToNextSibling();
+
+		bool MoveToParent();
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's IParameterSet.
+using System;
+
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	public interface IParameterSet : System.Collections.IEnumerable
+	{
+	}
+}

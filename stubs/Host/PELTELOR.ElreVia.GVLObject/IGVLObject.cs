@@ -1,0 +1,9 @@
+// Stands in for the host framework's IGVLObject.
+using System;
+
+namespace PELTELOR.ElreVia.GVLObject
+{
+	public interface IGVLObject
+	{
+	}
+}

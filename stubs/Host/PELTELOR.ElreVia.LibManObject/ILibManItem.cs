@@ -1,0 +1,10 @@
+// Stands in for the host framework's ILibManItem.
+using System;
+
+namespace PELTELOR.ElreVia.LibManObject
+{
+	public interface ILibManItem
+	{
+		bool SystemLibrary { get; }
+	}
+}

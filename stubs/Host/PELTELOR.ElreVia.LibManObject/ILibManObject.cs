@@ -1,0 +1,9 @@
+// Stands in for the host framework's ILibManObject.
+using System;
+
+namespace PELTELOR.ElreVia.LibManObject
+{
+	public interface ILibManObject : PELTELOR.ElreVia.Core.Objects.IObject
+	{
+	}
+}

@@ -1,0 +1,12 @@
+// Stands in for the host framework's IManagedLibrary.
+using System;
+
+namespace PELTELOR.ElreVia.LibManObject
+{
+	public interface IManagedLibrary
+	{
+		string Title { get; }
+
+		string Company { get; }
+	}
+}

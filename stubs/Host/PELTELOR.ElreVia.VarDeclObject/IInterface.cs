@@ -1,0 +1,10 @@
+// Stands in for the host framework's IInterface.
+using System;
+
+namespace PELTELOR.ElreVia.VarDeclObject
+{
+	public interface IInterface
+	{
+		string GetDeclarationSnippet();
+	}
+}
