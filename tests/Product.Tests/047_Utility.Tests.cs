@@ -13,6 +13,7 @@ using Xunit;
 
 namespace Product.Tests
 {
+	[Collection("ConfigurationOptions")]
 	public class UtilityTests
 	{
 		[Fact]

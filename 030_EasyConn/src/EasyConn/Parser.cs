@@ -84,7 +84,7 @@ namespace EasyConn {
             }
 
             // bytes to integer (IP address)
-            return BitConverter.ToInt32(ipBytes, 0);
+            return (ipBytes[0] << 24) | (ipBytes[1] << 16) | (ipBytes[2] << 8) | ipBytes[3];
         }
     }
 }

@@ -1,0 +1,25 @@
+namespace Evsatro.Utilities
+{
+    /// <summary>
+    /// The named configuration overrides of the product, each read from <see cref="Utility.ConfigurationOptions"/>.
+    /// </summary>
+    public static class ConfigurationOptions
+    {
+        public static BooleanConfigurationOption ShowAllDeviceAppearances { get; } = new BooleanConfigurationOption(nameof(ShowAllDeviceAppearances));
+    }
+
+    /// <summary>
+    /// A configuration flag that is off unless set; it is read again on every use.
+    /// </summary>
+    public class BooleanConfigurationOption
+    {
+        private readonly string _optionName;
+
+        public BooleanConfigurationOption(string optionName)
+        {
+            _optionName = optionName;
+        }
+
+        public bool Value => Utility.ConfigurationOptions.GetValueBoolean(_optionName);
+    }
+}
