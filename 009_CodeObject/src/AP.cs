@@ -66,7 +66,7 @@ namespace CodeObject
             {
                 // Injection runs in the constructor, so the bag is populated once, when the lazy
                 // value is first created.
-                ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType());
+                ComponentModel.Singleton.InjectDependencies(this, GetType());
             }
 
 

@@ -6,8 +6,6 @@ using NetExtensions.Object;
 
 namespace CodeObject
 {
-    public delegate bool TryGetDeviceObjectValue<TValue>(DeviceObjectCacheInfo info, out TValue value);
-
 
     /// <summary>
     /// Keeps a value per device object, computed by the delegate, and kept current through the

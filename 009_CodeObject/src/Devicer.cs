@@ -77,7 +77,7 @@ namespace CodeObject
         /// </summary>
         /// <param name="stub">The device object stub.</param>
         /// <returns>true if the device is PLC; otherwise, false.</returns>
-        public static bool IsPlcDevice(IMetaObjectStub stub)
+        public static bool IsPlcDevice(this IMetaObjectStub stub)
         {
             // The type check runs first, so a stub that is not a device object never has its
             // device property read.

@@ -10,7 +10,7 @@ using PELTELOR.ElreVia.PlcLogicObject;
 namespace CodeObject {
     [Obsolete("Static class is an incorrect approach for this case. Use 'IStubber'.")]
     public static class Stubber {
-        public static IMetaObjectStub ToStub(int projectHandle, Guid objectGuid) {
+        public static IMetaObjectStub ToStub(this int projectHandle, Guid objectGuid) {
             // A negative handle or the empty id cannot name an object, so the object manager is
             // not asked.
             if (projectHandle < 0 || objectGuid == Guid.Empty) {

@@ -70,8 +70,8 @@ namespace DependencyInjection
                 .ToHashSet();
 
             foreach (Type readonlyListType in serviceDictionary.Values
-                .SelectMany()
-                .WhereIsNotNull()
+                .SelectMany(types => types)
+                .Where(type => type != null)
                 .ToHashSet()
                 .SelectMany(implType => GetConstructors(implType).Select(ctor => (implType, ctor)))
                 .SelectMany(d => d.ctor.GetParameters().Select(paramInfo => paramInfo.ParameterType))

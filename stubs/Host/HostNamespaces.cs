@@ -69,3 +69,7 @@ namespace PELTELOR.ElreVia.Core.ObjectStorage { }
 namespace PELTELOR.ElreVia.Core.MessageStorage { }
 namespace PELTELOR.ElreVia.FlagPools { }
 namespace PELTELOR.ElreVia.Core.Dependencies { }
+namespace PELTELOR.ElreVia.SettingsManagement { }
+namespace PELTELOR.ElreVia.MessageService { }
+namespace PELTELOR.ElreVia.Core.UICoding { }
+namespace PELTELOR.ElreVia.DeviceIdentification { }

@@ -21,6 +21,18 @@ namespace ELREVIA.PLCopenXMLCommon
 		Dealyed_Stored,
 		Delayed_Limited,
 		Stored_Delayed,
-		Stored_Limited
+		Stored_Limited,
+		N = Non_Stored,
+		R = Reset,
+		S = Set,
+		L = Limited,
+		D = Delayed,
+		P = Pulse,
+		P1 = Pulse_Rising_Edge,
+		P0 = Pulse_Falling_Edge,
+		DS = Dealyed_Stored,
+		DL = Delayed_Limited,
+		SD = Stored_Delayed,
+		SL = Stored_Limited
 	}
 }

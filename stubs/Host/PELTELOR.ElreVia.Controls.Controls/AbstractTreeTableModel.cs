@@ -1,9 +1,50 @@
-// Stands in for the host framework's AbstractTreeTableModel.
+// Stands in for the host framework's AbstractTreeTableModel: the base of the parts' tree table models, which keep their columns and nodes in an underlying default model.
 using System;
 
 namespace PELTELOR.ElreVia.Controls.Controls
 {
-	public abstract class AbstractTreeTableModel
+	public abstract class AbstractTreeTableModel : ITreeTableModel
 	{
+		private readonly DefaultTreeTableModel _underlyingModel = new DefaultTreeTableModel();
+
+		protected AbstractTreeTableModel()
+		{
+			_underlyingModel.StructureChanged += (sender, e) => StructureChanged?.Invoke(this, e);
+			_underlyingModel.Changed += (sender, e) => Changed?.Invoke(this, e);
+		}
+
+		public event TreeTableModelEventHandler StructureChanged;
+
+		public event TreeTableModelEventHandler Changed;
+
+		protected DefaultTreeTableModel UnderlyingModel
+		{
+			get { return _underlyingModel; }
+		}
+
+		public ITreeTableNode Sentinel
+		{
+			get { return _underlyingModel.Sentinel; }
+		}
+
+		public int ColumnCount
+		{
+			get { return _underlyingModel.ColumnCount; }
+		}
+
+		public TreeTableColumn GetColumn(int nColumnIndex)
+		{
+			return _underlyingModel.GetColumn(nColumnIndex);
+		}
+
+		protected void RaiseChanged(TreeTableModelEventArgs e)
+		{
+			_underlyingModel.RaiseChanged(e);
+		}
+
+		protected void RaiseStructureChanged(TreeTableModelEventArgs e)
+		{
+			_underlyingModel.RaiseStructureChanged(e);
+		}
 	}
 }

@@ -5,5 +5,14 @@ namespace PELTELOR.ElreVia.Controls.Controls
 {
 	public class FieldChangedEventArgs : EventArgs
 	{
+		public FieldChangedEventArgs(int nFieldIndex, string stText)
+		{
+			FieldIndex = nFieldIndex;
+			Text = stText;
+		}
+
+		public int FieldIndex { get; }
+
+		public string Text { get; }
 	}
 }

@@ -1,9 +1,257 @@
-// Stands in for the host framework's TreeTableView.
+// Stands in for the host framework's TreeTableView: a list of rows built from a tree table model, one column for each of the model's columns; the cells are drawn by the columns' renderers.
 using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
 
 namespace PELTELOR.ElreVia.Controls.Controls
 {
-	public class TreeTableView : System.Windows.Forms.UserControl
+	public class TreeTableView : UserControl
 	{
+		private readonly List<TreeTableViewNode> _nodes = new List<TreeTableViewNode>();
+
+		private readonly List<TreeTableViewNode> _selectedNodes = new List<TreeTableViewNode>();
+
+		private readonly List<ColumnHeader> _columns = new List<ColumnHeader>();
+
+		private ITreeTableModel _model;
+
+		private int _nUpdateCount;
+
+		public TreeTableView()
+		{
+			DoubleBuffered = true;
+		}
+
+		public event EventHandler SelectionChanged;
+
+		public ITreeTableModel Model
+		{
+			get { return _model; }
+			set
+			{
+				if (_model != null)
+				{
+					_model.StructureChanged -= OnModelChanged;
+					_model.Changed -= OnModelChanged;
+				}
+				_model = value;
+				if (_model != null)
+				{
+					_model.StructureChanged += OnModelChanged;
+					_model.Changed += OnModelChanged;
+				}
+				Rebuild();
+			}
+		}
+
+		public IList<TreeTableViewNode> Nodes
+		{
+			get { return _nodes; }
+		}
+
+		public IList<TreeTableViewNode> SelectedNodes
+		{
+			get { return _selectedNodes; }
+		}
+
+		public IList<ColumnHeader> Columns
+		{
+			get { return _columns; }
+		}
+
+		public int RowHeight
+		{
+			get { return Font.Height + 4; }
+		}
+
+		public int HeaderHeight
+		{
+			get { return HeaderStyle == ColumnHeaderStyle.None ? 0 : RowHeight; }
+		}
+
+		public bool ReadOnly { get; set; }
+
+		public bool AllowColumnReorder { get; set; }
+
+		public bool AutoRestoreSelection { get; set; }
+
+		public bool DoNotShrinkColumnsAutomatically { get; set; }
+
+		public bool ForceFocusOnClick { get; set; }
+
+		public bool GridLines { get; set; }
+
+		public ColumnHeaderStyle HeaderStyle { get; set; } = ColumnHeaderStyle.Nonclickable;
+
+		public bool ImmediateEdit { get; set; }
+
+		public int Indent { get; set; }
+
+		public bool KeepColumnWidthsAdjusted { get; set; }
+
+		public bool MultiSelect { get; set; }
+
+		public bool NoSearchStrings { get; set; }
+
+		public bool OpenEditOnDblClk { get; set; }
+
+		public bool Scrollable { get; set; }
+
+		public bool ShowLines { get; set; }
+
+		public bool ShowPlusMinus { get; set; }
+
+		public bool ShowRootLines { get; set; }
+
+		public ImageList SmallImageList { get; set; }
+
+		public bool ToggleOnDblClk { get; set; }
+
+		public ITreeTableNode GetModelNode(TreeTableViewNode node)
+		{
+			return node != null ? node.ModelNode : null;
+		}
+
+		/// <summary>
+		/// The row at the point, or null under the last row and in the header.
+		/// </summary>
+		public TreeTableViewNode GetNodeAt(int x, int y)
+		{
+			List<TreeTableViewNode> rows = Rows();
+			int nRow = (y - HeaderHeight) / RowHeight;
+			return y >= HeaderHeight && nRow < rows.Count ? rows[nRow] : null;
+		}
+
+		/// <summary>
+		/// Sizes the column to its widest cell; with bHeader the header text counts as well.
+		/// </summary>
+		public void AdjustColumnWidth(int nColumnIndex, bool bHeader)
+		{
+			if (_model == null || nColumnIndex >= _columns.Count)
+				return;
+			using (Graphics g = CreateGraphics())
+			{
+				int nWidth = bHeader ? TextRenderer.MeasureText(g, _columns[nColumnIndex].Text, Font).Width : 0;
+				ITreeTableViewRenderer renderer = _model.GetColumn(nColumnIndex).Renderer;
+				foreach (TreeTableViewNode node in Rows())
+					nWidth = Math.Max(nWidth, renderer != null ? renderer.GetPreferredWidth(node, nColumnIndex, g) : 0);
+				_columns[nColumnIndex].Width = nWidth + 8;
+			}
+			Invalidate();
+		}
+
+		public void BeginUpdate()
+		{
+			_nUpdateCount++;
+		}
+
+		public void EndUpdate()
+		{
+			if (_nUpdateCount > 0 && --_nUpdateCount == 0)
+				Rebuild();
+		}
+
+		internal void RaiseSelectionChanged()
+		{
+			SelectionChanged?.Invoke(this, EventArgs.Empty);
+		}
+
+		internal int GetRowIndex(TreeTableViewNode node)
+		{
+			return Rows().IndexOf(node);
+		}
+
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			base.OnMouseDown(e);
+			TreeTableViewNode node = GetNodeAt(e.X, e.Y);
+			if (node != null && !node.Selected)
+			{
+				if (!MultiSelect)
+					_selectedNodes.Clear();
+				node.Selected = true;
+				Invalidate();
+			}
+		}
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			base.OnPaint(e);
+			if (_model == null)
+				return;
+			int nLeft = 0;
+			for (int i = 0; i < _columns.Count; i++)
+			{
+				if (HeaderHeight > 0)
+					TextRenderer.DrawText(e.Graphics, _columns[i].Text, Font, new Rectangle(nLeft, 0, _columns[i].Width, HeaderHeight), ForeColor, TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
+				nLeft += _columns[i].Width;
+			}
+			foreach (TreeTableViewNode node in Rows())
+			{
+				if (node.Selected)
+					e.Graphics.FillRectangle(SystemBrushes.Highlight, new Rectangle(0, node.GetBounds(0, CellBoundsPortion.Entire).Top, nLeft, RowHeight));
+				for (int i = 0; i < _columns.Count; i++)
+				{
+					ITreeTableViewRenderer renderer = _model.GetColumn(i).Renderer;
+					if (renderer != null)
+						renderer.DrawCell(node, i, e.Graphics);
+				}
+			}
+		}
+
+		private void OnModelChanged(object sender, TreeTableModelEventArgs e)
+		{
+			if (_nUpdateCount == 0)
+				Rebuild();
+		}
+
+		/// <summary>
+		/// Builds the columns and rows anew from the model; the selection keeps the rows whose model nodes are still there.
+		/// </summary>
+		private void Rebuild()
+		{
+			List<ITreeTableNode> selected = new List<ITreeTableNode>();
+			foreach (TreeTableViewNode node in _selectedNodes)
+				selected.Add(node.ModelNode);
+			_nodes.Clear();
+			_selectedNodes.Clear();
+			if (_model != null)
+			{
+				for (int i = _columns.Count; i < _model.ColumnCount; i++)
+				{
+					TreeTableColumn column = _model.GetColumn(i);
+					_columns.Add(new ColumnHeader { Text = column.Text, TextAlign = column.Alignment, Width = 100 });
+				}
+				while (_columns.Count > _model.ColumnCount)
+					_columns.RemoveAt(_columns.Count - 1);
+				ITreeTableNode sentinel = _model.Sentinel;
+				for (int i = 0; i < sentinel.ChildCount; i++)
+					_nodes.Add(new TreeTableViewNode(this, null, sentinel.GetChild(i)));
+				foreach (TreeTableViewNode node in Rows())
+				{
+					if (selected.Contains(node.ModelNode))
+						_selectedNodes.Add(node);
+				}
+			}
+			else
+				_columns.Clear();
+			Invalidate();
+		}
+
+		private List<TreeTableViewNode> Rows()
+		{
+			List<TreeTableViewNode> rows = new List<TreeTableViewNode>();
+			foreach (TreeTableViewNode node in _nodes)
+				AddRows(node, rows);
+			return rows;
+		}
+
+		private static void AddRows(TreeTableViewNode node, List<TreeTableViewNode> rows)
+		{
+			rows.Add(node);
+			foreach (TreeTableViewNode child in node.Nodes)
+				AddRows(child, rows);
+		}
 	}
 }

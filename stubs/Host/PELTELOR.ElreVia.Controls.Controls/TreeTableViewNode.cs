@@ -1,9 +1,77 @@
-// Stands in for the host framework's TreeTableViewNode.
+// Stands in for the host framework's TreeTableViewNode: the row of a tree table view that shows one node of the model.
 using System;
+using System.Collections.Generic;
+using System.Drawing;
 
 namespace PELTELOR.ElreVia.Controls.Controls
 {
 	public class TreeTableViewNode
 	{
+		private readonly List<TreeTableViewNode> _nodes = new List<TreeTableViewNode>();
+
+		public TreeTableViewNode(TreeTableView view, TreeTableViewNode parent, ITreeTableNode modelNode)
+		{
+			View = view;
+			Parent = parent;
+			ModelNode = modelNode;
+			for (int i = 0; i < modelNode.ChildCount; i++)
+				_nodes.Add(new TreeTableViewNode(view, this, modelNode.GetChild(i)));
+		}
+
+		public TreeTableView View { get; }
+
+		public TreeTableViewNode Parent { get; }
+
+		public ITreeTableNode ModelNode { get; }
+
+		public IList<TreeTableViewNode> Nodes
+		{
+			get { return _nodes; }
+		}
+
+		/// <summary>
+		/// The values of the node's cells, one for each column of the view.
+		/// </summary>
+		public object[] CellValues
+		{
+			get
+			{
+				object[] values = new object[View.Columns.Count];
+				for (int i = 0; i < values.Length; i++)
+					values[i] = ModelNode.GetValue(i);
+				return values;
+			}
+		}
+
+		public bool Selected
+		{
+			get { return View.SelectedNodes.Contains(this); }
+			set
+			{
+				if (value == Selected)
+					return;
+				if (value)
+					View.SelectedNodes.Add(this);
+				else
+					View.SelectedNodes.Remove(this);
+				View.RaiseSelectionChanged();
+			}
+		}
+
+		/// <summary>
+		/// The cell's rectangle in the view: one row of the view's row height under the columns' widths.
+		/// </summary>
+		public Rectangle GetBounds(int nColumnIndex, CellBoundsPortion portion)
+		{
+			int nLeft = 0;
+			for (int i = 0; i < nColumnIndex && i < View.Columns.Count; i++)
+				nLeft += View.Columns[i].Width;
+			int nWidth = nColumnIndex < View.Columns.Count ? View.Columns[nColumnIndex].Width : 0;
+			int nTop = View.HeaderHeight + View.GetRowIndex(this) * View.RowHeight;
+			Rectangle bounds = new Rectangle(nLeft, nTop, nWidth, View.RowHeight);
+			if (portion != CellBoundsPortion.Entire)
+				bounds.Inflate(-1, -1);
+			return bounds;
+		}
 	}
 }

@@ -36,6 +36,13 @@ namespace PELTELOR.ElreVia.Core.Components
 		public PlugInCache PlugInCache { get; } = new PlugInCache();
 
 		/// <summary>
+		/// The installed profiles, and the profiles known for information only (none until they are added).
+		/// </summary>
+		public ProfileList ProfileList { get; } = new ProfileList();
+
+		public ProfileList InformationalProfileList { get; } = new ProfileList();
+
+		/// <summary>
 		/// The folder the program is installed in: the folder of the running program's files.
 		/// </summary>
 		public string RootFolder { get; set; } = AppDomain.CurrentDomain.BaseDirectory;

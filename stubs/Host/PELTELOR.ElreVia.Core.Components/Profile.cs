@@ -13,5 +13,40 @@ namespace PELTELOR.ElreVia.Core.Components
 			VersionConstraint constraint;
 			return VersionConstraints.TryGetValue(guidPlugIn, out constraint) ? constraint : null;
 		}
+
+		public void SetVersionConstraint(Guid guidPlugIn, VersionConstraint constraint)
+		{
+			VersionConstraints[guidPlugIn] = constraint;
+		}
+
+		public Guid[] GetEntries()
+		{
+			return new List<Guid>(VersionConstraints.Keys).ToArray();
+		}
+
+		/// <summary>
+		/// The stand-in's profiles carry no extension packages.
+		/// </summary>
+		public bool HasExtensions()
+		{
+			return false;
+		}
+
+		/// <summary>
+		/// Reads a profile file; the stand-in reads no constraints from it: the profile is named after the file. Null when the file does not exist.
+		/// </summary>
+		public Profile FromFile(string stPath, ref string stProfileName)
+		{
+			if (!System.IO.File.Exists(stPath))
+				return null;
+			stProfileName = System.IO.Path.GetFileNameWithoutExtension(stPath);
+			return new Profile();
+		}
+
+		public static Profile FromFile(string stPath)
+		{
+			string stProfileName = null;
+			return new Profile().FromFile(stPath, ref stProfileName);
+		}
 	}
 }

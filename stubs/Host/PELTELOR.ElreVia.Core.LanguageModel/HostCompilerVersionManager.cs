@@ -9,6 +9,26 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	{
 		public Version CompilerVersion { get; set; }
 
+		/// <summary>
+		/// The compiler versions installed with the host (none until they are added).
+		/// </summary>
+		public System.Collections.Generic.List<Version> AvailableVersions { get; } = new System.Collections.Generic.List<Version>();
+
+		public System.Collections.Generic.IEnumerable<Version> AvailableCompilerVersionsOEMFilteredNotReplaced
+		{
+			get { return AvailableVersions; }
+		}
+
+		public void SetCompilerVersion(Version version)
+		{
+			CompilerVersion = version;
+		}
+
+		public Version CompilerVersionToUse()
+		{
+			return CompilerVersion;
+		}
+
 		public bool CompilerVersionGreaterEq(ushort nMajor, ushort nMinor, ushort nServicePack, ushort nPatch)
 		{
 			return CompilerVersion != null && CompilerVersion >= new Version(nMajor, nMinor, nServicePack, nPatch);

@@ -12,6 +12,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		bool GetFlag(CompiledPOUFlags flag);
 
+		ISequenceStatement ParseTree { get; }
 
 		int ScratchSize { get; }
 	}

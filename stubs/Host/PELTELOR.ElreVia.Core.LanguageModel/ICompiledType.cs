@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public interface ICompiledType : IType
 	{
 		ICompiledType DeRefType { get; }
+		int Size(IScope scope);
 	}
 }

@@ -15,5 +15,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		void PutLanguageModel(PELTELOR.ElreVia.Core.Objects.ILanguageModelProvider provider, bool bCompile);
 
 		void RemoveLanguageModelOfObject(int nProjectHandle, Guid objectGuid);
+
+		event CompileEventHandler BeforeCompile;
+
+		void OnSaveProjectAs(string stOldPath, string stNewPath);
 	}
 }

@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ILanguageModelManager16 : ILanguageModelManager
 	{
+		IParser CreateParser(IScanner scanner);
 	}
 }

@@ -14,5 +14,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		TOKEN_DURATION,
 		TOKEN_INTEGER,
 		TOKEN_NONE,
+		EndOfStream,
+		Progma,
 	}
 }

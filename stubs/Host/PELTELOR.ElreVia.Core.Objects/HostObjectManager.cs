@@ -29,6 +29,79 @@ namespace PELTELOR.ElreVia.Core.Objects
 			return null;
 		}
 
+		public event EventHandler<LossOfDataWarningEventArgs> LossOfDataWarning;
+
+		public event EventHandler<UnserializableDataErrorEventArgs> UnserializableDataError;
+
+		public event EventHandler<UnknownDataWarningEventArgs> UnknownDataWarning;
+
+		public event ProjectCreatedEventHandler ProjectCreated;
+
+		public event ProjectLoadedEventHandler ProjectLoaded;
+
+		/// <summary>
+		/// Raised by the host while it loads or stores a project whose data the current profile cannot hold as it is.
+		/// </summary>
+		public void RaiseLossOfDataWarning(LossOfDataWarningEventArgs e)
+		{
+			LossOfDataWarning?.Invoke(this, e);
+		}
+
+		public void RaiseUnserializableDataError(UnserializableDataErrorEventArgs e)
+		{
+			UnserializableDataError?.Invoke(this, e);
+		}
+
+		public void RaiseUnknownDataWarning(UnknownDataWarningEventArgs e)
+		{
+			UnknownDataWarning?.Invoke(this, e);
+		}
+
+		public void RaiseProjectCreated(int nProjectHandle)
+		{
+			ProjectCreated?.Invoke(this, new ProjectCreatedEventArgs(nProjectHandle));
+		}
+
+		/// <summary>
+		/// The profile is the one the project was stored with, as the engine's project list holds it.
+		/// </summary>
+		public bool GetProfile(int nProjectHandle, out Profile profile, out string stProfileName)
+		{
+			IProject project = ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects.GetProjectByHandle(nProjectHandle);
+			if (project == null)
+			{
+				profile = null;
+				stProfileName = null;
+				return false;
+			}
+			return project.GetProfile(out profile, out stProfileName);
+		}
+
+		public IProjectConverterFactoryManager ProjectConverterFactoryManager { get; } = new HostProjectConverterFactoryManager();
+
+		/// <summary>
+		/// Ends the loading of a project: ProjectLoaded is raised for it.
+		/// </summary>
+		public void FinishLoadProject(int nProjectHandle)
+		{
+			ProjectLoaded?.Invoke(this, new ProjectLoadedEventArgs(nProjectHandle));
+		}
+
+		public Dictionary<int, ProjectCompressionLevel> CompressionLevels { get; } = new Dictionary<int, ProjectCompressionLevel>();
+
+		public void SetProjectCompressionLevel(int nProjectHandle, ProjectCompressionLevel level)
+		{
+			CompressionLevels[nProjectHandle] = level;
+		}
+
+		/// <summary>
+		/// The stand-in keeps objects as they are set on it, so none of them is missing from a profile.
+		/// </summary>
+		public IEnumerable<Guid> GetUnserializableTypes(int nProjectHandle, Profile profile)
+		{
+			return new Guid[0];
+		}
+
 		private readonly Dictionary<string, byte[]> _auxiliaryFileEntries = new Dictionary<string, byte[]>();
 
 		public bool ExistsAuxiliaryFileEntry(int nProjectHandle, string stName)
@@ -133,6 +206,34 @@ namespace PELTELOR.ElreVia.Core.Objects
 				}
 				return guids.ToArray();
 			}
+		}
+
+		public bool IsObjectToModify(IMetaObject metaObject)
+		{
+			return metaObject != null && metaObject.IsToModify;
+		}
+
+		/// <summary>
+		/// The names of the object and its parents, separated by dots.
+		/// </summary>
+		public string GetDottedFullName(int nProjectHandle, Guid objectGuid)
+		{
+			HostMetaObject meta = Find(nProjectHandle, objectGuid);
+			HostMetaObject parent;
+			lock (_objects)
+			{
+				if (!_objects.TryGetValue(ObjectKey(nProjectHandle, meta.ParentObjectGuid), out parent))
+					return meta.Name;
+			}
+			return GetDottedFullName(nProjectHandle, parent.ObjectGuid) + "." + meta.Name;
+		}
+
+		/// <summary>
+		/// The stand-in keeps no undo history.
+		/// </summary>
+		public PELTELOR.ElreVia.UndoManager.IUndoManager GetUndoManager(int nProjectHandle)
+		{
+			return null;
 		}
 
 		public IMetaObjectStub GetMetaObjectStub(int nProjectHandle, Guid objectGuid)

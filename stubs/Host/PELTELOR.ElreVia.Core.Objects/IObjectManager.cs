@@ -38,5 +38,11 @@ namespace PELTELOR.ElreVia.Core.Objects
 		IObjectFactoryManager ObjectFactoryManager { get; }
 
 		Guid[] GetAllObjects(int nProjectHandle, string stName);
+
+		bool IsObjectToModify(IMetaObject metaObject);
+
+		string GetDottedFullName(int nProjectHandle, Guid objectGuid);
+
+		PELTELOR.ElreVia.UndoManager.IUndoManager GetUndoManager(int nProjectHandle);
 	}
 }

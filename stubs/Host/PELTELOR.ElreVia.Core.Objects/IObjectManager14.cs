@@ -5,5 +5,8 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
 	public interface IObjectManager14 : IObjectManager
 	{
+		void ForceUpgradeStorageProfile(int nProjectHandle);
+
+		bool UpgradeStorageProfileWithUserInteraction(int nProjectHandle, Guid objectGuid);
 	}
 }

@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 		int ProjectHandle { get; }
 
 		Guid ObjectGuid { get; }
+
+		Type ObjectType { get; }
 	}
 }

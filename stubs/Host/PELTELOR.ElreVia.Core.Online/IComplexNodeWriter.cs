@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.Core.Online
 {
 	public interface IComplexNodeWriter
 	{
+		IDataNodeWriter AddDataTag(int nTagId, ContentAlignment alignment);
 	}
 }

@@ -5,5 +5,26 @@ namespace PELTELOR.ElreVia.Core.Online
 {
 	public interface IGateway
 	{
+		string Name { get; }
+
+		Guid GatewayGuid { get; }
+
+		bool IsConnected { get; }
+
+		IGatewayDriver Driver { get; }
+
+		System.Collections.IDictionary DriverParameters { get; }
+
+		void Connect();
+
+		void Disconnect();
+
+		IAsyncResult BeginConnect(AsyncCallback callback, object asyncState);
+
+		void EndConnect(IAsyncResult asyncResult);
+
+		IAsyncResult BeginEnumDevices(EnumDevicesCallback enumDevicesCallback, AsyncCallback callback, object asyncState);
+
+		void EndEnumDevices(IAsyncResult asyncResult);
 	}
 }

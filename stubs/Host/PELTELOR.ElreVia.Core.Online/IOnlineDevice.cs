@@ -5,5 +5,20 @@ namespace PELTELOR.ElreVia.Core.Online
 {
 	public interface IOnlineDevice
 	{
+		bool IsConnected { get; }
+
+		uint SessionId { get; }
+
+		void Connect();
+
+		void Disconnect();
+
+		ITaggedServiceWriter CreateService(long lServiceGroup, int nServiceId);
+
+		IServiceTagReader[] ExecuteService(IServiceWriter writer);
+
+		IAsyncResult BeginExecuteService(IServiceWriter writer, AsyncCallback callback, object asyncState);
+
+		IServiceTagReader[] EndExecuteService(IAsyncResult asyncResult);
 	}
 }

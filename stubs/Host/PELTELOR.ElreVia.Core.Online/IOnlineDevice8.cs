@@ -5,5 +5,10 @@ namespace PELTELOR.ElreVia.Core.Online
 {
 	public interface IOnlineDevice8 : IOnlineDevice
 	{
+		void SharedConnect(object sharer);
+
+		void SharedDisconnect(object sharer);
+
+		void GetServiceStatus(IAsyncResult asyncResult, out int nErrorCode, out byte byStateOfComplex, out int nStatus0, out int nStatus1);
 	}
 }

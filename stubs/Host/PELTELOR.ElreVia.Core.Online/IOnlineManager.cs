@@ -1,8 +1,21 @@
 // Stands in for the host framework's IOnlineManager.
 
+using System;
+
 namespace PELTELOR.ElreVia.Core.Online
 {
 	public interface IOnlineManager
 	{
+		IOnlineDevice GetOnlineDevice(Guid deviceObjectGuid);
+
+		IOnlineDevice CreateOnlineDevice(Guid deviceObjectGuid);
+
+		IOnlineDevice CreateOnlineDevice(string stGatewayName, IDeviceAddress deviceAddress);
+
+		IGateway GetGateway(Guid gatewayGuid);
+
+		IGateway[] GetGateways();
+
+		event BeforeApplicationDownloadEventHandler BeforeApplicationDownload;
 	}
 }

@@ -5,5 +5,16 @@ namespace PELTELOR.ElreVia.Core.Online
 {
 	public interface IScanInformation
 	{
+		string DeviceName { get; }
+
+		string IPAddressAndPort { get; }
+
+		string TargetID { get; }
+
+		string TargetType { get; }
+
+		string TargetVendor { get; }
+
+		string TargetVersion { get; }
 	}
 }

@@ -3,7 +3,20 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.Online
 {
-	public interface IServiceTagReader
+	public interface IServiceTagReader : System.Collections.IEnumerable
 	{
+		long TagId { get; }
+
+		bool IsDataTag { get; }
+
+		byte[] ReadBytes();
+
+		short ReadShort();
+
+		ushort ReadUShort();
+
+		uint ReadUInt();
+
+		string ReadString(System.Text.Encoding encoding);
 	}
 }

@@ -5,5 +5,8 @@ namespace PELTELOR.ElreVia.Core.Online
 {
 	public interface ITargetDescription
 	{
+		IDeviceAddress Address { get; }
+
+		string Name { get; }
 	}
 }

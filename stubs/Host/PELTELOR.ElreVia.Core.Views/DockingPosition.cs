@@ -5,6 +5,7 @@ namespace PELTELOR.ElreVia.Core.Views
 {
 	public enum DockingPosition
 	{
-		Float, Left, Right, Top, Bottom, Fill
+		Float, Left, Right, Top, Bottom, Fill, Undocked,
+		Document,
 	}
 }

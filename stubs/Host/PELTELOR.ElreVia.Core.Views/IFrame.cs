@@ -2,6 +2,8 @@
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Core;
 
+using System;
+
 namespace PELTELOR.ElreVia.Core.Views
 {
 	public interface IFrame
@@ -9,5 +11,19 @@ namespace PELTELOR.ElreVia.Core.Views
 		Form Form { get; }
 
 		IMessageService MessageService { get; }
+
+		IView OpenView(System.Guid viewFactoryGuid, string stInstancePath);
+
+		void CloseView(IView view);
+
+		IView[] GetViews();
+
+		IView ActiveView { get; }
+
+		IEditorView EditorViewInFront { get; }
+
+		System.Drawing.Icon GetIconForObject(PELTELOR.ElreVia.Core.Objects.IMetaObjectStub metaObjectStub, bool bLarge);
+
+		IEditorView OpenEditorView(PELTELOR.ElreVia.Core.Objects.IMetaObjectStub metaObjectStub, Guid editorGuid, string stArgument);
 	}
 }

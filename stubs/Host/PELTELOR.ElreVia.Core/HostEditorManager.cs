@@ -7,5 +7,10 @@ namespace PELTELOR.ElreVia.Core
 		public void SaveAllEditors(bool bSilent)
 		{
 		}
+
+		public System.Collections.Generic.IEnumerable<Objects.IEditor> GetEditors(int nProjectHandle, System.Guid objectGuid)
+		{
+			return new Objects.IEditor[0];
+		}
 	}
 }

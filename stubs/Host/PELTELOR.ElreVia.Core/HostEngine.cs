@@ -36,7 +36,9 @@ namespace PELTELOR.ElreVia.Core
 				languageModelManager.PutLanguageModel(objectManager.GetObjectToRead(nProjectHandle, objectGuid).Object as Objects.ILanguageModelProvider, true);
 		}
 
-		public event System.Action UIReady;
+		public event EngineStateHandler UIReady;
+
+		public event EngineStateHandler Initialized;
 
 		public event System.Action ConsoleReady;
 
@@ -46,6 +48,14 @@ namespace PELTELOR.ElreVia.Core
 		public void RaiseUIReady()
 		{
 			UIReady?.Invoke();
+		}
+
+		/// <summary>
+		/// Raised by the program's start once every plug-in has been loaded.
+		/// </summary>
+		public void RaiseInitialized()
+		{
+			Initialized?.Invoke();
 		}
 
 		public void RaiseConsoleReady()

@@ -1,10 +1,14 @@
-// Stands in for the host framework's project: it holds the handle and the profile that are set on it.
+// Stands in for the host framework's project: it holds the handle, path, attributes and profile that are set on it; saving writes the project file with its profile name.
+using System.Collections.Generic;
+using System.IO;
 using PELTELOR.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.Core
 {
-	public class HostProject : IProject
+	public class HostProject : IProject6
 	{
+		public Objects.ISVNode[] SelectedSVNodes { get; set; }
+
 		public int Handle { get; set; }
 
 		public System.Guid ActiveApplication { get; set; }
@@ -18,6 +22,68 @@ namespace PELTELOR.ElreVia.Core
 			profile = Profile;
 			stProfileName = ProfileName;
 			return profile != null;
+		}
+
+		public string Path { get; set; }
+
+		public List<System.Guid> Attributes { get; } = new List<System.Guid>();
+
+		/// <summary>
+		/// The project list the project is open in; closing the project removes it there.
+		/// </summary>
+		public HostProjects Owner { get; set; }
+
+		public bool Dirty { get; private set; }
+
+		public bool ExplicitlySaved { get; set; }
+
+		public ProjectWriteProtectionMode WriteProtectionMode { get; set; }
+
+		public void SetDirty()
+		{
+			Dirty = true;
+		}
+
+		public bool HasAttribute(System.Guid attribute)
+		{
+			return Attributes.Contains(attribute);
+		}
+
+		public bool Save()
+		{
+			File.WriteAllText(Path, ProfileName ?? string.Empty);
+			Dirty = false;
+			return true;
+		}
+
+		public bool Save(Profile profile, string stProfileName)
+		{
+			Profile = profile;
+			ProfileName = stProfileName;
+			return Save();
+		}
+
+		public bool Close()
+		{
+			if (Owner != null)
+				Owner.Remove(this);
+			return true;
+		}
+
+		public ProjectWriteProtectionMode GetWriteProtectionMode()
+		{
+			return WriteProtectionMode;
+		}
+
+		public void MakeWriteable(ProjectWriteProtectionMode mode)
+		{
+			WriteProtectionMode &= ~mode;
+		}
+
+		public void SetReadOnlyAttribute()
+		{
+			if (!Attributes.Contains(ProjectAttributes.ReadOnly))
+				Attributes.Add(ProjectAttributes.ReadOnly);
 		}
 	}
 }

@@ -1,13 +1,20 @@
-// Stands in for the host framework's project list: it holds the primary project that is set on it (none until a project is opened).
+// Stands in for the host framework's project list: it holds the projects opened through it (none until a project is opened); the stand-in reads no project contents, it knows a project by its file.
+using System;
+using System.Collections.Generic;
+using System.IO;
 
 namespace PELTELOR.ElreVia.Core
 {
 	public class HostProjects : IProjects
 	{
+		private static int s_nextHandle = 1;
+
 		private IProject _primaryProject;
 
+		private readonly List<IProject> _projects = new List<IProject>();
+
 		/// <summary>
-		/// Setting another project raises AfterPrimaryProjectSwitched, as opening or closing a project does.
+		/// Setting another project raises PrimaryProjectSwitched and AfterPrimaryProjectSwitched, as opening or closing a project does.
 		/// </summary>
 		public IProject PrimaryProject
 		{
@@ -17,18 +24,78 @@ namespace PELTELOR.ElreVia.Core
 				IProject oldProject = _primaryProject;
 				_primaryProject = value;
 				if (oldProject != value)
+				{
+					PrimaryProjectSwitched?.Invoke(oldProject, value);
 					AfterPrimaryProjectSwitched?.Invoke(oldProject, value);
+				}
 			}
 		}
 
 		public event PrimaryProjectSwitchedEventHandler AfterPrimaryProjectSwitched;
 
+		public event PrimaryProjectSwitchedEventHandler PrimaryProjectSwitched;
+
+		public IProject[] Projects
+		{
+			get { return _projects.ToArray(); }
+		}
+
 		/// <summary>
-		/// The stand-in holds one project: the primary one, when its handle matches.
+		/// Finds the open project with the handle; the primary project is found also when it was set directly.
 		/// </summary>
 		public IProject GetProjectByHandle(int nProjectHandle)
 		{
-			return _primaryProject != null && _primaryProject.Handle == nProjectHandle ? _primaryProject : null;
+			if (_primaryProject != null && _primaryProject.Handle == nProjectHandle)
+				return _primaryProject;
+			return _projects.Find(p => p.Handle == nProjectHandle);
+		}
+
+		/// <summary>
+		/// The new project's file is "name.project" in the location; it is written when the project is saved.
+		/// </summary>
+		public IProject CreateProject(string stLocation, string stName, params Guid[] attributes)
+		{
+			return Add(Path.Combine(stLocation, stName + ".project"), attributes);
+		}
+
+		public IProject OpenProject(string stPath, params Guid[] attributes)
+		{
+			if (!File.Exists(stPath))
+				throw new FileNotFoundException("The project file does not exist.", stPath);
+			HostProject project = Add(stPath, attributes);
+			project.ProfileName = File.ReadAllText(stPath);
+			return project;
+		}
+
+		/// <summary>
+		/// The stand-in has no converters of its own: the source file is taken over as it is into the target file.
+		/// </summary>
+		public IProject ImportProject(string stPath, string stTargetPath, Guid converterGuid, params Guid[] attributes)
+		{
+			if (!File.Exists(stPath))
+				throw new FileNotFoundException("The project file does not exist.", stPath);
+			File.Copy(stPath, stTargetPath, true);
+			return Add(stTargetPath, attributes);
+		}
+
+		/// <summary>
+		/// Called when a project closes: it leaves the list, and the primary project slot becomes empty.
+		/// </summary>
+		public void Remove(IProject project)
+		{
+			_projects.Remove(project);
+			if (_primaryProject == project)
+				PrimaryProject = null;
+		}
+
+		private HostProject Add(string stPath, Guid[] attributes)
+		{
+			HostProject project = new HostProject { Handle = s_nextHandle++, Path = stPath, Owner = this };
+			project.Attributes.AddRange(attributes ?? new Guid[0]);
+			_projects.Add(project);
+			if (project.HasAttribute(ProjectAttributes.Primary))
+				PrimaryProject = project;
+			return project;
 		}
 	}
 }

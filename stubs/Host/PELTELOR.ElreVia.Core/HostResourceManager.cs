@@ -14,5 +14,20 @@ namespace PELTELOR.ElreVia.Core
 				return stream != null ? new Icon(stream) : null;
 			}
 		}
+
+		/// <summary>
+		/// Reads the string from the resources named after the given type (e.g. its Strings.resx), or null when it has none.
+		/// </summary>
+		public string GetString(Type type, string stResourceName)
+		{
+			try
+			{
+				return new System.Resources.ResourceManager(type.FullName, type.Assembly).GetString(stResourceName);
+			}
+			catch (System.Resources.MissingManifestResourceException)
+			{
+				return null;
+			}
+		}
 	}
 }

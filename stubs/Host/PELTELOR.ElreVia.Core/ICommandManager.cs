@@ -5,5 +5,8 @@ namespace PELTELOR.ElreVia.Core
 {
 	public interface ICommandManager
 	{
+		void ExecuteStandardCommand(Guid commandGuid, bool bContextMenu);
+
+		void ExecuteListCommand(Guid commandGuid, int nIndex, bool bContextMenu);
 	}
 }

@@ -5,6 +5,6 @@ namespace PELTELOR.ElreVia.Core
 {
 	public interface ICommandManager2 : ICommandManager
 	{
-		void ExecuteCommand(Guid commandGuid, string[] arguments);
+		void ExecuteCommand(Guid commandGuid, params string[] arguments);
 	}
 }

@@ -1,9 +1,13 @@
 // Stands in for the host framework's IEditorManager.
 
+using System;
+
 namespace PELTELOR.ElreVia.Core
 {
 	public interface IEditorManager
 	{
 		void SaveAllEditors(bool bSilent);
+
+		System.Collections.Generic.IEnumerable<PELTELOR.ElreVia.Core.Objects.IEditor> GetEditors(int nProjectHandle, Guid objectGuid);
 	}
 }

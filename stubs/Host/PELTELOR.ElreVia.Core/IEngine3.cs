@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.Core
 {
 	public interface IEngine3 : IEngine2
 	{
+		IProgressCallback StartLengthyOperation();
 	}
 }

@@ -9,11 +9,12 @@ namespace PELTELOR.ElreVia.Core
 
 		ITemporaryFileService TemporaryFileService { get; }
 
-		event Action UIReady;
+		event EngineStateHandler UIReady;
+
+		event EngineStateHandler Initialized;
 
 		event Action ConsoleReady;
 
-		IProgressCallback StartLengthyOperation();
 
 		object InvokeInPrimaryThread(Delegate method, object[] args, bool bSynchronous);
 

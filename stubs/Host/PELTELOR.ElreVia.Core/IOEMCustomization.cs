@@ -9,5 +9,11 @@ namespace PELTELOR.ElreVia.Core
 		bool HasValue(string stSection, string stKey);
 
 		object GetValue(string stSection, string stKey);
+
+		bool GetBoolValue(string stSection, string stKey);
+
+		int GetIntValue(string stSection, string stKey);
+
+		string GetStringValue(string stSection, string stKey);
 	}
 }

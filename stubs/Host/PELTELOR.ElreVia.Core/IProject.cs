@@ -10,5 +10,19 @@ namespace PELTELOR.ElreVia.Core
 		System.Guid ActiveApplication { get; }
 
 		bool GetProfile(out Profile profile, out string stProfileName);
+
+		string Path { get; set; }
+
+		bool Dirty { get; }
+
+		void SetDirty();
+
+		bool HasAttribute(System.Guid attribute);
+
+		bool Save();
+
+		bool Close();
+
+		PELTELOR.ElreVia.Core.Objects.ISVNode[] SelectedSVNodes { get; }
 	}
 }

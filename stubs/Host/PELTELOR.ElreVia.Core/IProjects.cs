@@ -1,4 +1,5 @@
 // Stands in for the host framework's IProjects.
+using System;
 
 namespace PELTELOR.ElreVia.Core
 {
@@ -9,5 +10,15 @@ namespace PELTELOR.ElreVia.Core
 		IProject GetProjectByHandle(int nProjectHandle);
 
 		event PrimaryProjectSwitchedEventHandler AfterPrimaryProjectSwitched;
+
+		event PrimaryProjectSwitchedEventHandler PrimaryProjectSwitched;
+
+		IProject[] Projects { get; }
+
+		IProject CreateProject(string stLocation, string stName, params Guid[] attributes);
+
+		IProject OpenProject(string stPath, params Guid[] attributes);
+
+		IProject ImportProject(string stPath, string stTargetPath, Guid converterGuid, params Guid[] attributes);
 	}
 }

@@ -7,5 +7,7 @@ namespace PELTELOR.ElreVia.Core
 	public interface IResourceManager
 	{
 		Icon GetIcon(Type type, string stResourceName);
+
+		string GetString(Type type, string stResourceName);
 	}
 }

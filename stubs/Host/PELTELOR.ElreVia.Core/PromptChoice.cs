@@ -4,6 +4,7 @@ namespace PELTELOR.ElreVia.Core
 {
 	public enum PromptChoice
 	{
-		OK, OKCancel, YesNo, YesNoCancel
+		OK, OKCancel, YesNo, YesNoCancel,
+		OkCancel = OKCancel, YESNO = YesNo, YESNOCANCEL = YesNoCancel
 	}
 }

@@ -4,6 +4,7 @@ namespace PELTELOR.ElreVia.Core
 {
 	public enum PromptResult
 	{
-		OK, Cancel, Yes, No
+		OK, Cancel, Yes, No,
+		Ok = OK
 	}
 }

@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.DeviceCommunicationEditor
 {
 	public interface IDeviceCommunicationEditorFactory
 	{
+		ICommunicationEditor Create(PELTELOR.ElreVia.DeviceObject.IDeviceObject device);
 	}
 }

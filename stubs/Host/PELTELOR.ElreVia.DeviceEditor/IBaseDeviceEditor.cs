@@ -5,5 +5,10 @@ namespace PELTELOR.ElreVia.DeviceEditor
 {
 	public interface IBaseDeviceEditor
 	{
+		IEditorPage[] Pages { get; }
+
+		void Reload();
+
+		void Save(bool bCommit);
 	}
 }

@@ -5,5 +5,8 @@ namespace PELTELOR.ElreVia.DeviceEditor
 {
 	public interface IEditorPage
 	{
+		System.Windows.Forms.Control Control { get; }
+
+		string PageName { get; }
 	}
 }

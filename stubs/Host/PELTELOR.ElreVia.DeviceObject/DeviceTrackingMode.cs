@@ -5,6 +5,11 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public enum DeviceTrackingMode
 	{
-		Error, SystemAddress, IpAddressPublic, DeviceName
+		Error, SystemAddress, IpAddressPublic, DeviceName,
+		Auto,
+		Ignore,
+		ScanningTrackingObject,
+		Simulation,
+		Tcp,
 	}
 }

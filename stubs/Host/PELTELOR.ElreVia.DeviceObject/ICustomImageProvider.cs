@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface ICustomImageProvider
 	{
+		object GetCustomImageOrIcon(CustomImageType imageType, PELTELOR.ElreVia.Core.Device.IDeviceIdentification deviceIdentification);
 	}
 }

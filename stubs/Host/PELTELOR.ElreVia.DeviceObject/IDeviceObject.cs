@@ -10,5 +10,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 		IConnectorCollection Connectors { get; }
 
 		ICustomItemList CustomItems { get; }
+
+		bool AllowsDirectCommunication { get; }
+
+		ICommunicationSettings CommunicationSettings { get; }
 	}
 }

@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface ISelectDeviceService2 : ISelectDeviceService
 	{
+		void Invoke(PELTELOR.ElreVia.Core.Views.IWinFormWrapper owner, out string stGatewayName, out PELTELOR.ElreVia.Core.Online.IDeviceAddress deviceAddress, out PELTELOR.ElreVia.Core.Device.IDeviceIdentification deviceIdentification);
 	}
 }

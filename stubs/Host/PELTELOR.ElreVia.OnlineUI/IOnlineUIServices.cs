@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.OnlineUI
 {
 	public interface IOnlineUIServices
 	{
+		bool SelectOnlineState(int nProjectHandle, Guid objectGuid, out OnlineState onlineState);
 	}
 }

@@ -8,5 +8,6 @@ namespace PELTELOR.ElreVia.ProjectInfoObject
 {
 	public interface IProjectInfoObject
 	{
+		object GetValue(string stKey);
 	}
 }

@@ -8,5 +8,6 @@ namespace PELTELOR.ElreVia.WorkspaceObject
 {
 	public interface IWorkspaceObject
 	{
+		byte[] OptionData { get; set; }
 	}
 }

@@ -1,0 +1,12 @@
+// Stands in for the host framework's CellBoundsPortion.
+using System;
+
+namespace PELTELOR.ElreVia.Controls.Controls
+{
+	public enum CellBoundsPortion
+	{
+		Entire,
+		Content,
+		Label
+	}
+}

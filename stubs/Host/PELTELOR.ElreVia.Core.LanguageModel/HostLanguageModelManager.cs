@@ -1,0 +1,62 @@
+// Stands in for the host framework's language model manager (the compiler is not rebuilt): the system instance of ILanguageModelManager; it holds the language models put to it, scans and compiles nothing.
+using System;
+using System.Collections.Generic;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	[SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager")]
+	public class HostLanguageModelManager : ILanguageModelManager
+	{
+		public List<ILanguageModelProvider> LanguageModels { get; } = new List<ILanguageModelProvider>();
+
+		public event CompileEventHandler BeforeCompile;
+
+		/// <summary>
+		/// The paths of the projects saved under another name, old path first.
+		/// </summary>
+		public List<KeyValuePair<string, string>> SavedAs { get; } = new List<KeyValuePair<string, string>>();
+
+		public IScanner CreateScanner(string stText, bool bIncludeComments, bool bIncludePragmas, bool bIncludeWhitespaces, bool bVerbose)
+		{
+			throw new NotSupportedException("The host stand-in has no IEC scanner.");
+		}
+
+		/// <summary>
+		/// Null: the stand-in compiles nothing, so no application has a compile context.
+		/// </summary>
+		public IPreCompileContext GetPrecompileContext(Guid applicationGuid)
+		{
+			return null;
+		}
+
+		public ICompileContext GetCompileContext(Guid applicationGuid)
+		{
+			return null;
+		}
+
+		public void PutLanguageModel(ILanguageModelProvider provider, bool bCompile)
+		{
+			if (provider != null)
+				LanguageModels.Add(provider);
+		}
+
+		public void RemoveLanguageModelOfObject(int nProjectHandle, Guid objectGuid)
+		{
+		}
+
+		/// <summary>
+		/// Raised by the host before it builds an application.
+		/// </summary>
+		public void RaiseBeforeCompile(Guid applicationGuid)
+		{
+			BeforeCompile?.Invoke(this, new CompileEventArgs(applicationGuid));
+		}
+
+		public void OnSaveProjectAs(string stOldPath, string stNewPath)
+		{
+			SavedAs.Add(new KeyValuePair<string, string>(stOldPath, stNewPath));
+		}
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's PSChangedEventArgs.
+using System;
+
+namespace PELTELOR.ElreVia.Core.Objects
+{
+	public class PSChangedEventArgs : EventArgs
+	{
+	}
+}

@@ -1,0 +1,12 @@
+// Stands in for the host framework's IGatewayDriver.
+using System;
+
+namespace PELTELOR.ElreVia.Core.Online
+{
+	public interface IGatewayDriver
+	{
+		IDeviceAddress CreateDeviceAddress(string stAddress);
+
+		IGatewayParamDescription[] GetParameterDescriptions();
+	}
+}

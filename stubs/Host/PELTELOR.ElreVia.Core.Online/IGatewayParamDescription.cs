@@ -1,0 +1,10 @@
+// Stands in for the host framework's IGatewayParamDescription.
+using System;
+
+namespace PELTELOR.ElreVia.Core.Online
+{
+	public interface IGatewayParamDescription
+	{
+		uint Id { get; }
+	}
+}

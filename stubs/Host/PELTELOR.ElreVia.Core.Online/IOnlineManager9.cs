@@ -1,0 +1,9 @@
+// Stands in for the host framework's IOnlineManager9.
+using System;
+
+namespace PELTELOR.ElreVia.Core.Online
+{
+	public interface IOnlineManager9 : IOnlineManager
+	{
+	}
+}

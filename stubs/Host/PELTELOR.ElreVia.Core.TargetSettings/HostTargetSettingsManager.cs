@@ -1,0 +1,39 @@
+// Stands in for the host framework's target settings manager: it holds the settings the parts register and hands them out by path.
+using System.Collections.Generic;
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.Core.TargetSettings
+{
+	[SystemInterface("PELTELOR.ElreVia.Core.TargetSettings.ITargetSettingsManager")]
+	public class HostTargetSettingsManager : ITargetSettingsManager2, ITargetSettingsProvider
+	{
+		private readonly Dictionary<string, IRegisteredTargetSetting> _settings = new Dictionary<string, IRegisteredTargetSetting>();
+
+		public ITargetSettingsCollection Settings { get; set; }
+
+		public IRegisteredTargetSetting RegisterSetting(string stPath, object defaultValue, string stDescription = null, string stDisplayName = null, object minimum = null, object maximum = null)
+		{
+			lock (_settings)
+			{
+				IRegisteredTargetSetting setting = new HostRegisteredTargetSetting(stPath, defaultValue, stDescription);
+				_settings[stPath] = setting;
+				return setting;
+			}
+		}
+
+		/// <summary>The setting registered under the path; a path nobody registered is read without a default.</summary>
+		public IRegisteredTargetSetting GetSetting(string stPath)
+		{
+			lock (_settings)
+			{
+				IRegisteredTargetSetting setting;
+				if (!_settings.TryGetValue(stPath, out setting))
+				{
+					setting = new HostRegisteredTargetSetting(stPath, null, null);
+					_settings[stPath] = setting;
+				}
+				return setting;
+			}
+		}
+	}
+}

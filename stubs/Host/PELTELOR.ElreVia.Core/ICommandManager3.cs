@@ -1,0 +1,10 @@
+// Stands in for the host framework's ICommandManager3.
+using System;
+
+namespace PELTELOR.ElreVia.Core
+{
+	public interface ICommandManager3 : ICommandManager2
+	{
+		string[] CreateStandardCommandBatchArguments(Guid commandGuid, bool bContextMenu);
+	}
+}

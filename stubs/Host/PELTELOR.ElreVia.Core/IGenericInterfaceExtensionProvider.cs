@@ -1,0 +1,10 @@
+// Stands in for the host framework's IGenericInterfaceExtensionProvider.
+using System;
+
+namespace PELTELOR.ElreVia.Core
+{
+	public interface IGenericInterfaceExtensionProvider
+	{
+		bool IsFunctionAvailable(string stFunction);
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's IEditorPage3.
+using System;
+
+namespace PELTELOR.ElreVia.DeviceEditor
+{
+	public interface IEditorPage3 : IEditorPage
+	{
+	}
+}

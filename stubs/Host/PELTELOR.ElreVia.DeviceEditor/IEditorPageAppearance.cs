@@ -1,0 +1,10 @@
+// Stands in for the host framework's IEditorPageAppearance.
+using System;
+
+namespace PELTELOR.ElreVia.DeviceEditor
+{
+	public interface IEditorPageAppearance
+	{
+		string PageIdentifier { get; }
+	}
+}

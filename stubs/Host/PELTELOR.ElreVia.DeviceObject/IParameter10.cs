@@ -1,0 +1,9 @@
+// Stands in for the host framework's IParameter10.
+using System;
+
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	public interface IParameter10 : IParameter8
+	{
+	}
+}

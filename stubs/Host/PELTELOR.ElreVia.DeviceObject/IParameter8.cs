@@ -1,0 +1,9 @@
+// Stands in for the host framework's IParameter8.
+using System;
+
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	public interface IParameter8 : IParameter
+	{
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's IParameterSection.
+using System;
+
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	public interface IParameterSection
+	{
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's IParameterSection2.
+using System;
+
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	public interface IParameterSection2 : IParameterSection
+	{
+	}
+}

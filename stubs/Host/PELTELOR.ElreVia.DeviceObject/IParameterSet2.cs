@@ -1,0 +1,9 @@
+// Stands in for the host framework's IParameterSet2.
+using System;
+
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	public interface IParameterSet2 : IParameterSet
+	{
+	}
+}

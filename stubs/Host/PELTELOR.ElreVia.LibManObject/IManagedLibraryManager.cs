@@ -1,0 +1,17 @@
+// Stands in for the host framework's IManagedLibraryManager.
+using System.Security.Cryptography;
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.LibManObject
+{
+	public interface IManagedLibraryManager
+	{
+		ILibraryRepository GetRepository(int nIndex);
+
+		void InstallLibrary(ILibraryRepository repository, string stPath, bool bOverwrite);
+
+		void SavePrimaryProjectAsCompiledLibrary(string stPath, Profile profile, string stProfileName, RSA strongNameKey);
+
+		RSA LoadStrongNameFile(string stPath);
+	}
+}

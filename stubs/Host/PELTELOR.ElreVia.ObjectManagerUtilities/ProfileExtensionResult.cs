@@ -1,0 +1,9 @@
+// Stands in for the host framework's ProfileExtensionResult.
+
+namespace PELTELOR.ElreVia.ObjectManagerUtilities
+{
+	public enum ProfileExtensionResult
+	{
+		Cancel, Continue, IgnoreMissingTypes
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's ISTImplementationObject.
+using System;
+
+namespace PELTELOR.ElreVia.STObject
+{
+	public interface ISTImplementationObject
+	{
+	}
+}

@@ -1,0 +1,11 @@
+// Stands in for the host framework's VarDeclarationFlags.
+using System;
+
+namespace PELTELOR.ElreVia.VarDeclObject
+{
+	[Flags]
+	public enum VarDeclarationFlags
+	{
+		None = 0,
+	}
+}
