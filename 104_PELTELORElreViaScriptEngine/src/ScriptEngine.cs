@@ -152,7 +152,7 @@ namespace PELTELOR.ElreVia.ScriptEngine
 
         public IList<object> CreatePythonList()
         {
-            var list = new List();
+            var list = new PythonList();
             list.__init__();
             return list;
         }
@@ -276,7 +276,7 @@ namespace PELTELOR.ElreVia.ScriptEngine
                         bool fOdd = nSlashes % 2 == 1;
                         nSlashes /= 2;
                         AddSlashes(arg, ref nSlashes);
-                        if (isInQuote && fOdd)
+                        if (fOdd)
                             arg.Append('\"');
                         else
                             isInQuote = !isInQuote;
@@ -370,7 +370,7 @@ namespace PELTELOR.ElreVia.ScriptEngine
             }
         }
 
-        public IComparable CreateSlice(object start, object stop, object step)
+        public object CreateSlice(object start, object stop, object step)
         {
             return new Slice(start, stop, step);
         }

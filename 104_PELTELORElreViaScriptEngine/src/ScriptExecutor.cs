@@ -66,7 +66,6 @@ namespace PELTELOR.ElreVia.ScriptEngine
 			{ "WarnPy3k", ScriptingRuntimeHelpers.True },
 			{ "BytesWarning", ScriptingRuntimeHelpers.True },
 			{ "IndentationInconsistencySeverity", Microsoft.Scripting.Severity.Warning },
-			{ "DivisionOptions", IronPython.PythonDivisionOptions.Warn },
 			{ "LightweightScopes", ScriptingRuntimeHelpers.True },
 			{ "Optimize", ScriptingRuntimeHelpers.False },
 			{ "Frames", ScriptingRuntimeHelpers.True },

@@ -1,6 +1,7 @@
 using System;
 using PELTELOR.ElreVia.Core.Messages;
 using Microsoft.Scripting;
+using Severity = PELTELOR.ElreVia.Core.Messages.Severity;
 
 namespace PELTELOR.ElreVia.ScriptEngine
 {
@@ -57,6 +58,16 @@ namespace PELTELOR.ElreVia.ScriptEngine
         public override IScriptExecutor2 Executor
         {
             get { return _executor; }
+        }
+
+        public override int StartLine
+        {
+            get { return _span.Start.Line; }
+        }
+
+        public override int StartColumn
+        {
+            get { return _span.Start.Column; }
         }
     }
 }

@@ -19,22 +19,6 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
 
 
 	/// <summary>
-	/// Enumeration values for method <see cref="IScriptIecLanguageObjectContainer2.create_pou(SpecialPouType)"/>().
-	/// </summary>
-	[ReleasedEnumeration]
-	public enum SpecialPouType
-	{
-		/// <summary>
-		/// Global function block
-		/// </summary>
-		GlobalFb,
-		/// <summary>
-		/// Global function
-		/// </summary>
-		GlobalFunc
-	}
-
-	/// <summary>
 	/// Adds create_pou for the special global POU kinds listed in SpecialPouType.
 	/// </summary>
 	[ReleasedInterface]

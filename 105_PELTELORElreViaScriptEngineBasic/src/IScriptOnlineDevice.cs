@@ -2,7 +2,6 @@ using System.Runtime.InteropServices;
 using System;
 
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.Core.Online;
 
 namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality

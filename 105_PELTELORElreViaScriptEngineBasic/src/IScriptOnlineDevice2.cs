@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 
 
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.Core.Online;
 
 namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.Core.Online;
 
 

@@ -1,5 +1,4 @@
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.Core.Online;
 
 namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality

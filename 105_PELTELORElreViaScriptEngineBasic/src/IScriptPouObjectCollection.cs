@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Object;
 
 namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
 {

@@ -1,6 +1,5 @@
 using System.Runtime.InteropServices;
 
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality

@@ -1,6 +1,5 @@
 using System.Runtime.InteropServices;
 
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Online;
 

@@ -3,7 +3,6 @@ using System.Runtime.InteropServices;
 using System;
 
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Object;
 
 namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
 {

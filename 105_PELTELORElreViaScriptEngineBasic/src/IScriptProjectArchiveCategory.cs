@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Object;
 
 namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
 {

@@ -1,7 +1,6 @@
 using System;
 
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Object;
 
 namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
 {
