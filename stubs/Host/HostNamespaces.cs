@@ -73,3 +73,6 @@ namespace PELTELOR.ElreVia.SettingsManagement { }
 namespace PELTELOR.ElreVia.MessageService { }
 namespace PELTELOR.ElreVia.Core.UICoding { }
 namespace PELTELOR.ElreVia.DeviceIdentification { }
+namespace PELTELOR.ElreVia.Core.CodeModel.Hierarchy { }
+namespace PELTELOR.ElreVia.DeviceObject.ContainerHelper { }
+namespace PELTELOR.ElreVia.Types { }

@@ -13,6 +13,8 @@ namespace Product.Tests
 		public IMetaObject MetaObject { get; set; }
 
 		public IUniqueIdGenerator UniqueIdGenerator => null;
+
+		public IEmbeddedObject[] EmbeddedObjects => null;
 	}
 
 	public class CodeObjectApplication : CodeObjectPlainObject, IApplicationObject { }

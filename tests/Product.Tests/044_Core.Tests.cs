@@ -9,14 +9,6 @@ namespace Product.Tests
 	{
 	}
 
-	[TypeGuid("{C599ECA7-9DDD-4BB9-ABE7-233A124934F4}")]
-	public class TestMessageServiceWithKeys : IMessageServiceWithKeys
-	{
-		public void Error(string stMessage, string stMessageKey, params object[] messageArguments) { }
-
-		public void ErrorWithDetails(string stMessage, System.EventHandler detailsHandler, System.EventArgs detailsArgs, string stMessageKey, params object[] messageArguments) { }
-	}
-
 	public class CoreSystemInstancesTests
 	{
 		[Fact]

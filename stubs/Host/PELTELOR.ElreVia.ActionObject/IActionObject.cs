@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.ActionObject
 {
 	public interface IActionObject
 	{
+		PELTELOR.ElreVia.ImplementationObject.IImplementationObject Implementation { get; }
+
 	}
 }

@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.ActionObject
 {
 	public interface IActionObjectDuplicationModeProperty
 	{
+		bool Deep { get; }
+
 	}
 }

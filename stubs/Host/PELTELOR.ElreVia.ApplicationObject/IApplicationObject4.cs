@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.ApplicationObject
 {
 	public interface IApplicationObject4 : IApplicationObject
 	{
+		string ApplicationName { get; }
 	}
 }

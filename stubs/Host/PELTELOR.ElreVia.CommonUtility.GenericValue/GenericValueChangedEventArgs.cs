@@ -8,5 +8,12 @@ namespace PELTELOR.ElreVia.CommonUtility.GenericValue
 {
 	public class GenericValueChangedEventArgs
 	{
+		public GenericValueChangedEventArgs(string stOldValue)
+		{
+			OldValue = stOldValue;
+		}
+
+		public string OldValue { get; private set; }
+
 	}
 }

@@ -8,5 +8,12 @@ namespace PELTELOR.ElreVia.CommonUtility.GenericValue
 {
 	public interface IEnumValueTemplate
 	{
+		Guid TemplateGuid { get; set; }
+		string BaseType { get; set; }
+		bool CaseSensitive { get; set; }
+		int Count { get; }
+		void Add(string stIdentifier, long lValue, string stComment);
+		string GetDisplayIdentifierAt(int nIndex);
+		System.Collections.Specialized.StringDictionary LocalizationTable { get; set; }
 	}
 }

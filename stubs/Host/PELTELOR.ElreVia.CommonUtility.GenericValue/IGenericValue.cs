@@ -8,5 +8,9 @@ namespace PELTELOR.ElreVia.CommonUtility.GenericValue
 {
 	public interface IGenericValue
 	{
+		string Value { get; set; }
+		string Default { get; set; }
+		string SymbolicValue { get; }
+		event GenericValueChangedEventHandler ValueChanged;
 	}
 }

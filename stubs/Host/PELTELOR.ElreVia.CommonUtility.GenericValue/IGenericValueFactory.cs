@@ -8,5 +8,12 @@ namespace PELTELOR.ElreVia.CommonUtility.GenericValue
 {
 	public interface IGenericValueFactory
 	{
+		IGenericValue CreateString();
+		IBoolValue CreateBool();
+		IEnumValue Create(IEnumValueTemplate template);
+		object CreateTemplate(Type type);
+		IEnumValueTemplate GetEnumValueTemplate(Guid templateGuid);
+		void AddEnumValueTemplate(IEnumValueTemplate template);
+
 	}
 }

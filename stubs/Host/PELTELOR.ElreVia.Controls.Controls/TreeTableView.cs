@@ -141,6 +141,26 @@ namespace PELTELOR.ElreVia.Controls.Controls
 			Invalidate();
 		}
 
+		public bool HideSelection { get; set; }
+
+		public event TreeTableViewEditEventHandler BeforeEdit;
+
+		/// <summary>
+		/// The stand-in shows every node at once: nothing is collapsed.
+		/// </summary>
+		public void ExpandAll()
+		{
+		}
+
+		/// <summary>
+		/// Fits every column to its content.
+		/// </summary>
+		public void FitToControl(bool bHeader, bool bShrink, bool bAll)
+		{
+			for (int i = 0; i < Columns.Count; i++)
+				AdjustColumnWidth(i, bHeader);
+		}
+
 		public void BeginUpdate()
 		{
 			_nUpdateCount++;

@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
 {
 	public class TreeTableViewEditEventArgs
 	{
+		public bool Cancel { get; set; }
+
 	}
 }

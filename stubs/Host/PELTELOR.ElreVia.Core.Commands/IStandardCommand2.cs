@@ -3,7 +3,7 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.Commands
 {
-	public interface IStandardCommand2
+	public interface IStandardCommand2 : IStandardCommand
 	{
 	}
 }

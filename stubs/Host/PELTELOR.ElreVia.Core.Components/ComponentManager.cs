@@ -204,5 +204,13 @@ namespace PELTELOR.ElreVia.Core.Components
 				_typesByGuid = typesByGuid;
 			}
 		}
+
+		/// <summary>True: the UI follows the culture of the system; false: SpecificStartupCulture is used.</summary>
+		public bool SameStartupCultureAsOS { get; set; } = true;
+
+		public System.Globalization.CultureInfo SpecificStartupCulture { get; set; } = System.Globalization.CultureInfo.InvariantCulture;
+
+		/// <summary>The host hands out system instances through its instance factory; here that is the manager itself.</summary>
+		public ComponentManager InstanceFactory => this;
 	}
 }

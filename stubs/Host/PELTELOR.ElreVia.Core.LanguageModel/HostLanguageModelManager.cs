@@ -7,11 +7,13 @@ using PELTELOR.ElreVia.Core.Objects;
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	[SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager")]
-	public class HostLanguageModelManager : ILanguageModelManager
+	public class HostLanguageModelManager : ILanguageModelManager, ILanguageModelManager16
 	{
 		public List<ILanguageModelProvider> LanguageModels { get; } = new List<ILanguageModelProvider>();
 
 		public event CompileEventHandler BeforeCompile;
+
+		public event CompileEventHandler AfterCompile;
 
 		/// <summary>
 		/// The paths of the projects saved under another name, old path first.
@@ -24,11 +26,17 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		}
 
 		/// <summary>
-		/// Null: the stand-in compiles nothing, so no application has a compile context.
+		/// The precompile contexts that are set for applications; the stand-in compiles nothing itself.
+		/// </summary>
+		public Dictionary<Guid, IPreCompileContext> PrecompileContexts { get; } = new Dictionary<Guid, IPreCompileContext>();
+
+		/// <summary>
+		/// The context set for the application, or null when none is set.
 		/// </summary>
 		public IPreCompileContext GetPrecompileContext(Guid applicationGuid)
 		{
-			return null;
+			IPreCompileContext context;
+			return PrecompileContexts.TryGetValue(applicationGuid, out context) ? context : null;
 		}
 
 		public ICompileContext GetCompileContext(Guid applicationGuid)
@@ -52,6 +60,19 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		public void RaiseBeforeCompile(Guid applicationGuid)
 		{
 			BeforeCompile?.Invoke(this, new CompileEventArgs(applicationGuid));
+		}
+
+		/// <summary>
+		/// Raised by the host after it built an application.
+		/// </summary>
+		public void RaiseAfterCompile(Guid applicationGuid)
+		{
+			AfterCompile?.Invoke(this, new CompileEventArgs(applicationGuid));
+		}
+
+		public IParser CreateParser(IScanner scanner)
+		{
+			throw new NotSupportedException("The host stand-in has no IEC parser.");
 		}
 
 		public void OnSaveProjectAs(string stOldPath, string stNewPath)

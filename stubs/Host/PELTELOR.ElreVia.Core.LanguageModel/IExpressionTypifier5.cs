@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IExpressionTypifier5
 	{
+		void TypifyExpression(IExpression expression);
 	}
 }

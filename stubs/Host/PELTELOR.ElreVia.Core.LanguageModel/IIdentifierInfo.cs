@@ -5,5 +5,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IIdentifierInfo
 	{
+		ISignature Signature { get; }
+
+		ICompiledType Type { get; }
 	}
 }

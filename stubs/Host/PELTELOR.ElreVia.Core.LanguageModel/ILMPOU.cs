@@ -5,5 +5,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ILMPOU
 	{
+		IVariableDeclarationList Interface { get; set; }
+
+		ISequenceStatement Body { get; set; }
 	}
 }

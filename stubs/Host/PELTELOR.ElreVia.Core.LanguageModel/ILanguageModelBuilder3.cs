@@ -5,5 +5,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ILanguageModelBuilder3 : ILanguageModelBuilder
 	{
+		ILMGlobVarlist CreateGlobVarlist(string stName, Guid guid);
+
+		ILMPOU CreatePou(string stName, Guid guid);
+
+		IVariableDeclarationList ParseInterfaceSnippet(string stSnippet, bool bAllowImplicit);
+
+		IStatement ParseSTSnippet(string stSnippet, bool bAllowImplicit);
 	}
 }

@@ -19,5 +19,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		event CompileEventHandler BeforeCompile;
 
 		void OnSaveProjectAs(string stOldPath, string stNewPath);
+
+		event CompileEventHandler AfterCompile;
 	}
 }

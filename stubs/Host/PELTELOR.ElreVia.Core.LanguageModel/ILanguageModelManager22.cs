@@ -6,7 +6,9 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface ILanguageModelManager22 : ILanguageModelManager
+	public interface ILanguageModelManager22 : ILanguageModelManager21
 	{
+		IPreCompileContext[] PrecompileContexts { get; }
+
 	}
 }

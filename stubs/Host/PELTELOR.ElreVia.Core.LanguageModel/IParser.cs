@@ -5,5 +5,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IParser
 	{
+		IExpression ParseOperand();
+
 	}
 }

@@ -9,5 +9,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public interface IPreCompileContext
 	{
 		IPrecompileScope CreatePrecompileScope(Guid objectGuid);
+		ISignature GetSignature(string stName);
+
+		ISignature[] AllSignatures { get; }
+
 	}
 }

@@ -6,5 +6,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public interface IPrecompileScope2 : IPrecompileScope
 	{
 		ISignature FindSignatureGlobal(string stName);
+
+		ISignature FindSignatureGlobal(IExpression expression);
+
 	}
 }

@@ -18,5 +18,14 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		void Initialize(string stText);
 
 		bool IncludeWhitespaces { get; set; }
+
+		bool AllowMultipleUnderlines { get; set; }
+
+		int SourceOffset { get; }
+
+		string GetIdentifier(IToken token);
+
+		string GetTokenText(IToken token);
+
 	}
 }

@@ -25,5 +25,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		IVariable[] Outputs { get; }
 		int ParentSignatureId { get; }
 		int Size { get; }
+		string OrgName { get; }
+
 	}
 }

@@ -5,5 +5,14 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ISourcePosition
 	{
+		int ProjectHandle { get; }
+
+		Guid ObjectGuid { get; }
+
+		long Position { get; }
+
+		short PositionOffset { get; }
+
+		short Length { get; }
 	}
 }

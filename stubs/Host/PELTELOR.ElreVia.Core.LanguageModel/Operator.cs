@@ -267,6 +267,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		Min = MIN,
 		Sqrt = SQRT,
 		Plus = PLUS,
-		Minus = MINUS
+		Minus = MINUS,
+		Set = Unknown + 1,
+		Reset = Unknown + 2,
+		LessThan = LT,
+		GreaterThan = GT
 	}
 }

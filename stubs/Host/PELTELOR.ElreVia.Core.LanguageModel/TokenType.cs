@@ -16,5 +16,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		TOKEN_NONE,
 		EndOfStream,
 		Progma,
+		Eof = EOF,
+		Integer = TOKEN_INTEGER,
+		IntegerConstant = TOKEN_INTEGER,
+		Underline = Progma + 1,
+		StringLiteral,
+		WStringLiteral,
+		UnfinishedString
 	}
 }

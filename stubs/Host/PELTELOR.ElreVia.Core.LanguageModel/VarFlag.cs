@@ -12,5 +12,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		VAR_IS_REFERENCE,
 		CONSTANT,
 		AT_OFFSET,
+		Constant = CONSTANT
 	}
 }

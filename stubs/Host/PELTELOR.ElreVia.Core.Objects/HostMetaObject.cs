@@ -1,7 +1,9 @@
 // Stands in for the host framework's meta object: it holds an object of the host object manager stand-in with its place in the project.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.Core.Objects
 {
@@ -43,6 +45,33 @@ namespace PELTELOR.ElreVia.Core.Objects
 		/// The properties attached to the object; none until some are set.
 		/// </summary>
 		public IObjectProperty[] Properties { get; set; } = new IObjectProperty[0];
+
+		public Type[] EmbeddedObjectTypes
+		{
+			get { return Object != null && Object.EmbeddedObjects != null ? Object.EmbeddedObjects.Select(embedded => embedded.GetType()).ToArray() : Type.EmptyTypes; }
+		}
+
+		public Guid Namespace
+		{
+			get { return Guid.Empty; }
+		}
+
+		/// <summary>
+		/// The property whose class carries the given type guid, or null.
+		/// </summary>
+		public IObjectProperty GetProperty(Guid propertyGuid)
+		{
+			return Properties.FirstOrDefault(property => TypeGuidAttribute.FromType(property.GetType())?.Guid == propertyGuid);
+		}
+
+		/// <summary>
+		/// Adds the property, replacing one of the same type guid.
+		/// </summary>
+		public void AddProperty(IObjectProperty property)
+		{
+			Guid? propertyGuid = TypeGuidAttribute.FromType(property.GetType())?.Guid;
+			Properties = Properties.Where(other => TypeGuidAttribute.FromType(other.GetType())?.Guid != propertyGuid).Concat(new[] { property }).ToArray();
+		}
 
 		public Guid[] SubObjectGuids
 		{

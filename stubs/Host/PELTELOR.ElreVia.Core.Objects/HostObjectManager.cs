@@ -1,13 +1,14 @@
 // Stands in for the host framework's object manager: the system instance of IObjectManager; it keeps the projects' auxiliary file entries in memory.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using PELTELOR.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.Core.Objects
 {
 	[SystemInterface("PELTELOR.ElreVia.Core.Objects.IObjectManager")]
-	public class HostObjectManager : IObjectManager8
+	public class HostObjectManager : IObjectManager8, IObjectManager9, IObjectManager14
 	{
 		public event ProjectClosingEventHandler ProjectClosing;
 
@@ -20,6 +21,14 @@ namespace PELTELOR.ElreVia.Core.Objects
 		public event ObjectEventHandler ObjectModifying;
 
 		public event ObjectRemovedEventHandler ObjectRemoved;
+
+		public event ObjectModifiedEventHandler ObjectModified;
+
+		public event ProjectClosedEventHandler ProjectClosed;
+
+		public event ObjectEventHandler ObjectLoaded;
+
+		public event ObjectAddingEventHandler ObjectAdding;
 
 		/// <summary>
 		/// The stand-in keeps no project structure (no tree of views over the objects).
@@ -140,6 +149,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 		/// </summary>
 		public Guid AddObject(int nProjectHandle, Guid parentObjectGuid, Guid objectGuid, IObject obj, string stName, int nIndex)
 		{
+			ObjectAdding?.Invoke(this, new ObjectAddingEventArgs(nProjectHandle, objectGuid, stName, obj));
 			HostMetaObject meta = new HostMetaObject(this, nProjectHandle, objectGuid, parentObjectGuid, stName, obj, false);
 			lock (_objects)
 			{
@@ -208,6 +218,18 @@ namespace PELTELOR.ElreVia.Core.Objects
 			}
 		}
 
+		/// <summary>
+		/// The stand-in keeps one storage profile, so there is nothing to upgrade.
+		/// </summary>
+		public void ForceUpgradeStorageProfile(int nProjectHandle)
+		{
+		}
+
+		public bool UpgradeStorageProfileWithUserInteraction(int nProjectHandle, Guid objectGuid)
+		{
+			return true;
+		}
+
 		public bool IsObjectToModify(IMetaObject metaObject)
 		{
 			return metaObject != null && metaObject.IsToModify;
@@ -228,12 +250,17 @@ namespace PELTELOR.ElreVia.Core.Objects
 			return GetDottedFullName(nProjectHandle, parent.ObjectGuid) + "." + meta.Name;
 		}
 
-		/// <summary>
-		/// The stand-in keeps no undo history.
-		/// </summary>
-		public PELTELOR.ElreVia.UndoManager.IUndoManager GetUndoManager(int nProjectHandle)
+		private readonly Dictionary<int, HostUndoManager> _undoManagers = new Dictionary<int, HostUndoManager>();
+
+		public IUndoManager GetUndoManager(int nProjectHandle)
 		{
-			return null;
+			lock (_undoManagers)
+			{
+				HostUndoManager undoManager;
+				if (!_undoManagers.TryGetValue(nProjectHandle, out undoManager))
+					_undoManagers[nProjectHandle] = undoManager = new HostUndoManager();
+				return undoManager;
+			}
 		}
 
 		public IMetaObjectStub GetMetaObjectStub(int nProjectHandle, Guid objectGuid)
@@ -253,16 +280,52 @@ namespace PELTELOR.ElreVia.Core.Objects
 		{
 			HostMetaObject meta = Find(nProjectHandle, objectGuid);
 			ObjectModifying?.Invoke(this, new ObjectEventArgs(nProjectHandle, objectGuid));
-			return new HostMetaObject(this, meta.ProjectHandle, meta.ObjectGuid, meta.ParentObjectGuid, meta.Name, meta.Object, true);
+			HostMetaObject modify = new HostMetaObject(this, meta.ProjectHandle, meta.ObjectGuid, meta.ParentObjectGuid, meta.Name, meta.Object, true);
+			modify.Properties = meta.Properties;
+			HostMetaObject.Attach(modify.Object, modify);
+			return modify;
 		}
 
+		public IMetaObject GetObjectToModify(IMetaObject metaObject)
+		{
+			return GetObjectToModify(metaObject.ProjectHandle, metaObject.ObjectGuid);
+		}
+
+		/// <summary>
+		/// Stores the modified object back; the object gets the stored meta object again.
+		/// </summary>
 		public void SetObject(IMetaObject metaObject, bool bRelease, object tag)
 		{
 			lock (_objects)
 			{
 				HostMetaObject meta = Find(metaObject.ProjectHandle, metaObject.ObjectGuid);
 				meta.Object = metaObject.Object;
+				meta.Properties = metaObject.Properties;
 				HostMetaObject.Attach(meta.Object, meta);
+			}
+			ObjectModified?.Invoke(this, new ObjectModifiedEventArgs(metaObject.ProjectHandle, metaObject.ObjectGuid));
+		}
+
+		public void SetObject(IMetaObject metaObject, bool bRelease)
+		{
+			SetObject(metaObject, bRelease, null);
+		}
+
+		/// <summary>
+		/// The name itself when no child of the parent has it, else the name with the first free number appended.
+		/// </summary>
+		public string GetUniqueName(int nProjectHandle, Guid parentObjectGuid, Guid namespaceGuid, string stName, out Guid conflictGuid)
+		{
+			conflictGuid = Guid.Empty;
+			string stUnique = stName;
+			for (int i = 1; ; i++)
+			{
+				Guid conflict = ChildrenOf(nProjectHandle, parentObjectGuid).FirstOrDefault(child => string.Equals(Find(nProjectHandle, child).Name, stUnique, StringComparison.OrdinalIgnoreCase));
+				if (conflict == Guid.Empty)
+					return stUnique;
+				if (conflictGuid == Guid.Empty)
+					conflictGuid = conflict;
+				stUnique = stName + i;
 			}
 		}
 

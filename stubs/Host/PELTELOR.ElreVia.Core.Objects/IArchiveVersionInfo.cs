@@ -4,5 +4,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
 	public interface IArchiveVersionInfo
 	{
+		System.Version GetTargetVersion(object obj);
+
 	}
 }

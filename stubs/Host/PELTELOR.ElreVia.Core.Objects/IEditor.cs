@@ -8,5 +8,12 @@ namespace PELTELOR.ElreVia.Core.Objects
 		int ProjectHandle { get; }
 
 		Guid ObjectGuid { get; }
+
+		IMetaObject GetObjectToRead();
+
+		IMetaObject GetObjectToModify();
+
+		void Save(bool bCommit);
+
 	}
 }

@@ -5,5 +5,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
 	public interface IEmbeddedObject
 	{
+		IObject OwnerObject { get; }
+
 	}
 }

@@ -12,5 +12,8 @@ namespace PELTELOR.ElreVia.Core.Objects
 		IObject Object { get; }
 
 		bool IsToModify { get; }
+
+		void AddProperty(IObjectProperty property);
+
 	}
 }

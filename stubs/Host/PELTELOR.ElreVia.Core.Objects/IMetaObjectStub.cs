@@ -18,5 +18,12 @@ namespace PELTELOR.ElreVia.Core.Objects
 		Guid[] SubObjectGuids { get; }
 
 		IObjectProperty[] Properties { get; }
+
+		Type[] EmbeddedObjectTypes { get; }
+
+		Guid Namespace { get; }
+
+		IObjectProperty GetProperty(Guid propertyGuid);
+
 	}
 }

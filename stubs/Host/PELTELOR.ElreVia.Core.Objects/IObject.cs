@@ -7,5 +7,8 @@ namespace PELTELOR.ElreVia.Core.Objects
 		IMetaObject MetaObject { get; }
 
 		IUniqueIdGenerator UniqueIdGenerator { get; }
+
+		IEmbeddedObject[] EmbeddedObjects { get; }
+
 	}
 }

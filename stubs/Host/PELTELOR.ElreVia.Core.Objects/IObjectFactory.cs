@@ -10,5 +10,11 @@ namespace PELTELOR.ElreVia.Core.Objects
 		IObject Create();
 
 		IObject Create(string[] stBatchArguments);
+
+		string ObjectBaseName { get; }
+
+		Guid Namespace { get; }
+
+		void ObjectCreated(int nProjectHandle, Guid guidObject);
 	}
 }

@@ -43,6 +43,27 @@ namespace PELTELOR.ElreVia.Core.Objects
 
 		string GetDottedFullName(int nProjectHandle, Guid objectGuid);
 
-		PELTELOR.ElreVia.UndoManager.IUndoManager GetUndoManager(int nProjectHandle);
+		IUndoManager GetUndoManager(int nProjectHandle);
+
+		IMetaObject GetObjectToModify(IMetaObject metaObject);
+
+		void SetObject(IMetaObject metaObject, bool bRelease);
+
+		event ObjectEventHandler ObjectAdded;
+
+		event ObjectModifiedEventHandler ObjectModified;
+
+		event ObjectRemovedEventHandler ObjectRemoved;
+
+		event ProjectClosedEventHandler ProjectClosed;
+
+		bool GetProfile(int nProjectHandle, out PELTELOR.ElreVia.Core.Components.Profile profile, out string stProfileName);
+
+		event ObjectEventHandler ObjectLoaded;
+
+		event ObjectAddingEventHandler ObjectAdding;
+
+		string GetUniqueName(int nProjectHandle, Guid parentObjectGuid, Guid namespaceGuid, string stName, out Guid conflictGuid);
+
 	}
 }

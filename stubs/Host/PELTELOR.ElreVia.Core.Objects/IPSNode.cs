@@ -10,5 +10,9 @@ namespace PELTELOR.ElreVia.Core.Objects
 		Guid ObjectGuid { get; }
 
 		IObject GetObject(bool bToModify);
+
+		IPSNode AddNode(Guid objectGuid, IObject obj, string stName, int nIndex);
+
+		void Move(IPSNode newParent, int nIndex);
 	}
 }

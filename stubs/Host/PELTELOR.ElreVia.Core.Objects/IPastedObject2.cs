@@ -9,5 +9,10 @@ namespace PELTELOR.ElreVia.Core.Objects
 	public interface IPastedObject2
 	{
 		Guid SrcParentSVNodeGuid { get; }
+
+		Guid ObjectGuid { get; }
+
+		IObject Object { get; }
+
 	}
 }

@@ -6,5 +6,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 	public interface IProjectStructure
 	{
 		IPSNode FindNode(Guid objectGuid, bool includePreviews);
+
+		IPSNode AddNode(Guid objectGuid, IObject obj, string stName);
 	}
 }

@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
 	public interface ISVInterceptionProvider
 	{
+		event SVNodesPastingInterceptionHandler SVNodesPastingInterception;
+
 	}
 }

@@ -10,5 +10,9 @@ namespace PELTELOR.ElreVia.Core.Objects
 		Guid ObjectGuid { get; }
 
 		Type ObjectType { get; }
+
+		ISVNode[] Children { get; }
+
+		IMetaObject GetObjectToRead();
 	}
 }

@@ -8,5 +8,21 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
 	public class ObjectAddingEventArgs
 	{
+		public ObjectAddingEventArgs(int nProjectHandle, Guid objectGuid, string stName, IObject obj)
+		{
+			ProjectHandle = nProjectHandle;
+			ObjectGuid = objectGuid;
+			Name = stName;
+			Object = obj;
+		}
+
+		public int ProjectHandle { get; private set; }
+
+		public Guid ObjectGuid { get; private set; }
+
+		public string Name { get; private set; }
+
+		public IObject Object { get; private set; }
+
 	}
 }

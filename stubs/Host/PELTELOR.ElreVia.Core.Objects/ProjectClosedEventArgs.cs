@@ -5,5 +5,11 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
 	public class ProjectClosedEventArgs : EventArgs
 	{
+		public ProjectClosedEventArgs(int nProjectHandle)
+		{
+			ProjectHandle = nProjectHandle;
+		}
+
+		public int ProjectHandle { get; }
 	}
 }

@@ -8,5 +8,11 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
 	public class SVNodesPastingEventArgs
 	{
+		public int ProjectHandle { get; set; }
+
+		public Guid SelectedNodeGuid { get; set; }
+
+		public System.Collections.ArrayList ObjectsToPaste { get; set; }
+
 	}
 }

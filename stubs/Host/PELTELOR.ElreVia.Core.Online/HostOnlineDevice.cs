@@ -60,6 +60,21 @@ namespace PELTELOR.ElreVia.Core.Online
 			throw new DeviceNotConnectedException("No controller is connected.");
 		}
 
+		public void SetDeviceIdentification(PELTELOR.ElreVia.Core.Device.IDeviceIdentification deviceIdentification)
+		{
+			DeviceIdentification = deviceIdentification;
+		}
+
+		public PELTELOR.ElreVia.Core.Device.IDeviceIdentification DeviceIdentification { get; private set; }
+
+		/// <summary>
+		/// No controller answers, so the target tells no identification.
+		/// </summary>
+		public PELTELOR.ElreVia.Core.Device.IDeviceIdentification GetTargetIdent(out string stDescription, out string stAddress, out string stNodeName)
+		{
+			throw new DeviceNotConnectedException("No controller is connected.");
+		}
+
 		public void GetServiceStatus(IAsyncResult asyncResult, out int nErrorCode, out byte byStateOfComplex, out int nStatus0, out int nStatus1)
 		{
 			nErrorCode = 0;

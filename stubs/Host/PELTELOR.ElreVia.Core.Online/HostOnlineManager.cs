@@ -6,9 +6,11 @@ using PELTELOR.ElreVia.Core.Components;
 namespace PELTELOR.ElreVia.Core.Online
 {
 	[SystemInterface("PELTELOR.ElreVia.Core.Online.IOnlineManager")]
-	public class HostOnlineManager : IOnlineManager
+	public class HostOnlineManager : IOnlineManager8
 	{
 		public event BeforeApplicationDownloadEventHandler BeforeApplicationDownload;
+
+		public event BeforeApplicationLoginEventHandler BeforeApplicationLogin;
 
 		public IGateway GetGateway(System.Guid gatewayGuid)
 		{
@@ -25,6 +27,11 @@ namespace PELTELOR.ElreVia.Core.Online
 			BeforeApplicationDownload?.Invoke(this, e);
 		}
 
+		public void RaiseBeforeApplicationLogin(OnlineCancelEventArgs e)
+		{
+			BeforeApplicationLogin?.Invoke(this, e);
+		}
+
 		private readonly Dictionary<Guid, IOnlineDevice> _onlineDevices = new Dictionary<Guid, IOnlineDevice>();
 
 		/// <summary>
@@ -38,6 +45,22 @@ namespace PELTELOR.ElreVia.Core.Online
 				if (!_onlineDevices.TryGetValue(deviceObjectGuid, out device))
 					_onlineDevices[deviceObjectGuid] = device = new HostOnlineDevice();
 				return device;
+			}
+		}
+
+		private readonly Dictionary<Guid, IOnlineApplication> _applications = new Dictionary<Guid, IOnlineApplication>();
+
+		/// <summary>
+		/// One online application per application object; none is logged in unless set so.
+		/// </summary>
+		public IOnlineApplication GetApplication(Guid applicationGuid)
+		{
+			lock (_applications)
+			{
+				IOnlineApplication application;
+				if (!_applications.TryGetValue(applicationGuid, out application))
+					_applications[applicationGuid] = application = new HostOnlineApplication(applicationGuid);
+				return application;
 			}
 		}
 

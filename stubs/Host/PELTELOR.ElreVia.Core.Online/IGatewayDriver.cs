@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.Core.Online
 		IDeviceAddress CreateDeviceAddress(string stAddress);
 
 		IGatewayParamDescription[] GetParameterDescriptions();
+
+		int MinPingInterval { get; }
 	}
 }

@@ -6,5 +6,7 @@ namespace PELTELOR.ElreVia.Core.Online
 	public interface IGatewayParamDescription
 	{
 		uint Id { get; }
+
+		string Name { get; }
 	}
 }

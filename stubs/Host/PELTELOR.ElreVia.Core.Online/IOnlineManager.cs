@@ -16,6 +16,10 @@ namespace PELTELOR.ElreVia.Core.Online
 
 		IGateway[] GetGateways();
 
+		IOnlineApplication GetApplication(Guid applicationGuid);
+
 		event BeforeApplicationDownloadEventHandler BeforeApplicationDownload;
+
+		event BeforeApplicationLoginEventHandler BeforeApplicationLogin;
 	}
 }

@@ -18,5 +18,7 @@ namespace PELTELOR.ElreVia.Core.Online
 		uint ReadUInt();
 
 		string ReadString(System.Text.Encoding encoding);
+
+		byte[] ReadBytes(int nCount);
 	}
 }

@@ -19,11 +19,11 @@ namespace PELTELOR.ElreVia.Core.TargetSettings
 
 		public string Description { get; }
 
-		/// <summary>The device's value for the path, else the default; null when neither is there.</summary>
+		/// <summary>The device's value for the path, else the default; empty when neither is there.</summary>
 		public string GetStringValue(ITargetSettings settings)
 		{
-			string stDefault = DefaultValue == null ? null : Convert.ToString(DefaultValue, CultureInfo.InvariantCulture);
-			return settings == null ? stDefault : settings.GetStringValue(Path, stDefault);
+			string stDefault = DefaultValue == null ? string.Empty : Convert.ToString(DefaultValue, CultureInfo.InvariantCulture);
+			return (settings == null ? stDefault : settings.GetStringValue(Path, stDefault)) ?? string.Empty;
 		}
 
 		/// <summary>True for "true" or a non-zero number; false when the setting has no value.</summary>

@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.Core.Views
 {
 	public interface IEditorView : IView
 	{
+		PELTELOR.ElreVia.Core.Objects.IEditor Editor { get; }
 	}
 }

@@ -18,12 +18,12 @@ namespace PELTELOR.ElreVia.Core.Views
 
 		IView[] GetViews();
 
-		IView ActiveView { get; }
-
 		IEditorView EditorViewInFront { get; }
 
 		System.Drawing.Icon GetIconForObject(PELTELOR.ElreVia.Core.Objects.IMetaObjectStub metaObjectStub, bool bLarge);
 
 		IEditorView OpenEditorView(PELTELOR.ElreVia.Core.Objects.IMetaObjectStub metaObjectStub, Guid editorGuid, string stArgument);
+
+		IView ActiveView { get; set; }
 	}
 }

@@ -5,5 +5,10 @@ namespace PELTELOR.ElreVia.Core.Views
 {
 	public interface IModelessEditorViewFactory
 	{
+		string Name { get; }
+
+		bool AcceptsObjectType(Type objectItfType, Type[] embeddedObjectItfTypes);
+
+		IEditorView Create();
 	}
 }

@@ -1,4 +1,4 @@
-// Stands in for the host framework's editor manager: the stand-in opens no editors, so there is nothing to save.
+// Stands in for the host framework's editor manager: the stand-in opens no editor views; it only keeps the editors added to it until they are closed.
 
 namespace PELTELOR.ElreVia.Core
 {
@@ -8,9 +8,24 @@ namespace PELTELOR.ElreVia.Core
 		{
 		}
 
+		private readonly System.Collections.Generic.List<Objects.IEditor> _editors = new System.Collections.Generic.List<Objects.IEditor>();
+
 		public System.Collections.Generic.IEnumerable<Objects.IEditor> GetEditors(int nProjectHandle, System.Guid objectGuid)
 		{
-			return new Objects.IEditor[0];
+			lock (_editors)
+				return _editors.FindAll(e => e.ProjectHandle == nProjectHandle && e.ObjectGuid == objectGuid);
+		}
+
+		public void AddEditor(Objects.IEditor editor)
+		{
+			lock (_editors)
+				_editors.Add(editor);
+		}
+
+		public void CloseEditor(Objects.IEditor editor)
+		{
+			lock (_editors)
+				_editors.Remove(editor);
 		}
 	}
 }

@@ -9,5 +9,9 @@ namespace PELTELOR.ElreVia.Core
 		void SaveAllEditors(bool bSilent);
 
 		System.Collections.Generic.IEnumerable<PELTELOR.ElreVia.Core.Objects.IEditor> GetEditors(int nProjectHandle, Guid objectGuid);
+
+		void AddEditor(PELTELOR.ElreVia.Core.Objects.IEditor editor);
+
+		void CloseEditor(PELTELOR.ElreVia.Core.Objects.IEditor editor);
 	}
 }

@@ -6,5 +6,7 @@ namespace PELTELOR.ElreVia.Core
 	public interface IGenericInterfaceExtensionProvider
 	{
 		bool IsFunctionAvailable(string stFunction);
+
+		System.Xml.XmlDocument CallFunction(string stFunction, System.Xml.XmlDocument arguments);
 	}
 }

@@ -4,8 +4,6 @@ namespace PELTELOR.ElreVia.Core
 {
 	public interface IMessageServiceWithKeys2 : IMessageServiceWithKeys
 	{
-		PromptResult Prompt(string stMessage, PromptChoice choice, PromptResult defaultResult, string stMessageKey, params object[] messageArguments);
-
 		void Warning(string stMessage, string stMessageKey, params object[] messageArguments);
 	}
 }

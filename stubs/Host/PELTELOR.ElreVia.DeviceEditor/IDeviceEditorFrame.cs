@@ -3,7 +3,7 @@ using System;
 
 namespace PELTELOR.ElreVia.DeviceEditor
 {
-	public interface IDeviceEditorFrame
+	public interface IDeviceEditorFrame : PELTELOR.ElreVia.Core.Views.IEditorView, PELTELOR.ElreVia.Core.Objects.IEditor
 	{
 	}
 }

@@ -5,5 +5,8 @@ namespace PELTELOR.ElreVia.DeviceEditor
 {
 	public interface IEditorPage3 : IEditorPage
 	{
+		bool CanExecuteStandardCommand(Guid commandGuid);
+
+		void ExecuteStandardCommand(Guid commandGuid);
 	}
 }

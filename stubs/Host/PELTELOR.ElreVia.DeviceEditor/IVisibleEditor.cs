@@ -5,6 +5,6 @@ namespace PELTELOR.ElreVia.DeviceEditor
 {
 	public interface IVisibleEditor
 	{
-		bool IsHidden { get; }
+		bool IsHidden { get; set; }
 	}
 }

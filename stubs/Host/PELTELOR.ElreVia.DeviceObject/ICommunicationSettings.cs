@@ -5,5 +5,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface ICommunicationSettings
 	{
+		PELTELOR.ElreVia.Core.Online.IDeviceAddress Address { get; set; }
+
+		Guid Gateway { get; set; }
 	}
 }

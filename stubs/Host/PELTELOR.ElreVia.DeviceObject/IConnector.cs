@@ -5,5 +5,20 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface IConnector
 	{
+		int ConnectorId { get; }
+
+		ConnectorRole ConnectorRole { get; }
+
+		int ModuleType { get; }
+
+		string Interface { get; }
+
+		bool IsExplicit { get; }
+
+		IParameterSet HostParameterSet { get; }
+
+		ICustomItemList CustomItems { get; }
+
+		IDeviceObject GetDeviceObject();
 	}
 }

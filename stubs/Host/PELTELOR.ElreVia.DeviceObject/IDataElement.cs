@@ -10,5 +10,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 		IIoMapping IoMapping { get; }
 
 		IDataElementCollection SubElements { get; }
+
+		string Value { get; set; }
+
+		IDataElement this[string stName] { get; }
 	}
 }

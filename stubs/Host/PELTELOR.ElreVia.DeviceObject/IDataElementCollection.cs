@@ -5,5 +5,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface IDataElementCollection : System.Collections.IEnumerable
 	{
+		IDataElement this[string stIdentifier] { get; }
+
+		bool Contains(string stIdentifier);
 	}
 }

@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 		IDeviceIdentification DeviceIdentification { get; }
 
 		IDeviceInfo DeviceInfo { get; }
+
+		IConnectorCollection Connectors { get; }
 	}
 }

@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface IDeviceInfo
 	{
+		string Name { get; }
 	}
 }

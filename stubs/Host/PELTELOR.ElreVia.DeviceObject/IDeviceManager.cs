@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface IDeviceManager
 	{
+		event DeviceEventHandler DeviceUpdated;
 	}
 }

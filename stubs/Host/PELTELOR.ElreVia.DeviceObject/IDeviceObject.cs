@@ -14,5 +14,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 		bool AllowsDirectCommunication { get; }
 
 		ICommunicationSettings CommunicationSettings { get; }
+
+		System.Collections.Specialized.NameValueCollection Attributes { get; }
+
+		bool Disable { get; set; }
 	}
 }

@@ -15,5 +15,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 		IDeviceDescription GetDevice(IDeviceIdentification deviceId);
 
 		IDeviceDescription[] GetAllDevices();
+
+		IModuleIdentification CreateModuleIdentification(int nType, string stId, string stVersion, string stModuleId);
 	}
 }

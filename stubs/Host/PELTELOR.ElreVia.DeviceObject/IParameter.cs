@@ -6,5 +6,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 	public interface IParameter : IDataElement
 	{
 		ChannelType ChannelType { get; }
+
+		long Id { get; }
+
+		AccessRight GetAccessRight(bool bOnline);
 	}
 }

@@ -5,5 +5,10 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface IParameter10 : IParameter8
 	{
+		string ParamType { get; }
+
+		IParameterSection2 Section { get; }
+
+		void SetParameterId(long lId);
 	}
 }

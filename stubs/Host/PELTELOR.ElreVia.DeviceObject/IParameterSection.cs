@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface IParameterSection
 	{
+		string Name { get; }
 	}
 }

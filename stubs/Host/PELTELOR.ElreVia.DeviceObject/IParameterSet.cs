@@ -5,5 +5,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface IParameterSet : System.Collections.IEnumerable
 	{
+		IParameter GetParameter(long lId);
+
+		bool Contains(long lId);
 	}
 }

@@ -5,5 +5,10 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface IParameterSet2 : IParameterSet
 	{
+		IStringTable StringTable { get; }
+
+		IParameterSection2[] GetTopLevelSections();
+
+		IParameterSection2 AddParameterSection(IStringRef name, IStringRef description, int nInsertPosition);
 	}
 }

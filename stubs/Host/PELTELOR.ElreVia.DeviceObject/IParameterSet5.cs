@@ -5,5 +5,14 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface IParameterSet5 : IParameterSet2
 	{
+		void BeginUpdate();
+
+		void EndUpdate();
+
+		new IParameter10 GetParameter(long lId);
+
+		IParameter10 AddParameter(long lId, IStringRef name, IStringRef description, AccessRight onlineAccess, AccessRight offlineAccess, ChannelType channelType, string stType, IParameterSection2 section);
+
+		void RemoveParameter(long lId);
 	}
 }

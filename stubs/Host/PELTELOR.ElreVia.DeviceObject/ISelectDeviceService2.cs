@@ -5,6 +5,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface ISelectDeviceService2 : ISelectDeviceService
 	{
-		void Invoke(PELTELOR.ElreVia.Core.Views.IWinFormWrapper owner, out string stGatewayName, out PELTELOR.ElreVia.Core.Online.IDeviceAddress deviceAddress, out PELTELOR.ElreVia.Core.Device.IDeviceIdentification deviceIdentification);
+		void Invoke(System.Windows.Forms.IWin32Window owner, out string stGatewayName, out PELTELOR.ElreVia.Core.Online.IDeviceAddress deviceAddress, out PELTELOR.ElreVia.Core.Device.IDeviceIdentification deviceIdentification);
 	}
 }

@@ -3,7 +3,17 @@ using System;
 
 namespace PELTELOR.ElreVia.DeviceObject
 {
-	public class ParameterChangedEventArgs : EventArgs
+	public class ParameterChangedEventArgs : ParameterEventArgs
 	{
+		public ParameterChangedEventArgs(int nConnectorId, IParameter parameter, IDataElement dataElement, string[] astPath)
+			: base(nConnectorId, parameter)
+		{
+			DataElement = dataElement;
+			Path = astPath;
+		}
+
+		public IDataElement DataElement { get; }
+
+		public string[] Path { get; }
 	}
 }

@@ -5,5 +5,20 @@ namespace PELTELOR.ElreVia.IECTextEditor
 {
 	public interface ISingleLineIECTextEditor3
 	{
+		System.Windows.Forms.Control Control { get; }
+
+		string Text { get; set; }
+
+		System.Drawing.Font Font { get; set; }
+
+		System.Drawing.Rectangle Bounds { get; set; }
+
+		PELTELOR.ElreVia.InputAssistant.IInputAssistantCategory[] InputAssistantCategories { get; set; }
+
+		void Select(int nStart, int nLength);
+
+		void SetIntelliSenseItemsCallback(IntelliSenseItemsCallback callback);
+
+		event EventHandler TextChanged;
 	}
 }

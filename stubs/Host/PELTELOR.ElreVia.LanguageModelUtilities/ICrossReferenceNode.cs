@@ -8,5 +8,12 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
 {
 	public interface ICrossReferenceNode
 	{
+		string Name { get; }
+		int ProjectHandle { get; }
+		Guid ObjectGuid { get; }
+		long Position { get; }
+		short PositionOffset { get; }
+		int Length { get; }
+
 	}
 }

@@ -6,5 +6,8 @@ namespace PELTELOR.ElreVia.LibManObject
 	public interface ILibManItem
 	{
 		bool SystemLibrary { get; }
+		string Name { get; }
+		long Id { get; }
+
 	}
 }

@@ -5,5 +5,8 @@ namespace PELTELOR.ElreVia.LibManObject
 {
 	public interface ILibManObject : PELTELOR.ElreVia.Core.Objects.IObject
 	{
+		ILibManItem[] GetAllLibraries(bool bRecursive);
+		void Remove(long nId);
+
 	}
 }

@@ -6,5 +6,7 @@ namespace PELTELOR.ElreVia.LibManObject
 	public interface ILibraryLoader
 	{
 		event EventHandler<LoadLibrariesEventArgs> AfterLoadingAllLibraries;
+		void LoadLibrary(string stLibrary, int nProjectHandle, Guid objectGuid, bool bSystemLibrary);
+
 	}
 }

@@ -9,5 +9,8 @@ namespace PELTELOR.ElreVia.POUObject
 	public interface IPOUObject
 	{
 		PELTELOR.ElreVia.VarDeclObject.IInterface Interface { get; }
+
+		PELTELOR.ElreVia.ImplementationObject.IImplementationObject Implementation { get; }
+
 	}
 }

@@ -9,5 +9,8 @@ namespace PELTELOR.ElreVia.ProjectInfoObject
 	public interface IProjectInfoObject
 	{
 		object GetValue(string stKey);
+
+		bool ContainsValue(string stKey);
+
 	}
 }

@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.ProjectLocalization
 {
 	public interface ILocalizationHelper
 	{
+		ILocalizableText CreateText(string stText);
+		void AddToResultWithPositionCheck(LocalizationEventArgs args, Guid objectGuid, ILocalizableText text, long nPosition, System.Collections.Generic.IList<ILocalizableText> result);
 	}
 }

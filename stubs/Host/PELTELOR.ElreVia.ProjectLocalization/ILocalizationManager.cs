@@ -8,5 +8,6 @@ namespace PELTELOR.ElreVia.ProjectLocalization
 {
 	public interface ILocalizationManager
 	{
+		ILocalizationHelper Helper { get; }
 	}
 }

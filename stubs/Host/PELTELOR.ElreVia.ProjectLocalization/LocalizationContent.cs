@@ -6,7 +6,11 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.ProjectLocalization
 {
-	public class LocalizationContent
+	[Flags]
+	public enum LocalizationContent
 	{
+		Comments = 1,
+		Identifier = 2,
+		Literal = 4
 	}
 }

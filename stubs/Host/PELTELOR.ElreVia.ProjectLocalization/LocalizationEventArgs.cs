@@ -8,5 +8,6 @@ namespace PELTELOR.ElreVia.ProjectLocalization
 {
 	public class LocalizationEventArgs
 	{
+		public LocalizationContent Content { get; set; }
 	}
 }

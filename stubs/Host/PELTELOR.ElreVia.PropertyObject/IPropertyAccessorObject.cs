@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.PropertyObject
 {
 	public interface IPropertyAccessorObject
 	{
+		bool IsGetAccessor { get; }
+
 	}
 }

@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.Refactoring
 {
 	public interface ICrossRefCollection
 	{
+		Type GetOperationFor(PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode node);
+
 	}
 }

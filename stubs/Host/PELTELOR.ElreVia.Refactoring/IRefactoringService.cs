@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.Refactoring
 {
 	public interface IRefactoringService
 	{
+		object Helper { get; }
+
 	}
 }

@@ -8,9 +8,8 @@ using PELTELOR.ElreVia.InputAssistant;
 
 namespace PELTELOR.ElreVia.SFCObject
 {
-	public interface ISFCAttributeDescription3 : ISFCAttributeDescription
+	public interface ISFCAttributeDescription3 : ISFCAttributeDescription2
 	{
-		bool EditorVisibilityHint { get; set; }
 		bool MultiLineEdit { get; set; }
 	}
 }

@@ -15,5 +15,7 @@ namespace PELTELOR.ElreVia.SFCObject
 		ISFCAttribute Comment { get; }
 		ISFCAttribute Exclude { get; }
 		ISFCAttribute Symbol { get; }
+		string VariableName { get; }
+		string GetVariableType(string stNamespace);
 	}
 }

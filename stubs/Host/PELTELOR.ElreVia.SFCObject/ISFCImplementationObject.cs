@@ -8,7 +8,7 @@ using PELTELOR.ElreVia.InputAssistant;
 
 namespace PELTELOR.ElreVia.SFCObject
 {
-	public interface ISFCImplementationObject
+	public interface ISFCImplementationObject : PELTELOR.ElreVia.ImplementationObject.IImplementationObject
 	{
 		ISFCSegment Root { get; }
 		long IDVOID { get; }

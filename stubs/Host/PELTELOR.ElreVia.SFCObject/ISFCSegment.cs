@@ -8,7 +8,7 @@ using PELTELOR.ElreVia.InputAssistant;
 
 namespace PELTELOR.ElreVia.SFCObject
 {
-	public interface ISFCSegment : ISFCElement
+	public interface ISFCSegment : ISFCContainer
 	{
 		int ElementCount { get; }
 		ISFCSegmentElement GetElement(int idx);

@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.STObject
 {
 	public interface ISTImplementationObject
 	{
+		PELTELOR.ElreVia.TextDocument.ITextDocument TextDocument { get; }
 	}
 }

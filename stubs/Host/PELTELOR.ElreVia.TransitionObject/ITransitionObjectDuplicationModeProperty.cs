@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.TransitionObject
 {
 	public interface ITransitionObjectDuplicationModeProperty
 	{
+		bool Deep { get; }
+
 	}
 }

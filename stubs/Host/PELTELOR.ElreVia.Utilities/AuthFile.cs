@@ -39,5 +39,25 @@ namespace PELTELOR.ElreVia.Utilities
 		{
 			return File.OpenRead(path);
 		}
+
+		public static System.DateTime GetLastWriteTime(string path)
+		{
+			return File.GetLastWriteTime(path);
+		}
+
+		public static FileAttributes GetAttributes(string path)
+		{
+			return File.GetAttributes(path);
+		}
+
+		public static void SetAttributes(string path, FileAttributes fileAttributes)
+		{
+			File.SetAttributes(path, fileAttributes);
+		}
+
+		public static void Copy(string sourceFileName, string destFileName, bool overwrite)
+		{
+			File.Copy(sourceFileName, destFileName, overwrite);
+		}
 	}
 }

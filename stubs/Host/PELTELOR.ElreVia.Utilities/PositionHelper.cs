@@ -15,5 +15,13 @@ namespace PELTELOR.ElreVia.Utilities
 			lPosition = lCombined & 0xFFFFFFFFFFFFL;
 			sOffset = (short)(lCombined >> 48);
 		}
+
+		public static long CombinePosition(long lPosition, short sOffset)
+		{
+			if (lPosition < 0)
+				return lPosition;
+			return (lPosition & 0xFFFFFFFFFFFFL) | ((long)sOffset << 48);
+		}
+
 	}
 }

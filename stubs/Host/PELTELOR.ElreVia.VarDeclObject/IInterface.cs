@@ -3,7 +3,7 @@ using System;
 
 namespace PELTELOR.ElreVia.VarDeclObject
 {
-	public interface IInterface
+	public interface IInterface : IVarDeclObject
 	{
 		string GetDeclarationSnippet();
 	}

@@ -8,5 +8,6 @@ namespace PELTELOR.ElreVia.VarDeclObject
 {
 	public interface ITextVarDeclObject : IVarDeclObject
 	{
+		PELTELOR.ElreVia.TextDocument.ITextDocument TextDocument { get; }
 	}
 }

@@ -657,7 +657,7 @@ namespace PELTELOR.ElreVia.FileCommands
 		/// <returns><c>true</c> if the current project has been successfully saved,
 		/// otherwise <c>false</c></returns>
 		/// <seealso cref="PELTELOR.ElreVia.Core.IProject.Save"/>
-		public static bool SaveProject(Profile profile, string stProfileName)
+		public static bool SaveProject(Profile profile = null, string stProfileName = null)
 		{
 			IProject project = APEnvironment.Engine.Projects.PrimaryProject;
 			if (project != null)
@@ -1513,7 +1513,7 @@ namespace PELTELOR.ElreVia.FileCommands
 			return false;
 		}
 
-		public static string AssertNamingConventions(string stLocation, string stName, string stTemplate)
+		public static string AssertNamingConventions(string stLocation, string stName, string stTemplate = null)
 		{
 			IOEMCustomization oemCustomization = APEnvironment.Engine.OEMCustomization;
 			bool isSet = oemCustomization.HasValue("FileCommands", "ProjectNamingConvention");

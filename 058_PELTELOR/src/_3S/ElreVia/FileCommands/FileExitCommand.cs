@@ -3,6 +3,7 @@ using System.Drawing;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
+using OnlineHelp = PELTELOR.ElreVia.Core.OnlineHelp;
 
 namespace PELTELOR.ElreVia.FileCommands
 {

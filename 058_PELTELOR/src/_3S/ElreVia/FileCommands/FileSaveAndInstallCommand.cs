@@ -5,6 +5,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using PELTELOR.ElreVia.LibManObject;
+using OnlineHelp = PELTELOR.ElreVia.Core.OnlineHelp;
 
 namespace PELTELOR.ElreVia.FileCommands
 {

@@ -10,6 +10,7 @@ using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core.Objects;
 using System.Linq;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
+using OnlineHelp = PELTELOR.ElreVia.Core.OnlineHelp;
 
 namespace PELTELOR.ElreVia.FileCommands
 {

@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using System.Security.Cryptography;
 using PELTELOR.ElreVia.ProjectInfoObject;
 using PELTELOR.ElreVia.Utilities;
+using OnlineHelp = PELTELOR.ElreVia.Core.OnlineHelp;
 
 namespace PELTELOR.ElreVia.FileCommands
 {

@@ -4,9 +4,11 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.LanguageModel;
 
-namespace PELTELOR.ElreVia.Core
+namespace PELTELOR.ElreVia.ProjectInfoObject
 {
 	public interface IVersion
 	{
+		void FromString(string stVersion);
+
 	}
 }

@@ -1,0 +1,10 @@
+// Stands in for the host framework's CheckBoxTreeTableViewEditor: the cell editor that toggles a bool value.
+using System;
+
+namespace PELTELOR.ElreVia.Controls.Controls
+{
+	public class CheckBoxTreeTableViewEditor : ITreeTableViewEditor
+	{
+		public static readonly CheckBoxTreeTableViewEditor CheckBox = new CheckBoxTreeTableViewEditor();
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's ISignature2.
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface ISignature2 : ISignature
+	{
+		string BaseExpression { get; }
+	}
+}

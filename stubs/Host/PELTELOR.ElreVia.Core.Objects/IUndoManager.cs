@@ -1,0 +1,14 @@
+// Stands in for the host framework's IUndoManager.
+using System;
+
+namespace PELTELOR.ElreVia.Core.Objects
+{
+	public interface IUndoManager
+	{
+		void BeginCompoundAction(string stName);
+
+		void EndCompoundAction();
+
+		void Undo();
+	}
+}

@@ -1,0 +1,22 @@
+// Stands in for the host framework's device address: the address text of a device behind a gateway.
+using System;
+
+namespace PELTELOR.ElreVia.Core.Online
+{
+	public class HostDeviceAddress : IDeviceAddress2
+	{
+		public HostDeviceAddress(string stAddress)
+		{
+			Address = stAddress;
+		}
+
+		public string Address { get; }
+
+		public string VolatileNodeName { get; set; }
+
+		public override string ToString()
+		{
+			return Address;
+		}
+	}
+}

@@ -1,0 +1,12 @@
+// Stands in for the host framework's IOnlineApplication.
+using System;
+
+namespace PELTELOR.ElreVia.Core.Online
+{
+	public interface IOnlineApplication
+	{
+		Guid ApplicationGuid { get; }
+
+		bool IsLoggedIn { get; }
+	}
+}

@@ -1,0 +1,17 @@
+// Stands in for the host framework's AccessRight.
+using System;
+
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	[Flags]
+	public enum AccessRight
+	{
+		None = 0,
+
+		Read = 1,
+
+		Write = 2,
+
+		ReadWrite = Read | Write,
+	}
+}

@@ -1,0 +1,8 @@
+// Stands in for the host framework's IDriverInfo.
+
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	public interface IDriverInfo
+	{
+	}
+}

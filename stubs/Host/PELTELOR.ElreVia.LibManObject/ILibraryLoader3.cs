@@ -1,0 +1,10 @@
+// Stands in for the host framework's ILibraryLoader3.
+using System;
+
+namespace PELTELOR.ElreVia.LibManObject
+{
+	public interface ILibraryLoader3
+	{
+		void ParseDisplayName(string stDisplayName, out string stTitle, out string stVersion, out string stCompany);
+	}
+}
