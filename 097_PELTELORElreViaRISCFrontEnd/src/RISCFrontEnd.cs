@@ -470,7 +470,7 @@ namespace PELTELOR.ElreVia.RISCFrontEnd
             : this(APEnvironment.CompilerVersionMgr, PELTELOR.ElreVia.RISCFrontEnd.RiscBackEndFactory.Instance, APEnvironment.TargetSettingsProvider)
         { }
 
-        public RiscFrontEnd(ICompilerVersionManager6 compilerVersionManager, IRiscBackEndFactory riscBackEndFactory, TargetSettings.ITargetSettingsProvider targetSettingsProvider)
+        public RiscFrontEnd(ICompilerVersionManager6 compilerVersionManager, IRiscBackEndFactory riscBackEndFactory, Core.TargetSettings.ITargetSettingsProvider targetSettingsProvider)
         {
             CompilerVersionMgr = compilerVersionManager;
             LocalTargetSettings = new LocalTargetSettings(targetSettingsProvider);
@@ -598,7 +598,7 @@ namespace PELTELOR.ElreVia.RISCFrontEnd
         }
 
         // IRiscFrontEnd
-        public void Setup(TargetSettings.ITargetSettings targetSettings)
+        public void Setup(Core.TargetSettings.ITargetSettings targetSettings)
         {
             m_bGenerateBreakpointMarkAfterExternalCall = LocalTargetSettings.BreakpointMarkAfterExternalCall.GetBoolValue(targetSettings);
             m_runtimeVersion = new Version(LocalTargetSettings.RuntimeVersion.GetStringValue(targetSettings));

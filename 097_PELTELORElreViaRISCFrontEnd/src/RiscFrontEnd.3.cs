@@ -194,13 +194,13 @@ namespace PELTELOR.ElreVia.RISCFrontEnd
 								// parameter displacement; it must be read before CodeFreeStack
 								// releases that area.
 								int retOffset = variable.DataLocation.Offset + BackEnd.ParameterDisplacement;
-								int iRetDispLoc = BackEnd.CodeLoadAddress(BackEnd.StackPointer, null, retOffset, regCopy);
+								BackEnd.CodeLoadAddress(BackEnd.StackPointer, null, retOffset, regCopy);
 								// Aggregates are copied out of the parameter frame into this call
 								// expression's scratch area in the caller frame, so the result
 								// outlives the freed stack; regRet then holds the scratch address,
 								// not the value.
 								int iRegDisp = -(ScratchOffset + ((IExpression)call).ScratchOffset);
-								int iRegDispLoc = BackEnd.CodeLoadAddress(BackEnd.FramePointer, null, iRegDisp, regRet);
+								BackEnd.CodeLoadAddress(BackEnd.FramePointer, null, iRegDisp, regRet);
 								uint uSize = (uint)variable.CompiledType.DeRefType.DeRefType.Size(Scope);
 
 								if (!CodeOptimizedMemStringCopy(regCopy, retOffset, regRet, iRegDisp, uSize, tyReturn))
@@ -276,7 +276,7 @@ namespace PELTELOR.ElreVia.RISCFrontEnd
 				// after the return.
 				if (bFlagAllowBreakpoint && BackEnd8 != null && m_bGenerateBreakpointMarkAfterExternalCall)
 				{
-					BackEnd8.CodeNops();
+					BackEnd8.CodeNops(-1);
 				}
 
 				// The skip label is defined after all call code, including output assignments and
@@ -512,9 +512,9 @@ namespace PELTELOR.ElreVia.RISCFrontEnd
 							regRet = BackEnd.AllocateRegister(TypeClass.UINT);
 							IRegister regCopy = BackEnd.AllocateRegister(TypeClass.UINT);
 							int retOffset = variable.DataLocation.Offset + BackEnd.ParameterDisplacement;
-							int iRetDispLoc = BackEnd.CodeLoadAddress(BackEnd.StackPointer, null, retOffset, regCopy);
+							BackEnd.CodeLoadAddress(BackEnd.StackPointer, null, retOffset, regCopy);
 							int iRegDisp = -(ScratchOffset + ((IExpression)call).ScratchOffset);
-							int iRegDispLoc = BackEnd.CodeLoadAddress(BackEnd.FramePointer, null, iRegDisp, regRet);
+							BackEnd.CodeLoadAddress(BackEnd.FramePointer, null, iRegDisp, regRet);
 							uint uSize = (uint)variable.CompiledType.DeRefType.DeRefType.Size(Scope);
 
 							if (!CodeOptimizedMemStringCopy(regCopy, retOffset, regRet, iRegDisp, uSize, tyReturn))
@@ -572,7 +572,7 @@ namespace PELTELOR.ElreVia.RISCFrontEnd
 			}
 			if (bFlagAllowBreakpoint && BackEnd8 != null && m_bGenerateBreakpointMarkAfterExternalCall)
 			{
-				BackEnd8.CodeNops();
+				BackEnd8.CodeNops(-1);
 			}
 
 			if (sConditionLabel != null)

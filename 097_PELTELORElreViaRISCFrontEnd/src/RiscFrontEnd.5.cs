@@ -157,6 +157,7 @@ namespace PELTELOR.ElreVia.RISCFrontEnd
                 case Operator.Shl:
                 case Operator.Shr:
                 case Operator.SignExtend:
+                    {
                     BackEnd.Assert(op.Operands.Length == 2, "Only 2 operands exptected!");
 
                     TypeClass resultType = type.Class;
@@ -230,6 +231,7 @@ namespace PELTELOR.ElreVia.RISCFrontEnd
                         }
                     }
                     break;
+                    }
                 case Operator.BitNot:
                     {
                         PushAttributes();

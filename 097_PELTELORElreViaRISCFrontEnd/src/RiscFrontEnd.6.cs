@@ -233,7 +233,7 @@ namespace PELTELOR.ElreVia.RISCFrontEnd
                     BackEnd.CodeLoadConstant(uiSize, TypeClass.T_DINT, RegChar);
                     BackEnd.CodeOperator(Operator.GreaterEqual, TypeClass.T_DINT, RegCounter, RegChar, ref RegChar);
                 }
-                BackEnd.CodeJump(RegChar, sEndLabel);
+                BackEnd.CodeJump(RegChar, sEndLabel, false);
             }
 
             // Characters are copied even after a source terminator. The loop runs a fixed count,
@@ -393,7 +393,7 @@ namespace PELTELOR.ElreVia.RISCFrontEnd
                     BackEnd.CodeLoadConstant(count, TypeClass.T_DINT, RegChar);
                     BackEnd.CodeOperator(Operator.GreaterEqual, TypeClass.T_DINT, RegCounter, RegChar, ref RegChar);
                 }
-                BackEnd.CodeJump(RegChar, sEndLabel);
+                BackEnd.CodeJump(RegChar, sEndLabel, false);
             }
 
             BackEnd.CodeLoad(TypeClass.T_BYTE, RegSrc, RegCounter, 0, RegChar);
@@ -625,7 +625,7 @@ namespace PELTELOR.ElreVia.RISCFrontEnd
             }
             // When the selector is TRUE, the move is skipped and RegDest keeps whatever it held.
             // Otherwise RegDest receives Reg2.
-            BackEnd.CodeJump(Reg1, label);
+            BackEnd.CodeJump(Reg1, label, false);
             BackEnd.CodeMove(Reg2, RegDest);
             BackEnd.DefineLabel(label);
         }

@@ -16,7 +16,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
         /// RegIndex is given, it may be overwritten with the scaled and offset address, so the
         /// caller must not rely on its value afterwards.
         /// </summary>
-        public void CodeLoad(TypeClass tc, IRegister RegBase, IRegister RegIndex, int nOffset, IRegister RegDest, int nScale)
+        public void CodeLoad(TypeClass tc, IRegister RegBase, IRegister RegIndex, int nOffset, IRegister RegDest, int nScale = 1)
         {
             int nSize = Adapter.GetTypeSize(tc);
 
@@ -558,7 +558,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
         /// Store counterpart of CodeLoad with the same address folding. RegIndex may be overwritten
         /// with the computed address.
         /// </summary>
-        public void CodeStore(TypeClass tc, IRegister RegBase, IRegister RegIndex, int nOffset, IRegister RegSrc, int nScale)
+        public void CodeStore(TypeClass tc, IRegister RegBase, IRegister RegIndex, int nOffset, IRegister RegSrc, int nScale = 1)
         {
             int nSize = Adapter.GetTypeSize(tc);
 
@@ -684,7 +684,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
         /// Computes RegBase + nOffset + RegIndex*nScale into RegDest. RegDest is written before
         /// RegIndex is read, so RegDest must not be the same register as RegIndex.
         /// </summary>
-        public void CodeLoadAddress(IRegister RegBase, IRegister RegIndex, int nOffset, IRegister RegDest, int nScale)
+        public void CodeLoadAddress(IRegister RegBase, IRegister RegIndex, int nOffset, IRegister RegDest, int nScale = 1)
         {
             if (nOffset != 0)
             {

@@ -490,7 +490,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
         /// operand.
         /// </summary>
         public bool CodeOperatorConst(Operator op, TypeClass tc, IRegister Reg1, long l,
-                                      ref IRegister RegDest, bool bOp1IsConst)
+                                      ref IRegister RegDest, bool bOp1IsConst = false)
         {
             // Non-scalar types, and reals without an FPU, are never coded with an immediate here.
             if (!Adapter.IsScalar(tc) || (Adapter.IsReal(tc) && !bFPU(tc)))

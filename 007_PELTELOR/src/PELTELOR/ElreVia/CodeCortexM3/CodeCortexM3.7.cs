@@ -880,7 +880,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
             return (uiValue & 0xFFFF0000) == 0;
         }
 
-        static bool IsCalleeSavedRegister(IRegister Reg) {
+        bool IsCalleeSavedRegister(IRegister Reg) {
             // FPU registers 16..31 count as callee-saved.
             if (Reg.Type == RegisterType.FPURegister) {
                 if (Reg.Num >= 16 && Reg.Num <= 31)

@@ -664,7 +664,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
                     }
                     else
                     {
-                        IRegister resReg = this.FrontEnd.Generate(inputAssigns[i]);
+                        IRegister resReg = this.FrontEnd.Generate((IExpression)inputAssigns[i]);
                         this.FreeRegister(resReg);
                     }
                 }

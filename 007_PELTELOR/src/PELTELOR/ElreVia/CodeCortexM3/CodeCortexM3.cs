@@ -8,7 +8,6 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.CodegenInterfaces;
-using System.ExtendedResources;
 using PELTELOR.ElreVia.TargetSettingsPlugin;
 using PELTELOR.ElreVia.CompilerPlugin;
 

@@ -25,7 +25,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
         private List<ConstantTableEntry> _alCte = new List<ConstantTableEntry>();
         private Int64Union _union = new Int64Union();
 
-        public ConstantTable(uint uiStartAddress)
+        public ConstantTable(uint uiStartAddress = 0)
         {
             _uiStartAddress = uiStartAddress;
         }

@@ -53,7 +53,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
 			// Placeholder for the register push. Which registers need saving is only known after
 			// the body is generated, so GeneratePOUEpilog overwrites this slot.
 			m_nPrologPushInstruction = AppendInstruction(new Instruction32(NOP));
-			if (_FPUType != COOTypes.FPUType.None) {
+			if (_FPUType != FPUType.None) {
 				// Same for the FPU register push. The slot exists only when an FPU is configured,
 				// and the epilog only patches it then.
 				m_nPrologFPUPushInstruction = AppendInstruction(new Instruction32(NOP));
@@ -76,7 +76,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
 		public void GeneratePOUEpilog(bool bSystemExit, int nStackSize)
 		{
 			uint nPushRegCount = 0;
-			if (_FPUType != COOTypes.FPUType.None) {
+			if (_FPUType != FPUType.None) {
 				System.Collections.ArrayList list = RegMan.GetRegisterList(RegisterType.FPUType);
 				uint FirstFPUReg = uint.MaxValue;
 				uint LastFPUReg = uint.MaxValue;

@@ -14,6 +14,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
         /// type.
         /// </summary>
         Real,
+        Float = Real,
         LReal,
         Address,
         SignatureAddress
@@ -56,6 +57,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
     public enum FPUType : byte
     {
         None,
+        NoFPU = None,
         Single,
         Double
     }

@@ -1,0 +1,11 @@
+// Stands in for the host framework's IObjectManager13.
+
+namespace PELTELOR.ElreVia.Core.Objects
+{
+	public interface IObjectManager13 : IObjectManager9
+	{
+		event ObjectEventHandler ObjectMoved;
+
+		event ObjectEventHandler ObjectRenamed;
+	}
+}

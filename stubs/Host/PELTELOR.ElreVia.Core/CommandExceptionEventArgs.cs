@@ -1,0 +1,17 @@
+// Stands in for the host framework's CommandExceptionEventArgs.
+using System;
+using PELTELOR.ElreVia.Core.Commands;
+
+namespace PELTELOR.ElreVia.Core
+{
+	public class CommandExceptionEventArgs : CommandExecutedEventArgs
+	{
+		public CommandExceptionEventArgs(ICommand command, Guid commandGuid, string[] batchArguments, Exception exception)
+			: base(command, commandGuid, batchArguments)
+		{
+			Exception = exception;
+		}
+
+		public Exception Exception { get; }
+	}
+}

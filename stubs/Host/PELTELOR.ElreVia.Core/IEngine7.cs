@@ -1,0 +1,9 @@
+// Stands in for the host framework's IEngine7.
+
+namespace PELTELOR.ElreVia.Core
+{
+	public interface IEngine7 : IEngine3
+	{
+		void ReportConsoleReady();
+	}
+}

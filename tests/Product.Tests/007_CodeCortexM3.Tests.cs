@@ -1,0 +1,62 @@
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.TargetSettings;
+using PELTELOR.ElreVia.RISCFrontEnd;
+using Xunit;
+
+namespace Product.Tests
+{
+	[Collection("RISC code generation")]
+	public class CodeCortexM3Tests
+	{
+		private static IRiscBackEnd Start(DeviceSettings settings, out RiscTestCompiler compiler)
+		{
+			var factory = new CapturingBackEndFactory();
+			var frontEnd = new RiscFrontEnd(ComponentManager.Singleton.GetSystemInstance<ICompilerVersionManager6>(), factory,
+				ComponentManager.Singleton.GetSystemInstance<ITargetSettingsProvider>());
+			compiler = new RiscTestCompiler(frontEnd, settings);
+			return factory.Created;
+		}
+
+		[Fact]
+		public void EmitsThumb2_RelaxesAFarBranch_AndDisassemblesIt()
+		{
+			IRiscBackEnd cpu = Start(new DeviceSettings(), out RiscTestCompiler compiler);
+			cpu.GeneratePOUProlog(false, 0, 0, compiler.Pou);
+			IRegister r = cpu.AllocateRegister(TypeClass.T_DINT);
+			cpu.CodeLoadConstant(0x12345678, TypeClass.T_DINT, r);
+			cpu.DefineLabel("LOOP");
+			for (int i = 0; i < 100; i++)
+				cpu.CodeStore(TypeClass.T_DINT, cpu.FramePointer, null, -8, r);
+			if (!cpu.CodeJump(Operator.NE, TypeClass.T_DINT, r, 0, "LOOP"))
+				cpu.CodeJump(r, "LOOP", false);
+			cpu.CodeJump("END");
+			cpu.DefineLabel("END");
+			cpu.FreeRegister(r);
+			cpu.GeneratePOUEpilog(false, 0);
+			string code = RiscTestCompiler.Disassemble(cpu.GenerateCode(compiler.Pou));
+
+			Assert.Empty(compiler.Errors);
+			// 0x12345678 is built from two 16-bit halves.
+			Assert.Matches(@"MOV\s+(R\d+), #22136\s*\n.*MOVT\s+\1, #4660", code);
+			// 100 four-byte stores put LOOP out of reach of the 16-bit conditional branch.
+			string loop = System.Text.RegularExpressions.Regex.Match(code, @"([0-9A-F]{8})\s+[0-9A-F]{8}:\s+STR\s+R\d+, \[R7, #-0x0008\]").Groups[1].Value;
+			Assert.Matches(@"[0-9A-F]{8}:\s+BNE\s+-\d+ \(0x" + loop + @"\)", code);
+			Assert.Matches(@"\s[0-9A-F]{4}:\s+B\s+-2 \(0x", code);
+		}
+
+		[Fact]
+		public void ReadsTheTargetsByteOrder_AndRegistersItsClangSetting()
+		{
+			var settings = new DeviceSettings();
+			settings.Values[CGConstants.TRG_MOTOROLABYTEORDER] = "true";
+			IRiscBackEnd cpu = Start(settings, out _);
+
+			Assert.True(cpu.MotorolaByteOrder);
+			Assert.False(Start(new DeviceSettings(), out _).MotorolaByteOrder);
+			var clang = (HostRegisteredTargetSetting)ComponentManager.Singleton.GetSystemInstance<ITargetSettingsProvider>().GetSetting("codegenerator\\clang");
+			Assert.Equal("For internal use only.", clang.Description);
+			Assert.False(clang.GetBoolValue(settings));
+		}
+	}
+}
