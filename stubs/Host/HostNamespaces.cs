@@ -21,6 +21,7 @@ namespace PELTELOR.ElreVia.Core.PlcLogicObject { }
 namespace PELTELOR.ElreVia.Core.PlugInManagement { }
 namespace PELTELOR.ElreVia.Core.Progress { }
 namespace PELTELOR.ElreVia.Core.Project { }
+namespace PELTELOR.ElreVia.Core.ProjectDatabase { }
 namespace PELTELOR.ElreVia.Core.Session { }
 namespace PELTELOR.ElreVia.Core.Settings { }
 namespace PELTELOR.ElreVia.Core.Storage { }
@@ -33,6 +34,7 @@ namespace PELTELOR.ElreVia.EngineConnectionManagement { }
 namespace PELTELOR.ElreVia.GVLObject { }
 namespace PELTELOR.ElreVia.PlcLogicObject { }
 namespace PELTELOR.ElreVia.POUObject { }
+namespace PELTELOR.ElreVia.RecipeManObject.Implementation { }
 namespace PELTELOR.ElreVia.TargetSettings { }
 namespace PELTELOR.ElreVia.TaskConfig { }
 namespace PELTELOR.ElreVia.UndoManager { }

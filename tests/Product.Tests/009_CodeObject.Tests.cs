@@ -26,6 +26,10 @@ namespace Product.Tests
 		public KindOfTask KindOf => default(KindOfTask);
 
 		public string Interval => null;
+
+		public string IntervalUnit => null;
+
+		public IPouObjectList POUs => null;
 	}
 
 	public class CodeObjectTests

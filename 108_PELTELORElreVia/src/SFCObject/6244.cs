@@ -109,22 +109,22 @@ namespace PELTELOR.ElreVia.SFCObject {
 	}
 
 	// Methods
-	public static bool GetFlagUse(Flags flag) {
+	public static bool GetFlagUse(global::PELTELOR.ElreVia.SFCObject.Flags flag) {
 	    // A missing or non-bool value reads as false: flags are unused by default.
 	    return OptionKey.HasValue(FLAGS_USE[(int)flag], typeof(bool)) && (bool)OptionKey[FLAGS_USE[(int)flag]];
 	}
 
-	public static void SetFlagUse(Flags flag, bool bValue) {
+	public static void SetFlagUse(global::PELTELOR.ElreVia.SFCObject.Flags flag, bool bValue) {
 	    OptionKey[FLAGS_USE[(int)flag]] = bValue;
 	}
 
-	public static bool GetFlagDeclare(Flags flag) {
+	public static bool GetFlagDeclare(global::PELTELOR.ElreVia.SFCObject.Flags flag) {
 	    // A missing or non-bool value reads as true: flags are declared by default, the opposite
 	    // of GetFlagUse.
 	    return !OptionKey.HasValue(FLAGS_DECLARE[(int)flag], typeof(bool)) || (bool)OptionKey[FLAGS_DECLARE[(int)flag]];
 	}
 
-	public static void SetFlagDeclare(Flags flag, bool bValue) {
+	public static void SetFlagDeclare(global::PELTELOR.ElreVia.SFCObject.Flags flag, bool bValue) {
 	    OptionKey[FLAGS_DECLARE[(int)flag]] = bValue;
 	}
 

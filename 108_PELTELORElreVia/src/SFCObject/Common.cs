@@ -874,6 +874,14 @@ namespace PELTELOR.ElreVia.SFCObject
         }
 
         /// <summary>
+        /// Storage versions named in the [StorageVersion] attributes of the SFC classes
+        /// </summary>
+        public const string VERSION_3_3_0_0 = "3.3.0.0";
+        public const string VERSION_3_5_3_0 = "3.5.3.0";
+        public const string VERSION_3_5_3_40 = "3.5.3.40";
+        public const string VERSION_4_0_0_0 = "4.0.0.0";
+
+        /// <summary>
         /// Default bound for new "step bound" attribute
         /// </summary>
         public static readonly int CURRENT_STEPS_UPPER_BOUND = 15;

@@ -288,7 +288,7 @@ namespace PELTELOR.ElreVia.SFCObject
                         var sfcProp = mos.GetProperty(SFCProperty.Guid) as SFCProperty;
                         if (sfcProp != null)
                         {
-                            FlagDefinition flag = sfcProp.GetFlagData(Flags.MetaSteps);
+                            ISFCPropertyFlagData flag = sfcProp.GetFlagData(Flags.MetaSteps);
                             // The first chart with MetaSteps in use stops the scan.
                             if (flag.Use)
                             {

@@ -330,24 +330,24 @@ namespace PELTELOR.ElreVia.SFCObject
         {
             _flags = new Utilities.LList<OptionFlagDefinition>();
 
-            _flags.Add(new OptionFlagDefinition(Flags.TransPreSupplyORs));
-            _flags.Add(new OptionFlagDefinition(Flags.TransPostSupplyJumps));
-            _flags.Add(new OptionFlagDefinition(Flags.Steps));
-            _flags.Add(new OptionFlagDefinition(Flags.Actions));
-            _flags.Add(new OptionFlagDefinition(Flags.Execution));
-            _flags.Add(new OptionFlagDefinition(Flags.InitStep));
-            _flags.Add(new OptionFlagDefinition(Flags.ActionTimings));
-            _flags.Add(new OptionFlagDefinition(Flags.StepTimings));
-            _flags.Add(new OptionFlagDefinition(Flags.ExecutionOrder));
-            _flags.Add(new OptionFlagDefinition(Flags.StepSupervision));
-            _flags.Add(new OptionFlagDefinition(Flags.ConcurrentJumps));
-            _flags.Add(new OptionFlagDefinition(Flags.Debugging));
+            _flags.Add(new OptionFlagDefinition(Flags.EnableLimit));
+            _flags.Add(new OptionFlagDefinition(Flags.Init));
+            _flags.Add(new OptionFlagDefinition(Flags.Reset));
+            _flags.Add(new OptionFlagDefinition(Flags.QuitError));
+            _flags.Add(new OptionFlagDefinition(Flags.Pause));
+            _flags.Add(new OptionFlagDefinition(Flags.Error));
+            _flags.Add(new OptionFlagDefinition(Flags.Trans));
+            _flags.Add(new OptionFlagDefinition(Flags.ErrorStep));
+            _flags.Add(new OptionFlagDefinition(Flags.ErrorPOU));
+            _flags.Add(new OptionFlagDefinition(Flags.CurrentStep));
+            _flags.Add(new OptionFlagDefinition(Flags.Tip));
+            _flags.Add(new OptionFlagDefinition(Flags.TipMode));
             if (Common.UseAnalyzationFeature)
             {
-                _flags.Add(new OptionFlagDefinition(Flags.MaxStep));
-                _flags.Add(new OptionFlagDefinition(Flags.MaxBranch));
+                _flags.Add(new OptionFlagDefinition(Flags.SFCErrorAnalyzation));
+                _flags.Add(new OptionFlagDefinition(Flags.SFCErrorAnalyzationTable));
             }
-            _flags.Add(new OptionFlagDefinition(Flags.Conversion));
+            _flags.Add(new OptionFlagDefinition(Flags.CurrentSteps));
 
             if (Common.MetaStepsFeatureEnabled(-1))
             {

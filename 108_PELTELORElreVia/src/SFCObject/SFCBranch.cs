@@ -11,7 +11,7 @@ namespace PELTELOR.ElreVia.SFCObject
 	/// Represents a SFC branch object
 	/// </summary>
 	[Core.Components.TypeGuid("{E221B778-BB8F-44ba-8A6A-F796287D4E62}")]
-	[Core.StorageVersion("3.3.0.0")]
+	[StorageVersion("3.3.0.0")]
 	[DebuggerDisplay("Branch = {Name.Value.Value}, Parallel = {Parallel}, Segments = {Count}, Id = {_id}")]
 	public class SFCBranch : SFCContainer, ISFCBranch
 	{

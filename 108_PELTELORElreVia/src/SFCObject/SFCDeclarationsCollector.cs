@@ -114,34 +114,34 @@ namespace PELTELOR.ElreVia.SFCObject
                 LStringBuilder sb = new LStringBuilder();
 
                 // Add flags variables
-                AddFlagVariable(sb, Flags.LastStep);
+                AddFlagVariable(sb, Flags.EnableLimit);
                 AddFlagVariable(sb, Flags.Error);
-                AddFlagVariable(sb, Flags.X);
-                AddFlagVariable(sb, Flags.T);
-                AddFlagVariable(sb, Flags.TOn);
-                AddFlagVariable(sb, Flags.E);
-                AddFlagVariable(sb, Flags.A);
-                AddFlagVariable(sb, Flags.M);
-                AddFlagVariable(sb, Flags.S);
-                AddFlagVariable(sb, Flags.SFCTip);
-                AddFlagVariable(sb, Flags.E2);
-                AddFlagVariable(sb, Flags.ActiveTransitions);
+                AddFlagVariable(sb, Flags.Init);
+                AddFlagVariable(sb, Flags.Reset);
+                AddFlagVariable(sb, Flags.QuitError);
+                AddFlagVariable(sb, Flags.Pause);
+                AddFlagVariable(sb, Flags.Trans);
+                AddFlagVariable(sb, Flags.ErrorStep);
+                AddFlagVariable(sb, Flags.ErrorPOU);
+                AddFlagVariable(sb, Flags.Tip);
+                AddFlagVariable(sb, Flags.CurrentStep);
+                AddFlagVariable(sb, Flags.TipMode);
 
                 if (APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 17, 0))
                 {
-                    AddFlagVariable(sb, Flags.Effort);
+                    AddFlagVariable(sb, Flags.CurrentSteps);
                 }
 
                 // Add disconnected actions and transition extension variables
                 if (Common.UseAnalyzationFeature)
                 {
-                    AddFlagVariable(sb, Flags.Disconnected);
-                    AddFlagVariable(sb, Flags.CondConnection);
+                    AddFlagVariable(sb, Flags.SFCErrorAnalyzation);
+                    AddFlagVariable(sb, Flags.SFCErrorAnalyzationTable);
 
 
                     // The analysis instances depend only on Use. Declare decides only whether
                     // 'ignore-duplicate' is added.
-                    ISFCPropertyFlagData flag = _property.GetFlagData(Flags.Disconnected);
+                    ISFCPropertyFlagData flag = _property.GetFlagData(Flags.SFCErrorAnalyzation);
                     if (flag.Use)
                     {
                         if (APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 5, 0) && flag.Declare)
@@ -152,7 +152,7 @@ namespace PELTELOR.ElreVia.SFCObject
                         sb.Append("\t__AnalyzeExpression : AnalyzeExpression;\r\n");
                     }
 
-                    flag = _property.GetFlagData(Flags.CondConnection);
+                    flag = _property.GetFlagData(Flags.SFCErrorAnalyzationTable);
                     if (flag.Use)
                     {
                         if (APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 5, 0) && flag.Declare)
@@ -182,7 +182,7 @@ namespace PELTELOR.ElreVia.SFCObject
                 sb.Append(FlagDeclarations);
 
                 // The following two declarations are required for generation of SFC Characterization
-                if (FlagUsed(Flags.SFCTip))
+                if (FlagUsed(Flags.Tip))
                 {
                     sb.Append("{attribute 'ignore-duplicate'}\r\n");
                     sb.Append("__SFCTipSave: BOOL\r\n;");
@@ -217,7 +217,7 @@ namespace PELTELOR.ElreVia.SFCObject
 
                 // These helpers back the effort array refresh that SFCGeneratorTrans triggers
                 // after each transition under the same version and flag condition.
-                if( APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 17, 0) && _property.GetFlagData(Flags.Effort).Use)
+                if( APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 17, 0) && _property.GetFlagData(Flags.CurrentSteps).Use)
                 {
                     sb.AppendLine("\t{attribute 'hide'}");
                     sb.AppendLine("\t{attribute 'ignore-duplicate'}");

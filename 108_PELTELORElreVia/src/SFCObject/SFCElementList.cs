@@ -9,15 +9,15 @@ namespace PELTELOR.ElreVia.SFCObject
 	/// Represents a sequence of SFC elements
 	/// </summary>
 	[Core.Components.TypeGuid("{587D6556-CFE6-4e76-9CC9-FC0DAF0C8C29}")]
-	[Core.StorageVersion("3.3.0.0")]
+	[StorageVersion("3.3.0.0")]
 	public class SFCElementList : GenericObject2, IEnumerable
 	{
 		/// <summary>
 		/// Gets a list of elements
 		/// </summary>
 		[DefaultSerialization("InnerList")]
-		[Core.StorageVersion("3.3.0.0")]
-		[Core.StorageSaveAsNonGenericCollection("3.3.0.0-3.5.0.255")]
+		[StorageVersion("3.3.0.0")]
+		[StorageSaveAsNonGenericCollection("3.3.0.0-3.5.0.255")]
 		[DefaultDuplication(DuplicationMethod.Reference)]
 		protected Utilities.LList<ISFCElement>	_innerList	= new Utilities.LList<ISFCElement>();
 

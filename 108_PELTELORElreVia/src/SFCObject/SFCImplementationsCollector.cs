@@ -81,23 +81,23 @@ namespace PELTELOR.ElreVia.SFCObject
             _sfcGenerator = new SFCGeneratorSegment();
             _currentContainer = _sfcGenerator;
 
-            AddFlagMessages(_sbErrors, Flags.ResetInit);
-            AddFlagMessages(_sbErrors, Flags.ResetInitAtTipStart);
+            AddFlagMessages(_sbErrors, Flags.Init);
+            AddFlagMessages(_sbErrors, Flags.Reset);
             AddFlagMessages(_sbErrors, Flags.Error);
             AddFlagMessages(_sbErrors, Flags.EnableLimit);
             AddFlagMessages(_sbErrors, Flags.Pause);
-            AddFlagMessages(_sbErrors, Flags.PauseAtTipEnd);
-            AddFlagMessages(_sbErrors, Flags.TipAtEnd);
+            AddFlagMessages(_sbErrors, Flags.QuitError);
+            AddFlagMessages(_sbErrors, Flags.Trans);
             AddFlagMessages(_sbErrors, Flags.Tip);
-            AddFlagMessages(_sbErrors, Flags.TipInTipMode);
+            AddFlagMessages(_sbErrors, Flags.TipMode);
             AddFlagMessages(_sbErrors, Flags.ErrorStep);
             AddFlagMessages(_sbErrors, Flags.ErrorPOU);
             AddFlagMessages(_sbErrors, Flags.CurrentStep);
 
             if (Common.UseAnalyzationFeature == true)
             {
-                AddFlagMessages(_sbErrors, Flags.ErrorAnalyzation);
-                AddFlagMessages(_sbErrors, Flags.ErrorAnalyzationTable);
+                AddFlagMessages(_sbErrors, Flags.SFCErrorAnalyzation);
+                AddFlagMessages(_sbErrors, Flags.SFCErrorAnalyzationTable);
             }
 
             if (APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 17, 0))
@@ -456,7 +456,7 @@ namespace PELTELOR.ElreVia.SFCObject
                         _sbInitStep.AppendFormat("\tIF SFCEnableLimit AND {0}.t >= {1}{2} THEN\r\n", _stCurrentStep, stMaximum, errorCheckCondition);
                         // In tip mode a step may stay active as long as it likes without raising
                         // the error.
-                        if (FlagUsed(Flags.TipInTipMode))
+                        if (FlagUsed(Flags.TipMode))
                         {
                             _sbInitStep.AppendFormat("\t\tIF NOT SFCTipMode THEN\r\n");
                             _sbInitStep.AppendFormat("\t\t\tSFCError := TRUE;\r\n");
@@ -470,7 +470,7 @@ namespace PELTELOR.ElreVia.SFCObject
                             }
                             if (Common.UseAnalyzationFeature == true)
                             {
-                                if (FlagUsed(Flags.ErrorAnalyzation))
+                                if (FlagUsed(Flags.SFCErrorAnalyzation))
                                 {
                                     // Analysis targets the expression of the following transition.
                                     // For an alternative branch, the first transitions of all
@@ -512,7 +512,7 @@ namespace PELTELOR.ElreVia.SFCObject
                                         }
                                     }
                                 }
-                                if (FlagUsed(Flags.ErrorAnalyzationTable))
+                                if (FlagUsed(Flags.SFCErrorAnalyzationTable))
                                 {
                                     if (_nextElement is ISFCTransition)
                                     {
@@ -566,7 +566,7 @@ namespace PELTELOR.ElreVia.SFCObject
                             }
                             if (Common.UseAnalyzationFeature == true)
                             {
-                                if (FlagUsed(Flags.ErrorAnalyzation))
+                                if (FlagUsed(Flags.SFCErrorAnalyzation))
                                 {
                                     if (_nextElement is ISFCTransition)
                                     {
@@ -604,7 +604,7 @@ namespace PELTELOR.ElreVia.SFCObject
                                         }
                                     }
                                 }
-                                if (FlagUsed(Flags.ErrorAnalyzationTable))
+                                if (FlagUsed(Flags.SFCErrorAnalyzationTable))
                                 {
                                     if (_nextElement is ISFCTransition)
                                     {
@@ -787,7 +787,7 @@ namespace PELTELOR.ElreVia.SFCObject
             _currentSteps.Add(sfcgenerator);
 
             LStringBuilder sbTransFlag = new LStringBuilder();
-            if (FlagUsed(Flags.TipAtEnd))
+            if (FlagUsed(Flags.Trans))
             {
                 sbTransFlag.AppendFormat("\tSFCTrans := TRUE;\r\n");
             }
@@ -1213,7 +1213,7 @@ namespace PELTELOR.ElreVia.SFCObject
                     SFCGeneratorStep sfcgenerator = new SFCGeneratorStep();
 
                     LStringBuilder sbTransFlag = new LStringBuilder();
-                    if (FlagUsed(Flags.TipAtEnd))
+                    if (FlagUsed(Flags.Trans))
                     {
                         sbTransFlag.AppendFormat("\tSFCTrans := TRUE;\r\n");
                     }
@@ -1241,7 +1241,7 @@ namespace PELTELOR.ElreVia.SFCObject
                 SFCGeneratorStep sfcgenerator = new SFCGeneratorStep();
 
                 LStringBuilder sbTransFlag = new LStringBuilder();
-                if (FlagUsed(Flags.TipAtEnd))
+                if (FlagUsed(Flags.Trans))
                 {
                     sbTransFlag.AppendFormat("\tSFCTrans := TRUE;\r\n");
                 }
@@ -1296,7 +1296,7 @@ namespace PELTELOR.ElreVia.SFCObject
             string sTransCondition;
             if (FlagUsed(Flags.Tip))
             {
-                if (FlagUsed(Flags.TipInTipMode))
+                if (FlagUsed(Flags.TipMode))
                 {
                     sTransCondition = String.Format("(({0}) AND NOT SFCTipMode OR __SFCTipEdge)", stTrans);
                 }// if
@@ -1338,11 +1338,11 @@ namespace PELTELOR.ElreVia.SFCObject
                 }
                 if (Common.UseAnalyzationFeature == true)
                 {
-                    if (FlagUsed(Flags.ErrorAnalyzation))
+                    if (FlagUsed(Flags.SFCErrorAnalyzation))
                     {
                         _sbInitFlagCode.AppendFormat("SFCErrorAnalyzation := '';\r\n");
                     }
-                    if (FlagUsed(Flags.ErrorAnalyzationTable))
+                    if (FlagUsed(Flags.SFCErrorAnalyzationTable))
                     {
                         _sbInitFlagCode.Append("FOR __AnalyzeExpressionTable.Index := 0 TO TABLE_UPPER_BOUND DO\r\n");
                         _sbInitFlagCode.Append("\tSFCErrorAnalyzationTable[__AnalyzeExpressionTable.Index].name := ''; \r\n");
@@ -1355,9 +1355,9 @@ namespace PELTELOR.ElreVia.SFCObject
                 }
                 if (!APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 2, 0, 0))
                 {
-                    if (FlagUsed(Flags.ResetInit))
+                    if (FlagUsed(Flags.Init))
                     {
-                        if (FlagUsed(Flags.ResetInitAtTipStart))
+                        if (FlagUsed(Flags.Reset))
                         {
                             _sbInitResetFlag.AppendFormat("IF SFCInit OR SFCReset THEN\r\n");
                             _sbInitResetFlag.Append(_sbInitFlagCode);
@@ -1374,7 +1374,7 @@ namespace PELTELOR.ElreVia.SFCObject
                             _sbInitResetFlag.AppendFormat("END_IF\r\n");
                         }
                     }
-                    else if (FlagUsed(Flags.ResetInitAtTipStart))
+                    else if (FlagUsed(Flags.Reset))
                     {
                         _sbInitResetFlag.AppendFormat("IF SFCReset THEN\r\n");
                         _sbInitResetFlag.Append(_sbInitFlagCode);
@@ -1385,9 +1385,9 @@ namespace PELTELOR.ElreVia.SFCObject
 			bool bLocalActionsAvailable = APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 7, 0);
 			if (APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 2, 0, 0))
             {
-                if (FlagUsed(Flags.ResetInit))
+                if (FlagUsed(Flags.Init))
                 {
-                    if (FlagUsed(Flags.ResetInitAtTipStart))
+                    if (FlagUsed(Flags.Reset))
                     {
                         _sbInitResetFlag.AppendFormat("IF SFCInit OR SFCReset THEN\r\n");
                         _sbInitResetFlag.Append(_sbInitFlagCode);
@@ -1424,7 +1424,7 @@ namespace PELTELOR.ElreVia.SFCObject
                         _sbInitResetFlag.AppendFormat("END_IF\r\n");
                     }
                 }
-                else if (FlagUsed(Flags.ResetInitAtTipStart))
+                else if (FlagUsed(Flags.Reset))
                 {
                     _sbInitResetFlag.AppendFormat("IF SFCReset THEN\r\n");
                     _sbInitResetFlag.Append(_sbInitFlagCode);
@@ -1463,7 +1463,7 @@ namespace PELTELOR.ElreVia.SFCObject
                 _sbPauseFlag.AppendFormat("\tRETURN;\r\n");
                 _sbPauseFlag.AppendFormat("END_IF\r\n");
             }
-            if (FlagUsed(Flags.PauseAtTipEnd) && FlagUsed(Flags.Error))
+            if (FlagUsed(Flags.QuitError) && FlagUsed(Flags.Error))
             {
                 _sbPauseFlag.AppendFormat("IF SFCQuitError THEN\r\n");
                 _sbPauseFlag.AppendFormat("\tSFCError := FALSE;\r\n");
@@ -1477,11 +1477,11 @@ namespace PELTELOR.ElreVia.SFCObject
                 }
                 if (APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 17, 0) && Common.UseAnalyzationFeature == true)
                 {
-                    if (FlagUsed(Flags.ErrorAnalyzation))
+                    if (FlagUsed(Flags.SFCErrorAnalyzation))
                     {
                         _sbPauseFlag.AppendFormat("SFCErrorAnalyzation := '';\r\n");
                     }
-                    if (FlagUsed(Flags.ErrorAnalyzationTable))
+                    if (FlagUsed(Flags.SFCErrorAnalyzationTable))
                     {
                         _sbPauseFlag.Append("FOR __AnalyzeExpressionTable.Index := 0 TO TABLE_UPPER_BOUND DO\r\n");
                         _sbPauseFlag.Append("\tSFCErrorAnalyzationTable[__AnalyzeExpressionTable.Index].name := ''; \r\n");
@@ -1499,7 +1499,7 @@ namespace PELTELOR.ElreVia.SFCObject
 
             // SFCTrans is cleared each cycle before the transitions. It turns TRUE again only when
             // a transition fires.
-            if (FlagUsed(Flags.TipAtEnd))
+            if (FlagUsed(Flags.Trans))
             {
                 _sbTransFlag.AppendFormat("SFCTrans := FALSE;\r\n");
             }

@@ -9,7 +9,7 @@ namespace PELTELOR.ElreVia.SFCObject
 	/// Represents a SFC jump
 	/// </summary>
 	[Core.Components.TypeGuid("{7E39AC27-154F-419a-A255-6A6CF37D5ED0}")]
-	[Core.StorageVersion("3.3.0.0")]
+	[StorageVersion("3.3.0.0")]
 	[DebuggerDisplay("Jump = {Name.Value.Value}, Id = {_id}")]
 	public class SFCJump : SFCElement, ISFCJump
 	{

@@ -9,7 +9,7 @@ namespace PELTELOR.ElreVia.SFCObject
 	/// Represents a SFC macro
 	/// </summary>
 	[Core.Components.TypeGuid("{AB40CF8E-1FE8-43b9-AAC3-2242E32C7F9E}")]
-	[Core.StorageVersion("3.3.0.0")]
+	[StorageVersion("3.3.0.0")]
 	public class SFCMacro : SFCElement, ISFCMacro
 	{
 		/// <summary>
@@ -62,7 +62,7 @@ namespace PELTELOR.ElreVia.SFCObject
 		/// Macro segment
 		/// </summary>
 		[DefaultSerialization("Segment")]
-		[Core.StorageVersion("3.3.0.0")]
+		[StorageVersion("3.3.0.0")]
 		[DefaultDuplication(DuplicationMethod.Reference)]
 		protected SFCSegment	_segment	= new SFCSegment();
 	}

@@ -70,35 +70,35 @@ namespace PELTELOR.ElreVia.SFCObject
 
 			// Every flag in the Flags set is compared here. A flag missing from this list is never
 			// compared, so its differences go unnoticed.
-			if (FlagsEquals(spLeft, spRight, Flags.FlagCalc, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
+			if (FlagsEquals(spLeft, spRight, Flags.EnableLimit, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
 				return false;
-			if (FlagsEquals(spLeft, spRight, Flags.FlagExit, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
+			if (FlagsEquals(spLeft, spRight, Flags.Init, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
 				return false;
-			if (FlagsEquals(spLeft, spRight, Flags.FlagBreak, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
+			if (FlagsEquals(spLeft, spRight, Flags.Reset, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
 				return false;
-			if (FlagsEquals(spLeft, spRight, Flags.FlagContinue, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
+			if (FlagsEquals(spLeft, spRight, Flags.QuitError, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
 				return false;
-			if (FlagsEquals(spLeft, spRight, Flags.FlagJump, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
+			if (FlagsEquals(spLeft, spRight, Flags.Pause, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
 				return false;
-			if (FlagsEquals(spLeft, spRight, Flags.FlagAbort, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
+			if (FlagsEquals(spLeft, spRight, Flags.Error, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
 				return false;
-			if (FlagsEquals(spLeft, spRight, Flags.FlagSelect, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
+			if (FlagsEquals(spLeft, spRight, Flags.Trans, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
 				return false;
-			if (FlagsEquals(spLeft, spRight, Flags.FlagSubSF, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
+			if (FlagsEquals(spLeft, spRight, Flags.ErrorStep, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
 				return false;
-			if (FlagsEquals(spLeft, spRight, Flags.FlagCallSF, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
+			if (FlagsEquals(spLeft, spRight, Flags.ErrorPOU, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
 				return false;
-			if (FlagsEquals(spLeft, spRight, Flags.FlagPause, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
+			if (FlagsEquals(spLeft, spRight, Flags.CurrentStep, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
 				return false;
-			if (FlagsEquals(spLeft, spRight, Flags.FlagFlow, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
+			if (FlagsEquals(spLeft, spRight, Flags.Tip, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
 				return false;
-			if (FlagsEquals(spLeft, spRight, Flags.FlagShow, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
+			if (FlagsEquals(spLeft, spRight, Flags.TipMode, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
 				return false;
-			if (FlagsEquals(spLeft, spRight, Flags.FlagSector, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
+			if (FlagsEquals(spLeft, spRight, Flags.SFCErrorAnalyzation, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
 				return false;
-			if (FlagsEquals(spLeft, spRight, Flags.FlagLibMgr, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
+			if (FlagsEquals(spLeft, spRight, Flags.SFCErrorAnalyzationTable, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
 				return false;
-			if (FlagsEquals(spLeft, spRight, Flags.FlagLibraryInterface, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
+			if (FlagsEquals(spLeft, spRight, Flags.CurrentSteps, ignoreWhitespace, ignoreComments, ignoreProperties) == false)
 				return false;
 
 			return true;

@@ -76,28 +76,28 @@ namespace PELTELOR.ElreVia.SFCObject
 			_editor=editor;
 			_flagsControl=flagsControl;
 			_flags=new LList<PropertyFlagDefinition>();
-            _flags.Add(new PropertyFlagDefinition(Flags.SFCAction));
-            _flags.Add(new PropertyFlagDefinition(Flags.SFCErrorPlaceholder));
-            _flags.Add(new PropertyFlagDefinition(Flags.SFCInit));
-            _flags.Add(new PropertyFlagDefinition(Flags.SFCEvaluation));
-            _flags.Add(new PropertyFlagDefinition(Flags.SFCTrans));
-            _flags.Add(new PropertyFlagDefinition(Flags.SFCReset));
-            _flags.Add(new PropertyFlagDefinition(Flags.SFCEditor));
-            _flags.Add(new PropertyFlagDefinition(Flags.SFCConfig));
-            _flags.Add(new PropertyFlagDefinition(Flags.SFCPause));
-            _flags.Add(new PropertyFlagDefinition(Flags.SFCError));
-            _flags.Add(new PropertyFlagDefinition(Flags.SFCErrorPlaceholderEdit));
-            _flags.Add(new PropertyFlagDefinition(Flags.SFCListing));
+            _flags.Add(new PropertyFlagDefinition(Flags.QuitError));
+            _flags.Add(new PropertyFlagDefinition(Flags.CurrentStep));
+            _flags.Add(new PropertyFlagDefinition(Flags.Init));
+            _flags.Add(new PropertyFlagDefinition(Flags.EnableLimit));
+            _flags.Add(new PropertyFlagDefinition(Flags.Trans));
+            _flags.Add(new PropertyFlagDefinition(Flags.Reset));
+            _flags.Add(new PropertyFlagDefinition(Flags.ErrorPOU));
+            _flags.Add(new PropertyFlagDefinition(Flags.ErrorStep));
+            _flags.Add(new PropertyFlagDefinition(Flags.Pause));
+            _flags.Add(new PropertyFlagDefinition(Flags.Error));
+            _flags.Add(new PropertyFlagDefinition(Flags.Tip));
+            _flags.Add(new PropertyFlagDefinition(Flags.TipMode));
             if (Common.UseAnalyzationFeature)
             {
                 _flags.Add(new PropertyFlagDefinition(Flags.SFCErrorAnalyzation));
                 _flags.Add(new PropertyFlagDefinition(Flags.SFCErrorAnalyzationTable));
             }
-            _flags.Add(new PropertyFlagDefinition(Flags.SFCCurrentSteps));
+            _flags.Add(new PropertyFlagDefinition(Flags.CurrentSteps));
 
             if (Common.MetaStepsFeatureEnabled())
             {
-                _flags.Add(new PropertyFlagDefinition(Flags.SFCMetaSteps));
+                _flags.Add(new PropertyFlagDefinition(Flags.MetaSteps));
             }
         }
 

@@ -78,14 +78,14 @@ namespace PELTELOR.ElreVia.SFCObject
 			get
 			{
 				ISFCPropertyFlagData data;
-				if(_flags.TryGetValue(Flags.SFCCurrentSteps, out data) 
+				if(_flags.TryGetValue(Flags.CurrentSteps, out data) 
                     && data.Use)
 				{
 					return data;
 				}
 				return null;
 			}
-			set { _flags[Flags.SFCCurrentSteps] = value; }
+			set { _flags[Flags.CurrentSteps] = value; }
 		}
 
         [DefaultSerialization("SFCMetaSteps"), StorageVersion("4.3.0.0"), StorageDefaultValue(null), DefaultDuplication(DuplicationMethod.Serialize)]
@@ -94,14 +94,14 @@ namespace PELTELOR.ElreVia.SFCObject
             get
             {
                 ISFCPropertyFlagData data;
-                if (_flags.TryGetValue(Flags.SFCMetaSteps, out data) 
+                if (_flags.TryGetValue(Flags.MetaSteps, out data) 
                     && data.Use)
                 {
                     return data;
                 }
                 return null;
             }
-            set { _flags[Flags.SFCMetaSteps] = value; }
+            set { _flags[Flags.MetaSteps] = value; }
         }
 
 		#endregion
@@ -226,22 +226,22 @@ namespace PELTELOR.ElreVia.SFCObject
         /// </summary>
         public void AssignFlagPropertiesFrom(ISFCProperty source)
         {
-            GetFlagData(Flags.SFCError).AssignFrom(source.GetFlagData(Flags.SFCError));
-            GetFlagData(Flags.SFCEvaluation).AssignFrom(source.GetFlagData(Flags.SFCEvaluation));
-            GetFlagData(Flags.SFCInit).AssignFrom(source.GetFlagData(Flags.SFCInit));
-            GetFlagData(Flags.SFCReset).AssignFrom(source.GetFlagData(Flags.SFCReset));
-            GetFlagData(Flags.SFCTrans).AssignFrom(source.GetFlagData(Flags.SFCTrans));
-            GetFlagData(Flags.SFCAction).AssignFrom(source.GetFlagData(Flags.SFCAction));
-            GetFlagData(Flags.SFCConfig).AssignFrom(source.GetFlagData(Flags.SFCConfig));
-            GetFlagData(Flags.SFCEditor).AssignFrom(source.GetFlagData(Flags.SFCEditor));
-            GetFlagData(Flags.SFCErrorPlaceholder).AssignFrom(source.GetFlagData(Flags.SFCErrorPlaceholder));
-            GetFlagData(Flags.SFCErrorPlaceholderEdit).AssignFrom(source.GetFlagData(Flags.SFCErrorPlaceholderEdit));
-            GetFlagData(Flags.SFCListing).AssignFrom(source.GetFlagData(Flags.SFCListing));
-            GetFlagData(Flags.SFCPause).AssignFrom(source.GetFlagData(Flags.SFCPause));
+            GetFlagData(Flags.Error).AssignFrom(source.GetFlagData(Flags.Error));
+            GetFlagData(Flags.EnableLimit).AssignFrom(source.GetFlagData(Flags.EnableLimit));
+            GetFlagData(Flags.Init).AssignFrom(source.GetFlagData(Flags.Init));
+            GetFlagData(Flags.Reset).AssignFrom(source.GetFlagData(Flags.Reset));
+            GetFlagData(Flags.Trans).AssignFrom(source.GetFlagData(Flags.Trans));
+            GetFlagData(Flags.QuitError).AssignFrom(source.GetFlagData(Flags.QuitError));
+            GetFlagData(Flags.ErrorStep).AssignFrom(source.GetFlagData(Flags.ErrorStep));
+            GetFlagData(Flags.ErrorPOU).AssignFrom(source.GetFlagData(Flags.ErrorPOU));
+            GetFlagData(Flags.CurrentStep).AssignFrom(source.GetFlagData(Flags.CurrentStep));
+            GetFlagData(Flags.Tip).AssignFrom(source.GetFlagData(Flags.Tip));
+            GetFlagData(Flags.TipMode).AssignFrom(source.GetFlagData(Flags.TipMode));
+            GetFlagData(Flags.Pause).AssignFrom(source.GetFlagData(Flags.Pause));
             GetFlagData(Flags.SFCErrorAnalyzation).AssignFrom(source.GetFlagData(Flags.SFCErrorAnalyzation));
             GetFlagData(Flags.SFCErrorAnalyzationTable).AssignFrom(source.GetFlagData(Flags.SFCErrorAnalyzationTable));
-            GetFlagData(Flags.SFCCurrentSteps).AssignFrom(source.GetFlagData(Flags.SFCCurrentSteps));
-            GetFlagData(Flags.SFCMetaSteps).AssignFrom(source.GetFlagData(Flags.SFCMetaSteps));
+            GetFlagData(Flags.CurrentSteps).AssignFrom(source.GetFlagData(Flags.CurrentSteps));
+            GetFlagData(Flags.MetaSteps).AssignFrom(source.GetFlagData(Flags.MetaSteps));
         }
         
         public void SetToCurrentDefaults()
@@ -331,18 +331,18 @@ namespace PELTELOR.ElreVia.SFCObject
 		{
 			if(bClear)
                 _flags.Clear();
-            AddFlagDefault(Flags.SFCError, bEmpty);
-            AddFlagDefault(Flags.SFCEvaluation, bEmpty);
-            AddFlagDefault(Flags.SFCInit, bEmpty);
-			AddFlagDefault(Flags.SFCReset, bEmpty);
-			AddFlagDefault(Flags.SFCTrans, bEmpty);
-            AddFlagDefault(Flags.SFCAction, bEmpty);
-            AddFlagDefault(Flags.SFCConfig, bEmpty);
-            AddFlagDefault(Flags.SFCEditor, bEmpty);
-            AddFlagDefault(Flags.SFCErrorPlaceholder, bEmpty);
-            AddFlagDefault(Flags.SFCErrorPlaceholderEdit, bEmpty);
-            AddFlagDefault(Flags.SFCListing, bEmpty);
-            AddFlagDefault(Flags.SFCPause, bEmpty);
+            AddFlagDefault(Flags.Error, bEmpty);
+            AddFlagDefault(Flags.EnableLimit, bEmpty);
+            AddFlagDefault(Flags.Init, bEmpty);
+			AddFlagDefault(Flags.Reset, bEmpty);
+			AddFlagDefault(Flags.Trans, bEmpty);
+            AddFlagDefault(Flags.QuitError, bEmpty);
+            AddFlagDefault(Flags.ErrorStep, bEmpty);
+            AddFlagDefault(Flags.ErrorPOU, bEmpty);
+            AddFlagDefault(Flags.CurrentStep, bEmpty);
+            AddFlagDefault(Flags.Tip, bEmpty);
+            AddFlagDefault(Flags.TipMode, bEmpty);
+            AddFlagDefault(Flags.Pause, bEmpty);
 
             // The analyzation and meta-step flags exist only when their features are enabled. The
             // same conditions are used by SFCPropertiesFlagsProvider.
@@ -352,11 +352,11 @@ namespace PELTELOR.ElreVia.SFCObject
                 AddFlagDefault(Flags.SFCErrorAnalyzationTable, bEmpty);
             }
 
-            AddFlagDefault(Flags.SFCCurrentSteps, bEmpty);
+            AddFlagDefault(Flags.CurrentSteps, bEmpty);
 
             if (Common.MetaStepsFeatureEnabled())
             {
-                AddFlagDefault(Flags.SFCMetaSteps, bEmpty);
+                AddFlagDefault(Flags.MetaSteps, bEmpty);
             }
 		}
 
@@ -378,9 +378,9 @@ namespace PELTELOR.ElreVia.SFCObject
 						dictionary = new LDictionary<Flags, ISFCPropertyFlagData>(_flags);
 					}
 					//remove this flag as it is saved separately
-					if(dictionary.ContainsKey(Flags.SFCCurrentSteps))
+					if(dictionary.ContainsKey(Flags.CurrentSteps))
 					{
-						dictionary.Remove(Flags.SFCCurrentSteps);
+						dictionary.Remove(Flags.CurrentSteps);
 					}
 					if(info.GetTargetVersion(this) < new Version(3, 5, 2, 0))
 					{

@@ -10,7 +10,7 @@ namespace PELTELOR.ElreVia.SFCObject
 	/// Segment represents a sequence of elements
 	/// </summary>
 	[Core.Components.TypeGuid("{F1DB7F6F-4774-46a6-AD9B-A94414F875FC}")]
-	[Core.StorageVersion("3.3.0.0")]
+	[StorageVersion("3.3.0.0")]
 	public class SFCSegment : SFCContainer, ISFCSegment
 	{
 		#region ISFCSegment Members

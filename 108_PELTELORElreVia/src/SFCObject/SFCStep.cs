@@ -12,7 +12,7 @@ namespace PELTELOR.ElreVia.SFCObject
 	/// Represents a SFC step
 	/// </summary>
 	[Core.Components.TypeGuid("{86EE92A2-D863-4136-BE27-82B36D84211C}")]
-	[Core.StorageVersion("3.3.0.0")]
+	[StorageVersion("3.3.0.0")]
 	[DebuggerDisplay("Step = {VariableName}, Id = {_id}")]
 	public class SFCStep : SFCContainer, ISFCStep2
 	{
@@ -20,8 +20,8 @@ namespace PELTELOR.ElreVia.SFCObject
 		/// Embedded main action object
 		/// </summary>
 		[DefaultSerialization("EmbeddedMainAction")]
-		[Core.StorageVersion("3.5.9.0")]
-		[Core.StorageDefaultValue(null)]
+		[StorageVersion("3.5.9.0")]
+		[StorageDefaultValue(null)]
 		[DefaultDuplication(DuplicationMethod.Reference)]
 		protected IObject	_objEmbeddedMainAction	= null;
 
@@ -29,8 +29,8 @@ namespace PELTELOR.ElreVia.SFCObject
 		/// Embedded entry action object
 		/// </summary>
 		[DefaultSerialization("EmbeddedEntryAction")]
-		[Core.StorageVersion("3.5.9.0")]
-		[Core.StorageDefaultValue(null)]
+		[StorageVersion("3.5.9.0")]
+		[StorageDefaultValue(null)]
 		[DefaultDuplication(DuplicationMethod.Reference)]
 		protected IObject	_objEmbeddedEntryAction	= null;
 
@@ -38,8 +38,8 @@ namespace PELTELOR.ElreVia.SFCObject
 		/// Embedded exit action object
 		/// </summary>
 		[DefaultSerialization("EmbeddedExitAction")]
-		[Core.StorageVersion("3.5.9.0")]
-		[Core.StorageDefaultValue(null)]
+		[StorageVersion("3.5.9.0")]
+		[StorageDefaultValue(null)]
 		[DefaultDuplication(DuplicationMethod.Reference)]
 		protected IObject	_objEmbeddedExitAction	= null;
 
@@ -47,8 +47,8 @@ namespace PELTELOR.ElreVia.SFCObject
 		/// Embedded main action properties (e.g network vars)
 		/// </summary>
 		[DefaultSerialization("EmbeddedMainActionProperties")]
-		[Core.StorageVersion("3.5.9.0")]
-		[Core.StorageDefaultValueEmptyCollection]
+		[StorageVersion("3.5.9.0")]
+		[StorageDefaultValueEmptyCollection]
 		[DefaultDuplication(DuplicationMethod.Reference)]
 		protected LList<IObjectProperty> _embeddedMainActionProperties = new LList<IObjectProperty>();
 
@@ -56,8 +56,8 @@ namespace PELTELOR.ElreVia.SFCObject
 		/// Embedded entry action properties (e.g network vars)
 		/// </summary>
 		[DefaultSerialization("EmbeddedEntryActionProperties")]
-		[Core.StorageVersion("3.5.9.0")]
-		[Core.StorageDefaultValueEmptyCollection]
+		[StorageVersion("3.5.9.0")]
+		[StorageDefaultValueEmptyCollection]
 		[DefaultDuplication(DuplicationMethod.Reference)]
 		protected LList<IObjectProperty> _embeddedEntryActionProperties = new LList<IObjectProperty>();
 
@@ -65,8 +65,8 @@ namespace PELTELOR.ElreVia.SFCObject
 		/// Embedded exit action properties (e.g network vars)
 		/// </summary>
 		[DefaultSerialization("EmbeddedExitActionProperties")]
-		[Core.StorageVersion("3.5.9.0")]
-		[Core.StorageDefaultValueEmptyCollection]
+		[StorageVersion("3.5.9.0")]
+		[StorageDefaultValueEmptyCollection]
 		[DefaultDuplication(DuplicationMethod.Reference)]
 		protected LList<IObjectProperty> _embeddedExitActionProperties = new LList<IObjectProperty>();
 

@@ -11,7 +11,7 @@ namespace PELTELOR.ElreVia.SFCObject
 	/// Represents a SFC transition object
 	/// </summary>
 	[Core.Components.TypeGuid("{4ECB29E8-A90A-4646-84AC-2FF54215AB29}")]
-	[Core.StorageVersion("3.3.0.0")]
+	[StorageVersion("3.3.0.0")]
 	[DebuggerDisplay("Transition = {Name.Value.Value}, VarName = {_stVariableName}, Id = {_id}")]
 	public class SFCTransition : SFCElement, ISFCTransition2
 	{
@@ -19,8 +19,8 @@ namespace PELTELOR.ElreVia.SFCObject
 		/// The variable name
 		/// </summary>
 		[DefaultSerialization("VariableName")]
-		[Core.StorageVersion("3.4.0.0")]
-		[Core.StorageDefaultValue(null)]
+		[StorageVersion("3.4.0.0")]
+		[StorageDefaultValue(null)]
 		[DefaultDuplication(DuplicationMethod.ReElement)]
 		protected string	_stVariableName;
 
@@ -125,8 +125,8 @@ namespace PELTELOR.ElreVia.SFCObject
 		/// Embedded transition object
 		/// </summary>
 		[DefaultSerialization("EmbeddedTransition")]
-		[Core.StorageVersion("3.5.9.0")]
-		[Core.StorageDefaultValue(null)]
+		[StorageVersion("3.5.9.0")]
+		[StorageDefaultValue(null)]
 		[DefaultDuplication(DuplicationMethod.Reference)]
 		protected IObject	_objEmbeddedTransition				= null;
 
@@ -134,8 +134,8 @@ namespace PELTELOR.ElreVia.SFCObject
 		/// Embedded transition properties (e.g network vars)
 		/// </summary>
 		[DefaultSerialization("EmbeddedTransitionProperties")]
-		[Core.StorageVersion("3.5.9.0")]
-		[Core.StorageDefaultValueEmptyCollection]
+		[StorageVersion("3.5.9.0")]
+		[StorageDefaultValueEmptyCollection]
 		[DefaultDuplication(DuplicationMethod.Reference)]
 		protected LList<IObjectProperty>	_embeddedTransitionProperties	= new LList<IObjectProperty>();
 

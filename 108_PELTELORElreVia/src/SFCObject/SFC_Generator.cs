@@ -166,7 +166,7 @@ namespace PELTELOR.ElreVia.SFCObject
             }
 
             // Setting __UpdateSteps to TRUE is required to update the complete internal effort array after each transition
-            if (APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 17, 0) && FlagUsed(global::PELTELOR.ElreVia.SFCObject.Flags.Effort))
+            if (APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 17, 0) && FlagUsed(global::PELTELOR.ElreVia.SFCObject.Flags.CurrentSteps))
             {
                 sbActivate.AppendLine("\t__UpdateSteps := TRUE;");
             }

@@ -9,6 +9,5 @@ namespace PELTELOR.ElreVia.ActionObject
 	public interface IActionObject
 	{
 		PELTELOR.ElreVia.ImplementationObject.IImplementationObject Implementation { get; }
-
 	}
 }

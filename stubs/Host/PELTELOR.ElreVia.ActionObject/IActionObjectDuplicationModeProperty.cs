@@ -9,6 +9,5 @@ namespace PELTELOR.ElreVia.ActionObject
 	public interface IActionObjectDuplicationModeProperty
 	{
 		bool Deep { get; }
-
 	}
 }

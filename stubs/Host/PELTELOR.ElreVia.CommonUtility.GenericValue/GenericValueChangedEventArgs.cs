@@ -14,6 +14,5 @@ namespace PELTELOR.ElreVia.CommonUtility.GenericValue
 		}
 
 		public string OldValue { get; private set; }
-
 	}
 }

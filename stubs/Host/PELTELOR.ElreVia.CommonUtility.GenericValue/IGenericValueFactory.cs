@@ -14,6 +14,5 @@ namespace PELTELOR.ElreVia.CommonUtility.GenericValue
 		object CreateTemplate(Type type);
 		IEnumValueTemplate GetEnumValueTemplate(Guid templateGuid);
 		void AddEnumValueTemplate(IEnumValueTemplate template);
-
 	}
 }

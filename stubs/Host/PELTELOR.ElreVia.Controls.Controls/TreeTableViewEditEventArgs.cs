@@ -9,6 +9,5 @@ namespace PELTELOR.ElreVia.Controls.Controls
 	public class TreeTableViewEditEventArgs
 	{
 		public bool Cancel { get; set; }
-
 	}
 }

@@ -107,6 +107,11 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
 				}
 			}
 
+			public IEnumerable<Guid> TypeGuids
+			{
+				get { return Implementations().Where(impl => TypeGuidAttribute.FromType(impl) != null).Select(impl => TypeGuidAttribute.FromType(impl).Guid).ToList(); }
+			}
+
 			T ISingleInstanceProvider<T>.Create()
 			{
 				return (T)Resolve(_serviceType);

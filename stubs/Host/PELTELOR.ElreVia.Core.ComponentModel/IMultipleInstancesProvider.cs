@@ -9,5 +9,6 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
 		IEnumerable<T> Create();
 
 		T CreateFirst();
+		IEnumerable<Guid> TypeGuids { get; }
 	}
 }

@@ -67,9 +67,82 @@ namespace PELTELOR.ElreVia.Core.Components
 		}
 
 		/// <summary>
-		/// Raised by the host once every system instance has been created; the stand-in never creates them all at once.
+		/// Raised once every system instance has been created (by ComponentManager5.CreateSystemInstances).
 		/// </summary>
 		public event EventHandler AllSystemInstancesCreated;
+
+		protected void OnAllSystemInstancesCreated()
+		{
+			AllSystemInstancesCreated?.Invoke(this, EventArgs.Empty);
+		}
+
+		/// <summary>
+		/// Raised with each system instance that the manager creates.
+		/// </summary>
+		public event EventHandler SystemInstanceCreated;
+
+		/// <summary>
+		/// The active profile; naming one that is not installed installs the program's own profile under that name, holding every plug-in of the cache.
+		/// </summary>
+		public string ActiveProfileName
+		{
+			get { return _activeProfileName; }
+			set
+			{
+				if (string.IsNullOrWhiteSpace(value))
+					throw new ArgumentException("No profile is named " + value, "value");
+				if (!ProfileList.Profiles.ContainsKey(value))
+				{
+					Profile profile = new Profile();
+					foreach (Guid plugIn in PlugInCache.GetPlugInsFast())
+						profile.SetVersionConstraint(plugIn, new ExactVersionConstraint(PlugInCache.GetPlugInVersionsFast(plugIn).FirstOrDefault()));
+					ProfileList.Profiles[value] = profile;
+				}
+				ActiveProfile = ProfileList.GetProfile(value);
+				_activeProfileName = value;
+			}
+		}
+
+		private string _activeProfileName;
+
+		public Profile ActiveProfile { get; private set; }
+
+		/// <summary>
+		/// The host reports an exception that nothing caught; the stand-in writes it to standard error.
+		/// </summary>
+		public void NotifyUnhandledException(UnhandledExceptionEventArgs e)
+		{
+			Console.Error.WriteLine(e.ExceptionObject);
+		}
+
+		/// <summary>
+		/// Whether a system instance that implements T has been created already.
+		/// </summary>
+		public bool IsSystemInstanceAvailable<T>() where T : class
+		{
+			Scan();
+			lock (_lock)
+				return _systemTypes.Any(t => typeof(T).IsAssignableFrom(t) && _sharedInstances.ContainsKey(t));
+		}
+
+		/// <summary>
+		/// Whether a system instance that implements the interface of this full name has been created already.
+		/// </summary>
+		public bool IsSystemInstanceAvailable(string stInterfaceName)
+		{
+			Scan();
+			lock (_lock)
+				return _systemTypes.Any(t => _sharedInstances.ContainsKey(t) && t.GetInterfaces().Any(i => i.FullName == stInterfaceName));
+		}
+
+		protected System.Collections.Generic.IList<Type> SystemTypes
+		{
+			get
+			{
+				Scan();
+				return _systemTypes;
+			}
+		}
 
 		/// <summary>
 		/// The component class with the type guid, or null (or an exception when throwIfMissing) when none has it.
@@ -143,6 +216,8 @@ namespace PELTELOR.ElreVia.Core.Components
 				{
 					instance = Create(impl);
 					_sharedInstances[impl] = instance;
+					if (_systemTypes != null && _systemTypes.Contains(impl))
+						SystemInstanceCreated?.Invoke(instance, EventArgs.Empty);
 				}
 				return instance;
 			}
@@ -165,20 +240,26 @@ namespace PELTELOR.ElreVia.Core.Components
 			return instance;
 		}
 
+		/// <summary>
+		/// The loaded assemblies that are, or build on, the product assembly.
+		/// </summary>
+		protected static IEnumerable<Assembly> PlugInAssemblies()
+		{
+			Assembly product = typeof(ComponentManager).Assembly;
+			string productName = product.GetName().Name;
+			return AppDomain.CurrentDomain.GetAssemblies().Where(assembly => assembly == product || assembly.GetReferencedAssemblies().Any(a => a.Name == productName));
+		}
+
 		private void Scan()
 		{
 			lock (_lock)
 			{
 				if (_typesByGuid != null)
 					return;
-				Assembly product = typeof(ComponentManager).Assembly;
-				string productName = product.GetName().Name;
 				var typesByGuid = new Dictionary<Guid, Type>();
 				var systemTypes = new List<Type>();
-				foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+				foreach (Assembly assembly in PlugInAssemblies())
 				{
-					if (assembly != product && !assembly.GetReferencedAssemblies().Any(a => a.Name == productName))
-						continue;
 					Type[] types;
 					try
 					{

@@ -6,5 +6,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	{
 		public int Area { get; set; }
 		public int Offset { get; set; }
+
+		public bool IsBitLocation { get; set; }
+
+		public int BitNr { get; set; }
 	}
 }

@@ -12,5 +12,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		DVS_16Bit,
 		DVS_32Bit,
 		DVS_64Bit,
+		BIT = Bit,
 	}
 }

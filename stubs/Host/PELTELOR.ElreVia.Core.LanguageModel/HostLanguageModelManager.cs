@@ -1,4 +1,4 @@
-// Stands in for the host framework's language model manager (the compiler is not rebuilt): the system instance of ILanguageModelManager; it holds the language models put to it, scans and compiles nothing.
+// Stands in for the host framework's language model manager (the compiler is not rebuilt): the system instance of ILanguageModelManager; it holds the language models put to it and the precompile contexts set on it, scans with HostScanner and compiles nothing.
 using System;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.Core.Components;
@@ -7,13 +7,19 @@ using PELTELOR.ElreVia.Core.Objects;
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	[SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager")]
-	public class HostLanguageModelManager : ILanguageModelManager, ILanguageModelManager16
+	public class HostLanguageModelManager : ILanguageModelManager, ILanguageModelManager15, ILanguageModelManager16, ILanguageModelManager30
 	{
 		public List<ILanguageModelProvider> LanguageModels { get; } = new List<ILanguageModelProvider>();
 
 		public event CompileEventHandler BeforeCompile;
 
 		public event CompileEventHandler AfterCompile;
+
+		public event CompileEventHandler BeforeLocation;
+
+		public event CompileEventHandler AfterLocation;
+
+		public event CompileEventHandler AfterGenerateCode;
 
 		/// <summary>
 		/// The paths of the projects saved under another name, old path first.
@@ -22,7 +28,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		public IScanner CreateScanner(string stText, bool bIncludeComments, bool bIncludePragmas, bool bIncludeWhitespaces, bool bVerbose)
 		{
-			throw new NotSupportedException("The host stand-in has no IEC scanner.");
+			return new HostScanner(stText) { IncludeWhitespaces = bIncludeWhitespaces, IncludeComments = bIncludeComments, IncludePragmas = bIncludePragmas };
 		}
 
 		/// <summary>
@@ -78,6 +84,52 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		public void OnSaveProjectAs(string stOldPath, string stNewPath)
 		{
 			SavedAs.Add(new KeyValuePair<string, string>(stOldPath, stNewPath));
+		}
+
+		public IConverterFromIEC GetConverterFromIEC() => new HostConverterFromIEC();
+
+		public IExpressionTypifier CreateTypifier(Guid applicationGuid, int nSignatureId, bool bOnline, bool bIncludeLocals) => new HostExpressionTypifier();
+
+		/// <summary>
+		/// The stand-in takes libraries in at once, so none waits in the load queue.
+		/// </summary>
+		public int PendingLibrariesInLoadQueue => 0;
+
+		public void ProcessQueuedLibraryPreCompileContexts(bool bWait)
+		{
+		}
+
+		/// <summary>
+		/// The precompile contexts of the loaded libraries, as they are set on the stand-in.
+		/// </summary>
+		public IPreCompileContext[] LibraryContexts { get; set; } = new IPreCompileContext[0];
+
+		/// <summary>
+		/// The compile context of the application's last build; the stand-in builds nothing, so it is the one GetCompileContext gives.
+		/// </summary>
+		public ICompileContext GetReferenceContextIfAvailable(Guid applicationGuid)
+		{
+			return GetCompileContext(applicationGuid);
+		}
+
+		/// <summary>
+		/// The signature of the object in the precompile contexts set on the stand-in, and the context that holds it.
+		/// </summary>
+		public ISignature FindSignature(Guid objectGuid, out IPreCompileContext pcc)
+		{
+			foreach (IPreCompileContext context in PrecompileContexts.Values)
+			{
+				foreach (ISignature signature in context.AllSignatures ?? new ISignature[0])
+				{
+					if (signature.ObjectGuid == objectGuid)
+					{
+						pcc = context;
+						return signature;
+					}
+				}
+			}
+			pcc = null;
+			return null;
 		}
 	}
 }

@@ -6,5 +6,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	{
 		ICompiledType DeRefType { get; }
 		int Size(IScope scope);
+		bool IsInteger { get; }
 	}
 }

@@ -6,5 +6,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public interface ICompoAccessExpression
 	{
 		IExpression Left { get; }
+		IExpression Right { get; }
 	}
 }

@@ -6,5 +6,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	{
 		int Area { get; }
 		int Offset { get; }
+
+		bool IsBitLocation { get; }
+
+		int BitNr { get; }
 	}
 }

@@ -5,5 +5,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IDirectVariable
 	{
+		int[] Components { get; }
+		DirectVariableSize Size { get; }
 	}
 }

@@ -3,7 +3,7 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface IExpressionTypifier5
+	public interface IExpressionTypifier5 : IExpressionTypifier
 	{
 		void TypifyExpression(IExpression expression);
 	}

@@ -8,5 +8,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		ISignature Signature { get; }
 
 		ICompiledType Type { get; }
+		IVariable Variable { get; }
+
+		string Name { get; }
+
+		string Comment { get; }
 	}
 }

@@ -5,5 +5,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IIndexAccessExpression
 	{
+		IExpression Var { get; }
+		IExpression[] Accesses { get; }
 	}
 }

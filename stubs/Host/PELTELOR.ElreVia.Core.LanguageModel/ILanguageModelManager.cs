@@ -21,5 +21,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		void OnSaveProjectAs(string stOldPath, string stNewPath);
 
 		event CompileEventHandler AfterCompile;
+
+		IConverterFromIEC GetConverterFromIEC();
+
+		IExpressionTypifier CreateTypifier(Guid applicationGuid, int nSignatureId, bool bOnline, bool bIncludeLocals);
 	}
 }

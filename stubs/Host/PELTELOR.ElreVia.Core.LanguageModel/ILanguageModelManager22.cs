@@ -9,6 +9,5 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public interface ILanguageModelManager22 : ILanguageModelManager21
 	{
 		IPreCompileContext[] PrecompileContexts { get; }
-
 	}
 }

@@ -6,6 +6,5 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public interface IParser
 	{
 		IExpression ParseOperand();
-
 	}
 }

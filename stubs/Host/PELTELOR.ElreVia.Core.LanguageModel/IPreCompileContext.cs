@@ -13,5 +13,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		ISignature[] AllSignatures { get; }
 
+		IIdentifierInfo[] GetIdentifierInfo(Guid applicationGuid, string stExpression);
+		ISignature[] FindSignature(string stName);
+		IExpressionInfo GetExpressionInfo(Guid applicationGuid, string stExpression);
+
+		string LibraryPath { get; }
+
+		IIdentifierInfo[] FindSubelements(Guid objectGuid, string stExpression, FindSubelementsFlags flags, out bool bLastEntryIsComplete);
 	}
 }

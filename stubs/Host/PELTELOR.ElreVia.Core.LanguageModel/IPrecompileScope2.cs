@@ -8,6 +8,5 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		ISignature FindSignatureGlobal(string stName);
 
 		ISignature FindSignatureGlobal(IExpression expression);
-
 	}
 }

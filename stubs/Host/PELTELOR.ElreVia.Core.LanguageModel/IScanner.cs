@@ -27,5 +27,14 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		string GetTokenText(IToken token);
 
+		bool IncludeComments { get; set; }
+
+		bool IncludePragmas { get; set; }
+
+		bool IncludeEndOfLines { get; set; }
+
+		IToken CurrentToken { get; }
+
+		void SetPosition(IToken token);
 	}
 }

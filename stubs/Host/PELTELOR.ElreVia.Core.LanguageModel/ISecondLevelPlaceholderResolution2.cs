@@ -8,5 +8,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ISecondLevelPlaceholderResolution2 : ISecondLevelPlaceholderResolution
 	{
+		string ResolvePlaceholder(PELTELOR.ElreVia.Core.TargetSettings.ITargetSettings tarset, System.Guid typeGuidFirstLevelResolver, string stPlaceholderName, string stDefaultLibrary, out string stDefaultNamespace, out string stResolutionInfo);
 	}
 }

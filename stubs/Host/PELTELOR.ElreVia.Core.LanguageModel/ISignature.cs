@@ -27,5 +27,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		int Size { get; }
 		string OrgName { get; }
 
+		PELTELOR.ElreVia.Core.Messages.IMessage[] Messages { get; }
 	}
 }

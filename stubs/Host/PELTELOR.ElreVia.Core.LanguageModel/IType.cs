@@ -7,5 +7,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		TypeClass Class { get; }
 
 		IType BaseType { get; }
+
+		int Size(IScope scope);
 	}
 }

@@ -18,6 +18,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		bool HasAttribute(string stAttribute);
 
+		string GetAttributeValue(string stAttribute);
+
 		ICompiledType Type { get; }
+		string Name { get; }
+		IExpression Initial { get; }
 	}
 }

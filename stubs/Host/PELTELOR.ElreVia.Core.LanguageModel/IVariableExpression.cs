@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public interface IVariableExpression : IExpression
 	{
 		IVariable GetVariable(IScope scope);
+		string Name { get; }
 	}
 }

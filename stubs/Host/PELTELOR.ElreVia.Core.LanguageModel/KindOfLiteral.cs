@@ -10,6 +10,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		REAL,
 		STRING,
 		K_STRING_LITERAL = STRING,
-		KindOf_StringLit = STRING
+		KindOf_StringLit = STRING,
+		INT64ALONE,
+		UINT64ALONE,
 	}
 }

@@ -271,6 +271,14 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		Set = Unknown + 1,
 		Reset = Unknown + 2,
 		LessThan = LT,
-		GreaterThan = GT
+		GreaterThan = GT,
+		Dot = Unknown + 3,
+		BracketR = Unknown + 4,
+		BracketL = Unknown + 5,
+		GVL = Unknown + 6,
+		Function = Unknown + 7,
+		Comma = Unknown + 8,
+		tc_PLC_APPLICATION = Unknown + 9,
+		tc_GLOBALS = Unknown + 10,
 	}
 }

@@ -5,6 +5,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public enum SignatureFlag
 	{
 		ALLOWBREAKPOINT,
-		InterfaceUnion
+		InterfaceUnion,
+		Enum,
 	}
 }

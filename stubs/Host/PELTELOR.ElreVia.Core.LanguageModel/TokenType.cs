@@ -6,15 +6,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	{
 		None,
 		Comment,
-		EOF,
 		Identifier,
 		Keyword,
-		No_More_Tokens,
 		Operator,
 		TOKEN_DURATION,
 		TOKEN_INTEGER,
 		TOKEN_NONE,
-		EndOfStream,
 		Progma,
 		Eof = EOF,
 		Integer = TOKEN_INTEGER,
@@ -22,6 +19,17 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		Underline = Progma + 1,
 		StringLiteral,
 		WStringLiteral,
-		UnfinishedString
+		UnfinishedString,
+		// The end of the text, under the names the parts use for it.
+		EOF = TOKEN_NONE,
+		No_More_Tokens = TOKEN_NONE,
+		EndOfStream = TOKEN_NONE,
+		Number = UnfinishedString + 1,
+		WholeNumber = UnfinishedString + 2,
+		EOT = EOF,
+		SingleQuotedString = UnfinishedString + 3,
+		DoubleQuotedString = UnfinishedString + 4,
+		BoolLiteral = UnfinishedString + 5,
+		EndOfContent = TOKEN_NONE,
 	}
 }

@@ -103,6 +103,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		WString = T_WSTRING,
 		Word = T_WORD,
 		Array = T_ARRAY,
-		UserDef = T_USERDEF
+		UserDef = T_USERDEF,
+		Enumeration = 1000,
+		AnyReal = 1001,
+		AnyInt = 1002,
 	}
 }

@@ -12,6 +12,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		VAR_IS_REFERENCE,
 		CONSTANT,
 		AT_OFFSET,
-		Constant = CONSTANT
+		Constant = CONSTANT,
+		Const = CONSTANT,
+		AllConst = AT_OFFSET + 1,
+		Local = 1 << 8,
+		Input = 1 << 9,
+		Output = 1 << 10,
+		InOut = 1 << 11,
+		GlobalExternal = 1 << 12,
 	}
 }

@@ -18,7 +18,10 @@ namespace PELTELOR.ElreVia.Core.Messages
 					_messages[category] = list = new List<IMessage>();
 				list.Add(message);
 			}
+			MessageAdded?.Invoke(category, message);
 		}
+
+		public event MessageAddedEventHandler MessageAdded;
 
 		public void ClearMessages(IMessageCategory category)
 		{

@@ -9,5 +9,7 @@ namespace PELTELOR.ElreVia.Core.Messages
 		void ClearMessages(IMessageCategory category);
 
 		IMessage[] GetMessages(IMessageCategory category);
+
+		event MessageAddedEventHandler MessageAdded;
 	}
 }

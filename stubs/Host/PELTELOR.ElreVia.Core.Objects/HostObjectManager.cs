@@ -8,7 +8,7 @@ using PELTELOR.ElreVia.Core.Components;
 namespace PELTELOR.ElreVia.Core.Objects
 {
 	[SystemInterface("PELTELOR.ElreVia.Core.Objects.IObjectManager")]
-	public class HostObjectManager : IObjectManager8, IObjectManager9, IObjectManager14
+	public class HostObjectManager : IObjectManager8, IObjectManager9, IObjectManager13, IObjectManager14
 	{
 		public event ProjectClosingEventHandler ProjectClosing;
 
@@ -21,6 +21,10 @@ namespace PELTELOR.ElreVia.Core.Objects
 		public event ObjectEventHandler ObjectModifying;
 
 		public event ObjectRemovedEventHandler ObjectRemoved;
+
+		public event ObjectEventHandler ObjectMoved;
+
+		public event ObjectEventHandler ObjectRenamed;
 
 		public event ObjectModifiedEventHandler ObjectModified;
 
@@ -182,6 +186,11 @@ namespace PELTELOR.ElreVia.Core.Objects
 					parent.Children.Remove(objectGuid);
 			}
 			ObjectRemoved?.Invoke(this, new ObjectRemovedEventArgs(meta));
+		}
+
+		public bool ExistsProject(int nProjectHandle)
+		{
+			return ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects.GetProjectByHandle(nProjectHandle) != null;
 		}
 
 		public bool ExistsObject(int nProjectHandle, Guid objectGuid)

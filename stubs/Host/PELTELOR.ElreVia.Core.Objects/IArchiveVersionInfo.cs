@@ -5,6 +5,5 @@ namespace PELTELOR.ElreVia.Core.Objects
 	public interface IArchiveVersionInfo
 	{
 		System.Version GetTargetVersion(object obj);
-
 	}
 }

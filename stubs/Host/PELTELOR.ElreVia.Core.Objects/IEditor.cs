@@ -15,5 +15,8 @@ namespace PELTELOR.ElreVia.Core.Objects
 
 		void Save(bool bCommit);
 
+		void SetObject(int nProjectHandle, Guid objectGuid);
+
+		void Reload();
 	}
 }

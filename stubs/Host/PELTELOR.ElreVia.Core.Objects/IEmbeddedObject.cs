@@ -6,6 +6,5 @@ namespace PELTELOR.ElreVia.Core.Objects
 	public interface IEmbeddedObject
 	{
 		IObject OwnerObject { get; }
-
 	}
 }

@@ -14,6 +14,5 @@ namespace PELTELOR.ElreVia.Core.Objects
 		bool IsToModify { get; }
 
 		void AddProperty(IObjectProperty property);
-
 	}
 }

@@ -24,6 +24,5 @@ namespace PELTELOR.ElreVia.Core.Objects
 		Guid Namespace { get; }
 
 		IObjectProperty GetProperty(Guid propertyGuid);
-
 	}
 }

@@ -9,6 +9,5 @@ namespace PELTELOR.ElreVia.Core.Objects
 		IUniqueIdGenerator UniqueIdGenerator { get; }
 
 		IEmbeddedObject[] EmbeddedObjects { get; }
-
 	}
 }

@@ -65,5 +65,6 @@ namespace PELTELOR.ElreVia.Core.Objects
 
 		string GetUniqueName(int nProjectHandle, Guid parentObjectGuid, Guid namespaceGuid, string stName, out Guid conflictGuid);
 
+		bool ExistsProject(int nProjectHandle);
 	}
 }

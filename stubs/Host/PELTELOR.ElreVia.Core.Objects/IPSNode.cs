@@ -14,5 +14,15 @@ namespace PELTELOR.ElreVia.Core.Objects
 		IPSNode AddNode(Guid objectGuid, IObject obj, string stName, int nIndex);
 
 		void Move(IPSNode newParent, int nIndex);
+
+		IPSNode ParentNode { get; }
+
+		IPSNode[] GetNodes();
+
+		Type ObjectType { get; }
+
+		bool IsFolder { get; }
+
+		string GetName(bool bWithAlias);
 	}
 }

@@ -13,6 +13,5 @@ namespace PELTELOR.ElreVia.Core.Objects
 		Guid ObjectGuid { get; }
 
 		IObject Object { get; }
-
 	}
 }

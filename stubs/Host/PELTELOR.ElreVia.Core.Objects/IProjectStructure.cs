@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 		IPSNode FindNode(Guid objectGuid, bool includePreviews);
 
 		IPSNode AddNode(Guid objectGuid, IObject obj, string stName);
+
+		IPSNode[] GetNodes();
 	}
 }

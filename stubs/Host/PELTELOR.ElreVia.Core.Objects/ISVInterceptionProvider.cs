@@ -9,6 +9,5 @@ namespace PELTELOR.ElreVia.Core.Objects
 	public interface ISVInterceptionProvider
 	{
 		event SVNodesPastingInterceptionHandler SVNodesPastingInterception;
-
 	}
 }

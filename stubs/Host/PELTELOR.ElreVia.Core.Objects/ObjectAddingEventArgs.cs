@@ -23,6 +23,5 @@ namespace PELTELOR.ElreVia.Core.Objects
 		public string Name { get; private set; }
 
 		public IObject Object { get; private set; }
-
 	}
 }

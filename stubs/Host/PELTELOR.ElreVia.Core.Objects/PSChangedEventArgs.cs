@@ -5,5 +5,11 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
 	public class PSChangedEventArgs : EventArgs
 	{
+		public PSChangedEventArgs(IPSChange[] changes)
+		{
+			Changes = changes;
+		}
+
+		public IPSChange[] Changes { get; }
 	}
 }

@@ -13,6 +13,5 @@ namespace PELTELOR.ElreVia.Core.Objects
 		public Guid SelectedNodeGuid { get; set; }
 
 		public System.Collections.ArrayList ObjectsToPaste { get; set; }
-
 	}
 }

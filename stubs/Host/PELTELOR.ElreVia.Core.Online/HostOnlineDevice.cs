@@ -45,7 +45,12 @@ namespace PELTELOR.ElreVia.Core.Online
 			return new HostServiceWriter(lServiceGroup, nServiceId);
 		}
 
-		public IServiceTagReader[] ExecuteService(IServiceWriter writer)
+		public IServiceReader ExecuteService(IServiceWriter writer)
+		{
+			throw new DeviceNotConnectedException("No controller is connected.");
+		}
+
+		public IFileDownload CreateFileDownload(Stream stream, string stRemoteFile)
 		{
 			throw new DeviceNotConnectedException("No controller is connected.");
 		}

@@ -15,10 +15,12 @@ namespace PELTELOR.ElreVia.Core.Online
 
 		ITaggedServiceWriter CreateService(long lServiceGroup, int nServiceId);
 
-		IServiceTagReader[] ExecuteService(IServiceWriter writer);
+		IServiceReader ExecuteService(IServiceWriter writer);
 
 		IAsyncResult BeginExecuteService(IServiceWriter writer, AsyncCallback callback, object asyncState);
 
 		IServiceTagReader[] EndExecuteService(IAsyncResult asyncResult);
+
+		IFileDownload CreateFileDownload(System.IO.Stream stream, string stRemoteFile);
 	}
 }

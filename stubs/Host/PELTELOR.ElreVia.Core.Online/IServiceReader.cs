@@ -1,9 +1,9 @@
-// Stands in for the host framework's IServiceReader.
+// Stands in for the host framework's IServiceReader (the reply of a service: its tags).
 using System;
 
 namespace PELTELOR.ElreVia.Core.Online
 {
-	public interface IServiceReader
+	public interface IServiceReader : System.Collections.IEnumerable
 	{
 	}
 }

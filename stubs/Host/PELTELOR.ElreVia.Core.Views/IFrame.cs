@@ -25,5 +25,9 @@ namespace PELTELOR.ElreVia.Core.Views
 		IEditorView OpenEditorView(PELTELOR.ElreVia.Core.Objects.IMetaObjectStub metaObjectStub, Guid editorGuid, string stArgument);
 
 		IView ActiveView { get; set; }
+
+		IEditorView[] GetEditorViews(int nProjectHandle, Guid objectGuid);
+
+		System.Drawing.Icon GetCommonIcon(string stName);
 	}
 }

@@ -5,9 +5,45 @@ using PELTELOR.ElreVia.Core.Views;
 namespace PELTELOR.ElreVia.Core
 {
 	[SystemInterface("PELTELOR.ElreVia.Core.IEngine")]
-	public class HostEngine : IEngine9
+	public class HostEngine : IEngine11
 	{
-		public IFrame Frame { get; set; }
+		private IFrame _frame;
+
+		/// <summary>
+		/// The frame window; the UI is ready once its form has been shown.
+		/// </summary>
+		public IFrame Frame
+		{
+			get { return _frame; }
+			set
+			{
+				_frame = value;
+				if (value != null && value.Form != null)
+					value.Form.Shown += (sender, e) => RaiseUIReady();
+			}
+		}
+
+		/// <summary>
+		/// The plug-ins are loaded by the component manager; the engine tells that it is initialised.
+		/// </summary>
+		public void Initialize()
+		{
+			RaiseInitialized();
+		}
+
+		public void SetMessageService(IMessageService messageService)
+		{
+			MessageService = messageService;
+		}
+
+		/// <summary>
+		/// In console mode the start reports that the program is ready: the engine raises ConsoleReady and sends a message saying so.
+		/// </summary>
+		public void ReportConsoleReady()
+		{
+			RaiseConsoleReady();
+			MessageService.Information("Console ready.");
+		}
 
 		public IOEMCustomization OEMCustomization { get; set; } = new HostOEMCustomization();
 
@@ -23,7 +59,7 @@ namespace PELTELOR.ElreVia.Core
 
 		public ITemporaryFileService TemporaryFileService { get; set; } = new HostTemporaryFileService();
 
-		public ICommandManager CommandManager { get; set; }
+		public ICommandManager CommandManager { get; set; } = new HostCommandManager();
 
 		/// <summary>
 		/// Hands the object's language model to the language model manager, when the host has one.

@@ -11,7 +11,26 @@ namespace PELTELOR.ElreVia.Core
 
 		public int Handle { get; set; }
 
-		public System.Guid ActiveApplication { get; set; }
+		/// <summary>
+		/// The id the project is known by; a library loaded as a project has its library id here.
+		/// </summary>
+		public string Id { get; set; }
+
+		private System.Guid _activeApplication;
+
+		public System.Guid ActiveApplication
+		{
+			get { return _activeApplication; }
+			set
+			{
+				_activeApplication = value;
+				ActiveApplicationChanged?.Invoke(this);
+			}
+		}
+
+		public event ProjectEventHandler DirtyChanged;
+
+		public event ProjectEventHandler ActiveApplicationChanged;
 
 		public Profile Profile { get; set; }
 
@@ -42,6 +61,7 @@ namespace PELTELOR.ElreVia.Core
 		public void SetDirty()
 		{
 			Dirty = true;
+			DirtyChanged?.Invoke(this);
 		}
 
 		public bool HasAttribute(System.Guid attribute)
@@ -53,6 +73,7 @@ namespace PELTELOR.ElreVia.Core
 		{
 			File.WriteAllText(Path, ProfileName ?? string.Empty);
 			Dirty = false;
+			DirtyChanged?.Invoke(this);
 			return true;
 		}
 

@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.Core
 		void ExecuteStandardCommand(Guid commandGuid, bool bContextMenu);
 
 		void ExecuteListCommand(Guid commandGuid, int nIndex, bool bContextMenu);
+
+		Commands.ICommand[] GetCommands(Guid categoryGuid);
 	}
 }

@@ -6,5 +6,7 @@ namespace PELTELOR.ElreVia.Core
 	public interface ICommandManager3 : ICommandManager2
 	{
 		string[] CreateStandardCommandBatchArguments(Guid commandGuid, bool bContextMenu);
+
+		bool GetCommandEnabled(Guid commandGuid);
 	}
 }

@@ -16,5 +16,7 @@ namespace PELTELOR.ElreVia.Core
 		IEditorManager EditorManager { get; }
 
 		IResourceManager ResourceManager { get; }
+
+		ICommandManager CommandManager { get; }
 	}
 }

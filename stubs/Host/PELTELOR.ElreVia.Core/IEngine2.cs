@@ -7,6 +7,14 @@ namespace PELTELOR.ElreVia.Core
 	{
 		void UpdateLanguageModel(int nProjectHandle, Guid objectGuid);
 
-		ICommandManager CommandManager { get; }
+		new Views.IFrame Frame { get; set; }
+
+		void Initialize();
+
+		void SetMessageService(IMessageService messageService);
+
+		event EngineStateHandler UIReady;
+
+		void Shutdown();
 	}
 }

@@ -3,13 +3,11 @@ using System;
 
 namespace PELTELOR.ElreVia.Core
 {
-	public interface IEngine9 : IEngine3
+	public interface IEngine9 : IEngine7
 	{
 		ICommandLineManager CommandLineManager { get; }
 
 		ITemporaryFileService TemporaryFileService { get; }
-
-		event EngineStateHandler UIReady;
 
 		event EngineStateHandler Initialized;
 
@@ -17,7 +15,5 @@ namespace PELTELOR.ElreVia.Core
 
 
 		object InvokeInPrimaryThread(Delegate method, object[] args, bool bSynchronous);
-
-		void Shutdown();
 	}
 }

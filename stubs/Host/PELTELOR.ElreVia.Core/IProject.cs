@@ -7,6 +7,8 @@ namespace PELTELOR.ElreVia.Core
 	{
 		int Handle { get; }
 
+		string Id { get; }
+
 		System.Guid ActiveApplication { get; }
 
 		bool GetProfile(out Profile profile, out string stProfileName);
@@ -16,6 +18,10 @@ namespace PELTELOR.ElreVia.Core
 		bool Dirty { get; }
 
 		void SetDirty();
+
+		event ProjectEventHandler DirtyChanged;
+
+		event ProjectEventHandler ActiveApplicationChanged;
 
 		bool HasAttribute(System.Guid attribute);
 

@@ -20,5 +20,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 		ICustomItemList CustomItems { get; }
 
 		IDeviceObject GetDeviceObject();
+		string VisibleInterfaceName { get; }
 	}
 }

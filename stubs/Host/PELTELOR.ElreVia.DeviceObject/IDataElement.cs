@@ -14,5 +14,15 @@ namespace PELTELOR.ElreVia.DeviceObject
 		string Value { get; set; }
 
 		IDataElement this[string stName] { get; }
+		string BaseType { get; }
+		bool HasBaseType { get; }
+		string VisibleName { get; }
+		string Description { get; }
+		string Unit { get; }
+		string MinValue { get; }
+		string MaxValue { get; }
+		string DefaultValue { get; }
+		bool IsRangeType { get; }
+		bool IsEnumeration { get; }
 	}
 }

@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface IDataElement4 : IDataElement
 	{
+		void SetDescription(IStringRef description);
 	}
 }

@@ -4,5 +4,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface IDataElement7 : IDataElement4
 	{
+		long GetBitOffset();
+
+		long LanguageModelPositionId { get; }
 	}
 }

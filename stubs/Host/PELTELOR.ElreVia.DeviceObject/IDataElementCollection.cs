@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 		IDataElement this[string stIdentifier] { get; }
 
 		bool Contains(string stIdentifier);
+		int Count { get; }
+		IDataElement this[int nIndex] { get; }
 	}
 }

@@ -5,5 +5,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 	public interface IDeviceInfo
 	{
 		string Name { get; }
+
+		int[] Categories { get; }
 	}
 }

@@ -18,5 +18,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 		System.Collections.Specialized.NameValueCollection Attributes { get; }
 
 		bool Disable { get; set; }
+
+		IDeviceInfo DeviceInfo { get; }
 	}
 }

@@ -17,5 +17,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 		IDeviceDescription[] GetAllDevices();
 
 		IModuleIdentification CreateModuleIdentification(int nType, string stId, string stVersion, string stModuleId);
+
+		IDeviceDescription[] GetAllDevices(IDeviceIdentification contextDeviceId);
 	}
 }

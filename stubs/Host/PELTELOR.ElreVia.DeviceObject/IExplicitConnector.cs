@@ -2,8 +2,8 @@
 
 namespace PELTELOR.ElreVia.DeviceObject
 {
-	public interface IExplicitConnector
+	public interface IExplicitConnector : IConnector, PELTELOR.ElreVia.Core.Objects.IObject
 	{
-		int ModuleType { get; }
+		PELTELOR.ElreVia.Core.Objects.IMetaObject MetaObject { get; }
 	}
 }

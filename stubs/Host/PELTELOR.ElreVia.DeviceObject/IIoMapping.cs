@@ -5,6 +5,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface IIoMapping
 	{
-		string IecAddress { get; }
+		string IecAddress { get; set; }
+		IVariableMappingCollection VariableMappings { get; }
+		bool AutomaticIecAddress { get; }
 	}
 }

@@ -10,5 +10,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 		long Id { get; }
 
 		AccessRight GetAccessRight(bool bOnline);
+		IParameterSection Section { get; }
 	}
 }

@@ -10,5 +10,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 		IParameterSection2 Section { get; }
 
 		void SetParameterId(long lId);
+		bool Download { get; }
 	}
 }

@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface IParameter8 : IParameter
 	{
+		AccessRight GetAccessRight(bool bOnline);
 	}
 }

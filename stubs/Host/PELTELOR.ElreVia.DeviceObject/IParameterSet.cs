@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 		IParameter GetParameter(long lId);
 
 		bool Contains(long lId);
+		void RemoveParameter(long lId);
+		IParameter AddParameter(long lId, string stName, AccessRight onlineAccess, AccessRight offlineAccess, ChannelType channelType, string stType);
 	}
 }

@@ -3,7 +3,8 @@ using System;
 
 namespace PELTELOR.ElreVia.GVLObject
 {
-	public interface IGVLObject
+	public interface IGVLObject : PELTELOR.ElreVia.Core.Objects.IObject
 	{
+		PELTELOR.ElreVia.VarDeclObject.IInterface Interface { get; }
 	}
 }

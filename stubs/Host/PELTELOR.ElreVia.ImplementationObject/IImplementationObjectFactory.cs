@@ -8,5 +8,14 @@ namespace PELTELOR.ElreVia.ImplementationObject
 {
 	public interface IImplementationObjectFactory
 	{
+		string Name { get; }
+
+		string Description { get; }
+
+		System.Drawing.Icon SmallIcon { get; }
+
+		System.Drawing.Icon LargeIcon { get; }
+
+		IImplementationObject Create();
 	}
 }

@@ -10,6 +10,7 @@ namespace PELTELOR.ElreVia.InputAssistant
 	public enum CategoryFlags
 	{
 		ctfNone = 0,
-		ctfGlobalLibraryVariables = 1
+		ctfGlobalLibraryVariables = 1,
+		IncludeConstantVariables = 2
 	}
 }

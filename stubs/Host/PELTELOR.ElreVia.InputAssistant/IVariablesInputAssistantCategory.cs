@@ -9,5 +9,7 @@ namespace PELTELOR.ElreVia.InputAssistant
 	public interface IVariablesInputAssistantCategory : IInputAssistantCategory
 	{
 		VariableAcceptCallback CallbackVariable { get; set; }
+
+		void SetFlag(CategoryFlags cfFlag, bool bSetTrue);
 	}
 }

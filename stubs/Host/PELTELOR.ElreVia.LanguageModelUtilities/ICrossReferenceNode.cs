@@ -14,6 +14,5 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
 		long Position { get; }
 		short PositionOffset { get; }
 		int Length { get; }
-
 	}
 }

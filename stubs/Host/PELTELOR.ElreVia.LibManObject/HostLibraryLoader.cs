@@ -6,7 +6,7 @@ using PELTELOR.ElreVia.Core.Components;
 namespace PELTELOR.ElreVia.LibManObject
 {
 	[SystemInterface("PELTELOR.ElreVia.LibManObject.ILibraryLoader")]
-	public class HostLibraryLoader : ILibraryLoader6
+	public class HostLibraryLoader : ILibraryLoader, ILibraryLoader6
 	{
 		/// <summary>
 		/// The placeholder and version of each library that was asked for, in order.
@@ -32,6 +32,23 @@ namespace PELTELOR.ElreVia.LibManObject
 		{
 			LoadedPlaceholders.Add(new KeyValuePair<string, string>(stPlaceholder, stDefaultLibrary));
 			return stDefaultLibrary;
+		}
+
+		/// <summary>
+		/// The libraries that were asked for, in order.
+		/// </summary>
+		public List<string> LoadedLibraries { get; } = new List<string>();
+
+		public event EventHandler<LoadLibrariesEventArgs> AfterLoadingAllLibraries;
+
+		public void LoadLibrary(string stLibrary, int nProjectHandle, Guid objectGuid, bool bSystemLibrary)
+		{
+			LoadedLibraries.Add(stLibrary);
+		}
+
+		public void RaiseAfterLoadingAllLibraries(int nProjectHandle)
+		{
+			AfterLoadingAllLibraries?.Invoke(this, new LoadLibrariesEventArgs(nProjectHandle));
 		}
 
 		public void UnloadSystemPlaceholderLibrary(string stPlaceholder, int nProjectHandle, Guid parentObjectGuid, Guid libManObjectGuid)

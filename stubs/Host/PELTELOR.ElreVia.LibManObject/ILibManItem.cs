@@ -9,5 +9,6 @@ namespace PELTELOR.ElreVia.LibManObject
 		string Name { get; }
 		long Id { get; }
 
+		string Namespace { get; }
 	}
 }

@@ -7,6 +7,5 @@ namespace PELTELOR.ElreVia.LibManObject
 	{
 		ILibManItem[] GetAllLibraries(bool bRecursive);
 		void Remove(long nId);
-
 	}
 }

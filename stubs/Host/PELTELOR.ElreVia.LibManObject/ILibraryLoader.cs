@@ -7,6 +7,5 @@ namespace PELTELOR.ElreVia.LibManObject
 	{
 		event EventHandler<LoadLibrariesEventArgs> AfterLoadingAllLibraries;
 		void LoadLibrary(string stLibrary, int nProjectHandle, Guid objectGuid, bool bSystemLibrary);
-
 	}
 }

@@ -10,6 +10,5 @@ namespace PELTELOR.ElreVia.LibManObject
 		event EventHandler AfterLazyLibraryLoad;
 		string LoadPlaceholderLibrary(string stPlaceholder, string stDefaultLibrary, int nProjectHandle, Guid parentObjectGuid, Guid libManObjectGuid, bool bSystemLibrary);
 		void UnloadSystemPlaceholderLibrary(string stPlaceholder, int nProjectHandle, Guid parentObjectGuid, Guid libManObjectGuid);
-
 	}
 }

@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.LibManObject
 		string Title { get; }
 
 		string Company { get; }
+		string DisplayName { get; }
+		string DefaultNamespace { get; }
 	}
 }

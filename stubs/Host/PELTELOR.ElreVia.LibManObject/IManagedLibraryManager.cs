@@ -13,5 +13,8 @@ namespace PELTELOR.ElreVia.LibManObject
 		void SavePrimaryProjectAsCompiledLibrary(string stPath, Profile profile, string stProfileName, RSA strongNameKey);
 
 		RSA LoadStrongNameFile(string stPath);
+		IManagedLibrary[] GetAllLibraries(bool bRecursive);
+
+		string GetFilePath(IManagedLibrary library);
 	}
 }

@@ -6,5 +6,6 @@ namespace PELTELOR.ElreVia.LibManObject
 	public interface IPlaceholderLibManItem : ILibManItem
 	{
 		string PlaceholderName { get; }
+		IManagedLibrary EffectiveResolution { get; }
 	}
 }

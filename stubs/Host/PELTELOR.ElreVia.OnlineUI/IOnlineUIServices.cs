@@ -6,5 +6,9 @@ namespace PELTELOR.ElreVia.OnlineUI
 	public interface IOnlineUIServices
 	{
 		bool SelectOnlineState(int nProjectHandle, Guid objectGuid, out OnlineState onlineState);
+
+		void BeginAllowOnlineModification();
+
+		void EndAllowOnlineModification();
 	}
 }

@@ -6,11 +6,10 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.POUObject
 {
-	public interface IPOUObject
+	public interface IPOUObject : IObject
 	{
 		PELTELOR.ElreVia.VarDeclObject.IInterface Interface { get; }
 
-		PELTELOR.ElreVia.ImplementationObject.IImplementationObject Implementation { get; }
-
+		PELTELOR.ElreVia.ImplementationObject.IImplementationObject Implementation { get; set; }
 	}
 }

@@ -9,6 +9,5 @@ namespace PELTELOR.ElreVia.ProjectCompare
 	public interface IDiffComparer
 	{
 		bool Equals(object leftElement, object rightElement, bool bIgnoreWhitespace, bool bIgnoreComments, bool bIgnoreProperties);
-
 	}
 }

@@ -11,6 +11,5 @@ namespace PELTELOR.ElreVia.ProjectInfoObject
 		object GetValue(string stKey);
 
 		bool ContainsValue(string stKey);
-
 	}
 }

@@ -9,6 +9,5 @@ namespace PELTELOR.ElreVia.ProjectInfoObject
 	public interface IVersion
 	{
 		void FromString(string stVersion);
-
 	}
 }

@@ -9,6 +9,5 @@ namespace PELTELOR.ElreVia.PropertyObject
 	public interface IPropertyAccessorObject
 	{
 		bool IsGetAccessor { get; }
-
 	}
 }

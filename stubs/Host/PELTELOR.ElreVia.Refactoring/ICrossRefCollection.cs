@@ -9,6 +9,5 @@ namespace PELTELOR.ElreVia.Refactoring
 	public interface ICrossRefCollection
 	{
 		Type GetOperationFor(PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode node);
-
 	}
 }

@@ -11,6 +11,5 @@ namespace PELTELOR.ElreVia.Refactoring
 		bool SupportsStandardOperationForText(Type operation);
 		ICrossRefCollection CreateCrossRefCollection(System.Collections.Generic.IEnumerable<PELTELOR.ElreVia.LanguageModelUtilities.ICrossReferenceNode> nodes, CrossRefNodeMapper mapper);
 		bool PerformStandardOperationForTextSnippets(RefactoringExecutionPerformerEventArgs refactoringEvent, ICrossRefCollection crossReferences, Guid objectGuid, System.Collections.Generic.IList<System.Collections.Generic.KeyValuePair<long, string>> snippets, out System.Collections.Generic.IList<bool> changed);
-
 	}
 }

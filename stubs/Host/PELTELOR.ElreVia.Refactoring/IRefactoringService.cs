@@ -9,6 +9,5 @@ namespace PELTELOR.ElreVia.Refactoring
 	public interface IRefactoringService
 	{
 		object Helper { get; }
-
 	}
 }

@@ -9,6 +9,5 @@ namespace PELTELOR.ElreVia.SFCObject
 	public interface IPLCopenXMLAddDataProviderSFC
 	{
 		ELREVIA.PLCopenXMLCommon.IData[] GetAddDataObjectSFCBody(string stElement, int nProjectHandle, Guid objectGuid, ISFCItem item, PELTELOR.ElreVia.PLCopenXML.IPLCopenXMLExportReporter reporter);
-
 	}
 }

@@ -9,6 +9,5 @@ namespace PELTELOR.ElreVia.SFCObject
 	public interface IPLCopenXMLAddDataReaderSFC
 	{
 		void ReadAddDataObjectSFCBody(ELREVIA.PLCopenXMLCommon.IData[] datas, ISFCItem item, PELTELOR.ElreVia.PLCopenXML.IPLCopenXMLImportReporter reporter);
-
 	}
 }

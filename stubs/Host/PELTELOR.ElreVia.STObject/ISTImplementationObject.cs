@@ -3,7 +3,7 @@ using System;
 
 namespace PELTELOR.ElreVia.STObject
 {
-	public interface ISTImplementationObject
+	public interface ISTImplementationObject : PELTELOR.ElreVia.ImplementationObject.IImplementationObject
 	{
 		PELTELOR.ElreVia.TextDocument.ITextDocument TextDocument { get; }
 	}

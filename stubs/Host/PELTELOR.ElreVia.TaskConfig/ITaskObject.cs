@@ -8,5 +8,9 @@ namespace PELTELOR.ElreVia.TaskConfig
 		KindOfTask KindOf { get; }
 
 		string Interval { get; }
+
+		string IntervalUnit { get; }
+
+		IPouObjectList POUs { get; }
 	}
 }

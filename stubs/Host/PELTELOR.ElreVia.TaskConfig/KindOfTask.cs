@@ -4,6 +4,7 @@ namespace PELTELOR.ElreVia.TaskConfig
 {
 	public enum KindOfTask
 	{
-		Cyclic, Event, External, Freewheeling
+		Cyclic, Event, External, Freewheeling, SoftMotion, INT,
+		Free = Freewheeling
 	}
 }

@@ -9,6 +9,5 @@ namespace PELTELOR.ElreVia.TransitionObject
 	public interface ITransitionObjectDuplicationModeProperty
 	{
 		bool Deep { get; }
-
 	}
 }

@@ -22,6 +22,5 @@ namespace PELTELOR.ElreVia.Utilities
 				return lPosition;
 			return (lPosition & 0xFFFFFFFFFFFFL) | ((long)sOffset << 48);
 		}
-
 	}
 }

@@ -6,5 +6,7 @@ namespace PELTELOR.ElreVia.VarDeclObject
 	public interface IInterface : IVarDeclObject
 	{
 		string GetDeclarationSnippet();
+
+		void Declare(IVarDeclaration varDecl);
 	}
 }

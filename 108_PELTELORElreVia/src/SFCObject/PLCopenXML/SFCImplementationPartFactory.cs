@@ -228,7 +228,7 @@ namespace PELTELOR.ElreVia.SFCObject.PLCopenXML
 		{
 			if (gob.AddData != null)
 			{
-				var element = gob.AddData[SFC.PELTELOR_PLCOPENXML_SFC_ELEMENT];
+				var element = gob.AddData[SFC._3S_PLCOPENXML_SFC_ELEMENT];
 				if (element != null)
 				{
 					var attributes = element["attributes"];
@@ -568,7 +568,7 @@ namespace PELTELOR.ElreVia.SFCObject.PLCopenXML
 			return null;
 		}
 
-		public SFCImplementationPart CreateImplementationPart(Action action)
+		public SFCImplementationPart CreateImplementationPart(ELREVIA.PLCopenXMLCommon.Action action)
 		{
 			_pending.Remove(action.LocalId);
 			var sfcAction = _sfcElementFactory.CreateActionAssociation();

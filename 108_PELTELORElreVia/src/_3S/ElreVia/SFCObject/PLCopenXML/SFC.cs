@@ -950,15 +950,15 @@ namespace PELTELOR.ElreVia.SFCObject.PLCopenXML
 
                 foreach (IPLCopenXMLAddDataProviderSFC provider in APEnvironment.AddDataProviders)
                 {
-                    IData[] addDataObjects = provider.GetAddDataObjectSFCBody(stElement, _sfc._implObj.OwnerObject.MetaObject.ProjectHandle, _sfc._implObj.OwnerObject.MetaObject.ObjectGuid, item, _reporter);
+                    ELREVIA.PLCopenXMLCommon.IData[] addDataObjects = provider.GetAddDataObjectSFCBody(stElement, _sfc._implObj.OwnerObject.MetaObject.ProjectHandle, _sfc._implObj.OwnerObject.MetaObject.ObjectGuid, item, _reporter);
                     if (addDataObjects != null)
                     {
-                        foreach (IData obj in addDataObjects)
+                        foreach (ELREVIA.PLCopenXMLCommon.IData obj in addDataObjects)
                         {
                             if (obj.Content != null)
                             {
                                 // The HandleUnknown value is written as its enum member name.
-                                sfcAddData.AddNewData(obj.Name, Enum.GetName(typeof(HandleUnknown), obj.HandleUnknown), obj.Content);
+                                sfcAddData.AddNewData(obj.Name, Enum.GetName(typeof(ELREVIA.PLCopenXMLCommon.HandleUnknown), obj.HandleUnknown), obj.Content);
                             }
                         }
                     }

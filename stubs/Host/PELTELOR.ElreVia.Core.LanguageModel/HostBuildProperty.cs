@@ -1,0 +1,17 @@
+// Stands in for the host framework's build property of an object: it holds the settings set on it.
+using System;
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	[TypeGuid("{24568a24-c491-472c-a21f-ee5d33859fab}")]
+	public class HostBuildProperty : IBuildProperty3
+	{
+		public bool LinkAlways { get; set; }
+
+		public object Clone()
+		{
+			return MemberwiseClone();
+		}
+	}
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's IAddressInfo.
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface IAddressInfo
+	{
+	}
+}

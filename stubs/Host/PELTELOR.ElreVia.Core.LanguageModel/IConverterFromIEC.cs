@@ -1,0 +1,13 @@
+// Stands in for the host framework's IConverterFromIEC.
+using System;
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface IConverterFromIEC
+	{
+		/// <summary>
+		/// The milliseconds of an IEC duration literal such as "T#1s500ms".
+		/// </summary>
+		long GetDuration(string stValue);
+	}
+}

@@ -1,0 +1,16 @@
+// Stands in for the host framework's ILanguageModelManager30.
+using System;
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface ILanguageModelManager30 : ILanguageModelManager21
+	{
+		int PendingLibrariesInLoadQueue { get; }
+
+		void ProcessQueuedLibraryPreCompileContexts(bool bWait);
+
+		IPreCompileContext[] LibraryContexts { get; }
+
+		ICompileContext GetReferenceContextIfAvailable(Guid applicationGuid);
+	}
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's IPreCompileContext4.
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface IPreCompileContext4 : IPreCompileContext
+	{
+	}
+}

@@ -1,0 +1,79 @@
+// Stands in for the host framework's command manager: it creates the command with the guid among the plug-ins' [TypeGuid] classes and runs it in batch form, telling before and after.
+using System;
+using System.Globalization;
+using System.Linq;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.Core
+{
+	public class HostCommandManager : ICommandManager7
+	{
+		public event EventHandler<CommandExecutingEventArgs> CommandExecuting;
+
+		public event EventHandler<CommandExecutedEventArgs> CommandExecuted;
+
+		public event EventHandler<CommandExceptionEventArgs> CommandRaisedException;
+
+		public void ExecuteCommand(Guid commandGuid, params string[] arguments)
+		{
+			ICommand command = ComponentManager.Singleton.CreateInstance(commandGuid) as ICommand;
+			if (command == null)
+				throw new ArgumentException("No command has the guid " + commandGuid.ToString("B"));
+			CommandExecuting?.Invoke(this, new CommandExecutingEventArgs(command, commandGuid, arguments));
+			try
+			{
+				command.ExecuteBatch(arguments);
+			}
+			catch (Exception ex)
+			{
+				CommandRaisedException?.Invoke(this, new CommandExceptionEventArgs(command, commandGuid, arguments, ex));
+				throw;
+			}
+			CommandExecuted?.Invoke(this, new CommandExecutedEventArgs(command, commandGuid, arguments));
+		}
+
+		public void ExecuteStandardCommand(Guid commandGuid, bool bContextMenu)
+		{
+			ExecuteCommand(commandGuid, CreateStandardCommandBatchArguments(commandGuid, bContextMenu));
+		}
+
+		public void ExecuteListCommand(Guid commandGuid, int nIndex, bool bContextMenu)
+		{
+			ExecuteCommand(commandGuid, nIndex.ToString(CultureInfo.InvariantCulture));
+		}
+
+		public string[] CreateStandardCommandBatchArguments(Guid commandGuid, bool bContextMenu)
+		{
+			IStandardCommand command = ComponentManager.Singleton.TryCreateInstance(commandGuid) as IStandardCommand;
+			return command != null ? command.CreateBatchArguments() : new string[0];
+		}
+
+		/// <summary>
+		/// The commands of the category: one instance of each [TypeGuid] command class, created on the first call.
+		/// </summary>
+		public ICommand[] GetCommands(Guid categoryGuid)
+		{
+			if (_commands == null)
+				_commands = ComponentManager.Singleton.ComponentTypes.Where(t => typeof(ICommand).IsAssignableFrom(t))
+					.Select(t => (ICommand)ComponentManager.Singleton.Instantiate(t)).ToArray();
+			return _commands.Where(c => c.Category == categoryGuid).ToArray();
+		}
+
+		private ICommand[] _commands;
+
+		public bool GetCommandEnabled(Guid commandGuid)
+		{
+			ICommand command = ComponentManager.Singleton.CreateInstance(commandGuid) as ICommand;
+			return command != null && command.Enabled;
+		}
+
+		/// <summary>
+		/// The stand-in has no user management: every command is permitted.
+		/// </summary>
+		public bool CheckPermission(Guid commandGuid, bool bPrompt)
+		{
+			return true;
+		}
+	}
+}

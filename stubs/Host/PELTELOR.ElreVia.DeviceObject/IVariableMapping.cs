@@ -1,0 +1,11 @@
+// Stands in for the host framework's IVariableMapping.
+
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	public interface IVariableMapping
+	{
+		string Variable { get; }
+
+		bool CreateVariable { get; }
+	}
+}

@@ -1,0 +1,12 @@
+// Stands in for the host framework's ILibraryLoader8.
+using PELTELOR.ElreVia.Core.Objects;
+
+namespace PELTELOR.ElreVia.LibManObject
+{
+	public interface ILibraryLoader8
+	{
+		string LoadTemporaryLibrary(IManagedLibrary managedLibrary, string stFilePath, out IFileReference fileReference);
+
+		void UnloadTemporaryLibrary(string stId);
+	}
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's ILibraryResolutionContext.
+namespace PELTELOR.ElreVia.LibManObject
+{
+	public interface ILibraryResolutionContext
+	{
+	}
+}

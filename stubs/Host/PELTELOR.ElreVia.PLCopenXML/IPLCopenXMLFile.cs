@@ -1,0 +1,10 @@
+// Stands in for the host framework's IPLCopenXMLFile (an opened PLCopen XML file).
+using System;
+
+namespace PELTELOR.ElreVia.PLCopenXML
+{
+	public interface IPLCopenXMLFile
+	{
+		IPLCopenXMLImportItem[] Objects { get; }
+	}
+}

@@ -1,0 +1,13 @@
+// Stands in for the host framework's DiffState.
+using System;
+
+namespace PELTELOR.ElreVia.ProjectCompare
+{
+	public enum DiffState
+	{
+		Equal,
+		Added,
+		Deleted,
+		Changed
+	}
+}

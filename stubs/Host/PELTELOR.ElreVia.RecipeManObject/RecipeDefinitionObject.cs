@@ -1,0 +1,34 @@
+// Stands in for the host framework's recipe definition object: it holds its recipes and variables; the controller's values are not reached (the online layer is not rebuilt), so it gives no online access.
+using System.Collections.Generic;
+using PELTELOR.ElreVia.Core.Objects;
+
+namespace PELTELOR.ElreVia.RecipeManObject
+{
+	public class RecipeDefinitionObject : IRecipeDefinitionObject2
+	{
+		public IMetaObject MetaObject { get; set; }
+
+		public IUniqueIdGenerator UniqueIdGenerator { get; set; }
+
+		public IEmbeddedObject[] EmbeddedObjects { get; } = new IEmbeddedObject[0];
+
+		public IList<IRecipe> Recipes { get; } = new List<IRecipe>();
+
+		public IList<IRecipeVariable> Variables { get; } = new List<IRecipeVariable>();
+
+		public IRecipe CreateRecipe(string stName)
+		{
+			return new Recipe(stName);
+		}
+
+		public IRecipeVariable CreateVariable()
+		{
+			return new RecipeVariable();
+		}
+
+		public IRecipeDefinitionOnlineAccess CreateOnlineAccess()
+		{
+			return null;
+		}
+	}
+}

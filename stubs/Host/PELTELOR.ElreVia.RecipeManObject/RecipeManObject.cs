@@ -1,0 +1,16 @@
+// Stands in for the host framework's recipe manager object: it holds what is set on it.
+using PELTELOR.ElreVia.Core.Objects;
+
+namespace PELTELOR.ElreVia.RecipeManObject
+{
+	public class RecipeManObject : IRecipeManObject3
+	{
+		public IMetaObject MetaObject { get; set; }
+
+		public IUniqueIdGenerator UniqueIdGenerator { get; set; }
+
+		public IEmbeddedObject[] EmbeddedObjects { get; } = new IEmbeddedObject[0];
+
+		public bool RecipesInPlc { get; set; } = true;
+	}
+}

@@ -1,0 +1,10 @@
+// Stands in for the host framework's IPouObjectList (the POUs that a task calls).
+using System;
+using System.Collections.Generic;
+
+namespace PELTELOR.ElreVia.TaskConfig
+{
+	public interface IPouObjectList : IEnumerable<IPouObject>
+	{
+	}
+}
