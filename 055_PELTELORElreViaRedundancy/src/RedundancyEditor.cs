@@ -387,7 +387,7 @@ namespace PELTELOR.ElreVia.Redundancy
         /// Gets the redundancy object.
         /// </summary>
         /// <param name="bToModify">True if pages uses a modifyable object.</param>
-        IRedundancyObject GetRedundancyObject(bool bToModify);
+        IRedundancyObject GetRedundancyObject(bool bToModify = false);
 
         /// <summary>
         /// Gets the device object.

@@ -6,7 +6,7 @@ namespace PELTELOR.ElreVia.Redundancy
     /// Contains a set of static method to query components via DI (RedundancyObject).
     /// Especially useful in cases where no constructor injection is possible.
     /// </summary>
-    internal static class APEnvironment
+    internal static partial class APEnvironment
     {
         /// <summary>
         /// The bag is built on first access to any property, so dependency injection runs once,
@@ -25,7 +25,7 @@ namespace PELTELOR.ElreVia.Redundancy
         {
             get { return s_bag.Value.TargetSettingsMgrProvider.Value; }
         }
-        public static PELTELOR.ElreVia.Core.Objects.IObjectManager ObjectMgr
+        public static PELTELOR.ElreVia.Core.Objects.IObjectManager14 ObjectMgr
         {
             get { return s_bag.Value.ObjectMgrProvider.Value; }
         }
@@ -33,7 +33,7 @@ namespace PELTELOR.ElreVia.Redundancy
         {
             get { return s_bag.Value.LibraryLoaderProvider.Value; }
         }
-        public static PELTELOR.ElreVia.Core.IEngine2 Engine
+        public static PELTELOR.ElreVia.Core.IEngine3 Engine
         {
             get { return s_bag.Value.EngineProvider.Value; }
         }

@@ -13,7 +13,7 @@ namespace PELTELOR.ElreVia.Redundancy
     /// Holds the shared providers that APEnvironment reads; populated by the component model during
     /// construction.
     /// </summary>
-    class DependencyBag : IDependencyInjectable
+    partial class DependencyBag : IDependencyInjectable
     {
         public DependencyBag()
         {
@@ -25,11 +25,11 @@ namespace PELTELOR.ElreVia.Redundancy
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<IDeviceManager> DeviceMgrProvider { get; private set; }
         [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<IEngine2> EngineProvider { get; private set; }
+        public ISharedSingleInstanceProvider<IEngine3> EngineProvider { get; private set; }
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<ITargetSettingsManager> TargetSettingsMgrProvider { get; private set; }
         [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<IObjectManager> ObjectMgrProvider { get; private set; }
+        public ISharedSingleInstanceProvider<IObjectManager14> ObjectMgrProvider { get; private set; }
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<ILibraryLoader6> LibraryLoaderProvider { get; private set; }
         [InjectSingleInstance(Shared = true)]

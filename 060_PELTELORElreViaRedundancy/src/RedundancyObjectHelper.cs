@@ -84,6 +84,23 @@ namespace PELTELOR.ElreVia.Redundancy
 			}
 		}
 
+		/// <summary>
+		/// Hooks the callbacks below to the host's events; the single instance is created with the
+		/// first redundancy object.
+		/// </summary>
+		private RedundancyObjectHelper()
+		{
+			APEnvironment.OnlineMgr.BeforeApplicationLogin += new BeforeApplicationLoginEventHandler(OnBeforeApplicationLogin);
+			APEnvironment.ObjectMgr.ProjectLoadFinished += new ProjectLoadFinishedEventHandler(OnProjectLoadFinished);
+			APEnvironment.ObjectMgr.ObjectModified += new ObjectModifiedEventHandler(OnObjectModified);
+			APEnvironment.ObjectMgr.ObjectAdded += new ObjectEventHandler(OnObjectAdded);
+			APEnvironment.ObjectMgr.ObjectRemoved += new ObjectRemovedEventHandler(OnObjectRemoved);
+			APEnvironment.DeviceMgr.DeviceUpdated += new DeviceEventHandler(OnDeviceUpdated);
+			APEnvironment.LibraryLoader.AfterLazyLibraryLoad += new EventHandler(OnAfterLazyLibraryLoad);
+			APEnvironment.LanguageModelMgr.BeforeCompile += new CompileEventHandler(OnBeforeCompile);
+			APEnvironment.LanguageModelMgr.AfterCompile += new CompileEventHandler(OnAfterCompile);
+		}
+
 		#endregion
 
 		#region Callbacks

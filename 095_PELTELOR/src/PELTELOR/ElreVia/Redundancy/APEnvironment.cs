@@ -23,15 +23,8 @@ namespace PELTELOR.ElreVia.Redundancy
     /// Static entry point to host services. The first member touched creates the DependencyBag, and
     /// later calls reuse it.
     /// </summary>
-    static class APEnvironment
+    static partial class APEnvironment
     {
-        /// <summary>
-        /// Lazy with a factory defaults to ExecutionAndPublication, so injection runs once even
-        /// under concurrent first access. An exception thrown by the constructor is cached and
-        /// rethrown on every later access.
-        /// </summary>
-        static Lazy<DependencyBag> s_bag = new Lazy<DependencyBag>(() => new DependencyBag());
-
         /// <summary>
         /// Properties read a provider's Value on each access, while the Create and TryCreate
         /// methods call the provider's Create on every call.
@@ -39,14 +32,10 @@ namespace PELTELOR.ElreVia.Redundancy
         public static IWinFormWrapper FrameForm { get { return s_bag.Value.FrameFormProxy.FrameForm; } }
         public static IMessageServiceWithKeys MessageService { get { return s_bag.Value.MessageServiceProvider.Value; } }
         public static string ProfileName { get { return s_bag.Value.ProfileInformation.ProfileName; } }
-        public static IOnlineManager OnlineMgr { get { return s_bag.Value.OnlineMgrProvider.Value; } }
         public static IDeviceCommunicationEditorFactory TryCreateCommunicationEditorFactory() { return s_bag.Value.CommunicationEditorFactoryProvider.Create(); }
         public static IDeviceAddressHandler2 CreateDeviceAddressHandler() { return s_bag.Value.DeviceAddressHandlerProvider.Create(); }
         public static ISelectDeviceService2 CreateSelectDeviceService() { return s_bag.Value.SelectDeviceServiceProvider.Create(); }
-        public static IObjectManager14 ObjectMgr { get { return s_bag.Value.ObjectMgrProvider.Value; } }
         public static IOptionStorage OptionStorage { get { return s_bag.Value.OptionStorageProvider.Value; } }
-        public static IEngine3 Engine { get { return s_bag.Value.EngineProvider.Value; } }
-        public static ILanguageModelManager LanguageModelMgr { get { return s_bag.Value.LanguageModelMgrProvider.Value; } }
         public static IRedundancySettings CreateRedundancySettings() { return s_bag.Value.RedundancySettingsProvider.Create(); }
         public static IRedundancySynchService CreateRedundancySynchService() { return s_bag.Value.RedundancySynchServiceProvider.Create(); }
         public static ICustomSelectDeviceServiceProvider TryCreateFirstCustomSelectDeviceServiceProvider() { return s_bag.Value.CustomSelectDeviceServiceProvidersProvider.CreateFirst(); }
@@ -56,15 +45,8 @@ namespace PELTELOR.ElreVia.Redundancy
         public static IEnumerable<ICustomRedundancyConnectionSettingsTagProvider> CreateCustomRedundancyConnectionSettingsTagProviders() { return s_bag.Value.CustomRedundancyConnectionSettingsTagProvidersProvider.Create(); }      
     }
 
-    class DependencyBag : IDependencyInjectable
+    partial class DependencyBag : IDependencyInjectable
     {
-        /// <summary>
-        /// Fills the attributed properties of this instance during construction, so they are set
-        /// before s_bag.Value returns. InjectionComplete has nothing left to finish.
-        /// </summary>
-        public DependencyBag() { PELTELOR.ElreVia.Core.ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType()); }
-        public void InjectionComplete() { }
-
         [InjectFrameForm]
         public IWinFormWrapperProxy FrameFormProxy { get; private set; }
 
@@ -74,9 +56,6 @@ namespace PELTELOR.ElreVia.Redundancy
         /// </summary>
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<IMessageServiceWithKeys> MessageServiceProvider { get; private set; }
-
-        [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider< IOnlineManager> OnlineMgrProvider { get; private set; }
 
         /// <summary>
         /// The string selects which implementation is injected. Unlike the other specific
@@ -92,16 +71,7 @@ namespace PELTELOR.ElreVia.Redundancy
         public ISingleInstanceProvider<ISelectDeviceService2> SelectDeviceServiceProvider { get; private set; }
 
         [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<IObjectManager14> ObjectMgrProvider { get; private set; }
-
-        [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<IOptionStorage> OptionStorageProvider { get; private set; }
-
-        [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<IEngine3> EngineProvider { get; private set; }
-
-        [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<ILanguageModelManager> LanguageModelMgrProvider { get; private set; }
 
         [InjectSpecificInstance("{5cd2e929-f4bb-4fa9-9bfc-ee91103ad3a0}")]
         public ISingleInstanceProvider<IRedundancySettings> RedundancySettingsProvider { get; private set; }

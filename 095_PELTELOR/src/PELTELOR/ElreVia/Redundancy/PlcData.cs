@@ -1,7 +1,7 @@
 using System;
 using PELTELOR.ElreVia.Core.Application;
 using PELTELOR.ElreVia.Core.Project;
-using PELTELOR.ElreVia.Core.Object;
+using GwClient = PELTELOR.ElreVia.Core.Online.GwClient;
 using PELTELOR.ElreVia.Core.Session;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Core.Objects;

@@ -391,7 +391,7 @@ namespace PELTELOR.ElreVia.Redundancy
 					if (onlineDevice != null)
 					{
 						//get a list of network adapters using the online interface and add to the dialog
-						ReadOnlyCollection<NetworkAdapter> lstAdapters = SettingsHelper.GetAdapters(onlineDevice);
+						NetworkAdapter[] lstAdapters = SettingsHelper.GetAdapters(onlineDevice);
 						foreach (NetworkAdapter adapter in lstAdapters)
 						{
 							dlg.AddAdapter(adapter);

@@ -1233,7 +1233,7 @@ namespace PELTELOR.ElreVia.Redundancy
                         }
                     }
                     // ServiceNotSupported durch das Protokoll
-                    else if (reply.TagId == (long)AP_ChannelIDs.ServiceResponseNak)
+                    else if (reply.TagId == (long)APChannelIDs.ServiceResponseNak)
                     {
                         // The reason code of a NAK separates "service not supported" (by vendor or
                         // by group) from any other failure.
@@ -1323,7 +1323,7 @@ namespace PELTELOR.ElreVia.Redundancy
                         }
                     }
                     // ServiceNotSupported durch das Protokoll
-                    else if (reply.TagId == (long)AP_ChannelIDs.ServiceResponseNak)
+                    else if (reply.TagId == (long)APChannelIDs.ServiceResponseNak)
                     {
                         ushort uiErrorReason = reply.ReadUShort();
                         if (uiErrorReason == (ushort)APErrorCodes.ServiceNotSupportedVendor
@@ -1331,7 +1331,7 @@ namespace PELTELOR.ElreVia.Redundancy
                         {
 							// A controller that does not support the redundancy service is
 							// reported as StandAlone, without an exception.
-							ah.RedundancyState = RedundancyState.StandAlone;
+							ah.RedundancyState = RedundancyState.RS_CYCLE_STANDALONE;
                         }
                         else
                         {
@@ -1400,7 +1400,7 @@ namespace PELTELOR.ElreVia.Redundancy
                         }
                     }
                     // ServiceNotSupported durch das Protokoll
-                    else if (reply.TagId == (long)AP_ChannelIDs.ServiceResponseNak)
+                    else if (reply.TagId == (long)APChannelIDs.ServiceResponseNak)
                     {
                         ushort uiErrorReason = reply.ReadUShort();
                         if (uiErrorReason == (ushort)APErrorCodes.ServiceNotSupportedVendor

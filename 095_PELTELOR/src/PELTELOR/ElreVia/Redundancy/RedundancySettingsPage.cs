@@ -20,7 +20,7 @@ namespace PELTELOR.ElreVia.Redundancy
 	/// Editor page that hosts the redundancy settings tabs. It rebuilds them on Reload and reads or
 	/// writes the settings of both controllers through its two buttons.
 	/// </summary>
-	public class RedundancySettingsPage : UserControl, IRedundancySettingsPage, IRedundancyEditorPageAppearance
+	public class RedundancySettingsPage : UserControl, IRedundancySettingsPage, IRedundancyEditorPageAppearance, IBaseRedundancyEditor
 	{
 		private TabList _tabList = new TabList();
 		private LList<IRedundancySettingsTab> _visibleTabs = new LList<IRedundancySettingsTab>();

@@ -54,11 +54,11 @@ namespace PELTELOR.ElreVia.Redundancy
             // The object type picks which default areas can match. Any other type stays Undefined.
             if (typeof(GVLObject.IGVLObject).IsAssignableFrom(mos.ObjectType))
             {
-                oType = ObjectType.GlobalVariableList;
+                oType = ObjectType.GVL;
             }
             else if (typeof(POUObject.IPOUObject).IsAssignableFrom(mos.ObjectType))
             {
-                oType = ObjectType.Program;
+                oType = ObjectType.POU;
             }
             // Defaults match on both type and name. This runs after the loop above, so a default
             // overrides the user's choice.
@@ -68,7 +68,7 @@ namespace PELTELOR.ElreVia.Redundancy
                 {
                     // A name match alone does not lock a program; the lock applies only when
                     // IsPLCPRG also returns true.
-                    if (oType == ObjectType.Program)
+                    if (oType == ObjectType.POU)
                     {
                         if (IsPLCPRG(APEnvironment.ObjectMgr.GetObjectToRead(mos.ProjectHandle, mos.ObjectGuid).Object))
                         {

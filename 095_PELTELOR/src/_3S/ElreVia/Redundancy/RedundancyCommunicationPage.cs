@@ -18,7 +18,7 @@ using PELTELOR.ElreVia.PlcLogicObject;
 
 namespace PELTELOR.ElreVia.Redundancy
 {
-  public partial class RedundancyCommunicationPage : UserControl, IBaseRedundancyEditor
+  public partial class RedundancyCommunicationPage : UserControl, IBaseRedundancyEditor, IRedundancyEditorPage
   {
     #region Statics
 
@@ -82,8 +82,8 @@ namespace PELTELOR.ElreVia.Redundancy
     private PlcData _dataPlc1;
     private PlcData _dataPlc2;
 
-    private RedundancyState _onlineStatePlc1 = RedundancyState.Unknown;
-    private RedundancyState _onlineStatePlc2 = RedundancyState.Unknown;
+    private RedundancyState _onlineStatePlc1 = RedundancyState.UNKNOWN;
+    private RedundancyState _onlineStatePlc2 = RedundancyState.UNKNOWN;
 
     private bool _bCommunicationSettingsPlc1Changed;
     private bool _bCommunicationSettingsPlc2Changed;
@@ -365,8 +365,8 @@ namespace PELTELOR.ElreVia.Redundancy
         {
           _onlineStateGw1 = GatewayOnlineState.DontKnow;
           _onlineStateGw2 = GatewayOnlineState.DontKnow;
-          _onlineStatePlc1 = RedundancyState.Unknown;
-          _onlineStatePlc2 = RedundancyState.Unknown;
+          _onlineStatePlc1 = RedundancyState.UNKNOWN;
+          _onlineStatePlc2 = RedundancyState.UNKNOWN;
           UpdateControlStatesPlc1();
           UpdateControlStatesPlc2();
           // Gateway images are redrawn only while the gateways are on the page.
@@ -724,7 +724,7 @@ namespace PELTELOR.ElreVia.Redundancy
           // The state is set to Unknown before the read, but only the one-shot 500 ms timer or the
           // callback redraws it. A read that finishes quickly therefore never shows Unknown on
           // screen.
-          _onlineStatePlc1 = RedundancyState.Unknown;
+          _onlineStatePlc1 = RedundancyState.UNKNOWN;
           _updateTimerControlStatesPlc1.Start();
           try
           {
@@ -798,7 +798,7 @@ namespace PELTELOR.ElreVia.Redundancy
                 // clears it.
                 if (errorCode != 0)
                 {
-                  _onlineStatePlc1 = RedundancyState.Unknown;
+                  _onlineStatePlc1 = RedundancyState.UNKNOWN;
                   _updateTimerControlStatesPlc1.Start();
                   try
                   {
@@ -818,7 +818,7 @@ namespace PELTELOR.ElreVia.Redundancy
           }
           catch
           {
-            _onlineStatePlc1 = RedundancyState.Unknown;
+            _onlineStatePlc1 = RedundancyState.UNKNOWN;
             _updateTimerControlStatesPlc1.Start();
             try
             {
@@ -851,7 +851,7 @@ namespace PELTELOR.ElreVia.Redundancy
         }
         if (timeSpanSinceLastStatusUpdate >= new TimeSpan(0, 0, 0, 1))
         {
-          _onlineStatePlc2 = RedundancyState.Unknown;
+          _onlineStatePlc2 = RedundancyState.UNKNOWN;
           _updateTimerControlStatesPlc2.Start();
           try
           {
@@ -911,7 +911,7 @@ namespace PELTELOR.ElreVia.Redundancy
                 _onlineDevicePlc2.GetServiceStatus(redundancyServiceHandler.ExecuteServiceAsyncResult, out int errorCode, out byte stateOfCplx, out int lwStatus0, out int lwStatus1);
                 if (errorCode != 0)
                 {
-                  _onlineStatePlc2 = RedundancyState.Unknown;
+                  _onlineStatePlc2 = RedundancyState.UNKNOWN;
                   _updateTimerControlStatesPlc2.Start();
                   try
                   {
@@ -930,7 +930,7 @@ namespace PELTELOR.ElreVia.Redundancy
           }
           catch
           {
-            _onlineStatePlc2 = RedundancyState.Unknown;
+            _onlineStatePlc2 = RedundancyState.UNKNOWN;
             _updateTimerControlStatesPlc2.Start();
             try
             {
@@ -1329,7 +1329,7 @@ namespace PELTELOR.ElreVia.Redundancy
       string stateText;
       switch (_onlineStatePlc1)
       {
-        case RedundancyState.Standalone:
+        case RedundancyState.RS_CYCLE_STANDALONE:
           stateImage = Properties.Resources.RedundancyStateStandalone;
           stateText = Properties.Resources.RedundancyStateStandaloneText;
           _switchoverPlc1Button.Enabled = false;
@@ -1337,7 +1337,7 @@ namespace PELTELOR.ElreVia.Redundancy
           _activatePlc1Button.Enabled = false;
           _simulationPlc1Button.Enabled = false;
           break;
-        case RedundancyState.Active:
+        case RedundancyState.RS_CYCLE_ACTIVE:
           stateImage = Properties.Resources.RedundancyStateActive;
           stateText = Properties.Resources.RedundancyStateActiveText;
           _switchoverPlc1Button.Enabled = true;
@@ -1345,7 +1345,7 @@ namespace PELTELOR.ElreVia.Redundancy
           _activatePlc1Button.Enabled = false;
           _simulationPlc1Button.Enabled = false;
           break;
-        case RedundancyState.Passive:
+        case RedundancyState.RS_CYCLE_STANDBY:
           stateImage = Properties.Resources.RedundancyStatePassive;
           stateText = Properties.Resources.RedundancyStatePassiveText;
           _switchoverPlc1Button.Enabled = false;
@@ -1353,7 +1353,7 @@ namespace PELTELOR.ElreVia.Redundancy
           _activatePlc1Button.Enabled = false;
           _simulationPlc1Button.Enabled = true;
           break;
-        case RedundancyState.Simulation:
+        case RedundancyState.RS_SIMULATION:
           stateImage = Properties.Resources.RedundancyStateSimulation;
           stateText = Properties.Resources.RedundancyStateSimulationText;
           _switchoverPlc1Button.Enabled = false;
@@ -1361,9 +1361,9 @@ namespace PELTELOR.ElreVia.Redundancy
           _activatePlc1Button.Enabled = true;
           _simulationPlc1Button.Enabled = false;
           break;
-        // SimulationActive looks like Simulation on screen, but the activate button runs a
+        // RS_SIMULATION_START looks like RS_SIMULATION on screen, but the activate button runs a
         // different command for each; see OnActivatePlc1ButtonClick.
-        case RedundancyState.SimulationActive:
+        case RedundancyState.RS_SIMULATION_START:
           stateImage = Properties.Resources.RedundancyStateSimulation;
           stateText = Properties.Resources.RedundancyStateSimulationText;
           _switchoverPlc1Button.Enabled = false;
@@ -1371,7 +1371,7 @@ namespace PELTELOR.ElreVia.Redundancy
           _activatePlc1Button.Enabled = true;
           _simulationPlc1Button.Enabled = false;
           break;
-        case RedundancyState.BootUpError:
+        case RedundancyState.RS_BOOTUP_ERROR:
           stateImage = Properties.Resources.RedundancyStateError;
           stateText = Properties.Resources.RedundancyStateBootupErrorText;
           _switchoverPlc1Button.Enabled = false;
@@ -1379,7 +1379,7 @@ namespace PELTELOR.ElreVia.Redundancy
           _activatePlc1Button.Enabled = false;
           _simulationPlc1Button.Enabled = false;
           break;
-        case RedundancyState.SynchroError:
+        case RedundancyState.RS_SYNCHRO_ERROR:
           stateImage = Properties.Resources.RedundancyStateError;
           stateText = Properties.Resources.RedundancyStateSynchroErrorText;
           _switchoverPlc1Button.Enabled = false;
@@ -1387,7 +1387,7 @@ namespace PELTELOR.ElreVia.Redundancy
           _activatePlc1Button.Enabled = false;
           _simulationPlc1Button.Enabled = false;
           break;
-        case RedundancyState.CycleError:
+        case RedundancyState.RS_CYCLE_ERROR:
           stateImage = Properties.Resources.RedundancyStateError;
           stateText = Properties.Resources.RedundancyStateCycleErrorText;
           _switchoverPlc1Button.Enabled = false;
@@ -1395,7 +1395,7 @@ namespace PELTELOR.ElreVia.Redundancy
           _activatePlc1Button.Enabled = false;
           _simulationPlc1Button.Enabled = false;
           break;
-        case RedundancyState.NoRedundancy:
+        case RedundancyState.COMPONENT_NOT_LOADED:
           stateImage = Properties.Resources.RedundancyStateNone;
           stateText = Properties.Resources.RedundancyStateComponentNotLoadedText;
           _switchoverPlc1Button.Enabled = false;
@@ -1403,7 +1403,7 @@ namespace PELTELOR.ElreVia.Redundancy
           _activatePlc1Button.Enabled = false;
           _simulationPlc1Button.Enabled = false;
           break;
-        case RedundancyState.Startup:
+        case RedundancyState.RS_START:
           stateImage = Properties.Resources.RedundancyStateNone;
           stateText = Properties.Resources.RedundancyStateStartupText;
           _switchoverPlc1Button.Enabled = false;
@@ -1411,7 +1411,7 @@ namespace PELTELOR.ElreVia.Redundancy
           _activatePlc1Button.Enabled = false;
           _simulationPlc1Button.Enabled = false;
           break;
-        case RedundancyState.Synchro:
+        case RedundancyState.RS_SYNCHRO:
           stateImage = Properties.Resources.RedundancyStateNone;
           stateText = Properties.Resources.RedundancyStateSynchroText;
           _switchoverPlc1Button.Enabled = false;
@@ -1419,7 +1419,7 @@ namespace PELTELOR.ElreVia.Redundancy
           _activatePlc1Button.Enabled = false;
           _simulationPlc1Button.Enabled = false;
           break;
-        case RedundancyState.Licensing:
+        case RedundancyState.RS_NO_LICENSE:
           stateImage = Properties.Resources.RedundancyStateError;
           stateText = Properties.Resources.RedundancyStateNoLicenseText;
           _switchoverPlc1Button.Enabled = false;
@@ -1450,7 +1450,7 @@ namespace PELTELOR.ElreVia.Redundancy
       string stateText;
       switch (_onlineStatePlc2)
       {
-        case RedundancyState.Standalone:
+        case RedundancyState.RS_CYCLE_STANDALONE:
           stateImage = Properties.Resources.RedundancyStateStandalone;
           stateText = Properties.Resources.RedundancyStateStandaloneText;
           _switchoverPlc2Button.Enabled = false;
@@ -1458,7 +1458,7 @@ namespace PELTELOR.ElreVia.Redundancy
           _activatePlc2Button.Enabled = false;
           _simulationPlc2Button.Enabled = false;
           break;
-        case RedundancyState.Active:
+        case RedundancyState.RS_CYCLE_ACTIVE:
           stateImage = Properties.Resources.RedundancyStateActive;
           stateText = Properties.Resources.RedundancyStateActiveText;
           _switchoverPlc2Button.Enabled = true;
@@ -1466,7 +1466,7 @@ namespace PELTELOR.ElreVia.Redundancy
           _activatePlc2Button.Enabled = false;
           _simulationPlc2Button.Enabled = false;
           break;
-        case RedundancyState.Passive:
+        case RedundancyState.RS_CYCLE_STANDBY:
           stateImage = Properties.Resources.RedundancyStatePassive;
           stateText = Properties.Resources.RedundancyStatePassiveText;
           _switchoverPlc2Button.Enabled = false;
@@ -1474,7 +1474,7 @@ namespace PELTELOR.ElreVia.Redundancy
           _activatePlc2Button.Enabled = false;
           _simulationPlc2Button.Enabled = true;
           break;
-        case RedundancyState.Simulation:
+        case RedundancyState.RS_SIMULATION:
           stateImage = Properties.Resources.RedundancyStateSimulation;
           stateText = Properties.Resources.RedundancyStateSimulationText;
           _switchoverPlc2Button.Enabled = false;
@@ -1482,7 +1482,7 @@ namespace PELTELOR.ElreVia.Redundancy
           _activatePlc2Button.Enabled = true;
           _simulationPlc2Button.Enabled = false;
           break;
-        case RedundancyState.SimulationActive:
+        case RedundancyState.RS_SIMULATION_START:
           stateImage = Properties.Resources.RedundancyStateSimulation;
           stateText = Properties.Resources.RedundancyStateSimulationText;
           _switchoverPlc2Button.Enabled = false;
@@ -1490,7 +1490,7 @@ namespace PELTELOR.ElreVia.Redundancy
           _activatePlc2Button.Enabled = true;
           _simulationPlc2Button.Enabled = false;
           break;
-        case RedundancyState.BootUpError:
+        case RedundancyState.RS_BOOTUP_ERROR:
           stateImage = Properties.Resources.RedundancyStateError;
           stateText = Properties.Resources.RedundancyStateBootupErrorText;
           _switchoverPlc2Button.Enabled = false;
@@ -1498,7 +1498,7 @@ namespace PELTELOR.ElreVia.Redundancy
           _activatePlc2Button.Enabled = false;
           _simulationPlc2Button.Enabled = false;
           break;
-        case RedundancyState.SynchroError:
+        case RedundancyState.RS_SYNCHRO_ERROR:
           stateImage = Properties.Resources.RedundancyStateError;
           stateText = Properties.Resources.RedundancyStateSynchroErrorText;
           _switchoverPlc2Button.Enabled = false;
@@ -1506,7 +1506,7 @@ namespace PELTELOR.ElreVia.Redundancy
           _activatePlc2Button.Enabled = false;
           _simulationPlc2Button.Enabled = false;
           break;
-        case RedundancyState.CycleError:
+        case RedundancyState.RS_CYCLE_ERROR:
           stateImage = Properties.Resources.RedundancyStateError;
           stateText = Properties.Resources.RedundancyStateCycleErrorText;
           _switchoverPlc2Button.Enabled = false;
@@ -1514,7 +1514,7 @@ namespace PELTELOR.ElreVia.Redundancy
           _activatePlc2Button.Enabled = false;
           _simulationPlc2Button.Enabled = false;
           break;
-        case RedundancyState.NoRedundancy:
+        case RedundancyState.COMPONENT_NOT_LOADED:
           stateImage = Properties.Resources.RedundancyStateNone;
           stateText = Properties.Resources.RedundancyStateComponentNotLoadedText;
           _switchoverPlc2Button.Enabled = false;
@@ -1522,7 +1522,7 @@ namespace PELTELOR.ElreVia.Redundancy
           _activatePlc2Button.Enabled = false;
           _simulationPlc2Button.Enabled = false;
           break;
-        case RedundancyState.Startup:
+        case RedundancyState.RS_START:
           stateImage = Properties.Resources.RedundancyStateNone;
           stateText = Properties.Resources.RedundancyStateStartupText;
           _switchoverPlc2Button.Enabled = false;
@@ -1530,7 +1530,7 @@ namespace PELTELOR.ElreVia.Redundancy
           _activatePlc2Button.Enabled = false;
           _simulationPlc2Button.Enabled = false;
           break;
-        case RedundancyState.Synchro:
+        case RedundancyState.RS_SYNCHRO:
           stateImage = Properties.Resources.RedundancyStateNone;
           stateText = Properties.Resources.RedundancyStateSynchroText;
           _switchoverPlc2Button.Enabled = false;
@@ -1538,7 +1538,7 @@ namespace PELTELOR.ElreVia.Redundancy
           _activatePlc2Button.Enabled = false;
           _simulationPlc2Button.Enabled = false;
           break;
-        case RedundancyState.Licensing:
+        case RedundancyState.RS_NO_LICENSE:
           stateImage = Properties.Resources.RedundancyStateError;
           stateText = Properties.Resources.RedundancyStateNoLicenseText;
           _switchoverPlc2Button.Enabled = false;
@@ -1648,7 +1648,7 @@ namespace PELTELOR.ElreVia.Redundancy
         {
           // ConnectFailedAsyncRes carries no service handler, so this branch must come before
           // EndReadRedundancyState.
-          _onlineStatePlc1 = RedundancyState.Unknown;
+          _onlineStatePlc1 = RedundancyState.UNKNOWN;
           return;
         }
         else
@@ -1659,7 +1659,7 @@ namespace PELTELOR.ElreVia.Redundancy
       }
       catch
       {           
-        _onlineStatePlc1 = RedundancyState.Unknown;
+        _onlineStatePlc1 = RedundancyState.UNKNOWN;
         return;
       }
       finally
@@ -1692,7 +1692,7 @@ namespace PELTELOR.ElreVia.Redundancy
         }
         else if (asyncResult is ConnectFailedAsyncRes)
         {
-          _onlineStatePlc2 = RedundancyState.Unknown;
+          _onlineStatePlc2 = RedundancyState.UNKNOWN;
           return;
         }
         else
@@ -1703,7 +1703,7 @@ namespace PELTELOR.ElreVia.Redundancy
       }
       catch
       {
-        _onlineStatePlc2 = RedundancyState.Unknown;
+        _onlineStatePlc2 = RedundancyState.UNKNOWN;
         return;
       }
       finally
@@ -2028,7 +2028,7 @@ namespace PELTELOR.ElreVia.Redundancy
     internal bool TriggerActivePath(bool bInteractive, Guid guidGateway, string stIdentifier, DeviceTrackingMode trackingMode, string stVolatileNodeName)
     {
       _onlineStateGw2 = GatewayOnlineState.DontKnow;
-      _onlineStatePlc2 = RedundancyState.Unknown;
+      _onlineStatePlc2 = RedundancyState.UNKNOWN;
       try
       {
         Exception exception;
@@ -2038,7 +2038,7 @@ namespace PELTELOR.ElreVia.Redundancy
           if (deviceObject != null)
           {
             _onlineStateGw2 = GatewayOnlineState.DontKnow;
-            _onlineStatePlc2 = RedundancyState.Unknown;
+            _onlineStatePlc2 = RedundancyState.UNKNOWN;
           }
           ((RedundancyEditor)_editorFrame).TriggerActivePathChanged();
           return true;
@@ -2046,7 +2046,7 @@ namespace PELTELOR.ElreVia.Redundancy
         else
         {
           _onlineStateGw2 = GatewayOnlineState.DontKnow;
-          _onlineStatePlc2 = RedundancyState.Unknown;
+          _onlineStatePlc2 = RedundancyState.UNKNOWN;
           return false;
         }
       }
@@ -2112,7 +2112,7 @@ namespace PELTELOR.ElreVia.Redundancy
       {
         return;
       }
-      if (_onlineStatePlc1 == RedundancyState.Active)
+      if (_onlineStatePlc1 == RedundancyState.RS_CYCLE_ACTIVE)
       {
         SwitchActiveToPassiveCommand.SwitchActiveToPassive(_onlineDevicePlc1);
       }
@@ -2124,13 +2124,13 @@ namespace PELTELOR.ElreVia.Redundancy
       {
         return;
       }
-      if (_onlineStatePlc1 == RedundancyState.Startup ||
-          _onlineStatePlc1 == RedundancyState.BootUpError ||
-          _onlineStatePlc1 == RedundancyState.SynchroError ||
-          _onlineStatePlc1 == RedundancyState.CycleError ||
-          _onlineStatePlc1 == RedundancyState.Simulation ||
-          _onlineStatePlc1 == RedundancyState.SimulationActive ||
-          _onlineStatePlc1 == RedundancyState.Standalone)
+      if (_onlineStatePlc1 == RedundancyState.RS_START ||
+          _onlineStatePlc1 == RedundancyState.RS_BOOTUP_ERROR ||
+          _onlineStatePlc1 == RedundancyState.RS_SYNCHRO_ERROR ||
+          _onlineStatePlc1 == RedundancyState.RS_CYCLE_ERROR ||
+          _onlineStatePlc1 == RedundancyState.RS_SIMULATION ||
+          _onlineStatePlc1 == RedundancyState.RS_SIMULATION_START ||
+          _onlineStatePlc1 == RedundancyState.RS_CYCLE_STANDALONE)
       {
         SynchronizeCommand.Synchronize(_onlineDevicePlc1);
       }
@@ -2142,12 +2142,12 @@ namespace PELTELOR.ElreVia.Redundancy
       {
         return;
       }
-      // Simulation leads to Active, and SimulationActive leads to Standalone.
-      if (_onlineStatePlc1 == RedundancyState.Simulation)
+      // RS_SIMULATION leads to Active, and RS_SIMULATION_START leads to Standalone.
+      if (_onlineStatePlc1 == RedundancyState.RS_SIMULATION)
       {
         SwitchSimulationToActiveCommand.SwitchSimulationToActive(_onlineDevicePlc1);
       }
-      else if (_onlineStatePlc1 == RedundancyState.SimulationActive)
+      else if (_onlineStatePlc1 == RedundancyState.RS_SIMULATION_START)
       {
         SwitchSimulationToStandaloneCommand.SwitchSimulationToStandalone(_onlineDevicePlc1);
       }
@@ -2159,7 +2159,7 @@ namespace PELTELOR.ElreVia.Redundancy
       {
         return;
       }
-      if (_onlineStatePlc1 == RedundancyState.Passive)
+      if (_onlineStatePlc1 == RedundancyState.RS_CYCLE_STANDBY)
       {
         SwitchPassiveToSimulationCommand.SwitchPassiveToSimulation(_onlineDevicePlc1);
       }
@@ -2171,7 +2171,7 @@ namespace PELTELOR.ElreVia.Redundancy
       {
         return;
       }
-      if (_onlineStatePlc2 == RedundancyState.Active)
+      if (_onlineStatePlc2 == RedundancyState.RS_CYCLE_ACTIVE)
       {
         SwitchActiveToPassiveCommand.SwitchActiveToPassive(_onlineDevicePlc2);
       }
@@ -2183,13 +2183,13 @@ namespace PELTELOR.ElreVia.Redundancy
       {
         return;
       }
-      if (_onlineStatePlc2 == RedundancyState.Startup ||
-          _onlineStatePlc2 == RedundancyState.BootUpError ||
-          _onlineStatePlc2 == RedundancyState.SynchroError ||
-          _onlineStatePlc2 == RedundancyState.CycleError ||
-          _onlineStatePlc2 == RedundancyState.Simulation ||
-          _onlineStatePlc2 == RedundancyState.SimulationActive ||
-          _onlineStatePlc2 == RedundancyState.Standalone)
+      if (_onlineStatePlc2 == RedundancyState.RS_START ||
+          _onlineStatePlc2 == RedundancyState.RS_BOOTUP_ERROR ||
+          _onlineStatePlc2 == RedundancyState.RS_SYNCHRO_ERROR ||
+          _onlineStatePlc2 == RedundancyState.RS_CYCLE_ERROR ||
+          _onlineStatePlc2 == RedundancyState.RS_SIMULATION ||
+          _onlineStatePlc2 == RedundancyState.RS_SIMULATION_START ||
+          _onlineStatePlc2 == RedundancyState.RS_CYCLE_STANDALONE)
       {
         SynchronizeCommand.Synchronize(_onlineDevicePlc2);
       }
@@ -2201,11 +2201,11 @@ namespace PELTELOR.ElreVia.Redundancy
       {
         return;
       }
-      if (_onlineStatePlc2 == RedundancyState.Simulation)
+      if (_onlineStatePlc2 == RedundancyState.RS_SIMULATION)
       {
         SwitchSimulationToActiveCommand.SwitchSimulationToActive(_onlineDevicePlc2);
       }
-      else if (_onlineStatePlc2 == RedundancyState.SimulationActive)
+      else if (_onlineStatePlc2 == RedundancyState.RS_SIMULATION_START)
       {
         SwitchSimulationToStandaloneCommand.SwitchSimulationToStandalone(_onlineDevicePlc2);
       }
@@ -2217,7 +2217,7 @@ namespace PELTELOR.ElreVia.Redundancy
       {
         return;
       }
-      if (_onlineStatePlc2 == RedundancyState.Passive)
+      if (_onlineStatePlc2 == RedundancyState.RS_CYCLE_STANDBY)
       {
         SwitchPassiveToSimulationCommand.SwitchPassiveToSimulation(_onlineDevicePlc2);
       }
@@ -2377,8 +2377,8 @@ namespace PELTELOR.ElreVia.Redundancy
         catch { }
         _onlineStateGw1 = GatewayOnlineState.DontKnow;
         _onlineStateGw2 = GatewayOnlineState.DontKnow;
-        _onlineStatePlc1 = RedundancyState.Unknown;
-        _onlineStatePlc2 = RedundancyState.Unknown;
+        _onlineStatePlc1 = RedundancyState.UNKNOWN;
+        _onlineStatePlc2 = RedundancyState.UNKNOWN;
         UpdateControlStatesGw1();
         UpdateControlStatesGw2();
         UpdateControlStatesPlc1();

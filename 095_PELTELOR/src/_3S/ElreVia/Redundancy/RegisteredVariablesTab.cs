@@ -363,11 +363,11 @@ namespace PELTELOR.ElreVia.Redundancy
                     ObjectType ot;
                     if (typeof(PELTELOR.ElreVia.GVLObject.IGVLObject).IsAssignableFrom(mos.ObjectType))
                     {
-                        ot = ObjectType.GVLObject;
+                        ot = ObjectType.GVL;
                     }
                     else
                     {
-                        ot = ObjectType.Program;
+                        ot = ObjectType.POU;
                     }
 
                     if (redObj.IsDefaultNonRedundantArea(mos.Name, ot))

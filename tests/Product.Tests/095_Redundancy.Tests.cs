@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.Redundancy;
+using Product.Tests.Redundancy;
+using Xunit;
+
+namespace Product.Tests
+{
+	[Collection("Redundancy")]
+	public class RedundancyEditorTests
+	{
+		[Fact]
+		public void EditorFactory_OpensTheEditorWithItsPagesForTheRedundancyObject()
+		{
+			RedundancyTestProject project = new RedundancyTestProject();
+			Guid hiddenDevice = Guid.NewGuid();
+			project.ObjectMgr.AddObject(project.Handle, Guid.Empty, hiddenDevice, new TestObject(), "RedundancyDevice", -1);
+			project.Read().DeviceObjectGuid = hiddenDevice;
+			IModelessEditorViewFactory factory = ComponentManager.Singleton.CreateInstance<IModelessEditorViewFactory>(new Guid("{BA55C376-CB63-45ed-A3D9-BCDBDF20277F}"));
+			Assert.True(factory.AcceptsObjectType(typeof(IRedundancyObject5), null));
+			Assert.False(factory.AcceptsObjectType(typeof(IRedundancyObject5), new[] { typeof(IObject) }));
+
+			IEditorView view = factory.Create();
+			IEditor editor = view.Editor;
+			editor.SetObject(project.Handle, project.Redundancy);
+			editor.Reload();
+			try
+			{
+				string[] pages = ((IRedundancyEditorFrame)view).Pages.Select(page => page.PageName).ToArray();
+				Assert.Equal(new[] { "State", "Settings", "Register Areas" }, pages);
+				Assert.Same(project.Read(), ((IRedundancyEditorFrame)view).GetRedundancyObject());
+			}
+			finally
+			{
+				((Control)view).Dispose();
+			}
+		}
+
+		[Fact]
+		public void Commands_BelongToTheRedundancyCategoryAndCheckTheirBatchArguments()
+		{
+			ICommand command = ComponentManager.Singleton.CreateInstance<IStandardCommand2>(new Guid("{60075872-EAAF-4A8A-81EA-FD6B07C92F3D}"));
+			Assert.Equal("Redundancy", ComponentManager.Singleton.CreateInstance<ICommandCategory>(command.Category).Text);
+			Assert.Equal(new[] { "redundancy", "readsettings" }, command.BatchCommand);
+			Assert.Throws<BatchTooFewArgumentsException>(() => command.ExecuteBatch(new string[0]));
+			Assert.Throws<BatchTooManyArgumentsException>(() => command.ExecuteBatch(new[] { "a", "b" }));
+
+			HostProjects projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+			IProject old = projects.PrimaryProject;
+			try
+			{
+				projects.PrimaryProject = new HostProject { Handle = 9501 };
+				Assert.False(command.Enabled);
+				Assert.Throws<BatchWrongArgumentTypeException>(() => command.ExecuteBatch(new[] { "no guid" }));
+			}
+			finally
+			{
+				projects.PrimaryProject = old;
+			}
+		}
+
+		/// <summary>
+		/// Writing settings to PLC 2 gives each controller its own address under the PLC 1 tag, in
+		/// the link settings tags that the connection settings provider adds to the service.
+		/// </summary>
+		[Fact]
+		public void ServiceHandler_WritesTheLinkSettingsTagsOfTheConnectionSettingsProvider()
+		{
+			List<object> log = new List<object>();
+			Func<object[], object> addDataTag = args => { log.Add(args[0]); return Fake<IDataNodeWriter>.Of("Write", (Func<object[], object>)(values => { log.Add(values[0]); return null; })); };
+			ITaggedServiceWriter writer = Fake<ITaggedServiceWriter>.Of("AddDataTag", addDataTag,
+				"AddComplexTag", (Func<object[], object>)(args => { log.Add("complex " + args[0]); return Fake<IComplexNodeWriter>.Of("AddDataTag", addDataTag); }));
+			IOnlineDevice device = Fake<IOnlineDevice>.Of("CreateService", writer,
+				"BeginExecuteService", (Func<IServiceWriter, AsyncCallback, object, IAsyncResult>)((w, callback, state) => Fake<IAsyncResult>.Of("AsyncState", state, "CompletedSynchronously", true)),
+				"EndExecuteService", new IServiceTagReader[0]);
+			IRedundancySettings settings = ComponentManager.Singleton.CreateInstance<IRedundancySettings>(new Guid("{5CD2E929-F4BB-4fa9-9BFC-EE91103AD3A0}"));
+			settings.IpAddressPlc1FirstLink = "192.168.1.1";
+			settings.IpAddressPlc2FirstLink = "192.168.1.2";
+			IRedundancyOnlineManager manager = ComponentManager.Singleton.GetSystemInstance<IRedundancyOnlineManager>();
+
+			manager.CreateRedundancyServiceHandler(device).BeginWriteSettings(null, null, settings, "Application", 0, false);
+
+			int nComplex = log.IndexOf("complex " + RedundancyServiceContractTests.Id("APChannelIDs", "RedundancySettingsComplex"));
+			Assert.True(nComplex >= 0);
+			Assert.Equal(new object[] { (int)RedundancyServiceContractTests.Id("Tag", "IpAdrPlc1FirstLink"), "192.168.1.2", (int)RedundancyServiceContractTests.Id("Tag", "IpAdrPlc2FirstLink"), "192.168.1.1" },
+				log.Skip(nComplex + 1).Where(entry => !(entry is byte)).Take(4).ToArray());
+		}
+	}
+}
