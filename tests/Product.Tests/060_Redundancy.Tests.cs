@@ -38,23 +38,34 @@ namespace Product.Tests
 			IRedundancyObject5 ro = project.Read();
 			TestGvl gvl = project.ObjectOf<TestGvl>(project.Gvl);
 
-			long nId = ro.RegisterRedundantArea("%MB0", 8);
-			Assert.Equal(nId, ro.RegisterRedundantArea("%MB0", 8));
-			long nDefaultId = ro.RegisterDefaultRedundantArea("%MB100", 4);
-			Assert.NotEqual(nId, nDefaultId);
-			Assert.Equal(4, ro.GetDefaultRedundantArea(nDefaultId).Size);
-			Assert.True(ro.UnregisterRedundantArea(nId));
-			Assert.False(ro.UnregisterRedundantArea(nId));
+			// The flag is written only in the primary project.
+			PELTELOR.ElreVia.Core.HostProjects projects = (PELTELOR.ElreVia.Core.HostProjects)ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.IEngine>().Projects;
+			PELTELOR.ElreVia.Core.IProject old = projects.PrimaryProject;
+			try
+			{
+				projects.PrimaryProject = new PELTELOR.ElreVia.Core.HostProject { Handle = project.Handle };
+				long nId = ro.RegisterRedundantArea("%MB0", 8);
+				Assert.Equal(nId, ro.RegisterRedundantArea("%MB0", 8));
+				long nDefaultId = ro.RegisterDefaultRedundantArea("%MB100", 4);
+				Assert.NotEqual(nId, nDefaultId);
+				Assert.Equal(4, ro.GetDefaultRedundantArea(nDefaultId).Size);
+				Assert.True(ro.UnregisterRedundantArea(nId));
+				Assert.False(ro.UnregisterRedundantArea(nId));
 
-			ro.RegisterNonRedundantArea(project.Gvl);
-			Assert.False(gvl.AddAttributeSubsequent);
-			Assert.Equal(project.Gvl, ro.NonRedundantAreas.Single().ObjectGuid);
-			Assert.True(ro.UnregisterNonRedundantArea(project.Gvl));
-			Assert.True(gvl.AddAttributeSubsequent);
+				ro.RegisterNonRedundantArea(project.Gvl);
+				Assert.False(gvl.AddAttributeSubsequent);
+				Assert.Equal(project.Gvl, ro.NonRedundantAreas.Single().ObjectGuid);
+				Assert.True(ro.UnregisterNonRedundantArea(project.Gvl));
+				Assert.True(gvl.AddAttributeSubsequent);
 
-			ro.RegisterDefaultNonRedundantArea("GVL_Safe", ObjectType.GVL);
-			Assert.True(ro.IsDefaultNonRedundantArea("GVL_Safe", ObjectType.GVL));
-			Assert.False(ro.IsDefaultNonRedundantArea("GVL_Safe", ObjectType.POU));
+				ro.RegisterDefaultNonRedundantArea("GVL_Safe", ObjectType.GVL);
+				Assert.True(ro.IsDefaultNonRedundantArea("GVL_Safe", ObjectType.GVL));
+				Assert.False(ro.IsDefaultNonRedundantArea("GVL_Safe", ObjectType.POU));
+			}
+			finally
+			{
+				projects.PrimaryProject = old;
+			}
 		}
 
 		[Fact]

@@ -83,12 +83,7 @@ namespace Product.Tests
 		[Fact]
 		public void Commands_RunScriptFilesAndTheConfiguredScripts()
 		{
-			string stRoot = ComponentManager.Singleton.RootFolder;
-			Directory.CreateDirectory(Path.Combine(stRoot, "Script Commands"));
-			File.WriteAllText(Path.Combine(stRoot, "Script Commands", "config.json"), "[{\"Name\": \"Hello\", \"Desc\": \"Says hello\", \"Path\": \"hello.py\"}]");
-			Directory.CreateDirectory(Path.Combine(stRoot, "ScriptDir"));
-			File.WriteAllText(Path.Combine(stRoot, "ScriptDir", "hello.py"), "print('hello')\n");
-
+			// "Script Commands/config.json" and "ScriptDir/hello.py" ship in the test output folder (the root folder).
 			ScriptHost.Run(() =>
 			{
 				var script0 = (IStandardCommand)ComponentManager.Singleton.CreateInstance(new Guid("{D5D3F463-E55C-4C4E-B557-E56BEB397207}"));
