@@ -122,7 +122,7 @@ namespace PELTELOR.ElreVia.ScriptDriverOnline
         public IScriptOnlineDevice create_online_device(IExtendedObject<IScriptObject> device = null)
         {
             if (device == null)
-                return ((IScriptOnlineApplication2)create_online_application(null)).online_device;
+                return ((IScriptOnlineApplication2)create_online_application(null)).get_online_device();
             else
                 return new ScriptOnlineDevice(device, _executionStack.Peek());
         }

@@ -506,10 +506,10 @@ namespace PELTELOR.ElreVia.ScriptDriverOnline
                     // Adding MustChangePassword is what triggers the password-change transfer on
                     // download; the new password only goes in directly when no renewal happened
                     // through the credentials context.
-                    IScriptDevUser.user_flags = IScriptDevUser.flags
-                        | DeviceUserManagementFlags.MustChangePassword; // must be set to force the change password transfer
+                    IScriptDevUser.set_user_flags(IScriptDevUser.flags
+                        | DeviceUserManagementFlags.MustChangePassword); // must be set to force the change password transfer
                     if (!ctxt.PaswordRenewalPerformed)
-                        IScriptDevUser.password = newPassword;
+                        IScriptDevUser.set_password(newPassword);
 
                     udm.download();
                     if(OnlineDevice is IOnlineDevice19)

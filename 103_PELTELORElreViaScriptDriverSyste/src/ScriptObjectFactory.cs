@@ -1,5 +1,6 @@
 using System;
 using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.ScriptEngine.BasicFunctionality;
 

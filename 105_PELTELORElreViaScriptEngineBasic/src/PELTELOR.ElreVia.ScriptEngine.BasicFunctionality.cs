@@ -1037,6 +1037,14 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
         /// </summary>
         [ReleasedEnumMember]
         LogMessageKeys = 0x0010,
+        /// <summary>
+        /// Indicates that prompts without a predefined answer are forwarded.
+        /// </summary>
+        ForwardUnknownPrompt = 0x0020,
+        // The names that the system script driver reads.
+        ForwardKnownPrompt = ForwardSimplePrompts,
+        LogPromptCallDetails = LogMessageKeys,
+        ProcessPromptsViaScript = ProcessScriptPrompts,
     }
 
     /// <summary>
@@ -1069,6 +1077,10 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
         /// </summary>
         [ReleasedEnumMember]
         AlwaysForwardPrompts = 0x0004,
+        // The names that the system script driver reads.
+        Default = LogPrompts,
+        ForwardKnownPrompt = AlwaysForwardPrompts,
+        ForwardUnknownPrompt = ForwardUnknownPrompts,
     }
 
     /// <summary>

@@ -78,3 +78,16 @@ namespace PELTELOR.ElreVia.DeviceIdentification { }
 namespace PELTELOR.ElreVia.Core.CodeModel.Hierarchy { }
 namespace PELTELOR.ElreVia.DeviceObject.ContainerHelper { }
 namespace PELTELOR.ElreVia.Types { }
+namespace PELTELOR.ElreVia.Core.Targets { }
+namespace PELTELOR.ElreVia.Core.Persistence { }
+namespace PELTELOR.ElreVia.Core.ObjectManager { }
+namespace PELTELOR.ElreVia.Core.LanguageModel.Expressions { }
+namespace PELTELOR.ElreVia.Core.LanguageModel.Statements { }
+namespace PELTELOR.ElreVia.tmExecutionFormat { }
+namespace PELTELOR.ElreVia.ObjectMgr { }
+namespace PELTELOR.ElreVia.CoProject { }
+namespace PELTELOR.ElreVia.Core.LanguageModelUtilities { }
+namespace PELTELOR.ElreVia.Core.VersionStore { }
+namespace PELTELOR.ElreVia.Core.Vst { }
+namespace PELTELOR.ElreVia.Core.VstApp { }
+namespace PELTELOR.ElreVia.ScriptEngine.DotNetWrapper { }

@@ -15,6 +15,7 @@ namespace Product.Tests
 		public IUniqueIdGenerator UniqueIdGenerator => null;
 
 		public IEmbeddedObject[] EmbeddedObjects => null;
+		public string GetPositionText(long nPosition) => null;
 	}
 
 	public class CodeObjectApplication : CodeObjectPlainObject, IApplicationObject { }

@@ -59,6 +59,7 @@ namespace Product.Tests.Redundancy
 		public IUniqueIdGenerator UniqueIdGenerator => null;
 
 		public IEmbeddedObject[] EmbeddedObjects => null;
+		public string GetPositionText(long nPosition) => null;
 	}
 
 	public class TestPlcLogic : TestObject, IPlcLogicObject

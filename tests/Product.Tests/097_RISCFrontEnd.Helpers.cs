@@ -98,10 +98,10 @@ namespace Product.Tests
 			return true;
 		});
 
-		public RiscTestCompiler(RiscFrontEnd frontEnd, DeviceSettings settings)
+		public RiscTestCompiler(RiscFrontEnd frontEnd, DeviceSettings settings, Guid? backEndGuid = null)
 		{
 			_ = s_started.Value;
-			settings.Values["codegenerator\\backend-guid"] = CortexM3Guid.ToString("B");
+			settings.Values["codegenerator\\backend-guid"] = (backEndGuid ?? CortexM3Guid).ToString("B");
 			settings.Values["runtime_identification\\version"] = "3.5.12.0";
 
 			FrontEnd = frontEnd;
@@ -111,7 +111,8 @@ namespace Product.Tests
 			Adapter = LmObject.Of<ICodeAdapter4>(new Dictionary<string, object>
 			{
 				["CurrentPOU"] = Pou,
-				["DataManager"] = LmObject.Of<IDataManager>(new Dictionary<string, object>()),
+				["DataManager"] = LmObject.Of<IDataManager3>(new Dictionary<string, object> { ["Areas"] = new IArea[0] }),
+				["GetAreasRecursive"] = (Func<IArea[]>)(() => new IArea[0]),
 				["Generate"] = (Action<IExprement>)Generate,
 				["GetTypeSize"] = (Func<TypeClass, int>)Size,
 				["IsCommutative"] = (Func<Operator, bool>)(op => op == Operator.ADD || op == Operator.MUL || op == Operator.AND || op == Operator.OR || op == Operator.XOR),

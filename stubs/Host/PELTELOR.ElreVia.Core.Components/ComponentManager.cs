@@ -48,6 +48,11 @@ namespace PELTELOR.ElreVia.Core.Components
 		public string RootFolder { get; set; } = AppDomain.CurrentDomain.BaseDirectory;
 
 		/// <summary>
+		/// The folder of the libraries that the host's plug-ins share.
+		/// </summary>
+		public string CommonFolder { get; set; } = AppDomain.CurrentDomain.BaseDirectory;
+
+		/// <summary>
 		/// The classes of every loaded assembly that is, or builds on, the product assembly and carries a [TypeGuid].
 		/// </summary>
 		public IEnumerable<Type> ComponentTypes

@@ -13,6 +13,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		WRITE_INDIRECT,
 		READ = ip_Read,
 		Read = ip_Read,
-		WRITE = ip_Write
+		WRITE = ip_Write,
+		Write = ip_Write,
+		Assign = ip_Write,
+		Set = ip_Set,
+		Reset = ip_Reset
 	}
 }

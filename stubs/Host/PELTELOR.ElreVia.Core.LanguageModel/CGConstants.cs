@@ -125,5 +125,30 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		public const string wstring_to_real32 = "wstring_to_real32";
 		public const string wstring_to_real64 = "wstring_to_real64";
 		public const string wstring_to_string = "wstring_to_string";
+			public const string TRG_MISALIGNED_ACCESS = "codegenerator\\misaligned-access";
+		public const string TRG_VECTORUNIT = "codegenerator\\vector-unit";
+		public const string any32_to_int64 = "any32_to_int64";
+		public const string int64_add = "int64_add";
+		public const string int64_eq = "int64_eq";
+		public const string int64_ge = "int64_ge";
+		public const string int64_gt = "int64_gt";
+		public const string int64_le = "int64_le";
+		public const string int64_lt = "int64_lt";
+		public const string int64_mul = "int64_mul";
+		public const string int64_ne = "int64_ne";
+		public const string int64_sub = "int64_sub";
+		public const string uint64_add = "uint64_add";
+		public const string uint64_and = "uint64_and";
+		public const string uint64_eq = "uint64_eq";
+		public const string uint64_ge = "uint64_ge";
+		public const string uint64_gt = "uint64_gt";
+		public const string uint64_le = "uint64_le";
+		public const string uint64_lt = "uint64_lt";
+		public const string uint64_mul = "uint64_mul";
+		public const string uint64_ne = "uint64_ne";
+		public const string uint64_not = "uint64_not";
+		public const string uint64_or = "uint64_or";
+		public const string uint64_sub = "uint64_sub";
+		public const string uint64_xor = "uint64_xor";
 	}
 }

@@ -17,6 +17,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		NoIECInTasks,
 		NoIncAddressCalculation,
 		SUPPORTS_DIRECT_CALL,
-		UseCleanPointerLoad
+		UseCleanPointerLoad,
+		CGP_NO_SYMBOL,
+		CGP_REGISTERARGLINKAGE
 	}
 }

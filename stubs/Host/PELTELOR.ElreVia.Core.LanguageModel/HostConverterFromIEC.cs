@@ -18,5 +18,42 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 				throw new OverflowException(stValue);
 			return uiDuration;
 		}
+
+		/// <summary>
+		/// The value of a BOOL, string, duration, integer or real literal, with its type class.
+		/// </summary>
+		public void GetLiteralValue(string stLiteral, out object value, out TypeClass typeClass)
+		{
+			string stText = stLiteral.Trim();
+			long lValue;
+			double dValue;
+			if (string.Equals(stText, "TRUE", StringComparison.OrdinalIgnoreCase) || string.Equals(stText, "FALSE", StringComparison.OrdinalIgnoreCase))
+			{
+				value = string.Equals(stText, "TRUE", StringComparison.OrdinalIgnoreCase);
+				typeClass = TypeClass.T_BOOL;
+			}
+			else if (stText.Length >= 2 && (stText[0] == '\'' || stText[0] == '"') && stText[stText.Length - 1] == stText[0])
+			{
+				value = stText.Substring(1, stText.Length - 2);
+				typeClass = stText[0] == '\'' ? TypeClass.T_STRING : TypeClass.T_WSTRING;
+			}
+			else if (stText.StartsWith("T#", StringComparison.OrdinalIgnoreCase) || stText.StartsWith("TIME#", StringComparison.OrdinalIgnoreCase))
+			{
+				value = TimeSpan.FromMilliseconds(GetDuration(stText));
+				typeClass = TypeClass.T_TIME;
+			}
+			else if (long.TryParse(stText.Replace("_", ""), System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.CultureInfo.InvariantCulture, out lValue))
+			{
+				value = lValue;
+				typeClass = lValue >= int.MinValue && lValue <= int.MaxValue ? TypeClass.T_DINT : TypeClass.T_LINT;
+			}
+			else if (double.TryParse(stText.Replace("_", ""), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dValue))
+			{
+				value = dValue;
+				typeClass = TypeClass.T_LREAL;
+			}
+			else
+				throw new FormatException(stLiteral);
+		}
 	}
 }

@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core.Objects;
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	[SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager")]
-	public class HostLanguageModelManager : ILanguageModelManager, ILanguageModelManager15, ILanguageModelManager16, ILanguageModelManager30
+	public class HostLanguageModelManager : ILanguageModelManager, ILanguageModelManager6, ILanguageModelManager15, ILanguageModelManager16, ILanguageModelManager30
 	{
 		public List<ILanguageModelProvider> LanguageModels { get; } = new List<ILanguageModelProvider>();
 
@@ -20,6 +20,14 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		public event CompileEventHandler AfterLocation;
 
 		public event CompileEventHandler AfterGenerateCode;
+
+		public event SignatureChangedEventHandler SignatureInserted;
+
+		public event SignatureChangedEventHandler SignatureChanged;
+
+		public event SignatureChangedEventHandler SignatureDeleted;
+
+		public ITypeInfo TypeInfo { get; } = new HostTypeInfo();
 
 		/// <summary>
 		/// The paths of the projects saved under another name, old path first.
@@ -88,6 +96,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		public IConverterFromIEC GetConverterFromIEC() => new HostConverterFromIEC();
 
+		public IConverterToIEC GetConverterToIEC(bool bUpperCase, bool bTypedLiterals, DisplayMode displayMode) => new HostConverterToIEC();
+
+		/// <summary>
+		/// The stand-in compiles no application, so no expression refers to a variable.
+		/// </summary>
+		public IVarRef GetVarReference(Guid applicationGuid, string stExpression) => null;
+
 		public IExpressionTypifier CreateTypifier(Guid applicationGuid, int nSignatureId, bool bOnline, bool bIncludeLocals) => new HostExpressionTypifier();
 
 		/// <summary>
@@ -128,6 +143,14 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 					}
 				}
 			}
+			pcc = null;
+			return null;
+		}
+	
+
+		/// <summary>The host holds no parse trees of its own: no expression is found.</summary>
+		public IExprement FindExpressionAtSourcePosition(ISourcePosition pos, WhatToFind whatToFind, out IPreCompileContext pcc)
+		{
 			pcc = null;
 			return null;
 		}

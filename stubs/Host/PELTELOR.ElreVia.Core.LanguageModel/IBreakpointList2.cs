@@ -2,7 +2,7 @@
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface IBreakpointList2
+	public interface IBreakpointList2 : IBreakpointList
 	{
 	}
 }

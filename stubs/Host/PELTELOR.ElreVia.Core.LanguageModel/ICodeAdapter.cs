@@ -4,6 +4,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ICodeAdapter
 	{
+		bool AddError(string stError);
+		bool IsLInteger(TypeClass tc);
 		ICompiledPOU CurrentPOU { get; }
 		IExprement CurrentExpression { get; }
 		IDataManager DataManager { get; }

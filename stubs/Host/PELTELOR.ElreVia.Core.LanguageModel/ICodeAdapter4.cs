@@ -2,10 +2,8 @@
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface ICodeAdapter4 : ICodeAdapter2
+	public interface ICodeAdapter4 : ICodeAdapter3
 	{
-		bool AddError(string stError);
-		bool IsLInteger(TypeClass tc);
 		bool IsLikeScalar(ICompiledType type);
 	}
 }

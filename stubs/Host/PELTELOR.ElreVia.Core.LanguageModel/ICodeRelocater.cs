@@ -10,6 +10,5 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public interface ICodeRelocater
 	{
 		void DoRelocation(Stream bytestream, int uiCodeOffset, int uiDataBaseAddress);
-		void DoRelocation(Stream bytestream, IRelocation reloc, int uiDataBaseAddress);
 	}
 }

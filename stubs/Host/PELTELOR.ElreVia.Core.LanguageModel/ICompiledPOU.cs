@@ -15,5 +15,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		ISequenceStatement ParseTree { get; }
 
 		int ScratchSize { get; }
+
+		ISourcePosition GetSourcePositionOfBreakpoint(IBreakpoint bp);
 	}
 }

@@ -9,5 +9,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		/// The milliseconds of an IEC duration literal such as "T#1s500ms".
 		/// </summary>
 		long GetDuration(string stValue);
+
+		void GetLiteralValue(string stLiteral, out object value, out TypeClass typeClass);
 	}
 }

@@ -24,6 +24,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		IConverterFromIEC GetConverterFromIEC();
 
+		IConverterToIEC GetConverterToIEC(bool bUpperCase, bool bTypedLiterals, DisplayMode displayMode);
+
+		IVarRef GetVarReference(Guid applicationGuid, string stExpression);
+
 		IExpressionTypifier CreateTypifier(Guid applicationGuid, int nSignatureId, bool bOnline, bool bIncludeLocals);
+
+		IExprement FindExpressionAtSourcePosition(ISourcePosition pos, WhatToFind whatToFind, out IPreCompileContext pcc);
 	}
 }

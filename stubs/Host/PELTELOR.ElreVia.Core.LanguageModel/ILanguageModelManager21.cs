@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		IParser CreateParser(IScanner scanner);
 
 		ISignature FindSignature(Guid objectGuid, out IPreCompileContext pcc);
+
+		int PendingLibrariesInLoadQueue { get; }
 	}
 }

@@ -5,8 +5,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ILanguageModelManager30 : ILanguageModelManager21
 	{
-		int PendingLibrariesInLoadQueue { get; }
-
 		void ProcessQueuedLibraryPreCompileContexts(bool bWait);
 
 		IPreCompileContext[] LibraryContexts { get; }

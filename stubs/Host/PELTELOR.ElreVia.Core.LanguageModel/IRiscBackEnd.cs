@@ -14,15 +14,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		void Assert(bool bAssert, string stError);
 		bool CheckRegisterManager();
 		void CodeAllocateStack(int nSize);
-		void CodeAllocateStack(int nSize, IRegister reg);
 		void CodeCall(IRegister RegAddressParam, bool bExternal);
 		void CodeCall(IRegister RegAddressParam, bool bExternal, bool bGenerateExceptionInfo);
 		IRegister CodeConvert(IRegister RegSrc, TypeClass tcFrom, TypeClass tcTo, bool bImplicit);
 		void CodeFreeStack(int nSize);
-		void CodeFreeStack(int nSize, IRegister reg);
 		void CodeIncrement(IRegister Reg, byte byCount);
 		void CodeJump(IRegister RegCond, string stLabel, bool bJumpIfFalse);
-		void CodeJump(IRegister RegCond, string stLabel, bool bJumpIfFalse, bool bInvalidateGlobalPointer);
 		void CodeJump(string stLabel);
 		bool CodeJump(Operator op, TypeClass tcOperands, IRegister Reg1, IRegister Reg2, string stLabel);
 		bool CodeJump(Operator op, TypeClass tcOperands, IRegister Reg, long l, string stLabel);
@@ -53,7 +50,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		void GeneratePOUProlog(bool bSystemEntry, int nStackSize, int iArea, ICompiledPOU cpou);
 		IRegister GetGlobalDataPointer(int nAddress, int iArea, out int nOffset);
 		IRegister GetGlobalDataPointer(TypeClass tc, int nAddress, int iArea, out int nOffset);
-		IRegister GetGlobalDataPointer(TypeClass tc, int nAddress, int iArea, out int nOffset, out bool bMisaligned);
 		bool HasDirectAccess(TypeClass tc, Access access);
 		void Initialize(IRiscFrontEnd frontend, ICodeAdapter adapter, IScope scope);
 		IRegister InstancePointer { get; }

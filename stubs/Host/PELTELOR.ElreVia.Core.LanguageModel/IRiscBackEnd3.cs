@@ -11,6 +11,5 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	{
 		IRegister GetGlobalDataPointer(int nAddress, int iArea, out int nOffset);
 		IRegister GetGlobalDataPointer(TypeClass tc, int nAddress, int iArea, out int nOffset);
-		IRegister GetGlobalDataPointer(TypeClass tc, int nAddress, int iArea, out int nOffset, out bool bMisaligned);
 	}
 }

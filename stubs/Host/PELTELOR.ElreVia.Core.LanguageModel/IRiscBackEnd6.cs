@@ -11,6 +11,5 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	{
 		void CodeExtendRegister(TypeClass tc, IRegister Reg);
 		IRegister GenerateExternalFunctionCall(ICallExpression call, ISignature signToCall, IExpression expCallTarget);
-		IRegister GenerateExternalFunctionCall(ICallExpression call, ISignature signToCall, IExpression expCallTarget, params IRegister[] regsLocked);
 	}
 }

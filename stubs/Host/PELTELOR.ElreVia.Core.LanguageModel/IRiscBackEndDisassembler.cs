@@ -4,6 +4,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IRiscBackEndDisassembler
 	{
-		void DisassembleCodeBuffer(System.IO.Stream code, IBreakpointList2 bplist, ICompiledPOU cpou, System.IO.TextWriter writer);
+		void DisassembleCodeBuffer(System.IO.Stream code, IBreakpointList bplist, ICompiledPOU cpou, System.IO.TextWriter writer);
 	}
 }

@@ -9,6 +9,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IRiscCompiledCode : ICompiledCode
 	{
+		int AppendEntry(IRiscCompiledCodeEntry entry);
+		int GetDistance(int iDefinition, int iUsage);
 		string UseLabel(string stLabel);
 	}
 }

@@ -9,13 +9,14 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IRiscCompiledCode2 : IRiscCompiledCode
 	{
-		int AppendEntry(IRiscCompiledCodeEntry entry);
 		uint CurrentOffset { get; }
 		void DefineBreakpoint(IExprement expr);
 		string DefineLabel(string stLabel);
 		void Generate(ICompiledPOU cpou);
-		int GetDistance(int iDefinition, int iUsage);
+		int GetOffset(int iIndex);
+		ArrayList Instructions { get; }
 		IList<IRiscCompiledCodeEntry> InstructionList { get; }
+		Hashtable Labels { get; }
 		IDictionary<String, IRiscLabel> LabelTable { get; }
 		string UseLabel(string stLabel);
 	}

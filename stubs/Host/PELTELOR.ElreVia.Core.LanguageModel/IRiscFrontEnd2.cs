@@ -9,11 +9,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IRiscFrontEnd2 : IRiscFrontEnd
 	{
-		void CodeLIntegerCompare(Operator op, TypeClass tc, IRegister Reg1, IRegister Reg2, ref IRegister RegDest);
-		void CodeMinMax(Operator op, TypeClass tc, IRegister Reg1, IRegister Reg2);
-		void CodeStringCompare(Operator oc, TypeClass tc, IRegister Reg1, IRegister Reg2, ref IRegister RegDest);
-		IRiscCompiledCode CreateDefaultCompiledCode();
-		IRegisterManager CreateDefaultRegisterManager();
 		bool Generate(IOperatorExpression op, int[] anNestingDepths, ICompiledType type);
 		IRegister Generate(IExpression expr);
 		bool Generate(IEmptyStatement empty);

@@ -21,6 +21,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		FPURegister = FPU,
 		REAL = FPU,
 		REG = FPU,
-		pointer = ADR
+		pointer = ADR,
+		Direct = Normal,
+		GENREG = Normal,
+		Int = Normal,
+		Integer = Normal,
+		FP = FPU,
+		FPUREG = FPU,
+		FloatingPoint = FPU
 	}
 }

@@ -1,5 +1,6 @@
 // Stands in for the host framework's message storage (the message view's contents): it keeps the messages added to each category.
 using System.Collections.Generic;
+using System.Linq;
 using PELTELOR.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.Core.Messages
@@ -35,6 +36,23 @@ namespace PELTELOR.ElreVia.Core.Messages
 			{
 				List<IMessage> list;
 				return _messages.TryGetValue(category, out list) ? list.ToArray() : new IMessage[0];
+			}
+		}
+
+		public IMessage[] GetMessages(IMessageCategory category, Severity severities)
+		{
+			return GetMessages(category).Where(m => (m.Severity & severities) != 0).ToArray();
+		}
+
+		/// <summary>
+		/// The active categories: those that hold messages.
+		/// </summary>
+		public IMessageCategory[] Categories
+		{
+			get
+			{
+				lock (_messages)
+					return _messages.Keys.ToArray();
 			}
 		}
 	}

@@ -10,6 +10,10 @@ namespace PELTELOR.ElreVia.Core.Messages
 
 		IMessage[] GetMessages(IMessageCategory category);
 
+		IMessage[] GetMessages(IMessageCategory category, Severity severities);
+
+		IMessageCategory[] Categories { get; }
+
 		event MessageAddedEventHandler MessageAdded;
 	}
 }

@@ -1,5 +1,6 @@
 // Stands in for the host framework's object factory manager: it finds the parts' object factories by their [TypeGuid] through the component manager.
 using System;
+using System.Linq;
 using PELTELOR.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.Core.Objects
@@ -9,6 +10,14 @@ namespace PELTELOR.ElreVia.Core.Objects
 		public IObjectFactory GetFactory(Guid typeGuid)
 		{
 			return ComponentManager.Singleton.TryCreateInstance(typeGuid) as IObjectFactory;
+		}
+
+		/// <summary>
+		/// One instance of each [TypeGuid] object factory class.
+		/// </summary>
+		public IObjectFactory[] Factories
+		{
+			get { return ComponentManager.Singleton.FindImplementations(typeof(IObjectFactory)).Select(t => (IObjectFactory)ComponentManager.Singleton.GetShared(t)).ToArray(); }
 		}
 	}
 }

@@ -9,5 +9,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 		IUniqueIdGenerator UniqueIdGenerator { get; }
 
 		IEmbeddedObject[] EmbeddedObjects { get; }
+
+		string GetPositionText(long nPosition);
 	}
 }

@@ -7,6 +7,10 @@ namespace PELTELOR.ElreVia.Core.Objects
 	{
 		string Name { get; }
 
+		string Description { get; }
+
+		Type ObjectType { get; }
+
 		IObject Create();
 
 		IObject Create(string[] stBatchArguments);

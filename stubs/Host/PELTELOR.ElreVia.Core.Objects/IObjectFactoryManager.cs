@@ -6,5 +6,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 	public interface IObjectFactoryManager
 	{
 		IObjectFactory GetFactory(Guid typeGuid);
+
+		IObjectFactory[] Factories { get; }
 	}
 }

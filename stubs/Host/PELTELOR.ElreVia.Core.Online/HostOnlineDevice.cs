@@ -6,7 +6,7 @@ using System.Text;
 
 namespace PELTELOR.ElreVia.Core.Online
 {
-	public class HostOnlineDevice : IOnlineDevice16
+	public class HostOnlineDevice : IOnlineDevice16, IOnlineDevice10
 	{
 		private readonly List<object> _sharers = new List<object>();
 
@@ -22,6 +22,44 @@ namespace PELTELOR.ElreVia.Core.Online
 
 		public void Connect()
 		{
+		}
+
+		/// <summary>
+		/// The device object this online device belongs to.
+		/// </summary>
+		public Guid DeviceObjectGuid { get; set; }
+
+		/// <summary>
+		/// The name of the user logged on to the controller; with none connected, nobody is.
+		/// </summary>
+		public string LoggedOnUsername
+		{
+			get { return null; }
+		}
+
+		public bool HasProperty(TargetProperties property)
+		{
+			throw new DeviceNotConnectedException("No controller is connected.");
+		}
+
+		public IDeviceUserManagement CreateUserManagement()
+		{
+			throw new DeviceNotConnectedException("No controller is connected.");
+		}
+
+		public IFileUpload CreateFileUpload(Stream stream, string stRemoteFile)
+		{
+			throw new DeviceNotConnectedException("No controller is connected.");
+		}
+
+		public object CreateDirFunctionService()
+		{
+			throw new DeviceNotConnectedException("No controller is connected.");
+		}
+
+		public void ResetOrigin()
+		{
+			throw new DeviceNotConnectedException("No controller is connected.");
 		}
 
 		public void Disconnect()

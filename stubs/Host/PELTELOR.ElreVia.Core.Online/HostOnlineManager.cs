@@ -1,12 +1,13 @@
 // Stands in for the host framework's online manager: the system instance of IOnlineManager; its online devices reach no controller (see HostOnlineDevice), so it downloads nothing and raises BeforeApplicationDownload only when asked to.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using PELTELOR.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.Core.Online
 {
 	[SystemInterface("PELTELOR.ElreVia.Core.Online.IOnlineManager")]
-	public class HostOnlineManager : IOnlineManager8
+	public class HostOnlineManager : IOnlineManager8, IOnlineManager10
 	{
 		public event BeforeApplicationDownloadEventHandler BeforeApplicationDownload;
 
@@ -43,7 +44,7 @@ namespace PELTELOR.ElreVia.Core.Online
 			{
 				IOnlineDevice device;
 				if (!_onlineDevices.TryGetValue(deviceObjectGuid, out device))
-					_onlineDevices[deviceObjectGuid] = device = new HostOnlineDevice();
+					_onlineDevices[deviceObjectGuid] = device = new HostOnlineDevice { DeviceObjectGuid = deviceObjectGuid };
 				return device;
 			}
 		}
@@ -66,7 +67,80 @@ namespace PELTELOR.ElreVia.Core.Online
 
 		public IOnlineDevice CreateOnlineDevice(Guid deviceObjectGuid)
 		{
-			return new HostOnlineDevice();
+			return new HostOnlineDevice { DeviceObjectGuid = deviceObjectGuid };
+		}
+
+		/// <summary>
+		/// A watch reads a variable from the controller; none is connected.
+		/// </summary>
+		public IOnlineVarRef CreateWatch(PELTELOR.ElreVia.Core.LanguageModel.IVarRef varRef)
+		{
+			throw new DeviceNotConnectedException("No controller is connected.");
+		}
+
+		/// <summary>
+		/// The stand-in has no gateway drivers installed, so it knows no gateways either.
+		/// </summary>
+		public IGatewayDriver[] GetGatewayDrivers()
+		{
+			return new IGatewayDriver[0];
+		}
+
+		public IGatewayDriver GetGatewayDriver(Guid driverGuid)
+		{
+			return null;
+		}
+
+		public IGateway AddGateway(string stName, Guid driverGuid, IGatewayParams parameters)
+		{
+			return AddGateway(stName, Guid.NewGuid(), driverGuid, parameters);
+		}
+
+		public IGateway AddGateway(string stName, Guid gatewayGuid, Guid driverGuid, IGatewayParams parameters)
+		{
+			throw new ArgumentException("No gateway driver is installed with the guid " + driverGuid, "driverGuid");
+		}
+
+		public void RemoveGateway(Guid gatewayGuid)
+		{
+			throw new ArgumentException("No gateway has the guid " + gatewayGuid, "gatewayGuid");
+		}
+
+		private readonly List<ITemporaryLoginCredentialsContext> _credentialsContexts = new List<ITemporaryLoginCredentialsContext>();
+
+		/// <summary>
+		/// The contexts that are asked for credentials at a login, the latest first.
+		/// </summary>
+		public IEnumerable<ITemporaryLoginCredentialsContext> CredentialsContexts
+		{
+			get
+			{
+				lock (_credentialsContexts)
+					return _credentialsContexts.AsEnumerable().Reverse().ToArray();
+			}
+		}
+
+		public IDisposable SetTemporaryLoginCredentialsContext(ITemporaryLoginCredentialsContext context)
+		{
+			lock (_credentialsContexts)
+				_credentialsContexts.Add(context);
+			return new Subscription(() => { lock (_credentialsContexts) _credentialsContexts.Remove(context); });
+		}
+
+		private class Subscription : IDisposable
+		{
+			private Action _end;
+
+			public Subscription(Action end)
+			{
+				_end = end;
+			}
+
+			public void Dispose()
+			{
+				_end?.Invoke();
+				_end = null;
+			}
 		}
 
 		public IOnlineDevice CreateOnlineDevice(string stGatewayName, IDeviceAddress deviceAddress)

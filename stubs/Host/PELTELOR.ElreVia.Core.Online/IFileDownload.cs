@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.Core.Online
 		IAsyncResult BeginDownload(bool bOverwrite, AsyncCallback callback, object asyncState);
 
 		void EndDownload(IAsyncResult asyncResult);
+
+		void CancelDownload(IAsyncResult asyncResult);
 	}
 }

@@ -13,7 +13,13 @@ namespace PELTELOR.ElreVia.Core.Online
 
 		IGatewayDriver Driver { get; }
 
-		System.Collections.IDictionary DriverParameters { get; }
+		IGatewayParams DriverParameters { get; }
+
+		Guid DriverGuid { get; }
+
+		GatewayFlags Flags { get; }
+
+		ITargetDescription[] GetCachedDevices();
 
 		void Connect();
 

@@ -10,5 +10,11 @@ namespace PELTELOR.ElreVia.Core.Online
 		IGatewayParamDescription[] GetParameterDescriptions();
 
 		int MinPingInterval { get; }
+
+		Guid DriverGuid { get; }
+
+		string Name { get; }
+
+		IGatewayParams CreateParams();
 	}
 }

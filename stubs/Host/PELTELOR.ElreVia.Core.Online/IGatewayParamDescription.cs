@@ -8,5 +8,13 @@ namespace PELTELOR.ElreVia.Core.Online
 		uint Id { get; }
 
 		string Name { get; }
+
+		string Description { get; }
+
+		ParamType ParamType { get; }
+
+		object Default { get; }
+
+		void Validate(object value);
 	}
 }

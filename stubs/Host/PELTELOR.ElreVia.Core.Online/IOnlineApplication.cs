@@ -8,5 +8,13 @@ namespace PELTELOR.ElreVia.Core.Online
 		Guid ApplicationGuid { get; }
 
 		bool IsLoggedIn { get; }
+
+		IOnlineVarRef[] PreparedVarRefs { get; }
+
+		void Logout();
+
+		void WriteVariables(IOnlineVarRef[] varRefs);
+
+		void ForceVariables(IOnlineVarRef[] varRefs);
 	}
 }

@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.Core.Online
 {
 	public interface IOnlineDevice10 : IOnlineDevice8
 	{
+		Guid DeviceObjectGuid { get; }
 	}
 }

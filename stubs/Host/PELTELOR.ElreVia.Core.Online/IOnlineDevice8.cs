@@ -3,12 +3,8 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.Online
 {
-	public interface IOnlineDevice8 : IOnlineDevice
+	public interface IOnlineDevice8 : IOnlineDevice7
 	{
-		void SharedConnect(object sharer);
-
-		void SharedDisconnect(object sharer);
-
 		void GetServiceStatus(IAsyncResult asyncResult, out int nErrorCode, out byte byStateOfComplex, out int nStatus0, out int nStatus1);
 	}
 }

@@ -8,5 +8,13 @@ namespace PELTELOR.ElreVia.Core.Online
 		IDeviceAddress Address { get; }
 
 		string Name { get; }
+
+		string TypeName { get; }
+
+		ITargetIdent Ident { get; }
+
+		IDeviceAddress ParentAddress { get; }
+
+		bool LockToCache { get; }
 	}
 }

@@ -35,5 +35,11 @@ namespace PELTELOR.ElreVia.Core.TargetSettings
 				return setting;
 			}
 		}
+
+		/// <summary>The setting registered under the path, as GetSetting(stPath) hands it out.</summary>
+		public IRegisteredTargetSetting GetSetting(string stPath, bool bCache)
+		{
+			return GetSetting(stPath);
+		}
 	}
 }

@@ -5,5 +5,7 @@ namespace PELTELOR.ElreVia.Core.TargetSettings
 	public interface ITargetSettingsProvider
 	{
 		IRegisteredTargetSetting GetSetting(string stPath);
+
+		IRegisteredTargetSetting GetSetting(string stPath, bool bCache);
 	}
 }

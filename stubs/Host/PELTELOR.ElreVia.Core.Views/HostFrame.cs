@@ -39,9 +39,14 @@ namespace PELTELOR.ElreVia.Core.Views
 			get { return _views.OfType<IEditorView>().LastOrDefault(); }
 		}
 
+		/// <summary>
+		/// The guid names a view factory, whose view is opened, or the view itself.
+		/// </summary>
 		public IView OpenView(Guid viewFactoryGuid, string stInstancePath)
 		{
-			return Add(ComponentManager.Singleton.CreateInstance(viewFactoryGuid) as IView);
+			object instance = ComponentManager.Singleton.CreateInstance(viewFactoryGuid);
+			IViewFactory factory = instance as IViewFactory;
+			return Add(factory != null ? factory.Create() : instance as IView);
 		}
 
 		public IEditorView OpenEditorView(IMetaObjectStub metaObjectStub, Guid editorGuid, string stArgument)

@@ -13,5 +13,15 @@ namespace PELTELOR.ElreVia.Core
 		}
 
 		public Exception Exception { get; }
+
+		/// <summary>
+		/// Set once a handler has taken care of the exception, so that no message is shown for it.
+		/// </summary>
+		public bool MessageSuppressed { get; private set; }
+
+		public void SuppressMessage()
+		{
+			MessageSuppressed = true;
+		}
 	}
 }

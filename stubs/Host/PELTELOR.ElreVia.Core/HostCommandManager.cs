@@ -54,10 +54,29 @@ namespace PELTELOR.ElreVia.Core
 		/// </summary>
 		public ICommand[] GetCommands(Guid categoryGuid)
 		{
-			if (_commands == null)
-				_commands = ComponentManager.Singleton.ComponentTypes.Where(t => typeof(ICommand).IsAssignableFrom(t))
-					.Select(t => (ICommand)ComponentManager.Singleton.Instantiate(t)).ToArray();
-			return _commands.Where(c => c.Category == categoryGuid).ToArray();
+			return Commands.Where(c => c.Category == categoryGuid).ToArray();
+		}
+
+		/// <summary>
+		/// All commands: one instance of each [TypeGuid] command class, created on the first call.
+		/// </summary>
+		public ICommand[] Commands
+		{
+			get
+			{
+				if (_commands == null)
+					_commands = ComponentManager.Singleton.ComponentTypes.Where(t => typeof(ICommand).IsAssignableFrom(t))
+						.Select(t => (ICommand)ComponentManager.Singleton.Instantiate(t)).ToArray();
+				return _commands;
+			}
+		}
+
+		/// <summary>
+		/// The command whose batch tokens are the given ones (in any case), or null.
+		/// </summary>
+		public ICommand GetBatchCommand(string[] tokens)
+		{
+			return Commands.FirstOrDefault(c => c.BatchCommand != null && c.BatchCommand.SequenceEqual(tokens, StringComparer.OrdinalIgnoreCase));
 		}
 
 		private ICommand[] _commands;

@@ -24,6 +24,11 @@ namespace PELTELOR.ElreVia.Core
 			Item = stItem;
 		}
 
+		public void TaskProgress(string stItem, int nCompleted)
+		{
+			Item = stItem;
+		}
+
 		public void Finish()
 		{
 			Finished = true;

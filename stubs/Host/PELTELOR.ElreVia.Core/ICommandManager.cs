@@ -10,5 +10,9 @@ namespace PELTELOR.ElreVia.Core
 		void ExecuteListCommand(Guid commandGuid, int nIndex, bool bContextMenu);
 
 		Commands.ICommand[] GetCommands(Guid categoryGuid);
+
+		Commands.ICommand[] Commands { get; }
+
+		Commands.ICommand GetBatchCommand(string[] tokens);
 	}
 }

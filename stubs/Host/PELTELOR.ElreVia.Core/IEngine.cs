@@ -18,5 +18,7 @@ namespace PELTELOR.ElreVia.Core
 		IResourceManager ResourceManager { get; }
 
 		ICommandManager CommandManager { get; }
+
+		void Shutdown();
 	}
 }

@@ -15,6 +15,6 @@ namespace PELTELOR.ElreVia.Core
 
 		event EngineStateHandler UIReady;
 
-		void Shutdown();
+		object InvokeInPrimaryThread(Delegate method, object[] args, bool bSynchronous);
 	}
 }

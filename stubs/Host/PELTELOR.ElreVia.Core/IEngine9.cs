@@ -12,8 +12,5 @@ namespace PELTELOR.ElreVia.Core
 		event EngineStateHandler Initialized;
 
 		event Action ConsoleReady;
-
-
-		object InvokeInPrimaryThread(Delegate method, object[] args, bool bSynchronous);
 	}
 }

@@ -6,6 +6,12 @@ namespace PELTELOR.ElreVia.Core
 	{
 		void Error(string stMessage);
 
+		void Warning(string stMessage);
+
 		void Information(string stMessage);
+
+		PromptResult Prompt(string stMessage, PromptChoice choice, PromptResult defaultResult);
+
+		PromptResult Prompt(string stMessage, object[] items, PromptChoice choice, PromptResult defaultResult, out bool[] selection);
 	}
 }

@@ -12,6 +12,8 @@ namespace PELTELOR.ElreVia.Core
 
 		void TaskProgress(string stItem);
 
+		void TaskProgress(string stItem, int nCompleted);
+
 		void Finish();
 	}
 }

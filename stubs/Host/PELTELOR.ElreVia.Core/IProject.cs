@@ -9,7 +9,7 @@ namespace PELTELOR.ElreVia.Core
 
 		string Id { get; }
 
-		System.Guid ActiveApplication { get; }
+		System.Guid ActiveApplication { get; set; }
 
 		bool GetProfile(out Profile profile, out string stProfileName);
 

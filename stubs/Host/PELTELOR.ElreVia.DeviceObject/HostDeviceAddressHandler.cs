@@ -12,12 +12,12 @@ namespace PELTELOR.ElreVia.DeviceObject
 		public IDeviceAddress GetDeviceAddressForIPAddress(IPAddress ipAddress, ushort usPort, IGateway gateway)
 		{
 			string stAddress = ipAddress + ":" + usPort;
-			return gateway != null && gateway.Driver != null ? gateway.Driver.CreateDeviceAddress(stAddress) : new HostDeviceAddress(stAddress);
+			return gateway != null && gateway.Driver != null ? gateway.Driver.CreateDeviceAddress(stAddress) : new DeviceAddress(stAddress);
 		}
 
 		public IDeviceAddress GetDeviceAddressForName(string stName, IGateway gateway)
 		{
-			return gateway != null && gateway.Driver != null ? gateway.Driver.CreateDeviceAddress(stName) : new HostDeviceAddress(stName);
+			return gateway != null && gateway.Driver != null ? gateway.Driver.CreateDeviceAddress(stName) : new DeviceAddress(stName);
 		}
 	}
 }

@@ -5,5 +5,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface IDeviceObject6 : IDeviceObject
 	{
+		string UserManagement { get; set; }
+
 	}
 }

@@ -12,6 +12,11 @@ namespace PELTELOR.ElreVia.RecipeManObject
 
 		public IEmbeddedObject[] EmbeddedObjects { get; } = new IEmbeddedObject[0];
 
+		public string GetPositionText(long nPosition)
+		{
+			return null;
+		}
+
 		public IList<IRecipe> Recipes { get; } = new List<IRecipe>();
 
 		public IList<IRecipeVariable> Variables { get; } = new List<IRecipeVariable>();

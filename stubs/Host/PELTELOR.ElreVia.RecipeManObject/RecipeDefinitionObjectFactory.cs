@@ -10,6 +10,10 @@ namespace PELTELOR.ElreVia.RecipeManObject
 	{
 		public string Name => "Recipe Definition";
 
+		public string Description => "Recipe Definition";
+
+		public Type ObjectType => typeof(RecipeDefinitionObject);
+
 		public string ObjectBaseName => "Recipe Definition";
 
 		public Guid Namespace => Guid.Empty;

@@ -11,6 +11,11 @@ namespace PELTELOR.ElreVia.RecipeManObject
 
 		public IEmbeddedObject[] EmbeddedObjects { get; } = new IEmbeddedObject[0];
 
+		public string GetPositionText(long nPosition)
+		{
+			return null;
+		}
+
 		public bool RecipesInPlc { get; set; } = true;
 	}
 }

@@ -10,6 +10,10 @@ namespace PELTELOR.ElreVia.RecipeManObject
 	{
 		public string Name => "Recipe Manager";
 
+		public string Description => "Recipe Manager";
+
+		public Type ObjectType => typeof(RecipeManObject);
+
 		public string ObjectBaseName => "Recipe Manager";
 
 		public Guid Namespace => Guid.Empty;

@@ -1,4 +1,7 @@
-// Stands in for the host framework's ExtendedObject: it wraps the base object that scripts see.
+// Stands in for the host framework's ExtendedObject: it wraps the base object that scripts see, with the extensions that the object extenders give it.
+using System.Collections.Generic;
+using System.Linq;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.ScriptEngine
 {
@@ -10,6 +13,15 @@ namespace PELTELOR.ElreVia.ScriptEngine
 		}
 
 		public T BaseObject { get; }
+
+		public IEnumerable<object> Extensions
+		{
+			get
+			{
+				return ComponentManager.Singleton.FindImplementations(typeof(IObjectExtender))
+					.SelectMany(t => ((IObjectExtender)ComponentManager.Singleton.GetShared(t)).GetExtensions(this)).ToList();
+			}
+		}
 
 		public static IExtendedObject<T> Create(T baseObject)
 		{

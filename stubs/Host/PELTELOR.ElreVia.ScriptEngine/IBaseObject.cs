@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.ScriptEngine
 {
 	public interface IBaseObject<T>
 	{
+		IExtendedObject<T> Extender { get; }
 	}
 }

@@ -3,7 +3,7 @@ using System;
 
 namespace PELTELOR.ElreVia.ScriptEngine
 {
-	public abstract class ScriptExecutionEventArgs3 : ScriptExecutionEventArgs
+	public abstract class ScriptExecutionEventArgs3 : ScriptExecutionEventArgs2
 	{
 		public abstract IScriptSource Source { get; }
 

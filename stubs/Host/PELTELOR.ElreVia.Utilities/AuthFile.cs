@@ -35,9 +35,19 @@ namespace PELTELOR.ElreVia.Utilities
 			File.WriteAllText(path, contents, encoding);
 		}
 
-		public static FileStream OpenRead(string path)
+		public static AuthFileStream OpenRead(string path)
 		{
-			return File.OpenRead(path);
+			return new AuthFileStream(path, FileMode.Open, FileAccess.Read);
+		}
+
+		public static AuthFileStream OpenWrite(string path)
+		{
+			return new AuthFileStream(path, FileMode.OpenOrCreate, FileAccess.Write);
+		}
+
+		public static void Move(string sourceFileName, string destFileName)
+		{
+			File.Move(sourceFileName, destFileName);
 		}
 
 		public static System.DateTime GetLastWriteTime(string path)

@@ -77,5 +77,25 @@ namespace PELTELOR.ElreVia.Utilities
 		{
 			value = Swap(value);
 		}
+
+		public static int Swap(int value)
+		{
+			return (int)Swap((uint)value);
+		}
+
+		public static void Swap(ref ulong value)
+		{
+			value = Swap(value);
+		}
+
+		public static ushort LoWord(uint value)
+		{
+			return (ushort)value;
+		}
+
+		public static ushort HiWord(uint value)
+		{
+			return (ushort)(value >> 16);
+		}
 	}
 }

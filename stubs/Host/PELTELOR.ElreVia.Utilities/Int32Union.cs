@@ -11,6 +11,8 @@ namespace PELTELOR.ElreVia.Utilities
 		[FieldOffset(0)] public int m_int;
 		[FieldOffset(0)] public uint m_uint;
 		[FieldOffset(0)] public float m_float;
+		[FieldOffset(0)] public ushort m_ushort0;
+		[FieldOffset(2)] public ushort m_ushort1;
 
 		/// <summary>All four bytes zero.</summary>
 		public static Int32Union Empty()
@@ -28,6 +30,12 @@ namespace PELTELOR.ElreVia.Utilities
 		public void GetBytes(byte[] bytes)
 		{
 			Array.Copy(BitConverter.GetBytes(m_uint), bytes, 4);
+		}
+
+		/// <summary>Writes the four bytes into the array from the given place on.</summary>
+		public void ToArray(int nOffset, byte[] bytes)
+		{
+			Array.Copy(BitConverter.GetBytes(m_uint), 0, bytes, nOffset, 4);
 		}
 	}
 }

@@ -276,7 +276,7 @@ namespace PELTELOR.ElreVia.CodePPC
         /// </summary>
         /// <param name="ui">the value to load</param>
         /// <param name="RegDest">register to load the value in</param>
-        private void CodeLoadConstant( uint ui, IRegister RegDest, bool bRelocate, int iArea )
+        private void CodeLoadConstant( uint ui, IRegister RegDest, bool bRelocate, int iArea = -1 )
         {
             // Only GP registers can receive immediates this way.
             Assert( RegDest.Type == RegisterType.GP, "Invalid register type" );

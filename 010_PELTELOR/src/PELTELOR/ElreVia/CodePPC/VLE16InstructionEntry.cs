@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Text;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.CodePPCResources;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia;
 

@@ -10,7 +10,7 @@ namespace PELTELOR.ElreVia.CodePPC
 
         #region Code generation
 
-        public void CodeLoadAddress(IRegister RegBase, IRegister RegIndex, int nOffset, IRegister RegDest, int nScale)
+        public void CodeLoadAddress(IRegister RegBase, IRegister RegIndex, int nOffset, IRegister RegDest, int nScale = 1)
         {
             IRegister RegTmp = null;
             UInt32 uiInstruction = 0;
@@ -100,7 +100,7 @@ namespace PELTELOR.ElreVia.CodePPC
             }
         }
 
-        public void CodeLoad(TypeClass tc, IRegister RegBase, IRegister RegIndex, Int32 nOffset, IRegister RegDest, int nScale)
+        public void CodeLoad(TypeClass tc, IRegister RegBase, IRegister RegIndex, Int32 nOffset, IRegister RegDest, int nScale = 1)
         {
             IRegister RegTmpScale = null;
             IRegister RegTmp = null;
@@ -495,7 +495,7 @@ namespace PELTELOR.ElreVia.CodePPC
             AppendPPCInstruction(uiInstruction);
         }
 
-        public void CodeStore(TypeClass tc, IRegister RegBase, IRegister RegIndex, int nOffset, IRegister RegSrc, int nScale)
+        public void CodeStore(TypeClass tc, IRegister RegBase, IRegister RegIndex, int nOffset, IRegister RegSrc, int nScale = 1)
         {
             UInt32 uiInstruction = 0;
             IRegister RegTmpScale = null;

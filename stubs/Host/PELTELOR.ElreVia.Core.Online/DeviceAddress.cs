@@ -3,9 +3,9 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.Online
 {
-	public class HostDeviceAddress : IDeviceAddress2
+	public class DeviceAddress : IDeviceAddress2
 	{
-		public HostDeviceAddress(string stAddress)
+		public DeviceAddress(string stAddress)
 		{
 			Address = stAddress;
 		}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's IConverterToIEC.
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface IConverterToIEC
+	{
+		string GetLiteralText(object value, TypeClass typeClass);
+	}
+}

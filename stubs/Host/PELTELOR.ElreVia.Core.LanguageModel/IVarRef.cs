@@ -1,0 +1,9 @@
+// Stands in for the host framework's IVarRef.
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface IVarRef
+	{
+
+	}
+}

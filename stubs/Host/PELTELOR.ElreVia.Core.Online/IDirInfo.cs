@@ -1,0 +1,11 @@
+// Stands in for the host framework's IDirInfo.
+
+namespace PELTELOR.ElreVia.Core.Online
+{
+	public interface IDirInfo
+	{
+		string Name { get; }
+
+		uint Flag { get; }
+	}
+}

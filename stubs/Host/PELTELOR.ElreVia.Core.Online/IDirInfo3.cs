@@ -1,0 +1,18 @@
+// Stands in for the host framework's IDirInfo3.
+using System;
+
+namespace PELTELOR.ElreVia.Core.Online
+{
+	public interface IDirInfo3 : IDirInfo
+	{
+		DateTime Creation { get; }
+
+		DateTime LastAccess { get; }
+
+		DateTime LastModification { get; }
+
+		uint Size { get; }
+
+		AdditionalDirInfo AdditionalDirInfoFlags { get; }
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's IOnlineDevice19.
+
+namespace PELTELOR.ElreVia.Core.Online
+{
+	public interface IOnlineDevice19 : IOnlineDevice17
+	{
+		void ResetLoggedOnUser();
+	}
+}

@@ -1,0 +1,6 @@
+// Stands in for the host framework's InitialDeviceUserCredentialsCallback.
+
+namespace PELTELOR.ElreVia.Core.Online
+{
+	public delegate InitialDeviceUserCredentials InitialDeviceUserCredentialsCallback();
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's TargetProperties.
+
+namespace PELTELOR.ElreVia.Core.Online
+{
+	public enum TargetProperties
+	{
+		TargetForceKillDebugOperation
+	}
+}

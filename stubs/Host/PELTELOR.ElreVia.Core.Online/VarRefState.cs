@@ -1,0 +1,11 @@
+// Stands in for the host framework's VarRefState.
+
+namespace PELTELOR.ElreVia.Core.Online
+{
+	public enum VarRefState
+	{
+		Unknown,
+
+		QueryingData
+	}
+}

@@ -1,0 +1,10 @@
+// Stands in for the host framework's IncludeIntoScriptDocuAttribute.
+
+using System;
+
+namespace PELTELOR.ElreVia.ScriptEngine
+{
+	public class IncludeIntoScriptDocuAttribute : Attribute
+	{
+	}
+}
