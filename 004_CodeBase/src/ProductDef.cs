@@ -120,6 +120,9 @@ namespace CodeBase
             // AppBase\CommonAppDataBase
             string commonAppData = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
 
+            SetProductPathComponentOnDebug(parallelInstall);
+            SetProductPathComponentOnRelease();
+
             // Spaces are stripped so "ELREVIA Control" gives the folder name "ELREVIAControl".
             ProductPathInternal = ProductCode.Replace(" ", string.Empty);
             // The root is built as program files, company, product path component, internal name,

@@ -141,7 +141,7 @@ namespace CodeObject
         /// </summary>
         /// <param name="stub">The device object stub.</param>
         /// <returns>A device identification object which contains device type, id and version.</returns>
-        public static IDeviceIdentification GetDeviceIdentification(IMetaObjectStub stub)
+        public static IDeviceIdentification GetDeviceIdentification(this IMetaObjectStub stub)
         {
             // Null when the stub has no device property, for example a stub of a non-device
             // object.

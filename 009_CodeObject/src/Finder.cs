@@ -20,7 +20,7 @@ namespace CodeObject {
         public static IDeviceIdentification GetPlcDeviceIdentificationFrom(IMetaObjectStub referenceStub) {
             return Devicer.GetDeviceIdentification(Finder.GetPlcDeviceFrom(referenceStub));
         }
-        public static IMetaObjectStub GetPlcDeviceFrom(IMetaObjectStub referenceStub) {
+        public static IMetaObjectStub GetPlcDeviceFrom(this IMetaObjectStub referenceStub) {
             // Walks from the start item upward and returns the nearest ancestor that is a
             // controller device, or null when none is on the path.
             return (from stub in referenceStub.GetAncestors(ParentOptions.IncludeStart|ParentOptions.UsePlc)
@@ -125,7 +125,7 @@ namespace CodeObject {
             // lookup can return null here.
             return Devicer.GetDeviceStubs().WhereAreDescendantsOf(Finder.GetPlcDeviceFrom(referenceStub));
         }
-        public static IEnumerable<IMetaObjectStub> GetPlcDeviceableObjectsFrom(IMetaObjectStub referenceStub) {
+        public static IEnumerable<IMetaObjectStub> GetPlcDeviceableObjectsFrom(this IMetaObjectStub referenceStub) {
             // Includes the controller device itself along with every device and explicit connector
             // below it.
             return Finder.GetPlcDeviceFrom(referenceStub)

@@ -152,4 +152,20 @@ namespace CodeObject
             }
         }
     }
+
+    /// <summary>
+    /// The conversions of <see cref="ObjectRef"/> in the extension form that callers use, e.g. <c>stub.ToObjectRef()</c>.
+    /// </summary>
+    public static class ObjectRefExtension
+    {
+        public static ObjectRef ToObjectRef(this IMetaObjectStub stub) => ObjectRef.ToObjectRef(stub);
+
+        public static ObjectRef ToObjectRef(this IMetaObject metaObject) => ObjectRef.ToObjectRef(metaObject);
+
+        public static ObjectRef ToObjectRef(this IObject objectInstance) => ObjectRef.ToObjectRef(objectInstance);
+
+        public static ObjectRef ToObjectRef(this IEditor editor) => ObjectRef.ToObjectRef(editor);
+
+        public static ObjectRef ToObjectRef(this IPSNode node) => ObjectRef.ToObjectRef(node);
+    }
 }

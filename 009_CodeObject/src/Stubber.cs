@@ -32,43 +32,43 @@ namespace CodeObject {
                 return null;
             }
         }
-        public static IMetaObjectStub ToStub(IProject project, Guid objectGuid) {
+        public static IMetaObjectStub ToStub(this IProject project, Guid objectGuid) {
             return (project == null)
                 ? null
                 : Stubber.ToStub(project.Handle, objectGuid);
         }
 
-        public static IMetaObjectStub ToStub(IMetaObjectStub metaObjectStub) {
+        public static IMetaObjectStub ToStub(this IMetaObjectStub metaObjectStub) {
             return (metaObjectStub == null)
                 ? null
                 : Stubber.ToStub(metaObjectStub.ProjectHandle, metaObjectStub.ObjectGuid);
         }
-        public static IMetaObjectStub ToStub(IMetaObject metaObject) {
+        public static IMetaObjectStub ToStub(this IMetaObject metaObject) {
             return (metaObject == null)
                 ? null
                 : Stubber.ToStub(metaObject.ProjectHandle, metaObject.ObjectGuid);
         }
-        public static IMetaObjectStub ToStub(IObject objectIntance) {
+        public static IMetaObjectStub ToStub(this IObject objectIntance) {
             return (objectIntance == null)
                 ? null
                 : Stubber.ToStub(objectIntance.MetaObject);
         }
-        public static IMetaObjectStub ToStub(IPSNode node) {
+        public static IMetaObjectStub ToStub(this IPSNode node) {
             return (node == null)
                 ? null
                 : Stubber.ToStub(node.ProjectHandle, node.ObjectGuid);
         }
-        public static IMetaObjectStub ToStub(ISVNode node) {
+        public static IMetaObjectStub ToStub(this ISVNode node) {
             return (node == null)
                 ? null
                 : Stubber.ToStub(node.ProjectHandle, node.ObjectGuid);
         }
-        public static IMetaObjectStub ToStub(IEditor editor) {
+        public static IMetaObjectStub ToStub(this IEditor editor) {
             return (editor == null)
                 ? null
                 : Stubber.ToStub(editor.ProjectHandle, editor.ObjectGuid);
         }
-        public static IMetaObjectStub ToStub(ObjectRef objectRef) {
+        public static IMetaObjectStub ToStub(this ObjectRef objectRef) {
             // ObjectRef is passed by value here, so there is no null check as in the other
             // overloads.
             return Stubber.ToStub(objectRef.ProjectHandle, objectRef.ObjectGuid);
@@ -80,24 +80,24 @@ namespace CodeObject {
                 : objectGuids.Select(objectGuid => Stubber.ToStub(projectHandle, objectGuid))
                     .WhereAreNotNull();
         }
-        public static IEnumerable<IMetaObjectStub> ToStubs(IProject project, IEnumerable<Guid> objectGuids) {
+        public static IEnumerable<IMetaObjectStub> ToStubs(this IProject project, IEnumerable<Guid> objectGuids) {
             return (project == null || objectGuids == null)
                 ? Enumerable.Empty<IMetaObjectStub>()
                 : Stubber.ToStubs(project.Handle, objectGuids);
         }
-        public static IEnumerable<IMetaObjectStub> ToStubs(IEnumerable<ObjectRef> objectRefs) {
+        public static IEnumerable<IMetaObjectStub> ToStubs(this IEnumerable<ObjectRef> objectRefs) {
             return (objectRefs == null)
                 ? Enumerable.Empty<IMetaObjectStub>()
                 : from objectRef in objectRefs where objectRef.Exists()
                     select new {objectRef, stub = Stubber.ToStub(objectRef)}
                     into objectRefAndStub select objectRefAndStub.stub;
         }
-        public static IEnumerable<IMetaObjectStub> ToStubs(IEnumerable<IPSNode> nodes) {
+        public static IEnumerable<IMetaObjectStub> ToStubs(this IEnumerable<IPSNode> nodes) {
             return (nodes == null)
                 ? Enumerable.Empty<IMetaObjectStub>()
                 : nodes.Select(n => Stubber.ToStub(n)).WhereAreNotNull();
         }
-        public static IEnumerable<IMetaObjectStub> ToStubs(IEnumerable<ISVNode> nodes) {
+        public static IEnumerable<IMetaObjectStub> ToStubs(this IEnumerable<ISVNode> nodes) {
             return (nodes == null)
                 ? Enumerable.Empty<IMetaObjectStub>()
                 : nodes.Select(n => Stubber.ToStub(n)).WhereAreNotNull();

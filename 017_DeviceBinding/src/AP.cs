@@ -3,8 +3,6 @@ using PELTELOR.ElreVia.Core.ComponentModel;
 using CdsObjectsHelper.LanguageModel.Services;
 using CdsObjectsHelper.Messages;
 using CdsObjectsHelper.Objects;
-using CodeBase.DependencyInjection;
-using DeviceBinding.LanguageModels;
 using DeviceBinding.Mappings;
 using DeviceBinding.Mappings.Services;
 using DeviceBinding.Services;

@@ -15,6 +15,7 @@ namespace DeviceBinding
     using CodeBase.Extensions;
     using CodeBase.Helper;
     using CodeBase.Messages;
+    using Message = CodeBase.Messages.Message;
     using CodeBase.Verifiers;
     using CodeObject;
     using CommunityToolkit.Diagnostics;
@@ -26,12 +27,8 @@ namespace DeviceBinding
     using DeviceBinding.PropertyBindings;
     using DeviceBinding.SavingDevices;
     using DeviceBinding.Verifiers;
-    using DeviceIdentification.Core.Objects;
     using NetExtensions;
-    using NetExtensions.Contracts;
     using NetExtensions.PropertyChange;
-    using ObjectsHelper.MetaObjects;
-    using ObjectsHelper.Objects;
     using PELTELOR.ElreVia;
     using PELTELOR.ElreVia.Core.Device;
     using PELTELOR.ElreVia.Core.Messages;
@@ -698,7 +695,7 @@ namespace DeviceBinding
             DeviceVerifierMasterContext masterContext = new DeviceVerifierMasterContext(deviceBinding.MetaObject.ToStub(), this, deviceBinding);
             // Verifiers run with index 0 of the master context.
             DeviceVerifierContext context = new DeviceVerifierContext(masterContext, 0);
-            return verifiers.OfType<IDevicePropertyVerifier>()
+            return verifiers.OfType<IDeviceVerifier>()
                             .SelectMany((verifier) => verifier.Verify(context))
                             .OfType<IPropertyMessage>();
         }

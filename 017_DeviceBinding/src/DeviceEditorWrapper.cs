@@ -200,7 +200,7 @@ namespace DeviceBinding
         private IParameter? GetParameter(ParameterReference paramRef)
         {
             // Always reads from the read-only object.
-            return this.GetDataElement(this.GetConnector(paramRef.ConnectorId), paramRef.ParameterId) as IParameter;
+            return GetDataElement(this.GetConnector(paramRef.ConnectorId), paramRef.ParameterId) as IParameter;
         }
 
         private IDataElement? GetDataElement(int connectorId, long parameterId, string? subElementPath, bool isToModify = false)

@@ -6,8 +6,7 @@ namespace DeviceBinding
     using DeviceBinding.ParameterBinding;
     using DeviceBinding.PropertyBindings;
     using DeviceBinding.Verifiers;
-    using DeviceIdentification.Core.Objects;
-    using ObjectsHelper.MetaObjects;
+    using PELTELOR.ElreVia.Core.Device;
     using PELTELOR.ElreVia.Core.Objects;
     using PELTELOR.ElreVia.DeviceObject;
 

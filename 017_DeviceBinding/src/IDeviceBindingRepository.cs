@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using PELTELOR.ElreVia.Core.Objects;
 using CodeBase.Mappings;
 using DeviceBinding;
-using DeviceObject;
 
 namespace DeviceBinding
 {

@@ -139,7 +139,7 @@ namespace DeviceBinding
                 {
                     string minValue = "0";
                     string maxValue = "0";
-                    if (TypeHelper.GetLimitsOfNumberByType(BaseType, ref minValue, ref maxValue))
+                    if (TypeHelper.GetLimitsOfNumberByType(BaseType, out minValue, out maxValue))
                     {
                         IsRangeType = true;
                         MinValue = minValue;

@@ -45,6 +45,15 @@ namespace DeviceBinding {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to The value {0} is out of range ({1} to {2})..
+        /// </summary>
+        internal static string DeviceDataGrid_OutOfRange {
+            get {
+                return ResourceManager.GetString("DeviceDataGrid_OutOfRange", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Overlaps the variable &quot;{0}&quot; (Full Name: &quot;{1}&quot;).
         /// </summary>
         internal static string OverlapIndexVerifier_FullMessage {

@@ -39,6 +39,12 @@ namespace OEMSettings
 			AddSettings(settings, source);
 		}
 
+		public void AddConfig(string filePath, IFileLoader loader)
+		{
+			Guard.IsNotNull(loader, nameof(loader));
+			this.AddDefaultSettings(loader.LoadSettingsFromFile(filePath));
+		}
+
 		public IFileLoader CreateFileLoader(FileLoaderType fileType)
 		{
 			switch (fileType)

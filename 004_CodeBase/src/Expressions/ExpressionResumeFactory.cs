@@ -3,10 +3,11 @@ using System;
 namespace CodeBase.Expressions
 {
     using PELTELOR.ElreVia.Core.LanguageModel;
+    using PELTELOR.ElreVia.Core.Objects;
 
     /// <summary>
-    /// Parses expression text and resolves its memory location, type and size. The application,
-    /// compile context, typifier and scope fields must be set before use.
+    /// Parses expression text and resolves its memory location, type and size in the compile
+    /// context of an application.
     /// </summary>
     public class ExpressionResumeFactory : IExpressionResumeFactory
     {
@@ -21,6 +22,21 @@ namespace CodeBase.Expressions
         private IExpressionTypifier5 _typifier;
 
         private IScope _scope;
+
+        public ExpressionResumeFactory(int projectHandle)
+            : this(CodeObject.Finder.GetActiveApplication(projectHandle))
+        {
+        }
+
+        public ExpressionResumeFactory(IMetaObjectStub applicationStub)
+        {
+            this._applicationGuid = applicationStub.ObjectGuid;
+            this._applicationName = applicationStub.Name;
+            this._preCompileContext = AP.Deps.LanguageModelMgr.GetPrecompileContext(this._applicationGuid);
+            this._compileContext = AP.Deps.LanguageModelMgr.GetCompileContext(this._applicationGuid);
+            this._typifier = (IExpressionTypifier5)AP.Deps.LanguageModelMgr.CreateTypifier(this._applicationGuid, -1, false, false);
+            this._scope = ((ICompileContext12)this._compileContext).CreateGlobalIScope();
+        }
 
         public ExpressionResume GetExpression(string expressionText)
         {

@@ -21,8 +21,8 @@ namespace CodeBase.Extensions
     /// If given editor is read only, the object to read is returned by the editor.
     /// If given editor is modifyable, the object to modifyable is returned.
     /// </summary>
-    public static T GetObject<T>(this IEditor editor, bool isToModify) where T : class
-                => (T)editor.GetObject(isToModify);
+    public static T GetObject<T>(this IEditor editor, bool needsToChange = false) where T : class
+                => (T)editor.GetObject(needsToChange);
 
     /// <summary>
     /// Like LastDocument.GetMetaObject(). Use this instead.

@@ -24,16 +24,16 @@ namespace CodeBase.Extensions
                 CompilationMessageStore.AddMessage(
                     new Message(
                         projectHandle: mo.ProjectHandle,
-                        objectIdentifier: mo.ObjectGuid,
-                        messageText: string.Format(
+                        objectGuid: mo.ObjectGuid,
+                        text: string.Format(
                             System.Globalization.CultureInfo.InvariantCulture,
                             @Strings.MetaObjectExtension_PermissionNotGrantedException + ": " + ex.Message,
                             mo.Name),
                         severity: PELTELOR.ElreVia.Core.Messages.Severity.Exception,
-                        isCompileMessage: true,
-                        lineNumber: -1,
-                        columnNumber: 0,
-                        columnEndNumber: 0));
+                        isDeniedSave: false,
+                        position: -1,
+                        positionOffset: 0,
+                        length: 0));
                 return null;
             }
         }

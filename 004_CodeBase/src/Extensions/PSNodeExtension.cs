@@ -14,7 +14,7 @@ namespace CodeBase.Extensions
         /// <summary>
         /// By default the start node is included and the walk stops at a PLC device.
         /// </summary>
-        internal const ParentOptions DefaultParentOptions = ParentOptions.IncludeParent | ParentOptions.ConsiderPlc;
+        internal const ParentOptions DefaultParentOptions = ParentOptions.IncludeStart | ParentOptions.UsePlc;
 
         /// <summary>
         /// Get the ancestors of this PS Node.
@@ -33,8 +33,8 @@ namespace CodeBase.Extensions
                 yield break;
             }
 
-            bool includeParent = parentOptions.HasFlag(ParentOptions.IncludeParent);
-            bool usePlc = parentOptions.HasFlag(ParentOptions.ConsiderPlc);
+            bool includeParent = parentOptions.HasFlag(ParentOptions.IncludeStart);
+            bool usePlc = parentOptions.HasFlag(ParentOptions.UsePlc);
 
             if (includeParent)
             {
@@ -50,7 +50,7 @@ namespace CodeBase.Extensions
 
             // IncludeParent is forced for the recursion so every ancestor after the start node is
             // yielded.
-            ParentOptions nextParentOptions = ParentOptions.IncludeParent | parentOptions;
+            ParentOptions nextParentOptions = ParentOptions.IncludeStart | parentOptions;
 
             // The walk ends when ParentNode is null, because the recursive call then yields
             // nothing.
@@ -76,8 +76,8 @@ namespace CodeBase.Extensions
                 yield break;
             }
 
-            bool includeParent = parentOptions.HasFlag(ParentOptions.IncludeParent);
-            bool usePlc = parentOptions.HasFlag(ParentOptions.ConsiderPlc);
+            bool includeParent = parentOptions.HasFlag(ParentOptions.IncludeStart);
+            bool usePlc = parentOptions.HasFlag(ParentOptions.UsePlc);
 
             if (includeParent)
             {
@@ -91,7 +91,7 @@ namespace CodeBase.Extensions
                 yield return startNode;
             }
 
-            ParentOptions nextParentOptions = ParentOptions.IncludeParent | parentOptions;
+            ParentOptions nextParentOptions = ParentOptions.IncludeStart | parentOptions;
 
             // With ConsiderPlc set, child PLC devices and everything below them are skipped; the
             // start node itself is not checked.

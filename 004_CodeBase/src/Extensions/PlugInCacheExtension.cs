@@ -17,7 +17,7 @@ namespace CodeBase.Extensions
         /// <typeparam name="T">Generic type.</typeparam>
         /// <param name="pluginCache">An instance of <see cref="PlugInCache"/>.</param>
         /// <returns>List of the desired object.</returns>
-        public static IEnumerable<T> CreateInstances<T>(this PlugInCache pluginCache)
+        public static IEnumerable<T> CreateInstances<T>(this PlugInCache pluginCache) where T : class
         {
             // Only the newest version of each type registered under T's full name is listed.
             return pluginCache

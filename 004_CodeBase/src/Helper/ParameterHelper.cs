@@ -16,7 +16,7 @@ namespace CodeBase.Helper
         /// <param name="devDescAddress">The IP value.</param>
         /// <returns>The modified IP string.</returns>
         /// <remarks>EVSATRO sometimes store addresses as "192, 168, 1, 2" instead of "192.168.1.2".</remarks>
-        public static string ToIPAddress(string devDescAddress)
+        public static string ToIPAddress(this string devDescAddress)
         {
             // the dev desc shows the address as [192.168.1.1], remove the square brackets
             return devDescAddress.Trim('[', ']').Replace(", ", ".").Replace(",", ".");

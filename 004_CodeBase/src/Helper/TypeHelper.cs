@@ -211,7 +211,7 @@ namespace CodeBase.Helper
             return VerificationsResult.NoError;
         }
 
-        public static NumberStyles VerifyNumberStyle(string type)
+        public static NumberStyles VerifyNumberStyle(this string type)
         {
             // Any type whose name lacks "REAL" counts as an integer type, even a name that is not
             // numeric at all.

@@ -18,7 +18,7 @@ namespace CodeBase.Logging
         /// </summary>
         /// <param name="applicationGuid">The application <see cref="Guid"/>.</param>
         /// <returns>A <see cref="LogProperty"/> for the specified <see cref="Guid"/>.</returns>
-        public static LogProperty GetLogPropertyForApplication(Guid applicationGuid)
+        public static LogProperty GetLogPropertyForApplication(this Guid applicationGuid)
         {
             // With no primary project, plc stays null and the result depends only on the Guid.
             IProject? project = AP.Deps.Engine.Projects.PrimaryProject;

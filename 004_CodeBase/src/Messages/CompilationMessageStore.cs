@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Linq;
 using CodeBase.Guids;
-using static AP.Deps;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Messages;
@@ -28,7 +27,7 @@ namespace CodeBase.Messages
         {
             // Any message at all, whatever its severity, makes this true. A null result from
             // storage counts as an empty store.
-            get { return (MessageStorage.GetMessages(CompilationMessages) ?? Enumerable.Empty<IMessage>()).Any(); }
+            get { return (AP.Deps.MessageStorage.GetMessages(CompilationMessages) ?? Enumerable.Empty<IMessage>()).Any(); }
         }
         /// <summary>
         /// Gets an IMessageCategory that allows storage and retrieval of CompilationMessages.
@@ -112,7 +111,7 @@ namespace CodeBase.Messages
         /// <param name="message">The message to add.</param>
         public static void AddMessage(IMessage message)
         {
-            MessageStorage.AddMessage(CompilationMessages, message);
+            AP.Deps.MessageStorage.AddMessage(CompilationMessages, message);
         }
 
         /// <summary>
@@ -135,7 +134,7 @@ namespace CodeBase.Messages
         public static void ClearMessages()
         {
             // Clears only the compilation category; other message categories are untouched.
-            MessageStorage.ClearMessages(CompilationMessages);
+            AP.Deps.MessageStorage.ClearMessages(CompilationMessages);
         }
 
         /// <summary>
@@ -145,7 +144,7 @@ namespace CodeBase.Messages
         [SuppressMessage("StyleCop.CSharp.DocumentationRules", "SA1616:ElementReturnValueDocumentationMustHaveText", Justification = "TODO: Fix and remove this when possible.")]
         public static IMessage[] GetMessages()
         {
-            return MessageStorage.GetMessages(CompilationMessages);
+            return AP.Deps.MessageStorage.GetMessages(CompilationMessages);
         }
     }
 

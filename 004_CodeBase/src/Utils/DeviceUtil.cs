@@ -40,8 +40,8 @@ namespace CodeBase.Utils
             return (from parameter in GetParameters(deviceObject)
                     select new { parameter, channelType = parameter.ChannelType }
                     into c
-                    where c.channelType == ChannelType.input ||
-                          c.channelType == ChannelType.output
+                    where c.channelType == ChannelType.Input ||
+                          c.channelType == ChannelType.Output
                     select c.parameter);
         }
     }

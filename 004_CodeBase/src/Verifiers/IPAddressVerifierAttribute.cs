@@ -5,10 +5,9 @@ namespace CodeBase.Verifiers
     using System.Reflection;
     using System.Text.RegularExpressions;
     using CodeBase.Helper;
-    using CodeBase.Properties;
+    using Strings = CodeBase.Strings;
     using DeviceBinding;
     using DeviceBinding.Verifiers;
-    using global::AP.Deps;
     using PELTELOR.ElreVia.Core.Messages;
 
     /// <summary>
@@ -114,7 +113,7 @@ namespace CodeBase.Verifiers
             // The verifier instance is an attribute, so message properties set on failure stay on
             // it; a later passing call does not clear them.
             var type = deviceBinding.GetType();
-            var propertyInfo = DeviceAdapterFactory.GetPropertyInfo(type, PositionId, Offset);
+            var propertyInfo = CodeBase.AP.Deps.DeviceAdapterFactory.GetPropertyInfo(type, PositionId, Offset);
 
             if (propertyInfo == null)
             {
@@ -130,7 +129,7 @@ namespace CodeBase.Verifiers
                     "The property with position id {0} and offset {1} does not exist in the binding.", PositionId, Offset));
             }
 
-            var deviceAdapter = DeviceAdapterFactory.Create();
+            var deviceAdapter = CodeBase.AP.Deps.DeviceAdapterFactory.Create();
             deviceAdapter.AddDeviceBindType(type);
             var propertyDescription = deviceAdapter.GetPropertyDescription(deviceBinding, propertyInfo.Name);
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using CodeBase.Guids;
-using static AP.Deps;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 
@@ -36,8 +35,8 @@ namespace CodeBase.Verifiers
             // The event handlers are attached once for the whole process, and the table starts
             // empty.
             _pointsTable = new Dictionary<Guid, List<Point>>();
-            Engine.Projects.PrimaryProjectSwitched += OnPrimaryProjectSwitched;
-            ObjectMgr.ObjectRemoved += OnObjectRemoved;
+            AP.Deps.Engine.Projects.PrimaryProjectSwitched += OnPrimaryProjectSwitched;
+            AP.Deps.ObjectMgr.ObjectRemoved += OnObjectRemoved;
         }
 
         /// <summary>

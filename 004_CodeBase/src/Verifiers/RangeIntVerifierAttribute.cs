@@ -4,7 +4,7 @@ namespace CodeBase.Verifiers
     using System.Globalization;
     using System.Linq;
     using System.Reflection;
-    using CodeBase.Properties;
+    using Strings = CodeBase.Strings;
     using DeviceBinding;
     using DeviceBinding.Verifiers;
     using PELTELOR.ElreVia.Core.Messages;

@@ -60,7 +60,7 @@ namespace CodeBase.Verifiers
                 if (!allowedTask && !allowedTaskPrefix)
                 {
                     // Each disallowed task adds its own error, tied to that task object.
-                    context.Messager.Add(task.ToObjectRef(), Severity.Error, Properties.Strings.RedundantProjectTasksVerifiers_Error, task.Name);
+                    context.Messager.Add(task.ToObjectRef(), Severity.Error, Strings.RedundantProjectTasksVerifiers_Error, task.Name);
                 }
             }
         }

@@ -87,5 +87,19 @@ namespace DeviceBinding.Mappings {
         NonReplacedConstant = 2,
         ReplacedConstant = 4,
         Constant = 6,
+
+        /// <summary>
+        /// The names that 017 and the verifiers use for the same flags: None matches no constant,
+        /// Instance is a constant kept per instance (non-replaced), AllInstances one shared by all
+        /// instances (replaced), and Any, Address and Value match both kinds.
+        /// </summary>
+        None = 0,
+        OnlyNonReplaced = NonReplacedConstant,
+        OnlyReplaced = ReplacedConstant,
+        Instance = NonReplacedConstant,
+        AllInstances = ReplacedConstant,
+        Any = Constant,
+        Address = Constant,
+        Value = Constant,
     }
 }

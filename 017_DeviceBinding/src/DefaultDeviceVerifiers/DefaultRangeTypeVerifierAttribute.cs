@@ -63,7 +63,7 @@ namespace DeviceBinding.DefaultDeviceVerifiers
 
               // The range test works on the text form of the value, so the check depends on how
               // ToString renders it.
-              if (TypeHelper.VerifyIsValidValue(PropertyDescription, value) != VerificationsResult.Ok)
+              if (TypeHelper.VerifyIsValidValue(PropertyDescription, value) != VerificationsResult.NoError)
                 {
                     string message = string.Format(CultureInfo.InvariantCulture, Strings.DeviceDataGrid_OutOfRange, value,
                         MinValue.ToString(CultureInfo.InvariantCulture), MaxValue.ToString(CultureInfo.InvariantCulture));

@@ -57,7 +57,7 @@ namespace DeviceBinding.DefaultDeviceVerifiers
                 // The value goes to text before the range check, and a null property value throws
                 // here.
                 var value = property.GetValue(deviceBinding, null).ToString();
-                if (TypeHelper.VerifyIsValidValue(PropertyDescription, value) != VerificationsResult.Ok)
+                if (TypeHelper.VerifyIsValidValue(PropertyDescription, value) != VerificationsResult.NoError)
                 {
                     // An out-of-range value always blocks saving.
                     bool flag = true;

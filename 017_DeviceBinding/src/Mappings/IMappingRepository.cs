@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Reflection;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using DeviceBinding;
-using DeviceObject;
 
 namespace DeviceBinding.Mappings
 {

@@ -9,7 +9,7 @@ namespace DeviceBinding.Mappings
     using PELTELOR.ElreVia.Core.Objects;
     using CodeBase;
     using CodeBase.Helper;
-    using DeviceBinding.AP;
+    using static DeviceBinding.AP;
     using DeviceBinding.Mappings.Evaluation;
 
     /// <summary>
@@ -113,7 +113,7 @@ namespace DeviceBinding.Mappings
                 IIdentifierInfo info = GetIdentifierInfo(VariableName);
                 // Size depends on MetaObject and the active application; an unknown or empty name
                 // yields 0, which Validate treats as an error.
-                return info == null ? 0 : AP.Deps.CountElementsOfType.Execute(EvaluationContext.ActiveApplication, MetaObject.ObjectGuid, info?.Type);
+                return info == null ? 0 : Deps.CountElementsOfType.Execute(EvaluationContext.ActiveApplication, MetaObject.ObjectGuid, info?.Type);
             }
         }
 

@@ -8,7 +8,6 @@ using CodeObject;
 using DeviceBinding.AccessProviders;
 using DeviceBinding.ParameterBinding;
 using DeviceBinding.Verifiers;
-using MessageStorage;
 using NetExtensions;
 
 namespace DeviceBinding.PropertyBindings

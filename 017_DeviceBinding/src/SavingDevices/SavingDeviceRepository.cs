@@ -80,9 +80,9 @@ namespace DeviceBinding.SavingDevices
             // When no open editor exists (or none was looked up), a DeviceEditor is built directly
             // on the object.
             var metaEditor = (editor ?? new DeviceEditor(deviceObject));
-            // Opening was requested but no editor was open, so the changes are held only by the
-            // new DeviceEditor and are saved even under OpenInvalid.
-            mustSave = mustSave || (hasToOpen && editor == null);
+            // Without an open editor the changes are held only by the new DeviceEditor, so they
+            // are saved whatever the mode.
+            mustSave = mustSave || editor == null;
 
             var savingDevice = new SavingDevice
             {

@@ -1,7 +1,6 @@
 using CodeObject;
 using CommunityToolkit.Diagnostics;
-using DeviceBinding.AP;
-using DeviceBinding.AP.Deps;
+using static DeviceBinding.AP;
 using DeviceBinding.PropertyBindings;
 using System;
 using System.Collections.Generic;
@@ -19,6 +18,7 @@ using System.Diagnostics.CodeAnalysis;
 using PELTELOR.ElreVia.DeviceObject;
 using DeviceBinding.DefaultDeviceVerifiers;
 using CdsObjectsHelper.Objects;
+using Stubber = CodeObject.Stubber;
 
 namespace DeviceBinding.Verifiers
 {
@@ -78,7 +78,7 @@ namespace DeviceBinding.Verifiers
             Guard.IsNotNull(messager, nameof(messager));
 
             // Prepare
-            var deviceVerifierContexts = deviceAdapter.LoadDevices(stub, exclude: false, verifyProperty: true);
+            var deviceVerifierContexts = deviceAdapter.LoadDevices(stub, isTryUseEditor: false, isReloadProperties: true);
 
             return Verify(stub, deviceVerifierContexts, messager);
         }
@@ -178,11 +178,11 @@ namespace DeviceBinding.Verifiers
             var objectRef = ObjectRef.ToObjectRef(deviceBinding.MetaObject);
             if (deviceMessage is ILegacyPositionable legacyPositionableMessage)
             {
-                return SourcePositionFactory.Create(objectRef, legacyPositionableMessage.Position, legacyPositionableMessage.PositionOffset, 0);
+                return Deps.SourcePositionFactory.Create(objectRef, legacyPositionableMessage.Position, legacyPositionableMessage.PositionOffset, 0);
             }
             else if (deviceMessage is IPositionalMessage positionableMessage)
             {
-                return SourcePositionFactory.Create(objectRef, positionableMessage.Position, positionableMessage.PositionOffset, 0);
+                return Deps.SourcePositionFactory.Create(objectRef, positionableMessage.Position, positionableMessage.PositionOffset, 0);
             }
             else if (deviceMessage is IPropertyMessage propertyMessage)
             {
@@ -190,7 +190,7 @@ namespace DeviceBinding.Verifiers
             }
             else
             {
-                return SourcePositionFactory.Create(objectRef, -1, 0, 0);
+                return Deps.SourcePositionFactory.Create(objectRef, -1, 0, 0);
             }
         }
 

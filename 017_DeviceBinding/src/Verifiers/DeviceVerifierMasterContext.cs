@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DeviceBinding.AP;
+using static DeviceBinding.AP;
 using CdsObjectsHelper.Objects;
 using NetExtensions;
 using DeviceBinding.PropertyBindings;
@@ -10,7 +10,6 @@ using DeviceBinding.ParameterBinding;
 using CommunityToolkit.Diagnostics;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceObject;
-using DeviceBinding.AP.Deps;
 
 namespace DeviceBinding.Verifiers
 {
@@ -84,7 +83,7 @@ namespace DeviceBinding.Verifiers
 
             // Set
             this.DeviceAdapter = deviceAdapter;
-            this.Finder = FinderFactory.CreateFrom(stub);
+            this.Finder = Deps.FinderFactory.CreateFrom(stub);
             this.MetaObjectStub = stub;
             this.deviceBindings = Array.Empty<IDeviceBinding>();
             this.deviceBindingsByType = new Dictionary<Type, IDeviceBinding[]>();

@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Reflection;
 using CodeBase.Verifiers;
 using CommunityToolkit.Diagnostics;
-using CdsObjectsHelper.Diagnostic;
 using DeviceBinding.Mappings.Services;
 
 namespace DeviceBinding.Verifiers

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using System.Reflection;
 using CommunityToolkit.Diagnostics;
-using 
-    System.Linq;
+using System.Linq;
 
 namespace DeviceBinding.Verifiers
 {

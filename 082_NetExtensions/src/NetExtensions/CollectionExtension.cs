@@ -15,5 +15,14 @@ namespace NetExtensions {
 			}
 		}
 
+		/// <summary>
+		/// Copies the items, so later changes to the source do not show in the result.
+		/// </summary>
+		public static System.Collections.ObjectModel.ReadOnlyCollection<T> ToReadOnlyCollection<T>(this IEnumerable<T> items) {
+			Contracts.RequireArgNotNull(items, nameof(items));
+
+			return new List<T>(items).AsReadOnly();
+		}
+
 	}
 }

@@ -31,10 +31,10 @@ namespace CdsObjectsHelper.Devices.Services
         /// </summary>
         public AddNewDeviceToProject()
             : this(
-                AP.Deps.AddNewObjectToProject,
-                AP.Deps.CreateDeviceArguments,
-                AP.Deps.GetNewestDeviceDescription,
-                AP.Deps.ResolveDeviceBaseName)
+                CdsObjectsHelper.AP.Deps.AddNewObjectToProject,
+                CdsObjectsHelper.AP.Deps.CreateDeviceArguments,
+                CdsObjectsHelper.AP.Deps.GetNewestDeviceDescription,
+                CdsObjectsHelper.AP.Deps.ResolveDeviceBaseName)
         {
         }
 

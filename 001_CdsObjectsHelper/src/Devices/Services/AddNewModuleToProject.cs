@@ -21,8 +21,8 @@ namespace CdsObjectsHelper.Devices.Services
 
         public AddNewModuleToProject()
             : this(
-                AP.Deps.AddNewDeviceToProject,
-                AP.Deps.GetNewestModuleDescription)
+                CdsObjectsHelper.AP.Deps.AddNewDeviceToProject,
+                CdsObjectsHelper.AP.Deps.GetNewestModuleDescription)
         {
         }
 

@@ -24,8 +24,8 @@ namespace CdsObjectsHelper.Devices.Services
 
         public GetUniqueDeviceName()
             : this(
-                AP.Deps.DeviceObjectFactory,
-                AP.Deps.GetUniqueObjectName)
+                CdsObjectsHelper.AP.Deps.DeviceObjectFactory,
+                CdsObjectsHelper.AP.Deps.GetUniqueObjectName)
         {
         }
 

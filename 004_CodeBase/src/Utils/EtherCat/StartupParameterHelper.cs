@@ -95,7 +95,7 @@ namespace CodeBase.Utils.EtherCat
             var nameRef = parameterSet.StringTable.CreateStringRef(string.Empty, string.Empty, startupParameterValues.Name);
             var commentRef = parameterSet.StringTable.CreateStringRef(string.Empty, string.Empty, startupParameterValues.Comment);
             var section = SectionHelper.GetOrCreateSection(parameterSet, null, ETCConstants.ETC_PARAMETERSECTION_SDO);
-            var newParameter = parameterSet.AddParameter(newParamId, nameRef, commentRef, AccessRight.Read, AccessRight.Read | AccessRight.Write, ChannelType.none, ParameterConstants.LocalNamespace + ":" + ETCConstants.CAN_STRUCT_SDO, section);
+            var newParameter = parameterSet.AddParameter(newParamId, nameRef, commentRef, AccessRight.Read, AccessRight.Read | AccessRight.Write, ChannelType.None, ParameterConstants.LocalNamespace + ":" + ETCConstants.CAN_STRUCT_SDO, section);
 
             newParameter.SubElements[ETCConstants.CAN_PARAMETER_SDO_INDEX].Value = startupParameterValues.Index.ConvertToHex();
             newParameter.SubElements[ETCConstants.CAN_PARAMETER_SDO_SUBINDEX].Value = ((long)startupParameterValues.SubIndex).ConvertToHex();

@@ -6,7 +6,7 @@ namespace DeviceBinding.Mappings.Evaluation
     using System.Globalization;
     using System.Linq;
     using CodeBase.Helper;
-    using DeviceBinding.AP;
+    using static DeviceBinding.AP;
     using PELTELOR.ElreVia.Core.LanguageModel;
 
     /// <summary>

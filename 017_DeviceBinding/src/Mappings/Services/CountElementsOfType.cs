@@ -2,7 +2,7 @@ namespace DeviceBinding.Mappings.Services
 {
     using System;
     using CommunityToolkit.Diagnostics;
-    using DeviceBinding.AP;
+    using static DeviceBinding.AP;
     using PELTELOR.ElreVia.Core.Components;
     using PELTELOR.ElreVia.Core.LanguageModel;
 

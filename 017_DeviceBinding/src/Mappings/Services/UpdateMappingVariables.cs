@@ -3,7 +3,7 @@ namespace DeviceBinding.Mappings.Services
     using System.Collections.Generic;
     using System.Reflection;
     using CommunityToolkit.Diagnostics;
-    using DeviceBinding.AP;
+    using static DeviceBinding.AP;
     using DeviceBinding.Mappings;
     using PELTELOR.ElreVia.Core.Components;
     using PELTELOR.ElreVia.Core.Objects;

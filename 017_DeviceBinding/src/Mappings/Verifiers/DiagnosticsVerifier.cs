@@ -2,7 +2,7 @@ namespace DeviceBinding.Mappings.Verifiers
 {
     using System.Globalization;
     using CommunityToolkit.Diagnostics;
-    using DeviceBinding.AP;
+    using static DeviceBinding.AP;
     using DeviceBinding.Verifiers;
 
     /// <summary>

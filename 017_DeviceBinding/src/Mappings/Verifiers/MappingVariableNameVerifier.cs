@@ -4,7 +4,7 @@ namespace DeviceBinding.Mappings.Verifiers
     using System.Reflection;
     using PELTELOR.ElreVia.Core.Messages;
     using CommunityToolkit.Diagnostics;
-    using DeviceBinding.AP;
+    using static DeviceBinding.AP;
     using DeviceBinding.Verifiers;
 
     /// <summary>

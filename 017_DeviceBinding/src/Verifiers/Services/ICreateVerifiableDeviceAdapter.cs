@@ -1,6 +1,5 @@
 using DeviceBinding.Verifiers;
 using PELTELOR.ElreVia.Core;
-using CdsObjectsHelper.Diagnostic;
 using CommunityToolkit.Diagnostics;
 
 namespace DeviceBinding.Verifiers.Services

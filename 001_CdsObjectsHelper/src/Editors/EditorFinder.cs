@@ -1,0 +1,9 @@
+namespace CdsObjectsHelper.Editors
+{
+    /// <summary>
+    /// Finds the editors of a scope's objects.
+    /// </summary>
+    internal class EditorFinder : IEditorFinder
+    {
+    }
+}

@@ -1,0 +1,16 @@
+namespace CdsObjectsHelper.Pous
+{
+    /// <summary>
+    /// The IEC 61131-3 languages a POU implementation can be written in.
+    /// </summary>
+    public enum IecLanguage
+    {
+        ST,
+        FBD,
+        IL,
+        LD,
+        SFC,
+        CFC,
+        PagedCFC,
+    }
+}

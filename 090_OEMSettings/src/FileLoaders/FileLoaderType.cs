@@ -1,0 +1,7 @@
+namespace OEMSettings
+{
+	public enum FileLoaderType
+	{
+		Yaml,
+	}
+}

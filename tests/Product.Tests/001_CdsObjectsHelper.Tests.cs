@@ -1,0 +1,116 @@
+using System;
+using System.Linq;
+using CdsObjectsHelper.Devices;
+using CdsObjectsHelper.Devices.Values;
+using CdsObjectsHelper.LanguageModel.Actions;
+using CdsObjectsHelper.Messages;
+using CdsObjectsHelper.Objects;
+using CdsObjectsHelper.Objects.Services;
+using CdsObjectsHelper.Online;
+using CdsObjectsHelper.Verifications;
+using CodeObject;
+using DependencyInjection;
+using DependencyInjection.Services;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using Xunit;
+
+namespace Product.Tests
+{
+	public class CdsPlainObject : IObject
+	{
+		public IMetaObject MetaObject { get; set; }
+
+		public IUniqueIdGenerator UniqueIdGenerator => null;
+
+		public IEmbeddedObject[] EmbeddedObjects => null;
+		public string GetPositionText(long nPosition) => null;
+	}
+
+	public class CdsApplication : CdsPlainObject, IApplicationObject { }
+
+	[TypeGuid("{7D3A9C21-5E84-4B6F-A1C0-2F9E8B7D6A53}")]
+	public class CdsRecordingVerifier : IOnBeforeCompileVerifier
+	{
+		public static ObjectRef? Verified;
+
+		public void VerifyBeforeCompile(IVerifyContext context) => Verified = context.Finder.ApplicationRef;
+	}
+
+	public class CdsObjectsHelperTests
+	{
+		private static T Component<T>() => (T)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(T)).First());
+
+		private static IRunReferencedScope Scope() =>
+			(IRunReferencedScope)ComponentManager.Singleton.GetSystemInstance<IServiceManager>().ServiceProvider.GetService(typeof(IRunReferencedScope));
+
+		private static (int Handle, Guid App, Guid Pou) NewProject(int handle)
+		{
+			IObjectManager mgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			Guid app = mgr.AddObject(handle, Guid.Empty, Guid.NewGuid(), new CdsApplication(), "Application", -1);
+			Guid pou = mgr.AddObject(handle, app, Guid.NewGuid(), new CdsPlainObject(), "PLC_PRG", -1);
+			return (handle, app, pou);
+		}
+
+		private enum Mode { Off = 0, On = 1 }
+
+		[Fact]
+		public void ValueParserAndManager_ParseParameterTextThroughTheTypedConverters()
+		{
+			IValueParser parser = Component<IValueParser>();
+			Assert.True(parser.TryParseInt32("42", out int number) && number == 42);
+			Assert.True(parser.TryParseBool("1", out bool flag) && flag);
+			Assert.False(parser.TryParseBool("2", out _));
+			Assert.True(Component<IValueManager>().GetConverter<Mode>().TryParse("1", out Mode mode) && mode == Mode.On);
+		}
+
+		[Fact]
+		public void NamingServices_MakeIdentifiersAndUniqueNamesUnderAParent()
+		{
+			var project = NewProject(1001);
+			Assert.Equal("_1st_Device_A", Component<IRebuildAsIdentifierName>().Execute("1st Device - A"));
+			Assert.Equal("PLC_PRG1", Component<IGetUniqueObjectName>().Execute(new ObjectRef(project.Handle, project.App), Guid.Empty, "PLC_PRG"));
+		}
+
+		[Fact]
+		public void Finder_InAReferencedScope_FindsTheApplicationOfTheReference()
+		{
+			var project = NewProject(1002);
+			ObjectRef appRef = Scope().Execute<IFinder, ObjectRef>(new ObjectRef(project.Handle, project.Pou), finder => finder.ApplicationRef);
+			Assert.Equal(new ObjectRef(project.Handle, project.App), appRef);
+			Assert.Equal(project.Pou, Component<IStubber>().ToStub(project.Handle, project.Pou).ObjectGuid);
+		}
+
+		[Fact]
+		public void BeforeCompileAction_RunsThePlugInVerifiersWithTheScopesFinder()
+		{
+			var project = NewProject(1003);
+			Scope().Execute<IBeforeCompileAction>(new ObjectRef(project.Handle, project.Pou), action => action.Execute());
+			Assert.Equal(new ObjectRef(project.Handle, project.App), CdsRecordingVerifier.Verified);
+		}
+
+		[Fact]
+		public void MessageFactory_PlacesTheFormattedTextAtTheSourcePosition()
+		{
+			var objectRef = new ObjectRef(1004, Guid.NewGuid());
+			ISourcePosition position = Component<ISourcePositionFactory>().Create(objectRef, 12, 3, 5);
+			IMessage message = Component<IMessageFactory>().Create(position, Severity.Error, "{0} is {1}", "x", 7);
+			Assert.Equal((objectRef.ObjectGuid, 12L, (short)3, (short)5, "x is 7"), (message.ObjectGuid, message.Position, message.PositionOffset, message.Length, message.Text));
+		}
+
+		[Fact]
+		public void CheckIfLoggedIn_FollowsTheOnlineStateOfTheApplication()
+		{
+			var project = NewProject(1005);
+			IMetaObjectStub pouStub = Stubber.ToStub(project.Handle, project.Pou);
+			ICheckIfLoggedIn check = Component<ICheckIfLoggedIn>();
+			Assert.False(check.Execute(pouStub));
+			((HostOnlineApplication)ComponentManager.Singleton.GetSystemInstance<IOnlineManager>().GetApplication(project.App)).IsLoggedIn = true;
+			Assert.True(check.Execute(pouStub));
+		}
+	}
+}
