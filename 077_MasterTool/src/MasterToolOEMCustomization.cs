@@ -32,6 +32,8 @@ namespace MasterTool
         {
             SoftwareInformation.CompanyName = Options.CompanyName;
             SoftwareInformation.ProductName = Options.ProductName;
+            Utility.ConfigurationOptions.CompanyName = Options.CompanyName;
+            Utility.ConfigurationOptions.ProductName = Options.ProductName;
 
             // Applies customization
             ProductOEMCustomization.VendorId = Options.VendorId;

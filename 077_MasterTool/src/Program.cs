@@ -18,8 +18,7 @@ using System.Windows.Forms;
 using Microsoft.Win32.SafeHandles;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.PInvoke;
-using Evsatro.Forms.Views;
-using DebugLogging = MasterTool.Logging.DebugLogging;
+using DebugLogging = MasterTool.DebugLogging;
 
 namespace MasterTool
 {

@@ -22,6 +22,7 @@ namespace PELTELOR.ElreVia.Core.PlugInManagement { }
 namespace PELTELOR.ElreVia.Core.Progress { }
 namespace PELTELOR.ElreVia.Core.Project { }
 namespace PELTELOR.ElreVia.Core.ProjectDatabase { }
+namespace PELTELOR.ElreVia.Core.Scripting { }
 namespace PELTELOR.ElreVia.Core.Session { }
 namespace PELTELOR.ElreVia.Core.Settings { }
 namespace PELTELOR.ElreVia.Core.Storage { }
@@ -91,3 +92,12 @@ namespace PELTELOR.ElreVia.Core.VersionStore { }
 namespace PELTELOR.ElreVia.Core.Vst { }
 namespace PELTELOR.ElreVia.Core.VstApp { }
 namespace PELTELOR.ElreVia.ScriptEngine.DotNetWrapper { }
+namespace PELTELOR.ElreVia.Core.Printing { }
+namespace PELTELOR.ElreVia.External { }
+namespace PELTELOR.ElreVia.ScriptEngine.LanguageModelInfo { }
+namespace PELTELOR.ElreVia.ScriptEngine.Attributes { }
+namespace PELTELOR.ElreVia.ScriptEngineUtilities { }
+namespace PELTELOR.ElreVia.MessageStorage { }
+namespace PELTELOR.ElreVia.MethodObject { }
+namespace PELTELOR.ElreVia.NVLObject { }
+namespace PELTELOR.ElreVia.ScriptEngine.Net.Iec61131 { }

@@ -29,6 +29,9 @@ namespace Product.Tests
 
 		public IEmbeddedObject[] EmbeddedObjects => null;
 		public string GetPositionText(long nPosition) => null;
+		public bool CanRename => true;
+		public bool AcceptsParentObject(IObject parentObject) => true;
+		public bool CheckName(string stName) => true;
 	}
 
 	public class CdsApplication : CdsPlainObject, IApplicationObject { }

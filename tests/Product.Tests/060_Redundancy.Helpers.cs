@@ -60,6 +60,9 @@ namespace Product.Tests.Redundancy
 
 		public IEmbeddedObject[] EmbeddedObjects => null;
 		public string GetPositionText(long nPosition) => null;
+		public bool CanRename => true;
+		public bool AcceptsParentObject(IObject parentObject) => true;
+		public bool CheckName(string stName) => true;
 	}
 
 	public class TestPlcLogic : TestObject, IPlcLogicObject

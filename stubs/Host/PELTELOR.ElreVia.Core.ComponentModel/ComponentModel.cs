@@ -17,6 +17,19 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
 			get { return s_singleton; }
 		}
 
+		/// <summary>
+		/// The context that resolves plug-in dependencies against the profile.
+		/// </summary>
+		public IDependencyResolveContext CreateDependencyResolveContext(Profile profile)
+		{
+			return new HostPlugInDependency(Guid.Empty, null, profile);
+		}
+
+		public IEnumerable<IDependency> GetDependencies(Guid guidPlugIn, Version version)
+		{
+			return HostPlugInDependency.Of(guidPlugIn, version);
+		}
+
 		public void InjectDependencies(object obj, Type type)
 		{
 			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;

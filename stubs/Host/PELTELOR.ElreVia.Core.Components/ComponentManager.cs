@@ -17,7 +17,7 @@ namespace PELTELOR.ElreVia.Core.Components
 		private List<Type> _systemTypes;
 		private readonly Dictionary<Type, object> _sharedInstances = new Dictionary<Type, object>();
 
-		protected ComponentManager()
+		public ComponentManager()
 		{
 			s_singleton = this;
 		}
@@ -45,7 +45,7 @@ namespace PELTELOR.ElreVia.Core.Components
 		/// <summary>
 		/// The folder the program is installed in: the folder of the running program's files.
 		/// </summary>
-		public string RootFolder { get; set; } = AppDomain.CurrentDomain.BaseDirectory;
+		public string RootFolder { get; set; } = s_rootFolder ?? AppDomain.CurrentDomain.BaseDirectory;
 
 		/// <summary>
 		/// The folder of the libraries that the host's plug-ins share.
@@ -298,5 +298,346 @@ namespace PELTELOR.ElreVia.Core.Components
 
 		/// <summary>The host hands out system instances through its instance factory; here that is the manager itself.</summary>
 		public ComponentManager InstanceFactory => this;
+
+		private static string s_rootFolder;
+		private static string s_additionalRootFolder;
+		private static string s_bootStrapFilePath;
+
+		/// <summary>The root folder of the managers created after this call.</summary>
+		public static void SetRootFolder(string stRootFolder)
+		{
+			s_rootFolder = stRootFolder;
+		}
+
+		/// <summary>A second root folder that holds the installed plug-ins, profiles and deferred installations instead of RootFolder.</summary>
+		public static void SetAdditionalRootFolder(string stAdditionalRootFolder)
+		{
+			s_additionalRootFolder = stAdditionalRootFolder;
+		}
+
+		/// <summary>The file that lists the copy operations to do at the next start of the installer.</summary>
+		public static void SetBootStrapFilePath(string stPath)
+		{
+			s_bootStrapFilePath = stPath;
+		}
+
+		public string AdditionalRootFolder => s_additionalRootFolder;
+
+		public string BootStrappedCopyOperationsFile => s_bootStrapFilePath ?? System.IO.Path.Combine(InstallRootFolder, "BootStrap.txt");
+
+		private string InstallRootFolder => s_additionalRootFolder ?? RootFolder;
+
+		/// <summary>The installed plug-ins lie in PlugInsFolder\{guid}\{version}\.</summary>
+		public string PlugInsFolder => System.IO.Path.Combine(InstallRootFolder, "PlugIns");
+
+		public string DeferredInstallFolder => System.IO.Path.Combine(InstallRootFolder, "DeferredInstall");
+
+		/// <summary>The plug-in cache file of a root folder.</summary>
+		public static string CalculatePlugInCacheFile(string stRootFolder, bool bAdditional)
+		{
+			return System.IO.Path.Combine(stRootFolder, "PlugInCache.xml");
+		}
+
+		public IList<string> AdditionalGacSearchPathesDuringInstall { get; } = new List<string>();
+
+		/// <summary>Lets a plug-in be installed although a referenced assembly resolves only in another version.</summary>
+		public bool PermitUnresolvedAssembliesIfPresentInGAC { get; set; }
+
+		/// <summary>Lets a plug-in be installed although referenced assemblies are missing.</summary>
+		public bool DisableReferenceChecksDuringInstall { get; set; }
+
+		public void InitializePlugInCache(InitializePlugInCacheCallback callback)
+		{
+			bool bNeedReboot;
+			InitializePlugInCache(callback, null, out bNeedReboot);
+		}
+
+		/// <summary>
+		/// Enters each loaded assembly of the product and each plug-in installed in PlugInsFolder into the plug-in cache, and reads the profiles from the root folder. The stand-in installs nothing at start, so no reboot is ever needed.
+		/// </summary>
+		public void InitializePlugInCache(InitializePlugInCacheCallback callback, ILicensingInitializationReporter reporter, out bool bNeedReboot)
+		{
+			ProfileList.Folder = System.IO.Path.Combine(InstallRootFolder, "Profiles");
+			Assembly[] assemblies = PlugInAssemblies().ToArray();
+			for (int i = 0; i < assemblies.Length; i++)
+			{
+				AssemblyName name = assemblies[i].GetName();
+				PlugInName plugInName = new PlugInName(assemblies[i].ManifestModule.ModuleVersionId, name.Version);
+				PlugInCache.Add(new PlugInInformation(plugInName, name.Name, assemblies[i].Location));
+				callback?.Invoke(assemblies[i].Location, i + 1, assemblies.Length);
+			}
+			if (System.IO.Directory.Exists(PlugInsFolder))
+			{
+				foreach (string stFile in System.IO.Directory.GetFiles(PlugInsFolder, "*.dll", System.IO.SearchOption.AllDirectories))
+				{
+					string stVersionFolder = System.IO.Path.GetDirectoryName(stFile);
+					Guid guid;
+					Version version;
+					if (Guid.TryParse(System.IO.Path.GetFileName(System.IO.Path.GetDirectoryName(stVersionFolder)), out guid) && Version.TryParse(System.IO.Path.GetFileName(stVersionFolder), out version))
+						PlugInCache.Add(new PlugInInformation(new PlugInName(guid, version), System.IO.Path.GetFileNameWithoutExtension(stFile), stFile));
+				}
+			}
+			reporter?.LicensingInitialized();
+			bNeedReboot = false;
+		}
+
+		/// <summary>
+		/// Creates the system instances one by one, then lets those that ask for it finish their set-up.
+		/// </summary>
+		public void CreateSystemInstances(CreateSystemInstancesCallback callback)
+		{
+			Type[] types = SystemTypes.ToArray();
+			for (int i = 0; i < types.Length; i++)
+			{
+				TypeGuidAttribute typeGuid = TypeGuidAttribute.FromType(types[i]);
+				callback?.Invoke(PlugInCache.FindPlugIn(types[i].Assembly.ManifestModule.ModuleVersionId), typeGuid != null ? typeGuid.Guid : Guid.Empty, i + 1, types.Length);
+				GetShared(types[i]);
+			}
+			foreach (Type type in types)
+			{
+				ISystemInstanceRequiresInitialization instance = GetShared(type) as ISystemInstanceRequiresInitialization;
+				if (instance != null)
+					instance.OnAllSystemInstancesAvailable();
+			}
+			OnAllSystemInstancesCreated();
+		}
+
+		/// <summary>
+		/// Reports each plug-in of the profile that no cached version satisfies; true when there is none. The stand-in knows no plug-in keys, so none is reported missing or invalid.
+		/// </summary>
+		public bool CheckProfile(Profile profile, ICheckProfileReporter reporter)
+		{
+			bool bOk = true;
+			foreach (Guid guidPlugIn in profile.GetEntries())
+			{
+				IEnumerable<Version> versions = PlugInCache.GetPlugInVersionsFast(guidPlugIn);
+				VersionConstraint constraint = profile.GetVersionConstraint(guidPlugIn);
+				if (reporter.CheckMissingPlugInVersions && (versions == null || constraint == null || constraint.FindVersionFast(versions) == null))
+				{
+					bOk = false;
+					if (!reporter.OnPlugInVersionIsMissing(guidPlugIn))
+						break;
+				}
+			}
+			return bOk;
+		}
+
+		public Type GetPlugInType(Guid typeGuid, VersionConstraint constraint, bool throwIfMissing)
+		{
+			return GetPlugInType(typeGuid, throwIfMissing);
+		}
+
+		/// <summary>
+		/// Copies the plug-in assembly to PlugInsFolder\{guid}\{version}\ and enters it into the cache. Unless DisableReferenceChecksDuringInstall, each referenced assembly must resolve (or, with PermitUnresolvedAssembliesIfPresentInGAC, exist in another version).
+		/// </summary>
+		public PlugInInformation InstallPlugIn(string stPath)
+		{
+			PlugInName name = ReadPlugInName(stPath);
+			if (!DisableReferenceChecksDuringInstall)
+			{
+				ICollection<string> redirect;
+				foreach (ReferencedAssembly reference in ResolvePluginDependencies(stPath, out redirect))
+				{
+					if (reference.ResolutionType == ReferencedAssembly.AssemblyResolutionType.FailedAndNotExistsInGac
+						|| (reference.ResolutionType == ReferencedAssembly.AssemblyResolutionType.FailedButExistsInGac && !PermitUnresolvedAssembliesIfPresentInGAC))
+						throw new InvalidOperationException(reference.FullName + ": " + reference.Explanation);
+				}
+			}
+			string stFolder = System.IO.Path.Combine(PlugInsFolder, name.Guid.ToString(), name.Version.ToString());
+			System.IO.Directory.CreateDirectory(stFolder);
+			string stDestination = System.IO.Path.Combine(stFolder, System.IO.Path.GetFileName(stPath));
+			System.IO.File.Copy(stPath, stDestination, true);
+			PlugInInformation information = new PlugInInformation(name, System.IO.Path.GetFileNameWithoutExtension(stPath), stDestination);
+			PlugInCache.Add(information);
+			return information;
+		}
+
+		/// <summary>
+		/// Copies the plug-in assembly to DeferredInstallFolder; CompleteDeferredPlugInInstallations installs it.
+		/// </summary>
+		public PlugInInformation DeferInstallPlugIn(string stPath)
+		{
+			PlugInName name = ReadPlugInName(stPath);
+			System.IO.Directory.CreateDirectory(DeferredInstallFolder);
+			string stDestination = System.IO.Path.Combine(DeferredInstallFolder, System.IO.Path.GetFileName(stPath));
+			System.IO.File.Copy(stPath, stDestination, true);
+			return new PlugInInformation(name, System.IO.Path.GetFileNameWithoutExtension(stPath), stDestination);
+		}
+
+		/// <summary>
+		/// Installs each deferred plug-in, collecting the failures, then empties DeferredInstallFolder.
+		/// </summary>
+		public IList<PlugInInformation> CompleteDeferredPlugInInstallations(IList<Exception> exceptions)
+		{
+			List<PlugInInformation> installed = new List<PlugInInformation>();
+			if (!System.IO.Directory.Exists(DeferredInstallFolder))
+				return installed;
+			foreach (string stFile in System.IO.Directory.GetFiles(DeferredInstallFolder))
+			{
+				try
+				{
+					installed.Add(InstallPlugIn(stFile));
+				}
+				catch (Exception e)
+				{
+					exceptions.Add(e);
+				}
+			}
+			CleanUpDeferredPlugInInstallation(false);
+			return installed;
+		}
+
+		/// <summary>
+		/// Deletes the deferred installations, and the prepared ones unless bKeepPrepared.
+		/// </summary>
+		public void CleanUpDeferredPlugInInstallation(bool bKeepPrepared)
+		{
+			if (!System.IO.Directory.Exists(DeferredInstallFolder))
+				return;
+			foreach (string stFile in System.IO.Directory.GetFiles(DeferredInstallFolder))
+				System.IO.File.Delete(stFile);
+			string stPrepare = System.IO.Path.Combine(DeferredInstallFolder, "Prepare");
+			if (!bKeepPrepared && System.IO.Directory.Exists(stPrepare))
+				System.IO.Directory.Delete(stPrepare, true);
+		}
+
+		/// <summary>
+		/// Deletes the installed plug-in's folder and takes it out of the cache.
+		/// </summary>
+		public void UninstallPlugIn(PlugInName plugInName)
+		{
+			PlugInCache.GetPlugInInformation(plugInName);
+			string stFolder = System.IO.Path.Combine(PlugInsFolder, plugInName.Guid.ToString(), plugInName.Version.ToString());
+			if (System.IO.Directory.Exists(stFolder))
+				System.IO.Directory.Delete(stFolder, true);
+			PlugInCache.Remove(plugInName);
+		}
+
+		/// <summary>
+		/// Copies an interface assembly to the Interfaces folder of the root folder.
+		/// </summary>
+		public void InstallCompatibilityInterface(string stPath)
+		{
+			AssemblyName.GetAssemblyName(stPath);
+			string stFolder = System.IO.Path.Combine(InstallRootFolder, "Interfaces");
+			System.IO.Directory.CreateDirectory(stFolder);
+			System.IO.File.Copy(stPath, System.IO.Path.Combine(stFolder, System.IO.Path.GetFileName(stPath)), true);
+		}
+
+		/// <summary>
+		/// The plug-in's guid (its PlugInGuidAttribute, else its module id) and its assembly version.
+		/// </summary>
+		private static PlugInName ReadPlugInName(string stPath)
+		{
+			Assembly assembly = Assembly.LoadFrom(stPath);
+			Guid guid = assembly.ManifestModule.ModuleVersionId;
+			foreach (CustomAttributeData attribute in assembly.GetCustomAttributesData())
+			{
+				if (attribute.AttributeType.Name == "PlugInGuidAttribute" && attribute.ConstructorArguments.Count == 1)
+					guid = new Guid(attribute.ConstructorArguments[0].Value.ToString());
+			}
+			return new PlugInName(guid, assembly.GetName().Version);
+		}
+
+		/// <summary>
+		/// The plug-in assembly and each assembly it references, found in the product (an interface), next to the plug-in, in AdditionalGacSearchPathesDuringInstall or by the runtime (a binary), or only in another version, or not at all.
+		/// </summary>
+		public ICollection<ReferencedAssembly> ResolvePluginDependencies(string stPath, out ICollection<string> redirect)
+		{
+			redirect = new List<string>();
+			AssemblyName main = AssemblyName.GetAssemblyName(stPath);
+			string stFolder = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(stPath));
+			List<ReferencedAssembly> references = new List<ReferencedAssembly>();
+			ReferencedAssembly plugIn = new ReferencedAssembly(main.FullName, ReferencedAssembly.AssemblyResolutionType.IpmPlugInAssembly, stPath, null);
+			foreach (string stRelated in System.IO.Directory.GetFiles(stFolder, System.IO.Path.GetFileNameWithoutExtension(stPath) + ".*"))
+			{
+				if (!string.Equals(System.IO.Path.GetFullPath(stRelated), System.IO.Path.GetFullPath(stPath), StringComparison.OrdinalIgnoreCase))
+					plugIn.RelatedFiles.Add(new RelatedFile(System.IO.Path.GetExtension(stRelated).TrimStart('.'), System.IO.Path.GetFileName(stRelated)));
+			}
+			references.Add(plugIn);
+			string stProductName = typeof(ComponentManager).Assembly.GetName().Name;
+			foreach (AssemblyName reference in Assembly.LoadFrom(stPath).GetReferencedAssemblies())
+			{
+				if (reference.Name == stProductName)
+				{
+					references.Add(new ReferencedAssembly(reference.FullName, ReferencedAssembly.AssemblyResolutionType.Interface, typeof(ComponentManager).Assembly.Location, null));
+					continue;
+				}
+				string stFound = new[] { stFolder }.Concat(AdditionalGacSearchPathesDuringInstall).Where(f => !string.IsNullOrEmpty(f))
+					.Select(f => System.IO.Path.Combine(f, reference.Name + ".dll")).FirstOrDefault(System.IO.File.Exists);
+				if (stFound != null)
+				{
+					references.Add(new ReferencedAssembly(reference.FullName, ReferencedAssembly.AssemblyResolutionType.Binary, stFound, null));
+					continue;
+				}
+				Assembly loaded = TryLoad(reference.FullName);
+				if (loaded != null && loaded.GetName().Version == reference.Version)
+					references.Add(new ReferencedAssembly(reference.FullName, ReferencedAssembly.AssemblyResolutionType.Binary, loaded.Location, null));
+				else if (loaded != null || TryLoad(reference.Name) != null)
+					references.Add(new ReferencedAssembly(reference.FullName, ReferencedAssembly.AssemblyResolutionType.FailedButExistsInGac, null, "only another version of the assembly is present"));
+				else
+					references.Add(new ReferencedAssembly(reference.FullName, ReferencedAssembly.AssemblyResolutionType.FailedAndNotExistsInGac, null, "the assembly is not present"));
+			}
+			return references;
+		}
+
+		private static Assembly TryLoad(string stName)
+		{
+			try
+			{
+				return Assembly.Load(stName);
+			}
+			catch (Exception)
+			{
+				return null;
+			}
+		}
+
+		/// <summary>An assembly that a plug-in brings or references, and where it was found.</summary>
+		public class ReferencedAssembly
+		{
+			[Flags]
+			public enum AssemblyResolutionType
+			{
+				IpmPlugInAssembly = 1,
+				Interface = 2,
+				Binary = 4,
+				FailedButExistsInGac = 8,
+				FailedAndNotExistsInGac = 16,
+				Failed = FailedAndNotExistsInGac
+			}
+
+			public ReferencedAssembly(string stFullName, AssemblyResolutionType resolutionType, string stLocation, string stExplanation)
+			{
+				FullName = stFullName;
+				ResolutionType = resolutionType;
+				Location = stLocation;
+				Explanation = stExplanation;
+			}
+
+			public string FullName { get; }
+
+			public AssemblyResolutionType ResolutionType { get; }
+
+			public string Location { get; }
+
+			public string Explanation { get; }
+
+			public IList<RelatedFile> RelatedFiles { get; } = new List<RelatedFile>();
+		}
+
+		/// <summary>A file that comes with a plug-in assembly (its symbols, documentation, ...).</summary>
+		public class RelatedFile
+		{
+			public RelatedFile(string stType, string stRelPath)
+			{
+				Type = stType;
+				RelPath = stRelPath;
+			}
+
+			public string Type { get; }
+
+			public string RelPath { get; }
+		}
 	}
 }

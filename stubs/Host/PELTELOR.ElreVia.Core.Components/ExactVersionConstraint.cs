@@ -18,5 +18,21 @@ namespace PELTELOR.ElreVia.Core.Components
 		{
 			return versions.FirstOrDefault(v => v == Version);
 		}
+
+		public override bool Equals(object obj)
+		{
+			ExactVersionConstraint other = obj as ExactVersionConstraint;
+			return other != null && other.Version == Version;
+		}
+
+		public override int GetHashCode()
+		{
+			return Version != null ? Version.GetHashCode() : 0;
+		}
+
+		public override string ToString()
+		{
+			return Version != null ? Version.ToString() : string.Empty;
+		}
 	}
 }

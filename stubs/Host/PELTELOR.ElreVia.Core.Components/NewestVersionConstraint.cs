@@ -11,5 +11,10 @@ namespace PELTELOR.ElreVia.Core.Components
 		{
 			return versions.Max();
 		}
+
+		public override string ToString()
+		{
+			return "newest";
+		}
 	}
 }

@@ -59,10 +59,57 @@ namespace PELTELOR.ElreVia.Core.Components
 			return typeGuids.ToArray();
 		}
 
+		public Guid[] GetPlugIns()
+		{
+			return GetPlugInsFast();
+		}
+
+		/// <summary>
+		/// Takes an uninstalled plug-in out of the cache.
+		/// </summary>
+		public void Remove(PlugInName plugInName)
+		{
+			_informations.Remove(plugInName);
+			PlugInVersions.Remove(plugInName.Guid);
+			foreach (PlugInName name in _informations.Keys)
+			{
+				if (name.Guid == plugInName.Guid)
+					PlugInVersions[name.Guid] = new[] { name.Version };
+			}
+		}
+
+		/// <summary>
+		/// The type guids of every component class.
+		/// </summary>
+		public Guid[] GetTypesFast()
+		{
+			List<Guid> typeGuids = new List<Guid>();
+			foreach (Type type in ComponentManager.Singleton.ComponentTypes)
+				typeGuids.Add(TypeGuidAttribute.FromType(type).Guid);
+			return typeGuids.ToArray();
+		}
+
+		public Guid[] GetTypes()
+		{
+			return GetTypesFast();
+		}
+
+		/// <summary>
+		/// What the cache knows of the component class with the type guid, or null; the stand-in holds one version of each class, so every constraint accepts it.
+		/// </summary>
+		public TypeInformation GetTypeInformation(Guid typeGuid, VersionConstraint constraint)
+		{
+			Type type = ComponentManager.Singleton.GetTypeFromGuid(typeGuid);
+			if (type == null)
+				return null;
+			PlugInName owner = FindPlugIn(type.Assembly.ManifestModule.ModuleVersionId);
+			return new TypeInformation(type, owner != null ? new OwningPlugInComponent(owner) : null);
+		}
+
 		public IEnumerable<Version> GetPlugInVersionsFast(Guid guidPlugIn)
 		{
 			IEnumerable<Version> versions;
-			return PlugInVersions.TryGetValue(guidPlugIn, out versions) ? versions : null;
+			return PlugInVersions.TryGetValue(guidPlugIn, out versions) ? versions : new Version[0];
 		}
 	}
 }

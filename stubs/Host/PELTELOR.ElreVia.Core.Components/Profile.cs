@@ -14,9 +14,31 @@ namespace PELTELOR.ElreVia.Core.Components
 			return VersionConstraints.TryGetValue(guidPlugIn, out constraint) ? constraint : null;
 		}
 
+		/// <summary>
+		/// A null constraint takes the plug-in out of the profile.
+		/// </summary>
 		public void SetVersionConstraint(Guid guidPlugIn, VersionConstraint constraint)
 		{
-			VersionConstraints[guidPlugIn] = constraint;
+			if (constraint == null)
+			{
+				VersionConstraints.Remove(guidPlugIn);
+				Extensions.Remove(guidPlugIn);
+			}
+			else
+				VersionConstraints[guidPlugIn] = constraint;
+		}
+
+		/// <summary>
+		/// The plug-ins of the profile that are installed as extensions.
+		/// </summary>
+		public ISet<Guid> Extensions { get; } = new HashSet<Guid>();
+
+		public void SetExtension(Guid guidPlugIn, bool bExtension)
+		{
+			if (bExtension)
+				Extensions.Add(guidPlugIn);
+			else
+				Extensions.Remove(guidPlugIn);
 		}
 
 		public Guid[] GetEntries()

@@ -10,5 +10,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		public const string ATTRIBUTE_C_CALLING_CONVENTION = "c_calling_convention";
 		public const string ATTRIBUTE_DIRECTCALL = "directcall";
 		public const string DO_CHECKS_FOR_IMPLICIT_CODE = "do_checks_for_implicit_code";
+
+		public const string ATTRIBUTE_SIGNATURE_CRC = "signature_crc";
 	}
 }

@@ -9,9 +9,19 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	{
 		public bool LinkAlways { get; set; }
 
+		public bool ExcludeFromBuild { get; set; }
+
+		public bool ExcludeFromBuildLocal { get; set; }
+
 		public object Clone()
 		{
 			return MemberwiseClone();
 		}
+
+		public bool External { get; set; }
+
+		public bool EnableSystemCall { get; set; }
+
+		public string CompilerDefines { get; set; }
 	}
 }

@@ -5,7 +5,7 @@ using PELTELOR.ElreVia.Core.Components;
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	[SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ICompilerVersionManager")]
-	public class HostCompilerVersionManager : ICompilerVersionManager6
+	public class HostCompilerVersionManager : ICompilerVersionManager7
 	{
 		public Version CompilerVersion { get; set; }
 
@@ -29,9 +29,22 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			return CompilerVersion;
 		}
 
+		/// <summary>
+		/// The stand-in uses one compiler version for every project.
+		/// </summary>
+		public Version CompilerVersionToUse(int nProjectHandle)
+		{
+			return CompilerVersion;
+		}
+
 		public bool CompilerVersionGreaterEq(ushort nMajor, ushort nMinor, ushort nServicePack, ushort nPatch)
 		{
 			return CompilerVersion != null && CompilerVersion >= new Version(nMajor, nMinor, nServicePack, nPatch);
+		}
+
+		public System.Collections.Generic.IEnumerable<Version> AvailableCompilerVersions
+		{
+			get { return AvailableVersions; }
 		}
 	}
 }

@@ -55,5 +55,35 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			else
 				throw new FormatException(stLiteral);
 		}
+
+		/// <summary>
+		/// The value of an integer literal such as "42", "UINT#42" or "16#2A"; the type prefix is dropped.
+		/// </summary>
+		public void GetInteger(string stLiteral, out object value, out TypeClass typeClass)
+		{
+			string stText = stLiteral.Trim().Replace("_", "");
+			int nHash = stText.LastIndexOf('#');
+			int nBase = 10;
+			if (nHash >= 0)
+			{
+				int.TryParse(stText.Substring(0, nHash).Substring(stText.Substring(0, nHash).LastIndexOf('#') + 1), out nBase);
+				if (nBase != 2 && nBase != 8 && nBase != 16)
+					nBase = 10;
+				stText = stText.Substring(nHash + 1);
+			}
+			long lValue = nBase == 10 ? long.Parse(stText, System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.CultureInfo.InvariantCulture) : Convert.ToInt64(stText, nBase);
+			value = lValue;
+			typeClass = lValue >= int.MinValue && lValue <= int.MaxValue ? TypeClass.T_DINT : TypeClass.T_LINT;
+		}
+
+		public bool GetBoolean(string stLiteral)
+		{
+			object value;
+			TypeClass typeClass;
+			GetLiteralValue(stLiteral.Substring(stLiteral.IndexOf('#') + 1), out value, out typeClass);
+			if (!(value is bool))
+				throw new FormatException(stLiteral);
+			return (bool)value;
+		}
 	}
 }

@@ -17,5 +17,18 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			IFormattable formattable = value as IFormattable;
 			return formattable != null ? formattable.ToString(null, CultureInfo.InvariantCulture) : Convert.ToString(value, CultureInfo.InvariantCulture);
 		}
+
+		/// <summary>
+		/// A STRING literal: the text in single quotes, a quote or dollar sign inside escaped with '$'.
+		/// </summary>
+		public string GetSingleByteString(string stValue)
+		{
+			return "'" + stValue.Replace("$", "$$").Replace("'", "$'") + "'";
+		}
+
+		public string GetBoolean(bool bValue)
+		{
+			return GetLiteralText(bValue, TypeClass.T_BOOL);
+		}
 	}
 }

@@ -154,5 +154,19 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			pcc = null;
 			return null;
 		}
+
+		/// <summary>
+		/// The stand-in builds no objects, so it excludes none of them from a build.
+		/// </summary>
+		public bool IsExcludedFromBuild(int nProjectHandle, Guid objectGuid)
+		{
+			return false;
+		}
+
+		public bool IsExcludedFromBuild(int nProjectHandle, Guid objectGuid, out bool bInherited)
+		{
+			bInherited = false;
+			return false;
+		}
 	}
 }

@@ -17,6 +17,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		private static readonly Regex s_whitespace = new Regex(@"\G\s+");
 
+		private static readonly Regex s_direct = new Regex(@"\G%([IQM])([XBWDL]?)(\d+(?:\.\d+)*)", RegexOptions.IgnoreCase);
+
 		private string _stText = string.Empty;
 
 		private int _nPosition;
@@ -144,6 +146,33 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			}
 		}
 
+		/// <summary>
+		/// The area (%I, %Q, %M), the size (X, B, W, D, L; none is a bit) and the dotted numbers of a direct address.
+		/// </summary>
+		public void GetDirectVariable(IToken token, out DirectVariableLocation location, out DirectVariableSize size, out int[] components, out bool bOverflow)
+		{
+			Match match = s_direct.Match(GetTokenText(token));
+			switch (char.ToUpperInvariant(match.Groups[1].Value[0]))
+			{
+				case 'I': location = DirectVariableLocation.Input; break;
+				case 'Q': location = DirectVariableLocation.Output; break;
+				default: location = DirectVariableLocation.Memory; break;
+			}
+			switch (match.Groups[2].Value.ToUpperInvariant())
+			{
+				case "B": size = DirectVariableSize.Byte; break;
+				case "W": size = DirectVariableSize.Word; break;
+				case "D": size = DirectVariableSize.DWord; break;
+				case "L": size = DirectVariableSize.LWord; break;
+				default: size = DirectVariableSize.Bit; break;
+			}
+			string[] parts = match.Groups[3].Value.Split('.');
+			components = new int[parts.Length];
+			bOverflow = false;
+			for (int i = 0; i < parts.Length; i++)
+				bOverflow |= !int.TryParse(parts[i], NumberStyles.None, CultureInfo.InvariantCulture, out components[i]);
+		}
+
 		public string GetIdentifier(IToken token)
 		{
 			return GetTokenText(token);
@@ -174,6 +203,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 				TokenType type = _stText[nPosition] == '\'' ? TokenType.StringLiteral : TokenType.WStringLiteral;
 				return nEnd < 0 ? new HostToken(TokenType.UnfinishedString, nPosition, _stText.Length - nPosition, null) : new HostToken(type, nPosition, nEnd + 1 - nPosition, null);
 			}
+			if ((match = s_direct.Match(_stText, nPosition)).Success)
+				return new HostToken(TokenType.DIRECT, nPosition, match.Length, null);
 			if ((match = s_duration.Match(_stText, nPosition)).Success)
 				return new HostToken(TokenType.TOKEN_DURATION, nPosition, match.Length, null);
 			if ((match = s_integer.Match(_stText, nPosition)).Success)

@@ -6,5 +6,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IBuildProperty : IObjectProperty
 	{
+		bool ExcludeFromBuild { get; set; }
 	}
 }

@@ -6,5 +6,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public interface IBuildProperty3 : IBuildProperty
 	{
 		bool LinkAlways { get; set; }
+
+		bool ExcludeFromBuildLocal { get; set; }
+
+		bool External { get; set; }
+
+		bool EnableSystemCall { get; set; }
+
+		string CompilerDefines { get; set; }
 	}
 }

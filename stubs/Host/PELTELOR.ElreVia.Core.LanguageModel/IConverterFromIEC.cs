@@ -11,5 +11,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		long GetDuration(string stValue);
 
 		void GetLiteralValue(string stLiteral, out object value, out TypeClass typeClass);
+
+		void GetInteger(string stLiteral, out object value, out TypeClass typeClass);
+
+		bool GetBoolean(string stLiteral);
 	}
 }

@@ -5,5 +5,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public interface IConverterToIEC
 	{
 		string GetLiteralText(object value, TypeClass typeClass);
+
+		string GetSingleByteString(string stValue);
+
+		string GetBoolean(bool bValue);
 	}
 }

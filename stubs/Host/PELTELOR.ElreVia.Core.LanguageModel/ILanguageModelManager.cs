@@ -8,6 +8,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	{
 		IScanner CreateScanner(string stText, bool bIncludeComments, bool bIncludePragmas, bool bIncludeWhitespaces, bool bVerbose);
 
+		IParser CreateParser(IScanner scanner);
+
 		IPreCompileContext GetPrecompileContext(Guid applicationGuid);
 
 		ICompileContext GetCompileContext(Guid applicationGuid);

@@ -10,5 +10,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		IPreCompileContext[] LibraryContexts { get; }
 
 		ICompileContext GetReferenceContextIfAvailable(Guid applicationGuid);
+
+		bool IsExcludedFromBuild(int nProjectHandle, Guid objectGuid);
+
+		bool IsExcludedFromBuild(int nProjectHandle, Guid objectGuid, out bool bInherited);
 	}
 }

@@ -6,5 +6,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public interface IParser2 : IParser
 	{
 		IExpression ParseExpression();
+
+		ICompiledType ParseTypeDeclaration();
 	}
 }

@@ -36,5 +36,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		IToken CurrentToken { get; }
 
 		void SetPosition(IToken token);
+
+		void GetDirectVariable(IToken token, out DirectVariableLocation location, out DirectVariableSize size, out int[] components, out bool bOverflow);
 	}
 }

@@ -28,5 +28,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		string OrgName { get; }
 
 		PELTELOR.ElreVia.Core.Messages.IMessage[] Messages { get; }
+
+		string GetAttributeValue(string stAttribute);
 	}
 }

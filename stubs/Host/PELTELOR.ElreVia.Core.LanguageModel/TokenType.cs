@@ -31,5 +31,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		DoubleQuotedString = UnfinishedString + 4,
 		BoolLiteral = UnfinishedString + 5,
 		EndOfContent = TOKEN_NONE,
+		DIRECT = UnfinishedString + 6,
+		COMMA = UnfinishedString + 7,
 	}
 }

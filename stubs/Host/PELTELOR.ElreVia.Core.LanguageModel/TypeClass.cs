@@ -107,6 +107,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		Enumeration = 1000,
 		AnyReal = 1001,
 		AnyInt = 1002,
+		Any = 1003,
 		INT = T_INT,
 		USINT = T_USINT,
 		UDINT = T_UDINT,

@@ -12,5 +12,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 		}
 
 		public string Name { get; }
+
+		public string ValueName => Name;
 	}
 }

@@ -19,5 +19,13 @@ namespace PELTELOR.ElreVia.Core.Objects
 		{
 			get { return ComponentManager.Singleton.FindImplementations(typeof(IObjectFactory)).Select(t => (IObjectFactory)ComponentManager.Singleton.GetShared(t)).ToArray(); }
 		}
+
+		/// <summary>
+		/// The factories whose objects can be assigned to the type.
+		/// </summary>
+		public IObjectFactory[] GetFactories(Type objectType)
+		{
+			return Factories.Where(f => objectType.IsAssignableFrom(f.ObjectType)).ToArray();
+		}
 	}
 }

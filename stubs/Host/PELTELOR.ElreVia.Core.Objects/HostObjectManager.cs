@@ -8,7 +8,7 @@ using PELTELOR.ElreVia.Core.Components;
 namespace PELTELOR.ElreVia.Core.Objects
 {
 	[SystemInterface("PELTELOR.ElreVia.Core.Objects.IObjectManager")]
-	public class HostObjectManager : IObjectManager8, IObjectManager9, IObjectManager13, IObjectManager14
+	public class HostObjectManager : IObjectManager8, IObjectManager9, IObjectManager13, IObjectManager14, IObjectManager20
 	{
 		public event ProjectClosingEventHandler ProjectClosing;
 
@@ -259,6 +259,14 @@ namespace PELTELOR.ElreVia.Core.Objects
 			return GetDottedFullName(nProjectHandle, parent.ObjectGuid) + "." + meta.Name;
 		}
 
+		/// <summary>
+		/// The stand-in names an object by its path of names from the top, as GetDottedFullName does.
+		/// </summary>
+		public string GetFullName(int nProjectHandle, Guid objectGuid)
+		{
+			return GetDottedFullName(nProjectHandle, objectGuid);
+		}
+
 		private readonly Dictionary<int, HostUndoManager> _undoManagers = new Dictionary<int, HostUndoManager>();
 
 		public IUndoManager GetUndoManager(int nProjectHandle)
@@ -366,6 +374,48 @@ namespace PELTELOR.ElreVia.Core.Objects
 		private static string AuxiliaryKey(int nProjectHandle, string stName)
 		{
 			return nProjectHandle + "/" + stName;
+		}
+
+		public event PromptEncryptionPasswordEventHandler ProvideEncryptionPassword;
+
+		/// <summary>
+		/// The stand-in keeps no structured views (no tree of views over the objects).
+		/// </summary>
+		public IStructuredView GetStructuredView(int nProjectHandle, Guid structuredViewGuid)
+		{
+			return null;
+		}
+
+		public void SetObject(IMetaObject metaObject)
+		{
+			SetObject(metaObject, true, null);
+		}
+
+		/// <summary>
+		/// The passwords of the projects that are stored encrypted; the stand-in writes no project contents.
+		/// </summary>
+		public Dictionary<int, string> EncryptionPasswords { get; } = new Dictionary<int, string>();
+
+		public void EnableEncryption(int nProjectHandle, string stPassword)
+		{
+			EncryptionPasswords[nProjectHandle] = stPassword;
+		}
+
+		public void DisableEncryption(int nProjectHandle)
+		{
+			EncryptionPasswords.Remove(nProjectHandle);
+		}
+
+		private readonly HashSet<int> _integrityCheckedProjects = new HashSet<int>();
+
+		public void EnableProjectIntegrityCheck(int nProjectHandle)
+		{
+			_integrityCheckedProjects.Add(nProjectHandle);
+		}
+
+		public bool IsProjectIntegrityCheckEnabled(int nProjectHandle)
+		{
+			return _integrityCheckedProjects.Contains(nProjectHandle);
 		}
 	}
 }

@@ -15,22 +15,53 @@ namespace PELTELOR.ElreVia.Core.Objects
 			get { return _actions.AsReadOnly(); }
 		}
 
+		public event UndoEventHandler ActionPerformed;
+
+		public event UndoEventHandler ActionUndone;
+
+		public event UndoEventHandler ActionRedone;
+
+		public bool InCompoundAction
+		{
+			get { return _nOpenActions > 0; }
+		}
+
+		/// <summary>
+		/// The stand-in undoes at once, so no undo or redo is ever running while others look.
+		/// </summary>
+		public bool InUndo
+		{
+			get { return false; }
+		}
+
+		public bool InRedo
+		{
+			get { return false; }
+		}
+
 		public void BeginCompoundAction(string stName)
 		{
 			if (_nOpenActions++ == 0)
 				_actions.Add(stName);
 		}
 
+		/// <summary>
+		/// Closing the outermost compound action counts as one performed action.
+		/// </summary>
 		public void EndCompoundAction()
 		{
-			if (_nOpenActions > 0)
-				_nOpenActions--;
+			if (_nOpenActions > 0 && --_nOpenActions == 0)
+				ActionPerformed?.Invoke(this, new UndoEventArgs(_actions[_actions.Count - 1]));
 		}
 
 		public void Undo()
 		{
 			if (_actions.Count > 0)
+			{
+				string stName = _actions[_actions.Count - 1];
 				_actions.RemoveAt(_actions.Count - 1);
+				ActionUndone?.Invoke(this, new UndoEventArgs(stName));
+			}
 		}
 	}
 }

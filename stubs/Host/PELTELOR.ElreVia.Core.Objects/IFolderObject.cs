@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
 	public interface IFolderObject : IObject
 	{
+		Guid StructuredViewGuid { get; set; }
 	}
 }

@@ -11,5 +11,11 @@ namespace PELTELOR.ElreVia.Core.Objects
 		IEmbeddedObject[] EmbeddedObjects { get; }
 
 		string GetPositionText(long nPosition);
+
+		bool CanRename { get; }
+
+		bool AcceptsParentObject(IObject parentObject);
+
+		bool CheckName(string stName);
 	}
 }

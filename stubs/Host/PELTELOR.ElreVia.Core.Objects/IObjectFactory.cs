@@ -20,5 +20,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 		Guid Namespace { get; }
 
 		void ObjectCreated(int nProjectHandle, Guid guidObject);
+
+		bool AcceptsParentObject(IObject parentObject);
 	}
 }

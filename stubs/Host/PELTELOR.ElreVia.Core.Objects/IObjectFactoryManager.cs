@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 		IObjectFactory GetFactory(Guid typeGuid);
 
 		IObjectFactory[] Factories { get; }
+
+		IObjectFactory[] GetFactories(Type objectType);
 	}
 }

@@ -27,7 +27,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 
 		void SetObject(IMetaObject metaObject, bool bRelease, object tag);
 
-		Guid AddObject(int nProjectHandle, Guid parentObjectGuid, Guid objectGuid, IObject obj, string stName, int nIndex);
+		Guid AddObject(int nProjectHandle, Guid parentObjectGuid, Guid objectGuid, IObject obj, string stName, int nIndex = -1);
 
 		void RemoveObject(int nProjectHandle, Guid objectGuid);
 

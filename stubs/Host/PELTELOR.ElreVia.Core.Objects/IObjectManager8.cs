@@ -2,7 +2,7 @@
 
 namespace PELTELOR.ElreVia.Core.Objects
 {
-	public interface IObjectManager8 : IObjectManager
+	public interface IObjectManager8 : IObjectManager7
 	{
 		event ObjectEventHandler ObjectAdded;
 
@@ -11,5 +11,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 		event ObjectRemovedEventHandler ObjectRemoved;
 
 		IProjectStructure GetProjectStructure(int nProjectHandle);
+
+		string GetFullName(int nProjectHandle, System.Guid objectGuid);
 	}
 }

@@ -11,7 +11,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 
 		IObject GetObject(bool bToModify);
 
-		IPSNode AddNode(Guid objectGuid, IObject obj, string stName, int nIndex);
+		IPSNode AddNode(Guid objectGuid, IObject obj, string stName, int nIndex = -1);
 
 		void Move(IPSNode newParent, int nIndex);
 
@@ -24,5 +24,15 @@ namespace PELTELOR.ElreVia.Core.Objects
 		bool IsFolder { get; }
 
 		string GetName(bool bWithAlias);
+
+		Type[] EmbeddedObjectTypes { get; }
+
+		int Index { get; }
+
+		string GetDottedFullName();
+
+		void Remove();
+
+		void Rename(string stNewName);
 	}
 }

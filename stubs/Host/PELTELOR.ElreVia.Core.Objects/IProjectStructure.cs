@@ -5,10 +5,14 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
 	public interface IProjectStructure
 	{
-		IPSNode FindNode(Guid objectGuid, bool includePreviews);
+		IPSNode FindNode(Guid objectGuid, bool includePreviews = false);
 
 		IPSNode AddNode(Guid objectGuid, IObject obj, string stName);
 
 		IPSNode[] GetNodes();
+
+		event EventHandler<PSChangedEventArgs> Changed;
+
+		IPSNode[] GetAllNodes();
 	}
 }

@@ -14,5 +14,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 		ISVNode[] Children { get; }
 
 		IMetaObject GetObjectToRead();
+
+		ISVNode AddObject(Guid objectGuid, IObject obj, string stName, int nIndex);
 	}
 }

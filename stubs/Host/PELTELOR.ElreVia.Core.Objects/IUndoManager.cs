@@ -10,5 +10,17 @@ namespace PELTELOR.ElreVia.Core.Objects
 		void EndCompoundAction();
 
 		void Undo();
+
+		event UndoEventHandler ActionPerformed;
+
+		event UndoEventHandler ActionUndone;
+
+		event UndoEventHandler ActionRedone;
+
+		bool InCompoundAction { get; }
+
+		bool InUndo { get; }
+
+		bool InRedo { get; }
 	}
 }

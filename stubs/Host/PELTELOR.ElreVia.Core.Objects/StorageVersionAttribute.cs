@@ -12,5 +12,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 		}
 
 		public string Version { get; }
+
+		public string VersionRangeList => Version;
 	}
 }

@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core.Components;
 namespace PELTELOR.ElreVia.Core.Online
 {
 	[SystemInterface("PELTELOR.ElreVia.Core.Online.IOnlineManager")]
-	public class HostOnlineManager : IOnlineManager8, IOnlineManager10
+	public class HostOnlineManager : IOnlineManager8, IOnlineManager14, IOnlineManager3
 	{
 		public event BeforeApplicationDownloadEventHandler BeforeApplicationDownload;
 
@@ -31,6 +31,23 @@ namespace PELTELOR.ElreVia.Core.Online
 		public void RaiseBeforeApplicationLogin(OnlineCancelEventArgs e)
 		{
 			BeforeApplicationLogin?.Invoke(this, e);
+		}
+
+		public event AfterApplicationLoginEventHandler AfterApplicationLogin;
+
+		public event AfterApplicationLogoutEventHandler AfterApplicationLogout;
+
+		/// <summary>
+		/// The stand-in logs in to no controller; the host's login and logout are told by these.
+		/// </summary>
+		public void RaiseAfterApplicationLogin(OnlineEventArgs e)
+		{
+			AfterApplicationLogin?.Invoke(this, e);
+		}
+
+		public void RaiseAfterApplicationLogout(OnlineEventArgs e)
+		{
+			AfterApplicationLogout?.Invoke(this, e);
 		}
 
 		private readonly Dictionary<Guid, IOnlineDevice> _onlineDevices = new Dictionary<Guid, IOnlineDevice>();
@@ -146,6 +163,14 @@ namespace PELTELOR.ElreVia.Core.Online
 		public IOnlineDevice CreateOnlineDevice(string stGatewayName, IDeviceAddress deviceAddress)
 		{
 			return new HostOnlineDevice();
+		}
+
+		/// <summary>
+		/// The stand-in logs in to no application.
+		/// </summary>
+		public Guid[] GetLoggedInApplications(bool bIncludeSimulation)
+		{
+			return new Guid[0];
 		}
 	}
 }

@@ -16,5 +16,7 @@ namespace PELTELOR.ElreVia.Core.Online
 		string TargetVendor { get; }
 
 		string TargetVersion { get; }
+
+		string TargetName { get; }
 	}
 }

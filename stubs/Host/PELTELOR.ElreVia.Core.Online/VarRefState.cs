@@ -6,6 +6,8 @@ namespace PELTELOR.ElreVia.Core.Online
 	{
 		Unknown,
 
-		QueryingData
+		QueryingData,
+
+		Pending
 	}
 }

@@ -11,7 +11,7 @@ using PELTELOR.ElreVia.Core.Objects;
 namespace PELTELOR.ElreVia.Core.Views
 {
 	[TypeGuid("{F9E83065-701C-4cb4-90D4-DDC4C1FB8EB6}")]
-	public class HostFrame : IFrame11
+	public class HostFrame : IFrame18
 	{
 		private readonly List<IView> _views = new List<IView>();
 

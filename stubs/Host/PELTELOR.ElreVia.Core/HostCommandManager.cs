@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.Core
 {
-	public class HostCommandManager : ICommandManager7
+	public class HostCommandManager : ICommandManager12
 	{
 		public event EventHandler<CommandExecutingEventArgs> CommandExecuting;
 

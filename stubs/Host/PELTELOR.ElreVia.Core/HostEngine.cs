@@ -76,6 +76,8 @@ namespace PELTELOR.ElreVia.Core
 
 		public event EngineStateHandler Initialized;
 
+		public event EngineStateHandler Exiting;
+
 		public event System.Action ConsoleReady;
 
 		/// <summary>
@@ -114,9 +116,21 @@ namespace PELTELOR.ElreVia.Core
 
 		public bool IsShutDown { get; private set; }
 
+		/// <summary>
+		/// Tells the plug-ins that the program ends.
+		/// </summary>
 		public void Shutdown()
 		{
 			IsShutDown = true;
+			Exiting?.Invoke();
+		}
+
+		/// <summary>
+		/// The stand-in has no user management: every access is granted.
+		/// </summary>
+		public System.Exception CheckObjectAccess(int nProjectHandle, System.Guid objectGuid, ObjectPermissionKind kind)
+		{
+			return null;
 		}
 	}
 }

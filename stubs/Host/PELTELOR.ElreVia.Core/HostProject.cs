@@ -106,5 +106,15 @@ namespace PELTELOR.ElreVia.Core
 			if (!Attributes.Contains(ProjectAttributes.ReadOnly))
 				Attributes.Add(ProjectAttributes.ReadOnly);
 		}
+
+		public bool Primary
+		{
+			get { return Owner != null && Owner.PrimaryProject == this; }
+		}
+
+		public bool Library
+		{
+			get { return Path != null && Path.EndsWith(".library", System.StringComparison.OrdinalIgnoreCase); }
+		}
 	}
 }

@@ -5,7 +5,7 @@ using System.IO;
 
 namespace PELTELOR.ElreVia.Core
 {
-	public class HostProjects : IProjects
+	public class HostProjects : IProjects5
 	{
 		private static int s_nextHandle = 1;
 
@@ -51,11 +51,11 @@ namespace PELTELOR.ElreVia.Core
 		}
 
 		/// <summary>
-		/// The new project's file is "name.project" in the location; it is written when the project is saved.
+		/// The new project's file is "name.project" in the location, or the name itself when it has an extension; it is written when the project is saved.
 		/// </summary>
 		public IProject CreateProject(string stLocation, string stName, params Guid[] attributes)
 		{
-			return Add(Path.Combine(stLocation, stName + ".project"), attributes);
+			return Add(Path.Combine(stLocation, Path.HasExtension(stName) ? stName : stName + ".project"), attributes);
 		}
 
 		public IProject OpenProject(string stPath, params Guid[] attributes)
@@ -97,5 +97,16 @@ namespace PELTELOR.ElreVia.Core
 				PrimaryProject = project;
 			return project;
 		}
+
+		public IProject GetProjectByPath(string stPath)
+		{
+			string stFullPath = System.IO.Path.GetFullPath(stPath);
+			return _projects.Find(p => string.Equals(System.IO.Path.GetFullPath(p.Path), stFullPath, StringComparison.OrdinalIgnoreCase));
+		}
+
+		/// <summary>
+		/// Raised by the host when a project to be opened is in use elsewhere; the stand-in knows no other users.
+		/// </summary>
+		public event EventHandler<QueryProjectConcurrentlyUsedEventArgs> QueryProjectConcurrentlyUsed;
 	}
 }

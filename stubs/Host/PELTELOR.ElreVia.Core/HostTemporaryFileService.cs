@@ -11,5 +11,13 @@ namespace PELTELOR.ElreVia.Core
 			Directory.CreateDirectory(stFolder);
 			return stFolder;
 		}
+
+		/// <summary>
+		/// A new file name of the given extension in the system's temporary folder.
+		/// </summary>
+		public string GetTempFile(string stName, string stExtension)
+		{
+			return Path.Combine(Path.GetTempPath(), stName + "_" + System.Guid.NewGuid().ToString("N") + "." + stExtension);
+		}
 	}
 }

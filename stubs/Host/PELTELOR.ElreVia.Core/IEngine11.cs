@@ -2,7 +2,7 @@
 
 namespace PELTELOR.ElreVia.Core
 {
-	public interface IEngine11 : IEngine9
+	public interface IEngine11 : IEngine10
 	{
 	}
 }

@@ -16,5 +16,9 @@ namespace PELTELOR.ElreVia.Core
 		event EngineStateHandler UIReady;
 
 		object InvokeInPrimaryThread(Delegate method, object[] args, bool bSynchronous);
+
+		IProgressCallback StartLengthyOperation();
+
+		Exception CheckObjectAccess(int nProjectHandle, Guid objectGuid, ObjectPermissionKind kind);
 	}
 }

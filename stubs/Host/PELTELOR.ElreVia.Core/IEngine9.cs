@@ -11,6 +11,8 @@ namespace PELTELOR.ElreVia.Core
 
 		event EngineStateHandler Initialized;
 
+		event EngineStateHandler Exiting;
+
 		event Action ConsoleReady;
 	}
 }

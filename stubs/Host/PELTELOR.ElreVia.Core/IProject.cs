@@ -1,4 +1,5 @@
 // Stands in for the host framework's IProject.
+using System;
 using PELTELOR.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.Core
@@ -30,5 +31,9 @@ namespace PELTELOR.ElreVia.Core
 		bool Close();
 
 		PELTELOR.ElreVia.Core.Objects.ISVNode[] SelectedSVNodes { get; }
+
+		bool Primary { get; }
+
+		bool Library { get; }
 	}
 }

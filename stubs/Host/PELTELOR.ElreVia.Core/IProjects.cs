@@ -20,5 +20,7 @@ namespace PELTELOR.ElreVia.Core
 		IProject OpenProject(string stPath, params Guid[] attributes);
 
 		IProject ImportProject(string stPath, string stTargetPath, Guid converterGuid, params Guid[] attributes);
+
+		IProject GetProjectByPath(string stPath);
 	}
 }

@@ -5,5 +5,7 @@ namespace PELTELOR.ElreVia.Core
 	public interface ITemporaryFileService
 	{
 		string GetTempFolder(string stName);
+
+		string GetTempFile(string stName, string stExtension);
 	}
 }

@@ -13,5 +13,14 @@ namespace PELTELOR.ElreVia.DeviceObject
 		Write = 2,
 
 		ReadWrite = Read | Write,
+
+		read = Read,
+
+		write = Write,
+
+		/// <summary>Read and written by the user in the editor.</summary>
+		user = ReadWrite,
+
+		notvisible = None,
 	}
 }

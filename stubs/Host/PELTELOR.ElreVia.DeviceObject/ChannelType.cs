@@ -8,5 +8,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 		None,
 		Input,
 		Output,
+		input = Input,
+		output = Output,
+		NotAssigned,
+		OutputReadOnly,
 	}
 }

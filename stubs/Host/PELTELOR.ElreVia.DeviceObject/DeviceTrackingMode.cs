@@ -11,5 +11,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 		ScanningTrackingObject,
 		Simulation,
 		Tcp,
+		None,
+		ByName,
+		NetworkIp,
 	}
 }

@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 		PELTELOR.ElreVia.Core.Online.IDeviceAddress Address { get; set; }
 
 		Guid Gateway { get; set; }
+
+		bool PromptAtLogin { get; }
 	}
 }

@@ -6,5 +6,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 	public interface ICommunicationSettings2 : ICommunicationSettings
 	{
 		string Name { get; set; }
+
+		bool SecureOnlineMode { get; }
 	}
 }

@@ -21,5 +21,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 
 		IDeviceObject GetDeviceObject();
 		string VisibleInterfaceName { get; }
+
+		int HostPath { get; }
 	}
 }

@@ -5,5 +5,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface IConnectorCollection : System.Collections.IEnumerable
 	{
+
+		int Count { get; }
+
+		IConnector this[int nIndex] { get; }
 	}
 }

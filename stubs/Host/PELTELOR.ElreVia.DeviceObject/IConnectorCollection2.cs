@@ -6,5 +6,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 	public interface IConnectorCollection2 : IConnectorCollection
 	{
 		IConnector GetById(int nConnectorId);
+
+		bool ContainsConnectorId(int nConnectorId);
 	}
 }

@@ -24,5 +24,10 @@ namespace PELTELOR.ElreVia.DeviceObject
 		string DefaultValue { get; }
 		bool IsRangeType { get; }
 		bool IsEnumeration { get; }
+		long GetBitSize();
+
+		string Identifier { get; }
+
+		string UserComment { get; set; }
 	}
 }

@@ -7,5 +7,15 @@ namespace PELTELOR.ElreVia.DeviceObject
 		string Name { get; }
 
 		int[] Categories { get; }
+
+		string Description { get; }
+
+		string Vendor { get; }
+
+		string Custom { get; }
+
+		string OrderNumber { get; }
+
+		string[] Families { get; }
 	}
 }

@@ -4,6 +4,10 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface IDeviceObject4 : IDeviceObject2
 	{
-		bool SimulationMode { get; }
+		bool SimulationMode { get; set; }
+
+		IParameterSet DeviceParameterSet { get; }
+
+		string[] GetPossibleInterfacesForInsert(int nIndex);
 	}
 }

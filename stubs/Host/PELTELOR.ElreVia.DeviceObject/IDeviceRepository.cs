@@ -14,10 +14,10 @@ namespace PELTELOR.ElreVia.DeviceObject
 
 		IDeviceDescription GetDevice(IDeviceIdentification deviceId);
 
-		IDeviceDescription[] GetAllDevices();
+		IDeviceCollection GetAllDevices();
 
 		IModuleIdentification CreateModuleIdentification(int nType, string stId, string stVersion, string stModuleId);
 
-		IDeviceDescription[] GetAllDevices(IDeviceIdentification contextDeviceId);
+		IDeviceCollection GetAllDevices(IDeviceIdentification contextDeviceId);
 	}
 }

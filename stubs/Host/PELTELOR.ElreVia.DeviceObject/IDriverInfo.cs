@@ -4,5 +4,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface IDriverInfo
 	{
+
+		string BusCycleTask { get; set; }
+
+		IRequiredLibsList RequiredLibs { get; }
 	}
 }

@@ -5,5 +5,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 	public interface IExplicitConnector : IConnector, PELTELOR.ElreVia.Core.Objects.IObject
 	{
 		PELTELOR.ElreVia.Core.Objects.IMetaObject MetaObject { get; }
+
+		IDriverInfo DriverInfo { get; }
+
+		string[] GetPossibleInterfacesForInsert(int nIndex);
 	}
 }

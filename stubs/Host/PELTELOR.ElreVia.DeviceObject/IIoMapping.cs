@@ -7,6 +7,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 	{
 		string IecAddress { get; set; }
 		IVariableMappingCollection VariableMappings { get; }
-		bool AutomaticIecAddress { get; }
+		bool AutomaticIecAddress { get; set; }
 	}
 }

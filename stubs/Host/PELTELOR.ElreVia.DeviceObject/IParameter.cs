@@ -11,5 +11,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 
 		AccessRight GetAccessRight(bool bOnline);
 		IParameterSection Section { get; }
+
+		bool Download { get; }
+
+		string GetTypeString();
 	}
 }

@@ -6,5 +6,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 	public interface IParameterSection
 	{
 		string Name { get; }
+
+		IParameterSection Section { get; }
 	}
 }

@@ -8,6 +8,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 		IParameter GetParameter(long lId);
 
 		bool Contains(long lId);
+		int Count { get; }
+		IParameter this[int nIndex] { get; }
 		void RemoveParameter(long lId);
 		IParameter AddParameter(long lId, string stName, AccessRight onlineAccess, AccessRight offlineAccess, ChannelType channelType, string stType);
 	}

@@ -7,6 +7,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 	{
 		IStringTable StringTable { get; }
 
+		IParameter AddParameter(long lId, IStringRef name, IStringRef description, AccessRight onlineAccess, AccessRight offlineAccess, ChannelType channelType, string stType, IParameterSection section);
+
 		IParameterSection2[] GetTopLevelSections();
 
 		IParameterSection2 AddParameterSection(IStringRef name, IStringRef description, int nInsertPosition);

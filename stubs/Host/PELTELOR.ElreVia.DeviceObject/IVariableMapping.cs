@@ -4,8 +4,10 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface IVariableMapping
 	{
-		string Variable { get; }
+		string Variable { get; set; }
 
-		bool CreateVariable { get; }
+		bool CreateVariable { get; set; }
+
+		long Id { get; }
 	}
 }

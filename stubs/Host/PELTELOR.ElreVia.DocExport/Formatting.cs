@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.DocExport
 {
 	public enum Formatting
 	{
+		Pretty = 2,
 	}
 }

@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
 {
 	public interface ILanguageModelUtilities
 	{
+		object PreCompileUtils { get; }
 	}
 }

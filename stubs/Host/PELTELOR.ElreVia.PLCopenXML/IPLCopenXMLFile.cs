@@ -5,6 +5,6 @@ namespace PELTELOR.ElreVia.PLCopenXML
 {
 	public interface IPLCopenXMLFile
 	{
-		IPLCopenXMLImportItem[] Objects { get; }
+		IPLCopenXMLImportObject[] Objects { get; }
 	}
 }

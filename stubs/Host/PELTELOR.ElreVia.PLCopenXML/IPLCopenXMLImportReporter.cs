@@ -7,5 +7,7 @@ namespace PELTELOR.ElreVia.PLCopenXML
 	{
 		void ReportError(string stMessage);
 		void ReportWarning(string stMessage);
+
+		void ReportSkipped(string stObjectName);
 	}
 }

@@ -1,5 +1,6 @@
 // Stands in for the host framework's IPLCopenXMLImportService (the PLCopen XML importer).
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace PELTELOR.ElreVia.PLCopenXML
@@ -8,6 +9,6 @@ namespace PELTELOR.ElreVia.PLCopenXML
 	{
 		IPLCopenXMLFile Open(Stream stream);
 
-		void Import(int nProjectHandle, Guid parentObjectGuid, IPLCopenXMLFile file, IPLCopenXMLImportItem[] items, bool bReplaceExisting, IPLCopenXMLImportReporter reporter);
+		void Import(int nProjectHandle, Guid parentObjectGuid, IPLCopenXMLFile file, IEnumerable<IPLCopenXMLImportObject> items, bool bReplaceExisting, IPLCopenXMLImportReporter reporter);
 	}
 }

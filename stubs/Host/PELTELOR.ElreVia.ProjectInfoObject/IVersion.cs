@@ -9,5 +9,7 @@ namespace PELTELOR.ElreVia.ProjectInfoObject
 	public interface IVersion
 	{
 		void FromString(string stVersion);
+
+		Version ToVersion();
 	}
 }

@@ -35,5 +35,11 @@ namespace PELTELOR.ElreVia.RecipeManObject
 		{
 			return null;
 		}
+
+		public bool CanRename => true;
+
+		public bool AcceptsParentObject(IObject parentObject) => true;
+
+		public bool CheckName(string stName) => !string.IsNullOrEmpty(stName);
 	}
 }

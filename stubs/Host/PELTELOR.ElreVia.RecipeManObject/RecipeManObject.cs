@@ -17,5 +17,11 @@ namespace PELTELOR.ElreVia.RecipeManObject
 		}
 
 		public bool RecipesInPlc { get; set; } = true;
+
+		public bool CanRename => true;
+
+		public bool AcceptsParentObject(IObject parentObject) => true;
+
+		public bool CheckName(string stName) => !string.IsNullOrEmpty(stName);
 	}
 }

@@ -31,5 +31,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
 		public void ObjectCreated(int nProjectHandle, Guid guidObject)
 		{
 		}
+
+		public bool AcceptsParentObject(IObject parentObject) => true;
 	}
 }

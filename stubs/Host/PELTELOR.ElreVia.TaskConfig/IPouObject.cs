@@ -5,6 +5,10 @@ namespace PELTELOR.ElreVia.TaskConfig
 {
 	public interface IPouObject
 	{
-		string Name { get; }
+		string Name { get; set; }
+
+		long Id { get; }
+
+		string Comment { get; set; }
 	}
 }

@@ -6,5 +6,14 @@ namespace PELTELOR.ElreVia.TaskConfig
 {
 	public interface IPouObjectList : IEnumerable<IPouObject>
 	{
+		int Count { get; }
+
+		IPouObject this[int nIndex] { get; }
+
+		void Add(IPouObject pou);
+
+		void Insert(int nIndex, IPouObject pou);
+
+		void Remove(IPouObject pou);
 	}
 }

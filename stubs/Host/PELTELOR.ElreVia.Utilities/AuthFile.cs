@@ -69,5 +69,15 @@ namespace PELTELOR.ElreVia.Utilities
 		{
 			File.Copy(sourceFileName, destFileName, overwrite);
 		}
+
+		public static void WriteAllBytes(string path, byte[] bytes)
+		{
+			File.WriteAllBytes(path, bytes);
+		}
+
+		public static void WriteAllText(string path, string contents)
+		{
+			File.WriteAllText(path, contents);
+		}
 	}
 }

@@ -18,6 +18,8 @@ namespace PELTELOR.ElreVia.Utilities
 		[FieldOffset(0)] public uint m_uint0;
 		[FieldOffset(4)] public uint m_uint1;
 		[FieldOffset(0)] public ushort m_ushort0;
+		[FieldOffset(0)] public int m_int0;
+		[FieldOffset(4)] public int m_int1;
 
 		/// <summary>All eight bytes zero.</summary>
 		public static Int64Union Empty()

@@ -11,5 +11,9 @@ namespace PELTELOR.ElreVia.Utilities
 		public LStack()
 		{
 		}
+
+		public LStack(IEnumerable<T> collection) : base(collection)
+		{
+		}
 	}
 }

@@ -16,5 +16,25 @@ namespace PELTELOR.ElreVia.Utilities
 			}
 			return false;
 		}
+
+		/// <summary>
+		/// Whether the type is, derives from or implements the type with the full name; the named type need not be loaded.
+		/// </summary>
+		public static bool IsAssignableFrom(string stTypeFullName, Type type)
+		{
+			if (type == null)
+				return false;
+			for (Type t = type; t != null; t = t.BaseType)
+			{
+				if (t.FullName == stTypeFullName)
+					return true;
+			}
+			foreach (Type t in type.GetInterfaces())
+			{
+				if (t.FullName == stTypeFullName)
+					return true;
+			}
+			return false;
+		}
 	}
 }

@@ -6,6 +6,8 @@ namespace Evsatro.Utilities
     public static class ConfigurationOptions
     {
         public static BooleanConfigurationOption ShowAllDeviceAppearances { get; } = new BooleanConfigurationOption(nameof(ShowAllDeviceAppearances));
+
+        public static BooleanConfigurationOption EnableMastertoolLog { get; } = new BooleanConfigurationOption(nameof(EnableMastertoolLog));
     }
 
     /// <summary>

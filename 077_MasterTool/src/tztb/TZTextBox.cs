@@ -1,0 +1,21 @@
+using System;
+using System.Windows.Forms;
+
+namespace tztb
+{
+    /// <summary>
+    /// A text box for a time zone value.
+    /// </summary>
+    public class TZTextBox : TextBox
+    {
+        static Action<string> _showErrorMessageCallbackTztb;
+
+        /// <summary> Sets errors callback to show user mistakes. </summary>
+        /// <param name="showErrorMessageCallback"> Callback for show error message to the user. </param>
+        public static void SetCallbacksForTztb(Action<string> showErrorMessageCallback)
+        {
+            // A null callback is ignored so the previous handler stays in place.
+            _showErrorMessageCallbackTztb = showErrorMessageCallback ?? _showErrorMessageCallbackTztb;
+        }
+    }
+}

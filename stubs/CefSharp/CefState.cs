@@ -1,0 +1,10 @@
+// Stands in for CefSharp's CefState.
+namespace CefSharp
+{
+	public enum CefState
+	{
+		Default,
+		Enabled,
+		Disabled
+	}
+}

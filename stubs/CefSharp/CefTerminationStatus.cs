@@ -1,0 +1,10 @@
+// Stands in for CefSharp's CefTerminationStatus.
+namespace CefSharp
+{
+	public enum CefTerminationStatus
+	{
+		AbnormalTermination,
+		ProcessWasKilled,
+		ProcessCrashed
+	}
+}

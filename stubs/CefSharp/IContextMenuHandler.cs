@@ -1,0 +1,7 @@
+// Stands in for CefSharp's IContextMenuHandler.
+namespace CefSharp
+{
+	public interface IContextMenuHandler
+	{
+	}
+}

@@ -1,0 +1,7 @@
+// Stands in for CefSharp's IDisplayHandler.
+namespace CefSharp
+{
+	public interface IDisplayHandler
+	{
+	}
+}

@@ -1,0 +1,7 @@
+// Stands in for CefSharp's IDownloadItemCallback.
+namespace CefSharp
+{
+	public interface IDownloadItemCallback
+	{
+	}
+}

@@ -1,0 +1,7 @@
+// Stands in for CefSharp's IJavascriptObjectRepository.
+namespace CefSharp
+{
+	public interface IJavascriptObjectRepository
+	{
+	}
+}

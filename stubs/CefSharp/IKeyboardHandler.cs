@@ -1,0 +1,7 @@
+// Stands in for CefSharp's IKeyboardHandler.
+namespace CefSharp
+{
+	public interface IKeyboardHandler
+	{
+	}
+}

@@ -1,0 +1,7 @@
+// Stands in for CefSharp's IPopupFeatures.
+namespace CefSharp
+{
+	public interface IPopupFeatures
+	{
+	}
+}

@@ -1,0 +1,7 @@
+// Stands in for CefSharp's IRequestCallback.
+namespace CefSharp
+{
+	public interface IRequestCallback
+	{
+	}
+}

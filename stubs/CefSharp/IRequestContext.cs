@@ -1,0 +1,7 @@
+// Stands in for CefSharp's IRequestContext.
+namespace CefSharp
+{
+	public interface IRequestContext
+	{
+	}
+}

@@ -1,0 +1,7 @@
+// Stands in for CefSharp's IResourceRequestHandler.
+namespace CefSharp
+{
+	public interface IResourceRequestHandler
+	{
+	}
+}

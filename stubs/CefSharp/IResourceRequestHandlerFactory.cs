@@ -1,0 +1,7 @@
+// Stands in for CefSharp's IResourceRequestHandlerFactory.
+namespace CefSharp
+{
+	public interface IResourceRequestHandlerFactory
+	{
+	}
+}

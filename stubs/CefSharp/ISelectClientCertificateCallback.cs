@@ -1,0 +1,7 @@
+// Stands in for CefSharp's ISelectClientCertificateCallback.
+namespace CefSharp
+{
+	public interface ISelectClientCertificateCallback
+	{
+	}
+}

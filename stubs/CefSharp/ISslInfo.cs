@@ -1,0 +1,7 @@
+// Stands in for CefSharp's ISslInfo.
+namespace CefSharp
+{
+	public interface ISslInfo
+	{
+	}
+}

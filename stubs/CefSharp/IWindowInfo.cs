@@ -1,0 +1,7 @@
+// Stands in for CefSharp's IWindowInfo.
+namespace CefSharp
+{
+	public interface IWindowInfo
+	{
+	}
+}

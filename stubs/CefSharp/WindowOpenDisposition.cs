@@ -1,0 +1,13 @@
+// Stands in for CefSharp's WindowOpenDisposition.
+namespace CefSharp
+{
+	public enum WindowOpenDisposition
+	{
+		Unknown,
+		CurrentTab,
+		NewForegroundTab,
+		NewBackgroundTab,
+		NewPopup,
+		NewWindow
+	}
+}

@@ -1,0 +1,10 @@
+// Stands in for the host framework's IOnlineManager3.
+using System;
+
+namespace PELTELOR.ElreVia.Core.Online
+{
+	public interface IOnlineManager3 : IOnlineManager
+	{
+		Guid[] GetLoggedInApplications(bool bIncludeSimulation);
+	}
+}

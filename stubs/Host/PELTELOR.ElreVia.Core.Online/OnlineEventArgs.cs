@@ -1,0 +1,15 @@
+// Stands in for the host framework's OnlineEventArgs.
+using System;
+
+namespace PELTELOR.ElreVia.Core.Online
+{
+	public class OnlineEventArgs : EventArgs
+	{
+		public OnlineEventArgs(Guid objectGuid)
+		{
+			ObjectGuid = objectGuid;
+		}
+
+		public Guid ObjectGuid { get; }
+	}
+}

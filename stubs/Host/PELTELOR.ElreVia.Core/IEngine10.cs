@@ -1,0 +1,7 @@
+// Stands in for the host framework's IEngine10.
+namespace PELTELOR.ElreVia.Core
+{
+	public interface IEngine10 : IEngine9
+	{
+	}
+}

@@ -1,0 +1,13 @@
+// Stands in for the host framework's IConnectorEditorFrame.
+using System;
+using PELTELOR.ElreVia.DeviceObject;
+
+namespace PELTELOR.ElreVia.DeviceEditor
+{
+	public interface IConnectorEditorFrame
+	{
+		event ParameterChangedEventHandler ParameterChanged;
+
+		IConnector GetConnector(int nConnectorId, bool bToModify);
+	}
+}

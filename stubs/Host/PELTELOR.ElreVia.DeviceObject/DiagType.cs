@@ -1,0 +1,10 @@
+// Stands in for the host framework's DiagType.
+using System;
+
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	public enum DiagType
+	{
+		None
+	}
+}

@@ -1,0 +1,206 @@
+// Stands in for the host framework's device repository (its device description converters are not rebuilt): it keeps the descriptions
+// installed to each source in memory, and reads from a description file only the identification and information elements
+// (DeviceIdentification: Type, Id, Version, ModuleId; DeviceInfo: Name, Description, Vendor, OrderNumber, Category, Family), and from a
+// vendor description file VendorId, Version, Name, Address, Phone, Fax, Email and Web.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Device;
+
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	[SystemInterface("PELTELOR.ElreVia.DeviceObject.IDeviceRepository")]
+	public class HostDeviceRepository : IDeviceRepository5
+	{
+		private readonly HostRepositorySourceCollection _sources = new HostRepositorySourceCollection();
+
+		private readonly List<Tuple<IDeviceDescription, IRepositorySource>> _devices = new List<Tuple<IDeviceDescription, IRepositorySource>>();
+
+		private readonly List<Tuple<IVendorDescription, IRepositorySource>> _vendors = new List<Tuple<IVendorDescription, IRepositorySource>>();
+
+		public HostDeviceRepository()
+		{
+			_sources.Add(new HostRepositorySource("System", true));
+		}
+
+		public event EventHandler<DeviceRepositoryEventArgs> DescriptionInstalled;
+
+		public event EventHandler<DeviceRepositoryEventArgs> DescriptionUninstalled;
+
+		public event EventHandler<DeviceRepositoryEventArgs> DescriptionUpdated;
+
+		public IRepositorySourceCollection Sources => _sources;
+
+		public IDeviceIdentification CreateDeviceIdentification(int nType, string stId, string stVersion)
+		{
+			return new HostDeviceIdentification(nType, stId, stVersion);
+		}
+
+		public IModuleIdentification CreateModuleIdentification(int nType, string stId, string stVersion, string stModuleId)
+		{
+			return new HostDeviceIdentification(nType, stId, stVersion, stModuleId);
+		}
+
+		public IDeviceDescription GetDevice(IDeviceIdentification deviceId)
+		{
+			return _devices.Select(d => d.Item1).FirstOrDefault(d => d.DeviceIdentification.Equals(deviceId));
+		}
+
+		public IDeviceCollection GetAllDevices()
+		{
+			return new HostDeviceCollection(_devices.Select(d => d.Item1));
+		}
+
+		public IDeviceCollection GetAllDevices(IRepositorySource source)
+		{
+			return new HostDeviceCollection(_devices.Where(d => d.Item2 == source).Select(d => d.Item1));
+		}
+
+		/// <summary>
+		/// Every installed version of the device with the type and id of the identification.
+		/// </summary>
+		public IDeviceCollection GetAllDevices(IDeviceIdentification contextDeviceId)
+		{
+			return new HostDeviceCollection(_devices.Select(d => d.Item1).Where(d => IsVersionOf(d, contextDeviceId)));
+		}
+
+		public IDeviceCollection GetAllDevices(IDeviceIdentification deviceId, IRepositorySource source)
+		{
+			return new HostDeviceCollection(_devices.Where(d => d.Item2 == source && IsVersionOf(d.Item1, deviceId)).Select(d => d.Item1));
+		}
+
+		public IVendorDescription[] GetAllVendorDescriptions()
+		{
+			return _vendors.Select(v => v.Item1).ToArray();
+		}
+
+		public IVendorDescription[] GetAllVendorDescriptions(IRepositorySource source)
+		{
+			return _vendors.Where(v => v.Item2 == source).Select(v => v.Item1).ToArray();
+		}
+
+		public IVendorDescription GetVendorDescription(int nVendorId)
+		{
+			return _vendors.Select(v => v.Item1).FirstOrDefault(v => v.VendorId == nVendorId);
+		}
+
+		public IDeviceCategory GetDeviceCategory(Guid category)
+		{
+			return null;
+		}
+
+		public IDeviceCategory GetDeviceCategory(int nCategory)
+		{
+			return null;
+		}
+
+		public IDeviceFamily GetDeviceFamily(string stFamily)
+		{
+			return null;
+		}
+
+		public IDeviceIdentification ImportDevice(string stPath, IRepositorySource source, bool bSaveDeviceCache)
+		{
+			using (Stream stream = File.OpenRead(stPath))
+				return ImportDevice(stream, source, stPath, bSaveDeviceCache);
+		}
+
+		public IDeviceIdentification ImportDevice(string stPath, IRepositorySource source, Guid converterFactoryGuid, bool bSaveDeviceCache)
+		{
+			return ImportDevice(stPath, source, bSaveDeviceCache);
+		}
+
+		public IDeviceIdentification ImportDevice(Stream stream, IRepositorySource source, string stSourcePath, bool bSaveDeviceCache)
+		{
+			XElement root = XDocument.Load(stream).Root;
+			XElement ident = Element(root, "DeviceIdentification");
+			XElement info = Element(root, "DeviceInfo");
+			if (ident == null)
+				return null;
+			IDeviceIdentification deviceId = new HostDeviceIdentification(int.Parse(Text(ident, "Type")), Text(ident, "Id"), Text(ident, "Version"), Text(ident, "ModuleId"));
+			HostDeviceInfo deviceInfo = new HostDeviceInfo
+			{
+				Name = Text(info, "Name"),
+				Description = Text(info, "Description"),
+				Vendor = Text(info, "Vendor"),
+				OrderNumber = Text(info, "OrderNumber"),
+				Categories = Texts(info, "Category").Select(int.Parse).ToArray(),
+				Families = Texts(info, "Family")
+			};
+			bool bUpdate = _devices.RemoveAll(d => d.Item2 == source && d.Item1.DeviceIdentification.Equals(deviceId)) > 0;
+			_devices.Add(Tuple.Create<IDeviceDescription, IRepositorySource>(new HostDeviceDescription(deviceId, deviceInfo), source));
+			(bUpdate ? DescriptionUpdated : DescriptionInstalled)?.Invoke(this, new DeviceRepositoryEventArgs(deviceId));
+			return deviceId;
+		}
+
+		public IVendorDescription ImportVendorDescription(string stPath, IRepositorySource source)
+		{
+			using (Stream stream = File.OpenRead(stPath))
+				return ImportVendorDescription(stream, source, stPath);
+		}
+
+		public IVendorDescription ImportVendorDescription(Stream stream, IRepositorySource source, string stSourcePath)
+		{
+			XElement root = XDocument.Load(stream).Root;
+			HostVendorDescription vendor = new HostVendorDescription
+			{
+				VendorId = int.Parse(Text(root, "VendorId")),
+				Version = Text(root, "Version"),
+				Name = Text(root, "Name"),
+				Addresses = Texts(root, "Address"),
+				Phones = Texts(root, "Phone"),
+				Faxes = Texts(root, "Fax"),
+				MailAddresses = Texts(root, "Email"),
+				WebAddresses = Texts(root, "Web")
+			};
+			RemoveVendorDescription(vendor.VendorId, source);
+			_vendors.Add(Tuple.Create<IVendorDescription, IRepositorySource>(vendor, source));
+			return vendor;
+		}
+
+		public void RemoveDevice(IDeviceIdentification deviceId, IRepositorySource source, bool bSaveDeviceCache)
+		{
+			if (_devices.RemoveAll(d => d.Item2 == source && d.Item1.DeviceIdentification.Equals(deviceId)) > 0)
+				DescriptionUninstalled?.Invoke(this, new DeviceRepositoryEventArgs(deviceId));
+		}
+
+		public void RemoveVendorDescription(int nVendorId, IRepositorySource source)
+		{
+			_vendors.RemoveAll(v => v.Item2 == source && v.Item1.VendorId == nVendorId);
+		}
+
+		/// <summary>
+		/// The stand-in keeps no device cache on disk.
+		/// </summary>
+		public void RebuildDeviceCache()
+		{
+		}
+
+		public void SaveDeviceCache()
+		{
+		}
+
+		private static bool IsVersionOf(IDeviceDescription device, IDeviceIdentification deviceId)
+		{
+			return device.DeviceIdentification.Type == deviceId.Type && device.DeviceIdentification.Id == deviceId.Id;
+		}
+
+		private static XElement Element(XElement parent, string stName)
+		{
+			return parent?.Descendants().FirstOrDefault(e => e.Name.LocalName == stName);
+		}
+
+		private static string Text(XElement parent, string stName)
+		{
+			return Element(parent, stName)?.Value;
+		}
+
+		private static string[] Texts(XElement parent, string stName)
+		{
+			return parent == null ? new string[0] : parent.Descendants().Where(e => e.Name.LocalName == stName).Select(e => e.Value).ToArray();
+		}
+	}
+}

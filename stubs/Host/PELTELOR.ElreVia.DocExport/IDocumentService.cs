@@ -1,0 +1,10 @@
+// Stands in for the host framework's IDocumentService.
+using System;
+
+namespace PELTELOR.ElreVia.DocExport
+{
+	public interface IDocumentService
+	{
+		void Document(Guid[] objectGuids, bool bRecursive, bool bShowDialog);
+	}
+}

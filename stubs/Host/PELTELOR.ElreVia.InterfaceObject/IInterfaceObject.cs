@@ -1,0 +1,7 @@
+// Stands in for the host framework's IInterfaceObject.
+namespace PELTELOR.ElreVia.InterfaceObject
+{
+	public interface IInterfaceObject
+	{
+	}
+}

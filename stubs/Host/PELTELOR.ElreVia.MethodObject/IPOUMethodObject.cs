@@ -1,0 +1,7 @@
+// Stands in for the host framework's IPOUMethodObject.
+namespace PELTELOR.ElreVia.MethodObject
+{
+	public interface IPOUMethodObject
+	{
+	}
+}

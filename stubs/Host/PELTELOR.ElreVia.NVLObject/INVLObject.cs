@@ -1,0 +1,7 @@
+// Stands in for the host framework's INVLObject.
+namespace PELTELOR.ElreVia.NVLObject
+{
+	public interface INVLObject
+	{
+	}
+}

@@ -1,0 +1,5 @@
+// Stands in for the host framework's EntryFilter.
+namespace PELTELOR.ElreVia.ObjectCommands
+{
+	public delegate ISVObjectStreamEntry[] EntryFilter(ISVObjectStreamEntry[] entries);
+}

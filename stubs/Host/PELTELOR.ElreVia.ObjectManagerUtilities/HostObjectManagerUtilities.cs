@@ -1,0 +1,24 @@
+// Stands in for the host framework's object manager utilities: they walk the objects of the host object manager stand-in.
+using System;
+using System.Linq;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+
+namespace PELTELOR.ElreVia.ObjectManagerUtilities
+{
+	[SystemInterface("PELTELOR.ElreVia.ObjectManagerUtilities.IObjectManagerUtilities")]
+	public class HostObjectManagerUtilities : IObjectManagerUtilities
+	{
+		/// <summary>
+		/// The objects of the project whose class is or derives from the given type.
+		/// </summary>
+		public IObject[] GetAllObjects(int nProjectHandle, Type objectType)
+		{
+			IObjectManager objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			return objectMgr.GetAllObjects(nProjectHandle)
+				.Select(guid => objectMgr.GetObjectToRead(nProjectHandle, guid).Object)
+				.Where(obj => obj != null && objectType.IsInstanceOfType(obj))
+				.ToArray();
+		}
+	}
+}

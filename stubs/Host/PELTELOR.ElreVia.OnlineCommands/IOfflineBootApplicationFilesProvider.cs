@@ -1,0 +1,7 @@
+// Stands in for the host framework's IOfflineBootApplicationFilesProvider.
+namespace PELTELOR.ElreVia.OnlineCommands
+{
+	public interface IOfflineBootApplicationFilesProvider
+	{
+	}
+}

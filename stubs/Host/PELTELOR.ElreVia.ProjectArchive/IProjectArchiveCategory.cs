@@ -1,0 +1,16 @@
+// Stands in for the host framework's IProjectArchiveCategory.
+using System.Collections.Generic;
+
+namespace PELTELOR.ElreVia.ProjectArchive
+{
+	public interface IProjectArchiveCategory
+	{
+		string Name { get; }
+
+		string Description { get; }
+
+		bool SelectByDefault { get; }
+
+		IEnumerable<string> GetArchiveItemIds(int nProjectHandle);
+	}
+}

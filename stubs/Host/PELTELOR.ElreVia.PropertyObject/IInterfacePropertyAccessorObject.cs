@@ -1,0 +1,7 @@
+// Stands in for the host framework's IInterfacePropertyAccessorObject.
+namespace PELTELOR.ElreVia.PropertyObject
+{
+	public interface IInterfacePropertyAccessorObject
+	{
+	}
+}

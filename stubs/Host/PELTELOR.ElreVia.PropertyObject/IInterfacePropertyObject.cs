@@ -1,0 +1,7 @@
+// Stands in for the host framework's IInterfacePropertyObject.
+namespace PELTELOR.ElreVia.PropertyObject
+{
+	public interface IInterfacePropertyObject
+	{
+	}
+}

@@ -1,0 +1,8 @@
+// Stands in for the host framework's IToolBoxItem.
+
+namespace PELTELOR.ElreVia.ToolBox
+{
+	public interface IToolBoxItem
+	{
+	}
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's IUserAuthentication.
+namespace PELTELOR.ElreVia.UserManagement
+{
+	public interface IUserAuthentication
+	{
+	}
+}

@@ -1,0 +1,155 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Evsatro.Utilities;
+using Key;
+using MasterTool;
+using Xunit;
+
+namespace Product.Tests
+{
+	/// <summary>
+	/// Starts MT9000.exe, the program's start, as its own process under mono.
+	/// </summary>
+	internal static class MT9000Process
+	{
+		public static string Folder => AppDomain.CurrentDomain.BaseDirectory;
+
+		/// <summary>
+		/// The product's path component of a debug build, as ProductDef makes it: code and version.
+		/// </summary>
+		public static string ProductPathComponent
+		{
+			get
+			{
+				Version version = typeof(MasterTool.Program).Assembly.GetName().Version;
+				return string.Format("MT9000 {0}.{1}.{2}", version.Major, version.Minor, version.Build);
+			}
+		}
+
+		/// <summary>
+		/// The product's folder in the common application data, which the installer creates.
+		/// </summary>
+		public static string CommonApplicationFolder => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), ProductPathComponent);
+
+		public static Process Start(string args)
+		{
+			var info = new ProcessStartInfo("mono", "\"" + Path.Combine(Folder, "MT9000.exe") + "\" " + args)
+			{
+				UseShellExecute = false,
+				RedirectStandardOutput = true,
+				RedirectStandardError = true,
+				WorkingDirectory = Folder
+			};
+			return Process.Start(info);
+		}
+
+		public static (int exitCode, string output, string error) Run(string args)
+		{
+			using (var process = Start(args))
+			{
+				var error = process.StandardError.ReadToEndAsync();
+				var output = process.StandardOutput.ReadToEnd();
+				Assert.True(process.WaitForExit(120000));
+				return (process.ExitCode, output, error.Result);
+			}
+		}
+	}
+
+	public class MasterToolTests
+	{
+		[Fact]
+		public void ConsoleStartReachesReadyAndExitsWithZero()
+		{
+			var (exitCode, output, error) = MT9000Process.Run("--noui");
+
+			Assert.True(exitCode == 0, error);
+			Assert.Contains("Console ready.", output);
+		}
+
+		[Fact]
+		public void InvalidCultureOptionPrintsTheErrorAndExitsWithOne()
+		{
+			var (exitCode, output, error) = MT9000Process.Run("--noui --culture no-such-culture");
+
+			Assert.Equal(1, exitCode);
+			Assert.Contains("no-such-culture", error);
+			Assert.DoesNotContain("Console ready.", output);
+		}
+
+		[Fact]
+		public void ConsoleStartWithMastertoolLogStartsTheTempLogs()
+		{
+			var logs = Path.Combine(Path.GetTempPath(), "Logs", MT9000Process.ProductPathComponent);
+			if (Directory.Exists(logs))
+				Directory.Delete(logs, true);
+			var options = @"SOFTWARE\Weldera Electronics\MasterTool\Configuration";
+			using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(options))
+				key.SetValue("EnableMastertoolLog", 1, Microsoft.Win32.RegistryValueKind.DWord);
+			try
+			{
+				Assert.Equal(0, MT9000Process.Run("--noui").exitCode);
+			}
+			finally
+			{
+				Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(options);
+			}
+
+			// The listeners write their files on the first entry; the console start logs none.
+			Assert.True(Directory.Exists(logs));
+		}
+
+		// The product set-up fills process-wide state that other parts' tests share: it runs in
+		// an application domain of its own.
+		[Fact]
+		public void ProductSetUpFollowsTheProductCode()
+		{
+			var setup = AppDomain.CurrentDomain.SetupInformation;
+			setup.ShadowCopyFiles = "false";
+			var domain = AppDomain.CreateDomain("t077", null, setup);
+			try
+			{
+				domain.DoCallBack(SetUpProducts);
+			}
+			finally
+			{
+				AppDomain.Unload(domain);
+			}
+		}
+
+		static void SetUpProducts()
+		{
+			MasterToolOEMCustomization.ConfigureCustomization("MT9000");
+			Assert.Equal("Mastertool X Lite", ProductInformation.Lite.Name);
+			Assert.Equal("MasterTool", ProductOEMCustomization.Name);
+			Assert.True(ProductOEMCustomization.IsWelderaElectronics);
+			Assert.Equal(9, ProductLibraryOEMCustomization.CategoriesToShow.Length);
+			Assert.Equal("StartPrg();\r\nUserPrg();\r\nSpecialVariablesPrg();", ProductInformationInfo.MainPrgImplementation);
+			Assert.Same(ProductInformationInfo.MainPrgInterface, ProductInformationInfo.MainPrgInterfaceCpuRedundancy);
+
+			MasterToolOEMCustomization.ConfigureCustomization("MT8500");
+			Assert.Equal("MasterTool IEC XE Lite", ProductInformation.Lite.Name);
+			Assert.Equal("Lite", ProductInformation.Lite.OperationModeText);
+			Program.SetUserInterfaceForMT8500();
+			Assert.NotNull(ProductOEMCustomization.FormIcon);
+
+			var unknown = Assert.Throws<InvalidOperationException>(() => MasterToolOEMCustomization.ConfigureCustomization("MT0000"));
+			Assert.Contains("MT0000", unknown.Message);
+			Assert.Equal("MasterTool IEC XE Lite", ProductInformation.Lite.Name);
+		}
+
+		[Fact]
+		public void CrashExtraFilesAreTheProjectThenVersions()
+		{
+			var project = Path.Combine(Path.GetTempPath(), "t077.project");
+
+			var files = new MasterToolExtraFiles().GetExtraFiles(project).ToList();
+
+			Assert.Equal(new[] { "t077.project", "Versions.txt" }, files.Select(f => f.FileName));
+			var versions = File.ReadAllLines(files[1].File);
+			Assert.Contains(versions, l => l.StartsWith("OS Version: " + new string('.', 28) + " ", StringComparison.Ordinal));
+			File.Delete(files[1].File);
+		}
+	}
+}
