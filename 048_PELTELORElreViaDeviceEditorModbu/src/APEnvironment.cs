@@ -31,7 +31,7 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusSerialSlave
         {
             // Fills the attributed provider properties. The providers are used only through the
             // static accessors above.
-            ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType());
+            ComponentModel.Singleton.InjectDependencies(this, GetType());
         }
         // automatically assigned properties
         [InjectSingleInstance(Shared = true)]

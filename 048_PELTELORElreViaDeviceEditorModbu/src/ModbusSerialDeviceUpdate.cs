@@ -175,11 +175,11 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusSerialSlave
             // Input register parameters start at ID 1000 and output ones at 2000; their old
             // mappings are read before the new parameters are created.
             RegisterIOMapping inputMapping = GetRegisterMapping(con, 1000, dataModel.InputAssemblySize);
-            ElreVia.DeviceObject.IIoConfigMethods2.IecType oType = IOParameterUtil2.CreateInputParameter(dataModel.InputAssemblySize, ps, false);
+            IParameter oType = IOParameterUtil2.CreateInputParameter(dataModel.InputAssemblySize, ps, false);
             IOParameterUtil2.ApplyMapping(oType, ps, inputMapping);
 
             RegisterIOMapping outputMapping = GetRegisterMapping(con, 2000, dataModel.OutputAssemblySize);
-            ElreVia.DeviceObject.IIoConfigMethods2.IecType oOutType = IOParameterUtil2.CreateOutputParameter(dataModel.OutputAssemblySize, ps);
+            IParameter oOutType = IOParameterUtil2.CreateOutputParameter(dataModel.OutputAssemblySize, ps);
             IOParameterUtil2.ApplyMapping(oOutType, ps, outputMapping);
         }
 

@@ -24,6 +24,24 @@ namespace PELTELOR.ElreVia.CNCFBInstance
     }
 
     /// <summary>
+    /// Start of a chain: a block that offers its records to the next one.
+    /// </summary>
+    [ReleasedInterface]
+    public interface IFBSource
+    : IFBInstance, IFBProducer
+    {
+    }
+
+    /// <summary>
+    /// Processing block in the chain: it takes a producer's output and offers its own queue.
+    /// </summary>
+    [ReleasedInterface]
+    public interface IFBFilter
+    : IFBInstance, IFBProducer, IFBConsumer
+    {
+    }
+
+    /// <summary>
     /// Counter block that sits in the chain like any filter: it takes a producer's output and
     /// offers its own queue.
     /// </summary>

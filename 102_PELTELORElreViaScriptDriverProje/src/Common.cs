@@ -51,6 +51,14 @@ namespace PELTELOR.ElreVia.ScriptDriverProjects
         internal static readonly Guid GUID_SV_MOD = new Guid("{1B602951-1910-457d-B59E-5453FF202F68}");
 
         /// <summary>
+        /// The engine's project list.
+        /// </summary>
+        internal static IProjects Projects
+        {
+            get { return APEnvironment.Engine.Projects; }
+        }
+
+        /// <summary>
         /// Resolved on first successful read and cached. If the engine's command manager is not an
         /// ICommandManager4, nothing is cached, so every read retries the cast and throws again.
         /// </summary>

@@ -29,7 +29,7 @@ namespace PELTELOR.ElreVia.ScriptDriverProjects
     /// added to.
     /// </summary>
     internal abstract class AbstractIecLanguageContainer<TObjectType, TInterface>
-            where TObjectType : ScriptEngine.TreeObject<TInterface>
+            where TObjectType : TreeObject<TInterface>
             where TInterface : ScriptEngine.BasicFunctionality.IScriptTreeObject, ScriptEngine.IBaseObject<TInterface>
     {
         protected readonly TObjectType _baseObject;

@@ -221,14 +221,12 @@ namespace PELTELOR.ElreVia.ScriptDriverProjects
 
 		public void add_to(PELTELOR.ElreVia.ScriptEngine.BasicFunctionality.IScriptGroup parent)
 		{
-			// Goes through the group's member operator instead of calling add_member directly, so
-			// whatever that operator does applies here as well.
-			parent.member += this;
+			parent.add_member(this);
 		}
 
 		public void remove_from(PELTELOR.ElreVia.ScriptEngine.BasicFunctionality.IScriptGroup parent)
 		{
-			parent.member -= this;
+			parent.remove_member(this);
 		}
 
 		#endregion
@@ -565,12 +563,12 @@ namespace PELTELOR.ElreVia.ScriptDriverProjects
 
 		public void add_to(PELTELOR.ElreVia.ScriptEngine.BasicFunctionality.IScriptGroup parent)
 		{
-			parent.member += this;
+			parent.add_member(this);
 		}
 
 		public void remove_from(PELTELOR.ElreVia.ScriptEngine.BasicFunctionality.IScriptGroup parent)
 		{
-			parent.member -= this;
+			parent.remove_member(this);
 		}
 
 		#endregion

@@ -24,5 +24,7 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
 		IncludeHiddenObjects = 0x10,
 		[ReleasedEnumMember]
 		IncludeTransientObjects = 0x20,
+		/// <summary>The same value as NONE.</summary>
+		None = NONE,
 	}
 }

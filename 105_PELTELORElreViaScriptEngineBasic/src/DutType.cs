@@ -18,5 +18,7 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
 		Union,
 		[ReleasedEnumMember]
 		TextList,
+		/// <summary>The same kind as Structure, under the name create_dut's default uses.</summary>
+		Struct = Structure,
 	}
 }

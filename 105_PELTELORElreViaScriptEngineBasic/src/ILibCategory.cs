@@ -10,6 +10,8 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
 	[ReleasedInterface]
 	public interface ILibCategory
 	{
+		Guid guid { get; }
 
+		ILibCategory parent { get; }
 	}
 }

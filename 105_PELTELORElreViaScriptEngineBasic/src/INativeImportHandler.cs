@@ -12,7 +12,7 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
 	{
 		NativeImportResolve conflict(string name, IExtendedObject<IScriptObject> existing_object, Guid new_object_guid);
 
-		void progress(string name, Guid guid, Exception exception);
+		void progress(string name, IExtendedObject<IScriptObject> new_object, Exception exception);
 
 		void skipped(IList<object> object_names);
 	}

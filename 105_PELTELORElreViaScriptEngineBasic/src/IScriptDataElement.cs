@@ -8,7 +8,7 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
 	/// A data element of a device parameter: a value, or a structure of sub elements.
 	/// </summary>
 	[ReleasedInterface]
-	public interface IScriptDataElement : IList<IScriptDataElement>
+	public interface IScriptDataElement
 	{
 		string identifier { get; }
 

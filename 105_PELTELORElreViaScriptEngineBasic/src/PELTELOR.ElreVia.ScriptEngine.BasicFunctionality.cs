@@ -869,7 +869,11 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
         /// Aborts the import of the file.
         /// </summary>
         [ReleasedEnumMember]
-        cancel
+        cancel,
+        /// <summary>The same value as replace.</summary>
+        overwrite = replace,
+        /// <summary>The same value as skip: the existing object is not overwritten.</summary>
+        append = skip
     }
 
     /// <summary>
@@ -932,7 +936,11 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
         RENAMED = 1 << 6,
         /// <summary>The object's content, access or parent folder has changed.</summary>
         [ReleasedEnumMember]
-        ANY_CHANGES = 0x00ffffff
+        ANY_CHANGES = 0x00ffffff,
+        /// <summary>The same value as EQUAL.</summary>
+        None = EQUAL,
+        /// <summary>The same value as ANY_CHANGES.</summary>
+        Any = ANY_CHANGES
     }
 
     /// <summary>
@@ -1122,6 +1130,17 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
         /// <summary>check the range of a signed value (__CHECKLRANGE)</summary>
         [ReleasedEnumMember]
         check_l_range_signed = 0x0A,
+        /// <summary>The same values under the names of the implicit check kinds.</summary>
+        Indices = check_bounds,
+        Ptr = check_pointer,
+        Range = check_range_unsigned,
+        RangeSigned = check_range_signed,
+        Ldiv = check_div_real_64,
+        Div = check_div_real_32,
+        Dli_v = check_div_int_64,
+        Idiv = check_div_int_32,
+        Lrange = check_l_range_unsigned,
+        LrangeSigned = check_l_range_signed,
     }
 
     /// <summary>

@@ -85,7 +85,7 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusSerialSlave.EditorPages
             // Setting the DataSource only after ConfigureComponents lets the spinner limits be in
             // place before bound values arrive. A NumericUpDown throws if its Value is set outside
             // Minimum..Maximum.
-            slaveModelBindingSource.BeginInit();
+            ((System.ComponentModel.ISupportInitialize)slaveModelBindingSource).BeginInit();
 
             this.editor = modbusSerialSlaveEditor;
             // The page model is read from the device parameters before it is bound, so controls
@@ -97,7 +97,7 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusSerialSlave.EditorPages
             ConfigureComponents(con);
 
             slaveModelBindingSource.DataSource = configModel;
-            slaveModelBindingSource.EndInit();
+            ((System.ComponentModel.ISupportInitialize)slaveModelBindingSource).EndInit();
 
             modbusDataModelControl.register(modbusSerialSlaveEditor);
         }

@@ -21,7 +21,7 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusSerialSlave.EditorPages
         /// </summary>
         internal void register(ModbusSerialSlaveEditor modbusTCPSlaveEditor)
         {
-            modbusDataModelBindingSource.BeginInit();
+            ((System.ComponentModel.ISupportInitialize)modbusDataModelBindingSource).BeginInit();
             editor = modbusTCPSlaveEditor;
             updateHandler = new UpdateHandler(editor, dataModel);
             updateHandler.Reload();
@@ -31,7 +31,7 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusSerialSlave.EditorPages
             // The DataSource is bound only after Reload, so controls receive loaded values.
             modbusDataModelBindingSource.DataSource = dataModel;
 
-            modbusDataModelBindingSource.EndInit();
+            ((System.ComponentModel.ISupportInitialize)modbusDataModelBindingSource).EndInit();
         }
 
         internal void unregister(ModbusSerialSlaveEditor modbusTCPSlaveEditor)

@@ -179,7 +179,7 @@ namespace PELTELOR.ElreVia.ScriptDriverDeviceObject
             IDataElement8 element8 = DataElement as IDataElement8;
             if (element8 == null || !element8.CanWatch)
                 throw new InvalidOperationException("Online access not possible!");
-            IScriptObject deviceObject = parameter.device_object.BaseObject;
+            IScriptObject deviceObject = parameter.get_device_object().BaseObject;
             // Online access is allowed only when this device belongs to the primary project.
             if (APEnvironment.Engine.Projects.PrimaryProject == null || APEnvironment.Engine.Projects.PrimaryProject.Handle != deviceObject.handle)
                 throw new InvalidOperationException("Online access only in primary project!");
@@ -219,7 +219,7 @@ namespace PELTELOR.ElreVia.ScriptDriverDeviceObject
             IDataElement8 element8 = DataElement as IDataElement8;
             if (element8 == null || !element8.CanWatch)
                 throw new InvalidOperationException("Online access not possible!");
-            IScriptObject deviceObject = parameter.device_object.BaseObject;
+            IScriptObject deviceObject = parameter.get_device_object().BaseObject;
             if (APEnvironment.Engine.Projects.PrimaryProject == null || APEnvironment.Engine.Projects.PrimaryProject.Handle != deviceObject.handle)
                 throw new InvalidOperationException("Online access only in primary project!");
             object _value;

@@ -52,7 +52,7 @@ namespace PELTELOR.ElreVia.ScriptDriverDeviceObject
             }
             else if (_scriptDeviceConnectorObject != null)
             {
-                return (TDriverInfo)_scriptDeviceConnectorObject.Connector.DriverInfo;
+                return (TDriverInfo)((IConnector2)_scriptDeviceConnectorObject.Connector).DriverInfo;
             }
             else
                 return (TDriverInfo)_scriptExpliciteConnectorObject.GetReadable().DriverInfo;
@@ -772,7 +772,7 @@ namespace PELTELOR.ElreVia.ScriptDriverDeviceObject
             if (_scriptDeviceObject != null)
                 return _scriptDeviceObject.BaseObject;
             else if (_scriptDeviceConnectorObject != null)
-                return _scriptDeviceConnectorObject.parent.device_object.BaseObject;
+                return _scriptDeviceConnectorObject.parent.get_device_object().BaseObject;
             else
                 return _scriptExpliciteConnectorObject.BaseObject;
         }

@@ -28,7 +28,7 @@ namespace PELTELOR.ElreVia.ScriptDriverDeviceObject
             string stVersionValid;
             // Validates the identification and yields the version string to pass on; it is used in
             // place of the caller's stVersion.
-            Common.CheckDeviceIdentification(iType, stId, stModuleId, stVersion, out stVersionValid);
+            Common.CheckDeviceIdentification(iType, stId, stModuleId, stVersion, out stVersionValid, null);
             string[] args;
             // The command arguments are positional: stModuleId is inserted before the name only
             // when present, so the argument count (7 or 8) tells the two forms apart.

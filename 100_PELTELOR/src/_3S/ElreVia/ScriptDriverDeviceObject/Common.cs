@@ -132,12 +132,24 @@ namespace PELTELOR.ElreVia.ScriptDriverDeviceObject
 		#region Viewer
 		#region Import
 		private static readonly Guid IMPORT_MAPPING_CSV_CMD = new Guid("{6AA1FB55-612D-4295-AF34-77FFD904FA44}");
+
+		/// <summary>Imports the IO mappings of the object from a csv file, through the import command</summary>
+		internal static void ImportCsv(string stFilePath, int nProjectHandle, Guid objectGuid)
+		{
+			ExecuteCommand(IMPORT_MAPPING_CSV_CMD, new string[] { nProjectHandle.ToString(System.Globalization.NumberFormatInfo.CurrentInfo), objectGuid.ToString(), stFilePath });
+		}
 		#endregion
 		#endregion
 
 
 		#region UI - Tree
 		private static readonly Guid EXPORT_MAPPING_CSV_CMD = new Guid("{E898828E-47A5-4e5c-BC0F-4008FF1999EB}");
+
+		/// <summary>Exports the IO mappings of the object to a csv file, through the export command</summary>
+		internal static void ExportCsv(string stFilePath, int nProjectHandle, Guid objectGuid)
+		{
+			ExecuteCommand(EXPORT_MAPPING_CSV_CMD, new string[] { nProjectHandle.ToString(System.Globalization.NumberFormatInfo.CurrentInfo), objectGuid.ToString(), stFilePath });
+		}
 		#endregion
 
 		#region DeviceRepository

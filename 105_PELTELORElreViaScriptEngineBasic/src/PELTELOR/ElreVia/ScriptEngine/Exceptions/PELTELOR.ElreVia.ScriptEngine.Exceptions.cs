@@ -35,6 +35,8 @@ namespace PELTELOR.ElreVia.ScriptEngine.Exceptions
         MissingPromptHandlingForMultiSelect = 5,
         /// <summary>An archive category that is not installed (extension archive file for this category is not available) should be used.</summary>
         [ReleasedEnumMember]
-        UninstalledArchiveCategory = 6
+        UninstalledArchiveCategory = 6,
+        /// <summary>The same value as UninstalledArchiveCategory.</summary>
+        TargetNotAvailable = UninstalledArchiveCategory
     }
 }

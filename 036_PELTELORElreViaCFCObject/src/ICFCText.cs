@@ -1,0 +1,13 @@
+using PELTELOR.ElreVia.Core.Components;
+
+namespace PELTELOR.ElreVia.CFCObject
+{
+	/// <summary>
+	/// A text item of a CFC diagram: a comment, a box's name or type, a page title.
+	/// </summary>
+	[ReleasedInterface]
+	public interface ICFCText : ICFCItem
+	{
+		string Text { get; set; }
+	}
+}

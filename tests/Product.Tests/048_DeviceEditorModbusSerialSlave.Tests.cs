@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceEditorModbusSerialSlave;
+using PELTELOR.ElreVia.DeviceObject;
+using Product.Tests.Redundancy;
+using Xunit;
+
+namespace Product.Tests
+{
+	public class ModbusSerialSlaveTests
+	{
+		private static readonly Guid EditorFactoryGuid = new Guid("{78664D24-9754-47a9-A24F-55186D84912B}");
+
+		private static readonly Guid DeviceUpdateGuid = new Guid("{822E7FD6-1932-4B33-8BA9-8EB4E79EAA23}");
+
+		// A slave connector whose parameters hold the given IEC values; AddParameter calls are recorded.
+		internal static IConnector5 Slave(Dictionary<long, string> values, List<long> added = null, ConnectorRole role = ConnectorRole.Child, int nModuleType = 94)
+		{
+			IParameterSet2 pset = Fake<IParameterSet2>.Of(
+				"GetParameter", (Func<object[], object>)(args => values.ContainsKey((long)args[0]) ? Fake<IParameter>.Of("Id", (long)args[0], "Value", values[(long)args[0]], "IsRangeType", true, "MinValue", "0", "MaxValue", "1000") : null),
+				"GetEnumerator", (Func<object[], object>)(args => new object[0].GetEnumerator()),
+				"GetTopLevelSections", new IParameterSection2[0],
+				"AddParameterSection", (Func<object[], object>)(args => Fake<IParameterSection2>.Of("Name", "Input")),
+				"StringTable", Fake<IStringTable>.Of(),
+				"AddParameter", (Func<object[], object>)(args => { added?.Add((long)args[0]); return null; }));
+			return Fake<IConnector5>.Of("HostParameterSet", pset, "ModuleType", nModuleType, "ConnectorRole", role, "ConnectorId", 1);
+		}
+
+		[Fact]
+		public void EditorFactory_OpensTheConfigPageOnModbusSerialSlaveConnectorsOnly()
+		{
+			IConnectorEditorFactory factory = ComponentManager.Singleton.CreateInstance<IConnectorEditorFactory>(EditorFactoryGuid);
+			IConnector slave = Slave(new Dictionary<long, string>());
+			Assert.Equal(100, factory.GetMatch(null, slave));
+			Assert.Equal(-1, factory.GetMatch(null, Slave(new Dictionary<long, string>(), nModuleType: 95)));
+			Assert.Null(factory.Create(null, Slave(new Dictionary<long, string>(), nModuleType: 95), null));
+
+			IConnectorEditor editor = factory.Create(null, slave, null);
+			Assert.True(editor.HideGenericEditor);
+			Assert.Equal(new[] { "Modbus slave configuration" }, editor.Pages.Select(page => page.PageName).ToArray());
+		}
+
+		[Fact]
+		public void Editor_ShowsTheSlaveParametersOnItsPage()
+		{
+			IConnector slave = Slave(new Dictionary<long, string> { [10L] = "7", [12L] = "UINT#3", [13L] = "16#4", [11L] = "0" });
+			IConnectorEditor editor = ComponentManager.Singleton.CreateInstance<IConnectorEditorFactory>(EditorFactoryGuid).Create(null, slave, null);
+			editor.ConnectorEditorFrame = Fake<IConnectorEditorFrame>.Of("GetConnector", slave);
+			using (Form form = new Form())
+			{
+				form.Controls.Add(editor.Pages[0].Control);
+				form.CreateControl();
+				editor.Reload();
+
+				Control page = editor.Pages[0].Control;
+				Assert.Equal(7m, ((NumericUpDown)page.Controls.Find("unitIDNumericUpDown", true).Single()).Value);
+				Assert.Equal(3m, ((NumericUpDown)page.Controls.Find("inputAssemblySize", true).Single()).Value);
+				Assert.Equal(4m, ((NumericUpDown)page.Controls.Find("outputAssemblySize", true).Single()).Value);
+				Assert.False(((CheckBox)page.Controls.Find("enableTimeOut", true).Single()).Checked);
+			}
+		}
+
+		[Fact]
+		public void DeviceUpdate_HandlesModbusSerialSlaveConnectorsOnly()
+		{
+			IUpdateDeviceParametersFactory update = ComponentManager.Singleton.CreateInstance<IUpdateDeviceParametersFactory>(DeviceUpdateGuid);
+			Assert.True(update.GetMatch(null, Slave(new Dictionary<long, string>())));
+			Assert.False(update.GetMatch(null, Slave(new Dictionary<long, string>(), role: ConnectorRole.Parent)));
+			Assert.False(update.GetMatch(null, Slave(new Dictionary<long, string>(), nModuleType: 95)));
+		}
+
+		[Fact]
+		public void Initializer_GivesAnAddedSlaveOneInputChannelPerInputRegister()
+		{
+			var initializer = (ISystemInstanceRequiresInitialization)ComponentManager.Singleton.GetSystemInstance<IModbusSerialSlaveInitializer>();
+			initializer.OnAllSystemInstancesAvailable();
+			List<long> added = new List<long>();
+			IConnector slave = Slave(new Dictionary<long, string> { [12L] = "2", [13L] = "1" }, added);
+			IDeviceObject device = Fake<IDeviceObject>.Of(
+				"DeviceIdentification", Fake<IDeviceIdentification>.Of("Type", 94),
+				"Connectors", Fake<IConnectorCollection>.Of("GetEnumerator", (Func<object[], object>)(args => new[] { slave }.GetEnumerator())));
+
+			ComponentManager.Singleton.GetSystemInstance<IObjectManager>().AddObject(4801, Guid.Empty, Guid.NewGuid(), device, "Modbus_Slave", -1);
+
+			Assert.Equal(new[] { 1000L, 1001L, 2000L }, added.Distinct().ToArray());
+		}
+	}
+}
