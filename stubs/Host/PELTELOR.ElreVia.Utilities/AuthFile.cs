@@ -40,6 +40,11 @@ namespace PELTELOR.ElreVia.Utilities
 			return new AuthFileStream(path, FileMode.Open, FileAccess.Read);
 		}
 
+		public static AuthFileStream Create(string path)
+		{
+			return new AuthFileStream(path, FileMode.Create);
+		}
+
 		public static AuthFileStream OpenWrite(string path)
 		{
 			return new AuthFileStream(path, FileMode.OpenOrCreate, FileAccess.Write);
