@@ -9,6 +9,8 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Engine;
 using PELTELOR.ElreVia.FileCommands;
 using Xunit;
 
@@ -50,6 +52,39 @@ namespace Product.Tests
 			Assert.Throws<BatchTooManyArgumentsException>(() => startPage.ExecuteBatch(new[] { "x" }));
 			// Without a frame there is no window to show the start page in.
 			Assert.Throws<BatchInteractiveException>(() => startPage.ExecuteBatch(new string[0]));
+		}
+
+		[Fact]
+		public void ViewStartPage_OpensTheStartPageWithTheRecentProjects()
+		{
+			PickList pickList = (PickList)typeof(FileCommandCategory).Assembly.GetType("PELTELOR.ElreVia.FileCommands.OptionsHelper").GetProperty("PickList").GetValue(null);
+			string stPath = Path.Combine(Path.GetTempPath(), "Recent058.project");
+			pickList.Add(stPath, false);
+			IFrame oldFrame = Engine.Frame;
+			HostFrame frame = new HostFrame();
+			Engine.Frame = frame;
+			try
+			{
+				ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid("{86B061D8-A4F4-4e58-9177-16ED9001C9FF}")).ExecuteBatch(new string[0]);
+				Control view = frame.ActiveView.Control;
+				using (Form form = new Form { Size = new System.Drawing.Size(1024, 768) })
+				{
+					view.Dock = DockStyle.Fill;
+					form.Controls.Add(view);
+					form.Show();
+					Func<Control, Control[]> all = null;
+					all = c => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(all(x))).ToArray();
+					Assert.Contains(all(view).OfType<LinkLabel>(), l => l.Text == "Recent058");
+				}
+			}
+			finally
+			{
+				Engine.Frame = oldFrame;
+				frame.Form.Dispose();
+				for (int i = 0; i < pickList.Count; i++)
+					if (pickList.GetPath(i) == stPath)
+						pickList.Remove(i--);
+			}
 		}
 
 		[Fact]

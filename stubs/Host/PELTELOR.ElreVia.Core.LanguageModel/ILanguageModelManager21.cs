@@ -3,7 +3,7 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface ILanguageModelManager21 : ILanguageModelManager
+	public interface ILanguageModelManager21 : ILanguageModelManager20
 	{
 		IParser CreateParser(IScanner scanner);
 

@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.Core.Objects
 {
-	public class HostMetaObject : IMetaObject
+	public class HostMetaObject : IMetaObject, IMetaObjectStub3
 	{
 		private readonly HostObjectManager _manager;
 
@@ -28,13 +28,18 @@ namespace PELTELOR.ElreVia.Core.Objects
 
 		public Guid ObjectGuid { get; }
 
-		public Guid ParentObjectGuid { get; }
+		public Guid ParentObjectGuid { get; internal set; }
 
-		public string Name { get; }
+		public string Name { get; internal set; }
 
 		public IObject Object { get; internal set; }
 
 		public bool IsToModify { get; }
+
+		/// <summary>
+		/// Counts the modified objects stored back on the object manager.
+		/// </summary>
+		public int ModificationCounter { get; internal set; }
 
 		public Type ObjectType
 		{

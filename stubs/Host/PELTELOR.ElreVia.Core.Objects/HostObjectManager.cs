@@ -24,7 +24,35 @@ namespace PELTELOR.ElreVia.Core.Objects
 
 		public event ObjectEventHandler ObjectMoved;
 
-		public event ObjectEventHandler ObjectRenamed;
+		public event ObjectRenamedEventHandler ObjectRenamed;
+
+		public event ObjectCancelEventHandler ObjectModificationRequested;
+
+		public event ObjectCancelEventHandler ObjectRemoving;
+
+		public event ObjectRenamingEventHandler ObjectRenaming;
+
+		/// <summary>
+		/// Asks the handlers before an object changes; the reason of a handler that cancels is thrown.
+		/// </summary>
+		private void Ask(ObjectCancelEventHandler handler, ObjectCancelEventArgs e)
+		{
+			handler?.Invoke(this, e);
+			if (e.IsCancelled)
+				throw e.CancelReason;
+		}
+
+		public void RenameObject(int nProjectHandle, Guid objectGuid, string stNewName)
+		{
+			HostMetaObject meta = Find(nProjectHandle, objectGuid);
+			ObjectRenamingEventArgs renaming = new ObjectRenamingEventArgs(nProjectHandle, objectGuid, stNewName);
+			ObjectRenaming?.Invoke(this, renaming);
+			if (renaming.IsCancelled)
+				throw renaming.CancelReason;
+			string stOldName = meta.Name;
+			meta.Name = stNewName;
+			ObjectRenamed?.Invoke(this, new ObjectRenamedEventArgs(nProjectHandle, objectGuid, stOldName, stNewName));
+		}
 
 		public event ObjectModifiedEventHandler ObjectModified;
 
@@ -35,11 +63,11 @@ namespace PELTELOR.ElreVia.Core.Objects
 		public event ObjectAddingEventHandler ObjectAdding;
 
 		/// <summary>
-		/// The stand-in keeps no project structure (no tree of views over the objects).
+		/// The tree of the objects stored under the project handle.
 		/// </summary>
 		public IProjectStructure GetProjectStructure(int nProjectHandle)
 		{
-			return null;
+			return new HostProjectStructure(this, nProjectHandle);
 		}
 
 		public event EventHandler<LossOfDataWarningEventArgs> LossOfDataWarning;
@@ -73,6 +101,11 @@ namespace PELTELOR.ElreVia.Core.Objects
 		public void RaiseProjectCreated(int nProjectHandle)
 		{
 			ProjectCreated?.Invoke(this, new ProjectCreatedEventArgs(nProjectHandle));
+		}
+
+		public void RaiseProjectClosing(int nProjectHandle)
+		{
+			ProjectClosing?.Invoke(this, new ProjectClosingEventArgs(nProjectHandle));
 		}
 
 		/// <summary>
@@ -174,6 +207,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 
 		public void RemoveObject(int nProjectHandle, Guid objectGuid)
 		{
+			Ask(ObjectRemoving, new ObjectCancelEventArgs(nProjectHandle, objectGuid));
 			HostMetaObject meta;
 			lock (_objects)
 			{
@@ -296,6 +330,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 		public IMetaObject GetObjectToModify(int nProjectHandle, Guid objectGuid)
 		{
 			HostMetaObject meta = Find(nProjectHandle, objectGuid);
+			Ask(ObjectModificationRequested, new ObjectCancelEventArgs(nProjectHandle, objectGuid));
 			ObjectModifying?.Invoke(this, new ObjectEventArgs(nProjectHandle, objectGuid));
 			HostMetaObject modify = new HostMetaObject(this, meta.ProjectHandle, meta.ObjectGuid, meta.ParentObjectGuid, meta.Name, meta.Object, true);
 			modify.Properties = meta.Properties;
@@ -318,6 +353,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 				HostMetaObject meta = Find(metaObject.ProjectHandle, metaObject.ObjectGuid);
 				meta.Object = metaObject.Object;
 				meta.Properties = metaObject.Properties;
+				meta.ModificationCounter++;
 				HostMetaObject.Attach(meta.Object, meta);
 			}
 			ObjectModified?.Invoke(this, new ObjectModifiedEventArgs(metaObject.ProjectHandle, metaObject.ObjectGuid));
@@ -355,6 +391,36 @@ namespace PELTELOR.ElreVia.Core.Objects
 					throw new ArgumentException("The project holds no object " + objectGuid, "objectGuid");
 			}
 			return meta;
+		}
+
+		/// <summary>
+		/// Puts the object under the new parent at the index (appended when the index is out of range).
+		/// </summary>
+		internal void MoveObject(int nProjectHandle, Guid objectGuid, Guid newParentObjectGuid, int nIndex)
+		{
+			lock (_objects)
+			{
+				HostMetaObject meta = Find(nProjectHandle, objectGuid);
+				HostMetaObject oldParent, newParent;
+				if (_objects.TryGetValue(ObjectKey(nProjectHandle, meta.ParentObjectGuid), out oldParent))
+					oldParent.Children.Remove(objectGuid);
+				newParent = Find(nProjectHandle, newParentObjectGuid);
+				if (nIndex < 0 || nIndex > newParent.Children.Count)
+					newParent.Children.Add(objectGuid);
+				else
+					newParent.Children.Insert(nIndex, objectGuid);
+				meta.ParentObjectGuid = newParentObjectGuid;
+			}
+			ObjectMoved?.Invoke(this, new ObjectEventArgs(nProjectHandle, objectGuid));
+		}
+
+		/// <summary>
+		/// The objects of the project that have no parent in it.
+		/// </summary>
+		internal Guid[] TopObjectsOf(int nProjectHandle)
+		{
+			lock (_objects)
+				return _objects.Values.Where(meta => meta.ProjectHandle == nProjectHandle && !_objects.ContainsKey(ObjectKey(nProjectHandle, meta.ParentObjectGuid))).Select(meta => meta.ObjectGuid).ToArray();
 		}
 
 		internal Guid[] ChildrenOf(int nProjectHandle, Guid objectGuid)

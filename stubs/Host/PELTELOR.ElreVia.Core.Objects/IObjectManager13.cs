@@ -5,7 +5,5 @@ namespace PELTELOR.ElreVia.Core.Objects
 	public interface IObjectManager13 : IObjectManager9
 	{
 		event ObjectEventHandler ObjectMoved;
-
-		event ObjectEventHandler ObjectRenamed;
 	}
 }

@@ -10,6 +10,14 @@ namespace PELTELOR.ElreVia.Core.Objects
 
 		event ObjectRemovedEventHandler ObjectRemoved;
 
+		event ObjectCancelEventHandler ObjectModificationRequested;
+
+		event ObjectCancelEventHandler ObjectRemoving;
+
+		event ObjectRenamingEventHandler ObjectRenaming;
+
+		void RenameObject(int nProjectHandle, System.Guid objectGuid, string stNewName);
+
 		IProjectStructure GetProjectStructure(int nProjectHandle);
 
 		string GetFullName(int nProjectHandle, System.Guid objectGuid);

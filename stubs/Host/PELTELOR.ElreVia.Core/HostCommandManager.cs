@@ -15,6 +15,18 @@ namespace PELTELOR.ElreVia.Core
 
 		public event EventHandler<CommandExceptionEventArgs> CommandRaisedException;
 
+		public event EventHandler<QueryCommandEnabledEventArgs> QueryCommandEnabled;
+
+		/// <summary>
+		/// Asked by the host's menus and toolbars: a command is enabled unless a handler disables it.
+		/// </summary>
+		public bool IsCommandEnabled(Guid commandGuid)
+		{
+			QueryCommandEnabledEventArgs e = new QueryCommandEnabledEventArgs(commandGuid);
+			QueryCommandEnabled?.Invoke(this, e);
+			return !e.WillBeDisabled;
+		}
+
 		public void ExecuteCommand(Guid commandGuid, params string[] arguments)
 		{
 			ICommand command = ComponentManager.Singleton.CreateInstance(commandGuid) as ICommand;

@@ -2,7 +2,7 @@
 
 namespace PELTELOR.ElreVia.Core
 {
-	public interface ICommandManager12 : ICommandManager7
+	public interface ICommandManager12 : ICommandManager11
 	{
 	}
 }

@@ -16,6 +16,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 
 		IDeviceCollection GetAllDevices();
 
+		IDeviceIdentification CreateDeviceIdentification(int nType, string stId, string stVersion);
+
 		IModuleIdentification CreateModuleIdentification(int nType, string stId, string stVersion, string stModuleId);
 
 		IDeviceCollection GetAllDevices(IDeviceIdentification contextDeviceId);

@@ -9,8 +9,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 	{
 		IRepositorySourceCollection Sources { get; }
 
-		IDeviceIdentification CreateDeviceIdentification(int nType, string stId, string stVersion);
-
 		IDeviceCollection GetAllDevices(IRepositorySource source);
 
 		IDeviceCollection GetAllDevices(IDeviceIdentification deviceId, IRepositorySource source);

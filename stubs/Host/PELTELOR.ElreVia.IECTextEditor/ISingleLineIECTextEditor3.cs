@@ -20,5 +20,7 @@ namespace PELTELOR.ElreVia.IECTextEditor
 		void SetIntelliSenseItemsCallback(IntelliSenseItemsCallback callback);
 
 		event EventHandler TextChanged;
+
+		event System.Windows.Forms.KeyEventHandler KeyDown;
 	}
 }
