@@ -14,7 +14,6 @@ using PELTELOR.ElreVia.Core.TargetSettings;
 
 using PELTELOR.ElreVia.Utilities;
 
-using ProjectLanguageModelProvider;
 
 namespace ELREVIA.ProjectLanguageModelProvider
 {

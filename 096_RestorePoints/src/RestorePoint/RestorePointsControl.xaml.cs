@@ -1,6 +1,6 @@
 using PELTELOR.ElreVia;
 using PELTELOR.ElreVia.Core;
-using AP = PELTELOR.ElreVia.ArchiveProject.Plugin;
+using AP = RestorePoints.AP;
 using PELTELOR.ElreVia.ProjectArchive;
 using PELTELOR.ElreVia.Utilities;
 using System;
@@ -310,7 +310,7 @@ namespace RestorePoints.RestorePoint
 
         private void OnPreviewKeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key == Key.Delete)
+            if (e.Key == System.Windows.Input.Key.Delete)
             {
                 // The Delete key goes through the same confirmation prompt as the button. A null
                 // event argument is passed because the handler does not use it.

@@ -1,7 +1,7 @@
 using System.Drawing;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Views;
-using AP = PELTELOR.ElreVia.ArchiveProject.Plugin;
+using AP = RestorePoints.AP;
 using RestorePoints.Properties;
 
 namespace RestorePoints.RestorePoint
