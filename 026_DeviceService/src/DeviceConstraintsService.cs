@@ -257,9 +257,9 @@ namespace DeviceService
 
         private int GetDeviceCounter(IExplicitConnector explicitConnector, IDeviceIdentification childDevIdent)
         {
-            var childrenObjectStubs = explicitConnector.ToStub().GetChildren();
+            var childrenObjectStubs = CodeBase.Extensions.MetaObjectStubExtension.GetChildren(explicitConnector.ToStub());
             // Counts only existing children that are the same device as the candidate child.
-            var count = childrenObjectStubs.Where(i => childDevIdent.IsDevice(i)).Count();
+            var count = childrenObjectStubs.Where(i => CodeObject.Devicer.IsDevice(childDevIdent, i)).Count();
             return count;
         }
 

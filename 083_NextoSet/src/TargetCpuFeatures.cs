@@ -12,6 +12,7 @@ namespace NextoSet
         /// <summary>
         /// Any sits at bit 30, leaving room for more feature bits below it.
         /// </summary>
-        Any = 1 << 30
+        Any = 1 << 30,
+        All = Any
     }
 }

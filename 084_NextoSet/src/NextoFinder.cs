@@ -100,6 +100,13 @@ namespace NextoSet
       return stub;
     }
 
+    public IEnumerable<IMetaObjectStub> GetModulesStubs()
+    {
+      if (!IsTarget) return Enumerable.Empty<IMetaObjectStub>();
+
+      return this.ModulesRefs.Select(this.stubber.ToStub);
+    }
+
     public IEditorDevice GetTargetDeviceEditor()
     {
       if (!IsTarget) return null;
@@ -133,6 +140,13 @@ namespace NextoSet
         return null;
 
       return GetEditorDevice(moduleRef);
+    }
+
+    public IEnumerable<IEditorDevice> GetModuleDeviceEditors()
+    {
+      if (!IsTarget) return Enumerable.Empty<IEditorDevice>();
+
+      return this.ModulesRefs.Select(GetEditorDevice);
     }
 
     private IEditorDevice GetEditorDevice(ObjectRef deviceRef)

@@ -62,6 +62,11 @@ namespace NextoSet
       return modulesIter;
     }
 
+    public IEnumerable<IMetaObjectStub> GetModulesStubs(string nextoModuleId)
+    {
+      return GetModulesRefs(nextoModuleId).Select(this.stubber.ToStub);
+    }
+
     private IEnumerable<IMetaObjectStub> ReadModulesStubs(string nextoModuleId)
     {
       // Deferred query; it reads device identification from every module stub each time it is

@@ -1,7 +1,9 @@
+using System;
+using System.Collections.Generic;
 using System.Linq;
 using CodeBase.Customization.Helpers;
 using CommunityToolkit.Diagnostics;
-using NextoSystem.Modeling;
+using CodeBase.Device;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.DeviceObject;

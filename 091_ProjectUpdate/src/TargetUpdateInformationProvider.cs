@@ -1,3 +1,4 @@
+using System;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.DeviceObject;
 

@@ -1,7 +1,9 @@
+using System;
 using System.Windows.Forms;
 using ProjectUpdate.Services;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
+using CodeObject;
 
 namespace ProjectUpdate;
 

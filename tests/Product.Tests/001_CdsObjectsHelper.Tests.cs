@@ -1,12 +1,18 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Text;
 using CdsObjectsHelper.Devices;
+using CdsObjectsHelper.Devices.Services;
 using CdsObjectsHelper.Devices.Values;
 using CdsObjectsHelper.LanguageModel.Actions;
 using CdsObjectsHelper.Messages;
 using CdsObjectsHelper.Objects;
 using CdsObjectsHelper.Objects.Services;
 using CdsObjectsHelper.Online;
+using CdsObjectsHelper.Pous;
+using CdsObjectsHelper.Pous.Services;
+using CdsObjectsHelper.Tasks.Service;
 using CdsObjectsHelper.Verifications;
 using CodeObject;
 using DependencyInjection;
@@ -17,6 +23,8 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.POUObject;
 using Xunit;
 
 namespace Product.Tests
@@ -114,6 +122,51 @@ namespace Product.Tests
 			Assert.False(check.Execute(pouStub));
 			((HostOnlineApplication)ComponentManager.Singleton.GetSystemInstance<IOnlineManager>().GetApplication(project.App)).IsLoggedIn = true;
 			Assert.True(check.Execute(pouStub));
+		}
+
+		[Fact]
+		public void ObjectServices_AddTaskConfigTaskAndAPouInAFolderPathAndMoveAnObjectThere()
+		{
+			var project = NewProject(1006);
+			var appRef = new ObjectRef(project.Handle, project.App);
+			IObjectManager mgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			Scope().Execute<IAddNewTaskConfigToProject>(appRef, service => service.Execute("Task Configuration"));
+			ObjectRef task = Scope().Execute<IAddNewTaskToProject, ObjectRef>(appRef, service => service.Execute("MainTask"));
+			ObjectRef pou = Scope().Execute<IAddNewPouToProject, ObjectRef>(appRef, service => service.Execute("Programs//Main/", "Main_PRG", "PROGRAM Main_PRG", IecLanguage.ST));
+			Assert.Equal("Application.Task Configuration.MainTask", mgr.GetDottedFullName(task.ProjectHandle, task.ObjectGuid));
+			Assert.Equal("Application.Programs.Main.Main_PRG", mgr.GetDottedFullName(pou.ProjectHandle, pou.ObjectGuid));
+			Assert.Equal("PROGRAM Main_PRG", ((HostPOUObject)mgr.GetObjectToRead(pou.ProjectHandle, pou.ObjectGuid).Object).DeclarationText);
+
+			Guid folder = mgr.GetMetaObjectStub(pou.ProjectHandle, pou.ObjectGuid).ParentObjectGuid;
+			Component<IMoveObjectInProject>().Execute(new ObjectRef(project.Handle, project.Pou), new ObjectRef(project.Handle, folder));
+			Assert.Equal("Application.Programs.Main.PLC_PRG", mgr.GetDottedFullName(project.Handle, project.Pou));
+			Assert.Throws<ArgumentException>(() => Component<IMoveObjectInProject>().Execute(new ObjectRef(project.Handle, project.Pou), new ObjectRef(project.Handle + 1, folder)));
+		}
+
+		[Fact]
+		public void DeviceServices_AddTheNewestInstalledVersionUnderAUniqueNameFromItsDeviceInfo()
+		{
+			var project = NewProject(1007);
+			IObjectManager mgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			IDeviceRepository5 repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
+			Func<string, string> install = version => repository.ImportDevice(new MemoryStream(Encoding.UTF8.GetBytes(
+				"<DeviceDescription><Device><DeviceIdentification><Type>4096</Type><Id>0000 1007</Id><Version>" + version +
+				"</Version></DeviceIdentification><DeviceInfo><Name>IO Unit - A</Name></DeviceInfo></Device></DeviceDescription>")), repository.Sources[0], "", false).Version;
+			string[] versions = { install("1.2.0.0"), install("1.10.0.0"), install("1.9.0.0") };
+			try
+			{
+				var plc = new ObjectRef(project.Handle, mgr.AddObject(project.Handle, Guid.Empty, Guid.NewGuid(), new HostDeviceObject(repository.CreateDeviceIdentification(4096, "0000 1000", "1.0")), "PLC", -1));
+				ObjectRef first = Component<IAddNewDeviceToProject>().Execute(plc, null, 4096, "0000 1007");
+				ObjectRef second = Component<IAddNewDeviceToProject>().Execute(plc, " ", 4096, "0000 1007");
+				Assert.Equal(new[] { "IO_Unit_A", "IO_Unit_A1" }, new[] { first, second }.Select(device => mgr.GetMetaObjectStub(project.Handle, device.ObjectGuid).Name));
+				Assert.Equal("1.10.0.0", ((IDeviceObject)mgr.GetObjectToRead(project.Handle, first.ObjectGuid).Object).DeviceIdentification.Version);
+				Assert.Equal("IO_Unit_A2", Component<IGetUniqueDeviceName>().Execute(plc, "IO_Unit_A"));
+			}
+			finally
+			{
+				foreach (string version in versions)
+					repository.RemoveDevice(repository.CreateDeviceIdentification(4096, "0000 1007", version), repository.Sources[0], false);
+			}
 		}
 	}
 }

@@ -100,6 +100,52 @@ namespace Product.Tests
 			Assert.True(Directory.Exists(logs));
 		}
 
+		// With --file the window start opens that project once the frame is shown; the debug log,
+		// switched on as in the test above, is where the opening shows outside the process.
+		[Fact]
+		public void WindowStartOpensTheFileProjectWhenTheUIIsReady()
+		{
+			var logs = Path.Combine(Path.GetTempPath(), "Logs", MT9000Process.ProductPathComponent);
+			if (Directory.Exists(logs))
+				Directory.Delete(logs, true);
+			var project = Path.Combine(Path.GetTempPath(), "t077-file.project");
+			File.WriteAllText(project, string.Empty);
+			var options = @"SOFTWARE\Weldera Electronics\MasterTool\Configuration";
+			using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(options))
+				key.SetValue("EnableMastertoolLog", 1, Microsoft.Win32.RegistryValueKind.DWord);
+			var opened = "path: \"" + project + "\"";
+			string log = string.Empty;
+			try
+			{
+				using (var process = MT9000Process.Start("--file \"" + project + "\""))
+				{
+					try
+					{
+						for (var wait = Stopwatch.StartNew(); !log.Contains(opened) && wait.Elapsed < TimeSpan.FromSeconds(90) && !process.HasExited; System.Threading.Thread.Sleep(200))
+						{
+							var plain = Path.Combine(logs, "plain.log");
+							if (File.Exists(plain))
+								using (var reader = new StreamReader(new FileStream(plain, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete)))
+									log = string.Join("\n", reader.ReadToEnd().Split('\n').Where(l => l.Contains(" ap_prj_open ")));
+						}
+						Assert.False(process.HasExited, process.HasExited ? process.StandardError.ReadToEnd() : null);
+					}
+					finally
+					{
+						if (!process.HasExited)
+							process.Kill();
+					}
+				}
+			}
+			finally
+			{
+				Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(options);
+				File.Delete(project);
+			}
+
+			Assert.Contains(opened, log);
+		}
+
 		// The product set-up fills process-wide state that other parts' tests share: it runs in
 		// an application domain of its own.
 		[Fact]

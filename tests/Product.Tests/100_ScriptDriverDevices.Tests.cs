@@ -64,7 +64,7 @@ namespace Product.Tests
 		public void DeviceObjectExtender_GivesDevicesTheirScriptFunctionsThatChangeTheDeviceThroughTheObjectManager()
 		{
 			var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
-			var device = new HostDeviceObject(new HostDeviceIdentification(4096, "1000 0001", "1.0", "M1"));
+			var device = new HostDeviceObject(new HostModuleIdentification(4096, "1000 0001", "1.0", "M1"));
 			Guid deviceGuid = objectMgr.AddObject(1700, Guid.Empty, Guid.NewGuid(), device, "Device", -1);
 			Guid otherGuid = objectMgr.AddObject(1700, Guid.Empty, Guid.NewGuid(), HostObjectProxy<IObject>.Of(new Dictionary<string, object>()), "Other", -1);
 			Func<Guid, object[]> extensions = guid => ScriptHost.Engine.CreateExtendedObject(

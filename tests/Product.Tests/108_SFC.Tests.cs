@@ -1,6 +1,11 @@
 using System;
+using System.Linq;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.ImplementationObject;
+using PELTELOR.ElreVia.LibManObject;
+using PELTELOR.ElreVia.POUObject;
 using PELTELOR.ElreVia.SFCObject;
 using Xunit;
 
@@ -21,6 +26,54 @@ namespace Product.Tests
 			Assert.True(step.InitStep);
 			Assert.Equal("TRUE", Assert.IsAssignableFrom<ISFCTransition>(sfc.Root.GetElement(1)).Name.Value.Value);
 			Assert.Equal("Init", Assert.IsAssignableFrom<ISFCJump>(sfc.Root.GetElement(2)).Name.Value.Value);
+		}
+
+		// The host's language model asks the POU's SFC body for its ST snippets: the chart that the
+		// factory makes becomes the step-switching code, and a jump to no step is reported instead.
+		[Fact]
+		public void ImplementationSnippet_SwitchesFromInitBackToInitAndReportsAJumpToNoStep()
+		{
+			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+			var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			var primary = projects.PrimaryProject;
+			var loader = ComponentManager.Singleton.GetSystemInstance<HostLibraryLoader>();
+			var libraries = loader.LoadedLibraries.ToArray();
+			var placeholders = loader.LoadedPlaceholders.ToArray();
+			var pou = new HostPOUObject { UniqueIdGenerator = new CountingIdGenerator() };
+			Guid pouGuid = objectMgr.AddObject(108, Guid.Empty, Guid.NewGuid(), pou, "SfcPrg", -1);
+			projects.PrimaryProject = new HostProject { Handle = 108 };
+			try
+			{
+				var factory = ComponentManager.Singleton.CreateInstance<IImplementationObjectFactory>(new Guid("{BA020298-5C00-4558-8DA5-551CFF5B4AA9}"));
+				var sfc = (ISFCImplementationObject)factory.Create();
+				pou.Implementation = sfc;
+				sfc.OwnerObject = pou;
+
+				string declarations = sfc.GetDeclarationSnippet();
+				string code = sfc.GetImplementationSnippet();
+				Assert.Contains("\tInit : IecSfc.SFCStepType := (_x := TRUE);", declarations);
+				Assert.Contains("\tInit__to__Init : BOOL;", declarations);
+				Assert.Contains("Init.x := Init._x;\r\n", code);
+				// The transition deactivates its step before it activates the jump's target, the same step.
+				Assert.Contains("Init__to__Init := {p " + ((ISFCTransition)sfc.Root.GetElement(1)).Name.Id + "}TRUE;\r\n"
+					+ "IF ((Init__to__Init)) AND (Init.x) THEN\r\n\tInit._x := FALSE;\r\n\tInit.t := t#0ms;\r\n\tInit._x := TRUE;\r\n", code);
+
+				// SFCErrorCollector: the body becomes the error at the jump and no step switching.
+				((ISFCJump)sfc.Root.GetElement(2)).Name.Value.Value = "Nowhere";
+				sfc.GetDeclarationSnippet();
+				string errors = sfc.GetImplementationSnippet();
+				Assert.Contains("{p " + sfc.Root.GetElement(2).Id + "}{error 'The jump target $'Nowhere$' is not defined.'}", errors);
+				Assert.DoesNotContain("Init__to__Init", errors);
+			}
+			finally
+			{
+				projects.PrimaryProject = primary;
+				objectMgr.RemoveObject(108, pouGuid);
+				loader.LoadedLibraries.Clear();
+				loader.LoadedLibraries.AddRange(libraries);
+				loader.LoadedPlaceholders.Clear();
+				loader.LoadedPlaceholders.AddRange(placeholders);
+			}
 		}
 	}
 }

@@ -12,5 +12,9 @@ namespace CdsObjectsHelper.Pous
         SFC,
         CFC,
         PagedCFC,
+        StructuredText = ST,
+        [System.Obsolete("SFC is no longer offered for start and cyclic programs.")]
+        SequentialFunctionChart = SFC,
+        AutomationOrderedListing = IL,
     }
 }

@@ -11,6 +11,11 @@ namespace CodeBase.Helper
         NoError,
 
         /// <summary>
+        /// No Error
+        /// </summary>
+        Valid = NoError,
+
+        /// <summary>
         /// Invalid Value
         /// </summary>
         InvalidValue,

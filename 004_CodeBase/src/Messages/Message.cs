@@ -29,7 +29,7 @@ namespace CodeBase.Messages
             Guid objectGuid,
             string text, 
             Severity severity, 
-            bool isDeniedSave,
+            bool isDeniedSave = false,
             long position = -1, 
             short positionOffset = 0, 
             short length = 0)

@@ -17,5 +17,14 @@ namespace tztb
             // A null callback is ignored so the previous handler stays in place.
             _showErrorMessageCallbackTztb = showErrorMessageCallback ?? _showErrorMessageCallbackTztb;
         }
+
+        /// <summary> Raised whenever the time zone text changes. </summary>
+        public event EventHandler ValueChanged;
+
+        protected override void OnTextChanged(EventArgs e)
+        {
+            base.OnTextChanged(e);
+            ValueChanged?.Invoke(this, e);
+        }
     }
 }

@@ -24,5 +24,14 @@ namespace NetExtensions {
 			return new List<T>(items).AsReadOnly();
 		}
 
+		/// <summary>
+		/// Joins the sequences into one, in their order.
+		/// </summary>
+		public static IEnumerable<T> SelectMany<T>(this IEnumerable<IEnumerable<T>> sequences) {
+			Contracts.RequireArgNotNull(sequences, nameof(sequences));
+
+			return System.Linq.Enumerable.SelectMany(sequences, items => items);
+		}
+
 	}
 }

@@ -1,10 +1,10 @@
+using System;
 using System.Globalization;
 using System.Windows.Forms;
 using CommunityToolkit.Diagnostics;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.MessageService;
-using PELTELOR.ElreVia.MessageService.Message;
 
 namespace ProjectUpdate.Confirmations;
 

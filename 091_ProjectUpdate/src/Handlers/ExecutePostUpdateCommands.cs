@@ -1,3 +1,4 @@
+using System;
 using CommunityToolkit.Diagnostics;
 using PELTELOR.ElreVia.Core;
 

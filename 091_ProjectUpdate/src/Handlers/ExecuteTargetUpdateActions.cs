@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using CommunityToolkit.Diagnostics;
 
 namespace ProjectUpdate.Handlers;

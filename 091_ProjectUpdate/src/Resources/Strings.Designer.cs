@@ -82,5 +82,47 @@ namespace ProjectUpdate.Resources {
                 return ResourceManager.GetString("ProjectUpdateForm_UnknownVersion", resourceCulture);
             }
         }
+            
+        internal static string ProjectUpdateForm_Target {
+            get {
+                return ResourceManager.GetString("ProjectUpdateForm_Target", resourceCulture);
+            }
+        }
+        
+        internal static string ProjectUpdateForm_Profile {
+            get {
+                return ResourceManager.GetString("ProjectUpdateForm_Profile", resourceCulture);
+            }
+        }
+        
+        internal static string ProjectUpdateDialog_Question {
+            get {
+                return ResourceManager.GetString("ProjectUpdateDialog_Question", resourceCulture);
+            }
+        }
+        
+        internal static string ProjectUpdateDialog_SaveArchive {
+            get {
+                return ResourceManager.GetString("ProjectUpdateDialog_SaveArchive", resourceCulture);
+            }
+        }
+        
+        internal static string ProjectUpdateMessage_Continue {
+            get {
+                return ResourceManager.GetString("ProjectUpdateMessage_Continue", resourceCulture);
+            }
+        }
+        
+        internal static string ProjectUpdate_Yes {
+            get {
+                return ResourceManager.GetString("ProjectUpdate_Yes", resourceCulture);
+            }
+        }
+        
+        internal static string ProjectUpdate_No {
+            get {
+                return ResourceManager.GetString("ProjectUpdate_No", resourceCulture);
+            }
+        }
     }
 }

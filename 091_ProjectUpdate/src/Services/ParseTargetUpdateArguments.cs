@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using CdsObjectsHelper.Devices.Services;
 using CommunityToolkit.Diagnostics;
 

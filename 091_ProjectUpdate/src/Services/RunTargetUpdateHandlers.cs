@@ -10,7 +10,7 @@ namespace ProjectUpdate.Services;
 internal class RunTargetUpdateHandlers : IRunTargetUpdateHandlers
 {
     private readonly IRunReferencedScope runReferencedScope;
-    private ObjectRef objectRef = null!;
+    private ObjectRef objectRef;
 
     public RunTargetUpdateHandlers(IRunReferencedScope runReferencedScope)
     {

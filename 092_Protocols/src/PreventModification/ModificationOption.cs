@@ -20,6 +20,12 @@ namespace Protocols.PreventModification
         /// <summary>
         /// All four flags, 1 + 2 + 4 + 8 = 15.
         /// </summary>
-        All     = 0b1111
+        All     = 0b1111,
+        /// <summary>
+        /// Other names of the flags above, as callers use them.
+        /// </summary>
+        Off     = None,
+        Delete  = Remove,
+        Add     = Edit
     }
 }

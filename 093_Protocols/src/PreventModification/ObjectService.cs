@@ -165,7 +165,7 @@ namespace Protocols.PreventModification
 
       // Create object ...
       IMetaObjectStub appStub = Finder.GetApplicationFrom(referenceStub);
-      PELTELOR.ElreVia.Core.Objects.IPSNode folder = FolderHelper.GetFolderNode(appStub.ProjectHandle, appStub.ObjectGuid, FolderName, create: true);
+      PELTELOR.ElreVia.Core.Objects.IPSNode folder = FolderHelper.GetFolderNode(appStub.ProjectHandle, appStub.ObjectGuid, FolderName, isCreateIfNotExist: true);
       // Falls back to the application itself when no folder node comes back.
       IPSNode parentNode = folder ?? appStub.ToPSNode();
       IPSNode node = CreateObject(parentNode);

@@ -197,7 +197,7 @@ namespace Protocols.PreventModification
     /// Names are matched with the project's default name comparison, so lookups follow its case
     /// rules.
     /// </summary>
-    private static readonly StringComparer NameCmp = StringHelper.ToComparer(MetaObjectStubExtension.DefaultNameComparison);
+    private static readonly StringComparer NameCmp = StringHelper.ToComparer(CodeObject.MetaObjectStubExtension.DefaultNameComparison);
 
     private class Names : Dictionary<string, ModificationOption>
     {

@@ -231,7 +231,7 @@ namespace Protocols.PreventModification
 				// throws.
 				Suspend(objectGuid);
 
-				var result = stub.ToGenericEditor()
+				var result = EditorHelper.ToGenericEditor(stub)
 					.TryModifyAndSaveObject((editor) => modifyObject(editor));
 
 				return result;
@@ -382,7 +382,7 @@ namespace Protocols.PreventModification
 		/// <returns>return modification option from <see cref="IPreventModificationProperty"/></returns>
 		private ModificationOption GetModificationOptionFromProperty(IMetaObjectStub mos)
 		{
-			var preventModificationProperty = mos.GetProperty<IPreventModificationProperty>();
+			var preventModificationProperty = CodeBase.Extensions.MetaObjectStubExtension.GetProperty<IPreventModificationProperty>(mos);
 			if (preventModificationProperty != null)
 			{
 				var overridePreventModificationProperties = Deps.OverridePreventModificationProperty.Where(o => o.IsMatch(mos));

@@ -14,7 +14,7 @@ namespace Protocols.UpdateParameters
 		public static IDeviceAdapter CreateAdapter()
 		{
 			var updateParameterAddressTypes = new List<Type>();
-			foreach (var provider in AP.Deps.UpdateParameterAddressType)
+			foreach (var provider in Protocols.AP.Deps.UpdateParameterAddressType)
 			{
 				var types = provider.GetBindingsForUpdate();
 				// Types from different providers are joined without removing duplicates.
@@ -26,7 +26,7 @@ namespace Protocols.UpdateParameters
 
 		private static IDeviceAdapter CreateAdapter(Type[] types)
 		{
-			return AP.Deps.DeviceAdapterFactory.Create(types);
+			return Protocols.AP.Deps.DeviceAdapterFactory.Create(types);
 		}
 	}
 }

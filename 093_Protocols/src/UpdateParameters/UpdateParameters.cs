@@ -49,7 +49,7 @@ namespace Protocols.UpdateParameters
             // The list is cleaned before saving so that overwritten parameters do not stay next to
             // stale entries.
             adapter.CleanParametersList(deviceBinding.GetType(), deviceBinding.MetaObject);
-            adapter.SaveDevices(group, SaveMode.Update, overwrite: true);
+            adapter.SaveDevices(group, SaveMode.Update, isSavingCompleteList: true);
         }
 
         private static IEnumerable<IMetaObjectStub> GetObjectsToUpdate(IMetaObjectStub targetStub)

@@ -124,7 +124,7 @@ namespace Protocols.Verifiers
 					// twice; only the later of the two variables is flagged.
 					if (startByte <= lastMaxByteOffset || origin.DataLocation.IsBitLocation && (currentBitMask & bitMask) > 0)
 					{
-						var message = string.Format(CultureInfo.InvariantCulture, Strings.VerifyOriginVariables_VariableInMoreThanOneOrigin, origin.VariableName);
+						var message = string.Format(CultureInfo.InvariantCulture, Protocols.Strings.VerifyOriginVariables_VariableInMoreThanOneOrigin, origin.VariableName);
 						var message2 = new Message(origin.ProjectHandle, origin.ObjectGuid, message, Severity.Error, false, origin.PositionId, origin.PositionOffset, 0);
 						CompilationMessageStore.AddMessage(message2);
 					}

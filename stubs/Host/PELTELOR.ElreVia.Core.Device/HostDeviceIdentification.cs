@@ -1,16 +1,16 @@
-// Stands in for the host framework's device identification: type, id, version and, for a module, its module id; two equal identifications are equal.
+// Stands in for the host framework's device identification: type, id and version; two equal identifications are equal (a module's
+// identification is a HostModuleIdentification).
 using System;
 
 namespace PELTELOR.ElreVia.Core.Device
 {
-	public class HostDeviceIdentification : IModuleIdentification
+	public class HostDeviceIdentification : IDeviceIdentification
 	{
-		public HostDeviceIdentification(int nType, string stId, string stVersion, string stModuleId = null)
+		public HostDeviceIdentification(int nType, string stId, string stVersion)
 		{
 			Type = nType;
 			Id = stId;
 			Version = stVersion;
-			ModuleId = stModuleId;
 		}
 
 		public int Type { get; }
@@ -19,12 +19,10 @@ namespace PELTELOR.ElreVia.Core.Device
 
 		public string Version { get; }
 
-		public string ModuleId { get; }
-
 		public override bool Equals(object obj)
 		{
 			IDeviceIdentification other = obj as IDeviceIdentification;
-			return other != null && other.Type == Type && other.Id == Id && other.Version == Version && (other as IModuleIdentification)?.ModuleId == ModuleId;
+			return other != null && other.Type == Type && other.Id == Id && other.Version == Version && (other as IModuleIdentification)?.ModuleId == (this as IModuleIdentification)?.ModuleId;
 		}
 
 		public override int GetHashCode()

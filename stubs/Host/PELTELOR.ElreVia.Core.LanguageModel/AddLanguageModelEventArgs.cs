@@ -5,5 +5,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public class AddLanguageModelEventArgs : EventArgs
 	{
+		public AddLanguageModelEventArgs(Guid applicationGuid)
+		{
+			ApplicationGuid = applicationGuid;
+		}
+
+		public Guid ApplicationGuid { get; }
 	}
 }

@@ -4,7 +4,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public class DataLocation : IDataLocation
 	{
-		public int Area { get; set; }
+		public ushort Area { get; set; }
 		public int Offset { get; set; }
 
 		public bool IsBitLocation { get; set; }

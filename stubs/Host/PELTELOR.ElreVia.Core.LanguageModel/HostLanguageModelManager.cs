@@ -1,4 +1,4 @@
-// Stands in for the host framework's language model manager (the compiler is not rebuilt): the system instance of ILanguageModelManager; it holds the language models put to it and the precompile contexts set on it, scans with HostScanner and compiles nothing.
+// Stands in for the host framework's language model manager (the compiler is not rebuilt): the system instance of ILanguageModelManager; it holds the language models put to it and the precompile contexts set on it, scans with HostScanner, reads operands with HostParser and compiles nothing.
 using System;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.Core.Components;
@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core.Objects;
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	[SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager")]
-	public class HostLanguageModelManager : ILanguageModelManager, ILanguageModelManager6, ILanguageModelManager15, ILanguageModelManager16, ILanguageModelManager30
+	public class HostLanguageModelManager : ILanguageModelManager, ILanguageModelManager6, ILanguageModelManager15, ILanguageModelManager16, ILanguageModelManager22, ILanguageModelManager30
 	{
 		public List<ILanguageModelProvider> LanguageModels { get; } = new List<ILanguageModelProvider>();
 
@@ -20,6 +20,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		public event CompileEventHandler AfterLocation;
 
 		public event CompileEventHandler AfterGenerateCode;
+
+		public event AddLanguageModelEventHandler AddLateLanguageModel;
 
 		public event SignatureChangedEventHandler SignatureInserted;
 
@@ -53,6 +55,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			return PrecompileContexts.TryGetValue(applicationGuid, out context) ? context : null;
 		}
 
+		IPreCompileContext[] ILanguageModelManager22.PrecompileContexts
+		{
+			get { return new List<IPreCompileContext>(PrecompileContexts.Values).ToArray(); }
+		}
+
 		public ICompileContext GetCompileContext(Guid applicationGuid)
 		{
 			return null;
@@ -84,9 +91,25 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			AfterCompile?.Invoke(this, new CompileEventArgs(applicationGuid));
 		}
 
+		/// <summary>
+		/// Raised by the host after it generated the code of an application.
+		/// </summary>
+		public void RaiseAfterGenerateCode(Guid applicationGuid)
+		{
+			AfterGenerateCode?.Invoke(this, new CompileEventArgs(applicationGuid));
+		}
+
+		/// <summary>
+		/// Raised by the host while it builds an application, for the language models that are added late.
+		/// </summary>
+		public void RaiseAddLateLanguageModel(Guid applicationGuid)
+		{
+			AddLateLanguageModel?.Invoke(this, new AddLanguageModelEventArgs(applicationGuid));
+		}
+
 		public IParser CreateParser(IScanner scanner)
 		{
-			throw new NotSupportedException("The host stand-in has no IEC parser.");
+			return new HostParser(scanner);
 		}
 
 		public void OnSaveProjectAs(string stOldPath, string stNewPath)

@@ -4,7 +4,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IDataLocation
 	{
-		int Area { get; }
+		ushort Area { get; }
 		int Offset { get; }
 
 		bool IsBitLocation { get; }

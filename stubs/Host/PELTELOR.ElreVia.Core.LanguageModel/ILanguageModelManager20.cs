@@ -2,7 +2,8 @@
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface ILanguageModelManager20 : ILanguageModelManager
+	public interface ILanguageModelManager20 : ILanguageModelManager15
 	{
+		event AddLanguageModelEventHandler AddLateLanguageModel;
 	}
 }

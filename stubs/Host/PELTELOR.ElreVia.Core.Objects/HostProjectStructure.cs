@@ -25,6 +25,12 @@ namespace PELTELOR.ElreVia.Core.Objects
 			remove { }
 		}
 
+		public event EventHandler<PSChangedEventArgs> TransactionCompleted
+		{
+			add { }
+			remove { }
+		}
+
 		/// <summary>
 		/// The node of the object, or null when the project holds no such object (the stand-in has no previews).
 		/// </summary>

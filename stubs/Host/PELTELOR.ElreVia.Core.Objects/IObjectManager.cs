@@ -55,6 +55,12 @@ namespace PELTELOR.ElreVia.Core.Objects
 
 		event ObjectRemovedEventHandler ObjectRemoved;
 
+		event ObjectCancelEventHandler ObjectRemoving;
+
+		event ObjectRenamedEventHandler ObjectRenamed;
+
+		void RenameObject(int nProjectHandle, Guid objectGuid, string stNewName);
+
 		event ProjectClosedEventHandler ProjectClosed;
 
 		bool GetProfile(int nProjectHandle, out PELTELOR.ElreVia.Core.Components.Profile profile, out string stProfileName);

@@ -15,8 +15,6 @@ namespace PELTELOR.ElreVia.Core.Objects
 
 		event ProjectLoadedEventHandler ProjectLoaded;
 
-		event ObjectRenamedEventHandler ObjectRenamed;
-
 		bool GetProfile(int nProjectHandle, out Profile profile, out string stProfileName);
 
 		IProjectConverterFactoryManager ProjectConverterFactoryManager { get; }

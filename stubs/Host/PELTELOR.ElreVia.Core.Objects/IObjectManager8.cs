@@ -12,11 +12,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 
 		event ObjectCancelEventHandler ObjectModificationRequested;
 
-		event ObjectCancelEventHandler ObjectRemoving;
-
 		event ObjectRenamingEventHandler ObjectRenaming;
-
-		void RenameObject(int nProjectHandle, System.Guid objectGuid, string stNewName);
 
 		IProjectStructure GetProjectStructure(int nProjectHandle);
 

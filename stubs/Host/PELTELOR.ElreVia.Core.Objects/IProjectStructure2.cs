@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
 	public interface IProjectStructure2 : IProjectStructure
 	{
+		event EventHandler<PSChangedEventArgs> TransactionCompleted;
 	}
 }

@@ -16,5 +16,14 @@ namespace PELTELOR.ElreVia.Core.Objects
 		/// Set by a protector that refuses the change.
 		/// </summary>
 		public Exception Exception { get; set; }
+
+		public int ProjectHandle => MetaObject.ProjectHandle;
+
+		public Guid ObjectGuid => MetaObject.ObjectGuid;
+
+		public void Cancel(Exception reason)
+		{
+			Exception = reason;
+		}
 	}
 }

@@ -93,6 +93,14 @@ namespace PELTELOR.ElreVia.Core
 
 		private ICommand[] _commands;
 
+		/// <summary>
+		/// The command with the guid among the plug-ins' [TypeGuid] classes, or null.
+		/// </summary>
+		public ICommand GetCommand(Guid commandGuid)
+		{
+			return ComponentManager.Singleton.TryCreateInstance(commandGuid) as ICommand;
+		}
+
 		public bool GetCommandEnabled(Guid commandGuid)
 		{
 			ICommand command = ComponentManager.Singleton.CreateInstance(commandGuid) as ICommand;

@@ -14,5 +14,7 @@ namespace PELTELOR.ElreVia.Core
 		Commands.ICommand[] Commands { get; }
 
 		Commands.ICommand GetBatchCommand(string[] tokens);
+
+		Commands.ICommand GetCommand(Guid commandGuid);
 	}
 }

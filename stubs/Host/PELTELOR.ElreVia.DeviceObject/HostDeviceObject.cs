@@ -16,7 +16,20 @@ namespace PELTELOR.ElreVia.DeviceObject
 			DeviceIdentification = deviceIdentification;
 		}
 
-		public IMetaObject MetaObject { get; set; }
+		private IMetaObject _metaObject;
+
+		/// <summary>
+		/// The meta object of a device carries the device property that names its device.
+		/// </summary>
+		public IMetaObject MetaObject
+		{
+			get { return _metaObject; }
+			set
+			{
+				_metaObject = value;
+				_metaObject?.AddProperty(new HostDeviceProperty(this));
+			}
+		}
 
 		public IUniqueIdGenerator UniqueIdGenerator => null;
 

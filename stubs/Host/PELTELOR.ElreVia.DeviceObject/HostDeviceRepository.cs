@@ -41,7 +41,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 
 		public IModuleIdentification CreateModuleIdentification(int nType, string stId, string stVersion, string stModuleId)
 		{
-			return new HostDeviceIdentification(nType, stId, stVersion, stModuleId);
+			return new HostModuleIdentification(nType, stId, stVersion, stModuleId);
 		}
 
 		public IDeviceDescription GetDevice(IDeviceIdentification deviceId)
@@ -120,7 +120,10 @@ namespace PELTELOR.ElreVia.DeviceObject
 			XElement info = Element(root, "DeviceInfo");
 			if (ident == null)
 				return null;
-			IDeviceIdentification deviceId = new HostDeviceIdentification(int.Parse(Text(ident, "Type")), Text(ident, "Id"), Text(ident, "Version"), Text(ident, "ModuleId"));
+			string stModuleId = Text(ident, "ModuleId");
+			IDeviceIdentification deviceId = stModuleId == null
+				? new HostDeviceIdentification(int.Parse(Text(ident, "Type")), Text(ident, "Id"), Text(ident, "Version"))
+				: new HostModuleIdentification(int.Parse(Text(ident, "Type")), Text(ident, "Id"), Text(ident, "Version"), stModuleId);
 			HostDeviceInfo deviceInfo = new HostDeviceInfo
 			{
 				Name = Text(info, "Name"),

@@ -6,6 +6,7 @@ using PELTELOR.ElreVia.Core.Components;
 namespace PELTELOR.ElreVia.InputAssistant
 {
 	[SystemInterface("PELTELOR.ElreVia.InputAssistant.IVariablesInputAssistantCategory")]
+	[TypeGuid("{F769CD81-01CE-4a23-B68F-9DA743F87FD5}")] // the watch variables category, made by this guid
 	public class HostVariablesInputAssistantCategory : IVariablesInputAssistantCategory, IInputAssistantCategory2
 	{
 		private readonly HashSet<CategoryFlags> _flags = new HashSet<CategoryFlags>();

@@ -46,6 +46,10 @@ namespace PELTELOR.ElreVia.FileCommands.Properties
 
 		internal static string FileExitName { get { return ResourceManager.GetString("FileExitName", Culture); } }
 
+		internal static string FileOpenDescription { get { return ResourceManager.GetString("FileOpenDescription", Culture); } }
+
+		internal static string FileOpenName { get { return ResourceManager.GetString("FileOpenName", Culture); } }
+
 		internal static string FileSaveAndInstallDescription { get { return ResourceManager.GetString("FileSaveAndInstallDescription", Culture); } }
 
 		internal static string FileSaveAndInstallName { get { return ResourceManager.GetString("FileSaveAndInstallName", Culture); } }

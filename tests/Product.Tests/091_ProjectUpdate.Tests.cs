@@ -1,0 +1,41 @@
+using System;
+using DependencyInjection;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using ProjectUpdate;
+using ProjectUpdate.Services;
+using Xunit;
+
+namespace Product.Tests
+{
+	public class ProjectUpdateTests
+	{
+		static object Service(Type type) => ComponentManager.Singleton.GetSystemInstance<IServiceManager>().ServiceProvider.GetService(type);
+
+		[Fact]
+		public void UpdateCommand_IsFoundByTypeGuid_AndIsDisabledWithoutAnActiveApplication()
+		{
+			var command = ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid("{53C84388-0B4D-4D13-B782-ADAE04118CF9}"));
+			Assert.Equal(new[] { "project", "update" }, command.BatchCommand);
+			Assert.Equal("Project update", command.Name);
+			Assert.False(command.IsVisible(true));
+			Assert.False(command.Enabled);
+		}
+
+		[Fact]
+		public void RunTargetUpdate_ResetsTheSharedStateEvenWhenTheArgumentsAreRefused()
+		{
+			var info = (ITargetUpdateInformationProvider)Service(typeof(ITargetUpdateInformationProvider));
+			Assert.Same(info, ComponentManager.Singleton.GetSystemInstance<ITargetUpdateInformationProvider>());
+			info.IsExecuting = true;
+			info.NewProfileName = "Left over";
+
+			var run = (IRunTargetUpdate)Service(typeof(IRunTargetUpdate));
+			Assert.ThrowsAny<ArgumentException>(() => run.Execute(new[] { "1001 0001", "1.0.0.0" }, null));
+
+			Assert.False(info.IsExecuting);
+			Assert.Throws<InvalidOperationException>(() => info.NewProfileName);
+			Assert.Throws<InvalidOperationException>(() => info.NewPlcDescription);
+		}
+	}
+}

@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using CodeBase.CommonInterfaces;
+using CodeBase.Guids;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.NavigatorControl;
+using Protocols.PreventModification;
+using Xunit;
+
+namespace Product.Tests
+{
+	public class ProtocolsTests
+	{
+		private static bool s_started;
+
+		/// <summary>
+		/// The host lets the system instances finish their set-up once, after all of them exist.
+		/// </summary>
+		private static T Started<T>() where T : class
+		{
+			T instance = ComponentManager.Singleton.GetSystemInstance<T>();
+			if (!s_started)
+			{
+				s_started = true;
+				((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.GetSystemInstance<IEventManager>()).OnAllSystemInstancesAvailable();
+				((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.GetSystemInstance<IPreventObjectModification>()).OnAllSystemInstancesAvailable();
+			}
+			return instance;
+		}
+
+		[Fact]
+		public void PreventObjectModification_CancelsTheFlaggedChangesAndDisablesTheirNavigatorCommands()
+		{
+			var prevent = Started<IPreventObjectModification>();
+			var objectMgr = (HostObjectManager)ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			var engine = (HostEngine)ComponentManager.Singleton.GetSystemInstance<IEngine>();
+			var commands = (HostCommandManager)engine.CommandManager;
+			var projects = (HostProjects)engine.Projects;
+			IProject oldProject = projects.PrimaryProject;
+			IFrame oldFrame = engine.Frame;
+			Guid guid = objectMgr.AddObject(9201, Guid.Empty, Guid.NewGuid(), LmObject.Of<IObject>(new Dictionary<string, object>()), "Generated", -1);
+			Guid free = objectMgr.AddObject(9201, Guid.Empty, Guid.NewGuid(), LmObject.Of<IObject>(new Dictionary<string, object>()), "Free", -1);
+			try
+			{
+				// Protection holds only while a primary project with an active application is open.
+				projects.PrimaryProject = new HostProject { Handle = 9201, ActiveApplication = Guid.NewGuid() };
+				prevent.ResumeAll();
+				prevent.Add(9201, guid, ModificationOption.Modify | ModificationOption.Remove);
+				Assert.Equal(ModificationOption.Modify | ModificationOption.Remove, prevent.GetModificationOption(9201, guid));
+
+				Assert.Throws<PreventObjectModificationException>(() => objectMgr.GetObjectToModify(9201, guid));
+				Assert.Throws<PreventObjectModificationException>(() => objectMgr.RemoveObject(9201, guid));
+				objectMgr.RenameObject(9201, guid, "Renamed");
+				Assert.Equal("Renamed", objectMgr.GetMetaObjectStub(9201, guid).Name);
+				objectMgr.GetObjectToModify(9201, free);
+
+				// The host's protector refuses the removal of the flagged object.
+				var protector = ComponentManager.Singleton.CreateInstance<IGeneratedObjectProtector>(new Guid("{dd963c34-221a-4c53-be42-674512e03fa2}"));
+				var args = new MetaObjectCancelEventArgs(objectMgr.GetObjectToRead(9201, guid));
+				protector.CheckPermissionToModify(null, args);
+				Assert.IsType<PreventObjectModificationException>(args.Exception);
+
+				// A suspended object can be changed.
+				prevent.Suspend(guid);
+				objectMgr.GetObjectToModify(9201, guid);
+				prevent.Resume(guid);
+
+				// In the navigator, deleting a selected flagged object is disabled; adding below it is not (that needs Add too).
+				engine.Frame = LmObject.Of<IFrame>(new Dictionary<string, object> { ["ActiveView"] = LmObject.Of<IView>(new Dictionary<string, object>(), typeof(INavigatorControl)) });
+				((HostProject)projects.PrimaryProject).SelectedSVNodes = new[] { LmObject.Of<ISVNode>(new Dictionary<string, object> { ["ProjectHandle"] = 9201, ["ObjectGuid"] = guid }) };
+				Assert.False(commands.IsCommandEnabled(CommandGuids.DeleteCommandGuid));
+				Assert.True(commands.IsCommandEnabled(CommandGuids.AddObjectCommand));
+				prevent.Add(9201, guid, ModificationOption.Modify | ModificationOption.Add);
+				Assert.False(commands.IsCommandEnabled(CommandGuids.AddObjectCommand));
+			}
+			finally
+			{
+				engine.Frame = oldFrame;
+				projects.PrimaryProject = oldProject;
+				prevent.SuspendAll();
+			}
+		}
+
+		[Fact]
+		public void EventManager_ForwardsTheLanguageModelsBuildEvents()
+		{
+			var events = Started<IEventManager>();
+			var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
+			Guid app = Guid.NewGuid();
+			var seen = new List<string>();
+			CompileEventHandler before = (s, e) => seen.Add("before " + (e.ApplicationGuid == app));
+			CompileEventHandler generated = (s, e) => seen.Add("generated " + (e.ApplicationGuid == app));
+			// The application being compiled stands in the primary project, as the host compiles it.
+			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+			IProject oldPrimary = projects.PrimaryProject;
+			projects.PrimaryProject = new HostProject { Handle = 9201 };
+			ComponentManager.Singleton.GetSystemInstance<IObjectManager>().AddObject(9201, Guid.Empty, app, new HostFolderObject(), "Application", -1);
+			events.BeforeCompile += before;
+			events.AfterGenerateCode += generated;
+			try
+			{
+				languageModel.RaiseBeforeCompile(app);
+				languageModel.RaiseAfterGenerateCode(app);
+			}
+			finally
+			{
+				events.BeforeCompile -= before;
+				events.AfterGenerateCode -= generated;
+				projects.PrimaryProject = oldPrimary;
+			}
+			Assert.Equal(new[] { "before True", "generated True" }, seen);
+		}
+	}
+}
