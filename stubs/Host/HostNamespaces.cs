@@ -16,6 +16,7 @@ namespace PELTELOR.ElreVia.Core.Editors { }
 namespace PELTELOR.ElreVia.Core.Expressions { }
 namespace PELTELOR.ElreVia.Core.Help { }
 namespace PELTELOR.ElreVia.Core.MessageService { }
+namespace PELTELOR.ElreVia.Core.ObjectTypes { }
 namespace PELTELOR.ElreVia.Core.OnlineUI { }
 namespace PELTELOR.ElreVia.Core.PlcLogicObject { }
 namespace PELTELOR.ElreVia.Core.PlugInManagement { }
@@ -101,3 +102,7 @@ namespace PELTELOR.ElreVia.MessageStorage { }
 namespace PELTELOR.ElreVia.MethodObject { }
 namespace PELTELOR.ElreVia.NVLObject { }
 namespace PELTELOR.ElreVia.ScriptEngine.Net.Iec61131 { }
+namespace PELTELOR.ElreVia.Core.Threading { }
+namespace PELTELOR.ElreVia.Core.Gateway { }
+namespace PELTELOR.ElreVia.Core.Device.Interfaces { }
+namespace PELTELOR.ElreVia.Core.Command { }

@@ -37,12 +37,20 @@ namespace PELTELOR.ElreVia.Controls.Controls
 			return _underlyingModel.GetColumn(nColumnIndex);
 		}
 
-		protected void RaiseChanged(TreeTableModelEventArgs e)
+		public void RaiseChanged(TreeTableModelEventArgs e)
 		{
 			_underlyingModel.RaiseChanged(e);
 		}
 
 		protected void RaiseStructureChanged(TreeTableModelEventArgs e)
+		{
+			_underlyingModel.RaiseStructureChanged(e);
+		}
+
+		/// <summary>
+		/// Tells the views that a node was inserted below the event's parent node.
+		/// </summary>
+		protected void RaiseInserted(TreeTableModelEventArgs e)
 		{
 			_underlyingModel.RaiseStructureChanged(e);
 		}

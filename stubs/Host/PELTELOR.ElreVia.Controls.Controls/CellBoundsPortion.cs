@@ -7,6 +7,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
 	{
 		Entire,
 		Content,
-		Label
+		Label,
+		Value = Content
 	}
 }

@@ -52,6 +52,19 @@ namespace PELTELOR.ElreVia.Controls.Controls
 			}
 		}
 
+		public void RemoveRootNode(int nIndex)
+		{
+			ITreeTableNode node = _sentinel.Children[nIndex];
+			_sentinel.Children.RemoveAt(nIndex);
+			RaiseStructureChanged(new TreeTableModelEventArgs(null, nIndex, node));
+		}
+
+		public void InsertRootNode(int nIndex, ITreeTableNode node)
+		{
+			_sentinel.Children.Insert(nIndex, node);
+			RaiseStructureChanged(new TreeTableModelEventArgs(null, nIndex, node));
+		}
+
 		public void ClearRootNodes()
 		{
 			_sentinel.Children.Clear();

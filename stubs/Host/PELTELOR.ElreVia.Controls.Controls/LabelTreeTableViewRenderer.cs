@@ -9,25 +9,70 @@ namespace PELTELOR.ElreVia.Controls.Controls
 	{
 		public static readonly LabelTreeTableViewRenderer NormalString = new LabelTreeTableViewRenderer();
 
-		public void DrawCell(TreeTableViewNode node, int nColumnIndex, Graphics g)
+		private readonly bool _bPathEllipses;
+
+		public LabelTreeTableViewRenderer()
+			: this(false)
 		{
-			TextRenderer.DrawText(g, GetStringRepresentation(node, nColumnIndex), node.View.Font, node.GetBounds(nColumnIndex, CellBoundsPortion.Label), node.View.ForeColor, TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
 		}
 
-		public int GetPreferredWidth(TreeTableViewNode node, int nColumnIndex, Graphics g)
+		public LabelTreeTableViewRenderer(bool bPathEllipses)
+		{
+			_bPathEllipses = bPathEllipses;
+		}
+
+		public virtual void DrawCell(TreeTableViewNode node, int nColumnIndex, Graphics g)
+		{
+			Rectangle bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Label);
+			using (Brush brush = GetForeColorBrush(node, nColumnIndex))
+			using (Font font = new Font(node.View.Font, GetFontStyle(node, nColumnIndex)))
+			{
+				Color color = brush is SolidBrush ? ((SolidBrush)brush).Color : node.View.ForeColor;
+				TextRenderer.DrawText(g, GetStringRepresentation(node, nColumnIndex), font, bounds, color, TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
+			}
+		}
+
+		public virtual int GetPreferredWidth(TreeTableViewNode node, int nColumnIndex, Graphics g)
 		{
 			return TextRenderer.MeasureText(g, GetStringRepresentation(node, nColumnIndex), node.View.Font).Width;
 		}
 
-		public Rectangle GetEditableArea(TreeTableViewNode node, int nColumnIndex, Graphics g)
+		public virtual Rectangle GetEditableArea(TreeTableViewNode node, int nColumnIndex, Graphics g)
 		{
 			return node.GetBounds(nColumnIndex, CellBoundsPortion.Label);
 		}
 
-		public string GetStringRepresentation(TreeTableViewNode node, int nColumnIndex)
+		public virtual string GetStringRepresentation(TreeTableViewNode node, int nColumnIndex)
 		{
-			object value = node.CellValues[nColumnIndex];
+			return ConvertToString(node.CellValues[nColumnIndex]);
+		}
+
+		protected virtual string ConvertToString(object value)
+		{
 			return value != null ? value.ToString() : string.Empty;
+		}
+
+		protected virtual Brush GetBackColorBrush(TreeTableViewNode node, int nColumnIndex)
+		{
+			return new SolidBrush(node.Selected ? SystemColors.Highlight : node.View.BackColor);
+		}
+
+		protected virtual Brush GetForeColorBrush(TreeTableViewNode node, int nColumnIndex)
+		{
+			return new SolidBrush(node.Selected ? SystemColors.HighlightText : node.View.ForeColor);
+		}
+
+		protected virtual FontStyle GetFontStyle(TreeTableViewNode node, int nColumnIndex)
+		{
+			return FontStyle.Regular;
+		}
+
+		protected virtual StringFormat GetStringFormat(TreeTableView view, int nColumnIndex)
+		{
+			StringFormat format = new StringFormat(StringFormatFlags.NoWrap);
+			format.LineAlignment = StringAlignment.Center;
+			format.Trimming = _bPathEllipses ? StringTrimming.EllipsisPath : StringTrimming.EllipsisCharacter;
+			return format;
 		}
 	}
 }

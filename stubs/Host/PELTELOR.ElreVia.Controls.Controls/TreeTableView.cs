@@ -114,6 +114,52 @@ namespace PELTELOR.ElreVia.Controls.Controls
 		}
 
 		/// <summary>
+		/// The row that shows the model node, or null while it is not shown.
+		/// </summary>
+		public TreeTableViewNode GetViewNode(ITreeTableNode modelNode)
+		{
+			return Rows().Find(node => node.ModelNode == modelNode);
+		}
+
+		/// <summary>
+		/// The first row, or null while the view is empty.
+		/// </summary>
+		public TreeTableViewNode TopNode
+		{
+			get { return _nodes.Count > 0 ? _nodes[0] : null; }
+		}
+
+		/// <summary>
+		/// Raised when the user drags a row with the left button held down.
+		/// </summary>
+		public event TreeTableViewDragEventHandler NodeDrag;
+
+		/// <summary>
+		/// Shares the view's width among the columns in proportion to the given weights; the last weight serves the columns beyond the list.
+		/// </summary>
+		public void DistributeColumnWidths(params int[] weights)
+		{
+			if (weights == null || weights.Length == 0 || _columns.Count == 0)
+				return;
+			int nSum = 0;
+			for (int i = 0; i < _columns.Count; i++)
+				nSum += weights[Math.Min(i, weights.Length - 1)];
+			for (int i = 0; i < _columns.Count && nSum > 0; i++)
+				_columns[i].Width = Math.Max(1, ClientSize.Width * weights[Math.Min(i, weights.Length - 1)] / nSum);
+		}
+
+		protected override void OnMouseMove(MouseEventArgs e)
+		{
+			base.OnMouseMove(e);
+			if (e.Button == MouseButtons.Left && NodeDrag != null)
+			{
+				TreeTableViewNode node = GetNodeAt(e.X, e.Y);
+				if (node != null)
+					NodeDrag(this, new TreeTableViewDragEventArgs(node));
+			}
+		}
+
+		/// <summary>
 		/// The row at the point, or null under the last row and in the header.
 		/// </summary>
 		public TreeTableViewNode GetNodeAt(int x, int y)

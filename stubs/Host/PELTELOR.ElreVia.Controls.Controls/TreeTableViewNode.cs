@@ -61,7 +61,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
 		/// <summary>
 		/// The cell's rectangle in the view: one row of the view's row height under the columns' widths.
 		/// </summary>
-		public Rectangle GetBounds(int nColumnIndex, CellBoundsPortion portion)
+		public Rectangle GetBounds(int nColumnIndex, CellBoundsPortion enumBoundsPortion)
 		{
 			int nLeft = 0;
 			for (int i = 0; i < nColumnIndex && i < View.Columns.Count; i++)
@@ -69,7 +69,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
 			int nWidth = nColumnIndex < View.Columns.Count ? View.Columns[nColumnIndex].Width : 0;
 			int nTop = View.HeaderHeight + View.GetRowIndex(this) * View.RowHeight;
 			Rectangle bounds = new Rectangle(nLeft, nTop, nWidth, View.RowHeight);
-			if (portion != CellBoundsPortion.Entire)
+			if (enumBoundsPortion != CellBoundsPortion.Entire)
 				bounds.Inflate(-1, -1);
 			return bounds;
 		}

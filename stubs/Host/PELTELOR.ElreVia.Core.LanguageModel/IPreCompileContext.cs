@@ -11,6 +11,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		IPrecompileScope CreatePrecompileScope(Guid objectGuid);
 		ISignature GetSignature(string stName);
 
+		ISignature GetSignature(Guid objectGuid);
+
 		ISignature[] AllSignatures { get; }
 
 		IIdentifierInfo[] GetIdentifierInfo(Guid applicationGuid, string stExpression);

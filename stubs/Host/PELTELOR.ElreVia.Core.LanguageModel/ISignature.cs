@@ -30,5 +30,17 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		PELTELOR.ElreVia.Core.Messages.IMessage[] Messages { get; }
 
 		string GetAttributeValue(string stAttribute);
+
+		string[] Attributes { get; }
+
+		IVariable[] Inputs { get; }
+
+		IVariable[] InOuts { get; }
+
+		IVariable[] Statics { get; }
+
+		IVariable[] Temps { get; }
+
+		IVariable[] Locals { get; }
 	}
 }

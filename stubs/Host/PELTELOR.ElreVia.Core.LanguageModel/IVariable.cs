@@ -23,5 +23,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		ICompiledType Type { get; }
 		string Name { get; }
 		IExpression Initial { get; }
+
+		string[] Attributes { get; }
+
+		string Comment { get; }
+
+		ISourcePosition SourcePosition { get; }
 	}
 }

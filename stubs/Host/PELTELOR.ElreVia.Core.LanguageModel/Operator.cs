@@ -414,5 +414,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		GetSystemTimeNsec = Unknown + 88,
 		Sigmoid = Unknown + 89,
 		RELOC = Unknown + 90,
+		VarGlobal = Unknown + 91,
 	}
 }

@@ -20,5 +20,15 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		Output = 1 << 10,
 		InOut = 1 << 11,
 		GlobalExternal = 1 << 12,
+		Retain = 1 << 13,
+		Temp = 1 << 14,
+		Strategy = 1 << 15,
+		GlobalInvisible = 1 << 16,
+		External = 1 << 17,
+		AccessVar = 1 << 18,
+		EnvVar = 1 << 19,
+		Public = 1 << 20,
+		Protected = 1 << 21,
+		Internal = 1 << 22,
 	}
 }

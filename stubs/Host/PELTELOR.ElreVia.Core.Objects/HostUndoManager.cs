@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace PELTELOR.ElreVia.Core.Objects
 {
-	public class HostUndoManager : IUndoManager
+	public class HostUndoManager : IUndoManager, IUndoManager3
 	{
 		private readonly List<string> _actions = new List<string>();
 
@@ -51,7 +51,34 @@ namespace PELTELOR.ElreVia.Core.Objects
 		public void EndCompoundAction()
 		{
 			if (_nOpenActions > 0 && --_nOpenActions == 0)
-				ActionPerformed?.Invoke(this, new UndoEventArgs(_actions[_actions.Count - 1]));
+				ActionPerformed?.Invoke(this, new UndoEventArgs(new PerformedAction(this, _actions[_actions.Count - 1])));
+		}
+
+		public string[] UndoActions
+		{
+			get { return _actions.ToArray(); }
+		}
+
+		public bool CanUndo
+		{
+			get { return _actions.Count > 0 && !InCompoundAction; }
+		}
+
+		/// <summary>
+		/// The name of the action that Undo would undo, or null when there is none.
+		/// </summary>
+		public string NextUndoAction
+		{
+			get { return _actions.Count > 0 ? _actions[_actions.Count - 1] : null; }
+		}
+
+		/// <summary>
+		/// Drops the last action from the history without undoing it.
+		/// </summary>
+		public void RemoveLastAction()
+		{
+			if (_actions.Count > 0)
+				_actions.RemoveAt(_actions.Count - 1);
 		}
 
 		public void Undo()
@@ -61,6 +88,27 @@ namespace PELTELOR.ElreVia.Core.Objects
 				string stName = _actions[_actions.Count - 1];
 				_actions.RemoveAt(_actions.Count - 1);
 				ActionUndone?.Invoke(this, new UndoEventArgs(stName));
+			}
+		}
+
+		/// <summary>
+		/// A performed action as the undo events hand it on; undoing it undoes the last action.
+		/// </summary>
+		private class PerformedAction : IUndoableAction
+		{
+			private readonly HostUndoManager _manager;
+
+			public PerformedAction(HostUndoManager manager, string stDescription)
+			{
+				_manager = manager;
+				Description = stDescription;
+			}
+
+			public string Description { get; }
+
+			public void Undo()
+			{
+				_manager.Undo();
 			}
 		}
 	}

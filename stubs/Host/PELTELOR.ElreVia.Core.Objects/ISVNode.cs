@@ -13,6 +13,8 @@ namespace PELTELOR.ElreVia.Core.Objects
 
 		ISVNode[] Children { get; }
 
+		ISVNode Parent { get; }
+
 		IMetaObject GetObjectToRead();
 
 		ISVNode AddObject(Guid objectGuid, IObject obj, string stName, int nIndex);

@@ -10,6 +10,14 @@ namespace PELTELOR.ElreVia.Core.Objects
 			ActionName = stActionName;
 		}
 
+		public UndoEventArgs(IUndoableAction action)
+			: this(action.Description)
+		{
+			Action = action;
+		}
+
 		public string ActionName { get; }
+
+		public IUndoableAction Action { get; }
 	}
 }

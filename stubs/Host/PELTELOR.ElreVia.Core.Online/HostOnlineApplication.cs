@@ -3,7 +3,7 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.Online
 {
-	public class HostOnlineApplication : IOnlineApplication5
+	public class HostOnlineApplication : IOnlineApplication13
 	{
 		public HostOnlineApplication(Guid applicationGuid)
 		{
@@ -22,9 +22,42 @@ namespace PELTELOR.ElreVia.Core.Online
 			get { return ApplicationState.Unknown; }
 		}
 
+		private OperatingState _operatingState;
+
+		/// <summary>
+		/// The state that the controller reports; setting it tells the change as the host does.
+		/// </summary>
 		public OperatingState OperatingState
 		{
-			get { return default(OperatingState); }
+			get { return _operatingState; }
+			set
+			{
+				if (_operatingState == value)
+					return;
+				_operatingState = value;
+				OperatingStateChanged?.Invoke(this, new OnlineEventArgs(ApplicationGuid));
+			}
+		}
+
+		public event OperatingStateChangedEventHandler OperatingStateChanged;
+
+		public event AfterApplicationLoginEventHandler AfterApplicationLogin;
+
+		public event AfterApplicationLogoutEventHandler AfterApplicationLogout;
+
+		/// <summary>
+		/// The stand-in logs in to no controller; the host's login and logout are told by these.
+		/// </summary>
+		public void RaiseAfterApplicationLogin()
+		{
+			IsLoggedIn = true;
+			AfterApplicationLogin?.Invoke(this, new OnlineEventArgs(ApplicationGuid));
+		}
+
+		public void RaiseAfterApplicationLogout()
+		{
+			IsLoggedIn = false;
+			AfterApplicationLogout?.Invoke(this, new OnlineEventArgs(ApplicationGuid));
 		}
 
 		public IOnlineDevice OnlineDevice

@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core.Components;
 namespace PELTELOR.ElreVia.Core.Online
 {
 	[SystemInterface("PELTELOR.ElreVia.Core.Online.IOnlineManager")]
-	public class HostOnlineManager : IOnlineManager8, IOnlineManager14, IOnlineManager3
+	public class HostOnlineManager : IOnlineManager8, IOnlineManager14, IOnlineManager5
 	{
 		public event BeforeApplicationDownloadEventHandler BeforeApplicationDownload;
 
@@ -48,6 +48,20 @@ namespace PELTELOR.ElreVia.Core.Online
 		public void RaiseAfterApplicationLogout(OnlineEventArgs e)
 		{
 			AfterApplicationLogout?.Invoke(this, e);
+		}
+
+		public event AfterDeviceLoginEventHandler AfterDeviceLogin;
+
+		public void RaiseAfterDeviceLogin(OnlineEventArgs e)
+		{
+			AfterDeviceLogin?.Invoke(this, e);
+		}
+
+		public event AfterDeviceLogoutEventHandler AfterDeviceLogout;
+
+		public void RaiseAfterDeviceLogout(OnlineEventArgs e)
+		{
+			AfterDeviceLogout?.Invoke(this, e);
 		}
 
 		private readonly Dictionary<Guid, IOnlineDevice> _onlineDevices = new Dictionary<Guid, IOnlineDevice>();
@@ -166,11 +180,12 @@ namespace PELTELOR.ElreVia.Core.Online
 		}
 
 		/// <summary>
-		/// The stand-in logs in to no application.
+		/// The applications that are set logged in; the stand-in has no simulation.
 		/// </summary>
-		public Guid[] GetLoggedInApplications(bool bIncludeSimulation)
+		public IOnlineApplication[] GetLoggedInApplications(bool bIncludeSimulation)
 		{
-			return new Guid[0];
+			lock (_applications)
+				return _applications.Values.Where(application => application.IsLoggedIn).ToArray();
 		}
 	}
 }

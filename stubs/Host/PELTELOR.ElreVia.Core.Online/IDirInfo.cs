@@ -1,4 +1,5 @@
 // Stands in for the host framework's IDirInfo.
+using System;
 
 namespace PELTELOR.ElreVia.Core.Online
 {
@@ -7,5 +8,7 @@ namespace PELTELOR.ElreVia.Core.Online
 		string Name { get; }
 
 		uint Flag { get; }
+
+		DateTime LastModification { get; }
 	}
 }

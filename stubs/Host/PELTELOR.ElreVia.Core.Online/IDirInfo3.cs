@@ -9,8 +9,6 @@ namespace PELTELOR.ElreVia.Core.Online
 
 		DateTime LastAccess { get; }
 
-		DateTime LastModification { get; }
-
 		uint Size { get; }
 
 		AdditionalDirInfo AdditionalDirInfoFlags { get; }

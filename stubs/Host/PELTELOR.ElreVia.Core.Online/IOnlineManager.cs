@@ -21,5 +21,11 @@ namespace PELTELOR.ElreVia.Core.Online
 		event BeforeApplicationDownloadEventHandler BeforeApplicationDownload;
 
 		event BeforeApplicationLoginEventHandler BeforeApplicationLogin;
+
+		event AfterApplicationLoginEventHandler AfterApplicationLogin;
+
+		event AfterDeviceLoginEventHandler AfterDeviceLogin;
+
+		event AfterDeviceLogoutEventHandler AfterDeviceLogout;
 	}
 }

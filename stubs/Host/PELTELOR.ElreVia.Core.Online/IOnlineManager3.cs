@@ -5,6 +5,6 @@ namespace PELTELOR.ElreVia.Core.Online
 {
 	public interface IOnlineManager3 : IOnlineManager
 	{
-		Guid[] GetLoggedInApplications(bool bIncludeSimulation);
+		IOnlineApplication[] GetLoggedInApplications(bool bIncludeSimulation);
 	}
 }

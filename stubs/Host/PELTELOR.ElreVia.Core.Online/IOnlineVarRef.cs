@@ -17,5 +17,7 @@ namespace PELTELOR.ElreVia.Core.Online
 		void SuspendMonitoring();
 
 		void Release();
+
+		event OnlineVarRefEventHandler Changed;
 	}
 }

@@ -11,5 +11,10 @@ namespace PELTELOR.ElreVia.Core.Online
 		}
 
 		public Guid ObjectGuid { get; }
+
+		public Guid GuidObject
+		{
+			get { return ObjectGuid; }
+		}
 	}
 }

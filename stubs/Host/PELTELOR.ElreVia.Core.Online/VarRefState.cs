@@ -8,6 +8,10 @@ namespace PELTELOR.ElreVia.Core.Online
 
 		QueryingData,
 
-		Pending
+		Pending,
+
+		Good,
+
+		OK = Good
 	}
 }

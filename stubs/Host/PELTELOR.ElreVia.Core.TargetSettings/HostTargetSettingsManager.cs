@@ -5,7 +5,7 @@ using PELTELOR.ElreVia.Core.Components;
 namespace PELTELOR.ElreVia.Core.TargetSettings
 {
 	[SystemInterface("PELTELOR.ElreVia.Core.TargetSettings.ITargetSettingsManager")]
-	public class HostTargetSettingsManager : ITargetSettingsManager2, ITargetSettingsProvider
+	public class HostTargetSettingsManager : ITargetSettingsManager3, ITargetSettingsProvider
 	{
 		private readonly Dictionary<string, IRegisteredTargetSetting> _settings = new Dictionary<string, IRegisteredTargetSetting>();
 
@@ -19,6 +19,12 @@ namespace PELTELOR.ElreVia.Core.TargetSettings
 				_settings[stPath] = setting;
 				return setting;
 			}
+		}
+
+		/// <summary>Registers the setting as RegisterSetting does; the version range is not kept.</summary>
+		public IRegisteredTargetSetting CreateSetting(string stPath, object defaultValue, string stDescription, string stDisplayName, System.Version minVersion, System.Version maxVersion)
+		{
+			return RegisterSetting(stPath, defaultValue, stDescription, stDisplayName);
 		}
 
 		/// <summary>The setting registered under the path; a path nobody registered is read without a default.</summary>

@@ -16,6 +16,12 @@ namespace PELTELOR.ElreVia.Core
 				return _editors.FindAll(e => e.ProjectHandle == nProjectHandle && e.ObjectGuid == objectGuid);
 		}
 
+		public Objects.IEditor[] GetEditors()
+		{
+			lock (_editors)
+				return _editors.ToArray();
+		}
+
 		public void AddEditor(Objects.IEditor editor)
 		{
 			lock (_editors)

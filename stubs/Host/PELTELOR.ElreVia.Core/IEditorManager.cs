@@ -10,6 +10,8 @@ namespace PELTELOR.ElreVia.Core
 
 		System.Collections.Generic.IEnumerable<PELTELOR.ElreVia.Core.Objects.IEditor> GetEditors(int nProjectHandle, Guid objectGuid);
 
+		PELTELOR.ElreVia.Core.Objects.IEditor[] GetEditors();
+
 		void AddEditor(PELTELOR.ElreVia.Core.Objects.IEditor editor);
 
 		void CloseEditor(PELTELOR.ElreVia.Core.Objects.IEditor editor);

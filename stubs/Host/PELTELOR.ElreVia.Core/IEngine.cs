@@ -20,5 +20,7 @@ namespace PELTELOR.ElreVia.Core
 		ICommandManager CommandManager { get; }
 
 		void Shutdown();
+
+		IProgressCallback StartLengthyOperation();
 	}
 }

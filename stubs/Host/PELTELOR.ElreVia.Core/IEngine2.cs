@@ -17,8 +17,6 @@ namespace PELTELOR.ElreVia.Core
 
 		object InvokeInPrimaryThread(Delegate method, object[] args, bool bSynchronous);
 
-		IProgressCallback StartLengthyOperation();
-
 		Exception CheckObjectAccess(int nProjectHandle, Guid objectGuid, ObjectPermissionKind kind);
 	}
 }

@@ -5,6 +5,5 @@ namespace PELTELOR.ElreVia.Core
 {
 	public interface IEngine3 : IEngine2
 	{
-		IProgressCallback StartLengthyOperation();
 	}
 }

@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.DeviceEditor
 {
 	public interface IEditorFrameBase
 	{
+		IEditorPage GetActiveEditorPage();
 	}
 }

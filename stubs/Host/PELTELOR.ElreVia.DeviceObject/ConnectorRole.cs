@@ -7,5 +7,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 	{
 		Parent,
 		Child,
+		Server = Child,
 	}
 }

@@ -1,5 +1,7 @@
 // Stands in for the host framework's device manager: the system instance of IDeviceManager; the stand-in updates no devices, so it raises DeviceUpdated only when asked to, and finds the PLC of an object by walking up to its topmost device.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 
@@ -30,6 +32,47 @@ namespace PELTELOR.ElreVia.DeviceObject
 				guid = stub.ParentObjectGuid;
 			}
 			return plc;
+		}
+
+		public IDeviceManagerBuffer CreateDeviceBuffer(Predicate<IDeviceManagerInfo> filter)
+		{
+			return new HostDeviceManagerBuffer(this, ComponentManager.Singleton.GetSystemInstance<IObjectManager>(), filter);
+		}
+
+		public IDeviceManagerInfo CreateInfo(IDeviceObject device)
+		{
+			return new HostDeviceManagerInfo(device.MetaObject.ProjectHandle, device.MetaObject.ObjectGuid, device);
+		}
+
+		/// <summary>
+		/// The info of an object of the project, or null when the project holds no such object.
+		/// </summary>
+		public IDeviceManagerInfo CreateInfo(int nProjectHandle, Guid objectGuid)
+		{
+			IObjectManager objectManager = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			if (!objectManager.ExistsObject(nProjectHandle, objectGuid))
+				return null;
+			return new HostDeviceManagerInfo(nProjectHandle, objectGuid, objectManager.GetObjectToRead(nProjectHandle, objectGuid).Object);
+		}
+
+		/// <summary>
+		/// The devices below the connector's device that plug into it: those with a child connector of its interface.
+		/// </summary>
+		public IList<IDeviceManagerInfo> GetChildDevices(IConnector connector)
+		{
+			List<IDeviceManagerInfo> children = new List<IDeviceManagerInfo>();
+			IMetaObject metaObject = connector.GetDeviceObject()?.MetaObject;
+			if (metaObject == null)
+				return children;
+			IObjectManager objectManager = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			foreach (Guid childGuid in objectManager.GetMetaObjectStub(metaObject.ProjectHandle, metaObject.ObjectGuid).SubObjectGuids)
+			{
+				IDeviceManagerInfo child = CreateInfo(metaObject.ProjectHandle, childGuid);
+				IDeviceObject device = child?.Object as IDeviceObject;
+				if (device?.Connectors != null && device.Connectors.Cast<IConnector>().Any(con => con.ConnectorRole == ConnectorRole.Child && con.Interface == connector.Interface))
+					children.Add(child);
+			}
+			return children;
 		}
 	}
 }

@@ -23,5 +23,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 		string VisibleInterfaceName { get; }
 
 		int HostPath { get; }
+
+		IAdapterList Adapters { get; }
 	}
 }

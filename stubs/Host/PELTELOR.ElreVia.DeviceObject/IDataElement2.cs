@@ -6,5 +6,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 	public interface IDataElement2 : IDataElement
 	{
 		bool CanWatch { get; }
+
+		PELTELOR.ElreVia.Core.Online.IOnlineVarRef CreateWatch();
 	}
 }

@@ -6,5 +6,13 @@ namespace PELTELOR.ElreVia.DeviceObject
 	public interface IDeviceManager
 	{
 		event DeviceEventHandler DeviceUpdated;
+
+		IDeviceManagerBuffer CreateDeviceBuffer(Predicate<IDeviceManagerInfo> filter);
+
+		IDeviceManagerInfo CreateInfo(IDeviceObject device);
+
+		IDeviceManagerInfo CreateInfo(int nProjectHandle, Guid objectGuid);
+
+		System.Collections.Generic.IList<IDeviceManagerInfo> GetChildDevices(IConnector connector);
 	}
 }

@@ -1,4 +1,6 @@
 // Stands in for the host framework's IDeviceManagerInfo.
+using System;
+using System.Collections.Generic;
 
 namespace PELTELOR.ElreVia.DeviceObject
 {
@@ -7,5 +9,11 @@ namespace PELTELOR.ElreVia.DeviceObject
 		bool IsDevice { get; }
 
 		object Object { get; }
+
+		int ProjectHandle { get; }
+
+		Guid ObjectGuid { get; }
+
+		IList<IConnector> FindConnectors(int nModuleType, ConnectorRole? role);
 	}
 }

@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core.Objects;
 namespace PELTELOR.ElreVia.POUObject
 {
 	[TypeGuid("{39c4ed2b-903c-464c-9041-7df4ecee9609}")]
-	public class HostPOUObjectFactory : HostObjectFactory<HostPOUObject>
+	public class HostPOUObjectFactory : HostObjectFactory<HostPOUObject>, IObjectFactory2
 	{
 		public HostPOUObjectFactory() : base("POU")
 		{
@@ -22,6 +22,10 @@ namespace PELTELOR.ElreVia.POUObject
 				pou.DeclarationText = stBatchArguments[3];
 			}
 			return pou;
+		}
+
+		public void ObjectCreated(int nProjectHandle, Guid guidObject, string[] stBatchArguments)
+		{
 		}
 	}
 }

@@ -75,6 +75,11 @@ namespace PELTELOR.ElreVia.Utilities
 			File.Copy(sourceFileName, destFileName, overwrite);
 		}
 
+		public static byte[] ReadAllBytes(string path)
+		{
+			return File.ReadAllBytes(path);
+		}
+
 		public static void WriteAllBytes(string path, byte[] bytes)
 		{
 			File.WriteAllBytes(path, bytes);

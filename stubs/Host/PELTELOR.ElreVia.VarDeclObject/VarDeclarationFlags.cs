@@ -7,5 +7,8 @@ namespace PELTELOR.ElreVia.VarDeclObject
 	public enum VarDeclarationFlags
 	{
 		None = 0,
+		Public = 1,
+		Protected = 2,
+		Internal = 4,
 	}
 }

@@ -9,5 +9,12 @@ namespace PELTELOR.ElreVia.VarDeclObject
 		Local = 1,
 		Global = 2,
 		TaskLocal = 4,
+		VarInput = 8,
+		VarOutput = 16,
+		VarInOut = 32,
+		VarRetain = 64,
+		VarTemp = 128,
+		VarStrategy = 256,
+		VarGlobalInvisible = 512,
 	}
 }
