@@ -57,6 +57,17 @@ namespace Key
     }
 
     /// <summary>
+    /// Los productos registrados, en el orden de sus identificadores.
+    /// </summary>
+    public static IReadOnlyList<ProductInformation> Products
+    {
+      get
+      {
+        return _products;
+      }
+    }
+
+    /// <summary>
     /// El primer producto registrado con el modo de operación Lite.
     /// </summary>
     public static ProductInformation Lite

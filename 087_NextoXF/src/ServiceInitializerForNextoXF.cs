@@ -1,11 +1,9 @@
 namespace NextoXF
 {
 	using PELTELOR.ElreVia.Core.Components;
-	using Evsatro.Protocols.Core;
 	using DependencyInjection;
 	using NextoSet;
 	using NextoSystem.CpuConnectors;
-	using CodeBase.Extensions.DependencyInjection;
 
 	[TypeGuid("{061273C1-35D7-4858-906D-0055A24B4790}")]
 	internal class ServiceInitializerForNextoXF : IServiceInitializer

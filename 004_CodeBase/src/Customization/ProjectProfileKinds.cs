@@ -27,5 +27,10 @@ namespace CodeBase.Customization
         /// Profile with several functionalities and objects.
         /// </summary>
         ProcessProfile = 0x4,
+
+        /// <summary>
+        /// Any profile for an application: Fast, FastXtorm or Process.
+        /// </summary>
+        Application = FastProfile | FastXtormProfile | ProcessProfile,
     }
 }

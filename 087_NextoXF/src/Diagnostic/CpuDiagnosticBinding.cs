@@ -1,6 +1,5 @@
 namespace NextoXF.Diagnostic
 {
-	using PELTELOR.ElreVia.Common;
 	using PELTELOR.ElreVia.Core.Objects;
 	using DeviceBinding;
 	using DeviceBinding.Mappings;
@@ -14,13 +13,8 @@ namespace NextoXF.Diagnostic
 	{
 		public CpuDiagnosticBinding()
 		{
-			// Every option is off except the hint shown for a variable without a channel mapping.
-			DiagnosticMappingVariable =
-				AP.Deps.MappingVariableFactory.Create(
-					usesFixedChannel: false, isOutputVariable: false, supportsSetAtInit: false,
-					variableMayBeUsedMultipleTimes: false, displaysChannelMappedVariable: false,
-					displaysChannelMappedVariableDerivativeSuffix: false, displaysNonChannelMappedVariableHint: true,
-					supportsForcingSetOnlyVariable: false);
+			// A plain variable: the factory's allow options all stay off.
+			DiagnosticMappingVariable = AP.Deps.MappingVariableFactory.Create();
 		}
 
 		public IMetaObject MetaObject { get; private set; }

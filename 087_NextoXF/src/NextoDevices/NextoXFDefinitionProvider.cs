@@ -16,8 +16,8 @@ namespace NextoXF.NextoDevices
 			var criteria = new NextoXFSetMatchCriteria();
 			// The same criteria instance drives both device matching and access lookup.
 			var access = new NextoXFSetAccesses(criteria);
-			var service = AP.Deps.NextoSetFactory.CreateService(NextoXfTargetCpus.Pairs);
-			var set = AP.Deps.NextoSetFactory.CreateDefinition(tag, criteria, access, service);
+			var service = NextoXF.AP.Deps.NextoSetFactory.CreateService(NextoXfTargetCpus.Pairs);
+			var set = NextoXF.AP.Deps.NextoSetFactory.CreateDefinition(tag, criteria, access, service);
 			return new[] {set};
 		}
 

@@ -12,10 +12,10 @@ namespace NextoXF.NextoDevices
 		public bool IsTargetDevice(IDeviceIdentification deviceIdentification)
 		{
 			// Non-PLC identifications are rejected before the id lookup.
-			if (!deviceIdentification.IsPlcDevice())
+			if (!Devicer.IsPlcDevice(deviceIdentification))
 				return false;
 
-			return deviceIdentification.IsDevice(4096, NextoXfTargetCpus.TargetDeviceIds.ToArray());
+			return Devicer.IsDevice(deviceIdentification, 4096, NextoXfTargetCpus.TargetDeviceIds.ToArray());
 		}
 
 		public bool IsBusDevice(IDeviceIdentification deviceIdentification) => false;
@@ -23,12 +23,12 @@ namespace NextoXF.NextoDevices
 		public bool IsCpuDevice(IDeviceIdentification deviceIdentification)
 		{
 			// Unlike targets, CPUs are not also required to be PLC devices.
-			return deviceIdentification.IsDevice(43700, NextoXfTargetCpus.CpuDeviceIds.ToArray());
+			return Devicer.IsDevice(deviceIdentification, 43700, NextoXfTargetCpus.CpuDeviceIds.ToArray());
 		}
 
 		/// <summary>
 		/// Any device of type 43702 counts as a module; no id list narrows it.
 		/// </summary>
-		public bool IsModuleDevice(IDeviceIdentification deviceIdentification) => deviceIdentification.IsDevice(43702);
+		public bool IsModuleDevice(IDeviceIdentification deviceIdentification) => Devicer.IsDevice(deviceIdentification, 43702);
 	}
 }

@@ -2,7 +2,7 @@ namespace NextoXF.UpdateConstraints
 {
 	using PELTELOR.ElreVia.Core.Components;
 	using PELTELOR.ElreVia.Core.Device;
-	using CodeBase.Customization.Oem;
+	using static CodeBase.Customization.Oem;
 	using CodeBase.Customization;
 	using ProjectUpdate;
 

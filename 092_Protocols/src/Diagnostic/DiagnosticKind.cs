@@ -8,6 +8,7 @@ namespace Protocols.Diagnostic
         System = 0, 
         Module, 
         Client, 
-        Server
+        Server,
+        None
     }
 }

@@ -26,6 +26,10 @@ namespace Protocols.PreventModification
         /// </summary>
         Off     = None,
         Delete  = Remove,
-        Add     = Edit
+        Add     = Edit,
+        ModifyText = Modify,
+        RenameIdentifiers = Rename,
+        ExportModify = Modify,
+        SetModify = Edit
     }
 }

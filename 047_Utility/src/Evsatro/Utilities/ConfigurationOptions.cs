@@ -8,6 +8,8 @@ namespace Evsatro.Utilities
         public static BooleanConfigurationOption ShowAllDeviceAppearances { get; } = new BooleanConfigurationOption(nameof(ShowAllDeviceAppearances));
 
         public static BooleanConfigurationOption EnableMastertoolLog { get; } = new BooleanConfigurationOption(nameof(EnableMastertoolLog));
+
+        public static BooleanConfigurationOption NotVerifyDuplicatedProfibusSafetyAddress { get; } = new BooleanConfigurationOption(nameof(NotVerifyDuplicatedProfibusSafetyAddress));
     }
 
     /// <summary>

@@ -16,7 +16,7 @@ namespace NextoXF.Verifications.IntegratedIoBusCycleTask
 		public void VerifyBeforeCompile(IVerifyContext context)
 		{
 			// Projects whose PLC is not a target of this family return without any message.
-			if (!AP.NextoXF.Looks.Target.IsDevice(context.Finder.PlcDeviceStub))
+			if (!NextoXF.AP.NextoXF.Looks.Target.IsDevice(context.Finder.PlcDeviceStub))
 				return;
 			
 			VerifyIntegratedIoBusCycleTask(context);
@@ -24,7 +24,7 @@ namespace NextoXF.Verifications.IntegratedIoBusCycleTask
 
 		private void VerifyIntegratedIoBusCycleTask(IVerifyContext context)
 		{
-			var cpuDeviceStub = AP.NextoXF.GetCpuDeviceFrom(context.Finder.ReferenceStub);
+			var cpuDeviceStub = NextoXF.AP.NextoXF.GetCpuDeviceFrom(context.Finder.ReferenceStub);
 
 			var cpuDevice = cpuDeviceStub.To<IDeviceObject>();
 			var integratedIoConnector = cpuDevice.Connectors.Cast<IConnector2>().FirstOrDefault(conn => conn.ModuleType == CpuIOsConnectorModuleType);

@@ -15,7 +15,7 @@ namespace NextoXF.Verifications.Profinet
 		/// The parameterless constructor binds the XF set through AP. The other constructor lets a
 		/// different set be passed in.
 		/// </summary>
-		public ShouldVerifyProfinetIntervalXF() : this(AP.NextoXF) { }
+		public ShouldVerifyProfinetIntervalXF() : this(NextoXF.AP.NextoXF) { }
 
 		public ShouldVerifyProfinetIntervalXF(INextoSet nextoSet)
 		{
