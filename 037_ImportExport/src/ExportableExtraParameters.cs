@@ -10,6 +10,7 @@ using ImportExport.Commands;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.IO;
 using System.Linq;
 
 namespace ImportExport

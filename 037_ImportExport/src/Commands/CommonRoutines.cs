@@ -21,7 +21,6 @@ namespace ImportExport.Commands
     using PELTELOR.ElreVia.STObject;
     using CodeBase;
     using CodeBase.Extensions;
-    using CodeBase.Grid;
     using CodeBase.Guids;
     using CodeBase.Helper;
     using CodeBaseUI.Grid;
@@ -31,6 +30,8 @@ namespace ImportExport.Commands
     using DeviceBinding.ParameterBinding;
     using ImportExport.Attributes;
     using Protocols.PreventModification;
+    using AP = ImportExport.AP;
+    using Strings = ImportExport.Strings;
 
     /// <summary>  
     /// Class that implements the common routines in the plugin.  

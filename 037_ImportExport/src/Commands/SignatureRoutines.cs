@@ -18,6 +18,8 @@ namespace ImportExport.Commands
     using PELTELOR.ElreVia.STObject;
     using PELTELOR.ElreVia.VarDeclObject;
     using Protocols.PreventModification;
+    using AP = ImportExport.AP;
+    using Strings = ImportExport.Strings;
 
     /// <summary>
     /// This static class has all the logic of import and export.

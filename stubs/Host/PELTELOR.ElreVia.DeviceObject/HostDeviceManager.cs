@@ -39,9 +39,13 @@ namespace PELTELOR.ElreVia.DeviceObject
 			return new HostDeviceManagerBuffer(this, ComponentManager.Singleton.GetSystemInstance<IObjectManager>(), filter);
 		}
 
+		/// <summary>
+		/// A device that is in no project yet has no project handle and no guid.
+		/// </summary>
 		public IDeviceManagerInfo CreateInfo(IDeviceObject device)
 		{
-			return new HostDeviceManagerInfo(device.MetaObject.ProjectHandle, device.MetaObject.ObjectGuid, device);
+			IMetaObject metaObject = device.MetaObject;
+			return new HostDeviceManagerInfo(metaObject != null ? metaObject.ProjectHandle : -1, metaObject != null ? metaObject.ObjectGuid : Guid.Empty, device);
 		}
 
 		/// <summary>
