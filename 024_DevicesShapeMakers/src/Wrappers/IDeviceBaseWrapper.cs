@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using Nevron.Drawing;
 using DevicesShapeMakers.ShapeMakers.DevicesBase;
 
 namespace DevicesShapeMakers.Wrappers

@@ -1,7 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using DevicesShapeMakers.Connectors;
 using DevicesShapeMakers.Wrappers;
-using DevicesPresentationFoundation;
 using Nevron.Diagram;
 using Nevron.GraphicsCore;
 using DevicesShapeMakers.ShapeMakers.Connectors;

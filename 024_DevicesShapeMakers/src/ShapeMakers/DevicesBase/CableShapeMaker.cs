@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Linq;
 using DevicesShapeMakers.Connectors;
 using DevicesShapeMakers.Wrappers;
-using DevicesPresentationFoundation;
 using Nevron.Diagram;
 using Nevron.GraphicsCore;
 using DevicesShapeMakers.ShapeMakers.Connectors;

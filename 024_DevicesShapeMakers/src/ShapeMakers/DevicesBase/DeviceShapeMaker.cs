@@ -5,7 +5,6 @@ using System.Globalization;
 using CommunityToolkit.Diagnostics;
 using DevicesShapeMakers.Connectors;
 using DevicesShapeMakers.Wrappers;
-using DevicesPresentationFoundation;
 using Nevron.Diagram;
 using Nevron.GraphicsCore;
 using DevicesShapeMakers.ShapeMakers.Connectors;

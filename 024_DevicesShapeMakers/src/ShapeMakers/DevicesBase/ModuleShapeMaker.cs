@@ -314,7 +314,7 @@ namespace DevicesShapeMakers.ShapeMakers.DevicesBase
         /// Connectors are ordered by their Order value, which sets their left-to-right positions.
         /// </summary>
         protected Connector[] GetConnectors() => DeviceBaseWrapper.GetConnectors()
-            .Select(item => new Connector(item.name, item.order, (ConnectorType)item.connectorType))
+            .Select(item => new Connector(item.Name, item.Order, (ConnectorType)item.ConnectorType))
             .OrderBy(connector => connector.Order)
             .ToArray();
         #endregion

@@ -3,7 +3,6 @@ using DevicesShapeMakers;
 using DevicesShapeMakers.Connectors;
 using DevicesShapeMakers.ShapeMakers.DevicesBase;
 using DevicesShapeMakers.Wrappers;
-using DevicesPresentationFoundation;
 using Nevron.Diagram;
 using Nevron.GraphicsCore;
 

@@ -25,7 +25,7 @@ namespace PELTELOR.ElreVia.SecurityAgent
             return new DependencyBag();
         });
 
-        public static IEngine Engine
+        public static IEngine2 Engine
         {
             get
             {
@@ -49,7 +49,7 @@ namespace PELTELOR.ElreVia.SecurityAgent
             }
         }
 
-        public static IMessageServiceWithKeys MessageService
+        public static IMessageServiceWithKeys2 MessageService
         {
             get
             {
@@ -120,7 +120,7 @@ namespace PELTELOR.ElreVia.SecurityAgent
         }
 
         [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<IEngine> EngineProvider { get; private set; }
+        public ISharedSingleInstanceProvider<IEngine2> EngineProvider { get; private set; }
 
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<IObjectManager> ObjectMgrProvider { get; private set; }
@@ -129,7 +129,7 @@ namespace PELTELOR.ElreVia.SecurityAgent
         public ISharedSingleInstanceProvider<IOnlineManager> OnlineMgrProvider { get; private set; }
 
         [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<IMessageServiceWithKeys> MessageServiceProvider { get; private set; }
+        public ISharedSingleInstanceProvider<IMessageServiceWithKeys2> MessageServiceProvider { get; private set; }
 
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<ISecurityManager3> SecurityMgrProvider { get; private set; }

@@ -11,6 +11,7 @@ namespace PELTELOR.ElreVia.SecurityAgent
         Error,
         CertStore,
         CertNotAvailable,
-        CertCalculating
+        CertCalculating,
+        Nothing
     }
 }

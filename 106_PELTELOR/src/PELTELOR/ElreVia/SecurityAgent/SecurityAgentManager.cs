@@ -70,13 +70,44 @@ namespace PELTELOR.ElreVia.SecurityAgent
         {
             // The key must match the message key character for character, spelling included, or
             // the stored answer is not cleared.
-            APEnvironment.MessageService.ResetStoredResult("SercurityAgent_WarnExpiringCert");
+            ((IMessageService2)APEnvironment.MessageService).ResetStoredResult("SercurityAgent_WarnExpiringCert");
 
         }
 
         #endregion
     
         #region Expiration analysis & indication
+
+        /// <summary>
+        /// After a login, the device's own certificates are checked at most once per
+        /// MinMinutesSinceLastCheck; when one is about to expire, the user is asked to open the
+        /// certificates screen, and the screen's tab then shows them (see OpenedSecurityScreen).
+        /// </summary>
+        void OnlineMgr_AfterDeviceLogin(object sender, OnlineEventArgs e)
+        {
+            if (CheckPerformed && DateTime.Now < LastLogin.AddMinutes(Options.MinMinutesSinceLastCheck))
+            {
+                return;
+            }
+            IOnlineX509CertificateAgent certAgent = APEnvironment.OnlineMgr.GetOnlineDevice(e.ObjectGuid) as IOnlineX509CertificateAgent;
+            if (certAgent == null)
+            {
+                return;
+            }
+            LastLogin = DateTime.Now;
+            CheckPerformed = true;
+            X509Certificate2Collection aboutToExpireOrExpiredCerts = new X509Certificate2Collection();
+            X509Certificate2Collection certs = certAgent.ListCerts(OnlineX509TrustLevel.TrustLevelPlcOwn, null);
+            if (certs != null)
+            {
+                CheckCertificatesForPendingExpiration(certs, aboutToExpireOrExpiredCerts);
+            }
+            if (aboutToExpireOrExpiredCerts.Count > 0
+                && PromptResult.Yes == APEnvironment.MessageService.Prompt(Resources.Warn_ExpiringCertificatesOpenScreen, PromptChoice.YesNo, PromptResult.No, "SercurityAgent_WarnExpiringCert"))
+            {
+                OpenedSecurityScreen = true;
+            }
+        }
 
         /// <summary>
         /// Certificates that pass the check are appended to the second collection; it is not

@@ -1,4 +1,4 @@
-using Resources = PELTELOR.ElreVia.SecurityAgent.Properties.Resources;
+using Resources = PELTELOR.ElreVia.SecurityAgent.Resources;
 
 using System;
 using System.Collections.Generic;
