@@ -13,7 +13,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibusSlave
 {
     [TypeGuid("{117EB207-F625-4F57-9347-26A75B31C76E}")]
     [SystemInterface("PELTELOR.ElreVia.DeviceEditorProfibusSlave.IDPDeviceConfigController")]
-    internal class DPDeviceConfigController : IDPDeviceConfigController, PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelProvider, ISystemInstanceRequiresInitialization
+    internal class DPDeviceConfigController : IDPDeviceConfigController, PELTELOR.ElreVia.Core.Objects.ILanguageModelProvider, ISystemInstanceRequiresInitialization
     {
         #region IAPApplicationInitilaize Members
 

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.DeviceEditorProfibusSlave.Util;
+using PELTELOR.ElreVia.DeviceEditorModbusSerialSlave.Util;
 
 namespace PELTELOR.ElreVia.DeviceEditorProfibusSlave
 {

@@ -7,6 +7,7 @@ using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.DeviceEditorProfibusSlave.Util;
+using UpdateHandler = PELTELOR.ElreVia.DeviceEditorModbusSerialSlave.Util.UpdateHandler;
 
 namespace PELTELOR.ElreVia.DeviceEditorProfibusSlave.EditorPages
 {

@@ -13,7 +13,7 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusSerialSlave.Util
     /// Entries are named prefix plus index and get id 1000+index for inputs or 2000+index for
     /// outputs, so growing from 2 to 4 inputs adds ids 1002 and 1003 named prefix2 and prefix3.
     /// </summary>
-    public static void AdjustIOAssemblySize(IParameterSet2 pset, int size, ChannelType channelType, String paramType, string stParamPrefix, String paramSectionDescription)
+    public static void AdjustIOAssemblySize(IParameterSet2 pset, int size, ChannelType channelType, String paramType, string stParamPrefix, String paramSectionDescription = "")
     {
       String paramSectionName = channelType == ChannelType.Input ? "Input" : "Output";
       int paramIdOffset = channelType == ChannelType.Input ? 1000 : 2000;

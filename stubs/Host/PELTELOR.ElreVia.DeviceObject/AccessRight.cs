@@ -22,5 +22,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 		user = ReadWrite,
 
 		notvisible = None,
+
+		R = Read,
+
+		ALL = ReadWrite,
 	}
 }

@@ -8,5 +8,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 		Parent,
 		Child,
 		Server = Child,
+		Master = Parent,
 	}
 }

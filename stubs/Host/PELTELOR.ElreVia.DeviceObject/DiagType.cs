@@ -5,6 +5,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public enum DiagType
 	{
-		None
+		None,
+		Diag,
+		DiagAck,
 	}
 }

@@ -1,6 +1,7 @@
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditorModbusSerialSlave;
 using System;
 using System.Collections.Generic;
 

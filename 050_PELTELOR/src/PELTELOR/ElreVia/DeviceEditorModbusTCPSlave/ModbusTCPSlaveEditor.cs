@@ -5,6 +5,7 @@ using PELTELOR.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceEditor.Util;
 using PELTELOR.ElreVia.DeviceEditorModbusTCPSlave.EditorPages;
 using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditorModbusSerialSlave;
 
 namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave
 {

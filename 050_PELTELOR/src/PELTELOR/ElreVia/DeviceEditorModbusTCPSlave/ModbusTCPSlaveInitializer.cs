@@ -3,6 +3,7 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceEditor.Util;
 using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditorModbusSerialSlave;
 
 namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave
 {

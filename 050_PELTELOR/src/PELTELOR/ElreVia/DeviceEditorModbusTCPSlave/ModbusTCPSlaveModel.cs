@@ -1,8 +1,9 @@
 using System.ComponentModel;
 using PELTELOR.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceEditor.Util;
-using PELTELOR.ElreVia.DeviceEditorModbusTCPSlave.Util;
+using PELTELOR.ElreVia.DeviceEditorModbusSerialSlave.Util;
 using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.DeviceEditorModbusSerialSlave;
 
 namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave
 {
@@ -303,8 +304,8 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave
                 // ones use the legacy word channels with IW and QW prefixes.
                 if (GetConfigVersion(con) >= ConfigVersion3510)
                 {
-	                IOParameterUtil2.AdjustInputSize(con, (int) InputAssemblySize, bidirectional);
-	                IOParameterUtil2.AdjustOutputSize(con, (int) OutputAssemblySize);
+	                IOParameterUtil2.AdjustInputSize(con, InputAssemblySize, bidirectional);
+	                IOParameterUtil2.AdjustOutputSize(con, OutputAssemblySize);
                 }
                 else
                 {
@@ -324,8 +325,8 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave
 	        var paramSet = con.HostParameterSet as IParameterSet2;
 	        if (paramSet != null && GetConfigVersion(con) >= ConfigVersion3510)
 	        {
-		        var coilLen = bitAreas ? CoilSize : 0;
-		        var discrLen = bitAreas ? DiscreteInputsSize : 0;
+		        var coilLen = bitAreas ? CoilSize : (ushort)0;
+		        var discrLen = bitAreas ? DiscreteInputsSize : (ushort)0;
 		        // Coils are bidirectional only when holding registers are updateable and bit areas
 		        // are on; discrete inputs never are.
 		        IOParameterUtil2.AdjustBitSize(con, coilLen, true, bidirectional && bitAreas);

@@ -82,7 +82,7 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave.EditorPages
             // 
             // modbusDataModelBindingSource
             // 
-            this.modbusDataModelBindingSource.DataSource = typeof(PELTELOR.ElreVia.DeviceEditor.ModbusCommon.Editor.ModbusDataModel);
+            this.modbusDataModelBindingSource.DataSource = typeof(ModbusDataModel);
             // 
             // startAddressCoilsNumericUpDown
             // 

@@ -1,8 +1,8 @@
 using System.Windows.Forms;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.DeviceEditor;
-using PELTELOR.ElreVia.DeviceEditor.ModbusCommon.Editor;
 using PELTELOR.ElreVia.DeviceEditor.Util;
+using PELTELOR.ElreVia.DeviceEditorModbusSerialSlave.Util;
 
 namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave.EditorPages
 {
@@ -25,7 +25,7 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave.EditorPages
         {
             // The binding source stays in init mode until the loaded model is its data source. The
             // bound controls then take their values at EndInit.
-            this.modbusDataModelBindingSource.BeginInit();
+            ((System.ComponentModel.ISupportInitialize)this.modbusDataModelBindingSource).BeginInit();
 
             this.editor = modbusTCPSlaveEditor;
 
@@ -38,7 +38,7 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave.EditorPages
 
             this.modbusDataModelBindingSource.DataSource = dataModel;
 
-            this.modbusDataModelBindingSource.EndInit();
+            ((System.ComponentModel.ISupportInitialize)this.modbusDataModelBindingSource).EndInit();
 
         }
 

@@ -4,17 +4,16 @@ using System.Windows.Forms;
 
 using PELTELOR.ElreVia;
 using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Controls.BindingConverter;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Core.Scripting;
-using PELTELOR.ElreVia.Core.Workbench;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.DeviceEditor.Util;
-using PELTELOR.ElreVia.Comp;
+using PELTELOR.ElreVia.DeviceEditorModbusSerialSlave.Util;
+using WatchpointMonitor = PELTELOR.ElreVia.DeviceEditorProfibusSlave.Util.WatchpointMonitor;
 
 namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave.EditorPages {
    [AssociatedOnlineHelpTopic(@"core_modbus_configuration_editor.chm::/_mod_edt_slave_device_tcp.htm")]
@@ -64,7 +63,7 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave.EditorPages {
         /// </summary>
         internal void register(ModbusTCPSlaveEditor modbusTCPSlaveEditor)
         {
-            this.modbusTCPSlaveModelBindingSource.BeginInit();
+            ((System.ComponentModel.ISupportInitialize)this.modbusTCPSlaveModelBindingSource).BeginInit();
             editor = modbusTCPSlaveEditor;
             updateHandler = new UpdateHandler(editor, configModel);
             updateHandler.Reload();
@@ -81,19 +80,19 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave.EditorPages {
             // Ranges are set before the model is bound, so bound values meet the device limits,
             // not the designer defaults.
             modbusTCPSlaveModelBindingSource.DataSource = configModel;
-            this.modbusTCPSlaveModelBindingSource.EndInit();
+            ((System.ComponentModel.ISupportInitialize)this.modbusTCPSlaveModelBindingSource).EndInit();
             // Stays hidden until the monitor reports that monitoring has started.
             statusPanel.Visible = false; 
             if (OnlineStatusScreenEnabled) {
         
-                this.modbusTCPSlaveStatusModelBindingSource.BeginInit();     
+                ((System.ComponentModel.ISupportInitialize)this.modbusTCPSlaveStatusModelBindingSource).BeginInit();     
                 statusModel.LoadData(connector);
 
                 this.IOScannerStatusCheckBox.Visible = statusModel.IOScannerVisible;
                 this.ipMasterStatus.Visible = statusModel.IPMasterVisible;
                 this.IPMasterStatusLabel.Visible = statusModel.IPMasterVisible;
                 modbusTCPSlaveStatusModelBindingSource.DataSource = statusModel;
-                this.modbusTCPSlaveStatusModelBindingSource.EndInit();
+                ((System.ComponentModel.ISupportInitialize)this.modbusTCPSlaveStatusModelBindingSource).EndInit();
                 IDeviceObject deviceObject = connector.GetDeviceObject();
                 watchpointMonitor = new WatchpointMonitor(deviceObject.MetaObject.ProjectHandle, deviceObject.MetaObject.ObjectGuid);
                 // Watchpoints exist only while monitoring runs. They are created on start and

@@ -1,0 +1,87 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceEditorModbusTCPSlave;
+using PELTELOR.ElreVia.DeviceObject;
+using Product.Tests.Redundancy;
+using Xunit;
+
+namespace Product.Tests
+{
+	public class ModbusTCPSlaveTests
+	{
+		private static readonly Guid EditorFactoryGuid = new Guid("{48870189-382C-4de8-9A22-6EC1808AB41F}");
+
+		private static readonly Guid DeviceUpdateGuid = new Guid("{8BCB532B-E096-4AFF-AF64-536BEB536BD0}");
+
+		private static IConnector5 Slave(Dictionary<long, string> values, List<long> added = null, ConnectorRole role = ConnectorRole.Server, int nModuleType = 115)
+		{
+			return ModbusSerialSlaveTests.Slave(values, added, role, nModuleType);
+		}
+
+		[Fact]
+		public void EditorFactory_OpensTheConfigAndGatewayPagesOnModbusTCPSlaveConnectorsOnly()
+		{
+			IConnectorEditorFactory factory = ComponentManager.Singleton.CreateInstance<IConnectorEditorFactory>(EditorFactoryGuid);
+			Assert.Equal(100, factory.GetMatch(null, Slave(new Dictionary<long, string>())));
+			Assert.Equal(-1, factory.GetMatch(null, Slave(new Dictionary<long, string>(), nModuleType: 94)));
+			Assert.Null(factory.Create(null, Slave(new Dictionary<long, string>(), nModuleType: 94), null));
+
+			IConnectorEditor editor = factory.Create(null, Slave(new Dictionary<long, string>()), null);
+			Assert.True(editor.HideGenericEditor);
+			Assert.Equal(new[] { "Modbus TCP slave configuration", "Serial gateway" }, editor.Pages.Select(page => page.PageName).ToArray());
+		}
+
+		[Fact]
+		public void Editor_ShowsTheSlaveParametersAndLimitsOnItsPage()
+		{
+			IConnector slave = Slave(new Dictionary<long, string> { [3L] = "UINT#3", [4L] = "16#4", [0L] = "0", [6L] = "503" });
+			IConnectorEditor editor = ComponentManager.Singleton.CreateInstance<IConnectorEditorFactory>(EditorFactoryGuid).Create(null, slave, null);
+			editor.ConnectorEditorFrame = Fake<IConnectorEditorFrame>.Of("GetConnector", slave);
+			using (Form form = new Form())
+			{
+				form.Controls.Add(editor.Pages[0].Control);
+				form.CreateControl();
+				editor.Reload();
+
+				Control page = editor.Pages[0].Control;
+				Assert.Equal(3m, ((NumericUpDown)page.Controls.Find("inputAssemblySize", true).Single()).Value);
+				Assert.Equal(4m, ((NumericUpDown)page.Controls.Find("outputAssemblySize", true).Single()).Value);
+				Assert.Equal(503m, ((NumericUpDown)page.Controls.Find("slavePortNumericUpDown", true).Single()).Value);
+				Assert.False(((CheckBox)page.Controls.Find("enableTimeOut", true).Single()).Checked);
+				// Writable holding registers need parameter 11, which the slave does not define.
+				Assert.False(((CheckBox)page.Controls.Find("writableCheckBox", true).Single()).Enabled);
+			}
+		}
+
+		[Fact]
+		public void DeviceUpdate_HandlesModbusTCPSlaveServerConnectorsOnly()
+		{
+			IUpdateDeviceParametersFactory update = ComponentManager.Singleton.CreateInstance<IUpdateDeviceParametersFactory>(DeviceUpdateGuid);
+			Assert.True(update.GetMatch(null, Slave(new Dictionary<long, string>())));
+			Assert.False(update.GetMatch(null, Slave(new Dictionary<long, string>(), role: ConnectorRole.Parent)));
+			Assert.False(update.GetMatch(null, Slave(new Dictionary<long, string>(), nModuleType: 94)));
+		}
+
+		[Fact]
+		public void Initializer_GivesAnAddedSlaveOneChannelPerRegister()
+		{
+			var initializer = (ISystemInstanceRequiresInitialization)ComponentManager.Singleton.GetSystemInstance<IModbusTCPSlaveInitializer>();
+			initializer.OnAllSystemInstancesAvailable();
+			List<long> added = new List<long>();
+			IConnector slave = Slave(new Dictionary<long, string> { [3L] = "2", [4L] = "1" }, added);
+			IDeviceObject device = Fake<IDeviceObject>.Of(
+				"DeviceIdentification", Fake<IDeviceIdentification>.Of("Type", 115),
+				"Connectors", Fake<IConnectorCollection>.Of("GetEnumerator", (Func<object[], object>)(args => new[] { slave }.GetEnumerator())));
+
+			ComponentManager.Singleton.GetSystemInstance<IObjectManager>().AddObject(5001, Guid.Empty, Guid.NewGuid(), device, "Modbus_TCP_Slave", -1);
+
+			Assert.Equal(new[] { 1000L, 1001L, 2000L }, added.Distinct().ToArray());
+		}
+	}
+}
