@@ -22,6 +22,7 @@ namespace MQTTnet.Client
 
 		private TcpClient tcpClient;
 		private NetworkStream stream;
+		private bool connected;
 
 		public async Task ConnectAsync(MqttClientOptions options, CancellationToken cancellationToken)
 		{
@@ -63,11 +64,13 @@ namespace MQTTnet.Client
 			{
 				throw new MqttCommunicationException($"The broker refused the connection (return code {connAck[1]}).");
 			}
+
+			connected = true;
 		}
 
 		public async Task PingAsync(CancellationToken cancellationToken)
 		{
-			if (stream == null)
+			if (!connected)
 			{
 				throw new InvalidOperationException("The client is not connected.");
 			}
@@ -78,7 +81,8 @@ namespace MQTTnet.Client
 
 		public void Dispose()
 		{
-			if (stream != null)
+			// Only an accepted session is closed with DISCONNECT; a refused one is just dropped.
+			if (connected)
 			{
 				try
 				{
@@ -89,9 +93,10 @@ namespace MQTTnet.Client
 					// The broker has already closed the connection.
 				}
 
-				stream = null;
+				connected = false;
 			}
 
+			stream = null;
 			tcpClient?.Close();
 			tcpClient = null;
 		}

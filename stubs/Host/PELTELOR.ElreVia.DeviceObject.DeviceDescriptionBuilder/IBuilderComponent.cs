@@ -1,0 +1,9 @@
+// Stands in for the host framework's IBuilderComponent.
+
+namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
+{
+	public interface IBuilderComponent
+	{
+		void SetUnit(IBuilderStringRef unit);
+	}
+}

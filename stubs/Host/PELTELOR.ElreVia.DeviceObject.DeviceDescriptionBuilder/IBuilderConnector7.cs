@@ -1,0 +1,11 @@
+// Stands in for the host framework's IBuilderConnector7.
+
+namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
+{
+	public interface IBuilderConnector7 : IBuilderConnector
+	{
+		void SetExplicit(bool bExplicit);
+
+		void SetExtendedDriverInfo(bool bExtendedDriverInfo);
+	}
+}

@@ -1,0 +1,8 @@
+// Stands in for the host framework's IBuilderSlotAdapter.
+
+namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
+{
+	public interface IBuilderSlotAdapter
+	{
+	}
+}
