@@ -29,26 +29,26 @@ namespace InternalPoints.Bindings
     {
       // Value mapping variable, editable in both directions.
       this.MappingVariable = AP.Deps.MappingVariableFactory.Create(
-        byIdf: false,
-        byAddress: false,
-        byName: false,
-        iecAddress: false,
-        allowExternal: false,
-        isReadOnly: false,
-        isReadOnlyIf: false,
-        isWriteOnlyIf: false
+        false,
+        false,
+        false,
+        false,
+        false,
+        false,
+        false,
+        false
         );
       // Same settings as the value variable except isReadOnlyIf is true, which is the only
       // difference between the two mappings.
       this.QualityMappingVariable = AP.Deps.MappingVariableFactory.Create(
-        byIdf: false,
-        byAddress: false,
-        byName: false,
-        iecAddress: false,
-        allowExternal: false,
-        isReadOnly: false,
-        isReadOnlyIf: true,
-        isWriteOnlyIf: false
+        false,
+        false,
+        false,
+        false,
+        false,
+        false,
+        true,
+        false
         );
     }
     #endregion

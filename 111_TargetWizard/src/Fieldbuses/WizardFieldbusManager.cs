@@ -3,7 +3,6 @@ using PELTELOR.ElreVia.Core.Device;
 
 using CommunityToolkit.Diagnostics;
 
-using DependencyInjection.Extensions;
 
 using System.Collections.Generic;
 using System.Linq;

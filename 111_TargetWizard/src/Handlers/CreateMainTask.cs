@@ -44,7 +44,7 @@ namespace TargetWizard.Handlers
             string pouName = resolvedPrograms.MainProgramName;
             // Passing true presumably opens the object for modification, since the following
             // assignments are expected to persist.
-            ITaskObject taskObject = editors.GetEditorObject<ITaskObject>(taskRef).GetObject(true);
+            ITaskObject4 taskObject = editors.GetEditorObject<ITaskObject4>(taskRef).GetObject(true);
 
             taskObject.KindOf = KindOfTask.Cyclic;
             // Priority and interval are strings: priority 1, cycle 20 ms.

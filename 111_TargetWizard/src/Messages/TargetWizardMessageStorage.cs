@@ -3,7 +3,7 @@ namespace TargetWizard.Messages;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Messages;
 
-using global::TargetWizard.AP;
+using static global::TargetWizard.AP;
 using CommunityToolkit.Diagnostics;
 
 /// <summary>

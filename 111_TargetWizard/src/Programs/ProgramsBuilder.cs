@@ -69,7 +69,7 @@ namespace TargetWizard.Programs
                                                         .ToDictionary(g => g.Key, g => g.ToList());
 
             // Groups sharing a description are merged into one.
-            foreach (var (description, groups) in groupsByDescription)
+            foreach (var (description, groups) in groupsByDescription.Select(pair => (pair.Key, pair.Value)))
             {
                 if (groups.Count == 1)
                 {

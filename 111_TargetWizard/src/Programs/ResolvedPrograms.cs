@@ -7,7 +7,6 @@ using CdsObjectsHelper.Tasks;
 
 using TargetWizard.Programs.Services;
 
-using DependencyInjection.Extensions;
 
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,7 @@
 namespace TargetWizard.TargetPages
 {
     using CommunityToolkit.Diagnostics;
-    using global::TargetWizard.AP;
+    using static global::TargetWizard.AP;
     using global::TargetWizard.Fieldbuses;
     using global::TargetWizard.TargetModels;
     using global::TargetWizard.TargetPages.FieldbusWizardPage;

@@ -2,7 +2,6 @@ using CommunityToolkit.Diagnostics;
 
 using CdsObjectsHelper.Pous;
 
-using DependencyInjection.Extensions;
 
 using System.Collections.Generic;
 

@@ -3,7 +3,6 @@ using CommunityToolkit.Diagnostics;
 using CodeObject;
 
 using DependencyInjection;
-using DependencyInjection.Extensions;
 using DependencyInjection.Services;
 
 using PELTELOR.ElreVia.Core.Components;

@@ -6,6 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using CommunityToolkit.Diagnostics;
+using CommunityToolkit.Mvvm.Input;
 using NetExtensions;
 using TargetWizard.TargetPages.SelectTargetPage.Factories;
 using TargetWizard.TargetPages.SelectTargetPage.TargetEntries;
@@ -224,7 +225,7 @@ public class SelectTargetViewModel : ISelectTargetViewModel, IWizardPage
     {
         // Pressing Down in the search box moves focus to the list and selects the first target of
         // the first visible family, or null when nothing matches.
-        if (args.Key == Key.Down)
+        if (args.Key == System.Windows.Input.Key.Down)
         {
             ((SelectTargetPage)Control).TargetFamilyListView.Focus();
             SelectedTarget = FilteredFamilies.FirstOrDefault()?.Targets.FirstOrDefault();
