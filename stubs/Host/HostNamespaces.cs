@@ -11,8 +11,10 @@ namespace PELTELOR.ElreVia.Core.ApplicationObject { }
 namespace PELTELOR.ElreVia.Core.Compiler { }
 namespace PELTELOR.ElreVia.Core.ComponentModel.BuilderPattern { }
 namespace PELTELOR.ElreVia.Core.Controls { }
+namespace PELTELOR.ElreVia.Core.DeviceRegistry { }
 namespace PELTELOR.ElreVia.Core.Devices { }
 namespace PELTELOR.ElreVia.Core.Editors { }
+namespace PELTELOR.ElreVia.Core.Extensions { }
 namespace PELTELOR.ElreVia.Core.Expressions { }
 namespace PELTELOR.ElreVia.Core.Help { }
 namespace PELTELOR.ElreVia.Core.MessageService { }
@@ -106,3 +108,11 @@ namespace PELTELOR.ElreVia.Core.Threading { }
 namespace PELTELOR.ElreVia.Core.Gateway { }
 namespace PELTELOR.ElreVia.Core.Device.Interfaces { }
 namespace PELTELOR.ElreVia.Core.Command { }
+namespace PELTELOR.ElreVia.DeviceObject.EventArgsClasses { }
+namespace PELTELOR.ElreVia.DeviceObject.Symbols { }
+namespace PELTELOR.ElreVia.Devices { }
+namespace PELTELOR.ElreVia.Core.Applications { }
+namespace PELTELOR.ElreVia.PropertyInfrastructure { }
+namespace PELTELOR.ElreVia.Core.UserAdministration { }
+namespace PELTELOR.ElreVia.Core.PropertySystem.Objects { }
+namespace ElreVia.Resources.Graphics { }

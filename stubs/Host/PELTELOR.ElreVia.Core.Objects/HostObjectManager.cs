@@ -8,7 +8,7 @@ using PELTELOR.ElreVia.Core.Components;
 namespace PELTELOR.ElreVia.Core.Objects
 {
 	[SystemInterface("PELTELOR.ElreVia.Core.Objects.IObjectManager")]
-	public class HostObjectManager : IObjectManager8, IObjectManager9, IObjectManager13, IObjectManager14, IObjectManager20
+	public class HostObjectManager : IObjectManager8, IObjectManager9, IObjectManager13, IObjectManager14, IObjectManager20, IObjectManager22
 	{
 		public event ProjectClosingEventHandler ProjectClosing;
 

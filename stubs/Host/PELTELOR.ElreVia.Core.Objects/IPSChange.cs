@@ -6,5 +6,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 	public interface IPSChange
 	{
 		IPSNode AffectedNode { get; }
+
+		PSChangeAction Action { get; }
 	}
 }

@@ -27,6 +27,8 @@ namespace PELTELOR.ElreVia.Core.Views
 
 		public Form Form { get; }
 
+		public IFrameConfiguration Configuration { get; } = new HostFrameConfiguration();
+
 		public IMessageService MessageService
 		{
 			get { return ComponentManager.Singleton.GetSystemInstance<IEngine>().MessageService; }

@@ -3,7 +3,7 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.Views
 {
-	public interface IFrame11 : IFrame
+	public interface IFrame11 : IFrame7
 	{
 		IViewInfo GetViewInfo(IView view);
 	}

@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.DeviceEditor
 {
 	public interface IDeviceEditorFrame : PELTELOR.ElreVia.Core.Views.IEditorView, PELTELOR.ElreVia.Core.Objects.IEditor
 	{
+		PELTELOR.ElreVia.DeviceObject.IDeviceObject GetDeviceObject(bool bToModify);
 	}
 }

@@ -1,4 +1,4 @@
-// Stands in for the host framework's device manager: the system instance of IDeviceManager; the stand-in updates no devices, so it raises DeviceUpdated only when asked to, and finds the PLC of an object by walking up to its topmost device.
+// Stands in for the host framework's device manager: the system instance of IDeviceManager; the stand-in updates no devices, so it raises DeviceUpdated and DevicePlugged only when asked to, and finds the PLC of an object by walking up to its topmost device.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,6 +15,13 @@ namespace PELTELOR.ElreVia.DeviceObject
 		public void RaiseDeviceUpdated(DeviceEventArgs e)
 		{
 			DeviceUpdated?.Invoke(this, e);
+		}
+
+		public event DeviceEventHandler DevicePlugged;
+
+		public void RaiseDevicePlugged(DeviceEventArgs e)
+		{
+			DevicePlugged?.Invoke(this, e);
 		}
 
 		/// <summary>

@@ -7,6 +7,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 	{
 		event DeviceEventHandler DeviceUpdated;
 
+		event DeviceEventHandler DevicePlugged;
+
 		IDeviceManagerBuffer CreateDeviceBuffer(Predicate<IDeviceManagerInfo> filter);
 
 		IDeviceManagerInfo CreateInfo(IDeviceObject device);

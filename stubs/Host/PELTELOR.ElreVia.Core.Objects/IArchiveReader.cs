@@ -1,0 +1,11 @@
+// Stands in for the host framework's IArchiveReader.
+
+namespace PELTELOR.ElreVia.Core.Objects
+{
+	public interface IArchiveReader
+	{
+		void Initialize(string stFileName);
+
+		IArchivable Load();
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's ISilencableMessageService.
+
+namespace PELTELOR.ElreVia.Core
+{
+	public interface ISilencableMessageService
+	{
+		bool Silent { get; set; }
+	}
+}
