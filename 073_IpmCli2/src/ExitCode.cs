@@ -9,6 +9,7 @@ namespace IpmCli2
         /// step failed.
         /// </summary>
         public const int Ok = 0;
+        public const int Success = Ok;
         public const int WrongCommandLineArgumentsError = 1;
         public const int UnexpectedError = 2;
         public const int InstallPluginFail = 10;

@@ -5,7 +5,6 @@ using System.Globalization;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
-using AP.Deps;
 using CodeBaseUI.Grid;
 using DeviceBinding;
 using DeviceBinding.Mappings;
@@ -32,8 +31,8 @@ namespace Dnp3.Server.Bindings {
         /// </summary>
         public ClientConnectedMappingBinding()
             : base() {
-            MappingVariable = MappingVariableFactory.Create(false, false, true, false, false, false, true, false);
-            DeadBandMappingVariable = MappingVariableFactory.Create(false, false, false, false, false, false, true, false);
+            MappingVariable = AP.Deps.MappingVariableFactory.Create(false, false, true, false, false, false, true, false);
+            DeadBandMappingVariable = AP.Deps.MappingVariableFactory.Create(false, false, false, false, false, false, true, false);
         }
         #endregion
 
@@ -55,7 +54,7 @@ namespace Dnp3.Server.Bindings {
         [MappingVariableNameVerifier("MappingVariable")]
         [PositionId(10002, 0)]
         [VisibleInGrid]
-        [ConstantVerifier]
+        [Verifiers.ConstantVerifier]
         [Exportable]
         public string ValueVariable {
             // Reads and writes go straight to MappingVariable, which also defines Size and the

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
-using AP.Deps;
 using DeviceBinding;
 using DeviceBinding.AccessProviders;
 using ImportExport.Attributes;
@@ -247,7 +246,7 @@ namespace Dnp3.Server.Bindings {
         public IEnumerable<ListenDescription> GetListenPorts() {
             // The parent server device is loaded to find its connection mode, because the listen
             // port here only applies in Port mode.
-            var adapter = DeviceAdapterFactory.Create();
+            var adapter = AP.Deps.DeviceAdapterFactory.Create();
             adapter.AddDeviceBindType(typeof(Dnp3ServerBinding));
             // FirstOrDefault yields null when the parent is not a DNP3 server binding; then no
             // port is reported.

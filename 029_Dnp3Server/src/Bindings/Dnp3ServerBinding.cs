@@ -1,6 +1,5 @@
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
-using AP.Deps;
 using DeviceBinding;
 using DeviceBinding.Mappings;
 using ImportExport.Attributes;
@@ -21,7 +20,7 @@ namespace Dnp3.Server.Bindings {
             : base() {
             // Only the seventh flag is set for the diagnostic variable; the meaning of each flag
             // lies in the factory.
-            DiagnosticMappingVariable = MappingVariableFactory.Create(false, false, false, false, false, false, true, false);
+            DiagnosticMappingVariable = AP.Deps.MappingVariableFactory.Create(false, false, false, false, false, false, true, false);
         }
         #endregion
 

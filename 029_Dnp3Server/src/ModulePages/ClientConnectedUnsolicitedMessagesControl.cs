@@ -3,11 +3,8 @@ using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.DeviceEditor;
-using AP.Deps;
 using CodeBaseUI.Loader;
-using CodeBaseUI.Validators;
 using DeviceBinding;
-using Objects;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
@@ -28,7 +25,7 @@ namespace Dnp3.Server.ModulePages
         public ClientConnectedUnsolicitedMessagesControl(IDeviceEditorFrame deviceEditorFrame)
         {
             InitializeComponent();
-            IDeviceAdapter deviceAdapter = DeviceAdapterFactory.Create();
+            IDeviceAdapter deviceAdapter = AP.Deps.DeviceAdapterFactory.Create();
             deviceAdapter.AddDeviceBindType(typeof(Dnp3.Server.Bindings.ClientConnectedSettingsBinding));
             _loader = new FormParameterLoader(deviceAdapter, deviceEditorFrame.Editor, errorProvider, 2);
             // The enable checkbox has no label. The other controls pass their label so each is

@@ -2,11 +2,9 @@ using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.DeviceEditor;
-using AP.Deps;
 using CodeBaseUI.Loader;
 using DeviceBinding;
 using Dnp3.Server.Bindings;
-using Objects;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
@@ -25,7 +23,7 @@ namespace Dnp3.Server.ModulePages
         public DnpServerGeneralParametersControl(IDeviceEditorFrame deviceEditorFrame)
         {
             InitializeComponent();
-            IDeviceAdapter deviceAdapter = DeviceAdapterFactory.Create();
+            IDeviceAdapter deviceAdapter = AP.Deps.DeviceAdapterFactory.Create();
             deviceAdapter.AddDeviceBindType(typeof(Dnp3ServerBinding));
             _loader = new FormParameterLoader(deviceAdapter, deviceEditorFrame.Editor);
             _loader.LoadControl("TcpPort", this.tcpPortNud, tcpPortLabel);

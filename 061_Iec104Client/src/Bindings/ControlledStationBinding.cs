@@ -4,8 +4,6 @@ namespace Iec104.Client.Bindings
     using PELTELOR.ElreVia.Core.Components;
     using PELTELOR.ElreVia.Core.Objects;
 
-    using AP.Deps;
-
     using DeviceBinding;
     using DeviceBinding.Mappings;
 
@@ -24,7 +22,7 @@ namespace Iec104.Client.Bindings
         {
             // Only the seventh flag is set, the same flags used for the quality variable of a
             // mapping; the diagnostic variable is kept in this mapping variable.
-            DiagnosticMappingVariable = MappingVariableFactory.Create(false, false, false, false, false, false, true, false);
+            DiagnosticMappingVariable = AP.Deps.MappingVariableFactory.Create(false, false, false, false, false, false, true, false);
         }
 
         /// <inheritdoc />

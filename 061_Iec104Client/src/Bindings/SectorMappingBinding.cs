@@ -7,8 +7,6 @@ namespace Iec104.Client.Bindings
     using PELTELOR.ElreVia.Core.Components;
     using PELTELOR.ElreVia.Core.Objects;
 
-    using AP.Deps;
-
     using CodeBase.Mappings;
     using CodeBase.Verifiers;
 
@@ -23,6 +21,9 @@ namespace Iec104.Client.Bindings
     using Iec104.Client.Bindings.Verifiers;
 
     using ImportExport.Attributes;
+
+    using AP = Iec104.Client.AP;
+    using Strings = Iec104.Client.Strings;
 
     /// <summary>
     /// Represents a mapping binding for each exchanged signal.
@@ -87,8 +88,8 @@ namespace Iec104.Client.Bindings
         {
            // All flags are false for the value variable, while the quality variable below sets the
            // seventh flag.
-           MappingVariable = MappingVariableFactory.Create(false, false, false, false, false, false, false, false);
-            QualityMappingVariable = MappingVariableFactory.Create(false, false, false, false, false, false, true, false);
+           MappingVariable = AP.Deps.MappingVariableFactory.Create(false, false, false, false, false, false, false, false);
+            QualityMappingVariable = AP.Deps.MappingVariableFactory.Create(false, false, false, false, false, false, true, false);
         }
 
         /// <inheritdoc />

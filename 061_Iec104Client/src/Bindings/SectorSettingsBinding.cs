@@ -4,8 +4,6 @@ namespace Iec104.Client.Bindings
     using PELTELOR.ElreVia.Core.Components;
     using PELTELOR.ElreVia.Core.Objects;
 
-    using AP.Deps;
-
     using DeviceBinding;
     using DeviceBinding.Mappings.Verifiers;
 

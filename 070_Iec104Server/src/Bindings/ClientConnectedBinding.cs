@@ -6,8 +6,8 @@ namespace Iec104.Server.Bindings
 	using DeviceBinding.Mappings.Verifiers;
 
 	[TypeGuid("{3517742C-56BD-46DF-B4CB-53FB4736499C}")]
-	[DeviceBind(Pelrito.IEC104_SERVER_DEVICE_ID, Pelrito.IEC104_SERVER_DEVICE_VERSION)]
-	[ConnectorBind(Pelrito.IEC104_SERVER_CONNECTOR)]
+	[DeviceBind(Iec104ServerCommon.DeviceId, Iec104ServerCommon.ConnectedClientModuleId)]
+	[ConnectorBind(Iec104ServerCommon.ConnectorInterfaceName)]
 	[OverlapIndexVerifier(typeof(ClientConnectedMappingBinding), "ObjectAddress")]
 	public sealed class ClientConnectedBinding : IDeviceBinding
 	{

@@ -18,13 +18,15 @@ namespace Iec104.Server.Bindings
 	using Iec104.Common.Verifiers;
 	using ImportExport.Attributes;
 	using Iec104.Server.Bindings.Verifiers;
+	using Strings = Iec104.Server.Strings;
+	using AP = Iec104.Server.AP;
 
 	/// <summary>
 	/// A IEC104 mapping binding that defines a driver variable.
 	/// </summary>
 	[TypeGuid("{17539061-B50C-4E70-A40F-963091B6A800}")]
-	[DeviceBind(Pelrito.IEC104_SERVER_DEVICE_ID, Pelrito.IEC104_SERVER_DEVICE_VERSION)]
-	[ConnectorBind(Pelrito.IEC104_SERVER_CONNECTOR)]
+	[DeviceBind(Iec104ServerCommon.DeviceId, Iec104ServerCommon.ConnectedClientModuleId)]
+	[ConnectorBind(Iec104ServerCommon.ConnectorInterfaceName)]
 	[ParametersListHeader(10000)]
 	[Point(10002, 0, 9)]
 	[DeviceExportable("Iec104ServerClientMapping")]
@@ -44,12 +46,12 @@ namespace Iec104.Server.Bindings
 			/// values; every other type rejects a constant.
 			/// </summary>
 			private static readonly int[] AcceptedObjectTypes = {
-				(int)Iec104ObjectType.SinglePointInformation,
-				(int)Iec104ObjectType.DoublePointInformation,
-				(int)Iec104ObjectType.MeasuredValueNormalized,
-				(int)Iec104ObjectType.IntegratedTotals,
-				(int)Iec104ObjectType.MeasuredValueScaled,
-				(int)Iec104ObjectType.MeasuredValueShortFp
+				Iec104Types.SinglePointInformation,
+				Iec104Types.DoublePointInformation,
+				Iec104Types.MeasuredValueNormalized,
+				Iec104Types.IntegratedTotals,
+				Iec104Types.MeasuredValueScaled,
+				Iec104Types.MeasuredValueFloat
 			};
 
 			#region IConstantMappingFacade implementation
@@ -96,35 +98,35 @@ namespace Iec104.Server.Bindings
 		{
 			MappingVariable = AP.Deps.MappingVariableFactory.Create(
 				false,
-				inout: false,
-				input: true,
-				acceptSingleVariable: false,
-				acceptArray: false,
-				staticArray: false,
-				changeUpdate: true,
-				bitAddressAccess: false
+				false,
+				true,
+				false,
+				false,
+				false,
+				true,
+				false
 			);
 
 			CounterMappingVariable = AP.Deps.MappingVariableFactory.Create(
 				false,
-				inout: false,
-				input: false,
-				acceptSingleVariable: false,
-				acceptArray: false,
-				staticArray: false,
-				changeUpdate: true,
-				bitAddressAccess: false
+				false,
+				false,
+				false,
+				false,
+				false,
+				true,
+				false
 			);
 
 			DeadBandMappingVariable = AP.Deps.MappingVariableFactory.Create(
 				false,
-				inout: false,
-				input: false,
-				acceptSingleVariable: false,
-				acceptArray: false,
-				staticArray: false,
-				changeUpdate: true,
-				bitAddressAccess: false
+				false,
+				false,
+				false,
+				false,
+				false,
+				true,
+				false
 			);
 		}
 

@@ -13,13 +13,14 @@ namespace Iec104.Server.Bindings
 	using Protocols.Verifiers;
 	using Iec104.Server.Bindings.Verifiers;
 	using DeviceBinding.AccessProviders;
+	using AP = Iec104.Server.AP;
 
 	/// <summary>
 	/// A IEC104 settings binding for a driver connection.
 	/// </summary>
 	[TypeGuid("{DF59747F-61C5-4CD1-B982-9B60F5FB8DCB}")]
-	[DeviceBind(Pelrito.IEC104_SERVER_DEVICE_ID, Pelrito.IEC104_SERVER_DEVICE_VERSION)]
-	[ConnectorBind(Pelrito.IEC104_SERVER_CONNECTOR)]
+	[DeviceBind(Iec104ServerCommon.DeviceId, Iec104ServerCommon.ConnectedClientModuleId)]
+	[ConnectorBind(Iec104ServerCommon.ConnectorInterfaceName)]
 	[DeviceExportable("Iec104ServerClient")]
 	public sealed class ClientConnectedSettingsBinding : IIec104DataLinkBinding, IListenVerifier
 	{
@@ -30,47 +31,47 @@ namespace Iec104.Server.Bindings
 		/// <summary>
 		/// GetListenPorts reports this port under the same position id.
 		/// </summary>
-		[ParameterBind((long) Iec104Const.PortNumber)]
-		[PositionId((long) Iec104Const.PortNumber)]
+		[ParameterBind(Iec104ServerCommon.ConnectedClientPortNumberParameterId)]
+		[PositionId(Iec104ServerCommon.ConnectedClientPortNumberParameterId)]
 		[Exportable]
 		public int PortNumber { get; set; }
 
-		[ParameterBind((long) Iec104Const.IPAddress)]
-		[PositionId((long) Iec104Const.IPAddress)]
-		[IPAddressVerifier((long)Iec104Const.IPAddress)]
+		[ParameterBind(Iec104ServerCommon.ConnectedClientIPAddressParameterId)]
+		[PositionId(Iec104ServerCommon.ConnectedClientIPAddressParameterId)]
+		[IPAddressVerifier(Iec104ServerCommon.ConnectedClientIPAddressParameterId)]
 		[IPAddressAccessProvider]
 		[Exportable]
 		public string IPAddress { get; set; }
 
-		[ParameterBind((long) Iec104Const.CommonAddressASDU)]
-		[PositionId((long) Iec104Const.CommonAddressASDU)]
+		[ParameterBind(Iec104ServerCommon.ConnectedClientCommonAddressAsduParameterId)]
+		[PositionId(Iec104ServerCommon.ConnectedClientCommonAddressAsduParameterId)]
 		[Exportable]
 		public int CommonAddressASDU { get; set; }
 
-		[ParameterBind((long) Iec104Const.TimeOutT1)]
-		[PositionId((long) Iec104Const.TimeOutT1)]
-		[LinkLayerTimeOutsVerifier((long)Iec104Const.TimeOutT1)]
+		[ParameterBind(Iec104ServerCommon.ConnectedClientTimeOutSendApduParameterId)]
+		[PositionId(Iec104ServerCommon.ConnectedClientTimeOutSendApduParameterId)]
+		[LinkLayerTimeOutsVerifier(Iec104ServerCommon.ConnectedClientTimeOutSendApduParameterId)]
 		[Exportable]
 		public int TimeOutT1 { get; set; }
 
-		[ParameterBind((long) Iec104Const.TimeOutT2)]
-		[PositionId((long) Iec104Const.TimeOutT2)]
+		[ParameterBind(Iec104ServerCommon.ConnectedClientTimeOutAcknowledgeParameterId)]
+		[PositionId(Iec104ServerCommon.ConnectedClientTimeOutAcknowledgeParameterId)]
 		[Exportable]
 		public int TimeOutT2 { get; set; }
 
-		[ParameterBind((long) Iec104Const.TimeOutT3)]
-		[PositionId((long) Iec104Const.TimeOutT3)]
-		[LinkLayerTimeOutsVerifier((long)Iec104Const.TimeOutT3)]
+		[ParameterBind(Iec104ServerCommon.ConnectedClientTimeOutSendTestFrameParameterId)]
+		[PositionId(Iec104ServerCommon.ConnectedClientTimeOutSendTestFrameParameterId)]
+		[LinkLayerTimeOutsVerifier(Iec104ServerCommon.ConnectedClientTimeOutSendTestFrameParameterId)]
 		[Exportable]
 		public int TimeOutT3 { get; set; }
 
-		[ParameterBind((long) Iec104Const.ParameterK)]
-		[PositionId((long) Iec104Const.ParameterK)]
+		[ParameterBind(Iec104ServerCommon.ConnectedClientMaximumDifferenceParameterId)]
+		[PositionId(Iec104ServerCommon.ConnectedClientMaximumDifferenceParameterId)]
 		[Exportable]
 		public int ParameterK { get; set; }
 
-		[ParameterBind((long) Iec104Const.ParameterW)]
-		[PositionId((long) Iec104Const.ParameterW)]
+		[ParameterBind(Iec104ServerCommon.ConnectedClientLatestAcknowledgeParameterId)]
+		[PositionId(Iec104ServerCommon.ConnectedClientLatestAcknowledgeParameterId)]
 		[Exportable]
 		public int ParameterW { get; set; }
 
@@ -78,44 +79,44 @@ namespace Iec104.Server.Bindings
 		/// The Sending range is shared by every parameter from here to
 		/// TransmissionModeAnalogInputEvents; the link settings above carry no range.
 		/// </summary>
-		[ParameterBind((long) Iec104Const.EnableTimeSynchronization, (int)Iec104ParameterRange.Sending)]
-		[PositionId((long) Iec104Const.EnableTimeSynchronization)]
+		[ParameterBind(Iec104ServerCommon.ConnectedClientEnableTimeSynchronizationParameterId, Iec104ServerCommon.ApplicationLayerGroupId)]
+		[PositionId(Iec104ServerCommon.ConnectedClientEnableTimeSynchronizationParameterId)]
 		[Exportable]
 		public bool EnableTimeSynchronization { get; set; }
 
-		[ParameterBind((long) Iec104Const.UseLocalTime, (int)Iec104ParameterRange.Sending, IgnoreWhenNonExistent = true)]
-		[PositionId((long) Iec104Const.UseLocalTime)]
+		[ParameterBind(Iec104ServerCommon.ConnectedClientUseLocalTimeParameterId, Iec104ServerCommon.ApplicationLayerGroupId, IgnoreWhenNonExistent = true)]
+		[PositionId(Iec104ServerCommon.ConnectedClientUseLocalTimeParameterId)]
 		[Exportable]
 		public bool UseLocalTime { get; set; }
 
-		[ParameterBind((long) Iec104Const.TimeSyncCmdReceivedInLocalTime, (int)Iec104ParameterRange.Sending, IgnoreWhenNonExistent = true)]
-		[PositionId((long) Iec104Const.TimeSyncCmdReceivedInLocalTime)]
+		[ParameterBind(Iec104ServerCommon.ConnectedClientTimeSyncCmdRecLocalTimeParameterId, Iec104ServerCommon.ApplicationLayerGroupId, IgnoreWhenNonExistent = true)]
+		[PositionId(Iec104ServerCommon.ConnectedClientTimeSyncCmdRecLocalTimeParameterId)]
 		[Exportable]
 		public bool TimeSyncCmdReceivedInLocalTime { get; set; }
 
-		[ParameterBind((long) Iec104Const.EnableEvents, (int)Iec104ParameterRange.Sending)]
-		[PositionId((long) Iec104Const.EnableEvents)]
+		[ParameterBind(Iec104ServerCommon.ConnectedClientEnableEventsParameterId, Iec104ServerCommon.ApplicationLayerGroupId)]
+		[PositionId(Iec104ServerCommon.ConnectedClientEnableEventsParameterId)]
 		[Exportable]
 		public bool EnableEvents { get; set; }
 
-		[ParameterBind((long) Iec104Const.MaximumTimeBetweenSelectAndOperate, (int)Iec104ParameterRange.Sending)]
-		[PositionId((long) Iec104Const.MaximumTimeBetweenSelectAndOperate)]
+		[ParameterBind(Iec104ServerCommon.ConnectedClientSelectOperateTimeOutParameterId, Iec104ServerCommon.ApplicationLayerGroupId)]
+		[PositionId(Iec104ServerCommon.ConnectedClientSelectOperateTimeOutParameterId)]
 		[Exportable]
 		public long MaximumTimeBetweenSelectAndOperate { get; set; }
 
-		[ParameterBind((long) Iec104Const.MaximumTimeToCompleteACommandExecution, (int)Iec104ParameterRange.Sending)]
-		[PositionId((long) Iec104Const.MaximumTimeToCompleteACommandExecution)]
+		[ParameterBind(Iec104ServerCommon.ConnectedClientCommandTimeOutParameterId, Iec104ServerCommon.ApplicationLayerGroupId)]
+		[PositionId(Iec104ServerCommon.ConnectedClientCommandTimeOutParameterId)]
 		[IgnoreProperty(typeof(IIgnoreMaximumTimeProvider), true)]
 		[Exportable]
 		public long MaximumTimeToCompleteACommandExecution { get; set; }
 
-		[ParameterBind((long) Iec104Const.TransmissionMode, (int)Iec104ParameterRange.Sending)]
-		[PositionId((long) Iec104Const.TransmissionMode)]
+		[ParameterBind(Iec104ServerCommon.ConnectedClientTransmissionModeParameterId, Iec104ServerCommon.ApplicationLayerGroupId)]
+		[PositionId(Iec104ServerCommon.ConnectedClientTransmissionModeParameterId)]
 		[Exportable]
 		public Iec104TransmissionMode TransmissionMode { get; set; }
 
-		[ParameterBind((long) Iec104Const.TransmissionModeAnalogInputEvents, (int)Iec104ParameterRange.Sending)]
-		[PositionId((long) Iec104Const.TransmissionModeAnalogInputEvents)]
+		[ParameterBind(Iec104ServerCommon.ConnectedClientTransmissionModeAnalogInputEventsParameterId, Iec104ServerCommon.ApplicationLayerGroupId)]
+		[PositionId(Iec104ServerCommon.ConnectedClientTransmissionModeAnalogInputEventsParameterId)]
 		[Exportable]
 		public Iec104TransmissionModeAnalogInputEvents TransmissionModeAnalogInputEvents { get; set; }
 
@@ -155,7 +156,7 @@ namespace Iec104.Server.Bindings
 				             	{
 				             		Protocol = "TCP",
 				             		Port = PortNumber,
-				             		PositionId = (long) Iec104Const.PortNumber
+				             		PositionId = Iec104ServerCommon.ConnectedClientPortNumberParameterId
 				             	};
 		}
 

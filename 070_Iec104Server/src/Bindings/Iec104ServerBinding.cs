@@ -8,6 +8,7 @@ namespace Iec104.Server.Bindings
     using ImportExport.Attributes;
     using Protocols.Extensions;
     using Protocols.Verifiers;
+    using AP = Iec104.Server.AP;
 
     /// <summary>
     /// IEE104 Server device implementation.

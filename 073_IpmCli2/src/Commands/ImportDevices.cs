@@ -1,10 +1,9 @@
 using IpmCli2.Elrevia;
-using IpmCli2.Elrevia.Guids;
+using static IpmCli2.Elrevia.Guids;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Frame;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Core.Commands;
 using IpmCli2.Commands.Helpers;

@@ -1,5 +1,5 @@
 using IpmCli2.Elrevia;
-using IpmCli2.Elrevia.Guids;
+using static IpmCli2.Elrevia.Guids;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;

@@ -3,7 +3,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Views;
 using IpmCli2.Elrevia;
 using PELTELOR.ElreVia.Core.Components;
-using IpmCli2.Elrevia.Guids;
+using static IpmCli2.Elrevia.Guids;
 
 namespace IpmCli2.Commands
 {

@@ -1,6 +1,5 @@
 using IpmCli2.Elrevia;
 using PELTELOR.ElreVia.Core.Commands;
-using PELTELOR.ElreVia.Core.Frame;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core.Components;
 

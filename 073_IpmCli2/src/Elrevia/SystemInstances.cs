@@ -1,5 +1,4 @@
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.Compiler;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceObject;
@@ -11,6 +10,6 @@ namespace IpmCli2.Elrevia
         /// <summary>
         /// Resolved on each access, so it reflects whatever engine AP holds at that moment.
         /// </summary>
-        public static IEngine Engine => AP.Engine;
+        public static IEngine2 Engine => AP.Engine;
     }
 }

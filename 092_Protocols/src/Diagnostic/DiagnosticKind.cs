@@ -9,6 +9,12 @@ namespace Protocols.Diagnostic
         Module, 
         Client, 
         Server,
-        None
+        None,
+        // 027 (the DNP3 client) names its client form so.
+        VariableForm5 = Client,
+        // 061 (the IEC 104 client) names its client form so.
+        ControlledStation = Client,
+        // 029 (the DNP3 server) names its server form so.
+        DnpServer = Server
     }
 }

@@ -17,6 +17,7 @@ namespace PELTELOR.ElreVia.Core.Options
 		Project,
 		User,
 		UserProjects,
-		Visualization
+		Visualization,
+		PackageManagerSettings
 	}
 }

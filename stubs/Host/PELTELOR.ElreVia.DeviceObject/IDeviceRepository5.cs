@@ -5,7 +5,7 @@ using PELTELOR.ElreVia.Core.Device;
 
 namespace PELTELOR.ElreVia.DeviceObject
 {
-	public interface IDeviceRepository5 : IDeviceRepository3
+	public interface IDeviceRepository5 : IDeviceRepository4
 	{
 		IRepositorySourceCollection Sources { get; }
 
@@ -26,8 +26,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 		IDeviceFamily GetDeviceFamily(string stFamily);
 
 		IDeviceIdentification ImportDevice(string stPath, IRepositorySource source, bool bSaveDeviceCache);
-
-		IDeviceIdentification ImportDevice(Stream stream, IRepositorySource source, string stSourcePath, bool bSaveDeviceCache);
 
 		IDeviceIdentification ImportDevice(string stPath, IRepositorySource source, Guid converterFactoryGuid, bool bSaveDeviceCache);
 

@@ -8,9 +8,11 @@ namespace PELTELOR.ElreVia.LibManObject
 	{
 		ILibraryRepository GetRepository(int nIndex);
 
+		ILibraryRepository[] GetAllRepositories();
+
 		void InstallLibrary(ILibraryRepository repository, string stPath, bool bOverwrite);
 
-		void SavePrimaryProjectAsCompiledLibrary(string stPath, Profile profile, string stProfileName, RSA strongNameKey);
+		void SavePrimaryProjectAsCompiledLibrary(string stPath, Profile profile, PELTELOR.ElreVia.Core.Objects.IArchiveReporter reporter, RSA strongNameKey);
 
 		RSA LoadStrongNameFile(string stPath);
 		IManagedLibrary[] GetAllLibraries(bool bRecursive);

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Objects;
-using AP.Deps;
 using CodeBase.Helper;
 using DeviceBinding;
 using DeviceBinding.Verifiers;
@@ -43,7 +42,7 @@ namespace Dnp3.Server.Bindings.Verifiers {
             // The attribute is placed on a ClientConnectedSettingsBinding property, so the cast is
             // expected to succeed.
             var clientConnected = deviceBinding as ClientConnectedSettingsBinding;
-            var adapter = DeviceAdapterFactory.Create();
+            var adapter = AP.Deps.DeviceAdapterFactory.Create();
             adapter.AddDeviceBindType(typeof(Dnp3ServerBinding));
             var elreViaDevice = ((System.Collections.IEnumerable)adapter.LoadDevices(clientConnected.MetaObject.ProjectHandle, clientConnected.MetaObject.ParentObjectGuid, false)).Cast<Dnp3ServerBinding>().FirstOrDefault();
             // In Port mode the master IP is not used, so any value passes.

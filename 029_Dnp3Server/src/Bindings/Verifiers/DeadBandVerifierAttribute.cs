@@ -5,6 +5,7 @@ namespace Dnp3.Server.Bindings.Verifiers
     using CodeBase.Helper;
     using CodeBaseUI.Grid;
     using DeviceBinding;
+    using Strings = Dnp3.Server.Strings;
     using DeviceBinding.Mappings;
     using DeviceBinding.Verifiers;
     using MessageStorage = PELTELOR.ElreVia.Core.Messages;

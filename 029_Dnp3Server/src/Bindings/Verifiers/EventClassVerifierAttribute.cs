@@ -5,6 +5,7 @@ namespace Dnp3.Server.Bindings.Verifiers
     using System.Linq;
     using CodeBaseUI.Grid;
     using DeviceBinding;
+    using Strings = Dnp3.Server.Strings;
     using DeviceBinding.Verifiers;
     using MessageStorage = PELTELOR.ElreVia.Core.Messages;
 

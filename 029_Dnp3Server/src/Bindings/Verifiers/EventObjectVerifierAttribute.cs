@@ -3,6 +3,7 @@ namespace Dnp3.Server.Bindings.Verifiers
     using System;
     using System.Globalization;
     using DeviceBinding;
+    using Strings = Dnp3.Server.Strings;
     using Dnp3.Common.Verifiers;
 
     /// <summary>

@@ -5,6 +5,7 @@ namespace Dnp3.Server.Bindings.Verifiers
     using System.Collections.Generic;
     using System.Globalization;
     using DeviceBinding;
+    using Strings = Dnp3.Server.Strings;
     using DeviceBinding.Verifiers;
 
     /// <summary>

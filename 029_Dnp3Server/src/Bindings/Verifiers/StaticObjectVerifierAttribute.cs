@@ -3,6 +3,7 @@ namespace Dnp3.Server.Bindings.Verifiers
     using System;
     using CodeBase;
     using DeviceBinding;
+    using Strings = Dnp3.Server.Strings;
     using Dnp3.Common.Verifiers;
     using MessageStorage = PELTELOR.ElreVia.Core.Messages;
 

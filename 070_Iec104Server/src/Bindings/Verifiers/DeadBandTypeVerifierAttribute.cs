@@ -4,6 +4,8 @@ namespace Iec104.Server.Bindings.Verifiers
     using System.Linq;
     using DeviceBinding;
     using Iec104.Common.Verifiers;
+    using AP = Iec104.Server.AP;
+    using Strings = Iec104.Server.Strings;
 
     /// <summary>
     /// Check verifier for deadBandType

@@ -6,6 +6,8 @@ namespace Iec104.Server.Bindings.Verifiers
     using DeviceBinding;
     using DeviceBinding.Mappings;
     using DeviceBinding.Verifiers;
+    using AP = Iec104.Server.AP;
+    using Strings = Iec104.Server.Strings;
 
     /// <summary>
     /// Check verifier for deadBand.

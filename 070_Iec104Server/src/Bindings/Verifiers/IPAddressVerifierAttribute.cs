@@ -9,6 +9,8 @@ namespace Iec104.Server.Bindings.Verifiers
     using PELTELOR.ElreVia.Core.Messages;
     using DeviceBinding;
     using DeviceBinding.Verifiers;
+    using AP = Iec104.Server.AP;
+    using Strings = Iec104.Server.Strings;
 
     /// <summary>
     /// Check verifier for IPAddress.

@@ -6,6 +6,7 @@ namespace Iec104.Server.Bindings.Verifiers
     using DeviceBinding;
     using DeviceBinding.Mappings;
     using DeviceBinding.Verifiers;
+    using Strings = Iec104.Server.Strings;
 
     /// <summary>
     /// Check verifier for LongPulse

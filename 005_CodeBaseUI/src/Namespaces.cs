@@ -1,0 +1,7 @@
+// Namespaces of this library that 027 and 070 name in using directives; they call no type of theirs.
+namespace CodeBaseUI.Grid.Navigation { }
+namespace CodeBaseUI.Helper { }
+namespace CodeBaseUI.Inspector { }
+namespace CodeBaseUI.Managers { }
+namespace CodeBaseUI.Pages { }
+namespace CodeBaseUI.Registration { }

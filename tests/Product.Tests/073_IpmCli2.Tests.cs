@@ -1,0 +1,85 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Product.Tests
+{
+	// Runs IpmCli2.exe (copied here by the project reference) under Mono, one command a process, as the installer calls it.
+	public class IpmCli2Tests : IDisposable
+	{
+		private readonly string folder = Path.Combine(Path.GetTempPath(), "ipmcli2." + Guid.NewGuid().ToString("N"));
+
+		public IpmCli2Tests() => Directory.CreateDirectory(folder);
+
+		public void Dispose() => Directory.Delete(folder, true);
+
+		private static (int Code, string Out) Run(params string[] args)
+		{
+			var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "IpmCli2.exe") + "\" " + string.Join(" ", args.Select(a => "\"" + a + "\"")))
+			{
+				UseShellExecute = false,
+				RedirectStandardOutput = true,
+				RedirectStandardError = true,
+			};
+			using (Process process = Process.Start(start))
+			{
+				var error = process.StandardError.ReadToEndAsync();
+				string output = process.StandardOutput.ReadToEnd();
+				process.WaitForExit();
+				return (process.ExitCode, output + error.Result);
+			}
+		}
+
+		[Fact]
+		public void Help_UnknownCommand_AndLeftOverOptions()
+		{
+			var help = Run("help");
+			Assert.Equal(0, help.Code);
+			Assert.Contains("Usage: IpmCli2", help.Out);
+			Assert.Equal(1, Run().Code);
+			Assert.Equal(1, Run("nope").Code);
+			var extra = Run("help", "-x:1");
+			Assert.Equal(1, extra.Code);
+			Assert.Contains("x", extra.Out);
+		}
+
+		[Fact]
+		public void SaveMenu_WritesTheFramesMenu_ThatLoadMenuReadsBack_ButNotAsAToolbar()
+		{
+			string menu = Path.Combine(folder, "out", "menu.xml"), toolbar = Path.Combine(folder, "toolbar.xml");
+			Assert.Equal(0, Run("savemenu", "-profile:p", "-file:" + menu).Code);
+			Assert.Equal(0, Run("savetoolbar", "-p:p", "-f:" + toolbar).Code);
+			Assert.Contains("HostCommandMenuItem", File.ReadAllText(menu));
+			Assert.Equal(0, Run("loadmenu", "-profile:p", "-file:" + menu).Code);
+			Assert.Equal(2, Run("loadmenu", "-profile:p", "-file:" + toolbar).Code);
+		}
+
+		[Fact]
+		public void RemoveMenu_AndLocateMenu_FindTheirItem_OrFail()
+		{
+			string menu = Path.Combine(folder, "menu.xml");
+			Assert.Equal(0, Run("savemenu", "-p:p", "-file:" + menu).Code);
+			string command = Regex.Match(File.ReadAllText(menu), "<CommandGuid>([^<]+)</CommandGuid>").Groups[1].Value;
+			string popup = Regex.Match(File.ReadAllText(menu), "<d3p1:Value>([^<]+)</d3p1:Value>").Groups[1].Value;
+
+			Assert.Equal(0, Run("removemenu", "-p:p", "-command:" + command).Code);
+			Assert.Equal(2, Run("removemenu", "-p:p", "-command:" + Guid.NewGuid()).Code);
+			Assert.Equal(0, Run("locatemenu", "-profile:p", "-path:" + popup, "-culture:de", "-text:x").Code);
+			Assert.Equal(2, Run("locatemenu", "-profile:p", "-path:" + popup + "::missing", "-culture:de", "-text:x").Code);
+		}
+
+		[Fact]
+		public void AddPlugin_SetsTheExactVersionForThePlugIn_AndRejectsABadVersion()
+		{
+			Guid plugIn = Guid.NewGuid();
+			var result = Run("addplugin", "-profile:ipmcli2", "-guid:" + plugIn, "-version:1.2.3.4");
+			Assert.Equal(0, result.Code);
+			Assert.Contains("Creating profile: ipmcli2", result.Out);
+			Assert.Contains("Constraint: plug-in " + plugIn, result.Out);
+			Assert.Equal(2, Run("addplugin", "-profile:ipmcli2", "-guid:" + plugIn, "-version:x").Code);
+		}
+	}
+}
