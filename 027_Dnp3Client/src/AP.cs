@@ -1,7 +1,6 @@
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.ComponentModel;
 using DeviceBinding;
-using Dnp3.Common.Bindings;
 using PELTELOR.ElreVia.Core.Objects;
 
 namespace Dnp3.Client

@@ -1,7 +1,6 @@
 using System;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.DataExchange;
 using Dnp3.Client.Bindings;
 using Protocols.DataLocation;
 

@@ -4,7 +4,6 @@ using ImportExport.Attributes;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using DeviceBinding.Mappings;
-using AP.Deps;
 
 namespace Dnp3.Client.Bindings
 {
@@ -20,7 +19,7 @@ namespace Dnp3.Client.Bindings
         /// </summary>
         public Dnp3ClientBinding()
         {
-            this.DiagnosticMappingVariable = MappingVariableFactory.Create(false, false, false, false, false, false, true, false);
+            this.DiagnosticMappingVariable = AP.Deps.MappingVariableFactory.Create(false, false, false, false, false, false, true, false);
         }
 
         #region IDeviceBinding Members

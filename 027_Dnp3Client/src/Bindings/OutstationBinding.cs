@@ -6,7 +6,6 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using DeviceBinding.Mappings;
 using DeviceBinding.Mappings.Verifiers;
-using AP.Deps;
 using CodeBase.Verifiers;
 using DeviceBinding.AccessProviders;
 
@@ -192,7 +191,7 @@ namespace Dnp3.Client.Bindings
                 if (_parametersDependentsOfParent.Contains(propertyDescription.ParameterId.Value))
                     return !VerifyParentIsTerminal();
                 if (_parametersDependentsOfConfirmationMode.Contains(propertyDescription.ParameterId.Value))
-                    return this.SendsConfirmedUserDataFrames != Dnp3ConfirmationMode.Disabled;
+                    return this.SendsConfirmedUserDataFrames != Dnp3ConfirmationMode.Never;
             }
             return true;
         }
@@ -203,7 +202,7 @@ namespace Dnp3.Client.Bindings
         /// </summary>
         internal bool VerifyParentIsTerminal()
         {
-            var adapter = DeviceAdapterFactory.Create();
+            var adapter = AP.Deps.DeviceAdapterFactory.Create();
             adapter.AddDeviceBindType(typeof(TerminalBinding));
             adapter.AddDeviceBindType(typeof(Dnp3ClientBinding));
             // First() throws InvalidOperationException if LoadDevices returns no device.

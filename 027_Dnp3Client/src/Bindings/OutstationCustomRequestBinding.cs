@@ -7,7 +7,6 @@ using ImportExport.Attributes;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using Dnp3.Client.Bindings.Verifiers;
-using AP.Deps;
 using CodeBase.Verifiers;
 
 namespace Dnp3.Client.Bindings
@@ -28,7 +27,7 @@ namespace Dnp3.Client.Bindings
         {
             // Uses the same factory flags as the other diagnostic variables, with only the seventh
             // set.
-            this.DiagnosticMappingVariable = MappingVariableFactory.Create(false, false, false, false, false, false, true, false);
+            this.DiagnosticMappingVariable = AP.Deps.MappingVariableFactory.Create(false, false, false, false, false, false, true, false);
         }
 
         public IMetaObject MetaObject { get; private set; }

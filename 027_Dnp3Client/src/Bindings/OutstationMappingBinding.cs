@@ -11,7 +11,6 @@ using ImportExport.Attributes;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using Dnp3.Client.Bindings.Verifiers;
-using AP.Deps;
 
 namespace Dnp3.Client.Bindings
 {
@@ -31,8 +30,8 @@ namespace Dnp3.Client.Bindings
         {
             // The value variable has every factory flag off. The quality variable sets only the
             // seventh, like the diagnostic variables.
-            this.MappingVariable = MappingVariableFactory.Create(false, false, false, false, false, false, false, false);
-            this.QualityMappingVariable = MappingVariableFactory.Create(false, false, false, false, false, false, true, false);
+            this.MappingVariable = AP.Deps.MappingVariableFactory.Create(false, false, false, false, false, false, false, false);
+            this.QualityMappingVariable = AP.Deps.MappingVariableFactory.Create(false, false, false, false, false, false, true, false);
         }
 
         #region Properties

@@ -1,6 +1,5 @@
 using System.CodeDom.Compiler;
 using System.Diagnostics.CodeAnalysis;
-using CodeBase.DeviceEditor;
 using CodeBaseUI.DeviceEditor;
 using PELTELOR.ElreVia.Core.Components;
 

@@ -2,10 +2,8 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.DeviceEditor;
-using AP.Deps;
 using CodeBaseUI.DeviceEditor;
 using CodeBaseUI.Loader;
-using CodeBaseUI.Pages;
 using Dnp3.Client.Bindings;
 using System;
 using System.ComponentModel;
@@ -65,7 +63,7 @@ namespace Dnp3.Client.ModulePages
         {
             InitializeComponent();
 
-            var deviceAdapter = DeviceAdapterFactory.Create();
+            var deviceAdapter = AP.Deps.DeviceAdapterFactory.Create();
             deviceAdapter.AddDeviceBindType(typeof(OutstationBinding));
             _loader = new FormParameterLoader(deviceAdapter, deviceEditorFrame.Editor, errorProvider, 1, false, false);
 

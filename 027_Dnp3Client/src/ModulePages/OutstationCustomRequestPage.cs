@@ -52,7 +52,7 @@ namespace Dnp3.Client.ModulePages
       customRequestGrid.Setup(adapter, deviceEditorFrame.Editor.ProjectHandle, deviceEditorFrame.Editor.ObjectGuid);
 
       //Get diagnostic variable type
-      string diagVarType = adapter.GetCustomTag(bindingType, deviceEditorFrame.GetDeviceObject(), "ReqDiagnosticVarType");
+      string diagVarType = adapter.GetCustomTag(bindingType, deviceEditorFrame.GetDeviceObject(false), "ReqDiagnosticVarType");
       // The box is read-only. It shows the same string the generator below receives as the
       // variable type.
       txtDiagVarType.Text = diagVarType;

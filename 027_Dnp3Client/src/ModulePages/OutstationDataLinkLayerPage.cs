@@ -7,7 +7,6 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.DeviceEditor;
 
-using AP.Utils.Graphics;
 
 using CodeBaseUI.DeviceEditor;
 

@@ -1,6 +1,5 @@
 using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.DeviceObject;
 using CodeBaseUI.DeviceEditor;
 using System.Diagnostics.CodeAnalysis;

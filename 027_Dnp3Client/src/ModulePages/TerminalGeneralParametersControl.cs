@@ -42,11 +42,11 @@ namespace Dnp3.Client.ModulePages
             var deviceAdapter = AP.Deps.DeviceAdapterFactory.Create();
             deviceAdapter.AddDeviceBindType(typeof(TerminalBinding));
             this._loader = new FormParameterLoader(deviceAdapter, deviceEditorFrame.Editor, this.errorProvider);
-            this._loader.LoadControl("IPAddress", this.clientAddressControl, this.clientAddressLabel);
-            this._loader.LoadControl("TcpPort", this.portNud, this.portLabel);
-            this._loader.LoadControl("SendsConfirmedUserDataFrames", this.modeControl, this.modeLabel);
-            this._loader.LoadControl("MaximumRetries", this.retriesNud, this.retriesLabel);
-            this._loader.LoadControl("ConfirmationTimeout", this.timeOutNud, this.timeOutLabel);
+            this._loader.LoadControl("ClientIPAddress", this.clientAddressControl, this.clientAddressLabel);
+            this._loader.LoadControl("Port", this.portNud, this.portLabel);
+            this._loader.LoadControl("LinkLayerConfirmationMode", this.modeControl, this.modeLabel);
+            this._loader.LoadControl("MaxRetries", this.retriesNud, this.retriesLabel);
+            this._loader.LoadControl("ConfirmTimeOut", this.timeOutNud, this.timeOutLabel);
             // The handler is attached after loading, so a selection change raised while loading
             // does not reach it. The initial enabled state is set by Reload.
             this.modeControl.SelectedIndexChanged += new EventHandler(this.OnModeControlSelectedIndexChanged);

@@ -1,5 +1,4 @@
 using System;
-using CodeBase.Deprecation;
 using CodeBaseUI.Grid;
 using DeviceBinding;
 
