@@ -21,7 +21,6 @@ using MMS.Client.Nodes;
 using MMS.Client.SCD;
 using MMS.Client.SCLs;
 using MMS.Client.Types;
-using Evsatro.Devices.Configurations.Helpers;
 using MessageBox = System.Windows.Forms.MessageBox;
 
 namespace MMS.Client

@@ -4,7 +4,6 @@ using PELTELOR.ElreVia.DeviceObject;
 using CodeObject;
 using System.Collections.Generic;
 using System.Linq;
-using Evsatro.Devices;
 
 namespace MMS.Client
 {
@@ -19,10 +18,10 @@ namespace MMS.Client
             // Only connectors passing IsExplicitConnector(60000) are searched, and only children
             // matching IsDevice(43514, "160E 1850") are kept; an object with no such connector
             // yields an empty list.
-            return referenceStub.GetExplicitConnectorsFrom()
-                .Where(explicitConn => explicitConn.IsExplicitConnector(60000))             
+            return Devicer.GetExplicitConnectors(referenceStub)
+                .Where(explicitConn => Devicer.IsExplicitConnector(explicitConn, 60000))             
                 .SelectMany(explicitConn => explicitConn.GetChildren<IDeviceObject>(), (explicitConn, child) => new { explicitConn, child})
-                .Where(b => b.child.IsDevice(43514, "160E 1850"))
+                .Where(b => Devicer.IsDevice(b.child, 43514, "160E 1850"))
                 .Select(b => b.child)
                 .ToList();
         }

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
@@ -8,7 +9,6 @@ using CodeBase.Extensions;
 using CodeObject;
 using MMS.Client.Hashes;
 using NetExtensions;
-using Evsatro.Devices.Configurations.Helpers;
 
 namespace MMS.Client
 {
@@ -18,7 +18,7 @@ namespace MMS.Client
         public void RemoveIedDevice(IMetaObjectStub mmsClientStub)
         {
             // Removes every child object of the client, not just one IED.
-            mmsClientStub.SubObjectGuids.ForEach(g => AP.Deps.ObjectMgr.RemoveObject(mmsClientStub.ProjectHandle, g));
+            mmsClientStub.SubObjectGuids.ToList().ForEach(g => AP.Deps.ObjectMgr.RemoveObject(mmsClientStub.ProjectHandle, g));
         }
 
         public void SaveMD5Hash(IMetaObjectStub mmsClientStub, string filePath)
@@ -43,7 +43,7 @@ namespace MMS.Client
         {
             var ethernetConnector = Stubber.ToStub(mmsClientStub.ProjectHandle, mmsClientStub.ParentObjectGuid);
             // The address is copied only when the client's direct parent is an Ethernet connector.
-            if (!EthernetHelper.IsEthernetConnector(ethernetConnector))
+            if (!Devicer.IsExplicitConnector(ethernetConnector, 60000))
                 return;
 
             // Host parameter 0 must parse as an int. Any null along the chain, or non-numeric

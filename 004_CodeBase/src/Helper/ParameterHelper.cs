@@ -50,5 +50,15 @@ namespace CodeBase.Helper
             // A parameter that exists but is not an IParameter8 also yields null.
             return connector.HostParameterSet.GetParameter(lparameterId) as IParameter8;
         }
+
+        /// <summary>
+        /// Tells whether a parameter is hidden, that is, it grants no offline access.
+        /// </summary>
+        /// <param name="parameter">The parameter, or <code>null</code>.</param>
+        /// <returns><code>true</code> if the parameter exists and is hidden; <code>false</code> otherwise.</returns>
+        public static bool IsHidden(IParameter parameter)
+        {
+            return parameter != null && parameter.GetAccessRight(false) == AccessRight.None;
+        }
     }
 }

@@ -5,8 +5,10 @@ using System.Data;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using CodeBaseUI.Controls;
 using DeviceBinding;
 using DeviceBinding.Mappings.Verifiers;
+using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Utilities;
 
 namespace CodeBaseUI.Grid
@@ -32,6 +34,11 @@ namespace CodeBaseUI.Grid
 		/// </summary>
 		private const string BindingColumnName = "DeviceDataGrid.DeviceBinding";
 
+		/// <summary>
+		/// Tag of the button columns shown beside the properties marked with <see cref="CustomButtonAttribute"/>.
+		/// </summary>
+		private const string CustomButtonTag = "DeviceDataGrid.CustomButton";
+
 		private static readonly Guid GuidEditCut = new Guid("{586FB001-60CA-4dd1-A2F9-F9319EE13C95}");
 		private static readonly Guid GuidEditCopy = new Guid("{E76B8E0B-9247-41e7-93D5-80FE36AF9449}");
 		private static readonly Guid GuidEditPaste = new Guid("{73A7678B-2707-44f6-963B-8A4B3C05A331}");
@@ -49,6 +56,12 @@ namespace CodeBaseUI.Grid
 		/// Set while rows are filled from their bindings, so that those writes are not taken as edits.
 		/// </summary>
 		private bool _isLoading;
+
+		/// <summary>
+		/// Raised when the button of a property marked with <see cref="CustomButtonAttribute"/> is
+		/// clicked; the event arguments are the clicked cell's <see cref="DataGridViewCellEventArgs"/>.
+		/// </summary>
+		public event EventHandler CustomButtonClickHandler;
 
 		public DeviceDataGrid()
 		{
@@ -102,6 +115,10 @@ namespace CodeBaseUI.Grid
 				DeviceDataColumn dataColumn = CreateDataColumn(property);
 				this._dataTable.Columns.Add(dataColumn);
 				this.Columns.Add(CreateGridColumn(property, dataColumn));
+				if (property.IsDefined(typeof(CustomButtonAttribute), true))
+				{
+					this.Columns.Add(new DataGridViewButtonColumn { Name = property.Name + "Button", HeaderText = string.Empty, Text = "...", UseColumnTextForButtonValue = true, Width = 24, ReadOnly = true, Tag = CustomButtonTag });
+				}
 			}
 
 			this._bindingSource.DataSource = this._dataTable;
@@ -186,6 +203,65 @@ namespace CodeBaseUI.Grid
 				this._deviceAdapter.SaveDevices(deviceBindings, SaveMode.Normal, true);
 			}
 			this._dataTable.AcceptChanges();
+		}
+
+		/// <summary>
+		/// The binding of the table row at <paramref name="rowIndex"/>, given the list index
+		/// <paramref name="index"/>; null for a deleted row. A new binding, holding the row's values,
+		/// is made when <paramref name="createNew"/> is set or the row has none; it is bound to
+		/// <paramref name="metaObject"/>, or to the grid's object when that is null.
+		/// </summary>
+		public IDeviceBinding GetDeviceBinding(int rowIndex, int index, bool createNew, IMetaObject metaObject)
+		{
+			DataRow row = this._dataTable.Rows[rowIndex];
+			if (row.RowState == DataRowState.Deleted)
+			{
+				return null;
+			}
+
+			IDeviceBinding deviceBinding = createNew ? null : row[BindingColumnName] as IDeviceBinding;
+			if (deviceBinding == null)
+			{
+				deviceBinding = (IDeviceBinding)Activator.CreateInstance(this._deviceBindingType);
+				deviceBinding.SetDeviceBinding(metaObject ?? AP.Deps.ObjectMgr.GetObjectToRead(this._projectHandle, this._objectGuid));
+				foreach (DeviceDataColumn column in this.DeviceColumns.Where(c => row[c] != DBNull.Value))
+				{
+					this.SetPropertyValue(deviceBinding, column, row[column]);
+				}
+			}
+			if (deviceBinding is IDeviceIndexed deviceIndexed)
+			{
+				deviceIndexed.Index = index;
+			}
+			return deviceBinding;
+		}
+
+		/// <summary>
+		/// Puts <paramref name="deviceBinding"/> into the table row at <paramref name="rowIndex"/>,
+		/// shows its values and verifies them. A deleted row or a null binding is left as it is.
+		/// </summary>
+		public void UpdateDeviceBinding(int rowIndex, IDeviceBinding deviceBinding)
+		{
+			DataRow row = this._dataTable.Rows[rowIndex];
+			if (deviceBinding == null || row.RowState == DataRowState.Deleted)
+			{
+				return;
+			}
+
+			this._isLoading = true;
+			try
+			{
+				row[BindingColumnName] = deviceBinding;
+				this.FillRow(row, deviceBinding, null);
+			}
+			finally
+			{
+				this._isLoading = false;
+			}
+			foreach (DeviceDataColumn column in this.DeviceColumns)
+			{
+				this.Verify(row, column);
+			}
 		}
 
 		/// <summary>
@@ -463,7 +539,7 @@ namespace CodeBaseUI.Grid
 			this.EndEdit();
 			int firstRow = this.CurrentCell.RowIndex;
 			List<DataGridViewColumn> columns = this.Columns.Cast<DataGridViewColumn>()
-				.Where(c => c.Visible && c.DisplayIndex >= this.CurrentCell.OwningColumn.DisplayIndex)
+				.Where(c => c.Visible && c.DataPropertyName.Length > 0 && c.DisplayIndex >= this.CurrentCell.OwningColumn.DisplayIndex)
 				.OrderBy(c => c.DisplayIndex).ToList();
 			string[] lines = text.TrimEnd('\r', '\n').Split(new[] { "\r\n", "\n" }, StringSplitOptions.None);
 			for (int i = 0; i < lines.Length; i++)
@@ -549,6 +625,15 @@ namespace CodeBaseUI.Grid
 		{
 			e.ThrowException = false;
 			this.Rows[e.RowIndex].Cells[e.ColumnIndex].ErrorText = e.Exception?.Message;
+		}
+
+		protected override void OnCellClick(DataGridViewCellEventArgs e)
+		{
+			base.OnCellClick(e);
+			if (e.RowIndex >= 0 && e.ColumnIndex >= 0 && CustomButtonTag.Equals(this.Columns[e.ColumnIndex].Tag))
+			{
+				this.CustomButtonClickHandler?.Invoke(this, e);
+			}
 		}
 
 		private void OnCellBeginEdit(object sender, DataGridViewCellCancelEventArgs e)

@@ -17,9 +17,8 @@ namespace MMS.Client.Bindings
     {
         public MmsClientDeviceBinding()
         {
-            // The diagnostic variable is created as a symbol variable, unlike the IED report
-            // variables.
-            DiagnosticMappingVariable = AP.Deps.MappingVariableFactory.Create(symbol: true);
+            // The diagnostic variable is a symbol: its access name carries the application.
+            DiagnosticMappingVariable = AP.Deps.MappingVariableFactory.Create(isAccessNameWithApplication: true);
         }
 
         public string DiagnosticVariable

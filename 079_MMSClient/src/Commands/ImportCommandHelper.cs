@@ -3,7 +3,6 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceObject;
 using CodeObject;
-using MMS.Client.Services.Interfaces;
 using System;
 using System.ComponentModel.Design;
 using System.Linq;
@@ -29,7 +28,7 @@ namespace MMS.Client.Commands
 
             // Also disabled when nothing is selected; this relies on IsDevice accepting a null
             // stub.
-            return selectedStub.IsDevice(deviceType);
+            return Devicer.IsDevice(selectedStub, deviceType);
         }
 
         public void ExecuteAction(int deviceType, Action<IMetaObjectStub> importAction)
@@ -37,7 +36,7 @@ namespace MMS.Client.Commands
             var selectedStub = GetSelectedStub();
             // The device type is checked again at run time, because the selection may have changed
             // since Enabled was read.
-            if (selectedStub.IsDevice(deviceType))
+            if (Devicer.IsDevice(selectedStub, deviceType))
             {
                 importAction.Invoke(selectedStub);
             }
@@ -67,7 +66,7 @@ namespace MMS.Client.Commands
         {
             // Every step is null-conditional, so the result is null when there is no engine,
             // project or selection.
-            return AP.Deps.Engine?.Projects?.PrimaryProject?.SelectedSVNodes?.FirstOrDefault()?.GetMetaObjectStub();
+            return AP.Deps.Engine?.Projects?.PrimaryProject?.SelectedSVNodes?.FirstOrDefault()?.ToStub();
         }
     }
 }

@@ -1,7 +1,6 @@
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using CodeBase.Guids;
-using MMS.Client.Services.Interfaces;
 using System;
 using System.Drawing;
 

@@ -6,7 +6,6 @@ using PELTELOR.ElreVia.Core.Objects;
 using CodeBase;
 using CodeObject;
 using MMS.Client.Serializers;
-using Evsatro.Devices;
 
 namespace MMS.Client.IEDs
 {
@@ -28,7 +27,7 @@ namespace MMS.Client.IEDs
             int pHandle = ((IEngine)AP.Deps.Engine).Projects.PrimaryProject.Handle;
             // The new device is placed under the client object, with -1 passed as the position
             // argument; its GUID is generated here so the stub can be rebuilt afterwards.
-            ElreViaDeviceHelper.AddDeviceToProject(pHandle, mmsClientStub.ObjectGuid, lGuid, "IED", mmsClientDevIdent, -1);
+            AP.Deps.ObjectMgr.AddObject(pHandle, mmsClientStub.ObjectGuid, lGuid, mmsClientDevIdent, "IED", -1);
             IMetaObjectStub stub = Stubber.ToStub(pHandle, lGuid);
             // The new entry is filled from the IED data only after it exists in the primary
             // project.
@@ -40,7 +39,7 @@ namespace MMS.Client.IEDs
         {
             // The newest installed version of the description is used, so the result depends on
             // which versions are installed.
-            return ElreViaDeviceHelper.GetNewestDeviceDescription(43512, "160E 1851")?.DeviceIdentification;
+            return CdsObjectsHelper.AP.Deps.GetNewestDeviceDescription.Execute(43512, "160E 1851")?.DeviceIdentification;
         }
     }
 }

@@ -18,7 +18,7 @@ namespace MMS.Client.IEDs
 		{
 			AP.Deps.EditorHelper.TryModifyAndSaveDevice(iedStub, editor =>
 			{
-				var deviceObject = editor.GetObject<PELTELOR.ElreVia.DeviceObject.IDeviceObject>(withCreate: true);
+				var deviceObject = editor.GetObject<PELTELOR.ElreVia.DeviceObject.IDeviceObject>(needsToChange: true);
 				// The connector may be null when the device object is missing, and it is passed on
 				// to the setters as it is.
 				var iedConnector = deviceObject?.Connectors.GetConnector(43512, null);

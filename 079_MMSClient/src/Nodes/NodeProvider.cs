@@ -7,6 +7,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using CodeBaseUI.Grid;
 using MMS.Client.SCLs;
 using MMS.Client.Serializers;
+using DataObject = MMS.Client.Serializers.DataObject;
 
 namespace MMS.Client.Nodes
 {

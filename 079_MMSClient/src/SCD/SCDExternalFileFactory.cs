@@ -69,7 +69,7 @@ namespace MMS.Client.SCD
             externalFileObject.Initialize(scdTempFilePath, ReferenceMode.Embedded, AutoUpdateMode.Manual);
             // Inserts at the end (-1) of the active application, showing the original SCD file
             // name.
-            nodeToAdd.AddNode(Guid.NewGuid(), externalFileObject, Path.GetFileName(currentScdFilePath), -1);
+            nodeToAdd.AddNode(Guid.NewGuid(), (IObject)externalFileObject, Path.GetFileName(currentScdFilePath), -1);
         }
     }
 }

@@ -132,7 +132,7 @@ public class SCLDocumentService : ISCLDocumentService
             .SelectMany(name => dataTypeTemplates.Elements(sclNameSpace + name))
             .ToList();
 
-        dataTemplateTypes
+        dataTemplateTypes.ToList()
             .ForEach(t => dataTypeTemplates.Elements(sclNameSpace + t).Remove());
 
         newDataTemplates.ForEach(dataTypeTemplates.Add);

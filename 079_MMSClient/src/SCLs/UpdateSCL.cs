@@ -54,7 +54,7 @@ namespace MMS.Client.SCLs
       AP.Deps.SCDFactory.Create(scdFilePath);
       sclDocument = AP.Deps.GetSCLDocument.Execute(scdFilePath);
 
-      ieds.ForEach(ProcessIed);
+      ieds.ToList().ForEach(ProcessIed);
 
       sclDocument.SCLXdocument.Save(scdFilePath);
       AP.Deps.UpdateConfiguration.Execute(this.mmsClientStub, scdFilePath);

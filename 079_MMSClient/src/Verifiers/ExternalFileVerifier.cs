@@ -20,6 +20,15 @@ namespace MMS.Client.Verifiers
     [SystemInterface("MMS.Client.Verifiers")]
     public class ExternalFileVerifier : ISystemInstanceRequiresInitialization
     {
+        public void OnAllSystemInstancesAvailable()
+        {
+            AP.Deps.Engine.Projects.PrimaryProjectSwitched += OnPrimaryProjectSwitched;
+            AP.Deps.ObjectMgr.ObjectRemoved += OnObjectRemoved;
+            AP.Deps.ObjectMgr.ObjectModified += OnObjectModified;
+            AP.Deps.ObjectMgr.ObjectAdded += OnObjectAdded;
+            ((ICommandManager7)AP.Deps.Engine.CommandManager).CommandExecuting += CommandMgrCommandExecuting;
+        }
+
         private void OnPrimaryProjectSwitched(PELTELOR.ElreVia.Core.IProject oldProject, PELTELOR.ElreVia.Core.IProject newProject)
         {
             AP.Deps.SCLProvider.ClearSclCache();
@@ -35,7 +44,7 @@ namespace MMS.Client.Verifiers
             if (removedObject is null)
                 return;
 
-            if (!removedObject.DeviceIdentification.IsDevice(43512, 43514))
+            if (!Devicer.IsDevice(removedObject.DeviceIdentification, 43512, 43514))
                 return;
 
             AP.Deps.UpdateSCL.NeedUpdate = true;
@@ -44,7 +53,7 @@ namespace MMS.Client.Verifiers
         private void OnObjectModified(object sender, ObjectModifiedEventArgs e)
         {
             IMetaObjectStub stub = e.ProjectHandle.ToStub(e.ObjectGuid);
-            if (!stub.IsDevice(43512))
+            if (!Devicer.IsDevice(stub, 43512))
                 return;
 
             AP.Deps.RefreshSclUpdateStatus.Execute(stub);
@@ -59,7 +68,7 @@ namespace MMS.Client.Verifiers
 
         private void TryProcessMmsClientInformation(IMetaObjectStub objectAddedStub)
         {
-            if (objectAddedStub.IsDevice(43514))
+            if (Devicer.IsDevice(objectAddedStub, 43514))
             {
                 AP.Deps.MMSClientService.SaveNetAddress(objectAddedStub);
             }
@@ -77,7 +86,7 @@ namespace MMS.Client.Verifiers
             {
                 return;
             }
-            if (objAddedStub.To<IObject>(false) is not IExternalFileObject externalFileObject)
+            if (objAddedStub.To<IObject>(false) is not IExternalFileObject3 externalFileObject)
             {
                 return;
             }

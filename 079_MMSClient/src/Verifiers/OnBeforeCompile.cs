@@ -11,6 +11,8 @@ namespace MMS.Client.Verifiers
     using CodeObject;
     using DeviceBinding;
     using MMS.Client.IEDs.Bindings;
+    using AP = MMS.Client.AP;
+    using Strings = MMS.Client.Strings;
 
     /// <summary>
     /// Registered as a before-compile verifier. It keeps per-call state in fields, so one instance

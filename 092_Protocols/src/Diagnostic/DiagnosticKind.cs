@@ -15,6 +15,8 @@ namespace Protocols.Diagnostic
         // 061 (the IEC 104 client) names its client form so.
         ControlledStation = Client,
         // 029 (the DNP3 server) names its server form so.
-        DnpServer = Server
+        DnpServer = Server,
+        // 079 (the MMS client) names its client form so.
+        PlcShell = Client
     }
 }

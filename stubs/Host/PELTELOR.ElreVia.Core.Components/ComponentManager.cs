@@ -179,6 +179,34 @@ namespace PELTELOR.ElreVia.Core.Components
 			return type != null ? Create(type) : null;
 		}
 
+		public T TryCreateInstance<T>(Guid typeGuid) where T : class
+		{
+			return TryCreateInstance(typeGuid) as T;
+		}
+
+		/// <summary>
+		/// Writes the file into the folder: an XML list of the plug-ins in the cache, each with its component classes unless omitted.
+		/// </summary>
+		public void GeneratePlugInInfoFile(string pluginsDir, string file, bool omitTypeInfoElement)
+		{
+			var root = new System.Xml.Linq.XElement("PlugIns");
+			foreach (Guid plugIn in PlugInCache.GetPlugInsFast())
+			{
+				foreach (Version version in PlugInCache.GetPlugInVersionsFast(plugIn))
+				{
+					var element = new System.Xml.Linq.XElement("PlugIn", new System.Xml.Linq.XAttribute("Guid", plugIn.ToString("B")), new System.Xml.Linq.XAttribute("Version", version));
+					PlugInName name = new PlugInName(plugIn, version);
+					if (!omitTypeInfoElement && name.Equals(PlugInCache.FindPlugIn(plugIn)))
+					{
+						foreach (TypeInformation type in PlugInCache.GetPlugInInformation(name).TypeInfosFast)
+							element.Add(new System.Xml.Linq.XElement("Type", new System.Xml.Linq.XAttribute("Guid", type.TypeGuid.ToString("B")), new System.Xml.Linq.XAttribute("Name", type.TypeName)));
+					}
+					root.Add(element);
+				}
+			}
+			new System.Xml.Linq.XDocument(root).Save(System.IO.Path.Combine(pluginsDir, file));
+		}
+
 		public T GetSystemInstance<T>() where T : class
 		{
 			T instance = TryGetSystemInstance<T>();

@@ -7,6 +7,8 @@ namespace PELTELOR.ElreVia.Core.Objects
 	{
 		DateTime LastModification { get; }
 
+		string RelativePath { get; }
+
 		bool Embedded { get; set; }
 
 		PELTELOR.ElreVia.Core.External.AutoUpdateMode AutoUpdateMode { get; set; }

@@ -10,5 +10,13 @@ namespace PELTELOR.ElreVia.Core
 			: base(command, commandGuid, batchArguments)
 		{
 		}
+
+		/// <summary>The reason a handler stopped the command, or null.</summary>
+		public Exception CancelReason { get; private set; }
+
+		public void Cancel(Exception reason)
+		{
+			CancelReason = reason ?? new OperationCanceledException();
+		}
 	}
 }

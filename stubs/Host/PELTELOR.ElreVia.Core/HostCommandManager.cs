@@ -32,7 +32,10 @@ namespace PELTELOR.ElreVia.Core
 			ICommand command = ComponentManager.Singleton.CreateInstance(commandGuid) as ICommand;
 			if (command == null)
 				throw new ArgumentException("No command has the guid " + commandGuid.ToString("B"));
-			CommandExecuting?.Invoke(this, new CommandExecutingEventArgs(command, commandGuid, arguments));
+			CommandExecutingEventArgs executing = new CommandExecutingEventArgs(command, commandGuid, arguments);
+			CommandExecuting?.Invoke(this, executing);
+			if (executing.CancelReason != null)
+				throw executing.CancelReason;
 			try
 			{
 				command.ExecuteBatch(arguments);

@@ -31,6 +31,17 @@ namespace PELTELOR.ElreVia.Core
 			RaiseInitialized();
 		}
 
+		/// <summary>
+		/// The product whose folders carry this path component; the engine is initialized as by Initialize().
+		/// </summary>
+		public void Initialize(string stProductPathComponent)
+		{
+			ProductPathComponent = stProductPathComponent;
+			Initialize();
+		}
+
+		public string ProductPathComponent { get; private set; }
+
 		public void SetMessageService(IMessageService messageService)
 		{
 			MessageService = messageService;

@@ -5,7 +5,7 @@ namespace PELTELOR.ElreVia.Core
 {
 	public interface IEngine
 	{
-		IFrame Frame { get; }
+		IFrame Frame { get; set; }
 
 		IOEMCustomization OEMCustomization { get; }
 

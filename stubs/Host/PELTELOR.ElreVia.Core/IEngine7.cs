@@ -2,7 +2,7 @@
 
 namespace PELTELOR.ElreVia.Core
 {
-	public interface IEngine7 : IEngine3
+	public interface IEngine7 : IEngine6
 	{
 		void ReportConsoleReady();
 	}

@@ -13,5 +13,6 @@ namespace PELTELOR.ElreVia.ExternalFileObject
 		AutoUpdateMode AutoUpdateMode { get; }
 
 		IFileReference FileReference { get; }
+		void Initialize(string stPath, ReferenceMode referenceMode, AutoUpdateMode autoUpdateMode);
 	}
 }

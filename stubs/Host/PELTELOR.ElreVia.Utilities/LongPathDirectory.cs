@@ -9,5 +9,18 @@ namespace PELTELOR.ElreVia.Utilities
 		{
 			return Directory.Exists(path);
 		}
+
+		/// <summary>
+		/// Creates the folder and its parents; the two flags of the host call are not used by this stand-in.
+		/// </summary>
+		public static void CreateDirectory(string path, bool flag, bool useDiskDirectory)
+		{
+			Directory.CreateDirectory(path);
+		}
+
+		public static string[] GetFiles(string path, string searchPattern, SearchOption searchOption)
+		{
+			return Directory.GetFiles(path, searchPattern, searchOption);
+		}
 	}
 }

@@ -10,6 +10,10 @@ namespace Evsatro.Utilities
         public static BooleanConfigurationOption EnableMastertoolLog { get; } = new BooleanConfigurationOption(nameof(EnableMastertoolLog));
 
         public static BooleanConfigurationOption NotVerifyDuplicatedProfibusSafetyAddress { get; } = new BooleanConfigurationOption(nameof(NotVerifyDuplicatedProfibusSafetyAddress));
+
+        public static BooleanConfigurationOption ShowAllObjectsInDevicesView { get; } = new BooleanConfigurationOption(nameof(ShowAllObjectsInDevicesView));
+
+        public static BooleanConfigurationOption NotVerifyMmsClientDataTypes { get; } = new BooleanConfigurationOption(nameof(NotVerifyMmsClientDataTypes));
     }
 
     /// <summary>

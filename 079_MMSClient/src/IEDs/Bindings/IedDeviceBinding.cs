@@ -1,27 +1,14 @@
 using System;
-using AP.Deps;
 using CodeBase.Verifiers;
 using CodeBaseUI.Controls;
 using CodeBaseUI.Grid;
 using DeviceBinding;
 using DeviceBinding.AccessProviders;
-using DeviceBinding.Components;
 using DeviceBinding.Mappings;
 using DeviceBinding.Mappings.Verifiers;
 using DeviceBinding.Verifiers;
-using DeviceEditor;
-using DeviceOpen;
-using DeviceObject.Symbols;
-using Engine.Symbols;
 using ImportExport.Attributes;
-using MessageService;
-using MessageService.Interfaces;
-using MMS.Client.IECs.Symbols;
-using MMS.Client.IEDs.Objects;
 using MMS.Client.IEDs.Verifiers;
-using Evsatro.Devices.DeviceAccess;
-using Evsatro.Devices.DeviceAccess.Fake.Signals;
-using Evsatro.Devices.Symbols;
 using Evsatro.Utilities;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
@@ -41,7 +28,7 @@ namespace MMS.Client.IEDs.Bindings
       // Created in the constructor, so DiagnosticVariable can be read or set before
       // SetDeviceBinding runs. Its flags differ from a plain mapping variable only in the seventh
       // argument.
-      DiagnosticMappingVariable = MappingVariableFactory.Create(false, false, false, false, false, false, true, false);
+      DiagnosticMappingVariable = AP.Deps.MappingVariableFactory.Create(false, false, false, false, false, false, true, false);
     }
 
     /// <summary>

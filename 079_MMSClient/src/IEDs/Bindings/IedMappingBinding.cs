@@ -3,23 +3,15 @@ using CodeBase.Verifiers;
 using CodeBaseUI.Controls;
 using CodeBaseUI.Grid;
 using DeviceBinding;
-using DeviceBinding.Components;
 using DeviceBinding.Mappings;
 using DeviceBinding.Mappings.Verifiers;
 using DeviceBinding.Verifiers;
-using DeviceEditor;
-using Engine.Logging;
-using Engine.Symbols;
 using ImportExport.Attributes;
-using MessageService.Interfaces;
 using MMS.Client.IEDs.Verifiers;
-using ParameterAccess;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 
-using CodeBase.Symbols;
 using System.Globalization;
-using AP.Deps;
 
 /// <summary>
 /// Namespace holding MMS IED mapping classes and data
@@ -45,8 +37,8 @@ namespace MMS.Client.IEDs.Bindings
     {
       // The quality variable gets the seventh flag set, like the diagnostic variable of
       // IedDeviceBinding. The data variable has every flag cleared.
-      MappingVariable = MappingVariableFactory.Create(false, false, false, false, false, false, false, false);
-      QualityMappingVariable = MappingVariableFactory.Create(false, false, false, false, false, false, true, false);
+      MappingVariable = AP.Deps.MappingVariableFactory.Create(false, false, false, false, false, false, false, false);
+      QualityMappingVariable = AP.Deps.MappingVariableFactory.Create(false, false, false, false, false, false, true, false);
     }
 
     [CustomButton]

@@ -12,7 +12,6 @@ using ImportExport.Attributes;
 using MMS.Client.Bindings;
 using MMS.Client.IEDs.Verifiers;
 using MMS.Client.SCLs;
-using MMS.Client.Services.Interfaces;
 using System;
 using System.Globalization;
 

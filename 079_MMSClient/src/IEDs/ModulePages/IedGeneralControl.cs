@@ -11,14 +11,13 @@ using PELTELOR.ElreVia.DeviceObject;
 using CodeBaseUI.Loader;
 
 using MMS.Client.IEDs.Bindings;
-using Deps = AP.Deps;
-using Evsatro.Devices.Configurations.Helpers;
+using static MMS.Client.AP;
 
 using CommunityToolkit.Diagnostics;
 
 using CodeBase.Extensions;
+using CodeBase.Helper;
 using CodeObject;
-using Evsatro.Devices.Configurations;
 
 namespace MMS.Client.IEDs.ModulePages
 {

@@ -4,7 +4,6 @@ using DeviceBinding.Mappings.Verifiers;
 using DeviceBinding.Verifiers;
 using MMS.Client.IEDs.Bindings;
 using MMS.Client.SCLs;
-using MMS.Client.Services.Interfaces;
 using MMS.Client.Types;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using CodeObject;
 using DeviceBinding.Mappings.Verifiers;
 using DeviceBinding.Verifiers;
 using MMS.Client.IEDs.Bindings;
-using MMS.Client.Services.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Net;

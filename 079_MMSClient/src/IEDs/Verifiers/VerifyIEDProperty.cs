@@ -1,6 +1,5 @@
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
-using MMS.Client.Services.Interfaces;
 using System.Windows.Forms;
 
 namespace MMS.Client.IEDs.Verifiers
