@@ -12,11 +12,11 @@ namespace PELTELOR.ElreVia.PackageManagerCLI
 
 		internal bool Verbose { get; private set; }
 
-		internal Output(string progressFile, string logFile, bool verbose)
+		internal Output(string progressFilePath, string logFilePath, bool bVerbose)
 		{
-			_progressFile = progressFile;
-            _logFile = logFile;
-			Verbose = verbose;
+			_progressFile = progressFilePath;
+            _logFile = logFilePath;
+			Verbose = bVerbose;
 		}
 
 		internal void WriteInfo()
@@ -24,9 +24,9 @@ namespace PELTELOR.ElreVia.PackageManagerCLI
 			WriteInfo(string.Empty);
 		}
 
-        internal void WriteInfo(string text)
+        internal void WriteInfo(string stInfo)
 		{
-			Write("I", text, text);
+			Write("I", stInfo, stInfo);
 		}
 
         internal void WriteProgress(string text)
@@ -34,9 +34,9 @@ namespace PELTELOR.ElreVia.PackageManagerCLI
 			Write("P", text, text);
 		}
 
-        internal void WriteError(string text)
+        internal void WriteError(string message)
         {
-            Write("E", text, text);
+            Write("E", message, message);
         }
 
         internal void FlagRestart()

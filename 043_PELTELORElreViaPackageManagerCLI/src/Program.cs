@@ -67,7 +67,7 @@ namespace PELTELOR.ElreVia.PackageManagerCLI
                     StartInfo = new ProcessStartInfo()
                     {
                         Verb = "runas",
-                        FileName = Path.Combine(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName), "IPMCLI.exe"),
+                        FileName = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "IPMCLI.exe"),
                         Arguments = $"-cdi",
                         UseShellExecute = false,
                         CreateNoWindow = true,
@@ -801,7 +801,7 @@ namespace PELTELOR.ElreVia.PackageManagerCLI
 
 	        Process.Start(new ProcessStartInfo()
 	        {
-	            FileName = Process.GetCurrentProcess().MainModule.FileName,
+	            FileName = Assembly.GetEntryAssembly().Location,
 	            Arguments = stParameters.ToString(),
 	            UseShellExecute = false,
 	            CreateNoWindow = true,
@@ -1454,7 +1454,7 @@ namespace PELTELOR.ElreVia.PackageManagerCLI
 
             Process p = Process.Start(new ProcessStartInfo()
             {
-                FileName = Process.GetCurrentProcess().MainModule.FileName,
+                FileName = Assembly.GetEntryAssembly().Location,
                 Arguments = args,
                 UseShellExecute = false,
                 CreateNoWindow = true,
@@ -1506,7 +1506,7 @@ namespace PELTELOR.ElreVia.PackageManagerCLI
 
                 Process p = Process.Start(new ProcessStartInfo()
                 {
-                    FileName = Process.GetCurrentProcess().MainModule.FileName,
+                    FileName = Assembly.GetEntryAssembly().Location,
                     Arguments = args,
                     UseShellExecute = false,
                     CreateNoWindow = true,
@@ -1549,7 +1549,7 @@ namespace PELTELOR.ElreVia.PackageManagerCLI
 	            {
 	                StartInfo = new ProcessStartInfo()
 	                {
-	                    FileName = Process.GetCurrentProcess().MainModule.FileName,
+	                    FileName = Assembly.GetEntryAssembly().Location,
 	                    Arguments = args2,
 	                    UseShellExecute = false,
 	                    CreateNoWindow = true,
@@ -1608,7 +1608,7 @@ namespace PELTELOR.ElreVia.PackageManagerCLI
 	                    StartInfo = new ProcessStartInfo()
 	                    {
 	                        Verb = "runas",
-	                        FileName = Path.Combine(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName), "IPMCLI.exe"),
+	                        FileName = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "IPMCLI.exe"),
 	                        Arguments = $"-cldi=\"false\"",
 	                        UseShellExecute = false,
 	                        CreateNoWindow = true,
@@ -1651,7 +1651,7 @@ namespace PELTELOR.ElreVia.PackageManagerCLI
 	                // Deletes the plug-in cache under the parent of the executable's folder as
 	                // well as under the new additional folder, so both are rebuilt after
 	                // migration.
-	                DeletePluginCache(new System.IO.DirectoryInfo(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName)).Parent.FullName);
+	                DeletePluginCache(new System.IO.DirectoryInfo(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location)).Parent.FullName);
 	                DeletePluginCache(migratetoAF);
 	            }
 	          
@@ -1717,7 +1717,7 @@ namespace PELTELOR.ElreVia.PackageManagerCLI
 
 			if (string.IsNullOrEmpty(additionalFolderArg))
 			{
-				stFilePath	= Path.Combine(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName),  "Corrupted");
+				stFilePath	= Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location),  "Corrupted");
 			}
 			else
 			{
@@ -1864,7 +1864,7 @@ namespace PELTELOR.ElreVia.PackageManagerCLI
 	    {
 	        IList<string> runningProcesses = new List<string>();
 	        // Any executable in this tool's folder counts as an installer instance.
-	        string[] packageInstallerExecutables = Directory.GetFiles(Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName), "*.exe");
+	        string[] packageInstallerExecutables = Directory.GetFiles(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "*.exe");
 
 	        foreach (Process p in Process.GetProcesses())
 	        {
@@ -1923,7 +1923,7 @@ namespace PELTELOR.ElreVia.PackageManagerCLI
 	        Process pSelf3 = Process.Start(new ProcessStartInfo
             {
 	            Verb = "runas",
-	            FileName = Process.GetCurrentProcess().MainModule.FileName,
+	            FileName = Assembly.GetEntryAssembly().Location,
 	            Arguments = args + " --rollback",
 	            UseShellExecute = false,
 	            CreateNoWindow = true,
