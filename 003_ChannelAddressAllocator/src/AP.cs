@@ -7,6 +7,7 @@ using CodeBase.CommonInterfaces;
 using System;
 using System.Collections.Generic;
 using NextoSet;
+using Nexto.CodeObjectExtended;
 
 namespace ChannelAddressAllocator
 {

@@ -8,6 +8,7 @@ namespace ChannelAddressAllocator
     using PELTELOR.ElreVia.DeviceObject;
     using CdsObjectsHelper.Objects;
     using CodeObject;
+    using Nexto.CodeObjectExtended;
 
     /// <summary>
     /// Helper class for building a list of affected devices.

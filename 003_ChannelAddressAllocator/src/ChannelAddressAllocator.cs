@@ -9,6 +9,7 @@ using Evsatro.Utilities.IecVar;
 using CodeBase.Helper;
 using PELTELOR.ElreVia.Core.Extensions;
 using CodeObject;
+using CdsObjectsHelper.Objects;
 
 namespace ChannelAddressAllocator
 {

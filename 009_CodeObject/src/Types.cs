@@ -18,5 +18,7 @@ namespace CodeObject {
         /// </summary>
         IncludeStart = 1,
         UsePlc = 2,
+        CurrentOnly = IncludeStart,
+        BeforeOnly = UsePlc,
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.DeviceEditor.Resources;
 using PELTELOR.ElreVia.DeviceEditor.Util;
+using PELTELOR.ElreVia.DeviceEditorModbusSerialSlave.Util;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Core.LanguageModel;
 

@@ -1,6 +1,7 @@
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceEditor.Util;
+using PELTELOR.ElreVia.DeviceEditorModbusSerialSlave.Util;
 using System;
 using System.Globalization;
 using System.Windows.Forms;

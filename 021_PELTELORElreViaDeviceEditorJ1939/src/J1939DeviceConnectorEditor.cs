@@ -1,6 +1,7 @@
 using System;
 using PELTELOR.ElreVia.DeviceEditorJ1939.ECUPages;
 using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.DeviceEditor;
 
 namespace PELTELOR.ElreVia.DeviceEditorJ1939
 {

@@ -3,6 +3,7 @@ using System.IO;
 using System.Text;
 using System.Xml;
 using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.DeviceEditorJ1939

@@ -4,7 +4,7 @@ using System.Linq;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer;
 using PELTELOR.ElreVia.DeviceEditorJ1939.ECUPages;
-using PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer.Signal;
+using static PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer.Signal;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Utilities;
 

@@ -10,7 +10,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceEditorProfibus.Groups;
-using PELTELOR.ElreVia.DeviceEditorProfibus.Util;
+using PELTELOR.ElreVia.DeviceEditorModbusSerialSlave.Util;
 using PELTELOR.ElreVia.DeviceObject;
 
 namespace PELTELOR.ElreVia.DeviceEditorProfibus

@@ -7,11 +7,8 @@
  using PELTELOR.ElreVia.Core.Messages;
  using PELTELOR.ElreVia.DeviceObject;
  using PELTELOR.ElreVia.DeviceEditor;
- using PELTELOR.ElreVia.DeviceEditorProfibus.ParameterPluginInterface;
- using PELTELOR.ElreVia.DeviceEditorProfibus.ExportParameterSets;
  using PELTELOR.ElreVia.DeviceEditorProfibus.Data;
  using PELTELOR.ElreVia.DeviceEditorProfibus.Config;
- using PELTELOR.ElreVia.DeviceEditorProfibus.ExtractEncodeProfibus;
  namespace PELTELOR.ElreVia.DeviceEditorProfibus
  {
      /// <summary>

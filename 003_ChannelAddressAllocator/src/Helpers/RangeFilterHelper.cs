@@ -3,6 +3,7 @@ namespace ChannelAddressAllocator.Helpers
     using PELTELOR.ElreVia.Core.Components;
     using PELTELOR.ElreVia.Core.Objects;
     using PELTELOR.ElreVia.DeviceObject;
+    using Nexto.CodeObjectExtended;
 
     /// <summary>
     /// Helper class that facilitates creation of range filters.

@@ -5,6 +5,8 @@ namespace ChannelAddressAllocator.Verifications
     using PELTELOR.ElreVia.Core.Objects;
     using CdsObjectsHelper.Verifications;
     using CodeObject;
+    using Nexto.CodeObjectExtended;
+    using AP = ChannelAddressAllocator.AP;
     using PELTELOR.ElreVia.DeviceObject;
     using Evsatro.Utilities.IecVar;
 

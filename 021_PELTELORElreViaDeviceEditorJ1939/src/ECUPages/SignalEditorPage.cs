@@ -10,7 +10,7 @@ using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceEditorJ1939.Controls.PropertyGridHelper;
-using PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer.Signal;
+using static PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer.Signal;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer;

@@ -9,7 +9,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ManagerPages
     [PELTELOR.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopicAttribute("core_canbus_configuration_editor.chm::/j1939_manager_database.htm")]
     public partial class DatabaseEditorPage : EditorPageBase, PELTELOR.ElreVia.DeviceEditor.IEditorPageAppearance
     {
-        private PELTELOR.ElreVia.DeviceEditor.Util.UpdateHandler _updateHandler;
+        private PELTELOR.ElreVia.DeviceEditorModbusSerialSlave.Util.UpdateHandler _updateHandler;
         private readonly ManagerConfigModel _configModel = new ManagerConfigModel();
         private Guid _managerGuid;
 
@@ -31,7 +31,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ManagerPages
             _managerGuid = editor.ConnectorEditorFrame?.GetAssociatedDeviceObject(false)?.MetaObject?.ObjectGuid ??
                            Guid.Empty;
 
-            _updateHandler = new PELTELOR.ElreVia.DeviceEditor.Util.UpdateHandler(editor, _configModel);
+            _updateHandler = new PELTELOR.ElreVia.DeviceEditorModbusSerialSlave.Util.UpdateHandler(editor, _configModel);
 
             // The model has to be loaded before it becomes the data source, otherwise the list box
             // first shows empty or stale data.

@@ -4,8 +4,6 @@ using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.TargetSettings;
-using PELTELOR.ElreVia.DeviceEditorProfibus.Plugin.DpSlave;
-using PELTELOR.ElreVia.DeviceEditorProfibus.Resources;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.LibManObject;
 using System;

@@ -3,8 +3,7 @@ using System;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.DeviceEditorProfibus.Plugin.DpSlave;
-using PELTELOR.ElreVia.DeviceEditorProfibus.Util;
+using PELTELOR.ElreVia.DeviceEditorModbusSerialSlave.Util;
 using PELTELOR.ElreVia.DeviceObject;
 
 namespace PELTELOR.ElreVia.DeviceEditorProfibus.Config

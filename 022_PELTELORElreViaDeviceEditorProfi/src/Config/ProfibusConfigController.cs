@@ -11,7 +11,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.PropertyModel;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.DeviceEditorProfibus.Data;
-using PELTELOR.ElreVia.DeviceEditorProfibus.Util;
+using PELTELOR.ElreVia.DeviceEditorModbusSerialSlave.Util;
 using PELTELOR.ElreVia.Core.Online;
 
 namespace PELTELOR.ElreVia.DeviceEditorProfibus.Config

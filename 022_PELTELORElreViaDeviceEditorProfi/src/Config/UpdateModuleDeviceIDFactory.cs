@@ -2,8 +2,6 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.TargetSettings;
-using PELTELOR.ElreVia.DeviceEditorProfibus.Plugin.DpSlave;
-using PELTELOR.ElreVia.DeviceEditorProfibus.Plugin.PbModules;
 using PELTELOR.ElreVia.DeviceObject;
 using System;
 

@@ -5,7 +5,6 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.TargetSettings;
 using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.DeviceEditorProfibus.Plugin.DpSlave;
 
 namespace PELTELOR.ElreVia.DeviceEditorProfibus.Config
 {

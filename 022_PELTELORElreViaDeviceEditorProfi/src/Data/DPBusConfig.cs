@@ -5,7 +5,7 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.DeviceEditorProfibus.ModularDevice;
-using PELTELOR.ElreVia.DeviceEditorProfibus.Util;
+using PELTELOR.ElreVia.DeviceEditorModbusSerialSlave.Util;
 
 namespace PELTELOR.ElreVia.DeviceEditorProfibus.Data
 {

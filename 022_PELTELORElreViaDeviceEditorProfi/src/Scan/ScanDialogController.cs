@@ -11,7 +11,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Scan
 	using PELTELOR.ElreVia.DeviceEditorProfibus.Data;
 	using PELTELOR.ElreVia.DeviceEditorProfibus.ExternalConverter.Config;
 	using PELTELOR.ElreVia.DeviceObject;
-	using PELTELOR.ElreVia.DeviceEditorProfibus.Util;
+	using PELTELOR.ElreVia.DeviceEditorModbusSerialSlave.Util;
 
 	internal class ScanDialogController
 	{

@@ -5,7 +5,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.DBC.NetworkImport
     using System.Collections.Generic;
     using System.Linq;
     using System.Windows.Forms;
-    using Controls.Controls;
+    using PELTELOR.ElreVia.Controls.Controls;
 
     public class DbcContentSelectionModel : AbstractTreeTableModel
     {
