@@ -12,7 +12,10 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer
         public enum PGType
         {
             BROADCAST = 0,
-            P2P = 1
+            P2P = 1,
+            Broadcast = BROADCAST,
+            DB = BROADCAST,
+            PDU1 = P2P
         }
         protected PGN _PGN = new PGN();
 
