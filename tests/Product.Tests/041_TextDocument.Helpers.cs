@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.TextDocument;
@@ -9,21 +7,10 @@ using PELTELOR.ElreVia.TextDocument;
 namespace Product.Tests
 {
 	// An object of the host's that only answers the property values it is given; it stays whole
-	// when the host interface gains members.
-	public class HostObjectProxy<T> : RealProxy
+	// when the host interface gains members (the proxy is 097's LmObject).
+	public static class HostObjectProxy<T>
 	{
-		private readonly IDictionary<string, object> _values;
-
-		private HostObjectProxy(IDictionary<string, object> values) : base(typeof(T)) => _values = values;
-
-		public static T Of(IDictionary<string, object> values) => (T)new HostObjectProxy<T>(values).GetTransparentProxy();
-
-		public override IMessage Invoke(IMessage msg)
-		{
-			var call = (IMethodCallMessage)msg;
-			_values.TryGetValue(call.MethodName.Replace("get_", ""), out object value);
-			return new ReturnMessage(value, null, 0, call.LogicalCallContext, call);
-		}
+		public static T Of(IDictionary<string, object> values) => LmObject.Of<T>(values);
 	}
 
 	// The id generator that the owning object hands to its text document.

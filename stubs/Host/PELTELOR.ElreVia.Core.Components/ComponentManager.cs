@@ -162,10 +162,7 @@ namespace PELTELOR.ElreVia.Core.Components
 
 		public object CreateInstance(Guid typeGuid)
 		{
-			Type type = GetTypeFromGuid(typeGuid);
-			if (type == null)
-				throw new ArgumentException("No component has the type guid " + typeGuid.ToString("B"));
-			return Create(type);
+			return Create(GetPlugInType(typeGuid, true));
 		}
 
 		public T CreateInstance<T>(Guid typeGuid) where T : class
