@@ -108,6 +108,7 @@ namespace Product.Tests
 			var logs = Path.Combine(Path.GetTempPath(), "Logs", MT9000Process.ProductPathComponent);
 			if (Directory.Exists(logs))
 				Directory.Delete(logs, true);
+			Directory.CreateDirectory(MT9000Process.CommonApplicationFolder);
 			var project = Path.Combine(Path.GetTempPath(), "t077-file.project");
 			File.WriteAllText(project, string.Empty);
 			var options = @"SOFTWARE\Weldera Electronics\MasterTool\Configuration";
