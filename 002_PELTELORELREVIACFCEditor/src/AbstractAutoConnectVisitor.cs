@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using PELTELOR.ElreVia.CFCObject;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.ComponentModel;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.CFCEditor

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Drawing.Printing;
 using System.Linq;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Controls.Controls.LayoutManager;
 using PELTELOR.ElreVia.CFCObject;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using PELTELOR.ElreVia.CFCObject;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.ComponentModel;
 
 namespace PELTELOR.ElreVia.CFCEditor
 {
@@ -49,11 +48,11 @@ namespace PELTELOR.ElreVia.CFCEditor
 		{
 			switch (item.Direction)
 			{
-				case PinDirection.input:
-				case PinDirection.inout:
+				case PinDirection.Input:
+				case PinDirection.InOut:
 					_inputPins.Add(item);
 					break;
-				case PinDirection.output:
+				case PinDirection.Output:
 					_outputPins.Add(item);
 					break;
 			}

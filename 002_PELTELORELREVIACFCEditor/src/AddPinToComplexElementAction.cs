@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 
-using PELTELOR.ElreVia.Core.Reflection;
 
 using PELTELOR.ElreVia.CFCObject;
 
@@ -27,14 +26,14 @@ namespace PELTELOR.ElreVia.CFCEditor
          _nIndex = nIndex;
          _direction = direction;
          switch (_direction){
-			case PinDirection.INPUT: 
+			case PinDirection.Input: 
 			default:
 				_pin = APEnvironment.CreateCFCInputPin();
 				break;
-			case PinDirection.OUTPUT:
+			case PinDirection.Output:
 				_pin = APEnvironment.CreateCFCOutputPin();
 				break;
-			case PinDirection.INOUT:
+			case PinDirection.InOut:
 				_pin = APEnvironment.CreateCFCInOutPin();
 				break;
          }
@@ -57,7 +56,7 @@ namespace PELTELOR.ElreVia.CFCEditor
          Debug.Assert(element != null);
 
 		 // INOUT pins are handled through the Inputs list, the same as inputs.
-		 if (_direction == PinDirection.INPUT || _direction == PinDirection.INOUT) {
+		 if (_direction == PinDirection.Input || _direction == PinDirection.InOut) {
             element.Inputs.RemoveAt(_nIndex);
             element.Texts.RemoveAt(_nIndex);
          } else {
@@ -79,7 +78,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 		 }
 			ICFCText text = CreateCloneOfPrototypeItem<ICFCText>(_text, implObj, false); // clone to be robust against multiple Undo and Redo
 
-		 if (_direction == PinDirection.INPUT || _direction == PinDirection.INOUT) {
+		 if (_direction == PinDirection.Input || _direction == PinDirection.InOut) {
 			 element.Inputs.Insert(_nIndex, pin);
 			 element.Texts.Insert(_nIndex, text);
 		 } else {

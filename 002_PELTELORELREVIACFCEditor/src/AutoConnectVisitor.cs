@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Drawing;
 using PELTELOR.ElreVia.CFCObject;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.ComponentModel;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.CFCEditor
@@ -44,7 +43,7 @@ namespace PELTELOR.ElreVia.CFCEditor
             foreach (ICFCPin selectedPin in _selectedPins)
             {
                 // CDS-29132: need to skip connected pins, otherwise we would create duplicate connections
-                if (selectedPin.Direction == PinDirection.output || !_connectedInputPins.ContainsKey(selectedPin))
+                if (selectedPin.Direction == PinDirection.Output || !_connectedInputPins.ContainsKey(selectedPin))
                 { 
                 GfxCell cell = _adapter.GetCellForItem(selectedPin.Id);
                 if (cell != null)
@@ -55,14 +54,14 @@ namespace PELTELOR.ElreVia.CFCEditor
                     foreach (ICFCPin otherPin in _allPins)
                     {
                         // CDS-29132: need to skip connected pins, otherwise we would create duplicate connections
-                        if (otherPin.Direction == PinDirection.output || !_connectedInputPins.ContainsKey(otherPin))
+                        if (otherPin.Direction == PinDirection.Output || !_connectedInputPins.ContainsKey(otherPin))
                         {
                             // Exactly one side must be an output. Input and inout pins both count
                             // as the non-output side.
-                            if (selectedPin.Direction == PinDirection.output && otherPin.Direction == PinDirection.output)
+                            if (selectedPin.Direction == PinDirection.Output && otherPin.Direction == PinDirection.Output)
                                 continue;
 
-                            if (selectedPin.Direction != PinDirection.output && otherPin.Direction != PinDirection.output)
+                            if (selectedPin.Direction != PinDirection.Output && otherPin.Direction != PinDirection.Output)
                                 continue;
 
                             GfxCell otherCell = _adapter.GetCellForItem(otherPin.Id);
@@ -82,7 +81,7 @@ namespace PELTELOR.ElreVia.CFCEditor
                                         ((CFCPinCell)otherCell).PretendsToBeConnected = false;
                                     // The connection always runs from the output to the other pin,
                                     // whichever of the two was selected.
-                                    if (selectedPin.Direction == PinDirection.output)
+                                    if (selectedPin.Direction == PinDirection.Output)
                                     {
                                         connection.SourcePin = selectedPin;
                                         connection.DestinationPin = otherPin;

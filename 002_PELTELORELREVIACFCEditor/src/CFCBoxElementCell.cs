@@ -194,7 +194,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 					if (Adapter.Host.ImplementationObject.Find(ItemId) is ICFCElement iface)
 					{
 						var p = iface.Texts[iface.Inputs.Count - 1] as ICFCText;//For now, template is last text (basically only (extensible-)input-pins are supporsed to be extensible - outputs come after the in- (and in-out-) puts in the *Texts collections)
-						var action = new AddPinToComplexElementAction(Adapter.Host, ItemId, iface.Inputs.Count, PinDirection.In, true, p.Text);
+						var action = new AddPinToComplexElementAction(Adapter.Host, ItemId, iface.Inputs.Count, PinDirection.Input, true, p.Text);
 						Adapter.Host.PerformAction(action, true, false, true);
 					}
 				}
@@ -394,7 +394,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 		{
 			ICFCPin pin = Adapter.Host.ImplementationObject.Find(pinCell.ItemId) as ICFCPin;
 			ICFCElement iface = Adapter.Host.ImplementationObject.Find(this.ItemId) as ICFCElement;
-			bool outputCell = pin.Direction == PinDirection.Out;
+			bool outputCell = pin.Direction == PinDirection.Output;
 
 			// A pin's text has the same index in Texts as the pin has in its own list, offset by
 			// the input count for outputs.

@@ -8,7 +8,6 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using System.Runtime.InteropServices;
 using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.POUImage;
 using PELTELOR.ElreVia.OnlineUI;
 
 namespace PELTELOR.ElreVia.CFCEditor

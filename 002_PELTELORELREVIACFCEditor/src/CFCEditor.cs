@@ -2877,7 +2877,7 @@ namespace PELTELOR.ElreVia.CFCEditor
         /// Runs a single action outside any compound step. bStructuralChanges is passed to both
         /// BeginUpdate and EndUpdate, so they always see the same value.
         /// </summary>
-        public void PerformAction(IUndoableAction action, bool recordForUndo, bool restoreOldSelection, bool bStructuralChanges = true)
+        public void PerformAction(IUndoableAction action, bool recordForUndo = true, bool restoreOldSelection = false, bool bStructuralChanges = true)
         {
             long[] ids = null;
 
@@ -3457,7 +3457,7 @@ namespace PELTELOR.ElreVia.CFCEditor
         /// </summary>
         internal void UpdateColorsToTheme()
         {
-            CFCEditorTheme theme = ThemeHelper.GetEditorTheme(this);
+            IThemeCFCGeneralColors theme = ThemeHelper.GetEditorTheme(this);
 
             Color? backColor = theme?.PageBackground;
             if (backColor.HasValue)

@@ -189,13 +189,13 @@ namespace PELTELOR.ElreVia.CFCEditor
             // because the V prefix was appended earlier.
             switch (sr)
             {
-                case SetResetRef.SetFB:
+                case SetResetRef.Set:
                     sbText.Append("S");
                     break;
-                case SetResetRef.ResetFB:
+                case SetResetRef.Reset:
                     sbText.Append("R");
                     break;
-                case SetResetRef.Reference:
+                case SetResetRef.Ref:
                     sbText.Append("REF");
                     break;
             }

@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Drawing.Printing;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Controls.Controls.LayoutManager;
 using PELTELOR.ElreVia.CFCObject;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core;

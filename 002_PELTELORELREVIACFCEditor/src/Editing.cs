@@ -3,6 +3,7 @@ using System.Diagnostics;
 
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.CFCObject;
+using KindOfCall = PELTELOR.ElreVia.CFCObject.KindOfCall;
 using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.CFCEditor

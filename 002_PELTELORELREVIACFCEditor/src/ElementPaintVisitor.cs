@@ -9,7 +9,6 @@ using PELTELOR.ElreVia.ImplementationObject;
 using PELTELOR.ElreVia.Utilities;
 using System.Drawing;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.POUImage;
 using System.Diagnostics;
 using System;
 

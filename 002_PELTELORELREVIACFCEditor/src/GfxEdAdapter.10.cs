@@ -6,6 +6,7 @@ using PELTELOR.ElreVia;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.CFCObject;
+using KindOfCall = PELTELOR.ElreVia.CFCObject.KindOfCall;
 using PELTELOR.ElreVia.Refactoring;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.AutoDeclare;

@@ -764,27 +764,27 @@ namespace PELTELOR.ElreVia.CFCEditor
             this.Host.PerformAction(new AddPinToComplexElementAction(Host, elementId, nInput, bInOut ? CFCObject.PinDirection.InOut : CFCObject.PinDirection.Input, bExtensibleInput, ""), bRecordForUndo, false, true);
 		}
 
-		private void RemoveInputFromComplexElement(long elementId, int nInput, bool bRecordForUndo)
+		private void RemoveInputFromComplexElement(long elementId, int nInput, bool bRecordForUndo = true)
 		{
             this.Host.PerformAction(new RemovePinFromComplexElementAction(Host, elementId, nInput, true), bRecordForUndo, false, true);
         }
 
-		private void RemoveOutputFromComplexElement(long elementId, int nOutput, bool bRecordForUndo)
+		private void RemoveOutputFromComplexElement(long elementId, int nOutput, bool bRecordForUndo = true)
 		{
             this.Host.PerformAction(new RemovePinFromComplexElementAction(Host, elementId, nOutput, false), bRecordForUndo, false, true);
         }
 
-		private void AddOutputToComplexElement(long elementId, int nOutput, bool bRecordForUndo)
+		private void AddOutputToComplexElement(long elementId, int nOutput, bool bRecordForUndo = true)
 		{
             this.Host.PerformAction(new AddPinToComplexElementAction(Host, elementId, nOutput, CFCObject.PinDirection.Output, false, ""), bRecordForUndo, false, true);
         }
 
-		private void ChangeInputTextOfComplexElement(long elementId, int nIndex, string st, bool bModifiable, bool bRecordForUndo)
+		private void ChangeInputTextOfComplexElement(long elementId, int nIndex, string st, bool bModifiable = true, bool bRecordForUndo = true)
 		{
             this.Host.PerformAction(new ChangeTextAction(Host, elementId, nIndex, true, st, bModifiable), bRecordForUndo, false, true);
         }
 
-		private void ChangeOutputTextOfComplexElement(long elementId, int nIndex, string st, bool bModifiable, bool bRecordForUndo)
+		private void ChangeOutputTextOfComplexElement(long elementId, int nIndex, string st, bool bModifiable = true, bool bRecordForUndo = true)
 		{
             this.Host.PerformAction(new ChangeTextAction(Host, elementId, nIndex, false, st, bModifiable), bRecordForUndo, false, true);
         }

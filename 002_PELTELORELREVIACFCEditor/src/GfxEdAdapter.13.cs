@@ -8,14 +8,11 @@ namespace PELTELOR.ElreVia.CFCEditor
     using System.Drawing;
     using System.Linq;
     using System.Windows.Forms;
-    using PELTELOR.ElreVia.AutoDeclareInterface;
     using PELTELOR.ElreVia.CFCObject;
     using PELTELOR.ElreVia.Compiler;
     using PELTELOR.ElreVia.Controls;
     using PELTELOR.ElreVia.Controls.Controls;
-    using PELTELOR.ElreVia.Controls.ToolControl;
     using PELTELOR.ElreVia.Core;
-    using PELTELOR.ElreVia.Core.Breakpoints;
     using PELTELOR.ElreVia.Core.Objects;
     using PELTELOR.ElreVia.Core.UndoManager;
     using PELTELOR.ElreVia.Core.Utilities;
@@ -24,11 +21,8 @@ namespace PELTELOR.ElreVia.CFCEditor
     using PELTELOR.ElreVia.InputAssistant;
     using PELTELOR.ElreVia.LanguageModelUtilities;
     using PELTELOR.ElreVia.MessageService;
-    using PELTELOR.ElreVia.Navigator;
-    using PELTELOR.ElreVia.ObjectManagement;
     using PELTELOR.ElreVia.Online;
     using PELTELOR.ElreVia.OptionStorage;
-    using PELTELOR.ElreVia.PasteCommand;
     using PELTELOR.ElreVia.PInvoke;
     using PELTELOR.ElreVia.ProjectCompare;
     using PELTELOR.ElreVia.Utilities;

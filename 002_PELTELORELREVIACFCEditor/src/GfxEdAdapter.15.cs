@@ -12,14 +12,11 @@ namespace PELTELOR.ElreVia.CFCEditor
 
     using PELTELOR.ElreVia.ActionObject;
     using PELTELOR.ElreVia.CFCObject;
-    using PELTELOR.ElreVia.Components;
     using PELTELOR.ElreVia.ControlsContrib;
     using PELTELOR.ElreVia.Controls;
     using PELTELOR.ElreVia.MessageService;
-    using PELTELOR.ElreVia.Objects;
-    using PELTELOR.ElreVia.ObjectsPlugin;
-    using PELTELOR.ElreVia.ControlsContrib.CommandBar;
     using PELTELOR.ElreVia.Utilities;
+    using PELTELOR.ElreVia.ControlsContrib.CommandBar;
 
     using CSC = Strings;
 
@@ -28,7 +25,6 @@ namespace PELTELOR.ElreVia.CFCEditor
 
     using PELTELOR.ElreVia.Core.LanguageModel;
     using PELTELOR.ElreVia.Core.Components;
-    using PELTELOR.ElreVia.Core.Reflection;
     using PELTELOR.ElreVia.Core.MessageService;
     using PELTELOR.ElreVia.UndoManager;
     using PELTELOR.ElreVia.Core.Objects;

@@ -13,7 +13,6 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Controls;
-using PELTELOR.ElreVia.Core.InputAssistant;
 using PELTELOR.ElreVia.CFCObject;
 using System.Diagnostics;
 

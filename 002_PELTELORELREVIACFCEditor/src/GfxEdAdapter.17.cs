@@ -6,11 +6,7 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.Manager;
-using PELTELOR.ElreVia.UndoManagement;
-using PELTELOR.ElreVia.UISetup;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.CFCEditor.IECTextEditor;
 
 using System;
 using System.Collections.Generic;
@@ -19,12 +15,8 @@ using System.Drawing;
 using System.Drawing.Printing;
 using System.Linq;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.ProjectPageControls;
 
 using GfxEdCommon = PELTELOR.ElreVia.CFCEditor.Common;
-using PELTELOR.ElreVia.CFCEditor.OnlineUI;
-using PELTELOR.ElreVia.Core.VisitorPattern;
-using PELTELOR.ElreVia.Core.Support;
 
 namespace PELTELOR.ElreVia.CFCEditor
 {

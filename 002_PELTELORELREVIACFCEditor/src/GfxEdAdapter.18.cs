@@ -10,6 +10,7 @@ using System.Linq;
 using PELTELOR.ElreVia;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.CFCObject;
+using KindOfCall = PELTELOR.ElreVia.CFCObject.KindOfCall;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.LanguageModel;
@@ -48,7 +49,7 @@ namespace PELTELOR.ElreVia.CFCEditor
         Debug.Assert(gdSourceHost != Guid.Empty);
         Debug.Assert(pin != null);
         Debug.Assert(sourcePin != null);
-        Debug.Assert(pin.Direction != PinDirection.PD_Output);
+        Debug.Assert(pin.Direction != PinDirection.Output);
 
         ICFCRoutedConnMarkGlobVarDecl globalVariable = RoutedConnectionMarkHandler.GetGlobalVariable(gdSourceHost, nConnectedSourceId);
         Debug.Assert(globalVariable != null);
@@ -208,11 +209,11 @@ namespace PELTELOR.ElreVia.CFCEditor
           }
           switch (pin.Direction)
           {
-            case PinDirection.PD_Input:
-            case PinDirection.PD_InOut:
+            case PinDirection.Input:
+            case PinDirection.InOut:
               _adapter.SelectConnectedOutputPins();
               return;
-            case PinDirection.PD_Output:
+            case PinDirection.Output:
               _adapter.SelectConnectedInputPins();
               return;
             default:
@@ -315,7 +316,7 @@ namespace PELTELOR.ElreVia.CFCEditor
           if (element != null)
           {
             // The new pin is appended at index Inputs.Count, which becomes the last input.
-            action(new AddPinToComplexElementAction(_adapter.Host, element.Id, element.Inputs.Count, PinDirection.PD_Input, false, string.Empty));
+            action(new AddPinToComplexElementAction(_adapter.Host, element.Id, element.Inputs.Count, PinDirection.Input, false, string.Empty));
             // The element is looked up again after the action so the pin count includes the newly
             // added pin.
             element = _adapter.Host.ImplementationObject.Find(elementId) as ICFCElement;
@@ -419,7 +420,7 @@ namespace PELTELOR.ElreVia.CFCEditor
         {
           // The new output is appended at index Outputs.Count, and the element is looked up again
           // so the count includes it.
-          action(new AddPinToComplexElementAction(_adapter.Host, element.Id, element.Outputs.Count, PinDirection.PD_Output, false, string.Empty));
+          action(new AddPinToComplexElementAction(_adapter.Host, element.Id, element.Outputs.Count, PinDirection.Output, false, string.Empty));
           element = _adapter.Host.ImplementationObject.Find(elementId) as ICFCElement;
           if (element.KindOfCall == KindOfCall.kocAlgo)
           {
@@ -559,7 +560,7 @@ namespace PELTELOR.ElreVia.CFCEditor
               break;
             }
 
-            if (pin.Direction == PinDirection.PD_Output)
+            if (pin.Direction == PinDirection.Output)
             {
               retval = false;
               break;

@@ -6,16 +6,13 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using System.Linq;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Utilities.Ui;
 using PELTELOR.ElreVia.CFCObject;
 using PELTELOR.ElreVia.Online;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.OnlineUI;
-using PELTELOR.ElreVia.PinvokeWindows.POUCFCPLC;
 using PELTELOR.ElreVia.MessageService;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
-using PELTELOR.ElreVia.CFCObject.Visitors;
 
 
 namespace PELTELOR.ElreVia.CFCEditor
@@ -125,7 +122,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 		///</summary>
 		///<param name="nItemId"> item id of the invalid item </param>
 		///<param name="bInclConnections"> is true if all connections (and their connected elements, if the element is connected with the canvas) should be validated. they must also be invalid.</param>
-		public void Invalidate(long nItemId, bool bInclConnections)
+		public void Invalidate(long nItemId, bool bInclConnections = true)
 		{
             // Invalidation only records ids. Nothing is redrawn until Validate runs.
             _invalidItems.Add(nItemId);

@@ -13,7 +13,6 @@ using PELTELOR.ElreVia.CFCObject;
 
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Controls.Theming;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.ImplementationObject;
 using PELTELOR.ElreVia.PropertyEditor;
@@ -258,7 +257,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 
 			switch (selectedPin.Direction)
 			{
-				case PinDirection.IN:
+				case PinDirection.Input:
 				case PinDirection.IN_OPTIONAL:
 				{
 					foreach (ICFCItem item in Host.ImplementationObject.Items)
@@ -321,7 +320,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 				}
 				break;
 
-				case PinDirection.OUT:
+				case PinDirection.Output:
 				{
 					try
 					{
@@ -821,7 +820,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 			// as their new source.
 			foreach (ICFCConnection con in Common.GetAssociatedConnections(Host.ImplementationObject, dragPin, false))
 			{
-				if (dragPin.Direction == PinDirection.IN ||
+				if (dragPin.Direction == PinDirection.Input ||
 					dragPin.Direction == PinDirection.IN_OPTIONAL)
 				{
 					if (con.DestinationPinId == dragPin.Id)
@@ -838,7 +837,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 						break;
 					}
 				}
-				else if (dragPin.Direction == PinDirection.OUT)
+				else if (dragPin.Direction == PinDirection.Output)
 				{
 					if (con.SourcePinId == dragPin.Id)
 					{
@@ -910,7 +909,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 
 			CFCConnectedEventArgs eventArgs;
 			// The connection always runs from output to input, whichever pin the drag started on.
-			if (firstPin.Direction == PinDirection.OUT)
+			if (firstPin.Direction == PinDirection.Output)
 			{
 				eventArgs = new CFCConnectedEventArgs(firstPin, secondPin);
 			}
@@ -930,7 +929,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 			Debug.Assert(element != null);
 
 			// direction: it's the easiest to connect an output to a call's input -> get the first free input of the call (Since we filter away drops to foreign edit controls, all values are set)
-			if (firstPin.Direction == PinDirection.OUT)
+			if (firstPin.Direction == PinDirection.Output)
 			{
 				secondPin = Common.GetFreeInput(Host.ImplementationObject, element);
 

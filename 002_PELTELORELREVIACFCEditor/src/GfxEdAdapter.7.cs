@@ -26,7 +26,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 		{
 			System.Diagnostics.Debug.Assert(firstPin != null);
 			
-			if ((firstPin.Direction == PinDirection.Input) || (firstPin.Direction == PinDirection.InputOutput))
+			if ((firstPin.Direction == PinDirection.Input) || (firstPin.Direction == PinDirection.InOut))
 			{
 				// insert new variable input pin on left side margin
 				ICFCText stVarName;

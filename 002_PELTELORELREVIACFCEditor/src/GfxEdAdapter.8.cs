@@ -9,17 +9,14 @@ namespace PELTELOR.ElreVia.CFCEditor
 
 	using PELTELOR.ElreVia.Controls.Controls;
 	using PELTELOR.ElreVia.CFCObject;
-	using PELTELOR.ElreVia.CFCViewCommands;
 	using PELTELOR.ElreVia.Core;
 	using PELTELOR.ElreVia.Core.LanguageModel;
 	using PELTELOR.ElreVia.Core.Objects;
 	using PELTELOR.ElreVia.Core.Options;
-	using PELTELOR.ElreVia.CFCViewCommands.Structures;
 	using PELTELOR.ElreVia.Breakpoints;
 	using PELTELOR.ElreVia.Utilities;
-	using PELTELOR.ElreVia.CFCViewCommands.Actions;
-	using PELTELOR.ElreVia.Online;
 	using PELTELOR.ElreVia.ControlsContrib.CommandBar;
+	using PELTELOR.ElreVia.Online;
 	using PELTELOR.ElreVia.Commands;
 
 	internal partial class GfxEdAdapter : ICFCViewModel, IDisposable, ICFCRoutedViewModel

@@ -5,7 +5,6 @@ using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.CFCObject;
-using PELTELOR.ElreVia.Core.PInvoke;
 
 namespace PELTELOR.ElreVia.CFCEditor
 {

@@ -1,8 +1,6 @@
-using PELTELOR.ElreVia.CFCEditor.Support;
 using PELTELOR.ElreVia.CFCObject;
-using PELTELOR.ElreVia.CFCPouEditor.Support;
+using KindOfCall = PELTELOR.ElreVia.CFCObject.KindOfCall;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Controls.HTMLViewer;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Compile;
 using PELTELOR.ElreVia.Core.LanguageModel;
@@ -11,6 +9,7 @@ using PELTELOR.ElreVia.Core.Options;
 using PELTELOR.ElreVia.Core.UndoManager;
 using PELTELOR.ElreVia.Refactoring;
 using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.ControlsContrib.CommandBar;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -23,18 +22,12 @@ using PELTELOR.ElreVia.Breakpoints;
 using System.Threading;
 using System.Runtime.InteropServices;
 using PELTELOR.ElreVia.Core.Engine;
-using PELTELOR.ElreVia.Core.Messaging;
 using PELTELOR.ElreVia.Core.Online;
-using PELTELOR.ElreVia.Core.Online.Monitor;
-using PELTELOR.ElreVia.ControlsContrib.CommandBar;
 using System.ComponentModel;
 using PELTELOR.ElreVia.Core.Documents;
 using PELTELOR.ElreVia.CFCEditor;
 using PELTELOR.ElreVia.ProjectCompare;
-using PELTELOR.ElreVia.ObjectsWin.Hashing;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
-using PELTELOR.ElreVia.Core.ReferencedObjects;
-using PELTELOR.ElreVia.Refactoring.Renaming;
 
 namespace PELTELOR.ElreVia.CFCEditor
 {

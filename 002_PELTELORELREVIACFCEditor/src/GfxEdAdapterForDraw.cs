@@ -7,9 +7,7 @@ using System.Diagnostics;
 
 using PELTELOR.ElreVia;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.LanguageModel;
 using PELTELOR.ElreVia.CFCEditor;
-using PELTELOR.Components.Symbolic.Gfx2d;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.CFCObject;
@@ -21,9 +19,6 @@ using PELTELOR.ElreVia.Core.Engine;
 using PELTELOR.ElreVia.Core.ComponentModel;
 using PELTELOR.ElreVia.Core.Project;
 using PELTELOR.ElreVia.PropertyEditor;
-using PELTELOR.ElreVia.Utilities.Context;
-using PELTELOR.ElreVia.GvlObject;
-using PELTELOR.ElreVia.POUImage;
 
 namespace PELTELOR.ElreVia.CFCEditor
 {

@@ -1,4 +1,5 @@
 using PELTELOR.ElreVia.CFCObject;
+using KindOfCall = PELTELOR.ElreVia.CFCObject.KindOfCall;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.AutoDeclare;
@@ -6,9 +7,6 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.SelectionFramework;
-using PELTELOR.ElreVia.Core.TaskConfig;
-using PELTELOR.ElreVia.Core.Undo;
 using PELTELOR.ElreVia.Core.Utilities;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.ProjectLocalization;

@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.CFCObject;
-using PELTELOR.ElreVia.Controls.Gfx;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
@@ -84,7 +83,7 @@ namespace PELTELOR.ElreVia.CFCEditor
         /// With structural changes flagged true by default, callers must pass false explicitly for
         /// actions that change only non-structural state.
         /// </summary>
-        void PerformAction(IUndoableAction action, bool recordForUndo, bool restoreOldSelection, bool bStructuralChanges = true);
+        void PerformAction(IUndoableAction action, bool recordForUndo = true, bool restoreOldSelection = false, bool bStructuralChanges = true);
 
         /// <summary>
         /// Executes all undoable actions of the given command executor in one compound action.

@@ -1,5 +1,4 @@
 using PELTELOR.ElreVia.CFCObject;
-using PropertiesCategory = PELTELOR.ElreVia.Controls.PropertiesCategory;
 
 namespace PELTELOR.ElreVia.CFCEditor
 {

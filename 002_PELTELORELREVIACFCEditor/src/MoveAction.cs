@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 
-using PELTELOR.ElreVia.Core.Reflection;
 using PELTELOR.ElreVia.CFCObject;
 
 

@@ -2,7 +2,6 @@ using PELTELOR.ElreVia.Commands;
 using PELTELOR.ElreVia.CFCObject;
 using System.Drawing;
 using System.Collections.Generic;
-using PELTELOR.ElreVia.CFCEditor.ComponentModel;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Utilities;
 using System;

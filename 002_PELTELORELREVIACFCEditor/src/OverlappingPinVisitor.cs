@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using PELTELOR.ElreVia.CFCObject;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.ComponentModel;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.CFCEditor

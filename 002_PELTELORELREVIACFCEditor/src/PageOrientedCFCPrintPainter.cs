@@ -4,7 +4,6 @@ using System.Drawing.Printing;
 using System.Linq;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Controls.Controls.LayoutManager;
 using PELTELOR.ElreVia.CFCObject;
 using PELTELOR.ElreVia.OnlineUI;
 using PELTELOR.ElreVia.Utilities;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 
-using PELTELOR.ElreVia.Core.Reflection;
 using PELTELOR.ElreVia.Core.Objects;
 
 using PELTELOR.ElreVia.Utilities;

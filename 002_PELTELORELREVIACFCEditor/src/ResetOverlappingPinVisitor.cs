@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using PELTELOR.ElreVia.CFCObject;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.ComponentModel;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.CFCEditor
@@ -45,7 +44,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 				{
 					// An input or inout pin that already has a real incoming connection is reset
 					// without looking for a partner.
-					if (allPin.Direction != PinDirection.output && _connectedInputPins.ContainsKey(allPin))
+					if (allPin.Direction != PinDirection.Output && _connectedInputPins.ContainsKey(allPin))
 					{
 						resetPins.Add(allPin);
 					}
@@ -59,13 +58,13 @@ namespace PELTELOR.ElreVia.CFCEditor
 								// Candidates follow the same rules as auto-connect: inputs that
 								// already have a connection are skipped, and only an output paired
 								// with a non-output counts.
-								if (_allPins[i].Direction != PinDirection.output && _connectedInputPins.ContainsKey(_allPins[i]))
+								if (_allPins[i].Direction != PinDirection.Output && _connectedInputPins.ContainsKey(_allPins[i]))
 									continue;
 
-								if (allPin.Direction == PinDirection.output && _allPins[i].Direction == PinDirection.output)
+								if (allPin.Direction == PinDirection.Output && _allPins[i].Direction == PinDirection.Output)
 									continue;
 
-								if (allPin.Direction != PinDirection.output && _allPins[i].Direction != PinDirection.output)
+								if (allPin.Direction != PinDirection.Output && _allPins[i].Direction != PinDirection.Output)
 									continue;
 
 								GfxCell targetCell = _adapter.GetCellForItem(_allPins[i].Id);

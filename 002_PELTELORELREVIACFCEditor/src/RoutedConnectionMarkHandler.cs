@@ -13,6 +13,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 	using PELTELOR.ElreVia.VarDeclObject;
 	using PELTELOR.ElreVia.GVLObject;
 	using PELTELOR.ElreVia.Utilities;
+	using PELTELOR.ElreVia.Controls.Controls;
 
 	#endregion
 

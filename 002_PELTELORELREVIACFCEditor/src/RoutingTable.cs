@@ -114,7 +114,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 		/// to this table. When a start point is given, lines from it keep BendEnabled on their
 		/// inner points so new lines can join them.
 		/// </summary>
-		public void InitFromPathTable(Point? startPointConnection, ICFCConnectionPathTable paths, bool bClearPointFlags)
+		public void InitFromPathTable(Point? startPointConnection, ICFCConnectionPathTable paths, bool bClearPointFlags = false)
 		{
 			bool bStartPointConnection = startPointConnection != null;
 

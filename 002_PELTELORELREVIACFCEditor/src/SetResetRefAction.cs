@@ -10,9 +10,7 @@ using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Openness;
 using PELTELOR.ElreVia.Core.Parameters;
-using PELTELOR.ElreVia.DeclarationEditor;
 using PELTELOR.ElreVia.POUObject;
 
 using PELTELOR.ElreVia.CFCObject;
@@ -34,6 +32,22 @@ namespace PELTELOR.ElreVia.CFCEditor
 		private SetResetRef _oldSetResetRef;
 		
 		private SetResetRef _newSetResetRef;
+
+		#region Constructors
+
+		public SetResetRefAction(IHost host, long nItemId, SetResetRef newSetResetRef)
+			: base(host)
+		{
+			ICFCImplementationObject implObj = GetModifiableImplementationObject();
+			ICFCPin pin = implObj != null ? (implObj.Find(nItemId) as ICFCPin) : null;
+			if (pin == null)
+				throw new ArgumentNullException("pin");
+			_nItemId = nItemId;
+			_oldSetResetRef = (pin is ICFCPin2) ? ((ICFCPin2)pin).SetResetRef : (SetResetRef)pin.SetReset;
+			_newSetResetRef = newSetResetRef;
+		}
+
+		#endregion
 
 		/// <summary>
 		/// Returns a textual description of the SetResetRef action represented by this instance.
@@ -89,9 +103,9 @@ namespace PELTELOR.ElreVia.CFCEditor
 			{
 				// On an older pin, applying reference changes nothing and the previous value
 				// stays.
-				if (ssr != SetResetRef.reference)
+				if (ssr != SetResetRef.Ref)
 				{
-					pin.SetReset = ssr;
+					pin.SetReset = (SetReset)ssr;
 				}
 			}
 		}

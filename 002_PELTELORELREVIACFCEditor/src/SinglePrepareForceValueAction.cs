@@ -9,9 +9,7 @@ using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.ObjectManagerUtilities;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Openness;
 using PELTELOR.ElreVia.Core.Parameters;
-using PELTELOR.ElreVia.DeclarationEditor;
 using PELTELOR.ElreVia.POUObject;
 
 using PELTELOR.ElreVia.CFCObject;

@@ -12,7 +12,6 @@ using System.Collections;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Components;
-using PELTELOR.ElreVia.Core.GlobVarList;
 using PELTELOR.ElreVia.ToolBox;
 using PELTELOR.ElreVia.ProjectCompare;
 

@@ -6,6 +6,7 @@ using System.Drawing;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.CFCObject;
+using KindOfCall = PELTELOR.ElreVia.CFCObject.KindOfCall;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.OnlineUI;
 using PELTELOR.ElreVia.Controls.Controls;

@@ -7,21 +7,14 @@ using System.Runtime.InteropServices;
 using System.Security.Principal;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Document;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Engine;
 using PELTELOR.ElreVia.Core.OnlineHelp;
-using PELTELOR.ElreVia.ObjectManager;
-using PELTELOR.ElreVia._PlugInRegistration;
 using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Controls.Engine;
 using PELTELOR.ElreVia.CFCObject;
-using PELTELOR.ElreVia.CFCEditor.Outline;
-using PELTELOR.ElreVia.LanguageModelUtilities.AttributeHandling;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using System.Drawing;
-using PELTELOR.ElreVia.Controls.ListControl;
 using WinForms = System.Windows.Forms;
 
 namespace PELTELOR.ElreVia.CFCEditor

@@ -17,7 +17,7 @@ using PELTELOR.ElreVia.PlcLogicObject;
 namespace CodeObject {
     [Obsolete("Static class is an incorrect approach for this case. Use 'IFinder' or 'IFinderFactory'.")]
     public static class Finder {
-        public static IDeviceIdentification GetPlcDeviceIdentificationFrom(IMetaObjectStub referenceStub) {
+        public static IDeviceIdentification GetPlcDeviceIdentificationFrom(this IMetaObjectStub referenceStub) {
             return Devicer.GetDeviceIdentification(Finder.GetPlcDeviceFrom(referenceStub));
         }
         public static IMetaObjectStub GetPlcDeviceFrom(this IMetaObjectStub referenceStub) {
@@ -109,7 +109,7 @@ namespace CodeObject {
             return Finder.GetDutFrom(referenceStub, dutName) != null;
         }
 
-        public static IMetaObjectStub GetPouFrom(IMetaObjectStub referenceStub, string pouName) {
+        public static IMetaObjectStub GetPouFrom(this IMetaObjectStub referenceStub, string pouName) {
             return Finder.GetApplicationChildFrom(referenceStub, stub => stub.HasName<IPOUObject>(pouName));
         }
 

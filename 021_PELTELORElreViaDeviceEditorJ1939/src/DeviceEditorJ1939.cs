@@ -188,7 +188,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.Util
             return result;
         }
 
-        public static IDeviceObject GetDeviceObject(IMetaObject meta)
+        public static IDeviceObject GetDeviceObject(this IMetaObject meta)
         {
             IDeviceObject deviceObject = null;
             if (meta?.Object != null)

@@ -2,6 +2,7 @@ using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceEditor.Util;
 using PELTELOR.ElreVia.DeviceEditorModbusSerialSlave.Util;
+using PELTELOR.ElreVia.DeviceObject;
 using System;
 using System.Globalization;
 using System.Windows.Forms;
@@ -89,7 +90,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
         /// </summary>
         internal void register(IConnectorEditor editor)
         {
-            _slaveConfigBindingSource.BeginInit();
+            ((System.ComponentModel.ISupportInitialize)_slaveConfigBindingSource).BeginInit();
 
             this._editor = editor;
 
@@ -103,7 +104,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
             IConnector connector = editor.ConnectorEditorFrame.GetConnector(editor.ConnectorId, false);
 
             _slaveConfigBindingSource.DataSource = _configModel;
-            _slaveConfigBindingSource.EndInit();
+            ((System.ComponentModel.ISupportInitialize)_slaveConfigBindingSource).EndInit();
         }
 
         internal void unregister()

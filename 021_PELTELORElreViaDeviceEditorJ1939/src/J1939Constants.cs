@@ -133,6 +133,9 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
         // PG^SIGNAL
         public static readonly long PGSIGNAL_OFFSET = 16;
 
+        /// <summary>Bits in one byte of a PG's data</summary>
+        public const int ONE_BYTE = 8;
+
         // Functionality: OnlineParameters
         public static readonly string SIGNAL_ONLINE_PARAMS_TYPE = "Signal_Online_Params";
         public static readonly string SIGNAL_ONLINE_BITSIZE = "BitSize";

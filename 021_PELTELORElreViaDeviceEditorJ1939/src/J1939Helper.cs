@@ -130,7 +130,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
 			return connector;
 		}
 
-		public static IConnector GetJ1939ECUConnector( IDeviceObject device )
+		public static IConnector GetJ1939ECUConnector( this IDeviceObject device )
 		{
 			IConnector connector = null;
 			if( device?.Connectors != null )
@@ -387,6 +387,29 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
 			}
 
 			return null;
+		}
+
+		/// <summary>
+		/// A remote ECU is watched through the instances of its driver's function blocks; the local
+		/// ECU (the controller itself) has no such instance, so its instance variables are not created.
+		/// </summary>
+		public static void SetFBInstance( IDeviceObject device, bool bLocalDevice )
+		{
+			IDriverInfo driverInfo = ( device as IDeviceObject2 )?.DriverInfo;
+			if( driverInfo?.RequiredLibs == null )
+			{
+				return;
+			}
+			foreach( IRequiredLib lib in driverInfo.RequiredLibs )
+			{
+				foreach( IFbInstance fbInstance in lib.FbInstances )
+				{
+					if( fbInstance.Instance != null )
+					{
+						fbInstance.Instance.CreateVariable = !bLocalDevice;
+					}
+				}
+			}
 		}
 
 		public static bool IsLocalDevice( IDeviceObject device )

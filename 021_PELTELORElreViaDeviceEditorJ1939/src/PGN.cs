@@ -4,8 +4,8 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
     using DAOLayer;
 
     /// <summary>
-    /// An 18-bit parameter group number: data page (bit 16), PDU format (bits 8-15) and PDU specific
-    /// (bits 0-7).
+    /// An 18-bit parameter group number: reserved bit (17), data page (bit 16), PDU format (bits
+    /// 8-15) and PDU specific (bits 0-7).
     /// </summary>
     [Serializable]
     public class PGN
@@ -18,7 +18,23 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
             set { _pgn = value & 0x3FFFF; }
         }
 
-        public byte PDUFormat => (byte)((_pgn >> 8) & 0xFF);
+        public byte PDUFormat
+        {
+            get { return (byte)((_pgn >> 8) & 0xFF); }
+            set { _pgn = (_pgn & 0x300FF) | ((uint)value << 8); }
+        }
+
+        public byte Datapage
+        {
+            get { return (byte)((_pgn >> 16) & 1); }
+            set { _pgn = (_pgn & 0x2FFFF) | ((uint)(value & 1) << 16); }
+        }
+
+        public byte Reserved
+        {
+            get { return (byte)((_pgn >> 17) & 1); }
+            set { _pgn = (_pgn & 0x1FFFF) | ((uint)(value & 1) << 17); }
+        }
 
         public byte PDUSpecific
         {

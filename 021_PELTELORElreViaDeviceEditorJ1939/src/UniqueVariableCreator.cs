@@ -36,7 +36,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
 			if( _declInfo == null )
 			{
 				Guid PLCCompileContext = J1939Helper.GetIoApplicationGuid( _PLC ); 
-				IPrecompileContext PrecompileContext = APEnvironment.LanguageModelMgr.GetPrecompileContext( PLCCompileContext );
+				IPreCompileContext PrecompileContext = APEnvironment.LanguageModelMgr.GetPrecompileContext( PLCCompileContext );
 				
 				IPrecompileScope PrecompileScope = PrecompileContext.CreatePrecompileScope( Guid.Empty );
 				_declInfo = PrecompileScope.GetAllDeclarations();

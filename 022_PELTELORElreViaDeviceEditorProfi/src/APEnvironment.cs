@@ -190,7 +190,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus
         {
             // Every property marked below is filled at construction; a required service that
             // cannot be found makes this constructor, and so the first APEnvironment access, fail.
-            ComponentModel.ComponentModel.Singleton.InjectDependencies(this, this.GetType());
+            ComponentModel.Singleton.InjectDependencies(this, this.GetType());
         }
 
         public void InjectionComplete()
@@ -282,7 +282,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus
 
     [TypeGuid("{AF7C631B-720A-4fd2-9F94-FF20153B8D98}")]
     [StorageVersion("3.3.2.0")]
-    class ProfibusMarkInitializedProperty : GenericObject2
+    class ProfibusMarkInitializedProperty : GenericObject2, IObjectProperty
     {
         /// <summary>
         /// Must stay equal to the TypeGuid attribute, because CheckInitialized looks the property

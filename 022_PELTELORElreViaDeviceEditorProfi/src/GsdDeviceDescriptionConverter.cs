@@ -142,7 +142,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus {
 		/// </summary>
 		public string GetDeviceDescription(int nIndex, Stream stream) {
 			if (nIndex < 0 || nIndex >= _devdescbuilders.Count) throw new ArgumentOutOfRangeException("nIndex", nIndex, "Index out of range");
-			DeviceDescriptionBuilder.IBuilder builder = (DeviceDescriptionBuilder.IBuilder)_devdescbuilders[nIndex];
+			DeviceObject.DeviceDescriptionBuilder.IBuilder builder = (DeviceObject.DeviceDescriptionBuilder.IBuilder)_devdescbuilders[nIndex];
 			builder.BuildDeviceDescription(stream);
 			return null;
 		}
@@ -252,7 +252,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus {
 		/// parameters, diagnosis types, and then the module devices and slot connectors.
 		/// </summary>
 		private void CreateGsdSlaveDevice(string stVersion, long lIdentNumber, string stCulture) {
-			DeviceDescriptionBuilder.IBuilder4 builder = APEnvironment.CreateDeviceDescriptionBuilder();
+			DeviceObject.DeviceDescriptionBuilder.IBuilder4 builder = APEnvironment.CreateDeviceDescriptionBuilder();
 			// Stamps the plugin version, so that CheckUpdateImportFile can later compare against
 			// import3500.
 			if (newImport && builder is PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder.IBuilder5) {
@@ -920,7 +920,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus {
 			System.Collections.Generic.Dictionary<string, string> devIdMap = new System.Collections.Generic.Dictionary<string, string>();
 
 			string fileName = Path.GetFileName(gsdfile.FileName);
-			IGSDData gsdData = GSDData.GSDDataFactory.CreateData(gsdfile, module, usrdata, usrdataF);
+			IGSDData gsdData = ExternalConverter.GSDData.GSDDataFactory.CreateData(gsdfile, module, usrdata, usrdataF);
 
 			foreach (IExternalConverter extconv in _externalConverters) {
 				if (extconv != null) {

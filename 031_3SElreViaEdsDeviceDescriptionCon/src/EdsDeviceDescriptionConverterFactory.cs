@@ -6,7 +6,7 @@ namespace PELTELOR.ElreVia.EdsDeviceDescriptionConverter
     /// <summary>
     /// Factory the device repository uses to import EDS description files.
     /// </summary>
-    [TypeGuid("{9A41D2C5-7E0B-4C83-B6F2-18E5A3D97C04}")]
+    [TypeGuid("{1ce4a9c1-37d3-496c-9e80-cd99ad3807ee}")]
     public class EdsDeviceDescriptionConverterFactory : IDeviceDescriptionConverterFactory
     {
         public string Name

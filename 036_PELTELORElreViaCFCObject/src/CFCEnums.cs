@@ -16,7 +16,22 @@ namespace PELTELOR.ElreVia.CFCObject
 		Property,
 		SubElement,
 		DisabledField,
-		LibraryTree
+		LibraryTree,
+		Call,
+		MethodCall,
+		LocalMethodCall,
+		GlobalMethodInstanceCall,
+		MethodGetter,
+		MethodSetter,
+		ActionCall,
+		ActionHotCall,
+		TransitionCall,
+		LibFunctionCall,
+		LocalPouColdCall,
+		PouReferenceCall,
+		Operator,
+		IEC3_PLCopenAdd,
+		kocAlgo
 	}
 
 	/// <summary>
@@ -26,7 +41,9 @@ namespace PELTELOR.ElreVia.CFCObject
 	{
 		Input,
 		Output,
-		InOut
+		InOut,
+		IN_OPTIONAL,
+		InternalInput
 	}
 
 	/// <summary>
@@ -57,7 +74,8 @@ namespace PELTELOR.ElreVia.CFCObject
 	{
 		None,
 		Read,
-		Write
+		Write,
+		NoAccess
 	}
 
 	/// <summary>
@@ -68,7 +86,8 @@ namespace PELTELOR.ElreVia.CFCObject
 		Declaration,
 		Library,
 		DataFlowIn,
-		PreparedParameter
+		PreparedParameter,
+		ReadWrite
 	}
 
 	/// <summary>
@@ -87,7 +106,17 @@ namespace PELTELOR.ElreVia.CFCObject
 		InputDecl,
 		OutputLayout,
 		InOuterMargin,
-		OutOuterMargin
+		OutOuterMargin,
+		FreeDrawing,
+		Hidden,
+		LeftBorder,
+		LeftMargin,
+		MarginLeft,
+		MarginRight,
+		Normal,
+		RightBorder,
+		RightMargin,
+		VariableInOut
 	}
 
 	/// <summary>
@@ -120,6 +149,16 @@ namespace PELTELOR.ElreVia.CFCObject
 		Blocked = 0x800,
 		Obstacle = 0x1000,
 		IntersectControlpointLine = 0x2000,
-		DoesBelongToAnUnroutableConnection = 0x4000
+		DoesBelongToAnUnroutableConnection = 0x4000,
+		IsJoint = 0x8000,
+		PF_DirX1 = 0x10000,
+		PF_DirX2 = 0x20000,
+		PF_DirY1 = 0x40000,
+		PF_DirY2 = 0x80000,
+		PF_JointCandidate = 0x100000,
+		PF_Routing_Checkpoint = 0x200000,
+		PF_Routing_Joint = 0x400000,
+		PF_TempObstacle = 0x800000,
+		PF_True_Obstacle = 0x1000000
 	}
 }

@@ -8,6 +8,7 @@ namespace PELTELOR.ElreVia.CFCObject
 	[ReleasedInterface]
 	public interface ICFCText : ICFCItem
 	{
+		bool Modifiable { get; set; }
 		string Text { get; set; }
 	}
 }

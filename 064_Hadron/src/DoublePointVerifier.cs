@@ -134,7 +134,7 @@ namespace Hadron
 
               if (IsDoublePointVariable(signatureName, variableName, elementName))
               {
-                ModuleBase module = DeviceBuilder.FindDevice(Configuration.FindDevice(moKey) as ModuleDataBase) as ModuleBase;
+                ModuleBase module = DeviceBuilder.CreateDeviceFromData(Configuration.FindDevice(moKey) as ModuleDataBase) as ModuleBase;
                 if (module != null && module.Family == DeviceBuilderHadron.HadronFamilyId)
                 {
                   if (elementName.Equals(ElementOff, StringComparison.OrdinalIgnoreCase))

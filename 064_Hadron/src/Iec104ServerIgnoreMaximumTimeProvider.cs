@@ -2,7 +2,7 @@ namespace Hadron
 {
     using PELTELOR.ElreVia.Core.Components;
     using Iec104.Server;
-    using static AP.NextoHX.Looks;
+    using static AP;
 
     /// <summary>
     /// Ignores specified property in the Iec104 server.
@@ -16,7 +16,7 @@ namespace Hadron
             // The binding's meta object is resolved to its owning controller so the decision
             // depends on the target device, not on the bound object itself.
             var providedParentDeviceIdentification = CodeObject.Finder.GetPlcDeviceFrom(CodeObject.Stubber.ToStub(deviceBinding.MetaObject));
-            if (Target.IsDevice(providedParentDeviceIdentification))
+            if (NextoHX.Looks.Target.IsDevice(providedParentDeviceIdentification))
             {
                 // False means the property is not ignored on this target; null defers the decision
                 // to other providers or the default.

@@ -7,7 +7,7 @@ namespace Hadron
     using CodeObject;
     using Evsatro.Devices.Configurations.Helpers;
     using Evsatro.Utilities;
-    using static AP.NextoHX;
+    using static AP;
 
     /// <summary>
     /// Updates MainPrg with the correct implementation.
@@ -31,7 +31,7 @@ namespace Hadron
         /// <param name="metaObjectStub">Reference to MetaObjectStub of IObjectManager.</param>
         public void OnProjectUpdated(object sender, IMetaObjectStub metaObjectStub)
         {
-            var targetStub = metaObjectStub.GetTargetDeviceFrom();
+            var targetStub = NextoHX.GetTargetDeviceFrom(metaObjectStub);
             if (targetStub == null)
             {
                 return;

@@ -2,7 +2,7 @@ namespace Hadron
 {
     using PELTELOR.ElreVia.Core.Components;
     using MqttWizard;
-    using static AP.NextoHX.Looks;
+    using static AP;
 
     /// <summary>
     /// Implements the MqttWizard constraints.
@@ -15,7 +15,7 @@ namespace Hadron
         {
             // The wizard is disabled exactly on the target device family and left enabled for
             // every other controller.
-            return Target.IsDevice(targetIdent);
+            return NextoHX.Looks.Target.IsDevice(targetIdent);
         }
     }
 }

@@ -483,7 +483,7 @@ namespace Hadron
                 {
                     // Racks are matched by family id, so racks of other families are not counted
                     // against the limit.
-                    var shapeControllerRack = DeviceBuilder.FindDevice((IDeviceDataBase)rack) as RackBase;
+                    var shapeControllerRack = DeviceBuilder.CreateDeviceFromData(rack) as RackBase;
 
                     if (shapeControllerRack != null && shapeControllerRack.Family == DeviceCategories.NextoFamilyId)
                     {

@@ -1,6 +1,7 @@
 using PELTELOR.ElreVia.Core.Components;
 using DependencyInjection;
 using Hadron.VickieDevices;
+using NextoVickie;
 using NextoSet;
 using Evsatro.DiagramEditor.Wizard;
 using Evsatro.DiagramEditor.Wizard.Programs;

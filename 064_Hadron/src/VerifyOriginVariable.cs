@@ -27,7 +27,7 @@ namespace Hadron
                 var loader = AP.Deps.DeviceAdapterFactory.Create(typeof(CpuEventsGroupingBinding), typeof(CpuEventsGroupingAlarmBinding), typeof(CpuEventsRoutingBinding));
                 // Only top-level devices are read, but hidden ones are included, since these event
                 // devices may not be shown in the tree.
-                var allDevices = loader.LoadDevices(project.Handle, searchRecursive: false, loadInvisibleDevices: true);
+                var allDevices = loader.LoadDevices(project.Handle, false, true);
                 foreach (IDeviceBinding device in allDevices)
                 {
                     if (device is CpuEventsGroupingBinding cpuEventsGroupingBinding)

@@ -424,6 +424,8 @@ namespace MasterTool
                 // run returns.
                 if (!dontShutdown)
                 {
+                    DebugLogging.Stop();
+
                     AP.Deps.Engine.Shutdown();
                 }
             }

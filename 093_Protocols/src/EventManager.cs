@@ -68,6 +68,15 @@ namespace Protocols
 		public event CompileEventHandler AfterGenerateCode;
 
 		/// <summary>
+		/// The online manager's event: handlers are added to it directly.
+		/// </summary>
+		public event PELTELOR.ElreVia.Core.Online.BeforeApplicationDownloadEventHandler BeforeApplicationDownload
+		{
+			add { ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.Online.IOnlineManager>().BeforeApplicationDownload += value; }
+			remove { ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.Online.IOnlineManager>().BeforeApplicationDownload -= value; }
+		}
+
+		/// <summary>
 		/// Gets a value indicating whether the engine is currently compiling or locating.
 		/// </summary>
 		public bool

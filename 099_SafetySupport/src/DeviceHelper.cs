@@ -26,7 +26,7 @@ namespace SafetySupport
         /// <summary>
         /// Ids compare ordinally and ignore case, so "ab" matches "AB".
         /// </summary>
-        public static bool IsDevice(IObjectProperty[] properties, string id)
+        public static bool IsDevice(this IObjectProperty[] properties, string id)
         {
             var compare = StringComparer.OrdinalIgnoreCase;
             var isDevice = IsDevice(properties, p => compare.Equals(p.DeviceIdentification.Id, id));

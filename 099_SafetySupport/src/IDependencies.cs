@@ -11,7 +11,6 @@ using CodeBase.CommonInterfaces;
 
 using Evsatro.DiagramEditor.Licensing;
 
-using Evsatro.WHSB.Srv;
 #endregion
 
 namespace SafetySupport

@@ -5,6 +5,7 @@ using System.Text;
 using CdsObjectsHelper.Devices;
 using CdsObjectsHelper.Devices.Services;
 using CdsObjectsHelper.Devices.Values;
+using CdsObjectsHelper.Gvls.Services;
 using CdsObjectsHelper.LanguageModel.Actions;
 using CdsObjectsHelper.Messages;
 using CdsObjectsHelper.Objects;
@@ -96,11 +97,30 @@ namespace Product.Tests
 			Assert.Equal(project.Pou, Component<IStubber>().ToStub(project.Handle, project.Pou).ObjectGuid);
 		}
 
+		// The event manager hands on the host's compile events (092's test); here it raises its own, to
+		// an instance of the plug-in's own, whose handlers are taken off again.
 		[Fact]
-		public void BeforeCompileAction_RunsThePlugInVerifiersWithTheScopesFinder()
+		public void Compiling_RunsThePlugInVerifiersWithTheFinderOfTheApplication()
 		{
 			var project = NewProject(1003);
-			Scope().Execute<IBeforeCompileAction>(new ObjectRef(project.Handle, project.Pou), action => action.Execute());
+			var events = ComponentManager.Singleton.GetSystemInstance<CodeBase.CommonInterfaces.IEventManager>();
+			var field = events.GetType().GetField("BeforeCompile", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+			var afterField = events.GetType().GetField("AfterCompile", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+			object before = field.GetValue(events), after = afterField.GetValue(events);
+			var projects = (PELTELOR.ElreVia.Core.HostProjects)ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.IEngine>().Projects;
+			PELTELOR.ElreVia.Core.IProject oldPrimary = projects.PrimaryProject;
+			projects.PrimaryProject = new PELTELOR.ElreVia.Core.HostProject { Handle = project.Handle };
+			try
+			{
+				((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.CreateInstance(new Guid("{216F23EB-6237-45F3-ADC8-5047DB5643DF}"))).OnAllSystemInstancesAvailable();
+				((CompileEventHandler)Delegate.Remove((Delegate)field.GetValue(events), (Delegate)before))(events, new CompileEventArgs(project.App));
+			}
+			finally
+			{
+				field.SetValue(events, before);
+				afterField.SetValue(events, after);
+				projects.PrimaryProject = oldPrimary;
+			}
 			Assert.Equal(new ObjectRef(project.Handle, project.App), CdsRecordingVerifier.Verified);
 		}
 
@@ -141,6 +161,35 @@ namespace Product.Tests
 			Component<IMoveObjectInProject>().Execute(new ObjectRef(project.Handle, project.Pou), new ObjectRef(project.Handle, folder));
 			Assert.Equal("Application.Programs.Main.PLC_PRG", mgr.GetDottedFullName(project.Handle, project.Pou));
 			Assert.Throws<ArgumentException>(() => Component<IMoveObjectInProject>().Execute(new ObjectRef(project.Handle, project.Pou), new ObjectRef(project.Handle + 1, folder)));
+		}
+
+		[Fact]
+		public void ObjectServices_FillTheApplicationThatTheHostGivesANewPlc()
+		{
+			const int handle = 1008;
+			IObjectManager mgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			IDeviceRepository5 repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
+			string version = repository.ImportDevice(new MemoryStream(Encoding.UTF8.GetBytes("<DeviceDescription><Device><DeviceIdentification><Type>4096</Type>" +
+				"<Id>0000 1008</Id><Version>1.0.0.0</Version></DeviceIdentification><DeviceInfo><Name>PLC</Name></DeviceInfo></Device></DeviceDescription>")), repository.Sources[0], "", false).Version;
+			try
+			{
+				ObjectRef plc = Component<IAddNewDeviceToProject>().Execute(new ObjectRef(handle, Guid.Empty), null, 4096, "0000 1008");
+				IMetaObjectStub appStub = CodeObject.MetaObjectStubExtension.GetChild<PELTELOR.ElreVia.PlcLogicObject.IPlcLogicObject>(Stubber.ToStub(handle, plc.ObjectGuid))
+					.GetChild<IApplicationObject>();
+				var app = new ObjectRef(handle, appStub.ObjectGuid);
+				Scope().Execute<IAddNewTaskConfigToProject>(app, service => service.Execute("Task Configuration"));
+				ObjectRef task = Scope().Execute<IAddNewTaskToProject, ObjectRef>(app, service => service.Execute("MainTask"));
+				ObjectRef[] pous = new[] { "Main_PRG", "Aux_PRG" }.Select(name => Scope().Execute<IAddNewPouToProject, ObjectRef>(app, service => service.Execute("", name, "PROGRAM " + name, IecLanguage.ST))).ToArray();
+				ObjectRef gvl = Scope().Execute<IAddNewGvlToProject, ObjectRef>(app, service => service.Execute("", "GVL"));
+				Assert.Equal(new[] { "PLC.Plc Logic.Application.Task Configuration.MainTask", "PLC.Plc Logic.Application.Main_PRG", "PLC.Plc Logic.Application.Aux_PRG", "PLC.Plc Logic.Application.GVL" },
+					new[] { task, pous[0], pous[1], gvl }.Select(o => mgr.GetDottedFullName(handle, o.ObjectGuid)));
+				Assert.Equal("PROGRAM Aux_PRG", ((PELTELOR.ElreVia.VarDeclObject.ITextVarDeclObject)((IPOUObject)mgr.GetObjectToRead(handle, pous[1].ObjectGuid).Object).Interface).TextDocument.Text);
+				Assert.Equal("VAR_GLOBAL\nEND_VAR\n", ((PELTELOR.ElreVia.VarDeclObject.ITextVarDeclObject)((PELTELOR.ElreVia.GVLObject.IGVLObject)mgr.GetObjectToRead(handle, gvl.ObjectGuid).Object).Interface).TextDocument.Text);
+			}
+			finally
+			{
+				repository.RemoveDevice(repository.CreateDeviceIdentification(4096, "0000 1008", version), repository.Sources[0], false);
+			}
 		}
 
 		[Fact]

@@ -151,6 +151,31 @@ namespace Product.Tests
 			Assert.Equal(KindOfTask.Cyclic, Oem.GetTaskConstraint("SafeTask").TaskType.DefaultValue);
 		}
 
+		// The shipped file, read in a domain of its own since Oem keeps what it read first.
+		[Fact]
+		public void Oem_TheShippedFileHoldsTheApplicationProfilesAndTheSupportLink()
+		{
+			var setup = AppDomain.CurrentDomain.SetupInformation;
+			setup.ShadowCopyFiles = "false";
+			var domain = AppDomain.CreateDomain("t004", null, setup);
+			try
+			{
+				domain.DoCallBack(ReadShippedOem);
+			}
+			finally
+			{
+				AppDomain.Unload(domain);
+			}
+		}
+
+		static void ReadShippedOem()
+		{
+			new CodeBaseTests();
+			Assert.True(Oem.Profiles.IsProfileKind("FastXtorm", ProjectProfileKinds.Application));
+			System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("en-US");
+			Assert.NotNull(new Utility.OEMCustomization(Oem.OemFilePath).ContactSupportUrl);
+		}
+
 		[Fact]
 		public void CompileMessages_AreStoredAndTheMessageServiceReachesTheHost()
 		{

@@ -46,6 +46,20 @@ namespace Product.Tests
 		}
 
 		[Fact]
+		public void AllocatesAndFreesTheLocalsFrame()
+		{
+			IRiscBackEnd cpu = Start(new DeviceSettings(), out RiscTestCompiler compiler);
+			cpu.GeneratePOUProlog(false, 16, 0, compiler.Pou);
+			cpu.CodeFreeStack(16);
+			cpu.GeneratePOUEpilog(false, 16);
+			string code = RiscTestCompiler.Disassemble(cpu.GenerateCode(compiler.Pou));
+
+			Assert.Empty(compiler.Errors);
+			Assert.Matches(@"SUBW?\s+SP, (SP, )?#(16|0x0010)", code);
+			Assert.Matches(@"ADDW?\s+SP, (SP, )?#(16|0x0010)", code);
+		}
+
+		[Fact]
 		public void ReadsTheTargetsByteOrder_AndRegistersItsClangSetting()
 		{
 			var settings = new DeviceSettings();

@@ -119,5 +119,16 @@ namespace Product.Tests
 			Assert.Throws<NotExpectedMoreThatOneException>(() => service.VerifyLibraryIsAvailableToPlc(Ident(4096, "PLC-DUP"), "Util, 1.0.0.0 (Other)"));
 			Assert.True(service.VerifyLibraryIsAvailableToPlc(Ident(4096, "PLC-NONE"), "Acme IO, 1.0.0.0 (Acme)"));
 		}
+
+		[Fact]
+		public void CreateMatchDeviceCriteria_MatchesTheDeviceTheElementNames()
+		{
+			var create = Component<DeviceService.Services.ICreateMatchDeviceCriteria>();
+			MatchDeviceCriteria anyVersion = create.Execute(System.Xml.Linq.XElement.Parse("<Device><Type>4096</Type><Id>PLC-025</Id></Device>"));
+			MatchDeviceCriteria oneVersion = create.Execute(System.Xml.Linq.XElement.Parse("<Device><Type>4096</Type><Id>PLC-025</Id><Version>2.0.0.0</Version></Device>"));
+			Assert.True(anyVersion(Ident(4096, "PLC-025")));
+			Assert.False(anyVersion(Ident(4096, "PLC-DUP")));
+			Assert.False(oneVersion(Ident(4096, "PLC-025")));
+		}
 	}
 }

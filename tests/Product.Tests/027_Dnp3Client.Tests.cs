@@ -38,6 +38,31 @@ namespace Product.Tests
 			Assert.Equal("Dnp3.Client.ModulePages.TerminalDeviceEditor", factories[2].Create(Device("1026 8002", "1"), null).GetType().FullName);
 		}
 
+		// The client's editor page, laid out from its resources, shows the client's address under the parameter's name.
+		[Fact]
+		public void ClientEditor_ShowsTheSourceAddressUnderItsLabel()
+		{
+			IParameter address = LmObject.Of<IParameter>(new Dictionary<string, object>
+			{
+				["Id"] = 0L, ["Value"] = "3", ["DefaultValue"] = "3", ["BaseType"] = "DINT", ["VisibleName"] = "P0", ["IsRangeType"] = true, ["MinValue"] = "0", ["MaxValue"] = "65535",
+				["SubElements"] = LmObject.Of<IDataElementCollection>(new Dictionary<string, object>()),
+			});
+			var device = new TestDevice017("1026 8002", address);
+			IConnector connector = device.Connectors.Cast<IConnector>().Single();
+			IConnector client = LmObject.Of<IConnector>(new Dictionary<string, object> { ["ConnectorId"] = 1, ["Interface"] = "Pelrito.DNP3_CLIENT", ["HostParameterSet"] = connector.HostParameterSet });
+			typeof(TestDevice017).GetField("<Connectors>k__BackingField", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.SetValue(device, LmObject.Of<IConnectorCollection>(new Dictionary<string, object> { ["GetEnumerator"] = (Func<System.Collections.IEnumerator>)(() => new[] { client }.GetEnumerator()) }));
+			Guid guid = device.AddTo(2701);
+			var objects = ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.Objects.IObjectManager>();
+			Func<PELTELOR.ElreVia.Core.Objects.IMetaObject> read = () => objects.GetObjectToRead(2701, guid);
+			var editor = LmObject.Of<PELTELOR.ElreVia.Core.Objects.IEditor>(new Dictionary<string, object> { ["ProjectHandle"] = 2701, ["ObjectGuid"] = guid, ["GetObjectToRead"] = read, ["GetObjectToModify"] = read });
+			var page = new Dnp3.Client.ModulePages.DnpClientGeneralParametersPage(LmObject.Of<IDeviceEditorFrame>(new Dictionary<string, object> { ["Editor"] = editor }));
+
+			Assert.Equal("Address", page.Control.Controls.Find("addressGroup", true).Single().Text);
+			Assert.Equal("P0", page.Control.Controls.Find("sourceAddressLabel", true).Single().Text);
+			Assert.Equal(3m, ((UtilityUI.Controls.NumericUpDownExtended)page.Control.Controls.Find("sourceAddressNud", true).Single()).Value);
+		}
+
 		[Fact]
 		public void UpdateParameterProvider_OffersOnlyTheOutstationMappings()
 		{

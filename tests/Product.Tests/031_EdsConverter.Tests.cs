@@ -11,7 +11,7 @@ namespace Product.Tests
 	public class EdsConverterTests : IDisposable
 	{
 		// EdsDeviceDescriptionConverterFactory, as the device repository asks for it.
-		private static readonly Guid FactoryGuid = new Guid("{9A41D2C5-7E0B-4C83-B6F2-18E5A3D97C04}");
+		private static readonly Guid FactoryGuid = new Guid("{1ce4a9c1-37d3-496c-9e80-cd99ad3807ee}");
 
 		private readonly string _dir = Path.Combine(Path.GetTempPath(), "eds031_" + Guid.NewGuid().ToString("N"));
 

@@ -90,5 +90,31 @@ namespace Product.Tests
 				((HostProjects)engine.Projects).Remove(project);
 			}
 		}
+
+		[Fact]
+		public void ImportMainMenuCommand_ReadsTheFileIntoThePrimaryProjectAndReportsARowWithoutDevice()
+		{
+			var engine = ComponentManager.Singleton.GetSystemInstance<IEngine>();
+			var projects = (HostProjects)engine.Projects;
+			IProject old = projects.PrimaryProject;
+			IProject project = projects.CreateProject(Path.GetTempPath(), "ImportExport" + Guid.NewGuid().ToString("N"));
+			projects.PrimaryProject = project;
+			string file = Path.Combine(Path.GetTempPath(), "t037-import.csv");
+			File.WriteAllText(file, "#IE_Table;Name;\r\n;x;\r\n");
+			var messages = (HostMessageService)engine.MessageService;
+			try
+			{
+				var command = ComponentManager.Singleton.CreateInstance<PELTELOR.ElreVia.Core.Commands.IStandardCommand>(new Guid("{89ff3723-f506-45f3-832b-ec13d57e20c3}"));
+				Assert.True(command.Enabled);
+				command.ExecuteBatch(new[] { file });
+				Assert.Contains(messages.Messages, m => m.Value == "Line 2 of 't037-import.csv': no device given in column 1.");
+			}
+			finally
+			{
+				projects.PrimaryProject = old;
+				projects.Remove(project);
+				File.Delete(file);
+			}
+		}
 	}
 }

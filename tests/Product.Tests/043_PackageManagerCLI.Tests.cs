@@ -56,6 +56,7 @@ namespace Product.Tests
 			var again = Run("--install=\"" + package + "\"");
 			Assert.Equal(0, again.Code);
 			Assert.Contains("already installed", again.Out);
+			Assert.DoesNotContain("{0}", again.Out);
 
 			Assert.Equal(255, Run("--uninstall=\"" + PackageId + "\"").Code);
 			Assert.Equal(0, Run("--uninstall=\"" + PackageId + ";1.2\"").Code);

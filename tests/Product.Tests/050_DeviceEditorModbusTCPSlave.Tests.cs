@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text;
 using System.Windows.Forms;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.Objects;
@@ -73,15 +76,25 @@ namespace Product.Tests
 		{
 			var initializer = (ISystemInstanceRequiresInitialization)ComponentManager.Singleton.GetSystemInstance<IModbusTCPSlaveInitializer>();
 			initializer.OnAllSystemInstancesAvailable();
-			List<long> added = new List<long>();
-			IConnector slave = Slave(new Dictionary<long, string> { [3L] = "2", [4L] = "1" }, added);
-			IDeviceObject device = Fake<IDeviceObject>.Of(
-				"DeviceIdentification", Fake<IDeviceIdentification>.Of("Type", 115),
-				"Connectors", Fake<IConnectorCollection>.Of("GetEnumerator", (Func<object[], object>)(args => new[] { slave }.GetEnumerator())));
-
-			ComponentManager.Singleton.GetSystemInstance<IObjectManager>().AddObject(5001, Guid.Empty, Guid.NewGuid(), device, "Modbus_TCP_Slave", -1);
-
-			Assert.Equal(new[] { 1000L, 1001L, 2000L }, added.Distinct().ToArray());
+			// A slave with two input registers and one holding register, added from its description by the host's add-device command.
+			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
+			IDeviceIdentification id = repository.ImportDevice(new MemoryStream(Encoding.UTF8.GetBytes(
+				"<DeviceDescription><Device><DeviceIdentification><Type>115</Type><Id>Slave_050</Id><Version>1.0</Version></DeviceIdentification><DeviceInfo><Name>Slave</Name></DeviceInfo>" +
+				"<Connector moduleType='115' interface='Common.ModbusTCPSlave' role='child' connectorId='1'><HostParameterSet><Parameter ParameterId='3' type='std:UINT'><Default>2</Default></Parameter>" +
+				"<Parameter ParameterId='4' type='std:UINT'><Default>1</Default></Parameter></HostParameterSet></Connector></Device></DeviceDescription>")), repository.Sources[0], "slave.devdesc.xml", false);
+			try
+			{
+				((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{B3FFC7BE-394A-4e9c-8E85-2FE445849EF6}"),
+					"5001", Guid.Empty.ToString(), "-1", "115", "Slave_050", "1.0", "Modbus_TCP_Slave");
+				IObjectManager objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+				IDeviceObject device = (IDeviceObject)objectMgr.GetObjectToRead(5001, objectMgr.GetAllObjects(5001, "Modbus_TCP_Slave").Single()).Object;
+				IParameterSet parameters = device.Connectors.Cast<IConnector>().Single().HostParameterSet;
+				Assert.Equal(new[] { 3L, 4L, 1000L, 1001L, 2000L }, parameters.Cast<IParameter>().Select(p => p.Id).OrderBy(p => p).ToArray());
+			}
+			finally
+			{
+				repository.RemoveDevice(id, repository.Sources[0], false);
+			}
 		}
 	}
 }

@@ -119,5 +119,27 @@ namespace Product.Tests
 			Assert.Contains("Interfaces: 1" + Environment.NewLine + "Product, ", result.Out);
 			Assert.Contains("Failed: 0", result.Out);
 		}
+
+		[Fact]
+		public void CheckOlh_ChecksTheHelpTopicsOfAnInstalledPlugInOfTheProfile()
+		{
+			// A plug-in with one component class that names a help topic.
+			string source = Path.Combine(root, "OlhPlugIn.dll");
+			var compiled = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(
+				new System.CodeDom.Compiler.CompilerParameters(new[] { "System.dll", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Product.dll") }, source),
+				"[PELTELOR.ElreVia.Core.Components.TypeGuid(\"{0D1B0C9E-5105-4F1C-9E05-105105105105}\")]\n" +
+				"[PELTELOR.ElreVia.Core.OnlineHelp.AssociatedOnlineHelpTopic(\"elrevia.chm::/olh_051.htm\")]\n" +
+				"public class OlhComponent051 { }\n");
+			Assert.Empty(compiled.Errors);
+			Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Online Help", "xx-051"));
+			Assert.Equal(0, Run("--install", source).Code);
+			string folder = Directory.GetDirectories(Path.Combine(root, "PlugIns")).Single();
+			File.WriteAllText(Profile("olh"), Path.GetFileName(folder) + "=" + Path.GetFileName(Directory.GetDirectories(folder).Single()) + "\n");
+			var check = Run("--checkolh", "olh", "--culture", "xx-051");
+			Assert.Equal(0, check.Code);
+			// No help file of the culture holds the topic, so it is reported, in that one plug-in.
+			Assert.Contains("olh_051.htm", check.Out);
+			Assert.Contains("1 error(s) in 1 plug-in(s)", check.Out);
+		}
 	}
 }

@@ -30,7 +30,7 @@ namespace Product.Tests
 			ITaggedServiceWriter writer = Fake<ITaggedServiceWriter>.Of("AddDataTag", (Func<object[], object>)(args => Fake<IDataNodeWriter>.Of()));
 			IOnlineDevice device = Fake<IOnlineDevice>.Of("CreateService", writer,
 				"BeginExecuteService", (Func<object[], object>)(args => Fake<IAsyncResult>.Of("AsyncState", args[2], "CompletedSynchronously", true)),
-				"EndExecuteService", replies);
+				"EndExecuteService", Fake<IServiceReader>.Of("GetEnumerator", (Func<object[], object>)(args => replies.GetEnumerator())));
 			IRedundancyOnlineManager manager = ComponentManager.Singleton.GetSystemInstance<IRedundancyOnlineManager>();
 			return (IRedundancyServiceHandler3)manager.CreateRedundancyServiceHandler(device);
 		}

@@ -67,15 +67,13 @@ namespace Product.Tests
 			{
 				ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid("{86B061D8-A4F4-4e58-9177-16ED9001C9FF}")).ExecuteBatch(new string[0]);
 				Control view = frame.ActiveView.Control;
-				using (Form form = new Form { Size = new System.Drawing.Size(1024, 768) })
-				{
-					view.Dock = DockStyle.Fill;
-					form.Controls.Add(view);
-					form.Show();
-					Func<Control, Control[]> all = null;
-					all = c => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(all(x))).ToArray();
-					Assert.Contains(all(view).OfType<LinkLabel>(), l => l.Text == "Recent058");
-				}
+				// The frame's window shows the view on a tab of its own, under the menu of the registered commands.
+				frame.Form.Show();
+				Func<Control, Control[]> all = null;
+				all = c => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(all(x))).ToArray();
+				Assert.IsType<TabPage>(view.Parent);
+				Assert.Contains(all(frame.Form).OfType<LinkLabel>(), l => l.Text == "Recent058" && l.Visible);
+				Assert.NotEmpty(frame.Form.MainMenuStrip.Items);
 			}
 			finally
 			{
@@ -94,11 +92,17 @@ namespace Product.Tests
 			IProject project = Engine.Projects.CreateProject(stFolder, "Machine", ProjectAttributes.Primary);
 			try
 			{
+				IObjectManager objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+				IObject gvlObject = ComponentManager.Singleton.CreateInstance<IObjectFactory>(new Guid("{5b8aa524-6574-48c0-b33e-215c0dabb02d}")).Create();
+				Guid gvl = objectMgr.AddObject(project.Handle, Guid.Empty, Guid.NewGuid(), gvlObject, "GVL", -1);
 				project.Save();
 				string stNewPath = Path.Combine(stFolder, "Copy.project");
 				new FileSaveAsCommand().ExecuteBatch(new[] { stNewPath });
 
 				Assert.True(File.Exists(stNewPath));
+				IProject copy = Engine.Projects.OpenProject(stNewPath);
+				Assert.Equal(new[] { gvl }, objectMgr.GetAllObjects(copy.Handle, "GVL"));
+				copy.Close();
 				Assert.Equal(stNewPath, project.Path);
 				Assert.True(((HostProject)project).ExplicitlySaved);
 				Assert.Contains(ComponentManager.Singleton.GetSystemInstance<HostLanguageModelManager>().SavedAs, p => p.Value == stNewPath);

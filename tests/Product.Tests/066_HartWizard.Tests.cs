@@ -62,6 +62,47 @@ namespace Product.Tests
 		}
 
 		[Fact]
+		public void Populate_WritesTheProgramIntoTheNewPouReferencesTheLibraryAndAddsItToTheMainTask()
+		{
+			const int handle = 9068;
+			IObjectManager mgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			var projects = (PELTELOR.ElreVia.Core.HostProjects)ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.IEngine>().Projects;
+			var primary = projects.PrimaryProject;
+			IDeviceRepository5 repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
+			IDeviceIdentification cpu = repository.ImportDevice(new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes("<DeviceDescription><Device><DeviceIdentification><Type>4096</Type>"
+				+ "<Id>9068 0001</Id><Version>1.0.0.0</Version></DeviceIdentification><DeviceInfo><Name>CPU</Name></DeviceInfo></Device></DeviceDescription>")), repository.Sources[0], "", false);
+			projects.PrimaryProject = new PELTELOR.ElreVia.Core.HostProject { Handle = handle };
+			try
+			{
+				var addDevice = (CdsObjectsHelper.Devices.Services.IAddNewDeviceToProject)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(CdsObjectsHelper.Devices.Services.IAddNewDeviceToProject)).First());
+				IMetaObjectStub plc = Stubber.ToStub(handle, addDevice.Execute(new ObjectRef(handle, Guid.Empty), null, 4096, "9068 0001").ObjectGuid);
+				Guid app = plc.GetChild<PELTELOR.ElreVia.PlcLogicObject.IPlcLogicObject>().GetChild<IApplicationObject>().ObjectGuid;
+				Func<Guid, IObject> create = guid => ComponentManager.Singleton.CreateInstance<IObjectFactory>(guid).Create();
+				Guid taskConfig = mgr.AddObject(handle, app, Guid.NewGuid(), create(CodeBase.Guids.ObjectGuids.TaskConfigurationFactoryGuid), "Task Configuration", -1);
+				Guid task = mgr.AddObject(handle, taskConfig, Guid.NewGuid(), create(CodeBase.Guids.ObjectGuids.TaskObjectFactoryGuid), "MainTask", -1);
+
+				var factory = (HartObjectFactory)ComponentManager.Singleton.CreateInstance<IObjectFactory>(HartFactoryGuid);
+				factory.ObjectNameControl.Text = "HartRead";
+				Guid pou = mgr.AddObject(handle, app, Guid.NewGuid(), factory.Create(), "HartRead", -1);
+				factory.ObjectCreated(handle, pou);
+				typeof(HartObjectFactory).GetMethod("Poupulate", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+					.Invoke(factory, new object[] { new List<HartParameters> { new HartParameters { Index = 0, HartDevice = "FT101", Slot = "3", Channel = "5" } } });
+
+				var read = (HostPOUObject)mgr.GetObjectToRead(handle, pou).Object;
+				Assert.Contains("FT101", read.DeclarationText);
+				Assert.NotEmpty(((PELTELOR.ElreVia.STObject.ISTImplementationObject)read.Implementation).TextDocument.Text);
+				Guid libMan = plc.GetChild<PELTELOR.ElreVia.PlcLogicObject.IPlcLogicObject>().GetChild<IApplicationObject>().GetChild<PELTELOR.ElreVia.LibManObject.ILibManObject>().ObjectGuid;
+				Assert.Contains(((PELTELOR.ElreVia.LibManObject.ILibManObject)mgr.GetObjectToRead(handle, libMan).Object).GetAllLibraries(false), library => library.Name == "#LibHART");
+				Assert.Equal(new[] { "HartRead" }, ((PELTELOR.ElreVia.TaskConfig.ITaskObject)mgr.GetObjectToRead(handle, task).Object).POUs.Select(called => called.Name));
+			}
+			finally
+			{
+				projects.PrimaryProject = primary;
+				repository.RemoveDevice(cpu, repository.Sources[0], false);
+			}
+		}
+
+		[Fact]
 		public void DeclarationGenerator_FillsTheProfibusTemplateForEachDeviceAndPointsAtThemAll()
 		{
 			IObjectManager mgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();

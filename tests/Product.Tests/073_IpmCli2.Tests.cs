@@ -58,28 +58,52 @@ namespace Product.Tests
 		}
 
 		[Fact]
-		public void RemoveMenu_AndLocateMenu_FindTheirItem_OrFail()
+		public void RemoveMenu_KeepsTheMenuWithoutItForTheNextRun_AndLocateMenu_FindTheirItem_OrFail()
 		{
-			string menu = Path.Combine(folder, "menu.xml");
-			Assert.Equal(0, Run("savemenu", "-p:p", "-file:" + menu).Code);
-			string command = Regex.Match(File.ReadAllText(menu), "<CommandGuid>([^<]+)</CommandGuid>").Groups[1].Value;
-			string popup = Regex.Match(File.ReadAllText(menu), "<d3p1:Value>([^<]+)</d3p1:Value>").Groups[1].Value;
+			string menu = Path.Combine(folder, "menu.xml"), profile = "-p:m" + Guid.NewGuid().ToString("N");
+			try
+			{
+				Assert.Equal(0, Run("savemenu", profile, "-file:" + menu).Code);
+				string command = Regex.Match(File.ReadAllText(menu), "<CommandGuid>([^<]+)</CommandGuid>").Groups[1].Value;
+				string popup = Regex.Match(File.ReadAllText(menu), "<d3p1:Value>([^<]+)</d3p1:Value>").Groups[1].Value;
 
-			Assert.Equal(0, Run("removemenu", "-p:p", "-command:" + command).Code);
-			Assert.Equal(2, Run("removemenu", "-p:p", "-command:" + Guid.NewGuid()).Code);
-			Assert.Equal(0, Run("locatemenu", "-profile:p", "-path:" + popup, "-culture:de", "-text:x").Code);
-			Assert.Equal(2, Run("locatemenu", "-profile:p", "-path:" + popup + "::missing", "-culture:de", "-text:x").Code);
+				Assert.Equal(0, Run("removemenu", profile, "-command:" + command).Code);
+				Assert.Equal(0, Run("savemenu", profile, "-file:" + menu).Code);
+				Assert.DoesNotContain(command, File.ReadAllText(menu));
+				Assert.Equal(2, Run("removemenu", profile, "-command:" + Guid.NewGuid()).Code);
+				Assert.Equal(0, Run("locatemenu", profile, "-path:" + popup, "-culture:de", "-text:x").Code);
+				Assert.Equal(2, Run("locatemenu", profile, "-path:" + popup + "::missing", "-culture:de", "-text:x").Code);
+			}
+			finally
+			{
+				string settings = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FrameSettings", profile.Substring(3));
+				if (Directory.Exists(settings))
+					Directory.Delete(settings, true);
+			}
 		}
 
 		[Fact]
-		public void AddPlugin_SetsTheExactVersionForThePlugIn_AndRejectsABadVersion()
+		public void AddPlugin_SetsTheExactVersionForThePlugIn_KeptForTheNextRun_AndRejectsABadVersion()
 		{
 			Guid plugIn = Guid.NewGuid();
-			var result = Run("addplugin", "-profile:ipmcli2", "-guid:" + plugIn, "-version:1.2.3.4");
-			Assert.Equal(0, result.Code);
-			Assert.Contains("Creating profile: ipmcli2", result.Out);
-			Assert.Contains("Constraint: plug-in " + plugIn, result.Out);
-			Assert.Equal(2, Run("addplugin", "-profile:ipmcli2", "-guid:" + plugIn, "-version:x").Code);
+			string name = "ipmcli2" + plugIn.ToString("N");
+			string saved = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Profiles", name + ".profile");
+			try
+			{
+				var result = Run("addplugin", "-profile:" + name, "-guid:" + plugIn, "-version:1.2.3.4");
+				Assert.Equal(0, result.Code);
+				Assert.Contains("Creating profile: " + name, result.Out);
+				Assert.Contains("Constraint: plug-in " + plugIn, result.Out);
+				var again = Run("addplugin", "-profile:" + name, "-guid:" + Guid.NewGuid(), "-version:1.0");
+				Assert.DoesNotContain("Creating profile", again.Out);
+				Assert.Equal(0, Run("updateplugins", "-profile:" + name, "-f:" + Path.Combine(folder, "none.dll")).Code);
+				Assert.Contains(plugIn + "=1.2.3.4", File.ReadAllText(saved));
+				Assert.Equal(2, Run("addplugin", "-profile:" + name, "-guid:" + plugIn, "-version:x").Code);
+			}
+			finally
+			{
+				File.Delete(saved);
+			}
 		}
 	}
 }

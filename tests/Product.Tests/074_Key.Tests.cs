@@ -80,6 +80,23 @@ namespace Product.Tests
 			Assert.False(key.IsValid);
 		}
 
+		// regproducts.exe stores the unlicensed key where FromRegistry reads it, which refuses it, and clears it.
+		[Fact]
+		public void SaveAndClearRunRegproductsOnTheKeyFromRegistryReads()
+		{
+			SoftwareInformation.CompanyName = "T074 Company";
+			SoftwareInformation.ProductName = "T074 Product";
+			string path = @"Software\T074 Company\T074 Product\License";
+			var key = new LicenseKey();
+
+			key.SaveToRegistry();
+			using (var reg = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(path))
+				Assert.Equal(string.Empty, reg.GetValue("SoftwareKey"));
+			Assert.Same(Lite, LicenseKey.FromRegistry(path).ProductCode);
+			key.ClearFromRegistry();
+			Assert.Null(Microsoft.Win32.Registry.LocalMachine.OpenSubKey(path));
+		}
+
 		[Fact]
 		public void LongVersionStringShowsStageAndHotfix()
 		{

@@ -100,6 +100,35 @@ namespace Product.Tests
 			Assert.True(Directory.Exists(logs));
 		}
 
+		// A console run stops the log, so the entries of its last moments are written too.
+		[Fact]
+		public void ConsoleRunscriptAnswersKeyedPromptsAndWritesItsLastLogEntries()
+		{
+			var logs = Path.Combine(Path.GetTempPath(), "Logs", MT9000Process.ProductPathComponent);
+			var script = Path.Combine(Path.GetTempPath(), "t077-prompt.py");
+			var project = Path.Combine(Path.GetTempPath(), "t077-last.project");
+			File.WriteAllText(script, "system.prompt_answers['Continue'] = PromptResult.Yes\nsystem.process_script_prompts = True\n"
+				+ "print(system.ui.prompt('Continue?', PromptChoice.YesNo, PromptResult.No, message_key='Continue'))\nprojects.create(r'" + project + "')\n");
+			var options = @"SOFTWARE\Weldera Electronics\MasterTool\Configuration";
+			using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(options))
+				key.SetValue("EnableMastertoolLog", 1, Microsoft.Win32.RegistryValueKind.DWord);
+			(int exitCode, string output, string error) run;
+			try
+			{
+				run = MT9000Process.Run("--noui --runscript \"" + script + "\"");
+			}
+			finally
+			{
+				Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(options);
+				File.Delete(script);
+				File.Delete(project);
+			}
+
+			Assert.True(run.exitCode == 0, run.error);
+			Assert.Contains("Information: Yes", run.output + run.error);
+			Assert.Contains("path: \"" + project + "\"", File.ReadAllText(Path.Combine(logs, "plain.log")));
+		}
+
 		// With --file the window start opens that project once the frame is shown; the debug log,
 		// switched on as in the test above, is where the opening shows outside the process.
 		[Fact]

@@ -25,6 +25,8 @@ namespace Product.Tests
 {
 	public class MemoryConsumptionApplication078 : HostObject, IApplicationObject { }
 
+	public class MemoryConsumptionPou078 : HostObject { }
+
 	/// <summary>
 	/// A device family enabling the feature for its controller, as 087's constraints do: here the
 	/// Vickie controller of 086's tests.
@@ -158,6 +160,42 @@ namespace Product.Tests
 			finally
 			{
 				events.AfterCompile -= manager.OnAfterCompile;
+			}
+		}
+
+		[Fact]
+		public void BuildCommand_RunsEveryCompileHandlerOfTheActiveApplicationAndShowsTheirMessages()
+		{
+			var manager = ComponentManager.Singleton.GetSystemInstance<CompilationMessageManager>();
+			var languageModels = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
+			CompileEventHandler failing = (s, e) => { throw new InvalidOperationException("Check failed"); };
+			languageModels.BeforeCompile += failing;
+			languageModels.AfterCompile += failing;
+			languageModels.AfterCompile += manager.OnAfterCompile;
+			var versions = (HostCompilerVersionManager)ComponentManager.Singleton.GetSystemInstance<ICompilerVersionManager>();
+			Version oldVersion = versions.CompilerVersion;
+			try
+			{
+				versions.CompilerVersion = null;
+				InProject(7805, "PLC-086", null, (plc, app) =>
+				{
+					ObjectMgr.AddObject(7805, app, Guid.NewGuid(), new MemoryConsumptionPou078(), "POU_A", -1);
+					ObjectMgr.AddObject(7805, app, Guid.NewGuid(), new MemoryConsumptionPou078(), "POU_B", -1);
+					((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{A0DA4287-64ED-459e-81F0-98AB3667A58F}"));
+
+					IMessage[] messages = ComponentManager.Singleton.GetSystemInstance<IMessageStorage>().GetMessages(new HostCompileMessageCategory());
+					Assert.Equal(2, messages.Count(m => m.Text == "Check failed" && m.Severity == Severity.Error));
+					Assert.Contains(messages, m => m.ObjectGuid == plc && m.Severity == Severity.Information);
+					Assert.Equal(new[] { "POU_A", "POU_B" }, languageModels.GetPrecompileContext(app).AllSignatures.Select(sig => sig.OrgName).OrderBy(n => n));
+					Assert.Equal(new Version(3, 5, 20, 0), versions.CompilerVersionToUse());
+				});
+			}
+			finally
+			{
+				versions.CompilerVersion = oldVersion;
+				languageModels.BeforeCompile -= failing;
+				languageModels.AfterCompile -= failing;
+				languageModels.AfterCompile -= manager.OnAfterCompile;
 			}
 		}
 	}

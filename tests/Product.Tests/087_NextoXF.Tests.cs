@@ -35,6 +35,8 @@ namespace Product.Tests
 			// The CPU parameters editor takes the family's CPUs only.
 			Assert.Equal(1000, editors.GetMatch(new HostDeviceObject(NextoSetTests.Ident(43700, "160E F315"))));
 			Assert.Equal(-1, editors.GetMatch(new HostDeviceObject(xf300)));
+			// Its editor leaves the CPU's parameters to the generic parameter editor.
+			Assert.False(editors.Create(new HostDeviceObject(NextoSetTests.Ident(43700, "160E F315")), null).HideGenericEditor);
 		}
 
 		[Fact]

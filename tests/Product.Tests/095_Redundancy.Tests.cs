@@ -53,6 +53,8 @@ namespace Product.Tests
 			Assert.Equal(new[] { "redundancy", "readsettings" }, command.BatchCommand);
 			Assert.Throws<BatchTooFewArgumentsException>(() => command.ExecuteBatch(new string[0]));
 			Assert.Throws<BatchTooManyArgumentsException>(() => command.ExecuteBatch(new[] { "a", "b" }));
+			ICommand setActivePath = ComponentManager.Singleton.CreateInstance<IStandardCommand2>(new Guid("{A128FAA3-7FD6-4DE9-AB26-E034FF8474B9}"));
+			Assert.EndsWith("expects 2.", Assert.Throws<BatchTooFewArgumentsException>(() => setActivePath.ExecuteBatch(new[] { "a" })).Message);
 
 			HostProjects projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
 			IProject old = projects.PrimaryProject;
@@ -81,7 +83,7 @@ namespace Product.Tests
 				"AddComplexTag", (Func<object[], object>)(args => { log.Add("complex " + args[0]); return Fake<IComplexNodeWriter>.Of("AddDataTag", addDataTag); }));
 			IOnlineDevice device = Fake<IOnlineDevice>.Of("CreateService", writer,
 				"BeginExecuteService", (Func<IServiceWriter, AsyncCallback, object, IAsyncResult>)((w, callback, state) => Fake<IAsyncResult>.Of("AsyncState", state, "CompletedSynchronously", true)),
-				"EndExecuteService", new IServiceTagReader[0]);
+				"EndExecuteService", Fake<IServiceReader>.Of("GetEnumerator", (Func<object[], object>)(args => new IServiceTagReader[0].GetEnumerator())));
 			IRedundancySettings settings = ComponentManager.Singleton.CreateInstance<IRedundancySettings>(new Guid("{5CD2E929-F4BB-4fa9-9BFC-EE91103AD3A0}"));
 			settings.IpAddressPlc1FirstLink = "192.168.1.1";
 			settings.IpAddressPlc2FirstLink = "192.168.1.2";
@@ -93,6 +95,35 @@ namespace Product.Tests
 			Assert.True(nComplex >= 0);
 			Assert.Equal(new object[] { (int)RedundancyServiceContractTests.Id("Tag", "IpAdrPlc1FirstLink"), "192.168.1.2", (int)RedundancyServiceContractTests.Id("Tag", "IpAdrPlc2FirstLink"), "192.168.1.1" },
 				log.Skip(nComplex + 1).Where(entry => !(entry is byte)).Take(4).ToArray());
+		}
+
+		private class Application095 : HostObject, PELTELOR.ElreVia.ApplicationObject.IApplicationObject { }
+
+		[Fact]
+		public void SwitchActiveToPassive_SwitchesTheLoggedInControllerAndItsStateIsReadBack()
+		{
+			var objects = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			var commands = (ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager;
+			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+			Guid plc = objects.AddObject(9595, Guid.Empty, Guid.NewGuid(), new PELTELOR.ElreVia.DeviceObject.HostDeviceObject(NextoSetTests.Ident(4096, "PLC-095")), "PLC", -1);
+			Guid app = objects.AddObject(9595, plc, Guid.NewGuid(), new Application095(), "App", -1);
+			IProject oldProject = projects.PrimaryProject;
+			projects.PrimaryProject = new HostProject { Handle = 9595, ActiveApplication = app, Owner = projects };
+			IOnlineManager online = ComponentManager.Singleton.GetSystemInstance<IOnlineManager>();
+			try
+			{
+				commands.ExecuteCommand(new Guid("{FE09B175-5F71-413a-B5ED-253520184B64}"), "PLC.App", "stay-logged-in");
+				commands.ExecuteCommand(new Guid("{F650DC12-DF2F-407A-BCA5-52C2AC549C40}"), plc.ToString());
+				var handler = new RedundancyServiceHandler(online.GetOnlineDevice(plc));
+				Assert.Equal(RedundancyState.RS_CYCLE_STANDBY, handler.EndReadRedundancyState(handler.BeginReadRedundancyState(null, null)));
+				online.GetApplication(app).Logout();
+				Assert.Throws<DeviceNotConnectedException>(() => handler.EndReadRedundancyState(handler.BeginReadRedundancyState(null, null)));
+			}
+			finally
+			{
+				online.GetApplication(app).Logout();
+				projects.PrimaryProject = oldProject;
+			}
 		}
 	}
 }

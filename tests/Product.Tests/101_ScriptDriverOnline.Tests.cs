@@ -1,5 +1,9 @@
 using System;
+using System.IO;
 using System.Linq;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.ScriptEngine;
@@ -7,6 +11,8 @@ using Xunit;
 
 namespace Product.Tests
 {
+	public class OnlineApplication101 : HostObject, IApplicationObject { }
+
 	[Collection("ScriptEngine")]
 	public class ScriptDriverOnlineTests
 	{
@@ -41,6 +47,80 @@ namespace Product.Tests
 			Assert.Equal("operator", login.Credentials.Username);
 			Assert.Equal("secret", login.Credentials.Password);
 			Assert.Empty(manager.CredentialsContexts);
+		}
+
+		[Fact]
+		public void OnlineApplication_LogsInWritesReadsStartsStopsAndTransfersFilesOnTheSimulatedController()
+		{
+			var objects = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			var projects = (HostProjects)ScriptHost.HostEngine.Projects;
+			Guid plc = objects.AddObject(10101, Guid.Empty, Guid.NewGuid(), new PELTELOR.ElreVia.DeviceObject.HostDeviceObject(NextoSetTests.Ident(4096, "PLC-101")), "PLC", -1);
+			Guid app = objects.AddObject(10101, plc, Guid.NewGuid(), new OnlineApplication101(), "App", -1);
+			string stLocal = Path.Combine(Path.GetTempPath(), "ScriptEngineTests", "transfer101.txt");
+			Directory.CreateDirectory(Path.GetDirectoryName(stLocal));
+			File.WriteAllText(stLocal, "recipe");
+			IProject oldProject = projects.PrimaryProject;
+			projects.PrimaryProject = new HostProject { Handle = 10101, ActiveApplication = app, Owner = projects };
+			try
+			{
+				ScriptHost.Run(() =>
+				{
+					using (var executor = (IScriptExecutor4)ScriptHost.Engine.CreateScriptExecutor(null))
+					{
+						executor.LoadDrivers();
+						executor.ExecuteSource(
+							"oa = online.create_online_application(projects.primary.find('App', True)[0])\n" +
+							"oa.login(OnlineChangeOption.Never, False)\n" +
+							"oa.set_prepared_value('PLC_PRG.a', '5')\n" +
+							"oa.set_prepared_value('PLC_PRG.b', 'TRUE')\n" +
+							"oa.write_prepared_values()\n" +
+							"oa.start()\n" +
+							"states = [str(oa.application_state)]\n" +
+							"oa.stop()\n" +
+							"states.append(str(oa.application_state))\n" +
+							"values = [oa.read_value('PLC_PRG.a'), oa.read_value('PLC_PRG.b')]\n" +
+							"dev = online.create_online_device()\n" +
+							"dev.download_file(r'" + stLocal + "', 'files/transfer.txt', True)\n" +
+							"dev.upload_file('files/transfer.txt', r'" + stLocal + ".back', True)\n" +
+							"oa.logout()\n" +
+							"try:\n" +
+							"    oa.start()\n" +
+							"    error = None\n" +
+							"except Exception as e:\n" +
+							"    error = str(e)\n");
+						Assert.Equal(new object[] { "Running", "Stopped" }, executor.ScriptScope.GetVariable<System.Collections.Generic.IList<object>>("states"));
+						Assert.Equal(new object[] { "5", "TRUE" }, executor.ScriptScope.GetVariable<System.Collections.Generic.IList<object>>("values"));
+						Assert.NotNull(executor.ScriptScope.GetVariable<string>("error"));
+					}
+				});
+				Assert.Equal("recipe", File.ReadAllText(stLocal + ".back"));
+			}
+			finally
+			{
+				projects.PrimaryProject = oldProject;
+				File.Delete(stLocal + ".back");
+			}
+		}
+
+		[Fact]
+		public void Gateways_AreAddedFoundAndRemovedWithTheDefaultDriver()
+		{
+			ScriptHost.Run(() =>
+			{
+				using (var executor = (IScriptExecutor4)ScriptHost.Engine.CreateScriptExecutor(null))
+				{
+					executor.LoadDrivers();
+					executor.ExecuteSource(
+						"driver = online.gateway_drivers.default_driver.name\n" +
+						"gw = online.gateways.add_new_gateway('Local101', {'Port': 1218})\n" +
+						"found = [g.name for g in online.gateways.find_with_name('Local101')]\n" +
+						"online.gateways.remove_gateway(gw)\n" +
+						"left = len(list(online.gateways.find_with_name('Local101')))\n");
+					Assert.Equal("Gateway TCP/IP", executor.ScriptScope.GetVariable<string>("driver"));
+					Assert.Equal(new object[] { "Local101" }, executor.ScriptScope.GetVariable<System.Collections.Generic.IList<object>>("found"));
+					Assert.Equal(0, executor.ScriptScope.GetVariable<int>("left"));
+				}
+			});
 		}
 	}
 }

@@ -62,6 +62,56 @@ namespace Product.Tests
 		}
 
 		[Fact]
+		public void Objects_AreCreatedRenamedRemovedAndEditedAndKeptThroughSaveAndOpen()
+		{
+			string stPath = Path.Combine(Path.GetTempPath(), "ScriptEngineTests", "Objects.project");
+			Directory.CreateDirectory(Path.GetDirectoryName(stPath));
+			File.Delete(stPath);
+			RunScript(
+				"p = projects.create(r'" + stPath + "', True)\n" +
+				"prg = p.create_program('Main_PRG')\n" +
+				"fb = p.create_pou('Motor')\n" +
+				"p.create_pou('Chart', language=ImplementationLanguages.sfc)\n" +
+				"p.create_dut('Point')\n" +
+				"p.create_gvl('Globals').remove()\n" +
+				"p.create_folder('Lib')\n" +
+				"fb.rename('Drive')\n" +
+				"prg.textual_implementation.replace('x := x + 1;')\n" +
+				"prg.textual_declaration.append('// main')\n" +
+				"p.save()\n" +
+				"p.close()\n" +
+				"q = projects.open(r'" + stPath + "', primary=True)\n" +
+				"names = sorted(o.get_name(False) for o in q.get_children(False))\n" +
+				"main = q.find('Main_PRG')[0]\n" +
+				"texts = (main.textual_declaration.text, main.textual_implementation.text, q.find('Point')[0].has_textual_declaration)\n",
+				scope =>
+				{
+					Assert.Equal(new object[] { "Chart", "Drive", "Lib", "Main_PRG", "Point" }, scope.GetVariable<System.Collections.Generic.IList<object>>("names"));
+					var objectMgr = PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.Objects.IObjectManager>();
+					int nHandle = Projects.PrimaryProject.Handle;
+					Assert.IsAssignableFrom<PELTELOR.ElreVia.SFCObject.ISFCImplementationObject>(
+						((PELTELOR.ElreVia.POUObject.IPOUObject)objectMgr.GetObjectToRead(nHandle, objectMgr.GetAllObjects(nHandle, "Chart").Single()).Object).Implementation);
+					Assert.Equal(new object[] { "PROGRAM Main_PRG\nVAR\nEND_VAR\n// main", "x := x + 1;", true }, scope.GetVariable<System.Collections.Generic.IList<object>>("texts"));
+				});
+		}
+
+		[Fact]
+		public void UserManagement_CreatesUsersAndGroupsAndLogsAUserOn()
+		{
+			string stPath = Path.Combine(Path.GetTempPath(), "ScriptEngineTests", "Users.project");
+			RunScript(
+				"p = projects.create(r'" + stPath + "', True)\n" +
+				"um = p.user_management\n" +
+				"anna = um.users.create('anna')\n" +
+				"dev = um.groups.create('Developers')\n" +
+				"anna.add_to(dev)\n" +
+				"um.login('anna', '')\n" +
+				"result = (sorted(g.name for g in anna.groups), um.logged_on_user.name, dev.has_member(anna), um.groups['Owner'].has_member(anna))\n",
+				scope => Assert.Equal(new object[] { new object[] { "Developers", "Everyone" }, "anna", true, false },
+					scope.GetVariable<System.Collections.Generic.IList<object>>("result").Select(value => value is System.Collections.Generic.IList<object> list ? list.ToArray() : value)));
+		}
+
+		[Fact]
 		public void Projects_OpeningAMissingFileFailsWithItsName()
 		{
 			string stPath = Path.Combine(Path.GetTempPath(), "ScriptEngineTests", "Missing.project");
@@ -73,6 +123,32 @@ namespace Product.Tests
 				"except Exception as e:\n" +
 				"    error = str(e)\n",
 				scope => Assert.Contains(stPath, scope.GetVariable<string>("error")));
+		}
+
+		[Fact]
+		public void ExportNative_WritesTheObjectsThatImportNativePutsBackIntoTheProject()
+		{
+			string stPath = Path.Combine(Path.GetTempPath(), "ScriptEngineTests", "Native.project");
+			string stExport = Path.Combine(Path.GetTempPath(), "ScriptEngineTests", "Native.export");
+			Directory.CreateDirectory(Path.GetDirectoryName(stPath));
+			File.Delete(stPath);
+			RunScript(
+				"p = projects.create(r'" + stPath + "', True)\n" +
+				"prg = p.create_program('Main_PRG')\n" +
+				"prg.textual_implementation.replace('x := x + 1;')\n" +
+				"p.create_pou('Chart', language=ImplementationLanguages.sfc)\n" +
+				"p.export_native([prg, p.find('Chart')[0]], r'" + stExport + "')\n" +
+				"prg.remove()\n" +
+				"p.find('Chart')[0].remove()\n" +
+				"result = (str(p.import_native(r'" + stExport + "')), str(p.import_native(r'" + stExport + "')))\n" +
+				"names = sorted(o.get_name(False) for o in p.get_children(False))\n" +
+				"text = p.find('Main_PRG')[0].textual_implementation.text\n",
+				scope =>
+				{
+					Assert.Equal(new object[] { "ok", "no_changes" }, scope.GetVariable<System.Collections.Generic.IList<object>>("result"));
+					Assert.Equal(new object[] { "Chart", "Main_PRG" }, scope.GetVariable<System.Collections.Generic.IList<object>>("names"));
+					Assert.Equal("x := x + 1;", scope.GetVariable<string>("text"));
+				});
 		}
 	}
 }

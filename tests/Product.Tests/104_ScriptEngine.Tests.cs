@@ -38,6 +38,20 @@ namespace Product.Tests
 			});
 		}
 
+		// The program's start runs the failing runscript and reports the script, the exception and its message.
+		[Fact]
+		public void FailingRunscript_EndsTheConsoleRunWithTheScriptAndItsError()
+		{
+			string stScript = Path.Combine(Path.GetTempPath(), "t104-fail.py");
+			File.WriteAllText(stScript, "raise ValueError('boom')\n");
+			var (exitCode, output, error) = MT9000Process.Run("--noui --runscript \"" + stScript + "\"");
+			File.Delete(stScript);
+
+			Assert.Equal(1, exitCode);
+			Assert.Contains("Run of script " + stScript + " failed with IronPython.Runtime.Exceptions.ValueErrorException", error);
+			Assert.Contains("ValueError: boom", error);
+		}
+
 		[Fact]
 		public void ScriptEngine_DetectsTheSourceEncoding()
 		{
@@ -108,7 +122,7 @@ namespace Product.Tests
 					string stTraced = ScriptHost.WriteFile("traced.py", "x = 1\nprint(x)\n");
 					execute.ExecuteBatch(new[] { stTraced });
 					// Without the standard library the warnings module is not found; that is reported first.
-					Assert.Equal(new[] { "Script start.", stTraced + " 2/2: print(x)", "1", "Script end." }, ScriptHost.ScriptMessages().Skip(1));
+					Assert.Equal(new[] { stTraced + " 1/2: Script start.", stTraced + " 2/2: print(x)", "1", stTraced + " 2/2: Script end." }, ScriptHost.ScriptMessages().Skip(1));
 				}
 				finally
 				{

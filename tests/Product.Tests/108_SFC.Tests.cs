@@ -41,6 +41,8 @@ namespace Product.Tests
 			var placeholders = loader.LoadedPlaceholders.ToArray();
 			var pou = new HostPOUObject { UniqueIdGenerator = new CountingIdGenerator() };
 			Guid pouGuid = objectMgr.AddObject(108, Guid.Empty, Guid.NewGuid(), pou, "SfcPrg", -1);
+			// The project's own library manager, which gets the SFC library when the compiler version asks for it.
+			Guid libMan = objectMgr.AddObject(108, Guid.Empty, Guid.NewGuid(), ComponentManager.Singleton.CreateInstance<IObject>(new Guid("{adb5cb65-8e1d-4a00-b70a-375ea27582f3}")), "Library Manager", -1);
 			projects.PrimaryProject = new HostProject { Handle = 108 };
 			try
 			{
@@ -69,6 +71,7 @@ namespace Product.Tests
 			{
 				projects.PrimaryProject = primary;
 				objectMgr.RemoveObject(108, pouGuid);
+				objectMgr.RemoveObject(108, libMan);
 				loader.LoadedLibraries.Clear();
 				loader.LoadedLibraries.AddRange(libraries);
 				loader.LoadedPlaceholders.Clear();

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Xml.Linq;
 using CdsObjectsHelper.Pous;
 using OEMSettings;
@@ -80,6 +81,32 @@ namespace Product.Tests
 
 			monitor.Clear();
 			Assert.Null(monitor.WizardXmlProvider);
+		}
+
+		// The wizard's dialog is WPF, which Mono lacks: the project is made from the document its pages write.
+		[Fact]
+		public void CreateProject_AddsTheWizardsTargetAndRunsTheHandlersUnderIt()
+		{
+			Assert.NotNull(ComponentManager.Singleton.CreateInstance<PELTELOR.ElreVia.Core.IProjectWizard>(new Guid("{46C805DE-F0D1-4602-9121-F2035D5AF239}")));
+			var repository = ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.DeviceObject.IDeviceRepository5>();
+			IDeviceIdentification cpu = repository.ImportDevice(new MemoryStream(System.Text.Encoding.UTF8.GetBytes("<DeviceDescription><Device><DeviceIdentification><Type>4096</Type>"
+				+ "<Id>tw111-cpu</Id><Version>1.0.0.0</Version></DeviceIdentification><DeviceInfo><Name>CPU</Name></DeviceInfo></Device></DeviceDescription>")), repository.Sources[0], "", false);
+			var objects = ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.Objects.IObjectManager>();
+			try
+			{
+				var create = ComponentManager.Singleton.CreateInstance<TargetWizard.Services.ICreateProject>(new Guid("{7FF1AA14-A6E0-4570-B76A-94C08C63623D}"));
+				var project = create.Execute(Path.Combine(Path.GetTempPath(), "t111"), XDocument.Parse("<Wizard><Target Name='Device' Type='4096' Id='tw111-cpu' Version='1.0.0.0' /></Wizard>"));
+
+				var names = objects.GetAllObjects(project.Handle).Select(guid => objects.GetMetaObjectStub(project.Handle, guid).Name).ToArray();
+				Assert.Contains("Device", names);
+				Assert.Contains("MainTask", names);
+				Assert.Contains("PLC_PRG", names);
+				Assert.Contains("Application", names);
+			}
+			finally
+			{
+				repository.RemoveDevice(cpu, repository.Sources[0], false);
+			}
 		}
 	}
 }

@@ -59,6 +59,11 @@ namespace CodeBase.CommonInterfaces
         event EventHandler IsCompilingOrLocatingChanged;
 
         /// <summary>
+        /// Event called before an application is downloaded to the controller.
+        /// </summary>
+        event PELTELOR.ElreVia.Core.Online.BeforeApplicationDownloadEventHandler BeforeApplicationDownload;
+
+        /// <summary>
         /// Is project compiling or locating.
         /// </summary>
         bool IsCompilingOrLocating { get; }

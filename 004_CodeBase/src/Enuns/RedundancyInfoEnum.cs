@@ -8,6 +8,11 @@ namespace CodeBase.Enuns
         NotRedundant,
         ClusterRedundant,
         CpuRedundant,
-        Invalid
+        Invalid,
+
+        /// <summary>
+        /// The project holds the primary CPU of a redundant pair.
+        /// </summary>
+        Primary
     }
 }

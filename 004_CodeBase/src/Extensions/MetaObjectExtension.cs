@@ -50,6 +50,22 @@ namespace CodeBase.Extensions
             }
         }
 
+        /// <summary>
+        /// Saves an object taken to be modified; <paramref name="save"/> false keeps it taken (no commit).
+        /// </summary>
+        public static void Save(this IMetaObject mo, bool save)
+        {
+            Save(mo, save, null);
+        }
+
+        /// <summary>
+        /// Saves and releases an object taken to be modified.
+        /// </summary>
+        public static void Save(this IMetaObject mo)
+        {
+            Save(mo, true, null);
+        }
+
         /// <summary>Return a MetaObjectStub from a given a MetaObject.</summary>
         /// <param name="mo">An instance of <see cref="IMetaObject"/>.</param>
         /// <returns>Return the desired MetaObjectStub.</returns>

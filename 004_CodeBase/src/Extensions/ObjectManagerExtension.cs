@@ -14,7 +14,6 @@ namespace CodeBase.Extensions
     {
         [Obsolete("MULTI-TARGET. Don't use. Re-evaluate the code.")]
         public static IEnumerable<IMetaObjectStub> GetAllObjectsAsStub<T>(this IObjectManager om, int projectHandle, IEnumerable<Guid> objectsGuids = null)
-      where T : IObject
         {
             // The cast throws InvalidCastException if the manager does not implement
             // IObjectManager8.
@@ -189,6 +188,22 @@ namespace CodeBase.Extensions
                 from objectStub in objectsStubs
                 from descendant in om.GetDescendants(objectStub, includeHeads)
                 select descendant;
+        }
+
+        /// <summary>
+        /// The stubs of the objects of type <typeparamref name="T"/> among the given stubs.
+        /// </summary>
+        public static IEnumerable<IMetaObjectStub> GetAllObjectsAsStub<T>(this IEnumerable<IMetaObjectStub> objectsStubs)
+        {
+            return objectsStubs.Where(stub => typeof(T).IsAssignableFrom(stub.ObjectType));
+        }
+
+        /// <summary>
+        /// The descendants of the given stubs, through the object manager.
+        /// </summary>
+        public static IEnumerable<IMetaObjectStub> GetDescendants(this IEnumerable<IMetaObjectStub> objectsStubs, bool includeHeads = false)
+        {
+            return AP.Deps.ObjectMgr.GetDescendants(objectsStubs, includeHeads);
         }
 
         [Obsolete("MULTI-TARGET. Use CodeObject.Finder.GetPlcDeviceFrom().")]

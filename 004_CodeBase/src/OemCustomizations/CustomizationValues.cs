@@ -7,7 +7,7 @@ namespace CodeBase.OemCustomizations
     /// <summary>
     /// Holds customization entries in insertion order; lookups return the first entry that matches.
     /// </summary>
-    public class CustomizationValues
+    public class CustomizationValues : IEnumerable<ICustomizationValue>
     {
         public void Add(string section, string key, object value)
         {
@@ -57,6 +57,16 @@ namespace CodeBase.OemCustomizations
 
             value = null;
             return false;
+        }
+
+        public IEnumerator<ICustomizationValue> GetEnumerator()
+        {
+            return _customValues.GetEnumerator();
+        }
+
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
         }
 
         private ICustomizationValue GetCustomizationValue(string section, string key)

@@ -4,7 +4,6 @@ using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.ObjectsWin;
 using PELTELOR.ElreVia.ControlsContrib;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Objects;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Parameters;
 using super = PELTELOR.ElreVia.Core.Parameters;

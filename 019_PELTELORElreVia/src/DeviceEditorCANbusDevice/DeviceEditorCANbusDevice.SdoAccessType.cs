@@ -1,4 +1,4 @@
-using PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.PropertyGridHelper;
+using PELTELOR.ElreVia.DeviceEditorJ1939.Controls.PropertyGridHelper;
 
 namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice
 {

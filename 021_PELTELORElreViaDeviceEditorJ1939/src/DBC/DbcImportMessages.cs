@@ -15,7 +15,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.DBC
         /// entry or object in the device; the wrapped log message carries its own line.
         /// </summary>
         public DbcImportMessage(LogMessage logMessage)
-            : base(-1, Guid.Empty, isDialogMessage: false)
+            : base(-1, Guid.Empty, bCompileMessage: false)
         {
             _logMessage = logMessage;
         }

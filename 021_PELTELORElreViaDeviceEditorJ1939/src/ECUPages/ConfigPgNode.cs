@@ -165,7 +165,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ECUPages
                     return ItemData.usLength;
 
                 case ColumnType:
-                    return ItemData.Type == IdentifierType.global ? Strings.Broadcast : Strings.Peer2Peer;
+                    return ItemData.Type == DAOLayer.ParameterGroup.PGType.BROADCAST ? Strings.Broadcast : Strings.Peer2Peer;
                 default:
                     throw new System.ArgumentOutOfRangeException(nameof(nColumnIndex));
             }
@@ -190,7 +190,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ECUPages
                     ItemData.PropertyList[ConfigParameterGroup.NameId].Value = (value as IconLabelTreeTableViewCellData)?.Label;
                     break;
                 case ColumnLength:
-                    ItemData.PropertyList[ConfigParameterGroup.LengthId].Value = value;
+                    ItemData.PropertyList[ConfigParameterGroup.BytesizeId].Value = value;
                     break;
             }
             // Raised on every call, also for columns that store nothing, so the consistency check
@@ -271,6 +271,15 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ECUPages
         public const int ColumnLength = 4;
         public const int ColumnType = 5;
 
+        /// <summary>
+        /// The columns of a signal row that give its place in the PG's memory.
+        /// </summary>
+        public enum Headline
+        {
+            Start = ColumnBitposition,
+            Size = ColumnLength
+        }
+
         public ConfigSignalNode(ConfigPgNode pg, ConfigSignal signal, ConfigPgSelectModel model)
         {
             _pg = pg;
@@ -349,14 +358,14 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ECUPages
                     ItemData.PropertyList[ConfigSignal.NameId].Value = (value as IconLabelTreeTableViewCellData)?.Label;
                     break;
                 case ColumnLength:
-                    ItemData.PropertyList[ConfigSignal.LengthId].Value = value;
+                    ItemData.PropertyList[ConfigSignal.BitsizeId].Value = value;
                     break;
                 case ColumnBitposition:
                     // Splits the absolute bit offset back into byte and bit, e.g. 19 gives byte 2
                     // bit 3; the value must be a boxed uint or the cast throws.
                     var val = (uint) value;
-                    ItemData.PropertyList[ConfigSignal.BitPosId].Value = (byte) (val % 8);
-                    ItemData.PropertyList[ConfigSignal.BytePosId].Value = val / 8;
+                    ItemData.PropertyList[ConfigSignal.BitpositionId].Value = (byte) (val % 8);
+                    ItemData.PropertyList[ConfigSignal.BytepositionId].Value = val / 8;
                     break;
             }
             // Passes the group as parent so the model rechecks that group.

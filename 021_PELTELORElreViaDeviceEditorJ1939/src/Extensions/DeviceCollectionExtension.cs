@@ -24,7 +24,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.Extensions
             List<IDeviceDescription> devdescs = new List<IDeviceDescription>();
 
             // Asks only for the interfaces allowed at position 0 of the parent.
-            string[] stAllowedInterfaces = parentDevice.GetPossibleInterfacesForInsert(0);
+            string[] stAllowedInterfaces = (parentDevice as IDeviceObject4)?.GetPossibleInterfacesForInsert(0);
 
             // A null array and an empty array both mean nothing can be inserted.
             if (stAllowedInterfaces?.Any() ?? false)

@@ -55,7 +55,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ManagerPages
             // 
             // _managerConfigBindingSource
             // 
-            this._managerConfigBindingSource.DataSource = typeof(PELTELOR.ElreVia.DeviceEditorJ1939.ManagerPages.ManagerConfigModel);
+            this._managerConfigBindingSource.DataSource = typeof(PELTELOR.ElreVia.DeviceEditorJ1939.ManagerConfigModel);
             // 
             // databaseListBindingSource
             // 

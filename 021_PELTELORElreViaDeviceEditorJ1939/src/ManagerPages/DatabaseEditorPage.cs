@@ -24,7 +24,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ManagerPages
         {
             // BeginInit defers binding-source updates until EndInit, so the list box does not bind
             // to a half-loaded model while the handler reloads it.
-            _managerConfigBindingSource.BeginInit();
+            ((System.ComponentModel.ISupportInitialize)_managerConfigBindingSource).BeginInit();
 
             // Guid.Empty when no device object is associated; ReloadAllOpenedDatabaseEditors then
             // skips no manager.
@@ -40,7 +40,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ManagerPages
 
             _managerConfigBindingSource.DataSource = _configModel;
 
-            _managerConfigBindingSource.EndInit();
+            ((System.ComponentModel.ISupportInitialize)_managerConfigBindingSource).EndInit();
         }
 
         /// <summary>

@@ -221,8 +221,8 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Groups
         {
             AddColumn(GroupRes.ColumnAssigned, HorizontalAlignment.Left, CheckBoxTreeTableViewRenderer.CheckBox, CheckBoxTreeTableViewEditor.CheckBox, true);
             AddColumn(GroupRes.ColumnSlave, HorizontalAlignment.Left, new IconLabelTreeTableViewRenderer(false), TextBoxTreeTableViewEditor.TextBox, true);
-            AddColumn(GroupRes.ColumnSync, HorizontalAlignment.Center, CheckBoxRenderer.CheckBox, CheckBoxTreeTableViewEditor.CheckBox, true);
-            AddColumn(GroupRes.ColumnFreeze, HorizontalAlignment.Center, CheckBoxRenderer.CheckBox, CheckBoxTreeTableViewEditor.CheckBox, true);
+            AddColumn(GroupRes.ColumnSync, HorizontalAlignment.Center, CheckBoxTreeTableViewRenderer.CheckBox, CheckBoxTreeTableViewEditor.CheckBox, true);
+            AddColumn(GroupRes.ColumnFreeze, HorizontalAlignment.Center, CheckBoxTreeTableViewRenderer.CheckBox, CheckBoxTreeTableViewEditor.CheckBox, true);
             icons = APEnvironment.CreateDeviceEditorFactoryAsIHasDynamicIcons();
         }
 

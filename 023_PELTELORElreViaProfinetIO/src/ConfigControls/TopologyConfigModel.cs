@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia.Controls.Controls;
 using System.Drawing;
 using PELTELOR.ElreVia.ProfinetIO.Config;
+using PELTELOR.ElreVia.ProfinetIO.Data;
 using PELTELOR.ElreVia.ProfinetIO.Util;
 using PELTELOR.ElreVia.ProfinetIO.Topology;
 

@@ -13,6 +13,7 @@ using System.Threading;
 using System.Linq;
 
 using PELTELOR.ElreVia.ProfinetIO.Tci.Pid;
+using PELTELOR.ElreVia.ProfinetIO.Data;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;

@@ -17,6 +17,7 @@ using PELTELOR.ElreVia.ProfinetIO.Tci.Prim;
 using PELTELOR.ElreVia.ProfinetIO.Tci.Tpf;
 using PELTELOR.ElreVia.ProfinetIO.Tci.Pid;
 using PELTELOR.ElreVia.ProfinetIO.Util;
+using PELTELOR.ElreVia.DeviceEditorModbusSerialSlave.Util;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.ProfinetIO.Config;
@@ -26,7 +27,7 @@ using System.Linq;
 using PELTELOR.ElreVia.DeviceEditor.Util;
 using PELTELOR.ElreVia.ProfinetIO.Data;
 using PELTELOR.ElreVia.DeviceIdentification;
-using PELTELOR.ElreVia.ProfinetIO.TCI.TCIResource;
+using PELTELOR.ElreVia.ProfinetIO.TCI;
 using PELTELOR.ElreVia.ProfinetIO.GSDML;
 
 namespace PELTELOR.ElreVia.ProfinetIO.TCI

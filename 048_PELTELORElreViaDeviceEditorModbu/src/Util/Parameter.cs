@@ -319,6 +319,14 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusSerialSlave.Util
   public static class ParamUtil
   {
     /// <summary>
+    /// Gives the IEC array literal of the bytes, "[1, 2, 3]".
+    /// </summary>
+    public static String CreateIECArray(byte[] values)
+    {
+      return "[" + String.Join(", ", Array.ConvertAll(values, value => value.ToString())) + "]";
+    }
+
+    /// <summary>
     /// Gives "[192, 168, 0, 1]" for four bytes, and null for any other length or null.
     /// </summary>
     public static String CreateArrayStringFromIP(byte[] ipBytes)
@@ -337,7 +345,7 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusSerialSlave.Util
       }
     }
 
-    public static T[] CreateNumericArray<T>(string stValue, out bool error) where T : IConvertible
+    public static T[] CreateNumericArray<T>(this string stValue, out bool error) where T : IConvertible
     {
       // Whitespace runs become one space, then brackets and commas split the text; "[1, 2]" gives
       // parts "1" and " 2", so the IEC parser must accept the leading space.

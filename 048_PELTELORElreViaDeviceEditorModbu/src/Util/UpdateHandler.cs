@@ -104,7 +104,7 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusSerialSlave.Util
             }
 		}
 
-		private void SaveData(bool force)
+		public void SaveData(bool force)
 		{
             // Non-short-circuit OR; force saves even without recorded edits.
             if (_bModelChanged | force)

@@ -42,35 +42,35 @@ namespace Hadron.Bindings
         {
             // The alarm mapping is the only one of the three created with isIecString false, so it
             // is configured differently from the input and setpoint mappings.
-            _mappingAlarm = AP.Deps.MappingVariableFactory.Create(isIecString: false,
-                                                                  isMust: false,
-                                                                  isNamedValid: false,
-                                                                  isNumericConstant: false,
-                                                                  isSimpleType: false,
-                                                                  isDerivativeType: false,
-                                                                  isArray: true,
-                                                                  isStruct: false);
+            _mappingAlarm = AP.Deps.MappingVariableFactory.Create(false, // isIecString
+                                                                  false, // isMust
+                                                                  false, // isNamedValid
+                                                                  false, // isNumericConstant
+                                                                  false, // isSimpleType
+                                                                  false, // isDerivativeType
+                                                                  true, // isArray
+                                                                  false); // isStruct
 
             // The input mapping is created with isIecString true, unlike the alarm mapping.
-            _mappingInput = AP.Deps.MappingVariableFactory.Create(isIecString: true,
-                                                                  isMust: false,
-                                                                  isNamedValid: false,
-                                                                  isNumericConstant: false,
-                                                                  isSimpleType: false,
-                                                                  isDerivativeType: false,
-                                                                  isArray: true,
-                                                                  isStruct: false);
+            _mappingInput = AP.Deps.MappingVariableFactory.Create(true, // isIecString
+                                                                  false, // isMust
+                                                                  false, // isNamedValid
+                                                                  false, // isNumericConstant
+                                                                  false, // isSimpleType
+                                                                  false, // isDerivativeType
+                                                                  true, // isArray
+                                                                  false); // isStruct
 
             // The setpoint is the only mapping here created with isNumericConstant true, which
             // matches the separate IsSetpointNumericConstant flag further down.
-            _mappingSetPoint = AP.Deps.MappingVariableFactory.Create(isIecString: true,
-                                                                     isMust: false,
-                                                                     isNamedValid: false,
-                                                                     isNumericConstant: true,
-                                                                     isSimpleType: false,
-                                                                     isDerivativeType: false,
-                                                                     isArray: true,
-                                                                     isStruct: false);
+            _mappingSetPoint = AP.Deps.MappingVariableFactory.Create(true, // isIecString
+                                                                     false, // isMust
+                                                                     false, // isNamedValid
+                                                                     true, // isNumericConstant
+                                                                     false, // isSimpleType
+                                                                     false, // isDerivativeType
+                                                                     true, // isArray
+                                                                     false); // isStruct
         }
 
         #region IDeviceBinding interface property implementations

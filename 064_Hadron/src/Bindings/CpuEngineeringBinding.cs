@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using DeviceBinding;
 using DeviceBinding.Mappings;
 using DeviceBinding.Mappings.Verifiers;
+using CodeBase.Verifiers;
 using Hadron.Bindings.Verifiers;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
@@ -35,22 +36,22 @@ namespace Hadron.Bindings
         /// </summary>
         public CpuEngineeringBinding()
         {
-            _inputVariable = AP.Deps.MappingVariableFactory.Create(isIecString: false,
-                                                                         isMust: false,
-                                                                         isNamedValid: false,
-                                                                         isNumericConstant: false,
-                                                                         isSimpleType: false,
-                                                                         isDerivativeType: false,
-                                                                         isArray: true,
-                                                                         isStruct: false);
-            _engineeringVariable = AP.Deps.MappingVariableFactory.Create(isIecString: false,
-                                                                               isMust: false,
-                                                                               isNamedValid: false,
-                                                                               isNumericConstant: false,
-                                                                               isSimpleType: false,
-                                                                               isDerivativeType: false,
-                                                                               isArray: true,
-                                                                               isStruct: false);
+            _inputVariable = AP.Deps.MappingVariableFactory.Create(false, // isIecString
+                                                                   false, // isMust
+                                                                   false, // isNamedValid
+                                                                   false, // isNumericConstant
+                                                                   false, // isSimpleType
+                                                                   false, // isDerivativeType
+                                                                   true, // isArray
+                                                                   false); // isStruct
+            _engineeringVariable = AP.Deps.MappingVariableFactory.Create(false, // isIecString
+                                                                         false, // isMust
+                                                                         false, // isNamedValid
+                                                                         false, // isNumericConstant
+                                                                         false, // isSimpleType
+                                                                         false, // isDerivativeType
+                                                                         true, // isArray
+                                                                         false); // isStruct
         }
 
 

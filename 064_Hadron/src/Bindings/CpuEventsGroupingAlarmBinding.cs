@@ -23,14 +23,14 @@ namespace Hadron.Bindings
         /// </summary>
         public CpuEventsGroupingAlarmBinding()
         {
-            AlarmExcessiveMappingVariable = AP.Deps.MappingVariableFactory.Create(isIecString: false,
-                                                                                        isMust: false,
-                                                                                        isNamedValid: false,
-                                                                                        isNumericConstant: false,
-                                                                                        isSimpleType: false,
-                                                                                        isDerivativeType: false,
-                                                                                        isArray: true,
-                                                                                        isStruct: false);
+            AlarmExcessiveMappingVariable = AP.Deps.MappingVariableFactory.Create(false, // isIecString
+                                                                                  false, // isMust
+                                                                                  false, // isNamedValid
+                                                                                  false, // isNumericConstant
+                                                                                  false, // isSimpleType
+                                                                                  false, // isDerivativeType
+                                                                                  true, // isArray
+                                                                                  false); // isStruct
         }
 
         /// <inheritdoc/>

@@ -96,7 +96,7 @@ namespace Hadron.Bindings
     /// </summary>
     [PositionId(2147575042L, (short) 1)]
     [PropertyDescription(ParameterSubElementName = "VariableName")]
-    [MappingVariableNameVerifier(propertyName: nameof(MappingVariable))]
+    [MappingVariableNameVerifier(mappingVariablePropertyName: nameof(MappingVariable))]
     [VariableNameDataTypeVerifier]
     [VisibleInGrid]
     public string VariableName
@@ -140,7 +140,7 @@ namespace Hadron.Bindings
     /// </summary>
     [PositionId(2147575042L, (short) 2)]
     [PropertyDescription(ParameterSubElementName = "Quality")]
-    [MappingVariableNameVerifier(propertyName: nameof(QualityMappingVariable))]
+    [MappingVariableNameVerifier(mappingVariablePropertyName: nameof(QualityMappingVariable))]
     [QualityVerifier]
     [VisibleInGrid]
     public string Quality

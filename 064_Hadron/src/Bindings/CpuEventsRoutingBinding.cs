@@ -25,23 +25,23 @@ namespace Hadron.Bindings
         /// </summary>
         public CpuEventsRoutingBinding()
         {
-            InputMappingVariable = AP.Deps.MappingVariableFactory.Create(isIecString: false,
-                                                                          isMust: false,
-                                                                          isNamedValid: false,
-                                                                          isNumericConstant: false,
-                                                                          isSimpleType: false,
-                                                                          isDerivativeType: false,
-                                                                          isArray: true,
-                                                                          isStruct: false);
+            InputMappingVariable = AP.Deps.MappingVariableFactory.Create(false, // isIecString
+                                                                         false, // isMust
+                                                                         false, // isNamedValid
+                                                                         false, // isNumericConstant
+                                                                         false, // isSimpleType
+                                                                         false, // isDerivativeType
+                                                                         true, // isArray
+                                                                         false); // isStruct
 
-            OutputMappingVariable = AP.Deps.MappingVariableFactory.Create(isIecString: false,
-                                                                           isMust: false,
-                                                                           isNamedValid: false,
-                                                                           isNumericConstant: false,
-                                                                           isSimpleType: false,
-                                                                           isDerivativeType: false,
-                                                                           isArray: true,
-                                                                           isStruct: false);
+            OutputMappingVariable = AP.Deps.MappingVariableFactory.Create(false, // isIecString
+                                                                          false, // isMust
+                                                                          false, // isNamedValid
+                                                                          false, // isNumericConstant
+                                                                          false, // isSimpleType
+                                                                          false, // isDerivativeType
+                                                                          true, // isArray
+                                                                          false); // isStruct
         }
         #region IDeviceBinding - Interface property implementations
 

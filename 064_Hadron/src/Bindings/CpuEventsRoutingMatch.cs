@@ -22,7 +22,7 @@ namespace Hadron.Bindings
     {
       // The device must be the CPU and its version must parse; if either check fails, no match is
       // made.
-      if (!AP.NextoHX.Looks.Cpu.IsDevice(deviceIdentification)) return false;
+      if (!Hadron.AP.NextoHX.Looks.Cpu.IsDevice(deviceIdentification)) return false;
 
       Version version;
       // An empty or unparsable version string is rejected rather than treated as new enough.

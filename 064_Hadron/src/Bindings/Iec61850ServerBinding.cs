@@ -2,7 +2,7 @@ using DeviceBinding;
 using DeviceBinding.Mappings;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Components;
-using Hadron.Bindings.Properties;
+using Hadron;
 
 namespace Hadron.Bindings
 {

@@ -4,7 +4,7 @@ using DeviceBinding.Mappings.Verifiers;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Engineering.Common;
 using PELTELOR.ElreVia.Core.Objects;
-using Hadron.Bindings.Properties;
+using Hadron;
 using OEM;
 using System;
 using Hadron.Bindings.Verifiers;

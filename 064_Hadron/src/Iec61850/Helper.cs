@@ -6,8 +6,7 @@ using CodeObject;
 using System.Collections.Generic;
 using System.Linq;
 using Evsatro.Devices;
-using static AP.NextoHX;
-using static AP.NextoHX.Looks;
+using static Hadron.AP;
 
 namespace Hadron.Iec61850
 {

@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using Evsatro.DiagramEditor.Verifications;
 using Evsatro.Devices;
-using static AP.NextoHX.Looks;
+using static Hadron.AP;
 
 namespace Hadron.Iec61850
 {
@@ -23,7 +23,7 @@ namespace Hadron.Iec61850
 
             var plcDeviceStub = verifier.Context.GetPlcDeviceStub();
 
-            if (Target.IsDevice(plcDeviceStub) == false)
+            if (NextoHX.Looks.Target.IsDevice(plcDeviceStub) == false)
                 return;
 
             // Each server is built and verified in turn, so parsing errors in one stop the

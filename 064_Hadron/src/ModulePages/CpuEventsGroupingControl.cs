@@ -36,10 +36,10 @@ namespace Hadron.ModulePages
          var cpuEventsGroupingAlarms = AP.Deps.DeviceAdapterFactory.Create();
          // Two adapters: one feeds the alarm delay field through the loader, the other feeds the
          // grouping grid.
-         _ = cpuEventsGroupingAlarms.AddDeviceBindType(typeof(CpuEventsGroupingAlarmBinding));
+         cpuEventsGroupingAlarms.AddDeviceBindType(typeof(CpuEventsGroupingAlarmBinding));
 
          var cpuEventsGroupingEntries = AP.Deps.DeviceAdapterFactory.Create();
-         _ = cpuEventsGroupingEntries.AddDeviceBindType(typeof(CpuEventsGroupingBinding));
+         cpuEventsGroupingEntries.AddDeviceBindType(typeof(CpuEventsGroupingBinding));
 
          var projectHandle = deviceEditorFrame.Editor.ProjectHandle;
          var nodeGuid = deviceEditorFrame.Editor.ObjectGuid;
@@ -51,11 +51,11 @@ namespace Hadron.ModulePages
 
          // Only the grid is registered, so OnlineModeExcludeList and online switching cover just
          // the grid's handler.
-         _ = _onlineControlsMgr.AddHandler(new OnlineDeviceDataGridHandler(deviceDataGrid));
+         _onlineControlsMgr.AddHandler(new OnlineDeviceDataGridHandler(deviceDataGrid));
 
          // User status is keyed by the edited node and this control's full type name.
          _controlUserStatusMgr = new ControlUserStatusManager(nodeGuid, GetType().FullName);
-         _ = _controlUserStatusMgr.AddHandler(new DeviceDataGridUserStatusHandler(deviceDataGrid));
+         _controlUserStatusMgr.AddHandler(new DeviceDataGridUserStatusHandler(deviceDataGrid));
       }
 
       /// <summary>
@@ -109,7 +109,7 @@ namespace Hadron.ModulePages
          _loader.Reload();
          deviceDataGrid.Reload();
          // Runs after both reloads, so the status is restored onto the freshly loaded grid.
-         _ = _controlUserStatusMgr.RestoreAll();
+         _controlUserStatusMgr.RestoreAll();
       }
 
       /// <summary>

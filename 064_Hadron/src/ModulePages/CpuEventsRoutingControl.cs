@@ -1,4 +1,4 @@
-using AP.Deps;
+using static Hadron.AP;
 using CodeBaseUI.ControlUserStatus;
 using CodeBaseUI.Grid;
 using CodeBaseUI.OnlineMode;
@@ -46,7 +46,7 @@ namespace Hadron.ModulePages
             InitializeComponent();
 
             // Get device adapter.
-            IDeviceAdapter deviceAdapter = DeviceAdapterFactory.Create(typeof(Hadron.Bindings.CpuEventsRoutingBinding));
+            IDeviceAdapter deviceAdapter = Deps.DeviceAdapterFactory.Create(typeof(Hadron.Bindings.CpuEventsRoutingBinding));
 
             // Get parent project and device editor objects handle and guid to initialize device adapter and data grid.
             IEditor editor = deviceEditorFrame.Editor;

@@ -33,7 +33,7 @@ namespace Hadron.ModulePages
 
          // Create deviceAdaptor that binds the CpuParameters interface
          var cpuParametersAdaptor = AP.Deps.DeviceAdapterFactory.Create();
-         _ = cpuParametersAdaptor.AddDeviceBindType(typeof(Hadron.Bindings.CpuBinding));
+         cpuParametersAdaptor.AddDeviceBindType(typeof(Hadron.Bindings.CpuBinding));
 
          _loader = new FormParameterLoader(cpuParametersAdaptor, deviceEditorFrame.Editor, errorProvider, 0);
 

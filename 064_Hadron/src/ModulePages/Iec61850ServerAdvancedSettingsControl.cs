@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Windows.Forms;
 using DeviceBinding;
-using AP.Deps;
+using static Hadron.AP;
 using CodeBaseUI.Loader;
 using CodeBus;
 using PELTELOR.ElreVia.Core.Objects;
@@ -38,7 +38,7 @@ namespace Hadron.ModulePages
             this.InitializeComponent();
 
             // Get device adapter.
-            IDeviceAdapter deviceAdapter = DeviceAdapterFactory.Create(typeof(Hadron.Bindings.Iec61850ServerAdvancedSettingsBinding));
+            IDeviceAdapter deviceAdapter = Deps.DeviceAdapterFactory.Create(typeof(Hadron.Bindings.Iec61850ServerAdvancedSettingsBinding));
 
             // Get editor for getting resources.
             IEditor editor = deviceEditorFrame.Editor;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using AP.Deps;
+using static Hadron.AP;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.DeviceEditor;
@@ -43,7 +43,7 @@ namespace Hadron.ModulePages
             this.InitializeComponent();
 
             // Get device adapter.
-            IDeviceAdapter deviceAdapter = DeviceAdapterFactory.Create();
+            IDeviceAdapter deviceAdapter = Deps.DeviceAdapterFactory.Create();
             // The adapter is created without a binding, and the binding type is added before Setup
             // passes the adapter to the grid.
             deviceAdapter.AddDeviceBindType(typeof(Iec61850ServerMappingBinding));

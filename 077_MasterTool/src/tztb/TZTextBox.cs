@@ -18,6 +18,16 @@ namespace tztb
             _showErrorMessageCallbackTztb = showErrorMessageCallback ?? _showErrorMessageCallbackTztb;
         }
 
+        /// <summary> Tool tip text shown for the box. </summary>
+        public string ToolTipText { get; set; }
+
+        /// <summary> The time zone's parts (hours, minutes), as the text holds them separated by ':'. </summary>
+        public string[] TZStringArray
+        {
+            get { return Text.Split(':'); }
+            set { Text = string.Join(":", value); }
+        }
+
         /// <summary> Raised whenever the time zone text changes. </summary>
         public event EventHandler ValueChanged;
 

@@ -17,6 +17,8 @@ namespace Protocols.Diagnostic
         // 029 (the DNP3 server) names its server form so.
         DnpServer = Server,
         // 079 (the MMS client) names its client form so.
-        PlcShell = Client
+        PlcShell = Client,
+        // 064 (the HX CPU) names its per-device (module) form so.
+        ByDevice = Module
     }
 }

@@ -22,6 +22,7 @@ namespace SafetySupport.Commands
     using CodeBase.Extensions;
     using CodeBase.Messages;
     using CodeObject;
+    using AP = SafetySupport.AP;
     using DeviceDataBase = Evsatro.Devices.DeviceData.DevicesBase.DeviceDataBase;
     using ModuleDataBase = Evsatro.Devices.DeviceData.DevicesBase.ModuleDataBase;
     using RackDataBase = Evsatro.Devices.DeviceData.DevicesBase.RackDataBase;

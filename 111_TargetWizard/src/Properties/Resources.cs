@@ -17,5 +17,15 @@ namespace TargetWizard.Properties
         internal static string Wizard_Controller => ResourceManager.GetString("Wizard_Controller", Culture);
 
         internal static string Wizard_Fieldbuses => ResourceManager.GetString("Wizard_Fieldbuses", Culture);
+
+        internal static string Wizard_Back => ResourceManager.GetString("Wizard_Back", Culture);
+
+        internal static string Wizard_Cancel => ResourceManager.GetString("Wizard_Cancel", Culture);
+
+        internal static string Wizard_Finish => ResourceManager.GetString("Wizard_Finish", Culture);
+
+        internal static string Wizard_Next => ResourceManager.GetString("Wizard_Next", Culture);
+
+        internal static string Wizard_Title => ResourceManager.GetString("Wizard_Title", Culture);
     }
 }

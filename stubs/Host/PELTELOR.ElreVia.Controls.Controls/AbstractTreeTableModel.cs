@@ -37,12 +37,17 @@ namespace PELTELOR.ElreVia.Controls.Controls
 			return _underlyingModel.GetColumn(nColumnIndex);
 		}
 
-		public void RaiseChanged(TreeTableModelEventArgs e)
+		public void Sort(ITreeTableNode node, bool recurse, System.Collections.IComparer comparer)
+		{
+			_underlyingModel.Sort(node, recurse, comparer);
+		}
+
+		public virtual void RaiseChanged(TreeTableModelEventArgs e)
 		{
 			_underlyingModel.RaiseChanged(e);
 		}
 
-		protected void RaiseStructureChanged(TreeTableModelEventArgs e)
+		public void RaiseStructureChanged(TreeTableModelEventArgs e)
 		{
 			_underlyingModel.RaiseStructureChanged(e);
 		}
@@ -50,7 +55,15 @@ namespace PELTELOR.ElreVia.Controls.Controls
 		/// <summary>
 		/// Tells the views that a node was inserted below the event's parent node.
 		/// </summary>
-		protected void RaiseInserted(TreeTableModelEventArgs e)
+		public void RaiseInserted(TreeTableModelEventArgs e)
+		{
+			_underlyingModel.RaiseStructureChanged(e);
+		}
+
+		/// <summary>
+		/// Tells the views that a node was removed below the event's parent node.
+		/// </summary>
+		public void RaiseRemoved(TreeTableModelEventArgs e)
 		{
 			_underlyingModel.RaiseStructureChanged(e);
 		}

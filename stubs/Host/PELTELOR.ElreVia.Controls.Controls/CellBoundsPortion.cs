@@ -8,6 +8,14 @@ namespace PELTELOR.ElreVia.Controls.Controls
 		Entire,
 		Content,
 		Label,
-		Value = Content
+		Value = Content,
+		Icon,
+		Text = Label,
+		EditControl,
+		Everything,
+		EntireCellWithoutExpandBox = 5,
+		Renderer,
+		ToEnd,
+		Cell = Entire, ContentArea = Content, Inner = Content
 	}
 }

@@ -6,5 +6,10 @@ namespace PELTELOR.ElreVia.Controls.Controls
 	public class CheckBoxTreeTableViewEditor : ITreeTableViewEditor
 	{
 		public static readonly CheckBoxTreeTableViewEditor CheckBox = new CheckBoxTreeTableViewEditor();
+
+		public virtual bool OneClickEdit(TreeTableViewNode node, int nColumnIndex)
+		{
+			return true;
+		}
 	}
 }

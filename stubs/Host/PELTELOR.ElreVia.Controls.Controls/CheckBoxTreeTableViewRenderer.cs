@@ -9,7 +9,10 @@ namespace PELTELOR.ElreVia.Controls.Controls
 	{
 		public static readonly CheckBoxTreeTableViewRenderer CheckBox = new CheckBoxTreeTableViewRenderer();
 
-		public void DrawCell(TreeTableViewNode node, int nColumnIndex, Graphics g)
+		// The same check box, drawn greyed for a cell that can't be edited.
+		public static readonly CheckBoxTreeTableViewRenderer CheckBoxWithReadOnly = new CheckBoxTreeTableViewRenderer();
+
+		public virtual void DrawCell(TreeTableViewNode node, int nColumnIndex, Graphics g)
 		{
 			Rectangle bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Label);
 			ControlPaint.DrawCheckBox(g, bounds.X, bounds.Y + (bounds.Height - 13) / 2, 13, 13, true.Equals(node.CellValues[nColumnIndex]) ? ButtonState.Checked : ButtonState.Normal);

@@ -71,6 +71,16 @@ namespace PELTELOR.ElreVia.Controls.Controls
 			RaiseStructureChanged(new TreeTableModelEventArgs(null, -1, null));
 		}
 
+		// Sorts the root nodes (the only children the default model keeps itself) with the given comparer.
+		public void Sort(ITreeTableNode node, bool recurse, System.Collections.IComparer comparer)
+		{
+			if (node == null || node == _sentinel)
+			{
+				_sentinel.Children.Sort(comparer.Compare);
+				RaiseStructureChanged(new TreeTableModelEventArgs(null, -1, null));
+			}
+		}
+
 		public void RaiseStructureChanged(TreeTableModelEventArgs e)
 		{
 			StructureChanged?.Invoke(this, e);
@@ -130,6 +140,22 @@ namespace PELTELOR.ElreVia.Controls.Controls
 				Children[nIndex1] = Children[nIndex2];
 				Children[nIndex2] = node;
 			}
+		}
+
+		/// <summary>
+		/// Tells the views that a node was inserted below the event's parent node.
+		/// </summary>
+		public void RaiseInserted(TreeTableModelEventArgs e)
+		{
+			RaiseStructureChanged(e);
+		}
+
+		/// <summary>
+		/// Tells the views that a node was removed below the event's parent node.
+		/// </summary>
+		public void RaiseRemoved(TreeTableModelEventArgs e)
+		{
+			RaiseStructureChanged(e);
 		}
 	}
 }

@@ -9,6 +9,8 @@ namespace PELTELOR.ElreVia.Controls.Controls
 	{
 		public bool Collapsible { get; set; }
 
+		public bool Collapsed { get; set; }
+
 		public int ExpandedHeight { get; set; }
 
 		public Font HeaderFont { get; set; }

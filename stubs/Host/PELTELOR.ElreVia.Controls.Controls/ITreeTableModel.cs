@@ -17,5 +17,11 @@ namespace PELTELOR.ElreVia.Controls.Controls
 		event TreeTableModelEventHandler StructureChanged;
 
 		event TreeTableModelEventHandler Changed;
+
+		void RaiseChanged(TreeTableModelEventArgs e);
+
+		void RaiseInserted(TreeTableModelEventArgs e);
+
+		void RaiseRemoved(TreeTableModelEventArgs e);
 	}
 }

@@ -13,6 +13,12 @@ namespace PELTELOR.ElreVia.Controls.Controls
 		{
 		}
 
+		public IconLabelTreeTableViewRenderer(bool bPathEllipses, bool bConsiderReadOnly)
+			: base(bPathEllipses)
+		{
+			_bConsiderReadOnly = bConsiderReadOnly;
+		}
+
 		public override void DrawCell(TreeTableViewNode node, int nColumnIndex, Graphics g)
 		{
 			IconLabelTreeTableViewCellData data = node.CellValues[nColumnIndex] as IconLabelTreeTableViewCellData;

@@ -11,6 +11,9 @@ namespace PELTELOR.ElreVia.Controls.Controls
 
 		private readonly bool _bPathEllipses;
 
+		// Whether cells of a read-only view or node are drawn with the read-only colour.
+		protected bool _bConsiderReadOnly = true;
+
 		public LabelTreeTableViewRenderer()
 			: this(false)
 		{
@@ -34,7 +37,12 @@ namespace PELTELOR.ElreVia.Controls.Controls
 
 		public virtual int GetPreferredWidth(TreeTableViewNode node, int nColumnIndex, Graphics g)
 		{
-			return TextRenderer.MeasureText(g, GetStringRepresentation(node, nColumnIndex), node.View.Font).Width;
+			return TextRenderer.MeasureText(g, GetStringForPreferredWidth(node, nColumnIndex), node.View.Font).Width;
+		}
+
+		protected virtual string GetStringForPreferredWidth(TreeTableViewNode node, int nColumnIndex)
+		{
+			return GetStringRepresentation(node, nColumnIndex);
 		}
 
 		public virtual Rectangle GetEditableArea(TreeTableViewNode node, int nColumnIndex, Graphics g)
@@ -60,6 +68,11 @@ namespace PELTELOR.ElreVia.Controls.Controls
 		protected virtual Brush GetForeColorBrush(TreeTableViewNode node, int nColumnIndex)
 		{
 			return new SolidBrush(node.Selected ? SystemColors.HighlightText : node.View.ForeColor);
+		}
+
+		protected virtual Brush GetReadOnlyForeColorBrush(TreeTableViewNode node, int nColumnIndex)
+		{
+			return new SolidBrush(SystemColors.GrayText);
 		}
 
 		protected virtual FontStyle GetFontStyle(TreeTableViewNode node, int nColumnIndex)

@@ -9,7 +9,12 @@ namespace PELTELOR.ElreVia.Controls.Controls
 		{
 			Multiline = true;
 			ScrollBars = ScrollBars.Both;
+			Buffer = new SynEdBuffer(this);
 		}
+
+		public SynEdProperties Properties { get; } = new SynEdProperties();
+
+		public SynEdBuffer Buffer { get; private set; }
 
 		public bool AcceptsEnter
 		{

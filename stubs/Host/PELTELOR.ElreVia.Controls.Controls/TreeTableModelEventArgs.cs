@@ -20,5 +20,9 @@ namespace PELTELOR.ElreVia.Controls.Controls
 		public int Index { get; }
 
 		public ITreeTableNode Node { get; }
+
+		public ITreeTableNode Parent => ParentNode;
+
+		public ITreeTableNode Child => Node;
 	}
 }

@@ -108,6 +108,59 @@ namespace PELTELOR.ElreVia.Controls.Controls
 
 		public bool ToggleOnDblClk { get; set; }
 
+		public bool OnlyWhenFocused { get; set; }
+
+		public event ColumnClickEventHandler ColumnClick;
+
+		/// <summary>
+		/// The selected row, or null while nothing is selected.
+		/// </summary>
+		public TreeTableViewNode FocusedNode
+		{
+			get { return _selectedNodes.Count > 0 ? _selectedNodes[_selectedNodes.Count - 1] : null; }
+		}
+
+		public void DeselectAll()
+		{
+			if (_selectedNodes.Count == 0)
+				return;
+			_selectedNodes.Clear();
+			RaiseSelectionChanged();
+			Invalidate();
+		}
+
+		/// <summary>
+		/// Drops the model and with it every row.
+		/// </summary>
+		public void Clear()
+		{
+			Model = null;
+		}
+
+		/// <summary>
+		/// Remembers the sort order shown in the header of the column.
+		/// </summary>
+		public void SetColumnHeaderSortOrderIcon(int nColumnIndex, SortOrder order)
+		{
+			if (nColumnIndex >= 0 && nColumnIndex < _columns.Count)
+				_columns[nColumnIndex].Tag = order;
+		}
+
+		protected override void OnMouseClick(MouseEventArgs e)
+		{
+			base.OnMouseClick(e);
+			if (e.Y < HeaderHeight && HeaderStyle == ColumnHeaderStyle.Clickable)
+			{
+				int nLeft = 0;
+				for (int i = 0; i < _columns.Count; i++)
+				{
+					if (e.X >= nLeft && e.X < nLeft + _columns[i].Width)
+						ColumnClick?.Invoke(this, new ColumnClickEventArgs(i));
+					nLeft += _columns[i].Width;
+				}
+			}
+		}
+
 		public ITreeTableNode GetModelNode(TreeTableViewNode node)
 		{
 			return node != null ? node.ModelNode : null;
@@ -190,6 +243,22 @@ namespace PELTELOR.ElreVia.Controls.Controls
 		public bool HideSelection { get; set; }
 
 		public event TreeTableViewEditEventHandler BeforeEdit;
+
+		public event TreeTableViewEditEventHandler AfterEditAccepted;
+
+		/// <summary>
+		/// The focused node; the stand-in keeps no focused column, so it is always 0.
+		/// </summary>
+		public TreeTableViewNode GetFocusedNode(out int nColumnIndex)
+		{
+			nColumnIndex = 0;
+			return FocusedNode;
+		}
+
+		public void FitToControl(bool bHeader, bool bShrink)
+		{
+			FitToControl(bHeader, bShrink, false);
+		}
 
 		/// <summary>
 		/// The stand-in shows every node at once: nothing is collapsed.

@@ -30,6 +30,39 @@ namespace PELTELOR.ElreVia.Controls.Controls
 		}
 
 		/// <summary>
+		/// The row's place among its siblings.
+		/// </summary>
+		public int Index
+		{
+			get { return Parent != null ? Parent.Nodes.IndexOf(this) : View.Nodes.IndexOf(this); }
+		}
+
+		/// <summary>
+		/// The stand-in shows every row at once: a row is always expanded.
+		/// </summary>
+		public bool Expanded
+		{
+			get { return true; }
+		}
+
+		public void Expand()
+		{
+		}
+
+		/// <summary>
+		/// Takes the row (and its children) out of the view.
+		/// </summary>
+		public void Remove()
+		{
+			Selected = false;
+			if (Parent != null)
+				Parent.Nodes.Remove(this);
+			else
+				View.Nodes.Remove(this);
+			View.Invalidate();
+		}
+
+		/// <summary>
 		/// The values of the node's cells, one for each column of the view.
 		/// </summary>
 		public object[] CellValues
@@ -41,6 +74,13 @@ namespace PELTELOR.ElreVia.Controls.Controls
 					values[i] = ModelNode.GetValue(i);
 				return values;
 			}
+		}
+
+		/// <summary>
+		/// The stand-in's view shows every row: each is visible.
+		/// </summary>
+		public void EnsureVisible(int nColumnIndex)
+		{
 		}
 
 		public bool Selected
@@ -72,6 +112,21 @@ namespace PELTELOR.ElreVia.Controls.Controls
 			if (enumBoundsPortion != CellBoundsPortion.Entire)
 				bounds.Inflate(-1, -1);
 			return bounds;
+		}
+
+		/// <summary>
+		/// Makes the node the focused one; the stand-in keeps no focused column.
+		/// </summary>
+		public void Focus(int nColumnIndex)
+		{
+			Selected = true;
+		}
+
+		/// <summary>
+		/// The stand-in edits no cell in place, so there is no edit to end.
+		/// </summary>
+		public void EndEdit(int nColumnIndex, bool bCancel)
+		{
 		}
 	}
 }

@@ -115,7 +115,7 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
 			{
 				get
 				{
-					Type impl = Implementations().FirstOrDefault();
+					Type impl = Chosen();
 					return impl != null && TypeGuidAttribute.FromType(impl) != null ? TypeGuidAttribute.FromType(impl).Guid : Guid.Empty;
 				}
 			}
@@ -156,7 +156,7 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
 				InjectSpecificInstanceAttribute specific = _attr as InjectSpecificInstanceAttribute;
 				Type impl = specific != null
 					? ComponentManager.Singleton.GetTypeFromGuid(specific.TypeGuid)
-					: ComponentManager.Singleton.FindImplementations(serviceType).FirstOrDefault();
+					: Chosen(ComponentManager.Singleton.FindImplementations(serviceType).ToList());
 				if (impl == null)
 				{
 					if (_attr.Optional)
@@ -164,6 +164,25 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
 					throw new InvalidOperationException("No component can be injected into " + _name + " (" + serviceType.FullName + ")");
 				}
 				return Make(impl);
+			}
+
+			private Type Chosen()
+			{
+				return Chosen(Implementations().ToList());
+			}
+
+			/// <summary>
+			/// Of several implementations the slot gets the one its name names (the class whose name ends with the slot's name
+			/// less "Provider", the shortest such): slots of a shared interface are told apart only by their names. An optional
+			/// slot that names none of several stays empty; a required one gets the first.
+			/// </summary>
+			private Type Chosen(List<Type> impls)
+			{
+				if (impls.Count < 2)
+					return impls.FirstOrDefault();
+				string stSlot = _name.EndsWith("Provider") ? _name.Substring(0, _name.Length - "Provider".Length) : _name;
+				Type named = impls.Where(impl => stSlot.Length > 0 && impl.Name.EndsWith(stSlot, StringComparison.OrdinalIgnoreCase)).OrderBy(impl => impl.Name.Length).FirstOrDefault();
+				return named ?? (_attr.Optional ? null : impls[0]);
 			}
 
 			private IEnumerable<Type> Implementations()

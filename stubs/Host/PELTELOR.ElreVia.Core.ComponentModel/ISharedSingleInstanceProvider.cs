@@ -7,5 +7,7 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
 	public interface ISharedSingleInstanceProvider<T>
 	{
 		T Value { get; }
+
+		Guid TypeGuid { get; }
 	}
 }

@@ -38,7 +38,20 @@ namespace PELTELOR.ElreVia.Core.Components
 		/// <summary>
 		/// The installed profiles, and the profiles known for information only (none until they are added).
 		/// </summary>
-		public ProfileList ProfileList { get; } = new ProfileList();
+		/// <summary>
+		/// The installed profiles; they are saved in the Profiles folder of the root folder from the first time a profile is named.
+		/// </summary>
+		public ProfileList ProfileList
+		{
+			get
+			{
+				if (_profileList.Folder == null)
+					_profileList.Folder = System.IO.Path.Combine(InstallRootFolder, "Profiles");
+				return _profileList;
+			}
+		}
+
+		private readonly ProfileList _profileList = new ProfileList();
 
 		public ProfileList InformationalProfileList { get; } = new ProfileList();
 
@@ -62,6 +75,22 @@ namespace PELTELOR.ElreVia.Core.Components
 				Scan();
 				return _typesByGuid.Values;
 			}
+		}
+
+		/// <summary>
+		/// The component classes of the plug-in assembly in the file; one that is not loaded yet is loaded first (a loaded assembly of the same name stands for it).
+		/// </summary>
+		public IEnumerable<Type> GetPlugInTypes(string stFile)
+		{
+			Assembly assembly = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => !a.IsDynamic && string.Equals(a.Location, stFile, StringComparison.OrdinalIgnoreCase));
+			if (assembly == null && System.IO.File.Exists(stFile))
+			{
+				AssemblyName name = AssemblyName.GetAssemblyName(stFile);
+				assembly = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.FullName == name.FullName) ?? Assembly.LoadFrom(stFile);
+				lock (_lock)
+					_typesByGuid = null;
+			}
+			return assembly == null ? Enumerable.Empty<Type>() : ComponentTypes.Where(t => t.Assembly == assembly);
 		}
 
 		public Type GetTypeFromGuid(Guid typeGuid)
@@ -96,7 +125,7 @@ namespace PELTELOR.ElreVia.Core.Components
 			{
 				if (string.IsNullOrWhiteSpace(value))
 					throw new ArgumentException("No profile is named " + value, "value");
-				if (!ProfileList.Profiles.ContainsKey(value))
+				if (!ProfileList.GetProfiles().Contains(value))
 				{
 					Profile profile = new Profile();
 					foreach (Guid plugIn in PlugInCache.GetPlugInsFast())
@@ -165,7 +194,7 @@ namespace PELTELOR.ElreVia.Core.Components
 			return Create(GetPlugInType(typeGuid, true));
 		}
 
-		public T CreateInstance<T>(Guid typeGuid) where T : class
+		public T CreateInstance<T>(Guid typeGuid)
 		{
 			return (T)CreateInstance(typeGuid);
 		}
@@ -320,6 +349,11 @@ namespace PELTELOR.ElreVia.Core.Components
 		public bool SameStartupCultureAsOS { get; set; } = true;
 
 		public System.Globalization.CultureInfo SpecificStartupCulture { get; set; } = System.Globalization.CultureInfo.InvariantCulture;
+
+		/// <summary>The culture the UI runs in: the system's, or SpecificStartupCulture.</summary>
+		public System.Globalization.CultureInfo EffectiveCulture => SameStartupCultureAsOS ? System.Globalization.CultureInfo.CurrentUICulture : SpecificStartupCulture;
+
+		public bool Is64BitProcess => Environment.Is64BitProcess;
 
 		/// <summary>The host hands out system instances through its instance factory; here that is the manager itself.</summary>
 		public ComponentManager InstanceFactory => this;

@@ -10,24 +10,28 @@ namespace PELTELOR.ElreVia.Core.Components
 		{
 			Name = name;
 			Title = title;
-			FileName = fileName;
+			_stCodeBase = fileName;
 		}
+
+		/// <summary>
+		/// Where the plug-in's assembly lies.
+		/// </summary>
+		private readonly string _stCodeBase;
 
 		public PlugInName Name { get; }
 
 		public string Title { get; }
 
-		public string FileName { get; }
+		public string FileName => _stCodeBase;
 
 		public string Company { get; set; }
 
 		/// <summary>
-		/// The component classes of the plug-in's assembly (those of a loaded assembly only).
+		/// The component classes of the plug-in's assembly, which is loaded when they are asked for.
 		/// </summary>
 		public TypeInformation[] TypeInfos => TypeInfosFast.ToArray();
 
-		public IEnumerable<TypeInformation> TypeInfosFast => ComponentManager.Singleton.ComponentTypes
-			.Where(t => t.Assembly.Location == FileName)
+		public IEnumerable<TypeInformation> TypeInfosFast => ComponentManager.Singleton.GetPlugInTypes(_stCodeBase)
 			.Select(t => new TypeInformation(t, new OwningPlugInComponent(Name)));
 	}
 }

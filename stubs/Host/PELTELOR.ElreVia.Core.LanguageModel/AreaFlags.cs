@@ -6,6 +6,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	[Flags]
 	public enum AreaFlags
 	{
-		RETAIN = 0x1
+		RETAIN = 0x1,
+		AREA_FLAG_READABLE_ONLINE = 0x2
 	}
 }

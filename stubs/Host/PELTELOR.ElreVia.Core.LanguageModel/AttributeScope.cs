@@ -8,6 +8,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public enum AttributeScope
 	{
-		POU
+		POU,
+		VariableInput
 	}
 }

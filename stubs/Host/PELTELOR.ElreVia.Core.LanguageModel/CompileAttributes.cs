@@ -12,5 +12,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		public const string DO_CHECKS_FOR_IMPLICIT_CODE = "do_checks_for_implicit_code";
 
 		public const string ATTRIBUTE_SIGNATURE_CRC = "signature_crc";
+		public const string ATTRIBUTE_PROPERTY = "property";
+		public const string ATTRIBUTE_GET = "get";
+		public const string ATTRIBUTE_MONITORING = "monitoring";
+		public const string ATTRIBUTEVALUE_CALL = "call";
 	}
 }

@@ -7,5 +7,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	{
 		ContainsCode1,
 		K_BIG_STACK_FRAME,
+		CmpflagHideInCBTrace,
+		CmpflagHideInIecDebug,
+		ACCESSES_PROCESSIMAGE = 4,
+		Current,
+		INSTANCE_ONLY_OUT,
+		IOAccess,
+		NoAccess,
+		TopLevel
 	}
 }

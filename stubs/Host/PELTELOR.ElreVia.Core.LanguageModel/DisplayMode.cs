@@ -4,6 +4,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public enum DisplayMode
 	{
-		Decimal
+		Decimal,
+		None,
+		Binary,
+		Hexadecimal,
+		Hex = Hexadecimal, HexadecimalIEC, GloballyQualified, BaseDependentConstants, CurrentInputDisplayMode, InternalRepresentation, KeepFormat, Minimal, Text
 	}
 }

@@ -10,6 +10,22 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		public Version CompilerVersion { get; set; }
 
 		/// <summary>
+		/// The version a build uses when none is set: the "Version" value of the environment options' "Compiler" key, else 3.5.20.0.
+		/// </summary>
+		public static Version DefaultCompilerVersion
+		{
+			get
+			{
+				PELTELOR.ElreVia.Core.Options.IOptionStorage options = ComponentManager.Singleton.TryGetSystemInstance<PELTELOR.ElreVia.Core.Options.IOptionStorage>();
+				PELTELOR.ElreVia.Core.Options.IOptionKey key = options?.GetRootKey(PELTELOR.ElreVia.Core.Options.OptionRoot.Environment).OpenSubKey("Compiler");
+				Version version;
+				if (key != null && key.HasValue("Version", typeof(string)) && Version.TryParse((string)key["Version"], out version))
+					return version;
+				return new Version(3, 5, 20, 0);
+			}
+		}
+
+		/// <summary>
 		/// The compiler versions installed with the host (none until they are added).
 		/// </summary>
 		public System.Collections.Generic.List<Version> AvailableVersions { get; } = new System.Collections.Generic.List<Version>();

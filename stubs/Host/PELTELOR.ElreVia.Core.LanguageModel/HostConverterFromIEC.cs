@@ -76,6 +76,24 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			typeClass = lValue >= int.MinValue && lValue <= int.MaxValue ? TypeClass.T_DINT : TypeClass.T_LINT;
 		}
 
+		/// <summary>
+		/// The text of a WSTRING literal such as "\"abc\"", with '$' escapes resolved.
+		/// </summary>
+		public string GetDoubleByteString(string stLiteral)
+		{
+			string stText = (stLiteral ?? string.Empty).Trim();
+			if (stText.Length >= 2 && stText[0] == '"' && stText[stText.Length - 1] == '"')
+				stText = stText.Substring(1, stText.Length - 2);
+			System.Text.StringBuilder sb = new System.Text.StringBuilder();
+			for (int i = 0; i < stText.Length; i++)
+			{
+				if (stText[i] == '$' && i + 1 < stText.Length)
+					i++;
+				sb.Append(stText[i]);
+			}
+			return sb.ToString();
+		}
+
 		public bool GetBoolean(string stLiteral)
 		{
 			object value;

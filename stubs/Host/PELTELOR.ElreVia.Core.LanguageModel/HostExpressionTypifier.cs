@@ -1,12 +1,40 @@
-// Stands in for the host framework's expression typifier: the compiler is not rebuilt, so an expression keeps the type it has.
+// Stands in for the host framework's expression typifier: the compiler is not rebuilt, so it gives a name the type that is set for it on the language model manager stand-in (HostLanguageModelManager.VariableTypes), and any other expression keeps the type it has.
 using System;
+using System.Collections.Generic;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public class HostExpressionTypifier : IExpressionTypifier5
 	{
+		private readonly IDictionary<string, ICompiledType> _variableTypes;
+
+		public HostExpressionTypifier()
+			: this(new Dictionary<string, ICompiledType>())
+		{
+		}
+
+		public HostExpressionTypifier(IDictionary<string, ICompiledType> variableTypes)
+		{
+			_variableTypes = variableTypes;
+		}
+
+		/// <summary>
+		/// Types the expression and each expression in it.
+		/// </summary>
 		public void TypifyExpression(IExpression expression)
 		{
+			HostParser.Node node = expression as HostParser.Node;
+			ICompiledType type;
+			if (node != null && (expression is IVariableExpression || expression is ICompoAccessExpression || expression is IIndexAccessExpression) && _variableTypes.TryGetValue(expression.ToString(), out type))
+				node.Type = type;
+			if (expression is IOperatorExpression)
+				Array.ForEach(((IOperatorExpression)expression).Operands, TypifyExpression);
+			else if (expression is ICallExpression)
+				Array.ForEach(((ICallExpression)expression).InputAssigns, input => TypifyExpression(input.RValue));
+			else if (expression is IIndexAccessExpression)
+				Array.ForEach(((IIndexAccessExpression)expression).Accesses, TypifyExpression);
+			else if (expression is HostParser.ParenthesisExpression)
+				TypifyExpression(((HostParser.ParenthesisExpression)expression).Inner);
 		}
 	}
 }

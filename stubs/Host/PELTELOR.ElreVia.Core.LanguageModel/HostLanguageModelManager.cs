@@ -7,11 +7,16 @@ using PELTELOR.ElreVia.Core.Objects;
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	[SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager")]
-	public class HostLanguageModelManager : ILanguageModelManager, ILanguageModelManager6, ILanguageModelManager15, ILanguageModelManager16, ILanguageModelManager17, ILanguageModelManager22, ILanguageModelManager30
+	public class HostLanguageModelManager : ILanguageModelManager, ILanguageModelManager6, ILanguageModelManager10, ILanguageModelManager15, ILanguageModelManager16, ILanguageModelManager17, ILanguageModelManager22, ILanguageModelManager30
 	{
 		public List<ILanguageModelProvider> LanguageModels { get; } = new List<ILanguageModelProvider>();
 
 		public event CompileEventHandler BeforeCompile;
+
+		/// <summary>
+		/// The stand-in loads no libraries lazily, so this is never raised.
+		/// </summary>
+		public event EventHandler AfterLazyLibraryLoad;
 
 		public event CompileEventHandler AfterCompile;
 
@@ -60,9 +65,18 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			get { return new List<IPreCompileContext>(PrecompileContexts.Values).ToArray(); }
 		}
 
+		/// <summary>
+		/// The compile contexts of the applications, as the host's compiler leaves them after a build; the stand-in builds nothing itself.
+		/// </summary>
+		public Dictionary<Guid, ICompileContext> CompileContexts { get; } = new Dictionary<Guid, ICompileContext>();
+
+		/// <summary>
+		/// The context set for the application, or null when none is set.
+		/// </summary>
 		public ICompileContext GetCompileContext(Guid applicationGuid)
 		{
-			return null;
+			ICompileContext context;
+			return CompileContexts.TryGetValue(applicationGuid, out context) ? context : null;
 		}
 
 		public void PutLanguageModel(ILanguageModelProvider provider, bool bCompile)
@@ -80,7 +94,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		/// </summary>
 		public void RaiseBeforeCompile(Guid applicationGuid)
 		{
-			BeforeCompile?.Invoke(this, new CompileEventArgs(applicationGuid));
+			BeforeCompileEventArgs e = new BeforeCompileEventArgs(applicationGuid);
+			Raise(BeforeCompile, e);
+			foreach (PELTELOR.ElreVia.Core.Messages.IMessage message in e.Messages)
+				AddBuildMessage(message);
 		}
 
 		/// <summary>
@@ -88,7 +105,66 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		/// </summary>
 		public void RaiseAfterCompile(Guid applicationGuid)
 		{
-			AfterCompile?.Invoke(this, new CompileEventArgs(applicationGuid));
+			Raise(AfterCompile, new CompileEventArgs(applicationGuid));
+		}
+
+		/// <summary>
+		/// Calls each handler, also when an earlier one throws; the error of a handler is reported as a build message.
+		/// </summary>
+		private void Raise(CompileEventHandler handlers, CompileEventArgs e)
+		{
+			foreach (CompileEventHandler handler in handlers?.GetInvocationList() ?? new Delegate[0])
+			{
+				try
+				{
+					handler(this, e);
+				}
+				catch (Exception ex)
+				{
+					AddBuildMessage(new HostBuildMessage(ex.Message, PELTELOR.ElreVia.Core.Messages.Severity.Error));
+				}
+			}
+		}
+
+		private static void AddBuildMessage(PELTELOR.ElreVia.Core.Messages.IMessage message)
+		{
+			PELTELOR.ElreVia.Core.Messages.IMessageStorage storage = ComponentManager.Singleton.TryGetSystemInstance<PELTELOR.ElreVia.Core.Messages.IMessageStorage>();
+			storage?.AddMessage(new PELTELOR.ElreVia.Core.Messages.HostCompileMessageCategory(), message);
+		}
+
+		/// <summary>
+		/// Builds the application as far as the stand-in can: with the compiler version to use (the options' one when none is set),
+		/// the precompile and compile contexts get a signature for each object below the application, between BeforeCompile and AfterCompile.
+		/// The build messages of earlier builds are cleared. True when the build gives no error.
+		/// </summary>
+		public bool Build(int nProjectHandle, Guid applicationGuid)
+		{
+			HostCompilerVersionManager versions = ComponentManager.Singleton.TryGetSystemInstance<ICompilerVersionManager>() as HostCompilerVersionManager;
+			if (versions != null && versions.CompilerVersion == null)
+				versions.CompilerVersion = HostCompilerVersionManager.DefaultCompilerVersion;
+			PELTELOR.ElreVia.Core.Messages.IMessageStorage storage = ComponentManager.Singleton.TryGetSystemInstance<PELTELOR.ElreVia.Core.Messages.IMessageStorage>();
+			PELTELOR.ElreVia.Core.Messages.IMessageCategory category = new PELTELOR.ElreVia.Core.Messages.HostCompileMessageCategory();
+			storage?.ClearMessages(category);
+
+			HostPreCompileContext precompileContext = new HostPreCompileContext(applicationGuid);
+			HostCompileContext compileContext = new HostCompileContext(applicationGuid);
+			IObjectManager objectManager = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			Stack<Guid> objects = new Stack<Guid>(objectManager.GetMetaObjectStub(nProjectHandle, applicationGuid).SubObjectGuids);
+			while (objects.Count > 0)
+			{
+				IMetaObjectStub stub = objectManager.GetMetaObjectStub(nProjectHandle, objects.Pop());
+				foreach (Guid subObjectGuid in stub.SubObjectGuids)
+					objects.Push(subObjectGuid);
+				HostSignature signature = new HostSignature(precompileContext.Signatures.Count + 1, stub.Name, Operator.NONE) { ObjectGuid = stub.ObjectGuid };
+				precompileContext.Signatures.Add(signature);
+				compileContext.Signatures.Add(signature);
+			}
+			PrecompileContexts[applicationGuid] = precompileContext;
+
+			RaiseBeforeCompile(applicationGuid);
+			CompileContexts[applicationGuid] = compileContext;
+			RaiseAfterCompile(applicationGuid);
+			return storage == null || storage.GetMessages(category, PELTELOR.ElreVia.Core.Messages.Severity.Error | PELTELOR.ElreVia.Core.Messages.Severity.FatalError).Length == 0;
 		}
 
 		/// <summary>
@@ -119,14 +195,97 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		public IConverterFromIEC GetConverterFromIEC() => new HostConverterFromIEC();
 
+		/// <summary>
+		/// The raw data of a value as the type stores it (without a type, as the value's own .NET type); strings end with a zero byte.
+		/// </summary>
+		public byte[] ConvertToRaw(object value, ICompiledType type, Guid applicationGuid, ByteOrder byteOrder)
+		{
+			byte[] data;
+			switch (type?.Class ?? TypeClass.T_NONE)
+			{
+				case TypeClass.T_BOOL:
+				case TypeClass.T_BIT:
+				case TypeClass.T_BYTE:
+				case TypeClass.T_SINT:
+				case TypeClass.T_USINT:
+					data = new[] { unchecked((byte)Convert.ToInt64(value)) };
+					break;
+				case TypeClass.T_WORD:
+				case TypeClass.T_INT:
+				case TypeClass.T_UINT:
+					data = BitConverter.GetBytes(unchecked((short)Convert.ToInt64(value)));
+					break;
+				case TypeClass.T_DWORD:
+				case TypeClass.T_DINT:
+				case TypeClass.T_UDINT:
+					data = BitConverter.GetBytes(unchecked((int)Convert.ToInt64(value)));
+					break;
+				case TypeClass.T_REAL:
+					data = BitConverter.GetBytes(Convert.ToSingle(value));
+					break;
+				case TypeClass.T_LREAL:
+					data = BitConverter.GetBytes(Convert.ToDouble(value));
+					break;
+				case TypeClass.T_STRING:
+					data = System.Text.Encoding.ASCII.GetBytes(value + "\0");
+					break;
+				default:
+					data = value is double ? BitConverter.GetBytes((double)value) : value is bool ? new[] { (byte)((bool)value ? 1 : 0) } : BitConverter.GetBytes(Convert.ToInt64(value));
+					break;
+			}
+			if (byteOrder == ByteOrder.HighByteFirst && !(type?.Class == TypeClass.T_STRING))
+				Array.Reverse(data);
+			return data;
+		}
+
 		public IConverterToIEC GetConverterToIEC(bool bUpperCase, bool bTypedLiterals, DisplayMode displayMode) => new HostConverterToIEC();
 
 		/// <summary>
-		/// The stand-in compiles no application, so no expression refers to a variable.
+		/// The stand-in compiles no application: an expression refers to a variable only where its compile context (a HostCompileContext set on the stand-in) says so.
 		/// </summary>
-		public IVarRef GetVarReference(Guid applicationGuid, string stExpression) => null;
+		public IVarRef GetVarReference(Guid applicationGuid, string stExpression)
+		{
+			HostCompileContext context = GetCompileContext(applicationGuid) as HostCompileContext;
+			IVarRef varRef = null;
+			context?.VarReferences.TryGetValue(stExpression, out varRef);
+			return varRef ?? (context != null ? CreateVarReference(applicationGuid, stExpression) : null);
+		}
 
-		public IExpressionTypifier CreateTypifier(Guid applicationGuid, int nSignatureId, bool bOnline, bool bIncludeLocals) => new HostExpressionTypifier();
+		/// <summary>
+		/// The variable that an operand names in a built application, typed as VariableTypes gives it; null for a literal or text that is no operand.
+		/// </summary>
+		private IVarRef CreateVarReference(Guid applicationGuid, string stExpression)
+		{
+			IExpression expression;
+			try
+			{
+				expression = new HostParser(new HostScanner(stExpression ?? string.Empty)).ParseExpression();
+			}
+			catch (Exception)
+			{
+				return null;
+			}
+			HostParser.Node node = expression as HostParser.Node;
+			if (node == null || expression is ILiteralExpression)
+				return null;
+			Dictionary<string, ICompiledType> types;
+			ICompiledType type;
+			node.Type = VariableTypes.TryGetValue(applicationGuid, out types) && types.TryGetValue(expression.ToString(), out type) ? type : new HostCompiledType(TypeClass.T_NONE);
+			return new HostVarRef(applicationGuid, expression);
+		}
+
+		/// <summary>
+		/// The types of the variables of each application, by the expression that names them (as "PLC_PRG.x"), as the host's compiler would give them.
+		/// </summary>
+		public Dictionary<Guid, Dictionary<string, ICompiledType>> VariableTypes { get; } = new Dictionary<Guid, Dictionary<string, ICompiledType>>();
+
+		public IExpressionTypifier CreateTypifier(Guid applicationGuid, int nSignatureId, bool bOnline, bool bIncludeLocals)
+		{
+			Dictionary<string, ICompiledType> types;
+			if (!VariableTypes.TryGetValue(applicationGuid, out types))
+				VariableTypes[applicationGuid] = types = new Dictionary<string, ICompiledType>(StringComparer.OrdinalIgnoreCase);
+			return new HostExpressionTypifier(types);
+		}
 
 		/// <summary>
 		/// The stand-in takes libraries in at once, so none waits in the load queue.
@@ -190,6 +349,14 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		{
 			bInherited = false;
 			return false;
+		}
+
+		/// <summary>
+		/// The stand-in compiles nothing, so a signature implements no interfaces that it knows of.
+		/// </summary>
+		public ISignature2[] GetInterfaceSignatures(ISignature2 signature)
+		{
+			return new ISignature2[0];
 		}
 	}
 }

@@ -1,9 +1,9 @@
-// Stands in for the host framework's IEC parser (the compiler is not rebuilt): it reads an operand that is one identifier and builds the variable expression of it; other text gives no operand.
+// Stands in for the host framework's IEC parser (the compiler is not rebuilt): it reads an operand that is one identifier and builds the variable expression of it; other text gives no operand. ParseExpression (HostParser.Expression.cs) reads the expressions of ST.
 using System;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public class HostParser : IParser
+	public partial class HostParser : IParser2
 	{
 		private readonly IScanner _scanner;
 
@@ -23,7 +23,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			return new VariableExpression(_scanner.GetIdentifier(token));
 		}
 
-		private class VariableExpression : IVariableExpression
+		internal class VariableExpression : Node, IVariableExpression
 		{
 			public VariableExpression(string stName)
 			{
@@ -32,27 +32,14 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 			public string Name { get; }
 
-			public ICodeGeneratorAttributes CGAttributes { get; set; }
-
-			public bool IsLiteral => false;
-
-			public int ScratchOffset => 0;
-
 			/// <summary>
-			/// The parser resolves no names, so the expression has no type, variable, location or breakpoint.
+			/// The parser resolves no names, so the expression has no variable.
 			/// </summary>
-			public ICompiledType Type => null;
-
 			public IVariable GetVariable(IScope scope) => null;
 
-			public IDataLocation DataLocation(IScope scope) => null;
-
-			public ILiteralValue Literal(IScope scope) => null;
-
-			public IBreakpoint SetBreakpoint(int nLine, int nColumn) => null;
-
-			public void AcceptVisitor(IExprVisitor visitor)
+			public override void AcceptVisitor(IExprVisitor visitor)
 			{
+				(visitor as IExprVisitor2)?.visit(this);
 			}
 
 			public override string ToString() => Name;

@@ -96,11 +96,44 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			return next.Length;
 		}
 
+		public bool GetBoolean(IToken token)
+		{
+			return string.Equals(GetTokenText(token), "TRUE", StringComparison.OrdinalIgnoreCase);
+		}
+
+		private static bool IsBoolean(string stText)
+		{
+			return string.Equals(stText, "TRUE", StringComparison.OrdinalIgnoreCase) || string.Equals(stText, "FALSE", StringComparison.OrdinalIgnoreCase);
+		}
+
 		public Operator GetOperator(IToken token)
 		{
 			Operator op;
+			if (token.Type == TokenType.Operator)
+			{
+				switch (GetTokenText(token))
+				{
+					case "[": return Operator.BracketL;
+					case "]": return Operator.BracketR;
+					case ",": return Operator.Comma;
+				}
+			}
 			string stPrefix = ((HostToken)token).Prefix;
 			return stPrefix != null && Enum.TryParse(stPrefix, true, out op) ? op : Operator.None;
+		}
+
+		/// <summary>
+		/// The text of an operator: its keyword, or the bracket or comma it stands for.
+		/// </summary>
+		public string GetOperatorText(Operator op)
+		{
+			switch (op)
+			{
+				case Operator.BracketL: return "[";
+				case Operator.BracketR: return "]";
+				case Operator.Comma: return ",";
+			}
+			return op.ToString();
 		}
 
 		/// <summary>
@@ -210,7 +243,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			if ((match = s_integer.Match(_stText, nPosition)).Success)
 				return new HostToken(TokenType.TOKEN_INTEGER, nPosition, match.Length, match.Groups[1].Success ? match.Groups[1].Value : null);
 			if ((match = s_identifier.Match(_stText, nPosition)).Success)
-				return new HostToken(match.Value == "_" ? TokenType.Underline : TokenType.Identifier, nPosition, match.Length, null);
+				return new HostToken(match.Value == "_" ? TokenType.Underline : IsBoolean(match.Value) ? TokenType.BoolLiteral : TokenType.Identifier, nPosition, match.Length, null);
 			return new HostToken(TokenType.Operator, nPosition, 1, null);
 		}
 

@@ -4,6 +4,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ICallExpression : IExpression
 	{
+		IExpression Callee { get; }
+
 		IExpression Condition { get; }
 		IAssignmentExpression[] InputAssigns { get; }
 		IAssignmentExpression[] OutputAssigns { get; }

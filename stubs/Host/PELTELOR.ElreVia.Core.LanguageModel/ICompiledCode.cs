@@ -4,5 +4,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ICompiledCode
 	{
+		IDataLocation Location { get; }
+
+		int CodeSize { get; }
 	}
 }

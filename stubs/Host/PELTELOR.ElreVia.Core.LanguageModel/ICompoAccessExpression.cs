@@ -3,7 +3,7 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface ICompoAccessExpression
+	public interface ICompoAccessExpression : IExpression
 	{
 		IExpression Left { get; }
 		IExpression Right { get; }

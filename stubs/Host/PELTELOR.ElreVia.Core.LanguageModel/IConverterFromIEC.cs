@@ -15,5 +15,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		void GetInteger(string stLiteral, out object value, out TypeClass typeClass);
 
 		bool GetBoolean(string stLiteral);
+
+		string GetDoubleByteString(string stLiteral);
 	}
 }

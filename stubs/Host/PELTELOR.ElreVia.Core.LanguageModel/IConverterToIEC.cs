@@ -9,5 +9,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		string GetSingleByteString(string stValue);
 
 		string GetBoolean(bool bValue);
+
+		string GetInteger(object value, TypeClass typeClass);
 	}
 }

@@ -5,6 +5,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public interface IExprement
 	{
 		ICodeGeneratorAttributes CGAttributes { get; set; }
-		IBreakpoint SetBreakpoint(int nLine, int nColumn);
+		IBreakpoint SetBreakpoint(int nOffset, byte bySize);
 	}
 }

@@ -3,8 +3,7 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface IExpressionTypifier5 : IExpressionTypifier
+	public interface IExpressionTypifier5 : IExpressionTypifier2
 	{
-		void TypifyExpression(IExpression expression);
 	}
 }

@@ -3,7 +3,7 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface IIndexAccessExpression
+	public interface IIndexAccessExpression : IExpression
 	{
 		IExpression Var { get; }
 		IExpression[] Accesses { get; }

@@ -26,6 +26,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		IConverterFromIEC GetConverterFromIEC();
 
+		byte[] ConvertToRaw(object value, ICompiledType type, Guid applicationGuid, ByteOrder byteOrder);
+
 		IConverterToIEC GetConverterToIEC(bool bUpperCase, bool bTypedLiterals, DisplayMode displayMode);
 
 		IVarRef GetVarReference(Guid applicationGuid, string stExpression);

@@ -6,5 +6,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public interface IParser
 	{
 		IExpression ParseOperand();
+
+		ICompiledType ParseTypeDeclaration();
 	}
 }

@@ -6,7 +6,5 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public interface IParser2 : IParser
 	{
 		IExpression ParseExpression();
-
-		ICompiledType ParseTypeDeclaration();
 	}
 }

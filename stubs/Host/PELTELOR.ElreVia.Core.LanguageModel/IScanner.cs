@@ -9,6 +9,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		Operator GetOperator(IToken token);
 
+		string GetOperatorText(Operator op);
+
+		bool GetBoolean(IToken token);
+
 		void GetDuration(IToken token, ref uint uiDuration, ref bool bOverflow);
 
 		void GetInteger(IToken token, out ulong ulValue, out bool bUnsigned, out Operator type, out bool bOverflow);

@@ -42,5 +42,21 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		IVariable[] Temps { get; }
 
 		IVariable[] Locals { get; }
+
+		ISignature[] SubSignatures { get; }
+
+		Guid ParentObjectGuid { get; }
+
+		int BaseSignatureId { get; }
+
+		int[] InterfaceIds { get; }
+
+		Guid MessageGuid { get; }
+
+		long TimeStamp { get; }
+
+		int[] CallerIds { get; }
+
+		int[] CalleeIds { get; }
 	}
 }

@@ -4,6 +4,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IVarRef
 	{
+		IAddressInfo AddressInfo { get; }
 
 	}
 }

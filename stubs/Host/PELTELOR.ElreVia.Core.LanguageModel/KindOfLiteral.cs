@@ -13,5 +13,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		KindOf_StringLit = STRING,
 		INT64ALONE,
 		UINT64ALONE,
+		Boolean = 7,
+		Real,
+		SignedInt,
+		String,
+		UnsignedInt
 	}
 }

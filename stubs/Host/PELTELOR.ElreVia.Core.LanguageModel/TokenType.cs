@@ -33,5 +33,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		EndOfContent = TOKEN_NONE,
 		DIRECT = UnfinishedString + 6,
 		COMMA = UnfinishedString + 7,
+		ID = Identifier,
+		Bool = BoolLiteral,
+		End,
+		Error,
+		NULL,
+		INTEGER = TOKEN_INTEGER, IntConstBegin = TOKEN_INTEGER, RealConstBegin = Number, BoolConst = BoolLiteral, StringConst = StringLiteral, Comma = COMMA
 	}
 }

@@ -30,5 +30,22 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		Public = 1 << 20,
 		Protected = 1 << 21,
 		Internal = 1 << 22,
+		Inout = 2,
+		IsConstant = 3,
+		IsEnumeration = 4,
+		IsInOut = 5,
+		IsInput = 6,
+		IsOutput = 7,
+		Pointer = 8,
+		PropPrivate = 9,
+		Property = 10,
+		RetainVariable = 11,
+		Static = 12,
+		VAR_INPUT = 13,
+		varRetain = 14,
+		OnlineChangedCopy = 1 << 23,
+		OnlineChangedInit = 1 << 24,
+		VirtualFunctionTableOnlineChange = 1 << 25,
+		Disabled = 1 << 26, OnlyInRetain = 1 << 27
 	}
 }

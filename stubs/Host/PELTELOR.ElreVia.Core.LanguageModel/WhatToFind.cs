@@ -4,6 +4,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public enum WhatToFind
 	{
-		FindIssueExpressionOnly
+		FindIssueExpressionOnly,
+		SourceToken,
+		Variable
 	}
 }

@@ -17,5 +17,12 @@ namespace PELTELOR.ElreVia.Core.Messages
 		{
 			get { return "Build"; }
 		}
+
+		/// <summary>
+		/// The build messages are one category, however many instances the plug-ins create of it.
+		/// </summary>
+		public override bool Equals(object obj) => obj is HostCompileMessageCategory;
+
+		public override int GetHashCode() => typeof(HostCompileMessageCategory).GetHashCode();
 	}
 }

@@ -8,6 +8,7 @@ namespace PELTELOR.ElreVia.Core.Messages
 	{
 		Error = 1, Warning = 2, Information = 4, Text = 8, FatalError = 16, Ignore = 32, Exception = 64,
 		All = Error | Warning | Information | Text | FatalError | Ignore | Exception,
-		Default = All
+		Default = All,
+		OnlyMessage = 0x80
 	}
 }

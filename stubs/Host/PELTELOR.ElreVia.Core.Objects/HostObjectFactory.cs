@@ -27,7 +27,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 
 		public abstract IObject Create(string[] stBatchArguments);
 
-		public void ObjectCreated(int nProjectHandle, Guid guidObject)
+		public virtual void ObjectCreated(int nProjectHandle, Guid guidObject)
 		{
 		}
 

@@ -445,11 +445,11 @@ namespace PELTELOR.ElreVia.Core.Objects
 		public event PromptEncryptionPasswordEventHandler ProvideEncryptionPassword;
 
 		/// <summary>
-		/// The stand-in keeps no structured views (no tree of views over the objects).
+		/// Every view of the stand-in shows the project's objects as they are stored.
 		/// </summary>
 		public IStructuredView GetStructuredView(int nProjectHandle, Guid structuredViewGuid)
 		{
-			return null;
+			return new HostStructuredView(this, nProjectHandle, structuredViewGuid);
 		}
 
 		public void SetObject(IMetaObject metaObject)

@@ -53,6 +53,17 @@ namespace PELTELOR.ElreVia.Core.Objects
 			return _manager.TopObjectsOf(_nProjectHandle).Select(guid => (IPSNode)new HostPSNode(_manager, _nProjectHandle, guid)).ToArray();
 		}
 
+		/// <summary>
+		/// Removes the nodes' objects (and so their subtrees) from the project.
+		/// </summary>
+		public void RemoveNodes(IPSNode[] nodes)
+		{
+			foreach (IPSNode node in nodes)
+			{
+				_manager.RemoveObject(_nProjectHandle, node.ObjectGuid);
+			}
+		}
+
 		public IPSNode[] GetAllNodes()
 		{
 			return _manager.GetAllObjects(_nProjectHandle).Select(guid => (IPSNode)new HostPSNode(_manager, _nProjectHandle, guid)).ToArray();

@@ -106,9 +106,10 @@ namespace PELTELOR.ElreVia.Core.Objects
 
 			public string Description { get; }
 
-			public void Undo()
+			public object Undo()
 			{
 				_manager.Undo();
+				return null;
 			}
 		}
 	}

@@ -21,6 +21,8 @@ namespace PELTELOR.ElreVia.Core.Objects
 			using (XmlReader reader = XmlReader.Create(_stFileName))
 			{
 				reader.MoveToContent();
+				if (reader.GetAttribute("Format") == "Values")
+					return (IArchivable)HostArchiveValues.Read(System.Xml.Linq.XElement.Load(reader));
 				Type type = Type.GetType(reader.GetAttribute("Type"), true);
 				reader.ReadStartElement("Archive");
 				return (IArchivable)new DataContractSerializer(type).ReadObject(reader);

@@ -1,4 +1,5 @@
-// Stands in for the host framework's XML archive writer: the object goes to an <Archive> element that names its type, written by the data contract serializer.
+// Stands in for the host framework's XML archive writer: the object goes to an <Archive> element that names its type; an object of the
+// host's kind (GenericObject2) is written by its serializable values, any other by the data contract serializer.
 using System.IO;
 using System.Runtime.Serialization;
 using System.Text;
@@ -22,6 +23,15 @@ namespace PELTELOR.ElreVia.Core.Objects
 
 		public void Save(IArchivable archivable)
 		{
+			if (archivable is GenericObject2)
+			{
+				// An object of the host's kind is written by its serializable values.
+				System.Xml.Linq.XElement archive = HostArchiveValues.Write("Archive", archivable);
+				archive.SetAttributeValue("Format", "Values");
+				using (XmlWriter writer = XmlWriter.Create(_stFileName, new XmlWriterSettings { Encoding = _encoding ?? Encoding.UTF8, Indent = true }))
+					archive.Save(writer);
+				return;
+			}
 			using (XmlWriter writer = XmlWriter.Create(_stFileName, new XmlWriterSettings { Encoding = _encoding ?? Encoding.UTF8, Indent = true }))
 			{
 				writer.WriteStartElement("Archive");

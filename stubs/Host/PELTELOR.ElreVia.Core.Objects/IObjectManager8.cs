@@ -17,5 +17,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 		IProjectStructure GetProjectStructure(int nProjectHandle);
 
 		string GetFullName(int nProjectHandle, System.Guid objectGuid);
+
+		IStructuredView GetStructuredView(int nProjectHandle, System.Guid structuredViewGuid);
 	}
 }

@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
 	public interface IProjectStructure6 : IProjectStructure
 	{
+		void RemoveNodes(IPSNode[] nodes);
 	}
 }

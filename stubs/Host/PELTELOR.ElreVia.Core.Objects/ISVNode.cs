@@ -17,6 +17,8 @@ namespace PELTELOR.ElreVia.Core.Objects
 
 		IMetaObject GetObjectToRead();
 
+		IMetaObjectStub GetMetaObjectStub();
+
 		ISVNode AddObject(Guid objectGuid, IObject obj, string stName, int nIndex);
 	}
 }

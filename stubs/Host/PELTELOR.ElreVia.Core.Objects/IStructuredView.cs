@@ -3,11 +3,9 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.Objects
 {
-	public interface IStructuredView
+	public interface IStructuredView : IProjectView
 	{
 		Guid StructuredViewGuid { get; }
-
-		ISVNode GetNode(Guid objectGuid);
 
 		ISVNode AddObject(Guid objectGuid, IObject obj, string stName);
 	}

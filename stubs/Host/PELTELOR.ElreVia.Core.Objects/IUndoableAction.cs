@@ -7,6 +7,6 @@ namespace PELTELOR.ElreVia.Core.Objects
 	{
 		string Description { get; }
 
-		void Undo();
+		object Undo();
 	}
 }

@@ -12,6 +12,9 @@ namespace PELTELOR.ElreVia.Core.Objects
 		Remove = Delete,
 		Move = Moved,
 		Rename = Renamed,
-		Modify = Modified
+		Modify = Modified,
+		AddMetaObjAndObj = Added,
+		PlugMetaObjectAndObject = Modified + 1,
+		DeplugMetaObjectAndObject = Modified + 2,
 	}
 }

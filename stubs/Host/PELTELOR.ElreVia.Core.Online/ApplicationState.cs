@@ -4,6 +4,7 @@ namespace PELTELOR.ElreVia.Core.Online
 {
 	public enum ApplicationState
 	{
-		Unknown, NotLoaded, Running, Stopped, HaltOnBreakpoint
+		Unknown, NotLoaded, Running, Stopped, HaltOnBreakpoint,
+		run
 	}
 }

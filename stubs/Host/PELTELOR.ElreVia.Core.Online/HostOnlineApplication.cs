@@ -1,9 +1,13 @@
-// Stands in for the host framework's online application: it reaches no controller, so it is logged in only when that is set on it.
+// Stands in for the host framework's online application on a plain simulated controller: a login (Login) loads it stopped, start, stop and reset change its state, and its variables' values are kept in memory (Values); it answers "not connected" only when it is not logged in.
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.Core.Online
 {
-	public class HostOnlineApplication : IOnlineApplication13
+	public class HostOnlineApplication : IOnlineApplication13, IOnlineVarRefProvider2, IOnlineApplication22
 	{
 		public HostOnlineApplication(Guid applicationGuid)
 		{
@@ -15,12 +19,9 @@ namespace PELTELOR.ElreVia.Core.Online
 		public bool IsLoggedIn { get; set; }
 
 		/// <summary>
-		/// The state that the controller reports; with none connected it is not known.
+		/// The state that the controller reports; while it is not logged in it is not known.
 		/// </summary>
-		public ApplicationState ApplicationState
-		{
-			get { return ApplicationState.Unknown; }
-		}
+		public ApplicationState ApplicationState { get; set; }
 
 		private OperatingState _operatingState;
 
@@ -60,62 +61,239 @@ namespace PELTELOR.ElreVia.Core.Online
 			AfterApplicationLogout?.Invoke(this, new OnlineEventArgs(ApplicationGuid));
 		}
 
-		public IOnlineDevice OnlineDevice
+		/// <summary>
+		/// The device that the application runs on, when one is set.
+		/// </summary>
+		public IOnlineDevice OnlineDevice { get; set; }
+
+		/// <summary>
+		/// The calls that the application is in, innermost first, as the controller reports them when it stops.
+		/// </summary>
+		public List<ICallStackEntry> CallStackEntries { get; } = new List<ICallStackEntry>();
+
+		public ICallStackEntry[] CallStack
 		{
-			get { return null; }
+			get { return CallStackEntries.ToArray(); }
 		}
 
 		/// <summary>
-		/// No values are prepared or forced on an application that reaches no controller.
+		/// The contents of the application's memory areas, by area index.
+		/// </summary>
+		public Dictionary<int, byte[]> AreaMemory { get; } = new Dictionary<int, byte[]>();
+
+		/// <summary>
+		/// The addresses at which the controller placed the areas, by area index.
+		/// </summary>
+		public Dictionary<int, ulong> AreaStartAddresses { get; } = new Dictionary<int, ulong>();
+
+		/// <summary>
+		/// The raw values that the controller gives for the values that lie where these address informations say (for a property: what its get accessor returns).
+		/// </summary>
+		public Dictionary<IAddressInfo, byte[]> RawValues { get; } = new Dictionary<IAddressInfo, byte[]>();
+
+		/// <summary>
+		/// The most bytes that the controller gives for one read.
+		/// </summary>
+		public int MaxReadSize { get; set; } = int.MaxValue;
+
+		public ulong GetAreaStartAddress(int nPointerSize, int nArea)
+		{
+			ulong ulAddress;
+			return AreaStartAddresses.TryGetValue(nArea, out ulAddress) ? ulAddress : 0;
+		}
+
+		/// <summary>
+		/// Reads at most MaxReadSize bytes, and none beyond the area's end.
+		/// </summary>
+		public byte[] ReadFromArea(int nPointerSize, int nArea, int nOffset, int nSize, out int nSizeRead)
+		{
+			byte[] memory;
+			if (!AreaMemory.TryGetValue(nArea, out memory) || nOffset < 0 || nOffset >= memory.Length)
+			{
+				nSizeRead = 0;
+				return new byte[0];
+			}
+			nSizeRead = Math.Min(Math.Min(nSize, MaxReadSize), memory.Length - nOffset);
+			byte[] data = new byte[nSizeRead];
+			Array.Copy(memory, nOffset, data, 0, nSizeRead);
+			return data;
+		}
+
+		/// <summary>
+		/// Reads from the area that lies at the address (by AreaStartAddresses).
+		/// </summary>
+		public byte[] ReadFromAddress(int nPointerSize, ulong ulAddress, int nSize, out int nSizeRead)
+		{
+			foreach (KeyValuePair<int, ulong> area in AreaStartAddresses)
+			{
+				byte[] memory;
+				if (ulAddress >= area.Value && AreaMemory.TryGetValue(area.Key, out memory) && ulAddress < area.Value + (ulong)memory.Length)
+					return ReadFromArea(nPointerSize, area.Key, (int)(ulAddress - area.Value), nSize, out nSizeRead);
+			}
+			nSizeRead = 0;
+			return new byte[0];
+		}
+
+		/// <summary>
+		/// The watches that hold a prepared value.
 		/// </summary>
 		public IOnlineVarRef[] PreparedVarRefs
 		{
-			get { return new IOnlineVarRef[0]; }
+			get
+			{
+				lock (_watches)
+					return _watches.Where(w => w.PreparedValue != null).ToArray();
+			}
 		}
 
 		public IOnlineVarRef[] GetForcedVarRefs()
 		{
-			return new IOnlineVarRef[0];
+			lock (_watches)
+				return _watches.Where(w => _forced.ContainsKey(w.Expression.ToString())).ToArray();
+		}
+
+		/// <summary>
+		/// Downloads the application to the simulated controller and logs in: it is loaded stopped.
+		/// </summary>
+		public void Login()
+		{
+			ApplicationState = ApplicationState.Stopped;
+			(OnlineDevice as HostOnlineDevice)?.SharedConnect(this);
+			RaiseAfterApplicationLogin();
+			(ComponentManager.Singleton.GetSystemInstance<IOnlineManager>() as HostOnlineManager)?.RaiseAfterApplicationLogin(new OnlineEventArgs(ApplicationGuid));
 		}
 
 		public void Logout()
 		{
-			IsLoggedIn = false;
+			if (!IsLoggedIn)
+				return;
+			ApplicationState = ApplicationState.Unknown;
+			(OnlineDevice as HostOnlineDevice)?.SharedDisconnect(this);
+			RaiseAfterApplicationLogout();
+			(ComponentManager.Singleton.GetSystemInstance<IOnlineManager>() as HostOnlineManager)?.RaiseAfterApplicationLogout(new OnlineEventArgs(ApplicationGuid));
+		}
+
+		private void CheckLoggedIn()
+		{
+			if (!IsLoggedIn)
+				throw new DeviceNotConnectedException("No controller is connected.");
 		}
 
 		public void Start()
 		{
-			throw new DeviceNotConnectedException("No controller is connected.");
+			CheckLoggedIn();
+			ApplicationState = ApplicationState.Running;
 		}
 
 		public void Stop()
 		{
-			throw new DeviceNotConnectedException("No controller is connected.");
+			CheckLoggedIn();
+			ApplicationState = ApplicationState.Stopped;
 		}
 
+		/// <summary>
+		/// One cycle runs the simulated application's nothing and leaves it stopped.
+		/// </summary>
 		public void SingleCycle()
 		{
-			throw new DeviceNotConnectedException("No controller is connected.");
+			CheckLoggedIn();
+			ApplicationState = ApplicationState.Stopped;
 		}
 
+		/// <summary>
+		/// A reset stops the application and clears its values and forces; a reset to origin also removes the application from the controller.
+		/// </summary>
 		public void Reset(ResetOption resetOption)
 		{
-			throw new DeviceNotConnectedException("No controller is connected.");
+			CheckLoggedIn();
+			Values.Clear();
+			_forced.Clear();
+			ApplicationState = resetOption == ResetOption.Origin ? ApplicationState.NotLoaded : ApplicationState.Stopped;
 		}
+
+		private readonly List<HostWatchVarRef> _watches = new List<HostWatchVarRef>();
+
+		private readonly Dictionary<string, object> _forced = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+
+		/// <summary>
+		/// A watch of the variable that the expression names, reading its value from <see cref="Values"/>.
+		/// </summary>
+		public IOnlineVarRef CreateWatch(IExpression expression)
+		{
+			HostWatchVarRef watch = new HostWatchVarRef(this, expression);
+			lock (_watches)
+				_watches.Add(watch);
+			return watch;
+		}
+
+		internal void Release(HostWatchVarRef watch)
+		{
+			lock (_watches)
+				_watches.Remove(watch);
+		}
+
+		private static bool IsUnforce(object value) => value == PreparedValues.Unforce || value == PreparedValues.UnforceAndRestore;
 
 		public bool ReleaseForceValues()
 		{
-			throw new DeviceNotConnectedException("No controller is connected.");
+			CheckLoggedIn();
+			_forced.Clear();
+			return true;
 		}
 
+		/// <summary>
+		/// Writes each prepared value into the variable and clears it; a forced variable keeps its forced value.
+		/// </summary>
 		public void WriteVariables(IOnlineVarRef[] varRefs)
 		{
-			throw new DeviceNotConnectedException("No controller is connected.");
+			CheckLoggedIn();
+			foreach (IOnlineVarRef varRef in varRefs)
+			{
+				if (varRef.PreparedValue == null || IsUnforce(varRef.PreparedValue))
+					continue;
+				string stExpression = varRef.Expression.ToString();
+				if (!_forced.ContainsKey(stExpression))
+					Values[stExpression] = varRef.PreparedValue;
+				varRef.PreparedValue = null;
+			}
 		}
 
+		/// <summary>
+		/// Forces each prepared value onto the variable, or releases the force for an unforce value.
+		/// </summary>
 		public void ForceVariables(IOnlineVarRef[] varRefs)
 		{
-			throw new DeviceNotConnectedException("No controller is connected.");
+			CheckLoggedIn();
+			foreach (IOnlineVarRef varRef in varRefs)
+			{
+				if (varRef.PreparedValue == null)
+					continue;
+				string stExpression = varRef.Expression.ToString();
+				if (IsUnforce(varRef.PreparedValue))
+					_forced.Remove(stExpression);
+				else
+					Values[stExpression] = _forced[stExpression] = varRef.PreparedValue;
+				varRef.PreparedValue = null;
+			}
+		}
+
+		/// <summary>
+		/// The values that the application's variables hold, by the expression that names them (as "PLC_PRG.x"); the stand-in reads these in place of the controller's memory.
+		/// </summary>
+		public Dictionary<string, object> Values { get; } = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+
+		/// <summary>
+		/// A literal reads its own value; a name reads its value from <see cref="Values"/>, and one that has none stays unknown.
+		/// </summary>
+		public IOnlineVarRef CreateOnlineVarRef(IExpression expression)
+		{
+			ILiteralExpression literal = expression as ILiteralExpression;
+			if (literal != null)
+				return new HostOnlineVarRef(expression, VarRefState.Good, literal.LongValue);
+			object value;
+			if (Values.TryGetValue(expression.ToString(), out value))
+				return new HostOnlineVarRef(expression, VarRefState.Good, value);
+			return new HostOnlineVarRef(expression, VarRefState.Unknown, null);
 		}
 	}
 }

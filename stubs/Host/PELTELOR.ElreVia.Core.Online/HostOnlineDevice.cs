@@ -1,18 +1,55 @@
 // Stands in for the host framework's online device: a connection to a controller that the stand-in cannot reach. Services are built as usual, but executing them fails as with an unreachable device.
+// Only a controller given an EtherCAT bus (EtherCATBus) connects, and then answers the EtherCAT services from that bus. While its connection is shared (a script's device, a logged-in application) it transfers files to and from a folder of its own (FileFolder).
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 
 namespace PELTELOR.ElreVia.Core.Online
 {
-	public class HostOnlineDevice : IOnlineDevice16, IOnlineDevice10
+	public class HostOnlineDevice : IOnlineDevice16, IOnlineDevice10, IDeviceLog
 	{
 		private readonly List<object> _sharers = new List<object>();
 
+		/// <summary>
+		/// The entries of the device's log, oldest first.
+		/// </summary>
+		public List<ILogEntry> LogEntries { get; } = new List<ILogEntry>();
+
+		/// <summary>
+		/// The names of the runtime's components, by component id.
+		/// </summary>
+		public Dictionary<uint, string> ComponentNames { get; } = new Dictionary<uint, string>();
+
+		public ILogEntry[] ReadLogEntries() => LogEntries.ToArray();
+
+		/// <summary>
+		/// Null for a component that the device does not know.
+		/// </summary>
+		public string GetComponentName(uint nCmpId)
+		{
+			string stName;
+			return ComponentNames.TryGetValue(nCmpId, out stName) ? stName : null;
+		}
+
+		private bool _bConnected;
+
+		/// <summary>
+		/// The EtherCAT master and bus of the controller, when it has one.
+		/// </summary>
+		public HostEtherCATBus EtherCATBus { get; set; }
+
+		/// <summary>
+		/// Connected with an EtherCAT bus, or while an application on it is logged in.
+		/// </summary>
 		public bool IsConnected
 		{
-			get { return false; }
+			get
+			{
+				lock (_sharers)
+					return _bConnected || _sharers.OfType<HostOnlineApplication>().Any(a => a.IsLoggedIn);
+			}
 		}
 
 		public uint SessionId
@@ -22,6 +59,7 @@ namespace PELTELOR.ElreVia.Core.Online
 
 		public void Connect()
 		{
+			_bConnected = EtherCATBus != null;
 		}
 
 		/// <summary>
@@ -47,9 +85,31 @@ namespace PELTELOR.ElreVia.Core.Online
 			throw new DeviceNotConnectedException("No controller is connected.");
 		}
 
+		/// <summary>
+		/// The folder in which the simulated controller keeps its files.
+		/// </summary>
+		public string FileFolder
+		{
+			get { return _stFileFolder ?? Path.Combine(Path.GetTempPath(), "SimulatedController", DeviceObjectGuid.ToString("N")); }
+			set { _stFileFolder = value; }
+		}
+
+		private string _stFileFolder;
+
+		/// <summary>
+		/// Files are transferred while someone shares the connection (a script's device or a logged-in application).
+		/// </summary>
 		public IFileUpload CreateFileUpload(Stream stream, string stRemoteFile)
 		{
-			throw new DeviceNotConnectedException("No controller is connected.");
+			CheckShared();
+			return new HostFileTransfer(stream, FileFolder, stRemoteFile);
+		}
+
+		private void CheckShared()
+		{
+			lock (_sharers)
+				if (_sharers.Count == 0 && !_bConnected)
+					throw new DeviceNotConnectedException("No controller is connected.");
 		}
 
 		public object CreateDirFunctionService()
@@ -64,6 +124,7 @@ namespace PELTELOR.ElreVia.Core.Online
 
 		public void Disconnect()
 		{
+			_bConnected = false;
 		}
 
 		public void SharedConnect(object sharer)
@@ -85,22 +146,85 @@ namespace PELTELOR.ElreVia.Core.Online
 
 		public IServiceReader ExecuteService(IServiceWriter writer)
 		{
-			throw new DeviceNotConnectedException("No controller is connected.");
+			return EndExecuteService(BeginExecuteService(writer, null, null));
+		}
+
+		/// <summary>
+		/// The redundancy state of the simulated controller (as the redundancy services read it): RS_CYCLE_ACTIVE (2) at first.
+		/// </summary>
+		public short RedundancyState { get; set; } = 2;
+
+		private const long REDUNDANCY_SERVICE_GROUP = 0x0120;
+
+		/// <summary>
+		/// Answers the redundancy services: the state is read (3) or switched from active to standby (4), standby to simulation (5),
+		/// simulation to standalone (7) or to active (8); synchronizing (6) changes nothing. A switch from another state is refused,
+		/// and the settings services are not supported.
+		/// </summary>
+		private HostServiceTagReader Redundancy(HostServiceWriter request)
+		{
+			short[][] switches = { new short[] { 4, 2, 3 }, new short[] { 5, 3, 6 }, new short[] { 7, 6, 4 }, new short[] { 8, 6, 2 } };
+			HostServiceTagReader answer;
+			if (request.ServiceId == 3)
+				answer = new HostServiceTagReader(0x20, BitConverter.GetBytes(RedundancyState));
+			else if (request.ServiceId == 6)
+				answer = new HostServiceTagReader(0x21, new byte[0]);
+			else
+			{
+				short[] change = switches.FirstOrDefault(c => c[0] == request.ServiceId);
+				if (change == null)
+					return new HostServiceTagReader(0, new HostServiceTagReader(0xFF, BitConverter.GetBytes((ushort)1)));
+				bool bAllowed = change[1] == RedundancyState;
+				if (bAllowed)
+					RedundancyState = change[2];
+				answer = new HostServiceTagReader(bAllowed ? 0x21 : 0x22, new byte[0]);
+			}
+			return new HostServiceTagReader(0, new HostServiceTagReader(0x81, answer));
 		}
 
 		public IFileDownload CreateFileDownload(Stream stream, string stRemoteFile)
 		{
-			throw new DeviceNotConnectedException("No controller is connected.");
+			CheckShared();
+			return new HostFileTransfer(stream, FileFolder, stRemoteFile);
 		}
 
+		/// <summary>
+		/// The redundancy services of a controller with a logged-in application and the EtherCAT services of one with a bus are answered, at once: the result completes synchronously.
+		/// </summary>
 		public IAsyncResult BeginExecuteService(IServiceWriter writer, AsyncCallback callback, object asyncState)
 		{
-			throw new DeviceNotConnectedException("No controller is connected.");
+			if (!IsConnected)
+				throw new DeviceNotConnectedException("No controller is connected.");
+			HostServiceWriter request = (HostServiceWriter)writer;
+			if (request.ServiceGroup == REDUNDANCY_SERVICE_GROUP)
+				return new HostAsyncResult(asyncState, Redundancy(request));
+			if (EtherCATBus == null)
+				throw new DeviceNotConnectedException("No controller is connected.");
+			return new HostAsyncResult(asyncState, EtherCATBus.Execute(request));
 		}
 
-		public IServiceTagReader[] EndExecuteService(IAsyncResult asyncResult)
+		public IServiceReader EndExecuteService(IAsyncResult asyncResult)
 		{
-			throw new DeviceNotConnectedException("No controller is connected.");
+			return ((HostAsyncResult)asyncResult).Answer;
+		}
+
+		private class HostAsyncResult : IAsyncResult
+		{
+			public HostAsyncResult(object asyncState, IServiceReader answer)
+			{
+				AsyncState = asyncState;
+				Answer = answer;
+			}
+
+			public IServiceReader Answer { get; }
+
+			public object AsyncState { get; }
+
+			public System.Threading.WaitHandle AsyncWaitHandle => new System.Threading.ManualResetEvent(true);
+
+			public bool CompletedSynchronously => true;
+
+			public bool IsCompleted => true;
 		}
 
 		public void SetDeviceIdentification(PELTELOR.ElreVia.Core.Device.IDeviceIdentification deviceIdentification)
@@ -129,9 +253,14 @@ namespace PELTELOR.ElreVia.Core.Online
 		/// <summary>
 		/// Collects the tags of a service: each data tag keeps the bytes written to it.
 		/// </summary>
-		private class HostServiceWriter : ITaggedServiceWriter, IComplexNodeWriter
+		internal class HostServiceWriter : ITaggedServiceWriter, IComplexNodeWriter
 		{
 			private readonly List<KeyValuePair<int, object>> _tags = new List<KeyValuePair<int, object>>();
+
+			/// <summary>
+			/// The tags by id: a data tag's writer, or a complex tag's writer of its sub-tags.
+			/// </summary>
+			public IList<KeyValuePair<int, object>> Tags => _tags;
 
 			public HostServiceWriter(long lServiceGroup, int nServiceId)
 			{
@@ -158,9 +287,26 @@ namespace PELTELOR.ElreVia.Core.Online
 			}
 		}
 
-		private class HostDataNodeWriter : IDataNodeWriter
+		internal class HostDataNodeWriter : IDataNodeWriter
 		{
 			private readonly MemoryStream _data = new MemoryStream();
+
+			public byte[] Data => _data.ToArray();
+
+			public void Write(byte byValue)
+			{
+				_data.WriteByte(byValue);
+			}
+
+			public void Write(byte[] data)
+			{
+				_data.Write(data, 0, data.Length);
+			}
+
+			public void Write(byte[] data, int nOffset, int nCount)
+			{
+				_data.Write(data, nOffset, nCount);
+			}
 
 			public void Write(ushort usValue)
 			{

@@ -1,4 +1,4 @@
-// Stands in for the host framework's online manager: the system instance of IOnlineManager; its online devices reach no controller (see HostOnlineDevice), so it downloads nothing and raises BeforeApplicationDownload only when asked to.
+// Stands in for the host framework's online manager: the system instance of IOnlineManager; its applications run on a plain simulated controller (HostOnlineApplication), logged in by the login command (HostMultipleDownloadCommand); it has one gateway driver (TCP/IP, HostTcpGatewayDriver) and keeps the gateways added with it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,14 +13,20 @@ namespace PELTELOR.ElreVia.Core.Online
 
 		public event BeforeApplicationLoginEventHandler BeforeApplicationLogin;
 
+		private readonly List<IGatewayDriver> _drivers = new List<IGatewayDriver> { new HostTcpGatewayDriver() };
+
+		private readonly List<IGateway> _gateways = new List<IGateway>();
+
 		public IGateway GetGateway(System.Guid gatewayGuid)
 		{
-			return null;
+			lock (_gateways)
+				return _gateways.FirstOrDefault(g => g.GatewayGuid == gatewayGuid);
 		}
 
 		public IGateway[] GetGateways()
 		{
-			return new IGateway[0];
+			lock (_gateways)
+				return _gateways.ToArray();
 		}
 
 		public void RaiseBeforeApplicationDownload(OnlineCancelEventArgs e)
@@ -36,6 +42,16 @@ namespace PELTELOR.ElreVia.Core.Online
 		public event AfterApplicationLoginEventHandler AfterApplicationLogin;
 
 		public event AfterApplicationLogoutEventHandler AfterApplicationLogout;
+
+		/// <summary>
+		/// Raised after an application was downloaded; the stand-in downloads nothing on its own.
+		/// </summary>
+		public event EventHandler<OnlineEventArgs> AfterApplicationDownload2;
+
+		public void RaiseAfterApplicationDownload(OnlineEventArgs e)
+		{
+			AfterApplicationDownload2?.Invoke(this, e);
+		}
 
 		/// <summary>
 		/// The stand-in logs in to no controller; the host's login and logout are told by these.
@@ -102,24 +118,27 @@ namespace PELTELOR.ElreVia.Core.Online
 		}
 
 		/// <summary>
-		/// A watch reads a variable from the controller; none is connected.
+		/// A watch reads a variable of a built application from the simulated controller; other references reach no controller.
 		/// </summary>
 		public IOnlineVarRef CreateWatch(PELTELOR.ElreVia.Core.LanguageModel.IVarRef varRef)
 		{
-			throw new DeviceNotConnectedException("No controller is connected.");
+			PELTELOR.ElreVia.Core.LanguageModel.HostVarRef hostVarRef = varRef as PELTELOR.ElreVia.Core.LanguageModel.HostVarRef;
+			if (hostVarRef == null)
+				throw new DeviceNotConnectedException("No controller is connected.");
+			return ((HostOnlineApplication)GetApplication(hostVarRef.ApplicationGuid)).CreateWatch(hostVarRef.Expression);
 		}
 
 		/// <summary>
-		/// The stand-in has no gateway drivers installed, so it knows no gateways either.
+		/// The drivers installed with the stand-in: TCP/IP.
 		/// </summary>
 		public IGatewayDriver[] GetGatewayDrivers()
 		{
-			return new IGatewayDriver[0];
+			return _drivers.ToArray();
 		}
 
 		public IGatewayDriver GetGatewayDriver(Guid driverGuid)
 		{
-			return null;
+			return _drivers.FirstOrDefault(d => d.DriverGuid == driverGuid);
 		}
 
 		public IGateway AddGateway(string stName, Guid driverGuid, IGatewayParams parameters)
@@ -129,12 +148,26 @@ namespace PELTELOR.ElreVia.Core.Online
 
 		public IGateway AddGateway(string stName, Guid gatewayGuid, Guid driverGuid, IGatewayParams parameters)
 		{
-			throw new ArgumentException("No gateway driver is installed with the guid " + driverGuid, "driverGuid");
+			IGatewayDriver driver = GetGatewayDriver(driverGuid);
+			if (driver == null)
+				throw new ArgumentException("No gateway driver is installed with the guid " + driverGuid, "driverGuid");
+			lock (_gateways)
+			{
+				if (_gateways.Any(g => g.GatewayGuid == gatewayGuid || g.Name == stName))
+					throw new ArgumentException("A gateway with the name " + stName + " or the guid " + gatewayGuid + " exists", "stName");
+				IGateway gateway = new HostGateway(stName, gatewayGuid, driver, parameters ?? driver.CreateParams());
+				_gateways.Add(gateway);
+				return gateway;
+			}
 		}
 
 		public void RemoveGateway(Guid gatewayGuid)
 		{
-			throw new ArgumentException("No gateway has the guid " + gatewayGuid, "gatewayGuid");
+			lock (_gateways)
+			{
+				if (_gateways.RemoveAll(g => g.GatewayGuid == gatewayGuid) == 0)
+					throw new ArgumentException("No gateway has the guid " + gatewayGuid, "gatewayGuid");
+			}
 		}
 
 		private readonly List<ITemporaryLoginCredentialsContext> _credentialsContexts = new List<ITemporaryLoginCredentialsContext>();

@@ -5,6 +5,6 @@ namespace PELTELOR.ElreVia.Core.Online
 {
 	public interface IComplexNodeWriter
 	{
-		IDataNodeWriter AddDataTag(int nTagId, ContentAlignment alignment);
+		IDataNodeWriter AddDataTag(int nTagId, ContentAlignment alignment = ContentAlignment.Align40);
 	}
 }

@@ -11,6 +11,12 @@ namespace PELTELOR.ElreVia.Core.Online
 
 		void Write(string stValue, System.Text.Encoding encoding);
 
+		void Write(byte byValue);
+
+		void Write(byte[] data);
+
+		void Write(byte[] data, int nOffset, int nCount);
+
 		void AlignWithFillByte(byte byFill);
 	}
 }

@@ -9,6 +9,10 @@ namespace PELTELOR.ElreVia.Core.Online
 
 		bool IsLoggedIn { get; }
 
+		IOnlineDevice OnlineDevice { get; }
+
+		ICallStackEntry[] CallStack { get; }
+
 		IOnlineVarRef[] PreparedVarRefs { get; }
 
 		void Logout();

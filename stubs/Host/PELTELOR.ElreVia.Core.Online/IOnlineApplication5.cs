@@ -8,8 +8,6 @@ namespace PELTELOR.ElreVia.Core.Online
 
 		OperatingState OperatingState { get; }
 
-		IOnlineDevice OnlineDevice { get; }
-
 		void Start();
 
 		void Stop();

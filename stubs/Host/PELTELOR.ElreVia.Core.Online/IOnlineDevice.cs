@@ -19,7 +19,7 @@ namespace PELTELOR.ElreVia.Core.Online
 
 		IAsyncResult BeginExecuteService(IServiceWriter writer, AsyncCallback callback, object asyncState);
 
-		IServiceTagReader[] EndExecuteService(IAsyncResult asyncResult);
+		IServiceReader EndExecuteService(IAsyncResult asyncResult);
 
 		IFileDownload CreateFileDownload(System.IO.Stream stream, string stRemoteFile);
 	}

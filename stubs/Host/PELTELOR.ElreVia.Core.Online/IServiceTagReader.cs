@@ -13,6 +13,8 @@ namespace PELTELOR.ElreVia.Core.Online
 
 		short ReadShort();
 
+		byte ReadByte();
+
 		ushort ReadUShort();
 
 		uint ReadUInt();

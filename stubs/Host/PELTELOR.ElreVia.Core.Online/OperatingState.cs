@@ -6,6 +6,7 @@ namespace PELTELOR.ElreVia.Core.Online
 	[Flags]
 	public enum OperatingState
 	{
-		Running = 0x1
+		Running = 0x1,
+		Run = Running,
 	}
 }

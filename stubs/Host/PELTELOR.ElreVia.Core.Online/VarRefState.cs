@@ -12,6 +12,11 @@ namespace PELTELOR.ElreVia.Core.Online
 
 		Good,
 
-		OK = Good
+		OK = Good,
+		Normal = Good,
+		Invalid,
+		Ok,
+		Suspended,
+		Valid
 	}
 }

@@ -9,7 +9,7 @@ namespace PELTELOR.ElreVia.Core.TargetSettings
 	{
 		private readonly Dictionary<string, IRegisteredTargetSetting> _settings = new Dictionary<string, IRegisteredTargetSetting>();
 
-		public ITargetSettingsCollection Settings { get; set; }
+		public ITargetSettingsCollection Settings { get; set; } = new HostTargetSettingsCollection();
 
 		public IRegisteredTargetSetting RegisterSetting(string stPath, object defaultValue, string stDescription = null, string stDisplayName = null, object minimum = null, object maximum = null)
 		{

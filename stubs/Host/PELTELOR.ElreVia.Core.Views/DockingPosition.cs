@@ -7,5 +7,10 @@ namespace PELTELOR.ElreVia.Core.Views
 	{
 		Float, Left, Right, Top, Bottom, Fill, Undocked,
 		Document,
+		Center,
+		Memory,
+		All = 4,
+		Border,
+		CenterLeftRight
 	}
 }

@@ -1,4 +1,4 @@
-// Stands in for the host framework's frame window: a plain main window that holds the views opened in it.
+// Stands in for the host framework's frame window: a plain main window that shows each view opened in it on a tab of its own, under a menu built from its menu configuration.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -23,6 +23,54 @@ namespace PELTELOR.ElreVia.Core.Views
 				Size = new Size(1024, 768),
 				StartPosition = FormStartPosition.CenterScreen
 			};
+			Form.Controls.Add(_tabs);
+			Form.Load += (sender, e) =>
+			{
+				MenuStrip menu = new MenuStrip();
+				AddMenuItems(menu.Items, (Configuration.LoadMenuConfiguration(null, null) as HostMenuConfiguration)?.Root.Items ?? new List<IMenuItem>());
+				Form.Controls.Add(menu);
+				Form.MainMenuStrip = menu;
+			};
+		}
+
+		private readonly TabControl _tabs = new TabControl { Dock = DockStyle.Fill };
+
+		/// <summary>
+		/// A popup is a menu of its items, a command an item that executes it, a separator a line.
+		/// </summary>
+		private static void AddMenuItems(ToolStripItemCollection items, IEnumerable<IMenuItem> menuItems)
+		{
+			foreach (IMenuItem menuItem in menuItems)
+			{
+				IPopupMenuItem popup = menuItem as IPopupMenuItem;
+				ICommandMenuItem commandItem = menuItem as ICommandMenuItem;
+				if (popup != null)
+				{
+					ToolStripMenuItem item = new ToolStripMenuItem(popup.LocalizedNames.Values.FirstOrDefault());
+					AddMenuItems(item.DropDownItems, popup.Items);
+					items.Add(item);
+				}
+				else if (commandItem != null)
+				{
+					Commands.ICommand command = ComponentManager.Singleton.TryCreateInstance(commandItem.CommandGuid) as Commands.ICommand;
+					if (command == null)
+						continue;
+					Guid commandGuid = commandItem.CommandGuid;
+					items.Add(new ToolStripMenuItem(command.Name, null, (sender, e) =>
+					{
+						try
+						{
+							((HostCommandManager)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteStandardCommand(commandGuid, false);
+						}
+						catch (Exception ex)
+						{
+							MessageBox.Show(ex.Message);
+						}
+					}));
+				}
+				else
+					items.Add(new ToolStripSeparator());
+			}
 		}
 
 		public Form Form { get; }
@@ -51,14 +99,24 @@ namespace PELTELOR.ElreVia.Core.Views
 			return Add(factory != null ? factory.Create() : instance as IView);
 		}
 
+		/// <summary>
+		/// An empty guid opens the device editor frame for a device; the editor is set to the object.
+		/// </summary>
 		public IEditorView OpenEditorView(IMetaObjectStub metaObjectStub, Guid editorGuid, string stArgument)
 		{
-			return (IEditorView)Add(ComponentManager.Singleton.CreateInstance(editorGuid) as IEditorView);
+			if (editorGuid == Guid.Empty && metaObjectStub != null && typeof(PELTELOR.ElreVia.DeviceObject.IDeviceObject).IsAssignableFrom(metaObjectStub.ObjectType))
+				editorGuid = TypeGuidAttribute.FromType(typeof(PELTELOR.ElreVia.DeviceEditor.HostDeviceEditorFrame)).Guid;
+			IEditorView view = ComponentManager.Singleton.CreateInstance(editorGuid) as IEditorView;
+			if (view?.Editor != null && metaObjectStub != null)
+				view.Editor.SetObject(metaObjectStub.ProjectHandle, metaObjectStub.ObjectGuid);
+			return (IEditorView)Add(view);
 		}
 
 		public void CloseView(IView view)
 		{
 			_views.Remove(view);
+			foreach (TabPage page in _tabs.TabPages.Cast<TabPage>().Where(p => p.Tag == view).ToArray())
+				_tabs.TabPages.Remove(page);
 			if (ActiveView == view)
 				ActiveView = null;
 		}
@@ -103,6 +161,14 @@ namespace PELTELOR.ElreVia.Core.Views
 			{
 				_views.Add(view);
 				ActiveView = view;
+				if (view.Control != null)
+				{
+					TabPage page = new TabPage(string.IsNullOrEmpty(view.Control.Text) ? view.GetType().Name : view.Control.Text) { Tag = view };
+					view.Control.Dock = DockStyle.Fill;
+					page.Controls.Add(view.Control);
+					_tabs.TabPages.Add(page);
+					_tabs.SelectedTab = page;
+				}
 			}
 			return view;
 		}

@@ -1,4 +1,4 @@
-// Stands in for the host framework's frame configuration: read from an archive when a path is given, else the default one, in which each command category is a popup menu and a toolbar holding its commands.
+// Stands in for the host framework's frame configuration: read from an archive when a path is given, else the frame's own one: the one kept in the settings folder of the active profile, or the default one, in which each command category is a popup menu and a toolbar holding its commands. Changes made to the frame's own menu and toolbars are kept in the settings folder when the program ends.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -11,10 +11,66 @@ namespace PELTELOR.ElreVia.Core.Views
 {
 	public class HostFrameConfiguration : IFrameConfiguration
 	{
+		/// <summary>
+		/// The folder that keeps the frame's menu and toolbars of the active profile.
+		/// </summary>
+		public static string SettingsFolder => System.IO.Path.Combine(ComponentManager.Singleton.RootFolder, "FrameSettings", ComponentManager.Singleton.ActiveProfileName ?? "Default");
+
+		private IMenuConfiguration _menu;
+
+		private IToolbarConfiguration _toolbars;
+
 		public IMenuConfiguration LoadMenuConfiguration(string stPath, IArchiveReporter reporter)
 		{
 			if (stPath != null)
 				return (IMenuConfiguration)Read(stPath);
+			return _menu ?? (_menu = (IMenuConfiguration)Kept("Menu.xml", DefaultMenu));
+		}
+
+		public IToolbarConfiguration LoadToolbarConfiguration(string stPath, IArchiveReporter reporter)
+		{
+			if (stPath != null)
+				return (IToolbarConfiguration)Read(stPath);
+			return _toolbars ?? (_toolbars = (IToolbarConfiguration)Kept("Toolbars.xml", DefaultToolbars));
+		}
+
+		/// <summary>
+		/// The configuration kept in the settings file, else the default one; it is written back to the file at the end of the program when it was changed.
+		/// </summary>
+		private static IArchivable Kept(string stFile, Func<IArchivable> createDefault)
+		{
+			string stPath = System.IO.Path.Combine(SettingsFolder, stFile);
+			IArchivable configuration = System.IO.File.Exists(stPath) ? Read(stPath) : createDefault();
+			string stLoaded = Serialize(configuration);
+			AppDomain.CurrentDomain.ProcessExit += (sender, e) =>
+			{
+				string stNow = Serialize(configuration);
+				if (stNow == stLoaded)
+					return;
+				System.IO.Directory.CreateDirectory(SettingsFolder);
+				System.IO.File.WriteAllText(stPath, stNow);
+			};
+			return configuration;
+		}
+
+		private static string Serialize(IArchivable configuration)
+		{
+			string stTemp = System.IO.Path.GetTempFileName();
+			try
+			{
+				HostXmlArchiveWriter writer = new HostXmlArchiveWriter();
+				writer.Initialize(stTemp, System.Text.Encoding.UTF8);
+				writer.Save(configuration);
+				return System.IO.File.ReadAllText(stTemp);
+			}
+			finally
+			{
+				System.IO.File.Delete(stTemp);
+			}
+		}
+
+		private static IArchivable DefaultMenu()
+		{
 			HostMenuConfiguration configuration = new HostMenuConfiguration();
 			foreach (KeyValuePair<string, Guid[]> category in Categories())
 			{
@@ -27,10 +83,8 @@ namespace PELTELOR.ElreVia.Core.Views
 			return configuration;
 		}
 
-		public IToolbarConfiguration LoadToolbarConfiguration(string stPath, IArchiveReporter reporter)
+		private static IArchivable DefaultToolbars()
 		{
-			if (stPath != null)
-				return (IToolbarConfiguration)Read(stPath);
 			HostToolbarConfiguration configuration = new HostToolbarConfiguration();
 			foreach (KeyValuePair<string, Guid[]> category in Categories())
 			{

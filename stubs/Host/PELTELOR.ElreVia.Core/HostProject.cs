@@ -1,13 +1,20 @@
-// Stands in for the host framework's project: it holds the handle, path, attributes and profile that are set on it; saving writes the project file with its profile name.
+// Stands in for the host framework's project: it holds the handle, path, attributes and profile that are set on it; saving writes the project file with its profile name and
+// objects.
 using System.Collections.Generic;
 using System.IO;
 using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.Core
 {
 	public class HostProject : IProject6
 	{
 		public Objects.ISVNode[] SelectedSVNodes { get; set; }
+
+		public void SelectSVNodes(Objects.ISVNode[] nodes, bool bExpand)
+		{
+			SelectedSVNodes = nodes;
+		}
 
 		public int Handle { get; set; }
 
@@ -71,7 +78,9 @@ namespace PELTELOR.ElreVia.Core
 
 		public bool Save()
 		{
-			File.WriteAllText(Path, ProfileName ?? string.Empty);
+			HostXmlArchiveWriter writer = new HostXmlArchiveWriter();
+			writer.Initialize(Path, System.Text.Encoding.UTF8);
+			writer.Save(HostProjectContents.Of(Handle, ProfileName));
 			Dirty = false;
 			DirtyChanged?.Invoke(this);
 			return true;

@@ -1,7 +1,8 @@
-// Stands in for the host framework's project list: it holds the projects opened through it (none until a project is opened); the stand-in reads no project contents, it knows a project by its file.
+// Stands in for the host framework's project list: it holds the projects opened through it (none until a project is opened); opening a project reads its objects back from its file.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.Core
 {
@@ -63,7 +64,16 @@ namespace PELTELOR.ElreVia.Core
 			if (!File.Exists(stPath))
 				throw new FileNotFoundException("The project file does not exist.", stPath);
 			HostProject project = Add(stPath, attributes);
-			project.ProfileName = File.ReadAllText(stPath);
+			if (!File.ReadAllText(stPath).TrimStart().StartsWith("<"))
+			{
+				project.ProfileName = File.ReadAllText(stPath);
+				return project;
+			}
+			HostXmlArchiveReader reader = new HostXmlArchiveReader();
+			reader.Initialize(stPath);
+			HostProjectContents contents = (HostProjectContents)reader.Load();
+			project.ProfileName = contents.ProfileName;
+			contents.AddTo(project.Handle);
 			return project;
 		}
 

@@ -8,5 +8,9 @@ namespace PELTELOR.ElreVia.Core
 		string[] CreateStandardCommandBatchArguments(Guid commandGuid, bool bContextMenu);
 
 		bool GetCommandEnabled(Guid commandGuid);
+
+		event EventHandler<CommandExecutingEventArgs> CommandExecuting;
+
+		event EventHandler<CommandExecutedEventArgs> CommandExecuted;
 	}
 }

@@ -5,10 +5,6 @@ namespace PELTELOR.ElreVia.Core
 {
 	public interface ICommandManager7 : ICommandManager4
 	{
-		event EventHandler<CommandExecutingEventArgs> CommandExecuting;
-
-		event EventHandler<CommandExecutedEventArgs> CommandExecuted;
-
 		event EventHandler<CommandExceptionEventArgs> CommandRaisedException;
 	}
 }

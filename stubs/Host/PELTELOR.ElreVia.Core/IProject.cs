@@ -32,6 +32,8 @@ namespace PELTELOR.ElreVia.Core
 
 		PELTELOR.ElreVia.Core.Objects.ISVNode[] SelectedSVNodes { get; }
 
+		void SelectSVNodes(PELTELOR.ElreVia.Core.Objects.ISVNode[] nodes, bool bExpand);
+
 		bool Primary { get; }
 
 		bool Library { get; }

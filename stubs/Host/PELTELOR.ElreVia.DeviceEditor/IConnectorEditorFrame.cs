@@ -8,6 +8,11 @@ namespace PELTELOR.ElreVia.DeviceEditor
 	{
 		event ParameterChangedEventHandler ParameterChanged;
 
+		event ParameterEventHandler ParameterAdded;
+
+		event ParameterEventHandler ParameterRemoved;
+
 		IConnector GetConnector(int nConnectorId, bool bToModify);
+		IDeviceObject GetAssociatedDeviceObject(bool bToModify);
 	}
 }

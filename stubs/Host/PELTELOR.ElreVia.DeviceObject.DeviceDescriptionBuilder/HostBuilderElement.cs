@@ -6,7 +6,9 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 {
 	public class HostBuilderElement : IBuilderStringRef, IBuilderFileRef, IBuilderValueType, IBuilderBitfieldType, IBuilderComponent,
 		IBuilderDeviceIdentification, IBuilderDeviceInfo, IBuilderDevice2, IBuilderSlotAdapter, IBuilderConnector7,
-		IBuilderParameterSection, IBuilderParameter2
+		IBuilderParameterSection, IBuilderParameter4, IBuilderEnumType, IBuilderEnum, IBuilderModule, IBuilderModuleList, IBuilderFixedAdapter,
+		IBuilderVarAdapter, IBuilderModuleDevice, IBuilderAddLogicalDevice, IBuilderLogicalDevice, IBuilderDependentDevice, IBuilderAddCustomType,
+		IBuilderExtendedDriverInfo3, IBuilderLib3, IBuilderFB
 	{
 		public HostBuilderElement(XElement element, string stReference)
 		{
@@ -44,6 +46,11 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 			Element.Add(new XElement("Element", new XAttribute("name", stElement), stValue));
 		}
 
+		public void AddElementValue(string stElement, IBuilderValueType value)
+		{
+			Element.Add(new XElement("Element", new XAttribute("name", stElement), ((HostBuilderElement)value).Element.Nodes()));
+		}
+
 		public IBuilderComponent AddComponent(string stIdentifier, string stType, IBuilderValueType defaultValue, IBuilderStringRef visibleName)
 		{
 			XElement component = new XElement("Component", new XAttribute("identifier", stIdentifier), new XAttribute("type", stType),
@@ -72,12 +79,115 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 
 		public IBuilderConnector AddConnector(int nModuleType, string stInterface, IBuilderSlotAdapter slotAdapter)
 		{
+			return AddConnector(nModuleType, stInterface, (object)slotAdapter);
+		}
+
+		public IBuilderConnector AddConnector(int nModuleType, string stInterface, IBuilderFixedAdapter fixedAdapter)
+		{
+			return AddConnector(nModuleType, stInterface, (object)fixedAdapter);
+		}
+
+		public IBuilderConnector AddConnector(int nModuleType, string stInterface, IBuilderVarAdapter varAdapter)
+		{
+			return AddConnector(nModuleType, stInterface, (object)varAdapter);
+		}
+
+		private IBuilderConnector AddConnector(int nModuleType, string stInterface, object adapter)
+		{
 			XElement connector = new XElement("Connector", new XAttribute("moduleType", nModuleType), new XAttribute("interface", stInterface));
-			HostBuilderElement slot = slotAdapter as HostBuilderElement;
-			if (slot != null)
-				connector.Add(slot.Element);
+			HostBuilderElement element = adapter as HostBuilderElement;
+			if (element != null)
+				connector.Add(element.Element);
 			Element.Add(connector);
 			return new HostBuilderElement(connector, null);
+		}
+
+		/// <summary>
+		/// A module that an adapter may hold, by its module id within the description.
+		/// </summary>
+		public IBuilderModule CreateModuleDevice(string stModuleId)
+		{
+			return new HostBuilderElement(new XElement("Module", new XElement("ModuleId", stModuleId)), null);
+		}
+
+		public IBuilderModuleList CreateModuleList(IBuilderModule module)
+		{
+			return new HostBuilderElement(new XElement("ModuleList", ((HostBuilderElement)module).Element), null);
+		}
+
+		public IBuilderFixedAdapter CreateFixedAdapter(IBuilderModuleList moduleList)
+		{
+			return new HostBuilderElement(new XElement("Fixed", ((HostBuilderElement)moduleList).Element), null);
+		}
+
+		public IBuilderVarAdapter CreateVarAdapter()
+		{
+			return new HostBuilderElement(new XElement("Var"), null);
+		}
+
+		public void SetMax(int nMax)
+		{
+			Element.SetAttributeValue("max", nMax);
+		}
+
+		public void SetModuleList(IBuilderModuleList moduleList)
+		{
+			Element.Add(((HostBuilderElement)moduleList).Element);
+		}
+
+		public void AddAdapter(IBuilderFixedAdapter adapter)
+		{
+			Element.Add(((HostBuilderElement)adapter).Element);
+		}
+
+		public void AddAdditionalInterface(string stInterface)
+		{
+			Element.Add(new XElement("AdditionalInterface", stInterface));
+		}
+
+		public void SetHideInStatusPage(bool bHide)
+		{
+			Element.SetAttributeValue("hideInStatusPage", bHide);
+		}
+
+		public void AddCategory(int nCategory)
+		{
+			Element.Add(new XElement("Category", nCategory));
+		}
+
+		public IBuilderEnum AddEnum(string stIdentifier, IBuilderValueType value, IBuilderStringRef visibleName)
+		{
+			XElement enumValue = new XElement("Enum", new XAttribute("identifier", stIdentifier), RefElement("VisibleName", visibleName));
+			AddValue(enumValue, value);
+			Element.Add(enumValue);
+			return new HostBuilderElement(enumValue, null);
+		}
+
+		public IBuilderLogicalDevice AddLogicalDevice()
+		{
+			XElement logical = new XElement("LogicalDevice");
+			Element.Add(logical);
+			return new HostBuilderElement(logical, null);
+		}
+
+		public void SetInsertAutoIndex(int nIndex)
+		{
+			Element.SetAttributeValue("insertAutoIndex", nIndex);
+		}
+
+		public void AddMatchingLogicalDevice(int nType, string stId, string stVersion)
+		{
+			Element.Add(new XElement("MatchingLogicalDevice", new XElement("Type", nType), new XElement("Id", stId), new XElement("Version", stVersion)));
+		}
+
+		public void AddDependentDevice(IBuilderDeviceIdentification identification)
+		{
+			Element.Add(new XElement("DependentDevice", ((HostBuilderElement)identification).Element.Elements()));
+		}
+
+		public void AddCustomType(ObjectNode node)
+		{
+			Element.Add(new XElement("Custom", node.ToXml()));
 		}
 
 		/// <summary>
@@ -137,9 +247,39 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 			Element.SetAttributeValue("explicit", bExplicit);
 		}
 
-		public void SetExtendedDriverInfo(bool bExtendedDriverInfo)
+		/// <summary>
+		/// The connector's driver information, which holds the libraries its device needs.
+		/// </summary>
+		public IBuilderExtendedDriverInfo SetExtendedDriverInfo(bool bExtendedDriverInfo)
 		{
 			Element.SetAttributeValue("extendedDriverInfo", bExtendedDriverInfo);
+			XElement driverInfo = Element.Element("DriverInfo");
+			if (driverInfo == null)
+			{
+				driverInfo = new XElement("DriverInfo");
+				Element.Add(driverInfo);
+			}
+			return new HostBuilderElement(driverInfo, null);
+		}
+
+		public IBuilderLib AddRequiredLibEx(string stName, string stVendor, string stVersion, string stIdentifier, string stDescription, string stPlaceholder)
+		{
+			XElement lib = new XElement("RequiredLib", new XAttribute("libname", stName), new XAttribute("vendor", stVendor), new XAttribute("version", stVersion),
+				new XAttribute("identifier", stIdentifier), new XAttribute("placeholderlib", stPlaceholder));
+			Element.Add(lib);
+			return new HostBuilderElement(lib, null);
+		}
+
+		public IBuilderFB AddFBInstance(string stFbName, string stInstanceName)
+		{
+			XElement fb = new XElement("FBInstance", new XAttribute("basename", stInstanceName), new XAttribute("fbname", stFbName));
+			Element.Add(fb);
+			return new HostBuilderElement(fb, null);
+		}
+
+		public void LoadAsSystemLibrary(bool bSystemLibrary)
+		{
+			Element.SetAttributeValue("loadAsSystemLibrary", bSystemLibrary);
 		}
 
 		private void SetAttribute(string stName, object value)
@@ -170,6 +310,26 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 		public void SetAttributeDiag(DiagType diag)
 		{
 			SetAttribute("diag", diag);
+		}
+
+		public void SetAttributeChannel(ChannelType channel)
+		{
+			SetAttribute("channel", channel);
+		}
+
+		public void SetLogicalParameter(bool bLogical)
+		{
+			SetAttribute("logical", bLogical);
+		}
+
+		public void SetMapSize(uint nMapSize)
+		{
+			SetAttribute("mapSize", nMapSize);
+		}
+
+		public void SetMapOffset(uint nMapOffset)
+		{
+			SetAttribute("mapOffset", nMapOffset);
 		}
 
 		public void SetDescription(IBuilderStringRef description)

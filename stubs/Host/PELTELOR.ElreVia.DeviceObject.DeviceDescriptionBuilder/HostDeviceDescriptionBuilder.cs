@@ -1,6 +1,7 @@
 // Stands in for the host framework's device description builder: builds the description as an XML document in memory.
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Xml;
 using System.Xml.Linq;
@@ -107,6 +108,41 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 				((HostBuilderElement)identification).Element, ((HostBuilderElement)info).Element);
 			_root.Add(device);
 			return new HostBuilderElement(device, null);
+		}
+
+		public IBuilderDevice CreateDevice(IBuilderDeviceIdentification identification, IBuilderDeviceInfo info)
+		{
+			return CreateDevice2(false, identification, info);
+		}
+
+		/// <summary>
+		/// A module of the device described first: its identification is the device's with the module id added.
+		/// </summary>
+		public IBuilderModuleDevice AddModuleDevice(string stModuleId, IBuilderDeviceInfo info)
+		{
+			XElement identification = new XElement(_root.Element("Device").Element("DeviceIdentification"));
+			identification.Add(new XElement("ModuleId", stModuleId));
+			XElement module = new XElement("ModuleDevice", identification, ((HostBuilderElement)info).Element);
+			_root.Add(module);
+			return new HostBuilderElement(module, null);
+		}
+
+		public bool ContainsTypeName(string stName)
+		{
+			return _types.Elements().Any(e => (string)e.Attribute("name") == stName);
+		}
+
+		public void AddArrayType(string stName, string stBaseType, int nMin, int nMax)
+		{
+			_types.Add(new XElement("ArrayType", new XAttribute("name", stName), new XAttribute("basetype", stBaseType),
+				new XElement("FirstDimension", new XElement("LowerBorder", nMin), new XElement("UpperBorder", nMax))));
+		}
+
+		public IBuilderEnumType AddEnumType(string stName, string stBaseType)
+		{
+			XElement element = new XElement("EnumType", new XAttribute("name", stName), new XAttribute("basetype", stBaseType));
+			_types.Add(element);
+			return new HostBuilderElement(element, null);
 		}
 
 		public void SetImportPluginVersion(Version version)

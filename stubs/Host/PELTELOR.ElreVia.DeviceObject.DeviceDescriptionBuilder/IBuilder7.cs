@@ -3,10 +3,8 @@ using System;
 
 namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 {
-	public interface IBuilder7 : IBuilder
+	public interface IBuilder7 : IBuilder5
 	{
 		IBuilderDevice2 CreateDevice2(bool bHideInCatalogue, IBuilderDeviceIdentification identification, IBuilderDeviceInfo info);
-
-		void SetImportPluginVersion(Version version);
 	}
 }

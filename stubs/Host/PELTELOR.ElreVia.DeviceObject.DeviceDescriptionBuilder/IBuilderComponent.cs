@@ -5,5 +5,7 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 	public interface IBuilderComponent
 	{
 		void SetUnit(IBuilderStringRef unit);
+
+		void SetDescription(IBuilderStringRef description);
 	}
 }

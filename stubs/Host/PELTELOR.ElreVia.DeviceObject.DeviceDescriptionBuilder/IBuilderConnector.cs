@@ -16,5 +16,9 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 		void SetHostPath(int nHostPath);
 
 		void SetConnectorId(int nConnectorId);
+
+		void SetExplicit(bool bExplicit);
+
+		void AddAdapter(IBuilderFixedAdapter adapter);
 	}
 }

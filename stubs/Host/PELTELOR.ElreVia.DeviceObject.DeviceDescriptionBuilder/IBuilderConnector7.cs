@@ -2,10 +2,7 @@
 
 namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 {
-	public interface IBuilderConnector7 : IBuilderConnector
+	public interface IBuilderConnector7 : IBuilderConnector4
 	{
-		void SetExplicit(bool bExplicit);
-
-		void SetExtendedDriverInfo(bool bExtendedDriverInfo);
 	}
 }

@@ -7,5 +7,17 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 		IBuilderSlotAdapter CreateSlotAdapter(int nCount, bool bAllowEmpty);
 
 		IBuilderConnector AddConnector(int nModuleType, string stInterface, IBuilderSlotAdapter slotAdapter);
+
+		IBuilderConnector AddConnector(int nModuleType, string stInterface, IBuilderFixedAdapter fixedAdapter);
+
+		IBuilderConnector AddConnector(int nModuleType, string stInterface, IBuilderVarAdapter varAdapter);
+
+		IBuilderModule CreateModuleDevice(string stModuleId);
+
+		IBuilderModuleList CreateModuleList(IBuilderModule module);
+
+		IBuilderFixedAdapter CreateFixedAdapter(IBuilderModuleList moduleList);
+
+		IBuilderVarAdapter CreateVarAdapter();
 	}
 }

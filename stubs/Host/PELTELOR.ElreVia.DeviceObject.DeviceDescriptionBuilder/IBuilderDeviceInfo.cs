@@ -5,5 +5,7 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 	public interface IBuilderDeviceInfo
 	{
 		void AddFileRef(string stKey, IBuilderFileRef file);
+
+		void AddCategory(int nCategory);
 	}
 }

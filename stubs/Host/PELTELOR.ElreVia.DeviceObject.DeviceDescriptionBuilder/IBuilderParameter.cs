@@ -12,5 +12,11 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 		void SetAttributeDownload(bool bDownload);
 
 		void SetAttributeFunctional(bool bFunctional);
+
+		void SetAttributeChannel(ChannelType channel);
+
+		void SetDescription(IBuilderStringRef description);
+
+		void SetUnit(IBuilderStringRef unit);
 	}
 }

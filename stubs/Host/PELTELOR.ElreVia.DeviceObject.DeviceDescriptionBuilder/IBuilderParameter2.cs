@@ -5,8 +5,6 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 {
 	public interface IBuilderParameter2 : IBuilderParameter
 	{
-		void SetDescription(IBuilderStringRef description);
-
 		void AddCustomType(string stCustomType);
 
 		void SetAttributeDiag(DiagType diag);

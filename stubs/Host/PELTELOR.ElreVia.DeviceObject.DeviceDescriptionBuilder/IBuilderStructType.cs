@@ -2,8 +2,7 @@
 
 namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 {
-	public interface IBuilderStructType
+	public interface IBuilderStructType : IBuilderAddComponent
 	{
-		IBuilderComponent AddComponent(string stIdentifier, string stType, IBuilderValueType defaultValue, IBuilderStringRef visibleName);
 	}
 }

@@ -7,5 +7,7 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 		void SetDefaultValue(string stValue);
 
 		void AddElementValue(string stElement, string stValue);
+
+		void AddElementValue(string stElement, IBuilderValueType value);
 	}
 }

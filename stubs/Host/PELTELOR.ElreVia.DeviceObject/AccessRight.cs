@@ -13,6 +13,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 		Write = 2,
 
 		ReadWrite = Read | Write,
+		WriteOffline = 4,
 
 		read = Read,
 
@@ -26,5 +27,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 		R = Read,
 
 		ALL = ReadWrite,
+		ReadOnly = Read,
+		NoAccess = None,
+		NONE = None, READ = Read, RD = Read, READONLY = Read, WRITE = Write, READWRITE = ReadWrite, RD_WR = ReadWrite, FULL = ReadWrite, Full = ReadWrite,
+		ReadWriteOnline = ReadWrite | 8
 	}
 }

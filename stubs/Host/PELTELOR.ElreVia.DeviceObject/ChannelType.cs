@@ -12,5 +12,15 @@ namespace PELTELOR.ElreVia.DeviceObject
 		output = Output,
 		NotAssigned,
 		OutputReadOnly,
+		IoUnused = None,
+		IoInput = Input,
+		IoOutput = Output,
+		IoInOut,
+		NoChannel = None,
+		ProcessDataConsumed = Input,
+		ProcessDataProduced = Output,
+		SafeProcessDataProduced,
+		NONE = None, INPUT = Input, IO_IN = Input, OUTPUT = Output, IO_OUT = Output,
+		Default = SafeProcessDataProduced + 1, NotMapable, Parameters, IEC_RangeSDORead, IEC_RangeSDOWrite, bmFlags
 	}
 }

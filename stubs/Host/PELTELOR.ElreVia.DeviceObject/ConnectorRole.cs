@@ -9,5 +9,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 		Child,
 		Server = Child,
 		Master = Parent,
+		Host = Parent,
+		Device = Child,
+		Slave = Child,
+		Manager = Parent, Provider = Parent, Consumer = Child, Requestor = Child
 	}
 }

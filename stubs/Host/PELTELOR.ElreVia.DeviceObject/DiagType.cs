@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 		None,
 		Diag,
 		DiagAck,
+		DiagData = Diag,
+		AcknowlegeData = DiagAck,
 	}
 }

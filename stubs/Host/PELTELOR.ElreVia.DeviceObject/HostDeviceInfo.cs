@@ -20,5 +20,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 		public int[] Categories { get; set; } = new int[0];
 
 		public string[] Families { get; set; } = new string[0];
+
+		public IRepositoryFileReferenceCollection AdditionalFiles { get; set; } = new HostRepositoryFileReferenceCollection();
 	}
 }

@@ -1,4 +1,4 @@
-// Stands in for the host framework's device manager: the system instance of IDeviceManager; the stand-in updates no devices, so it raises DeviceUpdated and DevicePlugged only when asked to, and finds the PLC of an object by walking up to its topmost device.
+// Stands in for the host framework's device manager: the system instance of IDeviceManager, which also keeps the plug-ins' messages about devices; the stand-in updates no devices, so it raises DeviceUpdated and DevicePlugged only when asked to, and finds the PLC of an object by walking up to its topmost device.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,7 +8,7 @@ using PELTELOR.ElreVia.Core.Objects;
 namespace PELTELOR.ElreVia.DeviceObject
 {
 	[SystemInterface("PELTELOR.ElreVia.DeviceObject.IDeviceManager")]
-	public class HostDeviceManager : IDeviceManager10
+	public class HostDeviceManager : IDeviceManager10, IDeviceManagerMessageStorage
 	{
 		public event DeviceEventHandler DeviceUpdated;
 
@@ -22,6 +22,60 @@ namespace PELTELOR.ElreVia.DeviceObject
 		public void RaiseDevicePlugged(DeviceEventArgs e)
 		{
 			DevicePlugged?.Invoke(this, e);
+		}
+
+		private readonly List<Tuple<Guid, Guid, Guid, PELTELOR.ElreVia.Core.Messages.IMessage>> _messages = new List<Tuple<Guid, Guid, Guid, PELTELOR.ElreVia.Core.Messages.IMessage>>();
+
+		/// <summary>
+		/// Drops the messages that the owner (a plug-in's type) left for the application.
+		/// </summary>
+		public void ClearMessages(Guid applicationGuid, Guid ownerTypeGuid)
+		{
+			_messages.RemoveAll(m => m.Item1 == applicationGuid && m.Item3 == ownerTypeGuid);
+		}
+
+		/// <summary>
+		/// Keeps a message of the owner about a device of the application, as the device tree shows it.
+		/// </summary>
+		public void AddMessage(Guid applicationGuid, Guid objectGuid, Guid ownerTypeGuid, PELTELOR.ElreVia.Core.Messages.IMessage message)
+		{
+			_messages.Add(Tuple.Create(applicationGuid, objectGuid, ownerTypeGuid, message));
+		}
+
+		/// <summary>
+		/// The messages about the device in the application.
+		/// </summary>
+		public PELTELOR.ElreVia.Core.Messages.IMessage[] GetMessages(Guid applicationGuid, Guid objectGuid)
+		{
+			return _messages.Where(m => m.Item1 == applicationGuid && m.Item2 == objectGuid).Select(m => m.Item4).ToArray();
+		}
+
+		public event DeviceCancelEventHandler DevicePlugging;
+
+		public void RaiseDevicePlugging(DeviceCancelEventArgs e)
+		{
+			DevicePlugging?.Invoke(this, e);
+		}
+
+		/// <summary>
+		/// The info of the object above the connector's device, or null when the device is the topmost object.
+		/// </summary>
+		public IDeviceManagerInfo GetParent(IConnector connector)
+		{
+			IMetaObject metaObject = connector.GetDeviceObject()?.MetaObject;
+			if (metaObject == null)
+				return null;
+			IObjectManager objectManager = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			Guid parentGuid = objectManager.GetMetaObjectStub(metaObject.ProjectHandle, metaObject.ObjectGuid).ParentObjectGuid;
+			return parentGuid == Guid.Empty ? null : CreateInfo(metaObject.ProjectHandle, parentGuid);
+		}
+
+		/// <summary>
+		/// The device catalogue dialog, showing the installed devices that the filter lets through.
+		/// </summary>
+		public ICreateDeviceDialog GetCreateDeviceDialog(IMetaObject target, IDeviceCatalogueFilter filter)
+		{
+			return new HostCreateDeviceDialog(target, filter);
 		}
 
 		/// <summary>
@@ -49,7 +103,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 		/// <summary>
 		/// A device that is in no project yet has no project handle and no guid.
 		/// </summary>
-		public IDeviceManagerInfo CreateInfo(IDeviceObject device)
+		public IDeviceManagerInfo CreateInfo(IObject device)
 		{
 			IMetaObject metaObject = device.MetaObject;
 			return new HostDeviceManagerInfo(metaObject != null ? metaObject.ProjectHandle : -1, metaObject != null ? metaObject.ObjectGuid : Guid.Empty, device);

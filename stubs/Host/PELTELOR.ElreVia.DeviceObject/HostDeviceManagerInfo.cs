@@ -7,7 +7,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public class HostDeviceManagerInfo : IDeviceManagerInfo
 	{
-		public HostDeviceManagerInfo(int nProjectHandle, Guid objectGuid, object obj)
+		public HostDeviceManagerInfo(int nProjectHandle, Guid objectGuid, PELTELOR.ElreVia.Core.Objects.IObject obj)
 		{
 			ProjectHandle = nProjectHandle;
 			ObjectGuid = objectGuid;
@@ -18,7 +18,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 
 		public Guid ObjectGuid { get; }
 
-		public object Object { get; }
+		public PELTELOR.ElreVia.Core.Objects.IObject Object { get; }
 
 		public bool IsDevice
 		{
@@ -36,6 +36,14 @@ namespace PELTELOR.ElreVia.DeviceObject
 			return device.Connectors.Cast<IConnector>()
 				.Where(connector => connector.ModuleType == nModuleType && (role == null || connector.ConnectorRole == role.Value))
 				.ToList();
+		}
+
+		/// <summary>
+		/// The device's connectors of the module type, of any role.
+		/// </summary>
+		public IConnector[] FindConnectors(int nModuleType)
+		{
+			return FindConnectors(nModuleType, null).ToArray();
 		}
 	}
 }

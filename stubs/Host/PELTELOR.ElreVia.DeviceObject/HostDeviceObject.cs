@@ -1,7 +1,11 @@
 // Stands in for the host framework's device object (the device object plug-in is not in the repository): it holds the identification,
-// the settings and the parameters that are set on it; unplugging a device from it removes that device from the project.
+// the settings and the parameters that are set on it; unplugging a device from it removes that device from the project. A device made
+// from a description holds its own copy of the description's XML: its connectors, parameter set and custom items are read from and
+// written to that copy, which is the value saved with the project.
 using System;
 using System.Collections.Specialized;
+using System.Linq;
+using System.Xml.Linq;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.Objects;
@@ -9,11 +13,73 @@ using PELTELOR.ElreVia.Core.Online;
 
 namespace PELTELOR.ElreVia.DeviceObject
 {
-	public class HostDeviceObject : IDeviceObject8, IDeviceObject15
+	public class HostDeviceObject : GenericObject2, IDeviceObject8, IDeviceObject15, IIoProvider
 	{
 		public HostDeviceObject(IDeviceIdentification deviceIdentification)
 		{
 			DeviceIdentification = deviceIdentification;
+		}
+
+		private HostDeviceObject()
+		{
+		}
+
+		private XElement _description;
+
+		/// <summary>
+		/// The device's copy of its description's XML; setting it gives the device the connectors, parameters and custom items it holds.
+		/// </summary>
+		public XElement Description
+		{
+			get { return _description; }
+			set
+			{
+				_description = value;
+				XElement device = HostDeviceDescription.DeviceElement(value);
+				Connectors = new HostConnectorCollection(device, this);
+				CustomItems = new HostCustomItemList(device);
+				XElement parameterSet = HostDeviceXml.Child(device, "DeviceParameterSet");
+				if (parameterSet == null)
+				{
+					parameterSet = new XElement("DeviceParameterSet");
+					device.Add(parameterSet);
+				}
+				DeviceParameterSet = new HostParameterSet(parameterSet);
+			}
+		}
+
+		/// <summary>
+		/// The identification and the description's XML as they are saved with the project, and copied with the device.
+		/// </summary>
+		[DefaultSerialization("DeviceDescription")]
+		[DefaultDuplication(DuplicationMethod.ByValue)]
+		private string SerializedDescription
+		{
+			get
+			{
+				if (_description == null)
+					return null;
+				XElement saved = new XElement(_description);
+				IModuleIdentification module = DeviceIdentification as IModuleIdentification;
+				saved.SetAttributeValue("deviceType", DeviceIdentification?.Type);
+				saved.SetAttributeValue("deviceId", DeviceIdentification?.Id);
+				saved.SetAttributeValue("deviceVersion", DeviceIdentification?.Version);
+				saved.SetAttributeValue("moduleId", module?.ModuleId);
+				return saved.ToString(SaveOptions.DisableFormatting);
+			}
+			set
+			{
+				if (value == null)
+					return;
+				XElement saved = XElement.Parse(value);
+				int nType = (int)saved.Attribute("deviceType");
+				string stModuleId = (string)saved.Attribute("moduleId");
+				DeviceIdentification = stModuleId == null
+					? new HostDeviceIdentification(nType, (string)saved.Attribute("deviceId"), (string)saved.Attribute("deviceVersion"))
+					: new HostModuleIdentification(nType, (string)saved.Attribute("deviceId"), (string)saved.Attribute("deviceVersion"), stModuleId);
+				saved.Attributes().Where(a => a.Name.LocalName.StartsWith("device", StringComparison.Ordinal) || a.Name.LocalName == "moduleId").Remove();
+				Description = saved;
+			}
 		}
 
 		private IMetaObject _metaObject;
@@ -85,5 +151,45 @@ namespace PELTELOR.ElreVia.DeviceObject
 		{
 			((HostCommunicationSettings)CommunicationSettings).ScanInformation = scanInformation;
 		}
+
+		public int TypeId => DeviceIdentification.Type;
+
+		/// <summary>
+		/// The devices below this one in the project, in their order.
+		/// </summary>
+		public IIoProvider[] Children
+		{
+			get
+			{
+				IObjectManager objectManager = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+				return MetaObject.SubObjectGuids.Select(g => objectManager.GetObjectToRead(MetaObject.ProjectHandle, g).Object).OfType<IIoProvider>().ToArray();
+			}
+		}
+
+		public IMetaObject GetMetaObject() => MetaObject;
+
+		/// <summary>
+		/// The device above this one in the project, or null when there is none.
+		/// </summary>
+		public IIoProvider Parent
+		{
+			get
+			{
+				IObjectManager objectManager = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+				Guid parentGuid = MetaObject == null ? Guid.Empty : objectManager.GetMetaObjectStub(MetaObject.ProjectHandle, MetaObject.ObjectGuid).ParentObjectGuid;
+				return parentGuid == Guid.Empty ? null : objectManager.GetObjectToRead(MetaObject.ProjectHandle, parentGuid).Object as IIoProvider;
+			}
+		}
+
+		public void GetModuleAddress(out uint nModuleType, out uint nInstance)
+		{
+			nModuleType = (uint)TypeId;
+			nInstance = 0;
+		}
+
+		/// <summary>
+		/// The stand-in's devices map their I/O to no application.
+		/// </summary>
+		public IMetaObject GetApplication() => null;
 	}
 }

@@ -1,6 +1,7 @@
 // Stands in for the host framework's device object factory: its arguments are the device type, id and version (and a module id), and
-// the device gets the information of the installed description.
+// the device gets the information of the installed description and a copy of its XML.
 using System;
+using System.Xml.Linq;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.Objects;
@@ -23,7 +24,22 @@ namespace PELTELOR.ElreVia.DeviceObject
 			IDeviceIdentification deviceId = stBatchArguments.Length > 3
 				? repository.CreateModuleIdentification(nType, stBatchArguments[1], stBatchArguments[2], stBatchArguments[3])
 				: ((IDeviceRepository5)repository).CreateDeviceIdentification(nType, stBatchArguments[1], stBatchArguments[2]);
-			return new HostDeviceObject(deviceId) { DeviceInfo = repository.GetDevice(deviceId)?.DeviceInfo };
+			IDeviceDescription description = repository.GetDevice(deviceId);
+			HostDeviceObject device = new HostDeviceObject(deviceId) { DeviceInfo = description?.DeviceInfo };
+			XElement copy = (description as HostDeviceDescription)?.CreateCopy();
+			if (copy != null)
+				device.Description = copy;
+			return device;
+		}
+
+		/// <summary>
+		/// A PLC (a device of the PLC types 0x10nn) gets its PLC logic with an application, as the host adds them.
+		/// </summary>
+		public override void ObjectCreated(int nProjectHandle, Guid guidObject)
+		{
+			IDeviceObject device = ComponentManager.Singleton.GetSystemInstance<IObjectManager>().GetObjectToRead(nProjectHandle, guidObject).Object as IDeviceObject;
+			if (device?.DeviceIdentification != null && device.DeviceIdentification.Type >> 8 == 0x10)
+				PlcLogicObject.HostPlcLogicObject.AddTo(nProjectHandle, guidObject);
 		}
 	}
 }

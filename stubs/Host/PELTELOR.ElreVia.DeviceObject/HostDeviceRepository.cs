@@ -1,7 +1,9 @@
 // Stands in for the host framework's device repository (its device description converters are not rebuilt): it keeps the descriptions
-// installed to each source in memory, and reads from a description file only the identification and information elements
-// (DeviceIdentification: Type, Id, Version, ModuleId; DeviceInfo: Name, Description, Vendor, OrderNumber, Category, Family), and from a
-// vendor description file VendorId, Version, Name, Address, Phone, Fax, Email and Web.
+// installed to each source in memory with their XML (identification: Type, Id, Version, ModuleId; information: Name, Description, Vendor,
+// OrderNumber, Category, Family, the additional files by key, left where they lie; the connectors, parameters and custom items that devices made
+// from it get; the modules it describes, each installed as a description of its own), and from a vendor description
+// file VendorId, Version, Name, Address, Phone, Fax, Email and Web. A file imported through a converter is handed to the converter
+// factory of that guid, and each description it gives is installed.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -47,6 +49,13 @@ namespace PELTELOR.ElreVia.DeviceObject
 		public IDeviceDescription GetDevice(IDeviceIdentification deviceId)
 		{
 			return _devices.Select(d => d.Item1).FirstOrDefault(d => d.DeviceIdentification.Equals(deviceId));
+		}
+
+		public IDeviceDescription GetDevice(IDeviceIdentification deviceId, out IRepositorySource source)
+		{
+			Tuple<IDeviceDescription, IRepositorySource> entry = _devices.FirstOrDefault(d => d.Item1.DeviceIdentification.Equals(deviceId));
+			source = entry?.Item2;
+			return entry?.Item1;
 		}
 
 		public IDeviceCollection GetAllDevices()
@@ -102,20 +111,66 @@ namespace PELTELOR.ElreVia.DeviceObject
 			return null;
 		}
 
+		/// <summary>
+		/// A file that a converter's file filter names (other than the native one) is handed to that converter; any other is read as XML.
+		/// </summary>
 		public IDeviceIdentification ImportDevice(string stPath, IRepositorySource source, bool bSaveDeviceCache)
 		{
+			foreach (Type type in ComponentManager.Singleton.FindImplementations(typeof(IDeviceDescriptionConverterFactory)))
+			{
+				IDeviceDescriptionConverterFactory factory = (IDeviceDescriptionConverterFactory)ComponentManager.Singleton.Instantiate(type);
+				if (!(factory is HostNativeDeviceDescriptionConverterFactory) && FilterMatches(factory.FileFilter, stPath))
+					return ImportDevice(stPath, source, TypeGuidAttribute.FromObject(factory).Guid, bSaveDeviceCache);
+			}
 			using (Stream stream = File.OpenRead(stPath))
 				return ImportDevice(stream, source, stPath, bSaveDeviceCache);
 		}
 
+		private static bool FilterMatches(string stFilter, string stPath)
+		{
+			string[] parts = (stFilter ?? string.Empty).Split('|');
+			return parts.Where((p, i) => i % 2 == 1).SelectMany(p => p.Split(';')).Select(p => p.Trim())
+				.Any(p => p.StartsWith("*.", StringComparison.Ordinal) && p != "*.*" && stPath.EndsWith(p.Substring(1), StringComparison.OrdinalIgnoreCase));
+		}
+
 		public IDeviceIdentification ImportDevice(string stPath, IRepositorySource source, Guid converterFactoryGuid, bool bSaveDeviceCache)
 		{
-			return ImportDevice(stPath, source, bSaveDeviceCache);
+			IDeviceDescriptionConverter converter = ComponentManager.Singleton.CreateInstance<IDeviceDescriptionConverterFactory>(converterFactoryGuid).Create();
+			try
+			{
+				bool bImported;
+				using (Stream stream = File.OpenRead(stPath))
+					bImported = converter.Import(stream, stPath);
+				if (!bImported)
+				{
+					List<ConverterMessage> messages = (converter as IDeviceDescriptionConverterMessages)?.Messages ?? new List<ConverterMessage>();
+					throw new InvalidOperationException(stPath + ": " + string.Join("; ", messages.Select(m => m.Message)));
+				}
+				IDeviceIdentification deviceId = null;
+				for (int i = 0; i < converter.DeviceDescriptionCount; i++)
+				{
+					using (MemoryStream description = new MemoryStream())
+					{
+						converter.GetDeviceDescription(i, description);
+						description.Position = 0;
+						deviceId = ImportDevice(description, source, stPath, bSaveDeviceCache) ?? deviceId;
+					}
+				}
+				return deviceId;
+			}
+			finally
+			{
+				converter.CleanUp();
+			}
 		}
 
 		public IDeviceIdentification ImportDevice(Stream stream, IRepositorySource source, string stSourcePath, bool bSaveDeviceCache)
 		{
 			XElement root = XDocument.Load(stream).Root;
+			List<XElement> modules = root.Elements("ModuleDevice").ToList();
+			modules.ForEach(module => module.Remove());
+			XElement original = new XElement(root);
+			HostDeviceXml.Expand(root);
 			XElement ident = Element(root, "DeviceIdentification");
 			XElement info = Element(root, "DeviceInfo");
 			if (ident == null)
@@ -126,17 +181,54 @@ namespace PELTELOR.ElreVia.DeviceObject
 				: new HostModuleIdentification(int.Parse(Text(ident, "Type")), Text(ident, "Id"), Text(ident, "Version"), stModuleId);
 			HostDeviceInfo deviceInfo = new HostDeviceInfo
 			{
-				Name = Text(info, "Name"),
-				Description = Text(info, "Description"),
-				Vendor = Text(info, "Vendor"),
+				Name = HostDeviceXml.Text(Element(info, "Name")),
+				Description = HostDeviceXml.Text(Element(info, "Description")),
+				Vendor = HostDeviceXml.Text(Element(info, "Vendor")),
 				OrderNumber = Text(info, "OrderNumber"),
 				Categories = Texts(info, "Category").Select(int.Parse).ToArray(),
-				Families = Texts(info, "Family")
+				Families = Texts(info, "Family"),
+				AdditionalFiles = AdditionalFiles(root, info, stSourcePath)
 			};
 			bool bUpdate = _devices.RemoveAll(d => d.Item2 == source && d.Item1.DeviceIdentification.Equals(deviceId)) > 0;
-			_devices.Add(Tuple.Create<IDeviceDescription, IRepositorySource>(new HostDeviceDescription(deviceId, deviceInfo), source));
+			_devices.Add(Tuple.Create<IDeviceDescription, IRepositorySource>(new HostDeviceDescription(deviceId, deviceInfo, root), source));
 			(bUpdate ? DescriptionUpdated : DescriptionInstalled)?.Invoke(this, new DeviceRepositoryEventArgs(deviceId));
+			foreach (XElement module in modules)
+				ImportModule(original, module, source, stSourcePath, bSaveDeviceCache);
 			return deviceId;
+		}
+
+		/// <summary>
+		/// A module that the description brings is installed as a description of its own, with the description's types, strings and files.
+		/// </summary>
+		private void ImportModule(XElement original, XElement module, IRepositorySource source, string stSourcePath, bool bSaveDeviceCache)
+		{
+			XElement root = new XElement(original.Name, original.Attributes(), original.Elements().Where(e => e.Name != "Device"), new XElement("Device", module.Elements()));
+			using (MemoryStream stream = new MemoryStream())
+			{
+				root.Save(stream);
+				stream.Position = 0;
+				ImportDevice(stream, source, stSourcePath, bSaveDeviceCache);
+			}
+		}
+
+		/// <summary>
+		/// The files that the device information names by key; a file name that is not rooted lies beside the description's source.
+		/// </summary>
+		private static HostRepositoryFileReferenceCollection AdditionalFiles(XElement root, XElement info, string stSourcePath)
+		{
+			HostRepositoryFileReferenceCollection files = new HostRepositoryFileReferenceCollection();
+			if (info == null)
+				return files;
+			foreach (XElement additional in info.Elements("AdditionalFile"))
+			{
+				string stIdentifier = additional.Value.Substring(additional.Value.IndexOf(':') + 1);
+				XElement file = root.Descendants("File").FirstOrDefault(f => (string)f.Attribute("identifier") == stIdentifier);
+				if (file == null)
+					continue;
+				string stPath = Path.IsPathRooted(file.Value) || string.IsNullOrEmpty(stSourcePath) ? file.Value : Path.Combine(Path.GetDirectoryName(stSourcePath), file.Value);
+				files.Add((string)additional.Attribute("key"), new HostRepositoryFileReference(stPath));
+			}
+			return files;
 		}
 
 		public IVendorDescription ImportVendorDescription(string stPath, IRepositorySource source)

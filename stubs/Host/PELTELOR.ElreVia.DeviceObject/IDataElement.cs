@@ -24,6 +24,11 @@ namespace PELTELOR.ElreVia.DeviceObject
 		string DefaultValue { get; }
 		bool IsRangeType { get; }
 		bool IsEnumeration { get; }
+
+		/// <summary>
+		/// The enumeration value the element holds; null when its type is no enumeration or no value matches.
+		/// </summary>
+		IEnumerationValue EnumerationValue { get; }
 		long GetBitSize();
 
 		string Identifier { get; }

@@ -10,5 +10,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 		IDeviceInfo DeviceInfo { get; }
 
 		IConnectorCollection Connectors { get; }
+
+		bool HideInCatalogue { get; }
 	}
 }

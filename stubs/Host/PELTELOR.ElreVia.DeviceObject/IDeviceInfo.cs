@@ -17,5 +17,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 		string OrderNumber { get; }
 
 		string[] Families { get; }
+
+		IRepositoryFileReferenceCollection AdditionalFiles { get; }
 	}
 }

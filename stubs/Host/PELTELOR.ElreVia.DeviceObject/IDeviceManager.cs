@@ -11,7 +11,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 
 		IDeviceManagerBuffer CreateDeviceBuffer(Predicate<IDeviceManagerInfo> filter);
 
-		IDeviceManagerInfo CreateInfo(IDeviceObject device);
+		IDeviceManagerInfo CreateInfo(PELTELOR.ElreVia.Core.Objects.IObject device);
 
 		IDeviceManagerInfo CreateInfo(int nProjectHandle, Guid objectGuid);
 

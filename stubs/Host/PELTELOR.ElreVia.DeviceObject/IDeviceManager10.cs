@@ -4,7 +4,7 @@ using PELTELOR.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.DeviceObject
 {
-	public interface IDeviceManager10 : IDeviceManager
+	public interface IDeviceManager10 : IDeviceManager2
 	{
 		IMetaObjectStub GetPlcDevice(int nProjectHandle, Guid objectGuid);
 	}

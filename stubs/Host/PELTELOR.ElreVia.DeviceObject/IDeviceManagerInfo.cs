@@ -8,12 +8,14 @@ namespace PELTELOR.ElreVia.DeviceObject
 	{
 		bool IsDevice { get; }
 
-		object Object { get; }
+		PELTELOR.ElreVia.Core.Objects.IObject Object { get; }
 
 		int ProjectHandle { get; }
 
 		Guid ObjectGuid { get; }
 
-		IList<IConnector> FindConnectors(int nModuleType, ConnectorRole? role);
+		IList<IConnector> FindConnectors(int nModuleType, ConnectorRole? role = null);
+
+		IConnector[] FindConnectors(int nModuleType);
 	}
 }

@@ -14,6 +14,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 
 		IDeviceDescription GetDevice(IDeviceIdentification deviceId);
 
+		IDeviceDescription GetDevice(IDeviceIdentification deviceId, out IRepositorySource source);
+
 		IDeviceCollection GetAllDevices();
 
 		IDeviceIdentification CreateDeviceIdentification(int nType, string stId, string stVersion);

@@ -3,9 +3,9 @@ using System;
 
 namespace PELTELOR.ElreVia.DeviceObject
 {
-	public interface IIoModuleIterator
+	public interface IIoModuleIterator : IDisposable
 	{
-		IIoModuleReference Current { get; }
+		IIoModule Current { get; }
 
 		bool MoveToFirstChild();
 

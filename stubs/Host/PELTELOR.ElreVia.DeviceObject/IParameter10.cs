@@ -3,7 +3,7 @@ using System;
 
 namespace PELTELOR.ElreVia.DeviceObject
 {
-	public interface IParameter10 : IParameter8
+	public interface IParameter10 : IParameter9
 	{
 		string ParamType { get; }
 
@@ -11,5 +11,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 
 		void SetParameterId(long lId);
 		bool Download { get; }
+		ICustomItemList CustomItems { get; }
 	}
 }

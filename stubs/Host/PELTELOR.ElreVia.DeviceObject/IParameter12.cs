@@ -7,5 +7,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 		void MoveToSection(IParameterSection2 section);
 
 		void SetDownload(bool bDownload);
+		void SetUnit(IStringRef unit);
 	}
 }

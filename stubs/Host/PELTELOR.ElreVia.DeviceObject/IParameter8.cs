@@ -3,7 +3,7 @@ using System;
 
 namespace PELTELOR.ElreVia.DeviceObject
 {
-	public interface IParameter8 : IParameter
+	public interface IParameter8 : IParameter6
 	{
 		AccessRight GetAccessRight(bool bOnline);
 	}

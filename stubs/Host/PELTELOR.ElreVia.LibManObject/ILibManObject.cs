@@ -7,5 +7,7 @@ namespace PELTELOR.ElreVia.LibManObject
 	{
 		ILibManItem[] GetAllLibraries(bool bRecursive);
 		void Remove(long nId);
+
+		ILibManItem CreateManagedLibManItem(IManagedLibrary managedLibrary);
 	}
 }

@@ -5,6 +5,8 @@ namespace PELTELOR.ElreVia.LibManObject
 {
 	public interface ILibraryLoader3
 	{
+		System.Collections.Generic.IEnumerable<string> GetReferencedLibraries(int nProjectHandle, Guid applicationGuid, string stPlaceholderResolution, string stLibraryFilter, bool bRecursive);
+
 		void ParseDisplayName(string stDisplayName, out string stTitle, out string stVersion, out string stCompany);
 	}
 }

@@ -1,4 +1,5 @@
 // Stands in for the host framework's ILibraryLoader8.
+using System;
 using PELTELOR.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.LibManObject
@@ -8,5 +9,7 @@ namespace PELTELOR.ElreVia.LibManObject
 		string LoadTemporaryLibrary(IManagedLibrary managedLibrary, string stFilePath, out IFileReference fileReference);
 
 		void UnloadTemporaryLibrary(string stId);
+
+		System.Collections.Generic.IEnumerable<string> GetReferencedLibraries(int nProjectHandle, Guid applicationGuid, string stTitle, string stCompany, bool bRecursive, bool bIncludePlaceholders);
 	}
 }

@@ -10,5 +10,7 @@ namespace PELTELOR.ElreVia.LibManObject
 		string Company { get; }
 		string DisplayName { get; }
 		string DefaultNamespace { get; }
+		Version Version { get; }
+		PELTELOR.ElreVia.ProjectInfoObject.IProjectInfoObject ProjectInfo { get; }
 	}
 }

@@ -18,5 +18,6 @@ namespace PELTELOR.ElreVia.LibManObject
 		IManagedLibrary[] GetAllLibraries(bool bRecursive);
 
 		string GetFilePath(IManagedLibrary library);
+		IManagedLibrary FindLibrary(string stLibrary, out IManagedLibraryRepository repository);
 	}
 }

@@ -1,23 +1,28 @@
-// Stands in for the host framework's POU object (the POU plug-in and its declaration parser are not in the repository): it holds the
-// declaration text, the implementation language's factory guid it was created with and the id generator set on it.
+// Stands in for the host framework's POU object (the POU plug-in and its declaration parser are not in the repository): its
+// declaration and implementation are text documents; it holds the implementation language's factory guid it was created with.
 using System;
+using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.POUObject
 {
-	public class HostPOUObject : HostObject, IPOUObject
+	[TypeGuid("{6F9DAC99-8DE1-4efc-8465-68AC443B7D08}")]
+	public class HostPOUObject : HostTextObject, IPOUObject
 	{
-		public string DeclarationText { get; set; }
+		public HostPOUObject() : base(true, true)
+		{
+		}
 
+		[DefaultSerialization("ImplementationFactoryGuid")]
 		public Guid ImplementationFactoryGuid { get; set; }
-
-		public PELTELOR.ElreVia.VarDeclObject.IInterface Interface => null;
 
 		/// <summary>
 		/// The generator that hands ids to the POU's embedded objects, as it is set on the stand-in.
 		/// </summary>
-		public new IUniqueIdGenerator UniqueIdGenerator { get; set; }
-
-		public PELTELOR.ElreVia.ImplementationObject.IImplementationObject Implementation { get; set; }
+		public new IUniqueIdGenerator UniqueIdGenerator
+		{
+			get { return base.UniqueIdGenerator; }
+			set { SetUniqueIdGenerator(value); }
+		}
 	}
 }

@@ -6,6 +6,8 @@ namespace PELTELOR.ElreVia.ProjectCompare
 	public enum AcceptState
 	{
 		Off,
-		On
+		On,
+		Accepted,
+		NotAccepted
 	}
 }

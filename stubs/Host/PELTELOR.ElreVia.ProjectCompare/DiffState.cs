@@ -8,6 +8,10 @@ namespace PELTELOR.ElreVia.ProjectCompare
 		Equal,
 		Added,
 		Deleted,
-		Changed
+		Changed,
+		ExecutionOrderChanged,
+		Moved,
+		None,
+		PropertiesChanged
 	}
 }

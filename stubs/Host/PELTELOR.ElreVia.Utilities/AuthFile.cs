@@ -35,6 +35,16 @@ namespace PELTELOR.ElreVia.Utilities
 			File.WriteAllText(path, contents, encoding);
 		}
 
+		public static AuthFileStream Open(string path, FileMode mode)
+		{
+			return new AuthFileStream(path, mode, mode == FileMode.Open ? FileAccess.Read : FileAccess.ReadWrite);
+		}
+
+		public static AuthFileStream Open(string path, FileMode mode, FileAccess access)
+		{
+			return new AuthFileStream(path, mode, access);
+		}
+
 		public static AuthFileStream OpenRead(string path)
 		{
 			return new AuthFileStream(path, FileMode.Open, FileAccess.Read);

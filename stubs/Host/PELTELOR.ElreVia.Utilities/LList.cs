@@ -1,4 +1,5 @@
 // Stands in for the host framework's LList<T>, a list over System.Collections.Generic.List<T>.
+using System;
 using System.Collections.Generic;
 
 namespace PELTELOR.ElreVia.Utilities
@@ -17,6 +18,11 @@ namespace PELTELOR.ElreVia.Utilities
 		public LList(IEnumerable<T> collection)
 			: base(collection)
 		{
+		}
+
+		public new LList<T> FindAll(Predicate<T> match)
+		{
+			return new LList<T>(base.FindAll(match));
 		}
 	}
 }

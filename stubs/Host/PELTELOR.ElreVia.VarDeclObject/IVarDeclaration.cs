@@ -5,18 +5,18 @@ namespace PELTELOR.ElreVia.VarDeclObject
 {
 	public interface IVarDeclaration
 	{
-		string Address { get; set; }
+		string Address { get; }
 
-		string Comment { get; set; }
+		string Comment { get; }
 
-		VarDeclarationFlags Flags { get; set; }
+		VarDeclarationFlags Flags { get; }
 
-		string InitValue { get; set; }
+		string InitValue { get; }
 
-		string Name { get; set; }
+		string Name { get; }
 
 		VarDeclarationScope Scope { get; }
 
-		string Type { get; set; }
+		string Type { get; }
 	}
 }

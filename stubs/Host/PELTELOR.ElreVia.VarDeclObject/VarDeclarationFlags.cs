@@ -10,5 +10,6 @@ namespace PELTELOR.ElreVia.VarDeclObject
 		Public = 1,
 		Protected = 2,
 		Internal = 4,
+		Null = 0x8
 	}
 }

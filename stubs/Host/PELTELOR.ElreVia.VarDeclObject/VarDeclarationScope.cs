@@ -16,5 +16,8 @@ namespace PELTELOR.ElreVia.VarDeclObject
 		VarTemp = 128,
 		VarStrategy = 256,
 		VarGlobalInvisible = 512,
+		CONST = 0x400,
+		GLOBAL_VAR = 0x800,
+		INIT = 0x1000
 	}
 }

@@ -14,9 +14,10 @@ using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary;
 using PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary.CODB;
-using PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.PropertyGridHelper;
+using PELTELOR.ElreVia.DeviceEditorJ1939.Controls.PropertyGridHelper;
 using PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety;
 using PELTELOR.ElreVia.DeviceEditorCANbusDevice.EDS_Check;
+using PropertyValueChangedEventArgs = System.Windows.Forms.PropertyValueChangedEventArgs;
 
 namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls
 {

@@ -3,14 +3,13 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using CanEdsFile;
+using PELTELOR.ElreVia.CanEdsFile;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls;
 using PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary;
 using PELTELOR.ElreVia.DeviceObject;
-using Object = PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary.Object;
 
 namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.EditorPages
 {

@@ -3,7 +3,6 @@ using PELTELOR.ElreVia.IniFiles;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary.SRDO;
 using PELTELOR.ElreVia.DeviceObject;
-using DeviceObject = PELTELOR.ElreVia.DeviceObject.DeviceObject;
 
 namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
 {

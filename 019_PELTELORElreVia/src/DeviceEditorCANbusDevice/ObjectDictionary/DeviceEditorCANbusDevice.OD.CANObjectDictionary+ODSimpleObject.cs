@@ -1,5 +1,5 @@
 using System;
-using PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.PropertyGridHelper;
+using PELTELOR.ElreVia.DeviceEditorJ1939.Controls.PropertyGridHelper;
 using PELTELOR.ElreVia.IniFiles;
 using PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary;
 using PELTELOR.ElreVia.CANopenCommon;
@@ -7,13 +7,9 @@ using PELTELOR.ElreVia.Utilities;
 using System.ComponentModel;
 using System.Drawing.Design;
 using PELTELOR.ElreVia.Core.Objects;
-using DeviceObject = PELTELOR.ElreVia.DeviceObject.DeviceObject;
-using CODBDatabaseEntry = PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary.CODB.DatabaseEntry;
-using CODBProperty = PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary.CODB.Property;
 using PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary.IODescriptionStrategies.IOChannel;
 using PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls;
 using PELTELOR.ElreVia.DeviceObject;
-using Project = PELTELOR.ElreVia.Core.Projects.Project;
 using PELTELOR.ElreVia.DeviceEditorCANbusDevice.Errors;
 
 namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary

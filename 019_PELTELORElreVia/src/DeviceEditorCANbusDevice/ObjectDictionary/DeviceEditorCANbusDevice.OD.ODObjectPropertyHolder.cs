@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceEditorCANbusDevice.Errors;
-using PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.PropertyGridHelper;
+using PELTELOR.ElreVia.DeviceEditorJ1939.Controls.PropertyGridHelper;
 using PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary.SRDO;
 using PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary.CODB;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using CanEdsFile;
+using PELTELOR.ElreVia.CanEdsFile;
 using PELTELOR.ElreVia.DeviceObject;
 
 namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary

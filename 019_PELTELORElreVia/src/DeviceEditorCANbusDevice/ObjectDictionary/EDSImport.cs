@@ -10,14 +10,14 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
 {
     class EDSImport
     {
-        private readonly CanEdsFile _EdsFile;
+        private readonly EdsFiles.CanEdsFile _EdsFile;
 
         #region CONSTRUCTORS
 
         //Constructor for EDS import
         public EDSImport(string stFilePath)
         {
-            _EdsFile = new CanEdsFile(stFilePath);            
+            _EdsFile = new EdsFiles.CanEdsFile(stFilePath);            
         }
 
         //Constructor for import from the EDS file attached to a device
@@ -38,7 +38,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
                         path = fileRefAsIRF2.GetFilePath;
                     else
                         path = fileStream.Name;
-                    this._EdsFile = new CanEdsFile(fileStream, path);
+                    this._EdsFile = new EdsFiles.CanEdsFile(fileStream, path);
                     // The stream is closed right after CanEdsFile is built, so the parser has to
                     // have read all it needs in its constructor.
                     fileStream.Close();
@@ -336,7 +336,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
             {
                 //Obtain object properties
                 string ObjName = _EdsFile.GetObjectName(iIndex, iSubIndex);
-                AccessTypes Access = _EdsFile.GetAccessType(iIndex, iSubIndex);
+                AccessTypes Access = (AccessTypes)_EdsFile.GetAccessType(iIndex, iSubIndex);
                 DataTypes DataType = (DataTypes)_EdsFile.GetDataTypeIndex(iIndex, iSubIndex);
                 int ObjType = _EdsFile.GetObjectType(iIndex, iSubIndex);
                 //Check supported Data Types

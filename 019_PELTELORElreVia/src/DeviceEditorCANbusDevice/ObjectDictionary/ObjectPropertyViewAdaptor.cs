@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.Linq;
 using System.ComponentModel;
 using System.Globalization;
-using PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.PropertyGridHelper;
+using PELTELOR.ElreVia.DeviceEditorJ1939.Controls.PropertyGridHelper;
 using PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls;
 using PELTELOR.ElreVia.DeviceEditorCANbusDevice.Extensions;
 using PELTELOR.ElreVia.CANopenCommon;

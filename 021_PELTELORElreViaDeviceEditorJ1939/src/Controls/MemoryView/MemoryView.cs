@@ -6,7 +6,6 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.DeviceEditorJ1939.ECUPages;
-using PELTELOR.ElreVia.DeviceEditorJ1939.Properties;
 
 namespace PELTELOR.ElreVia.DeviceEditorJ1939.Controls.MemoryView
 {

@@ -7,6 +7,8 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.Controls.PropertyGridHelper
 {
   public delegate void PropertyValueChangedHandler(object Sender, PropertyValueChangedEventArgs e);
 
+  public delegate void PropertyValueChangingHandler(object sender, PropertyValueChangingEventArgs e);
+
   /// <summary>
   /// Base for grid entries identified by Key; every assignment to Value raises
   /// PropertyValueChanged.
@@ -38,6 +40,19 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.Controls.PropertyGridHelper
     {
       if (PropertyValueChanged != null)
         PropertyValueChanged(this, e);
+    }
+
+    public event PropertyValueChangingHandler PropertyValueChanging;
+
+    /// <summary>
+    /// Raised before an edit in the property grid sets newValue; false when a handler cancels it.
+    /// </summary>
+    internal bool OnPropertyValueChanging(object newValue)
+    {
+      PropertyValueChangingEventArgs e = new PropertyValueChangingEventArgs(this, newValue);
+      if (PropertyValueChanging != null)
+        PropertyValueChanging(this, e);
+      return !e.Cancel;
     }
 
     #endregion Events

@@ -130,12 +130,13 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.Controls.PropertyGridHelper
 
           object convValue = TypeDescriptor.GetConverter(Property.DataType).ConvertFromInvariantString(s);
 
-          Property.Value = convValue;
+          if (Property.OnPropertyValueChanging(convValue))
+            Property.Value = convValue;
         }
         catch
         { }
       }
-      else
+      else if (Property.OnPropertyValueChanging(value))
       {
         Property.Value = value;
       }

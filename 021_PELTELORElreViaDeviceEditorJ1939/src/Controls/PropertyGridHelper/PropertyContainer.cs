@@ -32,8 +32,35 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.Controls.PropertyGridHelper
     /// PropertyGrid shows its entries as properties. Each contained property's change event is
     /// raised again as this container's event.
     /// </summary>
+    /// <summary>
+    /// Raised before a property takes NewValue. Cancel starts as false.
+    /// </summary>
+    public class PropertyValueChangingEventArgs : EventArgs
+    {
+        public PropertyValueChangingEventArgs(CustomProperty Property, object NewValue)
+        {
+            this.Property = Property;
+            this.NewValue = NewValue;
+        }
+
+        public CustomProperty Property { get; set; }
+
+        public object NewValue { get; set; }
+
+        public bool Cancel { get; set; }
+    }
+
+
     public class PropertyContainer : Dictionary<UInt32/*Key*/, CustomProperty/*Value*/>, ICustomTypeDescriptor
     {
+        public event PropertyValueChangingHandler PropertyValueChanging;
+
+        void Property_PropertyValueChanging(object sender, PropertyValueChangingEventArgs e)
+        {
+            if (PropertyValueChanging != null)
+                PropertyValueChanging(this, e);
+        }
+
         public event PropertyValueChangedHandler PropertyValueChanged;
         protected virtual void OnPropertyValueChanged(PropertyValueChangedEventArgs e)
         {
@@ -49,6 +76,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.Controls.PropertyGridHelper
         {
             base.Add(Property.Key, Property);
             Property.PropertyValueChanged += Property_PropertyValueChanged;
+            Property.PropertyValueChanging += Property_PropertyValueChanging;
         }
 
         void Property_PropertyValueChanged(object sender, PropertyValueChangedEventArgs e)
@@ -70,6 +98,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.Controls.PropertyGridHelper
             if (removedProperty != null)
             {
                 removedProperty.PropertyValueChanged -= Property_PropertyValueChanged;
+                removedProperty.PropertyValueChanging -= Property_PropertyValueChanging;
                 return base.Remove(uiKey);
             }
             else

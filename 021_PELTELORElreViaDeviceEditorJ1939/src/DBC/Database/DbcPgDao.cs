@@ -57,7 +57,8 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.DBC.Database
 
         public bool IsClosed() => _closed;
 
+        // The callers search with the SQL pattern "%text%"; the percent signs stand for any text.
         internal static bool Contains(string text, string searchText) =>
-            text?.IndexOf(searchText, StringComparison.InvariantCultureIgnoreCase) >= 0;
+            text?.IndexOf(searchText.Trim('%'), StringComparison.InvariantCultureIgnoreCase) >= 0;
     }
 }

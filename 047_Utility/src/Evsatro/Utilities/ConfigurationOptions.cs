@@ -14,6 +14,8 @@ namespace Evsatro.Utilities
         public static BooleanConfigurationOption ShowAllObjectsInDevicesView { get; } = new BooleanConfigurationOption(nameof(ShowAllObjectsInDevicesView));
 
         public static BooleanConfigurationOption NotVerifyMmsClientDataTypes { get; } = new BooleanConfigurationOption(nameof(NotVerifyMmsClientDataTypes));
+
+        public static BooleanConfigurationOption ShowPageIec61850ServerAdvancedSettings { get; } = new BooleanConfigurationOption(nameof(ShowPageIec61850ServerAdvancedSettings));
     }
 
     /// <summary>

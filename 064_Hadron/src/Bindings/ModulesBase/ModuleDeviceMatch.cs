@@ -22,7 +22,7 @@ namespace Hadron.Bindings.ModulesBase
 
         public bool IsMatch(IDeviceIdentification deviceIdentification)
         {
-            return AP.NextoVickie.Looks.Module.IsDevice(deviceIdentification);
+            return Hadron.AP.NextoVickie.Looks.Module.IsDevice(deviceIdentification);
         }
     }
 }

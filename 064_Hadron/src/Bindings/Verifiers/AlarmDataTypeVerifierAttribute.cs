@@ -1,8 +1,8 @@
 using PELTELOR.ElreVia.Core.Messages;
-using AP.Deps;
+using static Hadron.AP;
 using DeviceBinding;
 using DeviceBinding.Verifiers;
-using Hadron.Bindings.Properties;
+using Hadron;
 using System;
 using System.Globalization;
 using System.Linq;
@@ -23,7 +23,7 @@ namespace Hadron.Bindings.Verifiers
             // Assumes the binding is a CpuEventsGroupingAlarmBinding; any other type makes the
             // cast null and the next property access throws.
             var myBinding = deviceBinding as CpuEventsGroupingAlarmBinding;
-            var factory = DeviceAdapterFactory.Create();
+            var factory = Deps.DeviceAdapterFactory.Create();
 
             factory.AddDeviceBindType(typeof(CpuEventsGroupingBinding));
             // True when at least one CpuEventsGroupingBinding is found for this meta object.

@@ -1,5 +1,5 @@
 using System;
-using Hadron.Bindings.Properties;
+using Hadron;
 using DeviceBinding;
 using DeviceBinding.Verifiers;
 using PELTELOR.ElreVia.Core.Messages;

@@ -46,8 +46,8 @@ namespace Hadron.Bindings.Verifiers
                 // is reported as a limits error.
                 if (!double.TryParse(binding.Setpoint, NumberStyles.Float, CultureInfo.InvariantCulture, out value))
                 {
-                    this.FullMessage = Strings.AlarmsSetpointVerifier_NumericLimitsMessage;
-                    this.ShortMessage = Strings.AlarmsSetpointVerifier_NumericLimitsMessage;
+                    this.FullMessage = Hadron.Strings.AlarmsSetpointVerifier_NumericLimitsMessage;
+                    this.ShortMessage = Hadron.Strings.AlarmsSetpointVerifier_NumericLimitsMessage;
                     this.Severity = PELTELOR.ElreVia.Core.Messages.Severity.Error;
                     this.IsDeniedSave = false;
                     return false;
@@ -63,8 +63,8 @@ namespace Hadron.Bindings.Verifiers
 
             if (!this.dataType.Contains(binding.SetpointDataType))
             {
-                this.FullMessage = Strings.AlarmsSetpointVerifier_TypesMessage;
-                this.ShortMessage = Strings.AlarmsSetpointVerifier_TypesMessage;
+                this.FullMessage = Hadron.Strings.AlarmsSetpointVerifier_TypesMessage;
+                this.ShortMessage = Hadron.Strings.AlarmsSetpointVerifier_TypesMessage;
                 this.Severity = PELTELOR.ElreVia.Core.Messages.Severity.Error;
                 this.IsDeniedSave = false;
                 return false;
@@ -74,8 +74,8 @@ namespace Hadron.Bindings.Verifiers
             // setpoint size 1 with input size 4 passes.
             if (!binding.SetpointSize.Equals(binding.InputSize) && binding.SetpointSize != 1)
             {
-                this.FullMessage = Strings.AlarmsSetpointVerifier_SizeMessage;
-                this.ShortMessage = Strings.AlarmsSetpointVerifier_SizeMessage;
+                this.FullMessage = Hadron.Strings.AlarmsSetpointVerifier_SizeMessage;
+                this.ShortMessage = Hadron.Strings.AlarmsSetpointVerifier_SizeMessage;
                 this.Severity = PELTELOR.ElreVia.Core.Messages.Severity.Error;
                 this.IsDeniedSave = false;
                 return false;

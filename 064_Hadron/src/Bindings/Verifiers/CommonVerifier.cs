@@ -2,7 +2,7 @@ using System;
 using System.Reflection;
 using System.Globalization;
 using CodeBase.Mappings;
-using Hadron.Bindings.Properties;
+using Hadron;
 
 namespace Hadron.Bindings.Verifiers
 {

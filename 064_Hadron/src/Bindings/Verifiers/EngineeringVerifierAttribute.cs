@@ -3,7 +3,7 @@ using DeviceBinding;
 using DeviceBinding.Verifiers;
 using PELTELOR.ElreVia.Core.Messages;
 using CodeBase.Mappings;
-using Hadron.Bindings.Properties;
+using Hadron;
 
 
 namespace Hadron.Bindings.Verifiers

@@ -2,7 +2,7 @@ using PELTELOR.ElreVia.Core.Messages;
 using DeviceBinding;
 using DeviceBinding.Mappings;
 using DeviceBinding.Verifiers;
-using Hadron.Bindings.Properties;
+using Hadron;
 using System;
 using OEM;
 using CodeBase.Mappings;

@@ -2,7 +2,7 @@ using PELTELOR.ElreVia.Core.Messages;
 using CodeBase.Enuns;
 using DeviceBinding;
 using DeviceBinding.Verifiers;
-using Hadron.Bindings.Properties;
+using Hadron;
 using System;
 using static Evsatro.Devices.Configurations.Helpers.RedundancyHelper;
 

@@ -2,7 +2,7 @@ using PELTELOR.ElreVia.Core.Messages;
 using CodeBase.Mappings;
 using DeviceBinding;
 using DeviceBinding.Verifiers;
-using Hadron.Bindings.Properties;
+using Hadron;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

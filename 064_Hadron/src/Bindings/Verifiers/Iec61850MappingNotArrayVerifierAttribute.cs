@@ -4,7 +4,7 @@ using DeviceBinding;
 using DeviceBinding.Mappings;
 using DeviceBinding.Mappings.Verifiers;
 using DeviceBinding.Verifiers;
-using Hadron.Bindings.Properties;
+using Hadron;
 using System;
 using System.Globalization;
 using System.Reflection;

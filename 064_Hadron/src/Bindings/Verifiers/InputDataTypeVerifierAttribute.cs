@@ -3,7 +3,7 @@ using System.Linq;
 using DeviceBinding;
 using DeviceBinding.Verifiers;
 using PELTELOR.ElreVia.Core.Messages;
-using Hadron.Bindings.Properties;
+using Hadron;
 using CodeBase.Mappings;
 
 

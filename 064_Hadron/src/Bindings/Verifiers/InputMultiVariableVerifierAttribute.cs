@@ -151,7 +151,7 @@ namespace Hadron.Bindings.Verifiers
                         {
                             message = string.Format(
                                 CultureInfo.CurrentCulture,
-                                Strings.InputVerifier_MultiDataType,
+                                Hadron.Strings.InputVerifier_MultiDataType,
                                 mappingVariable.VariableName,
                                 "BIT",
                                 "BOOL",

@@ -40,10 +40,10 @@ namespace Hadron.Bindings.Verifiers
                 {
                     this.FullMessage = string.Format(
                         CultureInfo.InvariantCulture,
-                        Strings.IPAddressSntpServerVerifier_SntpServersSameIpAddress);
+                        Hadron.Strings.IPAddressSntpServerVerifier_SntpServersSameIpAddress);
                     this.ShortMessage = string.Format(
                         CultureInfo.InvariantCulture,
-                        Strings.IPAddressSntpServerVerifier_SntpServersSameIpAddress);
+                        Hadron.Strings.IPAddressSntpServerVerifier_SntpServersSameIpAddress);
 
                     this.Severity = PELTELOR.ElreVia.Core.Messages.Severity.Error;
                     this.IsDeniedSave = false;

@@ -105,10 +105,10 @@ namespace Hadron.Bindings.Verifiers
         {
             this.FullMessage = string.Format(
                 CultureInfo.InvariantCulture,
-                Strings.PriorityVerifier_SynchronismSourcesSamePriority);
+                Hadron.Strings.PriorityVerifier_SynchronismSourcesSamePriority);
             this.ShortMessage = string.Format(
                 CultureInfo.InvariantCulture,
-                Strings.PriorityVerifier_SynchronismSourcesSamePriority);
+                Hadron.Strings.PriorityVerifier_SynchronismSourcesSamePriority);
             this.Severity = PELTELOR.ElreVia.Core.Messages.Severity.Error;
             this.IsDeniedSave = false;
             return false;

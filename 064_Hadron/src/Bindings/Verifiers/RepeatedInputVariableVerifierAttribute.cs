@@ -15,7 +15,7 @@ namespace Hadron.Bindings.Verifiers
         public IEnumerable<IDeviceMessage> Verify(DeviceVerifierContext context)
         {
             // Called for its effect only; its result is discarded.
-            AP.Deps.DeviceAdapterFactory.Create();
+            Hadron.AP.Deps.DeviceAdapterFactory.Create();
             var variableAccessNameList = new List<string>();
             var indexList = new List<CpuEventsGroupingBinding>();
 
@@ -50,8 +50,8 @@ namespace Hadron.Bindings.Verifiers
                 long combinedPosition = context.DeviceAdapter.GetCombinedPosition(errorReferenceBinding, "Inputs");
                 IPositionalMessage errorMessage = context.Messager.CreateError(
                     combinedPosition,
-                    Strings.RepeatedInputVariableVerifier_Message,
-                    Strings.RepeatedInputVariableVerifier_Message,
+                    Hadron.Strings.RepeatedInputVariableVerifier_Message,
+                    Hadron.Strings.RepeatedInputVariableVerifier_Message,
                     variableAccessName);
                 yield return errorMessage;
             }

@@ -1,6 +1,6 @@
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using AP;
+using static Hadron.AP;
 using CodeBase.Elementary;
 using CodeBase.Expressions;
 using DeviceBinding;
@@ -45,7 +45,7 @@ namespace Hadron.ProjectConstraintsVerifiers.EventsRountingCrossSetting
         {
            // Only top-level devices are loaded, not recursively. Only those that are event routing
            // bindings are kept.
-           return adapter.LoadDevices(projectHandle, recursive: false, expand: true).OfType<ICpuEventsRoutingBinding>().ToArray();
+           return adapter.LoadDevices(projectHandle, false, true).OfType<ICpuEventsRoutingBinding>().ToArray();
         }
 
         public void Verify()
@@ -157,7 +157,7 @@ namespace Hadron.ProjectConstraintsVerifiers.EventsRountingCrossSetting
 
             // Bindings that the adapter's own verifier rejects are left out, as are variables that
             // don't resolve to a data location.
-            return eventstRoutingBinds.Where(binding => !adapter.Verifier(binding, showErrors: false))
+            return eventstRoutingBinds.Where(binding => !adapter.Verifier(binding, isInsertMessage: false))
                                       .Select(binding => variableFactory.Create(binding))
                                       .WhereIsNotNull();
         }

@@ -9,6 +9,6 @@ namespace Hadron.UpdatePrograms.Services
     /// </summary>
     public interface IGetPouContent<TBinding> where TBinding : IDeviceBinding
     {
-        (string InterfaceContent, string ImplementationContent) Execute(IEnumerable<TBinding> deviceBindings);
+        (string Interface, string Implementation) Execute(IEnumerable<TBinding> deviceBindings);
     }
 }

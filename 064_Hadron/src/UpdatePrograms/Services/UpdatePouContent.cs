@@ -18,7 +18,7 @@ internal class UpdatePouContent : IUpdatePouContent
     private readonly IMessager messager;
 
     public UpdatePouContent()
-        : this(AP.Deps.PreventObjectModification, AP.Deps.PouHelper, AP.Deps.Messager)
+        : this(Hadron.AP.Deps.PreventObjectModification, Hadron.AP.Deps.PouHelper, Hadron.AP.Deps.Messager)
     {
     }
 
@@ -66,7 +66,7 @@ internal class UpdatePouContent : IUpdatePouContent
         }
         catch (PermissionNotGrantedException)
         {
-            this.messager.Add(pouEditor.ToObjectRef(), Severity.Error, Strings.MetaObjectExtension_PermissionNotGrantedException, pouEditor.GetObjectToRead().Name);
+            this.messager.Add(pouEditor.ToObjectRef(), Severity.Error, CodeBase.Strings.MetaObjectExtension_PermissionNotGrantedException, pouEditor.GetObjectToRead().Name);
         }
     }
 }

@@ -1,4 +1,5 @@
 using Hadron.VickieDevices;
+using NextoVickie;
 using Veltebex.Hadron.Wizard.Actions;
 using NextoSet;
 using NextoSystem.Wizard.Actions;

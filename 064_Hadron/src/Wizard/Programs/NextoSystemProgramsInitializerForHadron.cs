@@ -1,5 +1,6 @@
 using CdsObjectsHelper.Pous;
 using Hadron.VickieDevices;
+using NextoVickie;
 using NextoSet;
 using System.Composition;
 using PELTELOR.ElreVia.Core.Device;

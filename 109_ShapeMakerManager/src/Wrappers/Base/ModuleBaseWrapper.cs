@@ -38,7 +38,7 @@ namespace ShapeMakerManager.Wrappers.Base
             return DeviceBase.GetBorderColor();
         }
 
-        public IEnumerable<(string moduleName, byte moduleNum, byte moduleSlot)> GetConnectors()
+        public IEnumerable<(string Name, byte Order, byte ConnectorType)> GetConnectors()
         {
             return DeviceBase.GetConnectors();
         }

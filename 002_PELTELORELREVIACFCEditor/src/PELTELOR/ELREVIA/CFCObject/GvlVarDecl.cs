@@ -5,7 +5,7 @@ using System.Diagnostics;
 using PELTELOR.ElreVia.VarDeclObject;
 using PELTELOR.ElreVia.Core.Storage;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.References;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.CFCObject
 {

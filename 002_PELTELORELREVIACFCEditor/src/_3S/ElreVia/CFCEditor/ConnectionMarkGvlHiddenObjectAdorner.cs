@@ -3,7 +3,6 @@ using System.Diagnostics;
 using PELTELOR.ElreVia;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Core.VirtualFileSystem;
 using PELTELOR.ElreVia.GVLObject;
 
 namespace PELTELOR.ElreVia.CFCEditor

@@ -7,40 +7,27 @@ using System.Windows.Forms;
 using System.Diagnostics;
 using System.Threading;
 
-using PELTELOR.ElreVia.DeclarationParser;
-using PELTELOR.ElreVia.Editors.TextView;
-using PELTELOR.ElreVia.ComponentModelWin;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.ControlsContrib;
-using PELTELOR.ElreVia.TypeSystem;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Online;
-using PELTELOR.ElreVia.Core.Parser;
-using PELTELOR.ElreVia.Core.TaskConfiguration;
 using PELTELOR.ElreVia.Help;
 using PELTELOR.ElreVia.InputAssistant;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.Online;
 using PELTELOR.ElreVia.Core.Views;
-using PELTELOR.ElreVia.MESSSTORLib;
-using PELTELOR.ElreVia.POUEditorAPI;
 using PELTELOR.ElreVia.PropertyEditor;
-using PELTELOR.ElreVia.TextEditorAPI;
 using PELTELOR.ElreVia.Refactoring;
 using PELTELOR.ElreVia.ToolBox;
 using PELTELOR.ElreVia.Core.UndoManager;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.POUEditor;
 using PELTELOR.ElreVia.CFCObject;
-using PELTELOR.ElreVia.Core.TypeSystem;
 using PELTELOR.ElreVia.GVLObject;
 using PELTELOR.ElreVia.Breakpoints;
-using PELTELOR.ElreVia.Online.OnlineUI;
-using PELTELOR.ElreVia.Language.Types;
-using PELTELOR.ElreVia.Core.Debugging.Values;
 using PELTELOR.ElreVia.Core.Application;
 
 namespace PELTELOR.ElreVia.CFCEditor
@@ -53,7 +40,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 		/// <summary>
 		/// Checks whether a change of the direction of the complex element (CATCH/FINALLY) is necessary and executes it.
 		/// </summary>
-		private void MaybeChangeInputTypeOfComplexElement(long elementId, int nIndex, bool bInOut, bool bRecordForUndo, bool bExtensibleInput)
+		private void MaybeChangeInputTypeOfComplexElement(long elementId, int nIndex, bool bInOut, bool bRecordForUndo = true, bool bExtensibleInput = false)
 		{
 			var complexEl = Host.ImplementationObject.Find(elementId) as ICFCElement;
 
@@ -490,7 +477,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 		/// <param name="boxId">the box as target</param>
 		/// <param name="st">the new instance name</param>
 		/// <param name="bModifiable">whether the new name is modifiable</param>
-		private void ChangeInstanceTextOfBox(long boxId, string st, bool bModifiable, bool bRecordForUndo)
+		private void ChangeInstanceTextOfBox(long boxId, string st, bool bModifiable = true, bool bRecordForUndo = true)
 		{
       Host.PerformAction(new ChangeTextAction(Host, boxId, true, st, bModifiable), bRecordForUndo);
 		}
@@ -511,7 +498,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 		/// </summary>
 		/// <param name="boxId">the target of the change</param>
 		/// <param name="kindOfCall">the new kind of call</param>
-		private void SetKindOfCall(long boxId, KindOfCall kindOfCall, bool bRecordForUndo)
+		private void SetKindOfCall(long boxId, KindOfCall kindOfCall, bool bRecordForUndo = true)
 		{
       Host.PerformAction(new SetKindOfCallAction(Host, boxId, kindOfCall), bRecordForUndo);
 		}
@@ -544,7 +531,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 		/// </summary>
 		/// <param name="boxId">the target of the change</param>
 		/// <param name="parameter">The new parameter</param>
-		private void AddParameter(long boxId, ICFCParameter parameter, bool bPreparedParameter, bool bRecordForUndo)
+		private void AddParameter(long boxId, ICFCParameter parameter, bool bPreparedParameter, bool bRecordForUndo = true)
 		{      
       Host.PerformAction(new AddParameterAction(Host, boxId, parameter, bPreparedParameter), bRecordForUndo);
 		}

@@ -25,7 +25,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 		/// Every pen property stays null until this runs, so call it before drawing. Each call
 		/// creates new Pen instances.
 		/// </summary>
-		internal void Initialize(ElreVia.Core.Editor.IHost host)
+		internal void Initialize(IHost host)
 		{
 			ForegroundPen = new System.Drawing.Pen(ThemeHelper.GetEditorTheme(host as CFCEditor)?.CFCMonitoringForeground ?? OptionsHelper.MonitoringForegroundColor);
 			// Alpha 128 of 255 makes the background fills about half transparent, so the element

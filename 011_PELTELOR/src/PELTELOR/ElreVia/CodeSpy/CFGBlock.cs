@@ -3,7 +3,6 @@ using System.Linq;
 using System;
 using PELTELOR.ElreVia.Core.LanguageModel;
 
-using PELTELOR.ElreVia.Core.Object;
 
 namespace PELTELOR.ElreVia.CodeSpy
 {

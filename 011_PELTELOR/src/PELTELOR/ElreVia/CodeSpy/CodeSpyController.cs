@@ -17,13 +17,10 @@ using PELTELOR.ElreVia.CodeSpy.Common;
 using PELTELOR.ElreVia.CodeSpy.Nodes;
 using PELTELOR.ElreVia.CodeSpy.Compare;
 using PELTELOR.ElreVia.CodeSpy.FindSignature;
-using PELTELOR.ElreVia.CodeSpy.FindNearestSymbol;
 using PELTELOR.ElreVia.CodeSpy.SortedSignatures;
 using PELTELOR.ElreVia.CodeSpy.Callstack;
 using PELTELOR.ElreVia.CodeSpy.DetailViews;
-using PELTELOR.ElreVia.CodeSpy.DetailViews.Compare;
 using PELTELOR.ElreVia.CodeSpy.DetailViews.Signature;
-using PELTELOR.ElreVia.CodeSpy.DetailViews.LMPouSet;
 using PELTELOR.ElreVia.CodeSpy.CrossReferences;
 using PELTELOR.ElreVia.CodeSpy.EventHandlerContexts;
 

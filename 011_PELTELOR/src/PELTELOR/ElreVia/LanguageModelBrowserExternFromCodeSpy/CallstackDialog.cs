@@ -7,11 +7,8 @@ using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Controls.Collections;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Application;
-using PELTELOR.ElreVia.Core.Engineering;
-using PELTELOR.ElreVia.Core.PLCOpen;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.CodeSpy;
-using PELTELOR.ElreVia.PouObject;
 using System.ComponentModel;
 
 namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy {

@@ -6,14 +6,12 @@ using System.Collections;
 using System.Windows.Forms;
 
 using PELTELOR.ElreVia.Core;
-using PELTELOR.ElreVia.Core.IO;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Compiler;
 using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.LanguageModelUtilities;
-using PELTELOR.ElreVia.JITCompilerInterface;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.CodeSpy;
 

@@ -56,6 +56,14 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
         }
 
         /// <summary>
+        /// Shown in menus and context menus alike; Enabled decides whether it runs.
+        /// </summary>
+        public bool IsVisible(bool bContextMenu)
+        {
+            return true;
+        }
+
+        /// <summary>
         /// Gets the command string to indicate tooltip text in the UI. 
         /// </summary>
         /// <returns>Tooltip text of he command.</returns>

@@ -20,6 +20,7 @@ using PELTELOR.ElreVia.DeviceEditorCANbus.DeviceUpdate;
 using PELTELOR.ElreVia.DeviceEditorCANbus.Errors;
 using PELTELOR.ElreVia.DeviceEditorCANbus.Safety;
 using PELTELOR.ElreVia.Redundancy;
+using PELTELOR.ElreVia.CanEdsFile;
 
 namespace PELTELOR.ElreVia.DeviceEditorCANbus
 {

@@ -20,7 +20,7 @@ using PELTELOR.ElreVia.ControlsContrib.GenericGridView;
 using PELTELOR.ElreVia.ControlsContrib;
 using PELTELOR.ElreVia.DeviceObject.FlagConstants;
 using PELTELOR.ElreVia.OnlineWin;
-using CANEdsFile;
+using PELTELOR.ElreVia.CanEdsFile;
 using CANConfig;
 using System.Linq;
 using System.Reflection;

@@ -1,5 +1,4 @@
 using System;
-using PELTELOR.ElreVia.Control;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.PersistenceService;
 using PELTELOR.ElreVia.DeviceObject;

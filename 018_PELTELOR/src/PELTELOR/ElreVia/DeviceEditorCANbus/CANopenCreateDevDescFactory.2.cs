@@ -4,7 +4,6 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
     using PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder;
     using PELTELOR.ElreVia.FdtCommunicationManager;
 
-    [TypeGuid("{01326E21-54DF-454e-B68C-98F7AD1D5F1F}")]
     public partial class CANopenCreateDevDescFactory : IFdtCreateDevDescFactory3, IFdtCreateDevDescFactory2, IFdtCreateDevDescFactory
     {
         private void CreateCANopenTypes(PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder.IBuilder2 builder)

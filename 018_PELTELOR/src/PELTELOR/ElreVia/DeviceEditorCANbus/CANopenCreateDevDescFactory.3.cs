@@ -1,5 +1,4 @@
 using PELTELOR.ElreVia.Core.Logging;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.Core.Progress;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.FdtCommunicationManager;

@@ -16,6 +16,7 @@ using PELTELOR.ElreVia.FdtCommunicationManager;
 using PELTELOR.ElreVia.DeviceEditorCANbus;
 using PELTELOR.ElreVia.DeviceEditorCANbus.COBID;
 using PELTELOR.ElreVia.CANopenCommon;
+using PELTELOR.ElreVia.CanEdsFile;
 
 namespace PELTELOR.ElreVia.DeviceEditorCANbus
 {

@@ -43,7 +43,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 
                 //Check EDS-File
                 string sEdsFile = "";
-                CanEdsFile clsEdsFile = null;
+                EdsFiles.CanEdsFile clsEdsFile = null;
                 IBuilderDeviceIdentification clsDevId = null;
                 String szSoftwareVersion = "";
                 String szVendorNumber = "";
@@ -85,7 +85,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                         int nStop = infoex.FdtDeviceTypeXml.IndexOf("\"", nStart);
                         sEdsFile = infoex.FdtDeviceTypeXml.Substring(nStart, nStop - nStart);
 
-                        clsEdsFile = new CanEdsFile(sEdsFile);
+                        clsEdsFile = new EdsFiles.CanEdsFile(sEdsFile);
                         szSoftwareVersion = clsEdsFile.DeviceVersion;
                         // The same UInt32 is reused for revision, vendor and product number, and
                         // each value is copied to a string right after it is read.

@@ -15,6 +15,7 @@ using PELTELOR.ElreVia.Core.Online;
 
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.DeviceScan;
+using PELTELOR.ElreVia.CanEdsFile;
 
 
 namespace PELTELOR.ElreVia.DeviceEditorCANbus

@@ -15,6 +15,7 @@ using PELTELOR.ElreVia.DeviceEditorCANbus.Safety;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Utilities;
 using static System.FormattableString;
+using PELTELOR.ElreVia.CanEdsFile;
 
 namespace PELTELOR.ElreVia.DeviceEditorCANbus
 {

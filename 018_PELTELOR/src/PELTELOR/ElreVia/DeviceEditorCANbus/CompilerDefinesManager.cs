@@ -10,76 +10,7 @@ using PELTELOR.ElreVia.CANopenCommon;
 
 namespace PELTELOR.ElreVia.DeviceEditorCANbus
 {
-  /// <summary>
-  /// Infos about the compiler defines.
-  /// </summary>
-  public struct CANFeatures {
-    /// <summary>
-    /// Sync supported by device.
-    /// </summary>
-    public bool bSyncProducing;
-    /// <summary>
-    /// Time producing supported by device.
-    /// </summary>
-    public bool bTimeProducing;
-    /// <summary>
-    /// Heartbeat producing supported by device.
-    /// </summary>
-    public bool bHeartbeatProducing;
-    /// <summary>
-    /// Diagnostic string scanning supproted by device.
-    /// </summary>
-    public bool bDiagStrings;
-    /// <summary>
-    /// Nodeguarding supported by device.
-    /// </summary>
-    public bool bNodeguarding;
-    /// <summary>
-    /// Async PDOs supported by device.
-    /// </summary>
-    public bool bAsyncPDOs;
-    /// <summary>
-    /// Sync PDOs supported by device.
-    /// </summary>
-    public bool bSyncPDOs;
-    /// <summary>
-    /// Heartbeat consuming supported by device.
-    /// </summary>
-    public bool bHeartbeat;
-    /// <summary>
-    /// PLC implementes modular device support.
-    /// </summary>
-    public bool bModularDevices;
-    /// <summary>
-    /// PLC implemetes device scanning.
-    /// </summary>
-    public bool bDeviceScan;
-    /// <summary>
-    /// PLC uses conditional compilation.
-    /// </summary>
-    public bool bConditionalCompile;
-    /// <summary>
-    /// PLC is redundancy enabled.
-    /// </summary>
-    public bool bRedundancy;
-
-    /// <summary>
-    /// Sets all available features to true.
-    /// </summary>
-    public void EnableAllFeatures()
-    {
-      bAsyncPDOs = true;
-      bDeviceScan = true;
-      bDiagStrings = true;
-      bHeartbeat = true;
-      bHeartbeatProducing = true;
-      bModularDevices = true;
-      bNodeguarding = true;
-      bSyncPDOs = true;
-      bSyncProducing = true;
-      bTimeProducing = true;
-    }
-  };
+  // CANFeatures: see CanFeatures.cs.
 
   /// <summary>
   /// Manages all required actions to update the compiler defines of a application.

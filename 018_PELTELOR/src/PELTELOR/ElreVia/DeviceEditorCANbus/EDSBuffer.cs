@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 
 using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.CanEdsFile;
 
 namespace PELTELOR.ElreVia.DeviceEditorCANbus
 {

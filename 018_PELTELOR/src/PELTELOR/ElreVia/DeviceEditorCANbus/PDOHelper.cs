@@ -9,6 +9,7 @@ using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.DeviceEditorCANbus.COBID;
 using System.Diagnostics;
 using LanguageModel = PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.CanEdsFile;
 
 namespace PELTELOR.ElreVia.DeviceEditorCANbus
 {

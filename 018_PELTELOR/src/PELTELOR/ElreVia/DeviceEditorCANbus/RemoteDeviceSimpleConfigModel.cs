@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Controls.Controls;
 using Forms = System.Windows.Forms;

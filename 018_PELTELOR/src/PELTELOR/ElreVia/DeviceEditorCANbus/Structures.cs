@@ -39,14 +39,5 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
         public bool bResetNode;
     }
 
-    /// <summary>
-    /// Selects which node ID field a value refers to.
-    /// </summary>
-    public enum NodeIdType
-    {
-        NodeId,
-        RedundancyNodeId,
-        HeartbeatProducerNodeId,
-        SdoChannelNodeId
-    }
+    // NodeIdType: see NodeIdInfo.cs.
 }

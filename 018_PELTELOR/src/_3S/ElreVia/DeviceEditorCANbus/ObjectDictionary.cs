@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using PELTELOR.ElreVia.DeviceEditorCANbus.Safety;
+using PELTELOR.ElreVia.CanEdsFile;
 
 namespace PELTELOR.ElreVia.DeviceEditorCANbus
 {

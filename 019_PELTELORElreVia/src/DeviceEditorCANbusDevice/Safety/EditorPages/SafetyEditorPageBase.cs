@@ -1,4 +1,5 @@
 using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.DeviceEditorCANbusDevice.EditorPages;
 
 using System.Drawing;
 

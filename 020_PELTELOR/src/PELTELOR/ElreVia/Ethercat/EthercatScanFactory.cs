@@ -11,6 +11,7 @@ using PELTELOR.ElreVia.DeviceEditorEthercat;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Commands;
+using CodeBase.Utils;
 
 namespace PELTELOR.ElreVia.Ethercat
 {

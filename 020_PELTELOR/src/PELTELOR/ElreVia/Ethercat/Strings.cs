@@ -15,6 +15,8 @@ namespace PELTELOR.ElreVia.Ethercat
 
 		internal static CultureInfo Culture { get; set; }
 
+		internal static System.Drawing.Bitmap Add => (System.Drawing.Bitmap)ResourceManager.GetObject(nameof(Add), Culture);
+
 		internal static string ButtonScanAssignAddress => ResourceManager.GetString(nameof(ButtonScanAssignAddress), Culture);
 
 		internal static string ColumnScanAliasAddress => ResourceManager.GetString(nameof(ColumnScanAliasAddress), Culture);

@@ -11,16 +11,13 @@ namespace LantaLor.DeviceData.Modules.Cpu
     using LantaLor.ShapeControllers.Modules.Cpu;
     using Evsatro.Devices;
     using Evsatro.Devices.Configurations.Helpers;
-    using Evsatro.Devices.Deployment;
     using Evsatro.Devices.DeviceData;
     using Evsatro.Devices.DeviceData.DevicesBase;
     using Evsatro.Devices.Redundancy;
-    using Evsatro.Devices.ShapeControllers.AdditionalControllers;
     using Evsatro.Devices.ShapeControllers.DevicesBase;
     using Evsatro.Devices.Verification;
     using Evsatro.DiagramEditor.Verifications;
     using Evsatro.Utilities;
-    using Evsatro.Utilities.ArgumentVerification;
     using IDependencies = LantaLor.IDependencies;
 
     /// <summary>

@@ -14,7 +14,6 @@ namespace LantaLor.DeviceData.Modules.PowerSupply
     using Evsatro.Devices.Verification;
     using Evsatro.DiagramEditor.Verifications;
     using Evsatro.Utilities;
-    using Evsatro.Utilities.ArgumentVerification;
     using IDependencies = LantaLor.IDependencies;
 
     /// <summary>

@@ -7,11 +7,9 @@ namespace LantaLor.DeviceData.Modules.PowerSupply
     using Evsatro.Devices.Configurations.Helpers;
     using Evsatro.Devices.DeviceData;
     using Evsatro.Devices.DeviceData.DevicesBase;
-    using Evsatro.Devices.Parameters;
     using Evsatro.Devices.Verification;
     using Evsatro.DiagramEditor;
     using Evsatro.DiagramEditor.Verifications;
-    using Evsatro.Utilities.ArgumentVerification;
     using IDependencies = LantaLor.IDependencies;
 
     /// <summary>

@@ -81,7 +81,7 @@ namespace PELTELOR.ElreVia.Redundancy
 
             if (arguments.Length < 2)
                 throw new BatchTooFewArgumentsException(
-                    BatchCommand, arguments.Length, 1);            
+                    BatchCommand, arguments.Length, 2);            
 
             bool bInteractiveSet = arguments[0] == "<interactive>";
 

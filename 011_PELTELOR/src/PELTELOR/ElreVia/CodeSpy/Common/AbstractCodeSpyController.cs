@@ -6,11 +6,8 @@ using PELTELOR.ElreVia.CodeSpy;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Devices;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.Controls.Online;
-using PELTELOR.ElreVia.Controls.PropertyPages;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Devices.Symbols;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.CodeSpy.Common

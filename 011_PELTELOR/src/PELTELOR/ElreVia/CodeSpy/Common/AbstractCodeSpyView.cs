@@ -4,10 +4,8 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.Core.Devices;
-using PELTELOR.ElreVia.Controls.Online;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.CodeSpy;
-using IOD = PELTELOR.ElreVia.Core.Objects.IObjectDescriptor;
 
 namespace PELTELOR.ElreVia.CodeSpy.Common
 {

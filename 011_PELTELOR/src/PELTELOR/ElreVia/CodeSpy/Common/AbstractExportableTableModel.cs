@@ -4,8 +4,6 @@ using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Devices;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Controls.Online;
-using PELTELOR.ElreVia.Controls.PropertyPages;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.CodeSpy.Common

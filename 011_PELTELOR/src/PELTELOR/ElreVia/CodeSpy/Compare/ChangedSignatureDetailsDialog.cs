@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.Controls.SQTextContrib.Model;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.CodeSpy.Common;
 using System.IO;

@@ -9,7 +9,6 @@ using PELTELOR.ElreVia.CodeSpy;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.CodeSpy.Common;
 using PELTELOR.ElreVia.Core.Objects;
-using PELTELOR.ElreVia.CodeSpy.Common.IO;
 using PELTELOR.ElreVia.Controls.Collections;
 
 namespace PELTELOR.ElreVia.CodeSpy.Compare

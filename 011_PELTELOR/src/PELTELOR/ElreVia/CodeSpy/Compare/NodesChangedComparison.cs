@@ -3,7 +3,6 @@ using PELTELOR.ElreVia.CodeSpy.Disassembler;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.LanguageModelManager.InternalInterfaces;
 using PELTELOR.ElreVia.LibManObject;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using PELTELOR.ElreVia.CodeSpy.Nodes;
 using PELTELOR.ElreVia.Core.Application;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.LanguageModelUtils;
 using PELTELOR.ElreVia.CodeSpy.CrossReferences.TableModel;
 using PELTELOR.ElreVia.CodeSpy.CrossReferences.Nodes;
 

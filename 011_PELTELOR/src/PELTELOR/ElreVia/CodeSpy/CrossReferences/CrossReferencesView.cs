@@ -11,7 +11,6 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.Controls;
-using PELTELOR.ElreVia.Controls.Controls.AdvancedGrid;
 using PELTELOR.ElreVia.Core.LanguageModel;
 
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Core.Instances;
 using PELTELOR.ElreVia.CodeSpy.DetailViews.Signature;
 
 namespace PELTELOR.ElreVia.CodeSpy.Disassembler

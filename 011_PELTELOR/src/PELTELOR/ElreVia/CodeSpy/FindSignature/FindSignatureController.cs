@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia.Controls.Common;
 using PELTELOR.ElreVia.CodeSpy;
 using PELTELOR.ElreVia.CodeSpy.Nodes;
-using PELTELOR.ElreVia.CodeSpy.DataSource;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.CodeSpy.CodeSpy.DetailViews.Signature;
 using PELTELOR.ElreVia.CodeSpy.Common;

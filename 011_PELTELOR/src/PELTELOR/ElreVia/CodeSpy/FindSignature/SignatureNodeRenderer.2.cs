@@ -6,8 +6,6 @@ using System.Windows.Forms;
 
 using PELTELOR.ElreVia.CodeSpy.Nodes;
 using PELTELOR.ElreVia.Compiler;
-using PELTELOR.ElreVia.OnlineNamespace;
-using PELTELOR.ElreVia.CodeSpy.DataSource;
 
 using PELTELOR.ElreVia.CodeSpy.CodeSpy.DetailViews.Signature;
 

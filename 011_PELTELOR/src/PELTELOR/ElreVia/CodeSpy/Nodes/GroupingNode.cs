@@ -14,7 +14,6 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.Engine;
 using PELTELOR.ElreVia.Online;
-using PELTELOR.ElreVia.ObjectManager;
 
 namespace PELTELOR.ElreVia.CodeSpy.Nodes
 {

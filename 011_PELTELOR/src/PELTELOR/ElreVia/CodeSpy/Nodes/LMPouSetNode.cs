@@ -10,10 +10,6 @@ using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Views;
-using PELTELOR.ElreVia.OEM.Core.Analysis;
-using PELTELOR.ElreVia.OEM.Core.Analysis.BrowserUtilities;
-using PELTELOR.ElreVia.OEM.Core.Common;
-using PELTELOR.ElreVia.OEM.Core.Languages;
 
 namespace PELTELOR.ElreVia.CodeSpy.Nodes
 {

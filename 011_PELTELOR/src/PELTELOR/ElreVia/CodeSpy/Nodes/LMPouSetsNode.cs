@@ -6,7 +6,6 @@ using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Views;
-using PELTELOR.ElreVia.CodeSpy.Nodes.ProjectTree;
 
 namespace PELTELOR.ElreVia.CodeSpy.Nodes
 {

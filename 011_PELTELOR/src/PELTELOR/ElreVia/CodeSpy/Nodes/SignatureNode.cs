@@ -10,7 +10,6 @@ using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Views;
-using PELTELOR.ElreVia.OEM.Core.Analysis.BrowserUtilities;
 
 namespace PELTELOR.ElreVia.CodeSpy.Nodes
 {

@@ -9,12 +9,10 @@ namespace PELTELOR.ElreVia.CodeSpy.SortedSignatures
 
     using PELTELOR.ElreVia.CodeSpy.SortedSignatures.TableModel;
     using PELTELOR.ElreVia.Core;
-    using PELTELOR.ElreVia.Core.Attributes;
     using PELTELOR.ElreVia.Core.Components;
     using PELTELOR.ElreVia.Core.LanguageModel;
     using PELTELOR.ElreVia.Core.Objects;
     using PELTELOR.ElreVia.Core.Views;
-    using PELTELOR.ElreVia.Core.Menu;
     using PELTELOR.ElreVia.Controls.Controls;
     using System.Windows.Forms;
     using System.Resources;

@@ -8,9 +8,7 @@ namespace PELTELOR.ElreVia.CodeSpy.SortedSignatures
     using PELTELOR.ElreVia.Core;
     using PELTELOR.ElreVia.Core.Components;
     using PELTELOR.ElreVia.Core.Views;
-    using PELTELOR.ElreVia.Core.Attributes;
     using PELTELOR.ElreVia.Core.Objects;
-    using PELTELOR.ElreVia.Core.Menu;
     using PELTELOR.ElreVia.CodeSpy.Common;
     using System.Windows.Forms;
 

@@ -16,6 +16,7 @@ using PELTELOR.ElreVia.DeviceEditorCANbus.COBID;
 using PELTELOR.ElreVia.Core.Messages;
 using System.Xml;
 using System.Diagnostics.CodeAnalysis;
+using PELTELOR.ElreVia.CanEdsFile;
 
 namespace PELTELOR.ElreVia.DeviceEditorCANbus.Controls
 {

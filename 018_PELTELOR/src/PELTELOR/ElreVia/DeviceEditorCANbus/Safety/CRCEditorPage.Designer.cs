@@ -30,7 +30,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.Safety
 		{
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(CRCEditorPage));
-            this._CRCView = new Controls.Controls.TreeTableView();
+            this._CRCView = new PELTELOR.ElreVia.Controls.Controls.TreeTableView();
             this._btFixAllCRCs = new System.Windows.Forms.Button();
             this._ErrorPanel = new System.Windows.Forms.Panel();
             this._pictureBox = new System.Windows.Forms.PictureBox();
@@ -109,7 +109,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.Safety
 		}
 
 		#endregion
-        private Controls.Controls.TreeTableView _CRCView;
+        private PELTELOR.ElreVia.Controls.Controls.TreeTableView _CRCView;
         private System.Windows.Forms.Button _btFixAllCRCs;
         private System.Windows.Forms.Panel _ErrorPanel;
         private System.Windows.Forms.PictureBox _pictureBox;

@@ -30,7 +30,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.Safety
                 {
                     // On success the out parameter holds the safety name. On failure it is
                     // overwritten with the raw type.
-                    if (!PELTELOR.ElreVia.DeviceEditorCANbus.SRDOHelper.CheckSafetyDataType(odobject.sDataType, out this._sDatatype))
+                    if (!PELTELOR.ElreVia.DeviceEditorCANbus.Safety.SRDOHelper.CheckSafetyDataType(odobject.sDataType, out this._sDatatype))
                     {
                         this._sDatatype = odobject.sDataType;
                     }
@@ -169,7 +169,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.Safety
                     frmRemoteDeviceSDOSelect.GetFormData(odo);
 
                     string sND;
-                    if (PELTELOR.ElreVia.DeviceEditorCANbus.SRDOHelper.CheckSafetyDataType(odo.sDataType, out sND))
+                    if (PELTELOR.ElreVia.DeviceEditorCANbus.Safety.SRDOHelper.CheckSafetyDataType(odo.sDataType, out sND))
                     {
                         if (this._LabelNode.IsPlainObject)
                         {

@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using System.Drawing;
 
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.IniFile;
 using PELTELOR.ElreVia.CANopenCommon;
 
 namespace PELTELOR.ElreVia.DeviceEditorCANbus.Safety

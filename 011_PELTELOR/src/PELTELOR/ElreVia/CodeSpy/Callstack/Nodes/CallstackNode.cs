@@ -43,7 +43,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Callstack.Nodes
         static CallstackNode()
         {
 			// Needed because passing a Icon from Ressource to the ImageList produces wrong colors
-			IMAGE_LIBRARY = Bitmap.FromHicon(Common.Utils.GetIcon(Common.Utils.ICON_LIBRARY).Handle);
+			IMAGE_LIBRARY = Bitmap.FromHicon(PELTELOR.ElreVia.CodeSpy.Common.Utils.GetIcon(PELTELOR.ElreVia.CodeSpy.Common.Utils.ICON_LIBRARY).Handle);
         }
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Callstack.Nodes
 
             // The bitmap is copied from the icon handle so the tree table draws it with the right
             // colors.
-            Icon i = Common.Utils.GetIcon(sign.POUType);
+            Icon i = PELTELOR.ElreVia.CodeSpy.Common.Utils.GetIcon(sign.POUType);
             _bmpSign = Bitmap.FromHicon(i.Handle);
         }
 

@@ -2,7 +2,6 @@ using PELTELOR.ElreVia.Core.Application;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Controls.Controls;
 using System;
-using PELTELOR.ElreVia.LanguageModelUtils;
 
 namespace PELTELOR.ElreVia.CodeSpy.CrossReferences.Nodes
 {

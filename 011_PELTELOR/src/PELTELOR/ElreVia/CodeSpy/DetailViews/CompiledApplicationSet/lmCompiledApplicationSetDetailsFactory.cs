@@ -1,8 +1,6 @@
-using PELTELOR.ElreVia.Core.Object;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.CodeSpy.Common;
-using PELTELOR.ElreVia.Core.Diagnostics;
 using PELTELOR.ElreVia.LanguageModelUtilities;
 
 namespace PELTELOR.ElreVia.CodeSpy.DetailViews.CompiledApplicationSet

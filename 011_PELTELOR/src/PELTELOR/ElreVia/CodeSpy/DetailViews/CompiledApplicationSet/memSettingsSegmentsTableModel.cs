@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.Core.GuiApplication;
 using PELTELOR.ElreVia.Core;
 
 namespace PELTELOR.ElreVia.CodeSpy.DetailViews.CompiledApplicationSet

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using PELTELOR.ElreVia;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Utilities.Controls;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.CodeSpy.Common;
 using PELTELOR.ElreVia.CodeSpy.DetailViews.Signature;

@@ -1,6 +1,5 @@
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.DeviceObject;
-using PELTELOR.ElreVia.ObjectManagement;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,7 +5,6 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Utilities;
 using System.Globalization;
 using PELTELOR.ElreVia.CodeSpy.Disassembler;
-using PELTELOR.ElreVia.LanguageModelManager.InternalInterfaces;
 using System.Collections;
 
 namespace PELTELOR.ElreVia.CodeSpy.DetailViews.Signature

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core.LanguageModel;
-using PELTELOR.ElreVia.ObjectManagement;
 using System.Windows.Forms;
 
 namespace PELTELOR.ElreVia.CodeSpy.DetailViews.Signature

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Resources;
 using System.Text;
-using PELTELOR.ElreVia.Core.Debugging;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM

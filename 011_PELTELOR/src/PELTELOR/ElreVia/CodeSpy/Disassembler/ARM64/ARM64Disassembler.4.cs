@@ -1,8 +1,6 @@
 using System;
 using PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64;
-using PELTELOR.ElreVia.InstructionSetObject;
 using PELTELOR.ElreVia.CodeSpy.M2MCommObject;
-using PELTELOR.ElreVia.CodeSpy.IntelMemComm;
 using PELTELOR.ElreVia.Utilities;
 using SharpDisasm;
 using SharpDisasm.Udis86;

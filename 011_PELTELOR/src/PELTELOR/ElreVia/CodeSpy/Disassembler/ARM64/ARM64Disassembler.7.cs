@@ -1116,39 +1116,39 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
 
         /// <summary>
         /// These overloads differ only in which field they pass on. b64Bit picks x or w names, and
-        /// bZeroReg decides how register 31 is spelled.
+        /// bZeroReg decides how register 31 is spelled; left out, it is sp or wsp.
         /// </summary>
-        private static string GetRt(UInt32 uiInstruction, bool b64Bit, bool bZeroReg)
+        private static string GetRt(UInt32 uiInstruction, bool b64Bit, bool bZeroReg = false)
         {
             return GetRegisterName(GetRt(uiInstruction), b64Bit, bZeroReg);
         }
 
-        private static string GetRt2(UInt32 uiInstruction, bool b64Bit, bool bZeroReg)
+        private static string GetRt2(UInt32 uiInstruction, bool b64Bit, bool bZeroReg = false)
         {
             return GetRegisterName(GetRt2(uiInstruction), b64Bit, bZeroReg);
         }
 
-        private static string GetRs(UInt32 uiInstruction, bool b64Bit, bool bZeroReg)
+        private static string GetRs(UInt32 uiInstruction, bool b64Bit, bool bZeroReg = false)
         {
             return GetRegisterName(GetRs(uiInstruction), b64Bit, bZeroReg);
         }
 
-        private static string GetRn(UInt32 uiInstruction, bool b64Bit, bool bZeroReg)
+        private static string GetRn(UInt32 uiInstruction, bool b64Bit, bool bZeroReg = false)
         {
             return GetRegisterName(GetRn(uiInstruction), b64Bit, bZeroReg);
         }
 
-        private static string GetRm(UInt32 uiInstruction, bool b64Bit, bool bZeroReg)
+        private static string GetRm(UInt32 uiInstruction, bool b64Bit, bool bZeroReg = false)
         {
             return GetRegisterName(GetRm(uiInstruction), b64Bit, bZeroReg);
         }
 
-        private static string GetRd(UInt32 uiInstruction, bool b64Bit, bool bZeroReg)
+        private static string GetRd(UInt32 uiInstruction, bool b64Bit, bool bZeroReg = false)
         {
             return GetRegisterName(GetRd(uiInstruction), b64Bit, bZeroReg);
         }
 
-        private static string GetRa(UInt32 uiInstruction, bool b64Bit, bool bZeroReg)
+        private static string GetRa(UInt32 uiInstruction, bool b64Bit, bool bZeroReg = false)
         {
             return GetRegisterName(GetRa(uiInstruction), b64Bit, bZeroReg);
         }

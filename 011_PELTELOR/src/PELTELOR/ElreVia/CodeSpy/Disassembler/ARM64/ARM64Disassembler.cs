@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.CodeSpy.Controller;
-using PELTELOR.ElreVia.CodeSpy.Model;
 using PELTELOR.ElreVia.Online;
 using PELTELOR.ElreVia.Utilities;
 

@@ -7,7 +7,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.PPC
 {
 	internal class PPCBranchInstruction : IRiscCompiledCodeEntry
 	{
-		PPCInstructionEntry[] m_Instructions;
+		CodePPC.PPCInstructionEntry[] m_Instructions;
 		IRegister m_RegCondition;
 		Boolean m_bJumpIfFalse;
 		Operator m_opCondition;
@@ -112,7 +112,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.PPC
 		{
 			BackEnd.Assert(nDistance % 4 == 0, "Jump to unaligned address");
 			m_nDistance = nDistance;
-			PPC ppc = BackEnd as PPC;
+			CodePPC.PPC ppc = BackEnd as CodePPC.PPC;
 			Boolean outsideRange = false;
 			// Distances outside the signed 16-bit range cannot go into the short conditional form;
 			// only that path asserts on this.
@@ -156,7 +156,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.PPC
 		}
 		#endregion
 
-		public void SetInstructions(PPCInstructionEntry[] instructions)
+		public void SetInstructions(CodePPC.PPCInstructionEntry[] instructions)
 		{
 			m_Instructions = instructions;
 		}

@@ -53,8 +53,8 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.PPC
 			if (bBreakpoint)
 				stBP = "BP";
 			sb.AppendFormat("{0:X8} {1} {2:X8}:\t", uiAddr, stBP, uiCode);
-			PPC ppc = new PPC();
-			_bDisassembleSuccessful = Disassembler.DisassemblePPCInstruction(uiCode, uiAddr, sb, ppc);
+			CodePPC.PPC ppc = new CodePPC.PPC();
+			_bDisassembleSuccessful = CodePPC.PPCDisassembler.DisassemblePPCInstruction(uiCode, uiAddr, sb, ppc);
 			_stDisassembleResult = sb.ToString();
 		}
 		

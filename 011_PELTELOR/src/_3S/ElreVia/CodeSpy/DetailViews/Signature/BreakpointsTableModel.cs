@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using PELTELOR.ElreVia.Controls.Controls;
-using PELTELOR.ElreVia.CodeSpy.CodeAnalysis.Common;
 using PELTELOR.ElreVia.CodeSpy.Common;
 using System.Windows.Forms;
 using System.Collections;

@@ -12,7 +12,6 @@ using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.CodeSpy.Common;
-using PELTELOR.ElreVia.CodeSpy.Manager;
 using PELTELOR.ElreVia.CodeSpy.Nodes;
 using PELTELOR.ElreVia.CodeSpy.Disassembler;
 using PELTELOR.ElreVia.CodeSpy.CodeSpy.DetailViews.Signature;

@@ -1,7 +1,6 @@
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.CodeSpy.Common;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.CodeSpy.CodeAnalysis.Common;
 
 namespace PELTELOR.ElreVia.CodeSpy.DetailViews.Signature
 {

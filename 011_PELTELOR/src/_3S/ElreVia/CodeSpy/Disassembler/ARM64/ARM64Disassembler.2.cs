@@ -1,8 +1,7 @@
 using System;
 using PELTELOR.ElreVia.Controls;
+using PELTELOR.ElreVia.CodeSpy.M2MCommObject;
 using PELTELOR.ElreVia.Utilities;
-using PELTELOR.ElreVia.Core.Object;
-using PELTELOR.ElreVia.Disassembler;
 
 namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
 {

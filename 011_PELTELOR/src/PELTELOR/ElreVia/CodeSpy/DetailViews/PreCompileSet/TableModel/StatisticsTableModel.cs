@@ -7,7 +7,6 @@ using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.CodeSpy.Common;
 using PELTELOR.ElreVia.CodeSpy.DetailViews.PreCompileSet.Nodes;
 using PELTELOR.ElreVia.CodeSpy.DetailViews.PreCompileSet.Comparer;
-using PELTELOR.ElreVia.CodeSpy.DetailViews.PreCompileSet.Editor;
 
 namespace PELTELOR.ElreVia.CodeSpy.DetailViews.PreCompileSet.TableModel
 {

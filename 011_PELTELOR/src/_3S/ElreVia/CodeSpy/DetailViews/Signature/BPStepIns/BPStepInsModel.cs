@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using PELTELOR.ElreVia.CodeSpy.Common;
 using PELTELOR.ElreVia.Controls.Controls;
 using System.Windows.Forms;
-using PELTELOR.ElreVia.CodeSpy.CodeAnalysis.Analysis.ObjectCoding;
 using System.Collections;
 using System.IO;
-using PELTELOR.ElreVia.CodeSpy.CodeAnalysis.Analysis.ObjectCoding.GenericAssembler;
 
 namespace PELTELOR.ElreVia.CodeSpy.DetailViews.Signature.BPStepIns
 {

@@ -1,6 +1,5 @@
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.CodeSpy.Nodes;
-using PELTELOR.ElreVia.CodeSpy.CodeAnalysis.Common;
 
 namespace PELTELOR.ElreVia.CodeSpy.DetailViews.Signature.BPStepIns
 {

@@ -1,0 +1,8 @@
+using System;
+
+namespace PELTELOR.ElreVia.CFCEditor
+{
+    public class EditPageSizeDialog : System.Windows.Forms.Form
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using PELTELOR.ElreVia.Controls.Controls;
+
+namespace PELTELOR.ElreVia.CFCEditor
+{
+    public interface ICFCCell : IGfxCell
+    {
+        IGfxCell GetNeighborCell(NeighborDirection direction, bool alternative);
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace PELTELOR.ElreVia.CFCEditor
+{
+    public interface ICFCTextCell : ICFCCell
+    {
+    }
+}

@@ -1,0 +1,2 @@
+// Namespaces of this library that 064 names in using directives; it calls no type of theirs.
+namespace CodeBus.BuildingBlocks { }

@@ -1,0 +1,3 @@
+// Namespaces of this library that 064 names in using directives; it calls no type of theirs.
+namespace CodeObject.IoMappings { }
+namespace CodeObject.Online { }

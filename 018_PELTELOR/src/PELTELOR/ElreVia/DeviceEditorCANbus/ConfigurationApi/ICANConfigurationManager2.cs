@@ -1,0 +1,6 @@
+namespace PELTELOR.ElreVia.DeviceEditorCANbus
+{
+    public interface ICANConfigurationManager2 : ICANConfigurationManager
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace PELTELOR.ElreVia.DeviceEditorCANbus
+{
+    public interface IPDOCOBID
+    {
+        uint CANID { get; set; }
+        string COBIDFormula { get; set; }
+        bool Enabled { get; set; }
+        bool RTR { get; set; }
+    }
+}

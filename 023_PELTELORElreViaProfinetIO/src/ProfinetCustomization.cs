@@ -1,0 +1,19 @@
+namespace PELTELOR.ElreVia.ProfinetIO
+{
+    /// <summary>
+    /// Which steps the config controller takes on a build: validating the configurations and
+    /// adapting them to the devices. Both are on in the standard product.
+    /// </summary>
+    internal static class ProfinetCustomization
+    {
+        internal static bool IsValidationEnabled
+        {
+            get { return true; }
+        }
+
+        internal static bool IsAdaptConfigEnabled
+        {
+            get { return true; }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace PELTELOR.ElreVia.CFCObject
+{
+	public interface ICFCEditorConfigurationProvider
+	{
+		ICFCEditorConfiguration EditorConfiguration { get; set; }
+	}
+}

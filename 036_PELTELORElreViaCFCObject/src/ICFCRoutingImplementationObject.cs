@@ -1,0 +1,9 @@
+using System;
+
+namespace PELTELOR.ElreVia.CFCObject
+{
+	public interface ICFCRoutingImplementationObject : ICFCImplementationObject
+	{
+		ICFCConnectionPathTable RoutingPaths { get; set; }
+	}
+}

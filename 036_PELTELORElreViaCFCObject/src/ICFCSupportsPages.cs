@@ -1,0 +1,8 @@
+using System;
+
+namespace PELTELOR.ElreVia.CFCObject
+{
+	public interface ICFCSupportsPages
+	{
+	}
+}

@@ -1,0 +1,133 @@
+namespace Evsatro.Devices
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Reflection;
+    using PELTELOR.ElreVia.Core.Components;
+    using DevicesShapeControllers.DevicesBase;
+    using Evsatro.Devices.DeviceData;
+    using Evsatro.Devices.DeviceData.DevicesBase;
+    using Evsatro.Devices.ShapeControllers.DevicesBase;
+    using Nevron.Diagram;
+
+    /// <summary>
+    /// Knows the device types of the diagram (the shape controllers of this assembly and of those
+    /// added by the plug-ins) and creates a device for its data.
+    /// </summary>
+    public static class DeviceBuilder
+    {
+        /// <summary>
+        /// The assemblies searched for device types.
+        /// </summary>
+        private static readonly List<Assembly> Assemblies = new List<Assembly> { typeof(DeviceBuilder).Assembly };
+
+        /// <summary>
+        /// The shape handler of the host, found on first use.
+        /// </summary>
+        private static IShapeHandler shapeHandler;
+
+        /// <summary>
+        /// Gets the shape handler that makes the shapes of the devices.
+        /// </summary>
+        public static IShapeHandler ShapeHandler
+        {
+            get
+            {
+                if (shapeHandler == null)
+                {
+                    Type type = ComponentManager.Singleton.FindImplementations(typeof(IShapeHandler)).First();
+                    shapeHandler = (IShapeHandler)ComponentManager.Singleton.Instantiate(type);
+                }
+
+                return shapeHandler;
+            }
+        }
+
+        /// <summary>
+        /// Adds an assembly whose device types the builder knows from then on.
+        /// </summary>
+        /// <param name="assembly">The assembly.</param>
+        public static void AddExternalAssembly(Assembly assembly)
+        {
+            lock (Assemblies)
+            {
+                if (!Assemblies.Contains(assembly))
+                {
+                    Assemblies.Add(assembly);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Creates the device for this data: one of the device type whose data type is the data's type.
+        /// </summary>
+        /// <param name="deviceData">The device data.</param>
+        /// <returns>The device, or null when no device type has this data type.</returns>
+        public static DeviceBase CreateDeviceFromData(DeviceDataBase deviceData)
+        {
+            if (deviceData == null)
+            {
+                return null;
+            }
+
+            DeviceBase device = GetDevices().FirstOrDefault(candidate => candidate.DataType == deviceData.GetType());
+
+            if (device != null)
+            {
+                device.Data = deviceData;
+            }
+
+            return device;
+        }
+
+        /// <summary>
+        /// Gets the device of the configuration that this shape draws.
+        /// </summary>
+        /// <param name="shape">The shape.</param>
+        /// <param name="configuration">The configuration.</param>
+        /// <returns>The device, or null.</returns>
+        public static DeviceBase GetDevice(NShape shape, Configuration configuration)
+        {
+            return CreateDeviceFromData(configuration.GetDevice(shape.UniqueId));
+        }
+
+        /// <summary>
+        /// Creates a device of the type with this identification id.
+        /// </summary>
+        /// <param name="deviceId">The identification id.</param>
+        /// <returns>The device, or null when no device type has the id.</returns>
+        public static DeviceBase FindDeviceById(string deviceId)
+        {
+            return GetDevices().FirstOrDefault(device => device.DeviceId == deviceId);
+        }
+
+        /// <summary>
+        /// Gets one device of each type of the category (library band).
+        /// </summary>
+        /// <param name="category">The category.</param>
+        /// <returns>The devices.</returns>
+        public static IEnumerable<DeviceBase> GetDevicesByCategory(int category)
+        {
+            return GetDevices().Where(device => device.Category == category);
+        }
+
+        /// <summary>
+        /// Creates one device of each known device type.
+        /// </summary>
+        /// <returns>The devices.</returns>
+        private static IEnumerable<DeviceBase> GetDevices()
+        {
+            Assembly[] assemblies;
+
+            lock (Assemblies)
+            {
+                assemblies = Assemblies.ToArray();
+            }
+
+            return assemblies.SelectMany(assembly => assembly.GetTypes())
+                .Where(type => typeof(DeviceBase).IsAssignableFrom(type) && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
+                .Select(type => (DeviceBase)Activator.CreateInstance(type));
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ShapeMakerManager
+{
+    public interface ICableShapeWrapper : IDeviceShapeWrapper
+    {
+        void ApplyShapeFormatting();
+    }
+}

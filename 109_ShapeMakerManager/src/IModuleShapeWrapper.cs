@@ -1,0 +1,9 @@
+namespace ShapeMakerManager
+{
+    public interface IModuleShapeWrapper : IDeviceShapeWrapper
+    {
+        void DrawDisconnectedSignal();
+
+        void RemoveDisconnectedSignal();
+    }
+}

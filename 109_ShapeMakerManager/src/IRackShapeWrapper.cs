@@ -1,0 +1,6 @@
+namespace ShapeMakerManager
+{
+    public interface IRackShapeWrapper : IDeviceShapeWrapper
+    {
+    }
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's IBookmarkManager.
+using System;
+
+namespace PELTELOR.ElreVia.Bookmarks
+{
+	public interface IBookmarkManager
+	{
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's BPEventArgs.
+using System;
+
+namespace PELTELOR.ElreVia.Breakpoints
+{
+	public class BPEventArgs : EventArgs
+	{
+	}
+}

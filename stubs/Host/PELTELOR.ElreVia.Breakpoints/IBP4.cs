@@ -1,0 +1,9 @@
+// Stands in for the host framework's IBP4.
+using System;
+
+namespace PELTELOR.ElreVia.Breakpoints
+{
+	public interface IBP4 : IBP
+	{
+	}
+}

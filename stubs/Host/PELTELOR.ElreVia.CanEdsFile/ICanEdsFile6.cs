@@ -1,0 +1,13 @@
+// Stands in for the host framework's ICanEdsFile6 (a device's EDS/DCF file, read by the host's EDS reader).
+using System.Collections.Generic;
+
+namespace PELTELOR.ElreVia.CanEdsFile
+{
+	public interface ICanEdsFile6 : ICanEdsFile5
+	{
+		IList<ushort> GetModuleIdsByIdentNr(ushort usIdentNumber);
+		string GetObjectName(int nIndex, int nSubIndex, int iModule, bool bSubExtends);
+		string GetHighLimitString(int nIndex, int nSubIndex, int iModule, bool bSubExtends);
+		string GetLowLimitString(int nIndex, int nSubIndex, int iModule, bool bSubExtends);
+	}
+}

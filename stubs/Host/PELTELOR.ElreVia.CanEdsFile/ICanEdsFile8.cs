@@ -1,0 +1,11 @@
+// Stands in for the host framework's ICanEdsFile8 (a device's EDS/DCF file, read by the host's EDS reader).
+namespace PELTELOR.ElreVia.CanEdsFile
+{
+	public interface ICanEdsFile8 : ICanEdsFile7
+	{
+		bool GetProductRevision(out uint uiProductRevision);
+		bool GetFileVersion(out byte byFileVersion);
+		bool GetFileRevision(out byte byFileRevision);
+		uint ReadUIntValue(int nIndex, int nSubIndex, string pszDefault);
+	}
+}

@@ -1,0 +1,10 @@
+// Stands in for the host framework's NeighborDirection.
+using System;
+
+namespace PELTELOR.ElreVia.Controls.Controls
+{
+	public enum NeighborDirection
+	{
+
+	}
+}

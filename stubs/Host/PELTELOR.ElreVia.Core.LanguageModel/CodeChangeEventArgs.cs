@@ -1,0 +1,13 @@
+// Stands in for the host framework's CodeChangeEventArgs: tells that the code of an application changed.
+using System;
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public class CodeChangeEventArgs : CompileEventArgs
+	{
+		public CodeChangeEventArgs(Guid applicationGuid)
+			: base(applicationGuid)
+		{
+		}
+	}
+}

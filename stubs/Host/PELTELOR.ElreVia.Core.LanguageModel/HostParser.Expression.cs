@@ -1,0 +1,368 @@
+// Stands in for the host framework's IEC parser: the expressions of ST (operators by IEC precedence, parentheses, integer, boolean and string literals, names with components, indexes and calls), read over the scanner's tokens.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public partial class HostParser
+	{
+		private static readonly Dictionary<string, Operator>[] s_binaryLevels =
+		{
+			new Dictionary<string, Operator>(StringComparer.OrdinalIgnoreCase) { { "OR", Operator.BoolOr } },
+			new Dictionary<string, Operator>(StringComparer.OrdinalIgnoreCase) { { "XOR", Operator.BoolXor } },
+			new Dictionary<string, Operator>(StringComparer.OrdinalIgnoreCase) { { "AND", Operator.BoolAnd }, { "&", Operator.BoolAnd } },
+			new Dictionary<string, Operator>(StringComparer.OrdinalIgnoreCase) { { "=", Operator.BoolCmpEQ }, { "<>", Operator.BoolCmpNE } },
+			new Dictionary<string, Operator>(StringComparer.OrdinalIgnoreCase) { { "<", Operator.BoolCmpLT }, { ">", Operator.BoolCmpGT }, { "<=", Operator.BoolCmpLE }, { ">=", Operator.BoolCmpGE } },
+			new Dictionary<string, Operator>(StringComparer.OrdinalIgnoreCase) { { "+", Operator.BoolAdd }, { "-", Operator.BoolSub } },
+			new Dictionary<string, Operator>(StringComparer.OrdinalIgnoreCase) { { "*", Operator.BoolMul }, { "/", Operator.BoolDiv }, { "MOD", Operator.BoolMod } },
+			new Dictionary<string, Operator>(StringComparer.OrdinalIgnoreCase) { { "**", Operator.BitPower } },
+		};
+
+		/// <summary>
+		/// Reads one expression from the scanner's position and leaves the scanner behind it; null, with the scanner where it was, when the text there is no expression.
+		/// </summary>
+		public IExpression ParseExpression()
+		{
+			IToken start = _scanner.CurrentToken;
+			IExpression expression = ParseLevel(0);
+			if (expression == null)
+				_scanner.SetPosition(start);
+			return expression;
+		}
+
+		/// <summary>
+		/// The stand-in reads no type declarations.
+		/// </summary>
+		public ICompiledType ParseTypeDeclaration() => null;
+
+		private IExpression ParseLevel(int nLevel)
+		{
+			if (nLevel == s_binaryLevels.Length)
+				return ParseUnary();
+			IExpression left = ParseLevel(nLevel + 1);
+			while (left != null)
+			{
+				IToken before = _scanner.CurrentToken;
+				string stOperator = ReadOperator();
+				Operator op;
+				if (stOperator == null || !s_binaryLevels[nLevel].TryGetValue(stOperator, out op))
+				{
+					_scanner.SetPosition(before);
+					break;
+				}
+				IExpression right = ParseLevel(nLevel + 1);
+				if (right == null)
+					return null;
+				left = new OperatorExpression(op, stOperator, left, right);
+			}
+			return left;
+		}
+
+		private IExpression ParseUnary()
+		{
+			IToken before = _scanner.CurrentToken;
+			if (string.Equals(ReadOperator(), "NOT", StringComparison.OrdinalIgnoreCase))
+			{
+				IExpression operand = ParseUnary();
+				return operand == null ? null : new OperatorExpression(Operator.NOT, "NOT", operand);
+			}
+			_scanner.SetPosition(before);
+			return ParsePrimary();
+		}
+
+		private IExpression ParsePrimary()
+		{
+			IToken token;
+			TokenType type = _scanner.GetNext(out token);
+			IExpression expression;
+			switch (type)
+			{
+				case TokenType.TOKEN_INTEGER:
+					ulong ulValue;
+					bool bUnsigned, bOverflow;
+					Operator literalType;
+					_scanner.GetInteger(token, out ulValue, out bUnsigned, out literalType, out bOverflow);
+					return bOverflow ? null : new LiteralExpression(_scanner.GetTokenText(token), (long)ulValue, null);
+				case TokenType.BoolLiteral:
+					return new LiteralExpression(_scanner.GetTokenText(token), _scanner.GetBoolean(token) ? 1 : 0, null);
+				case TokenType.StringLiteral:
+				case TokenType.WStringLiteral:
+					string stText = _scanner.GetTokenText(token);
+					return new LiteralExpression(stText, 0, stText.Substring(1, stText.Length - 2));
+				case TokenType.Identifier:
+					expression = new VariableExpression(_scanner.GetIdentifier(token));
+					break;
+				case TokenType.Operator:
+					if (_scanner.GetTokenText(token) != "(")
+						return null;
+					expression = ParseLevel(0);
+					if (expression == null || !Expect(")"))
+						return null;
+					return new ParenthesisExpression(expression);
+				default:
+					return null;
+			}
+			while (true)
+			{
+				IToken before = _scanner.CurrentToken;
+				string stNext = ReadOperator();
+				if (stNext == ".")
+				{
+					if (_scanner.GetNext(out token) != TokenType.Identifier)
+						return null;
+					expression = new CompoAccessExpression(expression, new VariableExpression(_scanner.GetIdentifier(token)));
+				}
+				else if (stNext == "[")
+				{
+					List<IExpression> indexes = ParseList("]", false, null);
+					if (indexes == null)
+						return null;
+					expression = new IndexAccessExpression(expression, indexes.ToArray());
+				}
+				else if (stNext == "(")
+				{
+					List<string> names = new List<string>();
+					List<IExpression> arguments = ParseList(")", true, names);
+					if (arguments == null)
+						return null;
+					expression = new CallExpression(expression, arguments.Select((a, i) => (IAssignmentExpression)new AssignmentExpression(names[i] == null ? null : new VariableExpression(names[i]), a)).ToArray());
+				}
+				else
+				{
+					_scanner.SetPosition(before);
+					return expression;
+				}
+			}
+		}
+
+		/// <summary>
+		/// The comma-separated expressions up to the closing text; with bNamed each may be preceded by "name :=".
+		/// </summary>
+		private List<IExpression> ParseList(string stClose, bool bNamed, List<string> names)
+		{
+			List<IExpression> list = new List<IExpression>();
+			IToken before = _scanner.CurrentToken;
+			if (ReadOperator() == stClose)
+				return list;
+			_scanner.SetPosition(before);
+			while (true)
+			{
+				if (bNamed)
+				{
+					IToken token;
+					before = _scanner.CurrentToken;
+					string stName = _scanner.GetNext(out token) == TokenType.Identifier ? _scanner.GetIdentifier(token) : null;
+					if (stName == null || ReadOperator() != ":=")
+					{
+						stName = null;
+						_scanner.SetPosition(before);
+					}
+					names.Add(stName);
+				}
+				IExpression expression = ParseLevel(0);
+				if (expression == null)
+					return null;
+				list.Add(expression);
+				string stNext = ReadOperator();
+				if (stNext == stClose)
+					return list;
+				if (stNext != ",")
+					return null;
+			}
+		}
+
+		private bool Expect(string stText)
+		{
+			return ReadOperator() == stText;
+		}
+
+		/// <summary>
+		/// The next operator (joined with a second character where the two make one: <=, >=, <>, :=, **) or keyword, or null when the next token is neither.
+		/// </summary>
+		private string ReadOperator()
+		{
+			IToken token;
+			TokenType type = _scanner.GetNext(out token);
+			if (type == TokenType.Identifier)
+				return _scanner.GetIdentifier(token).ToUpperInvariant();
+			if (type != TokenType.Operator)
+				return null;
+			string stText = _scanner.GetTokenText(token);
+			IToken next = _scanner.CurrentToken;
+			if (next.Type == TokenType.Operator)
+			{
+				IToken second;
+				_scanner.GetNext(out second);
+				string stPair = stText + _scanner.GetTokenText(second);
+				if (stPair == "<=" || stPair == ">=" || stPair == "<>" || stPair == ":=" || stPair == "**")
+					return stPair;
+				_scanner.SetPosition(next);
+			}
+			return stText;
+		}
+
+		/// <summary>
+		/// A node of the parse tree; the typifier sets its type.
+		/// </summary>
+		internal abstract class Node : IExpression
+		{
+			public ICodeGeneratorAttributes CGAttributes { get; set; }
+
+			public virtual bool IsLiteral => false;
+
+			public int ScratchOffset => 0;
+
+			public ICompiledType Type { get; set; }
+
+			public IDataLocation DataLocation(IScope scope) => null;
+
+			public virtual ILiteralValue Literal(IScope scope) => null;
+
+			public IBreakpoint SetBreakpoint(int nOffset, byte bySize) => null;
+
+			public abstract void AcceptVisitor(IExprVisitor visitor);
+		}
+
+		internal class OperatorExpression : Node, IOperatorExpression
+		{
+			private readonly string _stText;
+
+			public OperatorExpression(Operator code, string stText, params IExpression[] operands)
+			{
+				Code = code;
+				_stText = stText;
+				Operands = operands;
+			}
+
+			public Operator Code { get; }
+
+			public IExpression[] Operands { get; }
+
+			public override void AcceptVisitor(IExprVisitor visitor) => (visitor as IExprVisitor2)?.visit(this);
+
+			public override string ToString() => Operands.Length == 1 ? _stText + " " + Operands[0] : Operands[0] + " " + _stText + " " + Operands[1];
+		}
+
+		/// <summary>
+		/// An expression in parentheses: the tree holds the inner expression, only its text keeps them.
+		/// </summary>
+		internal class ParenthesisExpression : Node, IExpression
+		{
+			public ParenthesisExpression(IExpression inner)
+			{
+				Inner = inner;
+			}
+
+			public IExpression Inner { get; }
+
+			public override void AcceptVisitor(IExprVisitor visitor) => Inner.AcceptVisitor(visitor);
+
+			public override string ToString() => "(" + Inner + ")";
+		}
+
+		internal class LiteralExpression : Node, ILiteralExpression
+		{
+			private readonly string _stText;
+
+			public LiteralExpression(string stText, long lValue, string stValue)
+			{
+				_stText = stText;
+				LongValue = lValue;
+				StringValue = stValue;
+			}
+
+			public override bool IsLiteral => true;
+
+			public long LongValue { get; }
+
+			/// <summary>
+			/// The text between the quotes of a string literal; null for a number.
+			/// </summary>
+			public string StringValue { get; }
+
+			public double RealValue => LongValue;
+
+			public ILiteralValue LiteralValue => null;
+
+			public override void AcceptVisitor(IExprVisitor visitor) => (visitor as IExprVisitor2)?.visit(this);
+
+			public override string ToString() => _stText;
+		}
+
+		internal class CompoAccessExpression : Node, ICompoAccessExpression
+		{
+			public CompoAccessExpression(IExpression left, IExpression right)
+			{
+				Left = left;
+				Right = right;
+			}
+
+			public IExpression Left { get; }
+
+			public IExpression Right { get; }
+
+			public override void AcceptVisitor(IExprVisitor visitor) => (visitor as IExprVisitor2)?.visit(this);
+
+			public override string ToString() => Left + "." + Right;
+		}
+
+		internal class IndexAccessExpression : Node, IIndexAccessExpression
+		{
+			public IndexAccessExpression(IExpression var, IExpression[] accesses)
+			{
+				Var = var;
+				Accesses = accesses;
+			}
+
+			public IExpression Var { get; }
+
+			public IExpression[] Accesses { get; }
+
+			public override void AcceptVisitor(IExprVisitor visitor) => (visitor as IExprVisitor2)?.visit(this);
+
+			public override string ToString() => Var + "[" + string.Join(",", Accesses.Select(a => a.ToString())) + "]";
+		}
+
+		internal class AssignmentExpression : Node, IAssignmentExpression
+		{
+			public AssignmentExpression(IExpression lValue, IExpression rValue)
+			{
+				LValue = lValue;
+				RValue = rValue;
+			}
+
+			/// <summary>
+			/// The parameter's name; null for an argument given by its position.
+			/// </summary>
+			public IExpression LValue { get; }
+
+			public IExpression RValue { get; }
+
+			public override void AcceptVisitor(IExprVisitor visitor) => (visitor as IExprVisitor2)?.visit(this);
+
+			public override string ToString() => LValue == null ? RValue.ToString() : LValue + " := " + RValue;
+		}
+
+		internal class CallExpression : Node, ICallExpression
+		{
+			public CallExpression(IExpression callee, IAssignmentExpression[] inputAssigns)
+			{
+				Callee = callee;
+				InputAssigns = inputAssigns;
+			}
+
+			public IExpression Callee { get; }
+
+			public IExpression Condition => null;
+
+			public IAssignmentExpression[] InputAssigns { get; }
+
+			public IAssignmentExpression[] OutputAssigns { get; } = new IAssignmentExpression[0];
+
+			public override void AcceptVisitor(IExprVisitor visitor) => (visitor as IExprVisitor2)?.visit(this);
+
+			public override string ToString() => Callee + "(" + string.Join(", ", InputAssigns.Select(a => a.ToString())) + ")";
+		}
+	}
+}

@@ -1,0 +1,95 @@
+// Stands in for the host framework's signatures: the declaration of a POU as the host's compiler gives it, holding what is set on it.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public class HostSignature : ISignature
+	{
+		public HostSignature(int nId, string stName, Operator pouType)
+		{
+			Id = nId;
+			Name = stName;
+			OrgName = stName;
+			POUType = pouType;
+		}
+
+		public int Id { get; }
+
+		public string Name { get; }
+
+		public string OrgName { get; }
+
+		public Operator POUType { get; }
+
+		public Guid ObjectGuid { get; set; }
+
+		public string LibraryPath { get; set; }
+
+		/// <summary>
+		/// The bytes of stack that a call of the POU uses.
+		/// </summary>
+		public int CalleeSize { get; set; }
+
+		public int Size { get; set; }
+
+		public int ParentSignatureId { get; set; } = -1;
+
+		public List<ISignature> SubSignatureList { get; } = new List<ISignature>();
+
+		public ISignature[] SubSignatures => SubSignatureList.ToArray();
+
+		public Guid ParentObjectGuid { get; set; }
+
+		public int BaseSignatureId { get; set; } = -1;
+
+		public int[] InterfaceIds { get; set; } = new int[0];
+
+		public Guid MessageGuid { get; set; }
+
+		public long TimeStamp { get; set; }
+
+		public int[] CallerIds { get; set; } = new int[0];
+
+		public int[] CalleeIds { get; set; } = new int[0];
+
+		public DataLocation FPDataLocation { get; set; }
+
+		public List<IVariable> Variables { get; } = new List<IVariable>();
+
+		public Dictionary<string, string> AttributeValues { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+		public IVariable[] All => Variables.ToArray();
+
+		public IVariable this[string stName] => Variables.FirstOrDefault(v => string.Equals(v.Name, stName, StringComparison.OrdinalIgnoreCase));
+
+		public IVariable[] AllInputs => Inputs;
+
+		public IVariable[] Inputs => new IVariable[0];
+
+		public IVariable[] Outputs => new IVariable[0];
+
+		public IVariable[] InOuts => new IVariable[0];
+
+		public IVariable[] Statics => new IVariable[0];
+
+		public IVariable[] Temps => new IVariable[0];
+
+		public IVariable[] Locals => All;
+
+		public PELTELOR.ElreVia.Core.Messages.IMessage[] Messages => new PELTELOR.ElreVia.Core.Messages.IMessage[0];
+
+		public bool GetFlag(SignatureFlag flag) => false;
+
+		public bool HasAttribute(string stAttribute) => AttributeValues.ContainsKey(stAttribute);
+
+		public string GetAttributeValue(string stAttribute)
+		{
+			string stValue;
+			return AttributeValues.TryGetValue(stAttribute, out stValue) ? stValue : null;
+		}
+
+		public string[] Attributes => AttributeValues.Keys.ToArray();
+	}
+}

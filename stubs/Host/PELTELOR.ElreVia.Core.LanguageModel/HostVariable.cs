@@ -1,0 +1,50 @@
+// Stands in for the host framework's variables: a variable of a signature as the host's compiler gives it, holding what is set on it.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public class HostVariable : IVariable
+	{
+		public HostVariable(string stName, ICompiledType type)
+		{
+			Name = stName;
+			Type = type;
+		}
+
+		public string Name { get; }
+
+		public string OrgName => Name;
+
+		public ICompiledType Type { get; }
+
+		public ICompiledType CompiledType => Type;
+
+		public IType OriginalType => Type;
+
+		public IDirectVariable Address => null;
+
+		public IDataLocation DataLocation { get; set; }
+
+		public IExpression Initial => null;
+
+		public string Comment { get; set; }
+
+		public ISourcePosition SourcePosition => null;
+
+		public Dictionary<string, string> AttributeValues { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+		public string[] Attributes => AttributeValues.Keys.ToArray();
+
+		public bool HasAttribute(string stAttribute) => AttributeValues.ContainsKey(stAttribute);
+
+		public string GetAttributeValue(string stAttribute)
+		{
+			string stValue;
+			return AttributeValues.TryGetValue(stAttribute, out stValue) ? stValue : null;
+		}
+
+		public bool GetFlag(VarFlag flag) => false;
+	}
+}

@@ -1,0 +1,8 @@
+// Stands in for the host framework's ICastExpression.
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface ICastExpression : IExpression
+	{
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's ICheckedAttribute.
+using System;
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface ICheckedAttribute
+	{
+	}
+}

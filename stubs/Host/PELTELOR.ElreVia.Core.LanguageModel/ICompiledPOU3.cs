@@ -1,0 +1,8 @@
+// Stands in for the host framework's ICompiledPOU3.
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface ICompiledPOU3 : ICompiledPOU
+	{
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's IDeRefAccessInfo.
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface IDeRefAccessInfo : IAddressInfo
+	{
+		IAddressInfo Base { get; }
+	}
+}

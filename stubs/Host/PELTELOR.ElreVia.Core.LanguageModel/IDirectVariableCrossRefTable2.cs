@@ -1,0 +1,8 @@
+// Stands in for the host framework's IDirectVariableCrossRefTable2.
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface IDirectVariableCrossRefTable2 : IDirectVariableCrossRefTable
+	{
+	}
+}

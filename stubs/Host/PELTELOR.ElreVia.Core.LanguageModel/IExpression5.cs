@@ -1,0 +1,7 @@
+// Stands in for the host framework's IExpression5.
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface IExpression5 : IExpression4
+	{
+	}
+}

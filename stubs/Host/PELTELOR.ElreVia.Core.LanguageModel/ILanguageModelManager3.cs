@@ -1,0 +1,7 @@
+// Stands in for the host framework's ILanguageModelManager3.
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface ILanguageModelManager3 : ILanguageModelManager
+	{
+	}
+}

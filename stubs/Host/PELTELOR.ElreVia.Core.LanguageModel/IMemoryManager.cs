@@ -1,0 +1,8 @@
+// Stands in for the host framework's IMemoryManager.
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface IMemoryManager
+	{
+	}
+}

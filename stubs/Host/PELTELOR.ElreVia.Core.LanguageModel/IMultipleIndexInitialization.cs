@@ -1,0 +1,8 @@
+// Stands in for the host framework's IMultipleIndexInitialization.
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface IMultipleIndexInitialization : IExpression
+	{
+	}
+}

@@ -1,0 +1,8 @@
+// Stands in for the host framework's INamespaceAccessExpression.
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface INamespaceAccessExpression : IExpression
+	{
+	}
+}

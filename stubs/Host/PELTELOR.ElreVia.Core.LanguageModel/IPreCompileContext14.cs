@@ -1,0 +1,8 @@
+// Stands in for the host framework's IPreCompileContext14.
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface IPreCompileContext14 : IPreCompileContext10
+	{
+	}
+}

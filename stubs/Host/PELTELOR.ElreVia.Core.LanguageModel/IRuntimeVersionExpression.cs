@@ -1,0 +1,8 @@
+// Stands in for the host framework's IRuntimeVersionExpression.
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface IRuntimeVersionExpression : IExpression
+	{
+	}
+}

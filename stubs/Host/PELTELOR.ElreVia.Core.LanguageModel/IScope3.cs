@@ -1,0 +1,7 @@
+// Stands in for the host framework's IScope3.
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface IScope3 : IScope2
+	{
+	}
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's ITypeInfo3.
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface ITypeInfo3 : ITypeInfo
+	{
+	}
+}

@@ -1,0 +1,8 @@
+// Stands in for the host framework's _ITryCatchStatement.
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public interface _ITryCatchStatement : IStatement
+	{
+	}
+}

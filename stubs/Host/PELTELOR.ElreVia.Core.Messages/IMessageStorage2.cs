@@ -1,0 +1,9 @@
+// Stands in for the host framework's IMessageStorage2.
+using System;
+
+namespace PELTELOR.ElreVia.Core.Messages
+{
+	public interface IMessageStorage2 : IMessageStorage
+	{
+	}
+}

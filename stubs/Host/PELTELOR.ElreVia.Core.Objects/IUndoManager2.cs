@@ -1,0 +1,7 @@
+// Stands in for the host framework's IUndoManager2.
+namespace PELTELOR.ElreVia.Core.Objects
+{
+	public interface IUndoManager2 : IUndoManager
+	{
+	}
+}

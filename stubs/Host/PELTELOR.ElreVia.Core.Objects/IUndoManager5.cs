@@ -1,0 +1,9 @@
+// Stands in for the host framework's IUndoManager5.
+using System;
+
+namespace PELTELOR.ElreVia.Core.Objects
+{
+	public interface IUndoManager5 : IUndoManager4
+	{
+	}
+}

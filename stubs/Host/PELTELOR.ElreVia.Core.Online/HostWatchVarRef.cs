@@ -1,0 +1,59 @@
+// Stands in for the host framework's watch of a variable on the simulated controller: it reads the value that the online application keeps for the expression.
+using PELTELOR.ElreVia.Core.LanguageModel;
+
+namespace PELTELOR.ElreVia.Core.Online
+{
+	public class HostWatchVarRef : IOnlineVarRef3
+	{
+		private readonly HostOnlineApplication _application;
+
+		public HostWatchVarRef(HostOnlineApplication application, IExpression expression)
+		{
+			_application = application;
+			Expression = expression;
+		}
+
+		public IExpression Expression { get; }
+
+		/// <summary>
+		/// Good while the application is logged in; a variable that was never written reads as no value.
+		/// </summary>
+		public VarRefState State => _application.IsLoggedIn ? VarRefState.Good : VarRefState.Unknown;
+
+		public object Value
+		{
+			get
+			{
+				object value;
+				return _application.IsLoggedIn && _application.Values.TryGetValue(Expression.ToString(), out value) ? value : null;
+			}
+		}
+
+		public object PreparedValue { get; set; }
+
+		public object Tag { get; set; }
+
+		public bool IsMonitoring { get; private set; }
+
+		public void ResumeMonitoring()
+		{
+			IsMonitoring = true;
+		}
+
+		public void SuspendMonitoring()
+		{
+			IsMonitoring = false;
+		}
+
+		public void Release()
+		{
+			IsMonitoring = false;
+			_application.Release(this);
+		}
+
+		/// <summary>
+		/// The value is read when asked for, so no change is told.
+		/// </summary>
+		public event OnlineVarRefEventHandler Changed { add { } remove { } }
+	}
+}

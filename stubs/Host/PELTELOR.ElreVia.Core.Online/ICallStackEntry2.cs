@@ -1,0 +1,9 @@
+// Stands in for the host framework's ICallStackEntry2.
+
+namespace PELTELOR.ElreVia.Core.Online
+{
+	public interface ICallStackEntry2 : ICallStackEntry
+	{
+		ulong StackPointer { get; }
+	}
+}

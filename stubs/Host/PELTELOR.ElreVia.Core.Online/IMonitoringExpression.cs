@@ -1,0 +1,9 @@
+// Stands in for the host framework's IMonitoringExpression.
+using System;
+
+namespace PELTELOR.ElreVia.Core.Online
+{
+	public interface IMonitoringExpression
+	{
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's IOnlineApplication12.
+using System;
+
+namespace PELTELOR.ElreVia.Core.Online
+{
+	public interface IOnlineApplication12 : IOnlineApplication9
+	{
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's IOnlineVarRef5.
+using System;
+
+namespace PELTELOR.ElreVia.Core.Online
+{
+	public interface IOnlineVarRef5 : IOnlineVarRef3
+	{
+	}
+}

@@ -1,0 +1,8 @@
+// Stands in for the host framework's IOnlineVarRef6.
+
+namespace PELTELOR.ElreVia.Core.Online
+{
+	public interface IOnlineVarRef6 : IOnlineVarRef3
+	{
+	}
+}

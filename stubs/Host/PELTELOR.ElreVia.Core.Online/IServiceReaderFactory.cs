@@ -1,0 +1,8 @@
+// Stands in for the host framework's IServiceReaderFactory.
+
+namespace PELTELOR.ElreVia.Core.Online
+{
+	public interface IServiceReaderFactory
+	{
+	}
+}

@@ -1,0 +1,10 @@
+// Stands in for the host framework's TargetByteOrder.
+
+namespace PELTELOR.ElreVia.Core.Online
+{
+	public enum TargetByteOrder
+	{
+		LittleEndian,
+		BigEndian
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's IPrintableEx.
+using System;
+
+namespace PELTELOR.ElreVia.Core.Printing
+{
+	public interface IPrintableEx
+	{
+	}
+}

@@ -1,0 +1,178 @@
+// Stands in for the host framework's device editor frame: the editor view of a device. For the device it opens the editor of the device
+// editor factory that matches it best and, for each connector, that of the best connector editor factory, hands them the frame, and
+// shows their pages as tabs; the pages read and write the device through the frame.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceObject;
+
+namespace PELTELOR.ElreVia.DeviceEditor
+{
+	[TypeGuid("{2E3A8C51-0B7F-4D6E-A9C4-8F1D3B5E7A20}")]
+	public class HostDeviceEditorFrame : IDeviceEditorFrame2, IConnectorEditorFrame, IEditorFrameBase, IParameterSetEditorFrame2
+	{
+		private IMetaObject _toModify;
+
+		private TabControl _tabs;
+
+		public event ParameterChangedEventHandler ParameterChanged;
+
+		public event ParameterEventHandler ParameterAdded;
+
+		public event ParameterEventHandler ParameterRemoved;
+
+		public int ProjectHandle { get; private set; }
+
+		public Guid ObjectGuid { get; private set; }
+
+		public IBaseDeviceEditor[] BaseDeviceEditors { get; private set; } = new IBaseDeviceEditor[0];
+
+		public IEditor Editor => this;
+
+		private static IObjectManager ObjectManager => ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+
+		public void SetObject(int nProjectHandle, Guid objectGuid)
+		{
+			ProjectHandle = nProjectHandle;
+			ObjectGuid = objectGuid;
+			_toModify = null;
+			_tabs = null;
+			IDeviceObject device = GetDeviceObject(false);
+			List<IBaseDeviceEditor> editors = new List<IBaseDeviceEditor>();
+			IDeviceEditorFactory deviceFactory = Best<IDeviceEditorFactory>(f => f.GetMatch(device));
+			if (deviceFactory != null)
+			{
+				IDeviceEditor editor = deviceFactory.Create(device, null);
+				editor.DeviceEditorFrame = this;
+				editors.Add(editor);
+			}
+			foreach (IConnector connector in device.Connectors ?? new HostConnectorCollection(null, device))
+			{
+				IConnectorEditorFactory connectorFactory = Best<IConnectorEditorFactory>(f => f.GetMatch(device, connector));
+				if (connectorFactory != null)
+				{
+					IConnectorEditor editor = connectorFactory.Create(device, connector, null);
+					editor.ConnectorId = connector.ConnectorId;
+					editor.ConnectorEditorFrame = this;
+					editors.Add(editor);
+				}
+			}
+			BaseDeviceEditors = editors.ToArray();
+		}
+
+		/// <summary>
+		/// The factory of the highest match; a negative match does not match.
+		/// </summary>
+		private static T Best<T>(Func<T, int> match) where T : class
+		{
+			return ComponentManager.Singleton.FindImplementations(typeof(T)).Select(t => (T)ComponentManager.Singleton.Instantiate(t))
+				.Select(f => new { Factory = f, Match = match(f) }).Where(f => f.Match >= 0).OrderByDescending(f => f.Match).FirstOrDefault()?.Factory;
+		}
+
+		public IEditorPage[] Pages => BaseDeviceEditors.SelectMany(e => e.Pages).ToArray();
+
+		/// <summary>
+		/// A tab for each page of the editors.
+		/// </summary>
+		public Control Control
+		{
+			get
+			{
+				if (_tabs == null)
+				{
+					_tabs = new TabControl { Dock = DockStyle.Fill };
+					foreach (IEditorPage page in Pages)
+					{
+						TabPage tab = new TabPage(page.PageName);
+						page.Control.Dock = DockStyle.Fill;
+						tab.Controls.Add(page.Control);
+						_tabs.TabPages.Add(tab);
+					}
+				}
+				return _tabs;
+			}
+		}
+
+		public IEditorPage GetActiveEditorPage()
+		{
+			IEditorPage[] pages = Pages;
+			int nIndex = _tabs?.SelectedIndex ?? 0;
+			return nIndex >= 0 && nIndex < pages.Length ? pages[nIndex] : null;
+		}
+
+		public IDeviceObject GetDeviceObject(bool bToModify)
+		{
+			return (bToModify ? GetObjectToModify() : GetObjectToRead())?.Object as IDeviceObject;
+		}
+
+		public IDeviceObject GetAssociatedDeviceObject(bool bToModify)
+		{
+			return GetDeviceObject(bToModify);
+		}
+
+		/// <summary>
+		/// An editor's pages may change (e.g. with a parameter): the tabs are built anew from them.
+		/// </summary>
+		public void UpdatePages(IConnectorEditor editor)
+		{
+			_tabs = null;
+		}
+
+		public IConnector GetConnector(int nConnectorId, bool bToModify)
+		{
+			return GetDeviceObject(bToModify)?.Connectors?.Cast<IConnector>().FirstOrDefault(c => c.ConnectorId == nConnectorId);
+		}
+
+		public IMetaObject GetObjectToRead()
+		{
+			return _toModify ?? ObjectManager.GetObjectToRead(ProjectHandle, ObjectGuid);
+		}
+
+		public IMetaObject GetObjectToModify()
+		{
+			if (_toModify == null)
+				_toModify = ObjectManager.GetObjectToModify(ProjectHandle, ObjectGuid);
+			return _toModify;
+		}
+
+		/// <summary>
+		/// The editors write their pages into the object being modified, which is stored back in the project when committed.
+		/// </summary>
+		public void Save(bool bCommit)
+		{
+			foreach (IBaseDeviceEditor editor in BaseDeviceEditors)
+				editor.Save(bCommit);
+			if (_toModify != null && bCommit)
+				ObjectManager.SetObject(_toModify, true);
+			_toModify = null;
+		}
+
+		public void Reload()
+		{
+			_toModify = null;
+			foreach (IBaseDeviceEditor editor in BaseDeviceEditors)
+				editor.Reload();
+		}
+
+		public bool CanExecuteStandardCommand(Guid commandGuid)
+		{
+			return (GetActiveEditorPage() as IEditorPage3)?.CanExecuteStandardCommand(commandGuid) ?? false;
+		}
+
+		public void ExecuteStandardCommand(Guid commandGuid)
+		{
+			(GetActiveEditorPage() as IEditorPage3)?.ExecuteStandardCommand(commandGuid);
+		}
+
+		/// <summary>
+		/// Tells the pages that a parameter of a connector was changed.
+		/// </summary>
+		public void RaiseParameterChanged(ParameterChangedEventArgs e)
+		{
+			ParameterChanged?.Invoke(this, e);
+		}
+	}
+}

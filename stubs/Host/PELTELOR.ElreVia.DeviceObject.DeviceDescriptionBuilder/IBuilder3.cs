@@ -1,0 +1,7 @@
+// Stands in for the host framework's IBuilder3.
+namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
+{
+	public interface IBuilder3 : IBuilder2
+	{
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's IBuilderAddCustomType.
+
+namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
+{
+	public interface IBuilderAddCustomType
+	{
+		void AddCustomType(ObjectNode node);
+	}
+}

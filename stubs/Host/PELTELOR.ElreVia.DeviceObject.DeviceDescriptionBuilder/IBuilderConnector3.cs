@@ -1,0 +1,9 @@
+// Stands in for the host framework's IBuilderConnector3.
+
+namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
+{
+	public interface IBuilderConnector3 : IBuilderConnector2
+	{
+		void AddAdditionalInterface(string stInterface);
+	}
+}

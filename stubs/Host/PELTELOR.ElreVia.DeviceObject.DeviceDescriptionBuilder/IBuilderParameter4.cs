@@ -1,0 +1,13 @@
+// Stands in for the host framework's IBuilderParameter4.
+
+namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
+{
+	public interface IBuilderParameter4 : IBuilderParameter2
+	{
+		void SetLogicalParameter(bool bLogical);
+
+		void SetMapSize(uint nMapSize);
+
+		void SetMapOffset(uint nMapOffset);
+	}
+}

@@ -1,0 +1,86 @@
+// Stands in for the host framework's connector of a device: a <Connector> element of its description, with its module type, interface,
+// role, id, host path, host parameter set and custom items.
+using System;
+using System.Linq;
+using System.Xml.Linq;
+using PELTELOR.ElreVia.Utilities;
+
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	public class HostConnector : IConnector10
+	{
+		private readonly IDeviceObject _device;
+
+		public HostConnector(XElement element, IDeviceObject device)
+		{
+			Element = element;
+			_device = device;
+		}
+
+		public XElement Element { get; }
+
+		public int ConnectorId => (int?)Element.Attribute("connectorId") ?? 0;
+
+		public ConnectorRole ConnectorRole
+		{
+			get
+			{
+				ConnectorRole role;
+				return Enum.TryParse((string)Element.Attribute("role"), true, out role) ? role : ConnectorRole.Parent;
+			}
+		}
+
+		public int ModuleType => (int?)Element.Attribute("moduleType") ?? 0;
+
+		public string Interface => (string)Element.Attribute("interface");
+
+		public bool IsExplicit => (bool?)Element.Attribute("explicit") ?? false;
+
+		public int HostPath => (int?)Element.Attribute("hostpath") ?? -1;
+
+		public string VisibleInterfaceName => HostDeviceXml.Text(HostDeviceXml.Child(Element, "InterfaceName")) ?? Interface;
+
+		public IParameterSet HostParameterSet
+		{
+			get
+			{
+				XElement set = HostDeviceXml.Child(Element, "HostParameterSet");
+				if (set == null)
+				{
+					set = new XElement("HostParameterSet");
+					Element.Add(set);
+				}
+				return new HostParameterSet(set);
+			}
+		}
+
+		public ICustomItemList CustomItems => new HostCustomItemList(Element);
+
+		public IDeviceObject GetDeviceObject()
+		{
+			return _device;
+		}
+
+		/// <summary>
+		/// The stand-in's connectors have no adapters, driver information or module iterator.
+		/// </summary>
+		public IAdapterList Adapters => new HostAdapterList();
+
+		public IDriverInfo DriverInfo => null;
+
+		public IIoModuleIterator CreateModuleIterator()
+		{
+			return null;
+		}
+
+		public bool AlwaysMapping
+		{
+			get { return (bool?)Element.Attribute("alwaysmapping") ?? false; }
+			set { Element.SetAttributeValue("alwaysmapping", value); }
+		}
+
+		public bool AlwaysMappingDisabled => false;
+
+		public LList<string> AdditionalInterfaces => new LList<string>(HostDeviceXml.Children(Element, "AdditionalInterface").Select(e => (string)e.Attribute("interface") ?? e.Value));
+	}
+}

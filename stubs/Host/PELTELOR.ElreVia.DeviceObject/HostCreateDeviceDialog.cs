@@ -1,0 +1,68 @@
+// Stands in for the host framework's device catalogue dialog: it lists the installed devices that the filter lets through, and "Add"
+// makes the selected one and adds it to the project under the target object.
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	public class HostCreateDeviceDialog : Form, ICreateDeviceDialog
+	{
+		private readonly ListBox _devices = new ListBox { Dock = DockStyle.Fill };
+
+		private readonly Button _add = new Button { Text = "Add", Dock = DockStyle.Bottom };
+
+		private IMetaObject _target;
+
+		public HostCreateDeviceDialog(IMetaObject target, IDeviceCatalogueFilter filter)
+		{
+			_target = target;
+			Text = "Add Device";
+			IDeviceRepository repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository>();
+			foreach (IDeviceDescription device in repository.GetAllDevices())
+			{
+				if (filter == null || filter.Match(device))
+					_devices.Items.Add(device);
+			}
+			_devices.DisplayMember = "DeviceInfo.Name";
+			_add.Click += (sender, e) => AddSelected();
+			Controls.Add(_devices);
+			Controls.Add(_add);
+		}
+
+		public event EventHandler DeviceCreated;
+
+		public Guid CreatedDevice { get; private set; }
+
+		public ListBox.ObjectCollection Devices
+		{
+			get { return _devices.Items; }
+		}
+
+		public void ChangeTarget(IMetaObject target)
+		{
+			_target = target;
+		}
+
+		/// <summary>
+		/// Adds the selected device (the first when none is selected) under the target and raises DeviceCreated.
+		/// </summary>
+		public void AddSelected()
+		{
+			IDeviceDescription device = (IDeviceDescription)(_devices.SelectedItem ?? _devices.Items.Cast<object>().FirstOrDefault());
+			if (device == null || _target == null)
+				return;
+			Core.Device.IDeviceIdentification id = device.DeviceIdentification;
+			string stModuleId = (id as Core.Device.IModuleIdentification)?.ModuleId;
+			IDeviceObject deviceObject = (IDeviceObject)new HostDeviceObjectFactory().Create(stModuleId == null
+				? new[] { id.Type.ToString(), id.Id, id.Version }
+				: new[] { id.Type.ToString(), id.Id, id.Version, stModuleId });
+			IObjectManager objectManager = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			CreatedDevice = Guid.NewGuid();
+			objectManager.AddObject(_target.ProjectHandle, _target.ObjectGuid, CreatedDevice, deviceObject, device.DeviceInfo.Name, -1);
+			DeviceCreated?.Invoke(this, EventArgs.Empty);
+		}
+	}
+}

@@ -1,0 +1,107 @@
+// Stands in for the host framework's "update device" command: its batch arguments are the project handle, the new device type, id and
+// version, "-M=" and the module id (when given), and the device's object guid. The device gets a copy of the new description; for each
+// of its connectors the device-update factories that match it are started, merge each parameter the device had before into the new one
+// (a parameter no factory merges keeps its old value) or add a new one, and are ended; the device manager then tells that it was updated.
+using System;
+using System.Drawing;
+using System.Globalization;
+using System.Linq;
+using System.Xml.Linq;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Objects;
+
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	[TypeGuid("{361c88a2-559e-4893-9fc5-c2fc635dcbc4}")]
+	public class HostUpdateDeviceCommand : ICommand
+	{
+		public Guid Category => Guid.Empty;
+
+		public string Name => "Update Device";
+
+		public string Description => "Updates a device to another device description";
+
+		public string ToolTipText => Name;
+
+		public Icon SmallIcon => null;
+
+		public Icon LargeIcon => null;
+
+		public bool Enabled => true;
+
+		public string[] BatchCommand => new[] { "device", "update" };
+
+		public void ExecuteBatch(params string[] arguments)
+		{
+			if (arguments.Length < 5)
+				throw new BatchTooFewArgumentsException(BatchCommand, arguments.Length, 5);
+			if (arguments.Length > 6)
+				throw new BatchTooManyArgumentsException(BatchCommand, arguments.Length, 6);
+			int nProjectHandle = int.Parse(arguments[0], CultureInfo.CurrentCulture);
+			int nType = int.Parse(arguments[1], CultureInfo.CurrentCulture);
+			IDeviceIdentification deviceId = arguments.Length == 6
+				? new HostModuleIdentification(nType, arguments[2], arguments[3], arguments[4].Substring("-M=".Length))
+				: new HostDeviceIdentification(nType, arguments[2], arguments[3]);
+			HostDeviceDescription description = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository>().GetDevice(deviceId) as HostDeviceDescription;
+			if (description == null)
+				throw new InvalidOperationException("No device description is installed for device " + arguments[2] + " version " + arguments[3]);
+			IObjectManager objectManager = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			IMetaObject meta = objectManager.GetObjectToModify(nProjectHandle, new Guid(arguments[arguments.Length - 1]));
+			Update((HostDeviceObject)meta.Object, deviceId, description);
+			objectManager.SetObject(meta, true);
+			(ComponentManager.Singleton.GetSystemInstance<IDeviceManager>() as HostDeviceManager)?.RaiseDeviceUpdated(new DeviceEventArgs(nProjectHandle, meta.ObjectGuid, deviceId));
+		}
+
+		private static void Update(HostDeviceObject device, IDeviceIdentification deviceId, HostDeviceDescription description)
+		{
+			XElement copy = description.CreateCopy();
+			IConnectorCollection oldConnectors = device.Connectors;
+			IUpdateDeviceParametersFactory[] factories = ComponentManager.Singleton.FindImplementations(typeof(IUpdateDeviceParametersFactory))
+				.Select(t => (IUpdateDeviceParametersFactory)ComponentManager.Singleton.Instantiate(t)).ToArray();
+			device.DeviceIdentification = deviceId;
+			device.DeviceInfo = description.DeviceInfo;
+			foreach (IConnector connector in new HostConnectorCollection(HostDeviceDescription.DeviceElement(copy), device))
+			{
+				IConnector oldConnector = oldConnectors?.Cast<IConnector>().FirstOrDefault(c => c.ConnectorId == connector.ConnectorId);
+				IUpdateDeviceParametersFactory[] matching = factories.Where(f => f.GetMatch(device, connector)).ToArray();
+				foreach (IUpdateDeviceParametersFactory factory in matching)
+					factory.StartUpdateParameters(device, connector);
+				IParameterSet parameters = connector.HostParameterSet;
+				foreach (IParameter parameter in parameters.Cast<IParameter>().ToArray())
+				{
+					IParameter oldParameter = oldConnector?.HostParameterSet.GetParameter(parameter.Id);
+					if (oldParameter == null)
+						matching.Any(f => f.AddParameter(parameters, parameter));
+					else if (!matching.Any(f => f.MergeParameter(parameters, oldParameter, parameter)) && oldParameter.GetTypeString() == parameter.GetTypeString())
+						KeepValue(oldParameter, parameter);
+				}
+				foreach (IUpdateDeviceParametersFactory factory in matching)
+					factory.EndUpdateParameters(device, connector);
+			}
+			device.Description = copy;
+		}
+
+		private static void KeepValue(IDataElement oldElement, IDataElement newElement)
+		{
+			if (!newElement.HasSubElements)
+				newElement.Value = oldElement.Value;
+			foreach (IDataElement sub in newElement.SubElements)
+			{
+				if (oldElement.SubElements.Contains(sub.Identifier))
+					KeepValue(oldElement.SubElements[sub.Identifier], sub);
+			}
+		}
+
+		public bool IsVisible(bool bContextMenu) => false;
+
+		public void AddedToUI()
+		{
+		}
+
+		public void RemovedFromUI()
+		{
+		}
+	}
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's IDeviceManager11.
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	public interface IDeviceManager11 : IDeviceManager10
+	{
+	}
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's IDeviceObject11.
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	public interface IDeviceObject11 : IDeviceObject8
+	{
+	}
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's IDriverInfo3.
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	public interface IDriverInfo3 : IDriverInfo2
+	{
+	}
+}

@@ -1,0 +1,12 @@
+// Stands in for the host framework's IMappedDevice: one mapping of a logical device.
+using System;
+
+namespace PELTELOR.ElreVia.DeviceObject
+{
+	public interface IMappedDevice
+	{
+		bool IsMapped { get; }
+
+		Guid GetMappedDevice { get; }
+	}
+}

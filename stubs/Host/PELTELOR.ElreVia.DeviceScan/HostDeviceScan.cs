@@ -1,0 +1,134 @@
+// Stands in for the host framework's device scan (its dialog not drawn): for the device it is opened on it takes the scanner factory
+// enabled for that device's type, reads the devices on the bus of the controller's online device with the scanner's additional columns,
+// lets the scanner build the tree, passes selections and edits to the scanner and copies scanned devices into the project.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Windows.Forms;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.DeviceObject;
+
+namespace PELTELOR.ElreVia.DeviceScan
+{
+	public class HostDeviceScan
+	{
+		/// <summary>
+		/// The device type of an EtherCAT slave, and the ids under which the master tells a slave's station alias, auto-increment address
+		/// and port status.
+		/// </summary>
+		public const int EtherCATSlaveType = 65;
+
+		public const long ScanStationAlias = 6, ScanAutoIncrementAddress = 5, ScanPortStatus = 7;
+
+		private readonly int _nProjectHandle;
+
+		private readonly Guid _deviceGuid;
+
+		public HostDeviceScan(int nProjectHandle, Guid deviceGuid)
+		{
+			_nProjectHandle = nProjectHandle;
+			_deviceGuid = deviceGuid;
+			IDeviceObject device = (IDeviceObject)ObjectManager.GetObjectToRead(nProjectHandle, deviceGuid).Object;
+			foreach (Type type in ComponentManager.Singleton.FindImplementations(typeof(IDeviceScannerFactory)))
+			{
+				IDeviceScannerFactory factory = (IDeviceScannerFactory)ComponentManager.Singleton.Instantiate(type);
+				bool bMatch;
+				if (factory.Enabled(device.DeviceIdentification.Type, out bMatch))
+				{
+					Factory = factory;
+					break;
+				}
+			}
+		}
+
+		private static IObjectManager ObjectManager => ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+
+		/// <summary>
+		/// The scanner enabled for the device, or null.
+		/// </summary>
+		public IDeviceScannerFactory Factory { get; }
+
+		public List<Control> AdditionalControls => Factory.GetAdditionalControls(EtherCATSlaveType) ?? new List<Control>();
+
+		/// <summary>
+		/// The devices on the bus of the controller above the scanned device, as the scanner arranges them.
+		/// </summary>
+		public List<IScannedDevice> Scan()
+		{
+			IMetaObjectStub plc = ComponentManager.Singleton.GetSystemInstance<IDeviceManager10>().GetPlcDevice(_nProjectHandle, _deviceGuid);
+			HostEtherCATBus bus = (ComponentManager.Singleton.GetSystemInstance<IOnlineManager>().GetOnlineDevice(plc.ObjectGuid) as HostOnlineDevice)?.EtherCATBus;
+			List<IScannedDevice> scanned = new List<IScannedDevice>();
+			if (bus == null)
+				return scanned;
+			for (int i = 0; i < bus.Slaves.Count; i++)
+			{
+				HostEtherCATSlave slave = bus.Slaves[i];
+				Dictionary<long, ushort> values = new Dictionary<long, ushort>
+				{
+					[ScanStationAlias] = slave.StationAlias,
+					[ScanAutoIncrementAddress] = (ushort)(0x10000 - i),
+					[ScanPortStatus] = slave.PortStatus,
+				};
+				HostScannedDevice device = new HostScannedDevice(EtherCATSlaveType, slave.Name, slave.VendorId, slave.ProductCode, slave.Revision);
+				foreach (DeviceScanAdditionalParameters column in Factory.GetAdditionalParameters(EtherCATSlaveType) ?? new List<DeviceScanAdditionalParameters>())
+				{
+					ushort usValue;
+					values.TryGetValue(column.lParameterID, out usValue);
+					device.AdditionalParams.Add(new DeviceScanAdditionalParameters
+					{
+						stColumnName = column.stColumnName, bEditable = column.bEditable, bHidden = column.bHidden, alignment = column.alignment,
+						nIndex = column.nIndex, nColumnIndex = column.nColumnIndex, lParameterID = column.lParameterID,
+						stValue = usValue.ToString(CultureInfo.InvariantCulture),
+					});
+				}
+				scanned.Add(device);
+			}
+			IDeviceScannerTree tree = Factory as IDeviceScannerTree;
+			return tree != null ? tree.ScanDevicesToTree(scanned) : scanned;
+		}
+
+		/// <summary>
+		/// The user selects a device in the list.
+		/// </summary>
+		public void Select(IScannedDevice device)
+		{
+			Factory.DeviceSelectChanged(device.AdditionalParams);
+		}
+
+		/// <summary>
+		/// The user enters a value in an editable column; the scanner may refuse it (true).
+		/// </summary>
+		public bool Edit(IScannedDevice device, long lParameterId, string stValue)
+		{
+			DeviceScanAdditionalParameters param = device.AdditionalParams.First(p => p.lParameterID == lParameterId);
+			if (!param.bEditable || Factory.CheckInput(param, stValue))
+				return false;
+			param.stValue = stValue;
+			return true;
+		}
+
+		/// <summary>
+		/// Adds the device with its first description below the parent (and the devices behind it below it) and lets the scanner save
+		/// its column values in it.
+		/// </summary>
+		public Guid CopyToProject(IScannedDevice device, Guid parentGuid)
+		{
+			ICommand add = ComponentManager.Singleton.CreateInstance<ICommand>(new Guid("{B3FFC7BE-394A-4e9c-8E85-2FE445849EF6}"));
+			PELTELOR.ElreVia.Core.Device.IDeviceIdentification id = device.DevDesc.DeviceIdentification;
+			Guid[] before = ObjectManager.GetMetaObjectStub(_nProjectHandle, parentGuid).SubObjectGuids;
+			add.ExecuteBatch(_nProjectHandle.ToString(CultureInfo.InvariantCulture), parentGuid.ToString(), "-1", id.Type.ToString(CultureInfo.InvariantCulture), id.Id, id.Version, device.DeviceName);
+			Guid added = ObjectManager.GetMetaObjectStub(_nProjectHandle, parentGuid).SubObjectGuids.Except(before).Single();
+			IMetaObject metaObject = ObjectManager.GetObjectToModify(_nProjectHandle, added);
+			IDeviceObject root = (IDeviceObject)ObjectManager.GetObjectToRead(_nProjectHandle, _deviceGuid).Object;
+			Factory.SaveData(device.AdditionalParams, (IDeviceObject)metaObject.Object, root);
+			ObjectManager.SetObject(metaObject, true);
+			foreach (IScannedDevice sub in ((HostScannedDevice)device).SubDevices)
+				CopyToProject(sub, added);
+			return added;
+		}
+	}
+}

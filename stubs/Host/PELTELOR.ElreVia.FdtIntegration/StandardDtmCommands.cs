@@ -1,0 +1,9 @@
+// Stands in for the host framework's standard commands a DTM executes.
+namespace PELTELOR.ElreVia.FdtIntegration
+{
+	public enum StandardDtmCommands
+	{
+		GetDtmChannelInfo,
+		SetDtmChannelInfo
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's ISingleLineIECTextEditor.
+using System;
+
+namespace PELTELOR.ElreVia.IECTextEditor
+{
+	public interface ISingleLineIECTextEditor
+	{
+	}
+}

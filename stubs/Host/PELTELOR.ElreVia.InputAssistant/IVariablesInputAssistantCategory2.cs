@@ -1,0 +1,7 @@
+// Stands in for the host framework's IVariablesInputAssistantCategory2.
+namespace PELTELOR.ElreVia.InputAssistant
+{
+	public interface IVariablesInputAssistantCategory2 : IVariablesInputAssistantCategory
+	{
+	}
+}

@@ -1,0 +1,7 @@
+// Stands in for the host framework's ILibraryLoader10.
+namespace PELTELOR.ElreVia.LibManObject
+{
+	public interface ILibraryLoader10 : ILibraryLoader8
+	{
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's IMethodEditor.
+using System;
+
+namespace PELTELOR.ElreVia.MethodEditor
+{
+	public interface IMethodEditor
+	{
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's IObjectManagerUtilities3.
+using System;
+
+namespace PELTELOR.ElreVia.ObjectManagerUtilities
+{
+	public interface IObjectManagerUtilities3 : IObjectManagerUtilities
+	{
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's IOnlineUIServices4.
+using System;
+
+namespace PELTELOR.ElreVia.OnlineUI
+{
+	public interface IOnlineUIServices4 : IOnlineUIServices3
+	{
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's IEmbeddedDiffViewer.
+using System;
+
+namespace PELTELOR.ElreVia.ProjectCompare
+{
+	public interface IEmbeddedDiffViewer
+	{
+	}
+}

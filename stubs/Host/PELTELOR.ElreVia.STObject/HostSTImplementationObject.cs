@@ -1,0 +1,28 @@
+// Stands in for the host framework's structured-text implementation of an object: the code is a text document (041's).
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.TextDocument;
+
+namespace PELTELOR.ElreVia.STObject
+{
+	[TypeGuid("{3b83b776-fb25-43b8-99f2-3c507c9143fc}")]
+	public class HostSTImplementationObject : GenericObject2, ISTImplementationObject, IEmbeddedObject
+	{
+		[DefaultSerialization("TextDocument")]
+		private ITextDocument _textDocument = ComponentManager.Singleton.CreateInstance<ITextDocument>(VarDeclObject.HostTextVarDeclObject.TextDocumentGuid);
+
+		public IObject OwnerObject { get; private set; }
+
+		public ITextDocument TextDocument => _textDocument;
+
+		/// <summary>
+		/// The owner hands its id generator to the text document.
+		/// </summary>
+		public void Attach(IObject owner)
+		{
+			OwnerObject = owner;
+			if (owner.UniqueIdGenerator != null)
+				(_textDocument as ITextDocument3)?.Initialize(new TextDocumentInitializationContext(owner, TextDocumentUseCase.Implementation));
+		}
+	}
+}

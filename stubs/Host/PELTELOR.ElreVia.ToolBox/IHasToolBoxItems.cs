@@ -1,0 +1,9 @@
+// Stands in for the host framework's IHasToolBoxItems.
+using System;
+
+namespace PELTELOR.ElreVia.ToolBox
+{
+	public interface IHasToolBoxItems
+	{
+	}
+}

@@ -1,0 +1,9 @@
+// Stands in for the host framework's IVarDeclObject2.
+using System;
+
+namespace PELTELOR.ElreVia.VarDeclObject
+{
+	public interface IVarDeclObject2 : IVarDeclObject
+	{
+	}
+}

@@ -1,0 +1,355 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
+using Xunit;
+
+namespace Product.Tests
+{
+	public class DeviceEditorProfibusTests : IDisposable
+	{
+		private readonly string _dir = Path.Combine(Path.GetTempPath(), "gsd022_" + Guid.NewGuid().ToString("N"));
+
+		public DeviceEditorProfibusTests()
+		{
+			Directory.CreateDirectory(_dir);
+		}
+
+		public void Dispose()
+		{
+			Directory.Delete(_dir, true);
+		}
+
+		internal const string Header =
+			"#Profibus_DP\nGSD_Revision=1\nVendor_Name=\"Test Vendor\"\nRevision=\"V1.0\"\nProtocol_Ident=0\nStation_Type=0\n" +
+			"Hardware_Release=\"1\"\nSoftware_Release=\"1\"\n9.6_supp=1\n12M_supp=1\nMaxTsdr_9.6=60\nMaxTsdr_12M=800\n" +
+			"Freeze_Mode_supp=1\nSync_Mode_supp=1\nMin_Slave_Intervall=1\n";
+
+		// A compact slave with an input and an output module.
+		internal const string CompactSlave = Header +
+			"Model_Name=\"Compact IO\"\nIdent_Number=0x1234\nModular_Station=0\n" +
+			"Module=\"8 DI\" 0x10\nEndModule\nModule=\"8 DO\" 0x20\nEndModule\n";
+
+		// A modular slave whose user parameter byte holds a switch with symbolic values.
+		internal const string ModularSlave = Header +
+			"Model_Name=\"Modular IO\"\nIdent_Number=0x5678\nModular_Station=1\nMax_Module=4\nMax_Input_Len=32\nMax_Output_Len=32\n" +
+			"Max_Data_Len=64\nModul_Offset=0\nMax_User_Prm_Data_Len=10\n" +
+			"PrmText=1\nText(0)=\"Off\"\nText(1)=\"On\"\nEndPrmText\n" +
+			"ExtUserPrmData=1 \"Enable\"\nBit(0) 1 0-1\nPrm_Text_Ref=1\nEndExtUserPrmData\n" +
+			"Ext_User_Prm_Data_Const(0)=0x00\nExt_User_Prm_Data_Ref(0)=1\n" +
+			"Module=\"2 AI\" 0x51\nEndModule\n";
+
+		// A DP master of station type 1, as a PLC's fieldbus interface describes it.
+		internal const string Master =
+			"#Profibus_DP\nGSD_Revision=1\nVendor_Name=\"Test Vendor\"\nModel_Name=\"DP Master\"\nRevision=\"V1.0\"\nIdent_Number=0x0A0B\n" +
+			"Protocol_Ident=0\nStation_Type=1\nHardware_Release=\"1\"\nSoftware_Release=\"1\"\n9.6_supp=1\n12M_supp=1\nMaxTsdr_9.6=60\nMaxTsdr_12M=800\n" +
+			"Max_Slaves_supp=32\nMax_Master_Input_Len=244\nMax_Master_Output_Len=244\nMax_Master_Data_Len=488\nMin_Poll_Timeout=10\n";
+
+		private const string Plc = "<DeviceDescription><Types/><Strings/><Files/><Device><DeviceIdentification><Type>4096</Type><Id>DP PLC</Id><Version>1.0</Version>" +
+			"</DeviceIdentification><DeviceInfo><Name>PLC</Name><Vendor>Maker</Vendor><OrderNumber>1</OrderNumber></DeviceInfo>" +
+			"<Connector moduleType='4096' interface='Common.PCI' role='parent' connectorId='0' hostpath='-1'></Connector></Device></DeviceDescription>";
+
+		private static T Get<T>() where T : class => ComponentManager.Singleton.GetSystemInstance<T>();
+
+		// Installs the PLC, the master and the slaves' GSD files, adds PLC, master and slaves (each with its first module) to a new
+		// primary project through the host's add-device command and hands the project, the master and the slaves to the test.
+		internal void WithBus(string[] slaves, Action<int, Guid, Guid[]> test, string stMaster = Master)
+		{
+			IDeviceRepository5 repository = Get<IDeviceRepository5>();
+			string plcFile = Path.Combine(_dir, "plc.devdesc.xml");
+			File.WriteAllText(plcFile, Plc);
+			List<IDeviceIdentification> ids = new List<IDeviceIdentification> { repository.ImportDevice(plcFile, repository.Sources[0], false), Install(stMaster, stMaster.StartsWith("<") ? "master.devdesc.xml" : "master.gsd") };
+			ids.AddRange(slaves.Select((gsd, i) => Install(gsd, "slave" + i + ".gsd")));
+			IProject project = ((IProjects5)Get<IEngine>().Projects).CreateProject(_dir, Path.GetRandomFileName(), ProjectAttributes.Primary);
+			try
+			{
+				ICommand add = ComponentManager.Singleton.CreateInstance<ICommand>(new Guid("{B3FFC7BE-394A-4e9c-8E85-2FE445849EF6}"));
+				Func<Guid, IDeviceIdentification, string, Guid> addDevice = (parent, id, name) =>
+				{
+					string stModuleId = (id as IModuleIdentification)?.ModuleId;
+					List<string> args = new List<string> { project.Handle.ToString(), parent.ToString(), "-1", id.Type.ToString(), id.Id, id.Version };
+					if (stModuleId != null)
+						args.Add(stModuleId);
+					args.Add(name);
+					add.ExecuteBatch(args.ToArray());
+					return Get<IObjectManager>().GetAllObjects(project.Handle, name).Single();
+				};
+				Guid plc = addDevice(Guid.Empty, ids[0], "PLC");
+				Guid master = addDevice(plc, ids[1], "DP_Master");
+				Guid[] slaveGuids = ids.Skip(2).Select((id, i) => addDevice(master, id, "Slave" + i)).ToArray();
+				for (int i = 0; i < slaveGuids.Length; i++)
+				{
+					IDeviceDescription module = repository.GetAllDevices().Cast<IDeviceDescription>().First(d => d.DeviceIdentification is IModuleIdentification && d.DeviceIdentification.Id == ids[i + 2].Id);
+					addDevice(slaveGuids[i], module.DeviceIdentification, "Module" + i);
+				}
+				test(project.Handle, master, slaveGuids);
+			}
+			finally
+			{
+				project.Close();
+				ids.ForEach(Uninstall);
+			}
+		}
+
+		// Removes the description and those of the modules it brought.
+		private static void Uninstall(IDeviceIdentification id)
+		{
+			IDeviceRepository5 repository = Get<IDeviceRepository5>();
+			foreach (IDeviceDescription description in repository.GetAllDevices().Cast<IDeviceDescription>().Where(d => d.DeviceIdentification.Type == id.Type && d.DeviceIdentification.Id == id.Id && d.DeviceIdentification.Version == id.Version).ToList())
+				repository.RemoveDevice(description.DeviceIdentification, repository.Sources[0], false);
+		}
+
+		private static IDeviceObject DeviceOf(int handle, Guid guid) => (IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, guid).Object;
+
+		private static IConnector DpConnector(int handle, Guid guid, int nModuleType) => DeviceOf(handle, guid).Connectors.Cast<IConnector>().Single(c => c.ModuleType == nModuleType);
+
+		// Opens the device's editor in the frame window, as a double click in the project does.
+		private static HostDeviceEditorFrame Open(int handle, Guid device, out Form window)
+		{
+			HostEngine engine = (HostEngine)Get<IEngine>();
+			if (engine.Frame == null)
+				engine.Frame = new PELTELOR.ElreVia.Core.Views.HostFrame();
+			HostDeviceEditorFrame frame = (HostDeviceEditorFrame)engine.Frame.OpenEditorView(Get<IObjectManager>().GetMetaObjectStub(handle, device), Guid.Empty, null);
+			window = new Form();
+			window.Controls.Add(frame.Control);
+			window.Show();
+			frame.Reload();
+			return frame;
+		}
+
+		private static T Field<T>(object owner, string name) => (T)owner.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(owner);
+
+		private IDeviceIdentification Install(string stGsd, string stFile = "dev.gsd")
+		{
+			string path = Path.Combine(_dir, stFile);
+			File.WriteAllText(path, stGsd);
+			IDeviceRepository5 repository = (IDeviceRepository5)ComponentManager.Singleton.GetSystemInstance<IDeviceRepository>();
+			return repository.ImportDevice(path, repository.Sources[0], false);
+		}
+
+		[Fact]
+		public void GsdImport_InstallsTheSlaveAndItsModules()
+		{
+			IDeviceIdentification slaveId = Install(CompactSlave);
+			IDeviceRepository repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository>();
+			try
+			{
+				IDeviceDescription slave = repository.GetDevice(slaveId);
+				Assert.Equal(33, slaveId.Type);
+				Assert.Equal("Compact IO", slave.DeviceInfo.Name);
+				Assert.Equal("Test Vendor", slave.DeviceInfo.Vendor);
+				Assert.EndsWith("dev.gsd", ((IRepositoryFileReference2)slave.DeviceInfo.AdditionalFiles["Common.File.DP.NativeDescription"]).GetFilePath);
+				string[] modules = repository.GetAllDevices().Cast<IDeviceDescription>()
+					.Where(d => d.DeviceIdentification is IModuleIdentification && d.DeviceIdentification.Id == slaveId.Id)
+					.Select(d => d.DeviceInfo.Name).OrderBy(n => n).ToArray();
+				Assert.Equal(new[] { "8 DI", "8 DO" }, modules);
+			}
+			finally
+			{
+				Uninstall(slaveId);
+			}
+		}
+
+		[Fact]
+		public void SlaveEditor_ShowsAndSavesTheSlaveParameters()
+		{
+			WithBus(new[] { CompactSlave }, (handle, master, slaves) =>
+			{
+				Form window;
+				HostDeviceEditorFrame frame = Open(handle, slaves[0], out window);
+				using (window)
+				{
+					Assert.Equal(new[] { "DP Parameters", "Diagnosis" }, frame.Pages.Select(p => p.PageName).ToArray());
+					Control page = frame.Pages[0].Control;
+					Assert.Equal("0x1234", Field<TextBox>(page, "_identNumber").Text);
+					NumericUpDown address = Field<NumericUpDown>(page, "_stationAddress");
+					Assert.Equal(1m, address.Value);
+					address.Value = 7;
+					frame.Save(true);
+					Assert.Equal("7", DpConnector(handle, slaves[0], 33).HostParameterSet.GetParameter(0x00050001).Value);
+				}
+			});
+		}
+
+		[Fact]
+		public void GsdImport_ReportsWhatGsdCheckFindsInTheGsdMessages()
+		{
+			IMessageStorage storage = Get<IMessageStorage>();
+			IDeviceIdentification id = Install(CompactSlave.Replace("Ident_Number=0x1234", "Ident_Number=0x4321\nDPV1_Slave=0\nC1_Read_Write_supp=1"), "bad.gsd");
+			Assert.NotNull(Get<IDeviceRepository>().GetDevice(id));
+			Uninstall(id);
+			string[] messages = storage.Categories.Where(c => c.GetType().Name == "GsdFileMessageCategory").SelectMany(c => storage.GetMessages(c)).Select(m => m.Text).ToArray();
+			Assert.Contains("bad.gsd: dpv1_slave = 0  <--> c1_read_write_supp = 1 ", messages);
+		}
+
+		[Fact]
+		public void SlaveEditor_ShowsTheUserParametersOfTheGsdSymbolicallyAndSavesAChange()
+		{
+			WithBus(new[] { ModularSlave }, (handle, master, slaves) =>
+			{
+				Form window;
+				HostDeviceEditorFrame frame = Open(handle, slaves[0], out window);
+				using (window)
+				{
+					Control page = frame.Pages[0].Control;
+					PELTELOR.ElreVia.Controls.Controls.ITreeTableModel model = Field<PELTELOR.ElreVia.Controls.Controls.TreeTableView>(Field<Control>(page, "_userParameter"), "_userParameterTree").Model;
+					PELTELOR.ElreVia.Controls.Controls.ITreeTableNode enable = model.Sentinel.GetChild(0);
+					Assert.Equal("Enable", enable.GetValue(0));
+					Assert.Equal("On", enable.GetValue(1).ToString());
+
+					var choice = (PELTELOR.ElreVia.Controls.Controls.FixedChoiceCellTreeTableViewCellData)enable.GetValue(1);
+					enable.SetValue(1, new PELTELOR.ElreVia.Controls.Controls.FixedChoiceCellTreeTableViewCellData(0, choice.Items));
+					frame.Save(true);
+					IDataElement userParameter = DpConnector(handle, slaves[0], 33).HostParameterSet.GetParameter(0x00050000).SubElements["userPrmData"].SubElements["userParameter"];
+					Assert.Equal("[0]", userParameter.Value);
+				}
+			});
+		}
+	
+
+		// Answers the next modal dialog that shows up with the given action.
+		private static void WhenShown(Func<Form, bool> answer)
+		{
+			Timer timer = new Timer { Interval = 50 };
+			timer.Tick += (sender, e) =>
+			{
+				foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Visible && f.Modal).ToList())
+				{
+					if (answer(form))
+					{
+						timer.Stop();
+						return;
+					}
+				}
+			};
+			timer.Start();
+		}
+
+		[Fact]
+		public void GroupDialog_OfTheSlavePage_PutsTheSlaveIntoTheSelectedGroup()
+		{
+			WithBus(new[] { CompactSlave }, (handle, master, slaves) =>
+			{
+				Form window;
+				HostDeviceEditorFrame frame = Open(handle, slaves[0], out window);
+				using (window)
+				{
+					WhenShown(form =>
+					{
+						if (form.GetType().Name != "GroupForm")
+							return false;
+						// The first group is selected when the dialog opens; the slave is ticked into it, with sync mode.
+						PELTELOR.ElreVia.Controls.Controls.ITreeTableModel slaveModel = Field<PELTELOR.ElreVia.Controls.Controls.ITreeTableModel>(form, "slaveModel");
+						PELTELOR.ElreVia.Controls.Controls.ITreeTableNode slave = slaveModel.Sentinel.GetChild(0);
+						Assert.Equal("Slave0", slave.GetValue(1).ToString());
+						slave.SetValue(0, true);
+						slave.SetValue(2, true);
+						form.DialogResult = DialogResult.OK;
+						return true;
+					});
+					Field<Button>(frame.Pages[0].Control, "_btGroups").PerformClick();
+					IDataElement prmData = DpConnector(handle, slaves[0], 33).HostParameterSet.GetParameter(0x00050000);
+					Assert.Equal("1", prmData.SubElements["group"].Value);
+					Assert.Equal(0x20, int.Parse(prmData.SubElements["stationStatus"].Value) & 0x20);
+				}
+			});
+		}
+
+		private static bool s_bControllerStarted;
+
+		[Fact]
+		public void BusConfiguration_CompileReportsAStationAddressUsedTwice()
+		{
+			// The controller is a system instance that the program creates and starts once.
+			if (!s_bControllerStarted)
+			{
+				((ISystemInstanceRequiresInitialization)Get<PELTELOR.ElreVia.DeviceEditorProfibus.Config.IProfibusConfigController>()).OnAllSystemInstancesAvailable();
+				s_bControllerStarted = true;
+			}
+			WithBus(new[] { CompactSlave, ModularSlave }, (handle, master, slaves) =>
+			{
+				foreach (Guid slave in slaves)
+				{
+					IMetaObject mo = Get<IObjectManager>().GetObjectToModify(handle, slave);
+					((IDeviceObject)mo.Object).Connectors.Cast<IConnector>().Single(c => c.ModuleType == 33).HostParameterSet.GetParameter(0x00050001).Value = "5";
+					Get<IObjectManager>().SetObject(mo, true, null);
+				}
+				Guid plc = Get<IObjectManager>().GetMetaObjectStub(handle, master).ParentObjectGuid;
+				((PELTELOR.ElreVia.Core.LanguageModel.HostLanguageModelManager)Get<PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager>()).RaiseBeforeCompile(plc);
+				string[] messages = ((HostDeviceManager)Get<IDeviceManager>()).GetMessages(plc, master).Select(m => m.Text).ToArray();
+				Assert.Contains(messages, m => m.StartsWith("Station address 5 is used more than once"));
+			});
+		}
+
+		[Fact]
+		public void DeviceUpdate_ToANewerGsdDropsTheGeneratedSlaveParameterSet()
+		{
+			WithBus(new[] { CompactSlave }, (handle, master, slaves) =>
+			{
+				IDeviceIdentification newer = Install(CompactSlave.Replace("Software_Release=\"1\"", "Software_Release=\"2\""), "newer.gsd");
+				try
+				{
+					Assert.NotNull(DpConnector(handle, slaves[0], 33).HostParameterSet.GetParameter(0x00050002));
+					ICommand update = ComponentManager.Singleton.CreateInstance<ICommand>(new Guid("{361c88a2-559e-4893-9fc5-c2fc635dcbc4}"));
+					update.ExecuteBatch(handle.ToString(), newer.Type.ToString(), newer.Id, newer.Version, slaves[0].ToString());
+					IConnector slave = DpConnector(handle, slaves[0], 33);
+					Assert.Equal(newer.Version, DeviceOf(handle, slaves[0]).DeviceIdentification.Version);
+					Assert.Null(slave.HostParameterSet.GetParameter(0x00050002));
+					Assert.Equal("[18, 52]", slave.HostParameterSet.GetParameter(0x00050000).SubElements["identNumber"].Value);
+				}
+				finally
+				{
+					Uninstall(newer);
+				}
+			});
+		}
+	
+
+		// A PLC's DP master whose bus configuration is checked online: the user confirms initializing the bus at each download.
+		private const string CheckedMaster = "<DeviceDescription><Types/><Strings/><Files/><Device><DeviceIdentification><Type>32</Type><Id>DP Master</Id><Version>1.0</Version>" +
+			"</DeviceIdentification><DeviceInfo><Name>DP Master</Name><Vendor>Maker</Vendor><OrderNumber>2</OrderNumber></DeviceInfo>" +
+			"<Connector moduleType='32' interface='Common.DP' role='parent' connectorId='1' hostpath='-1'><HostParameterSet>" +
+			"<Parameter ParameterId='2147483650' type='std:BOOL'><Attributes/><Default>TRUE</Default><Name>OnlineConfigCheck</Name></Parameter>" +
+			"<Parameter ParameterId='2147483651' type='std:BOOL'><Attributes/><Default>FALSE</Default><Name>BuildBus</Name></Parameter>" +
+			"</HostParameterSet></Connector></Device></DeviceDescription>";
+
+		[Fact]
+		public void BusConfiguration_DownloadAsksToInitializeTheBusAndTellsWhenItsChecksumChanged()
+		{
+			if (!s_bControllerStarted)
+			{
+				((ISystemInstanceRequiresInitialization)Get<PELTELOR.ElreVia.DeviceEditorProfibus.Config.IProfibusConfigController>()).OnAllSystemInstancesAvailable();
+				s_bControllerStarted = true;
+			}
+			WithBus(new[] { CompactSlave, ModularSlave }, (handle, master, slaves) =>
+			{
+				HostMessageService messages = (HostMessageService)Get<IMessageServiceWithKeys>();
+				PELTELOR.ElreVia.Core.Online.HostOnlineManager online = (PELTELOR.ElreVia.Core.Online.HostOnlineManager)Get<PELTELOR.ElreVia.Core.Online.IOnlineManager>();
+				Guid plc = Get<IObjectManager>().GetMetaObjectStub(handle, master).ParentObjectGuid;
+				Func<string> download = () =>
+				{
+					messages.Messages.Clear();
+					messages.PromptAnswers.Enqueue(PromptResult.Yes);
+					online.RaiseAfterApplicationDownload(new PELTELOR.ElreVia.Core.Online.OnlineDownloadEventArgs(plc, PELTELOR.ElreVia.Core.Online.KindOfDownloadCommand.Create));
+					return string.Join(",", messages.Messages.Select(m => m.Key).Where(k => k.StartsWith("ConfirmBusInit")));
+				};
+				Assert.Equal("ConfirmBusInit", download());
+				Assert.Equal("ConfirmBusInit", download());
+
+				IMetaObject mo = Get<IObjectManager>().GetObjectToModify(handle, slaves[1]);
+				((IDeviceObject)mo.Object).Connectors.Cast<IConnector>().Single(c => c.ModuleType == 33).HostParameterSet.GetParameter(0x00050001).Value = "9";
+				Get<IObjectManager>().SetObject(mo, true, null);
+				Assert.Equal("ConfirmBusInit_ConfigChanged", download());
+			}, CheckedMaster);
+		}
+	}
+}
