@@ -127,7 +127,7 @@ namespace PELTELOR.ElreVia.CFCEditor
             return GetTextCellForPinCell(pinCell as CFCPinCell);
         }
 
-        IGfxCell ICFCBasicElementCell.GetNeighborCellOfTextCell(ICFCTextCell textCell, NeighborDirection direction)
+        IGfxCell ICFCBasicElementCell.GetNeighborCellOfTextCell(ICFCTextCell textCell, GfxDirection direction)
         {
             // Converts the result back, so a neighbour that is not an IGfxCell comes back as null.
             return GetNeighborCellOfTextCell(textCell as CFCTextCell, direction) as IGfxCell;

@@ -53,7 +53,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 		/// </summary>
 		private static readonly Brush HOVER_BRUSH = new SolidBrush(Color.FromArgb(96, Color.Gray));
 		
-		IGfxCell ICFCCell.GetNeighborCell(NeighborDirection direction, bool alternative)
+		IGfxCell ICFCCell.GetNeighborCell(GfxDirection direction, bool alternative)
 		{
 			return GetNeighborCell(direction, alternative) as IGfxCell;
 		}

@@ -2352,7 +2352,7 @@ namespace PELTELOR.ElreVia.CFCEditor
                 {
                     if (sig.POUType == Operator.Action && sig.AllInputs[i].HasAttribute("input_constant"))
                     {
-                        bool bIsRetain = sig.AllInputs[i].HasFlag(VarFlag.RetainVariable);
+                        bool bIsRetain = sig.AllInputs[i].GetFlag(VarFlag.RetainVariable);
                         string stRetain = "";
                         if (bIsRetain)
                         {
@@ -2418,7 +2418,7 @@ namespace PELTELOR.ElreVia.CFCEditor
             ICFCParameterWithRetain paramWithRetain = param as ICFCParameterWithRetain;
             if (null != paramWithRetain)
             {
-                paramWithRetain.IsRetainVariable = variable.HasFlag(VarFlag.RetainVariable);
+                paramWithRetain.IsRetainVariable = variable.GetFlag(VarFlag.RetainVariable);
             }
             return param;
         }

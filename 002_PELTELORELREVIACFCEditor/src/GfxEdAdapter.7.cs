@@ -414,21 +414,21 @@ namespace PELTELOR.ElreVia.CFCEditor
 			ItemType type = ItemType.BoxAdaptable;
 			// Constant and input both win over the output flag, so a variable carrying both
 			// becomes a value icon.
-			if (varToUse.HasFlag(VarFlag.Constant) || varToUse.HasFlag(VarFlag.Input))
+			if (varToUse.GetFlag(VarFlag.Constant) || varToUse.GetFlag(VarFlag.Input))
 			{
 				type = ItemType.ValueIcon;
 				itemName = AdaptItemName(itemName, info, varToUse);
 			}
-			else if (varToUse.HasFlag(VarFlag.Output))
+			else if (varToUse.GetFlag(VarFlag.Output))
 			{
 				type = ItemType.OutVarIcon;
 			}
-			else if (varToUse.HasFlag(VarFlag.Property) || varToUse.HasFlag(VarFlag.PropPrivate))
+			else if (varToUse.GetFlag(VarFlag.Property) || varToUse.GetFlag(VarFlag.PropPrivate))
 			{
 				type = ItemType.Label;
 				itemName = AdaptItemName(itemName, info, varToUse);
 			}
-			else if (varToUse.HasFlag(VarFlag.Local) || varToUse.HasFlag(VarFlag.Inout))
+			else if (varToUse.GetFlag(VarFlag.Local) || varToUse.GetFlag(VarFlag.Inout))
 			{
 				// Local or in/out variables of a user-defined type stay boxes, since they are
 				// instances. Other locals become labels.
@@ -443,7 +443,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 		private string AdaptItemName(string orginalName, IIdentifierInfo info, IVariable varToUse)
 		{
 			string itemName = orginalName;
-			if (varToUse.HasFlag(VarFlag.Property) || varToUse.HasFlag(VarFlag.PropPrivate))
+			if (varToUse.GetFlag(VarFlag.Property) || varToUse.GetFlag(VarFlag.PropPrivate))
 			{
 				ISignature2 sig2 = info.Signature as ISignature2;
 				if (sig2 != null)
@@ -589,7 +589,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 			IType typeOld = (info != null) ? info.Type : null;
 			IType typeNew = itemInfoOld != null ? itemInfoOld.Type : null;
 
-			if (newElementIdentifier.Variable != null && newElementIdentifier.Variable.HasFlag(VarFlag.Local))
+			if (newElementIdentifier.Variable != null && newElementIdentifier.Variable.GetFlag(VarFlag.Local))
 			{
 				signature = preCtxt.GetSignature(newElementIdentifier.Variable.Type.ToString());
 			}

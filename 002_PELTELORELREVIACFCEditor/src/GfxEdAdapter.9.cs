@@ -65,7 +65,7 @@ namespace PELTELOR.ElreVia.CFCEditor {
 						// input or in-out declaration are left unchanged.
 						if (varSet.ContainsKey (text)) {
 							var decl = varSet[text];
-							MaybeChangeInputTypeOfComplexElement(boxId, i, decl.GetFlag (VarFlag.InOut), true, decl.HasFlag (VarFlag.Pointer));
+							MaybeChangeInputTypeOfComplexElement(boxId, i, decl.GetFlag (VarFlag.InOut), true, decl.GetFlag (VarFlag.Pointer));
 						}
 					}
 				}

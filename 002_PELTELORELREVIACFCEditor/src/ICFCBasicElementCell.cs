@@ -6,7 +6,7 @@ namespace PELTELOR.ElreVia.CFCEditor
     public interface ICFCBasicElementCell : ICFCCell
     {
         ICFCTextCell GetTextCellForPinCell(ICFCPinCell pinCell);
-        IGfxCell GetNeighborCellOfTextCell(ICFCTextCell textCell, NeighborDirection direction);
+        IGfxCell GetNeighborCellOfTextCell(ICFCTextCell textCell, GfxDirection direction);
         ICFCTextCell NameTextCell { get; }
         int MaxInputPinCount { get; }
         int MaxOutputPinCount { get; }

@@ -5,6 +5,6 @@ namespace PELTELOR.ElreVia.CFCEditor
 {
     public interface ICFCCell : IGfxCell
     {
-        IGfxCell GetNeighborCell(NeighborDirection direction, bool alternative);
+        IGfxCell GetNeighborCell(GfxDirection direction, bool alternative);
     }
 }

@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 
 namespace PELTELOR.ElreVia.CFCEditor
 {
     public interface ICFCCheckAndRepairConnections
     {
+        IEnumerable<Guid> GetObjectsWithInvalidConnections(int nProjectHandle);
+        bool TryRepairInvalidConnections(int nProjectHandle, Guid objectGuid, out int numberOfRepairedConnections);
     }
 }

@@ -4,5 +4,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 {
     public interface ICFCParamaterViewFactory
     {
+        bool AccecptsObject(Type hostType);
+        ICFCParameterView Create();
     }
 }

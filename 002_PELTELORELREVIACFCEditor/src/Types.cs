@@ -207,6 +207,7 @@ namespace PELTELOR.ElreVia.CFCEditor
     /// </summary>
     interface ICFCRoutedViewModel : ICFCViewModel
     {
+        int GridSize { get; }
         /// <summary>
         /// selected items of page
         /// </summary>

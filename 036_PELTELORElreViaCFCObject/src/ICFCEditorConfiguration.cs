@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.CFCObject
 {
 	public interface ICFCEditorConfiguration
 	{
+		bool HideNamespaces { get; set; }
 	}
 }

@@ -1,8 +1,9 @@
 using System;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.CFCObject
 {
-	public interface ICFCProperty
+	public interface ICFCProperty : IObjectProperty
 	{
 		bool? UseExplicitExecutionOrder { get; set; }
 	}

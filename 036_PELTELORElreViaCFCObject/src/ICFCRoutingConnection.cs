@@ -10,5 +10,7 @@ namespace PELTELOR.ElreVia.CFCObject
 	public interface ICFCRoutingConnection
 	{
 		long ConnectionId { get; set; }
+
+		ICFCPoint StartPoint { get; set; }
 	}
 }

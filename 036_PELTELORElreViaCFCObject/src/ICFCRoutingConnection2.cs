@@ -6,6 +6,5 @@ namespace PELTELOR.ElreVia.CFCObject
 	{
 		long? CorrespondingPageId { get; set; }
 		bool IsLocked { get; set; }
-		ICFCPoint StartPoint { get; set; }
 	}
 }

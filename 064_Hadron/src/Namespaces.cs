@@ -10,7 +10,6 @@ namespace Hadron.Objects.EventConfiguration { }
 namespace LantaLor.DeviceData.Modules.Input { }
 namespace LantaLor.ShapeControllers.Acessories { }
 namespace LantaLor.ShapeControllers.Modules.IOs { }
-namespace LantaLor.ShapeControllers.Modules.PowerSupply { }
 namespace LantaLor.ShapeControllers.Modules.Racks { }
 namespace Veltebex.Hadron.PluginDevices { }
 namespace OEM { }

@@ -293,7 +293,7 @@ namespace Hadron
                 // Task names are matched with a case-sensitive ordinal comparison. If several
                 // tasks are named "MainTask", the last one enumerated wins. The result is 0 when
                 // none exists.
-                if (meta.Object is ITaskObject task && task.Name.Equals("MainTask"))
+                if (meta.Object is ITaskObject4 task && task.Name.Equals("MainTask"))
                 {
                     watchDog = GetWatchDog(task);
                 }
@@ -314,7 +314,7 @@ namespace Hadron
         /// TN: Task Name;
         /// Diffc = WD[ms] - T - L > RM.
         /// </summary>
-        private static long GetWatchDog(ITaskObject task)
+        private static long GetWatchDog(ITaskObject4 task)
         {
             var activeApplication = AP.Deps.Engine
                 .Projects.GetProjectByHandle(task.MetaObject.ProjectHandle).ActiveApplication;

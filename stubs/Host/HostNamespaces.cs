@@ -138,10 +138,6 @@ namespace PELTELOR.ElreVia.Modularity { }
 namespace PELTELOR.ElreVia.Core.Languages { }
 namespace PELTELOR.ElreVia.Core.InterfaceExtension { }
 // 018/019 (CANopen editors):
-namespace PELTELOR.ElreVia.FdtCommunicationManager { }
-namespace PELTELOR.ElreVia.FdtIntegration { }
-namespace PELTELOR.ElreVia.EdsFiles { }
-namespace PELTELOR.ElreVia.CanEdsFile { }
 namespace PELTELOR.ElreVia.ControlsContrib { }
 namespace PELTELOR.ElreVia.LibraryManagement { }
 namespace PELTELOR.ElreVia.DeviceObjectExtension { }

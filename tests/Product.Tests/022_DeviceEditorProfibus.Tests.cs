@@ -27,6 +27,8 @@ namespace Product.Tests
 		public void Dispose()
 		{
 			Directory.Delete(_dir, true);
+			// The frame a test opened an editor in is the test's: other parts' tests start without one.
+			((HostEngine)Get<IEngine>()).Frame = null;
 		}
 
 		internal const string Header =

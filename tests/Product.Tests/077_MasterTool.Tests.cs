@@ -105,6 +105,7 @@ namespace Product.Tests
 		public void ConsoleRunscriptAnswersKeyedPromptsAndWritesItsLastLogEntries()
 		{
 			var logs = Path.Combine(Path.GetTempPath(), "Logs", MT9000Process.ProductPathComponent);
+			Directory.CreateDirectory(MT9000Process.CommonApplicationFolder);
 			var script = Path.Combine(Path.GetTempPath(), "t077-prompt.py");
 			var project = Path.Combine(Path.GetTempPath(), "t077-last.project");
 			File.WriteAllText(script, "system.prompt_answers['Continue'] = PromptResult.Yes\nsystem.process_script_prompts = True\n"

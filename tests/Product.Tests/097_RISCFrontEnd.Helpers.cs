@@ -136,11 +136,22 @@ namespace Product.Tests
 		}
 
 		// Compiles the POU with the given body and returns the disassembly of its code.
+		// The listings are those of no compiler version set: a build run by an earlier test sets one, so it is put aside meanwhile.
 		public string Compile(params IStatement[] body)
 		{
-			_parseTree["Statements"] = body;
-			FrontEnd.Generate(Pou, false);
-			return Disassemble(Pou.CompiledCode);
+			var versions = (HostCompilerVersionManager)ComponentManager.Singleton.GetSystemInstance<ICompilerVersionManager>();
+			Version old = versions.CompilerVersion;
+			versions.CompilerVersion = null;
+			try
+			{
+				_parseTree["Statements"] = body;
+				FrontEnd.Generate(Pou, false);
+				return Disassemble(Pou.CompiledCode);
+			}
+			finally
+			{
+				versions.CompilerVersion = old;
+			}
 		}
 
 		public static int Size(TypeClass tc) =>

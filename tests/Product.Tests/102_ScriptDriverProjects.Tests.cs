@@ -150,5 +150,66 @@ namespace Product.Tests
 					Assert.Equal("x := x + 1;", scope.GetVariable<string>("text"));
 				});
 		}
+
+		[Fact]
+		public void CompareTo_ComparesTwoVersionsOfTheProjectObjectByObject()
+		{
+			string stPath = Path.Combine(Path.GetTempPath(), "ScriptEngineTests", "Left.project");
+			string stCopy = Path.Combine(Path.GetTempPath(), "ScriptEngineTests", "Right.project");
+			Directory.CreateDirectory(Path.GetDirectoryName(stPath));
+			File.Delete(stPath);
+			RunScript(
+				"import System\n" +
+				"p = projects.create(r'" + stPath + "', True)\n" +
+				"prg = p.create_program('Main_PRG')\n" +
+				"p.create_pou('Chart', language=ImplementationLanguages.sfc)\n" +
+				"p.create_pou('Motor')\n" +
+				"p.save()\n" +
+				"System.IO.File.Copy(r'" + stPath + "', r'" + stCopy + "', True)\n" +
+				"q = projects.open(r'" + stCopy + "')\n" +
+				"prg.textual_implementation.replace('x := 2;')\n" +
+				"p.find('Motor')[0].remove()\n" +
+				"p.create_dut('Point')\n" +
+				"r = p.compare_to(q)\n" +
+				"states = sorted(((c.left_object or c.right_object).get_name(False), str(int(c.differences))) for c in r)\n",
+				scope =>
+				{
+					var states = scope.GetVariable<System.Collections.Generic.IList<object>>("states").Select(o => string.Join(" ", (System.Collections.Generic.IEnumerable<object>)o)).ToArray();
+					// Equal 0, only in the right project (added) 1, only in the left one (deleted) 2, content changed 4.
+					Assert.Equal(new[] { "Chart 0", "Main_PRG 4", "Motor 1", "Point 2" }, states);
+				});
+		}
+
+		[Fact]
+		public void ExportXml_WritesPLCopenXmlThatImportXmlReadsBack_AndHandsAnSfcBodyToItsLanguage()
+		{
+			string stPath = Path.Combine(Path.GetTempPath(), "ScriptEngineTests", "Xml.project");
+			string stXml = Path.Combine(Path.GetTempPath(), "ScriptEngineTests", "Xml.xml");
+			Directory.CreateDirectory(Path.GetDirectoryName(stPath));
+			File.Delete(stPath);
+			RunScript(
+				"p = projects.create(r'" + stPath + "', True)\n" +
+				"prg = p.create_program('Main_PRG')\n" +
+				"prg.textual_implementation.replace('x := x + 1;')\n" +
+				"chart = p.create_pou('Chart', language=ImplementationLanguages.sfc)\n" +
+				"p.export_xml(None, [prg, chart], r'" + stXml + "', True)\n" +
+				"prg.remove()\n" +
+				"chart.remove()\n" +
+				"p.import_xml(None, r'" + stXml + "')\n" +
+				"names = sorted(o.get_name(False) for o in p.get_children(False))\n" +
+				"texts = (p.find('Main_PRG')[0].textual_declaration.text, p.find('Main_PRG')[0].textual_implementation.text)\n" +
+				"p.import_xml(None, '<project xmlns=\"http://www.plcopen.org/xml/tc6_0200\"><types><pous><pou name=\"Steps\" guid=\"" + System.Guid.NewGuid() + "\" parentGuid=\"" + System.Guid.Empty + "\">" +
+				"<interface><textDeclaration>PROGRAM Steps</textDeclaration></interface><body><SFC><step localId=\"1\" name=\"Init\" initialStep=\"true\"/></SFC></body></pou></pous></types></project>')\n",
+				scope =>
+				{
+					Assert.Equal(new object[] { "Chart", "Main_PRG" }, scope.GetVariable<System.Collections.Generic.IList<object>>("names"));
+					Assert.Equal(new object[] { "PROGRAM Main_PRG\nVAR\nEND_VAR\n", "x := x + 1;" }, scope.GetVariable<System.Collections.Generic.IList<object>>("texts"));
+					var objectMgr = PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.Objects.IObjectManager>();
+					int nHandle = Projects.PrimaryProject.Handle;
+					foreach (string name in new[] { "Chart", "Steps" })
+						Assert.IsAssignableFrom<PELTELOR.ElreVia.SFCObject.ISFCImplementationObject>(
+							((PELTELOR.ElreVia.POUObject.IPOUObject)objectMgr.GetObjectToRead(nHandle, objectMgr.GetAllObjects(nHandle, name).Single()).Object).Implementation);
+				});
+		}
 	}
 }

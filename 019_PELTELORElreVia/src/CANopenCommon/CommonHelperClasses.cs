@@ -453,7 +453,7 @@ namespace PELTELOR.ElreVia.CANopenCommon
 		/// </summary>
 		/// <param name="PLC">PLC device object</param>
 		/// <returns>Guid of object resp. Guid.Empty if no IO application is found.</returns>
-		public static Guid GetIoApplicationGuid(IDeviceObject PLC)
+		public static Guid GetIoApplicationGuid(this IDeviceObject PLC)
 		{
 			Guid nIoAppGuid = Guid.Empty;
 
@@ -508,7 +508,7 @@ namespace PELTELOR.ElreVia.CANopenCommon
 		/// </summary>
 		/// <param name="meta">IMetaObject</param>
 		/// <returns>IDeviceObject of meta</returns>
-		public static IDeviceObject GetDeviceObject(IMetaObject meta)
+		public static IDeviceObject GetDeviceObject(this IMetaObject meta)
 		{
 			IDeviceObject dev = null;
 
@@ -659,7 +659,7 @@ namespace PELTELOR.ElreVia.CANopenCommon
                 scanner.Initialize(substring);
                 IToken token;
                 scanner.GetNext(out token);
-                if (token.Type == TokenType.INTEGER)
+                if (token.Type == TokenType.TOKEN_INTEGER)
                 {
                     bool hasError;
                     Operator unrecoverableError;
@@ -765,7 +765,7 @@ namespace PELTELOR.ElreVia.CANopenCommon
                     scanner.Initialize(substring);
                     IToken token;
                     scanner.GetNext(out token);
-                    if (token.Type == TokenType.INTEGER)
+                    if (token.Type == TokenType.TOKEN_INTEGER)
                     {
                         bool hasError;
                         Operator unrecoverableError;

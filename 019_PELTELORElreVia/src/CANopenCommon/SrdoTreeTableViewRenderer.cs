@@ -49,7 +49,7 @@ namespace PELTELOR.ElreVia.CANopenCommon
 
             if (strLabel != null)
             {
-                Rectangle bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.ContentArea);
+                Rectangle bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Content);
 
                 StringFormat StrFormat = GetStringFormat(view, nColumnIndex);
 

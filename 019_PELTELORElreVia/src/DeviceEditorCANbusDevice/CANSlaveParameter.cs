@@ -277,16 +277,16 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice
             }
 
             //read additional options
-            VendorNumberAccess = AccessRight.WRITE | AccessRight.READ;
-            ProductNumberAccess = AccessRight.WRITE | AccessRight.READ;
-            RevisionNumberAccess = AccessRight.WRITE | AccessRight.READ;
+            VendorNumberAccess = AccessRight.Write | AccessRight.Read;
+            ProductNumberAccess = AccessRight.Write | AccessRight.Read;
+            RevisionNumberAccess = AccessRight.Write | AccessRight.Read;
 
             if (options.VendorNumberReadOnly)
-                VendorNumberAccess = AccessRight.READ;
+                VendorNumberAccess = AccessRight.Read;
             if (options.ProductNumberReadOnly)
-                ProductNumberAccess = AccessRight.READ;
+                ProductNumberAccess = AccessRight.Read;
             if (options.RevisionNumberReadOnly)
-                RevisionNumberAccess = AccessRight.READ;
+                RevisionNumberAccess = AccessRight.Read;
 
             DatatypeNamespace = options.ConfigTypesNamespace;
 

@@ -107,7 +107,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice
                 foreach (IConnector connector in canBus.Connectors)
                 {
                     // Only provider connectors of the CAN bus type are considered.
-                    if (connector.ModuleType == CANConstants.CAN_TYPE && connector.ConnectorRole == ConnectorRole.Provider)
+                    if (connector.ModuleType == CANConstants.CAN_TYPE && connector.ConnectorRole == ConnectorRole.Parent)
                     {
                         // A connector counts as occupied if any adapter has a first module that is
                         // not the empty Guid.
@@ -137,7 +137,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice
         /// Returns the last matching requestor connector of the local device module type, or null
         /// for a null device or when nothing matches.
         /// </summary>
-        public static IConnector GetCANDeviceConnector(IDeviceObject device)
+        public static IConnector GetCANDeviceConnector(this IDeviceObject device)
         {
             IConnector devicecon = null;
             if (device != null && device.Connectors != null)
@@ -155,7 +155,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice
         /// Returns the last matching provider connector of the CANopen safety module type, or null
         /// when none exists.
         /// </summary>
-        public static IConnector GetCANDeviceSafetyConnector(IDeviceObject device)
+        public static IConnector GetCANDeviceSafetyConnector(this IDeviceObject device)
         {
             IConnector safetyDevicecon = null;
             if (device != null && device.Connectors != null)
@@ -170,12 +170,12 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice
 
         public static bool IsCANDeviceConnector(IConnector con)
         {
-            return (con.ModuleType == CANConstants.CAN_LOCALDEVICE_MODULETYPE && con.ConnectorRole == ConnectorRole.Requestor);
+            return (con.ModuleType == CANConstants.CAN_LOCALDEVICE_MODULETYPE && con.ConnectorRole == ConnectorRole.Child);
         }
 
         public static bool IsCANDeviceSafetyConnector(IConnector con)
         {
-            return (con.ModuleType == CANopenSafetyConstants.CANOPENSAFETYDEVICE_MODULETYPE && con.ConnectorRole == ConnectorRole.Provider);
+            return (con.ModuleType == CANopenSafetyConstants.CANOPENSAFETYDEVICE_MODULETYPE && con.ConnectorRole == ConnectorRole.Parent);
         }
 
         /// <summary>
@@ -214,7 +214,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice
                     return decl.BaseType.Class;
                 }
             }
-            return TypeClass.Unknown;
+            return TypeClass.T_NONE;
         }
 
         /// <summary>
@@ -233,57 +233,57 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice
             {
                 default:
                     return;
-                case TypeClass.Int16:
+                case TypeClass.T_INT:
                     typeClass = DataTypes.INTEGER16;
                     // The negative minimum is masked to 16 bits: -32768 becomes 0x8000.
                     ulMinimum = (ulong)((long)Int16.MinValue & 0xffff);
                     ulMaximum = (ulong)Int16.MaxValue;
                     break;
-                case TypeClass.UInt16:
+                case TypeClass.T_UINT:
                     typeClass = DataTypes.UNSIGNED16;
                     ulMinimum = 0;
                     ulMaximum = UInt16.MaxValue;
                     break;
-                case TypeClass.Int8:
+                case TypeClass.T_SINT:
                     typeClass = DataTypes.INTEGER8;
                     // Masked to 8 bits: -128 becomes 0x80.
                     ulMinimum = (ulong)((long)SByte.MinValue & 0xff);
                     ulMaximum = (ulong)SByte.MaxValue;
                     break;
-                case TypeClass.UInt8:
+                case TypeClass.T_USINT:
                     typeClass = DataTypes.UNSIGNED8;
                     ulMinimum = 0;
                     ulMaximum = Byte.MaxValue;
                     break;
-                case TypeClass.Int32:
+                case TypeClass.T_DINT:
                     typeClass = DataTypes.INTEGER32;
                     // Sign-extended to 64 bits rather than masked: -2147483648 becomes
                     // 0xFFFFFFFF80000000.
                     ulMinimum = unchecked((ulong)(long)Int32.MinValue);
                     ulMaximum = Int32.MaxValue;
                     break;
-                case TypeClass.UInt32:
+                case TypeClass.T_UDINT:
                     typeClass = DataTypes.UNSIGNED32;
                     ulMinimum = 0;
                     ulMaximum = UInt32.MaxValue;
                     break;
-                case TypeClass.Int64:
+                case TypeClass.T_LINT:
                     typeClass = DataTypes.INTEGER64;
                     ulMinimum = unchecked((ulong)Int64.MinValue);
                     ulMaximum = Int64.MaxValue;
                     break;
-                case TypeClass.UInt64:
+                case TypeClass.T_ULINT:
                     typeClass = DataTypes.UNSIGNED64;
                     ulMinimum = 0;
                     ulMaximum = UInt64.MaxValue;
                     break;
                 // The REAL types get the integer bounds of the same width.
-                case TypeClass.Real32:
+                case TypeClass.T_REAL:
                     typeClass = DataTypes.REAL32;
                     ulMinimum = unchecked((ulong)(long)Int32.MinValue);
                     ulMaximum = Int32.MaxValue;
                     break;
-                case TypeClass.Real64:
+                case TypeClass.T_LREAL:
                     typeClass = DataTypes.REAL64;
                     ulMinimum = unchecked((ulong)Int64.MinValue);
                     ulMaximum = Int64.MaxValue;

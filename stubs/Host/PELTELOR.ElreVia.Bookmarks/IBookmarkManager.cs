@@ -5,5 +5,8 @@ namespace PELTELOR.ElreVia.Bookmarks
 {
 	public interface IBookmarkManager
 	{
+		event EventHandler<BookmarkEventArgs> BookmarkSet;
+		event EventHandler<BookmarkEventArgs> BookmarkCleared;
+		object GetBookmark(int nProjectHandle, Guid objectGuid, long lPosition);
 	}
 }

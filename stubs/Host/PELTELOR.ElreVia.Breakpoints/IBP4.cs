@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.Breakpoints
 {
 	public interface IBP4 : IBP
 	{
+		string CodeToExecute { get; set; }
 	}
 }

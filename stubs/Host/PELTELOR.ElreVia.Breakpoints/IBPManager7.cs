@@ -5,5 +5,11 @@ namespace PELTELOR.ElreVia.Breakpoints
 {
 	public interface IBPManager7 : IBPManager
 	{
+		event BPEventHandler BreakpointSet;
+		event BPEventHandler BreakpointCleared;
+		IBPHelper CreateBreakpointHelper();
+		bool SetBreakpoint(IBP breakpoint);
+		void EnableBreakpoint(IBP breakpoint);
+		void ClearBreakpoint(IBP breakpoint);
 	}
 }

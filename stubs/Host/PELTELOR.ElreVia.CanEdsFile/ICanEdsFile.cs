@@ -2,10 +2,13 @@
 using System.Collections;
 using System.Collections.Generic;
 
+using System.IO;
+
 namespace PELTELOR.ElreVia.CanEdsFile
 {
 	public interface ICanEdsFile
 	{
+		void CanEdsFile(Stream stream, string stFilePath);
 		bool HasModules { get; }
 		Hashtable Modules { get; }
 		int NbrSupportedObjects { get; }

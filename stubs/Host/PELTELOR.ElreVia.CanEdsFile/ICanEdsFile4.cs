@@ -3,6 +3,7 @@ namespace PELTELOR.ElreVia.CanEdsFile
 {
 	public interface ICanEdsFile4 : ICanEdsFile3
 	{
+		int GetModuleIdByIdentNr(ushort uiIdentNumber);
 
 	}
 }

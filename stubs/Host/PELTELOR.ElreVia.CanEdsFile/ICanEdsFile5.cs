@@ -3,7 +3,8 @@ namespace PELTELOR.ElreVia.CanEdsFile
 {
 	public interface ICanEdsFile5 : ICanEdsFile4
 	{
-		int GetModuleIdByIdentNr(ushort uiIdentNumber);
+		string GetLowLimitString(int nIndex, int nSubIndex, int iModule, bool bSubExtends);
+		string GetHighLimitString(int nIndex, int nSubIndex, int iModule, bool bSubExtends);
 		bool GetPDOMapping(int nIndex, int nSubIndex, int iModule, bool bSubExtends);
 		int GetAccessType(int nIndex, int nSubIndex, int iModule, bool bSubExtends);
 		int GetDataTypeIndex(int nIndex, int nSubIndex, int iModule, bool bSubExtends);

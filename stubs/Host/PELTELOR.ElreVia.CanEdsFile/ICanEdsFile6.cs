@@ -5,9 +5,10 @@ namespace PELTELOR.ElreVia.CanEdsFile
 {
 	public interface ICanEdsFile6 : ICanEdsFile5
 	{
+		bool GetFileRevision(out byte byFileRevision);
+		bool GetFileVersion(out byte byFileVersion);
+		bool GetProductRevision(out uint uiProductRevision);
 		IList<ushort> GetModuleIdsByIdentNr(ushort usIdentNumber);
 		string GetObjectName(int nIndex, int nSubIndex, int iModule, bool bSubExtends);
-		string GetHighLimitString(int nIndex, int nSubIndex, int iModule, bool bSubExtends);
-		string GetLowLimitString(int nIndex, int nSubIndex, int iModule, bool bSubExtends);
 	}
 }

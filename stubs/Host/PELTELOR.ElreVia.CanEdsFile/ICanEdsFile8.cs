@@ -3,9 +3,6 @@ namespace PELTELOR.ElreVia.CanEdsFile
 {
 	public interface ICanEdsFile8 : ICanEdsFile7
 	{
-		bool GetProductRevision(out uint uiProductRevision);
-		bool GetFileVersion(out byte byFileVersion);
-		bool GetFileRevision(out byte byFileRevision);
 		uint ReadUIntValue(int nIndex, int nSubIndex, string pszDefault);
 	}
 }

@@ -13,9 +13,8 @@ namespace PELTELOR.ElreVia.Controls.Controls
 		Text = Label,
 		EditControl,
 		Everything,
-		EntireCellWithoutExpandBox = 5,
+		EntireCellWithoutExpandBox = 100,
 		Renderer,
 		ToEnd,
-		Cell = Entire, ContentArea = Content, Inner = Content
 	}
 }

@@ -197,6 +197,10 @@ namespace PELTELOR.ElreVia.Controls.Controls
 		{
 		}
 
+		public void EnsureVisible(Rectangle rectCanvas)
+		{
+		}
+
 		public bool ZoomControlsContain(Point point)
 		{
 			return false;

@@ -8,6 +8,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		None,
 		Binary,
 		Hexadecimal,
-		Hex = Hexadecimal, HexadecimalIEC, GloballyQualified, BaseDependentConstants, CurrentInputDisplayMode, InternalRepresentation, KeepFormat, Minimal, Text
+		HexadecimalIEC, GloballyQualified, BaseDependentConstants, CurrentInputDisplayMode, InternalRepresentation, KeepFormat, Minimal, Text
 	}
 }

@@ -94,6 +94,17 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			return sb.ToString();
 		}
 
+		/// <summary>
+		/// The text of an IEC STRING literal such as 'abc': the quotes removed and each $-escape taken as the character after it.
+		/// </summary>
+		public string GetSingleByteString(string stLiteral)
+		{
+			string stText = (stLiteral ?? string.Empty).Trim();
+			if (stText.Length >= 2 && stText[0] == '\'' && stText[stText.Length - 1] == '\'')
+				stText = "\"" + stText.Substring(1, stText.Length - 2) + "\"";
+			return GetDoubleByteString(stText);
+		}
+
 		public bool GetBoolean(string stLiteral)
 		{
 			object value;

@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core.Objects;
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	[SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager")]
-	public class HostLanguageModelManager : ILanguageModelManager, ILanguageModelManager6, ILanguageModelManager10, ILanguageModelManager15, ILanguageModelManager16, ILanguageModelManager17, ILanguageModelManager22, ILanguageModelManager30
+	public class HostLanguageModelManager : ILanguageModelManager, ILanguageModelManager6, ILanguageModelManager10, ILanguageModelManager15, ILanguageModelManager16, ILanguageModelManager17, ILanguageModelManager22, ILanguageModelManager27, ILanguageModelManager30
 	{
 		public List<ILanguageModelProvider> LanguageModels { get; } = new List<ILanguageModelProvider>();
 

@@ -283,6 +283,15 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 			public double RealValue => LongValue;
 
+			public ulong ULongValue => (ulong)LongValue;
+
+			/// <summary>
+			/// STRING for a string literal, else LINT: the parser keeps every number as a 64-bit value.
+			/// </summary>
+			public TypeClass ConstantType => StringValue != null ? TypeClass.T_STRING : TypeClass.T_LINT;
+
+			public bool Negative => LongValue < 0;
+
 			public ILiteralValue LiteralValue => null;
 
 			public override void AcceptVisitor(IExprVisitor visitor) => (visitor as IExprVisitor2)?.visit(this);

@@ -54,6 +54,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		public int[] CalleeIds { get; set; } = new int[0];
 
+		/// <summary>
+		/// Null for a POU without virtual functions.
+		/// </summary>
+		public IVirtualFunctionTable VirtualFunctionTable { get; set; }
+
 		public DataLocation FPDataLocation { get; set; }
 
 		public List<IVariable> Variables { get; } = new List<IVariable>();

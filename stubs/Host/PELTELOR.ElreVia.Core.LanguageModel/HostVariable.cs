@@ -27,6 +27,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		public IDataLocation DataLocation { get; set; }
 
+		public int Id { get; set; }
+
+		public ICrossReference[] CrossReferences { get; set; } = new ICrossReference[0];
+
 		public IExpression Initial => null;
 
 		public string Comment { get; set; }

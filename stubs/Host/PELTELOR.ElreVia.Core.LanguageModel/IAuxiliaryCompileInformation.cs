@@ -4,5 +4,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IAuxiliaryCompileInformation
 	{
+		int Id { get; }
+
+		string Type { get; }
+
+		System.Xml.XmlElement Content { get; }
 	}
 }

@@ -4,5 +4,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IBreakPointStatement : IStatement
 	{
+		int BPPosition { get; }
+
+		int SuccessorPosition { get; }
 	}
 }

@@ -5,5 +5,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public interface IBreakpointList
 	{
 		IBreakpoint GetByCodePosition(int nCodePosition);
+
+		int Count { get; }
+
+		IBreakpoint this[int nIndex] { get; }
 	}
 }

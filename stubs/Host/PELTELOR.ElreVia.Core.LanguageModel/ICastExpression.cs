@@ -4,5 +4,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ICastExpression : IExpression
 	{
+		IExpression ExprWithType { get; }
+
+		IType ExplicitelySpecifiedType { get; }
+
+		IExpression Base { get; }
 	}
 }

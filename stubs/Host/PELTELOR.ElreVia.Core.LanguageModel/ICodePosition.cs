@@ -4,5 +4,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ICodePosition
 	{
+		AccessFlag Access { get; }
+
+		long EditorPosition { get; }
 	}
 }

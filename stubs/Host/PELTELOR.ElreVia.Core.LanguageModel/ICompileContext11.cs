@@ -4,5 +4,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public interface ICompileContext11 : ICompileContext10
 	{
 		ISignature[] GetAllSignaturesFlatEx();
+
+		IScope CreateIScope(int nSignatureId);
 	}
 }

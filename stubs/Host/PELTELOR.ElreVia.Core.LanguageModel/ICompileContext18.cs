@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ICompileContext18 : ICompileContext12
 	{
+		ISignature[] AllSignatures { get; }
 	}
 }

@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ICompileContext3 : ICompileContext
 	{
+		IAuxiliaryCompileInformationList AuxiliaryCompileInformationList { get; }
 	}
 }

@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ICompiledPOU3 : ICompiledPOU
 	{
+		uint Checksum { get; }
 	}
 }

@@ -4,5 +4,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ICompilerVersionExpression : IExpression
 	{
+		Operator OpComparison { get; }
+
+		System.Version VersionToTest { get; }
 	}
 }

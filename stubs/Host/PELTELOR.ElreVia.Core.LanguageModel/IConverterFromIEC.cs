@@ -17,5 +17,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		bool GetBoolean(string stLiteral);
 
 		string GetDoubleByteString(string stLiteral);
+
+		string GetSingleByteString(string stLiteral);
 	}
 }

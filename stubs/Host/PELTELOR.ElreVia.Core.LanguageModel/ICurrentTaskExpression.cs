@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ICurrentTaskExpression : IExpression
 	{
+		IExpression Base { get; }
 	}
 }

@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IDataManager4 : IDataManager3
 	{
+		IDataSegmentSet DataSegments { get; }
 	}
 }

@@ -5,5 +5,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IDefineStatement
 	{
+		string Ident { get; }
+
+		string Value { get; }
+
+		string Define { get; }
 	}
 }

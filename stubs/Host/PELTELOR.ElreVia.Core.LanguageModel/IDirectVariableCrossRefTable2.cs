@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IDirectVariableCrossRefTable2 : IDirectVariableCrossRefTable
 	{
+		IProcessImageLocation[] GetProcessImageLocations(int nTaskIndex);
 	}
 }

@@ -6,5 +6,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public interface IElseIf
 	{
 		IStatement Controlled { get; }
+
+		IExpression Condition { get; }
 	}
 }

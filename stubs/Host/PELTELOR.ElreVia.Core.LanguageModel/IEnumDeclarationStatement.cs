@@ -4,5 +4,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IEnumDeclarationStatement : IStatement
 	{
+		string Name { get; }
+
+		IExpression Value { get; }
 	}
 }

@@ -5,5 +5,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IHasAttributeExpression
 	{
+		string Attribute { get; }
+
+		IExpression ReferencedItem { get; }
 	}
 }

@@ -5,5 +5,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IHasConstantValueExpression
 	{
+		IExpression Constant { get; }
+
+		ILiteralExpression ConstantValue { get; }
 	}
 }

@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IHasConstantValueExpression2 : IHasConstantValueExpression
 	{
+		Operator OpComparison { get; }
 	}
 }

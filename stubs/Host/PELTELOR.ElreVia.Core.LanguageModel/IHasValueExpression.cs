@@ -5,5 +5,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IHasValueExpression
 	{
+		string Define { get; }
+
+		string DefineValue { get; }
 	}
 }

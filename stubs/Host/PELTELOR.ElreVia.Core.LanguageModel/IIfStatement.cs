@@ -10,5 +10,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		IStatement IfElse { get; }
 
 		IElseIf[] ElseIf { get; }
+
+		IExpression Condition { get; }
 	}
 }

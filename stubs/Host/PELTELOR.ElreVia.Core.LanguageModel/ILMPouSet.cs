@@ -14,5 +14,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		ICompiledPOU GetCompiledPOUById(int nSignatureId);
 
 		IScope CreateIScope(int nSignatureId);
+
+		ICompiledPOU GetCompiledPOU(System.Guid objectGuid);
+
+		ISignature[] GetSubSignatureSet(System.Guid objectGuid);
 	}
 }

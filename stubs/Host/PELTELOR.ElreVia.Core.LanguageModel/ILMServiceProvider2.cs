@@ -5,17 +5,5 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public interface ILMServiceProvider2 : ILMServiceProvider
 	{
 		ILMCachingService CachingService { get; }
-
-		ILMCompileService CompileService { get; }
-
-		ILMPreCompileService PreCompileService { get; }
-
-		ILMDownloadedApplicationService DownloadedApplicationService { get; }
-
-		ILMPouSetPersistenceService LMPouSetPersistenceService { get; }
-
-		ILanguageModelProviderService LanguageModelProviderService { get; }
-
-		ILMPreCompileStorageSizeEstimatorService PreCompileStorageSizeEstimatorService { get; }
 	}
 }

@@ -3,5 +3,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ILanguageModelManager25 : ILanguageModelManager22
 	{
+		ILanguageModelBuilder CreateLanguageModelBuilder();
 	}
 }

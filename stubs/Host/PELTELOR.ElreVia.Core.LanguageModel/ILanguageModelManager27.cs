@@ -3,7 +3,7 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface ILanguageModelManager27 : ILanguageModelManager
+	public interface ILanguageModelManager27 : ILanguageModelManager22
 	{
 	}
 }

@@ -3,5 +3,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ILanguageModelManager3 : ILanguageModelManager
 	{
+		ITypeInfo TypeInfo { get; }
 	}
 }

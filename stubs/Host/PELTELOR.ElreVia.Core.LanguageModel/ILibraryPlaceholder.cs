@@ -4,5 +4,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ILibraryPlaceholder
 	{
+		string Name { get; }
+
+		string DefaultLibraryId { get; }
+
+		string Namespace { get; }
+
+		bool PublishSymbols { get; }
 	}
 }

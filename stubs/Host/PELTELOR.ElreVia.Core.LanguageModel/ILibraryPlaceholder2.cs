@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ILibraryPlaceholder2 : ILibraryPlaceholder
 	{
+		bool QualifiedOnlyLocal { get; }
 	}
 }

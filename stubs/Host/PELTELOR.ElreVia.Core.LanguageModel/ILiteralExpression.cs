@@ -7,5 +7,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		long LongValue { get; }
 		ILiteralValue LiteralValue { get; }
 		double RealValue { get; }
+		ulong ULongValue { get; }
+		string StringValue { get; }
+		TypeClass ConstantType { get; }
+		bool Negative { get; }
 	}
 }

@@ -4,5 +4,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IMemManGap
 	{
+		long Offset { get; }
+
+		long Size { get; }
 	}
 }

@@ -4,5 +4,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IMemorySettings
 	{
+		long DataSegmentSize { get; }
+
+		bool RetainInOwnSegment { get; }
 	}
 }

@@ -4,5 +4,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IMultipleIndexInitialization : IExpression
 	{
+		IExpression Number { get; }
+
+		IExpression Value { get; }
 	}
 }

@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface INewExpression2 : INewExpression
 	{
+		IAssignmentExpression[] FBInitParams { get; }
 	}
 }

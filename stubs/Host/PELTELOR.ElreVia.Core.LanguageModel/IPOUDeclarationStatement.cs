@@ -4,5 +4,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IPOUDeclarationStatement : IStatement
 	{
+		string Name { get; }
+
+		IVariableDeclarationListStatement[] DeclarationLists { get; }
 	}
 }

@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IPouReference2 : IPouReference
 	{
+		IExpression InstanceExpression { get; }
 	}
 }

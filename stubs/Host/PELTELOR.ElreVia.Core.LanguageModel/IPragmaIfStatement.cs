@@ -5,5 +5,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IPragmaIfStatement
 	{
+		IExpression ConditionExpression { get; }
+
+		IStatement IfThenStatement { get; }
+
+		IStatement IfElseStatement { get; }
+
+		IElseIf[] ElseIfs { get; }
 	}
 }

@@ -1,9 +1,13 @@
 // Stands in for the host framework's IPragmaOperatorExpression.
 using System;
+using System.Collections.Generic;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IPragmaOperatorExpression
 	{
+		Operator Operator { get; }
+
+		IEnumerable<IExpression> AllOperands { get; }
 	}
 }

@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IPreCompileContext14 : IPreCompileContext10
 	{
+		string Namespace { get; }
 	}
 }

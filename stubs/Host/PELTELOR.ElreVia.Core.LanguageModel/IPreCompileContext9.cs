@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IPreCompileContext9 : IPreCompileContext5
 	{
+		void CheckAllPOUs();
 	}
 }

@@ -4,5 +4,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IPrecompileLibInfo
 	{
+		string Identification { get; }
+
+		string Namespace { get; }
+
+		bool PublishSymbols { get; }
 	}
 }

@@ -4,5 +4,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IProcessImageLocation
 	{
+		IDataLocation DataLocation { get; }
+
+		int Size { get; }
+
+		DirectVariableLocation AddressLocation { get; }
+
+		AccessFlag Access { get; }
 	}
 }

@@ -4,5 +4,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IPropertyAddressInfoExtended : IPropertyAddressInfo
 	{
+		int VFTableOffsetGet { get; }
+
+		int VFTableOffsetSet { get; }
 	}
 }

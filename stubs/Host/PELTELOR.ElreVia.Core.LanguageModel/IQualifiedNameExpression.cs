@@ -4,5 +4,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IQualifiedNameExpression : IExpression
 	{
+		string Name { get; }
+
+		string Namespace { get; }
 	}
 }

@@ -6,5 +6,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	{
 		ISignature[] FindSignature(string stName);
 		ISignature this[int nSignatureId] { get; }
+
+		IVariable[] FindVariable(string stName);
 	}
 }

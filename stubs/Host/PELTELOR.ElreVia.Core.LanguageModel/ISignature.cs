@@ -58,5 +58,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		int[] CallerIds { get; }
 
 		int[] CalleeIds { get; }
+
+		IVirtualFunctionTable VirtualFunctionTable { get; }
 	}
 }

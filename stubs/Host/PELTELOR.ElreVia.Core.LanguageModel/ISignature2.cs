@@ -5,5 +5,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public interface ISignature2 : ISignature
 	{
 		string BaseExpression { get; }
+
+		IExpression[] InterfaceExpressions { get; }
 	}
 }

@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ISignature3 : ISignature
 	{
+		uint Checksum { get; }
 	}
 }

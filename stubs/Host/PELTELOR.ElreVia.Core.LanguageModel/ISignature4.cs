@@ -5,5 +5,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public interface ISignature4 : ISignature3
 	{
 		int PackMode { get; }
+
+		int[] DeclarerIds { get; }
 	}
 }

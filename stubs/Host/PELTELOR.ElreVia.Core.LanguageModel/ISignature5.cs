@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ISignature5 : ISignature4
 	{
+		IVariable[] InstanceLocals { get; }
 	}
 }

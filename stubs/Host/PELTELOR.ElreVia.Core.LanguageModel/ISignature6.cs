@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ISignature6 : ISignature4
 	{
+		bool IsCompiledLibraryObject { get; }
 	}
 }

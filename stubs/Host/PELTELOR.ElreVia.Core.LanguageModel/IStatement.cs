@@ -6,5 +6,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	{
 		void AcceptVisitor(IExprVisitor visitor);
 		void AddError(string stError);
+
+		bool GetFlag(StatementFlag flag);
 	}
 }

@@ -4,5 +4,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IStepInPosition
 	{
+		int SignatureId { get; }
+
+		KindOfCall KindOfCall { get; }
 	}
 }

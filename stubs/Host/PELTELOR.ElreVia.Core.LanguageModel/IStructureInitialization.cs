@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IStructureInitialization : IExpression
 	{
+		IAssignmentExpression[] CompoInits { get; }
 	}
 }

@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ITypeReference2 : ITypeReference
 	{
+		IExpression InstanceExpression { get; }
 	}
 }

@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IVFTableEntry
 	{
+		string Name { get; }
 	}
 }

@@ -4,5 +4,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IVFTableEntry2 : IVFTableEntry
 	{
+		int Id { get; }
+
+		bool IsFunctionPointerEntry { get; }
 	}
 }

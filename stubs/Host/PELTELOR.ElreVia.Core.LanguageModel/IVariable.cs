@@ -29,5 +29,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		string Comment { get; }
 
 		ISourcePosition SourcePosition { get; }
+
+		int Id { get; }
+
+		ICrossReference[] CrossReferences { get; }
 	}
 }

@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IVariable3 : IVariable
 	{
+		IAssignmentExpression[] InputAssignments { get; }
 	}
 }

@@ -4,5 +4,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IVariableDeclarationStatement : IStatement
 	{
+		IExpression[] VariableNames { get; }
+
+		IExpression InitializationExpression { get; }
+
+		IExpression AddressLocation { get; }
 	}
 }

@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IVariableExpression2 : IVariableExpression
 	{
+		int SignatureId { get; }
 	}
 }

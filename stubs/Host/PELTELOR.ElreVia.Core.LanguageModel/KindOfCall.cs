@@ -7,6 +7,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		Function,
 		FunctionBlock,
 		Method,
-		Program
+		Program,
+		VirtualFunction,
+		VirtualMethod
 	}
 }

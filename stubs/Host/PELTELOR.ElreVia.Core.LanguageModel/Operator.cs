@@ -467,7 +467,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		Property,
 		Standard,
 		To,
-		ACOS = 348,
+		ACOS = 10000,
 		ADR,
 		AMPERSAND,
 		ANY,

@@ -38,6 +38,5 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		End,
 		Error,
 		NULL,
-		INTEGER = TOKEN_INTEGER, IntConstBegin = TOKEN_INTEGER, RealConstBegin = Number, BoolConst = BoolLiteral, StringConst = StringLiteral, Comma = COMMA
 	}
 }

@@ -153,7 +153,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		Syntax = 1006,
 		TYPE_NONE = 1007,
 		TYPE_USERDEF = 1008,
-		AnyBit = 1009,
+		AnyBit = 10000,
 		AnyDate,
 		AnyNum,
 		AnyString,
@@ -196,14 +196,5 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		t_null,
 		t_string,
 		t_wstring,
-		// Spellings of the CANopen editors (018/019):
-		Usint = T_USINT, Uint = T_UINT, Udint = T_UDINT, Sint = T_SINT,
-		UInt8 = T_USINT, UInt16 = T_UINT, UInt32 = T_UDINT, UInt64 = T_ULINT,
-		Int8 = T_SINT, Int16 = T_INT, Int32 = T_DINT, Int64 = T_LINT, Real32 = T_REAL, Real64 = T_LREAL,
-		RttiUInt16 = T_UINT, RttiUInt32 = T_UDINT, Unsigned = T_UDINT, Undefined = T_NONE, Unknown = T_NONE,
-		DT_Bool = T_BOOL, DT_Bit = T_BIT, DT_Bit1 = T_BYTE, DT_Bit2 = T_WORD, DT_Bit4 = T_DWORD, DT_Bit8 = T_LWORD,
-		DT_SInt8 = T_SINT, DT_SInt16 = T_INT, DT_SInt32 = T_DINT, DT_SInt64 = T_LINT,
-		DT_UInt8 = T_USINT, DT_UInt16 = T_UINT, DT_UInt32 = T_UDINT, DT_UInt64 = T_ULINT,
-		DT_Real32 = T_REAL, DT_Real64 = T_LREAL, DT_String = T_STRING, DT_WString = T_WSTRING, DT_Time = T_TIME, DT_TimeOfDay = T_TIMEOFDAY
 	}
 }

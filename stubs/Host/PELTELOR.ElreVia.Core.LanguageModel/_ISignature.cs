@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface _ISignature : ISignature
 	{
+		IVariable[] AllVariables { get; }
 	}
 }

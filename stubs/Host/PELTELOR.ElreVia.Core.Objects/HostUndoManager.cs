@@ -111,6 +111,11 @@ namespace PELTELOR.ElreVia.Core.Objects
 				_manager.Undo();
 				return null;
 			}
+
+			public object Redo()
+			{
+				return null;
+			}
 		}
 	}
 }

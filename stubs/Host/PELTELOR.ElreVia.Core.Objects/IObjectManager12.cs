@@ -3,5 +3,6 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
 	public interface IObjectManager12 : IObjectManager9
 	{
+		void ForceUpgradeStorageProfile(int nProjectHandle);
 	}
 }

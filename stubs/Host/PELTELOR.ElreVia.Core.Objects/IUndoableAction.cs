@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 		string Description { get; }
 
 		object Undo();
+
+		object Redo();
 	}
 }

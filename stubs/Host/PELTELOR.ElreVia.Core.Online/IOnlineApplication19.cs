@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.Core.Online
 {
 	public interface IOnlineApplication19 : IOnlineApplication13
 	{
+		bool DoUpDateCurrentPositionInRunState { get; set; }
 	}
 }

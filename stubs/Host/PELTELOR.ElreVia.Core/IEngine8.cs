@@ -3,5 +3,6 @@ namespace PELTELOR.ElreVia.Core
 {
 	public interface IEngine8 : IEngine7
 	{
+		ITemporaryFileService TemporaryFileService { get; }
 	}
 }

@@ -8,6 +8,8 @@ namespace PELTELOR.ElreVia.Core
 
 		void Information(string stMessage, string stMessageKey, params object[] messageArguments);
 
+		void Warning(string stMessage, string stMessageKey, params object[] messageArguments);
+
 		void ErrorWithDetails(string stMessage, System.EventHandler detailsHandler, System.EventArgs detailsArgs, string stMessageKey, params object[] messageArguments);
 
 		PromptResult Prompt(string stMessage, PromptChoice choice, PromptResult defaultResult, string stMessageKey, params object[] messageArguments);

@@ -14,5 +14,7 @@ namespace PELTELOR.ElreVia.DeviceEditor
 
 		IConnector GetConnector(int nConnectorId, bool bToModify);
 		IDeviceObject GetAssociatedDeviceObject(bool bToModify);
+
+		PELTELOR.ElreVia.Core.Objects.IEditor Editor { get; }
 	}
 }

@@ -140,6 +140,21 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 			Element.Add(((HostBuilderElement)adapter).Element);
 		}
 
+		public void AddFunctionalAttribute(string stName, string stValue)
+		{
+			Element.Add(new XElement("FunctionalAttribute", new XAttribute("name", stName), stValue));
+		}
+
+		public void AddShowEditor(string stEditorPage)
+		{
+			Element.Add(new XElement("ShowEditor", stEditorPage));
+		}
+
+		public void SetInitialize(string stMethod)
+		{
+			Element.Add(new XElement("Initialize", stMethod));
+		}
+
 		public void AddAdditionalInterface(string stInterface)
 		{
 			Element.Add(new XElement("AdditionalInterface", stInterface));

@@ -5,5 +5,7 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 	public interface IBuilderConnector3 : IBuilderConnector2
 	{
 		void AddAdditionalInterface(string stInterface);
+
+		void AddShowEditor(string stEditorPage);
 	}
 }

@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 {
 	public interface IBuilderDevice2 : IBuilderDevice
 	{
+		void AddFunctionalAttribute(string stName, string stValue);
 	}
 }

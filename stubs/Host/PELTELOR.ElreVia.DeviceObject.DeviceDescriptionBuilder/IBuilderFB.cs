@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 {
 	public interface IBuilderFB
 	{
+		void SetInitialize(string stMethod);
 	}
 }

@@ -29,7 +29,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 		ALL = ReadWrite,
 		ReadOnly = Read,
 		NoAccess = None,
-		NONE = None, READ = Read, RD = Read, READONLY = Read, WRITE = Write, READWRITE = ReadWrite, RD_WR = ReadWrite, FULL = ReadWrite, Full = ReadWrite,
 		ReadWriteOnline = ReadWrite | 8
 	}
 }

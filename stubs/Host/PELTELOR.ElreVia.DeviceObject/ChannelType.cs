@@ -20,7 +20,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 		ProcessDataConsumed = Input,
 		ProcessDataProduced = Output,
 		SafeProcessDataProduced,
-		NONE = None, INPUT = Input, IO_IN = Input, OUTPUT = Output, IO_OUT = Output,
 		Default = SafeProcessDataProduced + 1, NotMapable, Parameters, IEC_RangeSDORead, IEC_RangeSDOWrite, bmFlags
 	}
 }

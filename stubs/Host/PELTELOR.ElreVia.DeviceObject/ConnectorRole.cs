@@ -12,6 +12,5 @@ namespace PELTELOR.ElreVia.DeviceObject
 		Host = Parent,
 		Device = Child,
 		Slave = Child,
-		Manager = Parent, Provider = Parent, Consumer = Child, Requestor = Child
 	}
 }

@@ -3,5 +3,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface IDeviceManager11 : IDeviceManager10
 	{
+		event DeviceCancelEventHandler DeviceUpdating;
+
+		bool IsPLCOpenXMLImport { get; }
 	}
 }

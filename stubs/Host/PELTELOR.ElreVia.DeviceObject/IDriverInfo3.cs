@@ -3,5 +3,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface IDriverInfo3 : IDriverInfo2
 	{
+		bool DeviceScanSupported { get; }
 	}
 }

@@ -6,5 +6,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface IExplicitConProperty : IObjectProperty
 	{
+		int ModuleType { get; }
 	}
 }

@@ -21,5 +21,9 @@ namespace PELTELOR.ElreVia.DeviceScan
 		public long lParameterID;
 
 		public string stValue;
+
+		public ushort wType;
+
+		public IDeviceScannerFactory factory;
 	}
 }

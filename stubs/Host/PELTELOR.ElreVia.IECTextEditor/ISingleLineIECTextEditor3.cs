@@ -3,12 +3,8 @@ using System;
 
 namespace PELTELOR.ElreVia.IECTextEditor
 {
-	public interface ISingleLineIECTextEditor3
+	public interface ISingleLineIECTextEditor3 : ISingleLineIECTextEditor
 	{
-		System.Windows.Forms.Control Control { get; }
-
-		string Text { get; set; }
-
 		System.Drawing.Font Font { get; set; }
 
 		System.Drawing.Rectangle Bounds { get; set; }
@@ -18,8 +14,6 @@ namespace PELTELOR.ElreVia.IECTextEditor
 		void Select(int nStart, int nLength);
 
 		void SetIntelliSenseItemsCallback(IntelliSenseItemsCallback callback);
-
-		event EventHandler TextChanged;
 
 		event System.Windows.Forms.KeyEventHandler KeyDown;
 	}

@@ -8,5 +8,8 @@ namespace PELTELOR.ElreVia.PLCopenXML
 {
 	public interface IPLCopenXMLBodyImporter
 	{
+		bool CanImportBody(System.Xml.XmlElement element, PELTELOR.ElreVia.Core.Objects.IObject owningObject);
+
+		PELTELOR.ElreVia.ImplementationObject.IImplementationObject ImportBody(System.Xml.XmlElement element, PELTELOR.ElreVia.Core.Objects.IObject owningObject, IPLCopenXMLImportReporter reporter);
 	}
 }

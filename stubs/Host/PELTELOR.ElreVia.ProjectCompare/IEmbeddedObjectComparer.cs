@@ -8,5 +8,8 @@ namespace PELTELOR.ElreVia.ProjectCompare
 {
 	public interface IEmbeddedObjectComparer
 	{
+		bool AcceptsObjectType(Type embeddedObjectType);
+
+		bool CheckEquality(IEmbeddedObject leftEmbeddedObject, IEmbeddedObject rightEmbeddedObject, bool bIgnoreWhitespace, bool bIgnoreComments, bool bIgnoreProperties);
 	}
 }

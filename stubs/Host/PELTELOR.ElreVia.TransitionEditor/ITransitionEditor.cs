@@ -1,9 +1,10 @@
 // Stands in for the host framework's ITransitionEditor.
 using System;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.TransitionEditor
 {
-	public interface ITransitionEditor
+	public interface ITransitionEditor : IEditor
 	{
 	}
 }

@@ -93,6 +93,11 @@ namespace PELTELOR.ElreVia.Utilities
 			return (ushort)value;
 		}
 
+		public static byte LoByte(ushort value)
+		{
+			return (byte)value;
+		}
+
 		public static ushort HiWord(uint value)
 		{
 			return (ushort)(value >> 16);

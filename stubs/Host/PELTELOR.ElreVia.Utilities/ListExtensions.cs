@@ -11,5 +11,10 @@ namespace PELTELOR.ElreVia.Utilities
 		{
 			return new ReadOnlyCollection<T>(list);
 		}
+
+		public static LList<T> ToLList<T>(this IEnumerable<T> source)
+		{
+			return new LList<T>(source);
+		}
 	}
 }

@@ -143,7 +143,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls
             {
                 // Bounds are only set when the view has columns. The button and editor sizes below
                 // are derived from whatever the panel bounds are.
-                panel.Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Inner);
+                panel.Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Content);
             }
 
             Button button = new Button();

@@ -395,7 +395,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.IoRanges
 					obj.PDOMapping = true;
 					// The channel direction is the reverse of the range type: an input range gets
 					// an OUTPUT channel and an output range an INPUT channel.
-					obj.CreateDefaultIoChannel(range.IOType == IoRangeType.Input ? ChannelType.OUTPUT : ChannelType.INPUT, false);
+					obj.CreateDefaultIoChannel(range.IOType == IoRangeType.Input ? ChannelType.Output : ChannelType.Input, false);
 					obj.IoChannelDescription.Section = ioChannelSection;
 				}
 			}

@@ -353,7 +353,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
             string name = stSubIndices[0] + ":ARRAY [0.." + (lObjectOfflineInfo.Values.Count - 1).ToString() + "] OF " + stSubIndices[1];
             param = conToModify.HostParameterSet.AddParameter(
                 CANConstants.CAN_DEVICE_OD_OBJECT_OFFLINEINFO_ARRAY, "ObjectsOfflineInfo",
-                AccessRight.FULL, AccessRight.FULL, ChannelType.NONE, name) as IParameter4;
+                AccessRight.ReadWrite, AccessRight.ReadWrite, ChannelType.None, name) as IParameter4;
             // Without a string table no names or values are written, and the parameter stays with
             // default contents.
             if (param == null || strtable == null)
@@ -421,7 +421,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
             string name = stSubIndices[0] + ":ARRAY [0.." + (iParamCount - 1).ToString() + "] OF " + stSubIndices[1];
             IParameter4 param = conToModify.HostParameterSet.AddParameter(
                 CANConstants.CAN_DEVICE_OD_SUBOBJECT_OFFLINEINFO_ARRAY, "SubObjectsOfflineInfo",
-                AccessRight.FULL, AccessRight.FULL, ChannelType.NONE, name) as IParameter4;
+                AccessRight.ReadWrite, AccessRight.ReadWrite, ChannelType.None, name) as IParameter4;
             // Unlike objects, a failed cast to IParameter4 does not stop here; the loop below
             // still runs and writes nothing.
             if (param != null)

@@ -603,7 +603,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.OldImplementation
         
             string stParentGroupName;
         
-            if (sdoParam.AccessType == SdoAccessType.Read)
+            if (sdoParam.AccessType == SdoAccessType.Readable)
             {
                 stParentGroupName = "SDORead ";
             }
@@ -617,7 +617,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.OldImplementation
             IParameterSection secGroup = IoRangeParamHelper.GetOrCreateSection(pars, null, stParentGroupName);
         
             ChannelType type;
-            if (sdoParam.AccessType == SdoAccessType.Read)
+            if (sdoParam.AccessType == SdoAccessType.Readable)
             {
                 type = ChannelType.IEC_RangeSDORead;
             }

@@ -107,9 +107,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.OldImplementation
 
 			ChannelType lChannel;
 			if (_bReceivePDO)
-				lChannel = ChannelType.IO_IN;
+				lChannel = ChannelType.Input;
 			else
-				lChannel = ChannelType.IO_OUT;
+				lChannel = ChannelType.Output;
 
 			string stDataType = "std:" + pdoMapping.stDataType;
 
@@ -143,7 +143,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.OldImplementation
 					IStringRef stringRDescription	= stringTable.CreateStringRef("","", pdoMapping.stDescription);
 					IStringRef stringRName			= stringTable.CreateStringRef("","", pdoMapping.stName);
 					iParameter = param.AddParameter(lMappingAddress + 1, stringRName, stringRDescription,
-						AccessRight.RD, AccessRight.RD_WR, lChannel, stDataType, 
+						AccessRight.Read, AccessRight.ReadWrite, lChannel, stDataType, 
 						topsection);
 					// The second argument to AddMapping is passed as true for every newly created
 					// channel.
@@ -368,7 +368,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.OldImplementation
 							stringRName = stringTable.CreateStringRef("","","NrOfTXPDO");
 
 						iParamBuff = param.AddParameter(lNumberInstanceId, stringRName, stringREmpty,
-							AccessRight.RD, AccessRight.RD, ChannelType.None, "std:UINT", 
+							AccessRight.Read, AccessRight.Read, ChannelType.None, "std:UINT", 
 							sectionType);
 					}
 					else
@@ -399,7 +399,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.OldImplementation
 						{
 							stringRTemp = stringTable.CreateStringRef("","",CANConstantsOld.CAN_NAME_GENERIC_COBID);
 							iParamBuff = param.AddParameter(lTempDataStructInstance + 1, stringRTemp, stringREmpty,
-								AccessRight.RD, AccessRight.RD, ChannelType.None, "std:STRING", 
+								AccessRight.Read, AccessRight.Read, ChannelType.None, "std:STRING", 
 								sectionPDOEntry);
 							if(iParamBuff is IParameter4)
 							{
@@ -420,7 +420,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.OldImplementation
 						{
 							stringRTemp = stringTable.CreateStringRef("","",CANConstantsOld.CAN_NAME_SETTINGS);
 							iParamBuff = param.AddParameter(lTempDataStructInstance, stringRTemp, stringREmpty,
-								AccessRight.RD, AccessRight.RD_WR, ChannelType.None, "localTypes:" + CANConstantsOld.CAN_STRUCT_PDO_COMMUNICATION_PARAMETER, 
+								AccessRight.Read, AccessRight.ReadWrite, ChannelType.None, "localTypes:" + CANConstantsOld.CAN_STRUCT_PDO_COMMUNICATION_PARAMETER, 
 								sectionPDOEntry);
 						}
 						else
@@ -452,7 +452,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.OldImplementation
 									iParamBuff2 = (PELTELOR.ElreVia.DeviceObject.IParameter)param.GetParameter(lTempMappingAddress);
 									// A mapping struct is also replaced when it is not read-only,
 									// so parameters created with other rights are rebuilt.
-									if ((iParamBuff2 as IDataElement).VisibleName != mapping.stName || iParamBuff2.GetAccessRight(true) != AccessRight.RD)
+									if ((iParamBuff2 as IDataElement).VisibleName != mapping.stName || iParamBuff2.GetAccessRight(true) != AccessRight.Read)
 									{
 										param.RemoveParameter(lTempMappingAddress);
 										iParamBuff2 = null;
@@ -462,7 +462,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.OldImplementation
 								{
 									stringRTemp = stringTable.CreateStringRef("","", mapping.stName);
 									iParamBuff2 = param.AddParameter(lTempMappingAddress, stringRTemp, stringREmpty,
-										AccessRight.RD, AccessRight.RD_WR, ChannelType.None, "localTypes:" + CANConstantsOld.CAN_STRUCT_PDO_MAPPING, 
+										AccessRight.Read, AccessRight.ReadWrite, ChannelType.None, "localTypes:" + CANConstantsOld.CAN_STRUCT_PDO_MAPPING, 
 										sectionPDOEntryMapping);
 								}
 								if (iParamBuff2 != null)

@@ -25,6 +25,7 @@ using PELTELOR.ElreVia.LanguageModelBrowserFromCodeSpy;
 using PELTELOR.ElreVia.MessageStorage;
 using PELTELOR.ElreVia.OptionStorage;
 using System.Collections.Concurrent;
+using APEnvironment = PELTELOR.ElreVia.CodeSpy.APEnvironment;
 
 
 namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy

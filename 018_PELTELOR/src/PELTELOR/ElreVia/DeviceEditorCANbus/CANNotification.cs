@@ -360,7 +360,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 		{
 			// A device counts as a manager when it has at least one consumer connector of the
 			// CANopen manager type.
-			return deviceInfo.FindConnectors(CANConstants.CANOPEN_MANAGER, ConnectorRole.Consumer).Count > 0;
+			return deviceInfo.FindConnectors(CANConstants.CANOPEN_MANAGER, ConnectorRole.Child).Count > 0;
 		}
 
 		/// <summary>

@@ -342,7 +342,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                 IBuilderParameter2 clsParam;
 
                 clsParam = (IBuilderParameter2)clsSection.AddParameter(1, CANConstants.CAN_RANGETYPE_NODEID, clsName, clsType);
-                clsParam.SetAttributeOfflineAccess(AccessRight.READWRITE);
+                clsParam.SetAttributeOfflineAccess(AccessRight.ReadWrite);
                 clsParam.SetAttributeDownload(true);
                 clsParam.SetAttributeFunctional(false);
                 clsParam.SetDescription(clsName);
@@ -357,7 +357,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 
                 clsParam = (IBuilderParameter2)clsSection.AddParameter((int)CANConstants.CAN_DEVICE_GENERALOPTIONS, 
                     "localTypes:FLAGS_Options", clsName, clsType);
-                clsParam.SetAttributeOnlineAccess(AccessRight.READONLY);
+                clsParam.SetAttributeOnlineAccess(AccessRight.Read);
 
                 if (clsEdsFile != null)
                 {
@@ -374,8 +374,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 
                         clsParam = (IBuilderParameter2)clsSuppFunktionsSection.AddParameter(0,
                             CANConstants.CAN_BITFIELD_SUPPORTED_FUNCTIONS, clsName, clsType);
-                        clsParam.SetAttributeOfflineAccess(AccessRight.READONLY);
-                        clsParam.SetAttributeOnlineAccess(AccessRight.READONLY);
+                        clsParam.SetAttributeOfflineAccess(AccessRight.Read);
+                        clsParam.SetAttributeOnlineAccess(AccessRight.Read);
                         clsParam.SetAttributeDownload(false);
                         clsParam.SetAttributeFunctional(false);
                         clsParam.SetDescription(clsName);
@@ -396,8 +396,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                     clsType.SetDefaultValue("16#" + Convert.ToString((long)nConvert, 16).ToUpperInvariant());
                     clsParam = (IBuilderParameter2)clsSection.AddParameter(0x11018010,
                         "std:DWORD", clsName, clsType);
-                    clsParam.SetAttributeOfflineAccess(AccessRight.READWRITE);
-                    clsParam.SetAttributeOnlineAccess(AccessRight.READONLY);
+                    clsParam.SetAttributeOfflineAccess(AccessRight.ReadWrite);
+                    clsParam.SetAttributeOnlineAccess(AccessRight.Read);
                     clsParam.SetAttributeDownload(true);
                     clsParam.SetDescription(clsName);
                 }
@@ -411,8 +411,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                     clsType.SetDefaultValue(szProductNumber);
                     clsParam = (IBuilderParameter2)clsSection.AddParameter(0x11018020,
                         "std:DWORD", clsName, clsType);
-                    clsParam.SetAttributeOfflineAccess(AccessRight.READWRITE);
-                    clsParam.SetAttributeOnlineAccess(AccessRight.READONLY);
+                    clsParam.SetAttributeOfflineAccess(AccessRight.ReadWrite);
+                    clsParam.SetAttributeOnlineAccess(AccessRight.Read);
                     clsParam.SetAttributeDownload(false);
                     clsParam.SetDescription(clsName);
                 }
@@ -424,8 +424,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                     clsType.SetDefaultValue(szProductRevision);
                     clsParam = (IBuilderParameter2)clsSection.AddParameter(0x11018030,
                         "std:DWORD", clsName, clsType);
-                    clsParam.SetAttributeOfflineAccess(AccessRight.READWRITE);
-                    clsParam.SetAttributeOnlineAccess(AccessRight.READONLY);
+                    clsParam.SetAttributeOfflineAccess(AccessRight.ReadWrite);
+                    clsParam.SetAttributeOnlineAccess(AccessRight.Read);
                     clsParam.SetAttributeDownload(false);
                     clsParam.SetDescription(clsName);
                 }
@@ -441,8 +441,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                     clsType.SetDefaultValue("0"); 
                     clsParam = (IBuilderParameter2)clsCon.AddParameter(i, "std:DWORD", clsDummyName, clsType);
                     clsParam.SetAttributeDownload(true);
-                    clsParam.SetAttributeOnlineAccess(AccessRight.NONE);
-                    clsParam.SetAttributeOfflineAccess(AccessRight.NONE);
+                    clsParam.SetAttributeOnlineAccess(AccessRight.None);
+                    clsParam.SetAttributeOfflineAccess(AccessRight.None);
                 }
 
                 //add DiagString
@@ -452,8 +452,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 
                 IBuilderParameter2 clsDiagParam = (IBuilderParameter2)clsCon.AddParameter(0x50100,
                     "std:STRING(255)", clsDiagStringName, clsDiagStringType);
-                clsDiagParam.SetAttributeOfflineAccess(AccessRight.NONE);
-                clsDiagParam.SetAttributeOnlineAccess(AccessRight.READONLY);
+                clsDiagParam.SetAttributeOfflineAccess(AccessRight.None);
+                clsDiagParam.SetAttributeOnlineAccess(AccessRight.Read);
                 clsDiagParam.SetAttributeDownload(true);
                 clsDiagParam.SetAttributeFunctional(false);
                 clsDiagParam.AddCustomType(CANConstants.CAN_EMPTY_SDO);
@@ -468,8 +468,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                 // diagnostic string sits directly on the connector.
                 IBuilderParameter2 clsDiagAckParam = (IBuilderParameter2)clsSection.AddParameter(0x50101,
                     "std:BOOL", clsDiagAckName, clsDiagAckType);
-                clsDiagAckParam.SetAttributeOfflineAccess(AccessRight.NONE);
-                clsDiagAckParam.SetAttributeOnlineAccess(AccessRight.NONE);
+                clsDiagAckParam.SetAttributeOfflineAccess(AccessRight.None);
+                clsDiagAckParam.SetAttributeOnlineAccess(AccessRight.None);
                 clsDiagAckParam.SetAttributeDownload(true);
                 clsDiagAckParam.SetAttributeFunctional(false);
                 clsDiagAckParam.AddCustomType(CANConstants.CAN_EMPTY_SDO);
@@ -563,8 +563,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                             IBuilderStringRef clsUnit = clsBuilder.AddStringRef(null, "unit_us", "us");
                             clsParamTimeout.SetUnit(clsUnit);
 
-                            ((IBuilderParameter)clsParamTimeout).SetAttributeOnlineAccess(AccessRight.READONLY);
-                            ((IBuilderParameter)clsParamTimeout).SetAttributeOfflineAccess(AccessRight.READWRITE);
+                            ((IBuilderParameter)clsParamTimeout).SetAttributeOnlineAccess(AccessRight.Read);
+                            ((IBuilderParameter)clsParamTimeout).SetAttributeOfflineAccess(AccessRight.ReadWrite);
                         }
                     }
 
@@ -688,7 +688,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                                             clsType.AddElementValue(CANConstants.CAN_PARAMETER_SDO_LINE, "16#0");
 
                                             IBuilderParameter2 clsParamsdo = (IBuilderParameter2)clsSDOsSection.AddParameter((int)nConvert, szType, clsName, clsType);
-                                            clsParamsdo.SetAttributeOnlineAccess(AccessRight.READONLY);
+                                            clsParamsdo.SetAttributeOnlineAccess(AccessRight.Read);
                                             // The custom type records which list the entry came
                                             // from, so the entry is sent before or after
                                             // configuration.
@@ -710,7 +710,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                         nConvert = 0x20000000;
                         clsParam = (IBuilderParameter2)clsSDOsSection.AddParameter((int)nConvert,
                             szType, clsName, clsType);
-                        clsParam.SetAttributeOnlineAccess(AccessRight.READONLY);
+                        clsParam.SetAttributeOnlineAccess(AccessRight.Read);
                     }
                 }
 

@@ -368,7 +368,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 			foreach (var connector in _manager.Connectors)
 			{
 				if (connector.ModuleType == CANConstants.CANOPEN_MANAGER &&
-					connector.ConnectorRole == ConnectorRole.Provider)
+					connector.ConnectorRole == ConnectorRole.Parent)
 				{
 					ioManager = connector as IIoProvider;
 					if (ioManager != null)

@@ -312,7 +312,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                                         }
                                         // An identifier is only checked for range while SYNC is
                                         // active, whether producing or consuming.
-                                        if (syncData.eSyncType != SyncType.SYNC_DEACTIVATED)
+                                        if (syncData.eSyncType != SyncType.DISABLED)
                                         {
                                             if (CobIdHelper.IsRestrictedCobId(syncData.CanId) || CobIdHelper.IsExtendendCobId(syncData.CanId))
                                             {
@@ -486,7 +486,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                                                     }
                                                 }
 
-                                                if (canTimeStamp.TimeType != TimeType.Deactivated)
+                                                if (canTimeStamp.TimeType != TimeType.Disabled)
                                                 {
                                                     if (CobIdHelper.IsRestrictedCobId(canTimeStamp.CanId) || CobIdHelper.IsExtendendCobId(canTimeStamp.CanId))
                                                     {

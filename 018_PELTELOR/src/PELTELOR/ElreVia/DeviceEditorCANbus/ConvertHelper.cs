@@ -159,7 +159,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 
             for (int i = 0; i < byAddress.Length; i++)
             {
-                sbText.Append(converter.GetInteger(byAddress[i], TypeClass.Unsigned));
+                sbText.Append(converter.GetInteger(byAddress[i], TypeClass.T_UDINT));
                 if (i < (byAddress.Length - 1))
                     sbText.Append(",");
             }

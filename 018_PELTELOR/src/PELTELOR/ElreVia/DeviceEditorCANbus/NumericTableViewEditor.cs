@@ -151,7 +151,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                 }
 
 				// adjust size and set boundry space of nodeid
-				_num.Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Cell);
+				_num.Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Entire);
 
 				// Set parameters from col
 				_num.Minimum = _minValue;

@@ -944,7 +944,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 						    }
 						    if(subparamItem != null && subparamItem.HasSubElements)
 						    {
-						        LanguageModel.IConverterToIEC tmp = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, LanguageModel.DisplayMode.Hex);
+						        LanguageModel.IConverterToIEC tmp = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, LanguageModel.DisplayMode.Hexadecimal);
 
 						        string index = tmp.GetInteger(mapping.uiIndex, LanguageModel.TypeClass.UInt);
 						        subparamItem.SubElements["Index"].Value = index;
@@ -1078,7 +1078,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 
         public static string CalculateDriverSpecific(uint uiPDOIndex, ushort usStartBitInPDO, ushort usStopBitInPdo)
         {    
-            LanguageModel.IConverterToIEC conv = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, LanguageModel.DisplayMode.Hex);
+            LanguageModel.IConverterToIEC conv = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, LanguageModel.DisplayMode.Hexadecimal);
             // Packs the three values into one DWORD: bits 0-7 hold the start bit, bits 8-15 the
             // end bit, and bits 16 and up the PDO number. For example, PDO number 2 with bits
             // 8..15 gives 0x00020F08. Start and end are masked to 8 bits, so positions above 255
@@ -1947,7 +1947,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 					ConfigVersion = CANConfigVersionManager.GetConfigVersion(con.GetDeviceObject());
 				}
 				
-				LanguageModel.IConverterToIEC conv = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, LanguageModel.DisplayMode.Hex);
+				LanguageModel.IConverterToIEC conv = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, LanguageModel.DisplayMode.Hexadecimal);
 
 				// is something at the outside forbids the modification of a specific PDO, bNoDelete will plug all holes.
 	            try
@@ -2624,7 +2624,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
             if (OD == null )
                 return false;
 
-            LanguageModel.IConverterToIEC conv = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, LanguageModel.DisplayMode.Hex);
+            LanguageModel.IConverterToIEC conv = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, LanguageModel.DisplayMode.Hexadecimal);
 
 			try
 			{

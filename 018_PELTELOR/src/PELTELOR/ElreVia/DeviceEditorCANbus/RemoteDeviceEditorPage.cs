@@ -2327,7 +2327,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                     SyncParameters syncParam;
                     if (!CANConfigurationManager.Instance.ReadSyncParameter(moddev.Device, out syncParam))
                         return;
-                    if (syncParam.eSyncType == SyncType.SYNC_NONE)
+                    if (syncParam.eSyncType == SyncType.DISABLED)
                     {
                         syncParam.eSyncType = SyncType.SYNC_CONSUMING;
                         CANConfigurationManager.Instance.SetSyncParameter(moddev.Device, syncParam);

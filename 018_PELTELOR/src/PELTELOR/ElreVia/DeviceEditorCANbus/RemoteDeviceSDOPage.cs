@@ -637,7 +637,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                                 IStringRef sdoTimeoutDescription = stringtable.CreateStringRef("", "", "");
                                 IStringRef sdoTimeoutName = stringtable.CreateStringRef("", "SDO_Timeout", textId);
 
-                                sdoTimeoutParam = parameterset.AddParameter(CANConstants.CAN_DEVICE_SDOTIMEOUT, sdoTimeoutName, sdoTimeoutDescription, AccessRight.Read, AccessRight.Full, ChannelType.None, "std:UDINT", section);
+                                sdoTimeoutParam = parameterset.AddParameter(CANConstants.CAN_DEVICE_SDOTIMEOUT, sdoTimeoutName, sdoTimeoutDescription, AccessRight.Read, AccessRight.ReadWrite, ChannelType.None, "std:UDINT", section);
                             }
                         }
                     }
@@ -1296,7 +1296,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                         var sdoTimeoutName = stringtable.CreateStringRef("", textId, "Explicit Deactivate PDOs");
 
                         // A newly created parameter starts with download switched off.
-                        explicitDeactivatePDOParam = parameterset.AddParameter(CANConstants.CAN_DEVICE_EXPLICITDEACTIVATEPDO, sdoTimeoutName, sdoTimeoutDescription, AccessRight.Read, AccessRight.Full, ChannelType.None, "std:BOOL", section);
+                        explicitDeactivatePDOParam = parameterset.AddParameter(CANConstants.CAN_DEVICE_EXPLICITDEACTIVATEPDO, sdoTimeoutName, sdoTimeoutDescription, AccessRight.Read, AccessRight.ReadWrite, ChannelType.None, "std:BOOL", section);
                         // set PSD for new Parameter
                         if (explicitDeactivatePDOParam is IParameter4)
                             (explicitDeactivatePDOParam as IParameter4).SetDownload(false);

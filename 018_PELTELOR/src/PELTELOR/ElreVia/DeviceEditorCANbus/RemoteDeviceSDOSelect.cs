@@ -48,7 +48,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 		private ArrayList _sdosInList = new ArrayList();
 		ObjectDictionary _OD = new ObjectDictionary();
 
-		ElreVia.Core.LanguageModel.TypeClass _eDataType = TypeClass.Udint;
+		ElreVia.Core.LanguageModel.TypeClass _eDataType = TypeClass.T_UDINT;
 		private string _stDefault = "";
 		uint _uiNodeID;
 		bool _bSelectionEventDisabled = false;
@@ -898,7 +898,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 			sdoitem.sDefault = _stDefault;
 			// Undefined is set while several nodes are selected. The fallback picks DINT when the
 			// value contains a minus sign, otherwise UDINT.
-			if (this.eDataType == TypeClass.Undefined)
+			if (this.eDataType == TypeClass.T_NONE)
 			{
 				if (sdoitem.sValue.Contains("-"))
 				{
@@ -906,7 +906,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 				}
 				else
 				{
-					sdoitem.eDataType = TypeClass.Udint;
+					sdoitem.eDataType = TypeClass.T_UDINT;
 				}
 			}
 			else
@@ -1029,7 +1029,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 				}
 
 				// prevent datatype checking when multiple items are selected
-				this.eDataType = TypeClass.Undefined;
+				this.eDataType = TypeClass.T_NONE;
 
 			}
 			else
@@ -1292,22 +1292,22 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 				{
 					if (CANHelper.CheckValues("USINT", stValue))
 					{
-						return TypeClass.Usint;
+						return TypeClass.T_USINT;
 					}
 					else if (CANHelper.CheckValues("SINT", stValue))
 					{
-						return TypeClass.Sint;
+						return TypeClass.T_SINT;
 					}
 					else
 					{
-						return TypeClass.Usint;  // if value is not in DT range to workaround show_object method issue
+						return TypeClass.T_USINT;  // if value is not in DT range to workaround show_object method issue
 					}
 				}
 				else if (_numLength.Value <= 16)
 				{
 					if (CANHelper.CheckValues("UINT", stValue))
 					{
-						return TypeClass.Uint;
+						return TypeClass.T_UINT;
 					}
 					else if (CANHelper.CheckValues("INT", stValue))
 					{
@@ -1315,14 +1315,14 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 					}
 					else
 					{
-						return TypeClass.Uint;  // if value is not in DT range to workaround show_object method issue
+						return TypeClass.T_UINT;  // if value is not in DT range to workaround show_object method issue
 					}
 				}
 				else if (_numLength.Value <= 32)
 				{
 					if (CANHelper.CheckValues("UDINT", stValue))
 					{
-						return TypeClass.Udint;
+						return TypeClass.T_UDINT;
 					}
 					else if (CANHelper.CheckValues("DINT", stValue))
 					{
@@ -1334,14 +1334,14 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 					}
 					else
 					{
-						return TypeClass.Udint; // if value is not in DT range to workaround show_object method issue
+						return TypeClass.T_UDINT; // if value is not in DT range to workaround show_object method issue
 					}
 				}
 			}
 			catch
 			{
 			}
-			return TypeClass.Udint; // if value is not in DT range to workaround show_object method issue
+			return TypeClass.T_UDINT; // if value is not in DT range to workaround show_object method issue
 		}
 
 		private void _tbValue_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)

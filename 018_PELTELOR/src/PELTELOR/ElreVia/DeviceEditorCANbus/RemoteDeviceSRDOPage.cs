@@ -129,7 +129,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 				{
 					foreach (var item in _RSRDOEditor.ConfigSRDOs.Values)
 					{
-						if (item.Type != SrdoType.None)
+						if (item.Type != SrdoType.NO_TYPE)
 						{
 							downSRDOCnt += 1;
 						}

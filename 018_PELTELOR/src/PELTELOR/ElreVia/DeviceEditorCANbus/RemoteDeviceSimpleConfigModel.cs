@@ -217,8 +217,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 			}
 			if (nColumnIndex == _model.COLUMN_INDEX)
 			{
-				string szIndex = converter.GetInteger(ItemData.uiIndex, TypeClass.RttiUInt32);
-				string szSubIndex = converter.GetInteger(ItemData.usSubIndex, TypeClass.RttiUInt16);
+				string szIndex = converter.GetInteger(ItemData.uiIndex, TypeClass.T_UDINT);
+				string szSubIndex = converter.GetInteger(ItemData.usSubIndex, TypeClass.T_UINT);
                 szSubIndex = szSubIndex.PadLeft(2, '0');
                 szIndex = szIndex + ":" + szSubIndex;
                 return szIndex;

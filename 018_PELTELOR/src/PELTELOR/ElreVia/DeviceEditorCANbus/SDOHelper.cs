@@ -461,7 +461,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                             // 29   TRUE  is reserved for 29-bit Identifier use
                             // 28-0 SYNC COB-ID
                             uiCOBID |= uiSyncCOBID & 0x80000000;
-                            if (pActual.eSyncType != SyncType.Disable)
+                            if (pActual.eSyncType != SyncType.DISABLED)
                             {
                                 uiCOBID |= pActual.uiSyncCOBID & 0x1FFFFFFF;
                             }
@@ -480,7 +480,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 
                             // With the manager's SYNC disabled, the cycle period and window length
                             // are written as 0.
-                            if (pActual.eSyncType != SyncType.Disable)
+                            if (pActual.eSyncType != SyncType.DISABLED)
                             {
                                 p.uiSyncCycleTime = pActual.uiSyncCycleTime;
                             }
@@ -489,7 +489,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                                 p.uiSyncCycleTime = 0;
                             }
 
-                            if (pActual.eSyncType != SyncType.Disable)
+                            if (pActual.eSyncType != SyncType.DISABLED)
                             {
                                 p.uiWindowLength = pActual.uiWindowLength;
                             }

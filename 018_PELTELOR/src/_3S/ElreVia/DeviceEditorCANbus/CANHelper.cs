@@ -194,7 +194,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 		/// Bestimmt den Typ des Devices von einem IMetaObject. 
 		/// Achtung: Wenn es sich um ein Inactive Device handelt, muss dieses zuerst geladen werden!
 		/// </summary>
-		public static CANopenDeviceType GetCANopenDeviceType(IMetaObject meta)
+		public static CANopenDeviceType GetCANopenDeviceType(this IMetaObject meta)
 		{
 			
 			CANopenDeviceType eType = CANopenDeviceType.NONE;
@@ -321,7 +321,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 					scanner.GetNext(out token);
 					do
 					{
-						if (token.Type == TokenType.IntConstBegin)
+						if (token.Type == TokenType.TOKEN_INTEGER)
 						{
 							scanner.GetInteger(token, out nValue, out signed, out Op, out IntegerOp);
 							if (IntegerOp == true)
@@ -351,11 +351,11 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 								}
 							}
 						}
-						else if (token.Type == TokenType.BoolConst)
+						else if (token.Type == TokenType.BoolLiteral)
 						{
 							scanner.GetBoolean(token);
 						}
-						else if (token.Type == TokenType.RealConstBegin)
+						else if (token.Type == TokenType.Number)
 						{
 							if ((datatype.BaseType.Class != TypeClass.REAL) &&
 							    (datatype.BaseType.Class != TypeClass.LREAL))
@@ -368,7 +368,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 								return (false);
 							}
 						}
-						else if (token.Type == TokenType.StringConst)
+						else if (token.Type == TokenType.StringLiteral)
 						{
 							return (false);
 						}
@@ -376,7 +376,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 						// Commas are not counted, so nDataCount is the number of values. It may
 						// not exceed the element count, typeSize / baseTypeSize; a scalar allows
 						// exactly one value.
-						if (token.Type != TokenType.Comma)
+						if (token.Type != TokenType.COMMA)
 						{
 							nDataCount++;
 						}
@@ -579,7 +579,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 		/// <summary>
 		/// Liefert den CAN Manager im dem das Device sitzt.
 		/// </summary>
-		public static IDeviceObject GetCanOpenManagerDevice(IDeviceObject slavedevice)
+		public static IDeviceObject GetCanOpenManagerDevice(this IDeviceObject slavedevice)
 		{
 			IMetaObject metaManager = slavedevice.MetaObject;
 			while (metaManager != null && metaManager.ParentObjectGuid != Guid.Empty)
@@ -799,7 +799,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 			                                                       connector.ConnectorRole == ConnectorRole.Child;}));
 		}
 		
-		public static IConnector GetRemoteDeviceConnector(IDeviceObject RemoteDevice)
+		public static IConnector GetRemoteDeviceConnector(this IDeviceObject RemoteDevice)
 		{
 			return (CANopenCommon.DeviceObjectHelper.GetConnector(RemoteDevice, 
 			                                                      delegate(IConnector connector) 
@@ -887,7 +887,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 		/// Any missing sub-element stops the reading part way through; entries already added are
 		/// kept, and the rest keep their defaults. Baud rate keys are in kbit/s.
 		/// </summary>
-		public static SupportedFunctions GetSupportedFunctions(IDeviceObject device)
+		public static SupportedFunctions GetSupportedFunctions(this IDeviceObject device)
 		{
 			IConverterFromIEC converter = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
 			SupportedFunctions data = new SupportedFunctions();

@@ -68,7 +68,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.OldImplementation.Controls
         {
             sdoRange = new SDOParameter(_tbRangeName.Text, _cbDatatype.Text);
             // Any state other than readable is treated as writable.
-            sdoRange.AccessType = _rbReadable.Checked ? SdoAccessType.ReadOnly : SdoAccessType.Writable;
+            sdoRange.AccessType = _rbReadable.Checked ? SdoAccessType.Readable : SdoAccessType.Writeable;
             sdoRange.nCount = (int)_numCount.Value;
         }
 

@@ -442,6 +442,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Callstack
 
 			private Guid _appGuid;
 			private IAbsoluteAddressInfo _adrInfo;
+			private EmptyExpression _emptyExpression;
 		}
 
 		internal class AbsoluteAddressInfo : IAbsoluteAddressInfo

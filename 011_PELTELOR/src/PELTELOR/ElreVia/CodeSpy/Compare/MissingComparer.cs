@@ -49,7 +49,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Compare
                     s2 = (string)csn2.GetValue(_iColumn);
                     stringCaseInsensitiveCompare = true;
                     break;
-                case MissingNode.COLIDX_CODESIZE:
+                case MissingNode.COLIDX_CODES:
                     i1 = (int)csn1.GetValue(_iColumn);
                     i2 = (int)csn2.GetValue(_iColumn);
                     // Despite its name this flag selects the numeric comparison of code sizes.

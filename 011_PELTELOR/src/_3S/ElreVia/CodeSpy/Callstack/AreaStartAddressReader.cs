@@ -9,6 +9,8 @@ namespace PELTELOR.ElreVia.CodeSpy.Callstack
     {
         internal partial class EmptyExpression : IExpression5
         {
+            private ICompiledType _type;
+
             /// <summary>
             /// Requires the language model builder to implement ILanguageModelBuilder5; otherwise
             /// builder5 is null and the next line throws.

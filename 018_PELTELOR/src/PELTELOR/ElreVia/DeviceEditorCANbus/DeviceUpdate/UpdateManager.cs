@@ -160,7 +160,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.DeviceUpdate
                         var accessright = newparam.GetAccessRight(false);
                         dataElement.SetDefaultValue(newparam.DefaultValue);
 
-                        if (oldparam is IParameter4 && accessright == AccessRight.READONLY)
+                        if (oldparam is IParameter4 && accessright == AccessRight.Read)
                         {
                             (oldparam as IParameter4).SetDownload(newparam.Download);
                         }

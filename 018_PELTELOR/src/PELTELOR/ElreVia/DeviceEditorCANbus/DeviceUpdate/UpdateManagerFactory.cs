@@ -19,7 +19,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.DeviceUpdate
     {
         public bool GetMatch(IDeviceObject deviceObject, IConnector connector)
         {
-            return (connector.ModuleType == CANConstants.CAN_TYPE && connector.ConnectorRole == ConnectorRole.Manager);
+            return (connector.ModuleType == CANConstants.CAN_TYPE && connector.ConnectorRole == ConnectorRole.Parent);
         }
 
         /// <summary>

@@ -21,7 +21,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.Safety
         /// </summary>
         public static List<ODObject> GenerateSDOs(ImplicitSDOFactory factory, IConnector con)
         {
-            IConverterToIEC3 convertIEC = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hex) as IConverterToIEC3;
+            IConverterToIEC3 convertIEC = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal) as IConverterToIEC3;
             IConverterFromIEC converterFromIEC = APEnvironment.LanguageModelMgr.GetConverterFromIEC();
 
 			bool bUpdateSDOsFully = true;

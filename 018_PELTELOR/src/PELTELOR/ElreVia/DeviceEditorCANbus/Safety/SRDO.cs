@@ -768,22 +768,22 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.Safety
                         // An identifier taken from the configuration becomes a fixed formula. A
                         // formula stored in the optional parameter replaces it further down.
                         COBID1 = COBID1InConfig;
-                        IsCOBID1ReadOnly = (param.GetAccessRight(false) == AccessRight.READ);
+                        IsCOBID1ReadOnly = (param.GetAccessRight(false) == AccessRight.Read);
                         break;
                     case "RefreshTime":
                         converter.GetInteger(subElement.Value, out value, out iectype);
                         RefreshTime = System.Convert.ToUInt16(value);
-                        IsRefreshTimeReadonly = (param.GetAccessRight(false) == AccessRight.READ);
+                        IsRefreshTimeReadonly = (param.GetAccessRight(false) == AccessRight.Read);
                         break;
                     case "SCT":
                         converter.GetInteger(subElement.Value, out value, out iectype);
                         SCT = System.Convert.ToUInt16(value);
-                        IsRefreshTimeReadonly = (param.GetAccessRight(false) == AccessRight.READ);
+                        IsRefreshTimeReadonly = (param.GetAccessRight(false) == AccessRight.Read);
                         break;                       
                     case "SRVT":
                         converter.GetInteger(subElement.Value, out value, out iectype);
                         SRVT = System.Convert.ToByte(value);
-                        IsSRVTReadOnly = (param.GetAccessRight(false) == AccessRight.READ);
+                        IsSRVTReadOnly = (param.GetAccessRight(false) == AccessRight.Read);
                         break;
                     case "Direction":
                         converter.GetInteger(subElement.Value, out value, out iectype);
@@ -793,7 +793,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.Safety
                             Type = SrdoType.TX;
                         else if (dir == InformationDirection.RX)
                             Type = SrdoType.RX;
-                        IsDirectionReadonly = (param.GetAccessRight(false) == AccessRight.READ);
+                        IsDirectionReadonly = (param.GetAccessRight(false) == AccessRight.Read);
                         break;
                     case "CRC":
                         converter.GetInteger(subElement.Value, out value, out iectype);
@@ -832,7 +832,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.Safety
             var param = con.HostParameterSet.GetParameter(lMapParamID) as IParameter10;
             if (param != null)
             {
-                IsMappingReadOnly = (param.GetAccessRight(false) == AccessRight.READ);
+                IsMappingReadOnly = (param.GetAccessRight(false) == AccessRight.Read);
                 // Sub-elements are read in pairs of plain and inverse. An odd count would fail on
                 // the last pair.
                 for (int i = 0; i < param.SubElements.Count; i += 2) //insert mapping. each mapping has mapping and inverse mapping
@@ -861,7 +861,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.Safety
 				if (param == null)
 				{
 					param = conToModify.HostParameterSet.AddParameter(commID, Name, 
-						AccessRight.READ, AccessRight.READWRITE, 
+						AccessRight.Read, AccessRight.ReadWrite, 
 						ChannelType.None, "localTypes:Struct_SRDOCommunicationParameter") as IParameter10;
 				}
                 if (param != null)
@@ -880,51 +880,51 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.Safety
                         {
                             case "COBID1":
                                 uint uiCOBId1 = COBID1;
-                                AccessRight acr1 = IsCOBID1ReadOnly ? AccessRight.READ : AccessRight.READWRITE;
+                                AccessRight acr1 = IsCOBID1ReadOnly ? AccessRight.Read : AccessRight.ReadWrite;
                                 subElement.SetAccessRight(false, acr1);
                                 subElement.Value = converter.GetInteger(uiCOBId1, TypeClass.DWord);
                                 COBID1InConfig=uiCOBId1;
                                 break;
                             case "COBID2":
-                                AccessRight acr2 = IsCOBID2ReadOnly ? AccessRight.READ : AccessRight.READWRITE;
+                                AccessRight acr2 = IsCOBID2ReadOnly ? AccessRight.Read : AccessRight.ReadWrite;
                                 subElement.SetAccessRight(false, acr2);
                                 subElement.Value = converter.GetInteger(COBID2, TypeClass.DWord);
                                 break;
                             case "RefreshTime":
-                                AccessRight acr3 = IsRefreshTimeReadonly ? AccessRight.READ : AccessRight.READWRITE;
+                                AccessRight acr3 = IsRefreshTimeReadonly ? AccessRight.Read : AccessRight.ReadWrite;
                                 subElement.SetAccessRight(false, acr3);
                                 subElement.Value = converter.GetInteger(RefreshTime, TypeClass.UInt);
                                 break;
                             case "SCT":
-                                AccessRight acr8 = IsSCTReadonly ? AccessRight.READ : AccessRight.READWRITE;
+                                AccessRight acr8 = IsSCTReadonly ? AccessRight.Read : AccessRight.ReadWrite;
                                 subElement.SetAccessRight(false, acr8);
                                 subElement.Value = converter.GetInteger(SCT, TypeClass.UInt);
                                 break;
                             case "SRVT":
-                                AccessRight acr4 = IsSRVTReadOnly ? AccessRight.READ : AccessRight.READWRITE;
+                                AccessRight acr4 = IsSRVTReadOnly ? AccessRight.Read : AccessRight.ReadWrite;
                                 subElement.SetAccessRight(false, acr4);
                                 subElement.Value = converter.GetInteger(SRVT, TypeClass.Byte);
                                 break;
                             case "Direction":
-                                AccessRight acr5 = IsDirectionReadonly ? AccessRight.READ : AccessRight.READWRITE;
+                                AccessRight acr5 = IsDirectionReadonly ? AccessRight.Read : AccessRight.ReadWrite;
                                 subElement.SetAccessRight(false, acr5);
                                 subElement.Value = converter.GetInteger((byte)Direction, TypeClass.Byte);
                                 break;
                             case "CRC":
-                                subElement.SetAccessRight(false, AccessRight.READWRITE);
-                                subElement.SetAccessRight(true, AccessRight.READ);
+                                subElement.SetAccessRight(false, AccessRight.ReadWrite);
+                                subElement.SetAccessRight(true, AccessRight.Read);
                                 subElement.Value = converter.GetInteger(CRC, TypeClass.Word);
                                 break;
                             case "CRCSubIndex":
-                                subElement.SetAccessRight(false, AccessRight.READ);
-                                subElement.SetAccessRight(true, AccessRight.READ);
+                                subElement.SetAccessRight(false, AccessRight.Read);
+                                subElement.SetAccessRight(true, AccessRight.Read);
                                 // The checksum sub-index is the offset from 0x1300. For example,
                                 // 0x1301 gives 1.
                                 subElement.Value = converter.GetInteger(CommObjectIndex - 0x1300, TypeClass.Byte);
                                 break;
                             case "Length":
-                                subElement.SetAccessRight(false, AccessRight.READ);
-                                subElement.SetAccessRight(true, AccessRight.READ);
+                                subElement.SetAccessRight(false, AccessRight.Read);
+                                subElement.SetAccessRight(true, AccessRight.Read);
                                 subElement.Value = converter.GetInteger(this.DataLength, TypeClass.Byte);
                                 break;
                         }
@@ -941,7 +941,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.Safety
                 param = conToModify.HostParameterSet.GetParameter(commID) as IParameter10;
                 if (param == null)
                 {
-                    param = conToModify.HostParameterSet.AddParameter(commID, Name,  AccessRight.READ, AccessRight.READWRITE,ChannelType.None, "localTypes:Struct_SRDOInfo") as IParameter10;
+                    param = conToModify.HostParameterSet.AddParameter(commID, Name,  AccessRight.Read, AccessRight.ReadWrite,ChannelType.None, "localTypes:Struct_SRDOInfo") as IParameter10;
                 }
                 if (param != null)
                 {
@@ -979,11 +979,11 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.Safety
             MappingList.RemoveAll(mapping => mapping.Datatype == null);//datatype is calculated in loading
             if (MappingList.Count > 0)
             {
-                AccessRight mapAcr = bReadOnly ? AccessRight.READ : AccessRight.READWRITE;
+                AccessRight mapAcr = bReadOnly ? AccessRight.Read : AccessRight.ReadWrite;
                 string mapDescr = String.Format("SRDO {0} Mapping", CommObjectIndex - 0x1300);
                 // Two array elements per mapping. For example, 3 mappings give ARRAY[0..5].
                 var mapDatatype = String.Format("localTypes:ARRAY[0..{0}] of " + CANConstants.CAN_STRUCT_PDO_MAPPING, (MappingList.Count * 2) - 1);
-                var ma = conToModify.HostParameterSet.AddParameter(lMapId, mapDescr, AccessRight.READ, mapAcr, ChannelType.None, mapDatatype) as IParameter10;
+                var ma = conToModify.HostParameterSet.AddParameter(lMapId, mapDescr, AccessRight.Read, mapAcr, ChannelType.None, mapDatatype) as IParameter10;
                 if (ma != null)
                 {
                     ma.SetDownload(false);

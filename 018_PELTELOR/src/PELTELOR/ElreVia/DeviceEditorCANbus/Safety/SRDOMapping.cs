@@ -158,7 +158,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.Safety
             // A TX SRDO feeds PLC inputs and an RX SRDO takes PLC outputs; an inactive SRDO has
             // its channel parameter removed.
             ChannelType iChannel = SRDODirection == InformationDirection.TX ? ChannelType.Input : ChannelType.Output;
-            if (SRDODirection == InformationDirection.Inactive)
+            if (SRDODirection == InformationDirection.NONE)
                 iChannel = ChannelType.None;
 
             if (iChannel == ChannelType.None)

@@ -289,7 +289,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
 
         public InformationDirection GetSRDODirection(uint uiSRDOIndex)
         {
-            InformationDirection eDirection = InformationDirection.None;
+            InformationDirection eDirection = InformationDirection.NONE;
             dtSRDODirection.TryGetValue(uiSRDOIndex, out eDirection);
             return eDirection;
         }
@@ -788,7 +788,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
                 this.UpdateVariableMappings(options);
 
                 IParameter HostPara = null;
-                LanguageModel.IConverterToIEC converter = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hex);
+                LanguageModel.IConverterToIEC converter = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
 
                 OD_IEC_Converter od_Conv = new OD_IEC_Converter(slaveParams, this);
                 OD_IEC_Definition od_Def = od_Conv.GetIECDefinition();
@@ -925,7 +925,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
         {
             BitArray SRDODirections = new BitArray(64);
 
-            LanguageModel.IConverterToIEC converter = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hex);
+            LanguageModel.IConverterToIEC converter = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
 
             SRDOInfo SRDO_Info = new SRDOInfo(this);
             this.UpdateSRDOObjects(SRDO_Info);
@@ -1070,7 +1070,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
                 foreach (SRDOObject SRDO in SRDO_Info.lSRDOList.Values)
                 {
                     ChannelType type = ChannelType.None;
-                    if (SRDO.InformationDirection != InformationDirection.None)
+                    if (SRDO.InformationDirection != InformationDirection.NONE)
                     {
                         SRDO.AllowedInformationDirection = SRDO.InformationDirection;
                         SetSRDODirection(SRDO.uiIndex, SRDO.AllowedInformationDirection);
@@ -1342,7 +1342,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
 
             if (bIsSafe)
             {
-                LanguageModel.IConverterToIEC converter = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hex);
+                LanguageModel.IConverterToIEC converter = APEnvironment.LanguageModelMgr.GetConverterToIEC(true, true, DisplayMode.Hexadecimal);
 
                 IParameter13 param13 = param as IParameter13;
                 uint uiStartBit = mapping.uiStartBit;

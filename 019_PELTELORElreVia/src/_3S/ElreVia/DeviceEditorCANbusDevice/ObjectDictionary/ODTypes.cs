@@ -33,38 +33,38 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
 		{
 			switch (GetTypeClass(dt))
 			{
-				case TypeClass.DT_Bool:
+				case TypeClass.T_BOOL:
 					return "std:BOOL";
-				case TypeClass.DT_Bit:
+				case TypeClass.T_BIT:
 					return "std:BIT";
-				case TypeClass.DT_SInt8:
+				case TypeClass.T_SINT:
 					return "std:SINT";
-				case TypeClass.DT_SInt16:
+				case TypeClass.T_INT:
 					return "std:INT";
-				case TypeClass.DT_SInt32:
+				case TypeClass.T_DINT:
 					return "std:DINT";
-				case TypeClass.DT_UInt8:
+				case TypeClass.T_USINT:
 					return "std:USINT";
-				case TypeClass.DT_UInt16:
+				case TypeClass.T_UINT:
 					return "std:UINT";
-				case TypeClass.DT_UInt32:
+				case TypeClass.T_UDINT:
 					return "std:UDINT";
-				case TypeClass.DT_UInt64:
+				case TypeClass.T_ULINT:
 					return "std:ULINT";
-				case TypeClass.DT_Real32:
+				case TypeClass.T_REAL:
 					return "std:REAL";
-				case TypeClass.DT_Real64:
+				case TypeClass.T_LREAL:
 					return "std:LREAL";
-				case TypeClass.DT_SInt64:
+				case TypeClass.T_LINT:
 					return "std:LINT";
-				case TypeClass.DT_Bit8:
+				case TypeClass.T_LWORD:
 					// DT_Bit8 maps to LWORD.
 					return "std:LWORD";
-				case TypeClass.DT_TimeOfDay:
+				case TypeClass.T_TIMEOFDAY:
 					return "std:TIME_OF_DAY";
-				case TypeClass.DT_String:
+				case TypeClass.T_STRING:
 					return "std:STRING";
-				case TypeClass.DT_WString:
+				case TypeClass.T_WSTRING:
 					return "std:WSTRING";
 			}
 
@@ -83,49 +83,49 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
 				case DataTypes.BOOLEAN:
 					// BOOLEAN is also accepted as an 8-bit unsigned or 1-byte bit string, matching
 					// its 1-byte size.
-					return new TypeClass[]{ TypeClass.DT_Bool, TypeClass.DT_UInt8, TypeClass.DT_Bit1};
+					return new TypeClass[]{ TypeClass.T_BOOL, TypeClass.T_USINT, TypeClass.T_BYTE};
 				case DataTypes.INTEGER8:
-					return new TypeClass[]{ TypeClass.DT_SInt8, TypeClass.DT_Bit1};
+					return new TypeClass[]{ TypeClass.T_SINT, TypeClass.T_BYTE};
 				case DataTypes.INTEGER16:
-					return new TypeClass[] { TypeClass.DT_SInt16, TypeClass.DT_Bit2 }; 
+					return new TypeClass[] { TypeClass.T_INT, TypeClass.T_WORD }; 
 				case DataTypes.INTEGER32:
-					return new TypeClass[] { TypeClass.DT_SInt32, TypeClass.DT_Bit4 };
+					return new TypeClass[] { TypeClass.T_DINT, TypeClass.T_DWORD };
 				case DataTypes.UNSIGNED8:
-					return new TypeClass[] { TypeClass.DT_UInt8, TypeClass.DT_Bit1 };
+					return new TypeClass[] { TypeClass.T_USINT, TypeClass.T_BYTE };
 				case DataTypes.UNSIGNED16:
-					return new TypeClass[] { TypeClass.DT_UInt16, TypeClass.DT_Bit2 };
+					return new TypeClass[] { TypeClass.T_UINT, TypeClass.T_WORD };
 				case DataTypes.UNSIGNED32:
-					return new TypeClass[] { TypeClass.DT_UInt32, TypeClass.DT_Bit4 };
+					return new TypeClass[] { TypeClass.T_UDINT, TypeClass.T_DWORD };
 				case DataTypes.REAL32:
-					return new TypeClass[] { TypeClass.DT_Real32, TypeClass.DT_Bit4 };
+					return new TypeClass[] { TypeClass.T_REAL, TypeClass.T_DWORD };
 				case DataTypes.VISIBLE_STRING:
-					return new TypeClass[] { TypeClass.DT_String  };
+					return new TypeClass[] { TypeClass.T_STRING  };
 				case DataTypes.INTEGER24:
-					return new TypeClass[] { TypeClass.DT_SInt32, TypeClass.DT_Bit4 };
+					return new TypeClass[] { TypeClass.T_DINT, TypeClass.T_DWORD };
 				case DataTypes.REAL64:
-					return new TypeClass[] { TypeClass.DT_Real64, TypeClass.DT_Bit8 };
+					return new TypeClass[] { TypeClass.T_LREAL, TypeClass.T_LWORD };
 				//At the moment we don't have 40-48-56-64 Bit SIGNED integers, but later they will probably exist.
 				//Until then we treat them as 64 Bit signed Integers
 				case DataTypes.INTEGER40:
-					return new TypeClass[] { TypeClass.DT_SInt64, TypeClass.DT_Bit8 };
+					return new TypeClass[] { TypeClass.T_LINT, TypeClass.T_LWORD };
 				case DataTypes.INTEGER48:
-					return new TypeClass[] { TypeClass.DT_SInt64, TypeClass.DT_Bit8 };
+					return new TypeClass[] { TypeClass.T_LINT, TypeClass.T_LWORD };
 				case DataTypes.INTEGER56:
-					return new TypeClass[] { TypeClass.DT_SInt64, TypeClass.DT_Bit8 };
+					return new TypeClass[] { TypeClass.T_LINT, TypeClass.T_LWORD };
 				case DataTypes.INTEGER64:
-					return new TypeClass[] { TypeClass.DT_SInt64, TypeClass.DT_Bit8 };
+					return new TypeClass[] { TypeClass.T_LINT, TypeClass.T_LWORD };
 				//At the moment we don't have 24-40-48-56-64 Bit UNSIGNED integers, but later they will probably exist.
 				//Until then we treat them as 32/64 Bit unsigned Integers
 				case DataTypes.UNSIGNED24:
-					return new TypeClass[] { TypeClass.DT_UInt32, TypeClass.DT_Bit4 };
+					return new TypeClass[] { TypeClass.T_UDINT, TypeClass.T_DWORD };
 				case DataTypes.UNSIGNED40:
-					return new TypeClass[] { TypeClass.DT_UInt64, TypeClass.DT_Bit8 };
+					return new TypeClass[] { TypeClass.T_ULINT, TypeClass.T_LWORD };
 				case DataTypes.UNSIGNED48:
-					return new TypeClass[] { TypeClass.DT_UInt64, TypeClass.DT_Bit8 };
+					return new TypeClass[] { TypeClass.T_ULINT, TypeClass.T_LWORD };
 				case DataTypes.UNSIGNED56:
-					return new TypeClass[] { TypeClass.DT_UInt64, TypeClass.DT_Bit8 };
+					return new TypeClass[] { TypeClass.T_ULINT, TypeClass.T_LWORD };
 				case DataTypes.UNSIGNED64:
-					return new TypeClass[] { TypeClass.DT_UInt64, TypeClass.DT_Bit8 };
+					return new TypeClass[] { TypeClass.T_ULINT, TypeClass.T_LWORD };
 
 				default:
 					return new TypeClass[] { TypeClass.None };
@@ -142,53 +142,53 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
 			switch (dt)
 			{
 				case DataTypes.BOOLEAN:
-					return TypeClass.DT_Bool;
+					return TypeClass.T_BOOL;
 				case DataTypes.INTEGER8:
-					return TypeClass.DT_SInt8;
+					return TypeClass.T_SINT;
 				case DataTypes.INTEGER16:
-					return TypeClass.DT_SInt16;
+					return TypeClass.T_INT;
 				case DataTypes.INTEGER32:
-					return TypeClass.DT_SInt32;
+					return TypeClass.T_DINT;
 				case DataTypes.UNSIGNED8:
-					return TypeClass.DT_UInt8;
+					return TypeClass.T_USINT;
 				case DataTypes.UNSIGNED16:
-					return TypeClass.DT_UInt16;
+					return TypeClass.T_UINT;
 				case DataTypes.UNSIGNED32:
-					return TypeClass.DT_UInt32;
+					return TypeClass.T_UDINT;
 				case DataTypes.REAL32:
-					return TypeClass.DT_Real32;
+					return TypeClass.T_REAL;
 				case DataTypes.VISIBLE_STRING:
-					return TypeClass.DT_String;
+					return TypeClass.T_STRING;
 				case DataTypes.OCTET_STRING:
-					return TypeClass.DT_String;
+					return TypeClass.T_STRING;
 				case DataTypes.UNICODE_STRING:
-					return TypeClass.DT_String;
+					return TypeClass.T_STRING;
 				case DataTypes.TIME_OF_DAY:
-					return TypeClass.DT_Time;
+					return TypeClass.T_TIME;
 				case DataTypes.TIME_DIFFERENCE:
-					return TypeClass.DT_Time;
+					return TypeClass.T_TIME;
 				case DataTypes.INTEGER24:
-					return TypeClass.DT_SInt32;
+					return TypeClass.T_DINT;
 				case DataTypes.REAL64:
-					return TypeClass.DT_Real64;
+					return TypeClass.T_LREAL;
 				case DataTypes.INTEGER40:
-					return TypeClass.DT_SInt64;
+					return TypeClass.T_LINT;
 				case DataTypes.INTEGER48:
-					return TypeClass.DT_SInt64;
+					return TypeClass.T_LINT;
 				case DataTypes.INTEGER56:
-					return TypeClass.DT_SInt64;
+					return TypeClass.T_LINT;
 				case DataTypes.INTEGER64:
-					return TypeClass.DT_SInt64;
+					return TypeClass.T_LINT;
 				case DataTypes.UNSIGNED24:
-					return TypeClass.DT_UInt32;
+					return TypeClass.T_UDINT;
 				case DataTypes.UNSIGNED40:
-					return TypeClass.DT_UInt64;
+					return TypeClass.T_ULINT;
 				case DataTypes.UNSIGNED48:
-					return TypeClass.DT_UInt64;
+					return TypeClass.T_ULINT;
 				case DataTypes.UNSIGNED56:
-					return TypeClass.DT_UInt64;
+					return TypeClass.T_ULINT;
 				case DataTypes.UNSIGNED64:
-					return TypeClass.DT_UInt64;
+					return TypeClass.T_ULINT;
 				default:
 					return TypeClass.None;
 			}

@@ -924,9 +924,9 @@ namespace PELTELOR.ElreVia.CodeSpy.DetailViews.Signature
             Point newXPosition = _cbSTSize.Location;
 
             // With no extra info the checkbox row is reclaimed by the text area. This grows the
-            // height each time it is called, so repeated calls with None keep enlarging it. The
+            // height each time it is called, so repeated calls with Undefined keep enlarging it. The
             // else branch only moves the area back down and does not shrink it.
-            if (eFoundAdditionalInfo == EEditorPosition.None)
+            if (eFoundAdditionalInfo == EEditorPosition.Undefined)
             {
                 // Found nothing - no CheckBoxes shown
                 _tbSTTextArea.Height += _cbSTSize.Height;
