@@ -35,6 +35,8 @@ namespace Product.Tests
 
 		public static Process Start(string args)
 		{
+			// The installer makes the product's common folder; the program stops without it.
+			Directory.CreateDirectory(CommonApplicationFolder);
 			var info = new ProcessStartInfo("mono", "\"" + Path.Combine(Folder, "MT9000.exe") + "\" " + args)
 			{
 				UseShellExecute = false,
@@ -105,7 +107,6 @@ namespace Product.Tests
 		public void ConsoleRunscriptAnswersKeyedPromptsAndWritesItsLastLogEntries()
 		{
 			var logs = Path.Combine(Path.GetTempPath(), "Logs", MT9000Process.ProductPathComponent);
-			Directory.CreateDirectory(MT9000Process.CommonApplicationFolder);
 			var script = Path.Combine(Path.GetTempPath(), "t077-prompt.py");
 			var project = Path.Combine(Path.GetTempPath(), "t077-last.project");
 			File.WriteAllText(script, "system.prompt_answers['Continue'] = PromptResult.Yes\nsystem.process_script_prompts = True\n"
@@ -138,7 +139,6 @@ namespace Product.Tests
 			var logs = Path.Combine(Path.GetTempPath(), "Logs", MT9000Process.ProductPathComponent);
 			if (Directory.Exists(logs))
 				Directory.Delete(logs, true);
-			Directory.CreateDirectory(MT9000Process.CommonApplicationFolder);
 			var project = Path.Combine(Path.GetTempPath(), "t077-file.project");
 			File.WriteAllText(project, string.Empty);
 			var options = @"SOFTWARE\Weldera Electronics\MasterTool\Configuration";
