@@ -12,6 +12,8 @@ using System.Linq;
 
 namespace Hadron
 {
+  using ProjectUpdate = Evsatro.Devices.ProjectUpdate.ProjectUpdate;
+
   /// <summary>
   /// Constructed by the component manager; the update action is registered later, once all system
   /// instances exist.

@@ -116,9 +116,9 @@ namespace Hadron
 
         private bool IsRedundant(IMetaObjectStub targetStub)
         {
-            // Only plain Redundant gets the redundant MainPrg; RedundantCrossed gets the single
+            // Only Primary gets the redundant MainPrg; RedundantCrossed gets the single
             // version.
-            return RedundancyHelper.GetRedundancyInfoFrom(targetStub) == RedundancyInfoEnum.Redundant;
+            return RedundancyHelper.GetRedundancyInfoFrom(targetStub) == RedundancyInfoEnum.Primary;
         }
 
         private IMetaObjectStub GetMainPrgStub(IMetaObjectStub targetStub)

@@ -135,7 +135,7 @@ namespace Hadron
         {
             // A redundancy object in a project marked non-redundant is an error; a missing object
             // is not an error in any mode.
-            if (redundancyObject != null && redundancyInfo == RedundancyInfoEnum.NonRedundant)
+            if (redundancyObject != null && redundancyInfo == RedundancyInfoEnum.NotRedundant)
             {
                 CodeBase.Messages.CompilationMessageStore.AddMessage(
                     new CodeBase.Messages.Message(
@@ -153,9 +153,9 @@ namespace Hadron
         [Obsolete("MULTI-TARGET.")]
         private static void VerifyRedudantPowerSupplies(int projectHandle, RedundancyInfoEnum redundancyInfo)
         {
-            // Only the plain Redundant mode requires both power supplies; RedundantCrossed and
+            // Only the Primary mode requires both power supplies; RedundantCrossed and
             // other modes skip this check.
-            if (redundancyInfo == RedundancyInfoEnum.Redundant)
+            if (redundancyInfo == RedundancyInfoEnum.Primary)
             {
                 bool isPrimaryPowerSupplyFound = false;
                 bool isSecondaryPowerSupplyFound = false;
@@ -543,7 +543,7 @@ namespace Hadron
             RedundancyInfoEnum redundancyInfo = RedundancyHelper.GetRedundancyInfo(primaryProject.Handle);
             // Redundant memory is checked in both the plain and the crossed redundant modes, after
             // location.
-            if (redundancyInfo == RedundancyInfoEnum.Redundant
+            if (redundancyInfo == RedundancyInfoEnum.Primary
                 || redundancyInfo == RedundancyInfoEnum.RedundantCrossed)
             {
                 RedundantMemoryUtils.VerifyRedundantMemory(primaryProject);

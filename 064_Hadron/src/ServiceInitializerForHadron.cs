@@ -25,6 +25,12 @@ namespace Hadron
                 .AddAs<TargetWizard.Programs.IProgramsCreator>().Service<Hadron.Wizard.Programs.ProgramsCreatorForHadron>()
                 .AddAs<INextoSystemProgramsInitializer>().Service<Hadron.Wizard.Programs.NextoSystemProgramsInitializerForHadron>();
 
+            ((IServiceBuilderForLifetime)builder.ScopedServices)
+                .Add<ITargetWizardRedundancyInfo, TargetWizardRedundancyInfo>();
+
+            builder.SingletonServices
+                .Add<Evsatro.DiagramEditor.OemSettings.IOemCommonFeatures, Evsatro.DiagramEditor.OemSettings.OemCommonFeatures>();
+
             builder.AddNextoFinderFor<INextoHXTag>();
         }
     }

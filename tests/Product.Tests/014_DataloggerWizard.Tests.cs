@@ -77,6 +77,56 @@ namespace Product.Tests
 		}
 
 		[Fact]
+		public void ConfirmingTheWizard_WritesTheProgramIntoANewPouOfTheBuiltApplicationAndAddsItToTheMainTask()
+		{
+			const int handle = 1404;
+			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+			IProject old = projects.PrimaryProject;
+			var repository = ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.DeviceObject.IDeviceRepository5>();
+			var cpu = repository.ImportDevice(new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes("<DeviceDescription><Device><DeviceIdentification><Type>4096</Type>"
+				+ "<Id>1404 0001</Id><Version>1.0.0.0</Version></DeviceIdentification><DeviceInfo><Name>CPU</Name></DeviceInfo></Device></DeviceDescription>")), repository.Sources[0], "", false);
+			var timer = new Timer { Interval = 50 };
+			timer.Tick += (s, e) =>
+			{
+				foreach (Form form in Application.OpenForms.OfType<DataloggerWizardConfigurationPageForm>().ToArray())
+				{
+					form.Controls.Find("singleLineMappingDone", true).Single().Text = "xLogDone";
+					form.DialogResult = DialogResult.OK;
+				}
+			};
+			try
+			{
+				projects.PrimaryProject = new HostProject { Handle = handle };
+				var addDevice = (CdsObjectsHelper.Devices.Services.IAddNewDeviceToProject)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(CdsObjectsHelper.Devices.Services.IAddNewDeviceToProject)).First());
+				IMetaObjectStub plc = CodeObject.Stubber.ToStub(handle, addDevice.Execute(new CodeObject.ObjectRef(handle, Guid.Empty), null, 4096, "1404 0001").ObjectGuid);
+				IMetaObjectStub app = CodeObject.MetaObjectStubExtension.GetChild<PELTELOR.ElreVia.ApplicationObject.IApplicationObject>(CodeObject.MetaObjectStubExtension.GetChild<PELTELOR.ElreVia.PlcLogicObject.IPlcLogicObject>(plc));
+				Func<Guid, IObject> create = guid => ComponentManager.Singleton.CreateInstance<IObjectFactory>(guid).Create();
+				Guid taskConfig = ObjectMgr.AddObject(handle, app.ObjectGuid, Guid.NewGuid(), create(CodeBase.Guids.ObjectGuids.TaskConfigurationFactoryGuid), "Task Configuration", -1);
+				Guid task = ObjectMgr.AddObject(handle, taskConfig, Guid.NewGuid(), create(CodeBase.Guids.ObjectGuids.TaskObjectFactoryGuid), "MainTask", -1);
+				Assert.True(((HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>()).Build(handle, app.ObjectGuid));
+
+				var factory = (DataloggerObjectFactory)ComponentManager.Singleton.CreateInstance<IObjectFactory>(FactoryGuid);
+				factory.ObjectNameControl.Text = "Logger";
+				Guid pou = ObjectMgr.AddObject(handle, app.ObjectGuid, Guid.NewGuid(), factory.Create(), "Logger", -1);
+				factory.ObjectCreated(handle, pou);
+				factory.WizardPage.CreateControl();
+				timer.Start();
+				factory.WizardPage.Dispose();
+
+				var read = (HostPOUObject)ObjectMgr.GetObjectToRead(handle, pou).Object;
+				Assert.Contains("\txLogDone: BOOL;", read.DeclarationText);
+				Assert.Contains("xLogDone := Datalogger.Done;", ((PELTELOR.ElreVia.STObject.ISTImplementationObject)read.Implementation).TextDocument.Text);
+				Assert.Equal(new[] { "Logger" }, ((PELTELOR.ElreVia.TaskConfig.ITaskObject)ObjectMgr.GetObjectToRead(handle, task).Object).POUs.Select(called => called.Name));
+			}
+			finally
+			{
+				timer.Dispose();
+				projects.PrimaryProject = old;
+				repository.RemoveDevice(cpu, repository.Sources[0], false);
+			}
+		}
+
+		[Fact]
 		public void CodeGenerator_DeclaresTheUnknownTagsAndCallsTheDataloggerWithTheConfiguredInputs()
 		{
 			Guid app = ObjectMgr.AddObject(1403, Guid.Empty, Guid.NewGuid(), new DataloggerApplication014(), "Application", -1);

@@ -32,6 +32,40 @@ namespace Product.Tests
 		}
 
 		[Fact]
+		public void AddingTheObjectToTheApplicationOfTheRunningProgram_PutsTheRedundancyLibrariesIntoItsLibraryManager()
+		{
+			const int handle = 6060;
+			var projects = (PELTELOR.ElreVia.Core.HostProjects)ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.IEngine>().Projects;
+			var old = projects.PrimaryProject;
+			var repository = ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.DeviceObject.IDeviceRepository5>();
+			var cpu = repository.ImportDevice(new System.IO.MemoryStream(Encoding.UTF8.GetBytes("<DeviceDescription><Device><DeviceIdentification><Type>4096</Type>"
+				+ "<Id>6060 0001</Id><Version>1.0.0.0</Version></DeviceIdentification><DeviceInfo><Name>CPU</Name></DeviceInfo></Device></DeviceDescription>")), repository.Sources[0], "", false);
+			try
+			{
+				projects.PrimaryProject = new PELTELOR.ElreVia.Core.HostProject { Handle = handle };
+				IObjectManager mgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+				var addDevice = (CdsObjectsHelper.Devices.Services.IAddNewDeviceToProject)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(CdsObjectsHelper.Devices.Services.IAddNewDeviceToProject)).First());
+				IMetaObjectStub plc = CodeObject.Stubber.ToStub(handle, addDevice.Execute(new CodeObject.ObjectRef(handle, Guid.Empty), null, 4096, "6060 0001").ObjectGuid);
+				IMetaObjectStub app = CodeObject.MetaObjectStubExtension.GetChild<PELTELOR.ElreVia.ApplicationObject.IApplicationObject>(CodeObject.MetaObjectStubExtension.GetChild<PELTELOR.ElreVia.PlcLogicObject.IPlcLogicObject>(plc));
+				IObjectFactory factory = ComponentManager.Singleton.CreateInstance<IObjectFactory>(RedundancyTestProject.FactoryGuid);
+				Assert.True(factory.AcceptsParentObject(mgr.GetObjectToRead(handle, app.ObjectGuid).Object));
+				mgr.AddObject(handle, app.ObjectGuid, Guid.NewGuid(), factory.Create(), factory.Name, -1);
+
+				Assert.False(factory.AcceptsParentObject(mgr.GetObjectToRead(handle, app.ObjectGuid).Object));
+				IMetaObjectStub libMan = CodeObject.MetaObjectStubExtension.GetChild<PELTELOR.ElreVia.LibManObject.ILibManObject>(CodeObject.Stubber.ToStub(handle, app.ObjectGuid));
+				var libraries = ((PELTELOR.ElreVia.LibManObject.ILibManObject)mgr.GetObjectToRead(handle, libMan.ObjectGuid).Object).GetAllLibraries(false)
+					.OfType<PELTELOR.ElreVia.LibManObject.IPlaceholderLibManItem>().Select(item => item.PlaceholderName);
+				Assert.Contains("Redundancy", libraries);
+				Assert.Contains("CmpEventMgr", libraries);
+			}
+			finally
+			{
+				projects.PrimaryProject = old;
+				repository.RemoveDevice(cpu, repository.Sources[0], false);
+			}
+		}
+
+		[Fact]
 		public void StoredObject_RegistersAreasAndNonRedundantObjects()
 		{
 			RedundancyTestProject project = new RedundancyTestProject();

@@ -104,6 +104,58 @@ namespace Product.Tests
 		}
 
 		[Fact]
+		public void ConfirmingTheWizard_WritesTheProgramIntoANewPouOfTheBuiltApplicationAndAddsItToTheMainTask()
+		{
+			const int handle = 9083;
+			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+			IProject old = projects.PrimaryProject;
+			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
+			var cpu = repository.ImportDevice(new MemoryStream(Encoding.UTF8.GetBytes("<DeviceDescription><Device><DeviceIdentification><Type>4096</Type>"
+				+ "<Id>9083 0001</Id><Version>1.0.0.0</Version></DeviceIdentification><DeviceInfo><Name>CPU</Name></DeviceInfo></Device></DeviceDescription>")), repository.Sources[0], "", false);
+			var timer = new Timer { Interval = 50 };
+			timer.Tick += (s, e) =>
+			{
+				foreach (Form form in Application.OpenForms.OfType<MqttWizardConfigurationPageForm>().ToArray())
+				{
+					form.Controls.Find("textBoxHostName", true).Single().Text = "broker.local";
+					form.Controls.Find("mappingConnected", true).Single().Text = "xOnline";
+					form.DialogResult = DialogResult.OK;
+				}
+			};
+			try
+			{
+				projects.PrimaryProject = new HostProject { Handle = handle };
+				var addDevice = (CdsObjectsHelper.Devices.Services.IAddNewDeviceToProject)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(CdsObjectsHelper.Devices.Services.IAddNewDeviceToProject)).First());
+				IMetaObjectStub plc = CodeObject.Stubber.ToStub(handle, addDevice.Execute(new CodeObject.ObjectRef(handle, Guid.Empty), null, 4096, "9083 0001").ObjectGuid);
+				IMetaObjectStub app = CodeObject.MetaObjectStubExtension.GetChild<PELTELOR.ElreVia.ApplicationObject.IApplicationObject>(CodeObject.MetaObjectStubExtension.GetChild<PELTELOR.ElreVia.PlcLogicObject.IPlcLogicObject>(plc));
+				Func<Guid, IObject> create = guid => ComponentManager.Singleton.CreateInstance<IObjectFactory>(guid).Create();
+				Guid taskConfig = ObjectMgr.AddObject(handle, app.ObjectGuid, Guid.NewGuid(), create(CodeBase.Guids.ObjectGuids.TaskConfigurationFactoryGuid), "Task Configuration", -1);
+				Guid task = ObjectMgr.AddObject(handle, taskConfig, Guid.NewGuid(), create(CodeBase.Guids.ObjectGuids.TaskObjectFactoryGuid), "MainTask", -1);
+				Assert.True(((HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>()).Build(handle, app.ObjectGuid));
+
+				var factory = NewFactory();
+				factory.ObjectNameControl.Text = "Telemetry";
+				Guid pou = ObjectMgr.AddObject(handle, app.ObjectGuid, Guid.NewGuid(), factory.Create(), "Telemetry", -1);
+				factory.ObjectCreated(handle, pou);
+				factory.WizardPage.CreateControl();
+				timer.Start();
+				factory.WizardPage.Dispose();
+
+				var read = (HostPOUObject)ObjectMgr.GetObjectToRead(handle, pou).Object;
+				Assert.Contains("\tsHostName: STRING := 'broker.local';", read.DeclarationText);
+				Assert.Contains("\txOnline: BOOL;", read.DeclarationText);
+				Assert.Contains("xOnline := MQTT_CLIENT.CONNECTED;", ((PELTELOR.ElreVia.STObject.ISTImplementationObject)read.Implementation).TextDocument.Text);
+				Assert.Equal(new[] { "Telemetry" }, ((PELTELOR.ElreVia.TaskConfig.ITaskObject)ObjectMgr.GetObjectToRead(handle, task).Object).POUs.Select(called => called.Name));
+			}
+			finally
+			{
+				timer.Dispose();
+				projects.PrimaryProject = old;
+				repository.RemoveDevice(cpu, repository.Sources[0], false);
+			}
+		}
+
+		[Fact]
 		public void ConfigurationForm_KeepsThePortNumericAndSwitchesItWithTls()
 		{
 			using (var form = new MqttWizardConfigurationPageForm())

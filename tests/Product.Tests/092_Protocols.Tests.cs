@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using CodeBase.CommonInterfaces;
 using CodeBase.Guids;
 using PELTELOR.ElreVia.Core;
@@ -82,6 +83,61 @@ namespace Product.Tests
 				engine.Frame = oldFrame;
 				projects.PrimaryProject = oldProject;
 				prevent.SuspendAll();
+			}
+		}
+
+		private static bool s_verifierStarted;
+
+		[Fact]
+		public void BuildingTheApplication_ReportsMoreDevicesOfAGroupThanThePlcsProtocolsItemAllows()
+		{
+			Started<IEventManager>();
+			if (!s_verifierStarted)
+			{
+				s_verifierStarted = true;
+				((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.GetSystemInstance<Protocols.ProjectConstraints.ProjectConstraintsVerifier>()).OnAllSystemInstancesAvailable();
+			}
+			const int handle = 9301;
+			var repository = ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.DeviceObject.IDeviceRepository5>();
+			Func<string, string, PELTELOR.ElreVia.Core.Device.IDeviceIdentification> import = (id, custom) => repository.ImportDevice(new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(
+				"<DeviceDescription xmlns=\"http://www.3s-software.com/schemas/DeviceDescription-1.0.xsd\"><Device><DeviceIdentification><Type>4096</Type><Id>" + id
+				+ "</Id><Version>1.0.0.0</Version></DeviceIdentification><DeviceInfo><Name>" + id + "</Name></DeviceInfo>" + custom + "</Device></DeviceDescription>")), repository.Sources[0], "", false);
+			var cpu = import("9301 0001", "<Custom><Protocols><MaxDevicesCount><DevicesGroup Name=\"Slaves\" MaxCount=\"1\"><Device DeviceId=\"9301 0002\"/></DevicesGroup></MaxDevicesCount></Protocols></Custom>");
+			var slave = import("9301 0002", "");
+			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+			IProject oldPrimary = projects.PrimaryProject;
+			var storage = ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.Messages.IMessageStorage>();
+			try
+			{
+				var project = new HostProject { Handle = handle };
+				projects.PrimaryProject = project;
+				var addDevice = (CdsObjectsHelper.Devices.Services.IAddNewDeviceToProject)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(CdsObjectsHelper.Devices.Services.IAddNewDeviceToProject)).First());
+				CodeObject.ObjectRef plc = addDevice.Execute(new CodeObject.ObjectRef(handle, Guid.Empty), null, 4096, "9301 0001");
+				project.ActiveApplication = CodeObject.MetaObjectStubExtension.GetChild<PELTELOR.ElreVia.ApplicationObject.IApplicationObject>(
+					CodeObject.MetaObjectStubExtension.GetChild<PELTELOR.ElreVia.PlcLogicObject.IPlcLogicObject>(CodeObject.Stubber.ToStub(handle, plc.ObjectGuid))).ObjectGuid;
+				var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
+				addDevice.Execute(plc, null, 4096, "9301 0002");
+				Assert.True(languageModel.Build(handle, project.ActiveApplication));
+
+				addDevice.Execute(plc, null, 4096, "9301 0002");
+				Assert.False(languageModel.Build(handle, project.ActiveApplication));
+				Assert.Contains(storage.GetMessages(new PELTELOR.ElreVia.Core.Messages.HostCompileMessageCategory()), m => m.Text == "The group Slaves allows at most 1 devices, but the project has 2.");
+			}
+			finally
+			{
+				projects.PrimaryProject = oldPrimary;
+				storage.ClearMessages(new PELTELOR.ElreVia.Core.Messages.HostCompileMessageCategory());
+				repository.RemoveDevice(cpu, repository.Sources[0], false);
+				repository.RemoveDevice(slave, repository.Sources[0], false);
+				// The verifier's handlers are this test's: later builds of other parts' tests run without them.
+				object verifier = ComponentManager.Singleton.GetSystemInstance<Protocols.ProjectConstraints.ProjectConstraintsVerifier>();
+				IEventManager events = ComponentManager.Singleton.GetSystemInstance<IEventManager>();
+				foreach (string name in new[] { "BeforeCompile", "AfterCompile" })
+				{
+					System.Reflection.EventInfo e = typeof(IEventManager).GetEvent(name);
+					e.RemoveEventHandler(events, Delegate.CreateDelegate(e.EventHandlerType, verifier, "On" + name));
+				}
+				s_verifierStarted = false;
 			}
 		}
 

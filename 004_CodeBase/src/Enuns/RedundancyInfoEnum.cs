@@ -13,6 +13,11 @@ namespace CodeBase.Enuns
         /// <summary>
         /// The project holds the primary CPU of a redundant pair.
         /// </summary>
-        Primary
+        Primary,
+
+        /// <summary>
+        /// The project holds a redundant pair with crossed connections.
+        /// </summary>
+        RedundantCrossed
     }
 }

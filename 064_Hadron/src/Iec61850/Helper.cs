@@ -18,7 +18,7 @@ namespace Hadron.Iec61850
              // descendants.
              return
                     from ethConnector in referenceStub.GetEthConnectorsFrom()
-                    from child in ethConnector.GetChildren()
+                    from child in CodeBase.Extensions.MetaObjectStubExtension.GetChildren(ethConnector)
                     where IEC61850Server.DeviceLook.IsDevice(child)
                     select child;
         }

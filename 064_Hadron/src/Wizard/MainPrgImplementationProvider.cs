@@ -17,10 +17,10 @@ namespace Hadron.Wizard
         public bool Match(IDeviceIdentification targetIdentification) => AP.NextoHX.Looks.Target.IsDevice(targetIdentification);
 
         /// <summary>
-        /// Only IsRedundantInstall gets the redundancy body; every other redundancy value uses the
+        /// Only Primary gets the redundancy body; every other redundancy value uses the
         /// plain one.
         /// </summary>
         public string GetImplementation(RedundancyInfoEnum redundancyInfo) =>
-            redundancyInfo == RedundancyInfoEnum.IsRedundantInstall ? ProductInformationInfo.XtormMainPrgImplementationCpuRedundancy : ProductInformationInfo.XtormMainPrgImplementation;
+            redundancyInfo == RedundancyInfoEnum.Primary ? ProductInformationInfo.XtormMainPrgImplementationCpuRedundancy : ProductInformationInfo.XtormMainPrgImplementation;
     }
 }

@@ -16,6 +16,18 @@ namespace NetExtensions {
 		}
 
 		/// <summary>
+		/// Runs the action on each item in enumeration order.
+		/// </summary>
+		public static void ForEach<T>(this IEnumerable<T> items, System.Action<T> action) {
+			Contracts.RequireArgNotNull(items, nameof(items));
+			Contracts.RequireArgNotNull(action, nameof(action));
+
+			foreach (T item in items) {
+				action(item);
+			}
+		}
+
+		/// <summary>
 		/// Copies the items, so later changes to the source do not show in the result.
 		/// </summary>
 		public static System.Collections.ObjectModel.ReadOnlyCollection<T> ToReadOnlyCollection<T>(this IEnumerable<T> items) {

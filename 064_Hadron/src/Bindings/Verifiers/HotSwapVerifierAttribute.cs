@@ -19,7 +19,7 @@ namespace Hadron.Bindings.Verifiers
             var projectHandle = deviceBinding.MetaObject.ProjectHandle;
 
             // HotSwap at zero is an error only when the project's redundancy info reports Master.
-            var errorHotswap = variableBinding.HotSwap == 0 && GetRedundancyInfo(projectHandle) == RedundancyInfoEnum.Master;
+            var errorHotswap = variableBinding.HotSwap == 0 && GetRedundancyInfo(projectHandle) == RedundancyInfoEnum.Primary;
 
             if (errorHotswap)
             {

@@ -57,7 +57,7 @@ namespace Evsatro.DiagramEditor.Verifications
         /// <returns>The verifier with the errors.</returns>
         public static Verifier VerifyOnCompilation(int projectHandle, bool afterCompile)
         {
-            Verifier verifier = new Verifier();
+            Verifier verifier = new Verifier { Context = new VerifierContext(projectHandle) };
 
             foreach (IVerifiableOnCompilation device in Devices<IVerifiableOnCompilation>(projectHandle))
             {

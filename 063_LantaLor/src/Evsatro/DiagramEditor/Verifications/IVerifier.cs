@@ -8,6 +8,11 @@ namespace Evsatro.DiagramEditor.Verifications
     public interface IVerifier
     {
         /// <summary>
+        /// Gets the project being verified.
+        /// </summary>
+        VerifierContext Context { get; }
+
+        /// <summary>
         /// Reports an error of the device (Guid.Empty: of no device in particular).
         /// </summary>
         /// <param name="uniqueId">The device unique id.</param>

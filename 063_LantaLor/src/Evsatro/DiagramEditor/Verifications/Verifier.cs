@@ -15,6 +15,11 @@ namespace Evsatro.DiagramEditor.Verifications
         public IList<KeyValuePair<Guid, string>> Errors { get; } = new List<KeyValuePair<Guid, string>>();
 
         /// <summary>
+        /// Gets or sets the project being verified.
+        /// </summary>
+        public VerifierContext Context { get; set; }
+
+        /// <summary>
         /// Gets the ids of the devices blocked in the library.
         /// </summary>
         public ISet<string> BlockedDevices { get; } = new HashSet<string>();

@@ -1,0 +1,18 @@
+namespace LantaLor.ShapeControllers.Modules.IOs
+{
+    using Evsatro.Devices.ShapeControllers.DevicesBase;
+
+    /// <summary>
+    /// The HX2320 I/O module of the Hadron series.
+    /// </summary>
+    public class HX2320 : ModuleBase
+    {
+        /// <summary>
+        /// Gets the family of the Hadron devices.
+        /// </summary>
+        public override int Family
+        {
+            get { return DeviceBuilderHadron.HadronFamilyId; }
+        }
+    }
+}
