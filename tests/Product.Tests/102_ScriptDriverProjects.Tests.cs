@@ -206,6 +206,10 @@ namespace Product.Tests
 					Assert.Equal(new object[] { "PROGRAM Main_PRG\nVAR\nEND_VAR\n", "x := x + 1;" }, scope.GetVariable<System.Collections.Generic.IList<object>>("texts"));
 					var objectMgr = PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.Objects.IObjectManager>();
 					int nHandle = Projects.PrimaryProject.Handle;
+					System.Xml.Linq.XNamespace ns = "http://www.plcopen.org/xml/tc6_0200";
+					var chartBody = System.Xml.Linq.XDocument.Load(stXml).Descendants(ns + "pou").Single(e => (string)e.Attribute("name") == "Chart").Element(ns + "body");
+					Assert.Equal(new[] { "SFC" }, chartBody.Elements().Select(e => e.Name.LocalName));
+					Assert.NotEmpty(chartBody.Element(ns + "SFC").Elements(ns + "step"));
 					foreach (string name in new[] { "Chart", "Steps" })
 						Assert.IsAssignableFrom<PELTELOR.ElreVia.SFCObject.ISFCImplementationObject>(
 							((PELTELOR.ElreVia.POUObject.IPOUObject)objectMgr.GetObjectToRead(nHandle, objectMgr.GetAllObjects(nHandle, name).Single()).Object).Implementation);

@@ -20,7 +20,7 @@ namespace ELREVIA.PLCopenXMLCommon
 		{
 			if (element["expression"] != null)
 				ConnectionsOrExpression = element["expression"].InnerText;
-			else
+			else if (element["connection"] != null)
 				ConnectionsOrExpression = new Connections(element.ChildNodes.OfType<XmlElement>().Where(e => e.Name == "connection").Select(e => new Connection(e, reporter)).ToList());
 		}
 

@@ -1,4 +1,4 @@
-// Stands in for the host framework's PLCopenXML export: each marked object becomes a "pou" element (its declaration as text, a structured-text body as text) under types/pous, with its guid and its parent's; a body or object the format has no element for is written in its own serialised form ("native").
+// Stands in for the host framework's PLCopenXML export: each marked object becomes a "pou" element (its declaration as text, a structured-text body as text, an SFC body as the SFC language of 108 writes it) under types/pous, with its guid and its parent's; a body or object the format has no element for is written in its own serialised form ("native").
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -75,6 +75,8 @@ namespace PELTELOR.ElreVia.PLCopenXML
 							writer.WriteElementString("xhtml", "http://www.w3.org/1999/xhtml", st.TextDocument.Text);
 							writer.WriteEndElement();
 						}
+						else if (pou.Implementation is PELTELOR.ElreVia.SFCObject.ISFCImplementationObject sfc)
+							new PELTELOR.ElreVia.SFCObject.PLCopenXML.SFC(sfc.Root, sfc, reporter).Dump(writer);
 						else if (pou.Implementation != null)
 						{
 							reporter?.ReportWarning(nProjectHandle, meta.ObjectGuid, "The body of " + meta.Name + " is written in its own serialised form.");
