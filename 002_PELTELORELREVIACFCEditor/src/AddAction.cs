@@ -15,7 +15,7 @@ namespace PELTELOR.ElreVia.CFCEditor
       int _nIndex;
       bool _bAlwaysAssignNewIds;
 
-		 public AddAction(IHost host, ICFCItem item, int nIndex, bool bAlwaysAssignNewIds, bool assignPageId) : base(host) {
+		 public AddAction(IHost host, ICFCItem item, int nIndex = -1, bool bAlwaysAssignNewIds = false, bool assignPageId = true) : base(host) {
          if (item == null) {
             throw new ArgumentNullException("item");
          }

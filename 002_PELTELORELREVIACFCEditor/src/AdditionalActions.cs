@@ -701,7 +701,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 
             // feedbackAffectedItems starts out null and is read on the next line without a null
             // check, so this call has to fill it in.
-            orderService.IsWithinFeedback(selectedElement, ref feedbackAffectedItems);
+            orderService.IsWithinFeedback(selectedElement, out feedbackAffectedItems);
 
             // Of the existing starts that lie in the same feedback as the selection, the last one
             // in item order is taken as the former start.

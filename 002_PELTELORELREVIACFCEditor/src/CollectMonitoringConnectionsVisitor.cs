@@ -60,7 +60,7 @@ namespace PELTELOR.ElreVia.CFCEditor
         /// <summary>
         /// Returns the MonitoringConnections list
         /// </summary>
-        public IEnumerable<ICFCMonitoringConnection> MonitoredConnections
+        public LList<ICFCMonitoringConnection> MonitoredConnections
         {
             get { return _monitoredConnections; }
         }

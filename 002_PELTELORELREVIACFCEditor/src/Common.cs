@@ -11,6 +11,7 @@ using PELTELOR.ElreVia.LanguageModelUtilities;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Utilities;
 using PELTELOR.ElreVia.OnlineUI;
+using PELTELOR.ElreVia.Breakpoints;
 
 using System.Collections.Generic;
 using System;
@@ -1662,6 +1663,42 @@ namespace PELTELOR.ElreVia.CFCEditor
             }
         }
 
+        /// <summary>
+        /// The item info of the variable that the expression reaches (or, without a variable, of
+        /// the signature): the expression as local instance path, a text naming the variable with
+        /// its type and comment, the variable's type and the namespace of the context.
+        /// </summary>
+        internal static ItemInfo GetItemInfo(IPreCompileContext pcc, ISignature signature, IVariable variable, string stExpression)
+        {
+            string stInfo;
+            IType type = null;
+            if (null != variable)
+            {
+                type = variable.Type;
+                stInfo = String.Format("{0}: {1}", variable.OrgName ?? variable.Name, variable.Type);
+                if (!String.IsNullOrEmpty(variable.Comment))
+                    stInfo += "\r\n" + variable.Comment;
+            }
+            else
+            {
+                stInfo = (null != signature) ? (signature.OrgName ?? signature.Name) : stExpression;
+            }
+            string stNamespace = (null != pcc) ? pcc.Namespace : null;
+            bool bQualifiedOnly = pcc is IPreCompileContext12 && ((IPreCompileContext12)pcc).QualifiedAccessOnly;
+            return new ItemInfo(stExpression, stInfo, type, stNamespace, bQualifiedOnly);
+        }
+
+        /// <summary>
+        /// Milliseconds to wait between disabling and enabling a breakpoint again, so that the
+        /// controller leaves the execution point before the breakpoint is active again.
+        /// </summary>
+        internal static int DetermineBPReactivationDelay(IBP breakpoint)
+        {
+            return (null != breakpoint) ? BP_REACTIVATION_DELAY : 0;
+        }
+
+        private const int BP_REACTIVATION_DELAY = 100;
+
         internal static ItemInfo GetItemInfoForPin(IPreCompileContext pcc, ICFCPin pin, Guid objectGuid, int projectHandle)
         {
             ItemInfo itemInfo = null;
@@ -2474,7 +2511,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 
             ICFCElement result = null;
             ambiguous = false;
-            foreach (var element in visitor.Result)
+            foreach (ICFCElement element in visitor.Result)
             {
                 if (null == result)
                 {

@@ -30,7 +30,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 		/// <summary>
 		/// ctor
 		/// </summary>
-        public ConnectionRoutingVisitor(GfxEdAdapter adapter, Nullable<Rectangle> filterRect)
+        public ConnectionRoutingVisitor(GfxEdAdapter adapter, Nullable<Rectangle> filterRect = null)
         {
             if (adapter == null)
                 throw new ArgumentNullException("adapter");

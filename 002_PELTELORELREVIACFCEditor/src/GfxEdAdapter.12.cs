@@ -759,7 +759,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 			modifiedText.Text = stText;
 		}
 
-		private void AddInputToComplexElement(long elementId, int nInput, bool bInOut, bool bRecordForUndo, bool bExtensibleInput)
+		private void AddInputToComplexElement(long elementId, int nInput, bool bInOut = false, bool bRecordForUndo = true, bool bExtensibleInput = false)
 		{
             this.Host.PerformAction(new AddPinToComplexElementAction(Host, elementId, nInput, bInOut ? CFCObject.PinDirection.InOut : CFCObject.PinDirection.Input, bExtensibleInput, ""), bRecordForUndo, false, true);
 		}

@@ -805,7 +805,7 @@ namespace PELTELOR.ElreVia.CFCEditor
                 }
             }
 
-            this.Host.PerformAction(new UnlockConnectionsAction(this.Host, selectedRoutingConnections), execute: true, displayErrors: true, aCommand: true);
+            this.Host.PerformAction(new UnlockConnectionsAction(this.Host, selectedRoutingConnections));
         }
 
         /// <summary>

@@ -679,7 +679,7 @@ namespace PELTELOR.ElreVia.CFCEditor
             service.Initialize(_adapter.Host.ImplementationObject, rootPage != null ? new[] { rootPage.Id } : null);
             IEnumerable<long> dummy = null;
             // The element must lie within a feedback loop to be marked as its start.
-            return service.IsWithinFeedback((ICFCElement)element7, ref dummy);
+            return service.IsWithinFeedback((ICFCElement)element7, out dummy);
           }
         }
         return false;

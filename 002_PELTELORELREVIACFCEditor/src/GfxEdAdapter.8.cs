@@ -515,7 +515,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 			{
 				foreach (long id in e.ItemIds)
 				{
-					IReducedImplementationObject reducedImpl = Host.GetReducedImplementationObject(false);
+					ICFCImplementationObject reducedImpl = Host.GetReducedImplementationObject(false);
 					reducedImpl.Find(id);
 				}
 				
@@ -550,7 +550,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 
 		private bool MovedAutoconnectProcessDisabled(ICFCConnection[] autoConnections)
 		{
-			IReducedImplementationObject root = Host.GetReducedImplementationObject(false);
+			ICFCImplementationObject root = Host.GetReducedImplementationObject(false);
 			foreach(ICFCConnection connection in autoConnections)
 			{
 				CFCPinCell pinCell = null;

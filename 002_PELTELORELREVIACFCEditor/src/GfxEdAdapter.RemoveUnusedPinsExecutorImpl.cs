@@ -118,7 +118,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 								// indices still to be visited.
 								for (int i = element.Inputs.Count - 1; i >= skipNumber; i--)
 								{
-									if (Common.IsConnected(_adapter.Host.ImplementationObject, element.Inputs[i]))
+									if (Common.IsConnected(_adapter.Host.ImplementationObject, (ICFCPin)element.Inputs[i]))
 										continue;
 									// Removal stops once another removal would leave fewer pins
 									// than the minimum. For example, with 3 inputs and a minimum
@@ -135,7 +135,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 								int skipNumber = element.EnEno ? 1 : 0;
 								for (int i = element.Outputs.Count - 1; i >= skipNumber; i--)
 								{
-									if (Common.IsConnected(_adapter.Host.ImplementationObject, element.Outputs[i]))
+									if (Common.IsConnected(_adapter.Host.ImplementationObject, (ICFCPin)element.Outputs[i]))
 										continue;
 									if (element.Outputs.Count - 1 < element.MinOutputPinCount)
 										break;

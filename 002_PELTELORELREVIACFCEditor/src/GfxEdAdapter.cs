@@ -233,7 +233,7 @@ namespace PELTELOR.ElreVia.CFCEditor
         {
             if (InlineMonitoring != null)
             {
-                Point pointInControl = Control.PointToClient(Control.MousePosition);
+                Point pointInControl = Control.PointToClient(System.Windows.Forms.Control.MousePosition);
                 Point pointInCanvas = Control.PointToCanvas(pointInControl);
                 WatchBox watchBoxAtPoint = InlineMonitoring.GetWatchBoxAt(pointInCanvas, out bool clickedExpandCollapse);
                 // Toggling happens only when the click hit the expand/collapse glyph of a watch
@@ -476,7 +476,7 @@ namespace PELTELOR.ElreVia.CFCEditor
         {
             if (InlineMonitoring != null)
             {
-                Point pointInControl = Control.PointToClient(Control.MousePosition);
+                Point pointInControl = Control.PointToClient(System.Windows.Forms.Control.MousePosition);
                 Point pointInCanvas = Control.PointToCanvas(pointInControl);
                 WatchBox currentWatchBox = InlineMonitoring.GetWatchBoxAt(pointInCanvas, out bool placeExpandCollapse);
                 var parent = Control.Parent;

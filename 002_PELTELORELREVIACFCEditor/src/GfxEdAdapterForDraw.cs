@@ -222,7 +222,7 @@ namespace PELTELOR.ElreVia.CFCEditor
             {
                 CellsClipboardContentCollector collector = new CellsClipboardContentCollector(_adapter);
                 _adapter.Host.GetReducedImplementationObject(false).Accept(collector);
-                DataObject data = _adapter.Host.CreateDataObject(collector.ItemsToCopy, "CFC_GfxEdAdapter");
+                IDataObject data = _adapter.Host.CreateDataObject(collector.ItemsToCopy, "CFC_GfxEdAdapter");
                 // The second argument keeps the clipboard data after the application exits.
                 Clipboard.SetDataObject(data, true);
             }
@@ -802,7 +802,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 
             private bool IsInSelectedConnection(long selectedItemID)
             {
-                ICFCConnection[] conncetions = _adapter.GetSelectedConnections();
+                System.Collections.Generic.IEnumerable<ICFCConnection> conncetions = _adapter.GetSelectedConnections();
                 foreach (ICFCConnection conncetion in conncetions)
                 {
                     if (conncetion.DestinationPinId == selectedItemID

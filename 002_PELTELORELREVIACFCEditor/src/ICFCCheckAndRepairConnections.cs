@@ -7,5 +7,7 @@ namespace PELTELOR.ElreVia.CFCEditor
     {
         IEnumerable<Guid> GetObjectsWithInvalidConnections(int nProjectHandle);
         bool TryRepairInvalidConnections(int nProjectHandle, Guid objectGuid, out int numberOfRepairedConnections);
+
+        bool TryRepairInvalidConnections(int nProjectHandle, out int numberOfRepairedConnections);
     }
 }

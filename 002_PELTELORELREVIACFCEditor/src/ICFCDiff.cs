@@ -27,5 +27,7 @@ namespace PELTELOR.ElreVia.CFCEditor
         int Additions { get; }
         int Deletions { get; }
         int Changes { get; }
+
+        IDiffItem GetDiffItem(ICFCItem item);
     }
 }

@@ -1,8 +1,11 @@
 using System;
+using PELTELOR.ElreVia.CFCObject;
+using PELTELOR.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.CFCEditor
 {
-    public interface ICFCEditor
+    public interface ICFCEditor : IEditor
     {
+        ICFCImplementationObject ImplementationObject { get; }
     }
 }

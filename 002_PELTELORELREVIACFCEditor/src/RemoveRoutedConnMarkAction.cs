@@ -57,7 +57,7 @@ namespace PELTELOR.ElreVia.CFCEditor
       bool _bDeletedSourceConnectionMark;
       bool _bDeleteSourceConnectionMarkOnlyInCurrentEditor;
 
-        public RemoveRoutedConnMarkAction(IHost host, long[] itemIds, bool bAutoRemoveConnectedItems, bool bDeleteSourceConnectionMarkOnlyInCurrentEditor) : base(host) {
+        public RemoveRoutedConnMarkAction(IHost host, long[] itemIds, bool bAutoRemoveConnectedItems, bool bDeleteSourceConnectionMarkOnlyInCurrentEditor = false) : base(host) {
          // SourceConnectionMark can be deleted via menu-item or keydown)
          #region OwningListDescriptors of SourceConnectionMark
          ICFCImplementationObject implObj = GetModifiableImplementationObject();

@@ -856,7 +856,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 			Debug.Assert(startPin != null);
 
 			ICFCPin endPin = null;
-			ICFCConnection[] conns = Common.GetAssociatedConnections(implObj, startPin, true);
+			System.Collections.Generic.IList<ICFCConnection> conns = Common.GetAssociatedConnections(implObj, startPin, true);
 			foreach (ICFCConnection conn in conns)
 			{
 				// The far pin is whichever end of the connection is not the given pin.

@@ -14,7 +14,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 		/// Loaded once for all section nodes; a failure here surfaces as a
 		/// TypeInitializationException on first use of the type.
 		/// </summary>
-		private static readonly Image s_image = Image.FromHicon(APEnvironment.Engine.ResourceManager.GetIcon(typeof(SectionNode),
+		private static readonly Image s_image = Bitmap.FromHicon(APEnvironment.Engine.ResourceManager.GetIcon(typeof(SectionNode),
 															"PELTELOR.ElreVia.CFCEditor.Resources.SectionSmall.ico").Handle);
 
 		private ITreeTableNode _parent;

@@ -18,7 +18,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 		int _index = -1;
 		bool _bWillBe2ndTimeRedoForRemoteConnectionMarks;
 
-		public TopologicalInsertAction(IHost host, ICFCItem item, bool alwaysAssignNewIds, bool useElementPageId = false) : base(host) {
+		public TopologicalInsertAction(IHost host, ICFCItem item, bool alwaysAssignNewIds = false, bool useElementPageId = false) : base(host) {
 			if (host == null) {
 				throw new ArgumentNullException("host");
 			}

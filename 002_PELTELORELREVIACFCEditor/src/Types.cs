@@ -75,7 +75,7 @@ namespace PELTELOR.ElreVia.CFCEditor
     /// <summary>
     /// AdviseUser is the only non-default mode.
     /// </summary>
-    public enum AdviseToRoutingMode : byte { None = 0, AdviseUser }
+    public enum AdviseToRoutingMode : byte { None = 0, AdviseUser, DoNotAdviseUser = None }
 
     /// <summary>
     /// The values are single-bit flags, so directions can be combined; Full is all four bits

@@ -30,7 +30,7 @@ namespace PELTELOR.ElreVia.ProfinetIO
             get { return s_bag.Value.OnlineMgrProvider.Value; }
         }
 
-        public static IDeviceManager2 DeviceMgr
+        public static IDeviceManager11 DeviceMgr
         {
             get { return s_bag.Value.DeviceMgrProvider.Value; }
         }
@@ -55,7 +55,7 @@ namespace PELTELOR.ElreVia.ProfinetIO
             get { return s_bag.Value.EngineProvider.Value; }
         }
 
-        public static ILanguageModelManager10 LanguageModelMgr
+        public static ILanguageModelManager30 LanguageModelMgr
         {
             get { return s_bag.Value.LanguageModelMgrProvider.Value; }
         }
@@ -99,7 +99,7 @@ namespace PELTELOR.ElreVia.ProfinetIO
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<IOnlineManager8> OnlineMgrProvider { get; private set; }
         [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<IDeviceManager2> DeviceMgrProvider { get; private set; }
+        public ISharedSingleInstanceProvider<IDeviceManager11> DeviceMgrProvider { get; private set; }
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<IObjectManager8> ObjectMgrProvider { get; private set; }
         [InjectSingleInstance(Shared = true)]
@@ -109,7 +109,7 @@ namespace PELTELOR.ElreVia.ProfinetIO
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<IEngine3> EngineProvider { get; private set; }
         [InjectSingleInstance(Shared = true)]
-        public ISharedSingleInstanceProvider<ILanguageModelManager10> LanguageModelMgrProvider { get; private set; }
+        public ISharedSingleInstanceProvider<ILanguageModelManager30> LanguageModelMgrProvider { get; private set; }
         [InjectSingleInstance(Shared = true)]
         public ISharedSingleInstanceProvider<IDeviceRepository> DeviceRepositoryProvider { get; private set; }
         [InjectSingleInstance(Shared = true)]

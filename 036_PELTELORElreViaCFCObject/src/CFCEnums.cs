@@ -31,7 +31,18 @@ namespace PELTELOR.ElreVia.CFCObject
 		PouReferenceCall,
 		Operator,
 		IEC3_PLCopenAdd,
-		kocAlgo
+		kocAlgo,
+		INPUT,
+		OUTPUT,
+		INOUT,
+		INOUT_INTERNAL,
+		INOUT_READ,
+		RETURN,
+		OUTPUT_INVERTED,
+		Function = Afp,
+		FunctionBlock = Fb,
+		FUNCTION_BLOCK = Fb,
+		Program = Prg
 	}
 
 	/// <summary>

@@ -17,7 +17,7 @@ namespace PELTELOR.ElreVia.CFCObject
         /// Adds one routing point for the connection; bIsJoint marks a branching point shared with
         /// other connections, and calculatePosition selects whether the position is computed.
         /// </summary>
-        void AddPoint (ICFCRoutingConnection connection, Point point, PointFlags flags, bool bIsJoint, bool calculatePosition);
+        void AddPoint (ICFCRoutingConnection connection, Point point, PointFlags flags, bool bIsJoint, bool calculatePosition = false);
         ICFCPoint[] GetPoints (ICFCRoutingConnection connection);
         bool ContainsConnection(ICFCRoutingConnection connection);
         /// <summary>

@@ -30,6 +30,10 @@ namespace PELTELOR.ElreVia.CFCObject
         event CFCItemEventHandler ItemAdded;
         event CFCItemEventHandler ItemRemoved;
 		event CFCItemChangedEventHandler ItemChanged;
+
+		string GetPositionText(long nPosition);
+		string GetContentString(ref long nPosition, ref int nLength, bool bWord);
+		object Clone();
 	}
 
     /// <summary>

@@ -4,6 +4,6 @@ namespace PELTELOR.ElreVia.CFCObject
 {
 	public interface ICFCParameter3 : ICFCParameter2
 	{
-		string NamespaceLibrary { get; }
+		string NamespaceLibrary { get; set; }
 	}
 }

@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.CFCObject
 {
 	public interface ICFCParameterWithRetain
 	{
+		bool IsRetainVariable { get; set; }
 	}
 }

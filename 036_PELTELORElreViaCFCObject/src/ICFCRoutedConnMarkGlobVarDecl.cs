@@ -2,12 +2,10 @@ using System;
 
 namespace PELTELOR.ElreVia.CFCObject
 {
-	public interface ICFCRoutedConnMarkGlobVarDecl
+	public interface ICFCRoutedConnMarkGlobVarDecl : PELTELOR.ElreVia.VarDeclObject.IVarDeclaration
 	{
 		string ConnMarkName { get; }
-		string Name { get; }
 		string QualifiedName { get; }
 		string Qualifier { get; }
-		string Type { get; }
 	}
 }

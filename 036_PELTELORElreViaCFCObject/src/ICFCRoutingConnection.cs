@@ -12,5 +12,8 @@ namespace PELTELOR.ElreVia.CFCObject
 		long ConnectionId { get; set; }
 
 		ICFCPoint StartPoint { get; set; }
+
+
+		bool IsUnroutable { get; set; }
 	}
 }

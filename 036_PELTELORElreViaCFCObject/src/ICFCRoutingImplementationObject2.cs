@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.CFCObject
 {
 	public interface ICFCRoutingImplementationObject2 : ICFCRoutingImplementationObject
 	{
+		bool AreElementsSpaceOptimized { get; set; }
 	}
 }

@@ -17,6 +17,26 @@ namespace PELTELOR.ElreVia.NWLObject
 		/// shortcircuit mode, descend if EN is true
 		/// </summary>
 		[ReleasedEnumMember]
-		BoxShortCircuit
+		BoxShortCircuit,
+		/// <summary>
+		/// selective mode of a parallel branch ("sce" in PLCopenXML)
+		/// </summary>
+		[ReleasedEnumMember]
+		Selective,
+		/// <summary>
+		/// the branch splits its input into parallel trees
+		/// </summary>
+		[ReleasedEnumMember]
+		Split,
+		/// <summary>
+		/// the parallel trees join into one output
+		/// </summary>
+		[ReleasedEnumMember]
+		Join,
+		/// <summary>
+		/// the PLCopenXML names of the selective and the sequential mode
+		/// </summary>
+		sce = Selective,
+		scn = Sequential
 	}
 }

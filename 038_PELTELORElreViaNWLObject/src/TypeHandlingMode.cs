@@ -31,5 +31,15 @@ namespace PELTELOR.ElreVia.NWLObject
         /// </summary>
         [ReleasedEnumMember]
         PreferDeclaration,
+        /// <summary>
+        /// decide on the types known without compiling (LD export)
+        /// </summary>
+        [ReleasedEnumMember]
+        Fast,
+        /// <summary>
+        /// decide on the types of the compiled declarations (LD export)
+        /// </summary>
+        [ReleasedEnumMember]
+        Precise,
     }
 }

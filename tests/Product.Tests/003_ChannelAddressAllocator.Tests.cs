@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using ChannelAddressAllocator;
 using ChannelAddressAllocator.Helpers;
@@ -113,6 +114,50 @@ namespace Product.Tests
 			verifier.VerifyBeforeCompile(context);
 			Assert.Equal("%IW19", errors.Single()[0].ToString());
 			Assert.Equal(new[] { "%IX10.0", "%IX19.7" }, errors.Single().Skip(2).Select(o => o.ToString()));
+		}
+	}
+
+	public class ChannelAddressAllocatorProjectTests
+	{
+		private static string Description(string stFolder, string stId, int nType, string stBody)
+		{
+			string stPath = Path.Combine(stFolder, stId + ".devdesc.xml");
+			File.WriteAllText(stPath, "<DeviceDescription><Device><DeviceIdentification><Type>" + nType + "</Type><Id>" + stId + "</Id><Version>1.0</Version></DeviceIdentification>" +
+				"<DeviceInfo><Name>" + stId + "</Name><Vendor>Maker</Vendor></DeviceInfo>" + stBody + "</Device></DeviceDescription>");
+			return stPath;
+		}
+
+		// The program adds to a controller of the Nexto set (5 input and 16 output bytes) three modules with a word input and a byte output
+		// channel each, and writes the channels' addresses ("auto" for an address left automatic).
+		[Fact]
+		public void AddingModulesToAController_AllocatesTheirChannelsTheNextFreeAddressesInItsMemory()
+		{
+			string stFolder = Path.Combine(Path.GetTempPath(), "t003-allocation");
+			Directory.CreateDirectory(stFolder);
+			string stPlc = Description(stFolder, "160E F300", 4096, "<TargetSettings><section name='memory-layout'><setting name='input-size'><value>5</value></setting>" +
+				"<setting name='output-size'><value>16</value></setting></section></TargetSettings><Connector moduleType='1' interface='Bus' role='parent' connectorId='1' hostpath='-1'/>");
+			string stModule = Description(stFolder, "AI1", 43702, "<Connector moduleType='2' interface='Bus' role='child' connectorId='1' hostpath='-1'><HostParameterSet>" +
+				"<Parameter ParameterId='1' type='std:WORD'><Attributes channel='input'/><Name>In</Name></Parameter>" +
+				"<Parameter ParameterId='2' type='std:BYTE'><Attributes channel='output'/><Name>Out</Name></Parameter></HostParameterSet></Connector>");
+			string stResult = Path.Combine(stFolder, "addresses.txt"), stScript = Path.Combine(stFolder, "allocate.py");
+			File.WriteAllText(stScript,
+				"for f in (r'" + stPlc + "', r'" + stModule + "'): device_repository.import_device(f, device_repository.sources[0])\n" +
+				"p = projects.create(r'" + Path.Combine(stFolder, "Allocation.project") + "', True)\n" +
+				"p.add('Plc', DeviceID(4096, '160E F300', '1.0'))\n" +
+				"plc = p.find('Plc')[0]\n" +
+				"out = open(r'" + stResult + "', 'w')\n" +
+				"for name in ('M1', 'M2', 'M3'):\n" +
+				"    plc.add(name, DeviceID(43702, 'AI1', '1.0'), None)\n" +
+				"    for c in plc.find(name, False)[0].connectors[0].host_parameters:\n" +
+				"        out.write(name + ' ' + ('auto ' if c.io_mapping.automatic_iec_address else '') + c.io_mapping.manual_iec_address + '\\n')\n" +
+				"out.close()\n");
+			File.Delete(stResult);
+
+			var run = MT9000Process.Run("--noui --runscript \"" + stScript + "\"");
+
+			Assert.True(run.exitCode == 0, run.error);
+			// The third module's input finds no room in the input memory and stays automatic.
+			Assert.Equal(new[] { "M1 %IW0", "M1 %QB0", "M2 %IW2", "M2 %QB1", "M3 auto %IW0", "M3 %QB2" }, File.ReadAllLines(stResult));
 		}
 	}
 }

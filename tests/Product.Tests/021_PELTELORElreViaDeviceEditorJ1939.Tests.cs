@@ -45,6 +45,7 @@ public class DeviceEditorJ1939Tests
         "<Types namespace='localTypes'>" +
         "<StructType name='PG_Offline_Params'><Component identifier='PGNName' type='std:WSTRING'/><Component identifier='PGNDescription' type='std:WSTRING'/></StructType>" +
         "<StructType name='PG_Online_Params'><Component identifier='PGN' type='std:UDINT'/><Component identifier='Length' type='std:UINT'/></StructType>" +
+        "<StructType name='PG_P2POnline_Params'><Component identifier='PGN' type='std:UDINT'/><Component identifier='Length' type='std:UINT'/><Component identifier='SourceAddress' type='std:BYTE'/></StructType>" +
         "<StructType name='Signal_Offline_Params'><Component identifier='SPN' type='std:UDINT'/><Component identifier='Name' type='std:WSTRING'/><Component identifier='Description' type='std:WSTRING'/>" +
         "<Component identifier='Unit' type='std:WSTRING'/><Component identifier='Min' type='std:LREAL'/><Component identifier='Max' type='std:LREAL'/></StructType>" +
         "<StructType name='Signal_Online_Params'><Component identifier='BitSize' type='std:UINT'/><Component identifier='BitPos' type='std:UINT'/></StructType>" +
@@ -79,14 +80,17 @@ public class DeviceEditorJ1939Tests
         "<Parameter ParameterId='2' type='std:BOOL'><Attributes channel='none'/><Default>" + local + "</Default><Name>Local</Name></Parameter>" +
         "<Parameter ParameterId='9' type='std:BOOL'><Attributes channel='none'/><Default>TRUE</Default><Name>Logger</Name></Parameter>" + pgs);
 
+    private const string Plc = "<DeviceDescription><Types/><Device><DeviceIdentification><Type>4096</Type><Id>J1939 PLC</Id><Version>1.0</Version></DeviceIdentification>" +
+        "<DeviceInfo><Name>PLC</Name><Vendor>Maker</Vendor></DeviceInfo><Connector moduleType='4096' interface='Common.PCI' role='parent' connectorId='0' hostpath='-1'></Connector></Device></DeviceDescription>";
+
     private static T Get<T>() where T : class => ComponentManager.Singleton.GetSystemInstance<T>();
 
-    // Installs the descriptions, creates a project with a manager and the ECUs under it (through the host's add-device command)
-    // and hands the project handle, the manager's and the ECUs' guids to the test; removes it all afterwards.
-    private static void WithNetwork(string[] ecus, Action<int, Guid, Guid[]> test)
+    // Installs the descriptions, creates a project with a manager (under a PLC when one is asked for) and the ECUs under it (through
+    // the host's add-device command) and hands the project handle, the manager's and the ECUs' guids to the test; removes it all afterwards.
+    private static void WithNetwork(string[] ecus, Action<int, Guid, Guid[]> test, bool bPlc = false)
     {
         var repository = Get<IDeviceRepository5>();
-        var files = new[] { WriteFile(Manager, ".devdesc.xml") }.Concat(ecus.Select(ecu => WriteFile(ecu, ".devdesc.xml"))).ToArray();
+        var files = new[] { WriteFile(Manager, ".devdesc.xml") }.Concat(ecus.Select(ecu => WriteFile(ecu, ".devdesc.xml"))).Concat(bPlc ? new[] { WriteFile(Plc, ".devdesc.xml") } : new string[0]).ToArray();
         var ids = files.Select(file => repository.ImportDevice(file, repository.Sources[0], false)).ToArray();
         var projects = (HostProjects)Get<IEngine>().Projects;
         IProject primary = projects.PrimaryProject;
@@ -101,8 +105,8 @@ public class DeviceEditorJ1939Tests
                 add.ExecuteBatch(project.Handle.ToString(), parent.ToString(), "-1", id.Type.ToString(), id.Id, id.Version, name);
                 return objectMgr.GetAllObjects(project.Handle, name).Single();
             };
-            Guid manager = addDevice(Guid.Empty, ids[0], "Manager");
-            test(project.Handle, manager, ids.Skip(1).Select((id, i) => addDevice(manager, id, "Ecu" + i)).ToArray());
+            Guid manager = addDevice(bPlc ? addDevice(Guid.Empty, ids.Last(), "PLC") : Guid.Empty, ids[0], "Manager");
+            test(project.Handle, manager, ids.Skip(1).Take(ecus.Length).Select((id, i) => addDevice(manager, id, "Ecu" + i)).ToArray());
         }
         finally
         {
@@ -362,5 +366,28 @@ public class DeviceEditorJ1939Tests
             Assert.Contains("not a valid DBC file", error.Message);
             Assert.Single(Get<IMessageStorage>().GetMessages(PELTELOR.ElreVia.DeviceEditorJ1939.DBC.DbcImportMessageCategory.Instance));
         });
+    }
+
+    [Fact]
+    public void DbcImport_AddsTheNodesAsEcusWithTheirGroupsUnderNamesFreeInTheBuiltApplication()
+    {
+        WithNetwork(new[] { Ecu("Ecu", "BYTE#0", "FALSE", "") }, (handle, manager, ecus) =>
+        {
+            var objectMgr = Get<IObjectManager>();
+            // The PLC's application is the project's active one; a POU in it already takes the name "Engine".
+            Guid app = Get<IEngine>().Projects.PrimaryProject.ActiveApplication;
+            objectMgr.AddObject(handle, app, Guid.NewGuid(), new PELTELOR.ElreVia.POUObject.HostPOUObject(), "Engine", -1);
+            objectMgr.RemoveObject(handle, ecus[0]);
+            Get<IEngine>().CommandManager.GetBatchCommand(new[] { "build" }).ExecuteBatch(new string[0]);
+
+            var import = ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid("B5913C86-3868-4E4E-9313-F5FF06B79AD5"));
+            import.ExecuteBatch(new[] { handle.ToString(), manager.ToString(), WriteFile(Network, ".dbc"), "False" });
+            var added = objectMgr.GetMetaObjectStub(handle, manager).SubObjectGuids.Select(guid => objectMgr.GetObjectToRead(handle, guid)).ToArray();
+            Assert.Equal(new[] { "Engine_1", "Gauge" }, added.Select(mo => mo.Name).ToArray());
+            var engine = ((IDeviceObject)added[0].Object).Connectors.Cast<IConnector>().Single().HostParameterSet;
+            Assert.Equal("\"EEC1\"", engine.GetParameter(0x1001000).SubElements["PGNName"].Value);
+            var gauge = ((IDeviceObject)added[1].Object).Connectors.Cast<IConnector>().Single().HostParameterSet;
+            Assert.Equal("BYTE#23", gauge.GetParameter(0).Value);
+        }, true);
     }
 }

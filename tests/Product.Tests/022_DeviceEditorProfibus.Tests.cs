@@ -64,11 +64,11 @@ namespace Product.Tests
 
 		// Installs the PLC, the master and the slaves' GSD files, adds PLC, master and slaves (each with its first module) to a new
 		// primary project through the host's add-device command and hands the project, the master and the slaves to the test.
-		internal void WithBus(string[] slaves, Action<int, Guid, Guid[]> test, string stMaster = Master)
+		internal void WithBus(string[] slaves, Action<int, Guid, Guid[]> test, string stMaster = Master, string stPlc = Plc)
 		{
 			IDeviceRepository5 repository = Get<IDeviceRepository5>();
 			string plcFile = Path.Combine(_dir, "plc.devdesc.xml");
-			File.WriteAllText(plcFile, Plc);
+			File.WriteAllText(plcFile, stPlc);
 			List<IDeviceIdentification> ids = new List<IDeviceIdentification> { repository.ImportDevice(plcFile, repository.Sources[0], false), Install(stMaster, stMaster.StartsWith("<") ? "master.devdesc.xml" : "master.gsd") };
 			ids.AddRange(slaves.Select((gsd, i) => Install(gsd, "slave" + i + ".gsd")));
 			IProject project = ((IProjects5)Get<IEngine>().Projects).CreateProject(_dir, Path.GetRandomFileName(), ProjectAttributes.Primary);
@@ -266,7 +266,128 @@ namespace Product.Tests
 			});
 		}
 
+		[Fact]
+		public void MasterEditor_OffersTheGsdBaudratesAndKeepsTheHighestStationAddressAboveItsOwn()
+		{
+			WithBus(new string[0], (handle, master, slaves) =>
+			{
+				// The GSD gives the master no bus addresses; the controller's description would.
+				IMetaObject mo = Get<IObjectManager>().GetObjectToModify(handle, master);
+				((IDeviceObject)mo.Object).Connectors.Cast<IConnector>().Single(c => c.ModuleType == 32).HostParameterSet.GetParameter(0x00050000).SubElements["hsa"].Value = "126";
+				Get<IObjectManager>().SetObject(mo, true, null);
+				Form window;
+				HostDeviceEditorFrame frame = Open(handle, master, out window);
+				using (window)
+				{
+					Assert.Equal(new[] { "DP Parameters" }, frame.Pages.Select(p => p.PageName).ToArray());
+					Control page = frame.Pages[0].Control;
+					Assert.Equal(2, Field<ComboBox>(page, "_baudrate").Items.Count);
+					Field<NumericUpDown>(page, "_highestStationAddress").Value = 10;
+					Field<NumericUpDown>(page, "_stationAddress").Value = 20;
+					frame.Save(true);
+					IDataElement prmSet = DpConnector(handle, master, 32).HostParameterSet.GetParameter(0x00050000);
+					Assert.Equal(new[] { "20", "20" }, new[] { prmSet.SubElements["fdlAdd"].Value, prmSet.SubElements["hsa"].Value });
+				}
+			});
+		}
+
+		// A modular slave whose module has a user parameter byte and four bytes of F parameters.
+		internal const string SafetySlave = Header +
+			"Model_Name=\"Safety IO\"\nIdent_Number=0x9ABC\nModular_Station=1\nMax_Module=4\nMax_Input_Len=32\nMax_Output_Len=32\n" +
+			"Max_Data_Len=64\nModul_Offset=0\nMax_User_Prm_Data_Len=10\n" +
+			"PrmText=1\nText(0)=\"Off\"\nText(1)=\"On\"\nEndPrmText\n" +
+			"ExtUserPrmData=1 \"Enable\"\nBit(0) 1 0-1\nPrm_Text_Ref=1\nEndExtUserPrmData\n" +
+			"Module=\"F-DI\" 0x51\nExt_Module_Prm_Data_Len=1\nExt_User_Prm_Data_Const(0)=0x00\nExt_User_Prm_Data_Ref(0)=1\n" +
+			"F_Ext_Module_Prm_Data_Len=4\nF_Ext_User_Prm_Data_Const(0)=0x01,0x02,0x03,0x04\nF_ParamDescCRC=0x1234\nEndModule\n";
+
+		[Fact]
+		public void ModuleEditor_ShowsTheModulesConfigurationAndItsUserAndFParameterPages()
+		{
+			WithBus(new[] { SafetySlave }, (handle, master, slaves) =>
+			{
+				Guid module = Get<IObjectManager>().GetMetaObjectStub(handle, slaves[0]).SubObjectGuids.Single();
+				Form window;
+				HostDeviceEditorFrame frame = Open(handle, module, out window);
+				using (window)
+				{
+					Assert.Equal(new[] { "DP Parameters", "F-Parameters" }, frame.Pages.Select(p => p.PageName).ToArray());
+					Control page = frame.Pages[0].Control;
+					Assert.Equal(new[] { "0x51", "4 bytes" }, new[] { Field<TextBox>(page, "_config").Text, Field<TextBox>(page, "_inputLength").Text });
+					PELTELOR.ElreVia.Controls.Controls.ITreeTableModel model = Field<PELTELOR.ElreVia.Controls.Controls.TreeTableView>(Field<Control>(page, "_userParameter"), "_userParameterTree").Model;
+					Assert.Equal("Enable", model.Sentinel.GetChild(0).GetValue(0));
+				}
+			});
+		}
+
+		[Fact]
+		public void DiagnosisPage_ShowsTheSlavesDiagnosisReadFromTheLoggedInController()
+		{
+			WithBus(new[] { CompactSlave }, (handle, master, slaves) =>
+			{
+				Guid app = Get<IEngine>().Projects.GetProjectByHandle(handle).ActiveApplication;
+				var online = (PELTELOR.ElreVia.Core.Online.HostOnlineApplication)Get<PELTELOR.ElreVia.Core.Online.IOnlineManager>().GetApplication(app);
+				online.IsLoggedIn = true;
+				try
+				{
+					// The controller reports the slave on the bus (DP), not ready for data exchange, with its ident number.
+					foreach (var value in new (string, object)[] { ("Status1", (byte)0x02), ("Status2", (byte)0x04), ("Status3", (byte)0), ("MasterAddress", (byte)1),
+						("IdentNumberHigh", (byte)0x12), ("IdentNumberLow", (byte)0x34), ("ExtDiagLen", (byte)0), ("ExtDiag", new object[0]) })
+						online.Values["Slave0.SlaveDiag." + value.Item1] = value.Item2;
+					Form window;
+					HostDeviceEditorFrame frame = Open(handle, slaves[0], out window);
+					using (window)
+					{
+						Control page = frame.Pages[1].Control;
+						Assert.Equal(new[] { "Slave not ready for data exchange", "1", "0x1234" },
+							new[] { "_stationStatusTextBox", "_masterAddressTextBox", "_identNrTextBox" }.Select(name => Field<TextBox>(page, name).Text).ToArray());
+					}
+				}
+				finally
+				{
+					online.IsLoggedIn = false;
+					online.Values.Clear();
+				}
+			});
+		}
+
 		private static bool s_bControllerStarted;
+
+		private static void StartController()
+		{
+			// The controller is a system instance that the program creates and starts once.
+			if (!s_bControllerStarted)
+			{
+				((ISystemInstanceRequiresInitialization)Get<PELTELOR.ElreVia.DeviceEditorProfibus.Config.IProfibusConfigController>()).OnAllSystemInstancesAvailable();
+				s_bControllerStarted = true;
+			}
+		}
+
+		[Fact]
+		public void UpdateCatalogue_OfAControllerThatUpdatesOnlyVersions_OffersTheSlavesOtherVersionsOnly()
+		{
+			StartController();
+			string stPlc = Plc.Replace("<Connector", "<TargetSettings><section name='deviceupdate'><setting name='update-only-device-version'><value>TRUE</value></setting></section></TargetSettings><Connector");
+			WithBus(new[] { CompactSlave }, (handle, master, slaves) =>
+			{
+				IDeviceIdentification newer = Install(CompactSlave.Replace("Software_Release=\"1\"", "Software_Release=\"2\""), "newer.gsd");
+				IDeviceIdentification other = Install(CompactSlave.Replace("Ident_Number=0x1234", "Ident_Number=0x4321"), "other.gsd");
+				try
+				{
+					using (Form dialog = (Form)((IDeviceManager2)Get<IDeviceManager>()).GetCreateDeviceDialog(Get<IObjectManager>().GetObjectToRead(handle, slaves[0]), null))
+					{
+						IDeviceIdentification[] offered = ((PELTELOR.ElreVia.DeviceObject.HostCreateDeviceDialog)dialog).Devices.Cast<IDeviceDescription>()
+							.Select(d => d.DeviceIdentification).Where(id => !(id is IModuleIdentification)).ToArray();
+						Assert.Equal(new[] { "1234 Compact IO", "1234 Compact IO" }, offered.Select(id => id.Id).ToArray());
+						Assert.Contains(newer.Version, offered.Select(id => id.Version));
+					}
+				}
+				finally
+				{
+					Uninstall(newer);
+					Uninstall(other);
+				}
+			}, Master, stPlc);
+		}
 
 		[Fact]
 		public void BusConfiguration_CompileReportsAStationAddressUsedTwice()

@@ -112,4 +112,16 @@ namespace Product.Tests
 			Assert.Equal((10, 10, 4), (range.Group, range.Index, range.Size));
 		}
 	}
+
+	[Collection("ScriptEngine")]
+	public class Dnp3ServerEditorTests
+	{
+		// The device editor frame opens the editors of the server and its connected client, added by the program from their descriptions, with their pages.
+		[Fact]
+		public void DeviceEditorFrame_OpensTheEditorsWithTheirPages()
+		{
+			Assert.Equal(new[] { "DnpServerDeviceEditor: DnpServerGeneralParametersPage", "ClientConnectedDeviceEditor: ClientConnectedMappingPage, ClientConnectedDataLinkLayerPage, ClientConnectedApplicationLayerPage, ClientConnectedUnsolicitedMessagesPage" },
+				BindingDevices.OpenEditors(new string[0], (1026, new[] { typeof(Dnp3.Server.Bindings.Dnp3ServerBinding) }), (1026, new[] { typeof(Dnp3.Server.Bindings.ClientConnectedBinding), typeof(Dnp3.Server.Bindings.ClientConnectedSettingsBinding), typeof(Dnp3.Server.Bindings.ClientConnectedMappingBinding) })));
+		}
+	}
 }

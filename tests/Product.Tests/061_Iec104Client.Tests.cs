@@ -105,4 +105,16 @@ namespace Product.Tests
 			Assert.Equal("5", device.Parameters[10].Value);
 		}
 	}
+
+	[Collection("ScriptEngine")]
+	public class Iec104ClientEditorTests
+	{
+		// The device editor frame opens the editors of the controlled station and the sector (the client itself has no editor of its own), added by the program from their descriptions, with their pages.
+		[Fact]
+		public void DeviceEditorFrame_OpensTheEditorsWithTheirPages()
+		{
+			Assert.Equal(new[] { "-", "ControlledStationDeviceEditor: ControlledStationDataLinkLayerPage", "SectorDeviceEditor: SectorMappingPage, SectorDataLinkLayerPage, SectorApplicationLayerPage" },
+				BindingDevices.OpenEditors(new[] { "Iec104Type" }, (1027, new[] { typeof(Iec104.Client.Bindings.Iec104ClientBinding) }), (1027, new[] { typeof(Iec104.Client.Bindings.ControlledStationBinding), typeof(Iec104.Client.Bindings.ControlledStationSettingsBinding) }), (1027, new[] { typeof(Iec104.Client.Bindings.SectorSettingsBinding), typeof(Iec104.Client.Bindings.SectorMappingBinding) })));
+		}
+	}
 }

@@ -25,6 +25,7 @@ namespace Product.Tests.LantaLorTests
 		public IUniqueIdGenerator UniqueIdGenerator => null;
 		public IEmbeddedObject[] EmbeddedObjects => null;
 		public string GetPositionText(long nPosition) => null;
+		public string GetContentString(ref long nPosition, ref int nLength, bool bWord) => string.Empty;
 		public bool CanRename => true;
 		public bool AcceptsParentObject(IObject parentObject) => true;
 		public bool CheckName(string stName) => true;

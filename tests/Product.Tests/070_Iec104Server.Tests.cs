@@ -65,4 +65,16 @@ namespace Product.Tests
 			Assert.False(readOnly("ShortPulse").IsReadOnly(mapping));
 		}
 	}
+
+	[Collection("ScriptEngine")]
+	public class Iec104ServerEditorTests
+	{
+		// The device editor frame opens the editors of the server and its connected client, added by the program from their descriptions, with their pages.
+		[Fact]
+		public void DeviceEditorFrame_OpensTheEditorsWithTheirPages()
+		{
+			Assert.Equal(new[] { "Iec104ServerDeviceEditor: Iec104ServerGeneralParametersPage", "ClientConnectedDeviceEditor: ClientConnectedMappingPage, ClientConnectedDataLinkLayerPage, ClientConnectedApplicationLayerPage" },
+				BindingDevices.OpenEditors(new[] { "Iec104Type" }, (1027, new[] { typeof(Iec104.Server.Bindings.Iec104ServerBinding) }), (1027, new[] { typeof(Iec104.Server.Bindings.ClientConnectedBinding), typeof(Iec104.Server.Bindings.ClientConnectedSettingsBinding), typeof(Iec104.Server.Bindings.ClientConnectedMappingBinding) })));
+		}
+	}
 }

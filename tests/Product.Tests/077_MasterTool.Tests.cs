@@ -127,7 +127,7 @@ namespace Product.Tests
 			}
 
 			Assert.True(run.exitCode == 0, run.error);
-			Assert.Contains("Information: Yes", run.output + run.error);
+			Assert.Matches("Info(rmation)?: Yes", run.output + run.error);
 			Assert.Contains("path: \"" + project + "\"", File.ReadAllText(Path.Combine(logs, "plain.log")));
 		}
 

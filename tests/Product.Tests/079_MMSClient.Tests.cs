@@ -49,4 +49,16 @@ namespace Product.Tests
 			}
 		}
 	}
+
+	[Collection("ScriptEngine")]
+	public class MmsClientEditorTests
+	{
+		// The device editor frame opens the editors of the client and its IED, added by the program from their descriptions, with their pages.
+		[Fact]
+		public void DeviceEditorFrame_OpensTheEditorsWithTheirPages()
+		{
+			Assert.Equal(new[] { "MmsClientDeviceEditor: MmsClientGeneralParametersPage", "IedDeviceEditor: IedGeneralPage, IedMappingsPage, IedReportsPage" },
+				BindingDevices.OpenEditors(new string[0], (43514, new[] { Type.GetType("MMS.Client.Bindings.MmsClientDeviceBinding, Product") }), (43512, new[] { Type.GetType("MMS.Client.IEDs.Bindings.IedDeviceBinding, Product"), typeof(MMS.Client.IEDs.Bindings.IedReportsBinding), typeof(MMS.Client.IEDs.Bindings.IedMappingBinding) })));
+		}
+	}
 }

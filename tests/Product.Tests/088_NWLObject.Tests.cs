@@ -1,8 +1,14 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ImplementationObject;
 using PELTELOR.ElreVia.NWLObject;
+using PELTELOR.ElreVia.PLCopenXML;
+using PELTELOR.ElreVia.POUObject;
 using Xunit;
 
 namespace Product.Tests
@@ -55,6 +61,236 @@ namespace Product.Tests
 			{
 				versions.CompilerVersion = old;
 			}
+		}
+
+		// An FBD body made by the host's NWL implementation factory, owned by a program of the project 88.
+		internal static HostNWLImplementationObject CreateFbdBody(string stName, string stDeclaration)
+		{
+			var factory = ComponentManager.Singleton.CreateInstance<IImplementationObjectFactory>(new Guid("{6a1b0f54-8c1e-4c56-9f0e-0b2d1c8e7a31}"));
+			var body = (HostNWLImplementationObject)factory.Create();
+			var pou = new HostPOUObject { DeclarationText = stDeclaration };
+			pou.Implementation = body;
+			ComponentManager.Singleton.GetSystemInstance<IObjectManager>().AddObject(88, Guid.Empty, Guid.NewGuid(), pou, stName, -1);
+			return body;
+		}
+
+		internal static void Remove(HostNWLImplementationObject body)
+		{
+			ComponentManager.Singleton.GetSystemInstance<IObjectManager>().RemoveObject(88, body.OwnerObject.MetaObject.ObjectGuid);
+		}
+
+		internal static T WithCompilerVersion<T>(Version version, Func<T> run)
+		{
+			var versions = (HostCompilerVersionManager)ComponentManager.Singleton.GetSystemInstance<ICompilerVersionManager6>();
+			Version old = versions.CompilerVersion;
+			versions.CompilerVersion = version;
+			try { return run(); }
+			finally { versions.CompilerVersion = old; }
+		}
+
+		// x := a(rising edge) AND b; a branch of c; a box with ENO and an unconnected output.
+		private static HostNWLImplementationObject CreateBodyWithThreeNetworks(string stDeclaration)
+		{
+			var body = CreateFbdBody("PLC_PRG", stDeclaration);
+			var a = new BoxTreeOperand(new Operand("a"));
+			a.Flags.Rtrig = true;
+			var and = new BoxTreeBox("AND", Operator.None, null, new IBoxTree[] { a, new BoxTreeOperand(new Operand("b")) }, null, null, null);
+			var network = new Network();
+			network.AppendTree(new BoxTreeAssign(and, new OperandList(new Operand("x"))));
+			body.AppendNetwork(network);
+			network = new Network();
+			network.AppendTree(new BoxTreeDemux(3, new BoxTreeOperand(new Operand("c"))));
+			body.AppendNetwork(network);
+			network = new Network();
+			var move = new BoxTreeBox("MOVE", Operator.None, null, new IBoxTree[] { new BoxTreeOperand(new Operand("e")), new BoxTreeOperand(new Operand("d")) }, null,
+				null, new OperandList(new Operand("y"), new Operand("?"))) { En = true, Eno = true };
+			network.AppendTree(move);
+			body.AppendNetwork(network);
+			return body;
+		}
+
+		[Fact]
+		public void DeclarationSnippet_DeclaresTheEdgeBranchAndEnoVariablesOfTheNetworks()
+		{
+			var body = CreateBodyWithThreeNetworks("PROGRAM PLC_PRG\r\nVAR\r\nEND_VAR\r\n");
+			string decl = WithCompilerVersion(new Version(3, 5, 16, 0), () => body.GetDeclarationSnippet());
+			Remove(body);
+
+			int a = ((IBoxTreeBox)((IBoxTreeAssign)body.GetNetwork(0).GetTree(0)).RValue).InputItemList[0].Id;
+			int move = body.GetNetwork(2).GetTree(0).Id;
+			Assert.Equal("VAR\r\n\t{implicit on}\r\n"
+				+ "\t{attribute 'hide'} __RT" + a + " : R_TRIG;\r\n"
+				+ "\t{attribute 'hide'} __B3 : __LAZY;\r\n"
+				+ "\t{attribute 'hide'} __ENENO" + move + " : BOOL;\r\n"
+				+ "END_VAR\r\n", decl);
+		}
+
+		[Fact]
+		public void ImplicitVariables_NameTheTopLevelEnoBoxAndItsUnconnectedOutput()
+		{
+			var body = CreateBodyWithThreeNetworks("PROGRAM PLC_PRG\r\nVAR\r\nEND_VAR\r\n");
+			var names = WithCompilerVersion(new Version(3, 5, 16, 0), () => body.ImplicitVariables.Select(v => v.Name).ToArray());
+			Remove(body);
+
+			var move = (IBoxTreeBox)body.GetNetwork(2).GetTree(0);
+			Assert.Equal(new[] { "__ImpVar" + move.Id, "__ImpVar" + move.Outputs.List[1].Id }, names);
+		}
+
+		// In an IL network a value loaded and not stored before an unconditional jump, and one still open at the end, need a variable;
+		// a conditional jump consumes the value.
+		[Fact]
+		public void ImplicitVariables_OfAnIlNetworkAreTheValuesLeftOpen()
+		{
+			var body = CreateFbdBody("PRG_IL", "PROGRAM PRG_IL\r\nVAR\r\nEND_VAR\r\n");
+			var network = new Network { ILActive = true };
+			var jmp = new ILStatement(null, "JMP", "l1", null);
+			foreach (var line in new[] { new ILStatement(null, "LD", "a", null), new ILStatement(null, "ADD", "b", null), jmp,
+				new ILStatement(null, "LD", "c", null), new ILStatement(null, "JMPC", "l2", null), new ILStatement(null, "LD", "d", null) })
+				network.AppendILLine(line);
+			body.AppendNetwork(network);
+			var names = WithCompilerVersion(new Version(3, 5, 16, 0), () => body.ImplicitVariables.Select(v => v.Name).ToArray());
+			Remove(body);
+
+			Assert.Equal(new[] { "__ImpVar" + jmp.Id, "__ImpVar" + network.Id }, names);
+		}
+
+		private class Reporter : IPLCopenXMLExportReporter, IPLCopenXMLImportReporter
+		{
+			public readonly List<string> Messages = new List<string>();
+			public void ReportError(int nProjectHandle, Guid objectGuid, string stMessage) { Messages.Add(stMessage); }
+			public void ReportWarning(int nProjectHandle, Guid objectGuid, string stMessage) { Messages.Add(stMessage); }
+			public void ReportError(string stMessage) { Messages.Add(stMessage); }
+			public void ReportWarning(string stMessage) { Messages.Add(stMessage); }
+			public void ReportSkipped(string stObjectName) { Messages.Add(stObjectName); }
+		}
+
+		private static BoxTreeBox Box(string stType, params IBoxTree[] inputs)
+		{
+			return new BoxTreeBox(stType, Operator.None, null, inputs, new ParamList(new[] { "", "" }, new[] { "INT", "INT" }),
+				new ParamList(new[] { "" }, new[] { "INT" }), new OperandList(new IOperand[] { null }));
+		}
+
+		private static BoxTreeOperand Var(string stName)
+		{
+			return new BoxTreeOperand(new Operand(stName));
+		}
+
+		// The host's PLCopenXML export hands the FBD body to 088's FBD writer, its import to 088's FBD reader.
+		private static string ExportAndImport(HostNWLImplementationObject body, Reporter reporter)
+		{
+			var export = ComponentManager.Singleton.CreateInstance<IPLCopenXMLExportService>(new Guid("{7E2F4A83-9C5D-4A0E-BF39-2A3B4C5D6E7F}"));
+			var import = ComponentManager.Singleton.CreateInstance<IPLCopenXMLImportService>(new Guid("{8F3A5B94-AD6E-4B1F-8C4A-3B4C5D6E7F80}"));
+			var stream = new MemoryStream();
+			export.Export(88, new[] { export.CreateExportObject(88, body.OwnerObject.MetaObject.ObjectGuid) }, stream, reporter);
+			stream.Position = 0;
+			IPLCopenXMLFile file = import.Open(stream);
+			import.Import(88, Guid.Empty, file, file.Objects, true, reporter);
+			return System.Text.Encoding.UTF8.GetString(stream.ToArray());
+		}
+
+		private static INWLImplementationObject Imported(string stName)
+		{
+			var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			var meta = objectMgr.GetObjectToRead(88, objectMgr.GetAllObjects(88, stName).Single());
+			return (INWLImplementationObject)((IPOUObject)meta.Object).Implementation;
+		}
+
+		[Fact]
+		public void FbdBody_OfThreeBoxesIsExportedAndReadBack()
+		{
+			var body = CreateFbdBody("PRG_FBD", "PROGRAM PRG_FBD\r\nVAR\r\n\ta, b, c, d, x : INT;\r\nEND_VAR\r\n");
+			var network = new Network { Title = "Sum of products", Comment = "three boxes" };
+			network.AppendTree(new BoxTreeAssign(Box("ADD", Box("MUL", Var("a"), Var("b")), Box("SUB", Var("c"), Var("d"))), new OperandList(new Operand("x"))));
+			body.AppendNetwork(network);
+			var reporter = new Reporter();
+
+			string xml = ExportAndImport(body, reporter);
+			var read = Imported("PRG_FBD");
+			Remove((HostNWLImplementationObject)read);
+
+			Assert.Equal(3, xml.Split(new[] { "<block " }, StringSplitOptions.None).Length - 1);
+			Assert.Empty(reporter.Messages);
+			Assert.Equal("Fbd", read.DefaultViewMode);
+			INetwork nw = Assert.Single(read.NetworkList);
+			Assert.Equal(new[] { "Sum of products", "three boxes" }, new[] { nw.Title, nw.Comment });
+			var assign = Assert.IsAssignableFrom<IBoxTreeAssign>(nw.GetTree(0));
+			Assert.Equal("x", assign.Outputs.List.Single().OperandExpr);
+			var add = Assert.IsAssignableFrom<IBoxTreeBox>(assign.RValue);
+			Assert.Equal("ADD", add.BoxType);
+			Assert.Equal(new[] { "MUL:a,b", "SUB:c,d" }, add.InputItemList.Cast<IBoxTreeBox>()
+				.Select(b => b.BoxType + ":" + string.Join(",", b.InputItemList.Cast<IBoxTreeOperand>().Select(o => o.Operand.OperandExpr))).ToArray());
+			Assert.Equal(new[] { "", "" }, add.InputParams.Names);
+		}
+
+		[Fact]
+		public void LdBody_WithAParallelBranchIsExportedAndReadBack()
+		{
+			var body = CreateFbdBody("PRG_LD", "PROGRAM PRG_LD\r\nVAR\r\n\ta, b, c, x : BOOL;\r\nEND_VAR\r\n");
+			body.DefaultViewMode = "Ld";
+			var network = new Network { Label = "Rung1" };
+			network.AppendTree(new BoxTreeAssign(new BoxTreeParallel(Var("a"), new IBoxTree[] { Var("b"), Var("c") }, OperationMode.Sequential),
+				new OperandList(new Operand("x"))));
+			body.AppendNetwork(network);
+			var reporter = new Reporter();
+
+			string xml = ExportAndImport(body, reporter);
+			var read = Imported("PRG_LD");
+			Remove((HostNWLImplementationObject)read);
+
+			// The branch's trees are contacts; the branch is a vendor element that keeps its input and tree outputs.
+			Assert.Equal(2, xml.Split(new[] { "<contact " }, StringSplitOptions.None).Length - 1);
+			Assert.Contains("ldparallelbranch", xml);
+			Assert.Empty(reporter.Messages);
+			Assert.Equal("Ld", read.DefaultViewMode);
+			INetwork nw = Assert.Single(read.NetworkList);
+			Assert.Equal("Rung1", nw.Label);
+			var assign = Assert.IsAssignableFrom<IBoxTreeAssign>(nw.GetTree(0));
+			Assert.Equal("x", assign.Outputs.List.Single().OperandExpr);
+			var parallel = Assert.IsAssignableFrom<IBoxTreeParallel>(assign.RValue);
+			Assert.Equal("a", ((IBoxTreeOperand)parallel.Input).Operand.OperandExpr);
+			Assert.Equal(new[] { "b", "c" }, parallel.Trees.Cast<IBoxTreeOperand>().Select(o => o.Operand.OperandExpr).ToArray());
+		}
+
+		// A negated assignment is written as an implicit NOT block and read back as the assignment's negation.
+		[Fact]
+		public void FbdBody_NegatedAssignmentBecomesAnInlineNotBlockAndBack()
+		{
+			var body = CreateFbdBody("PRG_NOT", "PROGRAM PRG_NOT\r\nVAR\r\n\ta, x : BOOL;\r\nEND_VAR\r\n");
+			var network = new Network();
+			var assign = new BoxTreeAssign(Var("a"), new OperandList(new Operand("x")));
+			assign.Flags.Negation2 = true;
+			network.AppendTree(assign);
+			body.AppendNetwork(network);
+
+			string xml = ExportAndImport(body, new Reporter());
+			var read = (IBoxTreeAssign)Imported("PRG_NOT").GetNetwork(0).GetTree(0);
+			Remove((HostNWLImplementationObject)Imported("PRG_NOT"));
+
+			Assert.Contains("typeName=\"NOT\"", xml);
+			Assert.True(((IFlags2)read.Flags).Negation2);
+			Assert.Equal("a", ((IBoxTreeOperand)read.RValue).Operand.OperandExpr);
+		}
+
+		// The FBD reader reports an element it does not know and a local id that stands twice, and keeps the first.
+		[Fact]
+		public void FbdImport_ReportsUnknownElementsAndRepeatedLocalIds()
+		{
+			string xml = "<project xmlns='http://www.plcopen.org/xml/tc6_0200'><types><pous><pou name='PRG_BAD' guid='" + Guid.NewGuid() + "' parentGuid='" + Guid.Empty + "'>"
+				+ "<interface><textDeclaration>PROGRAM PRG_BAD</textDeclaration></interface><body><FBD xmlns=''>"
+				+ "<inVariable localId='1'><expression>a</expression></inVariable>"
+				+ "<inVariable localId='1'><expression>b</expression></inVariable>"
+				+ "<outVariable localId='2'><connectionPointIn><connection refLocalId='1'/></connectionPointIn><expression>x</expression></outVariable>"
+				+ "<wire localId='3'/></FBD></body></pou></pous></types></project>";
+			var import = ComponentManager.Singleton.CreateInstance<IPLCopenXMLImportService>(new Guid("{8F3A5B94-AD6E-4B1F-8C4A-3B4C5D6E7F80}"));
+			var reporter = new Reporter();
+			IPLCopenXMLFile file = import.Open(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(xml)));
+			import.Import(88, Guid.Empty, file, file.Objects, true, reporter);
+			var read = Imported("PRG_BAD");
+			Remove((HostNWLImplementationObject)read);
+
+			Assert.Equal(new[] { "The local id 1 is not unique.", "Unknown FBD element: wire" }, reporter.Messages);
+			var assign = (IBoxTreeAssign)read.GetNetwork(0).GetTree(0);
+			Assert.Equal("a", ((IBoxTreeOperand)assign.RValue).Operand.OperandExpr);
 		}
 	}
 }

@@ -19,7 +19,20 @@ namespace Product.Tests
 			Assert.Equal(new[] { "project", "update" }, command.BatchCommand);
 			Assert.Equal("Project update", command.Name);
 			Assert.False(command.IsVisible(true));
-			Assert.False(command.Enabled);
+			// Another test's project may have left a controller, whose application the host made the active one.
+			var project = ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.IEngine>().Projects.PrimaryProject;
+			Guid active = project?.ActiveApplication ?? Guid.Empty;
+			if (project != null)
+				project.ActiveApplication = Guid.Empty;
+			try
+			{
+				Assert.False(command.Enabled);
+			}
+			finally
+			{
+				if (project != null)
+					project.ActiveApplication = active;
+			}
 		}
 
 		[Fact]

@@ -126,5 +126,43 @@ namespace Product.Tests
 				Assert.False(manager.AreObjectsImported);
 			});
 		}
+
+		[Fact]
+		public void ImportSafetyProject_RefusesAProjectOfAnotherProfile_AndImportsNothingFromOneWithoutMappedDevices()
+		{
+			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+			var manager = ObjectsImportedManager.Instance ?? (ObjectsImportedManager)ComponentManager.Singleton.GetSystemInstance<IObjectsImportedManager>();
+			Func<string, bool, string> safetyFile = (profile, withSafetyInfo) =>
+			{
+				IProject safety = projects.CreateProject(Path.GetTempPath(), "safety" + Guid.NewGuid().ToString("N"));
+				HostDeviceObject plc = Device(4096, "PLC");
+				plc.Description = new XElement("DeviceDescription", new XElement("Device"));
+				Objects.AddObject(safety.Handle, Guid.Empty, Guid.NewGuid(), plc, "SafetyPLC", -1);
+				if (withSafetyInfo)
+					Objects.PutAuxiliaryFileEntry(safety.Handle, "6469fae4-f183-44eb-a4f4-67fc7fc3cfbc", new MemoryStream(new byte[] { 1 }));
+				((HostProject)safety).Save(null, profile);
+				safety.Close();
+				return safety.Path;
+			};
+			WithProject(9903, () =>
+			{
+				var project = (HostProject)projects.PrimaryProject;
+				Guid plc = Objects.AddObject(9903, Guid.Empty, Guid.NewGuid(), Device(4096, "PLC"), "PLC", -1);
+				project.ActiveApplication = Objects.AddObject(9903, plc, Guid.NewGuid(), new PELTELOR.ElreVia.ApplicationObject.HostApplicationObject(), "Application", -1);
+				var configuration = Evsatro.Devices.DeviceData.Configuration.GetConfiguration(9903);
+				new LantaLor.DeviceData.Modules.Cpu.HX3040Data(plc, configuration) { Rack = new Evsatro.Devices.DeviceData.DevicesBase.RackDataBase(Guid.NewGuid(), configuration) };
+				var import = (IStandardCommand)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager.GetBatchCommand(new[] { "project", "importsafety" });
+
+				var refused = Assert.ThrowsAny<Exception>(() => import.ExecuteBatch(new[] { safetyFile("Other", true) }));
+				Assert.Equal("The project was not saved by the safety programming tool.", refused.Message);
+				Assert.False(manager.IsImportingSafetyProject);
+
+				var messages = ((HostMessageService)ComponentManager.Singleton.GetSystemInstance<IEngine>().MessageService).Messages;
+				string file = safetyFile("MasterTool Safety", true);
+				import.ExecuteBatch(new[] { file });
+				Assert.Equal("Nothing was imported.", messages.Last().Value);
+				Assert.Equal(file, manager.SafetyProjectFile.FullName);
+			});
+		}
 	}
 }

@@ -215,5 +215,35 @@ namespace Product.Tests
 							((PELTELOR.ElreVia.POUObject.IPOUObject)objectMgr.GetObjectToRead(nHandle, objectMgr.GetAllObjects(nHandle, name).Single()).Object).Implementation);
 				});
 		}
+
+		[Fact]
+		public void Build_OfANewProject_CompilesTheApplicationOfItsFirstController()
+		{
+			string stPath = Path.Combine(Path.GetTempPath(), "ScriptEngineTests", "Build.project");
+			string stPlc = ScriptHost.WriteFile("BuildPlc.devdesc.xml", "<DeviceDescription><Device><DeviceIdentification><Type>4096</Type><Id>Build PLC</Id><Version>1.0</Version>" +
+				"</DeviceIdentification><DeviceInfo><Name>PLC</Name><Vendor>Maker</Vendor></DeviceInfo></Device></DeviceDescription>");
+			var repository = PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.DeviceObject.IDeviceRepository5>();
+			var id = repository.ImportDevice(stPlc, repository.Sources[0], false);
+			try
+			{
+				RunScript(
+					"p = projects.create(r'" + stPath + "', True)\n" +
+					"p.add('Plc', DeviceID(4096, 'Build PLC', '1.0'))\n" +
+					"app = p.active_application\n" +
+					"app.create_pou('POU_A')\n" +
+					"app.create_pou('POU_B')\n" +
+					"system.commands['build'].execute()\n" +
+					"guid = app.guid\n",
+					scope =>
+					{
+						var languageModels = (PELTELOR.ElreVia.Core.LanguageModel.HostLanguageModelManager)PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager>();
+						Assert.Equal(new[] { "Library Manager", "POU_A", "POU_B" }, languageModels.GetPrecompileContext(scope.GetVariable<System.Guid>("guid")).AllSignatures.Select(sig => sig.OrgName).OrderBy(n => n));
+					});
+			}
+			finally
+			{
+				repository.RemoveDevice(id, repository.Sources[0], false);
+			}
+		}
 	}
 }

@@ -19,6 +19,15 @@ public sealed class MappingRegistriesHelper : IMappingRegistriesHelper
     private readonly Func<IMetaObjectStub, bool> targetMatch;
 
     /// <summary>
+    /// Initializes a new instance of the <see cref="MappingRegistriesHelper"/> class, whose targets
+    /// are the controllers of the Nexto set.
+    /// </summary>
+    public MappingRegistriesHelper()
+        : this(AP.Deps.FinderFactory, AP.Deps.ChannelMappingsHelper, stub => AP.NextoSystem.Looks.Target.IsDevice(stub))
+    {
+    }
+
+    /// <summary>
     /// Initializes a new instance of the <see cref="MappingRegistriesHelper"/> class.
     /// </summary>
     /// <param name="finderFactory">IFinder factory.</param>

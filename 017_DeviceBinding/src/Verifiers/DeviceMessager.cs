@@ -70,9 +70,8 @@ namespace DeviceBinding.Verifiers
             if (message is IPropertyMessage || message is IPositionalMessage || message is ILegacyPositionable)
                 return message;
 
-            // The texts are already formatted, so they are passed with no arguments. A brace in
-            // them would make string.Format throw.
-            return CreatePropertyMessage(this.DefaultPropertyName, message.Severity, message.FullMessage, message.ShortMessage, Array.Empty<object>());
+            // The texts are already formatted, so they are taken as they are.
+            return new PropertyMessage(this.DefaultPropertyName, message.Severity, message.FullMessage, message.ShortMessage);
         }
 
         #region Private

@@ -73,7 +73,7 @@ namespace PELTELOR.ElreVia.CANopenCommon
 
 		public DependencyBag()
 		{
-			ComponentModel.ComponentModel.Singleton.InjectDependencies(this, GetType());
+			ComponentModel.Singleton.InjectDependencies(this, GetType());
 		}
 
 		#endregion Constructor
@@ -621,6 +621,23 @@ namespace PELTELOR.ElreVia.CANopenCommon
 			}
 
 			return bChanged;
+		}
+
+		/// <summary>
+		/// An element counts as changed when its value, or one of its sub-elements compared by index, differs.
+		/// </summary>
+		public static bool CheckChanged(IDataElement oldElement, IDataElement newElement)
+		{
+			if (!oldElement.HasSubElements || !newElement.HasSubElements)
+				return oldElement.HasSubElements != newElement.HasSubElements || oldElement.Value != newElement.Value;
+			if (oldElement.SubElements.Count != newElement.SubElements.Count)
+				return true;
+			for (int i = 0; i < oldElement.SubElements.Count; i++)
+			{
+				if (CheckChanged(oldElement.SubElements[i], newElement.SubElements[i]))
+					return true;
+			}
+			return false;
 		}
 
 	}

@@ -190,7 +190,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice
                 IParser2 pars = APEnvironment.LanguageModelMgr.CreateParser(scan) as IParser2;
                 if (pars != null)
                 {
-                    ITypeAnyDecl decl = pars.ParseTypeDeclaration();
+                    ICompiledType decl = pars.ParseTypeDeclaration();
                     // Size is passed null; the result is cast to uint.
                     return (uint)decl.Size(null);
                 }
@@ -210,7 +210,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice
                 IParser2 pars = APEnvironment.LanguageModelMgr.CreateParser(scan) as IParser2;
                 if (pars != null)
                 {
-                    ITypeAnyDecl decl = pars.ParseTypeDeclaration();
+                    ICompiledType decl = pars.ParseTypeDeclaration();
                     return decl.BaseType.Class;
                 }
             }

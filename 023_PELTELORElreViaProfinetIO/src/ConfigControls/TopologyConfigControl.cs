@@ -29,6 +29,18 @@ namespace PELTELOR.ElreVia.ProfinetIO.ConfigControls
             this.Controller = new TopologyConfigController(this);
         }
 
+        /// <summary>
+        /// Closing the page lets go of the config controller's reload event.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                this.Controller.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
         internal bool IsLocked
         {
             get { return lockCount > 0; }
@@ -59,6 +71,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.ConfigControls
             foreach (PNDevice device in devices)
             {
                 TopologyConfigStationNode stationNode = new TopologyConfigStationNode(device, this.Model, null);
+                stationNode.Icon = System.Drawing.SystemIcons.Application;
                 foreach (PDevConfig pdev in device.pdevs)
                 {
                     foreach (PortData portData in pdev.ports)

@@ -7,8 +7,18 @@ namespace PELTELOR.ElreVia.ProfinetIO.Data
     /// <summary>
     /// A station of a PROFINET network (the master or a device): its name, interfaces and ports.
     /// </summary>
-    internal class PNDevice : PNIODevice
+    internal class PNDevice : PNIODevice, IPNIODevice
     {
+        Guid IPNIODevice.ObjectGuid
+        {
+            get { return guid; }
+        }
+
+        string IPNIODevice.StationName
+        {
+            get { return StationName; }
+        }
+
         internal string StationName;
         internal IDeviceIdentification deviceID;
         internal bool exclude;

@@ -16,6 +16,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Data
         internal DiagManager diagManager;
         internal bool needInit = true;
         internal uint refreshCount;
+        internal bool IsPlcRedundancyActive;
 
         /// <summary>
         /// The master or device with this station name (case does not matter), or null.

@@ -11,6 +11,6 @@ namespace PELTELOR.ElreVia.ProfinetIO.Data
         internal ushort SendClock;
         internal ushort ReductionRatio;
         internal ushort WatchdogInterval;
-        internal byte RTClass;
+        internal ushort RTClass;
     }
 }

@@ -12,6 +12,8 @@ namespace PELTELOR.ElreVia.ProfinetIO.Data
         internal string submoduleName;
         internal uint api;
         internal bool profiSafeSupported;
+        internal bool mapIOPS;
+        internal bool mapIOCS;
         internal List<RecordData> recordData = new List<RecordData>();
 
         internal int recordDataCount

@@ -1,5 +1,5 @@
 using PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder;
-using PELTELOR.ElreVia.ProfinetIO.ExternalConverter.GSDData;
+using PELTELOR.ElreVia.ProfinetIO.GSDML_Schema;
 
 namespace PELTELOR.ElreVia.ProfinetIO.Import
 {

@@ -34,9 +34,9 @@ namespace ELREVIA.PLCopenXMLCommon
 			}
 		}
 
-		public XmlElement this[string stName]
+		public XmlDocument this[string stName]
 		{
-			get { return _data.Where(d => d.Name == stName).Select(d => d.Content.DocumentElement).FirstOrDefault(); }
+			get { return _data.Where(d => d.Name == stName).Select(d => d.Content).FirstOrDefault(); }
 		}
 
 		public void AddNewData(string stName, string handleUnknown, XmlDocument content)

@@ -10,6 +10,11 @@ namespace ELREVIA.PLCopenXMLCommon
 {
 	public class Connection
 	{
+		/// <summary>
+		/// The name of the additional data that holds the branch a connection belongs to.
+		/// </summary>
+		public const string DataNameBranchId = "http://www.3s-software.com/plcopenxml/branchid";
+
 		public Connection(IList<Position> positions, AddData addData, string stGlobalId, ulong nRefLocalId, string stFormalParameter)
 		{
 			AddData = addData;

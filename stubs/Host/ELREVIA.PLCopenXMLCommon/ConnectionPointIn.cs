@@ -10,6 +10,15 @@ namespace ELREVIA.PLCopenXMLCommon
 {
 	public class ConnectionPointIn
 	{
+		public ConnectionPointIn()
+		{
+		}
+
+		public ConnectionPointIn(Position relPosition, Connections connections, string stExpression)
+			: this(relPosition, connections, stExpression, null)
+		{
+		}
+
 		public ConnectionPointIn(Position relPosition, Connections connections, string stExpression, AddData addData)
 		{
 			ConnectionsOrExpression = connections != null ? (object)connections : stExpression;

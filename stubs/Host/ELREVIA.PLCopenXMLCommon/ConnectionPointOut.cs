@@ -12,6 +12,16 @@ namespace ELREVIA.PLCopenXMLCommon
 	{
 		public static readonly ConnectionPointOut Empty = new ConnectionPointOut(null, null, null, null, null, false);
 
+		public ConnectionPointOut(Position relPosition, string stExpression, AddData addData)
+			: this(relPosition, stExpression, addData, null, null, false)
+		{
+		}
+
+		public ConnectionPointOut(Position relPosition, string stExpression, AddData addData, string stGlobalId, string stFormalParameter)
+			: this(relPosition, stExpression, addData, stGlobalId, stFormalParameter, false)
+		{
+		}
+
 		public ConnectionPointOut(Position relPosition, string stExpression, AddData addData, string stGlobalId, string stFormalParameter, bool bNegated)
 		{
 			Expression = stExpression;
@@ -21,6 +31,7 @@ namespace ELREVIA.PLCopenXMLCommon
 		public ConnectionPointOut(XmlElement element, IPLCopenXMLImportReporter reporter, bool bRequiresGeometrics, bool bNegated)
 		{
 			FormalParameter = element != null && element.HasAttribute("formalParameter") ? element.GetAttribute("formalParameter") : null;
+			Expression = element?["expression"]?.InnerText;
 		}
 
 		public string Expression { get; }

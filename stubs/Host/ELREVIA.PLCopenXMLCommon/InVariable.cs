@@ -14,6 +14,10 @@ namespace ELREVIA.PLCopenXMLCommon
 			: base(element, reporter, bRequiresGeometrics)
 		{
 			Expression = element["expression"]?.InnerText;
+			Negated = element.GetAttribute("negated") == "true";
+			Edge = AbstractBoxVariable.ReadEdge(element);
+			Storage = AbstractBoxVariable.ReadStorage(element);
+			ConnectionPointOut = new ConnectionPointOut(element["connectionPointOut"], reporter, bRequiresGeometrics, Negated);
 		}
 
 		public InVariable(Position position, AddData addData, string stDocumentation, ulong nLocalId, decimal nHeight, decimal nWidth, string stGlobalId, ulong nExecutionOrder,
@@ -21,9 +25,21 @@ namespace ELREVIA.PLCopenXMLCommon
 			: base(position, addData, stDocumentation, nLocalId, nHeight, nWidth, stGlobalId, nExecutionOrder)
 		{
 			Expression = stExpression;
+			ConnectionPointOut = connectionPointOut;
+			Negated = bNegated;
+			Edge = edge;
+			Storage = storage;
 		}
 
 		public string Expression { get; }
+
+		public ConnectionPointOut ConnectionPointOut { get; }
+
+		public bool Negated { get; }
+
+		public EdgeModifier Edge { get; }
+
+		public StorageModifier Storage { get; }
 
 		public override T CreateImplementationPart<T>(IImplementationPartFactory<T> factory) { return factory.CreateImplementationPart(this); }
 
@@ -31,6 +47,7 @@ namespace ELREVIA.PLCopenXMLCommon
 		{
 			writer.WriteStartElement("inVariable");
 			DumpAttributes(writer, false);
+			AbstractBoxVariable.WriteModifiers(writer, Negated, Edge, Storage);
 			DumpPosition(writer);
 			writer.WriteStartElement("connectionPointOut");
 			writer.WriteEndElement();

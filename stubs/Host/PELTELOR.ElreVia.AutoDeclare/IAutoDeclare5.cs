@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.AutoDeclare
 {
 	public interface IAutoDeclare5 : IAutoDeclare
 	{
+		string OriginalName { get; }
 	}
 }

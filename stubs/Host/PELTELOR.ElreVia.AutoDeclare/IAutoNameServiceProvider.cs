@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.AutoDeclare
 {
 	public interface IAutoNameServiceProvider
 	{
+		IAutoNameService AutoNameSerice { get; }
 	}
 }

@@ -5,5 +5,11 @@ namespace PELTELOR.ElreVia.Breakpoints
 {
 	public class BPEventArgs : EventArgs
 	{
+		public BPEventArgs(IBP breakpoint)
+		{
+			Breakpoint = breakpoint;
+		}
+
+		public IBP Breakpoint { get; }
 	}
 }

@@ -6,5 +6,7 @@ namespace PELTELOR.ElreVia.Breakpoints
 	public interface IBP4 : IBP
 	{
 		string CodeToExecute { get; set; }
+
+		bool Watchpoint { get; }
 	}
 }

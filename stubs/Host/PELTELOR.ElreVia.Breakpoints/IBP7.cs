@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.Breakpoints
 {
 	public interface IBP7 : IBP4
 	{
+		bool StepIntoBreakpoint { get; set; }
 	}
 }

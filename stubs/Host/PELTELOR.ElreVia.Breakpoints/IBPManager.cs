@@ -8,5 +8,17 @@ namespace PELTELOR.ElreVia.Breakpoints
 		IBP[] GetBreakpoints(Guid applicationGuid);
 
 		void DisableBreakpoint(IBP breakpoint);
+
+		IBP[] GetBreakpoints(Guid applicationGuid, int nProjectHandle, Guid objectGuid);
+
+		bool GetCurrentStatement(Guid applicationGuid, out int nProjectHandle, out Guid objectGuid, out long nPosition, out int nOrigin, out string stInstancePath, out string stReserved, out int nReserved);
+
+		event BPEventHandler BreakpointSet;
+
+		event BPEventHandler BreakpointCleared;
+
+		event BPEventHandler BreakpointChanged;
+
+		event EventHandler CurrentStatementChanged;
 	}
 }

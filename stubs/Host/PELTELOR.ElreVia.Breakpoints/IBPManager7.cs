@@ -5,11 +5,12 @@ namespace PELTELOR.ElreVia.Breakpoints
 {
 	public interface IBPManager7 : IBPManager
 	{
-		event BPEventHandler BreakpointSet;
-		event BPEventHandler BreakpointCleared;
 		IBPHelper CreateBreakpointHelper();
 		bool SetBreakpoint(IBP breakpoint);
 		void EnableBreakpoint(IBP breakpoint);
 		void ClearBreakpoint(IBP breakpoint);
+
+
+		IBP4 CreateBreakpoint(Guid applicationGuid, int nProjectHandle, Guid objectGuid, long nPosition, string[] instancePaths, string stCondition, HitCountCondition hitCountCondition, int nHitCount, bool bEnabled, string stTaskName, string stCodeToExecute, string stReserved);
 	}
 }

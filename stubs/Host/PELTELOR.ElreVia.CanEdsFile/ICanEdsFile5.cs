@@ -12,6 +12,7 @@ namespace PELTELOR.ElreVia.CanEdsFile
 		string GetParameterName(int nIndex, int nSubIndex, int iModule, bool bSubExtends);
 		int GetSubNumber(int nIndex, int iModule, bool bAllowGaps);
 		string GetValue(int nIndex, int nSubIndex, int iModule, bool bSubExtends);
+		string GetObjectName(int nIndex, int nSubIndex, int iModule, bool bSubExtends);
 		bool HasObject(int nIndex, int nSubIndex, int iModule, bool bSubExtends);
 	}
 }

@@ -9,6 +9,5 @@ namespace PELTELOR.ElreVia.CanEdsFile
 		bool GetFileVersion(out byte byFileVersion);
 		bool GetProductRevision(out uint uiProductRevision);
 		IList<ushort> GetModuleIdsByIdentNr(ushort usIdentNumber);
-		string GetObjectName(int nIndex, int nSubIndex, int iModule, bool bSubExtends);
 	}
 }

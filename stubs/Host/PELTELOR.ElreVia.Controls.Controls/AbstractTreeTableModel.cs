@@ -47,6 +47,14 @@ namespace PELTELOR.ElreVia.Controls.Controls
 			_underlyingModel.RaiseChanged(e);
 		}
 
+		/// <summary>
+		/// Tells the views that the columns changed, so that they read them again.
+		/// </summary>
+		public void RaiseColumnsChanged()
+		{
+			RaiseStructureChanged(new TreeTableModelEventArgs(null, -1, null));
+		}
+
 		public void RaiseStructureChanged(TreeTableModelEventArgs e)
 		{
 			_underlyingModel.RaiseStructureChanged(e);

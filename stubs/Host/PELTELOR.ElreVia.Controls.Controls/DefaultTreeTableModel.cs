@@ -30,9 +30,19 @@ namespace PELTELOR.ElreVia.Controls.Controls
 			return _columns[nColumnIndex];
 		}
 
-		public void AddColumn(string stText, HorizontalAlignment alignment, ITreeTableViewRenderer renderer, ITreeTableViewEditor editor, bool bResizable)
+		/// <summary>
+		/// Adds the column at the end and returns its index.
+		/// </summary>
+		public int AddColumn(string stText, HorizontalAlignment alignment, ITreeTableViewRenderer renderer, ITreeTableViewEditor editor, bool bResizable = true)
 		{
 			_columns.Add(new TreeTableColumn(stText, alignment, renderer, editor, bResizable));
+			RaiseStructureChanged(new TreeTableModelEventArgs(null, -1, null));
+			return _columns.Count - 1;
+		}
+
+		public void RemoveColumn(int nColumnIndex)
+		{
+			_columns.RemoveAt(nColumnIndex);
 			RaiseStructureChanged(new TreeTableModelEventArgs(null, -1, null));
 		}
 

@@ -26,7 +26,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
 			LocalEnabled = true;
 		}
 
-		public event EventHandler TextChanged;
+		public event EventHandler<GfxCellTextChangedEventArgs> TextChanged;
 
 		public GfxCell Parent { get; internal set; }
 
@@ -55,8 +55,9 @@ namespace PELTELOR.ElreVia.Controls.Controls
 			{
 				if (_text == value)
 					return;
+				string stOldText = _text;
 				_text = value ?? string.Empty;
-				OnTextChanged(EventArgs.Empty);
+				OnTextChanged(new GfxCellTextChangedEventArgs(this, stOldText, _text));
 			}
 		}
 
@@ -248,9 +249,14 @@ namespace PELTELOR.ElreVia.Controls.Controls
 			Control?.Invalidate();
 		}
 
+		public void Refresh()
+		{
+			Control?.Refresh();
+		}
+
 		protected virtual void OnTextChanged(EventArgs e)
 		{
-			TextChanged?.Invoke(this, e);
+			TextChanged?.Invoke(this, e as GfxCellTextChangedEventArgs ?? new GfxCellTextChangedEventArgs(this, Text, Text));
 			Control?.OnCellChanged(this);
 		}
 

@@ -197,6 +197,10 @@ namespace PELTELOR.ElreVia.Controls.Controls
 		{
 		}
 
+		public void EnsureVisible(GfxCell[] cells)
+		{
+		}
+
 		public void EnsureVisible(Rectangle rectCanvas)
 		{
 		}

@@ -9,6 +9,8 @@ namespace PELTELOR.ElreVia.Controls.Controls
 	{
 		public static readonly LabelTreeTableViewRenderer NormalString = new LabelTreeTableViewRenderer();
 
+		public static readonly LabelTreeTableViewRenderer NormalStringWithReadOnly = new LabelTreeTableViewRenderer();
+
 		private readonly bool _bPathEllipses;
 
 		// Whether cells of a read-only view or node are drawn with the read-only colour.

@@ -10,7 +10,11 @@ namespace PELTELOR.ElreVia.Controls.Controls
 	{
 		private readonly List<TreeTableViewNode> _nodes = new List<TreeTableViewNode>();
 
-		private readonly List<TreeTableViewNode> _selectedNodes = new List<TreeTableViewNode>();
+		private readonly TreeTableViewNodeCollection _selectedNodes = new TreeTableViewNodeCollection();
+
+		private readonly List<ITreeTableNode> _storedSelection = new List<ITreeTableNode>();
+
+		private TreeTableViewNode _topNode;
 
 		private readonly List<ColumnHeader> _columns = new List<ColumnHeader>();
 
@@ -50,7 +54,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
 			get { return _nodes; }
 		}
 
-		public IList<TreeTableViewNode> SelectedNodes
+		public TreeTableViewNodeCollection SelectedNodes
 		{
 			get { return _selectedNodes; }
 		}
@@ -179,8 +183,43 @@ namespace PELTELOR.ElreVia.Controls.Controls
 		/// </summary>
 		public TreeTableViewNode TopNode
 		{
-			get { return _nodes.Count > 0 ? _nodes[0] : null; }
+			get { return _topNode != null && Rows().Contains(_topNode) ? _topNode : _nodes.Count > 0 ? _nodes[0] : null; }
+			set { _topNode = value; }
 		}
+
+		/// <summary>
+		/// The stand-in shows every node at once: there is no expanded state to keep.
+		/// </summary>
+		public void StoreExpandedNodes()
+		{
+		}
+
+		public void RestoreExpandedNodes()
+		{
+		}
+
+		/// <summary>
+		/// Keeps the model nodes of the selected rows, for <see cref="RestoreSelectedNodes"/> after the model changed.
+		/// </summary>
+		public void StoreSelectedNodes()
+		{
+			_storedSelection.Clear();
+			foreach (TreeTableViewNode node in _selectedNodes)
+				_storedSelection.Add(node.ModelNode);
+		}
+
+		public void RestoreSelectedNodes()
+		{
+			_selectedNodes.Clear();
+			foreach (TreeTableViewNode node in Rows())
+			{
+				if (_storedSelection.Contains(node.ModelNode))
+					_selectedNodes.Add(node);
+			}
+			RaiseSelectionChanged();
+		}
+
+		public event TreeTableViewCancelEventHandler BeforeCollapse;
 
 		/// <summary>
 		/// Raised when the user drags a row with the left button held down.
@@ -223,6 +262,23 @@ namespace PELTELOR.ElreVia.Controls.Controls
 		}
 
 		/// <summary>
+		/// Raised when a row is activated by a double click.
+		/// </summary>
+		public event EventHandler NodeActivate;
+
+		/// <summary>
+		/// Raised when the width of a column was changed.
+		/// </summary>
+		public event EventHandler ColumnWidthChanged;
+
+		protected override void OnMouseDoubleClick(MouseEventArgs e)
+		{
+			base.OnMouseDoubleClick(e);
+			if (GetNodeAt(e.X, e.Y) != null)
+				NodeActivate?.Invoke(this, EventArgs.Empty);
+		}
+
+		/// <summary>
 		/// Sizes the column to its widest cell; with bHeader the header text counts as well.
 		/// </summary>
 		public void AdjustColumnWidth(int nColumnIndex, bool bHeader)
@@ -237,6 +293,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
 					nWidth = Math.Max(nWidth, renderer != null ? renderer.GetPreferredWidth(node, nColumnIndex, g) : 0);
 				_columns[nColumnIndex].Width = nWidth + 8;
 			}
+			ColumnWidthChanged?.Invoke(this, EventArgs.Empty);
 			Invalidate();
 		}
 
@@ -245,6 +302,8 @@ namespace PELTELOR.ElreVia.Controls.Controls
 		public event TreeTableViewEditEventHandler BeforeEdit;
 
 		public event TreeTableViewEditEventHandler AfterEditAccepted;
+
+		public event TreeTableViewEditEventHandler AfterEditCancelled;
 
 		/// <summary>
 		/// The focused node; the stand-in keeps no focused column, so it is always 0.

@@ -18,6 +18,13 @@ namespace PELTELOR.ElreVia.Controls.Controls
 				_nodes.Add(new TreeTableViewNode(view, this, modelNode.GetChild(i)));
 		}
 
+		/// <summary>
+		/// A node that is no row of a view, e.g. the value of a cell.
+		/// </summary>
+		protected TreeTableViewNode()
+		{
+		}
+
 		public TreeTableView View { get; }
 
 		public TreeTableViewNode Parent { get; }
@@ -83,6 +90,38 @@ namespace PELTELOR.ElreVia.Controls.Controls
 		{
 		}
 
+		public void EnsureVisible()
+		{
+		}
+
+		/// <summary>
+		/// The number of child rows, with all their descendants when bIncludeSubTrees is set.
+		/// </summary>
+		public int GetNodeCount(bool bIncludeSubTrees)
+		{
+			int nCount = _nodes.Count;
+			if (bIncludeSubTrees)
+				foreach (TreeTableViewNode node in _nodes)
+					nCount += node.GetNodeCount(true);
+			return nCount;
+		}
+
+		/// <summary>
+		/// The row's rectangle in the view, over all its columns.
+		/// </summary>
+		public Rectangle Bounds
+		{
+			get { return Rectangle.Union(GetBounds(0, CellBoundsPortion.Entire), GetBounds(Math.Max(0, View.Columns.Count - 1), CellBoundsPortion.Entire)); }
+		}
+
+		/// <summary>
+		/// The stand-in edits no cell in place.
+		/// </summary>
+		public bool IsEditing(int nColumnIndex)
+		{
+			return false;
+		}
+
 		public bool Selected
 		{
 			get { return View.SelectedNodes.Contains(this); }
@@ -120,6 +159,13 @@ namespace PELTELOR.ElreVia.Controls.Controls
 		public void Focus(int nColumnIndex)
 		{
 			Selected = true;
+		}
+
+		/// <summary>
+		/// The stand-in edits no cell in place: there is no edit to begin.
+		/// </summary>
+		public void BeginEdit(int nColumnIndex)
+		{
 		}
 
 		/// <summary>

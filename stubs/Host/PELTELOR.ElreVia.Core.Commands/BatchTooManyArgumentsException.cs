@@ -5,7 +5,7 @@ namespace PELTELOR.ElreVia.Core.Commands
 {
 	public class BatchTooManyArgumentsException : Exception
 	{
-		public BatchTooManyArgumentsException(string[] batchCommand, int nActual, int nExpected)
+		public BatchTooManyArgumentsException(string[] batchCommand, int? nActual, int? nExpected)
 			: base(string.Format("The command '{0}' got {1} arguments and expects {2}.", string.Join(".", batchCommand), nActual, nExpected))
 		{
 			BatchCommand = batchCommand;

@@ -7,6 +7,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	{
 		LowByteFirst,
 		HighByteFirst,
-		LittleEndian
+		LittleEndian,
+		BigEndian
 	}
 }

@@ -9,5 +9,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			: base(applicationGuid)
 		{
 		}
+
+		/// <summary>
+		/// The compile context whose code changed; null when the application must be compiled again.
+		/// </summary>
+		public ICompileContext CompileContext { get; set; }
 	}
 }

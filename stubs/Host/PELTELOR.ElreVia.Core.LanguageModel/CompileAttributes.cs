@@ -16,5 +16,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		public const string ATTRIBUTE_GET = "get";
 		public const string ATTRIBUTE_MONITORING = "monitoring";
 		public const string ATTRIBUTEVALUE_CALL = "call";
+		public const string ATTRIBUTE_HIDE = "hide";
+		public const string ATTRIBUTE_TRANSITION = "transition";
 	}
 }

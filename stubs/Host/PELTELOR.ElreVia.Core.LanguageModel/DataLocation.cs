@@ -10,5 +10,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		public bool IsBitLocation { get; set; }
 
 		public int BitNr { get; set; }
+
+		public bool IsRelativ { get; set; }
 	}
 }

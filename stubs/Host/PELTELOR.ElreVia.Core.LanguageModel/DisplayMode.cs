@@ -8,6 +8,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		None,
 		Binary,
 		Hexadecimal,
+		Hex = Hexadecimal,
 		HexadecimalIEC, GloballyQualified, BaseDependentConstants, CurrentInputDisplayMode, InternalRepresentation, KeepFormat, Minimal, Text
 	}
 }

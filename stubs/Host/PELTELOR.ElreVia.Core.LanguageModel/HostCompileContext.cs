@@ -61,10 +61,53 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		public IScope CreateGlobalIScope() => null;
 
+		public IScope CreateIScope(int nSignatureId) => null;
+
+		public ICodegenerator Codegenerator { get; set; }
+
+		public ISignature GetSignature(string stName) => Signatures.FirstOrDefault(s => string.Equals(s.OrgName, stName, StringComparison.OrdinalIgnoreCase));
+
+		public ICompiledPOU GetCompiledPOUById(int nSignatureId) => CompiledPOUs.FirstOrDefault(p => p.SignatureId == nSignatureId);
+
+		public ICompiledPOU GetCompiledPOU(Guid objectGuid)
+		{
+			ISignature signature = GetSignature(objectGuid);
+			return signature == null ? null : GetCompiledPOUById(signature.Id);
+		}
+
+		/// <summary>
+		/// The positions where a POU references a variable, as the host's compiler recorded them, by "code id/signature id/variable id".
+		/// </summary>
+		public Dictionary<string, ICodePosition[]> ReferencePositions { get; } = new Dictionary<string, ICodePosition[]>();
+
+		public ICodePosition[] GetReferencePositionsOfPOUEx(int nCodeId, int nSignatureId, int nVariableId)
+		{
+			ICodePosition[] positions;
+			return ReferencePositions.TryGetValue(nCodeId + "/" + nSignatureId + "/" + nVariableId, out positions) ? positions : new ICodePosition[0];
+		}
+
+		public int NumSubElements(string stSignature, string stElement, out bool bEnteredUserDefined) => SubElements(stSignature, stElement, out bEnteredUserDefined).Length;
+
+		/// <summary>
+		/// The stand-in keeps no code list, so the dump names the POU and its code size only.
+		/// </summary>
+		public string DumpCode(ICompiledPOU cpou) => cpou == null || cpou.CompiledCode == null ? string.Empty : cpou.Name + ": " + cpou.CompiledCode.CodeSize + " bytes\r\n";
+
 		public string[] SubElements(string stSignature, string stElement, out bool bEnteredUserDefined)
 		{
 			bEnteredUserDefined = false;
 			return new string[0];
+		}
+
+		/// <summary>
+		/// The namespaces of the referenced libraries, by library path, as they are set on the stand-in.
+		/// </summary>
+		public Dictionary<string, string> LibraryNamespaces { get; } = new Dictionary<string, string>();
+
+		public string GetLibraryNamespace(string stLibraryPath)
+		{
+			string stNamespace;
+			return stLibraryPath != null && LibraryNamespaces.TryGetValue(stLibraryPath, out stNamespace) ? stNamespace : null;
 		}
 	}
 }

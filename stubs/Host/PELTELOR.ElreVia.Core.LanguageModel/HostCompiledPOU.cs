@@ -28,11 +28,17 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		public ISourcePosition GetSourcePositionOfBreakpoint(IBreakpoint bp) => null;
 
+		public IBreakpointList BreakpointList { get; set; }
+
 		private class Code : ICompiledCode
 		{
 			public IDataLocation Location { get; set; }
 
 			public int CodeSize { get; set; }
+
+			public void GetCode(System.IO.BinaryWriter binwriter)
+			{
+			}
 		}
 	}
 }

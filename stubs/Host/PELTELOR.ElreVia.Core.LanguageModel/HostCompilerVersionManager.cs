@@ -7,7 +7,24 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	[SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ICompilerVersionManager")]
 	public class HostCompilerVersionManager : ICompilerVersionManager7
 	{
-		public Version CompilerVersion { get; set; }
+		private Version _compilerVersion;
+
+		/// <summary>
+		/// Setting another version tells the listeners of CompilerVersionChanged.
+		/// </summary>
+		public Version CompilerVersion
+		{
+			get { return _compilerVersion; }
+			set
+			{
+				Version old = _compilerVersion;
+				_compilerVersion = value;
+				if (old != value)
+					CompilerVersionChanged?.Invoke(this, new CompilerVersionChangedEventArgs(old, value));
+			}
+		}
+
+		public event CompilerVersionChangedEventHandler CompilerVersionChanged;
 
 		/// <summary>
 		/// The version a build uses when none is set: the "Version" value of the environment options' "Compiler" key, else 3.5.20.0.

@@ -3,7 +3,7 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public class HostConverterFromIEC : IConverterFromIEC
+	public class HostConverterFromIEC : IConverterFromIEC2
 	{
 		public long GetDuration(string stValue)
 		{
@@ -105,6 +105,16 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			return GetDoubleByteString(stText);
 		}
 
+		/// <summary>
+		/// The value of a real literal such as "1.5" or "REAL#1.5" as a double; REAL when so typed, else LREAL.
+		/// </summary>
+		public void GetReal(string stLiteral, out object value, out TypeClass typeClass)
+		{
+			string stText = stLiteral.Trim();
+			value = double.Parse(stText.Substring(stText.IndexOf('#') + 1).Replace("_", ""), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
+			typeClass = stText.StartsWith("REAL#", StringComparison.OrdinalIgnoreCase) ? TypeClass.T_REAL : TypeClass.T_LREAL;
+		}
+
 		public bool GetBoolean(string stLiteral)
 		{
 			object value;
@@ -113,6 +123,38 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			if (!(value is bool))
 				throw new FormatException(stLiteral);
 			return (bool)value;
+		}
+
+		/// <summary>
+		/// "D#2024-01-31" (or DATE#).
+		/// </summary>
+		public DateTime GetDate(string stValue)
+		{
+			return ParseAfterPrefix(stValue, new[] { "yyyy-MM-dd", "yyyy-M-d" });
+		}
+
+		/// <summary>
+		/// "DT#2024-01-31-12:30:00" (or DATE_AND_TIME#).
+		/// </summary>
+		public DateTime GetDateAndTime(string stValue)
+		{
+			return ParseAfterPrefix(stValue, new[] { "yyyy-MM-dd-HH:mm:ss", "yyyy-MM-dd-HH:mm:ss.FFF", "yyyy-M-d-H:m:s" });
+		}
+
+		/// <summary>
+		/// "TOD#12:30:00" (or TIME_OF_DAY#); the date part is 1970-01-01.
+		/// </summary>
+		public DateTime GetTimeOfDay(string stValue)
+		{
+			DateTime time = ParseAfterPrefix(stValue, new[] { "HH:mm:ss", "HH:mm:ss.FFF", "H:m:s", "H:m:s.FFF" });
+			return new DateTime(1970, 1, 1) + time.TimeOfDay;
+		}
+
+		private static DateTime ParseAfterPrefix(string stValue, string[] formats)
+		{
+			string stText = stValue.Trim();
+			int nHash = stText.IndexOf('#');
+			return DateTime.ParseExact(nHash >= 0 ? stText.Substring(nHash + 1) : stText, formats, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None);
 		}
 	}
 }

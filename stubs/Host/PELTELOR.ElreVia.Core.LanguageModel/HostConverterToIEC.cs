@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public class HostConverterToIEC : IConverterToIEC3
+	public class HostConverterToIEC : IConverterToIEC4
 	{
 		/// <summary>
 		/// An integer literal of the type, such as "BYTE#12".
@@ -47,9 +47,58 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			return "'" + stValue.Replace("$", "$$").Replace("'", "$'") + "'";
 		}
 
+		public string GetSingleByteString(string stValue, bool bWithQuotes)
+		{
+			string stText = GetSingleByteString(stValue ?? string.Empty);
+			return bWithQuotes ? stText : stText.Substring(1, stText.Length - 2);
+		}
+
+		/// <summary>
+		/// A real literal of the type, such as "REAL#1.5".
+		/// </summary>
+		public string GetReal(object value, TypeClass typeClass)
+		{
+			return GetInteger(Convert.ToDouble(value, CultureInfo.InvariantCulture).ToString("R", CultureInfo.InvariantCulture), typeClass);
+		}
+
 		public string GetBoolean(bool bValue)
 		{
 			return GetLiteralText(bValue, TypeClass.T_BOOL);
+		}
+
+		/// <summary>
+		/// "T#1h2m3s4ms"; a zero duration is "T#0ms".
+		/// </summary>
+		public string GetDuration(long lMilliseconds)
+		{
+			TimeSpan span = TimeSpan.FromMilliseconds(Math.Abs(lMilliseconds));
+			System.Text.StringBuilder sb = new System.Text.StringBuilder(lMilliseconds < 0 ? "T#-" : "T#");
+			if (span.Days > 0)
+				sb.Append(span.Days).Append('d');
+			if (span.Hours > 0)
+				sb.Append(span.Hours).Append('h');
+			if (span.Minutes > 0)
+				sb.Append(span.Minutes).Append('m');
+			if (span.Seconds > 0)
+				sb.Append(span.Seconds).Append('s');
+			if (span.Milliseconds > 0 || span == TimeSpan.Zero)
+				sb.Append(span.Milliseconds).Append("ms");
+			return sb.ToString();
+		}
+
+		public string GetDate(DateTime value)
+		{
+			return "D#" + value.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		public string GetDateAndTime(DateTime value)
+		{
+			return "DT#" + value.ToString("yyyy-MM-dd-HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		public string GetTimeOfDay(DateTime value)
+		{
+			return "TOD#" + value.ToString(value.Millisecond != 0 ? "HH:mm:ss.fff" : "HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 		}
 	}
 }

@@ -1,17 +1,20 @@
 // Stands in for the host framework's language model manager (the compiler is not rebuilt): the system instance of ILanguageModelManager; it holds the language models put to it and the precompile contexts set on it, scans with HostScanner, reads operands with HostParser and compiles nothing.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	[SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager")]
-	public class HostLanguageModelManager : ILanguageModelManager, ILanguageModelManager6, ILanguageModelManager10, ILanguageModelManager15, ILanguageModelManager16, ILanguageModelManager17, ILanguageModelManager22, ILanguageModelManager27, ILanguageModelManager30
+	public class HostLanguageModelManager : ILanguageModelManager, ILanguageModelManager6, ILanguageModelManager10, ILanguageModelManager15, ILanguageModelManager16, ILanguageModelManager17, ILanguageModelManager22, ILanguageModelManager25, ILanguageModelManager27, ILanguageModelManager30
 	{
 		public List<ILanguageModelProvider> LanguageModels { get; } = new List<ILanguageModelProvider>();
 
 		public event CompileEventHandler BeforeCompile;
+
+		public event CompileEventHandler TaskConfigChanged;
 
 		/// <summary>
 		/// The stand-in loads no libraries lazily, so this is never raised.
@@ -183,6 +186,31 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			AddLateLanguageModel?.Invoke(this, new AddLanguageModelEventArgs(applicationGuid));
 		}
 
+		/// <summary>
+		/// Builds the application of the primary project and raises AfterGenerateCode; the stand-in makes no code itself.
+		/// </summary>
+		public bool GenerateCode(Guid applicationGuid, bool bOnlineChange, bool bKeepCompileInfo)
+		{
+			IProject project = ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects.PrimaryProject;
+			if (project == null)
+				return false;
+			bool bOk = Build(project.Handle, applicationGuid);
+			RaiseAfterGenerateCode(applicationGuid);
+			return bOk;
+		}
+
+		/// <summary>
+		/// The stand-in keeps no download context to update.
+		/// </summary>
+		public void UpdateDownloadContext(Guid applicationGuid)
+		{
+		}
+
+		/// <summary>
+		/// The compiler that reads an uploaded application is not rebuilt: no content is read.
+		/// </summary>
+		public IApplicationContent BuildApplicationContentFromUpload(byte[] code, bool bMotorolaByteOrder) => null;
+
 		public IParser CreateParser(IScanner scanner)
 		{
 			return new HostParser(scanner);
@@ -194,6 +222,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		}
 
 		public IConverterFromIEC GetConverterFromIEC() => new HostConverterFromIEC();
+
+		public byte[] ConvertToRaw(object value, IType type, Guid applicationGuid, ByteOrder byteOrder)
+		{
+			return ConvertToRaw(value, type as ICompiledType ?? (type != null ? new HostCompiledType(type.Class) : null), applicationGuid, byteOrder);
+		}
 
 		/// <summary>
 		/// The raw data of a value as the type stores it (without a type, as the value's own .NET type); strings end with a zero byte.
@@ -238,7 +271,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			return data;
 		}
 
-		public IConverterToIEC GetConverterToIEC(bool bUpperCase, bool bTypedLiterals, DisplayMode displayMode) => new HostConverterToIEC();
+		public IConverterToIEC GetConverterToIEC(bool hexadecimalValues, bool typed, DisplayMode displayMode) => new HostConverterToIEC();
 
 		/// <summary>
 		/// The stand-in compiles no application: an expression refers to a variable only where its compile context (a HostCompileContext set on the stand-in) says so.
@@ -357,6 +390,119 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		public ISignature2[] GetInterfaceSignatures(ISignature2 signature)
 		{
 			return new ISignature2[0];
+		}
+	
+		/// <summary>
+		/// The signatures of that name in the precompile contexts set on the stand-in (the application's first, then the
+		/// libraries'); the name may be qualified by a namespace.
+		/// </summary>
+		public ISignature[] FindSignaturesByName(int nProjectHandle, Guid objectGuid, string stName)
+		{
+			return FindSignaturesByName(nProjectHandle, Guid.Empty, objectGuid, stName);
+		}
+
+		public ISignature[] FindSignaturesByName(int nProjectHandle, Guid applicationGuid, Guid objectGuid, string stName)
+		{
+			if (string.IsNullOrEmpty(stName))
+				return new ISignature[0];
+			string stSimple = stName.Substring(stName.LastIndexOf('.') + 1);
+			List<ISignature> found = new List<ISignature>();
+			IPreCompileContext application;
+			IEnumerable<IPreCompileContext> contexts = applicationGuid != Guid.Empty && PrecompileContexts.TryGetValue(applicationGuid, out application)
+				? new[] { application } : (IEnumerable<IPreCompileContext>)PrecompileContexts.Values;
+			foreach (IPreCompileContext context in contexts.Concat(LibraryContexts))
+				foreach (ISignature signature in context.AllSignatures ?? new ISignature[0])
+					if (string.Equals(signature.Name, stSimple, StringComparison.OrdinalIgnoreCase) && !found.Contains(signature))
+						found.Add(signature);
+			return found.ToArray();
+		}
+
+		/// <summary>
+		/// The variables of the signature and of the signatures it extends, base first.
+		/// </summary>
+		public IVariable2[] GetAllVariables(ISignature2 signature)
+		{
+			List<IVariable2> variables = new List<IVariable2>();
+			ISignature2 baseSignature = GetBaseSignature(signature);
+			if (baseSignature != null && baseSignature != signature)
+				variables.AddRange(GetAllVariables(baseSignature));
+			if (signature != null)
+				variables.AddRange((signature.All ?? new IVariable[0]).OfType<IVariable2>());
+			return variables.ToArray();
+		}
+
+		/// <summary>
+		/// The signature that the signature's EXTENDS names, looked up like any other by name; null when it extends none.
+		/// </summary>
+		public ISignature2 GetBaseSignature(ISignature2 signature)
+		{
+			if (signature == null || string.IsNullOrEmpty(signature.BaseExpression))
+				return null;
+			return FindSignaturesByName(0, signature.ObjectGuid, signature.BaseExpression).OfType<ISignature2>().FirstOrDefault();
+		}
+
+		/// <summary>
+		/// An instance path starts with the application's name: the variable is looked up in the compile context of the
+		/// application of that name, else in the first one set on the stand-in.
+		/// </summary>
+		public IVarRef GetVarReference(string stExpression)
+		{
+			if (string.IsNullOrEmpty(stExpression))
+				return null;
+			foreach (Guid applicationGuid in CompileContexts.Keys)
+			{
+				IVarRef varRef = GetVarReference(applicationGuid, stExpression);
+				if (varRef != null)
+					return varRef;
+			}
+			return null;
+		}
+
+		public IVarRef GetVarReference(string stExpression, string stInstancePath)
+		{
+			return GetVarReference(string.IsNullOrEmpty(stInstancePath) ? stExpression : stInstancePath + "." + stExpression);
+		}
+
+		/// <summary>
+		/// The stand-in runs no flow control: a flow reference is the plain reference.
+		/// </summary>
+		public IVarRef GetFlowVarReference(string stExpression, string stInstancePath, long nPosition)
+		{
+			return GetVarReference(stExpression, stInstancePath);
+		}
+
+		public Dictionary<string, IPreCompileContext> LibraryPrecompileContexts { get; } = new Dictionary<string, IPreCompileContext>();
+
+		public IPreCompileContext GetLibraryPrecompileContext(string stProjectId)
+		{
+			IPreCompileContext context;
+			return stProjectId != null && LibraryPrecompileContexts.TryGetValue(stProjectId, out context) ? context : null;
+		}
+
+		/// <summary>
+		/// The context among those set on the stand-in that holds the signature.
+		/// </summary>
+		public IPreCompileContext GetPrecompileContextOfSignature(ISignature signature)
+		{
+			return PrecompileContexts.Values.Concat(LibraryContexts).FirstOrDefault(context => (context.AllSignatures ?? new ISignature[0]).Contains(signature));
+		}
+
+		public ILanguageModelBuilder CreateLanguageModelBuilder()
+		{
+			return new HostLanguageModelBuilder();
+		}
+
+		/// <summary>
+		/// The stand-in's applications run on this machine: a pointer has the size of this process's pointers.
+		/// </summary>
+		public int CalculatePointerSize(Guid applicationGuid)
+		{
+			return IntPtr.Size;
+		}
+
+		public void RaiseSignatureChanged(SignatureChangedEventArgs e)
+		{
+			SignatureChanged?.Invoke(this, e);
 		}
 	}
 }

@@ -221,6 +221,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 			public IBreakpoint SetBreakpoint(int nOffset, byte bySize) => null;
 
+			/// <summary>
+			/// The parser keeps no source positions.
+			/// </summary>
+			public ISourcePosition Position => null;
+
 			public abstract void AcceptVisitor(IExprVisitor visitor);
 		}
 
@@ -347,6 +352,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			public IExpression LValue { get; }
 
 			public IExpression RValue { get; }
+
+			public Operator KindOf => Operator.ST;
 
 			public override void AcceptVisitor(IExprVisitor visitor) => (visitor as IExprVisitor2)?.visit(this);
 

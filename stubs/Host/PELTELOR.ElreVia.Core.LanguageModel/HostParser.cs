@@ -37,6 +37,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			/// </summary>
 			public IVariable GetVariable(IScope scope) => null;
 
+			public ISignature GetSignature(IScope scope) => null;
+
+			public int SignatureId => -1;
+
+			public int VariableId => -1;
+
 			public override void AcceptVisitor(IExprVisitor visitor)
 			{
 				(visitor as IExprVisitor2)?.visit(this);

@@ -29,11 +29,16 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		public ISignature4[] GetAllSignaturesFlat() => Signatures.OfType<ISignature4>().ToArray();
 
 		/// <summary>
-		/// The stand-in reads no declarations, so no scope, identifier or expression is known.
+		/// A scope over the signatures of the context; the stand-in reads no declarations, so no identifier or expression is known.
 		/// </summary>
-		public IPrecompileScope CreatePrecompileScope(Guid objectGuid) => null;
+		public IPrecompileScope CreatePrecompileScope(Guid objectGuid) => new HostPrecompileScope(this, objectGuid);
 
 		public IScope CreateGlobalIScope() => null;
+
+		/// <summary>
+		/// The stand-in compiles nothing, so no POU of the precompile context has compiled code.
+		/// </summary>
+		public ICompiledPOU GetCompiledPOU(Guid objectGuid) => null;
 
 		public IIdentifierInfo[] GetIdentifierInfo(Guid applicationGuid, string stExpression) => new IIdentifierInfo[0];
 
@@ -43,6 +48,19 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		{
 			bLastEntryIsComplete = true;
 			return new IIdentifierInfo[0];
+		}
+
+		/// <summary>
+		/// The namespace of a library's context, as it is set on the stand-in; null for an application.
+		/// </summary>
+		public string Namespace { get; set; }
+
+		/// <summary>
+		/// The stand-in's minimal parser declares nothing, so no identifier is found unknown.
+		/// </summary>
+		public IDeclarationInfo[] ParseForUnknownIdentifiers(string stText, string stPOUName, string stSubName)
+		{
+			return new IDeclarationInfo[0];
 		}
 	}
 }

@@ -11,5 +11,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		public ushort AreaProperty { get; set; }
 
 		public int OffsetGet { get; set; }
+
+		public int OffsetSet { get; set; }
+
+		public int Size { get; set; }
 	}
 }

@@ -180,6 +180,17 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		}
 
 		/// <summary>
+		/// The value of a real literal such as "1.5" or "REAL#1.5E3", with the type written before it.
+		/// </summary>
+		public void GetReal(IToken token, out double dValue, out Operator type, out bool bOverflow)
+		{
+			string stText = GetTokenText(token);
+			type = GetOperator(token);
+			dValue = double.Parse(stText.Substring(stText.LastIndexOf('#') + 1).Replace("_", string.Empty), NumberStyles.Float, CultureInfo.InvariantCulture);
+			bOverflow = double.IsInfinity(dValue);
+		}
+
+		/// <summary>
 		/// The area (%I, %Q, %M), the size (X, B, W, D, L; none is a bit) and the dotted numbers of a direct address.
 		/// </summary>
 		public void GetDirectVariable(IToken token, out DirectVariableLocation location, out DirectVariableSize size, out int[] components, out bool bOverflow)
@@ -269,6 +280,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			public int Offset { get; }
 
 			public int Length { get; }
+
+			public int SourceOffset => Offset;
 
 			/// <summary>
 			/// The type written before a typed literal, as UDINT in UDINT#5.

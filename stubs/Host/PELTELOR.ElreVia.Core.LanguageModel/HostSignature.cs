@@ -96,5 +96,26 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		}
 
 		public string[] Attributes => AttributeValues.Keys.ToArray();
+
+		public IVariable this[int nVariableId] => Variables.FirstOrDefault(v => v.Id == nVariableId);
+
+		public IVariable[] Externals => new IVariable[0];
+
+		/// <summary>
+		/// The ids of the signatures that declare this one.
+		/// </summary>
+		public int[] DeclarerIds { get; set; } = new int[0];
+
+		/// <summary>
+		/// The ids of the tasks that call the POU.
+		/// </summary>
+		public int[] TaskReferenceList { get; set; } = new int[0];
+
+		public ISignature GetSubSignature(string stName) => SubSignatureList.FirstOrDefault(s => string.Equals(s.Name, stName, StringComparison.OrdinalIgnoreCase));
+
+		/// <summary>
+		/// The variables declared as constants.
+		/// </summary>
+		public IVariable[] Constant => Variables.Where(variable => variable.GetFlag(VarFlag.Constant)).ToArray();
 	}
 }

@@ -16,5 +16,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		public IExpression Expression { get; }
 
 		public IAddressInfo AddressInfo => null;
+
+		public IExpression WatchExpression => Expression;
+
+		public bool GetFlag(VarRefFlag flag) => false;
+
+		public object ConstantValue => null;
 	}
 }

@@ -6,5 +6,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	{
 		IExpression LValue { get; }
 		IExpression RValue { get; }
+
+		Operator KindOf { get; }
 	}
 }

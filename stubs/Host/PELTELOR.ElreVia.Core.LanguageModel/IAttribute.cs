@@ -8,5 +8,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IAttribute
 	{
+		string Name { get; }
 	}
 }

@@ -3,7 +3,7 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface IBaseExpression
+	public interface IBaseExpression : IExpression
 	{
 	}
 }

@@ -6,5 +6,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	{
 		void AddAssemblySuccessor(int nOffset);
 		int Offset { get; set; }
+
+		ISourcePosition Position { get; }
+
+		int[] AssemblySuccessors { get; }
+
+		int[] Successors { get; }
+
+		IStepInPosition[] StepInSuccessors { get; }
 	}
 }

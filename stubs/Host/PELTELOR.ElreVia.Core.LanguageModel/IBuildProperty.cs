@@ -7,5 +7,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public interface IBuildProperty : IObjectProperty
 	{
 		bool ExcludeFromBuild { get; set; }
+
+		string CompilerDefines { get; set; }
 	}
 }

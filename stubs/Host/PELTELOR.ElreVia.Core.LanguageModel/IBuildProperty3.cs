@@ -12,7 +12,5 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		bool External { get; set; }
 
 		bool EnableSystemCall { get; set; }
-
-		string CompilerDefines { get; set; }
 	}
 }

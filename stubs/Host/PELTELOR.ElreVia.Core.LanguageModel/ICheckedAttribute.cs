@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ICheckedAttribute
 	{
+		string Description { get; }
 	}
 }

@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ICodegenerator3 : ICodegenerator2
 	{
+		int RegisterSize { get; }
 	}
 }

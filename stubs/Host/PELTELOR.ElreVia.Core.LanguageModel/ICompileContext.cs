@@ -2,7 +2,7 @@
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface ICompileContext
+	public interface ICompileContext : ICompileContextCommon
 	{
 		ISignature GetSignatureById(int nSignatureId);
 
@@ -13,5 +13,19 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		ISignature GetSignature(System.Guid objectGuid);
 
 		string[] SubElements(string stSignature, string stElement, out bool bEnteredUserDefined);
+
+		IScope CreateIScope(int nSignatureId);
+
+		ISignature GetSignature(string stName);
+
+		ICodegenerator Codegenerator { get; }
+
+		System.Guid ApplicationGuid { get; }
+
+		ICompiledPOU GetCompiledPOUById(int nSignatureId);
+
+		int NumSubElements(string stSignature, string stElement, out bool bEnteredUserDefined);
+
+		string DumpCode(ICompiledPOU cpou);
 	}
 }

@@ -3,10 +3,12 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface ICompileContext10 : ICompileContext6
+	public interface ICompileContext10 : ICompileContext8
 	{
 		int PointerSize { get; }
 
-		string[] InstancePaths(ISignature signature, out IVariable[] constValues, out ISignature[] signatures, bool bIncludeGlobals, bool bIncludeHidden, bool bIncludeLibraries);
+		ICompiledPOU4[] GetAllCompiledPOUsEx();
+
+		ICodePosition[] GetReferencePositionsOfPOUEx(int nCodeId, int nSignatureId, int nVariableId);
 	}
 }

@@ -7,6 +7,5 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	{
 		IScope CreateGlobalIScope();
 
-		ICompiledPOU4[] GetAllCompiledPOUsEx();
 	}
 }

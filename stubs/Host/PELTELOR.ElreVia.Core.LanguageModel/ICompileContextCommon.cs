@@ -5,5 +5,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public interface ICompileContextCommon
 	{
 		ISignature[] AllSignatures { get; }
+
+		ICompiledPOU GetCompiledPOU(System.Guid objectGuid);
 	}
 }

@@ -7,5 +7,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		IDataLocation Location { get; }
 
 		int CodeSize { get; }
+
+		void GetCode(System.IO.BinaryWriter binwriter);
 	}
 }

@@ -10,7 +10,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public interface ICompiledCode2 : ICompiledCode
 	{
 		bool GenerateDisassembly(TextWriter tw);
-		void GetCode(BinaryWriter binwriter);
 		System.IO.Stream GetCode();
 	}
 }

@@ -17,5 +17,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		int ScratchSize { get; }
 
 		ISourcePosition GetSourcePositionOfBreakpoint(IBreakpoint bp);
+
+		IBreakpointList BreakpointList { get; }
 	}
 }

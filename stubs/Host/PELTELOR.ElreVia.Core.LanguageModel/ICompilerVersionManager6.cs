@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		bool CompilerVersionGreaterEq(ushort nMajor, ushort nMinor, ushort nServicePack, ushort nPatch = 0);
 
 		System.Collections.Generic.IEnumerable<System.Version> AvailableCompilerVersions { get; }
+
+		event CompilerVersionChangedEventHandler CompilerVersionChanged;
 	}
 }

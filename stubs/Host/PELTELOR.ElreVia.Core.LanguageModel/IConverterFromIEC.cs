@@ -14,10 +14,18 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		void GetInteger(string stLiteral, out object value, out TypeClass typeClass);
 
+		void GetReal(string stLiteral, out object value, out TypeClass typeClass);
+
 		bool GetBoolean(string stLiteral);
 
 		string GetDoubleByteString(string stLiteral);
 
 		string GetSingleByteString(string stLiteral);
+
+		DateTime GetDate(string stValue);
+
+		DateTime GetDateAndTime(string stValue);
+
+		DateTime GetTimeOfDay(string stValue);
 	}
 }

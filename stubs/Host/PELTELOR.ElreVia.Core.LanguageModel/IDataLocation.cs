@@ -10,5 +10,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		bool IsBitLocation { get; }
 
 		int BitNr { get; }
+
+		bool IsRelativ { get; }
 	}
 }

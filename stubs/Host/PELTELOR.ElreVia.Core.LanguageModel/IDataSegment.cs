@@ -6,11 +6,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	{
 		DataSegmentFlags Flags { get; }
 
-		int Area { get; }
+		ushort Area { get; }
 
-		long Size { get; }
+		int Size { get; }
 
-		long Address { get; }
+		int Address { get; }
 
 		IMemManGap[] Gaps { get; }
 	}

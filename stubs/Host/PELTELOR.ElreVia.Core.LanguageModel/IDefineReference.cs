@@ -3,7 +3,7 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface IDefineReference
+	public interface IDefineReference : IExpression
 	{
 		string Define { get; }
 	}

@@ -3,12 +3,12 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface IDefineStatement
+	public interface IDefineStatement : IStatement
 	{
 		string Ident { get; }
 
 		string Value { get; }
 
-		string Define { get; }
+		bool Define { get; }
 	}
 }

@@ -3,7 +3,7 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface IDefinedExpression
+	public interface IDefinedExpression : IExpression
 	{
 		IExpression ReferencedItem { get; }
 	}

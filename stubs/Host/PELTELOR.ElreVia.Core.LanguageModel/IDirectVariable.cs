@@ -7,5 +7,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	{
 		int[] Components { get; }
 		DirectVariableSize Size { get; }
+
+		DirectVariableLocation Location { get; }
+
+		bool Incomplete { get; }
 	}
 }

@@ -6,5 +6,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	{
 		ICodeGeneratorAttributes CGAttributes { get; set; }
 		IBreakpoint SetBreakpoint(int nOffset, byte bySize);
+
+		ISourcePosition Position { get; }
+
+		void AcceptVisitor(IExprVisitor visitor);
 	}
 }

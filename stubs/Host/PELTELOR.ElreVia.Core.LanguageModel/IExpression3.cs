@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IExpression3 : IExpression2
 	{
+		IVariable GetVariable(IScope scope);
 	}
 }

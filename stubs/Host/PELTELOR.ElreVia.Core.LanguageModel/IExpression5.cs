@@ -3,5 +3,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IExpression5 : IExpression4
 	{
+		ISignature GetSignatureEx(IScope scope);
 	}
 }

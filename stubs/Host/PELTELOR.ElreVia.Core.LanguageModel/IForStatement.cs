@@ -7,7 +7,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		IExpression By { get; }
 		IExpression Condition { get; }
 		IStatement Controlled { get; }
-		IStatement Counter { get; }
+		IExpression Counter { get; }
 		IExpression CounterStart { get; }
 		IExpression UpperBound { get; }
 	}

@@ -3,7 +3,7 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface IHasAttributeExpression
+	public interface IHasAttributeExpression : IExpression
 	{
 		string Attribute { get; }
 

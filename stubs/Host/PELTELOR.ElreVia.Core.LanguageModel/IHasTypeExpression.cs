@@ -3,7 +3,8 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface IHasTypeExpression
+	public interface IHasTypeExpression : IExpression
 	{
+		IExpression Instance { get; }
 	}
 }

@@ -3,7 +3,7 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface IHasValueExpression
+	public interface IHasValueExpression : IExpression
 	{
 		string Define { get; }
 

@@ -13,5 +13,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		string Name { get; }
 
 		string Comment { get; }
+
+		IdentifierInfoFlag Flags { get; }
 	}
 }

@@ -3,6 +3,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ILMPouSetPersistenceService
 	{
-		ILMPouSet LoadFromFile(string stFileName);
+		ILMCompiledApplicationSet LoadFromFile(string stFileName);
 	}
 }

@@ -21,5 +21,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		IEnumerable<ILMPreCompileSet> AllPreCompileSets(bool bWithApplications, bool bWithLibraries);
 
 		ILMPreCompileSet GetPreCompileSet(Guid applicationGuid);
+
+
+		IEnumerable<ISignature> FindSignaturesByName(int nProjectHandle, Guid objectGuid, string stName);
 	}
 }

@@ -5,5 +5,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ILanguageModelBuilder
 	{
+		ICompiledType CreateSimpleType(TypeClass typeClass);
+
+		IExpression CreateLiteralExpression(ISourcePosition position, long lValue, TypeClass typeClass);
 	}
 }

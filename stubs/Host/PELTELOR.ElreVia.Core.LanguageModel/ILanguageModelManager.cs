@@ -20,6 +20,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		event CompileEventHandler BeforeCompile;
 
+		event CompileEventHandler TaskConfigChanged;
+
 		void OnSaveProjectAs(string stOldPath, string stNewPath);
 
 		event CompileEventHandler AfterCompile;
@@ -28,12 +30,14 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		byte[] ConvertToRaw(object value, ICompiledType type, Guid applicationGuid, ByteOrder byteOrder);
 
-		IConverterToIEC GetConverterToIEC(bool bUpperCase, bool bTypedLiterals, DisplayMode displayMode);
+		IConverterToIEC GetConverterToIEC(bool hexadecimalValues, bool typed, DisplayMode displayMode);
 
 		IVarRef GetVarReference(Guid applicationGuid, string stExpression);
 
 		IExpressionTypifier CreateTypifier(Guid applicationGuid, int nSignatureId, bool bOnline, bool bIncludeLocals);
 
 		IExprement FindExpressionAtSourcePosition(ISourcePosition pos, WhatToFind whatToFind, out IPreCompileContext pcc);
+
+		void UpdateDownloadContext(Guid applicationGuid);
 	}
 }

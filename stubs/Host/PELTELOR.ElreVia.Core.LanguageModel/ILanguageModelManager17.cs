@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface ILanguageModelManager17 : ILanguageModelManager16
 	{
+		ILanguageModelBuilder CreateLanguageModelBuilder();
 	}
 }

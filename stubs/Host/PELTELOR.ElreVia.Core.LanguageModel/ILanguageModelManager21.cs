@@ -10,5 +10,22 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		ISignature FindSignature(Guid objectGuid, out IPreCompileContext pcc);
 
 		int PendingLibrariesInLoadQueue { get; }
+
+		bool GenerateCode(Guid applicationGuid, bool bOnlineChange, bool bKeepCompileInfo);
+
+		IApplicationContent BuildApplicationContentFromUpload(byte[] code, bool bMotorolaByteOrder);
+
+		ISignature[] FindSignaturesByName(int nProjectHandle, Guid objectGuid, string stName);
+
+		IVariable2[] GetAllVariables(ISignature2 signature);
+
+		event SignatureChangedEventHandler SignatureChanged;
+
+		event SignatureChangedEventHandler SignatureInserted;
+
+		event SignatureChangedEventHandler SignatureDeleted;
+
+
+		byte[] ConvertToRaw(object value, IType type, Guid applicationGuid, ByteOrder byteOrder);
 	}
 }

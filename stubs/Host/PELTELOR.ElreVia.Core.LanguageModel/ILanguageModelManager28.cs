@@ -22,7 +22,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		IEnumerable<IAttribute> RegisteredAttributes { get; }
 
-		bool GenerateCode(Guid applicationGuid, bool bOnlineChange, bool bKeepCompileInfo);
 
 		void CheckAllApplicationObjects(Guid applicationGuid);
 

@@ -6,5 +6,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public interface ILanguageModelSnippetProvider
 	{
 		string GetDeclarationSnippet();
+
+		string GetImplementationSnippet();
 	}
 }

@@ -4,8 +4,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IMemManGap
 	{
-		long Offset { get; }
+		int Offset { get; }
 
-		long Size { get; }
+		int Size { get; }
 	}
 }

@@ -4,6 +4,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IMemoryManager
 	{
-		long SizeAllocated { get; }
+		int SizeAllocated { get; }
 	}
 }

@@ -4,7 +4,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IMemorySettings
 	{
-		long DataSegmentSize { get; }
+		int DataSegmentSize { get; }
 
 		bool RetainInOwnSegment { get; }
 	}

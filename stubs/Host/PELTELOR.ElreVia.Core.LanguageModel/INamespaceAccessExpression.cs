@@ -4,5 +4,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface INamespaceAccessExpression : IExpression
 	{
+		IExpression Namespace { get; }
+		IExpression Access { get; }
 	}
 }

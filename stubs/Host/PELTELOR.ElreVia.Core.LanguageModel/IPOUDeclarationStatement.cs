@@ -7,5 +7,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		string Name { get; }
 
 		IVariableDeclarationListStatement[] DeclarationLists { get; }
+
+		Operator Class { get; }
 	}
 }

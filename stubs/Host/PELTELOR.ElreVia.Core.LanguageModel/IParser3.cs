@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IParser3 : IParser2
 	{
+		IStatement ParseVariableDeclarationList();
 	}
 }

@@ -3,7 +3,7 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface IPouReference
+	public interface IPouReference : IExpression
 	{
 	}
 }

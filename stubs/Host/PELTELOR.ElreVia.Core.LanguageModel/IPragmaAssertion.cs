@@ -3,8 +3,10 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface IPragmaAssertion
+	public interface IPragmaAssertion : IStatement
 	{
 		string ErrorOutput { get; }
+
+		IExpression ConditionExpression { get; }
 	}
 }

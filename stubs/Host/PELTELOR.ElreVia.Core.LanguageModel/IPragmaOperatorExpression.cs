@@ -8,6 +8,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	{
 		Operator Operator { get; }
 
-		IEnumerable<IExpression> AllOperands { get; }
+		IList<IExpression> AllOperands { get; }
 	}
 }

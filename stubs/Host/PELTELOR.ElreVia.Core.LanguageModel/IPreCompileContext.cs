@@ -6,7 +6,7 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface IPreCompileContext
+	public interface IPreCompileContext : ICompileContextCommon
 	{
 		IPrecompileScope CreatePrecompileScope(Guid objectGuid);
 		ISignature GetSignature(string stName);
@@ -22,5 +22,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		string LibraryPath { get; }
 
 		IIdentifierInfo[] FindSubelements(Guid objectGuid, string stExpression, FindSubelementsFlags flags, out bool bLastEntryIsComplete);
+
+		string Namespace { get; }
+
+		IDeclarationInfo[] ParseForUnknownIdentifiers(string stText, string stPOUName, string stSubName);
 	}
 }

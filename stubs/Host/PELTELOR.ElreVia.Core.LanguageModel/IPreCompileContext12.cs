@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IPreCompileContext12 : IPreCompileContext10
 	{
+		bool QualifiedAccessOnly { get; }
 	}
 }

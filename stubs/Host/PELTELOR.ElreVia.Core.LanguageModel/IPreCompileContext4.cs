@@ -3,5 +3,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IPreCompileContext4 : IPreCompileContext
 	{
+		IPrecompileLibInfo[] ReferencedLibraries { get; }
+		ILibraryPlaceholder[] ReferencedPlaceholders { get; }
 	}
 }

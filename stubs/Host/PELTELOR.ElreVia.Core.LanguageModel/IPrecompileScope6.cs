@@ -3,5 +3,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IPrecompileScope6 : IPrecompileScope5
 	{
+		IIdentifierInfo[] GetIdentifierInfo(string stExpression);
 	}
 }

@@ -11,5 +11,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		ushort AreaProperty { get; }
 
 		int OffsetGet { get; }
+
+		int OffsetSet { get; }
 	}
 }

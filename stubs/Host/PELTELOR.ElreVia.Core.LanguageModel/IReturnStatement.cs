@@ -3,7 +3,7 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface IReturnStatement
+	public interface IReturnStatement : IStatement
 	{
 		IExpression Condition { get; }
 	}

@@ -17,6 +17,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		void GetInteger(IToken token, out ulong ulValue, out bool bUnsigned, out Operator type, out bool bOverflow);
 
+		void GetReal(IToken token, out double dValue, out Operator type, out bool bOverflow);
+
 		int Match(TokenType tokenType, bool bIgnoreCase, out IToken token);
 
 		void Initialize(string stText);

@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		ISignature this[int nSignatureId] { get; }
 
 		IVariable[] FindVariable(string stName);
+
+		IScope GlobalScope { get; }
 	}
 }

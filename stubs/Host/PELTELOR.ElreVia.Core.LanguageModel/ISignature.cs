@@ -60,5 +60,17 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		int[] CalleeIds { get; }
 
 		IVirtualFunctionTable VirtualFunctionTable { get; }
+
+		IVariable this[int nVariableId] { get; }
+
+		IVariable[] Externals { get; }
+
+		int[] DeclarerIds { get; }
+
+		int[] TaskReferenceList { get; }
+
+		ISignature GetSubSignature(string stName);
+
+		IVariable[] Constant { get; }
 	}
 }

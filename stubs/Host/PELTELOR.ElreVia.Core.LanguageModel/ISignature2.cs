@@ -7,5 +7,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		string BaseExpression { get; }
 
 		IExpression[] InterfaceExpressions { get; }
+
+		IExpression NameExpression { get; }
 	}
 }

@@ -3,7 +3,7 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface ISignature3 : ISignature
+	public interface ISignature3 : ISignature2
 	{
 		uint Checksum { get; }
 	}

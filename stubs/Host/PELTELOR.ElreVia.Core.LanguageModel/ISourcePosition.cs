@@ -14,5 +14,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		short PositionOffset { get; }
 
 		short Length { get; }
+
+		long PositionCombination { get; }
 	}
 }

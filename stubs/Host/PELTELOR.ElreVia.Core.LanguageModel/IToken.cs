@@ -6,5 +6,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public interface IToken
 	{
 		TokenType Type { get; }
+
+		int SourceOffset { get; }
+
+		int Length { get; }
 	}
 }

@@ -5,6 +5,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IUserdefType2 : IUserdefType
 	{
-		string NameExpression { get; }
+		IExpression NameExpression { get; }
 	}
 }

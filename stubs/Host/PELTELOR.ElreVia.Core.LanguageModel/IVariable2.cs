@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IVariable2 : IVariable
 	{
+		bool HasFlag(VarFlag flag);
 	}
 }

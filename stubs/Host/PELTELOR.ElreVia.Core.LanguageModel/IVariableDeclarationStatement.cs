@@ -9,5 +9,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		IExpression InitializationExpression { get; }
 
 		IExpression AddressLocation { get; }
+
+		IType DeclaredType { get; }
 	}
 }

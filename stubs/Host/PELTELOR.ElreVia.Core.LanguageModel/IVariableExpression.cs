@@ -6,5 +6,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	{
 		IVariable GetVariable(IScope scope);
 		string Name { get; }
+
+		ISignature GetSignature(IScope scope);
+
+		int SignatureId { get; }
+
+		int VariableId { get; }
 	}
 }

@@ -3,7 +3,8 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public interface IVariableReference
+	public interface IVariableReference : IExpression
 	{
+		IExpression Instance { get; }
 	}
 }

@@ -275,6 +275,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		tc_PLC_APPLICATION = Unknown + 9,
 		tc_GLOBALS = Unknown + 10,
 		NONE = None,
+		Nothing = None,
 		NOP = None,
 		NoOperator = None,
 		Ne = NE,
@@ -618,6 +619,17 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		_Function,
 		_Interface,
 		_Method,
-		noop
+		noop,
+		// The call types of a network box.
+		FBCall,
+		FCall,
+		Call,
+		CallMethod,
+		CallMethodWithoutBlock,
+		InstanceCall,
+		Move,
+		StatementInATPreformat,
+		SuperCall,
+		SuperMethodCall
 	}
 }

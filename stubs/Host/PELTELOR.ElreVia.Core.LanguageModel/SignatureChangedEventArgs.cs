@@ -5,5 +5,18 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public class SignatureChangedEventArgs : EventArgs
 	{
+		public SignatureChangedEventArgs()
+		{
+		}
+
+		public SignatureChangedEventArgs(ISignature oldSignature, ISignature newSignature)
+		{
+			OldSignature = oldSignature;
+			NewSignature = newSignature;
+		}
+
+		public ISignature OldSignature { get; }
+
+		public ISignature NewSignature { get; }
 	}
 }

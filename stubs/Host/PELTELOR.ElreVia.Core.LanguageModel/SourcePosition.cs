@@ -23,5 +23,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		public short PositionOffset { get; }
 
 		public short Length { get; }
+
+		public long PositionCombination => PELTELOR.ElreVia.Utilities.PositionHelper.CombinePosition(Position, PositionOffset);
 	}
 }

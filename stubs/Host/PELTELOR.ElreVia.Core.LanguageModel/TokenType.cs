@@ -38,5 +38,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		End,
 		Error,
 		NULL,
+		Assignment,
 	}
 }

@@ -30,6 +30,16 @@ namespace PELTELOR.ElreVia.Core.Messages
 				_messages.Remove(category);
 		}
 
+		public void RemoveMessages(IMessageCategory category, System.Predicate<IMessage> match)
+		{
+			lock (_messages)
+			{
+				List<IMessage> list;
+				if (_messages.TryGetValue(category, out list))
+					list.RemoveAll(match);
+			}
+		}
+
 		public IMessage[] GetMessages(IMessageCategory category)
 		{
 			lock (_messages)

@@ -8,6 +8,8 @@ namespace PELTELOR.ElreVia.Core.Messages
 
 		void ClearMessages(IMessageCategory category);
 
+		void RemoveMessages(IMessageCategory category, System.Predicate<IMessage> match);
+
 		IMessage[] GetMessages(IMessageCategory category);
 
 		IMessage[] GetMessages(IMessageCategory category, Severity severities);

@@ -5,5 +5,8 @@ namespace PELTELOR.ElreVia.Core.Messages
 {
 	public interface IMessageStorage2 : IMessageStorage
 	{
+		event MessagesClearedEventHandler MessagesCleared;
+
+		event EventHandler<MessagesRemovedEventArgs> MessagesRemoved;
 	}
 }

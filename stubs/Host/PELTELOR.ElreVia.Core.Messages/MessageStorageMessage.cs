@@ -10,6 +10,7 @@ namespace PELTELOR.ElreVia.Core.Messages
 			ProjectHandle = nProjectHandle;
 			ObjectGuid = objectGuid;
 			Text = stText;
+			SeverityInt = nSeverity;
 			Severity = (Severity)nSeverity;
 			PositionOffset = nPositionOffset;
 			Position = lPosition;
@@ -23,6 +24,11 @@ namespace PELTELOR.ElreVia.Core.Messages
 		public string Text { get; }
 
 		public Severity Severity { get; }
+
+		/// <summary>
+		/// The severity as the number it was given.
+		/// </summary>
+		protected int SeverityInt { get; }
 
 		public long Position { get; }
 

@@ -6,7 +6,7 @@ namespace PELTELOR.ElreVia.Core.Messages
 	[Flags]
 	public enum Severity
 	{
-		Error = 1, Warning = 2, Information = 4, Text = 8, FatalError = 16, Ignore = 32, Exception = 64,
+		Error = 1, Warning = 2, Information = 4, Info = Information, Text = 8, FatalError = 16, Fatal = FatalError, Ignore = 32, Exception = 64,
 		All = Error | Warning | Information | Text | FatalError | Ignore | Exception,
 		Default = All,
 		OnlyMessage = 0x80

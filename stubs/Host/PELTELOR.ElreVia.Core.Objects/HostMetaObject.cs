@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.Core.Objects
 {
-	public class HostMetaObject : IMetaObject, IMetaObjectStub3
+	public class HostMetaObject : IMetaObject2, IMetaObjectStub3
 	{
 		private readonly HostObjectManager _manager;
 
@@ -72,6 +72,11 @@ namespace PELTELOR.ElreVia.Core.Objects
 		/// <summary>
 		/// Adds the property, replacing one of the same type guid.
 		/// </summary>
+		public void RemoveProperty(Guid propertyGuid)
+		{
+			Properties = Properties.Where(property => TypeGuidAttribute.FromType(property.GetType())?.Guid != propertyGuid).ToArray();
+		}
+
 		public void AddProperty(IObjectProperty property)
 		{
 			Guid? propertyGuid = TypeGuidAttribute.FromType(property.GetType())?.Guid;
@@ -81,6 +86,33 @@ namespace PELTELOR.ElreVia.Core.Objects
 		public Guid[] SubObjectGuids
 		{
 			get { return _manager.ChildrenOf(ProjectHandle, ObjectGuid); }
+		}
+
+		/// <summary>
+		/// The object's place among its parent's children (or among the project's top objects).
+		/// </summary>
+		public int Index
+		{
+			get
+			{
+				Guid[] siblings = _manager.ChildrenOf(ProjectHandle, ParentObjectGuid);
+				return Array.IndexOf(siblings.Length > 0 ? siblings : _manager.TopObjectsOf(ProjectHandle), ObjectGuid);
+			}
+		}
+
+		/// <summary>
+		/// A copy of the meta object holding a copy of its object (where the object can be cloned).
+		/// </summary>
+		public object Clone()
+		{
+			IObject obj = (Object as ICloneable)?.Clone() as IObject ?? Object;
+			return new HostMetaObject(_manager, ProjectHandle, ObjectGuid, ParentObjectGuid, Name, obj, IsToModify) { Properties = Properties };
+		}
+
+		public void ReplaceObject(IObject obj)
+		{
+			Object = obj;
+			Attach(obj, this);
 		}
 
 		/// <summary>

@@ -12,6 +12,11 @@ namespace PELTELOR.ElreVia.Core.Objects
 
 		public string GetPositionText(long nPosition) => string.Empty;
 
+		/// <summary>
+		/// A plain host object holds no text content.
+		/// </summary>
+		public virtual string GetContentString(ref long nPosition, ref int nLength, bool bWord) => string.Empty;
+
 		public bool CanRename => true;
 
 		public bool AcceptsParentObject(IObject parentObject) => true;

@@ -8,7 +8,7 @@ using PELTELOR.ElreVia.Core.Components;
 namespace PELTELOR.ElreVia.Core.Objects
 {
 	[SystemInterface("PELTELOR.ElreVia.Core.Objects.IObjectManager")]
-	public class HostObjectManager : IObjectManager8, IObjectManager9, IObjectManager13, IObjectManager14, IObjectManager20, IObjectManager22
+	public class HostObjectManager : IObjectManager8, IObjectManager9, IObjectManager12, IObjectManager13, IObjectManager14, IObjectManager20, IObjectManager22
 	{
 		public event ProjectClosingEventHandler ProjectClosing;
 
@@ -68,6 +68,22 @@ namespace PELTELOR.ElreVia.Core.Objects
 		public IProjectStructure GetProjectStructure(int nProjectHandle)
 		{
 			return new HostProjectStructure(this, nProjectHandle);
+		}
+
+		/// <summary>
+		/// The handlers of each project's TransactionCompleted, which its project structures share.
+		/// </summary>
+		internal readonly Dictionary<int, EventHandler<PSChangedEventArgs>> TransactionCompletedHandlers = new Dictionary<int, EventHandler<PSChangedEventArgs>>();
+
+		/// <summary>
+		/// Raised by the host's commands once a transaction that changed the project's structure is completed.
+		/// </summary>
+		public void RaiseTransactionCompleted(int nProjectHandle, params IPSChange[] changes)
+		{
+			EventHandler<PSChangedEventArgs> handler;
+			lock (TransactionCompletedHandlers)
+				TransactionCompletedHandlers.TryGetValue(nProjectHandle, out handler);
+			handler?.Invoke(GetProjectStructure(nProjectHandle), new PSChangedEventArgs(changes));
 		}
 
 		public event EventHandler<LossOfDataWarningEventArgs> LossOfDataWarning;
@@ -177,6 +193,16 @@ namespace PELTELOR.ElreVia.Core.Objects
 			}
 		}
 
+		/// <summary>
+		/// The auxiliary file entries of the project, by name.
+		/// </summary>
+		internal Dictionary<string, byte[]> AuxiliaryFileEntriesOf(int nProjectHandle)
+		{
+			string stPrefix = AuxiliaryKey(nProjectHandle, string.Empty);
+			lock (_auxiliaryFileEntries)
+				return _auxiliaryFileEntries.Where(entry => entry.Key.StartsWith(stPrefix, StringComparison.Ordinal)).ToDictionary(entry => entry.Key.Substring(stPrefix.Length), entry => entry.Value);
+		}
+
 		private readonly Dictionary<string, HostMetaObject> _objects = new Dictionary<string, HostMetaObject>();
 
 		public IObjectFactoryManager ObjectFactoryManager { get; } = new HostObjectFactoryManager();
@@ -186,7 +212,10 @@ namespace PELTELOR.ElreVia.Core.Objects
 		/// </summary>
 		public Guid AddObject(int nProjectHandle, Guid parentObjectGuid, Guid objectGuid, IObject obj, string stName, int nIndex)
 		{
-			ObjectAdding?.Invoke(this, new ObjectAddingEventArgs(nProjectHandle, objectGuid, stName, obj));
+			ObjectAddingEventArgs adding = new ObjectAddingEventArgs(nProjectHandle, objectGuid, stName, obj);
+			ObjectAdding?.Invoke(this, adding);
+			if (adding.CancelReason != null)
+				throw adding.CancelReason;
 			HostMetaObject meta = new HostMetaObject(this, nProjectHandle, objectGuid, parentObjectGuid, stName, obj, false);
 			lock (_objects)
 			{
@@ -225,6 +254,15 @@ namespace PELTELOR.ElreVia.Core.Objects
 		public bool ExistsProject(int nProjectHandle)
 		{
 			return ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects.GetProjectByHandle(nProjectHandle) != null;
+		}
+
+		/// <summary>
+		/// The stand-in loads a project whole when it opens it, so an open project has finished loading.
+		/// </summary>
+		public bool IsLoadProjectFinished(int nProjectHandle, out int nProgress)
+		{
+			nProgress = 100;
+			return true;
 		}
 
 		public bool ExistsObject(int nProjectHandle, Guid objectGuid)

@@ -1,6 +1,7 @@
 // Stands in for the host framework's project structure node: one object of the host object manager stand-in, found by its project handle and guid.
 using System;
 using System.Linq;
+using PELTELOR.ElreVia.Core;
 
 namespace PELTELOR.ElreVia.Core.Objects
 {
@@ -102,6 +103,30 @@ namespace PELTELOR.ElreVia.Core.Objects
 		public void Rename(string stNewName)
 		{
 			_manager.RenameObject(ProjectHandle, ObjectGuid, stNewName);
+		}
+
+		/// <summary>
+		/// The depth of the node: 1 at the top of the project.
+		/// </summary>
+		public int GetLevel()
+		{
+			IPSNode parent = ParentNode;
+			return parent == null ? 1 : parent.GetLevel() + 1;
+		}
+
+		/// <summary>
+		/// Adds the objects written by CopyToStream under this node, keeping their guids and names; the top ones go before the given
+		/// node, or at the end without one.
+		/// </summary>
+		public void PasteFromStream(System.IO.Stream stream, IPSNode insertBefore, object context)
+		{
+			HostProjectContents contents = (HostProjectContents)HostArchiveValues.Read(System.Xml.Linq.XElement.Load(stream));
+			int nIndex = insertBefore == null ? -1 : insertBefore.Index;
+			foreach (HostStoredObject stored in contents.Objects.Where(stored => stored.Object != null))
+			{
+				bool bTop = stored.ParentObjectGuid == Guid.Empty;
+				_manager.AddObject(ProjectHandle, bTop ? ObjectGuid : stored.ParentObjectGuid, stored.ObjectGuid, stored.Object, stored.Name, bTop && nIndex >= 0 ? nIndex++ : -1);
+			}
 		}
 
 		public override bool Equals(object obj)

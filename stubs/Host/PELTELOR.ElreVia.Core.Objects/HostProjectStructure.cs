@@ -1,6 +1,7 @@
 // Stands in for the host framework's project structure: the tree of the objects that the host object manager stand-in stores under one project handle.
 using System;
 using System.Linq;
+using PELTELOR.ElreVia.Core;
 
 namespace PELTELOR.ElreVia.Core.Objects
 {
@@ -16,19 +17,67 @@ namespace PELTELOR.ElreVia.Core.Objects
 			_nProjectHandle = nProjectHandle;
 		}
 
+		private static readonly System.Collections.Generic.Dictionary<Tuple<HostObjectManager, int, EventHandler<PSChangedEventArgs>>, Tuple<ObjectEventHandler, ObjectModifiedEventHandler>> s_changedHandlers
+			= new System.Collections.Generic.Dictionary<Tuple<HostObjectManager, int, EventHandler<PSChangedEventArgs>>, Tuple<ObjectEventHandler, ObjectModifiedEventHandler>>();
+
 		/// <summary>
-		/// The stand-in raises no change notifications of its own; the object manager's events tell of changes.
+		/// Tells of each object added to or modified in the project, as the object manager's events do (a removed object has no node left).
 		/// </summary>
 		public event EventHandler<PSChangedEventArgs> Changed
 		{
-			add { }
-			remove { }
+			add
+			{
+				ObjectEventHandler added = (sender, e) => RaiseChanged(value, e.ProjectHandle, e.ObjectGuid, PSChangeAction.Added);
+				ObjectModifiedEventHandler modified = (sender, e) => RaiseChanged(value, e.ProjectHandle, e.ObjectGuid, PSChangeAction.Modified);
+				lock (s_changedHandlers)
+					s_changedHandlers[Tuple.Create(_manager, _nProjectHandle, value)] = Tuple.Create(added, modified);
+				_manager.ObjectAdded += added;
+				_manager.ObjectModified += modified;
+			}
+			remove
+			{
+				Tuple<ObjectEventHandler, ObjectModifiedEventHandler> handlers;
+				lock (s_changedHandlers)
+				{
+					if (!s_changedHandlers.TryGetValue(Tuple.Create(_manager, _nProjectHandle, value), out handlers))
+						return;
+					s_changedHandlers.Remove(Tuple.Create(_manager, _nProjectHandle, value));
+				}
+				_manager.ObjectAdded -= handlers.Item1;
+				_manager.ObjectModified -= handlers.Item2;
+			}
 		}
 
+		private void RaiseChanged(EventHandler<PSChangedEventArgs> handler, int nProjectHandle, Guid objectGuid, PSChangeAction action)
+		{
+			IPSNode node = nProjectHandle == _nProjectHandle ? FindNode(objectGuid) : null;
+			if (node != null)
+				handler(this, new PSChangedEventArgs(new IPSChange[] { new HostPSChange(node, action) }));
+		}
+
+		/// <summary>
+		/// Shared by every structure of the project: the host's commands raise it through the object manager.
+		/// </summary>
 		public event EventHandler<PSChangedEventArgs> TransactionCompleted
 		{
-			add { }
-			remove { }
+			add
+			{
+				lock (_manager.TransactionCompletedHandlers)
+				{
+					EventHandler<PSChangedEventArgs> handler;
+					_manager.TransactionCompletedHandlers.TryGetValue(_nProjectHandle, out handler);
+					_manager.TransactionCompletedHandlers[_nProjectHandle] = handler + value;
+				}
+			}
+			remove
+			{
+				lock (_manager.TransactionCompletedHandlers)
+				{
+					EventHandler<PSChangedEventArgs> handler;
+					if (_manager.TransactionCompletedHandlers.TryGetValue(_nProjectHandle, out handler))
+						_manager.TransactionCompletedHandlers[_nProjectHandle] = handler - value;
+				}
+			}
 		}
 
 		/// <summary>
@@ -62,6 +111,33 @@ namespace PELTELOR.ElreVia.Core.Objects
 			{
 				_manager.RemoveObject(_nProjectHandle, node.ObjectGuid);
 			}
+		}
+
+		public int ProjectHandle
+		{
+			get { return _nProjectHandle; }
+		}
+
+		/// <summary>
+		/// Writes the nodes' objects (with their subtrees when recursive) to the stream, each with its guid and name; the nodes become
+		/// top objects of what is written, so pasting puts them under the node pasted on.
+		/// </summary>
+		public void CopyToStream(IPSNode[] nodes, System.IO.Stream stream, bool bRecursive)
+		{
+			HostProjectContents contents = new HostProjectContents();
+			System.Collections.Generic.Queue<Guid> guids = new System.Collections.Generic.Queue<Guid>(nodes.Select(node => node.ObjectGuid));
+			while (guids.Count > 0)
+			{
+				IMetaObject meta = _manager.GetObjectToRead(_nProjectHandle, guids.Dequeue());
+				bool bCopiedNode = nodes.Any(node => node.ObjectGuid == meta.ObjectGuid);
+				contents.Objects.Add(new HostStoredObject { ObjectGuid = meta.ObjectGuid, ParentObjectGuid = bCopiedNode ? Guid.Empty : meta.ParentObjectGuid, Name = meta.Name, Object = meta.Object });
+				if (bRecursive)
+				{
+					foreach (Guid child in meta.SubObjectGuids)
+						guids.Enqueue(child);
+				}
+			}
+			HostArchiveValues.Write("Archive", contents).Save(stream);
 		}
 
 		public IPSNode[] GetAllNodes()

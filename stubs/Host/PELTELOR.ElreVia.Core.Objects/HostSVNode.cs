@@ -39,6 +39,8 @@ namespace PELTELOR.ElreVia.Core.Objects
 			get { return ObjectGuid == Guid.Empty ? null : new HostSVNode(_manager, ProjectHandle, _manager.GetMetaObjectStub(ProjectHandle, ObjectGuid).ParentObjectGuid); }
 		}
 
+		public string Name => GetMetaObjectStub()?.Name;
+
 		public IMetaObjectStub GetMetaObjectStub()
 		{
 			return ObjectGuid == Guid.Empty ? null : _manager.GetMetaObjectStub(ProjectHandle, ObjectGuid);

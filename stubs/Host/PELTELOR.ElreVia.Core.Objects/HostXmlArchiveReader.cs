@@ -11,19 +11,36 @@ namespace PELTELOR.ElreVia.Core.Objects
 	{
 		private string _stFileName;
 
+		private System.IO.Stream _stream;
+
 		public void Initialize(string stFileName)
 		{
 			_stFileName = stFileName;
 		}
 
+		/// <summary>
+		/// Reads the archive from the stream in place of a file.
+		/// </summary>
+		public void Initialize(System.IO.Stream stream)
+		{
+			_stream = stream;
+		}
+
+		/// <summary>
+		/// Whether Load throws when the archived type is not loaded; otherwise it gives null.
+		/// </summary>
+		public bool ThrowIfTypeIsMissing { get; set; } = true;
+
 		public IArchivable Load()
 		{
-			using (XmlReader reader = XmlReader.Create(_stFileName))
+			using (XmlReader reader = _stream != null ? XmlReader.Create(_stream, new XmlReaderSettings { CloseInput = false }) : XmlReader.Create(_stFileName))
 			{
 				reader.MoveToContent();
 				if (reader.GetAttribute("Format") == "Values")
 					return (IArchivable)HostArchiveValues.Read(System.Xml.Linq.XElement.Load(reader));
-				Type type = Type.GetType(reader.GetAttribute("Type"), true);
+				Type type = Type.GetType(reader.GetAttribute("Type"), ThrowIfTypeIsMissing);
+				if (type == null)
+					return null;
 				reader.ReadStartElement("Archive");
 				return (IArchivable)new DataContractSerializer(type).ReadObject(reader);
 			}

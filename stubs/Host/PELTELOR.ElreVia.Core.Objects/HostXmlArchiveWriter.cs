@@ -13,12 +13,29 @@ namespace PELTELOR.ElreVia.Core.Objects
 	{
 		private string _stFileName;
 
+		private System.IO.Stream _stream;
+
 		private Encoding _encoding;
 
 		public void Initialize(string stFileName, Encoding encoding)
 		{
 			_stFileName = stFileName;
 			_encoding = encoding;
+		}
+
+		/// <summary>
+		/// Writes the archive into the stream (left open) in place of a file.
+		/// </summary>
+		public void Initialize(System.IO.Stream stream, Encoding encoding)
+		{
+			_stream = stream;
+			_encoding = encoding;
+		}
+
+		private XmlWriter CreateWriter()
+		{
+			XmlWriterSettings settings = new XmlWriterSettings { Encoding = _encoding ?? Encoding.UTF8, Indent = true, CloseOutput = false };
+			return _stream != null ? XmlWriter.Create(_stream, settings) : XmlWriter.Create(_stFileName, settings);
 		}
 
 		public void Save(IArchivable archivable)
@@ -28,11 +45,11 @@ namespace PELTELOR.ElreVia.Core.Objects
 				// An object of the host's kind is written by its serializable values.
 				System.Xml.Linq.XElement archive = HostArchiveValues.Write("Archive", archivable);
 				archive.SetAttributeValue("Format", "Values");
-				using (XmlWriter writer = XmlWriter.Create(_stFileName, new XmlWriterSettings { Encoding = _encoding ?? Encoding.UTF8, Indent = true }))
+				using (XmlWriter writer = CreateWriter())
 					archive.Save(writer);
 				return;
 			}
-			using (XmlWriter writer = XmlWriter.Create(_stFileName, new XmlWriterSettings { Encoding = _encoding ?? Encoding.UTF8, Indent = true }))
+			using (XmlWriter writer = CreateWriter())
 			{
 				writer.WriteStartElement("Archive");
 				writer.WriteAttributeString("Type", archivable.GetType().AssemblyQualifiedName);

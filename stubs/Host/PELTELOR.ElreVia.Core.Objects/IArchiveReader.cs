@@ -7,5 +7,10 @@ namespace PELTELOR.ElreVia.Core.Objects
 		void Initialize(string stFileName);
 
 		IArchivable Load();
+
+
+		void Initialize(System.IO.Stream stream);
+
+		bool ThrowIfTypeIsMissing { get; set; }
 	}
 }

@@ -8,5 +8,8 @@ namespace PELTELOR.ElreVia.Core.Objects
 		void Initialize(string stFileName, Encoding encoding);
 
 		void Save(IArchivable archivable);
+
+
+		void Initialize(System.IO.Stream stream, Encoding encoding);
 	}
 }

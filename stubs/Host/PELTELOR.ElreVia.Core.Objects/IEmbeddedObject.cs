@@ -5,6 +5,6 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
 	public interface IEmbeddedObject
 	{
-		IObject OwnerObject { get; }
+		IObject OwnerObject { get; set; }
 	}
 }

@@ -14,5 +14,11 @@ namespace PELTELOR.ElreVia.Core.Objects
 		bool IsToModify { get; }
 
 		void AddProperty(IObjectProperty property);
+
+		int Index { get; }
+
+		object Clone();
+
+		void RemoveProperty(Guid propertyGuid);
 	}
 }

@@ -3,5 +3,6 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
 	public interface IMetaObject2 : IMetaObject
 	{
+		void ReplaceObject(IObject obj);
 	}
 }

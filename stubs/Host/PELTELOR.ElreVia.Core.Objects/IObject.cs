@@ -17,5 +17,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 		bool AcceptsParentObject(IObject parentObject);
 
 		bool CheckName(string stName);
+
+		string GetContentString(ref long nPosition, ref int nLength, bool bWord);
 	}
 }

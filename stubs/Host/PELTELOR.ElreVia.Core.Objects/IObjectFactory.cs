@@ -13,7 +13,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 
 		IObject Create();
 
-		IObject Create(string[] stBatchArguments);
+		IObject Create(params string[] stBatchArguments);
 
 		string ObjectBaseName { get; }
 

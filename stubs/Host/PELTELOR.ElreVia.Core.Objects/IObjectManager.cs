@@ -17,6 +17,8 @@ namespace PELTELOR.ElreVia.Core.Objects
 
 		event ProjectLoadFinishedEventHandler ProjectLoadFinished;
 
+		bool IsLoadProjectFinished(int nProjectHandle, out int nProgress);
+
 		event ProjectSavingEventHandler ProjectSaving;
 
 		IMetaObjectStub GetMetaObjectStub(int nProjectHandle, Guid objectGuid);

@@ -4,5 +4,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 	public interface IObjectManager12 : IObjectManager9
 	{
 		void ForceUpgradeStorageProfile(int nProjectHandle);
+
+		void SetObject(IMetaObject metaObject);
 	}
 }

@@ -34,5 +34,9 @@ namespace PELTELOR.ElreVia.Core.Objects
 		void Remove();
 
 		void Rename(string stNewName);
+
+		int GetLevel();
+
+		void PasteFromStream(System.IO.Stream stream, IPSNode insertBefore, object context);
 	}
 }

@@ -14,5 +14,11 @@ namespace PELTELOR.ElreVia.Core.Objects
 		event EventHandler<PSChangedEventArgs> Changed;
 
 		IPSNode[] GetAllNodes();
+
+		int ProjectHandle { get; }
+
+		void RemoveNodes(IPSNode[] nodes);
+
+		void CopyToStream(IPSNode[] nodes, System.IO.Stream stream, bool bRecursive);
 	}
 }

@@ -20,5 +20,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 		IMetaObjectStub GetMetaObjectStub();
 
 		ISVNode AddObject(Guid objectGuid, IObject obj, string stName, int nIndex);
+
+		string Name { get; }
 	}
 }

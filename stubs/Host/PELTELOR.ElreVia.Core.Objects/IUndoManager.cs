@@ -9,7 +9,17 @@ namespace PELTELOR.ElreVia.Core.Objects
 
 		void EndCompoundAction();
 
-		void Undo();
+		object Undo();
+
+		object Redo();
+
+		bool CanUndo { get; }
+
+		bool CanRedo { get; }
+
+		void AddAction(IUndoableAction action);
+
+		void Clear();
 
 		event UndoEventHandler ActionPerformed;
 

@@ -5,5 +5,8 @@ namespace PELTELOR.ElreVia.Core.Objects
 {
 	public interface IUndoManager5 : IUndoManager4
 	{
+		event UndoEventHandler BeforeActionUndo;
+
+		event UndoEventHandler BeforeActionRedo;
 	}
 }

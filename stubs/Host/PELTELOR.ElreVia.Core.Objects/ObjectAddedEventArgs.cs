@@ -12,6 +12,17 @@ namespace PELTELOR.ElreVia.Core.Objects
 		}
 
 		/// <summary>
+		/// The event of an object added at the index among its siblings (-1: at the end).
+		/// </summary>
+		public ObjectAddedEventArgs(int nProjectHandle, Guid objectGuid, int nIndex, object pastedObject)
+			: this(nProjectHandle, objectGuid, pastedObject)
+		{
+			Index = nIndex;
+		}
+
+		public int Index { get; } = -1;
+
+		/// <summary>
 		/// The pasted object the new object comes from, or null when it was not pasted.
 		/// </summary>
 		public object PastedObject { get; }

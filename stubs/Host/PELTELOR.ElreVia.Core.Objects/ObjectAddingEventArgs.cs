@@ -23,5 +23,15 @@ namespace PELTELOR.ElreVia.Core.Objects
 		public string Name { get; private set; }
 
 		public IObject Object { get; private set; }
+
+		/// <summary>
+		/// Cancels the adding; the host throws the reason.
+		/// </summary>
+		public void Cancel(Exception reason)
+		{
+			CancelReason = reason;
+		}
+
+		public Exception CancelReason { get; private set; }
 	}
 }

@@ -216,6 +216,28 @@ namespace PELTELOR.ElreVia.Core.Online
 		private readonly Dictionary<string, object> _forced = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 
 		/// <summary>
+		/// The id of the session that the login opened.
+		/// </summary>
+		public uint ApplicationSessionId { get; set; }
+
+		/// <summary>
+		/// The expressions that are monitored besides the watches.
+		/// </summary>
+		public List<IMonitoringExpression> MonitoringExpressions { get; } = new List<IMonitoringExpression>();
+
+		public void AddMonitoringExpression(IMonitoringExpression expression)
+		{
+			lock (MonitoringExpressions)
+				MonitoringExpressions.Add(expression);
+		}
+
+		public void RemoveMonitoringExpression(IMonitoringExpression expression)
+		{
+			lock (MonitoringExpressions)
+				MonitoringExpressions.Remove(expression);
+		}
+
+		/// <summary>
 		/// A watch of the variable that the expression names, reading its value from <see cref="Values"/>.
 		/// </summary>
 		public IOnlineVarRef CreateWatch(IExpression expression)
@@ -294,6 +316,17 @@ namespace PELTELOR.ElreVia.Core.Online
 			if (Values.TryGetValue(expression.ToString(), out value))
 				return new HostOnlineVarRef(expression, VarRefState.Good, value);
 			return new HostOnlineVarRef(expression, VarRefState.Unknown, null);
+		}
+
+		/// <summary>
+		/// The simulated controller runs no flow control.
+		/// </summary>
+		public bool FlowControlEnabled => false;
+
+
+		internal bool IsForced(string stExpression)
+		{
+			return _forced.ContainsKey(stExpression);
 		}
 	}
 }

@@ -313,6 +313,11 @@ namespace PELTELOR.ElreVia.Core.Online
 				_data.Write(BitConverter.GetBytes(usValue), 0, 2);
 			}
 
+			public void Write(int nValue)
+			{
+				_data.Write(BitConverter.GetBytes(nValue), 0, 4);
+			}
+
 			public void Write(uint uiValue)
 			{
 				_data.Write(BitConverter.GetBytes(uiValue), 0, 4);

@@ -220,5 +220,12 @@ namespace PELTELOR.ElreVia.Core.Online
 			lock (_applications)
 				return _applications.Values.Where(application => application.IsLoggedIn).ToArray();
 		}
+
+		public event EventHandler<OnlineEventArgs> ApplicationStateChanged;
+
+		public void RaiseApplicationStateChanged(OnlineEventArgs e)
+		{
+			ApplicationStateChanged?.Invoke(this, e);
+		}
 	}
 }

@@ -20,6 +20,11 @@ namespace PELTELOR.ElreVia.Core.Online
 
 		public object PreparedValue { get; set; }
 
+		/// <summary>
+		/// The simulated controller keeps values, not their raw bytes.
+		/// </summary>
+		public byte[] RawValue => null;
+
 		public object Tag { get; set; }
 
 		public bool IsMonitoring { get; private set; } = true;
@@ -43,5 +48,10 @@ namespace PELTELOR.ElreVia.Core.Online
 		/// The value read once does not change, so this is never raised.
 		/// </summary>
 		public event OnlineVarRefEventHandler Changed { add { } remove { } }
+
+		/// <summary>
+		/// A value read once is never forced through this reference.
+		/// </summary>
+		public bool Forced => false;
 	}
 }

@@ -57,6 +57,17 @@ namespace PELTELOR.ElreVia.Core.Online
 
 		public uint ReadUInt() => BitConverter.ToUInt32(ReadBytes(4), 0);
 
+		public int ReadInt() => BitConverter.ToInt32(ReadBytes(4), 0);
+
+		public ulong ReadULong() => BitConverter.ToUInt64(ReadBytes(8), 0);
+
+		/// <summary>
+		/// An answer built by the stand-in comes with no header of its own.
+		/// </summary>
+		public IServiceHeader Header => null;
+
+		public int ContentSize => _data == null ? 0 : _data.Length;
+
 		public string ReadString(Encoding encoding) => encoding.GetString(ReadBytes()).TrimEnd('\0');
 
 		public IEnumerator GetEnumerator()

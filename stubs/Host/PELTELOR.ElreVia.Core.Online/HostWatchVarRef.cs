@@ -31,6 +31,11 @@ namespace PELTELOR.ElreVia.Core.Online
 
 		public object PreparedValue { get; set; }
 
+		/// <summary>
+		/// The simulated controller keeps values, not their raw bytes.
+		/// </summary>
+		public byte[] RawValue => null;
+
 		public object Tag { get; set; }
 
 		public bool IsMonitoring { get; private set; }
@@ -55,5 +60,13 @@ namespace PELTELOR.ElreVia.Core.Online
 		/// The value is read when asked for, so no change is told.
 		/// </summary>
 		public event OnlineVarRefEventHandler Changed { add { } remove { } }
+
+		/// <summary>
+		/// Forced while the application keeps a forced value for the expression.
+		/// </summary>
+		public bool Forced
+		{
+			get { return _application.IsForced(Expression.ToString()); }
+		}
 	}
 }

@@ -18,5 +18,7 @@ namespace PELTELOR.ElreVia.Core.Online
 		void Write(byte[] data, int nOffset, int nCount);
 
 		void AlignWithFillByte(byte byFill);
+
+		void Write(int nValue);
 	}
 }

@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.Core.Online
 {
 	public interface IMonitoringExpression
 	{
+		PELTELOR.ElreVia.Core.LanguageModel.IVarRef VarRef { get; }
 	}
 }

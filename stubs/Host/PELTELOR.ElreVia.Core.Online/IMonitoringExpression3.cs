@@ -2,7 +2,7 @@
 
 namespace PELTELOR.ElreVia.Core.Online
 {
-	public interface IMonitoringExpression3
+	public interface IMonitoringExpression3 : IMonitoringExpression
 	{
 	}
 }

@@ -20,5 +20,13 @@ namespace PELTELOR.ElreVia.Core.Online
 		void WriteVariables(IOnlineVarRef[] varRefs);
 
 		void ForceVariables(IOnlineVarRef[] varRefs);
+
+		uint ApplicationSessionId { get; }
+
+		void AddMonitoringExpression(IMonitoringExpression expression);
+
+		void RemoveMonitoringExpression(IMonitoringExpression expression);
+
+		ApplicationState ApplicationState { get; }
 	}
 }

@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.Core.Online
 {
 	public interface IOnlineApplication12 : IOnlineApplication9
 	{
+		bool FlowControlEnabled { get; }
 	}
 }

@@ -6,6 +6,8 @@ namespace PELTELOR.ElreVia.Core.Online
 {
 	public interface IOnlineManager
 	{
+		event AfterApplicationLogoutEventHandler AfterApplicationLogout;
+
 		IOnlineDevice GetOnlineDevice(Guid deviceObjectGuid);
 
 		IOnlineDevice CreateOnlineDevice(Guid deviceObjectGuid);
@@ -27,5 +29,9 @@ namespace PELTELOR.ElreVia.Core.Online
 		event AfterDeviceLoginEventHandler AfterDeviceLogin;
 
 		event AfterDeviceLogoutEventHandler AfterDeviceLogout;
+
+		IOnlineVarRef CreateWatch(PELTELOR.ElreVia.Core.LanguageModel.IVarRef varRef);
+
+		event EventHandler<OnlineEventArgs> ApplicationStateChanged;
 	}
 }

@@ -19,5 +19,9 @@ namespace PELTELOR.ElreVia.Core.Online
 		void Release();
 
 		event OnlineVarRefEventHandler Changed;
+
+		byte[] RawValue { get; }
+
+		bool Forced { get; }
 	}
 }

@@ -5,5 +5,8 @@ namespace PELTELOR.ElreVia.Core.Online
 {
 	public interface IOnlineVarRef5 : IOnlineVarRef3
 	{
+		bool FlowControl { get; }
+
+		bool Reached { get; }
 	}
 }

@@ -4,5 +4,10 @@ namespace PELTELOR.ElreVia.Core.Online
 {
 	public interface IOnlineVarRef6 : IOnlineVarRef3
 	{
+		bool FlowControl { get; }
+
+		bool Writeable { get; }
+
+		IMonitoringExpression3 GetMonitoringExpression();
 	}
 }

@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.Core.Online
 {
 	public interface IServiceReader : System.Collections.IEnumerable
 	{
+		IServiceHeader Header { get; }
 	}
 }

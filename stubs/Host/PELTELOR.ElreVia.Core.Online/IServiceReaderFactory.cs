@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.Core.Online
 {
 	public interface IServiceReaderFactory
 	{
+		IServiceReader Create(System.IO.Stream stream, TargetByteOrder byteOrder);
 	}
 }

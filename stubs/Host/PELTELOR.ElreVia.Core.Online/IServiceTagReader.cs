@@ -22,5 +22,11 @@ namespace PELTELOR.ElreVia.Core.Online
 		string ReadString(System.Text.Encoding encoding);
 
 		byte[] ReadBytes(int nCount);
+
+		int ContentSize { get; }
+
+		int ReadInt();
+
+		ulong ReadULong();
 	}
 }

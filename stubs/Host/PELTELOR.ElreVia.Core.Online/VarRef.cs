@@ -15,5 +15,11 @@ namespace PELTELOR.ElreVia.Core.Online
 		public Guid ApplicationGuid { get; }
 
 		public IAddressInfo AddressInfo { get; }
+
+		public IExpression WatchExpression => null;
+
+		public bool GetFlag(VarRefFlag flag) => false;
+
+		public object ConstantValue => null;
 	}
 }

@@ -8,5 +8,8 @@ namespace PELTELOR.ElreVia.Core.Options
 {
 	public interface IOptionEditor
 	{
+		System.Windows.Forms.Control CreateControl();
+
+		bool Save(System.Windows.Forms.Control control, ref string stMessage, ref System.Windows.Forms.Control failedControl);
 	}
 }

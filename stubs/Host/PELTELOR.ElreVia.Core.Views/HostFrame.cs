@@ -114,11 +114,23 @@ namespace PELTELOR.ElreVia.Core.Views
 
 		public void CloseView(IView view)
 		{
-			_views.Remove(view);
+			if (_views.Remove(view))
+				ViewClosed?.Invoke(this, new ViewEventArgs(view));
 			foreach (TabPage page in _tabs.TabPages.Cast<TabPage>().Where(p => p.Tag == view).ToArray())
 				_tabs.TabPages.Remove(page);
 			if (ActiveView == view)
 				ActiveView = null;
+		}
+
+		public IViewFactoryManager ViewFactoryManager { get; } = new HostViewFactoryManager();
+
+		/// <summary>
+		/// The tab of the view takes the text of the view's control.
+		/// </summary>
+		public void UpdateCaption(IView view)
+		{
+			foreach (TabPage page in _tabs.TabPages.Cast<TabPage>().Where(p => p.Tag == view && view.Control != null && !string.IsNullOrEmpty(view.Control.Text)))
+				page.Text = view.Control.Text;
 		}
 
 		public IView[] GetViews()
@@ -132,6 +144,32 @@ namespace PELTELOR.ElreVia.Core.Views
 		public Icon GetIconForObject(IMetaObjectStub metaObjectStub, bool bLarge)
 		{
 			return Form.Icon;
+		}
+
+		public IEditorView[] GetEditorViews()
+		{
+			return _views.OfType<IEditorView>().ToArray();
+		}
+
+		public event EventHandler<ViewEventArgs> ViewOpened;
+
+		public event EventHandler<ViewEventArgs> ViewClosed;
+
+		/// <summary>
+		/// The stand-in keeps no context menu configuration: the menu shows the given commands that the filter lets
+		/// through and that the component manager can create.
+		/// </summary>
+		public void DisplayContextMenu(Guid contextMenuGuid, Guid[] commandGuids, ContextMenuFilterCallback filterCallback, Control control, Point point)
+		{
+			ContextMenuStrip menu = new ContextMenuStrip();
+			foreach (Guid commandGuid in commandGuids ?? new Guid[0])
+			{
+				Commands.ICommand command = ComponentManager.Singleton.TryCreateInstance(commandGuid) as Commands.ICommand;
+				if (command != null && (filterCallback == null || filterCallback(commandGuid)))
+					menu.Items.Add(command.Name);
+			}
+			if (menu.Items.Count > 0 && control != null)
+				menu.Show(control, point);
 		}
 
 		public IEditorView[] GetEditorViews(int nProjectHandle, Guid objectGuid)
@@ -161,6 +199,7 @@ namespace PELTELOR.ElreVia.Core.Views
 			{
 				_views.Add(view);
 				ActiveView = view;
+				ViewOpened?.Invoke(this, new ViewEventArgs(view));
 				if (view.Control != null)
 				{
 					TabPage page = new TabPage(string.IsNullOrEmpty(view.Control.Text) ? view.GetType().Name : view.Control.Text) { Tag = view };

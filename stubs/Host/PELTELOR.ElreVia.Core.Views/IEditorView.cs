@@ -6,5 +6,7 @@ namespace PELTELOR.ElreVia.Core.Views
 	public interface IEditorView : IView
 	{
 		PELTELOR.ElreVia.Core.Objects.IEditor Editor { get; }
+
+		string Caption { get; }
 	}
 }

@@ -8,5 +8,6 @@ namespace PELTELOR.ElreVia.Core.Views
 {
 	public interface IEditorViewFactory
 	{
+		System.Drawing.Icon SmallIcon { get; }
 	}
 }

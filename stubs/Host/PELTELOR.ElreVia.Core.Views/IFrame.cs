@@ -29,5 +29,17 @@ namespace PELTELOR.ElreVia.Core.Views
 		IEditorView[] GetEditorViews(int nProjectHandle, Guid objectGuid);
 
 		System.Drawing.Icon GetCommonIcon(string stName);
+
+		IEditorView[] GetEditorViews();
+
+		void DisplayContextMenu(Guid contextMenuGuid, Guid[] commandGuids, ContextMenuFilterCallback filterCallback, Control control, System.Drawing.Point point);
+
+		event EventHandler<ViewEventArgs> ViewOpened;
+
+		event EventHandler<ViewEventArgs> ViewClosed;
+
+		void UpdateCaption(IView view);
+
+		IViewFactoryManager ViewFactoryManager { get; }
 	}
 }

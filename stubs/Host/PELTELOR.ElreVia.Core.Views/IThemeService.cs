@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.Core.Views
 {
 	public interface IThemeService
 	{
+		System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<string, System.Drawing.Color?>> GetSectionColors(string stSection);
 	}
 }

@@ -5,5 +5,10 @@ namespace PELTELOR.ElreVia.Core.Views
 {
 	public interface IToolTipService2
 	{
+		void SetToolTipCommentSizeCallback(ToolTipCommentSizeCallback callback);
+
+		string CreateInfoToolTip(string stInfo);
+
+		string CreateWatchBoxToolTip(PELTELOR.ElreVia.Core.Online.IOnlineVarRef onlineVarRef, PELTELOR.ElreVia.Core.LanguageModel.IVarRef varRef, string stValue);
 	}
 }

@@ -10,10 +10,23 @@ namespace PELTELOR.ElreVia.Core
 
 		private readonly System.Collections.Generic.List<Objects.IEditor> _editors = new System.Collections.Generic.List<Objects.IEditor>();
 
-		public System.Collections.Generic.IEnumerable<Objects.IEditor> GetEditors(int nProjectHandle, System.Guid objectGuid)
+		public Objects.IEditor[] GetEditors(int nProjectHandle, System.Guid objectGuid)
 		{
 			lock (_editors)
-				return _editors.FindAll(e => e.ProjectHandle == nProjectHandle && e.ObjectGuid == objectGuid);
+				return _editors.FindAll(e => e.ProjectHandle == nProjectHandle && e.ObjectGuid == objectGuid).ToArray();
+		}
+
+		/// <summary>
+		/// Writes the editor's changes into its object.
+		/// </summary>
+		public void SaveEditor(Objects.IEditor editor, bool bSilent)
+		{
+			editor.Save(true);
+		}
+
+		public System.Collections.Generic.IEnumerable<Objects.IEditor> GetEditors(Objects.IMetaObject metaObject)
+		{
+			return GetEditors(metaObject.ProjectHandle, metaObject.ObjectGuid);
 		}
 
 		public Objects.IEditor[] GetEditors()

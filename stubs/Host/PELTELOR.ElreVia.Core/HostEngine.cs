@@ -112,10 +112,17 @@ namespace PELTELOR.ElreVia.Core
 			ConsoleReady?.Invoke();
 		}
 
+		private HostProgressCallback _lengthyOperation;
+
 		public IProgressCallback StartLengthyOperation()
 		{
-			return new HostProgressCallback();
+			return _lengthyOperation = new HostProgressCallback();
 		}
+
+		/// <summary>
+		/// True while the lengthy operation last started is neither finished nor aborted.
+		/// </summary>
+		public bool LengthyOperationIsActive => _lengthyOperation != null && !_lengthyOperation.Finished && !_lengthyOperation.Aborting;
 
 		/// <summary>
 		/// The stand-in has no message loop of its own: the call runs on the calling thread.

@@ -1,4 +1,4 @@
-// Stands in for the host framework's project file contents: the profile name and every object of the project with its place, written
+// Stands in for the host framework's project file contents: the profile name, every object of the project with its place and the auxiliary file entries, written
 // and read through the archive.
 using System;
 using System.Collections.Generic;
@@ -17,6 +17,12 @@ namespace PELTELOR.ElreVia.Core
 		public List<HostStoredObject> Objects { get; set; } = new List<HostStoredObject>();
 
 		/// <summary>
+		/// The auxiliary file entries of the project, by name, their contents in base64.
+		/// </summary>
+		[DefaultSerialization("AuxiliaryFiles")]
+		public Dictionary<string, string> AuxiliaryFiles { get; set; } = new Dictionary<string, string>();
+
+		/// <summary>
 		/// The objects of the project, parents before their children, in the order of the children.
 		/// </summary>
 		public static HostProjectContents Of(int nProjectHandle, string stProfileName)
@@ -31,6 +37,8 @@ namespace PELTELOR.ElreVia.Core
 				foreach (Guid child in meta.SubObjectGuids)
 					guids.Enqueue(child);
 			}
+			foreach (KeyValuePair<string, byte[]> entry in objectMgr.AuxiliaryFileEntriesOf(nProjectHandle))
+				contents.AuxiliaryFiles[entry.Key] = Convert.ToBase64String(entry.Value);
 			return contents;
 		}
 
@@ -42,6 +50,8 @@ namespace PELTELOR.ElreVia.Core
 			IObjectManager objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
 			foreach (HostStoredObject stored in Objects.Where(stored => stored.Object != null))
 				objectMgr.AddObject(nProjectHandle, stored.ParentObjectGuid, stored.ObjectGuid, stored.Object, stored.Name, -1);
+			foreach (KeyValuePair<string, string> entry in AuxiliaryFiles ?? new Dictionary<string, string>())
+				objectMgr.PutAuxiliaryFileEntry(nProjectHandle, entry.Key, new System.IO.MemoryStream(Convert.FromBase64String(entry.Value)));
 		}
 	}
 }

@@ -29,5 +29,13 @@ namespace PELTELOR.ElreVia.Core
 				return null;
 			}
 		}
+
+		public Bitmap GetBitmap(Type type, string stResourceName)
+		{
+			using (Stream stream = type.Assembly.GetManifestResourceStream(stResourceName))
+			{
+				return stream != null ? new Bitmap(stream) : null;
+			}
+		}
 	}
 }

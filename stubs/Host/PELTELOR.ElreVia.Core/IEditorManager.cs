@@ -8,9 +8,13 @@ namespace PELTELOR.ElreVia.Core
 	{
 		void SaveAllEditors(bool bSilent);
 
-		System.Collections.Generic.IEnumerable<PELTELOR.ElreVia.Core.Objects.IEditor> GetEditors(int nProjectHandle, Guid objectGuid);
+		PELTELOR.ElreVia.Core.Objects.IEditor[] GetEditors(int nProjectHandle, Guid objectGuid);
+
+		void SaveEditor(PELTELOR.ElreVia.Core.Objects.IEditor editor, bool bSilent);
 
 		PELTELOR.ElreVia.Core.Objects.IEditor[] GetEditors();
+
+		System.Collections.Generic.IEnumerable<PELTELOR.ElreVia.Core.Objects.IEditor> GetEditors(PELTELOR.ElreVia.Core.Objects.IMetaObject metaObject);
 
 		void AddEditor(PELTELOR.ElreVia.Core.Objects.IEditor editor);
 

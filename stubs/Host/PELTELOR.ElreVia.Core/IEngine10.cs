@@ -3,5 +3,6 @@ namespace PELTELOR.ElreVia.Core
 {
 	public interface IEngine10 : IEngine9
 	{
+		bool LengthyOperationIsActive { get; }
 	}
 }

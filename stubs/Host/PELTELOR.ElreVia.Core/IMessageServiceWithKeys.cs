@@ -13,5 +13,12 @@ namespace PELTELOR.ElreVia.Core
 		void ErrorWithDetails(string stMessage, System.EventHandler detailsHandler, System.EventArgs detailsArgs, string stMessageKey, params object[] messageArguments);
 
 		PromptResult Prompt(string stMessage, PromptChoice choice, PromptResult defaultResult, string stMessageKey, params object[] messageArguments);
+
+		void Error(string stMessage);
+
+		void Information(string stMessage);
+
+
+		int MultipleChoicePrompt(string stMessage, string[] options, int nInitialSelection, bool bCancellable, string stMessageKey, params object[] messageArguments);
 	}
 }

@@ -9,5 +9,7 @@ namespace PELTELOR.ElreVia.Core
 		Icon GetIcon(Type type, string stResourceName);
 
 		string GetString(Type type, string stResourceName);
+
+		System.Drawing.Bitmap GetBitmap(Type type, string stResourceName);
 	}
 }

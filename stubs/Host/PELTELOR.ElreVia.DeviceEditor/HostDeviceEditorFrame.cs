@@ -24,6 +24,11 @@ namespace PELTELOR.ElreVia.DeviceEditor
 
 		public event ParameterEventHandler ParameterRemoved;
 
+		/// <summary>
+		/// The stand-in's frame has no online view of its own; the editors follow the online manager's events.
+		/// </summary>
+		public event EventHandler OnlineStateChanged;
+
 		public int ProjectHandle { get; private set; }
 
 		public Guid ObjectGuid { get; private set; }
@@ -31,6 +36,11 @@ namespace PELTELOR.ElreVia.DeviceEditor
 		public IBaseDeviceEditor[] BaseDeviceEditors { get; private set; } = new IBaseDeviceEditor[0];
 
 		public IEditor Editor => this;
+
+		/// <summary>
+		/// The name of the device being edited.
+		/// </summary>
+		public string Caption => GetObjectToRead()?.Name;
 
 		private static IObjectManager ObjectManager => ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
 
@@ -72,10 +82,10 @@ namespace PELTELOR.ElreVia.DeviceEditor
 				.Select(f => new { Factory = f, Match = match(f) }).Where(f => f.Match >= 0).OrderByDescending(f => f.Match).FirstOrDefault()?.Factory;
 		}
 
-		public IEditorPage[] Pages => BaseDeviceEditors.SelectMany(e => e.Pages).ToArray();
+		public IEditorPage[] Pages => BaseDeviceEditors.SelectMany(e => e.Pages ?? new IEditorPage[0]).ToArray();
 
 		/// <summary>
-		/// A tab for each page of the editors.
+		/// A tab for each page of the editors (an editor that makes its pages when it is reloaded has none yet).
 		/// </summary>
 		public Control Control
 		{
@@ -84,7 +94,7 @@ namespace PELTELOR.ElreVia.DeviceEditor
 				if (_tabs == null)
 				{
 					_tabs = new TabControl { Dock = DockStyle.Fill };
-					foreach (IEditorPage page in Pages)
+					foreach (IEditorPage page in Pages.Where(p => p != null))
 					{
 						TabPage tab = new TabPage(page.PageName);
 						page.Control.Dock = DockStyle.Fill;

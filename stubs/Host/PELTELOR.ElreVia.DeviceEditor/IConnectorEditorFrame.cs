@@ -12,7 +12,9 @@ namespace PELTELOR.ElreVia.DeviceEditor
 
 		event ParameterEventHandler ParameterRemoved;
 
-		IConnector GetConnector(int nConnectorId, bool bToModify);
+		event EventHandler OnlineStateChanged;
+
+		IConnector GetConnector(int nConnectorId, bool bToModify = true);
 		IDeviceObject GetAssociatedDeviceObject(bool bToModify);
 
 		PELTELOR.ElreVia.Core.Objects.IEditor Editor { get; }

@@ -279,10 +279,25 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 
 		public IBuilderLib AddRequiredLibEx(string stName, string stVendor, string stVersion, string stIdentifier, string stDescription, string stPlaceholder)
 		{
+			return AddRequiredLib(stName, stVendor, stVersion, stIdentifier, stPlaceholder);
+		}
+
+		/// <summary>
+		/// A library referenced directly, without a placeholder.
+		/// </summary>
+		public IBuilderLib AddRequiredLib(string stName, string stVendor, string stVersion, string stIdentifier)
+		{
 			XElement lib = new XElement("RequiredLib", new XAttribute("libname", stName), new XAttribute("vendor", stVendor), new XAttribute("version", stVersion),
-				new XAttribute("identifier", stIdentifier), new XAttribute("placeholderlib", stPlaceholder));
+				new XAttribute("identifier", stIdentifier));
 			Element.Add(lib);
 			return new HostBuilderElement(lib, null);
+		}
+
+		public IBuilderLib AddRequiredLib(string stName, string stVendor, string stVersion, string stIdentifier, string stPlaceholder)
+		{
+			IBuilderLib lib = AddRequiredLib(stName, stVendor, stVersion, stIdentifier);
+			((HostBuilderElement)lib).Element.SetAttributeValue("placeholderlib", stPlaceholder);
+			return lib;
 		}
 
 		public IBuilderFB AddFBInstance(string stFbName, string stInstanceName)

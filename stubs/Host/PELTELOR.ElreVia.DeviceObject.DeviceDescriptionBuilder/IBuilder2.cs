@@ -3,5 +3,6 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 {
 	public interface IBuilder2 : IBuilder
 	{
+		IBuilderDevice2 CreateDevice2(bool bHideInCatalogue, IBuilderDeviceIdentification identification, IBuilderDeviceInfo info);
 	}
 }

@@ -4,5 +4,8 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 {
 	public interface IBuilderExtendedDriverInfo
 	{
+		IBuilderLib AddRequiredLib(string stName, string stVendor, string stVersion, string stIdentifier);
+
+		IBuilderLib AddRequiredLib(string stName, string stVendor, string stVersion, string stIdentifier, string stPlaceholder);
 	}
 }

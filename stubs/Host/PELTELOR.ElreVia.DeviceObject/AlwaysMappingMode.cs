@@ -7,6 +7,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 	{
 		AppStart,
 
-		Login
+		Login,
+
+		AlwaysInBusCycle
 	}
 }

@@ -10,6 +10,14 @@ namespace PELTELOR.ElreVia.DeviceObject
 		{
 		}
 
-		public bool Cancel { get; set; }
+		/// <summary>
+		/// Cancels the operation; the host throws the reason.
+		/// </summary>
+		public void Cancel(Exception reason)
+		{
+			CancelReason = reason;
+		}
+
+		public Exception CancelReason { get; private set; }
 	}
 }

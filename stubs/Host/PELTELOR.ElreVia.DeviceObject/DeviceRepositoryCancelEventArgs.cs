@@ -1,10 +1,10 @@
 // Stands in for the host framework's DeviceRepositoryCancelEventArgs (a device description is about to be installed or updated).
-using System.ComponentModel;
+using System;
 using PELTELOR.ElreVia.Core.Device;
 
 namespace PELTELOR.ElreVia.DeviceObject
 {
-	public class DeviceRepositoryCancelEventArgs : CancelEventArgs
+	public class DeviceRepositoryCancelEventArgs : EventArgs
 	{
 		public DeviceRepositoryCancelEventArgs(IDeviceIdentification deviceIdentification)
 		{
@@ -12,5 +12,15 @@ namespace PELTELOR.ElreVia.DeviceObject
 		}
 
 		public IDeviceIdentification DeviceIdentification { get; private set; }
+
+		/// <summary>
+		/// Cancels the installation; the repository throws the reason.
+		/// </summary>
+		public void Cancel(Exception reason)
+		{
+			CancelReason = reason;
+		}
+
+		public Exception CancelReason { get; private set; }
 	}
 }

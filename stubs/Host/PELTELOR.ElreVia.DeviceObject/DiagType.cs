@@ -10,5 +10,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 		DiagAck,
 		DiagData = Diag,
 		AcknowlegeData = DiagAck,
+		INFORMATION = Diag,
+		REQUEST = DiagAck,
 	}
 }

@@ -1,4 +1,4 @@
-// Stands in for the host framework's adapter list of a connector: the stand-in's connectors have no adapters, so the list is empty.
+// Stands in for the host framework's adapter list of a connector: the adapters it is given (none for most of the stand-in's connectors).
 using System;
 using System.Collections;
 
@@ -6,9 +6,16 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public class HostAdapterList : IAdapterList
 	{
+		private readonly IAdapter[] _adapters;
+
+		public HostAdapterList(params IAdapter[] adapters)
+		{
+			_adapters = adapters;
+		}
+
 		public IEnumerator GetEnumerator()
 		{
-			return new IAdapter[0].GetEnumerator();
+			return _adapters.GetEnumerator();
 		}
 	}
 }

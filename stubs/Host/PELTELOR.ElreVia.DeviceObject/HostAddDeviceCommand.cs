@@ -1,6 +1,7 @@
 // Stands in for the host framework's "add device" command: its batch arguments are the project handle, the parent object's guid, the
 // index in the parent, the device type, id and version, the module id (when given) and the name; the device is made from the installed
-// description and added to the project under the parent; the device manager tells that it was plugged.
+// description and added to the project under the parent (a PLC with its PLC logic and application); the device manager tells that it was plugged, and the project structure that
+// the transaction is completed.
 using System;
 using System.Drawing;
 using System.Globalization;
@@ -40,12 +41,18 @@ namespace PELTELOR.ElreVia.DeviceObject
 			int nIndex = int.Parse(arguments[2], CultureInfo.InvariantCulture);
 			string[] deviceArguments = new string[arguments.Length - 4];
 			Array.Copy(arguments, 3, deviceArguments, 0, deviceArguments.Length);
-			HostDeviceObject device = (HostDeviceObject)new HostDeviceObjectFactory().Create(deviceArguments);
+			HostDeviceObjectFactory factory = new HostDeviceObjectFactory();
+			HostDeviceObject device = (HostDeviceObject)factory.Create(deviceArguments);
 			if (device.Description == null)
 				throw new InvalidOperationException("No device description is installed for device " + arguments[4] + " version " + arguments[5]);
 			IObjectManager objectManager = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
 			Guid objectGuid = objectManager.AddObject(nProjectHandle, parentGuid, Guid.NewGuid(), device, arguments[arguments.Length - 1], nIndex);
-			(ComponentManager.Singleton.GetSystemInstance<IDeviceManager>() as HostDeviceManager)?.RaiseDevicePlugged(new DeviceEventArgs(nProjectHandle, objectGuid, device.DeviceIdentification));
+			factory.ObjectCreated(nProjectHandle, objectGuid);
+			// A device is plugged below another object; one added at the top of the project is plugged nowhere.
+			if (parentGuid != Guid.Empty)
+				(ComponentManager.Singleton.GetSystemInstance<IDeviceManager>() as HostDeviceManager)?.RaiseDevicePlugged(new DeviceEventArgs(nProjectHandle, objectGuid, device.DeviceIdentification));
+			HostObjectManager hostObjectManager = objectManager as HostObjectManager;
+			hostObjectManager?.RaiseTransactionCompleted(nProjectHandle, new HostPSChange(hostObjectManager.GetProjectStructure(nProjectHandle).FindNode(objectGuid), PSChangeAction.Added));
 		}
 
 		public bool IsVisible(bool bContextMenu) => false;

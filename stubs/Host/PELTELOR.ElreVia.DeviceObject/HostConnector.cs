@@ -3,11 +3,13 @@
 using System;
 using System.Linq;
 using System.Xml.Linq;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.DeviceObject
 {
-	public class HostConnector : IConnector10
+	public class HostConnector : IConnector12
 	{
 		private readonly IDeviceObject _device;
 
@@ -62,9 +64,21 @@ namespace PELTELOR.ElreVia.DeviceObject
 		}
 
 		/// <summary>
-		/// The stand-in's connectors have no adapters, driver information or module iterator.
+		/// A child connector of a device that the project holds under another device is plugged into that device: its slot adapter holds
+		/// the device's guid. Other connectors have no adapters; the stand-in's connectors have no driver information or module iterator.
 		/// </summary>
-		public IAdapterList Adapters => new HostAdapterList();
+		public IAdapterList Adapters
+		{
+			get
+			{
+				IMetaObject meta = ConnectorRole == ConnectorRole.Child ? _device?.MetaObject : null;
+				IObjectManager objectManager = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+				if (meta == null || meta.ParentObjectGuid == Guid.Empty || !objectManager.ExistsObject(meta.ProjectHandle, meta.ParentObjectGuid)
+					|| !typeof(IDeviceObject).IsAssignableFrom(objectManager.GetMetaObjectStub(meta.ProjectHandle, meta.ParentObjectGuid).ObjectType))
+					return new HostAdapterList();
+				return new HostAdapterList(new HostSlotAdapter(meta.ParentObjectGuid));
+			}
+		}
 
 		public IDriverInfo DriverInfo => null;
 
@@ -80,6 +94,12 @@ namespace PELTELOR.ElreVia.DeviceObject
 		}
 
 		public bool AlwaysMappingDisabled => false;
+
+		public AlwaysMappingMode AlwaysMappingMode
+		{
+			get { return (AlwaysMappingMode)Enum.Parse(typeof(AlwaysMappingMode), (string)Element.Attribute("alwaysmappingmode") ?? "AppStart"); }
+			set { Element.SetAttributeValue("alwaysmappingmode", value); }
+		}
 
 		public LList<string> AdditionalInterfaces => new LList<string>(HostDeviceXml.Children(Element, "AdditionalInterface").Select(e => (string)e.Attribute("interface") ?? e.Value));
 	}

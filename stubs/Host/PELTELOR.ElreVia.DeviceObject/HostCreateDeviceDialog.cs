@@ -1,4 +1,5 @@
-// Stands in for the host framework's device catalogue dialog: it lists the installed devices that the filter lets through, and "Add"
+// Stands in for the host framework's device catalogue dialog: it lists the installed devices that the filter and the registered
+// catalogue filters (which see the target object, the device a dialog for updating is opened on) let through, and "Add"
 // makes the selected one and adds it to the project under the target object.
 using System;
 using System.Linq;
@@ -21,9 +22,11 @@ namespace PELTELOR.ElreVia.DeviceObject
 			_target = target;
 			Text = "Add Device";
 			IDeviceRepository repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository>();
+			IDeviceCatalogueFactory[] catalogueFilters = ComponentManager.Singleton.FindImplementations(typeof(IDeviceCatalogueFactory))
+				.Select(t => (IDeviceCatalogueFactory)ComponentManager.Singleton.Instantiate(t)).ToArray();
 			foreach (IDeviceDescription device in repository.GetAllDevices())
 			{
-				if (filter == null || filter.Match(device))
+				if ((filter == null || filter.Match(device)) && !catalogueFilters.Any(f => f.Match(target, device, null, out bool bHide) && bHide))
 					_devices.Items.Add(device);
 			}
 			_devices.DisplayMember = "DeviceInfo.Name";

@@ -48,6 +48,11 @@ namespace PELTELOR.ElreVia.DeviceObject
 			Items[nIndex].Remove();
 		}
 
+		public void Clear()
+		{
+			HostDeviceXml.Children(_parent, "Custom").ToList().ForEach(c => c.RemoveNodes());
+		}
+
 		public IEnumerator GetEnumerator()
 		{
 			return HostDeviceXml.Children(_parent, "Custom").SelectMany(c => c.Elements()).Select(e => new HostCustomItem(e)).ToList().GetEnumerator();

@@ -164,6 +164,18 @@ namespace PELTELOR.ElreVia.DeviceObject
 
 		public long LanguageModelPositionId => -1;
 
+		public ICustomItemList CustomItems => new HostCustomItemList(Element);
+
+		public void SetDefaultValue(string stValue)
+		{
+			Element.SetElementValue("Default", stValue);
+		}
+
+		public void SetName(IStringRef name)
+		{
+			Element.SetElementValue("Name", (name as HostStringRef)?.Default);
+		}
+
 		public void SetDescription(IStringRef description)
 		{
 			Element.SetElementValue("Description", (description as HostStringRef)?.Default);
@@ -190,18 +202,41 @@ namespace PELTELOR.ElreVia.DeviceObject
 		}
 
 		/// <summary>
-		/// The stand-in has no online connection to watch a value through.
+		/// A value of a device is watched on the simulated controller while its controller's I/O application is logged in, under the
+		/// device's name and the element's path ("Slave.SlaveDiag.Status1").
 		/// </summary>
-		public bool CanWatch => false;
+		public bool CanWatch => WatchedApplication() != null;
 
 		public IOnlineVarRef CreateWatch()
 		{
-			return null;
+			HostOnlineApplication application = WatchedApplication();
+			if (application == null)
+				return null;
+			string stPath = string.Join(".", Element.AncestorsAndSelf().Reverse().SkipWhile(e => e.Name.LocalName != "Parameter")
+				.Select(e => e.Name.LocalName == "Parameter" ? new HostParameter(e).Identifier : (string)e.Attribute("identifier")));
+			string stName = HostDeviceXml.DeviceOf(Element).MetaObject.Name + "." + stPath;
+			return application.CreateWatch(new PELTELOR.ElreVia.Core.LanguageModel.HostParser(new PELTELOR.ElreVia.Core.LanguageModel.HostScanner(stName)).ParseExpression());
 		}
 
 		public IOnlineVarRef CreateWatch(bool bClientControlled)
 		{
-			return null;
+			return CreateWatch();
+		}
+
+		private HostOnlineApplication WatchedApplication()
+		{
+			PELTELOR.ElreVia.Core.Objects.IMetaObject device = HostDeviceXml.DeviceOf(Element)?.MetaObject;
+			if (device == null)
+				return null;
+			PELTELOR.ElreVia.Core.Objects.IObjectManager objectMgr = PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.Objects.IObjectManager>();
+			PELTELOR.ElreVia.Core.Objects.IMetaObjectStub top = objectMgr.GetMetaObjectStub(device.ProjectHandle, device.ObjectGuid);
+			while (top.ParentObjectGuid != Guid.Empty)
+				top = objectMgr.GetMetaObjectStub(device.ProjectHandle, top.ParentObjectGuid);
+			IDriverInfo2 driverInfo = (objectMgr.GetObjectToRead(device.ProjectHandle, top.ObjectGuid).Object as IDeviceObject2)?.DriverInfo as IDriverInfo2;
+			if (driverInfo == null || driverInfo.IoApplication == Guid.Empty)
+				return null;
+			HostOnlineApplication application = PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.GetSystemInstance<IOnlineManager>().GetApplication(driverInfo.IoApplication) as HostOnlineApplication;
+			return application != null && application.IsLoggedIn ? application : null;
 		}
 	}
 }

@@ -8,7 +8,7 @@ using PELTELOR.ElreVia.Core.Objects;
 namespace PELTELOR.ElreVia.DeviceObject
 {
 	[SystemInterface("PELTELOR.ElreVia.DeviceObject.IDeviceManager")]
-	public class HostDeviceManager : IDeviceManager10, IDeviceManagerMessageStorage
+	public class HostDeviceManager : IDeviceManager11, IDeviceManagerMessageStorage
 	{
 		public event DeviceEventHandler DeviceUpdated;
 
@@ -18,6 +18,28 @@ namespace PELTELOR.ElreVia.DeviceObject
 		}
 
 		public event DeviceEventHandler DevicePlugged;
+
+		public event DeviceCancelEventHandler DeviceUpdating;
+
+		public void RaiseDeviceUpdating(DeviceCancelEventArgs e)
+		{
+			DeviceUpdating?.Invoke(this, e);
+		}
+
+		/// <summary>
+		/// Set while a PLCopenXML import adds devices; the stand-in's import does not set it.
+		/// </summary>
+		public bool IsPLCOpenXMLImport { get; set; }
+
+		private readonly Dictionary<Guid, int> _activeChildConnectors = new Dictionary<Guid, int>();
+
+		/// <summary>
+		/// Notes which of its child connectors a device plugs with.
+		/// </summary>
+		public void ChangeActiveChildConnector(int nProjectHandle, Guid objectGuid, int nConnectorId)
+		{
+			_activeChildConnectors[objectGuid] = nConnectorId;
+		}
 
 		public void RaiseDevicePlugged(DeviceEventArgs e)
 		{

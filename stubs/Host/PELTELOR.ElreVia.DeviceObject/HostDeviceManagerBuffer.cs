@@ -1,6 +1,9 @@
 // Stands in for the host framework's device buffer: the guids of the devices of the open projects that a filter accepts, kept as objects are added, loaded and removed.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.DeviceObject
@@ -23,12 +26,16 @@ namespace PELTELOR.ElreVia.DeviceObject
 			objectManager.ProjectClosed += (sender, e) => RemoveProject(e.ProjectHandle);
 		}
 
+		/// <summary>
+		/// The devices of the projects that are open (a closed project's devices drop out).
+		/// </summary>
 		public ICollection<Guid> DeviceGuids
 		{
 			get
 			{
+				IProjects projects = ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
 				lock (_projects)
-					return new List<Guid>(_projects.Keys);
+					return _projects.Where(pair => projects.GetProjectByHandle(pair.Value) != null).Select(pair => pair.Key).ToList();
 			}
 		}
 

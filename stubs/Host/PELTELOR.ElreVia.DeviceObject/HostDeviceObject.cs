@@ -13,7 +13,7 @@ using PELTELOR.ElreVia.Core.Online;
 
 namespace PELTELOR.ElreVia.DeviceObject
 {
-	public class HostDeviceObject : GenericObject2, IDeviceObject8, IDeviceObject15, IIoProvider
+	public class HostDeviceObject : GenericObject2, IDeviceObject11, IDeviceObject15, IIoProvider
 	{
 		public HostDeviceObject(IDeviceIdentification deviceIdentification)
 		{
@@ -35,6 +35,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 			set
 			{
 				_description = value;
+				HostDeviceXml.SetDevice(value, this);
 				XElement device = HostDeviceDescription.DeviceElement(value);
 				Connectors = new HostConnectorCollection(device, this);
 				CustomItems = new HostCustomItemList(device);
@@ -127,9 +128,25 @@ namespace PELTELOR.ElreVia.DeviceObject
 
 		public bool Disable { get; set; }
 
-		public IDriverInfo DriverInfo { get; set; }
+		private IDriverInfo _driverInfo;
+
+		/// <summary>
+		/// A PLC (a device of the PLC types 0x10nn) has a driver info naming its I/O application.
+		/// </summary>
+		public IDriverInfo DriverInfo
+		{
+			get
+			{
+				if (_driverInfo == null && DeviceIdentification != null && DeviceIdentification.Type >> 8 == 0x10)
+					_driverInfo = new HostDriverInfo(this);
+				return _driverInfo;
+			}
+			set { _driverInfo = value; }
+		}
 
 		public bool SimulationMode { get; set; }
+
+		public bool CreateBitChannels { get; set; }
 
 		public IParameterSet DeviceParameterSet { get; set; }
 
@@ -140,7 +157,11 @@ namespace PELTELOR.ElreVia.DeviceObject
 		/// <summary>
 		/// The interfaces that may be inserted at the index; the stand-in's devices have no child connectors.
 		/// </summary>
-		public string[] GetPossibleInterfacesForInsert(int nIndex) => new string[0];
+		/// <summary>
+		/// The interfaces of the device's parent connectors, at any index (the stand-in's devices have no slots).
+		/// </summary>
+		public string[] GetPossibleInterfacesForInsert(int nIndex) =>
+			Connectors == null ? new string[0] : Connectors.Cast<IConnector>().Where(c => c.ConnectorRole == ConnectorRole.Parent).Select(c => c.Interface).Distinct().ToArray();
 
 		public void UnplugDeviceFromSlot(Guid objectGuid)
 		{
@@ -153,6 +174,11 @@ namespace PELTELOR.ElreVia.DeviceObject
 		}
 
 		public int TypeId => DeviceIdentification.Type;
+
+		/// <summary>
+		/// The parameters of the device as an I/O provider: its device parameter set.
+		/// </summary>
+		public IParameterSet ParameterSet => DeviceParameterSet;
 
 		/// <summary>
 		/// The devices below this one in the project, in their order.
@@ -191,5 +217,13 @@ namespace PELTELOR.ElreVia.DeviceObject
 		/// The stand-in's devices map their I/O to no application.
 		/// </summary>
 		public IMetaObject GetApplication() => null;
+
+		/// <summary>
+		/// The object holds no text content.
+		/// </summary>
+		public string GetContentString(ref long nPosition, ref int nLength, bool bWord)
+		{
+			return string.Empty;
+		}
 	}
 }

@@ -21,7 +21,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 				return new HostDeviceObject(null);
 			IDeviceRepository repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository>();
 			int nType = int.Parse(stBatchArguments[0]);
-			IDeviceIdentification deviceId = stBatchArguments.Length > 3
+			IDeviceIdentification deviceId = stBatchArguments.Length > 3 && !string.IsNullOrEmpty(stBatchArguments[3])
 				? repository.CreateModuleIdentification(nType, stBatchArguments[1], stBatchArguments[2], stBatchArguments[3])
 				: ((IDeviceRepository5)repository).CreateDeviceIdentification(nType, stBatchArguments[1], stBatchArguments[2]);
 			IDeviceDescription description = repository.GetDevice(deviceId);

@@ -11,11 +11,12 @@ using System.Linq;
 using System.Xml.Linq;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.TargetSettings;
 
 namespace PELTELOR.ElreVia.DeviceObject
 {
 	[SystemInterface("PELTELOR.ElreVia.DeviceObject.IDeviceRepository")]
-	public class HostDeviceRepository : IDeviceRepository5
+	public class HostDeviceRepository : IDeviceRepository7
 	{
 		private readonly HostRepositorySourceCollection _sources = new HostRepositorySourceCollection();
 
@@ -33,6 +34,11 @@ namespace PELTELOR.ElreVia.DeviceObject
 		public event EventHandler<DeviceRepositoryEventArgs> DescriptionUninstalled;
 
 		public event EventHandler<DeviceRepositoryEventArgs> DescriptionUpdated;
+
+		/// <summary>
+		/// Raised before an installed description is replaced; a handler that cancels it makes the import throw its reason.
+		/// </summary>
+		public event EventHandler<DeviceRepositoryCancelEventArgs> DescriptionUpdating;
 
 		public IRepositorySourceCollection Sources => _sources;
 
@@ -114,6 +120,16 @@ namespace PELTELOR.ElreVia.DeviceObject
 		/// <summary>
 		/// A file that a converter's file filter names (other than the native one) is handed to that converter; any other is read as XML.
 		/// </summary>
+		public IDeviceIdentification ImportDevice(string stPath, IRepositorySource source)
+		{
+			return ImportDevice(stPath, source, true);
+		}
+
+		public IDeviceIdentification ImportDevice(Stream stream, IRepositorySource source, string stSourcePath)
+		{
+			return ImportDevice(stream, source, stSourcePath, true);
+		}
+
 		public IDeviceIdentification ImportDevice(string stPath, IRepositorySource source, bool bSaveDeviceCache)
 		{
 			foreach (Type type in ComponentManager.Singleton.FindImplementations(typeof(IDeviceDescriptionConverterFactory)))
@@ -189,12 +205,37 @@ namespace PELTELOR.ElreVia.DeviceObject
 				Families = Texts(info, "Family"),
 				AdditionalFiles = AdditionalFiles(root, info, stSourcePath)
 			};
+			ReadTargetSettings(Element(root, "TargetSettings"), deviceId);
+			if (_devices.Any(d => d.Item2 == source && d.Item1.DeviceIdentification.Equals(deviceId)))
+			{
+				DeviceRepositoryCancelEventArgs updating = new DeviceRepositoryCancelEventArgs(deviceId);
+				DescriptionUpdating?.Invoke(this, updating);
+				if (updating.CancelReason != null)
+					throw updating.CancelReason;
+			}
 			bool bUpdate = _devices.RemoveAll(d => d.Item2 == source && d.Item1.DeviceIdentification.Equals(deviceId)) > 0;
 			_devices.Add(Tuple.Create<IDeviceDescription, IRepositorySource>(new HostDeviceDescription(deviceId, deviceInfo, root), source));
 			(bUpdate ? DescriptionUpdated : DescriptionInstalled)?.Invoke(this, new DeviceRepositoryEventArgs(deviceId));
 			foreach (XElement module in modules)
 				ImportModule(original, module, source, stSourcePath, bSaveDeviceCache);
 			return deviceId;
+		}
+
+		/// <summary>
+		/// The description's target settings: each <setting name=".."> gives its value (its <value> child, else its text) under the path of
+		/// the names of the <section>s around it, joined by '\' (e.g. memory-layout\input-size).
+		/// </summary>
+		private static void ReadTargetSettings(XElement targetSettings, IDeviceIdentification deviceId)
+		{
+			HostTargetSettingsCollection collection = ComponentManager.Singleton.GetSystemInstance<ITargetSettingsManager>()?.Settings as HostTargetSettingsCollection;
+			if (targetSettings == null || collection == null)
+				return;
+			HostTargetSettings settings = collection.GetSettings(deviceId);
+			foreach (XElement setting in targetSettings.Descendants().Where(e => e.Name.LocalName == "setting"))
+			{
+				string stPath = string.Join("\\", setting.AncestorsAndSelf().TakeWhile(e => e != targetSettings).Reverse().Select(e => (string)e.Attribute("name")));
+				settings.Values[stPath] = (Element(setting, "value") ?? setting).Value;
+			}
 		}
 
 		/// <summary>

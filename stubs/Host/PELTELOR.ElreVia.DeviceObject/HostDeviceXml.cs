@@ -24,6 +24,23 @@ namespace PELTELOR.ElreVia.DeviceObject
 			return (T)s_wrappers.GetValue(element, e => create(e));
 		}
 
+		private static readonly ConditionalWeakTable<XElement, IDeviceObject> s_devices = new ConditionalWeakTable<XElement, IDeviceObject>();
+
+		/// <summary>
+		/// The device that holds the description copy the element is in; null for an element of an installed description.
+		/// </summary>
+		public static IDeviceObject DeviceOf(XElement element)
+		{
+			IDeviceObject device;
+			return element != null && s_devices.TryGetValue(element.AncestorsAndSelf().Last(), out device) ? device : null;
+		}
+
+		public static void SetDevice(XElement description, IDeviceObject device)
+		{
+			s_devices.Remove(description);
+			s_devices.Add(description, device);
+		}
+
 		public static XElement Child(XElement parent, string stName)
 		{
 			return parent?.Elements().FirstOrDefault(e => e.Name.LocalName == stName);
@@ -196,7 +213,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 				case "LREAL":
 					return 64;
 				default:
-					return 0;
+					// An array type written out in the type name ("ARRAY[0..3] OF BYTE"): its items' size each.
+					System.Text.RegularExpressions.Match array = System.Text.RegularExpressions.Regex.Match(stBaseType ?? string.Empty, @"^ARRAY\s*\[\s*(-?\d+)\s*\.\.\s*(-?\d+)\s*\]\s*OF\s+(\S+)$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+					return array.Success ? (long.Parse(array.Groups[2].Value, CultureInfo.InvariantCulture) - long.Parse(array.Groups[1].Value, CultureInfo.InvariantCulture) + 1) * BitSize(TypeName(array.Groups[3].Value)) : 0;
 			}
 		}
 

@@ -59,8 +59,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 			set { Element.SetAttributeValue("bidirectionaloutput", value ? "true" : null); }
 		}
 
-		public ICustomItemList CustomItems => new HostCustomItemList(Element);
-
 		public void SetUnit(IStringRef unit)
 		{
 			Element.SetElementValue("Unit", (unit as HostStringRef)?.Default);
@@ -70,6 +68,18 @@ namespace PELTELOR.ElreVia.DeviceObject
 
 		IParameterSection IParameter.Section => Section;
 
+		/// <summary>
+		/// The connector whose parameter set holds the parameter; null for a device parameter.
+		/// </summary>
+		public IConnector GetAssociatedConnector
+		{
+			get
+			{
+				XElement connector = Element.Ancestors().FirstOrDefault(e => e.Name.LocalName == "Connector");
+				return connector != null ? HostDeviceXml.Wrapper(connector, x => new HostConnector(x, null)) : null;
+			}
+		}
+
 		public void SetParameterId(long lId)
 		{
 			Element.SetAttributeValue("ParameterId", lId);
@@ -78,7 +88,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 		/// <summary>
 		/// The parameter goes to the end of the section, or of its parameter set when the section is null.
 		/// </summary>
-		public void MoveToSection(IParameterSection2 section)
+		public void MoveToSection(IParameterSection section)
 		{
 			XElement set = Element.Ancestors().First(e => e.Name.LocalName.EndsWith("ParameterSet", StringComparison.Ordinal));
 			Element.Remove();

@@ -16,6 +16,13 @@ namespace PELTELOR.ElreVia.DeviceObject
 
 		public string Name => HostDeviceXml.Text(HostDeviceXml.Child(Element, "Name"));
 
+		public string Description => HostDeviceXml.Text(HostDeviceXml.Child(Element, "Description")) ?? string.Empty;
+
+		public void SetDescription(IStringRef description)
+		{
+			Element.SetElementValue("Description", (description as HostStringRef)?.Default);
+		}
+
 		public void SetName(IStringRef name)
 		{
 			Element.SetElementValue("Name", (name as HostStringRef)?.Default);

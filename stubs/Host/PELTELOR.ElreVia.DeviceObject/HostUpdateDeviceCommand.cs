@@ -48,7 +48,13 @@ namespace PELTELOR.ElreVia.DeviceObject
 			if (description == null)
 				throw new InvalidOperationException("No device description is installed for device " + arguments[2] + " version " + arguments[3]);
 			IObjectManager objectManager = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
-			IMetaObject meta = objectManager.GetObjectToModify(nProjectHandle, new Guid(arguments[arguments.Length - 1]));
+			Guid objectGuid = new Guid(arguments[arguments.Length - 1]);
+			IDeviceIdentification oldId = ((IDeviceObject)objectManager.GetObjectToRead(nProjectHandle, objectGuid).Object).DeviceIdentification;
+			DeviceCancelEventArgs updating = new DeviceCancelEventArgs(nProjectHandle, objectGuid, oldId);
+			(ComponentManager.Singleton.GetSystemInstance<IDeviceManager>() as HostDeviceManager)?.RaiseDeviceUpdating(updating);
+			if (updating.CancelReason != null)
+				throw updating.CancelReason;
+			IMetaObject meta = objectManager.GetObjectToModify(nProjectHandle, objectGuid);
 			Update((HostDeviceObject)meta.Object, deviceId, description);
 			objectManager.SetObject(meta, true);
 			(ComponentManager.Singleton.GetSystemInstance<IDeviceManager>() as HostDeviceManager)?.RaiseDeviceUpdated(new DeviceEventArgs(nProjectHandle, meta.ObjectGuid, deviceId));

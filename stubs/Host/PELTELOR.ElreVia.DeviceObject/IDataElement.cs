@@ -34,5 +34,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 		string Identifier { get; }
 
 		string UserComment { get; set; }
+
+		ICustomItemList CustomItems { get; }
+
+		void SetName(IStringRef name);
 	}
 }

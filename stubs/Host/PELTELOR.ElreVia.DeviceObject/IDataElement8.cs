@@ -6,6 +6,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 	{
 		void SetAccessRight(bool bOnline, AccessRight accessRight);
 
+		void SetDefaultValue(string stValue);
+
 		PELTELOR.ElreVia.Core.Online.IOnlineVarRef CreateWatch(bool bClientControlled);
 	}
 }

@@ -9,6 +9,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 
 		event DeviceEventHandler DevicePlugged;
 
+		event DeviceCancelEventHandler DeviceUpdating;
+
 		IDeviceManagerBuffer CreateDeviceBuffer(Predicate<IDeviceManagerInfo> filter);
 
 		IDeviceManagerInfo CreateInfo(PELTELOR.ElreVia.Core.Objects.IObject device);

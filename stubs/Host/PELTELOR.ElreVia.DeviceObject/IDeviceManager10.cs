@@ -4,7 +4,7 @@ using PELTELOR.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.DeviceObject
 {
-	public interface IDeviceManager10 : IDeviceManager2
+	public interface IDeviceManager10 : IDeviceManager3
 	{
 		IMetaObjectStub GetPlcDevice(int nProjectHandle, Guid objectGuid);
 	}

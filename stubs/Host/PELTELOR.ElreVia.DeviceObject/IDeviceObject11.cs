@@ -3,6 +3,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface IDeviceObject11 : IDeviceObject8
 	{
-		bool CreateBitChannels { get; }
+		bool CreateBitChannels { get; set; }
 	}
 }

@@ -3,5 +3,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface IDeviceObject16 : IDeviceObject15
 	{
+		void GetBusTask(out long lCycleTime);
 	}
 }

@@ -7,8 +7,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface IDeviceRepository5 : IDeviceRepository4
 	{
-		IRepositorySourceCollection Sources { get; }
-
 		IDeviceCollection GetAllDevices(IRepositorySource source);
 
 		IDeviceCollection GetAllDevices(IDeviceIdentification deviceId, IRepositorySource source);

@@ -17,5 +17,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 		IIoProvider[] Children { get; }
 
 		IMetaObject GetMetaObject();
+
+		IParameterSet ParameterSet { get; }
 	}
 }

@@ -8,5 +8,10 @@ namespace PELTELOR.ElreVia.DeviceObject
 		bool IsMapped { get; }
 
 		Guid GetMappedDevice { get; }
+
+		/// <summary>
+		/// The name of the device the logical device is mapped onto.
+		/// </summary>
+		string MappedDevice { get; set; }
 	}
 }

@@ -9,8 +9,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 
 		IParameterSection2 Section { get; }
 
-		void SetParameterId(long lId);
 		bool Download { get; }
-		ICustomItemList CustomItems { get; }
+		void MoveToSection(IParameterSection section);
+		void SetDownload(bool bDownload);
+		void SetDescription(IStringRef description);
 	}
 }

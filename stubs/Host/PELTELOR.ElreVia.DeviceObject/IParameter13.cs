@@ -4,7 +4,5 @@ namespace PELTELOR.ElreVia.DeviceObject
 	public interface IParameter13 : IParameter12
 	{
 		string DriverSpecific { get; set; }
-
-		void SetDescription(IStringRef description);
 	}
 }

@@ -6,5 +6,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 	public interface IParameter2 : IParameter
 	{
 		DiagType DiagType { get; }
+
+		void SetParameterId(long lId);
 	}
 }

@@ -6,5 +6,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 	public interface IParameter8 : IParameter6
 	{
 		AccessRight GetAccessRight(bool bOnline);
+		void SetAccessRight(bool bOnline, AccessRight accessRight);
+
+		IConnector GetAssociatedConnector { get; }
 	}
 }

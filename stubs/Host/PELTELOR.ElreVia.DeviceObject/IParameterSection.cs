@@ -7,6 +7,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 	{
 		string Name { get; }
 
+		string Description { get; }
+
 		IParameterSection Section { get; }
 	}
 }

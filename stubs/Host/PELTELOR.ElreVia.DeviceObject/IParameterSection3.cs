@@ -6,5 +6,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 	public interface IParameterSection3 : IParameterSection2
 	{
 		void SetName(IStringRef name);
+
+		void SetDescription(IStringRef description);
 	}
 }

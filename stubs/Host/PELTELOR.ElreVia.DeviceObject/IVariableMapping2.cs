@@ -5,6 +5,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public interface IVariableMapping2 : IVariableMapping
 	{
-		string DefaultVariable { get; }
+		string DefaultVariable { get; set; }
 	}
 }

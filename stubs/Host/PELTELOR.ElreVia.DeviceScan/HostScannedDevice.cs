@@ -8,7 +8,7 @@ using PELTELOR.ElreVia.DeviceObject;
 
 namespace PELTELOR.ElreVia.DeviceScan
 {
-	public class HostScannedDevice : IScannedDevice
+	public class HostScannedDevice : IScannedDevice2
 	{
 		private readonly List<IDeviceDescription> _descriptions = new List<IDeviceDescription>();
 

@@ -3,5 +3,6 @@ namespace PELTELOR.ElreVia.DeviceScan
 {
 	public interface IScannedDevice2 : IScannedDevice
 	{
+		System.Collections.Generic.List<IScannedDevice> SubDevices { get; }
 	}
 }

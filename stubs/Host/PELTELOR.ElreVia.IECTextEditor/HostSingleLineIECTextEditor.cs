@@ -1,4 +1,4 @@
-// Stands in for the host framework's single-line IEC text editor: a plain text box without syntax colouring or IntelliSense.
+// Stands in for the host framework's single-line IEC text editor: a plain text box without syntax colouring or IntelliSense; the callbacks and formatters set on it are kept, and each typed character is first offered to the user input callback.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -8,9 +8,77 @@ using PELTELOR.ElreVia.InputAssistant;
 namespace PELTELOR.ElreVia.IECTextEditor
 {
 	[TypeGuid("{CAA263F7-7301-49c4-8777-36D1300AFBB5}")]
-	public class HostSingleLineIECTextEditor : ISingleLineIECTextEditor3
+	public class HostSingleLineIECTextEditor : ISingleLineIECTextEditor3, ISingleLineIECTextEditor11
 	{
 		private readonly TextBox _textBox = new TextBox { BorderStyle = BorderStyle.None };
+
+		public HostSingleLineIECTextEditor()
+		{
+			_textBox.KeyPress += (sender, e) => e.Handled = UserInputCallback != null && UserInputCallback(e.KeyChar);
+		}
+
+		public Color BackColor
+		{
+			get { return _textBox.BackColor; }
+			set { _textBox.BackColor = value; }
+		}
+
+		public Color ForeColor
+		{
+			get { return _textBox.ForeColor; }
+			set { _textBox.ForeColor = value; }
+		}
+
+		public bool ConsiderIntelliSenseOptions { get; set; }
+
+		public Guid InputAssistantGuid { get; set; }
+
+		public int SelectionStart
+		{
+			get { return _textBox.SelectionStart; }
+		}
+
+		public int SelectionLength
+		{
+			get { return _textBox.SelectionLength; }
+		}
+
+		public void SelectAll()
+		{
+			_textBox.SelectAll();
+		}
+
+		/// <summary>
+		/// Handles the character as if it had been typed: a character the user input callback does not take replaces the selection.
+		/// </summary>
+		public void InvokeAfterUserInput(char c)
+		{
+			if (UserInputCallback != null && UserInputCallback(c))
+				return;
+			if (!char.IsControl(c))
+				_textBox.SelectedText = c.ToString();
+		}
+
+		public IntelliSenseItemsCallback2 IntelliSenseItemsCallback2 { get; private set; }
+
+		public UserInputCallback UserInputCallback { get; private set; }
+
+		public IInputAssistantArgumentsFormatter[] ArgumentsFormatters { get; private set; }
+
+		public void SetIntelliSenseItemsCallback(IntelliSenseItemsCallback2 callback)
+		{
+			IntelliSenseItemsCallback2 = callback;
+		}
+
+		public void SetUserInputCallback(UserInputCallback callback)
+		{
+			UserInputCallback = callback;
+		}
+
+		public void SetInputAssistantArgumentsFormatters(IInputAssistantArgumentsFormatter functionFormatter, IInputAssistantArgumentsFormatter functionBlockFormatter, IInputAssistantArgumentsFormatter methodFormatter, IInputAssistantArgumentsFormatter programFormatter, IInputAssistantArgumentsFormatter actionFormatter)
+		{
+			ArgumentsFormatters = new[] { functionFormatter, functionBlockFormatter, methodFormatter, programFormatter, actionFormatter };
+		}
 
 		public Control Control
 		{

@@ -5,5 +5,8 @@ namespace PELTELOR.ElreVia.IECTextEditor
 {
 	public interface IIntelliSenseBuilder
 	{
+		PELTELOR.ElreVia.InputAssistant.IInputAssistantCategory[] Categories { get; set; }
+
+		System.Collections.Generic.IEnumerable<PELTELOR.ElreVia.InputAssistant.IInputAssistantItem> GetItems(string stAccessPath, int nProjectHandle, Guid objectGuid);
 	}
 }

@@ -10,5 +10,17 @@ namespace PELTELOR.ElreVia.IECTextEditor
 		string Text { get; set; }
 
 		event EventHandler TextChanged;
+
+		System.Drawing.Font Font { get; set; }
+
+		PELTELOR.ElreVia.InputAssistant.IInputAssistantCategory[] InputAssistantCategories { get; set; }
+
+		int SelectionStart { get; }
+
+		int SelectionLength { get; }
+
+		void Select(int nStart, int nLength);
+
+		void SelectAll();
 	}
 }

@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.ImplementationObject
 {
 	public interface IPOUImageProperty2 : IPOUImageProperty
 	{
+		System.Drawing.Image RenderedImage { get; }
 	}
 }

@@ -102,6 +102,16 @@ namespace PELTELOR.ElreVia.IniFiles
 			writer.Flush();
 		}
 
+		/// <summary>
+		/// The name of the file the INI text is meant for; held as set.
+		/// </summary>
+		public string FileName { get; private set; }
+
+		public void WriteFileName(string stFileName)
+		{
+			FileName = stFileName;
+		}
+
 		public void Write(string stFileName)
 		{
 			using (StreamWriter writer = new StreamWriter(stFileName, false, Encoding.Default))

@@ -7,8 +7,13 @@ namespace PELTELOR.ElreVia.InputAssistant
 {
 	[SystemInterface("PELTELOR.ElreVia.InputAssistant.IVariablesInputAssistantCategory")]
 	[TypeGuid("{F769CD81-01CE-4a23-B68F-9DA743F87FD5}")] // the watch variables category, made by this guid
-	public class HostVariablesInputAssistantCategory : IVariablesInputAssistantCategory, IInputAssistantCategory2
+	public class HostVariablesInputAssistantCategory : IVariablesInputAssistantCategory2, IInputAssistantCategory2
 	{
+		/// <summary>
+		/// The type classes of the variables to offer (all when null); held as set.
+		/// </summary>
+		public PELTELOR.ElreVia.Core.LanguageModel.TypeClass[] typeClasses { get; set; }
+
 		private readonly HashSet<CategoryFlags> _flags = new HashSet<CategoryFlags>();
 
 		public string Name { get; set; } = "Variables";

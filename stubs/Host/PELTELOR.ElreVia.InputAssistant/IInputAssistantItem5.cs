@@ -5,5 +5,8 @@ namespace PELTELOR.ElreVia.InputAssistant
 {
 	public interface IInputAssistantItem5 : IInputAssistantItem2
 	{
+		string Namespace { get; }
+
+		bool GetFlag(ItemFlags flag);
 	}
 }

@@ -3,5 +3,6 @@ namespace PELTELOR.ElreVia.InputAssistant
 {
 	public interface IVariablesInputAssistantCategory2 : IVariablesInputAssistantCategory
 	{
+		PELTELOR.ElreVia.Core.LanguageModel.TypeClass[] typeClasses { get; set; }
 	}
 }

@@ -24,5 +24,14 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
 			if (value == null)
 				throw new ArgumentException("The value is no literal: " + stValue);
 		}
+
+
+		/// <summary>
+		/// The value must be a literal, as for a variable of the type.
+		/// </summary>
+		public void CheckValidValue(IType type, string stValue, Guid applicationGuid)
+		{
+			CheckValidValue((IVarRef)null, stValue, applicationGuid);
+		}
 	}
 }

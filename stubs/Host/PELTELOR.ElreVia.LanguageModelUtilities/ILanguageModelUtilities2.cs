@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
 {
 	public interface ILanguageModelUtilities2 : ILanguageModelUtilities
 	{
+		ICompileUtilities CompileUtils { get; }
 	}
 }

@@ -8,5 +8,8 @@ namespace PELTELOR.ElreVia.LanguageModelUtilities
 		void CheckValidAddress(string stExpression);
 
 		void CheckValidValue(PELTELOR.ElreVia.Core.LanguageModel.IVarRef varRef, string stValue, Guid applicationGuid);
+
+
+		void CheckValidValue(PELTELOR.ElreVia.Core.LanguageModel.IType type, string stValue, Guid applicationGuid);
 	}
 }

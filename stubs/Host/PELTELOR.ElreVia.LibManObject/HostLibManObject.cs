@@ -15,11 +15,33 @@ namespace PELTELOR.ElreVia.LibManObject
 
 		public ILibManItem[] GetAllLibraries(bool bRecursive) => _libraries.ToArray();
 
+		public event System.EventHandler<LibManItemEventArgs> ItemAdded;
+
+		/// <summary>
+		/// The stand-in changes no library reference in place, so this is never raised.
+		/// </summary>
+		public event System.EventHandler<LibManItemEventArgs> ItemChanged;
+
+		/// <summary>
+		/// The stand-in loads no library contents, so this is never raised.
+		/// </summary>
+		public event System.EventHandler<LibManItemEventArgs> ItemContentChanged;
+
+		public event System.EventHandler<LibManItemEventArgs> ItemRemoved;
+
 		public int IndexOf(ILibManItem item) => _libraries.IndexOf(item as HostLibManItem);
 
-		public void RemoveAt(int nIndex) => _libraries.RemoveAt(nIndex);
+		public void RemoveAt(int nIndex)
+		{
+			_libraries.RemoveAt(nIndex);
+			ItemRemoved?.Invoke(this, new LibManItemEventArgs());
+		}
 
-		public void Remove(long nId) => _libraries.RemoveAll(item => item.Id == nId);
+		public void Remove(long nId)
+		{
+			if (_libraries.RemoveAll(item => item.Id == nId) > 0)
+				ItemRemoved?.Invoke(this, new LibManItemEventArgs());
+		}
 
 		public ILibManItem CreateManagedLibManItem(IManagedLibrary managedLibrary)
 		{
@@ -36,6 +58,7 @@ namespace PELTELOR.ElreVia.LibManObject
 			{
 				item = new HostLibManItem { Name = stName, PlaceholderName = stPlaceholder, Namespace = stPlaceholder ?? stName, SystemLibrary = bSystemLibrary, Id = _libraries.Select(library => library.Id).DefaultIfEmpty().Max() + 1 };
 				_libraries.Add(item);
+				ItemAdded?.Invoke(this, new LibManItemEventArgs());
 			}
 			return item;
 		}

@@ -13,12 +13,13 @@ namespace PELTELOR.ElreVia.LibManObject
 		/// <summary>
 		/// A library's display name is "Title, Version (Company)".
 		/// </summary>
-		public void ParseDisplayName(string stDisplayName, out string stTitle, out string stVersion, out string stCompany)
+		public bool ParseDisplayName(string stDisplayName, out string stTitle, out string stVersion, out string stCompany)
 		{
 			System.Text.RegularExpressions.Match match = System.Text.RegularExpressions.Regex.Match(stDisplayName ?? string.Empty, @"^\s*(.*?)\s*,\s*([^\s(]*)\s*(?:\((.*)\))?\s*$");
 			stTitle = match.Success ? match.Groups[1].Value : stDisplayName;
 			stVersion = match.Success ? match.Groups[2].Value : null;
 			stCompany = match.Success && match.Groups[3].Success ? match.Groups[3].Value : null;
+			return match.Success;
 		}
 
 		/// <summary>

@@ -9,5 +9,13 @@ namespace PELTELOR.ElreVia.LibManObject
 		void Remove(long nId);
 
 		ILibManItem CreateManagedLibManItem(IManagedLibrary managedLibrary);
+
+		event EventHandler<LibManItemEventArgs> ItemAdded;
+
+		event EventHandler<LibManItemEventArgs> ItemChanged;
+
+		event EventHandler<LibManItemEventArgs> ItemContentChanged;
+
+		event EventHandler<LibManItemEventArgs> ItemRemoved;
 	}
 }

@@ -7,6 +7,6 @@ namespace PELTELOR.ElreVia.LibManObject
 	{
 		System.Collections.Generic.IEnumerable<string> GetReferencedLibraries(int nProjectHandle, Guid applicationGuid, string stPlaceholderResolution, string stLibraryFilter, bool bRecursive);
 
-		void ParseDisplayName(string stDisplayName, out string stTitle, out string stVersion, out string stCompany);
+		bool ParseDisplayName(string stDisplayName, out string stTitle, out string stVersion, out string stCompany);
 	}
 }

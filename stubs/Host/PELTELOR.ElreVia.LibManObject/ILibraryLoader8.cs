@@ -11,5 +11,7 @@ namespace PELTELOR.ElreVia.LibManObject
 		void UnloadTemporaryLibrary(string stId);
 
 		System.Collections.Generic.IEnumerable<string> GetReferencedLibraries(int nProjectHandle, Guid applicationGuid, string stTitle, string stCompany, bool bRecursive, bool bIncludePlaceholders);
+
+		bool ParseDisplayName(string stDisplayName, out string stTitle, out string stVersion, out string stCompany);
 	}
 }

@@ -3,5 +3,6 @@ namespace PELTELOR.ElreVia.MethodObject
 {
 	public interface IPOUMethodObject
 	{
+		PELTELOR.ElreVia.ImplementationObject.IImplementationObject Implementation { get; }
 	}
 }

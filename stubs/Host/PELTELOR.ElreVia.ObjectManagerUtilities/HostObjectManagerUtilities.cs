@@ -20,5 +20,21 @@ namespace PELTELOR.ElreVia.ObjectManagerUtilities
 				.Where(obj => obj != null && objectType.IsInstanceOfType(obj))
 				.ToArray();
 		}
+
+		/// <summary>
+		/// The nearest object above the given one (the object itself first) whose class is or derives from the owner type; null when there is none.
+		/// </summary>
+		public IMetaObjectStub FindOwningObject(int nProjectHandle, Guid objectGuid, Type ownerType)
+		{
+			IObjectManager objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			while (objectGuid != Guid.Empty && objectMgr.ExistsObject(nProjectHandle, objectGuid))
+			{
+				IMetaObjectStub stub = objectMgr.GetMetaObjectStub(nProjectHandle, objectGuid);
+				if (ownerType.IsAssignableFrom(stub.ObjectType))
+					return stub;
+				objectGuid = stub.ParentObjectGuid;
+			}
+			return null;
+		}
 	}
 }

@@ -7,5 +7,7 @@ namespace PELTELOR.ElreVia.ObjectManagerUtilities
 	public interface IObjectManagerUtilities
 	{
 		IObject[] GetAllObjects(int nProjectHandle, Type objectType);
+
+		IMetaObjectStub FindOwningObject(int nProjectHandle, Guid objectGuid, Type ownerType);
 	}
 }

@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.ObjectManagerUtilities
 {
 	public interface IObjectManagerUtilities3 : IObjectManagerUtilities
 	{
+		string GetFullApplicationName(PELTELOR.ElreVia.Core.Objects.IMetaObjectStub applicationStub);
 	}
 }

@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.OnlineUI
 {
 	public interface IChangeForceValueService
 	{
+		bool Invoke(string stExpression, string stType, string stCurrentValue, ref object oPreparedValue, bool bForced);
 	}
 }

@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.OnlineUI
 {
 	public interface IOnlineUIServices4 : IOnlineUIServices3
 	{
+		bool IsUsedOnline(PELTELOR.ElreVia.Core.Objects.IMetaObjectStub metaObjectStub);
 	}
 }

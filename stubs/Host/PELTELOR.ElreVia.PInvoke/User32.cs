@@ -7,5 +7,9 @@ namespace PELTELOR.ElreVia.PInvoke
 	{
 		[DllImport("user32.dll", SetLastError = true)]
 		public static extern bool WaitMessage();
+
+
+		[DllImport("user32.dll", SetLastError = true)]
+		public static extern bool GetWindowRect(System.IntPtr hWnd, ref RECT lpRect);
 	}
 }

@@ -1,7 +1,8 @@
-// Stands in for the host framework's PLCopenXML export: each marked object becomes a "pou" element (its declaration as text, a structured-text body as text, an SFC body as the SFC language of 108 writes it) under types/pous, with its guid and its parent's; a body or object the format has no element for is written in its own serialised form ("native").
+// Stands in for the host framework's PLCopenXML export: each marked object becomes a "pou" element (its declaration as text, a structured-text body as text, an SFC body as the SFC language of 108 writes it, a body of another language as its body exporter writes it) under types/pous, with its guid and its parent's; a body or object the format has no element for is written in its own serialised form ("native").
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Xml;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
@@ -77,6 +78,8 @@ namespace PELTELOR.ElreVia.PLCopenXML
 						}
 						else if (pou.Implementation is PELTELOR.ElreVia.SFCObject.ISFCImplementationObject sfc)
 							new PELTELOR.ElreVia.SFCObject.PLCopenXML.SFC(sfc.Root, sfc, reporter).Dump(writer);
+						else if (FindBodyExporter(pou.Implementation) is IPLCopenXMLBodyExporter exporter)
+							exporter.ExportBody(writer, pou.Implementation, reporter);
 						else if (pou.Implementation != null)
 						{
 							reporter?.ReportWarning(nProjectHandle, meta.ObjectGuid, "The body of " + meta.Name + " is written in its own serialised form.");
@@ -90,6 +93,17 @@ namespace PELTELOR.ElreVia.PLCopenXML
 				writer.WriteEndElement();
 				writer.WriteEndElement();
 			}
+		}
+
+		/// <summary>
+		/// The language part that writes a body of its own (FBD and LD of the NWL object), found like the import finds its body importers.
+		/// </summary>
+		private static IPLCopenXMLBodyExporter FindBodyExporter(PELTELOR.ElreVia.ImplementationObject.IImplementationObject body)
+		{
+			if (body == null)
+				return null;
+			return ComponentManager.Singleton.ComponentTypes.Where(t => typeof(IPLCopenXMLBodyExporter).IsAssignableFrom(t) && !t.IsAbstract)
+				.Select(t => (IPLCopenXMLBodyExporter)ComponentManager.Singleton.Instantiate(t)).FirstOrDefault(e => e.CanExportBody(body));
 		}
 	}
 }

@@ -5,6 +5,8 @@ namespace PELTELOR.ElreVia.PLCopenXML
 {
 	public interface IPLCopenXMLExportReporter
 	{
+		void ReportError(int nProjectHandle, Guid objectGuid, string stMessage);
+
 		void ReportWarning(int nProjectHandle, Guid objectGuid, string stMessage);
 	}
 }

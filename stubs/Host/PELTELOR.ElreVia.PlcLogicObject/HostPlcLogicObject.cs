@@ -12,7 +12,8 @@ namespace PELTELOR.ElreVia.PlcLogicObject
 	public class HostPlcLogicObject : HostObject, IPlcLogicObject
 	{
 		/// <summary>
-		/// Adds "Plc Logic" with its "Application" and the application's "Library Manager" under the device.
+		/// Adds "Plc Logic" with its "Application" and the application's "Library Manager" under the device; the application becomes the
+		/// project's active one when the project has none yet.
 		/// </summary>
 		public static Guid AddTo(int nProjectHandle, Guid deviceGuid)
 		{
@@ -20,6 +21,9 @@ namespace PELTELOR.ElreVia.PlcLogicObject
 			Guid plcLogic = objectMgr.AddObject(nProjectHandle, deviceGuid, Guid.NewGuid(), new HostPlcLogicObject(), "Plc Logic", -1);
 			Guid application = objectMgr.AddObject(nProjectHandle, plcLogic, Guid.NewGuid(), new HostApplicationObject(), "Application", -1);
 			objectMgr.AddObject(nProjectHandle, application, Guid.NewGuid(), new HostLibManObject(), "Library Manager", -1);
+			PELTELOR.ElreVia.Core.IProject project = ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.IEngine>().Projects.GetProjectByHandle(nProjectHandle);
+			if (project != null && project.ActiveApplication == Guid.Empty)
+				project.ActiveApplication = application;
 			return application;
 		}
 	}

@@ -26,5 +26,12 @@ namespace PELTELOR.ElreVia.ProjectArchive
 		{
 			return new string[0];
 		}
+
+		/// <summary>
+		/// The stand-in host keeps none, so the item is not taken over.
+		/// </summary>
+		public void ExtractArchiveItem(IExtractProjectArchiveNotifyHandler notifyHandler, string stItemId, System.IO.Stream stream, object context)
+		{
+		}
 	}
 }

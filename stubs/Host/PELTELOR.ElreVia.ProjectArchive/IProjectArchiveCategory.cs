@@ -12,5 +12,7 @@ namespace PELTELOR.ElreVia.ProjectArchive
 		bool SelectByDefault { get; }
 
 		IEnumerable<string> GetArchiveItemIds(int nProjectHandle);
+
+		void ExtractArchiveItem(IExtractProjectArchiveNotifyHandler notifyHandler, string stItemId, System.IO.Stream stream, object context);
 	}
 }

@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.ProjectCompare
 {
 	public interface IPropertyAccessorEmbeddedDiffViewer : IEmbeddedDiffViewer
 	{
+		void Initialize(int nLeftProjectHandle, Guid leftObjectGuid, int nRightProjectHandle, Guid rightObjectGuid, bool bIgnoreWhitespace, bool bIgnoreComments, bool bIgnoreProperties, string stLeftLabel, string stRightLabel, IEmbeddedDiffViewer implementationViewer);
 	}
 }

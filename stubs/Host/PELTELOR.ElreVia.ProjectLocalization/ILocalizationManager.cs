@@ -9,5 +9,7 @@ namespace PELTELOR.ElreVia.ProjectLocalization
 	public interface ILocalizationManager
 	{
 		ILocalizationHelper Helper { get; }
+
+		bool TryGetLocalization(string stText, out string stLocalized);
 	}
 }

@@ -9,5 +9,7 @@ namespace PELTELOR.ElreVia.PropertyObject
 	public interface IPropertyAccessorObject
 	{
 		bool IsGetAccessor { get; }
+
+		PELTELOR.ElreVia.ImplementationObject.IImplementationObject Implementation { get; }
 	}
 }

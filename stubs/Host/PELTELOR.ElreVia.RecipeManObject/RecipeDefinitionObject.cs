@@ -41,5 +41,13 @@ namespace PELTELOR.ElreVia.RecipeManObject
 		public bool AcceptsParentObject(IObject parentObject) => true;
 
 		public bool CheckName(string stName) => !string.IsNullOrEmpty(stName);
+
+		/// <summary>
+		/// The object holds no text content.
+		/// </summary>
+		public string GetContentString(ref long nPosition, ref int nLength, bool bWord)
+		{
+			return string.Empty;
+		}
 	}
 }

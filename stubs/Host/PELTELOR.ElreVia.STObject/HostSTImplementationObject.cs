@@ -11,7 +11,7 @@ namespace PELTELOR.ElreVia.STObject
 		[DefaultSerialization("TextDocument")]
 		private ITextDocument _textDocument = ComponentManager.Singleton.CreateInstance<ITextDocument>(VarDeclObject.HostTextVarDeclObject.TextDocumentGuid);
 
-		public IObject OwnerObject { get; private set; }
+		public IObject OwnerObject { get; set; }
 
 		public ITextDocument TextDocument => _textDocument;
 

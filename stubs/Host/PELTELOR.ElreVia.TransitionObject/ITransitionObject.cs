@@ -8,5 +8,6 @@ namespace PELTELOR.ElreVia.TransitionObject
 {
 	public interface ITransitionObject
 	{
+		PELTELOR.ElreVia.ImplementationObject.IImplementationObject Implementation { get; }
 	}
 }

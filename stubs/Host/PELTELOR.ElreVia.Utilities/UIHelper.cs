@@ -25,6 +25,14 @@ namespace PELTELOR.ElreVia.Utilities
 			}
 		}
 
+		/// <summary>
+		/// The innermost focused element of type T, or null.
+		/// </summary>
+		public static T GetFirstFocusedUiElement<T>() where T : class
+		{
+			return GetFocusedUiElements<T>().FirstOrDefault();
+		}
+
 		private static Control FindFocused(Control container)
 		{
 			if (container.Focused)

@@ -13,7 +13,7 @@ namespace PELTELOR.ElreVia.VarDeclObject
 		[DefaultSerialization("TextDocument")]
 		private ITextDocument _textDocument = ComponentManager.Singleton.CreateInstance<ITextDocument>(TextDocumentGuid);
 
-		public IObject OwnerObject { get; private set; }
+		public IObject OwnerObject { get; set; }
 
 		public ITextDocument TextDocument => _textDocument;
 

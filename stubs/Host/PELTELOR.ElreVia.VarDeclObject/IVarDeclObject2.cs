@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.VarDeclObject
 {
 	public interface IVarDeclObject2 : IVarDeclObject
 	{
+		bool RemoveDeclaration(string stName);
 	}
 }

@@ -160,7 +160,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls
             // Readable ranges are searched from 0x5800, writeable ones from 0x5000, each upward
             // one by one; with 0x5800 and 0x5801 taken the suggestion is 0x5802. If nothing up to
             // 0xFFFF is free, the returned value is 0x10000.
-            uint uiStart = SDOType == SdoAccessType.Readable ? 0x5800 : 0x5000;
+            uint uiStart = SDOType == SdoAccessType.Readable ? 0x5800u : 0x5000u;
 
             uint uiIndex = uiStart;
             for (; uiIndex <= 0xFFFF; uiIndex += 1)

@@ -230,7 +230,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls
                 case COLUMN_RANGENAME:
                     // Write-only ranges get the output icon. Every other access type gets the
                     // input icon.
-                    return new IconLabelTreeTableViewCellData((this.ItemData.AccessType == CANopenAccessType.writeonly) ? IconHelper.s_imgOutputChannel : IconHelper.s_imgInputChannel, this.ItemData.stRangeName);
+                    return new IconLabelTreeTableViewCellData((this.ItemData.AccessType == SdoAccessType.Writeable) ? IconHelper.s_imgOutputChannel : IconHelper.s_imgInputChannel, this.ItemData.stRangeName);
                 case COLUMN_COUNT:
                     return this.ItemData.nCount;
                 case COLUMN_DATATYPE:

@@ -38,7 +38,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls
     public bool ShowChildren { get; set; } = true;
     public LDictionary<int, ODNode> ModelCache { get; set; } = new LDictionary<int, ODNode>();
 
-    public ODModel(IConnector con, TreeTableView view, CANObjectDictionary OD, Predicate<IODObject> filtermatch, bool bEditable, bool bShowDetails, bool bVariableMapping, ITreeTableViewRenderer CustomIconLabelRenderer, ITreeTableViewRenderer CustomLabelRenderer)
+    public ODModel(IConnector con, TreeTableView view, CANObjectDictionary OD, Predicate<IODObject> filtermatch, bool bEditable, bool bShowDetails, bool bVariableMapping, ITreeTableViewRenderer CustomIconLabelRenderer = null, ITreeTableViewRenderer CustomLabelRenderer = null)
     {
       ITreeTableViewRenderer labelRenderer = LabelTreeTableViewRenderer.NormalString;
       ITreeTableViewRenderer iconLabelRenderer = IconLabelTreeTableViewRenderer.NormalString;
@@ -598,7 +598,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls
           break;
 
         case COLUMN_DEFAULTVALUE:
-          ObjectPropertyViewAdaptor tempApater = ObjectPropertyViewAdaptorFactory.CreateObjectPropertyViewAdaptor(null, ItemData);
+          IODObjectPropertyViewAdaptor tempApater = ObjectPropertyViewAdaptorFactory.CreateObjectPropertyViewAdaptor(null, ItemData);
           // Property slot 5 of the adaptor holds the default value. The new value is written
           // through the adaptor rather than directly on the object.
           tempApater.Properties[5].Value = value; // default value
@@ -620,7 +620,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls
       {
         ISimpleObject nodeAsSimpleObject = (node as ODNode).ItemData as ISimpleObject;
 
-        Debug.Assert(nodeAsSimpleObject != null, "node (as ODNode).ItemData is ISimpleObject");
+        System.Diagnostics.Debug.Assert(nodeAsSimpleObject != null, "node (as ODNode).ItemData is ISimpleObject");
         if ((nodeAsSimpleObject != null) && nodeAsSimpleObject.Index != ItemData.Index)
           return -1;
 

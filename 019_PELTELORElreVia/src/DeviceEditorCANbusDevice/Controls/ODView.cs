@@ -596,7 +596,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls
                             CODBEntry dbRow = _database.GetDatabaseEntry(modelnode.ItemData.Index, modelnode.ItemData.SubIndex);
 
                             if (dbRow != null &&
-                                dbRow.eObjectKind == CODBObjectKind.CODBObjectKind_Mandatory)
+                                dbRow.eObjectKind == ObjectKind.MANDATORY)
                             {
                                 // A mandatory sub-entry whose parent is also selected is not asked
                                 // about separately; the question about the parent covers it.
@@ -762,7 +762,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls
             {
                 CODBEntry dbEntry = _database.GetDatabaseEntry(obj.Index, 0);
                 if (dbEntry != null &&
-                    dbEntry.eDefaultValueAttribute == CODBDefaultValueAttribute.CODBDefaultValueAttribute_Optional)
+                    dbEntry.eDefaultValueAttribute == ValueAttribute.OPTIONAL)
                     bGenerateSub0 = false;
             }
 

@@ -183,6 +183,47 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.IoRanges
 		#region private
 
 		/// <summary>
+		/// Writes the ranges into the connector as ReadConfig reads them back: the inputs from
+		/// CAN_DEVICE_INPUTIORANGESTARTID and the outputs from CAN_DEVICE_OUTPUTIORANGESTARTID on, one
+		/// parameter each; the parameters left behind the last range of a block are removed.
+		/// </summary>
+		private void SaveToConnector(IConnector conToModify)
+		{
+			IConverterToIEC conv = APEnvironment.LanguageModelMgr.GetConverterToIEC(false, false, DisplayMode.Decimal);
+			foreach (IoRangeType ioType in new[] { IoRangeType.Input, IoRangeType.Output })
+			{
+				long lId = ioType == IoRangeType.Input ? CANConstants.CAN_DEVICE_INPUTIORANGESTARTID : CANConstants.CAN_DEVICE_OUTPUTIORANGESTARTID;
+				foreach (IoRange range in IoRanges.Where(r => r.IOType == ioType))
+				{
+					WriteRange(conToModify, lId++, "localTypes:Struct_IoRange", new Dictionary<string, string>
+					{
+						{ "RangeName", conv.GetSingleByteString(range.stRangeName ?? string.Empty) },
+						{ "DataType", conv.GetSingleByteString(range.stDatatype ?? string.Empty) },
+						{ "Count", range.nCount.ToString() },
+						{ "ForceNewPDO", conv.GetBoolean(range.bForceNewTelegram) },
+						{ "ODIndex", range.uiIndex.ToString() }
+					});
+				}
+				while (conToModify.HostParameterSet.Contains(lId))
+					conToModify.HostParameterSet.RemoveParameter(lId++);
+			}
+		}
+
+		/// <summary>
+		/// Sets the sub-elements of the range parameter with the id (added with the type when missing) to the values.
+		/// </summary>
+		internal static void WriteRange(IConnector conToModify, long lId, string stType, Dictionary<string, string> values)
+		{
+			IParameter param = conToModify.HostParameterSet.GetParameter(lId)
+				?? conToModify.HostParameterSet.AddParameter(lId, values.ContainsKey("RangeName") ? values["RangeName"].Trim('\'') : string.Empty, AccessRight.Read, AccessRight.ReadWrite, ChannelType.None, stType);
+			foreach (KeyValuePair<string, string> value in values)
+			{
+				if (param.SubElements.Contains(value.Key))
+					param.SubElements[value.Key].Value = value.Value;
+			}
+		}
+
+		/// <summary>
 		/// These lists are only valid between CreatePDOMappings and SaveToOD within one SaveConfig
 		/// call.
 		/// </summary>

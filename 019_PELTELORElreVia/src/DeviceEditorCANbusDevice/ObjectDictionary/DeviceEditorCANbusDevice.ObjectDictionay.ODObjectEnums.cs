@@ -6,7 +6,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
 	/// Single-bit flags that combine with |, e.g. READ_ACCESS | WRITE_ACCESS is 0x03.
 	/// </summary>
 	[Flags]
-	public enum ObjectProperties { READ_ACCESS = 0x01, WRITE_ACCESS = 0x02, FORMULA = 0x04, EXTERNAL_MEMORY = 0x08, REFUSE_SDO_ACCESS = 0x10 };
+	public enum ObjectProperties { NO_ACCESS = 0x00, READ_ACCESS = 0x01, WRITE_ACCESS = 0x02, FORMULA = 0x04, EXTERNAL_MEMORY = 0x08, REFUSE_SDO_ACCESS = 0x10 };
 	
 	/// <summary>
 	/// Values are not contiguous, and 1, 3 and 4 have no member. VAR is written 0x007, which is 7.
@@ -23,9 +23,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
     };
 	
 	/// <summary>
-	/// Implicit values 0 to 4 in declaration order, with EDS as 0.
+	/// Implicit values 0 to 5 in declaration order, with EDS as 0; Unknown is UNSPECIFIED.
 	/// </summary>
-	public enum ObjectOwner { EDS, IORange, SDORange, User, SafeIORange};
+	public enum ObjectOwner { EDS, IORange, SDORange, User, SafeIORange, UNSPECIFIED, Unknown = UNSPECIFIED };
 
 	/// <summary>
 	/// REFUSE_WRITE | REFUSE_READ is 0x03; zero means neither is refused.
@@ -36,6 +36,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
 	public enum AccessTypes 
     { 
         ACCESS_RO	= 0x00, 
+        NoAccess	= ACCESS_RO,
         ACCESS_WO	= 0x01, 
         ACCESS_RW	= 0x02, 
         ACCESS_RWR	= 0x03,

@@ -227,7 +227,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
                     int MappingEntries = 0;
                     // SRDOs with no information direction are skipped entirely and so never enter
                     // ComObjectsToKeep; their parameters are removed below.
-                    if (sdObject.InformationDirection == SRDODataInformationDirection.NONE)
+                    if (sdObject.InformationDirection == Safety.ObjectDictionary.InformationDirection.NONE)
                         continue;
 
                     OD.SetSRDODirection(sdObject.uiIndex, sdObject.InformationDirection);

@@ -56,14 +56,14 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
                     }
                 }
 
-                if (entry.eObjectKind == CODBEntry.ObjectKinds.Mandatory)
+                if (entry.eObjectKind == ObjectKind.MANDATORY)
                 {
                     _hsMandadoryObjects.Add(new Tuple<uint, int>(entry.uiIndex, entry.iSubIndex));
                 }
                 // Mandatory subentries are recorded even when the parent object is rejected.
                 entry.lChilds.Values.ToList().ForEach(subentry =>
                 {
-                    if (subentry.eObjectKind == CODBEntry.ObjectKinds.Mandatory)
+                    if (subentry.eObjectKind == ObjectKind.MANDATORY)
                     {
                         _hsMandadoryObjects.Add(new Tuple<uint, int>(subentry.uiIndex, subentry.iSubIndex));
                     }

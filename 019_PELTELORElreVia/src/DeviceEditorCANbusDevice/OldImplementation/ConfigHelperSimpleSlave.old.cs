@@ -238,6 +238,67 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.OldImplementation
 				
 		}
 
+        /// <summary>
+        /// Writes SlaveParameter into the connector's host parameters as ReadConfig reads them back (ranges that have no
+        /// parameter of their own are left out), then the PDO mappings and the SDO channels made from the ranges.
+        /// </summary>
+        public static void SaveConfig(IConnector con, CANSlaveParameter SlaveParameter)
+        {
+            SetValue(con, CANConstantsOld.CAN_DEVICE_NODEID, SlaveParameter.uiNodeID.ToString());
+            SetValue(con, CANConstantsOld.CAN_DEVICE_VENDORDNAME, "'" + SlaveParameter.stVendorName + "'");
+            SetValue(con, CANConstantsOld.CAN_DEVICE_PRODUCTNAME, "'" + SlaveParameter.stProductName + "'");
+
+            List<IoRanges.IoRange> ioRanges = SlaveParameter.IoRangeMgr.IoRanges;
+            SetValue(con, CANConstantsOld.CAN_DEVICE_NUMBER_IO_RANGES, ioRanges.Count.ToString());
+            for (int i = 0; i < ioRanges.Count; i++)
+            {
+                IDataElement range = con.HostParameterSet.GetParameter(CANConstantsOld.CAN_DEVICE_IORANGESTARTID + i);
+                SetSubValue(range, CANConstantsOld.STRUCT_IORANGE_RANGENAME, "'" + ioRanges[i].stRangeName + "'");
+                SetSubValue(range, CANConstantsOld.STRUCT_IORANGE_DATATYPE, "'" + ioRanges[i].stDatatype + "'");
+                SetSubValue(range, CANConstantsOld.STRUCT_IORANGE_COUNT, ioRanges[i].nCount.ToString());
+                SetSubValue(range, CANConstantsOld.STRUCT_IORANGE_IOTYPE, ((int)ioRanges[i].IOType).ToString());
+                SetSubValue(range, CANConstantsOld.STRUCT_IORANGE_FORCENEWPDO, ioRanges[i].bForceNewTelegram.ToString());
+            }
+
+            List<SDOParameter> sdoRanges = SlaveParameter.SdoRangeMgr.SDORanges;
+            SetValue(con, CANConstantsOld.CAN_DEVICE_NUMBER_PARAMRANGES, sdoRanges.Count.ToString());
+            for (int i = 0; i < sdoRanges.Count; i++)
+            {
+                IDataElement range = con.HostParameterSet.GetParameter(CANConstantsOld.CAN_DEVICE_PARAMRANGESTARTID + i);
+                SetSubValue(range, CANConstantsOld.STRUCT_PARAMETERRANGE_RANGENAME, "'" + sdoRanges[i].stRangeName + "'");
+                SetSubValue(range, CANConstantsOld.STRUCT_PARAMETERRANGE_DATATYPE, "'" + sdoRanges[i].stDatatype + "'");
+                SetSubValue(range, CANConstantsOld.STRUCT_PARAMETERRANGE_COUNT, sdoRanges[i].nCount.ToString());
+                SetSubValue(range, CANConstantsOld.STRUCT_PARAMETERRANGE_ACCESSTYPE, ((int)sdoRanges[i].AccessType).ToString());
+            }
+
+            IParameter allEnabled = con.HostParameterSet.GetParameter(CANConstantsOld.CAN_DEVICE_ALLPDOSENABLED);
+            bool bAllPDOsEnabled = allEnabled == null || string.IsNullOrWhiteSpace(allEnabled.Value)
+                || ((ILanguageModelManager21)APEnvironment.LanguageModelMgr).GetConverterFromIEC().GetBoolean(allEnabled.Value);
+            ArrayList arPDOInputs;
+            ArrayList arPDOOutputs;
+            CreatePDOMapping(bAllPDOsEnabled, SlaveParameter, out arPDOInputs, out arPDOOutputs);
+            foreach (IoRangeParamHelper helper in new[] { new IoRangeParamHelper(false, arPDOInputs), new IoRangeParamHelper(true, arPDOOutputs) })
+            {
+                helper.SaveToConfig(con);
+                helper.CreateIOMapping(con);
+            }
+            foreach (SDOParameter sdo in sdoRanges)
+                CreateSdoMappingParameter(con, sdo);
+        }
+
+        private static void SetValue(IConnector con, long lParameterId, string stValue)
+        {
+            IParameter param = con.HostParameterSet.GetParameter(lParameterId);
+            if (param != null)
+                param.Value = stValue;
+        }
+
+        private static void SetSubValue(IDataElement element, string stSubElement, string stValue)
+        {
+            if (element != null && element.SubElements.Contains(stSubElement))
+                element.SubElements[stSubElement].Value = stValue;
+        }
+
         public static void ReadVariableMapping(IConnector con, ref CANSlaveParameter SlaveParameter)
 		{
             PDOInfo PDOs = new PDOInfo(SlaveParameter.OD);

@@ -162,6 +162,38 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety
     /// Save the Safety IO ranges in the System Connector
     /// </summary>
     /// <param name="conToModify"></param>
+        /// <summary>
+        /// Writes the ranges into the array parameter SAFEIORANGES_ID of the safe connector, one element each, as
+        /// ReadConfig reads them back; the parameter is made anew with as many elements as there are ranges.
+        /// </summary>
+        private void SaveToConnector(IConnector conToModify)
+        {
+            IConverterToIEC conv = APEnvironment.LanguageModelMgr.GetConverterToIEC(false, false, DisplayMode.Decimal);
+            if (conToModify.HostParameterSet.Contains(CANopenSafetyConstants.SAFEIORANGES_ID))
+                conToModify.HostParameterSet.RemoveParameter(CANopenSafetyConstants.SAFEIORANGES_ID);
+            if (IoRanges.Count == 0)
+                return;
+            IParameter param = conToModify.HostParameterSet.AddParameter(CANopenSafetyConstants.SAFEIORANGES_ID, "SafeIoRanges", AccessRight.Read, AccessRight.ReadWrite, ChannelType.None,
+                "std:ARRAY [0.." + (IoRanges.Count - 1) + "] OF " + CANopenSafetyConstants.DATATYPE_NAMESPACE + ":" + CANopenSafetyConstants.SAFEIORANGE_TYPE);
+            for (int i = 0; i < IoRanges.Count && i < param.SubElements.Count; i++)
+            {
+                Dictionary<string, string> values = new Dictionary<string, string>
+                {
+                    { CANopenSafetyConstants.STRUCT_SAFEIORANGE_RANGENAME, conv.GetSingleByteString(IoRanges[i].stRangeName ?? string.Empty) },
+                    { CANopenSafetyConstants.STRUCT_SAFEIORANGE_DATATYPE, conv.GetSingleByteString(IoRanges[i].stDatatype ?? string.Empty) },
+                    { CANopenSafetyConstants.STRUCT_SAFEIORANGE_COUNT, IoRanges[i].nCount.ToString() },
+                    { CANopenSafetyConstants.STRUCT_SAFEIORANGE_FORCENEWSRDO, conv.GetBoolean(IoRanges[i].bForceNewTelegram) },
+                    { CANopenSafetyConstants.STRUCT_SAFEIORANGE_PLAINOBJECTINDEX, IoRanges[i].uiIndex.ToString() },
+                    { CANopenSafetyConstants.STRUCT_SAFEIORANGE_INVERSEOBJECTINDEX, IoRanges[i].uiInverseIndex.ToString() }
+                };
+                foreach (IDataElement elem in param.SubElements[i].SubElements)
+                {
+                    if (values.ContainsKey(elem.Identifier))
+                        elem.Value = values[elem.Identifier];
+                }
+            }
+        }
+
         public void SaveSafeConfig(IConnector conToModify)
         {
             SaveToConnector(conToModify);

@@ -17,6 +17,8 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.Controls.PropertyGridHelper
 
 		private object _CustomEditor;
 
+		private TypeConverter _CustomConverter;
+
 		#endregion Fields
 
 		#region Constructor
@@ -39,6 +41,14 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.Controls.PropertyGridHelper
 		{
 			bDropDownStyle = false;
 			bFreeEdit = true;
+		}
+
+		/// <summary>
+		/// The converter used while the entry is no drop-down list.
+		/// </summary>
+		public void SetCustomConverter(TypeConverter converter)
+		{
+			_CustomConverter = converter;
 		}
 
 		public void SetDropDownStyle(String[] values, Boolean bFreeEdit)
@@ -86,7 +96,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.Controls.PropertyGridHelper
 			get
 			{
 				if (bDropDownStyle == false)
-					return null;
+					return _CustomConverter;
 
 				return new ComboBoxConverter(astPossibleValues) { FreeEdit = bFreeEdit };
 			}

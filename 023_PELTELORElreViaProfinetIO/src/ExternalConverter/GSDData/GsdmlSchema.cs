@@ -1,7 +1,7 @@
 using System;
 using System.Xml.Serialization;
 
-namespace PELTELOR.ElreVia.ProfinetIO.ExternalConverter.GSDData
+namespace PELTELOR.ElreVia.ProfinetIO.GSDML_Schema
 {
 	/// <summary>
 	/// The GSDML file as read by the XmlSerializer: its profile body with the device access
@@ -83,6 +83,10 @@ namespace PELTELOR.ElreVia.ProfinetIO.ExternalConverter.GSDData
 		Sensors
 	}
 
+}
+
+namespace PELTELOR.ElreVia.ProfinetIO.ExternalConverter.GSDData
+{
 	/// <summary>
 	/// A submodule of a GSDML device as the builder plugs it: its item and the slot it sits in.
 	/// </summary>

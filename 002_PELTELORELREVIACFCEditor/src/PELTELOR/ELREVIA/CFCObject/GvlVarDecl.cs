@@ -6,6 +6,7 @@ using PELTELOR.ElreVia.VarDeclObject;
 using PELTELOR.ElreVia.Core.Storage;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.CFCEditor;
 
 namespace PELTELOR.ElreVia.CFCObject
 {

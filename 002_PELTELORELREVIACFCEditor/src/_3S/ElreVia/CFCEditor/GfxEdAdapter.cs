@@ -48,8 +48,8 @@ namespace PELTELOR.ElreVia.CFCEditor
 
 			// Nothing to do when the pin already has the requested direction. An extensible input
 			// is always rebuilt, even when it is already a plain input.
-			if ((bInOut && complexEl.Inputs[nIndex].Direction == PinDirection.InOut) ||
-				(!bInOut && complexEl.Inputs[nIndex].Direction == PinDirection.Input && !bExtensibleInput))
+			if ((bInOut && ((ICFCPin)complexEl.Inputs[nIndex]).Direction == PinDirection.InOut) ||
+				(!bInOut && ((ICFCPin)complexEl.Inputs[nIndex]).Direction == PinDirection.Input && !bExtensibleInput))
 				return;
 
 			try
@@ -59,16 +59,16 @@ namespace PELTELOR.ElreVia.CFCEditor
 				Host.BeginCompoundAction();
 
 				// remember source pin
-				var conns = Common.GetAssociatedConnections(Host.ImplementationObject, complexEl.Inputs[nIndex], false);
+				var conns = Common.GetAssociatedConnections(Host.ImplementationObject, (ICFCPin)complexEl.Inputs[nIndex], false);
 				// Only the first associated connection is restored after the pin is rebuilt.
 				var con = (conns != null && conns.Count > 0) ? conns[0] : null;
 				var srcPin = (con != null) ? con.SourcePin : null;
 
 				// remember text
-				var txt = complexEl.Texts[nIndex].Text;
+				var txt = ((ICFCText)complexEl.Texts[nIndex]).Text;
 				// The text and its modifiable flag are read before removal, because removing the
 				// input also drops its text entry.
-				var modifiable = complexEl.Texts[nIndex].Modifiable;
+				var modifiable = ((ICFCText)complexEl.Texts[nIndex]).Modifiable;
 
 				// remove and add input
 				RemoveInputFromComplexElement(elementId, nIndex, bRecordForUndo);
@@ -88,7 +88,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 					newCon.SourcePin = srcPin;
 					// The destination is looked up again by index, because the pin the old
 					// connection pointed to has been removed.
-					newCon.DestinationPin = complexEl.Inputs[nIndex];
+					newCon.DestinationPin = (ICFCPin)complexEl.Inputs[nIndex];
 
 					Host.PerformAction(new AddAction(Host, newCon), bRecordForUndo);
 				}
@@ -170,7 +170,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 							//go through the inputs
 							for (int inputIndex = 0; inputIndex < complexEl.Inputs.Count; inputIndex++)
 							{
-								bool modifiable = complexEl.Texts[inputIndex].Modifiable;
+								bool modifiable = ((ICFCText)complexEl.Texts[inputIndex]).Modifiable;
 								// Texts are rewritten position by position from the snapshot. The
 								// snapshot has exactly Inputs.Count entries because the moved
 								// entry was appended.
@@ -205,7 +205,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 							//go through the outputs
 							for (int outputIndex = 0; outputIndex < complexEl.Outputs.Count; outputIndex++)
 							{
-								bool modifiable = complexEl.Texts[outputIndex].Modifiable;
+								bool modifiable = ((ICFCText)complexEl.Texts[outputIndex]).Modifiable;
 								ChangeOutputTextOfComplexElement(elementId, outputIndex, inputsOrOutputsOldinfos[outputIndex].Item1, modifiable, bRecordForUndo);
 							}
 						}
@@ -247,7 +247,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 						//go through the inputs
 						for (int inputIndex = 0; inputIndex < complexEl.Inputs.Count; inputIndex++)
 						{
-							bool modifiable = complexEl.Texts[inputIndex].Modifiable;
+							bool modifiable = ((ICFCText)complexEl.Texts[inputIndex]).Modifiable;
 							ChangeInputTextOfComplexElement(elementId, inputIndex, inputsOrOutputsOldinfos[inputIndex].Item1, modifiable, bRecordForUndo);
 						}
 					}
@@ -288,7 +288,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 						//go through the outputs
 						for (int outputIndex = 0; outputIndex < complexEl.Outputs.Count; outputIndex++)
 						{
-							bool modifiable = complexEl.Texts[outputIndex].Modifiable;
+							bool modifiable = ((ICFCText)complexEl.Texts[outputIndex]).Modifiable;
 							ChangeOutputTextOfComplexElement(elementId, outputIndex, inputsOrOutputsOldinfos[outputIndex].Item1, modifiable, bRecordForUndo);
 						}
 					}

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.Utilities;
 
 
@@ -47,6 +48,20 @@ namespace PELTELOR.ElreVia.CFCEditor
 		{
 			OpenExecutionOrderHelp();
 		}
+
+		/// <summary>
+		/// Shows the help topic on the execution order of CFC elements, where online help is installed.
+		/// </summary>
+		internal static void OpenExecutionOrderHelp()
+		{
+			IOnlineHelpServiceProvider provider = APEnvironment.OnlineHelpServiceProviderOrNull;
+			if (provider != null)
+			{
+				provider.Create().ShowIndexResult(ST_EXECUTION_ORDER_HELP_KEYWORD);
+			}
+		}
+
+		private const string ST_EXECUTION_ORDER_HELP_KEYWORD = "CFC execution order";
 
 	}
 }

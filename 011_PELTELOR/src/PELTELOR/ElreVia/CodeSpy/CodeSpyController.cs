@@ -1665,6 +1665,19 @@ namespace PELTELOR.ElreVia.CodeSpy
       /// <param name="currentNode">Signature</param>
       /// <param name="stName">The name of expression</param>
       /// <returns>Was the function or method word selected/hovered?</returns>
+      /// <summary>
+      /// Parses the text as an expression and typifies it in the scope of the signature.
+      /// </summary>
+      private static IExpression4 TypifyCode( string stCode, Guid gdApplication, int iSignatureId )
+      {
+         IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner( stCode, false, false, false, false );
+         IExpression expression = ((IParser2)APEnvironment.LanguageModelMgr.CreateParser( scanner )).ParseExpression();
+         IExpressionTypifier2 typifier = APEnvironment.LanguageModelMgr.CreateTypifier( gdApplication, iSignatureId, false, true ) as IExpressionTypifier2;
+         if (expression != null && typifier != null)
+            typifier.TypifyExpression( expression );
+         return expression as IExpression4;
+      }
+
       private bool FunctionOrMethodNameSelected( SignatureNode currentNode, string stName )
       {
          String org = currentNode.DisplayName;

@@ -29,7 +29,7 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
 
 	[System.Diagnostics.CodeAnalysis.SuppressMessage( "AP.Patterns", "Pat002" )]
 	[TypeGuid("{033C3C73-D291-40EB-9F5C-E0AF9BA6E4D7}")]
-	public partial class LMMBrowser : UserControl, ILMBrowserFromCodeSpy2
+	public partial class LMMBrowser : UserControl, IView, ILMBrowserFromCodeSpy2
 	{
         #region Binary Archive handling
         // ---------------------------------------------------------------------
@@ -1636,6 +1636,19 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
 		/// Compares only the part after the last '.' of the node text, so "FB.Method" matches
 		/// "method" in any case. This applies only to functions and methods.
 		/// </summary>
+		/// <summary>
+		/// Parses the text as an expression and typifies it in the scope of the signature.
+		/// </summary>
+		private static IExpression4 typifyCode(string stCode, Guid appGuid, int nSignatureId)
+		{
+			IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(stCode, false, false, false, false);
+			IExpression expression = ((IParser2)APEnvironment.LanguageModelMgr.CreateParser(scanner)).ParseExpression();
+			IExpressionTypifier2 typifier = APEnvironment.LanguageModelMgr.CreateTypifier(appGuid, nSignatureId, false, true) as IExpressionTypifier2;
+			if (expression != null && typifier != null)
+				typifier.TypifyExpression(expression);
+			return expression as IExpression4;
+		}
+
 		private bool FunctionOrMethodNameSelected(HistoryItem currentNode, string stName )
 		{
 			string nodeName = currentNode.NodeName;

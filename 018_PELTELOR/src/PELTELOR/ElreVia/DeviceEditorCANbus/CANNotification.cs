@@ -749,7 +749,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 							if (file.DCFHasModuleList())
 							{
 								List<ushort> moduleList = file.DCFGetModuleList();
-								string[] modules = targetDevice.GetPossibleInterfacesForInsert(0);
+								string[] modules = (targetDevice as IDeviceObject4)?.GetPossibleInterfacesForInsert(0);
 								if (modules != null && modules.Length > 0)
 								{
 									IObjectFactory factory = APEnvironment.CreateDeviceObjectFactory();

@@ -106,12 +106,12 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 
 		public static readonly uint CAN_DEVICE_SDOTIMEOUT= 0x11;
 		public static readonly uint CAN_DEVICE_CONFIGURED_BAUDRATE = 0x12;
-		public static readonly string CAN_PARAMETER_SDOTIMEOUT = "SDO Timeout";
+		public const string CAN_PARAMETER_SDOTIMEOUT = "SDO Timeout";
 
         public static readonly uint CAN_DEVICE_EXPLICITDEACTIVATEPDO = 0x13;
         public static readonly string CAN_PARAMETER_UPDATE_ID_MISMATCH = "DeviceUpdateIDMismatch";
         public static readonly uint CAN_DEVICE_UPDATE_FORCE_PDO_UPDATE = 0x1A;
-		public static readonly string CAN_PARAMETER_EXPLICITDEACTIVATEPDO = "ExplicitDeactivatePDOs";
+		public const string CAN_PARAMETER_EXPLICITDEACTIVATEPDO = "ExplicitDeactivatePDOs";
         public static readonly uint DISABLEGENERATEIOMAPPING_ID = 0x20;
         public static readonly uint MODULE_DIAG_TYPE_ID = 0x21;
 
@@ -181,6 +181,11 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 		public static readonly uint CAN_NUMBER_OF_SDO_ADDRESS = 0x20000000;
 		public static readonly uint CAN_SDO_START_ADDRESS = 0x20001000;
 		public static readonly uint CAN_SDO_VALUE_START_ADDRESS = 0x20011000; 
+
+		/// <summary>
+		/// Custom item of the diagnosis parameters: they are no SDOs to send.
+		/// </summary>
+		public static readonly string CAN_EMPTY_SDO = "EmptySDO";
 		public static readonly ulong SDO_PROTOCOL_TIMEOUT = 0x5040000;
 
 		public static readonly string CAN_BITFIELD_FLAGS_Options										= "FLAGS_Options";

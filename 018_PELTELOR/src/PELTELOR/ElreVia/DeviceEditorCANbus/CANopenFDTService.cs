@@ -365,7 +365,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 			IIoProvider ioManager = null;
 			// The CANopen manager is the first provider-role connector of the manager type. With
 			// none, the network id stays unchanged.
-			foreach (var connector in _manager.Connectors)
+			foreach (IConnector connector in _manager.Connectors)
 			{
 				if (connector.ModuleType == CANConstants.CANOPEN_MANAGER &&
 					connector.ConnectorRole == ConnectorRole.Parent)

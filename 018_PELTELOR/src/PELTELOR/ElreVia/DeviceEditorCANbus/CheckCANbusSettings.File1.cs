@@ -752,7 +752,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                                             // producing 100 is an error.
                                             if (heartBeatConsumer.uiConsumingTime <= prodParam.uiProducerTime)
                                             {
-                                                liTimingErrors.Add(new TimingError(TimingError.TimingErrorType.HeartbeatConsumingTime, childmeta.ObjectGuid, childmeta.Name, heartBeatConsumer.uiConsumingTime.ToString(), prodData.DeviceName, prodParam.uiProducerTime.ToString()));
+                                                liTimingErrors.Add(new TimingError(TimingError.TimingErrorType.HeartbeatConsuming, childmeta.ObjectGuid, childmeta.Name, heartBeatConsumer.uiConsumingTime.ToString(), prodData.DeviceName, prodParam.uiProducerTime.ToString()));
                                             }
                                         }
                                     }
@@ -1523,7 +1523,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 		private void CheckPdos(CheckSpecification checks, IDeviceObject slaveDevice, Guid canmanagerguid, IMetaObject slaveMetaObj)
 		{
 			PDOManager pdoManager = new PDOManager(slaveDevice.MetaObject, true);
-			var liTPDOs = pdoManager.LoadPDOs(PDOType.TPDO);
+			List<IPDO> liTPDOs = new List<IPDO>(pdoManager.LoadPDOs(PDOType.TPDO));
 			// The TPDOs are added first, so within a device the RPDOs are compared against them.
 			liTPDOs.AddRange(pdoManager.LoadPDOs(PDOType.RPDO));
 

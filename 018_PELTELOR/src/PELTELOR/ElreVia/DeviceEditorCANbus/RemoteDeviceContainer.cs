@@ -126,13 +126,13 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
     /// </summary>
     private static bool IsCanopenSlave(int projectHandle, Guid objectGuid)
     {
-      IMetaObject meta = APEnvironment.ObjectMgr.GetMetaObjectStub(projectHandle, objectGuid);
+      IMetaObjectStub meta = APEnvironment.ObjectMgr.GetMetaObjectStub(projectHandle, objectGuid);
       return CANHelper.IsCANopenSlave(meta);
     }
 
     private static bool IsCanopenModule(int projectHandle, Guid objectGuid)
     {
-      IMetaObject meta = APEnvironment.ObjectMgr.GetMetaObjectStub(projectHandle, objectGuid);
+      IMetaObjectStub meta = APEnvironment.ObjectMgr.GetMetaObjectStub(projectHandle, objectGuid);
       return CANHelper.IsCANopenModule(meta);
     }
   }

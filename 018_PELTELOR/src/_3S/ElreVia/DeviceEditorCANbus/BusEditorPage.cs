@@ -252,6 +252,14 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
             }
         }
 
+        /// <summary>
+        /// Whether the bus's device is integrated through a DTM.
+        /// </summary>
+        private static bool IsDtm(IConnector con)
+        {
+            return CANHelper.IsDTMDevice(con.GetDeviceObject());
+        }
+
         private void EnableFdt(IConnector con)
         {
             IParameter param;

@@ -733,7 +733,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 			SyncParameters parameters;
 			if (CANConfigurationManager.Instance.ReadSyncParameter(canmanagerdevice, out parameters))
 			{
-				if(parameters.eSyncType != CANERE_Parameter.SyncType.NON_SYNC)
+				if(parameters.eSyncType != SyncType.DISABLED)
 				{
 					bSyncExists = true;
 					cycletime = parameters.uiSyncCycleTime;

@@ -237,7 +237,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 
         }
 
-        public UInt32 GetUintDefaultValue(UInt32 uiDefault)
+        public UInt32 GetUintDefaultValue(UInt32 uiDefault = 0)
         {
             return GetUint(this.sDefault, uiDefault);
         }

@@ -74,7 +74,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.PDO
                 _PDO = PDO;
                 // Only objects with User or EDS Owner
                 Predicate<IODObject> eFilter;
-                if (_PDO.Type == PDOType.RPDO)
+                if (_PDO.Type == EditorPages.PdoType.RPDO)
                     eFilter = new Predicate<IODObject>(ObjectMappingFilter.RPDOMappingFilter);
                 else
                     eFilter = new Predicate<IODObject>(ObjectMappingFilter.TPDOMappingFilter);

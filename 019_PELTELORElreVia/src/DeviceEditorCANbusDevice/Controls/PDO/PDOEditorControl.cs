@@ -719,9 +719,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.PDO
             if (SlaveParameter.Database != null)
             {
                 CODBEntry dbEntry = SlaveParameter.Database.GetDatabaseEntry(obj.Index, 0);
-                // A database entry for sub 0 whose default value attribute is None keeps the
+                // A database entry for sub 0 whose default value attribute is empty keeps the
                 // dictionary's sub 0 unchanged. Without a database, sub 0 is always updated.
-                if (dbEntry != null && dbEntry.eDefaultValueAttribute == DefaultValueAttribute.None)
+                if (dbEntry != null && dbEntry.eDefaultValueAttribute == ValueAttribute.EMPTY)
                 {
                     bUpdateOD = false;
                 }

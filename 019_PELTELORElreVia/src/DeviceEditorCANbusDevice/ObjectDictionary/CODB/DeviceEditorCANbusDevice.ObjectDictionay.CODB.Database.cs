@@ -3,14 +3,15 @@ using System;
 namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary.CODB
 {
     /// <summary>
-    /// Implicit values 0 to 3 with MANDATORY first, so a default value is MANDATORY.
+    /// Implicit values 0 to 4 with MANDATORY first, so a default value is MANDATORY.
     /// </summary>
     public enum ValueAttribute
     {
         MANDATORY,
         OPTIONAL,
         LIMITED,
-        EMPTY
+        EMPTY,
+        CONSTANT
     };
 
     public delegate void DatabaseChangedHandler(object sender, EventArgs e);

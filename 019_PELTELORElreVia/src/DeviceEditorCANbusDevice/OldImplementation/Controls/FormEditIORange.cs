@@ -118,7 +118,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.OldImplementation.Controls
             // gets 0x3000, 0x3800, 0x3001.
             foreach (IoRange range in IoRangeList)
             {
-                if (range.IOType == IO_RANGE_DIRECTION.OUTPUT)
+                if (range.IOType == IoRangeType.Output)
                     range.uiIndex = uiRpdoMapIndex++;
                 else
                     range.uiIndex = uiTpdoMapIndex++;

@@ -99,9 +99,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.OldImplementation.Controls
 
             foreach (SDOParameter param in SdoRangeList)
             {
-                // Only RO parameters take the 0x5800 range. Every other access type falls to the
+                // Only readable parameters take the 0x5800 range. Every other access type falls to the
                 // 0x5000 range.
-                if (param.AccessType == ACCESSTYPE.RO)
+                if (param.AccessType == SdoAccessType.Readable)
                     param.uiIndex = uiReadAccessIndex++;
                 else
                     param.uiIndex = uiWriteAccessIndex++;

@@ -735,7 +735,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.Controls
                     // A database entry for sub 0 whose default-value attribute equals the enum's
                     // default value blocks the update. With no database or no entry, the update is
                     // allowed.
-                    if (entry.eDefaultValueAttribute == default(EDSDefaultValueAttributes))
+                    if (entry.eDefaultValueAttribute == default(ValueAttribute))
                     {
                         defaultValueAllowed = false;
                     }

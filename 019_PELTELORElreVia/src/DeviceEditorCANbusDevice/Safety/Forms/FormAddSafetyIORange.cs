@@ -115,7 +115,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.Forms {
             // Each SRDO owned by the configuration blocks a full 8-byte telegram, so it is counted
             // as a gap.
             foreach(SRDOObject obj in info.lSRDOList.Values) {
-                if (obj.eOwner == SRDOObjectOwner.CONFIGURATION) {
+                if (obj.eOwner == ObjectOwner.User) {
                     uiSrdoGaps++;
                 }
             }

@@ -61,7 +61,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.IoRange
                 // output or safe input icon.
                 if (data != null)
                     res = new IconLabelTreeTableViewCellData(
-                       ItemData.IOType == Safety.IoRanges.SafetyIoRange.IOType.Output ? IconHelper.s_imgSafeOutputChannel : IconHelper.s_imgSafeInputChannel,
+                       ItemData.IOType == DeviceEditorCANbusDevice.IoRanges.IoRangeType.Output ? IconHelper.s_imgSafeOutputChannel : IconHelper.s_imgSafeInputChannel,
                        data.Label);
             }
 

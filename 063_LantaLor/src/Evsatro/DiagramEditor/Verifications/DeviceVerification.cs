@@ -16,8 +16,9 @@ namespace Evsatro.DiagramEditor.Verifications
 
     /// <summary>
     /// The diagram editor's device verification (a system instance): it runs the rules of the
-    /// device data of the project's configuration before and after each compile, when a project
-    /// has been loaded, and when a device is added or removed. Errors become compile messages;
+    /// device data of the project's configuration and the plug-ins' project verifiers before and
+    /// after each compile, the device rules also when a project has been loaded, and when a device
+    /// is added or removed. Errors become compile messages;
     /// the library layout the rules set is kept per project.
     /// </summary>
     [TypeGuid("{0E5B3C2D-6A41-4F7E-8E9B-2C063A1D7F15}")]
@@ -62,6 +63,20 @@ namespace Evsatro.DiagramEditor.Verifications
             foreach (IVerifiableOnCompilation device in Devices<IVerifiableOnCompilation>(projectHandle))
             {
                 device.Verify(verifier, afterCompile);
+            }
+
+            // The plug-ins' project verifiers run after the devices' rules.
+            foreach (Type type in ComponentManager.Singleton.FindImplementations(typeof(IProjectVerifier)))
+            {
+                IProjectVerifier projectVerifier = (IProjectVerifier)ComponentManager.Singleton.Instantiate(type);
+                if (afterCompile)
+                {
+                    projectVerifier.VerifyAfterCompile(verifier);
+                }
+                else
+                {
+                    projectVerifier.VerifyBeforeCompile(verifier);
+                }
             }
 
             Report(projectHandle, verifier);

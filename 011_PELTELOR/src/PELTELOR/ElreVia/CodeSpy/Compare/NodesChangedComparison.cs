@@ -448,7 +448,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Compare
         private static List<STCodeLine> GetDeclaration(ILMCompiledApplicationSet cc, ISignature sign)
         {
             ESTDisplayOptions options = ESTDisplayOptions.All;
-            EEditorPosition pos = EEditorPosition.Undefined;
+            DetailViews.Signature.EEditorPosition pos = DetailViews.Signature.EEditorPosition.Undefined;
             return STCodeController.ProcessDeclaration(sign, cc, options, ref pos);
         }
 

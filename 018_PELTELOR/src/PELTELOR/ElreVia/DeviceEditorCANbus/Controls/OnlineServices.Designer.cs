@@ -454,7 +454,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.Controls
 
             try
             {
-                IObject idcObject = APEnvironment.ObjectMgr.GetObjectToRead(_editor.ConnectorEditorFrame.Editor.ProjectHandle, _editor.ConnectorEditorFrame.Editor.ObjectGuid);
+                IMetaObject idcObject = APEnvironment.ObjectMgr.GetObjectToRead(_editor.ConnectorEditorFrame.Editor.ProjectHandle, _editor.ConnectorEditorFrame.Editor.ObjectGuid);
                 IDeviceObject deviceObject = PELTELOR.ElreVia.CANopenCommon.DeviceObjectHelper.GetDeviceObject(idcObject);
                 if (deviceObject == null)
                 {

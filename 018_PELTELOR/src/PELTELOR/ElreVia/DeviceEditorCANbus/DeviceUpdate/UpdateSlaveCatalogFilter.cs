@@ -111,7 +111,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.DeviceUpdate
                     doNotShowDevice = false;
                     return false;
                 }
-                IInfo info = APEnvironment.DeviceMgr.CreateInfo(mos.ProjectHandle, mos.ObjectGuid);
+                IDeviceManagerInfo info = APEnvironment.DeviceMgr.CreateInfo(mos.ProjectHandle, mos.ObjectGuid);
 
                 IDeviceObject device = info.Object as IDeviceObject;
 

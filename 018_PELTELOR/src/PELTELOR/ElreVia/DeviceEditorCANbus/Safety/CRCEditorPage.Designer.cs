@@ -65,7 +65,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.Safety
             this._CRCView.ShowPlusMinus = true;
             this._CRCView.ShowRootLines = false;
             this._CRCView.ToggleOnDblClk = false;
-            this._CRCView.AfterEditAccepted += new Controls.Controls.TreeTableViewEditEventHandler(this._CRCView_AfterEditAccepted);
+            this._CRCView.AfterEditAccepted += new PELTELOR.ElreVia.Controls.Controls.TreeTableViewEditEventHandler(this._CRCView_AfterEditAccepted);
             // 
             // _btFixAllCRCs
             // 

@@ -27,10 +27,10 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.Safety
             // so zero and one SRDO give the same limit.
             uint iTxMax = 0;
             if (stat.TxSRDOCount != 0)
-                iTxMax = stat.TxSRDOCount - 1;
+                iTxMax = (uint)(stat.TxSRDOCount - 1);
             uint iRxMax = 0;
             if (stat.RxSRDOCount != 0)
-                iRxMax = stat.RxSRDOCount - 1;
+                iRxMax = (uint)(stat.RxSRDOCount - 1);
 
             IMetaObjectStub stub = APEnvironment.ObjectMgr.GetMetaObjectStub(ProjectHandle, Application);
             Guid GuidLibMan = CANHelper.GetLibraryManagerGuid(ProjectHandle, Application);

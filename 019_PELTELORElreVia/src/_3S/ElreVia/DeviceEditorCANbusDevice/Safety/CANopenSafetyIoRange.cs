@@ -57,6 +57,20 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety
 
         public static readonly UInt32 SRDO_DIRECTION_ID = 10;
 
+        /// <summary>
+        /// The SRDO communication objects 0x1301..0x1340; their parameter ids are the index shifted left by 12.
+        /// </summary>
+        public const int SRDO_BASE_IDX = 0x1301;
+
+        public const int SRDOMAX_IDX = 0x1340;
+
+        public const int SRDO_INDEX_BITSHIFT = 12;
+
+        /// <summary>
+        /// Tag of the safe I/O channel parameters: 0x1000'0000 + 0x0001, the object index and sub-index above it.
+        /// </summary>
+        public const uint CANOPENSAFETY_PDO_BASETAG_1 = 0x10000001;
+
         #endregion
     }
 

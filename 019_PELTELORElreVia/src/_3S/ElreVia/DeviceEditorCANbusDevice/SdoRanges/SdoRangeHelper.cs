@@ -116,6 +116,32 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.SdoRanges
             }
         }
         
+        /// <summary>
+        /// Writes the ranges into the connector as ReadConfig reads them back: the readable ones from
+        /// CAN_DEVICE_READPARAMRANGESTARTID and the writeable ones from CAN_DEVICE_WRITEPARAMRANGESTARTID on; the
+        /// parameters left behind the last range of a block are removed.
+        /// </summary>
+        private void SaveToConnector(IConnector conToModify)
+        {
+            IConverterToIEC conv = APEnvironment.LanguageModelMgr.GetConverterToIEC(false, false, DisplayMode.Decimal);
+            foreach (SdoAccessType access in new[] { SdoAccessType.Readable, SdoAccessType.Writeable })
+            {
+                long lId = access == SdoAccessType.Readable ? CANConstants.CAN_DEVICE_READPARAMRANGESTARTID : CANConstants.CAN_DEVICE_WRITEPARAMRANGESTARTID;
+                foreach (SDOParameter range in SDORanges.FindAll(r => r.AccessType == access))
+                {
+                    IoRanges.IoRangeHelper.WriteRange(conToModify, lId++, "localTypes:Struct_ParameterRange", new Dictionary<string, string>
+                    {
+                        { "RangeName", conv.GetSingleByteString(range.stRangeName ?? string.Empty) },
+                        { "DataType", conv.GetSingleByteString(range.stDatatype ?? string.Empty) },
+                        { "Count", range.nCount.ToString() },
+                        { "ODIndex", range.uiIndex.ToString() }
+                    });
+                }
+                while (conToModify.HostParameterSet.Contains(lId))
+                    conToModify.HostParameterSet.RemoveParameter(lId++);
+            }
+        }
+
         public void SaveConfig(IConnector conToModify)
         {
             // The object dictionary is rebuilt before the connector is written.

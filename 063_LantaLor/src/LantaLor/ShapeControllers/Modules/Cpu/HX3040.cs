@@ -32,5 +32,13 @@ namespace LantaLor.ShapeControllers.Modules.Cpu
         {
             get { return typeof(HX3040Data); }
         }
+
+        /// <summary>
+        /// Gets the identification id of the HX3040 in the device repository.
+        /// </summary>
+        public override string DeviceId
+        {
+            get { return "074B HX3040"; }
+        }
     }
 }

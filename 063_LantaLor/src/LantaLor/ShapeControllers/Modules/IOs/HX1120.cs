@@ -14,5 +14,13 @@ namespace LantaLor.ShapeControllers.Modules.IOs
         {
             get { return DeviceBuilderHadron.HadronFamilyId; }
         }
+
+        /// <summary>
+        /// Gets the identification id of the HX1120 in the device repository.
+        /// </summary>
+        public override string DeviceId
+        {
+            get { return "074B HX1120"; }
+        }
     }
 }

@@ -32,5 +32,13 @@ namespace LantaLor.ShapeControllers.Modules.PowerSupply
         {
             get { return typeof(HX8300Data); }
         }
+
+        /// <summary>
+        /// Gets the identification id of the HX8300 in the device repository.
+        /// </summary>
+        public override string DeviceId
+        {
+            get { return "074B HX8300"; }
+        }
     }
 }

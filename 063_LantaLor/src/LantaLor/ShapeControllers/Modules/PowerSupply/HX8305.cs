@@ -32,5 +32,13 @@ namespace LantaLor.ShapeControllers.Modules.PowerSupply
         {
             get { return typeof(HX8305Data); }
         }
+
+        /// <summary>
+        /// Gets the identification id of the HX8305 in the device repository.
+        /// </summary>
+        public override string DeviceId
+        {
+            get { return "074B HX8305"; }
+        }
     }
 }

@@ -10,7 +10,7 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.CodeSpy.DetailViews.CompiledApplicationSet
 {
-    public partial class LMCompiledApplicationSetDetailsView : ContextMenuSupportingCodeSpyView,
+    public partial class LMCompiledApplicationSetDetailsView : ContextMenuSupportingCodeSpyView, IView,
         ILMPouSetDetailsView, ILMCompiledApplicationSetDetailsModelListener, ISegmentsControlListener
     {
         String _stCaption = ""; //the caption that the view has in the views window

@@ -789,6 +789,17 @@ namespace PELTELOR.ElreVia.CodeSpy.DetailViews.Signature
       }
     }
 
+    /// <summary>
+    /// The compiled POU of the signature in the precompile context that holds it (that of the application when none does), or null.
+    /// </summary>
+    private static ICompiledPOU TryGetPrecompileCPOU(ILMCompiledApplicationSet compiledApplSet, ISignature signature)
+    {
+      IPreCompileContext precom = APEnvironment.LanguageModelMgr.GetPrecompileContextOfSignature(signature);
+      if (precom == null && compiledApplSet != null)
+        precom = APEnvironment.LanguageModelMgr.GetPrecompileContext(compiledApplSet.ApplicationGuid);
+      return precom?.GetCompiledPOU(signature.ObjectGuid);
+    }
+
     private static void ProcessUserdefType(STWriterHelper stwriter, IType @var)
     {
       IUserdefType2 type = @var as IUserdefType2;

@@ -34,8 +34,8 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
                 iCase |= 0x2;
             if (bL)
                 iCase |= 0x1;
-            string Rt     = GetRt(uiInstruction);
-            string Rt2    = GetRt2(uiInstruction);
+            string Rt     = GetRt(uiInstruction, false);
+            string Rt2    = GetRt2(uiInstruction, false);
             string Rt_32    = GetRt(uiInstruction, true);
             string Rt2_32   = GetRt2(uiInstruction, true);
             string S_Rt     = GetFPURt(uiInstruction, FPUSize.S);
@@ -248,7 +248,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
             // imm9 is printed as a byte offset exactly as read, with no scaling by access size.
             // This is unlike the pair form above.
             int imm9              = GetImm9(uiInstruction);
-            string Rt             = GetRt(uiInstruction);
+            string Rt             = GetRt(uiInstruction, false);
             string Rt_64          = GetRt(uiInstruction, true);
             string B_Rt           = GetFPURt(uiInstruction, FPUSize.B);
             string H_Rt           = GetFPURt(uiInstruction, FPUSize.H);
@@ -387,7 +387,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
             if (bV)
                 uiCase |= 0x4;
             uiCase |= opc;
-            string Rt     = GetRt(uiInstruction);
+            string Rt     = GetRt(uiInstruction, false);
             string Rt_64  = GetRt(uiInstruction, true);
             string B_Rt   = GetFPURt(uiInstruction, FPUSize.B);
             string H_Rt   = GetFPURt(uiInstruction, FPUSize.H);

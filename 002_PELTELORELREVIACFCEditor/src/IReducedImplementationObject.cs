@@ -1,8 +1,0 @@
-using System;
-
-namespace PELTELOR.ElreVia.CFCEditor
-{
-    public interface IReducedImplementationObject
-    {
-    }
-}

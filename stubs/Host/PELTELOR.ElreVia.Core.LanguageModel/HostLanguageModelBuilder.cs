@@ -1,0 +1,20 @@
+// Stands in for the host framework's language model builder: it makes the simple types of the host's compiled types.
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public class HostLanguageModelBuilder : ILanguageModelBuilder
+	{
+		public ICompiledType CreateSimpleType(TypeClass typeClass)
+		{
+			return new HostCompiledType(typeClass);
+		}
+
+		/// <summary>
+		/// An integer literal of the type, written as the converter to IEC writes it.
+		/// </summary>
+		public IExpression CreateLiteralExpression(ISourcePosition position, long lValue, TypeClass typeClass)
+		{
+			return new HostParser.LiteralExpression(new HostConverterToIEC().GetInteger(lValue, typeClass), lValue, null);
+		}
+	}
+}

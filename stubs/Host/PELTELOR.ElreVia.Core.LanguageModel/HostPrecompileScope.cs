@@ -1,0 +1,59 @@
+// Stands in for the host framework's precompile scope: what an application's precompile context declares, as the stand-in's build gives
+// it (the signatures of the application's objects by name, and the variables set on them); objects' own declarations are not read.
+using System;
+using System.Linq;
+
+namespace PELTELOR.ElreVia.Core.LanguageModel
+{
+	public class HostPrecompileScope : IPrecompileScope6
+	{
+		private readonly HostPreCompileContext _context;
+
+		public HostPrecompileScope(HostPreCompileContext context, Guid objectGuid)
+		{
+			_context = context;
+			ObjectGuid = objectGuid;
+		}
+
+		/// <summary>
+		/// The object the scope is made for; Guid.Empty for the global scope.
+		/// </summary>
+		public Guid ObjectGuid { get; }
+
+		public IScope GlobalScope => ObjectGuid == Guid.Empty ? this : new HostPrecompileScope(_context, Guid.Empty);
+
+		public ISignature this[int nSignatureId] => _context.Signatures.FirstOrDefault(s => s.Id == nSignatureId);
+
+		public ISignature[] FindSignature(string stName) => _context.FindSignature(stName);
+
+		public IVariable[] FindVariable(string stName) =>
+			_context.Signatures.SelectMany(s => s.All ?? new IVariable[0]).Where(v => string.Equals(v.Name, stName, StringComparison.OrdinalIgnoreCase)).ToArray();
+
+		/// <summary>
+		/// Each signature and each of its variables, by name.
+		/// </summary>
+		public IIdentifierInfo[] GetAllDeclarations() =>
+			_context.Signatures.SelectMany(s => new[] { new HostIdentifierInfo(s.OrgName, s, null) }.Concat((s.All ?? new IVariable[0]).Select(v => new HostIdentifierInfo(v.OrgName, s, v)))).ToArray();
+
+		/// <summary>
+		/// The declared variables the expression names, written bare or behind the name of their signature (as GVL.x).
+		/// </summary>
+		public IIdentifierInfo[] GetIdentifierInfo(string stExpression) =>
+			GetAllDeclarations().Where(i => i.Variable != null && (string.Equals(i.Name, stExpression.Trim(), StringComparison.OrdinalIgnoreCase)
+				|| string.Equals(i.Signature.OrgName + "." + i.Name, stExpression.Trim(), StringComparison.OrdinalIgnoreCase))).ToArray();
+
+		public ISignature FindSignatureGlobal(string stName) => _context.GetSignature(stName);
+
+		public ISignature FindSignatureGlobal(IExpression expression) => expression == null ? null : FindSignatureGlobal(expression.ToString());
+
+		public ISignature FindSignatureGlobal(IExpression expression, ref string stMessage) => FindSignatureGlobal(expression?.ToString() ?? string.Empty, ref stMessage);
+
+		public ISignature FindSignatureGlobal(string stName, ref string stMessage)
+		{
+			ISignature signature = FindSignatureGlobal(stName);
+			if (signature == null)
+				stMessage = "Unknown type: '" + stName + "'";
+			return signature;
+		}
+	}
+}

@@ -1,0 +1,29 @@
+// Stands in for the host framework's Flags (the NWL object's flags of a network item: negation, edges, set/reset, jump, return).
+using System;
+
+namespace PELTELOR.ElreVia.NWLObject
+{
+	public class Flags : IFlags2, ICloneable
+	{
+		public bool Negation { get; set; }
+
+		public bool Negation2 { get; set; }
+
+		public bool Rtrig { get; set; }
+
+		public bool Ftrig { get; set; }
+
+		public bool Set { get; set; }
+
+		public bool Reset { get; set; }
+
+		public bool Jump { get; set; }
+
+		public bool Return { get; set; }
+
+		public object Clone()
+		{
+			return MemberwiseClone();
+		}
+	}
+}

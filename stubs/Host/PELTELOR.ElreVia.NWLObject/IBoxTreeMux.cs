@@ -1,0 +1,12 @@
+// Stands in for the host framework's IBoxTreeMux (the NWL object's box-tree model).
+using System;
+using System.Collections.Generic;
+using PELTELOR.ElreVia.Core.LanguageModel;
+
+namespace PELTELOR.ElreVia.NWLObject
+{
+	public interface IBoxTreeMux : IBoxTree
+	{
+
+	}
+}

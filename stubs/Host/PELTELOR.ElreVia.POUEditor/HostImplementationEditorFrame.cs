@@ -1,0 +1,91 @@
+// Stands in for the host framework's editor of an object with a declaration and an implementation (POU, action, method, property accessor, transition): a plain window that shows the implementation editor it is given; it has no declaration editor.
+using System;
+using System.Windows.Forms;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
+
+namespace PELTELOR.ElreVia.POUEditor
+{
+	public abstract class HostImplementationEditorFrame : UserControl, IEditor, IEditorView
+	{
+		private IMetaObject _toModify;
+
+		private static IObjectManager ObjectManager => ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+
+		/// <summary>
+		/// The editor of the implementation part; it reads and writes the object through this frame.
+		/// </summary>
+		public IEditorView ImplementationEditor { get; private set; }
+
+		public void Initialize(IEditorView implementationEditor)
+		{
+			ImplementationEditor = implementationEditor;
+			Control control = implementationEditor?.Control;
+			if (control != null)
+			{
+				control.Dock = DockStyle.Fill;
+				Controls.Add(control);
+			}
+		}
+
+		public int ProjectHandle { get; private set; }
+
+		public Guid ObjectGuid { get; private set; }
+
+		public Control Control => this;
+
+		public IEditor Editor => this;
+
+		public string Caption => ObjectManager.GetMetaObjectStub(ProjectHandle, ObjectGuid)?.Name;
+
+		/// <summary>
+		/// Opens the object: the implementation editor then reads it through this frame.
+		/// </summary>
+		public void SetObject(int nProjectHandle, Guid objectGuid)
+		{
+			ProjectHandle = nProjectHandle;
+			ObjectGuid = objectGuid;
+			_toModify = null;
+			ImplementationEditor?.Editor?.Reload();
+		}
+
+		public IMetaObject GetObjectToRead()
+		{
+			return _toModify ?? ObjectManager.GetObjectToRead(ProjectHandle, ObjectGuid);
+		}
+
+		public IMetaObject GetObjectToModify()
+		{
+			if (_toModify == null)
+				_toModify = ObjectManager.GetObjectToModify(ProjectHandle, ObjectGuid);
+			return _toModify;
+		}
+
+		/// <summary>
+		/// The object being modified is stored back in the project when committed.
+		/// </summary>
+		public void Save(bool bCommit)
+		{
+			if (_toModify != null && bCommit)
+				ObjectManager.SetObject(_toModify, true);
+			_toModify = null;
+		}
+
+		public void Reload()
+		{
+			_toModify = null;
+			ImplementationEditor?.Editor?.Reload();
+		}
+
+		public bool CanExecuteStandardCommand(Guid commandGuid)
+		{
+			return ImplementationEditor != null && ImplementationEditor.CanExecuteStandardCommand(commandGuid);
+		}
+
+		public void ExecuteStandardCommand(Guid commandGuid)
+		{
+			ImplementationEditor?.ExecuteStandardCommand(commandGuid);
+		}
+	}
+}
