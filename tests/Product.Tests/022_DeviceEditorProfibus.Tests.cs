@@ -350,6 +350,31 @@ namespace Product.Tests
 			});
 		}
 
+		[Fact]
+		public void DeviceUpdate_TakesTheModulesToTheNewGsdsModulesOfTheSameIndex()
+		{
+			StartController();
+			WithBus(new[] { CompactSlave }, (handle, master, slaves) =>
+			{
+				// The newer GSD (revision 3) gives its modules reference numbers, which make their ids.
+				IDeviceIdentification newer = Install(CompactSlave.Replace("GSD_Revision=1", "GSD_Revision=3").Replace("Software_Release=\"1\"", "Software_Release=\"2\"")
+					.Replace("0x10\nEndModule", "0x10\n5\nEndModule").Replace("0x20\nEndModule", "0x20\n6\nEndModule"), "newer.gsd");
+				try
+				{
+					Guid module = Get<IObjectManager>().GetMetaObjectStub(handle, slaves[0]).SubObjectGuids.Single();
+					string stIndex = ((IModuleIdentification)DeviceOf(handle, module).DeviceIdentification).ModuleId;
+					ICommand update = ComponentManager.Singleton.CreateInstance<ICommand>(new Guid("{361c88a2-559e-4893-9fc5-c2fc635dcbc4}"));
+					update.ExecuteBatch(handle.ToString(), newer.Type.ToString(), newer.Id, newer.Version, slaves[0].ToString());
+					IModuleIdentification updated = (IModuleIdentification)DeviceOf(handle, module).DeviceIdentification;
+					Assert.Equal((newer.Version, stIndex == "0" ? "1234_5" : "1234_6"), (updated.Version, updated.ModuleId));
+				}
+				finally
+				{
+					Uninstall(newer);
+				}
+			});
+		}
+
 		private static bool s_bControllerStarted;
 
 		private static void StartController()

@@ -107,20 +107,23 @@ namespace Product.Tests
 		}
 	
 
-		// The native and the GSD converter (022) install their files; a file that is no device description fails the run.
+		// The native, the EDS (031) and the GSD converter (022) install their files; a file that is no device description fails the run.
 		[Fact]
 		public void ImportDevices_HandsEachFileToTheConverterOfItsOption()
 		{
-			string name = "ipmcli2" + Guid.NewGuid().ToString("N"), devdesc = Path.Combine(folder, "cpu.devdesc.xml"), gsd = Path.Combine(folder, "slave.gsd"), bad = Path.Combine(folder, "bad.devdesc.xml");
+			string name = "ipmcli2" + Guid.NewGuid().ToString("N"), devdesc = Path.Combine(folder, "cpu.devdesc.xml"), gsd = Path.Combine(folder, "slave.gsd"), eds = Path.Combine(folder, "adapter.eds"), bad = Path.Combine(folder, "bad.devdesc.xml");
 			File.WriteAllText(devdesc, "<DeviceDescription><Device><DeviceIdentification><Type>4096</Type><Id>1000 0009</Id><Version>1.0</Version></DeviceIdentification>" +
 				"<DeviceInfo><Name>Cpu</Name></DeviceInfo></Device></DeviceDescription>");
 			File.WriteAllText(gsd, "#Profibus_DP\nGSD_Revision=1\nVendor_Name=\"Maker\"\nModel_Name=\"Compact IO\"\nRevision=\"V1.0\"\nIdent_Number=0x1234\nProtocol_Ident=0\n" +
 				"Station_Type=0\nHardware_Release=\"1\"\nSoftware_Release=\"1\"\n9.6_supp=1\nMaxTsdr_9.6=60\nModular_Station=0\nModule=\"8 DI\" 0x10\nEndModule\n");
+			File.WriteAllText(eds, "[Device]\n  VendCode = 1;\n  VendName = \"Maker\";\n  ProdType = 0x0C;\n  ProdCode = 7;\n  MajRev = 1;\n  MinRev = 2;\n  ProdName = \"Adapter\";\n" +
+				"[Device Classification]\n  Class1 = EtherNetIP;\n");
 			File.WriteAllText(bad, "no xml");
 			try
 			{
-				var result = Run("importdevices", "-profile:" + name, "-devdesc:" + devdesc, "-gsd:" + gsd);
+				var result = Run("importdevices", "-profile:" + name, "-devdesc:" + devdesc, "-eds:" + eds, "-gsd:" + gsd);
 				Assert.Equal(0, result.Code);
+				Assert.Contains("Importing " + eds, result.Out);
 				Assert.Contains("Importing " + gsd, result.Out);
 				Assert.DoesNotContain("ERROR", result.Out);
 				var failed = Run("importdevices", "-profile:" + name, "-devdesc:" + bad + ";" + devdesc);

@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core.Device;
 
 namespace PELTELOR.ElreVia.DeviceObject
 {
-	public class HostDeviceDescription : IDeviceDescription
+	public class HostDeviceDescription : IDeviceDescription6
 	{
 		public HostDeviceDescription(IDeviceIdentification deviceIdentification, IDeviceInfo deviceInfo)
 		{
@@ -36,6 +36,18 @@ namespace PELTELOR.ElreVia.DeviceObject
 		public bool HideInCatalogue => Root != null && (string)DeviceElement(Root).Attribute("hideInCatalogue") == "true";
 
 		public IConnectorCollection Connectors => Root == null ? null : new HostConnectorCollection(DeviceElement(Root), null);
+
+		/// <summary>
+		/// The version of the converter that made the description, as its builder wrote it; null for one that does not say.
+		/// </summary>
+		public Version ImportPluginVersion
+		{
+			get
+			{
+				Version version;
+				return Root != null && Version.TryParse((string)Root.Attribute("importPluginVersion"), out version) ? version : null;
+			}
+		}
 
 		/// <summary>
 		/// A copy of the description's XML for a new device.

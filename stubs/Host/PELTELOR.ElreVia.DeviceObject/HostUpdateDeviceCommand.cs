@@ -2,6 +2,7 @@
 // version, "-M=" and the module id (when given), and the device's object guid. The device gets a copy of the new description; for each
 // of its connectors the device-update factories that match it are started, merge each parameter the device had before into the new one
 // (a parameter no factory merges keeps its old value) or add a new one, and are ended; the device manager then tells that it was updated.
+// The modules of the device's old description below it follow it to the new description.
 using System;
 using System.Drawing;
 using System.Globalization;
@@ -58,6 +59,29 @@ namespace PELTELOR.ElreVia.DeviceObject
 			Update((HostDeviceObject)meta.Object, deviceId, description);
 			objectManager.SetObject(meta, true);
 			(ComponentManager.Singleton.GetSystemInstance<IDeviceManager>() as HostDeviceManager)?.RaiseDeviceUpdated(new DeviceEventArgs(nProjectHandle, meta.ObjectGuid, deviceId));
+			UpdateModules(nProjectHandle, meta.ObjectGuid, oldId, deviceId);
+		}
+
+		/// <summary>
+		/// The devices below the updated one that are modules of its old description are updated to the same module of the new one, or to
+		/// the module that a registered update-ID provider names instead.
+		/// </summary>
+		private void UpdateModules(int nProjectHandle, Guid objectGuid, IDeviceIdentification oldId, IDeviceIdentification newId)
+		{
+			IObjectManager objectManager = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			IDeviceRepository repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository>();
+			IUpdateDeviceIDProvider[] providers = ComponentManager.Singleton.FindImplementations(typeof(IUpdateDeviceIDProvider))
+				.Select(t => (IUpdateDeviceIDProvider)ComponentManager.Singleton.Instantiate(t)).ToArray();
+			foreach (Guid child in objectManager.GetMetaObjectStub(nProjectHandle, objectGuid).SubObjectGuids)
+			{
+				IModuleIdentification module = (objectManager.GetObjectToRead(nProjectHandle, child).Object as IDeviceObject)?.DeviceIdentification as IModuleIdentification;
+				if (module == null || module.Type != oldId.Type || module.Id != oldId.Id || module.Version != oldId.Version)
+					continue;
+				IDeviceIdentification defaultId = repository.CreateModuleIdentification(newId.Type, newId.Id, newId.Version, module.ModuleId);
+				IModuleIdentification targetId = (providers.Select(p => p.GetTargetDeviceID(nProjectHandle, child, defaultId)).FirstOrDefault(id => id != null) ?? defaultId) as IModuleIdentification;
+				if (targetId != null && repository.GetDevice(targetId) != null)
+					ExecuteBatch(nProjectHandle.ToString(CultureInfo.CurrentCulture), targetId.Type.ToString(CultureInfo.CurrentCulture), targetId.Id, targetId.Version, "-M=" + targetId.ModuleId, child.ToString());
+			}
 		}
 
 		private static void Update(HostDeviceObject device, IDeviceIdentification deviceId, HostDeviceDescription description)
