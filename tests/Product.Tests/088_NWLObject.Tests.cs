@@ -154,6 +154,25 @@ namespace Product.Tests
 			Assert.Equal(new[] { "__ImpVar" + jmp.Id, "__ImpVar" + network.Id }, names);
 		}
 
+		// A network calling the block instance t1 (its output Q to q) and a network assigning a AND b to x, compiled to ST.
+		[Fact]
+		public void ImplementationSnippet_CompilesABoxCallAndAnAssignment()
+		{
+			var body = CreateFbdBody("PLC_PRG", "PROGRAM PLC_PRG\r\nVAR\r\nEND_VAR\r\n");
+			var network = new Network();
+			network.AppendTree(new BoxTreeBox("TON", Operator.Call, new Operand("t1"), new IBoxTree[] { new BoxTreeOperand(new Operand("a")), new BoxTreeOperand(new Operand("pt")) },
+				new ParamList(new[] { "IN", "PT" }, null), new ParamList(new[] { "Q", "ET" }, null), new OperandList(new Operand("q"), null)));
+			body.AppendNetwork(network);
+			network = new Network();
+			var and = new BoxTreeBox("AND", Operator.None, null, new IBoxTree[] { new BoxTreeOperand(new Operand("a")), new BoxTreeOperand(new Operand("b")) }, null, null, null);
+			network.AppendTree(new BoxTreeAssign(and, new OperandList(new Operand("x"))));
+			body.AppendNetwork(network);
+			string st = WithCompilerVersion(new Version(3, 5, 16, 0), () => body.GetImplementationSnippet());
+			Remove(body);
+
+			Assert.Equal("t1(IN := a, PT := pt);\r\nq := t1.Q;\r\nx := a AND b;\r\n", st);
+		}
+
 		private class Reporter : IPLCopenXMLExportReporter, IPLCopenXMLImportReporter
 		{
 			public readonly List<string> Messages = new List<string>();

@@ -242,6 +242,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                     pnConfig.slaveDevices.Add(slaveConfig);
                 }
             }
+            pnConfig.IsIRT = pnConfig.slaveDevices.Exists(s => s.IsIRT && !s.exclude);
             pnConfig.UpdateIndex();
             return pnConfig;
         }
@@ -263,6 +264,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
         internal void ReloadSlaveData(IDeviceManagerInfo slaveInfo, IConnector connector, SlaveConfig slaveConfig)
         {
             LoadDevice(slaveInfo, slaveConfig, connector);
+            slaveConfig.exclude = APEnvironment.LanguageModelMgr.IsExcludedFromBuild(slaveInfo.ProjectHandle, slaveInfo.ObjectGuid);
             SlaveData.LoadSlaveData(connector, slaveConfig);
             slaveConfig.hasExplicitCon = slaveInfo.FindConnectors((int)ConnectorClass.PROFINETModule, ConnectorRole.Parent).Any(c => c.IsExplicit);
             slaveConfig.submoduleDevices = new List<SubmoduleConfig>();
@@ -623,10 +625,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                 new PortConfigValidator().Validate(station, results);
             }
             new TopologyValidator().Validate(pnConfig, results);
-            if (pnConfig.IsIRT)
-            {
-                new IRTConfigValidator().Validate(pnConfig, results);
-            }
+            new IRTConfigValidator().Validate(pnConfig, results);
 
             List<CompileError> errors = new List<CompileError>();
             foreach (ValidationResult result in results)

@@ -29,6 +29,8 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
             slaveConfig.slaveParams.ReductionRatio = ConfigManager.GetParamUShort(connector, ConfigParamID.reductionRatioID, 1);
             slaveConfig.slaveParams.WatchdogInterval = ConfigManager.GetParamUShort(connector, ConfigParamID.watchdogID, 3);
             slaveConfig.slaveParams.RTClass = ConfigManager.GetParamUShort(connector, ConfigParamID.rtClassID, 1);
+            // RT class 3 is isochronous (IRT) communication.
+            slaveConfig.IsIRT = slaveConfig.slaveParams.RTClass == 3;
         }
 
         internal static void UpdateSlaveIdentification(IConnector connector, SlaveIdentification identification)

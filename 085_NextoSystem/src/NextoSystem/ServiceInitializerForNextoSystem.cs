@@ -20,6 +20,9 @@ namespace NextoSystem
             builder.ScopedServices
                 .Add<INextoFinder>(services => services.GetService<INextoFinderFactory>().Create<INextoTag>())
                 .Add<IGetNextoCpuComConnectors, GetNextoCpuComConnectors>();
+
+            builder.TransientServices
+                .AddAs<TargetWizard.ITargetWizardAction>().Service<Wizard.Actions.TargetWizardActionForNextoSystem>();
         }
     }
 }

@@ -20,9 +20,23 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		public bool IsInteger => new HostTypeInfo().IsInteger(Class);
 
-		public int Size(IScope scope) => 0;
+		/// <summary>
+		/// The size in bytes of a basic type (a STRING of the default length 80 with its terminator); 0 for other types.
+		/// </summary>
+		public int Size(IScope scope) => (int)Class < s_sizes.Length ? s_sizes[(int)Class] : 0;
 
 		private static readonly string[] s_names = { "NONE", "VOID", "BOOL", "BIT", "BYTE", "WORD", "DWORD", "LWORD", "SINT", "INT", "DINT", "LINT", "USINT", "UINT", "UDINT", "ULINT", "REAL", "LREAL", "STRING", "WSTRING", "TIME", "TOD", "DATE", "DT", "LTIME", "LTOD", "LDATE", "LDT" };
+
+		private static readonly int[] s_sizes = { 0, 0, 1, 1, 1, 2, 4, 8, 1, 2, 4, 8, 1, 2, 4, 8, 4, 8, 81, 162, 4, 4, 4, 4, 8, 8, 8, 8 };
+
+		/// <summary>
+		/// The basic type of the IEC name (as WORD); null for any other name.
+		/// </summary>
+		public static HostCompiledType FromName(string stName)
+		{
+			int nIndex = System.Array.FindIndex(s_names, name => string.Equals(name, stName, System.StringComparison.OrdinalIgnoreCase));
+			return nIndex > 1 ? new HostCompiledType((TypeClass)nIndex) : null;
+		}
 
 		/// <summary>
 		/// The IEC name of a basic type (as WORD); other types by their class.

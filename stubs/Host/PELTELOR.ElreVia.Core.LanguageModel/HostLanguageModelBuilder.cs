@@ -2,7 +2,7 @@
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public class HostLanguageModelBuilder : ILanguageModelBuilder
+	public partial class HostLanguageModelBuilder : ILanguageModelBuilder5
 	{
 		public ICompiledType CreateSimpleType(TypeClass typeClass)
 		{

@@ -8,7 +8,7 @@ using PELTELOR.ElreVia.Core.Objects;
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	[SystemInterface("PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager")]
-	public class HostLanguageModelManager : ILanguageModelManager, ILanguageModelManager6, ILanguageModelManager10, ILanguageModelManager15, ILanguageModelManager16, ILanguageModelManager17, ILanguageModelManager22, ILanguageModelManager25, ILanguageModelManager27, ILanguageModelManager30
+	public class HostLanguageModelManager : ILanguageModelManager, ILanguageModelManager6, ILanguageModelManager10, ILanguageModelManager15, ILanguageModelManager16, ILanguageModelManager17, ILanguageModelManager22, ILanguageModelManager25, ILanguageModelManager27, ILanguageModelManager28, ILanguageModelManager30
 	{
 		public List<ILanguageModelProvider> LanguageModels { get; } = new List<ILanguageModelProvider>();
 
@@ -498,6 +498,106 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		public int CalculatePointerSize(Guid applicationGuid)
 		{
 			return IntPtr.Size;
+		}
+
+		/// <summary>
+		/// The name of the application object in the primary project; null when there is none.
+		/// </summary>
+		public string GetApplicationNameByGuid(Guid applicationGuid)
+		{
+			IProject project = ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects.PrimaryProject;
+			IObjectManager objectManager = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			return project != null && objectManager.ExistsObject(project.Handle, applicationGuid) ? objectManager.GetMetaObjectStub(project.Handle, applicationGuid).Name : null;
+		}
+
+		/// <summary>
+		/// The application of that name below the device of that name, among the applications with a compile context.
+		/// </summary>
+		public Guid GetCompileContextGuidByName(string stApplicationName, string stDeviceName)
+		{
+			IProject project = ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects.PrimaryProject;
+			IObjectManager objectManager = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			foreach (Guid applicationGuid in CompileContexts.Keys)
+			{
+				if (project == null || !objectManager.ExistsObject(project.Handle, applicationGuid))
+					continue;
+				IMetaObjectStub application = objectManager.GetMetaObjectStub(project.Handle, applicationGuid);
+				IMetaObjectStub device = objectManager.ExistsObject(project.Handle, application.ParentObjectGuid) ? objectManager.GetMetaObjectStub(project.Handle, application.ParentObjectGuid) : null;
+				if (string.Equals(application.Name, stApplicationName, StringComparison.OrdinalIgnoreCase) && (stDeviceName == null || (device != null && string.Equals(device.Name, stDeviceName, StringComparison.OrdinalIgnoreCase))))
+					return applicationGuid;
+			}
+			return Guid.Empty;
+		}
+
+		ICompileContext[] ILanguageModelManager28.CompileContexts
+		{
+			get { return CompileContexts.Values.ToArray(); }
+		}
+
+		/// <summary>
+		/// The attributes that the plug-ins registered for declarations.
+		/// </summary>
+		public List<IAttribute> Attributes { get; } = new List<IAttribute>();
+
+		public IEnumerable<IAttribute> RegisteredAttributes => Attributes;
+
+		/// <summary>
+		/// Checks the application's objects by building it in the primary project.
+		/// </summary>
+		public void CheckAllApplicationObjects(Guid applicationGuid)
+		{
+			IProject project = ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects.PrimaryProject;
+			if (project != null)
+				Build(project.Handle, applicationGuid);
+		}
+
+		/// <summary>
+		/// The stand-in keeps no download context to clear.
+		/// </summary>
+		public void ClearDownloadContext(Guid applicationGuid)
+		{
+		}
+
+		/// <summary>
+		/// The stand-in downloads no code, so there are no download ids.
+		/// </summary>
+		public void GetDownloadIds(Guid applicationGuid, out Guid codeId, out Guid dataId)
+		{
+			codeId = Guid.Empty;
+			dataId = Guid.Empty;
+		}
+
+		/// <summary>
+		/// The value that raw data holds as the type stores it: the reverse of ConvertToRaw.
+		/// </summary>
+		public object ConvertRaw(byte[] rawData, IType type, Guid applicationGuid, ByteOrder byteOrder)
+		{
+			byte[] data = (byte[])rawData.Clone();
+			if ((byteOrder == ByteOrder.HighByteFirst || byteOrder == ByteOrder.BigEndian) && type?.Class != TypeClass.T_STRING)
+				Array.Reverse(data);
+			switch (type?.Class ?? TypeClass.T_NONE)
+			{
+				case TypeClass.T_STRING:
+					return System.Text.Encoding.ASCII.GetString(data).TrimEnd('\0');
+				case TypeClass.T_REAL:
+					return BitConverter.ToSingle(data, 0);
+				case TypeClass.T_LREAL:
+					return BitConverter.ToDouble(data, 0);
+				default:
+					byte[] value = new byte[8];
+					Array.Copy(data, value, Math.Min(8, data.Length));
+					return BitConverter.ToUInt64(value, 0);
+			}
+		}
+
+		/// <summary>
+		/// Saves the context when it can be archived; the stand-in's own contexts are not archived.
+		/// </summary>
+		public void SavePreCompileContextToArchive(IPreCompileContext preCompileContext, IArchiveWriter archiveWriter)
+		{
+			IArchivable archivable = preCompileContext as IArchivable;
+			if (archivable != null)
+				archiveWriter.Save(archivable);
 		}
 
 		public void RaiseSignatureChanged(SignatureChangedEventArgs e)

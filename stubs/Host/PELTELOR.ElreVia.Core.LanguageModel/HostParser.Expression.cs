@@ -32,9 +32,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		}
 
 		/// <summary>
-		/// The stand-in reads no type declarations.
+		/// An elementary type named at the scanner's position (as BYTE); null for any other declaration, which the stand-in does not read.
 		/// </summary>
-		public ICompiledType ParseTypeDeclaration() => null;
+		public ICompiledType ParseTypeDeclaration()
+		{
+			IToken token;
+			return _scanner.Match(TokenType.Identifier, true, out token) < 0 ? null : HostCompiledType.FromName(_scanner.GetIdentifier(token));
+		}
 
 		private IExpression ParseLevel(int nLevel)
 		{

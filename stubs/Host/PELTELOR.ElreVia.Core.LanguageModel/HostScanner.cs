@@ -123,6 +123,18 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		}
 
 		/// <summary>
+		/// The two types a conversion function names (INT_TO_REAL: INT and REAL); None for a name that is no conversion.
+		/// </summary>
+		public void GetConversion(IToken token, out Operator fromType, out Operator toType)
+		{
+			fromType = toType = Operator.None;
+			string[] parts = GetTokenText(token).ToUpperInvariant().Split(new[] { "_TO_" }, StringSplitOptions.None);
+			if (parts.Length == 2 && Enum.TryParse(parts[0], out fromType) && Enum.TryParse(parts[1], out toType))
+				return;
+			fromType = toType = Operator.None;
+		}
+
+		/// <summary>
 		/// The text of an operator: its keyword, or the bracket or comma it stands for.
 		/// </summary>
 		public string GetOperatorText(Operator op)

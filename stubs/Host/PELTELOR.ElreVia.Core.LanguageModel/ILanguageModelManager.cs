@@ -10,6 +10,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		IParser CreateParser(IScanner scanner);
 
+		ISignature FindSignature(Guid objectGuid, out IPreCompileContext pcc);
+
 		IPreCompileContext GetPrecompileContext(Guid applicationGuid);
 
 		ICompileContext GetCompileContext(Guid applicationGuid);

@@ -11,6 +11,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		string GetOperatorText(Operator op);
 
+		void GetConversion(IToken token, out Operator fromType, out Operator toType);
+
 		bool GetBoolean(IToken token);
 
 		void GetDuration(IToken token, ref uint uiDuration, ref bool bOverflow);

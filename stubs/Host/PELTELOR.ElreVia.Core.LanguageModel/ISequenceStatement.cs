@@ -5,5 +5,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public interface ISequenceStatement : IStatement
 	{
 		IStatement[] Statements { get; }
+
+		void AddStatement(IStatement statement);
 	}
 }

@@ -630,6 +630,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		Move,
 		StatementInATPreformat,
 		SuperCall,
-		SuperMethodCall
+		SuperMethodCall,
+		BlockInputCallExpression,
+		CallVirtualSubstitute,
+		Jump,
+		// A box that assigns its input (the network's assignment box), and a box of a conversion function (INT_TO_REAL).
+		AssignmentExpression,
+		LanguageFunction
 	}
 }

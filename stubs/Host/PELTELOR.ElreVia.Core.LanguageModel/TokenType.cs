@@ -31,6 +31,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		DoubleQuotedString = UnfinishedString + 4,
 		BoolLiteral = UnfinishedString + 5,
 		EndOfContent = TOKEN_NONE,
+		EndOfFile = TOKEN_NONE,
 		DIRECT = UnfinishedString + 6,
 		COMMA = UnfinishedString + 7,
 		ID = Identifier,

@@ -6,7 +6,7 @@ using PELTELOR.ElreVia.Core.Components;
 namespace PELTELOR.ElreVia.Core.Messages
 {
 	[SystemInterface("PELTELOR.ElreVia.Core.Messages.IMessageStorage")]
-	public class HostMessageStorage : IMessageStorage
+	public class HostMessageStorage : IMessageStorage2
 	{
 		private readonly Dictionary<IMessageCategory, List<IMessage>> _messages = new Dictionary<IMessageCategory, List<IMessage>>();
 
@@ -28,7 +28,12 @@ namespace PELTELOR.ElreVia.Core.Messages
 		{
 			lock (_messages)
 				_messages.Remove(category);
+			MessagesCleared?.Invoke(category);
 		}
+
+		public event MessagesClearedEventHandler MessagesCleared;
+
+		public event System.EventHandler<MessagesRemovedEventArgs> MessagesRemoved;
 
 		public void RemoveMessages(IMessageCategory category, System.Predicate<IMessage> match)
 		{
@@ -38,6 +43,7 @@ namespace PELTELOR.ElreVia.Core.Messages
 				if (_messages.TryGetValue(category, out list))
 					list.RemoveAll(match);
 			}
+			MessagesRemoved?.Invoke(this, new MessagesRemovedEventArgs(category, match));
 		}
 
 		public IMessage[] GetMessages(IMessageCategory category)

@@ -8,7 +8,7 @@ using PELTELOR.ElreVia.Core.Components;
 namespace PELTELOR.ElreVia.Core.Objects
 {
 	[SystemInterface("PELTELOR.ElreVia.Core.Objects.IObjectManager")]
-	public class HostObjectManager : IObjectManager8, IObjectManager9, IObjectManager12, IObjectManager13, IObjectManager14, IObjectManager20, IObjectManager22
+	public class HostObjectManager : IObjectManager6, IObjectManager8, IObjectManager9, IObjectManager12, IObjectManager13, IObjectManager14, IObjectManager20, IObjectManager22
 	{
 		public event ProjectClosingEventHandler ProjectClosing;
 
@@ -489,6 +489,19 @@ namespace PELTELOR.ElreVia.Core.Objects
 		{
 			return new HostStructuredView(this, nProjectHandle, structuredViewGuid);
 		}
+
+		/// <summary>
+		/// The top node of the view: the project's objects as they are stored.
+		/// </summary>
+		ISVNode IObjectManager6.GetStructuredView(int nProjectHandle, Guid structuredViewGuid)
+		{
+			return new HostSVNode(this, nProjectHandle, Guid.Empty);
+		}
+
+		/// <summary>
+		/// The stand-in reads a project's objects at once, so this is never raised.
+		/// </summary>
+		public event EventHandler ProjectLoading;
 
 		public void SetObject(IMetaObject metaObject)
 		{

@@ -100,13 +100,20 @@ namespace PELTELOR.ElreVia.Core.Views
 		}
 
 		/// <summary>
-		/// An empty guid opens the device editor frame for a device; the editor is set to the object.
+		/// An empty guid opens the device editor frame for a device, and for another object the editor of the first
+		/// editor factory that accepts the object's type and embedded objects; the guid of an editor factory opens the
+		/// editor it creates. The editor is set to the object.
 		/// </summary>
 		public IEditorView OpenEditorView(IMetaObjectStub metaObjectStub, Guid editorGuid, string stArgument)
 		{
 			if (editorGuid == Guid.Empty && metaObjectStub != null && typeof(PELTELOR.ElreVia.DeviceObject.IDeviceObject).IsAssignableFrom(metaObjectStub.ObjectType))
 				editorGuid = TypeGuidAttribute.FromType(typeof(PELTELOR.ElreVia.DeviceEditor.HostDeviceEditorFrame)).Guid;
-			IEditorView view = ComponentManager.Singleton.CreateInstance(editorGuid) as IEditorView;
+			object instance = editorGuid == Guid.Empty && metaObjectStub != null
+				? ComponentManager.Singleton.FindImplementations(typeof(IModelessEditorViewFactory))
+					.Select(type => (IModelessEditorViewFactory)ComponentManager.Singleton.Instantiate(type))
+					.FirstOrDefault(factory => factory.AcceptsObjectType(metaObjectStub.ObjectType, metaObjectStub.EmbeddedObjectTypes))
+				: ComponentManager.Singleton.CreateInstance(editorGuid);
+			IEditorView view = instance is IModelessEditorViewFactory ? ((IModelessEditorViewFactory)instance).Create() : instance as IEditorView;
 			if (view?.Editor != null && metaObjectStub != null)
 				view.Editor.SetObject(metaObjectStub.ProjectHandle, metaObjectStub.ObjectGuid);
 			return (IEditorView)Add(view);

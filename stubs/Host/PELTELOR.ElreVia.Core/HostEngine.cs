@@ -5,7 +5,7 @@ using PELTELOR.ElreVia.Core.Views;
 namespace PELTELOR.ElreVia.Core
 {
 	[SystemInterface("PELTELOR.ElreVia.Core.IEngine")]
-	public class HostEngine : IEngine11
+	public class HostEngine : IEngine11, IEngine8
 	{
 		private IFrame _frame;
 

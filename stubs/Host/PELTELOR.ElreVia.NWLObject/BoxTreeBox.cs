@@ -43,6 +43,10 @@ namespace PELTELOR.ElreVia.NWLObject
 
 		public bool ProvidesSTSnippet { get; set; }
 
+		public int? MainOutputIndex { get; set; }
+
+		public bool ContainsExtensibleInputs { get; set; }
+
 		public override void Visit(IBoxTreeVisitor visitor)
 		{
 			visitor.VisitBox(this);

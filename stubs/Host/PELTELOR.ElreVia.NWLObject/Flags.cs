@@ -9,6 +9,20 @@ namespace PELTELOR.ElreVia.NWLObject
 
 		public bool Negation2 { get; set; }
 
+		/// <summary>
+		/// The set modifier, as the flags of version 2 name it.
+		/// </summary>
+		public bool Set2
+		{
+			get { return Set; }
+			set { Set = value; }
+		}
+
+		/// <summary>
+		/// The user has confirmed the modifiers as they are, so the format check warns no more about them.
+		/// </summary>
+		public bool Fixed { get; set; }
+
 		public bool Rtrig { get; set; }
 
 		public bool Ftrig { get; set; }

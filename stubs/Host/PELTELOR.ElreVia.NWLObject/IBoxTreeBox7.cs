@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.NWLObject
 	public interface IBoxTreeBox7 : IBoxTreeBox6
 	{
 		ISTSnippet STSnippet { get; }
+
+		int? MainOutputIndex { get; }
 	}
 }

@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.NWLObject
 	public interface IBoxTreeBox8 : IBoxTreeBox7
 	{
 		bool ProvidesSTSnippet { get; }
+
+		bool ContainsExtensibleInputs { get; }
 	}
 }

@@ -8,5 +8,7 @@ namespace PELTELOR.ElreVia.NWLObject
 	public interface IFlags2 : IFlags
 	{
 		bool Negation2 { get; set; }
+
+		bool Set2 { get; set; }
 	}
 }

@@ -9,6 +9,7 @@ using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.NWLObject;
+using NWLImplementationObject = PELTELOR.ElreVia.NWLObject.HostNWLImplementationObject;
 
 namespace PELTELOR.ElreVia.NWLObject
 {

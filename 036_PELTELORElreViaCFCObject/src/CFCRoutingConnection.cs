@@ -1,0 +1,85 @@
+using System.Collections.Generic;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+
+namespace PELTELOR.ElreVia.CFCObject
+{
+	/// <summary>
+	/// The routed path of one connection (named by its id) on its page: a routing table keeps the
+	/// points of the path in this entry.
+	/// </summary>
+	[TypeGuid("{E62A4C19-8B3D-4F70-A5E1-2C9B7D0F3E46}")]
+	public class CFCRoutingConnection : GenericObject2, ICFCRoutingConnection2
+	{
+		[DefaultSerialization("ConnectionId")]
+		private long _nConnectionId;
+
+		[DefaultSerialization("IsUnroutable")]
+		private bool _bIsUnroutable;
+
+		[DefaultSerialization("CorrespondingPageId")]
+		private long? _nCorrespondingPageId;
+
+		[DefaultSerialization("IsLocked")]
+		private bool _bIsLocked;
+
+		[DefaultSerialization("Points")]
+		private List<ICFCPoint> _points = new List<ICFCPoint>();
+
+		public long ConnectionId
+		{
+			get { return _nConnectionId; }
+			set { _nConnectionId = value; }
+		}
+
+		/// <summary>
+		/// The first point of the path.
+		/// </summary>
+		public ICFCPoint StartPoint
+		{
+			get { return _points.Count > 0 ? _points[0] : null; }
+			set
+			{
+				if (_points.Count > 0)
+					_points[0] = value;
+				else if (value != null)
+					_points.Add(value);
+			}
+		}
+
+		public bool IsUnroutable
+		{
+			get { return _bIsUnroutable; }
+			set { _bIsUnroutable = value; }
+		}
+
+		public long? CorrespondingPageId
+		{
+			get { return _nCorrespondingPageId; }
+			set { _nCorrespondingPageId = value; }
+		}
+
+		public bool IsLocked
+		{
+			get { return _bIsLocked; }
+			set { _bIsLocked = value; }
+		}
+
+		/// <summary>
+		/// The points of the path, in order.
+		/// </summary>
+		internal List<ICFCPoint> Points
+		{
+			get { return _points; }
+		}
+
+		public override object Clone()
+		{
+			CFCRoutingConnection clone = (CFCRoutingConnection)MemberwiseClone();
+			clone._points = new List<ICFCPoint>();
+			foreach (ICFCPoint point in _points)
+				clone._points.Add(new CFCPoint(point.X, point.Y, point.Flags));
+			return clone;
+		}
+	}
+}

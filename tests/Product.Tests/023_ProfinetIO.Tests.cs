@@ -1,0 +1,303 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Controls.Controls;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.DeviceEditor;
+using PELTELOR.ElreVia.DeviceObject;
+using Xunit;
+
+namespace Product.Tests
+{
+	public class ProfinetIOTests : IDisposable
+	{
+		private readonly string _dir = Path.Combine(Path.GetTempPath(), "pn023_" + Guid.NewGuid().ToString("N"));
+
+		public ProfinetIOTests()
+		{
+			Directory.CreateDirectory(_dir);
+		}
+
+		public void Dispose()
+		{
+			Directory.Delete(_dir, true);
+		}
+
+		private const string StationName = "<Parameter ParameterId='1879052289' type='std:STRING'><Attributes/><Default>'{0}'</Default><Name>StationName</Name></Parameter>";
+
+		private const string ConfigVersion = "<Parameter ParameterId='1879052288' type='std:UDINT'><Attributes/><Default>16#03050900</Default><Name>ConfigVersion</Name></Parameter>";
+
+		private static string Device(int nType, string stId, string stConnectors, string stVersion = "1.0") =>
+			"<DeviceDescription><Types/><Strings/><Files/><Device><DeviceIdentification><Type>" + nType + "</Type><Id>" + stId + "</Id><Version>" + stVersion + "</Version>" +
+			"</DeviceIdentification><DeviceInfo><Name>" + stId + "</Name><Vendor>Maker</Vendor><OrderNumber>1</OrderNumber></DeviceInfo>" + stConnectors + "</Device></DeviceDescription>";
+
+		private static readonly string Plc = Device(4096, "PN PLC", "<Connector moduleType='4096' interface='Common.PCI' role='parent' connectorId='0' hostpath='-1'></Connector>");
+
+		// A PNIO2 master (parent connector of module type 80) whose station name is "controller".
+		private static readonly string Master = Device(80, "PN Master", "<Connector moduleType='80' interface='Common.PNIO' role='parent' connectorId='1' hostpath='-1'><HostParameterSet>" +
+			ConfigVersion + string.Format(StationName, "controller") + "</HostParameterSet></Connector>");
+
+		// A device (child connector of module type 81) with the given station name; a PNIO2 one carries the config version.
+		private static string Slave(string stId, string stStation, bool bPnio2 = true, string stVersion = "1.0", string stPorts = "") => Device(81, stId, "<Connector moduleType='81' interface='Common.PNIO' role='child' connectorId='0' hostpath='-1'><HostParameterSet>" +
+			(bPnio2 ? ConfigVersion : "") + string.Format(StationName, stStation) + stPorts + "</HostParameterSet></Connector>", stVersion);
+
+		// The peer station and port of port n, and whether the port is switched off.
+		private static string Port(int n, string stPeer, int nPeerPort, bool bDisabled = false) =>
+			"<Parameter ParameterId='" + (1879052320 + n) + "' type='std:STRING'><Attributes/><Default>'" + stPeer + "'</Default></Parameter>" +
+			"<Parameter ParameterId='" + (1879052336 + n) + "' type='std:UINT'><Attributes/><Default>" + nPeerPort + "</Default></Parameter>" +
+			"<Parameter ParameterId='" + (1879052352 + n) + "' type='std:BOOL'><Attributes/><Default>" + (bDisabled ? "TRUE" : "FALSE") + "</Default></Parameter>";
+
+		private static IParameter SlaveStationName(int handle, Guid slave) =>
+			((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, slave).Object).Connectors.Cast<IConnector>().Single(c => c.ModuleType == 81).HostParameterSet.GetParameter(1879052289);
+
+		private static T Get<T>() where T : class => ComponentManager.Singleton.GetSystemInstance<T>();
+
+		private static bool s_bControllerStarted;
+
+		// The config controller is a system instance the program creates at start (by its system interface) and initializes once.
+		private static object Controller()
+		{
+			object controller = Get<PELTELOR.ElreVia.ProfinetIO.Config.IConfigController>();
+			if (!s_bControllerStarted)
+			{
+				((ISystemInstanceRequiresInitialization)controller).OnAllSystemInstancesAvailable();
+				s_bControllerStarted = true;
+			}
+			return controller;
+		}
+
+		private IDeviceIdentification Install(string stXml, string stFile)
+		{
+			string path = Path.Combine(_dir, stFile);
+			File.WriteAllText(path, stXml);
+			IDeviceRepository5 repository = (IDeviceRepository5)Get<IDeviceRepository>();
+			return repository.ImportDevice(path, repository.Sources[0], false);
+		}
+
+		// Adds a PLC with a PROFINET master and one device for each description to a new primary project through the host's
+		// add-device command, and hands the project, the PLC, the master and the devices to the test.
+		private void WithMaster(string[] slaves, Action<int, Guid, Guid, Guid[]> test)
+		{
+			List<IDeviceIdentification> ids = new List<IDeviceIdentification> { Install(Plc, "plc.devdesc.xml"), Install(Master, "master.devdesc.xml") };
+			ids.AddRange(slaves.Select((xml, i) => Install(xml, "slave" + i + ".devdesc.xml")));
+			IProject project = ((IProjects5)Get<IEngine>().Projects).CreateProject(_dir, Path.GetRandomFileName(), ProjectAttributes.Primary);
+			try
+			{
+				Guid plc = Add(project.Handle, Guid.Empty, ids[0], "PLC");
+				Guid master = Add(project.Handle, plc, ids[1], "PN_Master");
+				Guid[] slaveGuids = ids.Skip(2).Select((id, i) => Add(project.Handle, master, id, "Device" + i)).ToArray();
+				test(project.Handle, plc, master, slaveGuids);
+			}
+			finally
+			{
+				project.Close();
+				IDeviceRepository5 repository = (IDeviceRepository5)Get<IDeviceRepository>();
+				ids.ForEach(id => repository.RemoveDevice(id, repository.Sources[0], false));
+			}
+		}
+
+		// Adds a device below the parent through the host's add-device command.
+		private static Guid Add(int handle, Guid parent, IDeviceIdentification id, string name)
+		{
+			ICommand add = ComponentManager.Singleton.CreateInstance<ICommand>(new Guid("{B3FFC7BE-394A-4e9c-8E85-2FE445849EF6}"));
+			add.ExecuteBatch(handle.ToString(), parent.ToString(), "-1", id.Type.ToString(), id.Id, id.Version, name);
+			return Get<IObjectManager>().GetAllObjects(handle, name).Single();
+		}
+
+		private static object Member(object owner, string name)
+		{
+			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+			Type type = owner.GetType();
+			return type.GetField(name, flags)?.GetValue(owner) ?? type.GetProperty(name, flags).GetValue(owner);
+		}
+
+		// Builds the PLC as the build does: the config controller checks the masters before the compile.
+		private static string[] Build(Guid plc, Guid master)
+		{
+			((HostLanguageModelManager)Get<ILanguageModelManager>()).RaiseBeforeCompile(plc);
+			return ((HostDeviceManager)Get<IDeviceManager>()).GetMessages(plc, master).Select(m => m.Text).ToArray();
+		}
+
+		[Fact]
+		public void ConfigController_BuildLoadsTheMasterWithItsTwoDevices()
+		{
+			object controller = Controller();
+			WithMaster(new[] { Slave("PN IO A", "io-a"), Slave("PN IO B", "io-b") }, (handle, plc, master, slaves) =>
+			{
+				Assert.Empty(Build(plc, master));
+				object config = ((IDictionary)Member(controller, "PNConfigs"))[master];
+				Assert.Equal("controller", Member(config, "StationName"));
+				Assert.True((bool)Member(config, "isPNIO2"));
+				IList devices = (IList)Member(config, "slaveDevices");
+				Assert.Equal(new[] { "io-a", "io-b" }, devices.Cast<object>().Select(d => (string)Member(d, "StationName")));
+				Assert.Equal(slaves, devices.Cast<object>().Select(d => (Guid)Member(d, "guid")));
+			});
+		}
+
+		[Fact]
+		public void ConfigController_NamesAddedDevicesUniquelyAndBuildReportsAStationNameGivenTwice()
+		{
+			Controller();
+			WithMaster(new[] { Slave("PN IO A", "io"), Slave("PN IO B", "io") }, (handle, plc, master, slaves) =>
+			{
+				Assert.Equal(new[] { "'io'", "'io-1'" }, slaves.Select(slave => SlaveStationName(handle, slave).Value));
+				Assert.Empty(Build(plc, master));
+				IMetaObject mo = Get<IObjectManager>().GetObjectToModify(handle, slaves[1]);
+				((IDeviceObject)mo.Object).Connectors.Cast<IConnector>().Single(c => c.ModuleType == 81).HostParameterSet.GetParameter(1879052289).Value = "'io'";
+				Get<IObjectManager>().SetObject(mo, true, null);
+				Assert.Equal("'io'", SlaveStationName(handle, slaves[1]).Value);
+				Assert.Equal(new[] { "Error duplicate station name" }, Build(plc, master));
+			});
+		}
+
+		[Fact]
+		public void TciExport_WritesTheToolParameterFileOfTheSelectedDevice()
+		{
+			Controller();
+			WithMaster(new[] { Slave("PN IO A", "io-a"), Slave("PN IO B", "io-b") }, (handle, plc, master, slaves) =>
+			{
+				Build(plc, master);
+				string tpf = Path.Combine(_dir, "TPF.xml");
+				MethodInfo createTpf = typeof(HostDeviceManager).Assembly.GetType("PELTELOR.ElreVia.ProfinetIO.TCI.TciTPfExport").GetMethod("CreateTpf", BindingFlags.Static | BindingFlags.NonPublic);
+				Assert.True((bool)createTpf.Invoke(null, new object[] { handle, slaves[1], tpf, "1", new PELTELOR.ElreVia.ProfinetIO.Tci.Pid.ProgramInterface() }));
+				string text = File.ReadAllText(tpf);
+				Assert.Contains("io-b", text);
+				Assert.DoesNotContain("io-a", text);
+				Assert.Contains(slaves[1].ToString(), text);
+			});
+		}
+
+		[Fact]
+		public void ConfigController_UpdateToAPnio2DescriptionKeepsTheDevicesStationName()
+		{
+			Controller();
+			WithMaster(new[] { Slave("PN IO", "io-default", false) }, (handle, plc, master, slaves) =>
+			{
+				// The PNIO2 description plugs with a new child connector, so the host keeps none of the old connector's values.
+				IDeviceIdentification pnio2 = Install(Slave("PN IO", "io-default", true, "2.0").Replace("connectorId='0'", "connectorId='1'"), "pnio2.devdesc.xml");
+				try
+				{
+					IMetaObject mo = Get<IObjectManager>().GetObjectToModify(handle, slaves[0]);
+					((IDeviceObject)mo.Object).Connectors.Cast<IConnector>().Single(c => c.ModuleType == 81).HostParameterSet.GetParameter(1879052289).Value = "'io-mine'";
+					Get<IObjectManager>().SetObject(mo, true, null);
+					ICommand update = ComponentManager.Singleton.CreateInstance<ICommand>(new Guid("{361c88a2-559e-4893-9fc5-c2fc635dcbc4}"));
+					update.ExecuteBatch(handle.ToString(), pnio2.Type.ToString(), pnio2.Id, pnio2.Version, slaves[0].ToString());
+					Assert.Equal("2.0", ((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, slaves[0]).Object).DeviceIdentification.Version);
+					Assert.Equal("'io-mine'", SlaveStationName(handle, slaves[0]).Value);
+				}
+				finally
+				{
+					IDeviceRepository5 repository = (IDeviceRepository5)Get<IDeviceRepository>();
+					repository.RemoveDevice(pnio2, repository.Sources[0], false);
+				}
+			});
+		}
+
+		[Fact]
+		public void Validation_BuildWarnsOfAPeerThatPointsElsewhereAndReportsADeviceWithAllPortsOff()
+		{
+			Controller();
+			string a = Slave("PN IO A", "io-a", stPorts: Port(1, "io-b", 2) + Port(2, "io-c", 1));
+			string b = Slave("PN IO B", "io-b", stPorts: Port(1, "", 0) + Port(2, "io-a", 2));
+			string c = Slave("PN IO C", "io-c", stPorts: Port(1, "io-a", 2, true));
+			WithMaster(new[] { a, b, c }, (handle, plc, master, slaves) =>
+			{
+				// io-a port 1 and io-b port 2 name each other's wrong port; io-a port 2 and io-c port 1 agree, but io-c's only port is off.
+				Assert.Equal(new[] { "All ports are deactivated ! At least one port must remain active!", "Peer-Config of port-001 inconsistent: 'io-b.port-002' references different peer",
+					"Peer-Config of port-002 inconsistent: 'io-a.port-002' references different peer" },
+					Build(plc, master).OrderBy(m => m));
+			});
+		}
+
+		[Fact]
+		public void ConfigController_GivesPluggedModulesTheSlotOfTheirPosition()
+		{
+			Controller();
+			const string SlotNumber = "<Parameter ParameterId='1879052291' type='std:UINT'><Attributes/><Default>0</Default><Name>Slot</Name></Parameter>";
+			string device = Slave("PN IO M", "io-m").Replace("</Connector>", "</Connector><Connector moduleType='82' interface='Common.PNIOModule' role='parent' connectorId='2' hostpath='0'></Connector>");
+			string module = Device(82, "PN Module", "<Connector moduleType='82' interface='Common.PNIOModule' role='child' connectorId='0' hostpath='-1'><HostParameterSet>" + SlotNumber + "</HostParameterSet></Connector>");
+			WithMaster(new[] { device }, (handle, plc, master, slaves) =>
+			{
+				IDeviceIdentification moduleId = Install(module, "module.devdesc.xml");
+				try
+				{
+					Guid[] modules = { Add(handle, slaves[0], moduleId, "Module0"), Add(handle, slaves[0], moduleId, "Module1") };
+					Assert.Equal(new[] { "1", "2" }, modules.Select(m => ((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, m).Object).Connectors.Cast<IConnector>().Single().HostParameterSet.GetParameter(1879052291).Value));
+				}
+				finally
+				{
+					IDeviceRepository5 repository = (IDeviceRepository5)Get<IDeviceRepository>();
+					repository.RemoveDevice(moduleId, repository.Sources[0], false);
+				}
+			});
+		}
+
+		[Fact]
+		public void TopologyPage_ShowsEachStationWithThePeersOfItsPorts()
+		{
+			Controller();
+			WithMaster(new[] { Slave("PN IO A", "io-a", stPorts: Port(1, "io-b", 2)), Slave("PN IO B", "io-b", stPorts: Port(1, "", 0) + Port(2, "io-a", 1)) }, (handle, plc, master, slaves) =>
+			{
+				// The master's editor, opened in the frame window as a double click in the project does.
+				HostEngine engine = (HostEngine)Get<IEngine>();
+				engine.Frame = new PELTELOR.ElreVia.Core.Views.HostFrame();
+				IEditorPage page = null;
+				try
+				{
+					HostDeviceEditorFrame frame = (HostDeviceEditorFrame)engine.Frame.OpenEditorView(Get<IObjectManager>().GetMetaObjectStub(handle, master), Guid.Empty, null);
+					page = frame.Pages.Single(p => p.PageName == "Topology");
+					ITreeTableNode sentinel = ((DefaultTreeTableModel)Member(page.Control, "Model")).Sentinel;
+					Assert.Equal(3, sentinel.ChildCount);
+					Func<int, string[]> ports = i => Enumerable.Range(0, sentinel.GetChild(i).ChildCount).Select(j => sentinel.GetChild(i).GetChild(j).GetValue(1) + "." + sentinel.GetChild(i).GetChild(j).GetValue(2)).ToArray();
+					Assert.Equal(new[] { new string[0], new[] { "io-b.port-002" }, new[] { ".", "io-a.port-001" } }, new[] { ports(0), ports(1), ports(2) });
+				}
+				finally
+				{
+					// Closing the editor disposes its page.
+					page?.Control.Dispose();
+					engine.Frame = null;
+				}
+			});
+		}
+
+		[Fact]
+		public void TciCommand_OffersToRegisterItsComServerAndReportsThatRegAsmIsMissing()
+		{
+			Controller();
+			WithMaster(new[] { Slave("PN IO A", "io-a") }, (handle, plc, master, slaves) =>
+			{
+				HostMessageService messages = (HostMessageService)Get<IMessageServiceWithKeys>();
+				messages.Messages.Clear();
+				messages.PromptAnswers.Enqueue(PromptResult.Yes);
+				ICommand command = ComponentManager.Singleton.CreateInstance<ICommand>(new Guid("{A72F722E-5B29-4449-A6EA-D6280C2A2ED4}"));
+				command.ExecuteBatch(handle.ToString(), slaves[0].ToString());
+				string nl = Environment.NewLine;
+				Assert.Equal(new[] { "Tci not registered" + nl + nl + "Tci register now prompt", "Tci registering failed" + nl + "Tci registering failed regasm not found" },
+					messages.Messages.Select(m => m.Value));
+			});
+		}
+
+		[Fact]
+		public void IrtValidation_BuildReportsAnIrtDeviceLinkedToNoMasterAndItsReductionRatio()
+		{
+			Controller();
+			const string Irt = "<Parameter ParameterId='1879052305' type='std:UINT'><Attributes/><Default>3</Default></Parameter><Parameter ParameterId='1879052303' type='std:UINT'><Attributes/><Default>32</Default></Parameter>";
+			WithMaster(new[] { Slave("PN IO A", "io-a", stPorts: Irt) }, (handle, plc, master, slaves) =>
+			{
+				// With no root linked to the master, the master and the device are both reported as outside the IRT domain.
+				Assert.Equal(new[] { "IRT-Config: Reduction Ratio > 16 not allowed", "IRT-Planning: IRT planning is not available", "IRT-Topology: No IRT-device linked to master !",
+					"IRT-Topology: device not linked to IRT domain", "IRT-Topology: device not linked to IRT domain" },
+					Build(plc, master).OrderBy(m => m, StringComparer.Ordinal));
+			});
+		}
+	}
+}
