@@ -1,14 +1,91 @@
 using System;
+using System.Linq;
+using CodeBase.Messages;
+using Evsatro.Devices;
+using Evsatro.Devices.DeviceData;
+using LantaLor.DeviceData.Modules.Cpu;
+using LantaLor.DeviceData.Modules.PowerSupply;
+using LantaLor.ShapeControllers.Modules.Cpu;
+using LantaLor.ShapeControllers.Modules.PowerSupply;
+using LantaLor.ShapeMakers.ShapeMakers.Modules.CPUs;
+using LantaLor.ShapeMakers.ShapeMakers.Modules.PowerSupplies;
+using PELTELOR.ElreVia.ApplicationObject;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Device;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.Core.Messages;
+using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.POUObject;
+using ShapeMakerManager;
 using Xunit;
 
 namespace Product.Tests
 {
 	public class HadronTests
 	{
+		private static readonly IObjectManager Objects = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+
+		private static int s_handle = 6400;
+
+		private static readonly Lazy<bool> Started = new Lazy<bool>(() =>
+		{
+			// As at the program's start: the products are known, no licence key is made (the unlicensed Lite product).
+			Key.ProductInformation.SetProducts("Lite", new[] { new Key.ProductInformation("P-LITE", "Product Lite", "Lite", null) });
+			Key.LicenseKey.SetDefaultProduct(Key.ProductInformation.Lite);
+			CodeBase.ProductDef.Setup("ELREVIA", "MasterTool", "Company", AppDomain.CurrentDomain.BaseDirectory, new Version(3, 5, 16));
+			MasterTool.MasterToolOEMCustomization.ConfigureCustomization("MT9000");
+			// The host creates the system instances, lets them finish their set-up and tells them that all of them are created
+			// (told here to 064's instances only; the device verification may have been set up by another test class).
+			((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.GetSystemInstance<Hadron.ProjectConstraintsVerifier>()).OnAllSystemInstancesAvailable();
+			var verification = ComponentManager.Singleton.GetSystemInstance<Evsatro.DiagramEditor.Verifications.DeviceVerification>();
+			var events = ComponentManager.Singleton.GetSystemInstance<CodeBase.CommonInterfaces.IEventManager>();
+			var beforeCompile = (Delegate)events.GetType().GetField("BeforeCompile", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(events);
+			if (beforeCompile == null || !beforeCompile.GetInvocationList().Any(handler => handler.Target == verification))
+				((ISystemInstanceRequiresInitialization)verification).OnAllSystemInstancesAvailable();
+			foreach (object instance in new object[] { ComponentManager.Singleton.GetSystemInstance<Hadron.BehavioralHooks>(), ComponentManager.Singleton.GetSystemInstance<Hadron.Iec61850.GenerateCode>() })
+				instance.GetType().GetMethod("OnAllSystemInstancesCreated", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(instance, new object[] { ComponentManager.Singleton, EventArgs.Empty });
+			return true;
+		});
+
+		// The event manager forwards the language model's BeforeCompile; it is raised as it would forward it.
+		private static void Compile(Guid application)
+		{
+			CompilationMessageStore.ClearMessages();
+			var events = ComponentManager.Singleton.GetSystemInstance<CodeBase.CommonInterfaces.IEventManager>();
+			((CompileEventHandler)events.GetType().GetField("BeforeCompile", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+				.GetValue(events))?.Invoke(events, new CompileEventArgs(application));
+		}
+
+		private static Guid Add(int handle, Guid parent, IObject obj, string name) => Objects.AddObject(handle, parent, Guid.NewGuid(), obj, name, -1);
+
+		private static HostDeviceObject Device(int type, string id) => new HostDeviceObject(new HostDeviceIdentification(type, id, "1.0"));
+
+		// A primary project whose active application is under a PLC of the given id.
+		private static void WithProject(string plcId, Action<int, Guid, Guid> test)
+		{
+			Assert.True(Started.Value);
+			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+			IProject old = projects.PrimaryProject;
+			int handle = ++s_handle;
+			var project = new HostProject { Handle = handle };
+			// As when the project is opened with no other open.
+			projects.PrimaryProject = null;
+			projects.PrimaryProject = project;
+			try
+			{
+				Guid plc = Add(handle, Guid.Empty, Device(4096, plcId), "PLC");
+				project.ActiveApplication = Add(handle, plc, new HostApplicationObject(), "Application");
+				test(handle, plc, project.ActiveApplication);
+			}
+			finally
+			{
+				projects.PrimaryProject = old;
+			}
+		}
+
 		[Fact]
 		public void CpuEditorFactory_ClaimsTheHx3040DeviceButNotItsModuleEntry()
 		{
@@ -16,6 +93,197 @@ namespace Product.Tests
 			Assert.Equal(1000, factory.GetMatch(new HostDeviceObject(new HostDeviceIdentification(40065, "074B HX3040", "1.0"))));
 			Assert.Equal(-1, factory.GetMatch(new HostDeviceObject(new HostModuleIdentification(40065, "074B HX3040", "1.0", "1"))));
 			Assert.Equal(-1, factory.GetMatch(new HostDeviceObject(new HostDeviceIdentification(40065, "074B HX3041", "1.0"))));
+		}
+
+		// An I/O module on the rack bus: one channel parameter mapped to a variable at a fixed address.
+		private static HostDeviceObject Module(string id, long channelId, string channel, string address, string variable)
+		{
+			HostDeviceObject module = Device(40065, id);
+			module.Description = System.Xml.Linq.XElement.Parse("<DeviceDescription><Device><Connector moduleType='40065' interface='Nexto.WHSB' role='child' connectorId='1'><HostParameterSet>" +
+				$"<Parameter ParameterId='{channelId}' type='std:BOOL'><Attributes channel='{channel}' /><Name>{channel} 0</Name><Mapping AutomaticIecAddress='false' IecAddress='{address}'>" +
+				$"<VariableMapping Id='0' Variable='{variable}' CreateVariable='true' /></Mapping></Parameter></HostParameterSet></Connector></Device></DeviceDescription>");
+			return module;
+		}
+
+		[Fact]
+		public void IoModuleBindings_LoadAndSaveTheChannelMappingsOfTheModulesBesideTheCpu()
+		{
+			WithProject("074B HX3040", (handle, plc, application) =>
+			{
+				Add(handle, plc, Device(40065, "074B HX3040"), "HX3040");
+				Guid input = Add(handle, plc, Module("074B HX1100", 0x02000002, "input", "%IX10.0", "Sensor"), "HX1100");
+				Guid output = Add(handle, plc, Module("074B HX2200", 0x01000003, "output", "%QX20.1", "Valve"), "HX2200");
+				var factory = (DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First());
+				var adapter = factory.Create(typeof(Hadron.Bindings.IOModules.HX1100MappingBinding), typeof(Hadron.Bindings.IOModules.HX2200MappingBinding));
+
+				var sensor = (Hadron.Bindings.IOModules.HX1100MappingBinding)adapter.LoadDevices(Objects.GetMetaObjectStub(handle, input)).Single();
+				var valve = (Hadron.Bindings.IOModules.HX2200MappingBinding)adapter.LoadDevices(Objects.GetMetaObjectStub(handle, output)).Single();
+				Assert.Equal(("Sensor", "%IX10.0", "input 0", "0"), (sensor.Variable, sensor.Address, sensor.Channel, sensor.IndexOffset));
+				Assert.Equal(("Valve", "%QX20.1", "1"), (valve.Variable, valve.Address, valve.IndexOffset));
+
+				valve.Variable = "Pump";
+				adapter.SaveDevice(valve);
+				Assert.Equal("Pump", ((Hadron.Bindings.IOModules.HX2200MappingBinding)adapter.LoadDevices(Objects.GetMetaObjectStub(handle, output)).Single()).Variable);
+			});
+		}
+
+		[Fact]
+		public void TargetWizard_ForAnHxTarget_AddsTheEngineeringAndAlarmProgramsToTheSystemPous()
+		{
+			WithProject("074B HX3040", (handle, plc, application) =>
+			{
+				// The new-project wizard runs its actions in the scope of the created application.
+				var scope = (DependencyInjection.Services.IRunReferencedScope)ComponentManager.Singleton.GetSystemInstance<DependencyInjection.IServiceManager>().ServiceProvider
+					.GetService(typeof(DependencyInjection.Services.IRunReferencedScope));
+				scope.Execute(new CodeObject.ObjectRef(handle, application), services =>
+				{
+					foreach (TargetWizard.ITargetWizardAction action in services.GetServices<TargetWizard.ITargetWizardAction>())
+						action.Execute();
+					return true;
+				});
+				Func<string, IMetaObjectStub> pou = name => Objects.GetAllObjects(handle, name).Select(guid => Objects.GetMetaObjectStub(handle, guid)).SingleOrDefault();
+				Assert.Equal("SystemPOUs", Objects.GetMetaObjectStub(handle, pou("EngineeringPrg").ParentObjectGuid).Name);
+				Assert.NotNull(pou("AlarmPrg"));
+			});
+			// Another target gets neither.
+			WithProject("PLC-OTHER", (handle, plc, application) => Assert.Empty(Objects.GetAllObjects(handle, "EngineeringPrg")));
+		}
+
+		[Fact]
+		public void ShapeLoader_BindsTheHadronDevicesToTheirShapeMakers()
+		{
+			// What the host does at start, once (another test class may have done it): create the system instances, then let them finish their set-up.
+			var repository = ComponentManager.Singleton.GetSystemInstance<IShapeMakerRepository>();
+			if (((System.Collections.IDictionary)repository.GetType().GetField("repository", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(repository)).Count == 0)
+				((ISystemInstanceRequiresInitialization)repository).OnAllSystemInstancesAvailable();
+			var configuration = new Configuration();
+			Assert.IsType<HadronCpuModuleShapeMaker>(DeviceBuilder.ShapeHandler.WrapShape(new HX3040 { Data = new HX3040Data(Guid.NewGuid(), configuration) }).ShapeMakerObject);
+			Assert.IsType<HX8300ShapeMaker>(DeviceBuilder.ShapeHandler.WrapShape(new HX8300 { Data = new HX8300Data(Guid.NewGuid(), configuration) }).ShapeMakerObject);
+		}
+
+		[Fact]
+		public void Hooks_KeepTheMqttWizardAndTheClusterCommandOffForHxControllers()
+		{
+			var engine = (HostEngine)ComponentManager.Singleton.GetSystemInstance<IEngine>();
+			var commands = (HostCommandManager)engine.CommandManager;
+			var mqttFactory = ComponentManager.Singleton.CreateInstance<IObjectFactory>(new Guid("435D9FC9-25DA-4AFB-937A-3A125D1041D3"));
+			// 093's command filter asks the frame for its active view, as in the window.
+			var frame = engine.Frame;
+			engine.Frame = frame ?? new PELTELOR.ElreVia.Core.Views.HostFrame();
+			try
+			{
+				WithProject("074B HX3040", (handle, plc, application) =>
+				{
+					Assert.False(mqttFactory.AcceptsParentObject(Objects.GetObjectToRead(handle, application).Object));
+					Assert.False(commands.IsCommandEnabled(CodeBase.Guids.CommandGuids.ClusterCommandGuid));
+				});
+				WithProject("PLC-OTHER", (handle, plc, application) => Assert.True(commands.IsCommandEnabled(CodeBase.Guids.CommandGuids.ClusterCommandGuid)));
+			}
+			finally
+			{
+				engine.Frame = frame;
+			}
+		}
+
+		[Fact]
+		public void Compile_OfAnHxProject_ReportsTheUnlicensedDnp3ClientAndTheProtectionProgramWithoutItsTask()
+		{
+			WithProject("074B HX3040", (handle, plc, application) =>
+			{
+				Add(handle, plc, Device(40065, "1026 8002"), "DNP3_Client");
+				Add(handle, application, new HostPOUObject(), "ProtPrg");
+				Compile(application);
+				var messages = CompilationMessageStore.GetMessages().Where(m => m.ProjectHandle == handle).Select(m => m.Text).ToArray();
+				Assert.Contains("Project constraints verifier dnp3 client not allowed.", messages);
+				Assert.Contains("Project constraints verifier task not found: ProtPrg, ProtTask.", messages);
+			});
+		}
+
+		[Fact]
+		public void Compile_OfACpuRedundantHxProject_RefusesTasksOtherThanTheRedundancyOnes()
+		{
+			WithProject("074B HX3040", (handle, plc, application) =>
+			{
+				// The CPU redundancy switch is the controller's parameter.
+				((HostDeviceObject)Objects.GetObjectToRead(handle, plc).Object).Description = System.Xml.Linq.XElement.Parse("<DeviceDescription><Device>" +
+					"<Connector moduleType='4096' interface='Common.PCI' role='parent' connectorId='0'><HostParameterSet>" +
+					"<Parameter ParameterId='2231369739' type='std:BOOL'><Value>TRUE</Value></Parameter></HostParameterSet></Connector></Device></DeviceDescription>");
+				Guid tasks = Add(handle, application, new PELTELOR.ElreVia.TaskConfig.HostTaskConfigObject(), "Task Configuration");
+				foreach (string task in new[] { "MainTask", "IEC61850Task2", "ATPid11efa6fa_1" })
+					Add(handle, tasks, new PELTELOR.ElreVia.TaskConfig.HostTaskObject(), task);
+				Guid other = Add(handle, tasks, new PELTELOR.ElreVia.TaskConfig.HostTaskObject(), "FastTask");
+
+				// The plug-ins' before-compile verifiers run from the compile action of 001, as the host starts it.
+				var events = ComponentManager.Singleton.GetSystemInstance<CodeBase.CommonInterfaces.IEventManager>();
+				var field = events.GetType().GetField("BeforeCompile", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+				object before = field.GetValue(events);
+				var posted = new System.Collections.Generic.List<Guid>();
+				MessageAddedEventHandler onAdded = (category, message) => posted.Add(message.ProjectHandle == handle && message.Severity == Severity.Error ? message.ObjectGuid : Guid.Empty);
+				IMessageStorage storage = ComponentManager.Singleton.GetSystemInstance<IMessageStorage>();
+				storage.MessageAdded += onAdded;
+				try
+				{
+					((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.CreateInstance(new Guid("{216F23EB-6237-45F3-ADC8-5047DB5643DF}"))).OnAllSystemInstancesAvailable();
+					((CompileEventHandler)Delegate.Remove((Delegate)field.GetValue(events), (Delegate)before))(events, new CompileEventArgs(application));
+				}
+				finally
+				{
+					field.SetValue(events, before);
+					storage.MessageAdded -= onAdded;
+				}
+				Assert.Equal(new[] { other }, posted.Where(guid => guid != Guid.Empty).Distinct());
+			});
+		}
+
+		[Fact]
+		public void Iec61850_RemovingTheServer_RemovesItsGeneratedPousAndTasksBeforeTheNextCompile()
+		{
+			WithProject("074B HX3040", (handle, plc, application) =>
+			{
+				Guid server = Add(handle, plc, Device(40065, "160E 0001"), "IEC_61850_Server");
+				Guid folder = Add(handle, application, new HostFolderObject(), "IEC61850 Generated POUs");
+				Guid pou = Add(handle, folder, new HostPOUObject(), "IEC61850_Mapping");
+				Guid task = Add(handle, application, new PELTELOR.ElreVia.TaskConfig.HostTaskObject(), "IEC61850Task");
+				Guid other = Add(handle, application, new PELTELOR.ElreVia.TaskConfig.HostTaskObject(), "MainTask");
+
+				// The generated objects can't be renamed by hand.
+				Assert.ThrowsAny<Exception>(() => Objects.RenameObject(handle, pou, "Mine"));
+				Objects.RemoveObject(handle, server);
+				Compile(application);
+				Assert.False(Objects.ExistsObject(handle, folder));
+				Assert.False(Objects.ExistsObject(handle, task));
+				Assert.True(Objects.ExistsObject(handle, other));
+			});
+		}
+
+		[Fact]
+		public void Iec61850Verifier_ReportsALogicalNodeIndexUsedTwiceAndIndexZero()
+		{
+			Assert.True(Started.Value);
+			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+			int handle = ++s_handle;
+			var project = new HostProject { Handle = handle };
+			Guid plc = Add(handle, Guid.Empty, Device(4096, "074B HX3040"), "PLC");
+			project.ActiveApplication = Add(handle, plc, new HostApplicationObject(), "Application");
+			Guid eth = Add(handle, plc, Device(60000, "NET 1"), "NET1");
+			HostDeviceObject server = Device(512, "160E 0001");
+			Func<string, string, string> node = (name, index) => $"<LogicalNode><NodeName>{name}</NodeName><NodeText>{name} node</NodeText><sLNIndex>{index}</sLNIndex></LogicalNode>";
+			server.Description = System.Xml.Linq.XElement.Parse("<DeviceDescription><Device><Connector moduleType='512' interface='Nexto.IEC61850' role='child' connectorId='1'>" +
+				"<Custom><IEC61850ProjectDescription><Server><LogicalDevice><DeviceName>LD0</DeviceName>" + node("GGIO", "1") + node("GGIO", "1") + node("MMXU", "0") + node("MMXU", "2") +
+				"</LogicalDevice></Server></IEC61850ProjectDescription></Custom></Connector></Device></DeviceDescription>");
+			Guid serverGuid = Add(handle, eth, server, "IEC_61850_Server");
+			IProject old = projects.PrimaryProject;
+			projects.PrimaryProject = project;
+			try
+			{
+				Compile(project.ActiveApplication);
+				var messages = CompilationMessageStore.GetMessages().Where(m => m.ProjectHandle == handle && m.ObjectGuid == serverGuid).Select(m => m.Text).ToArray();
+				Assert.Equal(new[] { "Duplicated logical node index: 1, GGIO, GGIO node.", "Message index zero not allowed: MMXU node, 0." }, messages.OrderBy(m => m));
+			}
+			finally
+			{
+				projects.PrimaryProject = old;
+			}
 		}
 	}
 }

@@ -173,6 +173,32 @@ namespace Product.Tests
 			Assert.Equal("t1(IN := a, PT := pt);\r\nq := t1.Q;\r\nx := a AND b;\r\n", st);
 		}
 
+		// A MOVE with EN/ENO runs only when its EN is set and gives ENO to its declared variable; a negated assignment gets a warning.
+		[Fact]
+		public void ImplementationSnippet_GuardsAnEnEnoBoxAndWarnsOfANegatedAssignment()
+		{
+			var body = CreateFbdBody("PLC_PRG", "PROGRAM PLC_PRG\r\nVAR\r\nEND_VAR\r\n");
+			var network = new Network();
+			var move = new BoxTreeBox("MOVE", Operator.None, null, new IBoxTree[] { new BoxTreeOperand(new Operand("en")), new BoxTreeOperand(new Operand("d")) }, null,
+				null, new OperandList(null, new Operand("z"))) { En = true, Eno = true };
+			network.AppendTree(move);
+			var assign = new BoxTreeAssign(new BoxTreeOperand(new Operand("k")), new OperandList(new Operand("m")));
+			assign.Flags.Negation2 = true;
+			network.AppendTree(assign);
+			body.AppendNetwork(network);
+			var builder = ((ILanguageModelManager17)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>()).CreateLanguageModelBuilder();
+			Operator typeOfCase;
+			string selector;
+			string decl = WithCompilerVersion(new Version(3, 5, 16, 0), () => body.GetStructuredDeclarationSnippet(builder, out typeOfCase, out selector).ToString());
+			string st = WithCompilerVersion(new Version(3, 5, 16, 0), () => body.GetImplementationSnippet());
+			Remove(body);
+
+			string enEno = "__ENENO" + move.Id;
+			Assert.Equal("VAR\r\n\t{implicit on}\r\n\t{attribute 'hide'} " + enEno + " : BOOL;\r\n\t{attribute 'hide'} __ImpVar" + move.Id + " : BOOL;\r\nEND_VAR\r\n", decl);
+			Assert.Equal(enEno + " := en;\r\nIF " + enEno + " THEN\r\n\tz := MOVE(d);\r\nEND_IF;\r\n__ImpVar" + move.Id + " := " + enEno + ";\r\n"
+				+ "m := NOT k;\r\n{warning '", st.Substring(0, st.IndexOf("{warning '") + 10));
+		}
+
 		private class Reporter : IPLCopenXMLExportReporter, IPLCopenXMLImportReporter
 		{
 			public readonly List<string> Messages = new List<string>();

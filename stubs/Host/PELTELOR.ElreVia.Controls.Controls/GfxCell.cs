@@ -157,6 +157,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
 					return;
 				_selected = value;
 				OnSelectedChanged(EventArgs.Empty);
+				Control?.OnCellSelectionChanged(this);
 			}
 		}
 

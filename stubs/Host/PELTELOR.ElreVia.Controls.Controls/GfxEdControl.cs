@@ -279,6 +279,14 @@ namespace PELTELOR.ElreVia.Controls.Controls
 			Repaint();
 		}
 
+		/// <summary>
+		/// A cell was selected or deselected: the selection of the control changed.
+		/// </summary>
+		internal void OnCellSelectionChanged(GfxCell cell)
+		{
+			SelectionChanged?.Invoke(this, EventArgs.Empty);
+		}
+
 		internal void OnCellRemoved(GfxCell cell)
 		{
 			if (_focusedCell == cell)

@@ -169,9 +169,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		public IStatement CreateWarningStatement(string stWarning) => Positioned(new MessageStatement("warning", stWarning));
 
 		/// <summary>
-		/// A VAR (or VAR_STAT ...) section of implicit variables: each name with its type and the attributes written before it.
+		/// A VAR (or VAR_STAT ...) section of implicit variables (marked {implicit on}): each name with its type and the attributes written before it.
 		/// </summary>
-		public IVariableDeclarationListStatement CreateVariableDeclarationListStatement(Operator section, IList<string> names, IList<string> types, IList<string> attributes)
+		public IVariableDeclarationListStatement CreateImplicitVariableDeclarationListStatement(Operator section, IList<string> names, IList<string> types, IList<string> attributes)
 		{
 			StringBuilder sb = new StringBuilder(section + "\r\n\t{implicit on}\r\n");
 			for (int i = 0; i < names.Count; i++)

@@ -1,4 +1,4 @@
-// Stands in for the host framework's language model builder: it makes the simple types of the host's compiled types.
+// Stands in for the host framework's language model builder: it makes the simple types of the host's compiled types, and (HostLanguageModelBuilder.Statements.cs) the statements and expressions of ST.
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {

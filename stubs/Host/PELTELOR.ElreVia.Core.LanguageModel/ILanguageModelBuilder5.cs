@@ -53,6 +53,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		IStatement CreateWarningStatement(string stWarning);
 
-		IVariableDeclarationListStatement CreateVariableDeclarationListStatement(Operator section, IList<string> names, IList<string> types, IList<string> attributes);
+		IVariableDeclarationListStatement CreateImplicitVariableDeclarationListStatement(Operator section, IList<string> names, IList<string> types, IList<string> attributes);
 	}
 }

@@ -7,7 +7,14 @@ namespace PELTELOR.ElreVia.NWLObject
 	{
 		public bool Negation { get; set; }
 
-		public bool Negation2 { get; set; }
+		/// <summary>
+		/// The negation, as the flags of version 2 name it.
+		/// </summary>
+		public bool Negation2
+		{
+			get { return Negation; }
+			set { Negation = value; }
+		}
 
 		/// <summary>
 		/// The set modifier, as the flags of version 2 name it.

@@ -7,12 +7,14 @@ namespace PELTELOR.ElreVia.NWLObject
 {
 	/// <summary>
 	/// Builds the statements of network items over the host's language-model builder: an assignment takes the set/reset
-	/// modifier of the item's flags, and each error or warning statement is placed at the current item when no other
-	/// position is given.
+	/// modifier of the item's flags, and each error or warning statement is placed at the current item when the position
+	/// last set is not one of it.
 	/// </summary>
 	internal class NWLLanguageModelBuilder : INWLLanguageModelBuilder
 	{
 		private readonly ILanguageModelBuilder5 _builder;
+
+		private long _lPosition = -1;
 
 		internal NWLLanguageModelBuilder(ILanguageModelBuilder5 builder)
 		{
@@ -39,7 +41,7 @@ namespace PELTELOR.ElreVia.NWLObject
 
 		private IVariableDeclarationListStatement CreateDeclarations(Operator section, IList<ImplicitVariable> variables)
 		{
-			return _builder.CreateVariableDeclarationListStatement(section,
+			return _builder.CreateImplicitVariableDeclarationListStatement(section,
 				variables.Select(v => v.Name).ToList(),
 				variables.Select(v => v.Type).ToList(),
 				variables.Select(v => string.Concat(v.Attributes.Select(a => "{attribute '" + a.Name + "'}"))).ToList());
@@ -51,10 +53,13 @@ namespace PELTELOR.ElreVia.NWLObject
 			return _builder.CreateCallExpression(exprCondition, bNegatedCondition, stCallee, positional, outputs);
 		}
 
+		/// <summary>
+		/// Places the next message at the current item, unless the position last set is already one of that item.
+		/// </summary>
 		private void PositionAtCurrentItem()
 		{
-			if (CurrentItem != null)
-				_builder.CreateExprementPosition(NWLElementPosition.Combine(CurrentItem.Id, NWLElementPosition.AllOnelineDefault));
+			if (CurrentItem != null && NWLElementPosition.Combine(CurrentItem.Id, _lPosition) != _lPosition)
+				CreateExprementPosition(NWLElementPosition.Combine(CurrentItem.Id, NWLElementPosition.AllOnelineDefault));
 		}
 
 		public IStatement CreateErrorStatement(string stError)
@@ -87,7 +92,11 @@ namespace PELTELOR.ElreVia.NWLObject
 
 		public IStatement ParseSTSnippet(string stSnippet, bool bAllowImplicit) => _builder.ParseSTSnippet(stSnippet, bAllowImplicit);
 
-		public IExprementPosition CreateExprementPosition(long lPosition) => _builder.CreateExprementPosition(lPosition);
+		public IExprementPosition CreateExprementPosition(long lPosition)
+		{
+			_lPosition = lPosition;
+			return _builder.CreateExprementPosition(lPosition);
+		}
 
 		public ISequenceStatement ParseSTSnippet(string stSnippet) => _builder.ParseSTSnippet(stSnippet);
 
@@ -130,7 +139,7 @@ namespace PELTELOR.ElreVia.NWLObject
 
 		public IStatement CreateTypeAssertionStatement(string stInstance, string stType, bool bAddDotThis) => _builder.CreateTypeAssertionStatement(stInstance, stType, bAddDotThis);
 
-		public IVariableDeclarationListStatement CreateVariableDeclarationListStatement(Operator section, IList<string> names, IList<string> types, IList<string> attributes)
-			=> _builder.CreateVariableDeclarationListStatement(section, names, types, attributes);
+		public IVariableDeclarationListStatement CreateImplicitVariableDeclarationListStatement(Operator section, IList<string> names, IList<string> types, IList<string> attributes)
+			=> _builder.CreateImplicitVariableDeclarationListStatement(section, names, types, attributes);
 	}
 }
