@@ -23,6 +23,9 @@ namespace PELTELOR.ElreVia.CFCObject
 		[DefaultSerialization("IsLocked")]
 		private bool _bIsLocked;
 
+		[DefaultSerialization("StartPoint")]
+		private ICFCPoint _startPoint;
+
 		[DefaultSerialization("Points")]
 		private List<ICFCPoint> _points = new List<ICFCPoint>();
 
@@ -33,18 +36,12 @@ namespace PELTELOR.ElreVia.CFCObject
 		}
 
 		/// <summary>
-		/// The first point of the path.
+		/// The point the path starts from, at the source pin.
 		/// </summary>
 		public ICFCPoint StartPoint
 		{
-			get { return _points.Count > 0 ? _points[0] : null; }
-			set
-			{
-				if (_points.Count > 0)
-					_points[0] = value;
-				else if (value != null)
-					_points.Add(value);
-			}
+			get { return _startPoint; }
+			set { _startPoint = value; }
 		}
 
 		public bool IsUnroutable
@@ -76,6 +73,7 @@ namespace PELTELOR.ElreVia.CFCObject
 		public override object Clone()
 		{
 			CFCRoutingConnection clone = (CFCRoutingConnection)MemberwiseClone();
+			clone._startPoint = _startPoint != null ? new CFCPoint(_startPoint.X, _startPoint.Y, _startPoint.Flags) : null;
 			clone._points = new List<ICFCPoint>();
 			foreach (ICFCPoint point in _points)
 				clone._points.Add(new CFCPoint(point.X, point.Y, point.Flags));

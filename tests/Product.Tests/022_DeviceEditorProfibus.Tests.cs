@@ -499,5 +499,42 @@ namespace Product.Tests
 				Assert.Equal("ConfirmBusInit_ConfigChanged", download());
 			}, CheckedMaster);
 		}
+			// A DP master whose driver requires a diagnosis library (by title) and names the slaves' diagnostic function block.
+		private const string DiagMaster = "<DeviceDescription><Types/><Strings/><Files/><Device><DeviceIdentification><Type>32</Type><Id>DP Diag Master</Id><Version>1.0</Version>" +
+			"</DeviceIdentification><DeviceInfo><Name>DP Master</Name><Vendor>Maker</Vendor><OrderNumber>3</OrderNumber></DeviceInfo>" +
+			"<Connector moduleType='32' interface='Common.DP' role='parent' connectorId='1' hostpath='-1'><DriverInfo><RequiredLib libname='{0}' vendor='Maker' version='1.0.0.0' identifier='diag'/></DriverInfo>" +
+			"<HostParameterSet><Parameter ParameterId='262144' type='std:STRING'><Attributes/><Default>DPSlaveDiag</Default><Name>DiagFB</Name></Parameter>" +
+			"</HostParameterSet></Connector></Device></DeviceDescription>";
+
+		[Fact]
+		public void Build_InstantiatesEachSlavesDiagnosticBlockFromTheMastersInstalledLibrary()
+		{
+			string stTitle = "DiagLib" + Guid.NewGuid().ToString("N");
+			IProject library = ((IProjects5)Get<IEngine>().Projects).CreateProject(_dir, stTitle + ".library");
+			var info = new PELTELOR.ElreVia.ProjectInfoObject.HostProjectInfoObject();
+			info.PutValue("Title", stTitle);
+			info.PutValue("Version", "1.0.0.0");
+			info.PutValue("Company", "Maker");
+			info.PutValue("DefaultNamespace", "PBDiag");
+			Get<IObjectManager>().AddObject(library.Handle, Guid.Empty, Guid.NewGuid(), info, "Project Information", -1);
+			library.Save();
+			library.Close();
+			var libraries = Get<PELTELOR.ElreVia.LibManObject.IManagedLibraryManager>();
+			libraries.InstallLibrary(libraries.GetRepository(0), library.Path, true);
+			try
+			{
+				WithBus(new[] { CompactSlave, ModularSlave }, (handle, master, slaves) =>
+				{
+					((ICommandManager2)Get<IEngine>().CommandManager).ExecuteCommand(new Guid("{A0DA4287-64ED-459e-81F0-98AB3667A58F}"));
+					var languageModels = (PELTELOR.ElreVia.Core.LanguageModel.HostLanguageModelManager)Get<PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager>();
+					var list = (PELTELOR.ElreVia.Core.LanguageModel.HostSignature)languageModels.GetCompileContext(Get<IEngine>().Projects.PrimaryProject.ActiveApplication).GetSignature("IoConfig_Globals");
+					Assert.Equal(new[] { "Slave0:PBDiag.DPSlaveDiag", "Slave1:PBDiag.DPSlaveDiag" }, list.Variables.Select(v => v.Name + ":" + v.Type).ToArray());
+				}, string.Format(DiagMaster, stTitle));
+			}
+			finally
+			{
+				File.Delete(libraries.GetFilePath(libraries.FindLibrary(stTitle + ", 1.0.0.0 (Maker)", out _)));
+			}
+		}
 	}
 }

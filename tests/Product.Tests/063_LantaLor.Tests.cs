@@ -121,7 +121,7 @@ namespace Product.Tests.LantaLorTests
 				Assert.Contains("The CPU HX3040R_1 must be in slot 2 of its rack.", messages);
 				Assert.Equal(2, messages.Length);
 				// The power supply at slot 3 is the redundant one, and reads its consumption negated.
-				Assert.True(((HadronPowerSupplyDataBase)configuration.GetDevice(rack.GetDeviceList()[2])).IsRedundantPowerSupply);
+				Assert.True(((HadronPowerSupplyDataBase)configuration.GetDevice(rack.GetDeviceList()[3])).IsRedundantPowerSupply);
 				Assert.False(((HadronPowerSupplyDataBase)configuration.GetDevice(rack.GetDeviceList()[0])).IsRedundantPowerSupply);
 			});
 		}

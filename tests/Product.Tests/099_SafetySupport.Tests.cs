@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Xml.Linq;
 using CodeBase.CommonInterfaces;
 using CodeBase.Messages;
@@ -125,6 +126,81 @@ namespace Product.Tests
 				Assert.True(Objects.ExistsObject(9902, safetyCpu));
 				Assert.False(manager.AreObjectsImported);
 			});
+		}
+
+		// A device with its information's name; a physical one lists the logical devices it is mapped onto (none yet).
+		private static HostDeviceObject Named(int type, string id, string name, params XElement[] device)
+		{
+			HostDeviceObject result = Device(type, id);
+			result.Description = new XElement("DeviceDescription", new XElement("Device", device));
+			result.DeviceInfo = new HostDeviceInfo { Name = name };
+			return result;
+		}
+
+		// The WHSB bus connector of a module: its parameter packs rack * 256 + slot.
+		private static XElement Whsb(int slot) => new XElement("Connector", new XAttribute("moduleType", 1), new XAttribute("interface", "Nexto.WHSB"),
+			new XAttribute("role", "child"), new XAttribute("connectorId", 1), new XElement("HostParameterSet",
+				new XElement("Parameter", new XAttribute("ParameterId", 0x40110000), new XAttribute("type", "std:DINT"), new XElement("Value", slot))));
+
+		[Fact]
+		public void ImportSafetyProject_AddsTheSafetyCpuAndTheProfibusSlaveWithTheirMappedModules()
+		{
+			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+			var manager = ObjectsImportedManager.Instance ?? (ObjectsImportedManager)ComponentManager.Singleton.GetSystemInstance<IObjectsImportedManager>();
+			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
+			// The NX3810 is programmable (its description has target settings), so the host gives it an application.
+			Func<int, string, string, IDeviceIdentification> install = (type, id, settings) => repository.ImportDevice(new MemoryStream(Encoding.UTF8.GetBytes(
+				$"<DeviceDescription>{settings}<Device><DeviceIdentification><Type>{type}</Type><Id>{id}</Id><Version>1.0.0.0</Version></DeviceIdentification>" +
+				$"<DeviceInfo><Name>{id}</Name></DeviceInfo></Device></DeviceDescription>")), repository.Sources[0], "", false);
+			IDeviceIdentification[] installed = { install(32, "NX5001", ""), install(40065, "NX3810", "<TargetSettings/>") };
+
+			// The safety project: a safety CPU in slot 3 whose logical I/O holds two logical devices, and a PROFIBUS slave in slot 4
+			// whose two modules are mapped onto them.
+			IProject safety = projects.CreateProject(Path.GetTempPath(), "safety" + Guid.NewGuid().ToString("N"));
+			int h = safety.Handle;
+			Guid safetyPlc = Objects.AddObject(h, Guid.Empty, Guid.NewGuid(), Named(4096, "PLC", "PLC"), "SafetyPLC", -1);
+			Guid safetyCpu = Objects.AddObject(h, safetyPlc, Guid.NewGuid(), Named(40065, "NX3810", "NX3810", Whsb(3)), "SafetyCpu", -1);
+			Guid logicalIo = Objects.AddObject(h, safetyCpu, Guid.NewGuid(), new HostLogicalIOObject(), "Logical I/O", -1);
+			Guid slave = Objects.AddObject(h, safetyPlc, Guid.NewGuid(), Named(32, "NX5001", "NX5001", Whsb(4)), "Slave", -1);
+			Guid slot = Objects.AddObject(h, slave, Guid.NewGuid(), Named(33, "Slot", "Slot"), "Slot1", -1);
+			Guid[] logical = new[] { "SafeIn1", "SafeIn2" }.Select(name => Objects.AddObject(h, logicalIo, Guid.NewGuid(), Named(34, "FDI", "FDI"), name, -1)).ToArray();
+			Guid[] modules = new[] { "SafeIn1", "SafeIn2" }.Select(name => Objects.AddObject(h, slot, Guid.NewGuid(),
+				Named(35, "FDI-P", "FDI-P", new XElement("MappedDevices", new XElement("MappedDevice", name))), name + "_P", -1)).ToArray();
+			var aux = new MemoryStream();
+			new System.IO.Compression.ZipArchive(aux, System.IO.Compression.ZipArchiveMode.Create, true).Dispose();
+			Objects.PutAuxiliaryFileEntry(h, "6469fae4-f183-44eb-a4f4-67fc7fc3cfbc", new MemoryStream(aux.ToArray()));
+			((HostProject)safety).Save(null, "MasterTool Safety");
+			safety.Close();
+			try
+			{
+				WithProject(9904, () =>
+				{
+					var project = (HostProject)projects.PrimaryProject;
+					Guid plc = Objects.AddObject(9904, Guid.Empty, Guid.NewGuid(), Device(4096, "PLC"), "PLC", -1);
+					project.ActiveApplication = Objects.AddObject(9904, plc, Guid.NewGuid(), new PELTELOR.ElreVia.ApplicationObject.HostApplicationObject(), "Application", -1);
+					var configuration = Evsatro.Devices.DeviceData.Configuration.GetConfiguration(9904);
+					var rack = new Evsatro.Devices.DeviceData.DevicesBase.RackDataBase(Guid.NewGuid(), configuration) { TotalSlots = 8 };
+					new LantaLor.DeviceData.Modules.Cpu.HX3040Data(plc, configuration) { Rack = rack };
+
+					var import = (IStandardCommand)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager.GetBatchCommand(new[] { "project", "importsafety" });
+					import.ExecuteBatch(new[] { safety.Path });
+
+					Assert.Equal("The safety project was imported.", ((HostMessageService)ComponentManager.Singleton.GetSystemInstance<IEngine>().MessageService).Messages.Last().Value);
+					Guid[] slots = rack.GetDeviceList();
+					Assert.Equal(new[] { "NX3810", "NX5001" }, slots.Skip(3).Take(2).Select(g => ((IDeviceObject)Objects.GetObjectToRead(9904, g).Object).DeviceIdentification.Id));
+					// The slave's modules, mapped onto the logical devices under the new safety CPU's logical I/O.
+					Assert.Equal(new[] { "Slot1" }, Objects.GetMetaObjectStub(9904, slots[4]).SubObjectGuids.Select(g => Objects.GetMetaObjectStub(9904, g).Name));
+					Assert.Equal(new[] { "SafeIn1", "SafeIn2" }, modules.Select(g => ((ILogicalDevice)Objects.GetObjectToRead(9904, g).Object).MappedDevices[0].MappedDevice));
+					Assert.Equal(logicalIo, Objects.GetMetaObjectStub(9904, logical[0]).ParentObjectGuid);
+					Assert.Contains(logicalIo, CodeBase.Extensions.ObjectManagerExtension.GetDescendants(Objects, 9904, slots[3]).Select(stub => stub.ObjectGuid));
+					Assert.True(manager.IsObjectImported(9904, modules[1]) && manager.IsObjectImported(9904, slots[3]));
+				});
+			}
+			finally
+			{
+				foreach (IDeviceIdentification id in installed)
+					repository.RemoveDevice(id, repository.Sources[0], false);
+			}
 		}
 
 		[Fact]

@@ -435,12 +435,11 @@ namespace SafetySupport.Commands
 
         private static Guid CreateSafetyCpu(CpuDataBase cpuData, ModuleInfo safetyCpuModuleInfo)
         {
-            ObjectsImportedManager.Instance.AddObject(safetyCpuModuleInfo.ObjectGuid);
-            ObjectsImportedManager.Instance.AddModule(safetyCpuModuleInfo.ObjectGuid);
-
             Guid safetyCpuGuid = ImportSafetyProjectCommand.CreateModule(cpuData, safetyCpuModuleInfo.ObjectGuid, safetyCpuModuleInfo.RackSlot, 40065,
                                                                          Evsatro.Devices.ShapeControllers.Modules.NX3810.DeviceIdentificationId);
-            Guid logicalIoGuid = ImportSafetyProjectCommand.AttachLogicalIoModule(cpuData.MetaObject.ProjectHandle, safetyCpuModuleInfo.ProjectHandle, safetyCpuGuid);
+            ObjectsImportedManager.Instance.AddObject(safetyCpuGuid);
+            ObjectsImportedManager.Instance.AddModule(safetyCpuGuid);
+            Guid logicalIoGuid = ImportSafetyProjectCommand.AttachLogicalIoModule(cpuData.MetaObject.ProjectHandle, safetyCpuModuleInfo.ProjectHandle, safetyCpuGuid, safetyCpuModuleInfo.ObjectGuid);
 
             return logicalIoGuid;
         }
@@ -458,11 +457,10 @@ namespace SafetySupport.Commands
                 AP.Deps.Engine.Frame.CloseView(editorView);
             }
 
-            AP.Deps.AddNewDeviceToProject.Execute((rackProjectHandle, rackGAuid),
-                                                  null, type, id);
+            moduleGuid = AP.Deps.AddNewDeviceToProject.Execute((rackProjectHandle, rackGAuid),
+                                                               null, type, id).ObjectGuid;
 
-            // The module is looked up by the guid passed in, so the added device is expected to
-            // carry that guid.
+            // The module is looked up by the guid that the added device got.
             var moduleDevice = (ModuleDataBase)Evsatro.Devices.DeviceData.Configuration.FindDevice(moduleGuid, rackProjectHandle);
 
             var rackDevice = (RackDataBase)Evsatro.Devices.DeviceData.Configuration.FindDevice(cpuData.Rack.UniqueId, rackProjectHandle);
@@ -482,12 +480,12 @@ namespace SafetySupport.Commands
             return moduleGuid;
         }
 
-        private static Guid AttachLogicalIoModule(int projectHandle, int safetyProjectHandle, Guid safetyCpuGuid)
+        private static Guid AttachLogicalIoModule(int projectHandle, int safetyProjectHandle, Guid safetyCpuGuid, Guid safetyProjectCpuGuid)
         {
             IMetaObjectStub safetyCpuApp = ObjectHelper.GetDescendants(projectHandle, safetyCpuGuid, false)
                                                        .GetAllObjectsAsStub<IApplicationObject>()
                                                        .FirstOrDefault();
-            IMetaObjectStub safetyProjectLogicalIo = ObjectHelper.GetDescendants(safetyProjectHandle, safetyCpuGuid, false)
+            IMetaObjectStub safetyProjectLogicalIo = ObjectHelper.GetDescendants(safetyProjectHandle, safetyProjectCpuGuid, false)
                                                                  .GetAllObjectsAsStub<ILogicalObject>()
                                                                  .FirstOrDefault();
             if (safetyCpuApp != null && safetyProjectLogicalIo != null)

@@ -1,4 +1,4 @@
-// Stands in for the host framework's login command ("Multiple Download"): it builds each named application ("Device.Application") of the primary project and downloads it to the simulated controller of its device, logging in.
+// Stands in for the host framework's login command ("Multiple Download"): it builds each named application ("Device.Application") of the primary project and downloads it (telling before the login and before the download) to the simulated controller of its device, logging in.
 using System;
 using System.Drawing;
 using System.Linq;
@@ -50,10 +50,19 @@ namespace PELTELOR.ElreVia.Commands
 				Guid applicationGuid = objectManager.GetAllObjects(project.Handle).FirstOrDefault(g => PrefixedName(objectManager, project.Handle, g, out deviceGuid) == stName);
 				if (applicationGuid == Guid.Empty)
 					throw new BatchExecutionException(BatchCommand, "No application is named " + stName);
+				// As the host does: the plug-ins are told before the login (they may still change the application) and, once it is built, before the download.
+				OnlineCancelEventArgs login = new OnlineCancelEventArgs(applicationGuid);
+				(onlineManager as HostOnlineManager)?.RaiseBeforeApplicationLogin(login);
+				if (login.Cancel)
+					throw new BatchExecutionException(BatchCommand, "The login to " + stName + " was cancelled.");
 				if (!languageModels.Build(project.Handle, applicationGuid))
 					throw new BatchExecutionException(BatchCommand, "The build of " + stName + " has errors.");
 				HostOnlineApplication application = (HostOnlineApplication)onlineManager.GetApplication(applicationGuid);
 				application.OnlineDevice = onlineManager.GetOnlineDevice(deviceGuid);
+				OnlineCancelEventArgs download = new OnlineCancelEventArgs(applicationGuid);
+				(onlineManager as HostOnlineManager)?.RaiseBeforeApplicationDownload(download);
+				if (download.Cancel)
+					throw new BatchExecutionException(BatchCommand, "The download of " + stName + " was cancelled.");
 				application.Login();
 			}
 		}

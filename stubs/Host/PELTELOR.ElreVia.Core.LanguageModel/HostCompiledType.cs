@@ -9,6 +9,16 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			Class = typeClass;
 		}
 
+		/// <summary>
+		/// A user-defined type (a function block or structure) of that name.
+		/// </summary>
+		public HostCompiledType(string stName) : this(TypeClass.T_USERDEF)
+		{
+			Name = stName;
+		}
+
+		public string Name { get; }
+
 		public TypeClass Class { get; }
 
 		/// <summary>
@@ -39,8 +49,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		}
 
 		/// <summary>
-		/// The IEC name of a basic type (as WORD); other types by their class.
+		/// The IEC name of a basic type (as WORD) or of a user-defined type; other types by their class.
 		/// </summary>
-		public override string ToString() => (int)Class < s_names.Length ? s_names[(int)Class] : Class.ToString();
+		public override string ToString() => Name ?? ((int)Class < s_names.Length ? s_names[(int)Class] : Class.ToString());
 	}
 }

@@ -137,7 +137,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		/// <summary>
 		/// Builds the application as far as the stand-in can: with the compiler version to use (the options' one when none is set),
-		/// the precompile and compile contexts get a signature for each object below the application, between BeforeCompile and AfterCompile.
+		/// the precompile and compile contexts get a signature for each object below the application and the list of the devices' diagnostic
+		/// instances, between BeforeCompile and AfterCompile.
 		/// The build messages of earlier builds are cleared. True when the build gives no error.
 		/// </summary>
 		public bool Build(int nProjectHandle, Guid applicationGuid)
@@ -161,6 +162,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 				HostSignature signature = new HostSignature(precompileContext.Signatures.Count + 1, stub.Name, Operator.NONE) { ObjectGuid = stub.ObjectGuid };
 				precompileContext.Signatures.Add(signature);
 				compileContext.Signatures.Add(signature);
+			}
+			HostSignature ioConfig = PELTELOR.ElreVia.DeviceObject.HostDiagnosisInstances.Create(nProjectHandle, applicationGuid, precompileContext.Signatures.Count + 1);
+			if (ioConfig != null)
+			{
+				precompileContext.Signatures.Add(ioConfig);
+				compileContext.Signatures.Add(ioConfig);
 			}
 			PrecompileContexts[applicationGuid] = precompileContext;
 

@@ -1,5 +1,5 @@
 // Stands in for the host framework's connector of a device: a <Connector> element of its description, with its module type, interface,
-// role, id, host path, host parameter set and custom items.
+// role, id, host path, host parameter set, custom items and driver information; as an I/O provider it is a module of the device tree.
 using System;
 using System.Linq;
 using System.Xml.Linq;
@@ -9,7 +9,7 @@ using PELTELOR.ElreVia.Utilities;
 
 namespace PELTELOR.ElreVia.DeviceObject
 {
-	public class HostConnector : IConnector12
+	public class HostConnector : IConnector12, IIoProvider
 	{
 		private readonly IDeviceObject _device;
 
@@ -65,7 +65,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 
 		/// <summary>
 		/// A child connector of a device that the project holds under another device is plugged into that device: its slot adapter holds
-		/// the device's guid. Other connectors have no adapters; the stand-in's connectors have no driver information or module iterator.
+		/// the device's guid. Other connectors have no adapters.
 		/// </summary>
 		public IAdapterList Adapters
 		{
@@ -80,12 +80,42 @@ namespace PELTELOR.ElreVia.DeviceObject
 			}
 		}
 
-		public IDriverInfo DriverInfo => null;
+		/// <summary>
+		/// The connector's <DriverInfo> element with the libraries it requires; null when the description gives none.
+		/// </summary>
+		public IDriverInfo DriverInfo => HostDeviceXml.Child(Element, "DriverInfo") == null ? null : new HostConnectorDriverInfo(HostDeviceXml.Child(Element, "DriverInfo"));
 
 		public IIoModuleIterator CreateModuleIterator()
 		{
-			return null;
+			return new HostIoModuleIterator(this);
 		}
+
+		public int TypeId => ModuleType;
+
+		public IParameterSet ParameterSet => HostParameterSet;
+
+		public IMetaObject GetMetaObject() => _device?.MetaObject;
+
+		/// <summary>
+		/// The stand-in generates no I/O configuration, so it numbers no modules: a connector has no module address.
+		/// </summary>
+		public void GetModuleAddress(out uint nModuleType, out uint nInstance)
+		{
+			nModuleType = 0;
+			nInstance = 0;
+		}
+
+		/// <summary>
+		/// The stand-in's devices map their I/O to no application.
+		/// </summary>
+		public IMetaObject GetApplication() => null;
+
+		/// <summary>
+		/// The connector of the parent module, else the device above this connector's device.
+		/// </summary>
+		public IIoProvider Parent => HostIoModuleIterator.ParentOf(this) as IIoProvider ?? (_device as IIoProvider)?.Parent;
+
+		public IIoProvider[] Children => HostIoModuleIterator.ChildrenOf(this).OfType<IIoProvider>().ToArray();
 
 		public bool AlwaysMapping
 		{

@@ -13,7 +13,7 @@ using PELTELOR.ElreVia.Core.Online;
 
 namespace PELTELOR.ElreVia.DeviceObject
 {
-	public class HostDeviceObject : GenericObject2, IDeviceObject11, IDeviceObject15, IIoProvider
+	public class HostDeviceObject : GenericObject2, IDeviceObject11, IDeviceObject15, IIoProvider, ILogicalDevice
 	{
 		public HostDeviceObject(IDeviceIdentification deviceIdentification)
 		{
@@ -127,6 +127,16 @@ namespace PELTELOR.ElreVia.DeviceObject
 		public NameValueCollection Attributes { get; } = new NameValueCollection();
 
 		public bool Disable { get; set; }
+
+		/// <summary>
+		/// A device whose description lists mapped devices (<MappedDevices><MappedDevice>name</MappedDevice>…) is a physical device
+		/// that logical devices are mapped onto; the names are kept in the device's copy of its description.
+		/// </summary>
+		public bool IsPhysical => MappedDevices.Length > 0;
+
+		public IMappedDevice[] MappedDevices =>
+			HostDeviceXml.Children(HostDeviceXml.Child(_description == null ? null : HostDeviceDescription.DeviceElement(_description), "MappedDevices"), "MappedDevice")
+				.Select(e => (IMappedDevice)new HostMappedDevice(e, this)).ToArray();
 
 		private IDriverInfo _driverInfo;
 

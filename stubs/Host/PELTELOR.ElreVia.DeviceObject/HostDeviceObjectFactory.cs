@@ -33,12 +33,13 @@ namespace PELTELOR.ElreVia.DeviceObject
 		}
 
 		/// <summary>
-		/// A PLC (a device of the PLC types 0x10nn) gets its PLC logic with an application, as the host adds them.
+		/// A PLC (a device of the PLC types 0x10nn), or a programmable device (one whose description carries target settings), gets its PLC
+		/// logic with an application, as the host adds them.
 		/// </summary>
 		public override void ObjectCreated(int nProjectHandle, Guid guidObject)
 		{
 			IDeviceObject device = ComponentManager.Singleton.GetSystemInstance<IObjectManager>().GetObjectToRead(nProjectHandle, guidObject).Object as IDeviceObject;
-			if (device?.DeviceIdentification != null && device.DeviceIdentification.Type >> 8 == 0x10)
+			if (device?.DeviceIdentification != null && (device.DeviceIdentification.Type >> 8 == 0x10 || HostDeviceXml.Child((device as HostDeviceObject)?.Description, "TargetSettings") != null))
 				PlcLogicObject.HostPlcLogicObject.AddTo(nProjectHandle, guidObject);
 		}
 	}

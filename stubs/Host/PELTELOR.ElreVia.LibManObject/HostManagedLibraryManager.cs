@@ -1,6 +1,8 @@
-// Stands in for the host framework's library manager: the host's library repositories are not rebuilt, so the stand-in has none;
-// it finds no library, and installing or saving a compiled library is refused.
+// Stands in for the host framework's library manager: one repository, a folder of library project files; saving a compiled library is
+// refused (the host's compiler is not rebuilt).
 using System;
+using System.IO;
+using System.Linq;
 using System.Security.Cryptography;
 using PELTELOR.ElreVia.Core.Components;
 
@@ -10,17 +12,26 @@ namespace PELTELOR.ElreVia.LibManObject
 	public class HostManagedLibraryManager : IManagedLibraryManager8
 	{
 		/// <summary>
-		/// Raised when a library was installed; the stand-in installs none.
+		/// Raised when a library was installed.
 		/// </summary>
 		public event EventHandler Installed;
 
-		public ILibraryRepository GetRepository(int nIndex) => null;
+		private readonly HostLibraryRepository _repository = new HostLibraryRepository();
 
-		public ILibraryRepository[] GetAllRepositories() => new ILibraryRepository[0];
+		public ILibraryRepository GetRepository(int nIndex) => nIndex == 0 ? _repository : null;
 
+		public ILibraryRepository[] GetAllRepositories() => new ILibraryRepository[] { _repository };
+
+		/// <summary>
+		/// Copies the library project file, which must name its title, version and company, into the repository.
+		/// </summary>
 		public void InstallLibrary(ILibraryRepository repository, string stPath, bool bOverwrite)
 		{
-			throw new NotSupportedException("The host stand-in has no library repository.");
+			if (HostManagedLibrary.Read(stPath) == null)
+				throw new ArgumentException("The library has no title, version or company.", nameof(stPath));
+			Directory.CreateDirectory(((HostLibraryRepository)repository).Folder);
+			File.Copy(stPath, Path.Combine(((HostLibraryRepository)repository).Folder, Path.GetFileName(stPath)), bOverwrite);
+			Installed?.Invoke(this, EventArgs.Empty);
 		}
 
 		public void SavePrimaryProjectAsCompiledLibrary(string stPath, Profile profile, PELTELOR.ElreVia.Core.Objects.IArchiveReporter reporter, RSA strongNameKey)
@@ -38,14 +49,23 @@ namespace PELTELOR.ElreVia.LibManObject
 			throw new NotSupportedException("The host stand-in reads no strong name files.");
 		}
 
-		public IManagedLibrary[] GetAllLibraries(bool bRecursive) => new IManagedLibrary[0];
+		public IManagedLibrary[] GetAllLibraries(bool bRecursive) => _repository.Libraries;
 
-		public string GetFilePath(IManagedLibrary library) => null;
+		public string GetFilePath(IManagedLibrary library) => (library as HostManagedLibrary)?.FilePath;
 
+		/// <summary>
+		/// The library of that display name ("Title, Version (Company)"); a version "*" or none gives the newest.
+		/// </summary>
 		public IManagedLibrary FindLibrary(string stLibrary, out IManagedLibraryRepository repository)
 		{
-			repository = null;
-			return null;
+			string stTitle, stVersion, stCompany;
+			new HostLibraryLoader().ParseDisplayName(stLibrary, out stTitle, out stVersion, out stCompany);
+			IManagedLibrary library = _repository.Libraries
+				.Where(l => string.Equals(l.Title, stTitle, StringComparison.OrdinalIgnoreCase) && (stCompany == null || string.Equals(l.Company, stCompany, StringComparison.OrdinalIgnoreCase))
+					&& (string.IsNullOrEmpty(stVersion) || stVersion == "*" || l.Version.ToString() == stVersion))
+				.OrderByDescending(l => l.Version).FirstOrDefault();
+			repository = library == null ? null : _repository;
+			return library;
 		}
 	}
 }

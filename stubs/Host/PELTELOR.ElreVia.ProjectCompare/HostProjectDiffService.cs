@@ -56,6 +56,23 @@ namespace PELTELOR.ElreVia.ProjectCompare
 		}
 
 		/// <summary>
+		/// Opening a compared pair: the viewer that a part's factory creates for the object's type and the types of its embedded objects shows the two versions side by side; null when no part registers one.
+		/// </summary>
+		public IEmbeddedDiffViewer CreateEmbeddedDiffViewer(int nLeftProjectHandle, Guid leftObjectGuid, int nRightProjectHandle, Guid rightObjectGuid, IProjectDiffOptions options)
+		{
+			IObjectManager objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			IMetaObject left = objectMgr.GetObjectToRead(nLeftProjectHandle, leftObjectGuid);
+			IEmbeddedDiffViewerFactory factory = ComponentManager.Singleton.ComponentTypes
+				.Where(t => typeof(IEmbeddedDiffViewerFactory).IsAssignableFrom(t))
+				.Select(t => (IEmbeddedDiffViewerFactory)ComponentManager.Singleton.Instantiate(t))
+				.FirstOrDefault(f => f.AcceptsObjectType(left.ObjectType, left.EmbeddedObjectTypes));
+			if (factory == null)
+				return null;
+			return factory.Create(nLeftProjectHandle, leftObjectGuid, nRightProjectHandle, rightObjectGuid, options.IgnoreWhitespace, options.IgnoreComments, options.IgnoreProperties,
+				objectMgr.GetDottedFullName(nLeftProjectHandle, leftObjectGuid), objectMgr.GetDottedFullName(nRightProjectHandle, rightObjectGuid));
+		}
+
+		/// <summary>
 		/// Parents before their children.
 		/// </summary>
 		private static IEnumerable<Guid> Ordered(IObjectManager objectMgr, int nProjectHandle)

@@ -5,5 +5,8 @@ namespace PELTELOR.ElreVia.ProjectCompare
 {
 	public interface IEmbeddedDiffViewerFactory
 	{
+		bool AcceptsObjectType(Type objectType, Type[] embeddedObjectTypes);
+
+		IEmbeddedDiffViewer Create(int nLeftProjectHandle, Guid leftObjectGuid, int nRightProjectHandle, Guid rightObjectGuid, bool bIgnoreWhitespace, bool bIgnoreComments, bool bIgnoreProperties, string stLeftLabel, string stRightLabel);
 	}
 }

@@ -125,9 +125,39 @@ namespace Evsatro.Devices
                 assemblies = Assemblies.ToArray();
             }
 
-            return assemblies.SelectMany(assembly => assembly.GetTypes())
-                .Where(type => typeof(DeviceBase).IsAssignableFrom(type) && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
+            return assemblies.SelectMany(GetDeviceTypes)
+                .Where(type => !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
                 .Select(type => (DeviceBase)Activator.CreateInstance(type));
+        }
+
+        /// <summary>
+        /// Gets the device types of the assembly among those that load: under Mono the types built on WPF do not.
+        /// </summary>
+        /// <param name="assembly">The assembly.</param>
+        /// <returns>The types.</returns>
+        private static IEnumerable<Type> GetDeviceTypes(Assembly assembly)
+        {
+            Type[] types;
+            try
+            {
+                types = assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                types = ex.Types.Where(type => type != null).ToArray();
+            }
+
+            return types.Where(type =>
+            {
+                try
+                {
+                    return typeof(DeviceBase).IsAssignableFrom(type);
+                }
+                catch (TypeLoadException)
+                {
+                    return false;
+                }
+            });
         }
     }
 }

@@ -42,7 +42,7 @@ namespace Evsatro.Devices.DeviceData.DevicesBase
         /// </summary>
         public bool HasConnectedDevices
         {
-            get { return this.GetDeviceList().Any(); }
+            get { return this.GetModules().Any(); }
         }
 
         /// <summary>
@@ -78,12 +78,20 @@ namespace Evsatro.Devices.DeviceData.DevicesBase
         }
 
         /// <summary>
-        /// Gets the unique ids of the modules of the rack, by slot.
+        /// Gets the unique ids of the modules of the rack, indexed by slot: a free slot holds an
+        /// empty guid, and the list spans the rack's slots (at least up to its last module).
         /// </summary>
         /// <returns>The unique ids.</returns>
         public Guid[] GetDeviceList()
         {
-            return this.GetModules().Select(module => module.UniqueId).ToArray();
+            ModuleDataBase[] modules = this.GetModules().ToArray();
+            Guid[] devices = new Guid[Math.Max((int)this.TotalSlots, modules.Select(module => module.RackSlot + 1).DefaultIfEmpty(0).Max())];
+            foreach (ModuleDataBase module in modules)
+            {
+                devices[module.RackSlot] = module.UniqueId;
+            }
+
+            return devices;
         }
 
         /// <summary>

@@ -1,0 +1,155 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.LanguageModel;
+using PELTELOR.ElreVia.ApplicationObject;
+using Xunit;
+
+namespace Product.Tests
+{
+	public class CodeSpyApplication011 : HostObject, IApplicationObject { }
+
+	public class CodeSpyPou011 : HostObject { }
+
+	public class CodeSpyTests
+	{
+		private static readonly Assembly Product = typeof(ComponentManager).Assembly;
+
+		// The disassembler that the factory maps the target's guid to, as the ST detail view creates it.
+		private static object Disassembler(string stGuid, bool bMotorola = false, bool bX64 = false)
+		{
+			Type factory = Product.GetType("PELTELOR.ElreVia.CodeSpy.Disassembler.DisassemblerFactory");
+			object instance = factory.GetProperty("Instance", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+			object args = Activator.CreateInstance(Product.GetType("PELTELOR.ElreVia.CodeSpy.Disassembler.DisassemblerCreateParams"), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { new Guid(stGuid), bMotorola, bX64 }, null);
+			return factory.GetMethod("Create", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(instance, new[] { args });
+		}
+
+		// Disassembles the instructions one after the other, as the disassembler writer does: each result and the offset it ends at.
+		private static string[] Disassemble(object disassembler, params byte[] code)
+		{
+			Type contextType = Product.GetType("PELTELOR.ElreVia.CodeSpy.Disassembler.DisassemblyContext");
+			var reader = new BinaryReader(new MemoryStream(code));
+			var lines = new System.Collections.Generic.List<string>();
+			while (reader.BaseStream.Position < code.Length)
+			{
+				uint offset = (uint)reader.BaseStream.Position;
+				object context = Activator.CreateInstance(contextType, reader, offset, false, null);
+				disassembler.GetType().GetMethod("Disassemble").Invoke(disassembler, new[] { context });
+				bool bSuccessful = (bool)disassembler.GetType().GetProperty("Successful").GetValue(disassembler);
+				lines.Add((string)disassembler.GetType().GetProperty("Result").GetValue(disassembler) + (bSuccessful ? "" : " (failed)"));
+				reader.BaseStream.Position = offset + (uint)disassembler.GetType().GetProperty("Offset").GetValue(disassembler);
+			}
+			return lines.ToArray();
+		}
+
+		private static string Flat(string[] lines) => string.Join("|", lines.Select(l => System.Text.RegularExpressions.Regex.Replace(l.Trim(), @"\s+", " ")));
+
+		private static HostEngine Engine => (HostEngine)ComponentManager.Singleton.GetSystemInstance<IEngine>();
+
+		private static string Decode(string stTarget, bool bMotorola, bool bX64, params byte[] code) => Flat(Disassemble(Disassembler(stTarget, bMotorola, bX64), code));
+
+		[Fact]
+		public void Disassemblers_DecodeEachTargetsMachineCode()
+		{
+			Assert.Equal("00000000 E3A00001: MOV R0, #0x00000001|00000004 E0800001: ADD R0, R0, R1", Decode("{CC6D601F-AB32-4991-AC54-1EE1B3E1C871}", false, false, 0x01, 0x00, 0xA0, 0xE3, 0x01, 0x00, 0x80, 0xE0));
+			Assert.Equal("00000000 D2800020: movz x0, #0x1|00000004 D65F03C0: ret lr", Decode("{a371ae3c-17da-4847-ae8b-e9ec561c936c}", false, false, 0x20, 0x00, 0x80, 0xD2, 0xC0, 0x03, 0x5F, 0xD6));
+			Assert.Equal("00000000 2001 : MOV R0, #1|00000002 4770 : BX LR", Decode("{66f31c7b-3df3-4493-9c8c-546fc2f5fbf6}", false, false, 0x01, 0x20, 0x70, 0x47));
+			Assert.Equal("00000000 B801000000 : mov eax,1|00000005 C3 : ret", Decode("{976ae257-c47e-4874-b5e9-5090fb4b8d5b}", false, false, 0xB8, 0x01, 0x00, 0x00, 0x00, 0xC3));
+			Assert.Equal("00000000 4889C8 : mov rax,rcx|00000003 C3 : ret", Decode("{c746dd9c-011f-4ab9-a555-eb14c69f50cf}", false, true, 0x48, 0x89, 0xC8, 0xC3));
+			Assert.Equal("00000000 38600001: addi r3, r0, #1|00000004 4E800020: bclr 20, 0", Decode("{f21ea3a3-23d3-4d1b-b90b-a65960403063}", true, false, 0x38, 0x60, 0x00, 0x01, 0x4E, 0x80, 0x00, 0x20));
+			Assert.Equal("00000000 0180000D: RET|00000004 000000ED: CALLA 0x0 -> @ 0x0", Decode("{E08C90CC-88B2-46a3-8363-4B2EC483F27E}", false, false, 0x0D, 0x00, 0x80, 0x01, 0xED, 0x00, 0x00, 0x00));
+		}
+
+		// Runs the view command found by its guid in a frame and gives the view it made active.
+		private static IView OpenBy(string stCommandGuid, params string[] batchCommand)
+		{
+			var command = ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid(stCommandGuid));
+			Assert.Equal(batchCommand, command.BatchCommand);
+			Assert.Throws<BatchTooManyArgumentsException>(() => command.ExecuteBatch(new[] { "x" }));
+			var frame = new HostFrame();
+			Engine.Frame = frame;
+			try
+			{
+				command.ExecuteBatch(new string[0]);
+				return frame.ActiveView;
+			}
+			finally
+			{
+				Engine.Frame = null;
+			}
+		}
+
+		[Fact]
+		public void ViewCommands_OpenTheCodeSpyAndTheLanguageModelBrowser()
+		{
+			Assert.Equal("PELTELOR.ElreVia.CodeSpy.CodeSpyView", OpenBy("{6E10D806-F437-47F8-BCAA-37BC8EDF48AA}", "view", "codespy").GetType().FullName);
+			Assert.Equal("PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy.LMMBrowser", OpenBy("{4B23BD72-348D-4A51-A33D-145F09AAA693}", "view", "language-model-browser").GetType().FullName);
+		}
+
+		// Opens a primary project with an application holding two POUs, runs the test and restores the project.
+		private static void InProject(int handle, Action<Guid> run)
+		{
+			var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			var projects = (HostProjects)Engine.Projects;
+			IProject oldProject = projects.PrimaryProject;
+			Guid app = objectMgr.AddObject(handle, Guid.Empty, Guid.NewGuid(), new CodeSpyApplication011(), "Application", -1);
+			objectMgr.AddObject(handle, app, Guid.NewGuid(), new CodeSpyPou011(), "PLC_PRG", -1);
+			objectMgr.AddObject(handle, app, Guid.NewGuid(), new CodeSpyPou011(), "FB_Motor", -1);
+			try
+			{
+				projects.PrimaryProject = new HostProject { Handle = handle, ActiveApplication = app };
+				run(app);
+			}
+			finally
+			{
+				projects.PrimaryProject = oldProject;
+			}
+		}
+
+		[Fact]
+		public void GenerateCodeCommand_BuildsTheActiveApplication()
+		{
+			InProject(1101, app =>
+			{
+				var lm = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
+				var generated = new System.Collections.Generic.List<Guid>();
+				CompileEventHandler onGenerated = (sender, e) => generated.Add(e.ApplicationGuid);
+				lm.AfterGenerateCode += onGenerated;
+				try
+				{
+					var command = ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid("{58A783AD-8FCF-4339-A7A3-F1A01F8EA461}"));
+					Assert.Throws<BatchTooManyArgumentsException>(() => command.ExecuteBatch(new[] { "x" }));
+					command.ExecuteBatch(new string[0]);
+				}
+				finally
+				{
+					lm.AfterGenerateCode -= onGenerated;
+				}
+				Assert.Equal(new[] { app }, generated);
+				Assert.Equal(new[] { "FB_Motor", "PLC_PRG" }, lm.GetCompileContext(app).AllSignatures.Select(sig => sig.OrgName).OrderBy(n => n));
+			});
+		}
+
+		[Fact]
+		public void UnitTestGenerator_WritesAnAssertForEachNodeOfTheParseTree()
+		{
+			var lm = ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
+			IExpression expression = ((IParser2)lm.CreateParser(lm.CreateScanner("nSpeed + 1", false, false, false, false))).ParseExpression();
+			var code = new System.Text.StringBuilder();
+			object visitor = Activator.CreateInstance(Product.GetType("PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy.FreezeParseTreeVisitor"), code);
+			expression.AcceptVisitor((IExprVisitor)visitor);
+
+			string stCode = code.ToString();
+			Assert.Contains("Code == Operator." + Operator.BoolAdd.ToString("g"), stCode);
+			Assert.Contains("((IVariableExpression)statement2).Name, \"nSpeed\"", stCode);
+			Assert.Contains("((ILiteralExpression)statement3).ConstantType == TypeClass." + TypeClass.T_LINT.ToString("g"), stCode);
+			Assert.Contains("Assert.IsFalse(enumerator1.MoveNext()", stCode);
+		}
+	}
+}
