@@ -15,5 +15,14 @@ namespace PELTELOR.ElreVia.ProfinetIO
         {
             get { return true; }
         }
+
+        /// <summary>
+        /// Whether the GSDML import maps the inputs and outputs of a submodule as one struct
+        /// each; the standard product maps each data item.
+        /// </summary>
+        internal static bool IsStructuredIOEnabled
+        {
+            get { return false; }
+        }
     }
 }

@@ -83,9 +83,9 @@ namespace PELTELOR.ElreVia.CFCObject
 		}
 
 		/// <summary>
-		/// The place of the item in the run: the number of items before it in the body that run too
-		/// (counting from 0); -1 for an item that does not run (inputs, comments, connections, pages) or
-		/// that the body does not hold.
+		/// The place of the item (or of the body's item with its id) in the run: the number of items
+		/// before it in the body that run too (counting from 0); -1 for an item that does not run
+		/// (inputs, comments, connections, pages) or that the body does not hold.
 		/// </summary>
 		public int GetExecutionOrder(ICFCItem item)
 		{
@@ -95,7 +95,7 @@ namespace PELTELOR.ElreVia.CFCObject
 			int nOrder = 0;
 			foreach (ICFCItem other in _items)
 			{
-				if (other == item)
+				if (other == item || other.Id == item.Id)
 					return nOrder;
 				if (other is ICFCItem4 && ((ICFCItem4)other).HasExecutionOrder)
 					nOrder++;

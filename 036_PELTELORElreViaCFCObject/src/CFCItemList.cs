@@ -48,7 +48,7 @@ namespace PELTELOR.ElreVia.CFCObject
 
 		public bool Contains(ICFCItem item)
 		{
-			return _items.Contains(item);
+			return IndexOf(item) >= 0;
 		}
 
 		public bool Contains(long nId)
@@ -56,9 +56,13 @@ namespace PELTELOR.ElreVia.CFCObject
 			return IndexOf(nId) >= 0;
 		}
 
+		/// <summary>
+		/// The item itself, or a copy of it: the item with its id (the editor's undo keeps copies).
+		/// </summary>
 		public int IndexOf(ICFCItem item)
 		{
-			return _items.IndexOf(item);
+			int nIndex = _items.IndexOf(item);
+			return nIndex >= 0 || item == null ? nIndex : IndexOf(item.Id);
 		}
 
 		public int IndexOf(long nId)

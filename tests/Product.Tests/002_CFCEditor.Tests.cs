@@ -14,6 +14,7 @@ using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.POUEditor;
 using PELTELOR.ElreVia.POUObject;
 using PELTELOR.ElreVia.VarDeclObject;
+using PELTELOR.ElreVia.Utilities;
 using Xunit;
 
 namespace Product.Tests
@@ -141,6 +142,232 @@ namespace Product.Tests
 			Assert.Equal("Speed_1_edt_" + stHost.Replace('-', '_'), declaration.Name);
 			Assert.Equal(VarDeclarationScope.CONST, declaration.Scope & VarDeclarationScope.CONST);
 			Assert.Equal("Speed_1", new GvlVarDecl(declaration.QualifiedName, "INT").ConnMarkName);
+		}
+
+		private static ICommand Cfc(params string[] stCommand)
+		{
+			return ((HostCommandManager)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).GetBatchCommand(stCommand);
+		}
+
+		// Runs the CFC command on the editor, which holds the focus as the user's editor would.
+		private static void Run(CFCEditor cfc, params string[] stCommand)
+		{
+			cfc.Focus();
+			Cfc(stCommand).ExecuteBatch(new string[0]);
+		}
+
+		private static void Select(CFCEditor cfc, params ICFCItem[] items)
+		{
+			cfc.Select(items.Select(item => new SourceRange(PositionHelper.CombinePosition(item.Id, 0), 0)));
+			cfc.Focus();
+		}
+
+		// A new project holds a program whose body the host's POU factory makes in CFC; the host
+		// opens its editor (the one factory that takes a free CFC body), where "cfc insert emptybox"
+		// puts three boxes into the program's body.
+		private static void WithThreeBoxes(Action<CFCEditor, ICFCImplementationObject, ICFCElement[]> job, Action<IProject, Guid> then = null)
+		{
+			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+			IObjectManager objects = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			IProject old = projects.PrimaryProject;
+			IProject project = projects.CreateProject(Path.GetTempPath(), "Cfc" + Guid.NewGuid().ToString("N"));
+			projects.PrimaryProject = project;
+			try
+			{
+				var factory = ComponentManager.Singleton.CreateInstance<IObjectFactory>(new Guid("{39c4ed2b-903c-464c-9041-7df4ecee9609}"));
+				IObject pou = factory.Create("", "{8C4F2A7D-1E9B-4D36-A5C0-7B3E9D1F6A82}", "", "PROGRAM CFC_PRG\nVAR\nEND_VAR", "PROGRAM");
+				Guid guid = objects.AddObject(project.Handle, Guid.Empty, Guid.NewGuid(), pou, "CFC_PRG", -1);
+				var engine = (HostEngine)ComponentManager.Singleton.GetSystemInstance<IEngine>();
+				if (engine.Frame == null)
+					engine.Frame = new HostFrame();
+				IEditorView view = engine.Frame.OpenEditorView(objects.GetMetaObjectStub(project.Handle, guid), Guid.Empty, null);
+				var cfc = Assert.IsType<CFCEditor>(((HostImplementationEditorFrame)view).ImplementationEditor);
+				using (Form form = new Form())
+				{
+					form.Controls.Add(view.Control);
+					form.Show();
+					form.Activate();
+					Application.DoEvents();
+					for (int i = 0; i < 3; i++)
+						Run(cfc, "cfc", "insert", "emptybox");
+					var body = (ICFCImplementationObject)((HostPOUObject)objects.GetObjectToRead(project.Handle, guid).Object).Implementation;
+					ICFCElement[] boxes = body.Items.OfType<ICFCElement>().ToArray();
+					Assert.Equal(3, boxes.Length);
+					job(cfc, body, boxes);
+				}
+				engine.Frame.CloseView(view);
+				then?.Invoke(project, guid);
+			}
+			finally
+			{
+				projects.PrimaryProject = old;
+				projects.Remove(project);
+			}
+		}
+
+		// A program created in the page-oriented CFC language is opened by the host in the
+		// page-oriented editor, whose body is drawn on pages.
+		[Fact]
+		public void PageOrientedBody_OpensInThePageOrientedEditor()
+		{
+			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+			IObjectManager objects = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			IProject project = projects.CreateProject(Path.GetTempPath(), "Cfc" + Guid.NewGuid().ToString("N"));
+			try
+			{
+				var factory = ComponentManager.Singleton.CreateInstance<IObjectFactory>(new Guid("{39c4ed2b-903c-464c-9041-7df4ecee9609}"));
+				IObject pou = factory.Create("", "{D6B1E84A-3C7F-4A25-9E0D-5F2C8B1A7E63}", "", "PROGRAM CFC_PAGES\nVAR\nEND_VAR", "PROGRAM");
+				IMetaObjectStub stub = objects.GetMetaObjectStub(project.Handle, objects.AddObject(project.Handle, Guid.Empty, Guid.NewGuid(), pou, "CFC_PAGES", -1));
+
+				Assert.True(Factory("{71A7DCFE-D44F-44AF-82AB-495CFA7E3845}").AcceptsObjectType(stub.ObjectType, stub.EmbeddedObjectTypes));
+				Assert.False(Factory("{0439A81C-EDBD-4420-993B-1D9B73027C74}").AcceptsObjectType(stub.ObjectType, stub.EmbeddedObjectTypes));
+				var engine = (HostEngine)ComponentManager.Singleton.GetSystemInstance<IEngine>();
+				if (engine.Frame == null)
+					engine.Frame = new HostFrame();
+				IEditorView view = engine.Frame.OpenEditorView(stub, Guid.Empty, null);
+				Assert.IsType<CFCEditor>(((HostImplementationEditorFrame)view).ImplementationEditor);
+				Assert.IsAssignableFrom<ICFCSupportsPages>(((HostPOUObject)objects.GetObjectToRead(project.Handle, stub.ObjectGuid).Object).Implementation);
+				engine.Frame.CloseView(view);
+			}
+			finally
+			{
+				projects.Remove(project);
+			}
+		}
+
+		// Each insert command puts its kind of element after the boxes; all but the input run, and
+		// the box with EN/ENO has them switched on.
+		[Fact]
+		public void InsertCommands_AddEachKindOfElement()
+		{
+			WithThreeBoxes((cfc, body, boxes) =>
+			{
+				string[] kinds = { "input", "output", "jump", "return", "BoxWithEnEno" };
+				foreach (string stKind in kinds)
+					Run(cfc, "cfc", "insert", stKind);
+
+				ICFCElement[] added = body.Items.OfType<ICFCElement>().Skip(3).ToArray();
+				Assert.Equal(new[] { typeof(CFCInputElement), typeof(CFCOutputElement), typeof(CFCJumpElement), typeof(CFCReturnElement), typeof(CFCBoxElement) }, added.Select(element => element.GetType()));
+				Assert.Equal(new[] { -1, 3, 4, 5, 6 }, added.Select(body.GetExecutionOrder));
+				Assert.True(added[4].EnEno);
+				Assert.False(boxes[0].EnEno);
+			});
+		}
+
+		// "Connect selected pins" wires the selected output of one box to the selected input of the
+		// next; with nothing selected it is disabled and wires nothing.
+		[Fact]
+		public void InsertedBoxes_AreWiredThroughTheConnectCommand()
+		{
+			WithThreeBoxes((cfc, body, boxes) =>
+			{
+				ICommand connect = Cfc("cfc", "connectselectedpins");
+				for (int i = 0; i < 2; i++)
+				{
+					Select(cfc, boxes[i].Outputs[0], boxes[i + 1].Inputs[0]);
+					Assert.True(connect.Enabled);
+					connect.ExecuteBatch(new string[0]);
+				}
+				Select(cfc);
+				Assert.False(connect.Enabled);
+				connect.ExecuteBatch(new string[0]);
+
+				ICFCConnection[] wires = body.Items.OfType<ICFCConnection>().ToArray();
+				Assert.Equal(2, wires.Length);
+				for (int i = 0; i < 2; i++)
+				{
+					Assert.Same(boxes[i].Outputs[0], wires[i].SourcePin);
+					Assert.Same(boxes[i + 1].Inputs[0], wires[i].DestinationPin);
+				}
+				Assert.Equal(-1, body.GetExecutionOrder(wires[0]));
+
+				// "Select connected pins" on an input selects the output that feeds it.
+				Select(cfc, boxes[1].Inputs[0]);
+				Run(cfc, "cfc", "selectconnectedpins");
+				Assert.Equal(new[] { boxes[0].Outputs[0].Id }, cfc.GetSelection().Select(range => range.Position));
+			}, (project, guid) =>
+			{
+				// The body is saved with the project and read back with its wires between the same pins.
+				project.Save();
+				var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+				IProject reopened = projects.OpenProject(((HostProject)project).Path);
+				try
+				{
+					var body = (ICFCImplementationObject)((HostPOUObject)ComponentManager.Singleton.GetSystemInstance<IObjectManager>().GetObjectToRead(reopened.Handle, guid).Object).Implementation;
+					ICFCElement[] boxes = body.Items.OfType<ICFCElement>().ToArray();
+					ICFCConnection[] wires = body.Items.OfType<ICFCConnection>().ToArray();
+					Assert.Equal(2, wires.Length);
+					Assert.Same(boxes[0].Outputs[0], wires[0].SourcePin);
+					Assert.Same(boxes[2].Inputs[0], wires[1].DestinationPin);
+				}
+				finally
+				{
+					projects.Remove(reopened);
+					File.Delete(((HostProject)project).Path);
+				}
+			});
+		}
+
+		// "Route all connections" gives each wire a path of its own in the body's routing table.
+		[Fact]
+		public void RouteAll_GivesEachWireAPathInTheBody()
+		{
+			WithThreeBoxes((cfc, body, boxes) =>
+			{
+				for (int i = 0; i < 2; i++)
+				{
+					Select(cfc, boxes[i].Outputs[0], boxes[i + 1].Inputs[0]);
+					Run(cfc, "cfc", "connectselectedpins");
+				}
+				Run(cfc, "cfc", "routeallconnections");
+
+				var paths = (ICFCConnectionPathTable3)((ICFCRoutingImplementationObject)body).RoutingPaths;
+				foreach (ICFCConnection wire in body.Items.OfType<ICFCConnection>())
+				{
+					ICFCPoint[] points = paths.GetPoints(paths.GetConnection(wire.Id));
+					Assert.True(points.Length >= 2);
+					Assert.NotEqual(points.First().ToPoint(), points.Last().ToPoint());
+				}
+			});
+		}
+
+		// The host's undo, passed on by the POU editor, takes the wire away again, and redo puts it
+		// back between the same pins.
+		[Fact]
+		public void UndoAndRedo_OfAWire_ThroughTheHostEditor()
+		{
+			WithThreeBoxes((cfc, body, boxes) =>
+			{
+				Select(cfc, boxes[0].Outputs[0], boxes[1].Inputs[0]);
+				Run(cfc, "cfc", "connectselectedpins");
+				var editor = (IEditorView)cfc.Parent;
+
+				editor.ExecuteStandardCommand(new Guid("{9ECCAF22-3293-4165-943E-88C2C40B4A58}"));
+				Assert.Empty(body.Items.OfType<ICFCConnection>());
+				Assert.Equal(3, body.Items.Count);
+
+				editor.ExecuteStandardCommand(new Guid("{871B29A1-9E9F-47f9-A5CE-D56C40976743}"));
+				ICFCConnection wire = body.Items.OfType<ICFCConnection>().Single();
+				Assert.Same(boxes[0].Outputs[0], wire.SourcePin);
+				Assert.Same(boxes[1].Inputs[0], wire.DestinationPin);
+			});
+		}
+
+		// The boxes run in the order they were inserted; "move down" and "move up" shift the
+		// selected box one place in the run.
+		[Fact]
+		public void ExecutionOrder_MovesTheSelectedBoxDownAndUp()
+		{
+			WithThreeBoxes((cfc, body, boxes) =>
+			{
+				Assert.Equal(new[] { 0, 1, 2 }, boxes.Select(body.GetExecutionOrder));
+				Select(cfc, boxes[0]);
+				Run(cfc, "cfc", "movedown");
+				Assert.Equal(new[] { 1, 0, 2 }, boxes.Select(body.GetExecutionOrder));
+				Select(cfc, boxes[2]);
+				Run(cfc, "cfc", "moveup");
+				Assert.Equal(new[] { 2, 0, 1 }, boxes.Select(body.GetExecutionOrder));
+			});
 		}
 	}
 }

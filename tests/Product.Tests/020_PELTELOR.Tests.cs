@@ -230,6 +230,8 @@ namespace Product.Tests
 				bus.AddSlave(new HostEtherCATSlave(2, 0x7777, 1));
 				var objectMgr = Get<IObjectManager>();
 				((HostProject)Get<IEngine>().Projects.PrimaryProject).SelectedSVNodes = new ISVNode[] { new HostSVNode((HostObjectManager)objectMgr, handle, master) };
+				// The program creates every system instance at start; the scan also creates 018's CANopen scanner, which needs 018's.
+				ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.DeviceEditorCANbus.ICANNotification>();
 				var scan = new HostDeviceScan(handle, master);
 				Assert.Equal("EthercatScanFactory", scan.Factory.GetType().Name);
 				var found = scan.Scan();

@@ -299,5 +299,45 @@ namespace Product.Tests
 					Build(plc, master).OrderBy(m => m, StringComparer.Ordinal));
 			});
 		}
+
+		// A GSDML file: a device access point (slot 0) taking module M1, which holds an 8-bit input submodule; the module list holds stModule.
+		private static string Gsdml(string stModule) =>
+			"<ISO15745Profile xmlns='http://www.profibus.com/GSDML/2003/11/DeviceProfile'><ProfileBody><DeviceIdentity VendorID='0x002A' DeviceID='0x0101'>" +
+			"<VendorName Value='Maker'/></DeviceIdentity><DeviceFunction><Family MainFamily='I/O' ProductFamily='Compact IO'/></DeviceFunction><ApplicationProcess>" +
+			"<DeviceAccessPointList><DeviceAccessPointItem ID='DAP1' PhysicalSlots='0..1' ModuleIdentNumber='0x00000001' FixedInSlots='0' PhysicalSubslots='1'>" +
+			"<ModuleInfo><Name TextId='T_DAP'/><InfoText TextId='T_DAP'/></ModuleInfo><UseableModules><ModuleItemRef ModuleItemTarget='M1' AllowedInSlots='1'/></UseableModules>" +
+			"</DeviceAccessPointItem></DeviceAccessPointList><ModuleList><ModuleItem ID='" + stModule + "' ModuleIdentNumber='0x00000010'><ModuleInfo><Name TextId='T_M1'/>" +
+			"<InfoText TextId='T_M1'/><OrderNumber Value='DI-8'/></ModuleInfo><VirtualSubmoduleList><VirtualSubmoduleItem ID='S1' SubmoduleIdentNumber='0x0001'>" +
+			"<IOData><Input><DataItem DataType='Unsigned8' TextId='T_IN'/></Input></IOData><ModuleInfo><Name TextId='T_M1'/></ModuleInfo></VirtualSubmoduleItem>" +
+			"</VirtualSubmoduleList></ModuleItem></ModuleList><ExternalTextList><PrimaryLanguage><Text TextId='T_DAP' Value='Compact IO'/><Text TextId='T_M1' Value='8 DI'/>" +
+			"<Text TextId='T_IN' Value='Inputs'/></PrimaryLanguage></ExternalTextList></ApplicationProcess></ProfileBody></ISO15745Profile>";
+
+		// The repository hands a GSDML file to 023's converter: the device access point and its module are installed, the module with
+		// its submodule's input; a file whose access point takes a module the module list lacks is refused.
+		[Fact]
+		public void GsdmlImport_InstallsTheDeviceAccessPointWithItsModuleAndRefusesAMissingModule()
+		{
+			IDeviceRepository5 repository = (IDeviceRepository5)Get<IDeviceRepository>();
+			IDeviceIdentification dap = Install(Gsdml("M1"), "GSDML-V2.35-Maker-IO-20240101.xml");
+			IModuleIdentification moduleId = repository.CreateModuleIdentification(dap.Type, dap.Id, dap.Version, "M1");
+			try
+			{
+				IConnector[] connectors = repository.GetDevice(dap).Connectors.Cast<IConnector>().ToArray();
+				Assert.Contains(connectors, c => c.ModuleType == 81 && c.ConnectorRole == ConnectorRole.Child);
+				Assert.Contains(connectors, c => c.ModuleType == 82 && ((IConnector7)c).AdditionalInterfaces.Contains("Profinet.002A_0101.M1"));
+				IDeviceDescription module = repository.GetDevice(moduleId);
+				Assert.Equal("8 DI", module.DeviceInfo.Name);
+				IConnector moduleConnector = module.Connectors.Cast<IConnector>().Single(c => c.ModuleType == 82);
+				Assert.Equal("Profinet.002A_0101.M1", moduleConnector.Interface);
+				Assert.NotNull(moduleConnector.HostParameterSet.GetParameter(0x4000 + 0x1000));
+			}
+			finally
+			{
+				repository.RemoveDevice(moduleId, repository.Sources[0], false);
+				repository.RemoveDevice(dap, repository.Sources[0], false);
+			}
+			Exception refused = Assert.Throws<InvalidOperationException>(() => Install(Gsdml("M2"), "GSDML-V2.35-Maker-Bad-20240101.xml"));
+			Assert.Contains("The module M1 is not in the module list.", refused.Message);
+		}
 	}
 }

@@ -9,6 +9,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.ProfinetIO.ConfigControls;
 using PELTELOR.ElreVia.ProfinetIO.Data;
+using PELTELOR.ElreVia.ProfinetIO.ExternalConverter.Config;
 using PELTELOR.ElreVia.ProfinetIO.GSDML;
 using PELTELOR.ElreVia.ProfinetIO.IRTPlanning;
 

@@ -42,6 +42,9 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
         PROFINET = 81,
         PROFINETModule = 82,
         PROFINETDevice = 83,
-        PROFINETSubmodule = 84
+        PROFINETSubmodule = 84,
+        // Plain choices: no part fixes the module types of logical devices and IO-Link ports.
+        LogicalDevice = 85,
+        IOLink = 86
     }
 }

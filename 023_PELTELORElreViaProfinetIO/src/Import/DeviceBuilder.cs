@@ -12,6 +12,7 @@ using PELTELOR.ElreVia;
 using PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder;
 using PELTELOR.ElreVia.ProfinetIO.Config;
 using PELTELOR.ElreVia.ProfinetIO.GSDML;
+using PELTELOR.ElreVia.ProfinetIO.GSDML_Schema;
 using PELTELOR.ElreVia.ProfinetIO.RecordDataEditor;
 using PELTELOR.ElreVia.ProfinetIO.Data;
 using PELTELOR.ElreVia.Utilities;
@@ -1774,7 +1775,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 						adapter = device.CreateSlotAdapter(1, true) as IBuilderSlotAdapter2;
 					}
 					// find list
-					ModuleRef moduleRef = refs.Find(x => x.usedInSlots.Contains(slotNr));
+					moduleRef = refs.Find(x => x.usedInSlots.Contains(slotNr));
 					if (moduleRef != null)
 					{
 						//00007159 prevent NullReferenceException

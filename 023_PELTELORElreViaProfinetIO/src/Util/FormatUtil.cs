@@ -52,5 +52,16 @@ namespace PELTELOR.ElreVia.ProfinetIO.Util
             }
             return string.Join(".", labels);
         }
+    
+        /// <summary>
+        /// Reads a version "major.minor", e.g. "2.45"; false for an empty or unreadable text.
+        /// </summary>
+        internal static bool TryParseVersion(string version, out ushort major, out ushort minor)
+        {
+            major = 0;
+            minor = 0;
+            string[] parts = (version ?? string.Empty).TrimStart('V', 'v').Split('.');
+            return parts.Length >= 2 && ushort.TryParse(parts[0], out major) && ushort.TryParse(parts[1], out minor);
+        }
     }
 }

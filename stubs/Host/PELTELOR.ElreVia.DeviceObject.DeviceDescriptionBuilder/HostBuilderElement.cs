@@ -5,10 +5,11 @@ using PELTELOR.ElreVia.DeviceObject;
 namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 {
 	public class HostBuilderElement : IBuilderStringRef, IBuilderFileRef, IBuilderValueType, IBuilderBitfieldType, IBuilderComponent,
-		IBuilderDeviceIdentification, IBuilderDeviceInfo, IBuilderDevice2, IBuilderSlotAdapter, IBuilderConnector7,
+		IBuilderDeviceIdentification, IBuilderDeviceInfo3, IBuilderDevice2, IBuilderSlotAdapter2, IBuilderConnector7, IBuilderAdapter,
 		IBuilderParameterSection, IBuilderParameter4, IBuilderEnumType, IBuilderEnum, IBuilderModule, IBuilderModuleList, IBuilderFixedAdapter,
 		IBuilderVarAdapter, IBuilderModuleDevice, IBuilderAddLogicalDevice, IBuilderLogicalDevice, IBuilderDependentDevice, IBuilderAddCustomType,
-		IBuilderExtendedDriverInfo3, IBuilderLib3, IBuilderFB
+		IBuilderExtendedDriverInfo3, IBuilderLib3, IBuilderFB, IBuilderModule2, IBuilderVarAdapter2, IBuilderModuleDevice2,
+		IBuilderDeviceModuleElements5, IBuilderSetUnit
 	{
 		public HostBuilderElement(XElement element, string stReference)
 		{
@@ -90,6 +91,64 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 		public IBuilderConnector AddConnector(int nModuleType, string stInterface, IBuilderVarAdapter varAdapter)
 		{
 			return AddConnector(nModuleType, stInterface, (object)varAdapter);
+		}
+
+		public IBuilderConnector AddConnector(int nModuleType, string stInterface, IBuilderAdapter adapter)
+		{
+			return AddConnector(nModuleType, stInterface, (object)adapter);
+		}
+
+		public IBuilderSlotAdapter CreateSlotAdapter(int nCount, bool bAllowEmpty, ushort usSlotNumber)
+		{
+			HostBuilderElement adapter = (HostBuilderElement)CreateSlotAdapter(nCount, bAllowEmpty);
+			adapter.Element.SetAttributeValue("slotNumber", usSlotNumber);
+			return adapter;
+		}
+
+		public void AddSlotName(string stName)
+		{
+			Element.Add(new XElement("SlotName", stName));
+		}
+
+		public void SetBasename(string stBasename)
+		{
+			Element.SetAttributeValue("basename", stBasename);
+		}
+
+		public void AddModule(IBuilderModule module)
+		{
+			Element.Add(((HostBuilderElement)module).Element);
+		}
+
+		public void AddAdapter(IBuilderSlotAdapter adapter)
+		{
+			Element.Add(((HostBuilderElement)adapter).Element);
+		}
+
+		public void AddAdapter(IBuilderVarAdapter adapter)
+		{
+			Element.Add(((HostBuilderElement)adapter).Element);
+		}
+
+		public void AddSubCategory(IBuilderStringRef name, string stCategoryId)
+		{
+			AddSubCategory(name, stCategoryId, null);
+		}
+
+		/// <summary>
+		/// A catalogue category of the device's own, under the given parent category (or at the top).
+		/// </summary>
+		public void AddSubCategory(IBuilderStringRef name, string stCategoryId, string stParentId)
+		{
+			XElement category = new XElement("SubCategory", new XAttribute("id", stCategoryId), RefElement("Name", name));
+			if (stParentId != null)
+				category.SetAttributeValue("parent", stParentId);
+			Element.Add(category);
+		}
+
+		public void AddCustomType(System.Xml.XmlElement element)
+		{
+			Element.Add(XElement.Parse(element.OuterXml));
 		}
 
 		private IBuilderConnector AddConnector(int nModuleType, string stInterface, object adapter)

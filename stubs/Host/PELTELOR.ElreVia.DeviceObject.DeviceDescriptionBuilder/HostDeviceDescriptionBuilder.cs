@@ -118,6 +118,11 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 		/// <summary>
 		/// A module of the device described first: its identification is the device's with the module id added.
 		/// </summary>
+		public IBuilderModuleDevice2 AddModuleDevice2(string stModuleId, IBuilderDeviceInfo info)
+		{
+			return (IBuilderModuleDevice2)AddModuleDevice(stModuleId, info);
+		}
+
 		public IBuilderModuleDevice AddModuleDevice(string stModuleId, IBuilderDeviceInfo info)
 		{
 			XElement identification = new XElement(_root.Element("Device").Element("DeviceIdentification"));

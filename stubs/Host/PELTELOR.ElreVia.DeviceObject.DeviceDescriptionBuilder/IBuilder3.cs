@@ -3,5 +3,6 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 {
 	public interface IBuilder3 : IBuilder2
 	{
+		IBuilderDevice CreateDevice(IBuilderDeviceIdentification identification, IBuilderDeviceInfo info);
 	}
 }

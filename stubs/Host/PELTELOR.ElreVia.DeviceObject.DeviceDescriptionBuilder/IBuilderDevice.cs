@@ -12,6 +12,8 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 
 		IBuilderConnector AddConnector(int nModuleType, string stInterface, IBuilderVarAdapter varAdapter);
 
+		IBuilderConnector AddConnector(int nModuleType, string stInterface, IBuilderAdapter adapter);
+
 		IBuilderModule CreateModuleDevice(string stModuleId);
 
 		IBuilderModuleList CreateModuleList(IBuilderModule module);

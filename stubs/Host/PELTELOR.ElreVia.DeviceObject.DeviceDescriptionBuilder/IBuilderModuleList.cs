@@ -4,5 +4,6 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 {
 	public interface IBuilderModuleList
 	{
+		void AddModule(IBuilderModule module);
 	}
 }

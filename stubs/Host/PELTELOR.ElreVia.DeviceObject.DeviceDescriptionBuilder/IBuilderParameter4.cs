@@ -2,7 +2,7 @@
 
 namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 {
-	public interface IBuilderParameter4 : IBuilderParameter2
+	public interface IBuilderParameter4 : IBuilderParameter3
 	{
 		void SetLogicalParameter(bool bLogical);
 

@@ -13,6 +13,16 @@ namespace PELTELOR.ElreVia.DeviceObject.DeviceDescriptionBuilder
 
 		public object Value { get; }
 
+		/// <summary>
+		/// The object as an XML element of its own document.
+		/// </summary>
+		public static explicit operator System.Xml.XmlElement(ObjectNode node)
+		{
+			System.Xml.XmlDocument document = new System.Xml.XmlDocument();
+			document.LoadXml(node.ToXml().ToString());
+			return document.DocumentElement;
+		}
+
 		public XElement ToXml()
 		{
 			XDocument document = new XDocument();

@@ -13,6 +13,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 		Write = 2,
 
 		ReadWrite = Read | Write,
+		Readwrite = ReadWrite,
 		WriteOffline = 4,
 
 		read = Read,

@@ -20,6 +20,6 @@ namespace PELTELOR.ElreVia.DeviceObject
 		ProcessDataConsumed = Input,
 		ProcessDataProduced = Output,
 		SafeProcessDataProduced,
-		Default = SafeProcessDataProduced + 1, NotMapable, Parameters, IEC_RangeSDORead, IEC_RangeSDOWrite, bmFlags
+		Default = SafeProcessDataProduced + 1, NotMapable, Parameters, IEC_RangeSDORead, IEC_RangeSDOWrite, bmFlags, ProcessData
 	}
 }

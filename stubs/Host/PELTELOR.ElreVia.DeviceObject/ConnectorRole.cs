@@ -7,6 +7,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 	{
 		Parent,
 		Child,
+		CRParent = Parent,
+		CRChild = Child,
 		Server = Child,
 		Master = Parent,
 		Host = Parent,

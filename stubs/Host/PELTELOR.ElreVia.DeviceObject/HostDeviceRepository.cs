@@ -146,7 +146,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 		{
 			string[] parts = (stFilter ?? string.Empty).Split('|');
 			return parts.Where((p, i) => i % 2 == 1).SelectMany(p => p.Split(';')).Select(p => p.Trim())
-				.Any(p => p.StartsWith("*.", StringComparison.Ordinal) && p != "*.*" && stPath.EndsWith(p.Substring(1), StringComparison.OrdinalIgnoreCase));
+				.Any(p => p.Contains("*.") && p != "*.*" && System.Text.RegularExpressions.Regex.IsMatch(Path.GetFileName(stPath),
+					"^" + System.Text.RegularExpressions.Regex.Escape(p).Replace("\\*", ".*").Replace("\\?", ".") + "$", System.Text.RegularExpressions.RegexOptions.IgnoreCase));
 		}
 
 		public IDeviceIdentification ImportDevice(string stPath, IRepositorySource source, Guid converterFactoryGuid, bool bSaveDeviceCache)
