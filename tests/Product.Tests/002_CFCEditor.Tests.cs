@@ -172,12 +172,13 @@ namespace Product.Tests
 			IProject old = projects.PrimaryProject;
 			IProject project = projects.CreateProject(Path.GetTempPath(), "Cfc" + Guid.NewGuid().ToString("N"));
 			projects.PrimaryProject = project;
+			var engine = (HostEngine)ComponentManager.Singleton.GetSystemInstance<IEngine>();
+			IFrame oldFrame = engine.Frame;
 			try
 			{
 				var factory = ComponentManager.Singleton.CreateInstance<IObjectFactory>(new Guid("{39c4ed2b-903c-464c-9041-7df4ecee9609}"));
 				IObject pou = factory.Create("", "{8C4F2A7D-1E9B-4D36-A5C0-7B3E9D1F6A82}", "", "PROGRAM CFC_PRG\nVAR\nEND_VAR", "PROGRAM");
 				Guid guid = objects.AddObject(project.Handle, Guid.Empty, Guid.NewGuid(), pou, "CFC_PRG", -1);
-				var engine = (HostEngine)ComponentManager.Singleton.GetSystemInstance<IEngine>();
 				if (engine.Frame == null)
 					engine.Frame = new HostFrame();
 				IEditorView view = engine.Frame.OpenEditorView(objects.GetMetaObjectStub(project.Handle, guid), Guid.Empty, null);
@@ -200,6 +201,7 @@ namespace Product.Tests
 			}
 			finally
 			{
+				engine.Frame = oldFrame;
 				projects.PrimaryProject = old;
 				projects.Remove(project);
 			}
@@ -213,6 +215,8 @@ namespace Product.Tests
 			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
 			IObjectManager objects = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
 			IProject project = projects.CreateProject(Path.GetTempPath(), "Cfc" + Guid.NewGuid().ToString("N"));
+			var engine = (HostEngine)ComponentManager.Singleton.GetSystemInstance<IEngine>();
+			IFrame oldFrame = engine.Frame;
 			try
 			{
 				var factory = ComponentManager.Singleton.CreateInstance<IObjectFactory>(new Guid("{39c4ed2b-903c-464c-9041-7df4ecee9609}"));
@@ -221,7 +225,6 @@ namespace Product.Tests
 
 				Assert.True(Factory("{71A7DCFE-D44F-44AF-82AB-495CFA7E3845}").AcceptsObjectType(stub.ObjectType, stub.EmbeddedObjectTypes));
 				Assert.False(Factory("{0439A81C-EDBD-4420-993B-1D9B73027C74}").AcceptsObjectType(stub.ObjectType, stub.EmbeddedObjectTypes));
-				var engine = (HostEngine)ComponentManager.Singleton.GetSystemInstance<IEngine>();
 				if (engine.Frame == null)
 					engine.Frame = new HostFrame();
 				IEditorView view = engine.Frame.OpenEditorView(stub, Guid.Empty, null);
@@ -231,6 +234,7 @@ namespace Product.Tests
 			}
 			finally
 			{
+				engine.Frame = oldFrame;
 				projects.Remove(project);
 			}
 		}

@@ -525,15 +525,21 @@ namespace Product.Tests
 			{
 				WithBus(new[] { CompactSlave, ModularSlave }, (handle, master, slaves) =>
 				{
-					((ICommandManager2)Get<IEngine>().CommandManager).ExecuteCommand(new Guid("{A0DA4287-64ED-459e-81F0-98AB3667A58F}"));
 					var languageModels = (PELTELOR.ElreVia.Core.LanguageModel.HostLanguageModelManager)Get<PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager>();
-					var list = (PELTELOR.ElreVia.Core.LanguageModel.HostSignature)languageModels.GetCompileContext(Get<IEngine>().Projects.PrimaryProject.ActiveApplication).GetSignature("IoConfig_Globals");
-					Assert.Equal(new[] { "Slave0:PBDiag.DPSlaveDiag", "Slave1:PBDiag.DPSlaveDiag" }, list.Variables.Select(v => v.Name + ":" + v.Type).ToArray());
+					Func<PELTELOR.ElreVia.Core.LanguageModel.HostSignature> build = () =>
+					{
+						((ICommandManager2)Get<IEngine>().CommandManager).ExecuteCommand(new Guid("{A0DA4287-64ED-459e-81F0-98AB3667A58F}"));
+						return (PELTELOR.ElreVia.Core.LanguageModel.HostSignature)languageModels.GetCompileContext(Get<IEngine>().Projects.PrimaryProject.ActiveApplication).GetSignature("IoConfig_Globals");
+					};
+					Assert.Equal(new[] { "Slave0:PBDiag.DPSlaveDiag", "Slave1:PBDiag.DPSlaveDiag" }, build().Variables.Select(v => v.Name + ":" + v.Type).ToArray());
+					// Without the library in the repository no slave gets an instance.
+					File.Delete(libraries.GetFilePath(libraries.FindLibrary(stTitle + ", 1.0.0.0 (Maker)", out _)));
+					Assert.Null(build());
 				}, string.Format(DiagMaster, stTitle));
 			}
 			finally
 			{
-				File.Delete(libraries.GetFilePath(libraries.FindLibrary(stTitle + ", 1.0.0.0 (Maker)", out _)));
+				File.Delete(Path.Combine(((PELTELOR.ElreVia.LibManObject.HostLibraryRepository)libraries.GetRepository(0)).Folder, Path.GetFileName(library.Path)));
 			}
 		}
 	}

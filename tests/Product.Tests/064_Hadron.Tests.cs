@@ -40,12 +40,13 @@ namespace Product.Tests
 			// The host creates the system instances, lets them finish their set-up and tells them that all of them are created
 			// (told here to 064's instances only; the device verification may have been set up by another test class).
 			((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.GetSystemInstance<Hadron.ProjectConstraintsVerifier>()).OnAllSystemInstancesAvailable();
+			ComponentManager.Singleton.GetSystemInstance<Hadron.MainPrgUpdate>().OnAllSystemInstancesAvailable();
 			var verification = ComponentManager.Singleton.GetSystemInstance<Evsatro.DiagramEditor.Verifications.DeviceVerification>();
 			var events = ComponentManager.Singleton.GetSystemInstance<CodeBase.CommonInterfaces.IEventManager>();
 			var beforeCompile = (Delegate)events.GetType().GetField("BeforeCompile", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(events);
 			if (beforeCompile == null || !beforeCompile.GetInvocationList().Any(handler => handler.Target == verification))
 				((ISystemInstanceRequiresInitialization)verification).OnAllSystemInstancesAvailable();
-			foreach (object instance in new object[] { ComponentManager.Singleton.GetSystemInstance<Hadron.BehavioralHooks>(), ComponentManager.Singleton.GetSystemInstance<Hadron.Iec61850.GenerateCode>() })
+			foreach (object instance in new object[] { ComponentManager.Singleton.GetSystemInstance<Hadron.BehavioralHooks>(), ComponentManager.Singleton.GetSystemInstance<Hadron.Iec61850.GenerateCode>(), ComponentManager.Singleton.GetSystemInstance<Hadron.Iec61850.SendConfigurationFile>() })
 				instance.GetType().GetMethod("OnAllSystemInstancesCreated", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(instance, new object[] { ComponentManager.Singleton, EventArgs.Empty });
 			return true;
 		});
@@ -253,6 +254,51 @@ namespace Product.Tests
 				Assert.False(Objects.ExistsObject(handle, folder));
 				Assert.False(Objects.ExistsObject(handle, task));
 				Assert.True(Objects.ExistsObject(handle, other));
+			});
+		}
+
+		[Fact]
+		public void ProjectUpdate_OfAnHxProject_GivesMainPrgTheProductsImplementationBack()
+		{
+			WithProject("074B HX3040", (handle, plc, application) =>
+			{
+				// MainPrg is found under the controller's PLC logic.
+				Guid logic = Add(handle, plc, new PELTELOR.ElreVia.PlcLogicObject.HostPlcLogicObject(), "Plc Logic");
+				Guid mainPrg = Add(handle, Add(handle, logic, new HostApplicationObject(), "App"), new HostPOUObject(), "MainPrg");
+				// The project update's legacy step, as 091's ExecuteLegacyUpdate runs it once the controller is replaced.
+				((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{5e1d613e-c3d9-4a45-8c42-6f534983d90b}"), "074B HX3040", "1.0", "Profile", "noui");
+				string text = ((PELTELOR.ElreVia.STObject.ISTImplementationObject)((IPOUObject)Objects.GetObjectToRead(handle, mainPrg).Object).Implementation).TextDocument.Text;
+				Func<string, string> squeeze = code => System.Text.RegularExpressions.Regex.Replace(code, @"\s+", string.Empty);
+				Assert.Equal(squeeze(Evsatro.Utilities.ProductInformationInfo.XtormMainPrgImplementation), squeeze(text));
+			});
+		}
+
+		[Fact]
+		public void Iec61850_LoginToAnHxController_SendsTheServersConfigurationFileWithTheDownload()
+		{
+			WithProject("074B HX3040", (handle, plc, application) =>
+			{
+				var online = ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.Online.IOnlineManager>();
+				((HostProject)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects.PrimaryProject).Path = "/tmp/Plant.project";
+				Guid eth = Add(handle, plc, Device(60000, "NET 1"), "NET1");
+				HostDeviceObject server = Device(512, "160E 0001");
+				server.Description = System.Xml.Linq.XElement.Parse("<DeviceDescription><Device><Connector moduleType='512' interface='Nexto.IEC61850' role='child' connectorId='1'>" +
+					"<Custom><IEC61850ProjectDescription><Server><LogicalDevice><DeviceName>LD0</DeviceName><LogicalNode><NodeName>GGIO</NodeName><NodeText>Inputs</NodeText><sLNIndex>1</sLNIndex></LogicalNode>" +
+					"</LogicalDevice></Server></IEC61850ProjectDescription></Custom></Connector></Device></DeviceDescription>");
+				Add(handle, eth, server, "IEC_61850_Server");
+				string sent = System.IO.Path.Combine(((PELTELOR.ElreVia.Core.Online.HostOnlineDevice)online.GetOnlineDevice(plc)).FileFolder, "elrevia/NextoApp/IEC61850.cid");
+				try
+				{
+					((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{FE09B175-5F71-413a-B5ED-253520184B64}"), "PLC.Application");
+					var scl = System.Xml.Linq.XDocument.Load(sent).Root;
+					Assert.Equal("GGIO1:Inputs", string.Join(",", scl.Descendants(scl.Name.Namespace + "LN").Select(ln => (string)ln.Attribute("lnClass") + (string)ln.Attribute("inst") + ":" + (string)ln.Attribute("desc"))));
+					Assert.Equal("IEC_61850_Server", (string)scl.Element(scl.Name.Namespace + "IED").Attribute("name"));
+				}
+				finally
+				{
+					online.GetApplication(application).Logout();
+					System.IO.File.Delete(sent);
+				}
 			});
 		}
 

@@ -128,12 +128,11 @@ namespace Product.Tests
 			});
 		}
 
-		// A device with its information's name; a physical one lists the logical devices it is mapped onto (none yet).
+		// A device whose description gives its name; a physical one lists the logical devices it is mapped onto (none yet).
 		private static HostDeviceObject Named(int type, string id, string name, params XElement[] device)
 		{
 			HostDeviceObject result = Device(type, id);
-			result.Description = new XElement("DeviceDescription", new XElement("Device", device));
-			result.DeviceInfo = new HostDeviceInfo { Name = name };
+			result.Description = new XElement("DeviceDescription", new XElement("Device", device, new XElement("DeviceInfo", new XElement("Name", name))));
 			return result;
 		}
 
@@ -149,10 +148,18 @@ namespace Product.Tests
 			var manager = ObjectsImportedManager.Instance ?? (ObjectsImportedManager)ComponentManager.Singleton.GetSystemInstance<IObjectsImportedManager>();
 			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
 			// The NX3810 is programmable (its description has target settings), so the host gives it an application.
-			Func<int, string, string, IDeviceIdentification> install = (type, id, settings) => repository.ImportDevice(new MemoryStream(Encoding.UTF8.GetBytes(
-				$"<DeviceDescription>{settings}<Device><DeviceIdentification><Type>{type}</Type><Id>{id}</Id><Version>1.0.0.0</Version></DeviceIdentification>" +
-				$"<DeviceInfo><Name>{id}</Name></DeviceInfo></Device></DeviceDescription>")), repository.Sources[0], "", false);
-			IDeviceIdentification[] installed = { install(32, "NX5001", ""), install(40065, "NX3810", "<TargetSettings/>") };
+			Func<int, string, string, byte[]> description = (type, id, settings) => Encoding.UTF8.GetBytes($"<DeviceDescription>{settings}<Device><DeviceIdentification>" +
+				$"<Type>{type}</Type><Id>{id}</Id><Version>1.0.0.0</Version></DeviceIdentification><DeviceInfo><Name>{id}</Name></DeviceInfo></Device></DeviceDescription>");
+			Func<int, string, string, IDeviceIdentification> install = (type, id, settings) => repository.ImportDevice(new MemoryStream(description(type, id, settings)), repository.Sources[0], "", false);
+			Func<string, byte[], byte[]> zip = (name, content) =>
+			{
+				var stream = new MemoryStream();
+				using (var archive = new System.IO.Compression.ZipArchive(stream, System.IO.Compression.ZipArchiveMode.Create, true))
+				using (Stream entry = archive.CreateEntry(name).Open())
+					entry.Write(content, 0, content.Length);
+				return stream.ToArray();
+			};
+			IDeviceIdentification[] installed = { install(32, "NX5001", ""), install(40065, "NX3810", "<TargetSettings/>"), null };
 
 			// The safety project: a safety CPU in slot 3 whose logical I/O holds two logical devices, and a PROFIBUS slave in slot 4
 			// whose two modules are mapped onto them.
@@ -166,9 +173,9 @@ namespace Product.Tests
 			Guid[] logical = new[] { "SafeIn1", "SafeIn2" }.Select(name => Objects.AddObject(h, logicalIo, Guid.NewGuid(), Named(34, "FDI", "FDI"), name, -1)).ToArray();
 			Guid[] modules = new[] { "SafeIn1", "SafeIn2" }.Select(name => Objects.AddObject(h, slot, Guid.NewGuid(),
 				Named(35, "FDI-P", "FDI-P", new XElement("MappedDevices", new XElement("MappedDevice", name))), name + "_P", -1)).ToArray();
-			var aux = new MemoryStream();
-			new System.IO.Compression.ZipArchive(aux, System.IO.Compression.ZipArchiveMode.Create, true).Dispose();
-			Objects.PutAuxiliaryFileEntry(h, "6469fae4-f183-44eb-a4f4-67fc7fc3cfbc", new MemoryStream(aux.ToArray()));
+			// The safety-related entry archives the description of the logical devices, by name, id, version and type.
+			Objects.PutAuxiliaryFileEntry(h, "6469fae4-f183-44eb-a4f4-67fc7fc3cfbc", new MemoryStream(zip("Devices/" + Uri.EscapeDataString("FDI     FDI     1.0     34     .zip"),
+				zip("fdi.xml", description(34, "FDI", "")))));
 			((HostProject)safety).Save(null, "MasterTool Safety");
 			safety.Close();
 			try
@@ -194,11 +201,12 @@ namespace Product.Tests
 					Assert.Equal(logicalIo, Objects.GetMetaObjectStub(9904, logical[0]).ParentObjectGuid);
 					Assert.Contains(logicalIo, CodeBase.Extensions.ObjectManagerExtension.GetDescendants(Objects, 9904, slots[3]).Select(stub => stub.ObjectGuid));
 					Assert.True(manager.IsObjectImported(9904, modules[1]) && manager.IsObjectImported(9904, slots[3]));
+					Assert.NotNull(repository.GetDevice(installed[2] = repository.CreateDeviceIdentification(34, "FDI", "1.0.0.0")));
 				});
 			}
 			finally
 			{
-				foreach (IDeviceIdentification id in installed)
+				foreach (IDeviceIdentification id in installed.Where(id => id != null))
 					repository.RemoveDevice(id, repository.Sources[0], false);
 			}
 		}

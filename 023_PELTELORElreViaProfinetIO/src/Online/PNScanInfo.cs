@@ -26,27 +26,3 @@ namespace PELTELOR.ElreVia.ProfinetIO.Online
 		}
 	}
 }
-namespace PELTELOR.ElreVia.ProfinetIO.Options
-{
-	/// <summary>
-	/// The options of the GSDML import: logical devices are created for submodules where an
-	/// external converter takes them.
-	/// </summary>
-	internal static class OptionsHelper
-	{
-		internal static bool CreateaLogicalDevices
-		{
-			get { return true; }
-		}
-	}
-}
-namespace PELTELOR.ElreVia.ProfinetIO.IOLink
-{
-	internal static class IOLinkConstants
-	{
-		/// <summary>
-		/// The API of the IO-Link profile (16#4E01).
-		/// </summary>
-		internal const uint IOL_Profile = 0x4E01;
-	}
-}

@@ -44,8 +44,18 @@ namespace PELTELOR.ElreVia.DeviceObject
 				string stType = providers.SelectMany(p => factories.Select(f =>
 				{
 					ILibManItem libItem;
-					string stFb = f.FBInstanceDiagnosis(meta, p, out libItem);
-					return string.IsNullOrEmpty(stFb) || string.IsNullOrEmpty(libItem?.Namespace) ? stFb : libItem.Namespace + "." + stFb;
+					try
+					{
+						string stFb = f.FBInstanceDiagnosis(meta, p, out libItem);
+						return string.IsNullOrEmpty(stFb) || string.IsNullOrEmpty(libItem?.Namespace) ? stFb : libItem.Namespace + "." + stFb;
+					}
+					catch (Exception ex)
+					{
+						// As with the build's other handlers, the error of a factory is a build message.
+						ComponentManager.Singleton.TryGetSystemInstance<PELTELOR.ElreVia.Core.Messages.IMessageStorage>()?.AddMessage(
+							new PELTELOR.ElreVia.Core.Messages.HostCompileMessageCategory(), new HostBuildMessage(ex.Message, PELTELOR.ElreVia.Core.Messages.Severity.Error));
+						return null;
+					}
 				})).FirstOrDefault(name => !string.IsNullOrEmpty(name));
 				if (stType != null)
 					list.Variables.Add(new HostVariable(meta.Name, new HostCompiledType(stType)));

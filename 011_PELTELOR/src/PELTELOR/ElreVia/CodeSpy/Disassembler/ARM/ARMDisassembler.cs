@@ -102,13 +102,15 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM
 					byHighSection2 = (byte)BitHelper.GetBits(uiInstruction, 7, 1); // Bit 7
 					byLowSection1 = (byte)BitHelper.GetBits(uiInstruction, 4, 1); // Bit 4
 					// Bit 4 clear means the shift amount is an immediate; bit 4 set with bit 7
-					// clear means it is held in a register. Only bit 4 and bit 7 both set go on to
-					// the multiply, swap, status and halfword tests below.
-					if (byHighSection1 == 0)
+					// clear means it is held in a register. Bits 23-24 == 10 with bit 20 clear are
+					// no data processing (compares always set bit 20): they, and bit 4 and bit 7
+					// both set, go on to the multiply, swap, status, BX and halfword tests below.
+					bool bMiscellaneous = BitHelper.GetBits(uiInstruction, 23, 2) == 2 && BitHelper.GetBit(uiInstruction, 20) == 0;
+					if (byHighSection1 == 0 && !bMiscellaneous)
 					{
 						DataProcessingImmediateShift(uiInstruction, ref st, ref stUnused1);
 					}
-					else if (byHighSection2 == 0 && byLowSection1 == 1)
+					else if (byHighSection2 == 0 && byLowSection1 == 1 && !bMiscellaneous)
 					{
 						DataProcessingRegisterShift(uiInstruction, ref st, ref stUnused1);
 					}
