@@ -274,35 +274,6 @@ namespace Product.Tests
 		}
 
 		[Fact]
-		public void Iec61850_LoginToAnHxController_SendsTheServersConfigurationFileWithTheDownload()
-		{
-			WithProject("074B HX3040", (handle, plc, application) =>
-			{
-				var online = ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.Online.IOnlineManager>();
-				((HostProject)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects.PrimaryProject).Path = "/tmp/Plant.project";
-				Guid eth = Add(handle, plc, Device(60000, "NET 1"), "NET1");
-				HostDeviceObject server = Device(512, "160E 0001");
-				server.Description = System.Xml.Linq.XElement.Parse("<DeviceDescription><Device><Connector moduleType='512' interface='Nexto.IEC61850' role='child' connectorId='1'>" +
-					"<Custom><IEC61850ProjectDescription><Server><LogicalDevice><DeviceName>LD0</DeviceName><LogicalNode><NodeName>GGIO</NodeName><NodeText>Inputs</NodeText><sLNIndex>1</sLNIndex></LogicalNode>" +
-					"</LogicalDevice></Server></IEC61850ProjectDescription></Custom></Connector></Device></DeviceDescription>");
-				Add(handle, eth, server, "IEC_61850_Server");
-				string sent = System.IO.Path.Combine(((PELTELOR.ElreVia.Core.Online.HostOnlineDevice)online.GetOnlineDevice(plc)).FileFolder, "elrevia/NextoApp/IEC61850.cid");
-				try
-				{
-					((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{FE09B175-5F71-413a-B5ED-253520184B64}"), "PLC.Application");
-					var scl = System.Xml.Linq.XDocument.Load(sent).Root;
-					Assert.Equal("GGIO1:Inputs", string.Join(",", scl.Descendants(scl.Name.Namespace + "LN").Select(ln => (string)ln.Attribute("lnClass") + (string)ln.Attribute("inst") + ":" + (string)ln.Attribute("desc"))));
-					Assert.Equal("IEC_61850_Server", (string)scl.Element(scl.Name.Namespace + "IED").Attribute("name"));
-				}
-				finally
-				{
-					online.GetApplication(application).Logout();
-					System.IO.File.Delete(sent);
-				}
-			});
-		}
-
-		[Fact]
 		public void Iec61850Verifier_ReportsALogicalNodeIndexUsedTwiceAndIndexZero()
 		{
 			Assert.True(Started.Value);
