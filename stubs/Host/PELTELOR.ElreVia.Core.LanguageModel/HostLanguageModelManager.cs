@@ -129,7 +129,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			}
 		}
 
-		private static void AddBuildMessage(PELTELOR.ElreVia.Core.Messages.IMessage message)
+		internal static void AddBuildMessage(PELTELOR.ElreVia.Core.Messages.IMessage message)
 		{
 			PELTELOR.ElreVia.Core.Messages.IMessageStorage storage = ComponentManager.Singleton.TryGetSystemInstance<PELTELOR.ElreVia.Core.Messages.IMessageStorage>();
 			storage?.AddMessage(new PELTELOR.ElreVia.Core.Messages.HostCompileMessageCategory(), message);

@@ -52,8 +52,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 					catch (Exception ex)
 					{
 						// As with the build's other handlers, the error of a factory is a build message.
-						ComponentManager.Singleton.TryGetSystemInstance<PELTELOR.ElreVia.Core.Messages.IMessageStorage>()?.AddMessage(
-							new PELTELOR.ElreVia.Core.Messages.HostCompileMessageCategory(), new HostBuildMessage(ex.Message, PELTELOR.ElreVia.Core.Messages.Severity.Error));
+						HostLanguageModelManager.AddBuildMessage(new HostBuildMessage(ex.Message, PELTELOR.ElreVia.Core.Messages.Severity.Error));
 						return null;
 					}
 				})).FirstOrDefault(name => !string.IsNullOrEmpty(name));
