@@ -30,8 +30,18 @@ namespace Product.Tests
 			return true;
 		});
 
+		private static readonly Lazy<bool> ManagerStarted = new Lazy<bool>(() =>
+		{
+			// The host tells the manager that all system instances are created (told here to it only); it then watches the objects.
+			var manager = ObjectsImportedManager.Instance ?? (ObjectsImportedManager)ComponentManager.Singleton.GetSystemInstance<IObjectsImportedManager>();
+			manager.GetType().GetMethod("OnAllSystemInstancesCreated", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+				.Invoke(manager, new object[] { ComponentManager.Singleton, EventArgs.Empty });
+			return true;
+		});
+
 		private static void WithProject(int handle, Action test)
 		{
+			Assert.True(ManagerStarted.Value);
 			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
 			IProject old = projects.PrimaryProject;
 			projects.PrimaryProject = new HostProject { Handle = handle };
@@ -98,6 +108,10 @@ namespace Product.Tests
 				Assert.Contains(XDocument.Load(aux).Descendants("Object"), e => (string)e.Attribute("Guid") == imported.ToString());
 				Assert.True(manager.IsObjectImported(9902, imported));
 				Assert.False(manager.IsObjectImported(9902, plc));
+				// An imported object is locked: it can be neither changed nor removed.
+				Assert.ThrowsAny<Exception>(() => Objects.GetObjectToModify(9902, imported));
+				Assert.ThrowsAny<Exception>(() => Objects.RemoveObject(9902, imported));
+				Assert.NotNull(Objects.GetObjectToModify(9902, plc));
 
 				// The navigator draws the imported object locked and hides the safety CPU.
 				var navigator = ComponentManager.Singleton.CreateInstance<INavigatorControlExtension2>(new Guid("{5a32b138-bf59-4d5b-830c-5b9f0938bb7e}"));
@@ -141,24 +155,26 @@ namespace Product.Tests
 			new XAttribute("role", "child"), new XAttribute("connectorId", 1), new XElement("HostParameterSet",
 				new XElement("Parameter", new XAttribute("ParameterId", 0x40110000), new XAttribute("type", "std:DINT"), new XElement("Value", slot))));
 
+		// A device description; the NX3810 is programmable (its description has target settings), so the host gives it an application.
+		private static byte[] Description(int type, string id, string settings) => Encoding.UTF8.GetBytes($"<DeviceDescription>{settings}<Device><DeviceIdentification>" +
+			$"<Type>{type}</Type><Id>{id}</Id><Version>1.0.0.0</Version></DeviceIdentification><DeviceInfo><Name>{id}</Name></DeviceInfo></Device></DeviceDescription>");
+
+		private static byte[] Zip(string name, byte[] content)
+		{
+			var stream = new MemoryStream();
+			using (var archive = new System.IO.Compression.ZipArchive(stream, System.IO.Compression.ZipArchiveMode.Create, true))
+			using (Stream entry = archive.CreateEntry(name).Open())
+				entry.Write(content, 0, content.Length);
+			return stream.ToArray();
+		}
+
 		[Fact]
 		public void ImportSafetyProject_AddsTheSafetyCpuAndTheProfibusSlaveWithTheirMappedModules()
 		{
 			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
 			var manager = ObjectsImportedManager.Instance ?? (ObjectsImportedManager)ComponentManager.Singleton.GetSystemInstance<IObjectsImportedManager>();
 			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
-			// The NX3810 is programmable (its description has target settings), so the host gives it an application.
-			Func<int, string, string, byte[]> description = (type, id, settings) => Encoding.UTF8.GetBytes($"<DeviceDescription>{settings}<Device><DeviceIdentification>" +
-				$"<Type>{type}</Type><Id>{id}</Id><Version>1.0.0.0</Version></DeviceIdentification><DeviceInfo><Name>{id}</Name></DeviceInfo></Device></DeviceDescription>");
-			Func<int, string, string, IDeviceIdentification> install = (type, id, settings) => repository.ImportDevice(new MemoryStream(description(type, id, settings)), repository.Sources[0], "", false);
-			Func<string, byte[], byte[]> zip = (name, content) =>
-			{
-				var stream = new MemoryStream();
-				using (var archive = new System.IO.Compression.ZipArchive(stream, System.IO.Compression.ZipArchiveMode.Create, true))
-				using (Stream entry = archive.CreateEntry(name).Open())
-					entry.Write(content, 0, content.Length);
-				return stream.ToArray();
-			};
+			Func<int, string, string, IDeviceIdentification> install = (type, id, settings) => repository.ImportDevice(new MemoryStream(Description(type, id, settings)), repository.Sources[0], "", false);
 			IDeviceIdentification[] installed = { install(32, "NX5001", ""), install(40065, "NX3810", "<TargetSettings/>"), null };
 
 			// The safety project: a safety CPU in slot 3 whose logical I/O holds two logical devices, and a PROFIBUS slave in slot 4
@@ -174,8 +190,8 @@ namespace Product.Tests
 			Guid[] modules = new[] { "SafeIn1", "SafeIn2" }.Select(name => Objects.AddObject(h, slot, Guid.NewGuid(),
 				Named(35, "FDI-P", "FDI-P", new XElement("MappedDevices", new XElement("MappedDevice", name))), name + "_P", -1)).ToArray();
 			// The safety-related entry archives the description of the logical devices, by name, id, version and type.
-			Objects.PutAuxiliaryFileEntry(h, "6469fae4-f183-44eb-a4f4-67fc7fc3cfbc", new MemoryStream(zip("Devices/" + Uri.EscapeDataString("FDI     FDI     1.0     34     .zip"),
-				zip("fdi.xml", description(34, "FDI", "")))));
+			Objects.PutAuxiliaryFileEntry(h, "6469fae4-f183-44eb-a4f4-67fc7fc3cfbc", new MemoryStream(Zip("Devices/" + Uri.EscapeDataString("FDI     FDI     1.0     34     .zip"),
+				Zip("fdi.xml", Description(34, "FDI", "")))));
 			((HostProject)safety).Save(null, "MasterTool Safety");
 			safety.Close();
 			try
@@ -247,6 +263,90 @@ namespace Product.Tests
 				Assert.Equal("Nothing was imported.", messages.Last().Value);
 				Assert.Equal(file, manager.SafetyProjectFile.FullName);
 			});
+		}
+
+		[Fact]
+		public void SafetyCpuEditor_ShowsTheImportedSafetyProjectAndTheUsedSafetyDataLengths()
+		{
+			WithProject(9905, () =>
+			{
+				var manager = ObjectsImportedManager.Instance ?? (ObjectsImportedManager)ComponentManager.Singleton.GetSystemInstance<IObjectsImportedManager>();
+				Func<long, int, XElement> length = (id, value) => new XElement("Parameter", new XAttribute("ParameterId", id), new XAttribute("type", "SafetyData"),
+					new XElement("SubElement", new XAttribute("identifier", "length"), new XElement("Value", value)));
+				Guid plc = Objects.AddObject(9905, Guid.Empty, Guid.NewGuid(), Device(4096, "PLC"), "PLC", -1);
+				Guid safetyCpu = Objects.AddObject(9905, plc, Guid.NewGuid(), Device(40065, "NX3810", new XElement("Connector", new XAttribute("moduleType", 65),
+					new XAttribute("interface", "Safety"), new XAttribute("role", "parent"), new XAttribute("connectorId", 2),
+					new XElement("HostParameterSet", length(1342177313, 12), length(1342177314, 8)))), "SafetyCpu", -1);
+				var file = new FileInfo(Path.Combine(Path.GetTempPath(), "safety.project"));
+				manager.Save(9905, file);
+				try
+				{
+					// The host opens a device's editor frame, which takes the editor of the factory that matches the safety CPU.
+					var frame = (PELTELOR.ElreVia.DeviceEditor.HostDeviceEditorFrame)new PELTELOR.ElreVia.Core.Views.HostFrame()
+						.OpenEditorView(Objects.GetMetaObjectStub(9905, safetyCpu), Guid.Empty, null);
+					var page = Assert.Single(frame.Pages);
+					Assert.Equal("Status", page.PageName);
+					Func<string, string> text = name => page.Control.Controls.Find(name, true).Single().Text;
+					Assert.Equal(new[] { file.FullName, "12", "8" }, new[] { text("filePathText"), text("usedInputText"), text("usedOutputText") });
+				}
+				finally
+				{
+					manager.RemoveAllObjectsImported();
+				}
+			});
+		}
+
+		[Fact]
+		public void ImportSafetyProject_CopiesAnExchangeGvlIntoTheApplication_AndItsExchangeDeviceUnderTheSafetyCpu()
+		{
+			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+			var manager = ObjectsImportedManager.Instance ?? (ObjectsImportedManager)ComponentManager.Singleton.GetSystemInstance<IObjectsImportedManager>();
+			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
+			IDeviceIdentification cpuId = repository.ImportDevice(new MemoryStream(Description(40065, "NX3810", "<TargetSettings/>")), repository.Sources[0], "", false);
+
+			// The safety project: a safety CPU whose logical I/O holds an exchange device, and a logical GVL in a folder mapped onto it.
+			IProject safety = projects.CreateProject(Path.GetTempPath(), "safety" + Guid.NewGuid().ToString("N"));
+			int h = safety.Handle;
+			Guid safetyPlc = Objects.AddObject(h, Guid.Empty, Guid.NewGuid(), Named(4096, "PLC", "PLC"), "SafetyPLC", -1);
+			Guid safetyCpu = Objects.AddObject(h, safetyPlc, Guid.NewGuid(), Named(40065, "NX3810", "NX3810", Whsb(3)), "SafetyCpu", -1);
+			Guid logicalIo = Objects.AddObject(h, safetyCpu, Guid.NewGuid(), new HostLogicalIOObject(), "Logical I/O", -1);
+			Guid exchange = Objects.AddObject(h, logicalIo, Guid.NewGuid(), Named(152, "Exchange", "Exchange", new XElement("Connector",
+				new XAttribute("moduleType", 152), new XAttribute("interface", "Safety.Exchange"), new XAttribute("role", "parent"), new XAttribute("connectorId", 1))), "SafeExchange", -1);
+			Guid folder = Objects.AddObject(h, safetyPlc, Guid.NewGuid(), ComponentManager.Singleton.CreateInstance<IFolderObject>(CodeBase.Guids.ObjectGuids.FolderObjectGuid), "Exchange lists", -1);
+			var gvl = new HostLogicalGVLObject();
+			gvl.MappedDevices[0].MappedDevice = "SafeExchange";
+			Guid exchangeGvl = Objects.AddObject(h, folder, Guid.NewGuid(), gvl, "SafeVars", -1);
+			Objects.PutAuxiliaryFileEntry(h, "6469fae4-f183-44eb-a4f4-67fc7fc3cfbc", new MemoryStream(Zip("Devices/none", new byte[0])));
+			((HostProject)safety).Save(null, "MasterTool Safety");
+			safety.Close();
+			try
+			{
+				WithProject(9906, () =>
+				{
+					var project = (HostProject)projects.PrimaryProject;
+					Guid plc = Objects.AddObject(9906, Guid.Empty, Guid.NewGuid(), Device(4096, "PLC"), "PLC", -1);
+					Guid application = project.ActiveApplication = Objects.AddObject(9906, plc, Guid.NewGuid(), new PELTELOR.ElreVia.ApplicationObject.HostApplicationObject(), "Application", -1);
+					var configuration = Evsatro.Devices.DeviceData.Configuration.GetConfiguration(9906);
+					new LantaLor.DeviceData.Modules.Cpu.HX3040Data(plc, configuration) { Rack = new Evsatro.Devices.DeviceData.DevicesBase.RackDataBase(Guid.NewGuid(), configuration) { TotalSlots = 8 } };
+
+					((IStandardCommand)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager.GetBatchCommand(new[] { "project", "importsafety" })).ExecuteBatch(new[] { safety.Path });
+
+					Assert.Equal("The safety project was imported.", ((HostMessageService)ComponentManager.Singleton.GetSystemInstance<IEngine>().MessageService).Messages.Last().Value);
+					// The GVL lies in a folder of the same name under the application, still mapped onto the exchange device.
+					IMetaObjectStub gvlFolder = Objects.GetMetaObjectStub(9906, Objects.GetMetaObjectStub(9906, exchangeGvl).ParentObjectGuid);
+					Assert.Equal(new object[] { "Exchange lists", application }, new object[] { gvlFolder.Name, gvlFolder.ParentObjectGuid });
+					Assert.Equal("SafeExchange", ((ILogicalDevice)Objects.GetObjectToRead(9906, exchangeGvl).Object).MappedDevices[0].MappedDevice);
+					// The exchange device is under the new safety CPU's logical I/O, mapped always in the bus cycle.
+					Assert.Equal(logicalIo, Objects.GetMetaObjectStub(9906, exchange).ParentObjectGuid);
+					var connector = (IConnector12)((IDeviceObject)Objects.GetObjectToRead(9906, exchange).Object).Connectors.Cast<IConnector>().Single();
+					Assert.Equal(new object[] { true, AlwaysMappingMode.AlwaysInBusCycle }, new object[] { connector.AlwaysMapping, connector.AlwaysMappingMode });
+					Assert.True(manager.IsObjectImported(9906, exchangeGvl));
+				});
+			}
+			finally
+			{
+				repository.RemoveDevice(cpuId, repository.Sources[0], false);
+			}
 		}
 	}
 }

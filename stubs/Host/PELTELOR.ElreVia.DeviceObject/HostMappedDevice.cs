@@ -1,5 +1,5 @@
-// Stands in for the host framework's mapping of a physical device onto a logical device: the name of the logical device, kept as the
-// text of a <MappedDevice> element in the physical device's copy of its description.
+// Stands in for the host framework's mapping of a physical device (or a logical GVL) onto a logical device: the name of the logical
+// device, kept as the text of a <MappedDevice> element in the physical device's copy of its description.
 using System;
 using System.Linq;
 using System.Xml.Linq;
@@ -12,9 +12,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 	{
 		private readonly XElement _element;
 
-		private readonly IDeviceObject _device;
+		private readonly IObject _device;
 
-		public HostMappedDevice(XElement element, IDeviceObject device)
+		public HostMappedDevice(XElement element, IObject device)
 		{
 			_element = element;
 			_device = device;
