@@ -768,7 +768,8 @@ namespace PELTELOR.ElreVia.CFCEditor
             /// <param name="network">the items of the network, reordered in place</param>
             /// <param name="inputPinIdsToOutputPinIds">precomputed dictionary for faster lookup of connections' source pins</param>
             /// <param name="implObj">implementation object</param>
-            /// <param name="implObjForFindingFeedback">copy of the implementation object to search feedbacks in</param>
+            /// <param name="implObjForFindingFeedback">copy of the implementation object holding every item, to search feedbacks and the
+            /// feeding elements in (the network's items are out of implObj while it is ordered)</param>
             private static void OrderNetwork(LList<ICFCItem> network, LDictionary<long, long> inputPinIdsToOutputPinIds, ICFCImplementationObject implObj, ICFCImplementationObject implObjForFindingFeedback)
             {
                 Debug.Assert(network != null);
@@ -788,7 +789,7 @@ namespace PELTELOR.ElreVia.CFCEditor
                     {
                         foreach (ICFCElement element in remaining.OfType<ICFCElement>())
                         {
-                            if (IsReady(element, itemIdsToFeedbacks, networkIds, placedIds, inputPinIdsToOutputPinIds, implObj)
+                            if (IsReady(element, itemIdsToFeedbacks, networkIds, placedIds, inputPinIdsToOutputPinIds, implObjForFindingFeedback)
                                 && (next == null || IsLeftTopOf(element, (ICFCElement)next)))
                             {
                                 next = element;

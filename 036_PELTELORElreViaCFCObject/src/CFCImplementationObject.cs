@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
+using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.ImplementationObject;
 
@@ -10,7 +13,8 @@ namespace PELTELOR.ElreVia.CFCObject
 	/// connections and pages) in the order they run, and the routed paths of its connections. Ids come
 	/// from the id generator of the owner object; an item is found by its id at any depth.
 	/// </summary>
-	public class CFCImplementationObject : GenericObject2, ICFCImplementationObject2, ICFCRoutingImplementationObject2
+	[TypeGuid("{E4C19A7B-3F62-4D08-A5B1-9C7E2D4F6A31}")]
+	public class CFCImplementationObject : GenericObject2, ICFCImplementationObject2, ICFCRoutingImplementationObject2, ICFCParameterImplementationObject, ICFCParameterManager
 	{
 		[DefaultSerialization("Items")]
 		private CFCItemList _items = new CFCItemList();
@@ -41,7 +45,16 @@ namespace PELTELOR.ElreVia.CFCObject
 		public IObject OwnerObject
 		{
 			get { return _owner; }
-			set { _owner = value; }
+			set
+			{
+				_owner = value;
+				if (value != null)
+					OnOwnerObjectSet();
+			}
+		}
+
+		protected virtual void OnOwnerObjectSet()
+		{
 		}
 
 		public ICFCItemList Items
@@ -187,6 +200,44 @@ namespace PELTELOR.ElreVia.CFCObject
 		{
 			get { return _bAreElementsSpaceOptimized; }
 			set { _bAreElementsSpaceOptimized = value; }
+		}
+
+		public ICFCParameterManager ParameterManager
+		{
+			get { return this; }
+		}
+
+		/// <summary>
+		/// The parameters of the given origin held by the elements of the body (and of the groups in them).
+		/// </summary>
+		public IEnumerable<ICFCParameter2> GetAllParameters(ParameterOrigin origin)
+		{
+			return Elements(_items).SelectMany(element => Parameters(element, origin)).ToList();
+		}
+
+		public IEnumerable<ICFCParameter2> GetAllParameters(ParameterOrigin origin, ICFCElement owningElement)
+		{
+			return owningElement != null ? Parameters(owningElement, origin).ToList() : new List<ICFCParameter2>();
+		}
+
+		private static IEnumerable<ICFCElement> Elements(ICFCItemList list)
+		{
+			foreach (ICFCElement element in list.OfType<ICFCElement>())
+			{
+				yield return element;
+				if (element.Items != null)
+					foreach (ICFCElement inner in Elements(element.Items))
+						yield return inner;
+			}
+		}
+
+		private static IEnumerable<ICFCParameter2> Parameters(ICFCElement element, ParameterOrigin origin)
+		{
+			IEnumerable<ICFCItem> parameters = element.Parameters != null ? element.Parameters.Cast<ICFCItem>() : Enumerable.Empty<ICFCItem>();
+			ICFCElement4 element4 = element as ICFCElement4;
+			if (element4 != null && element4.PreparedParameters != null)
+				parameters = parameters.Concat(element4.PreparedParameters.Cast<ICFCItem>());
+			return parameters.OfType<ICFCParameter2>().Where(parameter => parameter.Origin == origin);
 		}
 
 		public override void AfterDeserialize()

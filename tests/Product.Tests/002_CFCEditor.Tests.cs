@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -8,11 +9,14 @@ using PELTELOR.ElreVia.CFCObject;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Options;
+using PELTELOR.ElreVia.Core.Printing;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.POUEditor;
 using PELTELOR.ElreVia.POUObject;
+using PELTELOR.ElreVia.ProjectCompare;
 using PELTELOR.ElreVia.VarDeclObject;
 using PELTELOR.ElreVia.Utilities;
 using Xunit;
@@ -373,6 +377,230 @@ namespace Product.Tests
 				Assert.Equal(new[] { 2, 0, 1 }, boxes.Select(body.GetExecutionOrder));
 			});
 		}
+
+		// "Order by data flow" runs each box after the boxes that feed it: wired 2 -> 1 -> 0, the
+		// boxes run in the order 2, 1, 0.
+		[Fact]
+		public void OrderByDataFlow_RunsEachBoxAfterTheBoxesFeedingIt()
+		{
+			WithThreeBoxes((cfc, body, boxes) =>
+			{
+				for (int i = 2; i > 0; i--)
+				{
+					Select(cfc, boxes[i].Outputs[0], boxes[i - 1].Inputs[0]);
+					Run(cfc, "cfc", "connectselectedpins");
+				}
+				Run(cfc, "cfc", "order", "dataflow");
+				Assert.Equal(new[] { 2, 1, 0 }, boxes.Select(body.GetExecutionOrder));
+			});
+		}
+
+		// The data-flow service of the CFC object finds the loop a box lies in (0 and 1 feed each
+		// other, 0 feeds 2), and orders the body with the loop broken at its marked feedback start.
+		[Fact]
+		public void DataFlowService_FindsTheLoopAndBreaksItAtTheFeedbackStart()
+		{
+			WithThreeBoxes((cfc, body, boxes) =>
+			{
+				foreach (int[] wire in new[] { new[] { 0, 1 }, new[] { 1, 0 }, new[] { 0, 2 } })
+				{
+					Select(cfc, boxes[wire[0]].Outputs[0], boxes[wire[1]].Inputs[0]);
+					Run(cfc, "cfc", "connectselectedpins");
+				}
+				var service = ComponentManager.Singleton.CreateInstance<ICFCOrderByDataFlowService>(new Guid("{C4A7E1F8-2B63-4D95-8E0A-7F3B9D2C6A14}"));
+				service.Initialize(body, null);
+				IEnumerable<long> loop;
+				Assert.True(service.IsWithinFeedback(boxes[1], out loop));
+				Assert.Equal(new[] { boxes[0].Id, boxes[1].Id }, loop.OrderBy(id => id));
+				Assert.False(service.IsWithinFeedback(boxes[2], out loop));
+
+				((ICFCElement7)boxes[1]).IsFeedbackStart = true;
+				ICFCImplementationObject before = (ICFCImplementationObject)body.Clone();
+				service.OrderByDataFlow();
+				Assert.Equal(new[] { 1, 0, 2 }, boxes.Select(body.GetExecutionOrder));
+				Assert.False(service.ExecutionOrdersAreEqual(before, body));
+			});
+		}
+
+		// Compare of a CFC program with an older version of it where one box is gone: the host's
+		// compare opens the CFC viewer that the POU factory hands it, which shows the box as
+		// deleted; accepting takes it out of the program.
+		[Fact]
+		public void ProjectCompare_ShowsAndAcceptsADeletedBox()
+		{
+			WithThreeBoxes((cfc, body, boxes) => { }, (project, guid) =>
+			{
+				project.Save();
+				var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+				IObjectManager objects = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+				IProject older = projects.OpenProject(((HostProject)project).Path);
+				try
+				{
+					IMetaObject mo = objects.GetObjectToModify(older.Handle, guid);
+					var olderBody = (ICFCImplementationObject)((HostPOUObject)mo.Object).Implementation;
+					olderBody.Items.Remove(olderBody.Items.OfType<ICFCElement>().Last());
+					objects.SetObject(mo, true, null);
+
+					var diffs = (HostProjectDiffService)ComponentManager.Singleton.GetSystemInstance<IProjectDiffService>();
+					var pouViewer = Assert.IsType<HostPOUEmbeddedDiffViewer>(diffs.CreateEmbeddedDiffViewer(project.Handle, guid, older.Handle, guid, diffs.CreateDiffOptions()));
+					var viewer = Assert.IsType<CFCEmbeddedDiffViewer>(pouViewer.ImplementationViewer);
+					viewer.UpdateContents(false);
+					Assert.Equal(new[] { 0, 1, 0 }, new[] { viewer.AdditionsCount, viewer.DeletionsCount, viewer.ChangesCount });
+
+					viewer.SetAllAcceptStates(AcceptState.Accepted);
+					viewer.Finish(true);
+					var body = (ICFCImplementationObject)((HostPOUObject)objects.GetObjectToRead(project.Handle, guid).Object).Implementation;
+					Assert.Equal(olderBody.Items.OfType<ICFCElement>().Select(box => box.Id), body.Items.OfType<ICFCElement>().Select(box => box.Id));
+				}
+				finally
+				{
+					projects.Remove(older);
+					File.Delete(((HostProject)project).Path);
+				}
+			});
+		}
+
+		// The host prints the editor through its IPrintableEx: divided into pages or as a poster,
+		// the boxes are painted onto the sheet.
+		[Fact]
+		public void Print_AsPagesAndAsPoster_PaintsTheChart()
+		{
+			IOptionKey options = CFCOptions(OptionRoot.HKCU);
+			object oldFit = options.HasValue("PrintFitMethod", typeof(int)) ? options["PrintFitMethod"] : null;
+			try
+			{
+				WithThreeBoxes((cfc, body, boxes) =>
+				{
+					foreach (int nFit in new[] { 1, 0 })
+					{
+						options["PrintFitMethod"] = nFit;
+						IPrintPainterEx painter = ((IPrintableEx)cfc).CreatePrintPainter(0, 0);
+						using (Bitmap sheet = new Bitmap(400, 500))
+						using (Graphics graphics = Graphics.FromImage(sheet))
+						{
+							graphics.Clear(Color.White);
+							Rectangle page = new Rectangle(0, 0, 400, 500);
+							int nConsumed, nSheets = 1;
+							while (painter.PrintPage(new HostPrintContext(graphics, page, page), out nConsumed))
+								Assert.True(++nSheets < 10);
+							Assert.Contains(Enumerable.Range(0, 400 * 500).Select(i => sheet.GetPixel(i % 400, i / 400).ToArgb()), argb => argb != Color.White.ToArgb());
+						}
+					}
+				});
+			}
+			finally
+			{
+				if (oldFit != null)
+					options["PrintFitMethod"] = oldFit;
+				else
+					options.DeleteValue("PrintFitMethod");
+			}
+		}
+
+		// A new page-oriented program starts with one page; "cfc editpagesize" sizes it, and
+		// "cfc editworkingsheet" moves what lies on it.
+		[Fact]
+		public void PageOrientedBody_PageSizeAndWorkingSheet()
+		{
+			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+			IObjectManager objects = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			IProject old = projects.PrimaryProject;
+			IProject project = projects.CreateProject(Path.GetTempPath(), "Cfc" + Guid.NewGuid().ToString("N"));
+			projects.PrimaryProject = project;
+			var engine = (HostEngine)ComponentManager.Singleton.GetSystemInstance<IEngine>();
+			IFrame oldFrame = engine.Frame;
+			try
+			{
+				var factory = ComponentManager.Singleton.CreateInstance<IObjectFactory>(new Guid("{39c4ed2b-903c-464c-9041-7df4ecee9609}"));
+				IObject pou = factory.Create("", "{D6B1E84A-3C7F-4A25-9E0D-5F2C8B1A7E63}", "", "PROGRAM CFC_PAGES\nVAR\nEND_VAR", "PROGRAM");
+				Guid guid = objects.AddObject(project.Handle, Guid.Empty, Guid.NewGuid(), pou, "CFC_PAGES", -1);
+				if (engine.Frame == null)
+					engine.Frame = new HostFrame();
+				IEditorView view = engine.Frame.OpenEditorView(objects.GetMetaObjectStub(project.Handle, guid), Guid.Empty, null);
+				var cfc = (CFCEditor)((HostImplementationEditorFrame)view).ImplementationEditor;
+				using (Form form = new Form())
+				{
+					form.Controls.Add(view.Control);
+					form.Show();
+					Application.DoEvents();
+					Run(cfc, "cfc", "insert", "emptybox");
+					cfc.Focus();
+					Cfc("cfc", "editpagesize").ExecuteBatch(new[] { "60", "40", "3", "False" });
+					var body = (ICFCImplementationObject)((HostPOUObject)objects.GetObjectToRead(project.Handle, guid).Object).Implementation;
+					ICFCPage page = body.Items.OfType<ICFCPage>().Single();
+					Assert.Equal(new Size(60, 40), page.Bounds.Size);
+					Assert.Equal(3, page.MarginWidth);
+
+					ICFCElement box = body.Items.OfType<ICFCElement>().Single();
+					Point at = box.Bounds.Location;
+					cfc.Focus();
+					Cfc("cfc", "editworkingsheet").ExecuteBatch(new[] { "0", "0", "2", "3" });
+					Assert.Equal(new Point(at.X + 2, at.Y + 3), box.Bounds.Location);
+				}
+				engine.Frame.CloseView(view);
+			}
+			finally
+			{
+				engine.Frame = oldFrame;
+				projects.PrimaryProject = old;
+				projects.Remove(project);
+			}
+		}
+
+		// Values prepared online for a box's parameter are taken into the program: by "incur
+		// parameter values" from the prepared parameters the box holds, and by "... for all
+		// objects" from the values still pending.
+		[Fact]
+		public void BoxParameters_PreparedValuesAreIncurred()
+		{
+			WithThreeBoxes((cfc, body, boxes) =>
+			{
+				IUniqueIdGenerator ids = ((IEmbeddedObject)body).OwnerObject.UniqueIdGenerator;
+				var parameter = new CFCParameter { Identifier = "Gain", Value = "1", Origin = ParameterOrigin.DataFlowIn, Id = ids.GetNext(true) };
+				boxes[0].Parameters.Add(parameter);
+				((ICFCElement4)boxes[0]).PreparedParameters.Add(new CFCParameter { Identifier = "Gain", Value = "3", Origin = ParameterOrigin.PreparedParameter, Id = ids.GetNext(true) });
+				var prepared = (ICFCPreparedParameterHandler)ComponentManager.Singleton.GetShared(typeof(CFCPreparedParameterHandler));
+				IPendingPreparedParameters pending = prepared.GetOrAddParameter(((IEmbeddedObject)body).OwnerObject.MetaObject.ObjectGuid);
+				pending.AddValue(parameter.Id, "3", boxes[0].Id);
+
+				Run(cfc, "cfc", "incurparametervalues");
+				Assert.Equal("3", ((ICFCParameter)body.Find(parameter.Id)).Value);
+				Assert.Equal(0, ((ICFCElement4)body.Find(boxes[0].Id)).PreparedParameters.Count);
+				Assert.False(pending.PreparedValuesPending);
+
+				ICommand incur = Cfc("cfc", "incurparametervaluesallobjects");
+				Assert.False(incur.Enabled);
+				pending.AddValue(parameter.Id, "7", boxes[0].Id);
+				Assert.True(incur.Enabled);
+				incur.ExecuteBatch(new string[0]);
+				Assert.Equal("7", ((ICFCParameter)body.Find(parameter.Id)).Value);
+				Assert.False(incur.Enabled);
+			});
+		}
+
+		// "Remove unused pins" takes the inputs of a composer that nothing is wired to and keeps the
+		// wired one.
+		[Fact]
+		public void RemoveUnusedPins_KeepsOnlyTheWiredInputsOfAComposer()
+		{
+			WithThreeBoxes((cfc, body, boxes) =>
+			{
+				((ICFCEditorTester)cfc).CmdInsertItemByCommand(ItemType.Composer);
+				ICFCElement composer = body.Items.OfType<CFCComposerElement>().Single();
+				Select(cfc, composer);
+				for (int i = 0; i < 3; i++)
+					Run(cfc, "cfc", "addinputpin");
+				composer = (ICFCElement)body.Find(composer.Id);
+				Assert.True(composer.Inputs.Count >= 3);
+				ICFCItem wired = composer.Inputs[1];
+				Select(cfc, boxes[0].Outputs[0], wired);
+				Run(cfc, "cfc", "connectselectedpins");
+
+				Select(cfc, composer);
+				Run(cfc, "cfc", "removeunusedpins");
+				composer = (ICFCElement)body.Find(composer.Id);
+				Assert.Equal(new[] { wired.Id }, composer.Inputs.Cast<ICFCItem>().Select(pin => pin.Id));
+			});
+		}
 	}
 }
-

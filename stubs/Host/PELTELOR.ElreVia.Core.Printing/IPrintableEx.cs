@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.Core.Printing
 {
 	public interface IPrintableEx
 	{
+		IPrintPainterEx CreatePrintPainter(long nPosition, int nLength);
 	}
 }
