@@ -30,7 +30,7 @@ namespace Product.Tests
 		}
 
 		private static string Default(PropertyInfo property) =>
-			property.GetCustomAttribute<DeviceBinding.AccessProviders.IPAddressAccessProviderAttribute>() != null ? "192.168.0.1" : property.PropertyType == typeof(string) ? "" : "0";
+			property.GetCustomAttributes().Any(a => a.GetType().Name.StartsWith("IPAddress")) ? "192.168.0.1" : property.PropertyType == typeof(string) ? "" : "0";
 
 		private static IEnumerable<(PropertyInfo Property, ParameterBindAttribute Bind)> Binds(Type binding) =>
 			binding.GetProperties(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
@@ -47,7 +47,7 @@ namespace Product.Tests
 		// The connector and the parameters of the bindings of one device (module id "" for the device itself); the types go to types.
 		private static string Connector(Type[] bindings, string moduleId, string role, List<string> types, string[] enumerations)
 		{
-			Type[] mine = bindings.Where(b => b.GetCustomAttribute<DeviceBindAttribute>().ModuleId == moduleId).ToArray();
+			Type[] mine = bindings.Where(b => ModuleId(b) == moduleId).ToArray();
 			ConnectorBindAttribute connector = mine.First().GetCustomAttribute<ConnectorBindAttribute>();
 			var parameters = new List<string>();
 			foreach (var single in mine.Where(b => b.GetCustomAttribute<ParametersListHeaderAttribute>() == null).SelectMany(Binds).Where(b => b.Bind.Id.HasValue).GroupBy(b => b.Bind.Id.Value))
@@ -55,7 +55,7 @@ namespace Product.Tests
 				if (single.Any(b => b.Bind.SubElementName != null))
 				{
 					types.Add(Struct("S" + single.Key, single.Select(b => (b.Bind.SubElementName, Type(b.Property, b.Bind.SubElementName, types, enumerations))).Distinct().ToList()));
-					parameters.Add(Parameter(single.Key, "local:S" + single.Key, ""));
+					parameters.Add(Parameter(single.Key, "local:S" + single.Key, string.Concat(single.GroupBy(b => b.Bind.SubElementName).Select(c => Element(c.Key, Default(c.First().Property))))));
 				}
 				else
 					parameters.Add(Parameter(single.Key, single.Count() > 1 ? "std:DWORD" : Type(single.First().Property, "P" + single.Key, types, enumerations), Default(single.First().Property)));
@@ -74,12 +74,15 @@ namespace Product.Tests
 
 		private static DeviceBindAttribute Bind(Type binding) => binding.GetCustomAttribute<DeviceBindAttribute>();
 
+		// A binding that a device match finds (it names no device) is given with the device's own.
+		private static string ModuleId(Type binding) => Bind(binding)?.ModuleId ?? "";
+
 		// One description for all devices of one id: the device and a module for each module id that the bindings name.
-		public static string Description(int type, Type[] bindings, string[] enumerations)
+		public static string Description(int type, Type[] bindings, string[] enumerations, string version = "1.0")
 		{
 			var types = new List<string> { Struct("Header", new[] { ("Count", "std:UINT"), ("MaxCount", "std:UINT"), ("DefaultParameterId", "std:UDINT"), ("FirstParameterId", "std:UDINT") }) };
-			string identification = "<DeviceIdentification><Type>" + type + "</Type><Id>" + Bind(bindings[0]).DeviceId + "</Id><Version>1.0</Version>";
-			string devices = string.Concat(bindings.Select(b => Bind(b).ModuleId).Distinct().Select(moduleId => moduleId == ""
+			string identification = "<DeviceIdentification><Type>" + type + "</Type><Id>" + Bind(bindings[0]).DeviceId + "</Id><Version>" + version + "</Version>";
+			string devices = string.Concat(bindings.Select(ModuleId).Distinct().Select(moduleId => moduleId == ""
 				? "<Device>" + identification + "</DeviceIdentification><DeviceInfo><Name>Device</Name></DeviceInfo>" + Connector(bindings, "", "parent", types, enumerations) + "</Device>"
 				: "<ModuleDevice>" + identification + "<ModuleId>" + moduleId + "</ModuleId></DeviceIdentification><DeviceInfo><Name>Module</Name></DeviceInfo>" + Connector(bindings, moduleId, "child", types, enumerations) + "</ModuleDevice>"));
 			return "<DeviceDescription><Types namespace='local'>" + string.Concat(types.Distinct()) + "</Types>" + devices + "</DeviceDescription>";
@@ -87,12 +90,15 @@ namespace Product.Tests
 
 		// The editors that the device editor frame opens for the first device and the others, added under it, by the editor's type and its
 		// pages' types ("-" for a device that no editor factory takes).
-		public static string[] OpenEditors(string[] enumerations, params (int Type, Type[] Bindings)[] devices)
+		public static string[] OpenEditors(string[] enumerations, params (int Type, Type[] Bindings)[] devices) => OpenEditorsOfVersion("1.0", enumerations, devices);
+
+		// The same, with the devices of the given version.
+		public static string[] OpenEditorsOfVersion(string version, string[] enumerations, params (int Type, Type[] Bindings)[] devices)
 		{
 			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
 			var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
 			string stProject = Path.Combine(Path.GetTempPath(), "ScriptEngineTests", "Editors.project");
-			Func<(int Type, Type[] Bindings), string> id = d => "DeviceID(" + d.Type + ", '" + Bind(d.Bindings[0]).DeviceId + "', '1.0'), " + (Bind(d.Bindings[0]).IsModule ? "'" + Bind(d.Bindings[0]).ModuleId + "'" : "None");
+			Func<(int Type, Type[] Bindings), string> id = d => "DeviceID(" + d.Type + ", '" + Bind(d.Bindings[0]).DeviceId + "', '" + version + "'), " + (Bind(d.Bindings[0]).IsModule ? "'" + Bind(d.Bindings[0]).ModuleId + "'" : "None");
 			File.Delete(stProject);
 			IScriptScope scope = null;
 			ScriptHost.Run(() =>
@@ -100,7 +106,7 @@ namespace Product.Tests
 				using (var executor = (IScriptExecutor4)ScriptHost.Engine.CreateScriptExecutor(null))
 				{
 					executor.LoadDrivers();
-					executor.ProvideObjectForScript("files", devices.GroupBy(d => Bind(d.Bindings[0]).DeviceId).Select(g => ScriptHost.WriteFile(g.Key + ".devdesc.xml", Description(g.First().Type, g.SelectMany(d => d.Bindings).ToArray(), enumerations)))
+					executor.ProvideObjectForScript("files", devices.GroupBy(d => Bind(d.Bindings[0]).DeviceId).Select(g => ScriptHost.WriteFile(g.Key + ".devdesc.xml", Description(g.First().Type, g.SelectMany(d => d.Bindings).ToArray(), enumerations, version)))
 						.Concat(new[] { ScriptHost.WriteFile("Plc.devdesc.xml",
 						"<DeviceDescription><Device><DeviceIdentification><Type>4096</Type><Id>1000 0001</Id><Version>1.0</Version></DeviceIdentification><DeviceInfo><Name>Plc</Name></DeviceInfo></Device></DeviceDescription>") }).ToArray());
 					executor.ExecuteSource(

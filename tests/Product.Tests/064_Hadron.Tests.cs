@@ -144,10 +144,36 @@ namespace Product.Tests
 				});
 				Func<string, IMetaObjectStub> pou = name => Objects.GetAllObjects(handle, name).Select(guid => Objects.GetMetaObjectStub(handle, guid)).SingleOrDefault();
 				Assert.Equal("SystemPOUs", Objects.GetMetaObjectStub(handle, pou("EngineeringPrg").ParentObjectGuid).Name);
-				Assert.NotNull(pou("AlarmPrg"));
+				Assert.Contains("PROGRAM AlarmPrg", ((PELTELOR.ElreVia.VarDeclObject.ITextVarDeclObject)((IPOUObject)Objects.GetObjectToRead(handle, pou("AlarmPrg").ObjectGuid).Object).Interface).TextDocument.Text);
 			});
 			// Another target gets neither.
 			WithProject("PLC-OTHER", (handle, plc, application) => Assert.Empty(Objects.GetAllObjects(handle, "EngineeringPrg")));
+		}
+
+		[Fact]
+		public void OemSettings_TheInstalledHxFileGivesTheSystemProgramsTheirComments()
+		{
+			Assert.True(Started.Value);
+			// The installer puts the settings files shipped with the plug-in into the product's common folder.
+			string folder = System.IO.Path.GetFullPath(System.IO.Path.Combine(CodeBase.ProductDef.CommonDebugFolder, "OemSettings"));
+			string created = folder;
+			while (!System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(created)))
+				created = System.IO.Path.GetDirectoryName(created);
+			bool existed = System.IO.Directory.Exists(folder);
+			System.IO.Directory.CreateDirectory(folder);
+			string installed = System.IO.Path.Combine(folder, "OEM_CommonFeatures-NextoHX.yaml");
+			System.IO.File.Copy(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OemSettings", "OEM_CommonFeatures-NextoHX.yaml"), installed, true);
+			try
+			{
+				var manager = ComponentManager.Singleton.CreateInstance<OEMSettings.IOEMSettingsManager>(new Guid("{c8300944-97c3-4023-b49d-988eaa86a288}"));
+				Assert.Equal("// The alarm program", manager.GetLocalizableDefaultValue<string>("OemSettings/Strings/AlarmPrgComment"));
+			}
+			finally
+			{
+				System.IO.File.Delete(installed);
+				if (!existed)
+					System.IO.Directory.Delete(created, true);
+			}
 		}
 
 		[Fact]
@@ -273,6 +299,46 @@ namespace Product.Tests
 			});
 		}
 
+		// As at the program's start, the event manager forwards the host's compile events to the plug-ins; the handlers are restored after.
+		private static void WithCompileEventsForwarded(Action test)
+		{
+			object languageModel = ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>(), projects = ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+			var events = ComponentManager.Singleton.GetSystemInstance<CodeBase.CommonInterfaces.IEventManager>();
+			var fields = new[] { languageModel, projects }.SelectMany(o => o.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+				.Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)).Select(f => (Object: o, Field: f, Value: f.GetValue(o)))).ToArray();
+			if (!(fields.Single(f => f.Object == languageModel && f.Field.Name == "BeforeCompile").Value is Delegate forwarded) || !forwarded.GetInvocationList().Any(handler => handler.Target == events))
+				((ISystemInstanceRequiresInitialization)events).OnAllSystemInstancesAvailable();
+			try
+			{
+				test();
+			}
+			finally
+			{
+				foreach (var field in fields)
+					field.Field.SetValue(field.Object, field.Value);
+			}
+		}
+
+		[Fact]
+		public void Iec61850_LoginWithTheUnlicensedServer_IsRefusedByTheBuildAndSendsNoConfigurationFile()
+		{
+			WithProject("074B HX3040", (handle, plc, application) =>
+			{
+				var online = ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.Online.IOnlineManager>();
+				HostDeviceObject server = Device(512, "160E 0001");
+				server.Description = System.Xml.Linq.XElement.Parse("<DeviceDescription><Device><Connector moduleType='512' interface='Nexto.IEC61850' role='child' connectorId='1'>" +
+					"<Custom><IEC61850ProjectDescription><Server><LogicalDevice><DeviceName>LD0</DeviceName><LogicalNode><NodeName>GGIO</NodeName><NodeText>Inputs</NodeText><sLNIndex>1</sLNIndex></LogicalNode>" +
+					"</LogicalDevice></Server></IEC61850ProjectDescription></Custom></Connector></Device></DeviceDescription>");
+				Add(handle, Add(handle, plc, Device(60000, "NET 1"), "NET1"), server, "IEC_61850_Server");
+				string sent = System.IO.Path.Combine(((PELTELOR.ElreVia.Core.Online.HostOnlineDevice)online.GetOnlineDevice(plc)).FileFolder, "elrevia/NextoApp/IEC61850.cid");
+				WithCompileEventsForwarded(() => Assert.Throws<PELTELOR.ElreVia.Core.Commands.BatchExecutionException>(() =>
+					((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{FE09B175-5F71-413a-B5ED-253520184B64}"), "PLC.Application")));
+				Assert.Contains("Project constraints verifier iec61850 server not allowed.", ComponentManager.Singleton.GetSystemInstance<IMessageStorage>()
+					.GetMessages(new HostCompileMessageCategory(), Severity.Error).Select(m => m.Text));
+				Assert.False(System.IO.File.Exists(sent));
+			});
+		}
+
 		[Fact]
 		public void Iec61850Verifier_ReportsALogicalNodeIndexUsedTwiceAndIndexZero()
 		{
@@ -301,6 +367,21 @@ namespace Product.Tests
 			{
 				projects.PrimaryProject = old;
 			}
+		}
+	}
+
+	[Collection("ScriptEngine")]
+	public class HadronEditorTests
+	{
+		// The device editor frame opens the CPU's editor, with the events routing page from firmware 1.0.0.165 on, and the IEC 61850 server's
+		// (its advanced settings page is off by default).
+		[Fact]
+		public void DeviceEditorFrame_OpensTheCpuAndIec61850ServerEditorsWithTheirPages()
+		{
+			Assert.Equal(new[] { "CpuDeviceEditor: CpuParametersPage, CpuSynchronismPage, CpuAlarmsPage, CpuEngineeringPage, CpuEventsGroupingPage, CpuEventsRoutingPage",
+				"Iec61850ServerDeviceEditor: Iec61850ServerMappingPage" },
+				BindingDevices.OpenEditorsOfVersion("1.0.0.165", new string[0], (40065, new[] { typeof(Hadron.Bindings.CpuBinding), typeof(Hadron.Bindings.CpuAlarmsBinding), typeof(Hadron.Bindings.CpuEngineeringBinding), typeof(Hadron.Bindings.CpuEventsGroupingAlarmBinding), typeof(Hadron.Bindings.CpuEventsGroupingBinding), typeof(Hadron.Bindings.CpuEventsRoutingBinding) }),
+				(512, new[] { typeof(Hadron.Bindings.Iec61850ServerMappingBinding), typeof(Hadron.Bindings.Iec61850ServerAdvancedSettingsBinding) })));
 		}
 	}
 }
