@@ -109,6 +109,9 @@ namespace Product.Tests
 			finally
 			{
 				projects.PrimaryProject = oldProject;
+				var lm = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
+				lm.CompileContexts.Remove(app);
+				lm.PrecompileContexts.Remove(app);
 			}
 		}
 
@@ -134,6 +137,152 @@ namespace Product.Tests
 				Assert.Equal(new[] { app }, generated);
 				Assert.Equal(new[] { "FB_Motor", "PLC_PRG" }, lm.GetCompileContext(app).AllSignatures.Select(sig => sig.OrgName).OrderBy(n => n));
 			});
+		}
+
+		private static object Field(object obj, string stName) => obj.GetType().GetField(stName, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(obj);
+
+		private static object Call(object obj, string stName, params object[] args) => obj.GetType().GetMethods().First(m => m.Name == stName && m.GetParameters().Length == args.Length).Invoke(obj, args);
+
+		// The CodeSpy event listener, set up once as the host does at start.
+		private static readonly Lazy<object> s_eventListener = new Lazy<object>(() =>
+		{
+			object listener = ComponentManager.Singleton.TryGetSystemInstance(Product.GetType("PELTELOR.ElreVia.CodeSpy.EventListener"));
+			((ISystemInstanceRequiresInitialization)listener).OnAllSystemInstancesAvailable();
+			return listener;
+		});
+
+		// Builds the application of a loaded project, opens the CodeSpy view through its command and runs the test with the view's controller and the frame.
+		private static void InCodeSpy(int handle, Action<object, HostFrame> run)
+		{
+			Assert.NotNull(s_eventListener.Value);
+			InProject(handle, app =>
+			{
+				((IObjectManager6)ComponentManager.Singleton.GetSystemInstance<IObjectManager>()).FinishLoadProject(handle);
+				ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid("{58A783AD-8FCF-4339-A7A3-F1A01F8EA461}")).ExecuteBatch(new string[0]);
+				var frame = new HostFrame();
+				Engine.Frame = frame;
+				try
+				{
+					ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid("{6E10D806-F437-47F8-BCAA-37BC8EDF48AA}")).ExecuteBatch(new string[0]);
+					run(Field(frame.ActiveView, "_codeSpyViewListener"), frame);
+				}
+				finally
+				{
+					Engine.Frame = null;
+				}
+			});
+		}
+
+		// The node of the tree whose path ends so.
+		private static PELTELOR.ElreVia.Controls.Controls.ITreeTableNode Node(object controller, string stPathEnd)
+		{
+			var nodes = new System.Collections.Generic.Stack<Tuple<PELTELOR.ElreVia.Controls.Controls.ITreeTableNode, string>>();
+			nodes.Push(Tuple.Create(((PELTELOR.ElreVia.Controls.Controls.ITreeTableModel)Field(controller, "_tableModelLanguageModel")).Sentinel, ""));
+			while (nodes.Count > 0)
+			{
+				var node = nodes.Pop();
+				if (node.Item2.EndsWith("/" + stPathEnd))
+					return node.Item1;
+				for (int i = 0; i < node.Item1.ChildCount; i++)
+					nodes.Push(Tuple.Create(node.Item1.GetChild(i), node.Item2 + "/" + node.Item1.GetChild(i).GetValue(0)));
+			}
+			return null;
+		}
+
+		[Fact]
+		public void CodeSpyView_ShowsTheCompiledAndPrecompiledSignaturesOnceTheLibrariesAreLoaded()
+		{
+			InCodeSpy(1102, (controller, frame) =>
+			{
+				Assert.NotNull(Node(controller, CodeSpyString("NodeCompiledApplicationSet") + "/Application/PLC_PRG"));
+				Assert.NotNull(Node(controller, CodeSpyString("NodePreCompileSets") + "/Application/FB_Motor"));
+			});
+		}
+
+		private static string CodeSpyString(string stKey) => (string)Product.GetType("PELTELOR.ElreVia.CodeSpy.Strings").GetProperty(stKey, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(null);
+
+		[Fact]
+		public void SortedSignatures_ListTheCompiledPOUsOfTheSelectedApplication()
+		{
+			InCodeSpy(1103, (controller, frame) =>
+			{
+				Call(controller, "LanguageModelNodeSelected", Node(controller, CodeSpyString("NodeCompiledApplicationSet") + "/Application"));
+				Call(controller, "SortedSignatures");
+				var code = (PELTELOR.ElreVia.Controls.Controls.ITreeTableModel)Field(Field(frame.ActiveView, "_sortedSignaturesViewListener"), "_tableModelCode");
+				Assert.Equal(new[] { "FB_Motor", "PLC_PRG" }, Enumerable.Range(0, code.Sentinel.ChildCount).Select(i => code.Sentinel.GetChild(i).GetValue(3).ToString()).OrderBy(n => n));
+			});
+		}
+
+		[Fact]
+		public void CompiledApplicationDetails_CountTheApplicationsPOUs()
+		{
+			InCodeSpy(1106, (controller, frame) =>
+			{
+				Call(controller, "ShowDetails", Node(controller, CodeSpyString("NodeCompiledApplicationSet") + "/Application"));
+				Assert.StartsWith("Application Application contains 2 pous, 0 access IO-Data, 2 are out of libs", ((System.Windows.Forms.TextBox)Field(frame.ActiveView, "_tbStatistics")).Text);
+			});
+		}
+
+		[Fact]
+		public void CompareCompileInfo_ShowsThePOUsThatTheKeptCompileInfoMisses()
+		{
+			string stDir = Path.Combine(Path.GetTempPath(), "CodeSpy011_" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(stDir);
+			try
+			{
+				InCodeSpy(1105, (controller, frame) =>
+				{
+					var project = (HostProject)Engine.Projects.PrimaryProject;
+					project.Path = Path.Combine(stDir, "Plant.project");
+					ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid("{9CF89AD8-A309-4BA2-B868-933B641946E0}")).ExecuteBatch(new string[0]);
+					ComponentManager.Singleton.GetSystemInstance<IObjectManager>().AddObject(project.Handle, project.ActiveApplication, Guid.NewGuid(), new CodeSpyPou011(), "FB_Valve", -1);
+					ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid("{58A783AD-8FCF-4339-A7A3-F1A01F8EA461}")).ExecuteBatch(new string[0]);
+
+					IView view = frame.OpenView(new Guid("{F5F2B04D-A9C6-47CC-8742-007D7C2ED5FA}"), null);
+					object compare = Field(view, "_compareCompileInfoViewListener");
+					var lm = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
+					Call(compare, "ReadFiles", lm.GetCompileContext(project.ActiveApplication), "Application", Path.Combine(stDir, "Plant.Application.compileinfo"));
+					Func<string, string[]> names = stModel => { var model = (PELTELOR.ElreVia.Controls.Controls.ITreeTableModel)Field(compare, stModel); return Enumerable.Range(0, model.Sentinel.ChildCount).Select(i => model.Sentinel.GetChild(i).GetValue(0).ToString()).ToArray(); };
+					Assert.Equal(new[] { "FB_Valve" }, names("_tableModelMissing1"));
+					Assert.Empty(names("_tableModelMissing2"));
+				});
+			}
+			finally
+			{
+				Directory.Delete(stDir, true);
+			}
+		}
+
+		// A number written 7 bits a byte, low bits first.
+		private static byte[] SevenBits(int n) => n < 0x80 ? new[] { (byte)n } : new[] { (byte)(n & 0x7F | 0x80) }.Concat(SevenBits(n >> 7)).ToArray();
+
+		private static byte[] Tag(int id, params byte[][] content) => SevenBits(id).Concat(SevenBits(content.Sum(c => c.Length))).Concat(content.SelectMany(c => c)).ToArray();
+
+		[Fact]
+		public void BootAppReader_ReadsTheApplicationsInfoAndCodeBlocks()
+		{
+			byte[] content = Tag(0x81, Tag(0x10, System.Text.Encoding.ASCII.GetBytes("App")))
+				.Concat(Tag(0x87, Tag(0x01, System.Text.Encoding.ASCII.GetBytes("Plant")), Tag(0x04, System.Text.Encoding.ASCII.GetBytes("Ann"))))
+				.Concat(Tag(0x82, Tag(0xA0, Tag(0x21, BitConverter.GetBytes((short)2), BitConverter.GetBytes(0x40)), Tag(0x22, new byte[] { 1, 2, 3, 4 })))).ToArray();
+			byte[] service = new byte[] { 0x55, 0xCD, 8, 0, 0, 0, 0, 0 }.Concat(BitConverter.GetBytes(content.Length)).Concat(content).ToArray();
+			string stFile = Path.GetTempFileName();
+			File.WriteAllBytes(stFile, new byte[] { 0x81, 0x01, 0x00 }.Concat(service).ToArray());
+			try
+			{
+				using (var stream = File.OpenRead(stFile))
+				{
+					object reader = Activator.CreateInstance(Product.GetType("PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy.BootAppReader"), stream);
+					object info = Call(reader, "Read");
+					string stText = (string)Product.GetType("PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy.BootappInfoDialog").GetMethod("GetText", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new[] { info });
+					Assert.Contains("Application: App\r\nProject: Plant\r\n", stText.Replace(Environment.NewLine, "\r\n"));
+					Assert.Contains("Author: Ann", stText);
+					Assert.Contains("Code blocks: 1" + Environment.NewLine + "  Area 2, offset 0x40: 4 bytes", stText);
+				}
+			}
+			finally
+			{
+				File.Delete(stFile);
+			}
 		}
 
 		[Fact]

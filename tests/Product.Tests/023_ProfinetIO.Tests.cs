@@ -159,6 +159,38 @@ namespace Product.Tests
 			});
 		}
 
+		// The host tells the config controller when a new project has finished loading and when a task configuration changes:
+		// each time it validates the masters into the PROFINET messages.
+		[Fact]
+		public void ConfigController_ValidatesWhenTheProjectHasLoadedAndWhenItsTaskConfigurationChanges()
+		{
+			Controller();
+			WithMaster(new[] { Slave("PN IO A", "io-a"), Slave("PN IO B", "io-b") }, (handle, plc, master, slaves) =>
+			{
+				IMetaObject mo = Get<IObjectManager>().GetObjectToModify(handle, slaves[1]);
+				((IDeviceObject)mo.Object).Connectors.Cast<IConnector>().Single(c => c.ModuleType == 81).HostParameterSet.GetParameter(1879052289).Value = "'io-a'";
+				Get<IObjectManager>().SetObject(mo, true, null);
+				IMessageStorage storage = Get<IMessageStorage>();
+				IMessageCategory category = (IMessageCategory)typeof(HostDeviceManager).Assembly.GetType("PELTELOR.ElreVia.ProfinetIO.Config.ProfinetMessageCategory")
+					.GetField("Instance", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+				try
+				{
+					storage.ClearMessages(category);
+					((IObjectManager6)Get<IObjectManager>()).FinishLoadProject(handle);
+					Assert.Equal(new[] { "Error duplicate station name" }, storage.GetMessages(category).Select(m => m.Text));
+					storage.ClearMessages(category);
+					Guid application = Get<IObjectManager>().AddObject(handle, plc, Guid.NewGuid(), new PELTELOR.ElreVia.ApplicationObject.HostApplicationObject(), "Application", -1);
+					Assert.Empty(storage.GetMessages(category));
+					Get<IObjectManager>().AddObject(handle, application, Guid.NewGuid(), new PELTELOR.ElreVia.TaskConfig.HostTaskConfigObject(), "Task Configuration", -1);
+					Assert.Equal(new[] { "Error duplicate station name" }, storage.GetMessages(category).Select(m => m.Text));
+				}
+				finally
+				{
+					storage.ClearMessages(category);
+				}
+			});
+		}
+
 		[Fact]
 		public void TciExport_WritesTheToolParameterFileOfTheSelectedDevice()
 		{
@@ -283,6 +315,33 @@ namespace Product.Tests
 				string nl = Environment.NewLine;
 				Assert.Equal(new[] { "Tci not registered" + nl + nl + "Tci register now prompt", "Tci registering failed" + nl + "Tci registering failed regasm not found" },
 					messages.Messages.Select(m => m.Value));
+			});
+		}
+
+		// With the COM server registered but no device tool registered for the selected device, the command offers no arguments
+		// and runs without asking or reporting anything.
+		[Fact]
+		public void TciCommand_WithNoDeviceToolRegisteredDoesNothing()
+		{
+			Controller();
+			WithMaster(new[] { Slave("PN IO A", "io-a") }, (handle, plc, master, slaves) =>
+			{
+				HostMessageService messages = (HostMessageService)Get<IMessageServiceWithKeys>();
+				messages.Messages.Clear();
+				((HostProject)Get<IEngine>().Projects.PrimaryProject).SelectedSVNodes = new ISVNode[] { new HostSVNode((HostObjectManager)Get<IObjectManager>(), handle, slaves[0]) };
+				using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.ClassesRoot.CreateSubKey("ELREVIA.ComTciSupport"))
+					key.SetValue(string.Empty, "TCISupportCOMServer.ComServer");
+				try
+				{
+					ICommand command = ComponentManager.Singleton.CreateInstance<ICommand>(new Guid("{A72F722E-5B29-4449-A6EA-D6280C2A2ED4}"));
+					Assert.Empty(((IStandardCommand)command).CreateBatchArguments());
+					command.ExecuteBatch(handle.ToString(), slaves[0].ToString());
+					Assert.Empty(messages.Messages);
+				}
+				finally
+				{
+					Microsoft.Win32.Registry.ClassesRoot.DeleteSubKeyTree("ELREVIA.ComTciSupport");
+				}
 			});
 		}
 

@@ -1,11 +1,12 @@
-// Stands in for the host framework's compile context: the compiler is not rebuilt, so it holds what the host's compiler would give for an application (areas, compiled POUs, signatures, instance paths) as it is set on it.
+// Stands in for the host framework's compile context: the compiler is not rebuilt, so it holds what the host's compiler would give for an application (areas, compiled POUs, signatures, instance paths) as it is set on it; it is stored in and read from a compile info file.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml.Linq;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public class HostCompileContext : ICompileContext12, ICompileContextCommon
+	public class HostCompileContext : ICompileContext12, ICompileContextCommon, ILMCompiledApplicationSet, ILMCompiledApplicationQuery
 	{
 		public HostCompileContext(Guid applicationGuid)
 		{
@@ -33,6 +34,52 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		public Dictionary<string, IVarRef> VarReferences { get; } = new Dictionary<string, IVarRef>(StringComparer.OrdinalIgnoreCase);
 
 		public ISignature[] AllSignatures => Signatures.ToArray();
+
+		public IEnumerable<ISignature> SignatureSet => Signatures;
+
+		public ISignature[] AllSignaturesFlat => Signatures.Concat(Signatures.SelectMany(s => s.SubSignatures)).ToArray();
+
+		public ISignature[] GetSubSignatureSet(Guid objectGuid) => GetSignature(objectGuid)?.SubSignatures ?? new ISignature[0];
+
+		/// <summary>
+		/// An application's compile context belongs to no library.
+		/// </summary>
+		public string LibraryPath => null;
+
+		public ICompiledPOU4[] AllPOUs => CompiledPOUs.ToArray();
+
+		public uint CheckSumCode { get; set; }
+
+		public uint CheckSumData { get; set; }
+
+		public ITaskInfo[] TaskSet { get; set; } = new ITaskInfo[0];
+
+		/// <summary>
+		/// The stand-in compiles no task calls, so no task references a signature.
+		/// </summary>
+		public ITaskInfo[] GetTasksReferencingSignature(ISignature signature) => new ITaskInfo[0];
+
+		/// <summary>
+		/// The data manager and the memory managers of the areas, as they are set on the stand-in.
+		/// </summary>
+		public IDataManager DataManager { get; set; }
+
+		public Dictionary<int, IMemoryManager> MemoryManagers { get; } = new Dictionary<int, IMemoryManager>();
+
+		public IMemoryManager GetMemoryManager(int nArea)
+		{
+			IMemoryManager manager;
+			return MemoryManagers.TryGetValue(nArea, out manager) ? manager : null;
+		}
+
+		public IDirectVariableCrossRefTable DirectVariableTable { get; set; }
+
+		public IMemorySettings MemorySettings { get; set; }
+
+		/// <summary>
+		/// When the context was built, in ticks.
+		/// </summary>
+		public long TimeStamp { get; set; } = DateTime.Now.Ticks;
 
 		public ICompiledPOU4[] GetAllCompiledPOUsEx() => CompiledPOUs.ToArray();
 
@@ -103,6 +150,37 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		/// The namespaces of the referenced libraries, by library path, as they are set on the stand-in.
 		/// </summary>
 		public Dictionary<string, string> LibraryNamespaces { get; } = new Dictionary<string, string>();
+
+		/// <summary>
+		/// Writes the compile info: the context's signatures and where their compiled POUs lie, as XML.
+		/// </summary>
+		public void Save(string stFileName)
+		{
+			new XElement("CompileInfo", new XAttribute("Application", ApplicationGuid), new XAttribute("TimeStamp", TimeStamp),
+				Signatures.Select(s => new XElement("Signature", new XAttribute("Id", s.Id), new XAttribute("Name", s.OrgName), new XAttribute("POUType", s.POUType),
+					new XAttribute("ObjectGuid", s.ObjectGuid), s.LibraryPath == null ? null : new XAttribute("LibraryPath", s.LibraryPath), new XAttribute("ParentSignatureId", s.ParentSignatureId))),
+				CompiledPOUs.Select(p => new XElement("POU", new XAttribute("Name", p.Name), new XAttribute("SignatureId", p.SignatureId),
+					new XAttribute("Area", p.CompiledCode.Location.Area), new XAttribute("Offset", p.CompiledCode.Location.Offset), new XAttribute("CodeSize", p.CompiledCode.CodeSize)))).Save(stFileName);
+		}
+
+		/// <summary>
+		/// Reads a compile info that Save wrote.
+		/// </summary>
+		public static HostCompileContext Load(string stFileName)
+		{
+			XElement root = XElement.Load(stFileName);
+			HostCompileContext context = new HostCompileContext((Guid)root.Attribute("Application")) { TimeStamp = (long)root.Attribute("TimeStamp") };
+			foreach (XElement signature in root.Elements("Signature"))
+				context.Signatures.Add(new HostSignature((int)signature.Attribute("Id"), (string)signature.Attribute("Name"), (Operator)Enum.Parse(typeof(Operator), (string)signature.Attribute("POUType")))
+				{
+					ObjectGuid = (Guid)signature.Attribute("ObjectGuid"),
+					LibraryPath = (string)signature.Attribute("LibraryPath"),
+					ParentSignatureId = (int)signature.Attribute("ParentSignatureId")
+				});
+			foreach (XElement pou in root.Elements("POU"))
+				context.CompiledPOUs.Add(new HostCompiledPOU((string)pou.Attribute("Name"), (int)pou.Attribute("SignatureId"), (ushort)(int)pou.Attribute("Area"), (int)pou.Attribute("Offset"), (int)pou.Attribute("CodeSize")));
+			return context;
+		}
 
 		public string GetLibraryNamespace(string stLibraryPath)
 		{

@@ -1,6 +1,6 @@
 // Stands in for the host framework's language model services: views of the language model manager stand-in (its precompile and
 // compile contexts, its events, its scanner and parser). The contexts that are language-model pou sets are given as such; the
-// stand-in has no downloaded applications, caches, stored compile infos or storage size estimates.
+// stand-in downloads no code, so it has no downloaded applications; it has no caches or storage size estimates.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,16 +21,26 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		public ILanguageModelProviderService LanguageModelProviderService => _services;
 
-		public ILMDownloadedApplicationService DownloadedApplicationService => null;
+		public ILMDownloadedApplicationService DownloadedApplicationService => _services;
 
-		public ILMPouSetPersistenceService LMPouSetPersistenceService => null;
+		public ILMPouSetPersistenceService LMPouSetPersistenceService => _services;
 
 		public ILMPreCompileStorageSizeEstimatorService PreCompileStorageSizeEstimatorService => null;
 
 		public ILMCachingService CachingService => null;
 
-		private class Services : ILMCreatorService, ILMCompileService, ILMPreCompileService, ILanguageModelProviderService
+		private class Services : ILMCreatorService, ILMCompileService, ILMPreCompileService, ILanguageModelProviderService, ILMDownloadedApplicationService, ILMPouSetPersistenceService
 		{
+			/// <summary>
+			/// Reads a compile info file that the language model manager stand-in wrote.
+			/// </summary>
+			public ILMCompiledApplicationSet LoadFromFile(string stFileName) => HostCompileContext.Load(stFileName);
+
+			/// <summary>
+			/// The pool: the POUs outside any application; the stand-in compiles none of them, so it is empty.
+			/// </summary>
+			private readonly HostPreCompileContext _pool = new HostPreCompileContext(Guid.Empty);
+
 			private static HostLanguageModelManager Manager => (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
 
 			public IScanner CreateScanner(string stText, bool bAllowDirectAddresses, bool bAllowPragmas, bool bAllowComments, bool bAllowMultiline) => Manager.CreateScanner(stText, bAllowComments, bAllowPragmas, false, false);
@@ -52,7 +62,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 				remove { Manager.AfterGenerateCode -= value; }
 			}
 
-			public IEnumerable<ILMCompiledApplicationSet> CompiledApplicationSets => Manager.CompileContexts.Values.OfType<ILMCompiledApplicationSet>();
+			/// <summary>
+			/// The compiled applications of the primary project.
+			/// </summary>
+			public IEnumerable<ILMCompiledApplicationSet> CompiledApplicationSets => Manager.CompileContexts.Values.OfType<ILMCompiledApplicationSet>().Where(set => Manager.GetApplicationNameByGuid(set.ApplicationGuid) != null);
 
 			public ILMCompiledApplicationSet GetCompiledApplicationSet(Guid applicationGuid) => Manager.GetCompileContext(applicationGuid) as ILMCompiledApplicationSet;
 
@@ -87,13 +100,20 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			/// </summary>
 			public event EventHandler<CompiledPOUChangedEventArgs> CompiledPOUChanged;
 
-			public IEnumerable<ILMPreCompileSet> PrecompileSets => Manager.PrecompileContexts.Values.OfType<ILMPreCompileSet>();
+			/// <summary>
+			/// The precompiled applications of the primary project.
+			/// </summary>
+			public IEnumerable<ILMPreCompileSet> PrecompileSets => Manager.PrecompileContexts.Values.OfType<ILMPreCompileSet>().Where(set => Manager.GetApplicationNameByGuid(set.ApplicationGuid) != null);
 
 			public IEnumerable<ILMPreCompileSet> LibrarySets => Manager.LibraryContexts.OfType<ILMPreCompileSet>();
 
 			public IEnumerable<ILMPreCompileSet> AllPreCompileSets(bool bWithApplications, bool bWithLibraries) => (bWithApplications ? PrecompileSets : Enumerable.Empty<ILMPreCompileSet>()).Concat(bWithLibraries ? LibrarySets : Enumerable.Empty<ILMPreCompileSet>());
 
-			public ILMPreCompileSet GetPreCompileSet(Guid applicationGuid) => Manager.GetPrecompileContext(applicationGuid) as ILMPreCompileSet;
+			public ILMPreCompileSet GetPreCompileSet(Guid applicationGuid) => Manager.GetPrecompileContext(applicationGuid) as ILMPreCompileSet ?? (applicationGuid == Guid.Empty ? _pool : null);
+
+			IEnumerable<ILMCompiledApplicationSet> ILMDownloadedApplicationService.CompiledApplicationSets => new ILMCompiledApplicationSet[0];
+
+			public void GetDownloadIds(Guid applicationGuid, out Guid codeId, out Guid dataId) => Manager.GetDownloadIds(applicationGuid, out codeId, out dataId);
 
 			public IEnumerable<ISignature> FindSignaturesByName(int nProjectHandle, Guid objectGuid, string stName) => Manager.FindSignaturesByName(nProjectHandle, objectGuid, stName);
 

@@ -17,9 +17,14 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		public event CompileEventHandler TaskConfigChanged;
 
 		/// <summary>
-		/// The stand-in loads no libraries lazily, so this is never raised.
+		/// Raised with the library loader's AfterLazyLibraryLoad.
 		/// </summary>
 		public event EventHandler AfterLazyLibraryLoad;
+
+		internal void RaiseAfterLazyLibraryLoad()
+		{
+			AfterLazyLibraryLoad?.Invoke(this, EventArgs.Empty);
+		}
 
 		public event CompileEventHandler AfterCompile;
 
@@ -104,6 +109,14 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		}
 
 		/// <summary>
+		/// Raised by the host when a task or the task configuration of the application is added, changed or removed.
+		/// </summary>
+		public void RaiseTaskConfigChanged(Guid applicationGuid)
+		{
+			Raise(TaskConfigChanged, new CompileEventArgs(applicationGuid));
+		}
+
+		/// <summary>
 		/// Raised by the host after it built an application.
 		/// </summary>
 		public void RaiseAfterCompile(Guid applicationGuid)
@@ -159,7 +172,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 				IMetaObjectStub stub = objectManager.GetMetaObjectStub(nProjectHandle, objects.Pop());
 				foreach (Guid subObjectGuid in stub.SubObjectGuids)
 					objects.Push(subObjectGuid);
-				HostSignature signature = new HostSignature(precompileContext.Signatures.Count + 1, stub.Name, Operator.NONE) { ObjectGuid = stub.ObjectGuid };
+				HostSignature signature = new HostSignature(precompileContext.Signatures.Count + 1, stub.Name, Operator.NONE) { ObjectGuid = stub.ObjectGuid, LibraryPath = string.Empty };
 				precompileContext.Signatures.Add(signature);
 				compileContext.Signatures.Add(signature);
 			}
@@ -169,6 +182,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 				precompileContext.Signatures.Add(ioConfig);
 				compileContext.Signatures.Add(ioConfig);
 			}
+			// The stand-in makes no machine code: each POU gets an empty body in the code area.
+			foreach (ISignature signature in compileContext.Signatures)
+				compileContext.CompiledPOUs.Add(new HostCompiledPOU(signature.OrgName, signature.Id, 0, 0, 0));
 			PrecompileContexts[applicationGuid] = precompileContext;
 
 			RaiseBeforeCompile(applicationGuid);
@@ -194,7 +210,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		}
 
 		/// <summary>
-		/// Builds the application of the primary project and raises AfterGenerateCode; the stand-in makes no code itself.
+		/// Builds the application of the primary project, keeps its compile info file when asked to and the project has a file, and raises
+		/// AfterGenerateCode; the stand-in makes no code itself.
 		/// </summary>
 		public bool GenerateCode(Guid applicationGuid, bool bOnlineChange, bool bKeepCompileInfo)
 		{
@@ -202,8 +219,18 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			if (project == null)
 				return false;
 			bool bOk = Build(project.Handle, applicationGuid);
+			if (bKeepCompileInfo && !string.IsNullOrEmpty(project.Path))
+				((HostCompileContext)CompileContexts[applicationGuid]).Save(CompileInfoFile(project, applicationGuid));
 			RaiseAfterGenerateCode(applicationGuid);
 			return bOk;
+		}
+
+		/// <summary>
+		/// The compile info file that code generation keeps beside the project: "project.application.compileinfo".
+		/// </summary>
+		public string CompileInfoFile(IProject project, Guid applicationGuid)
+		{
+			return System.IO.Path.ChangeExtension(project.Path, null) + "." + GetApplicationNameByGuid(applicationGuid) + ".compileinfo";
 		}
 
 		/// <summary>

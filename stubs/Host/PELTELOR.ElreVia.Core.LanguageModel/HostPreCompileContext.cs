@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public class HostPreCompileContext : IPreCompileContext10
+	public class HostPreCompileContext : IPreCompileContext10, ILMPreCompileSet
 	{
 		public HostPreCompileContext(Guid applicationGuid)
 		{
@@ -17,6 +17,39 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		public List<ISignature> Signatures { get; } = new List<ISignature>();
 
 		public ISignature[] AllSignatures => Signatures.ToArray();
+
+		public IEnumerable<ISignature> SignatureSet => Signatures;
+
+		public ISignature[] AllSignaturesFlat => Signatures.Concat(Signatures.SelectMany(s => s.SubSignatures)).ToArray();
+
+		public ISignature[] GetSubSignatureSet(Guid objectGuid) => GetSignature(objectGuid)?.SubSignatures ?? new ISignature[0];
+
+		public ISignature GetSignatureById(int nSignatureId) => Signatures.FirstOrDefault(s => s.Id == nSignatureId);
+
+		/// <summary>
+		/// Precompiling locates no addresses and makes no code, so there is no code generator, scope or compiled POU.
+		/// </summary>
+		public IDataLocation LocateAddress(out bool bUnresolved, IDirectVariable address)
+		{
+			bUnresolved = true;
+			return null;
+		}
+
+		public ICodegenerator Codegenerator => null;
+
+		public IScope CreateIScope(int nSignatureId) => null;
+
+		public ICompiledPOU GetCompiledPOUById(int nSignatureId) => null;
+
+		public string DumpCode(ICompiledPOU cpou) => string.Empty;
+
+		public string[] SubElements(string stSignature, string stElement, out bool bEnteredUserDefined)
+		{
+			bEnteredUserDefined = false;
+			return new string[0];
+		}
+
+		public int NumSubElements(string stSignature, string stElement, out bool bEnteredUserDefined) => SubElements(stSignature, stElement, out bEnteredUserDefined).Length;
 
 		public string LibraryPath { get; set; }
 

@@ -142,11 +142,67 @@ namespace PELTELOR.ElreVia.Core.Objects
 		public IProjectConverterFactoryManager ProjectConverterFactoryManager { get; } = new HostProjectConverterFactoryManager();
 
 		/// <summary>
-		/// Ends the loading of a project: ProjectLoaded is raised for it.
+		/// Ends the loading of a project: ProjectLoaded is raised for it, and ProjectLoadFinished the first time.
 		/// </summary>
 		public void FinishLoadProject(int nProjectHandle)
 		{
 			ProjectLoaded?.Invoke(this, new ProjectLoadedEventArgs(nProjectHandle));
+			RaiseProjectLoadFinished(nProjectHandle);
+			// The stand-in loads a project's libraries at once, so they are all in now.
+			(ComponentManager.Singleton.TryGetSystemInstance<PELTELOR.ElreVia.LibManObject.ILibraryLoader>() as PELTELOR.ElreVia.LibManObject.HostLibraryLoader)?.RaiseAfterLazyLibraryLoad();
+		}
+
+		private readonly HashSet<int> _loadingProjects = new HashSet<int>();
+
+		private readonly HashSet<int> _loadFinishedProjects = new HashSet<int>();
+
+		/// <summary>
+		/// Marks a project whose objects are being read in: it has not finished loading until EndLoadProject.
+		/// </summary>
+		internal void BeginLoadProject(int nProjectHandle)
+		{
+			lock (_loadingProjects)
+				_loadingProjects.Add(nProjectHandle);
+		}
+
+		internal void EndLoadProject(int nProjectHandle)
+		{
+			lock (_loadingProjects)
+				_loadingProjects.Remove(nProjectHandle);
+		}
+
+		/// <summary>
+		/// Raises ProjectLoadFinished once for a project, when it is not being read in.
+		/// </summary>
+		internal void RaiseProjectLoadFinished(int nProjectHandle)
+		{
+			lock (_loadingProjects)
+			{
+				if (_loadingProjects.Contains(nProjectHandle) || !_loadFinishedProjects.Add(nProjectHandle))
+					return;
+			}
+			ProjectLoadFinished?.Invoke(this, new ProjectLoadFinishedEventArgs(nProjectHandle));
+		}
+
+		/// <summary>
+		/// Tells the language model that the task configuration of the application above a task or task configuration object changed.
+		/// </summary>
+		private void TellTaskConfigChanged(int nProjectHandle, IObject obj, Guid parentObjectGuid)
+		{
+			if (!(obj is PELTELOR.ElreVia.TaskConfig.ITaskObject || obj is PELTELOR.ElreVia.TaskConfig.ITaskConfigObject))
+				return;
+			HostMetaObject meta;
+			for (Guid guid = parentObjectGuid; ; guid = meta.ParentObjectGuid)
+			{
+				lock (_objects)
+				{
+					if (!_objects.TryGetValue(ObjectKey(nProjectHandle, guid), out meta))
+						return;
+				}
+				if (meta.Object is PELTELOR.ElreVia.ApplicationObject.IApplicationObject)
+					break;
+			}
+			(ComponentManager.Singleton.TryGetSystemInstance<PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager>() as PELTELOR.ElreVia.Core.LanguageModel.HostLanguageModelManager)?.RaiseTaskConfigChanged(meta.ObjectGuid);
 		}
 
 		public Dictionary<int, ProjectCompressionLevel> CompressionLevels { get; } = new Dictionary<int, ProjectCompressionLevel>();
@@ -231,6 +287,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 			}
 			HostMetaObject.Attach(obj, meta);
 			ObjectAdded?.Invoke(this, new ObjectAddedEventArgs(nProjectHandle, objectGuid, null));
+			TellTaskConfigChanged(nProjectHandle, obj, parentObjectGuid);
 			return objectGuid;
 		}
 
@@ -249,6 +306,7 @@ namespace PELTELOR.ElreVia.Core.Objects
 					parent.Children.Remove(objectGuid);
 			}
 			ObjectRemoved?.Invoke(this, new ObjectRemovedEventArgs(meta));
+			TellTaskConfigChanged(nProjectHandle, meta.Object, meta.ParentObjectGuid);
 		}
 
 		public bool ExistsProject(int nProjectHandle)
@@ -257,12 +315,13 @@ namespace PELTELOR.ElreVia.Core.Objects
 		}
 
 		/// <summary>
-		/// The stand-in loads a project whole when it opens it, so an open project has finished loading.
+		/// The stand-in loads a project whole when it opens it, so a project has finished loading once its objects are read in.
 		/// </summary>
 		public bool IsLoadProjectFinished(int nProjectHandle, out int nProgress)
 		{
-			nProgress = 100;
-			return true;
+			lock (_loadingProjects)
+				nProgress = _loadingProjects.Contains(nProjectHandle) ? 0 : 100;
+			return nProgress == 100;
 		}
 
 		public bool ExistsObject(int nProjectHandle, Guid objectGuid)
@@ -386,15 +445,17 @@ namespace PELTELOR.ElreVia.Core.Objects
 		/// </summary>
 		public void SetObject(IMetaObject metaObject, bool bRelease, object tag)
 		{
+			HostMetaObject meta;
 			lock (_objects)
 			{
-				HostMetaObject meta = Find(metaObject.ProjectHandle, metaObject.ObjectGuid);
+				meta = Find(metaObject.ProjectHandle, metaObject.ObjectGuid);
 				meta.Object = metaObject.Object;
 				meta.Properties = metaObject.Properties;
 				meta.ModificationCounter++;
 				HostMetaObject.Attach(meta.Object, meta);
 			}
 			ObjectModified?.Invoke(this, new ObjectModifiedEventArgs(metaObject.ProjectHandle, metaObject.ObjectGuid));
+			TellTaskConfigChanged(meta.ProjectHandle, meta.Object, meta.ParentObjectGuid);
 		}
 
 		public void SetObject(IMetaObject metaObject, bool bRelease)

@@ -63,17 +63,26 @@ namespace PELTELOR.ElreVia.Core
 		{
 			if (!File.Exists(stPath))
 				throw new FileNotFoundException("The project file does not exist.", stPath);
-			HostProject project = Add(stPath, attributes);
-			if (!File.ReadAllText(stPath).TrimStart().StartsWith("<"))
+			HostObjectManager objectManager = Components.ComponentManager.Singleton.TryGetSystemInstance<IObjectManager>() as HostObjectManager;
+			HostProject project = Add(stPath, attributes, objectManager);
+			try
 			{
-				project.ProfileName = File.ReadAllText(stPath);
-				return project;
+				if (!File.ReadAllText(stPath).TrimStart().StartsWith("<"))
+					project.ProfileName = File.ReadAllText(stPath);
+				else
+				{
+					HostXmlArchiveReader reader = new HostXmlArchiveReader();
+					reader.Initialize(stPath);
+					HostProjectContents contents = (HostProjectContents)reader.Load();
+					project.ProfileName = contents.ProfileName;
+					contents.AddTo(project.Handle);
+				}
 			}
-			HostXmlArchiveReader reader = new HostXmlArchiveReader();
-			reader.Initialize(stPath);
-			HostProjectContents contents = (HostProjectContents)reader.Load();
-			project.ProfileName = contents.ProfileName;
-			contents.AddTo(project.Handle);
+			finally
+			{
+				objectManager?.EndLoadProject(project.Handle);
+			}
+			objectManager?.RaiseProjectLoadFinished(project.Handle);
 			return project;
 		}
 
@@ -98,11 +107,15 @@ namespace PELTELOR.ElreVia.Core
 				PrimaryProject = null;
 		}
 
-		private HostProject Add(string stPath, Guid[] attributes)
+		/// <summary>
+		/// A project given the object manager that reads it in counts as loading from before it becomes the primary project.
+		/// </summary>
+		private HostProject Add(string stPath, Guid[] attributes, HostObjectManager loadingIn = null)
 		{
 			HostProject project = new HostProject { Handle = s_nextHandle++, Path = stPath, Owner = this };
 			project.Attributes.AddRange(attributes ?? new Guid[0]);
 			_projects.Add(project);
+			loadingIn?.BeginLoadProject(project.Handle);
 			if (project.HasAttribute(ProjectAttributes.Primary))
 				PrimaryProject = project;
 			return project;

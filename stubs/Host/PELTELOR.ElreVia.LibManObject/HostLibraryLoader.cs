@@ -8,7 +8,7 @@ using PELTELOR.ElreVia.Core.Objects;
 namespace PELTELOR.ElreVia.LibManObject
 {
 	[SystemInterface("PELTELOR.ElreVia.LibManObject.ILibraryLoader")]
-	public class HostLibraryLoader : ILibraryLoader, ILibraryLoader3, ILibraryLoader6
+	public class HostLibraryLoader : ILibraryLoader, ILibraryLoader3, ILibraryLoader6, ILibraryLoader8
 	{
 		/// <summary>
 		/// A library's display name is "Title, Version (Company)".
@@ -52,9 +52,13 @@ namespace PELTELOR.ElreVia.LibManObject
 			AddTo(nProjectHandle, parentObjectGuid, libManObjectGuid, stPlaceholder, stPlaceholder, true);
 		}
 
+		/// <summary>
+		/// Raised when the libraries of a loaded project are in; the language model manager raises its AfterLazyLibraryLoad with it.
+		/// </summary>
 		public void RaiseAfterLazyLibraryLoad()
 		{
 			AfterLazyLibraryLoad?.Invoke(this, EventArgs.Empty);
+			(ComponentManager.Singleton.TryGetSystemInstance<PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager>() as PELTELOR.ElreVia.Core.LanguageModel.HostLanguageModelManager)?.RaiseAfterLazyLibraryLoad();
 		}
 
 		/// <summary>
@@ -104,6 +108,41 @@ namespace PELTELOR.ElreVia.LibManObject
 		public void RaiseAfterLoadingAllLibraries(int nProjectHandle)
 		{
 			AfterLoadingAllLibraries?.Invoke(this, new LoadLibrariesEventArgs(nProjectHandle));
+		}
+
+		/// <summary>
+		/// The referenced libraries whose display name has the title, and the company when one is given.
+		/// </summary>
+		public IEnumerable<string> GetReferencedLibraries(int nProjectHandle, Guid applicationGuid, string stTitle, string stCompany, bool bRecursive, bool bIncludePlaceholders)
+		{
+			foreach (string stLibrary in GetReferencedLibraries(nProjectHandle, applicationGuid, null, null, bRecursive))
+			{
+				string stLibraryTitle, stVersion, stLibraryCompany;
+				ParseDisplayName(stLibrary, out stLibraryTitle, out stVersion, out stLibraryCompany);
+				if (string.Equals(stLibraryTitle, stTitle, StringComparison.OrdinalIgnoreCase) && (stCompany == null || string.Equals(stLibraryCompany, stCompany, StringComparison.OrdinalIgnoreCase)))
+					yield return stLibrary;
+			}
+		}
+
+		/// <summary>
+		/// The temporary libraries loaded, by their id.
+		/// </summary>
+		public List<string> TemporaryLibraries { get; } = new List<string>();
+
+		/// <summary>
+		/// The stand-in reads no library file: the temporary library is known by its file path and has no file reference, and no
+		/// precompile context is made for it.
+		/// </summary>
+		public string LoadTemporaryLibrary(IManagedLibrary managedLibrary, string stFilePath, out IFileReference fileReference)
+		{
+			fileReference = null;
+			TemporaryLibraries.Add(stFilePath);
+			return stFilePath;
+		}
+
+		public void UnloadTemporaryLibrary(string stId)
+		{
+			TemporaryLibraries.Remove(stId);
 		}
 
 		public void UnloadSystemPlaceholderLibrary(string stPlaceholder, int nProjectHandle, Guid parentObjectGuid, Guid libManObjectGuid)

@@ -51,10 +51,10 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
         /// </summary>
         public void UpdateTags<T>() where T : struct
         {
-            foreach (var val in (uint[])Enum.GetValues(typeof(T)))
+            // By name, as several names share a value and a value gives back only one of them.
+            foreach (string name in Enum.GetNames(typeof(T)))
             {
-                string name = Enum.GetName(typeof(T), val);
-                _tags[name] = (ushort)val;
+                _tags[name] = (ushort)(uint)Enum.Parse(typeof(T), name);
             }
         }
 
