@@ -88,7 +88,7 @@ namespace Product.Tests
 		private void WithMaster(string[] slaves, Action<int, Guid, Guid, Guid[]> test)
 		{
 			List<IDeviceIdentification> ids = new List<IDeviceIdentification> { Install(Plc, "plc.devdesc.xml"), Install(Master, "master.devdesc.xml") };
-			ids.AddRange(slaves.Select((xml, i) => Install(xml, "slave" + i + ".devdesc.xml")));
+			ids.AddRange(slaves.Select((xml, i) => Install(xml, xml.StartsWith("<ISO15745Profile") ? "GSDML-V2.35-Maker-IO-" + i + ".xml" : "slave" + i + ".devdesc.xml")));
 			IProject project = ((IProjects5)Get<IEngine>().Projects).CreateProject(_dir, Path.GetRandomFileName(), ProjectAttributes.Primary);
 			try
 			{
@@ -397,6 +397,43 @@ namespace Product.Tests
 			}
 			Exception refused = Assert.Throws<InvalidOperationException>(() => Install(Gsdml("M2"), "GSDML-V2.35-Maker-Bad-20240101.xml"));
 			Assert.Contains("The module M1 is not in the module list.", refused.Message);
+		}
+
+		// A device imported from a GSDML file: the TCI command finds the device tool registered for the file's vendor and device ID,
+		// and the tool's parameter file carries both. (Mono's registry gives key names in lower case, so the IDs hold no hex letters.)
+		[Fact]
+		public void TciCommand_FindsTheToolByTheVendorAndDeviceIdOfTheGsdmlFileAndExportsThem()
+		{
+			Controller();
+			string tci = (Environment.Is64BitProcess ? @"SOFTWARE\WOW6432Node\" : @"SOFTWARE\") + "PROFIBUS International";
+			Microsoft.Win32.Registry.LocalMachine.CreateSubKey(tci + @"\TCI\PN-Devices\0x0042-0x0101\V1").Close();
+			using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(tci + @"\TCI\Tools\V1"))
+				key.SetValue("AppPath", "tool");
+			IDeviceIdentification dap = null;
+			try
+			{
+				WithMaster(new[] { Gsdml("M1").Replace("0x002A", "0x0042") }, (handle, plc, master, slaves) =>
+				{
+					dap = ((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, slaves[0]).Object).DeviceIdentification;
+					Build(plc, master);
+					((HostProject)Get<IEngine>().Projects.PrimaryProject).SelectedSVNodes = new ISVNode[] { new HostSVNode((HostObjectManager)Get<IObjectManager>(), handle, slaves[0]) };
+					ICommand command = ComponentManager.Singleton.CreateInstance<ICommand>(new Guid("{A72F722E-5B29-4449-A6EA-D6280C2A2ED4}"));
+					Assert.Equal(new[] { handle.ToString(), slaves[0].ToString() }, ((IStandardCommand)command).CreateBatchArguments());
+					string tpf = Path.Combine(_dir, "TPF.xml");
+					MethodInfo createTpf = typeof(HostDeviceManager).Assembly.GetType("PELTELOR.ElreVia.ProfinetIO.TCI.TciTPfExport").GetMethod("CreateTpf", BindingFlags.Static | BindingFlags.NonPublic);
+					Assert.True((bool)createTpf.Invoke(null, new object[] { handle, slaves[0], tpf, "1", new PELTELOR.ElreVia.ProfinetIO.Tci.Pid.ProgramInterface() }));
+					string text = File.ReadAllText(tpf);
+					Assert.Contains("Name=\"VendorID\" Value=\"0x0042\"", text);
+					Assert.Contains("Name=\"IdentNumber\" Value=\"0x0101\"", text);
+				});
+			}
+			finally
+			{
+				Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(tci);
+				IDeviceRepository5 repository = (IDeviceRepository5)Get<IDeviceRepository>();
+				if (dap != null)
+					repository.RemoveDevice(repository.CreateModuleIdentification(dap.Type, dap.Id, dap.Version, "M1"), repository.Sources[0], false);
+			}
 		}
 	}
 }

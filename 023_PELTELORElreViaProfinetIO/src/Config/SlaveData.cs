@@ -29,6 +29,13 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
             slaveConfig.slaveParams.ReductionRatio = ConfigManager.GetParamUShort(connector, ConfigParamID.reductionRatioID, 1);
             slaveConfig.slaveParams.WatchdogInterval = ConfigManager.GetParamUShort(connector, ConfigParamID.watchdogID, 3);
             slaveConfig.slaveParams.RTClass = ConfigManager.GetParamUShort(connector, ConfigParamID.rtClassID, 1);
+            // The GSDML import names a device "<vendor ID> <device ID> <access point>", the IDs in hex.
+            string[] identity = slaveConfig.deviceID != null ? slaveConfig.deviceID.Id.Split(' ') : new string[0];
+            if (identity.Length > 2)
+            {
+                ushort.TryParse(identity[0], NumberStyles.HexNumber, CultureInfo.InvariantCulture, out slaveConfig.slaveParams.vendorID);
+                ushort.TryParse(identity[1], NumberStyles.HexNumber, CultureInfo.InvariantCulture, out slaveConfig.slaveParams.deviceID);
+            }
             // RT class 3 is isochronous (IRT) communication.
             slaveConfig.IsIRT = slaveConfig.slaveParams.RTClass == 3;
         }
