@@ -3,17 +3,24 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
+using PELTELOR.ElreVia.ApplicationObject;
 using PELTELOR.ElreVia.CFCEditor;
 using PELTELOR.ElreVia.CFCObject;
+using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Online;
 using PELTELOR.ElreVia.Core.Options;
 using PELTELOR.ElreVia.Core.Printing;
 using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.OnlineUI;
 using PELTELOR.ElreVia.POUEditor;
 using PELTELOR.ElreVia.POUObject;
 using PELTELOR.ElreVia.ProjectCompare;
@@ -601,6 +608,97 @@ namespace Product.Tests
 				composer = (ICFCElement)body.Find(composer.Id);
 				Assert.Equal(new[] { wired.Id }, composer.Inputs.Cast<ICFCItem>().Select(pin => pin.Id));
 			});
+		}
+
+		// The watch box that the editor's inline monitoring shows for an item.
+		private static WatchBox WatchBoxOf(CFCEditor cfc, ICFCItem item)
+		{
+			const BindingFlags any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+			object uial = typeof(CFCEditor).GetField("_uial", any).GetValue(cfc);
+			object adapter = uial.GetType().GetProperty("GfxEdAdapter", any).GetValue(uial);
+			object monitoring = adapter.GetType().GetProperty("InlineMonitoring", any).GetValue(adapter);
+			return monitoring == null ? null : (WatchBox)monitoring.GetType().GetMethod("GetWatchBox").Invoke(monitoring, new object[] { item });
+		}
+
+		// Logged in by the host's login command and shown online by its online UI (as a script's
+		// login does), the open editor of a program below the application monitors its input and
+		// output with the simulated controller's values (the watch boxes collapse by command); a
+		// double click on the BOOL input prepares its toggled value on the controller's watch,
+		// which then shows the value the host forced; the logout takes the editor offline.
+		[Fact]
+		public void Online_WatchBoxesShowTheControllersValuesAndADoubleClickPreparesTheInput()
+		{
+			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+			IObjectManager objects = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			var engine = (HostEngine)ComponentManager.Singleton.GetSystemInstance<IEngine>();
+			IProject old = projects.PrimaryProject;
+			IFrame oldFrame = engine.Frame;
+			IProject project = projects.CreateProject(Path.GetTempPath(), "Cfc" + Guid.NewGuid().ToString("N"));
+			projects.PrimaryProject = project;
+			IOnlineApplication online = null;
+			try
+			{
+				IDeviceIdentification ident = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository>().CreateDeviceIdentification(4096, "PLC-002", "1.0.0.0");
+				Guid plc = objects.AddObject(project.Handle, Guid.Empty, Guid.NewGuid(), new HostDeviceObject(ident), "PLC", -1);
+				Guid app = objects.AddObject(project.Handle, plc, Guid.NewGuid(), new HostApplicationObject(), "App", -1);
+				var factory = ComponentManager.Singleton.CreateInstance<IObjectFactory>(new Guid("{39c4ed2b-903c-464c-9041-7df4ecee9609}"));
+				IObject pou = factory.Create("", "{8C4F2A7D-1E9B-4D36-A5C0-7B3E9D1F6A82}", "", "PROGRAM CFC_PRG\nVAR\nEND_VAR", "PROGRAM");
+				Guid guid = objects.AddObject(project.Handle, app, Guid.NewGuid(), pou, "CFC_PRG", -1);
+				engine.Frame = new HostFrame();
+				IEditorView view = engine.Frame.OpenEditorView(objects.GetMetaObjectStub(project.Handle, guid), Guid.Empty, null);
+				var cfc = (CFCEditor)((HostImplementationEditorFrame)view).ImplementationEditor;
+				using (Form form = new Form())
+				{
+					form.Controls.Add(view.Control);
+					form.Show();
+					Application.DoEvents();
+					Run(cfc, "cfc", "insert", "input");
+					Run(cfc, "cfc", "insert", "output");
+					var body = (ICFCImplementationObject)((HostPOUObject)objects.GetObjectToRead(project.Handle, guid).Object).Implementation;
+					ICFCElement input = body.Items.OfType<CFCInputElement>().Single();
+					ICFCElement output = body.Items.OfType<CFCOutputElement>().Single();
+					cfc.GetViewModel().ChangeText(((ICFCItem)input.Texts[0]).Id, "x", true);
+					cfc.GetViewModel().ChangeText(((ICFCItem)output.Texts[0]).Id, "y", true);
+					Select(cfc, input.Outputs[0], output.Inputs[0]);
+					Run(cfc, "cfc", "connectselectedpins");
+					online = ComponentManager.Singleton.GetSystemInstance<IOnlineManager>().GetApplication(app);
+					((HostOnlineApplication)online).Values["CFC_PRG.x"] = true;
+					((HostOnlineApplication)online).Values["CFC_PRG.y"] = 7;
+
+					((ICommandManager2)engine.CommandManager).ExecuteCommand(new Guid("{FE09B175-5F71-413a-B5ED-253520184B64}"), "PLC.App", "stay-logged-in");
+					ComponentManager.Singleton.GetSystemInstance<IOnlineUIServices3>().Login(app);
+
+					Assert.Equal(app, cfc.OnlineState.OnlineApplication);
+					Assert.Equal("TRUE", WatchBoxOf(cfc, cfc.ImplementationObject.Find(input.Id)).ValueString);
+					Assert.Equal("7", WatchBoxOf(cfc, cfc.ImplementationObject.Find(output.Id)).ValueString);
+					Assert.True(WatchBoxOf(cfc, cfc.ImplementationObject.Find(output.Id)).IsExpanded);
+					Run(cfc, "cfc", "collapseallwatches");
+					Assert.False(WatchBoxOf(cfc, cfc.ImplementationObject.Find(output.Id)).IsExpanded);
+					Run(cfc, "cfc", "expandallwatches");
+
+					var cell = (GfxCell)cfc.GetViewModel().GetCellForItem(input.Id);
+					GfxEdControl control = cfc.GetEdControl();
+					Point point = control.PointToControl(new Point(cell.AbsoluteBounds.X + cell.AbsoluteBounds.Width / 2, cell.AbsoluteBounds.Y + cell.AbsoluteBounds.Height / 2));
+					typeof(Control).GetMethod("OnMouseDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 2, point.X, point.Y, 0) });
+					IOnlineVarRef prepared = Assert.Single(online.PreparedVarRefs);
+					Assert.Equal("CFC_PRG.x", prepared.Expression.ToString());
+					Assert.Equal(false, prepared.PreparedValue);
+					online.ForceVariables(online.PreparedVarRefs);
+					Assert.Equal("FALSE", WatchBoxOf(cfc, cfc.ImplementationObject.Find(input.Id)).ValueString);
+
+					online.Logout();
+					Assert.Equal(Guid.Empty, cfc.OnlineState.OnlineApplication);
+					Assert.Null(WatchBoxOf(cfc, cfc.ImplementationObject.Find(input.Id)));
+				}
+				engine.Frame.CloseView(view);
+			}
+			finally
+			{
+				online?.Logout();
+				engine.Frame = oldFrame;
+				projects.PrimaryProject = old;
+				projects.Remove(project);
+			}
 		}
 	}
 }

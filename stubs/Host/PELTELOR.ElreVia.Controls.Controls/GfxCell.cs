@@ -273,6 +273,11 @@ namespace PELTELOR.ElreVia.Controls.Controls
 		{
 		}
 
+		internal void RaiseDoubleClick(EventArgs e)
+		{
+			OnDoubleClick(e);
+		}
+
 		protected virtual void OnMouseEnter(EventArgs e)
 		{
 		}

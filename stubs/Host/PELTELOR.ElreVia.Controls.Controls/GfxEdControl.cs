@@ -267,6 +267,15 @@ namespace PELTELOR.ElreVia.Controls.Controls
 			PaintOverlay?.Invoke(this, e);
 		}
 
+		/// <summary>
+		/// A double click goes to the innermost cell under the mouse.
+		/// </summary>
+		protected override void OnMouseDoubleClick(MouseEventArgs e)
+		{
+			base.OnMouseDoubleClick(e);
+			GetCellAt(PointToCanvas(e.Location))?.RaiseDoubleClick(e);
+		}
+
 		internal void OnCellAdded(GfxCell cell)
 		{
 			CellAdded?.Invoke(this, new GfxCellEventArgs(cell));

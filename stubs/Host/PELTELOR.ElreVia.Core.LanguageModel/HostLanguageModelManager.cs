@@ -476,13 +476,20 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		}
 
 		/// <summary>
-		/// An instance path starts with the application's name: the variable is looked up in the compile context of the
+		/// An instance path starts with the application's name: the variable is looked up in the compile context of the primary project's
 		/// application of that name, else in the first one set on the stand-in.
 		/// </summary>
 		public IVarRef GetVarReference(string stExpression)
 		{
 			if (string.IsNullOrEmpty(stExpression))
 				return null;
+			IProject project = ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects.PrimaryProject;
+			int nDot = stExpression.IndexOf('.');
+			if (project != null && nDot > 0)
+			{
+				foreach (Guid applicationGuid in ComponentManager.Singleton.GetSystemInstance<IObjectManager>().GetAllObjects(project.Handle, stExpression.Substring(0, nDot)).Where(CompileContexts.ContainsKey))
+					return GetVarReference(applicationGuid, stExpression.Substring(nDot + 1));
+			}
 			foreach (Guid applicationGuid in CompileContexts.Keys)
 			{
 				IVarRef varRef = GetVarReference(applicationGuid, stExpression);

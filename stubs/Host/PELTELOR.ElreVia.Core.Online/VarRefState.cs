@@ -14,9 +14,9 @@ namespace PELTELOR.ElreVia.Core.Online
 
 		OK = Good,
 		Normal = Good,
+		Ok = Good,
+		Valid = Good,
 		Invalid,
-		Ok,
-		Suspended,
-		Valid
+		Suspended
 	}
 }

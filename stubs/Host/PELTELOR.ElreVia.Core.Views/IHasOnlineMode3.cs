@@ -3,7 +3,7 @@ using System;
 
 namespace PELTELOR.ElreVia.Core.Views
 {
-	public interface IHasOnlineMode3
+	public interface IHasOnlineMode3 : PELTELOR.ElreVia.DeviceEditor.IHasOnlineMode2
 	{
 	}
 }

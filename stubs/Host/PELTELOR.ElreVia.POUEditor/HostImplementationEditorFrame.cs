@@ -1,15 +1,18 @@
-// Stands in for the host framework's editor of an object with a declaration and an implementation (POU, action, method, property accessor, transition): a plain window that shows the implementation editor it is given; it has no declaration editor.
+// Stands in for the host framework's editor of an object with a declaration and an implementation (POU, action, method, property accessor, transition): a plain window that shows the implementation editor it is given, online when that has an online mode; it has no declaration editor.
 using System;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Views;
+using PELTELOR.ElreVia.OnlineUI;
 
 namespace PELTELOR.ElreVia.POUEditor
 {
-	public abstract class HostImplementationEditorFrame : UserControl, IEditor, IEditorView
+	public abstract class HostImplementationEditorFrame : UserControl, IEditor, IEditorView, IHasOnlineMode3
 	{
 		private IMetaObject _toModify;
+
+		private OnlineState _onlineState;
 
 		private static IObjectManager ObjectManager => ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
 
@@ -76,6 +79,26 @@ namespace PELTELOR.ElreVia.POUEditor
 		{
 			_toModify = null;
 			ImplementationEditor?.Editor?.Reload();
+		}
+
+		public bool SelectOnlineState(IOnlineUIServices uiServices, out OnlineState onlineState)
+		{
+			return uiServices.SelectOnlineState(ProjectHandle, ObjectGuid, out onlineState);
+		}
+
+		/// <summary>
+		/// The state is handed on to the implementation editor when it has an online mode.
+		/// </summary>
+		public OnlineState OnlineState
+		{
+			get { return _onlineState; }
+			set
+			{
+				_onlineState = value;
+				PELTELOR.ElreVia.DeviceEditor.IHasOnlineMode implementation = ImplementationEditor as PELTELOR.ElreVia.DeviceEditor.IHasOnlineMode;
+				if (implementation != null)
+					implementation.OnlineState = value;
+			}
 		}
 
 		public bool CanExecuteStandardCommand(Guid commandGuid)

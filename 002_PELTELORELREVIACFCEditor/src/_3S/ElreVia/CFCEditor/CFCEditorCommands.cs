@@ -382,7 +382,7 @@ namespace PELTELOR.ElreVia.CFCEditor
     }
 
     [TypeGuid("{1A7D20D1-686A-4049-9BC1-F514D1AB7ED5}")]
-    public class ExpandAllWatchesCommand : AbstractShortCutCommand
+    public class ExpandAllWatchesCommand : AbstractShortCutCommand, IStandardCommand
     {
         public string[] CreateBatchArguments()
         {
@@ -435,7 +435,7 @@ namespace PELTELOR.ElreVia.CFCEditor
     }
 
     [TypeGuid("{6941CF71-174F-416F-9123-9F3C38BEC1CE}")]
-    public class CollapseAllWatchesCommand : AbstractShortCutCommand
+    public class CollapseAllWatchesCommand : AbstractShortCutCommand, IStandardCommand
     {
         public string[] CreateBatchArguments()
         {
