@@ -213,6 +213,79 @@ namespace Product.Tests
 		}
 
 		[Fact]
+		public void VickieFinder_InAnHxProject_FindsTheBusAndCpuOfTheHxSet()
+		{
+			WithProject("074B HX3040", (handle, plc, application) =>
+			{
+				Guid bus = Add(handle, plc, Device(40064, "NextoHxMaster"), "Bus");
+				Guid cpu = Add(handle, bus, Device(40065, "074B HX3040"), "CPU");
+				var scope = (DependencyInjection.Services.IRunReferencedScope)ComponentManager.Singleton.GetSystemInstance<DependencyInjection.IServiceManager>().ServiceProvider
+					.GetService(typeof(DependencyInjection.Services.IRunReferencedScope));
+				var found = scope.Execute(new CodeObject.ObjectRef(handle, cpu), services =>
+				{
+					var finder = services.GetService<NextoSet.INextoFinder<NextoVickie.INextoVickieTag>>();
+					return (services.GetService<NextoVickie.Services.IIsNextoVickieTarget>().Value, finder.BusDeviceRef.ObjectGuid, finder.GetCpuDeviceStub().ObjectGuid,
+						finder.Tags.OfType<Hadron.VickieDevices.NextoHXTag>().Count());
+				});
+				Assert.Equal((true, bus, cpu, 1), found);
+			});
+		}
+
+		// The diagram editor's library browser, diagnostics and version mapping are not in the repository: the host's component manager
+		// gives each hook to whoever asks for it by its interface.
+		[Fact]
+		public void DiagramEditorHooks_AnswerForHxControllersOnly()
+		{
+			Assert.True(Started.Value);
+			Func<Type, object> hook = type => ComponentManager.Singleton.Instantiate(ComponentManager.Singleton.FindImplementations(type).Single());
+			var hx = new HostDeviceIdentification(4096, "074B HX3040", "1.0");
+			var other = new HostDeviceIdentification(4096, "PLC-OTHER", "1.0");
+			var devices = (Evsatro.DiagramEditor.ILibraryBrowserFilterDevice)hook(typeof(Evsatro.DiagramEditor.ILibraryBrowserFilterDevice));
+			var diagnostics = (Evsatro.DiagramEditor.INextoDiagnosticProvider)hook(typeof(Evsatro.DiagramEditor.INextoDiagnosticProvider));
+			var versions = (Evsatro.DiagramEditor.IMappingDeviceVersions)hook(typeof(Evsatro.DiagramEditor.IMappingDeviceVersions));
+			Assert.Equal((true, false), (devices.IsMatch(hx), devices.IsMatch(other)));
+			Assert.Equal((true, false), (devices.Filter(new HX3040()), devices.Filter(new Evsatro.Devices.ShapeControllers.Racks.NX9010())));
+			Assert.Equal((true, false), (((Evsatro.DiagramEditor.ILibraryBrowserFilterCategory)hook(typeof(Evsatro.DiagramEditor.ILibraryBrowserFilterCategory))).Filter(41100), diagnostics.UseSymbolicDiagnostic(other)));
+			Assert.Equal(("2.03.300.00", ""), (versions.GetOldSoftwareVersion("160E B040", "1.0.0.140"), versions.GetOldSoftwareVersion("074B HX3040", "1.0.0.140")));
+		}
+
+		// 070's client settings load the time to complete a command (ignored by default) only for a client under an HX controller.
+		[Fact]
+		public void Iec104ServerClient_LoadsTheCommandExecutionTimeOnlyUnderAnHxController()
+		{
+			var description = System.Xml.Linq.XElement.Parse(BindingDevices.Description(1027, new[] { typeof(Iec104.Server.Bindings.ClientConnectedSettingsBinding) }, new string[0]));
+			description.Descendants("ModuleDevice").Single().Name = "Device";
+			description.Descendants("Parameter").Single(p => (string)p.Attribute("ParameterId") == "102").Element("Default").Value = "30000";
+			var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
+				.Create(typeof(Iec104.Server.Bindings.ClientConnectedSettingsBinding));
+			Func<string, long> loaded = plcId =>
+			{
+				long time = -1;
+				WithProject(plcId, (handle, plc, application) =>
+				{
+					var client = new HostDeviceObject(new HostModuleIdentification(1027, "160E 1041", "1.0", "0")) { Description = new System.Xml.Linq.XElement(description) };
+					time = ((Iec104.Server.Bindings.ClientConnectedSettingsBinding)adapter.LoadDevices(Objects.GetMetaObjectStub(handle, Add(handle, plc, client, "Client"))).Single())
+						.MaximumTimeToCompleteACommandExecution;
+				});
+				return time;
+			};
+			Assert.Equal((30000L, 0L), (loaded("074B HX3040"), loaded("PLC-OTHER")));
+		}
+
+		// The host's IEC 61850 editor asks the OEM customization for the family's customization.
+		[Fact]
+		public void OemCustomization_GivesTheIec61850EditorTheHxCustomizationShowingOnlyTheServersName()
+		{
+			var customization = (PELTELOR.ElreVia.DeviceEditorIEC61850.IIEC61850Customization)ComponentManager.Singleton.GetSystemInstance<IEngine>().OEMCustomization.GetValue("IEC61850", "Customization");
+			var server = new Iec61850Server();
+			Assert.Equal((false, true, false), (customization.HideNodeProperty("sServerName", server), customization.HideNodeProperty("sIedName", server), customization.HideNodeProperty("sIedName", new object())));
+		}
+
+		private class Iec61850Server : PELTELOR.ElreVia.DeviceEditorIEC61850.IServer
+		{
+		}
+
+		[Fact]
 		public void Compile_OfAnHxProject_ReportsTheUnlicensedDnp3ClientAndTheProtectionProgramWithoutItsTask()
 		{
 			WithProject("074B HX3040", (handle, plc, application) =>
@@ -259,6 +332,29 @@ namespace Product.Tests
 					storage.MessageAdded -= onAdded;
 				}
 				Assert.Equal(new[] { other }, posted.Where(guid => guid != Guid.Empty).Distinct());
+			});
+		}
+
+		// The CPU parameters page asks the adapter for the message of each property the user edits.
+		[Fact]
+		public void CpuParameters_TwoSynchronismSourcesOfOnePriority_AreReportedOnTheirPriorities()
+		{
+			WithProject("074B HX3040", (handle, plc, application) =>
+			{
+				// The CPU's description as the device repository installs it, its structured parameters expanded.
+				var description = System.Xml.Linq.XElement.Parse(BindingDevices.Description(4096, new[] { typeof(Hadron.Bindings.CpuBinding) }, new string[0]));
+				HostDeviceXml.Expand(description);
+				((HostDeviceObject)Objects.GetObjectToRead(handle, plc).Object).Description = description;
+				var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
+					.Create(typeof(Hadron.Bindings.CpuBinding));
+				var binding = (Hadron.Bindings.CpuBinding)adapter.LoadDevices(Objects.GetMetaObjectStub(handle, plc)).Single();
+				Func<string, string> message = property => adapter.Verifier(binding, property)?.Text;
+				// The control center and SNTP both on, each with priority 0; PTP (also 0) stays off.
+				binding.EnableControlCenter = binding.EnableSntp = true;
+				const string conflict = "Priority verifier synchronism sources same priority.";
+				Assert.Equal((conflict, conflict, (string)null), (message("ControlCenterPriority"), message("SntpPriority"), message("PtpPriority")));
+				binding.SntpPriority = 1;
+				Assert.Null(message("SntpPriority"));
 			});
 		}
 
@@ -382,6 +478,24 @@ namespace Product.Tests
 				"Iec61850ServerDeviceEditor: Iec61850ServerMappingPage" },
 				BindingDevices.OpenEditorsOfVersion("1.0.0.165", new string[0], (40065, new[] { typeof(Hadron.Bindings.CpuBinding), typeof(Hadron.Bindings.CpuAlarmsBinding), typeof(Hadron.Bindings.CpuEngineeringBinding), typeof(Hadron.Bindings.CpuEventsGroupingAlarmBinding), typeof(Hadron.Bindings.CpuEventsGroupingBinding), typeof(Hadron.Bindings.CpuEventsRoutingBinding) }),
 				(512, new[] { typeof(Hadron.Bindings.Iec61850ServerMappingBinding), typeof(Hadron.Bindings.Iec61850ServerAdvancedSettingsBinding) })));
+		}
+
+		// Scripts (as the device catalogue) ask the host's device repository for a category by its number: 070's IEC 61850 server and
+		// 079's MMS client categories hang under 064's IEC 61850 category.
+		[Fact]
+		public void DeviceRepository_GivesScriptsTheHadronIec61850CategoryAsParentOfTheServerAndClientOnes()
+		{
+			ScriptHost.Run(() =>
+			{
+				using (var executor = (PELTELOR.ElreVia.ScriptEngine.IScriptExecutor4)ScriptHost.Engine.CreateScriptExecutor(null))
+				{
+					executor.LoadDrivers();
+					executor.ExecuteSource("parents = [device_repository.get_device_category(device_repository.get_device_category(c).parent_category) for c in (43300, 43320)]\n" +
+						"ids, name = [p.category_id for p in parents], parents[0].name\n");
+					Assert.Equal(new object[] { 43330, 43330 }, executor.ScriptScope.GetVariable<System.Collections.Generic.IList<object>>("ids"));
+					Assert.Equal("Device category iec61850.", executor.ScriptScope.GetVariable<string>("name"));
+				}
+			});
 		}
 	}
 }

@@ -102,14 +102,21 @@ namespace PELTELOR.ElreVia.DeviceObject
 			return _vendors.Select(v => v.Item1).FirstOrDefault(v => v.VendorId == nVendorId);
 		}
 
+		/// <summary>
+		/// The device categories are the plug-ins' category classes: by guid the one of that type guid.
+		/// </summary>
 		public IDeviceCategory GetDeviceCategory(Guid category)
 		{
-			return null;
+			return ComponentManager.Singleton.TryCreateInstance<IDeviceCategory>(category);
 		}
 
+		/// <summary>
+		/// The plug-ins' category class of that number, or null.
+		/// </summary>
 		public IDeviceCategory GetDeviceCategory(int nCategory)
 		{
-			return null;
+			return ComponentManager.Singleton.FindImplementations(typeof(IDeviceCategory)).Where(t => !t.IsAbstract)
+				.Select(t => (IDeviceCategory)ComponentManager.Singleton.Instantiate(t)).FirstOrDefault(c => c.Category == nCategory);
 		}
 
 		public IDeviceFamily GetDeviceFamily(string stFamily)
