@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceObject;
@@ -22,9 +23,9 @@ public class CANopenTests
     private static string Connector(int moduleType, string role, string parameters = "", int id = 1) =>
         "<Connector moduleType='" + moduleType + "' interface='Common.CANopen' role='" + role + "' connectorId='" + id + "' hostpath='-1'><HostParameterSet>" + parameters + "</HostParameterSet></Connector>";
 
-    // Installs the descriptions, adds the devices one under the other (through the host's add-device command) and hands the project
-    // handle and the devices' guids to the test; removes it all afterwards.
-    private static void WithDevices(string[] descriptions, Action<int, Guid[]> test)
+    // Installs the descriptions, adds the devices one under the other or under the ones the parents name (through the host's add-device
+    // command) and hands the project handle and the devices' guids to the test; removes it all afterwards.
+    private static void WithDevices(string[] descriptions, Action<int, Guid[]> test, int[] parents = null)
     {
         var repository = Get<IDeviceRepository5>();
         var files = descriptions.Select(text => { var path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".devdesc.xml"); File.WriteAllText(path, text); return path; }).ToArray();
@@ -36,12 +37,13 @@ public class CANopenTests
         try
         {
             var add = ComponentManager.Singleton.CreateInstance<ICommand>(new Guid("{B3FFC7BE-394A-4e9c-8E85-2FE445849EF6}"));
-            Guid parent = Guid.Empty;
-            var guids = ids.Select((id, i) =>
+            var guids = new Guid[ids.Length];
+            for (int i = 0; i < ids.Length; i++)
             {
-                add.ExecuteBatch(project.Handle.ToString(), parent.ToString(), "-1", id.Type.ToString(), id.Id, id.Version, "Device" + i);
-                return parent = Get<IObjectManager>().GetAllObjects(project.Handle, "Device" + i).Single();
-            }).ToArray();
+                int parent = parents == null ? i - 1 : parents[i];
+                add.ExecuteBatch(project.Handle.ToString(), (parent < 0 ? Guid.Empty : guids[parent]).ToString(), "-1", ids[i].Type.ToString(), ids[i].Id, ids[i].Version, "Device" + i);
+                guids[i] = Get<IObjectManager>().GetAllObjects(project.Handle, "Device" + i).Single();
+            }
             test(project.Handle, guids);
         }
         finally
@@ -195,5 +197,156 @@ public class CANopenTests
             Assert.False(config.SetNodeID(devices[1], 128));
             Assert.Equal(5u, read());
         });
+    }
+
+    private static string Struct(string name, string components) => "<StructType name='" + name + "'>" +
+        string.Concat(components.Split(' ').Select(c => "<Component identifier='" + c.Split(':')[0] + "' type='std:" + c.Split(':')[1] + "'/>")) + "</StructType>";
+
+    // The local types that keep the names, owners and values of the dictionary's objects in the connector.
+    private static readonly string OfflineInfoTypes = "<Types namespace='localTypes'>" + Struct("Struct_ODObjectInfo", "Index:UDINT ObjectType:UDINT ObjectOwner:USINT") +
+        Struct("Struct_ODSubObjectInfo", "Index:UDINT SubIndex:BYTE PDOMapping:BOOL ObjectType:UDINT DefaultValue:STRING AccessType:STRING ObjectOwner:USINT") + "</Types>";
+
+    private static string WithEds(string description, string eds) => description.Replace("<Types namespace='localTypes'/>", OfflineInfoTypes).Replace("</Vendor></DeviceInfo>",
+        "</Vendor><AdditionalFile key='Common.File.EDS.NativeDescription'>local:eds</AdditionalFile></DeviceInfo><Files><File identifier='eds'>" + eds + "</File></Files>");
+
+    private const string Plc = "<DeviceDescription><Types/><Device><DeviceIdentification><Type>4096</Type><Id>CAN PLC</Id><Version>1.0</Version></DeviceIdentification>" +
+        "<DeviceInfo><Name>PLC</Name><Vendor>Maker</Vendor></DeviceInfo><Connector moduleType='4096' interface='Common.PCI' role='parent' connectorId='0' hostpath='-1'></Connector></Device></DeviceDescription>";
+
+    private static string NodeId(int id) => "<Parameter ParameterId='1' type='std:USINT'><Attributes channel='none'/><Default>" + id + "</Default><Name>NodeId</Name></Parameter>";
+
+    [Fact]
+    public void BuildCheck_ReportsTwoRemoteDevicesOfAManagerWithTheSameNodeId()
+    {
+        StartNotifications();
+        // The CAN notification checks the managers of the built application before the compile; distinct node ids give no message.
+        foreach (var nodeIds in new[] { new[] { 2, 3 }, new[] { 2, 2 } })
+            WithDevices(new[] { Plc, Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
+                Device(18, "Remote A", Connector(18, "child", NodeId(nodeIds[0]))), Device(18, "Remote B", Connector(18, "child", NodeId(nodeIds[1]))) }, (handle, devices) =>
+            {
+                ((HostLanguageModelManager)Get<ILanguageModelManager>()).Build(handle, Get<IEngine>().Projects.PrimaryProject.ActiveApplication);
+                var messages = Get<PELTELOR.ElreVia.Core.Messages.IMessageStorage>().GetMessages(PELTELOR.ElreVia.DeviceEditorCANbus.CANbusMessageCategory.Instance);
+                Assert.Equal(nodeIds[1] == 3 ? new string[0] : new[] { "Error Error node id double: Device3, Device4" }, messages.Select(m => m.Severity + " " + m.Text).ToArray());
+            }, new[] { -1, 0, 1, 2, 2 });
+    }
+
+    [Fact]
+    public void RemoteDevicePage_LocksTheNodeIdWhileThePlcIsLoggedIn()
+    {
+        WithDevices(new[] { Plc, Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
+            Device(18, "Remote", Connector(18, "child", NodeId(2))) }, (handle, devices) =>
+        {
+            var frame = Open(handle, devices[3]);
+            using (var form = new Form())
+            {
+                form.Controls.Add(frame.Control);
+                form.CreateControl();
+                frame.Reload();
+                var nodeId = frame.Pages[0].Control.Controls.Find("_numNodeId", true).Single();
+                var app = (PELTELOR.ElreVia.Core.Online.HostOnlineApplication)Get<PELTELOR.ElreVia.Core.Online.IOnlineManager>().GetApplication(Get<IEngine>().Projects.PrimaryProject.ActiveApplication);
+                Assert.True(nodeId.Enabled);
+                // The frame tells its pages of the login (the host's login command) and the logout.
+                ((ICommandManager2)Get<IEngine>().CommandManager).ExecuteCommand(new Guid("{FE09B175-5F71-413a-B5ED-253520184B64}"), "Device0.Application");
+                try
+                {
+                    Assert.False(nodeId.Enabled);
+                }
+                finally
+                {
+                    app.Logout();
+                }
+                Assert.True(nodeId.Enabled);
+            }
+        }, new[] { -1, 0, 1, 2 });
+    }
+
+    [Fact]
+    public void SdoManager_SavesTheSdosOfARemoteDeviceAndLoadsThemBack()
+    {
+        StartNotifications();
+        string types = "<Types namespace='localTypes'>" + Struct("Struct_SDOParameters", "Index:UINT Subindex:USINT Value:UDINT Size:UINT AbortIfError:BOOL JumpToLine:BOOL Line:UINT") + "</Types>";
+        WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
+            Device(18, "Remote", Connector(18, "child", NodeId(2))).Replace("<Types namespace='localTypes'/>", types) }, (handle, devices) =>
+        {
+            var config = PELTELOR.ElreVia.DeviceEditorCANbus.CANConfigurationManager.Instance;
+            var meta = Get<IObjectManager>().GetObjectToModify(handle, devices[2]);
+            var sdos = config.CreateSDOManager(meta);
+            sdos.SaveSDOs(new[] { sdos.CreateSDO(0x2000, 1, "Speed", TypeClass.UInt, "16#10") });
+            Get<IObjectManager>().SetObject(meta, true);
+            var read = config.CreateSDOManager(Get<IObjectManager>().GetObjectToRead(handle, devices[2])).LoadSDOs().Single();
+            Assert.Equal(new object[] { 0x2000u, (ushort)1, "Speed", TypeClass.UInt, "16#10" }, new object[] { read.Index, read.SubIndex, read.Name, read.DataType, read.Value });
+        }, new[] { -1, 0, 1 });
+    }
+
+    private static string EdsObject(string index, string name, string type, string access, string value, string more = "") =>
+        "[" + index + "]\nParameterName=" + name + "\nObjectType=0x7\nDataType=" + type + "\nAccessType=" + access + "\nDefaultValue=" + value + "\n" + more;
+
+    [Fact]
+    public void PdoManager_CreatesThePdosAndMappingsThatTheDevicesEdsOffers()
+    {
+        StartNotifications();
+        string eds = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".eds");
+        File.WriteAllText(eds, "[DeviceInfo]\nVendorName=Maker\nProductName=Remote\nNrOfTXPDO=1\n[OptionalObjects]\nSupportedObjects=1\n1=0x1800\n" +
+            "[ManufacturerObjects]\nSupportedObjects=1\n1=0x2000\n[1800]\nParameterName=TPDO1\nObjectType=0x9\nSubNumber=3\n" +
+            EdsObject("1800sub0", "Count", "0x0005", "ro", "2") + EdsObject("1800sub1", "COB-ID", "0x0007", "rw", "$NODEID+0x180") +
+            EdsObject("1800sub2", "Transmission type", "0x0005", "rw", "255") + EdsObject("2000", "Speed", "0x0006", "ro", "0", "PDOMapping=1\n"));
+        WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
+            WithEds(Device(18, "Remote", Connector(18, "child", NodeId(2))), eds) }, (handle, devices) =>
+        {
+            var config = PELTELOR.ElreVia.DeviceEditorCANbus.CANConfigurationManager.Instance;
+            var pdos = config.CreatePDOManager(Get<IObjectManager>().GetObjectToRead(handle, devices[2]));
+            // The manager receives what the device transmits (its TPDO1, 16#1800).
+            var pdo = pdos.CreatePDO(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO, 0);
+            Assert.Equal(new object[] { 0x1800u, "TPDO1", (ushort)255 }, new object[] { pdo.CommunicationIndex, pdo.Name, pdo.TransmissionType });
+            // A mapping takes its name from the object in the EDS; an object the EDS lacks can't be mapped, nor a PDO it lacks be made.
+            Assert.Equal("Speed", pdos.CreateMapping(0x2000, 0, 16).Name);
+            Assert.Null(pdos.CreateMapping(0x2001, 0, 16));
+            Assert.Null(pdos.CreatePDO(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO, 1));
+        }, new[] { -1, 0, 1 });
+    }
+
+    private static bool s_bStarted;
+
+    // The device notifications are system instances that the program creates and starts once.
+    private static void StartNotifications()
+    {
+        if (!s_bStarted)
+        {
+            ((ISystemInstanceRequiresInitialization)Get<PELTELOR.ElreVia.DeviceEditorCANbusDevice.ICANDeviceNotification>()).OnAllSystemInstancesAvailable();
+            ((ISystemInstanceRequiresInitialization)Get<PELTELOR.ElreVia.DeviceEditorCANbus.ICANNotification>()).OnAllSystemInstancesAvailable();
+            s_bStarted = true;
+        }
+    }
+
+    [Fact]
+    public void EdsImport_AnAddedLocalDeviceTakesTheObjectsOfItsEdsFile()
+    {
+        StartNotifications();
+        string eds = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".eds");
+        WithDevices(new[] { Device(17, "Local Device", Connector(17, "child", ConfigVersion353)) }, (handle, devices) =>
+        {
+            var frame = Open(handle, devices[0]);
+            PageNames(frame);
+            var od = frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter.OD;
+            od.AddSimpleObject("Device Type", 0x1000, ObjectTypes.VAR, DataTypes.UNSIGNED32, AccessTypes.ACCESS_RO, ObjectOwner.EDS).DefaultValue = "0x191";
+            od.AddSimpleObject("Speed", 0x2000, ObjectTypes.VAR, DataTypes.UNSIGNED16, AccessTypes.ACCESS_RW, ObjectOwner.User).DefaultValue = "0x10";
+            var limits = od.AddStructuredObject("Limits", 0x2100, ObjectTypes.RECORD, ObjectOwner.User);
+            limits.SubObjectList.AddSubObject(0, "Count", ObjectTypes.VAR, DataTypes.UNSIGNED8, AccessTypes.ACCESS_RO).DefaultValue = "1";
+            limits.SubObjectList.AddSubObject(1, "Max", ObjectTypes.VAR, DataTypes.UNSIGNED32, AccessTypes.ACCESS_RW).DefaultValue = "0x64";
+            Assert.True(od.Export(eds, "Maker", "Local Device", false));
+        });
+        // The host raises ObjectAdded; the device notification fills the new device's dictionary from its EDS file. An entry of a
+        // data type that no object may have is left out, the rest is read.
+        string bad = eds + ".bad.eds";
+        File.WriteAllText(bad, File.ReadAllText(eds).Replace("DataType=0x0006", "DataType=0x00FF"));
+        foreach (var file in new[] { eds, bad })
+            WithDevices(new[] { WithEds(Device(17, "Imported Device", Connector(17, "child", ConfigVersion353)), file) }, (handle, devices) =>
+            {
+                var frame = Open(handle, devices[0]);
+                PageNames(frame);
+                var od = frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter.OD;
+                Assert.Equal(file == eds ? new uint[] { 0x1000, 0x2000, 0x2100 } : new uint[] { 0x1000, 0x2100 }, od.Select(obj => obj.Index).ToArray());
+                var max = (ISimpleObject)od.GetObject(0x2100, 1);
+                Assert.Equal(new object[] { "Max", DataTypes.UNSIGNED32, "0x64" }, new object[] { max.ParameterName, max.DataType, max.DefaultValue });
+            });
     }
 }

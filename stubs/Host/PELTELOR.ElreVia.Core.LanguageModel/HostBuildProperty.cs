@@ -22,6 +22,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		public bool EnableSystemCall { get; set; }
 
-		public string CompilerDefines { get; set; }
+		/// <summary>
+		/// A new build property has no compiler defines: the empty text.
+		/// </summary>
+		public string CompilerDefines { get; set; } = string.Empty;
 	}
 }

@@ -24,10 +24,39 @@ namespace PELTELOR.ElreVia.DeviceEditor
 
 		public event ParameterEventHandler ParameterRemoved;
 
+		private EventHandler _onlineStateChanged;
+
 		/// <summary>
-		/// The stand-in's frame has no online view of its own; the editors follow the online manager's events.
+		/// Raised for each login and logout that the online manager reports, while an editor listens.
 		/// </summary>
-		public event EventHandler OnlineStateChanged;
+		public event EventHandler OnlineStateChanged
+		{
+			add
+			{
+				PELTELOR.ElreVia.Core.Online.IOnlineManager online = ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.Online.IOnlineManager>();
+				if (_onlineStateChanged == null)
+				{
+					online.AfterApplicationLogin += OnOnlineStateChanged;
+					online.AfterApplicationLogout += OnOnlineStateChanged;
+				}
+				_onlineStateChanged += value;
+			}
+			remove
+			{
+				_onlineStateChanged -= value;
+				if (_onlineStateChanged == null)
+				{
+					PELTELOR.ElreVia.Core.Online.IOnlineManager online = ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.Online.IOnlineManager>();
+					online.AfterApplicationLogin -= OnOnlineStateChanged;
+					online.AfterApplicationLogout -= OnOnlineStateChanged;
+				}
+			}
+		}
+
+		private void OnOnlineStateChanged(object sender, PELTELOR.ElreVia.Core.Online.OnlineEventArgs e)
+		{
+			_onlineStateChanged?.Invoke(this, EventArgs.Empty);
+		}
 
 		public int ProjectHandle { get; private set; }
 

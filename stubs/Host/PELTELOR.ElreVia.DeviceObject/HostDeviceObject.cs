@@ -80,8 +80,11 @@ namespace PELTELOR.ElreVia.DeviceObject
 					: new HostModuleIdentification(nType, (string)saved.Attribute("deviceId"), (string)saved.Attribute("deviceVersion"), stModuleId);
 				saved.Attributes().Where(a => a.Name.LocalName.StartsWith("device", StringComparison.Ordinal) || a.Name.LocalName == "moduleId").Remove();
 				Description = saved;
-				// A device read back or copied has the information its description gives.
+				// A device read back or copied has the information of its installed description (its additional files included), else
+				// the information its description gives.
 				XElement info = saved.Descendants().FirstOrDefault(e => e.Name.LocalName == "DeviceInfo");
+				if (DeviceInfo == null)
+					DeviceInfo = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository>()?.GetDevice(DeviceIdentification)?.DeviceInfo;
 				if (DeviceInfo == null && info != null)
 					DeviceInfo = new HostDeviceInfo { Name = HostDeviceXml.Text(HostDeviceXml.Child(info, "Name")), Description = HostDeviceXml.Text(HostDeviceXml.Child(info, "Description")),
 						Vendor = HostDeviceXml.Text(HostDeviceXml.Child(info, "Vendor")), OrderNumber = HostDeviceXml.Text(HostDeviceXml.Child(info, "OrderNumber")) };

@@ -1,8 +1,8 @@
 // Stands in for the host framework's reading of device description XML: string references, the types of the description (StructType,
-// BitfieldType, ArrayType, RangeType), and the expansion of each parameter of a structured or array type into SubElement children
-// that carry their own default values, so that a device made from the description holds every value in its own copy of the XML. Each
-// element has one object standing for it (a parameter, section, sub-element or connector), as the host's objects are compared by
-// reference.
+// BitfieldType, ArrayType, RangeType, and arrays written out in a type name), and the expansion of each parameter of a structured or
+// array type into SubElement children that carry their own default values, so that a device made from the description holds every
+// value in its own copy of the XML. Each element has one object standing for it (a parameter, section, sub-element or connector), as
+// the host's objects are compared by reference.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -111,9 +111,11 @@ namespace PELTELOR.ElreVia.DeviceObject
 		private static void ExpandElement(XElement element, int nDepth)
 		{
 			XElement type = FindType(element, (string)element.Attribute("type"));
+			XElement defaultValue = Child(element, "Default");
+			if (type == null && nDepth <= 16)
+				ExpandInlineArray(element, defaultValue, nDepth);
 			if (type == null || nDepth > 16)
 				return;
-			XElement defaultValue = Child(element, "Default");
 			if (type.Name.LocalName == "RangeType")
 			{
 				if (defaultValue == null && Child(type, "Default") != null)
@@ -150,6 +152,28 @@ namespace PELTELOR.ElreVia.DeviceObject
 			}
 			foreach (XElement sub in subElements)
 			{
+				element.Add(sub);
+				ExpandElement(sub, nDepth + 1);
+			}
+		}
+
+		/// <summary>
+		/// An array type written out in the type name ("std:ARRAY[0..3] OF BYTE"): one sub-element an item, its item type in the array's
+		/// namespace unless it names its own.
+		/// </summary>
+		private static void ExpandInlineArray(XElement element, XElement defaultValue, int nDepth)
+		{
+			string stType = (string)element.Attribute("type") ?? string.Empty;
+			System.Text.RegularExpressions.Match array = System.Text.RegularExpressions.Regex.Match(TypeName(stType), @"^ARRAY\s*\[\s*(-?\d+)\s*\.\.\s*(-?\d+)\s*\]\s*OF\s+(\S+)$", System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+			if (!array.Success)
+				return;
+			string stItemType = array.Groups[3].Value.Contains(":") || !stType.Contains(":") ? array.Groups[3].Value : stType.Substring(0, stType.IndexOf(':') + 1) + array.Groups[3].Value;
+			long lLower = long.Parse(array.Groups[1].Value, CultureInfo.InvariantCulture);
+			string[] items = ArrayItems(defaultValue);
+			for (long l = lLower; l <= long.Parse(array.Groups[2].Value, CultureInfo.InvariantCulture); l++)
+			{
+				XElement sub = new XElement("SubElement", new XAttribute("identifier", "[" + l.ToString(CultureInfo.InvariantCulture) + "]"), new XAttribute("type", stItemType),
+					new XElement("Default", l - lLower < items.Length ? items[l - lLower] : null));
 				element.Add(sub);
 				ExpandElement(sub, nDepth + 1);
 			}

@@ -7,7 +7,7 @@ using System.Xml.Linq;
 
 namespace PELTELOR.ElreVia.DeviceObject
 {
-	public class HostParameter : HostDataElement, IParameter21, IParameter20, IParameter6
+	public class HostParameter : HostDataElement, IParameter21, IParameter20, IParameter6, IParameter4
 	{
 		public HostParameter(XElement element) : base(element)
 		{

@@ -4,7 +4,6 @@ using PELTELOR.ElreVia.Core.OnlineHelp;
 using PELTELOR.ElreVia.DeviceEditorCANbusDevice.IoRanges;
 using PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary;
 using PELTELOR.ElreVia.DeviceEditorCANbusDevice.OldImplementation;
-using PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.IoRange;
 using PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.IoRanges;
 using PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.ObjectDictionary;
 using System;

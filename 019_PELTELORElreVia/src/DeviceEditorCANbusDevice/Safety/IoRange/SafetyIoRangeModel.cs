@@ -1,7 +1,7 @@
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Controls.Controls;
 
-namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.IoRange
+namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.IoRanges
 {
     class SafetyIoRangeModel : DeviceEditorCANbusDevice.IoRanges.IoRangeModelBase
     {
