@@ -224,6 +224,47 @@ namespace Product.Tests
 		}
 
 		[Fact]
+		public void SignatureDetails_ShowThePOUsSTText()
+		{
+			InCodeSpy(1107, (controller, frame) =>
+			{
+				Call(controller, "ShowDetails", Node(controller, CodeSpyString("NodeCompiledApplicationSet") + "/Application/PLC_PRG"));
+				string stText = ((PELTELOR.ElreVia.CodeSpy.DetailViews.Signature.STTextArea)Field(frame.ActiveView, "_tbSTTextArea")).UnderlyingTextBox.Text;
+				Assert.StartsWith("NOP PLC_PRG  (* ID = ", stText);
+				Assert.Contains("// " + CodeSpyString("ParseTreeCantFind"), stText);
+			});
+		}
+
+		[Fact]
+		public void FindSignature_ListsTheSignaturesWhoseNameHoldsTheText()
+		{
+			InCodeSpy(1108, (controller, frame) =>
+			{
+				string[] found = null;
+				var timer = new System.Windows.Forms.Timer { Interval = 50 };
+				timer.Tick += (sender, e) =>
+				{
+					foreach (var dialog in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.GetType().Name == "FindSignatureDialog").ToList())
+					{
+						var model = ((PELTELOR.ElreVia.Controls.Controls.TreeTableView)Field(dialog, "_resultView")).Model;
+						found = Enumerable.Range(0, model.Sentinel.ChildCount).Select(i => model.Sentinel.GetChild(i).GetValue(1).ToString()).ToArray();
+						dialog.Close();
+					}
+				};
+				timer.Start();
+				try
+				{
+					Call(controller, "Search", "moTOR");
+				}
+				finally
+				{
+					timer.Dispose();
+				}
+				Assert.Collection(found.OrderBy(p => p), p => Assert.EndsWith("[" + CodeSpyString("NodeCompiledApplicationSet") + "]/Application/FB_Motor", p), p => Assert.EndsWith("[" + CodeSpyString("NodePreCompileSets") + "]/Application/FB_Motor", p));
+			});
+		}
+
+		[Fact]
 		public void CompareCompileInfo_ShowsThePOUsThatTheKeptCompileInfoMisses()
 		{
 			string stDir = Path.Combine(Path.GetTempPath(), "CodeSpy011_" + Guid.NewGuid().ToString("N"));
@@ -245,6 +286,75 @@ namespace Product.Tests
 					Func<string, string[]> names = stModel => { var model = (PELTELOR.ElreVia.Controls.Controls.ITreeTableModel)Field(compare, stModel); return Enumerable.Range(0, model.Sentinel.ChildCount).Select(i => model.Sentinel.GetChild(i).GetValue(0).ToString()).ToArray(); };
 					Assert.Equal(new[] { "FB_Valve" }, names("_tableModelMissing1"));
 					Assert.Empty(names("_tableModelMissing2"));
+				});
+			}
+			finally
+			{
+				Directory.Delete(stDir, true);
+			}
+		}
+
+		[Fact]
+		public void LMBrowser_ListsTheSignaturesOfTheCompiledApplication()
+		{
+			InProject(1110, app =>
+			{
+				ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid("{58A783AD-8FCF-4339-A7A3-F1A01F8EA461}")).ExecuteBatch(new string[0]);
+				var view = OpenBy("{4B23BD72-348D-4A51-A33D-145F09AAA693}", "view", "language-model-browser");
+				((System.Windows.Forms.Control)view).ContextMenu.MenuItems[0].PerformClick();
+				var nodes = ((System.Windows.Forms.TreeView)Field(view, "m_treeView2")).Nodes;
+				var signatures = nodes[0].Nodes.Cast<System.Windows.Forms.TreeNode>().Single(n => n.Text == "CompileContexts").Nodes[0].Nodes[0].Nodes;
+				Assert.Equal(new[] { "FB_Motor", "PLC_PRG" }, signatures.Cast<System.Windows.Forms.TreeNode>().Select(n => n.Text).OrderBy(n => n));
+			});
+		}
+
+		[Fact]
+		public void CheckAllObjectsCommand_ChecksTheActiveApplicationsObjects()
+		{
+			InProject(1112, app =>
+			{
+				ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid("{DD773E94-B6B2-4E2E-81F2-C5089B234DFA}")).ExecuteBatch(new string[0]);
+				var lm = ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
+				Assert.Equal(new[] { "FB_Motor", "PLC_PRG" }, lm.GetPrecompileContext(app).AllSignatures.Select(sig => sig.OrgName).OrderBy(n => n));
+			});
+		}
+
+		[Fact]
+		public void ShowCurrentStatementChangedCommand_TogglesTheActiveApplicationsRunStatePosition()
+		{
+			InProject(1111, app =>
+			{
+				var command = ComponentManager.Singleton.CreateInstance<IToggleCommand>(new Guid("{E1786A43-66D9-4333-ABF9-E13A498A55A2}"));
+				command.ExecuteBatch(new string[0]);
+				Assert.True(command.Checked);
+				command.ExecuteBatch(new string[0]);
+				Assert.False(command.Checked);
+			});
+		}
+
+		[Fact]
+		public void DumpCompiledSignatures_WritesTheActiveApplicationsSignaturesBesideTheProject()
+		{
+			string stDir = Path.Combine(Path.GetTempPath(), "CodeSpy011_" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(stDir);
+			try
+			{
+				InProject(1109, app =>
+				{
+					((HostProject)Engine.Projects.PrimaryProject).Path = Path.Combine(stDir, "Plant.project");
+					ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid("{58A783AD-8FCF-4339-A7A3-F1A01F8EA461}")).ExecuteBatch(new string[0]);
+					var command = ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid("{95C807C7-6172-4846-901A-9FA7C510217A}"));
+					Assert.Throws<BatchInteractiveException>(() => command.ExecuteBatch(new string[0]));
+					Engine.Frame = new HostFrame();
+					try
+					{
+						command.ExecuteBatch(new string[0]);
+					}
+					finally
+					{
+						Engine.Frame = null;
+					}
+					Assert.Equal(new[] { "FB_Motor;", "PLC_PRG;" }, File.ReadAllLines(Path.Combine(stDir, "Plant-SignatureSet.cfg")).Select(l => l.Substring(l.IndexOf("};") + 2)).OrderBy(l => l));
 				});
 			}
 			finally

@@ -6,7 +6,7 @@ using System.Xml.Linq;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public class HostCompileContext : ICompileContext12, ICompileContextCommon, ILMCompiledApplicationSet, ILMCompiledApplicationQuery
+	public class HostCompileContext : ICompileContext18, ICompileContext11, ICompileContext3, ICompileContextCommon, ILMCompiledApplicationSet, ILMCompiledApplicationQuery
 	{
 		public HostCompileContext(Guid applicationGuid)
 		{
@@ -38,6 +38,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		public IEnumerable<ISignature> SignatureSet => Signatures;
 
 		public ISignature[] AllSignaturesFlat => Signatures.Concat(Signatures.SelectMany(s => s.SubSignatures)).ToArray();
+
+		public ISignature[] GetAllSignaturesFlatEx() => AllSignaturesFlat;
 
 		public ISignature[] GetSubSignatureSet(Guid objectGuid) => GetSignature(objectGuid)?.SubSignatures ?? new ISignature[0];
 
@@ -73,6 +75,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		}
 
 		public IDirectVariableCrossRefTable DirectVariableTable { get; set; }
+
+		/// <summary>
+		/// The stand-in's build gives no auxiliary compile information.
+		/// </summary>
+		public IAuxiliaryCompileInformationList AuxiliaryCompileInformationList => null;
 
 		public IMemorySettings MemorySettings { get; set; }
 

@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public class HostSignature : ISignature
+	public class HostSignature : ISignature5, ISignature6
 	{
 		public HostSignature(int nId, string stName, Operator pouType)
 		{
@@ -117,5 +117,37 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		/// The variables declared as constants.
 		/// </summary>
 		public IVariable[] Constant => Variables.Where(variable => variable.GetFlag(VarFlag.Constant)).ToArray();
+
+		/// <summary>
+		/// The name of the POU that this one EXTENDS; null when it extends none.
+		/// </summary>
+		public string BaseExpression { get; set; }
+
+		public IExpression[] InterfaceExpressions { get; set; } = new IExpression[0];
+
+		public IExpression NameExpression => new HostParser.VariableExpression(OrgName);
+
+		/// <summary>
+		/// The CRC-32 of the declaration as the stand-in knows it: the POU's type and name and each variable's name and type.
+		/// </summary>
+		public uint Checksum
+		{
+			get
+			{
+				PELTELOR.ElreVia.Compression.Checksums.Crc32 crc = new PELTELOR.ElreVia.Compression.Checksums.Crc32();
+				crc.Update((int)POUType);
+				crc.Update(System.Text.Encoding.UTF8.GetBytes(OrgName + ";" + string.Join(";", Variables.Select(v => v.Name + ":" + v.Type))));
+				return (uint)crc.Value;
+			}
+		}
+
+		public int PackMode => 0;
+
+		public IVariable[] InstanceLocals => new IVariable[0];
+
+		/// <summary>
+		/// The stand-in makes no compiled libraries: every signature comes from source.
+		/// </summary>
+		public bool IsCompiledLibraryObject => false;
 	}
 }

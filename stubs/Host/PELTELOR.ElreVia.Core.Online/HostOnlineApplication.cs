@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.Core.Online
 {
-	public class HostOnlineApplication : IOnlineApplication13, IOnlineVarRefProvider2, IOnlineApplication22
+	public class HostOnlineApplication : IOnlineApplication13, IOnlineVarRefProvider2, IOnlineApplication22, IOnlineApplication19
 	{
 		public HostOnlineApplication(Guid applicationGuid)
 		{
@@ -17,6 +17,11 @@ namespace PELTELOR.ElreVia.Core.Online
 		public Guid ApplicationGuid { get; }
 
 		public bool IsLoggedIn { get; set; }
+
+		/// <summary>
+		/// Whether the current position is shown while the application runs, as it is set on the stand-in.
+		/// </summary>
+		public bool DoUpDateCurrentPositionInRunState { get; set; }
 
 		/// <summary>
 		/// The state that the controller reports; while it is not logged in it is not known.
