@@ -435,6 +435,55 @@ namespace Product.Tests
 			});
 		}
 
+		// The host's build reads the GVLs' declarations; the mappings verifier refuses an IEC 61850 variable outside the generated GVL.
+		[Fact]
+		public void Iec61850Mappings_AtBuild_AnIecVariableOutsideTheGeneratedGvlIsReported()
+		{
+			WithProject("074B HX3040", (handle, plc, application) =>
+			{
+				Add(handle, application, new PELTELOR.ElreVia.GVLObject.HostGVLObject { DeclarationText = "VAR_GLOBAL\n\ta : BOOL;\nEND_VAR\n" }, "IEC61850_Generated_GVL");
+				Add(handle, application, new PELTELOR.ElreVia.GVLObject.HostGVLObject { DeclarationText = "VAR_GLOBAL\n\tx, y : BOOL; (* plant *)\nEND_VAR\n" }, "GVL");
+				HostDeviceObject server = Device(40065, "160E 0001");
+				Add(handle, plc, server, "IEC_61850_Server");
+				// As at the program's start, the verifier is told that all system instances are created (its handler is removed after).
+				var events = ComponentManager.Singleton.GetSystemInstance<CodeBase.CommonInterfaces.IEventManager>();
+				var field = events.GetType().GetField("BeforeCompile", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+				object before = field.GetValue(events);
+				object verifier = ComponentManager.Singleton.GetSystemInstance<Hadron.Iec61850.MappingsVerifier>();
+				if (before == null || !((Delegate)before).GetInvocationList().Any(handler => handler.Target == verifier))
+					verifier.GetType().GetMethod("OnAllSystemInstancesCreated", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(verifier, new object[] { ComponentManager.Singleton, EventArgs.Empty });
+				Func<string, string[]> build = iecVariable =>
+				{
+					// The list header and one mapping, whose variables are kept as data locations ("ADR(GVL.x)").
+					Func<string, string, string> component = (name, type) => $"<Component identifier='{name}' type='{type}'/>";
+					Func<string, string, string> element = (name, value) => $"<Element name='{name}'>{value}</Element>";
+					var description = System.Xml.Linq.XElement.Parse("<DeviceDescription><Types namespace='local'><StructType name='Header'>" + component("Count", "std:UINT") + component("MaxCount", "std:UINT") +
+						component("DefaultParameterId", "std:UDINT") + component("FirstParameterId", "std:UDINT") +
+						"</StructType><StructType name='Location'>" + component("Address", "std:STRING") + "</StructType><StructType name='Mapping'>" + component("IecVariableName", "local:Location") +
+						component("OriginVariableName", "local:Location") + "</StructType></Types><Device><Connector moduleType='1' interface='Nexto.ETH' role='parent' connectorId='1'><HostParameterSet>" +
+						"<Parameter ParameterId='10000' type='local:Header'><Default>" + element("Count", "1") + element("MaxCount", "10") + element("DefaultParameterId", "10001") + element("FirstParameterId", "10002") + "</Default></Parameter><Parameter ParameterId='10002' type='local:Mapping'><Default>" +
+						element("IecVariableName", element("Address", $"ADR({iecVariable})")) + element("OriginVariableName", element("Address", "ADR(GVL.y)")) + "</Default></Parameter></HostParameterSet></Connector></Device></DeviceDescription>");
+					HostDeviceXml.Expand(description);
+					server.Description = description;
+					CompilationMessageStore.ClearMessages();
+					((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{A0DA4287-64ED-459e-81F0-98AB3667A58F}"));
+					return CompilationMessageStore.GetMessages().Where(m => m.ProjectHandle == handle && m.Text.StartsWith("Mappings verifier")).Select(m => m.Text).ToArray();
+				};
+				try
+				{
+					WithCompileEventsForwarded(() =>
+					{
+						Assert.Empty(build("IEC61850_Generated_GVL.a"));
+						Assert.Equal(new[] { "Mappings verifier must be iec61850: GVL.x." }, build("GVL.x"));
+					});
+				}
+				finally
+				{
+					field.SetValue(events, before);
+				}
+			});
+		}
+
 		[Fact]
 		public void Iec61850Verifier_ReportsALogicalNodeIndexUsedTwiceAndIndexZero()
 		{

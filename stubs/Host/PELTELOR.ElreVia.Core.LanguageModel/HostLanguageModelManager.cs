@@ -150,8 +150,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		/// <summary>
 		/// Builds the application as far as the stand-in can: with the compiler version to use (the options' one when none is set),
-		/// the precompile and compile contexts get a signature for each object below the application and the list of the devices' diagnostic
-		/// instances, between BeforeCompile and AfterCompile.
+		/// the precompile and compile contexts get a signature for each object below the application (a GVL's with its declared variables)
+		/// and the list of the devices' diagnostic instances, between BeforeCompile and AfterCompile.
 		/// The build messages of earlier builds are cleared. True when the build gives no error.
 		/// </summary>
 		public bool Build(int nProjectHandle, Guid applicationGuid)
@@ -172,7 +172,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 				IMetaObjectStub stub = objectManager.GetMetaObjectStub(nProjectHandle, objects.Pop());
 				foreach (Guid subObjectGuid in stub.SubObjectGuids)
 					objects.Push(subObjectGuid);
-				HostSignature signature = new HostSignature(precompileContext.Signatures.Count + 1, stub.Name, Operator.NONE) { ObjectGuid = stub.ObjectGuid, LibraryPath = string.Empty };
+				bool bGVL = typeof(PELTELOR.ElreVia.GVLObject.IGVLObject).IsAssignableFrom(stub.ObjectType);
+				HostSignature signature = new HostSignature(precompileContext.Signatures.Count + 1, stub.Name, bGVL ? Operator.GVL : Operator.NONE) { ObjectGuid = stub.ObjectGuid, LibraryPath = string.Empty };
+				if (bGVL)
+					signature.Variables.AddRange(GlobalVariables((objectManager.GetObjectToRead(nProjectHandle, stub.ObjectGuid).Object as HostTextObject)?.DeclarationText));
 				precompileContext.Signatures.Add(signature);
 				compileContext.Signatures.Add(signature);
 			}
@@ -191,6 +194,27 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			CompileContexts[applicationGuid] = compileContext;
 			RaiseAfterCompile(applicationGuid);
 			return storage == null || storage.GetMessages(category, PELTELOR.ElreVia.Core.Messages.Severity.Error | PELTELOR.ElreVia.Core.Messages.Severity.FatalError).Length == 0;
+		}
+
+		/// <summary>
+		/// The variables of the VAR_GLOBAL sections of a GVL's declaration, as the IEC parser reads them; a variable whose type is not an
+		/// elementary type is left out (the stand-in knows no other types).
+		/// </summary>
+		private IEnumerable<IVariable> GlobalVariables(string stDeclaration)
+		{
+			foreach (System.Text.RegularExpressions.Match section in System.Text.RegularExpressions.Regex.Matches(stDeclaration ?? string.Empty,
+				@"\bVAR_GLOBAL\b(?:\s+(?:CONSTANT|RETAIN|PERSISTENT)\b)*(.*?)\bEND_VAR\b", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+			{
+				ISequenceStatement list = ((IParser3)CreateParser(CreateScanner(section.Groups[1].Value, false, false, false, false))).ParseVariableDeclarationList() as ISequenceStatement;
+				foreach (IVariableDeclarationStatement declaration in list?.Statements.OfType<IVariableDeclarationStatement>() ?? Enumerable.Empty<IVariableDeclarationStatement>())
+				{
+					if (declaration.DeclaredType is ICompiledType type)
+					{
+						foreach (IVariableExpression name in declaration.VariableNames.OfType<IVariableExpression>())
+							yield return new HostVariable(name.Name, type);
+					}
+				}
+			}
 		}
 
 		/// <summary>

@@ -1,4 +1,4 @@
-// Stands in for the host framework's precompile context: the signatures of an application's objects as the stand-in's build gives them (names and object guids; the compiler is not rebuilt, so no declarations are read).
+// Stands in for the host framework's precompile context: the signatures of an application's objects as the stand-in's build gives them (names and object guids, and a GVL's declared variables; the compiler is not rebuilt).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -62,7 +62,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		public ISignature4[] GetAllSignaturesFlat() => Signatures.OfType<ISignature4>().ToArray();
 
 		/// <summary>
-		/// A scope over the signatures of the context; the stand-in reads no declarations, so no identifier or expression is known.
+		/// A scope over the signatures of the context and their variables.
 		/// </summary>
 		public IPrecompileScope CreatePrecompileScope(Guid objectGuid) => new HostPrecompileScope(this, objectGuid);
 
@@ -73,7 +73,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		/// </summary>
 		public ICompiledPOU GetCompiledPOU(Guid objectGuid) => null;
 
-		public IIdentifierInfo[] GetIdentifierInfo(Guid applicationGuid, string stExpression) => new IIdentifierInfo[0];
+		/// <summary>
+		/// The declared variables the expression names (as GVL.x or x), as the scope over the context's signatures finds them; any other
+		/// expression gives none.
+		/// </summary>
+		public IIdentifierInfo[] GetIdentifierInfo(Guid applicationGuid, string stExpression) => new HostPrecompileScope(this, Guid.Empty).GetIdentifierInfo(stExpression ?? string.Empty);
 
 		public IExpressionInfo GetExpressionInfo(Guid applicationGuid, string stExpression) => null;
 

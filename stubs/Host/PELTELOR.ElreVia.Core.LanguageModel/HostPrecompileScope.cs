@@ -1,5 +1,5 @@
 // Stands in for the host framework's precompile scope: what an application's precompile context declares, as the stand-in's build gives
-// it (the signatures of the application's objects by name, and the variables set on them); objects' own declarations are not read.
+// it (the signatures of the application's objects by name, and the variables set on them or read from a GVL's declaration).
 using System;
 using System.Linq;
 

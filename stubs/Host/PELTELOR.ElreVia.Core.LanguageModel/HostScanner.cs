@@ -116,6 +116,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 					case "[": return Operator.BracketL;
 					case "]": return Operator.BracketR;
 					case ",": return Operator.Comma;
+					case ".": return Operator.Dot;
 				}
 			}
 			string stPrefix = ((HostToken)token).Prefix;
