@@ -219,10 +219,12 @@ public class CANopenTests
     {
         StartNotifications();
         // The CAN notification checks the managers of the built application before the compile; distinct node ids give no message.
+        // An added device gets a free node id; the clash comes from setting it afterwards.
         foreach (var nodeIds in new[] { new[] { 2, 3 }, new[] { 2, 2 } })
             WithDevices(new[] { Plc, Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
-                Device(18, "Remote A", Connector(18, "child", NodeId(nodeIds[0]))), Device(18, "Remote B", Connector(18, "child", NodeId(nodeIds[1]))) }, (handle, devices) =>
+                Device(18, "Remote A", Connector(18, "child", NodeId(2))), Device(18, "Remote B", Connector(18, "child", NodeId(3))) }, (handle, devices) =>
             {
+                Assert.True(PELTELOR.ElreVia.DeviceEditorCANbus.CANConfigurationManager.Instance.SetNodeID(devices[4], (uint)nodeIds[1]));
                 ((HostLanguageModelManager)Get<ILanguageModelManager>()).Build(handle, Get<IEngine>().Projects.PrimaryProject.ActiveApplication);
                 var messages = Get<PELTELOR.ElreVia.Core.Messages.IMessageStorage>().GetMessages(PELTELOR.ElreVia.DeviceEditorCANbus.CANbusMessageCategory.Instance);
                 Assert.Equal(nodeIds[1] == 3 ? new string[0] : new[] { "Error Error node id double: Device3, Device4" }, messages.Select(m => m.Severity + " " + m.Text).ToArray());
@@ -303,6 +305,52 @@ public class CANopenTests
             Assert.Null(pdos.CreatePDO(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO, 1));
         }, new[] { -1, 0, 1 });
     }
+
+    [Fact]
+    public void BuildCheck_ReportsPdosOfTwoRemoteDevicesWithTheSameCobId_AnAddedDeviceGetsAFreeOne()
+    {
+        StartNotifications();
+        // Each device transmits its TPDO1 (16#1800); with node ids 2 and 3 both formulas give 16#182.
+        Func<string, string> eds = cobId =>
+        {
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".eds");
+            File.WriteAllText(path, "[DeviceInfo]\nVendorName=Maker\nProductName=Remote\nNrOfTXPDO=1\n[OptionalObjects]\nSupportedObjects=1\n1=0x1800\n[1800]\nParameterName=TPDO1\n" +
+                "ObjectType=0x9\nSubNumber=3\n" + EdsObject("1800sub0", "Count", "0x0005", "ro", "2") + EdsObject("1800sub1", "COB-ID", "0x0007", "rw", cobId) +
+                EdsObject("1800sub2", "Transmission type", "0x0005", "rw", "255"));
+            return path;
+        };
+        // The description may carry the PDO already (its COB-ID formula and communication parameter).
+        Func<int, string, bool, string> remote = (nodeId, cobId, withPdo) => WithPdoTypes(WithEds(Device(18, "Remote " + nodeId, Connector(18, "child", NodeId(nodeId) + (withPdo ?
+            "<Parameter ParameterId='25165825' type='std:STRING'><Attributes channel='none'/><Default>'" + cobId.Replace("0x", "16#") + "'</Default><Name>Formula</Name></Parameter>" +
+            "<Parameter ParameterId='25165824' type='localTypes:Struct_PDOCommunicationParameter'><Attributes channel='none'/><Default><Element name='COBID'>16#182</Element>" +
+            "<Element name='TransmissionType'>255</Element></Default><Name>TPDO1</Name></Parameter>" : ""))), eds(cobId)));
+        var config = PELTELOR.ElreVia.DeviceEditorCANbus.CANConfigurationManager.Instance;
+        foreach (bool withPdo in new[] { false, true })
+            WithDevices(new[] { Plc, Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
+                remote(2, "$NODEID+0x180", withPdo), remote(3, "$NODEID+0x17F", withPdo) }, (handle, devices) =>
+            {
+                // Where the description holds no PDO, the PDO manager makes it from the EDS and saves it into the device.
+                foreach (var device in withPdo ? new Guid[0] : devices.Skip(3))
+                {
+                    var meta = Get<IObjectManager>().GetObjectToModify(handle, device);
+                    var pdos = config.CreatePDOManager(meta);
+                    pdos.SavePDOs(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO, new[] { pdos.CreatePDO(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO, 0) });
+                    Get<IObjectManager>().SetObject(meta, true);
+                }
+                // Once added, the second device's clashing COB-ID is replaced by a free one.
+                var cobIds = devices.Skip(3).Select(device => config.CreatePDOManager(Get<IObjectManager>().GetObjectToRead(handle, device))
+                    .LoadPDOs(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO).Single().COBID).Select(cobId => cobId.CANID + " " + cobId.COBIDFormula).ToArray();
+                Assert.Equal(new[] { "386 $NODEID+16#180", withPdo ? "387 16#183" : "386 $NODEID+16#17F" }, cobIds);
+                ((HostLanguageModelManager)Get<ILanguageModelManager>()).Build(handle, Get<IEngine>().Projects.PrimaryProject.ActiveApplication);
+                var messages = Get<PELTELOR.ElreVia.Core.Messages.IMessageStorage>().GetMessages(PELTELOR.ElreVia.DeviceEditorCANbus.CANbusMessageCategory.Instance);
+                Assert.Equal(withPdo ? new string[0] : new[] { "Error Error double cob id: Device3 PDO 16#1800, Device4 PDO 16#1800" }, messages.Select(m => m.Severity + " " + m.Text).ToArray());
+            }, new[] { -1, 0, 1, 2, 2 });
+    }
+
+    // The local types of a remote device's PDO communication parameter.
+    private static string WithPdoTypes(string description) => description.Replace("</Types>", Struct("Struct_PDOParameterAvailable", "PDOInhibitTimeAvailable:BOOL PDOEventTimerAvailable:BOOL") +
+        Struct("Struct_PDOCommunicationParameter", "COBID:UDINT TransmissionType:USINT EventTimer:UINT InhibitTime:UINT").Replace("</StructType>",
+        "<Component identifier='PDOParameterAvailable' type='localTypes:Struct_PDOParameterAvailable'/></StructType>") + "</Types>");
 
     private static bool s_bStarted;
 

@@ -5,17 +5,37 @@ using System.Linq;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public class HostConverterToIEC : IConverterToIEC4
+	public class HostConverterToIEC : IConverterToIEC4, IConverterToIEC2
 	{
+		private readonly bool _bTyped = true;
+
+		private readonly DisplayMode _displayMode = DisplayMode.Decimal;
+
+		public HostConverterToIEC()
+		{
+		}
+
 		/// <summary>
-		/// An integer literal of the type, such as "BYTE#12".
+		/// A converter as the language model hands it out: typed integer literals carry their type; the display mode
+		/// Hexadecimal writes plain "16#" literals, HexadecimalIEC typed ones.
+		/// </summary>
+		public HostConverterToIEC(bool hexadecimalValues, bool typed, DisplayMode displayMode)
+		{
+			_bTyped = typed;
+			_displayMode = displayMode;
+		}
+
+		/// <summary>
+		/// An integer literal of the type, such as "BYTE#12"; "16#C" or "BYTE#16#C" in a hexadecimal display mode.
 		/// </summary>
 		public string GetInteger(object value, TypeClass typeClass)
 		{
 			// The type class's IEC name is its shortest "T_" name (T_BYTE rather than T_UINT8).
 			string stType = Enum.GetNames(typeof(TypeClass)).Where(name => name.StartsWith("T_") && Enum.Parse(typeof(TypeClass), name).Equals(typeClass))
 				.OrderBy(name => name.Length).Select(name => name.Substring(2)).FirstOrDefault() ?? typeClass.ToString();
-			return stType + "#" + Convert.ToString(value, CultureInfo.InvariantCulture);
+			bool bHex = (_displayMode == DisplayMode.Hexadecimal || _displayMode == DisplayMode.HexadecimalIEC) && value != null && Type.GetTypeCode(value.GetType()) >= TypeCode.SByte && Type.GetTypeCode(value.GetType()) <= TypeCode.UInt64;
+			string stValue = bHex ? "16#" + ((IFormattable)value).ToString("X", CultureInfo.InvariantCulture) : Convert.ToString(value, CultureInfo.InvariantCulture);
+			return _bTyped && (!bHex || _displayMode == DisplayMode.HexadecimalIEC) ? stType + "#" + stValue : stValue;
 		}
 
 		/// <summary>

@@ -329,7 +329,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			return data;
 		}
 
-		public IConverterToIEC GetConverterToIEC(bool hexadecimalValues, bool typed, DisplayMode displayMode) => new HostConverterToIEC();
+		public IConverterToIEC GetConverterToIEC(bool hexadecimalValues, bool typed, DisplayMode displayMode) => new HostConverterToIEC(hexadecimalValues, typed, displayMode);
 
 		/// <summary>
 		/// The stand-in compiles no application: an expression refers to a variable only where its compile context (a HostCompileContext set on the stand-in) says so.

@@ -937,7 +937,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 
 												if (remoteDeviceToSetConnector != null)
 												{
-													string cobIdSuggestionToString = converter.GetInteger(cobId, TypeClass.DWord);
+													string cobIdSuggestionToString = converter.GetInteger(cobId.CobId, TypeClass.DWord);
 
 													// PDO parameters use the communication index times
 													// 0x1000 as id; the parameter at offset + 1 stores
