@@ -610,6 +610,47 @@ namespace Product.Tests
 			});
 		}
 
+		// A box typed as a function block gets the block's inputs and outputs, which the build reads
+		// from its declaration; "reset pins" gives them back after pins were renamed.
+		[Fact]
+		public void ResetPins_GivesABoxThePinsOfItsFunctionBlock()
+		{
+			WithThreeBoxes((cfc, body, boxes) =>
+			{
+				var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
+				IObjectManager objects = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+				int handle = ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects.PrimaryProject.Handle;
+				IDeviceIdentification ident = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository>().CreateDeviceIdentification(4096, "PLC-002", "1.0.0.0");
+				Guid app = objects.AddObject(handle, objects.AddObject(handle, Guid.Empty, Guid.NewGuid(), new HostDeviceObject(ident), "PLC", -1), Guid.NewGuid(), new HostApplicationObject(), "App", -1);
+				var factory = ComponentManager.Singleton.CreateInstance<IObjectFactory>(new Guid("{39c4ed2b-903c-464c-9041-7df4ecee9609}"));
+				IObject fb = factory.Create("", "{8C4F2A7D-1E9B-4D36-A5C0-7B3E9D1F6A82}", "", "FUNCTION_BLOCK FB_Pins\nVAR_INPUT\n\tIn1 : INT;\n\tIn2 : BOOL;\nEND_VAR\nVAR_OUTPUT\n\tOut1 : INT;\nEND_VAR\nVAR\n\tn : INT;\nEND_VAR", "FUNCTION_BLOCK");
+				objects.AddObject(handle, app, Guid.NewGuid(), fb, "FB_Pins", -1);
+				try
+				{
+					Assert.True(languageModel.Build(handle, app));
+					Func<string[]> pins = () =>
+					{
+						var box = (ICFCElement)body.Find(boxes[0].Id);
+						return box.Texts.Cast<ICFCText>().Take(box.Inputs.Count + box.Outputs.Count).Select(text => text.Text).ToArray();
+					};
+					cfc.GetViewModel().ChangeText(boxes[0].Id, false, "FB_Pins", true);
+					Assert.Equal(new[] { "In1", "In2", "Out1" }, pins());
+
+					cfc.GetViewModel().ChangeText(boxes[0].Id, 0, true, "Gone", true);
+					cfc.GetViewModel().ChangeText(boxes[0].Id, 0, false, "Old", true);
+					Assert.Equal(new[] { "Gone", "In2", "Old" }, pins());
+					Select(cfc, body.Find(boxes[0].Id));
+					Run(cfc, "cfc", "resetpins");
+					Assert.Equal(new[] { "In1", "In2", "Out1" }, pins());
+				}
+				finally
+				{
+					languageModel.PrecompileContexts.Remove(app);
+					languageModel.CompileContexts.Remove(app);
+				}
+			});
+		}
+
 		// The watch box that the editor's inline monitoring shows for an item.
 		private static WatchBox WatchBoxOf(CFCEditor cfc, ICFCItem item)
 		{

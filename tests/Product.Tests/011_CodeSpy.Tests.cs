@@ -214,6 +214,41 @@ namespace Product.Tests
 		}
 
 		[Fact]
+		public void CallstackView_ShowsThePOUsOfTheStoppedApplicationsCallStack()
+		{
+			InCodeSpy(1113, (controller, frame) =>
+			{
+				var project = Engine.Projects.PrimaryProject;
+				var online = (PELTELOR.ElreVia.Core.Online.HostOnlineApplication)ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.Online.IOnlineManager>().GetApplication(project.ActiveApplication);
+				online.Login();
+				online.AreaStartAddresses[0] = 0x10000;
+				online.CallStackEntries.Add(new PELTELOR.ElreVia.Core.Online.HostCallStackEntry { LocationPOU = new DataLocation { Area = 0, Offset = 0x110 } });
+				online.CallStackEntries.Add(new PELTELOR.ElreVia.Core.Online.HostCallStackEntry { LocationPOU = new DataLocation { Area = 0, Offset = 0x20 } });
+				try
+				{
+					Call(controller, "LanguageModelNodeSelected", Node(controller, CodeSpyString("NodeCompiledApplicationSet") + "/Application"));
+					Call(controller, "Callstack");
+					object callstack = Field(frame.ActiveView, "_callstackViewListener");
+					Assert.Equal("0x10000", ((System.Windows.Forms.TextBox)Field(frame.ActiveView, "_tbAreaStart")).Text);
+					// The frames' addresses, typed into the view's rows as the user copies them from the controller's call stack.
+					foreach (var entry in online.CallStackEntries)
+					{
+						Call(callstack, "AddRow");
+						var rows = ((PELTELOR.ElreVia.Controls.Controls.ITreeTableModel)Field(callstack, "_tableModel")).Sentinel;
+						((PELTELOR.ElreVia.Controls.Controls.ITreeTableNode)rows.GetChild(rows.ChildCount - 1)).SetValue(0, "0x" + (0x10000 + entry.LocationPOU.Offset).ToString("X"));
+					}
+					var model = ((PELTELOR.ElreVia.Controls.Controls.ITreeTableModel)Field(callstack, "_tableModel")).Sentinel;
+					var pous = ((HostCompileContext)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>().GetCompileContext(project.ActiveApplication)).AllPOUs;
+					Assert.Equal(new[] { pous[1].Name + " 0x10", pous[0].Name + " 0x20" }, Enumerable.Range(0, model.ChildCount).Select(i => model.GetChild(i).GetValue(1) + " " + model.GetChild(i).GetValue(2)));
+				}
+				finally
+				{
+					online.Logout();
+				}
+			});
+		}
+
+		[Fact]
 		public void CompiledApplicationDetails_CountTheApplicationsPOUs()
 		{
 			InCodeSpy(1106, (controller, frame) =>

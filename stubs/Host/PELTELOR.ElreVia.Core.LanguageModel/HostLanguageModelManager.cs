@@ -149,8 +149,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		}
 
 		/// <summary>
+		/// The size in bytes that the build gives each POU's body in the code area.
+		/// </summary>
+		public const int NominalCodeSize = 0x100;
+
+		/// <summary>
 		/// Builds the application as far as the stand-in can: with the compiler version to use (the options' one when none is set),
-		/// the precompile and compile contexts get a signature for each object below the application (a GVL's with its declared variables)
+		/// the precompile and compile contexts get a signature for each object below the application (a GVL's or POU's with its declared variables)
 		/// and the list of the devices' diagnostic instances, between BeforeCompile and AfterCompile.
 		/// The build messages of earlier builds are cleared. True when the build gives no error.
 		/// </summary>
@@ -174,8 +179,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 					objects.Push(subObjectGuid);
 				bool bGVL = typeof(PELTELOR.ElreVia.GVLObject.IGVLObject).IsAssignableFrom(stub.ObjectType);
 				HostSignature signature = new HostSignature(precompileContext.Signatures.Count + 1, stub.Name, bGVL ? Operator.GVL : Operator.NONE) { ObjectGuid = stub.ObjectGuid, LibraryPath = string.Empty };
-				if (bGVL)
-					signature.Variables.AddRange(GlobalVariables((objectManager.GetObjectToRead(nProjectHandle, stub.ObjectGuid).Object as HostTextObject)?.DeclarationText));
+				if (typeof(HostTextObject).IsAssignableFrom(stub.ObjectType))
+					signature.Variables.AddRange(DeclaredVariables((objectManager.GetObjectToRead(nProjectHandle, stub.ObjectGuid).Object as HostTextObject)?.DeclarationText, bGVL));
 				precompileContext.Signatures.Add(signature);
 				compileContext.Signatures.Add(signature);
 			}
@@ -185,9 +190,17 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 				precompileContext.Signatures.Add(ioConfig);
 				compileContext.Signatures.Add(ioConfig);
 			}
-			// The stand-in makes no machine code: each POU gets an empty body in the code area.
+			// The stand-in makes no machine code: each POU gets a body of a nominal size, laid out one after another in the code area,
+			// which the data manager gives as the code segment.
+			int nCodeSize = 0;
 			foreach (ISignature signature in compileContext.Signatures)
-				compileContext.CompiledPOUs.Add(new HostCompiledPOU(signature.OrgName, signature.Id, 0, 0, 0));
+			{
+				compileContext.CompiledPOUs.Add(new HostCompiledPOU(signature.OrgName, signature.Id, 0, nCodeSize, NominalCodeSize));
+				nCodeSize += NominalCodeSize;
+			}
+			HostDataManager dataManager = new HostDataManager();
+			dataManager.Segments.Add(new HostDataSegment { Flags = DataSegmentFlags.F_CODE, Area = 0, Size = nCodeSize });
+			compileContext.DataManager = dataManager;
 			PrecompileContexts[applicationGuid] = precompileContext;
 
 			RaiseBeforeCompile(applicationGuid);
@@ -197,21 +210,39 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		}
 
 		/// <summary>
-		/// The variables of the VAR_GLOBAL sections of a GVL's declaration, as the IEC parser reads them; a variable whose type is not an
-		/// elementary type is left out (the stand-in knows no other types).
+		/// The flags a variable gets from the section that declares it; a global variable gets none.
 		/// </summary>
-		private IEnumerable<IVariable> GlobalVariables(string stDeclaration)
+		private static readonly Dictionary<string, VarFlag[]> SectionFlags = new Dictionary<string, VarFlag[]>(StringComparer.OrdinalIgnoreCase)
+		{
+			{ "VAR_GLOBAL", new VarFlag[0] },
+			{ "VAR_INPUT", new[] { VarFlag.Input, VarFlag.IsInput } },
+			{ "VAR_OUTPUT", new[] { VarFlag.Output, VarFlag.IsOutput } },
+			{ "VAR_IN_OUT", new[] { VarFlag.InOut, VarFlag.IsInOut } },
+			{ "VAR", new[] { VarFlag.Local } }
+		};
+
+		/// <summary>
+		/// The variables of the VAR_GLOBAL sections of a GVL's declaration, or of the VAR_INPUT, VAR_OUTPUT, VAR_IN_OUT and VAR sections
+		/// of a POU's, as the IEC parser reads them; a variable whose type is not an elementary type is left out (the stand-in knows no
+		/// other types).
+		/// </summary>
+		private IEnumerable<IVariable> DeclaredVariables(string stDeclaration, bool bGVL)
 		{
 			foreach (System.Text.RegularExpressions.Match section in System.Text.RegularExpressions.Regex.Matches(stDeclaration ?? string.Empty,
-				@"\bVAR_GLOBAL\b(?:\s+(?:CONSTANT|RETAIN|PERSISTENT)\b)*(.*?)\bEND_VAR\b", System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+				(bGVL ? @"\b(VAR_GLOBAL)\b" : @"\b(VAR_INPUT|VAR_OUTPUT|VAR_IN_OUT|VAR)\b") + @"(?:\s+(?:CONSTANT|RETAIN|PERSISTENT)\b)*(.*?)\bEND_VAR\b",
+				System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase))
 			{
-				ISequenceStatement list = ((IParser3)CreateParser(CreateScanner(section.Groups[1].Value, false, false, false, false))).ParseVariableDeclarationList() as ISequenceStatement;
+				ISequenceStatement list = ((IParser3)CreateParser(CreateScanner(section.Groups[2].Value, false, false, false, false))).ParseVariableDeclarationList() as ISequenceStatement;
 				foreach (IVariableDeclarationStatement declaration in list?.Statements.OfType<IVariableDeclarationStatement>() ?? Enumerable.Empty<IVariableDeclarationStatement>())
 				{
 					if (declaration.DeclaredType is ICompiledType type)
 					{
 						foreach (IVariableExpression name in declaration.VariableNames.OfType<IVariableExpression>())
-							yield return new HostVariable(name.Name, type);
+						{
+							HostVariable variable = new HostVariable(name.Name, type);
+							variable.Flags.UnionWith(SectionFlags[section.Groups[1].Value]);
+							yield return variable;
+						}
 					}
 				}
 			}

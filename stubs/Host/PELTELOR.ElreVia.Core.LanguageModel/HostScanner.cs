@@ -119,9 +119,17 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 					case ".": return Operator.Dot;
 				}
 			}
+			if (token.Type == TokenType.Identifier)
+				return Array.IndexOf(s_operatorNames, GetTokenText(token).ToUpperInvariant()) >= 0 ? (Operator)Enum.Parse(typeof(Operator), GetTokenText(token).ToUpperInvariant()) : Operator.Standard;
 			string stPrefix = ((HostToken)token).Prefix;
 			return stPrefix != null && Enum.TryParse(stPrefix, true, out op) ? op : Operator.None;
 		}
+
+		/// <summary>
+		/// The IEC operators that an identifier names; any other identifier is a standard name (of a POU, variable or type).
+		/// </summary>
+		private static readonly string[] s_operatorNames = { "ADD", "SUB", "MUL", "DIV", "MOD", "EXPT", "AND", "OR", "XOR", "NOT", "SHL", "SHR", "ROL", "ROR",
+			"SEL", "MAX", "MIN", "LIMIT", "MUX", "GT", "GE", "EQ", "NE", "LE", "LT", "ABS", "SQRT", "LN", "LOG", "EXP", "SIN", "COS", "TAN", "ASIN", "ACOS", "ATAN" };
 
 		/// <summary>
 		/// The two types a conversion function names (INT_TO_REAL: INT and REAL); None for a name that is no conversion.

@@ -71,11 +71,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		public IVariable[] AllInputs => Inputs;
 
-		public IVariable[] Inputs => new IVariable[0];
+		public IVariable[] Inputs => Variables.Where(variable => variable.GetFlag(VarFlag.Input)).ToArray();
 
-		public IVariable[] Outputs => new IVariable[0];
+		public IVariable[] Outputs => Variables.Where(variable => variable.GetFlag(VarFlag.Output)).ToArray();
 
-		public IVariable[] InOuts => new IVariable[0];
+		public IVariable[] InOuts => Variables.Where(variable => variable.GetFlag(VarFlag.InOut)).ToArray();
 
 		public IVariable[] Statics => new IVariable[0];
 

@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public class HostVariable : IVariable
+	public class HostVariable : IVariable2
 	{
 		public HostVariable(string stName, ICompiledType type)
 		{
@@ -49,6 +49,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			return AttributeValues.TryGetValue(stAttribute, out stValue) ? stValue : null;
 		}
 
-		public bool GetFlag(VarFlag flag) => false;
+		/// <summary>
+		/// The flags of the section that declares the variable (e.g. Input and IsInput for VAR_INPUT); none for a global variable.
+		/// </summary>
+		public HashSet<VarFlag> Flags { get; } = new HashSet<VarFlag>();
+
+		public bool GetFlag(VarFlag flag) => Flags.Contains(flag);
+
+		public bool HasFlag(VarFlag flag) => GetFlag(flag);
 	}
 }
