@@ -365,6 +365,94 @@ public class CANopenTests
         }
     }
 
+    // Answers the first dialog of the kind given that the code shows (modally) and closes it with the result given.
+    private static System.Windows.Forms.Timer Answer<TForm>(Action<TForm> answer, DialogResult result = DialogResult.OK) where TForm : Form
+    {
+        var timer = new System.Windows.Forms.Timer { Interval = 50 };
+        timer.Tick += (sender, e) =>
+        {
+            var dialog = Application.OpenForms.OfType<TForm>().FirstOrDefault();
+            if (dialog != null)
+            {
+                timer.Stop();
+                answer(dialog);
+                dialog.DialogResult = result;
+            }
+        };
+        timer.Start();
+        return timer;
+    }
+
+    private static void Click(Control control, string toolStrip, string button) =>
+        control.Controls.Find(toolStrip, true).OfType<ToolStrip>().Single().Items[button].PerformClick();
+
+    [Fact]
+    public void PdoPage_AddsATransmitPdoAndMapsAnObjectOfTheDictionaryIntoIt()
+    {
+        WithDevices(new[] { Device(17, "Local Device", Connector(17, "child", ConfigVersion353)) }, (handle, devices) =>
+        {
+            var frame = Open(handle, devices[0]);
+            using (var form = new Form())
+            {
+                form.Controls.Add(frame.Control);
+                form.Show();
+                frame.Reload();
+                var od = frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter.OD;
+                var speed = od.AddSimpleObject("Speed", 0x2000, ObjectTypes.VAR, DataTypes.UNSIGNED16, AccessTypes.ACCESS_RW, ObjectOwner.User);
+                // The page fills its lists when the frame shows its tab.
+                ((TabControl)frame.Control).SelectedIndex = 2;
+                var tpdos = frame.Pages[2].Control.Controls.Find("_TPDOEditor", true).Single();
+                var rows = (ListView)tpdos.Controls.Find("_PDOView", true).Single();
+                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.PDO.AddPDOForm>(dialog => dialog.Controls.OfType<ListView>().Single().Items
+                    .Cast<ListViewItem>().First(item => ((PDOObject)item.Tag).uiIndex == 0x1801).Checked = true))
+                    Click(tpdos, "_toolStrip", "_btAddPDO");
+                // The added PDO is selected; the mapping dialog lists the dictionary's mappable objects.
+                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.PDO.AddPDOMappingForm>(dialog => dialog.SelectObjects(new System.Collections.Generic.List<IODObject> { speed })))
+                    Click(tpdos, "_toolStrip", "_btAddMapping");
+                Assert.Equal(new[] { "16#1801: Transmit PDO Communication Parameter", "Speed" }, rows.Items.Cast<ListViewItem>().Select(row => row.Text).ToArray());
+                Assert.Equal(new[] { "0x01", "0x20000010" }, new[] { od.GetObject(0x1A01, 0), od.GetObject(0x1A01, 1) }.Select(obj => ((ISimpleObject)obj).DefaultValue).ToArray());
+            }
+        });
+    }
+
+    [Fact]
+    public void ObjectDictionaryPage_AddsAnObjectClonesItAndAsksBeforeReplacingOne()
+    {
+        WithDevices(new[] { Device(17, "Local Device", Connector(17, "child", ConfigVersion353)) }, (handle, devices) =>
+        {
+            var frame = Open(handle, devices[0]);
+            using (var form = new Form())
+            {
+                form.Controls.Add(frame.Control);
+                form.Show();
+                frame.Reload();
+                var od = frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter.OD;
+                ((TabControl)frame.Control).SelectedIndex = 1;
+                var view = (PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.ODView)frame.Pages[1].Control.Controls.Find("_ODView", true).Single();
+                // The add dialog stays open; it adds an object at the index typed in.
+                Click(view, "toolStrip1", "_btAddObject");
+                var add = Application.OpenForms.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.FormAddODObject>().Single();
+                ((NumericUpDown)add.Controls.Find("_numIndex", true).Single()).Value = 0x2000;
+                ((Button)add.Controls.Find("_btAdd", true).Single()).PerformClick();
+                add.Close();
+                Assert.Equal(ObjectOwner.User, od.GetObject(0x2000).Owner);
+                // The selected object is cloned to the next two indices.
+                view.SelectObject(0x2000, -1);
+                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.FormCloneObject>(dialog => ((NumericUpDown)dialog.Controls.Find("_numCount", true).Single()).Value = 2))
+                    Click(view, "toolStrip1", "_btClone");
+                Assert.Equal(new uint[] { 0x2000, 0x2001, 0x2002 }, od.Where(obj => obj.Index >= 0x2000).Select(obj => obj.Index).ToArray());
+                // Cloning onto an index in use asks first; declined, the object there stays.
+                od.GetObject(0x2001).Owner = ObjectOwner.EDS;
+                string question = null;
+                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.FormCloneObject>(dialog => { }))
+                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.FormConflictedObject>(dialog => question = dialog.Controls.Find("_lbMessageLabel", true).Single().Text, DialogResult.No))
+                    Click(view, "toolStrip1", "_btClone");
+                Assert.Equal("Object replacing question", question);
+                Assert.Equal(ObjectOwner.EDS, od.GetObject(0x2001).Owner);
+            }
+        });
+    }
+
     [Fact]
     public void EdsImport_AnAddedLocalDeviceTakesTheObjectsOfItsEdsFile()
     {
@@ -396,5 +484,161 @@ public class CANopenTests
                 var max = (ISimpleObject)od.GetObject(0x2100, 1);
                 Assert.Equal(new object[] { "Max", DataTypes.UNSIGNED32, "0x64" }, new object[] { max.ParameterName, max.DataType, max.DefaultValue });
             });
+    }
+
+    private static void Press(Control page, string button) =>
+        typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(page.Controls.Find(button, true).Single(), new object[] { EventArgs.Empty });
+
+    [Fact]
+    public void StatusPageOnlineServices_ReadAndWriteSdosAndSendNmtToTheNodeWhileLoggedIn()
+    {
+        const string expert = "<Parameter ParameterId='512' type='std:BOOL'><Attributes channel='none'/><Default>TRUE</Default><Name>Expert</Name></Parameter>";
+        WithDevices(new[] { Plc, Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
+            Device(18, "Remote", Connector(18, "child", NodeId(5)) + Connector(18, "parent", expert, 2)) }, (handle, devices) =>
+        {
+            // The manager came in as a DTM (the host's FDT import marks it so).
+            var manager = Get<IObjectManager>().GetObjectToModify(handle, devices[2]);
+            ((IDeviceObject)manager.Object).Attributes["dtmType"] = "Device";
+            ((IDeviceObject)manager.Object).Attributes["dtmProgID"] = "Maker.Dtm";
+            Get<IObjectManager>().SetObject(manager, true, null);
+            var device = (IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, devices[3]).Object;
+            var connector = device.Connectors.Cast<IConnector>().First(c => c.ConnectorRole == ConnectorRole.Child);
+            byte node = byte.Parse(connector.HostParameterSet.GetParameter(1).Value);
+            var status = ComponentManager.Singleton.CreateInstance<IStatusPageAdditionalControlFactory>(new Guid("{0396FBEA-8532-4312-B4CC-C05BBB1D6229}"));
+            Assert.True(status.GetMatch(device, connector));
+            var control = status.GetAddtionalControl(device, connector);
+            var frame = Open(handle, devices[3]);
+            control.ConnectorEditorFrame = frame;
+            using (var form = new Form())
+            {
+                form.Controls.Add(frame.Control);
+                form.Show();
+                frame.Reload();
+                var page = control.GetControl();
+                form.Controls.Add(page);
+                var result = page.Controls.Find("_tbSDOResult", true).Single();
+                Func<string, PELTELOR.ElreVia.CANopenCommon.Controls.NumericalHexControl> field = name => page.Controls.Find(name, true).OfType<PELTELOR.ElreVia.CANopenCommon.Controls.NumericalHexControl>().Single();
+                var nodes = ((PELTELOR.ElreVia.Core.Online.HostOnlineDevice)Get<PELTELOR.ElreVia.Core.Online.IOnlineManager>().GetOnlineDevice(devices[0])).CANopenNodes;
+                nodes.SetObject(node, 0x1018, 1, BitConverter.GetBytes(0x2A1u));
+                field("_numSdoIndex").Value = 0x1018;
+                field("_numSdoSubIndex").Value = 1;
+                var engine = (HostEngine)Get<IEngine>();
+                var oldFrame = engine.Frame;
+                engine.Frame = oldFrame ?? new PELTELOR.ElreVia.Core.Views.HostFrame();
+                var app = (PELTELOR.ElreVia.Core.Online.HostOnlineApplication)Get<PELTELOR.ElreVia.Core.Online.IOnlineManager>().GetApplication(Get<IEngine>().Projects.PrimaryProject.ActiveApplication);
+                try
+                {
+                    // Offline the controller doesn't answer.
+                    Press(page, "_btReadSdo");
+                    Assert.Equal("", result.Text);
+                    ((ICommandManager2)Get<IEngine>().CommandManager).ExecuteCommand(new Guid("{FE09B175-5F71-413a-B5ED-253520184B64}"), "Device0.Application");
+                    Press(page, "_btReadSdo");
+                    Assert.Equal("673= 16#2A1", result.Text);
+                    field("_numSdoIndex").Value = 0x2000;
+                    field("_numSdoSubIndex").Value = 0;
+                    field("_numBitLength").Value = 16;
+                    field("_numSdoDataHex").Value = 0x1234;
+                    Press(page, "_btWriteSdo");
+                    Assert.Equal(new byte[] { 0x34, 0x12 }, nodes.GetObject(node, 0x2000, 0));
+                    Press(page, "_btReadSdo");
+                    Assert.Equal("4660= 16#1234", result.Text);
+                    // An object the node lacks gives its abort code.
+                    field("_numSdoIndex").Value = 0x3000;
+                    Press(page, "_btReadSdo");
+                    Assert.Contains("6020000", result.Text);
+                    Press(page, "_btStop");
+                    Assert.Equal(1, nodes.NmtCommands[node]);
+                    Press(page, "_btStart");
+                    Assert.Equal(0, nodes.NmtCommands[node]);
+                }
+                finally
+                {
+                    app.Logout();
+                    engine.Frame = oldFrame;
+                }
+            }
+        }, new[] { -1, 0, 1, 2 });
+    }
+
+    [Fact]
+    public void BusScan_FindsTheNodesThatTellTheirIdentityAndAddsOneWithItsNodeId()
+    {
+        WithDevices(new[] { Plc, Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
+            Device(18, "1A_2B_1", Connector(18, "child", NodeId(2))) }, (handle, devices) =>
+        {
+            var nodes = ((PELTELOR.ElreVia.Core.Online.HostOnlineDevice)Get<PELTELOR.ElreVia.Core.Online.IOnlineManager>().GetOnlineDevice(devices[0])).CANopenNodes;
+            nodes.SetObject(7, 0x1018, 1, BitConverter.GetBytes(0x1Au));
+            nodes.SetObject(7, 0x1018, 2, BitConverter.GetBytes(0x2Bu));
+            nodes.SetObject(9, 0x1018, 1, BitConverter.GetBytes(0x99u));
+            StartNotifications();
+            var scan = new PELTELOR.ElreVia.DeviceScan.HostDeviceScan(handle, devices[2]);
+            Assert.Equal("CANopenDeviceScannerFactory", scan.Factory.GetType().Name);
+            // Offline the bus is not reached.
+            Assert.Empty(scan.Scan());
+            ((ICommandManager2)Get<IEngine>().CommandManager).ExecuteCommand(new Guid("{FE09B175-5F71-413a-B5ED-253520184B64}"), "Device0.Application");
+            var app = (PELTELOR.ElreVia.Core.Online.HostOnlineApplication)Get<PELTELOR.ElreVia.Core.Online.IOnlineManager>().GetApplication(Get<IEngine>().Projects.PrimaryProject.ActiveApplication);
+            try
+            {
+                var found = scan.Scan();
+                Assert.Equal(new[] { "_1A_2B_1", "Device not found" }, found.Select(d => d.DeviceName).ToArray());
+                Assert.Equal(new[] { false, true }, found.Select(d => d.DeviceError).ToArray());
+                Guid added = scan.CopyToProject(found[0], devices[2]);
+                var connector = ((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, added).Object).Connectors.Cast<IConnector>().Single();
+                Assert.Equal("7", connector.HostParameterSet.GetParameter(1).Value);
+            }
+            finally
+            {
+                app.Logout();
+            }
+        }, new[] { -1, 0, 1, 2 });
+    }
+
+    // A DTM (not rebuilt) that keeps the answers its communication sends it.
+    private class Dtm : PELTELOR.ElreVia.FdtCommunicationManager.IFdtComServiceCallback
+    {
+        public readonly System.Collections.Concurrent.BlockingCollection<string> Answers = new System.Collections.Concurrent.BlockingCollection<string>();
+        public void ConnectResponse(string invokeId, string response) => Answers.Add(response);
+        public void DisconnectResponse(string invokeId, string response) => Answers.Add(response);
+        public void TransactionResponse(string invokeId, string response) => Answers.Add(response);
+        public void TransactionAbort(string communicationReference) => Answers.Add("abort");
+    }
+
+    [Fact]
+    public void FdtService_ConnectsADtmThroughTheManagerAndAnswersItsSdoUploadFromTheNode()
+    {
+        WithDevices(new[] { Plc, Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))) }, (handle, devices) =>
+        {
+            var nodes = ((PELTELOR.ElreVia.Core.Online.HostOnlineDevice)Get<PELTELOR.ElreVia.Core.Online.IOnlineManager>().GetOnlineDevice(devices[0])).CANopenNodes;
+            nodes.SetObject(7, 0x1018, 1, BitConverter.GetBytes(0x2A1u));
+            ((ICommandManager2)Get<IEngine>().CommandManager).ExecuteCommand(new Guid("{FE09B175-5F71-413a-B5ED-253520184B64}"), "Device0.Application");
+            var app = (PELTELOR.ElreVia.Core.Online.HostOnlineApplication)Get<PELTELOR.ElreVia.Core.Online.IOnlineManager>().GetApplication(Get<IEngine>().Projects.PrimaryProject.ActiveApplication);
+            try
+            {
+                var dtm = new Dtm();
+                var manager = (IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, devices[2]).Object;
+                var service = PELTELOR.ElreVia.FdtCommunicationManager.HostFdtCommunicationManager.Connect(manager, dtm, Guid.NewGuid().ToString(), "<FDT><ConnectRequest nodeID='7'/></FDT>");
+                Assert.Equal("CANopenFDTService", service.GetType().Name);
+                string answer;
+                Assert.True(dtm.Answers.TryTake(out answer, 5000));
+                Assert.Contains("<ConnectResponse communicationReference=", answer);
+                Assert.True(service.TransactionRequest(Guid.NewGuid().ToString(), "<FDT xmlns:fdt='x'><SDOUploadRequest fdt:nodeId='7' index='4120' subIndex='1'/></FDT>"));
+                Assert.True(dtm.Answers.TryTake(out answer, 5000));
+                Assert.Contains("<SDOUploadResponse ", answer);
+                Assert.Contains("<fdt:CommunicationData byteArray=\"A1020000\" />", answer);
+                // A value longer than one packet (255 bytes) goes in several and comes back whole.
+                string hex = string.Concat(Enumerable.Range(0, 300).Select(i => (i % 256).ToString("X2")));
+                Assert.True(service.TransactionRequest(Guid.NewGuid().ToString(), "<FDT xmlns:fdt='x'><SDODownloadRequest fdt:nodeId='7' index='8192' subIndex='0'><fdt:CommunicationData byteArray='" + hex + "'/></SDODownloadRequest></FDT>"));
+                Assert.True(dtm.Answers.TryTake(out answer, 5000));
+                Assert.Contains("<SDODownloadResponse ", answer);
+                Assert.Equal(300, nodes.GetObject(7, 0x2000, 0).Length);
+                Assert.True(service.TransactionRequest(Guid.NewGuid().ToString(), "<FDT xmlns:fdt='x'><SDOUploadRequest fdt:nodeId='7' index='8192' subIndex='0'/></FDT>"));
+                Assert.True(dtm.Answers.TryTake(out answer, 5000));
+                Assert.Contains("byteArray=\"" + hex + "\"", answer);
+            }
+            finally
+            {
+                app.Logout();
+            }
+        }, new[] { -1, 0, 1 });
     }
 }

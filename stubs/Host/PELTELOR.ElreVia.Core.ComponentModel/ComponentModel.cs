@@ -38,7 +38,9 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
 				foreach (PropertyInfo property in t.GetProperties(flags | BindingFlags.DeclaredOnly))
 				{
 					InjectionAttribute attr = (InjectionAttribute)Attribute.GetCustomAttribute(property, typeof(InjectionAttribute), true);
-					if (attr != null)
+					if (attr is InjectSingleTypeInformationAttribute)
+						property.SetValue(obj, TypeInformation(t, property.Name), null);
+					else if (attr != null)
 						property.SetValue(obj, CreateProvider(attr, property.PropertyType, property.Name), null);
 				}
 				foreach (FieldInfo field in t.GetFields(flags | BindingFlags.DeclaredOnly))
@@ -64,6 +66,23 @@ namespace PELTELOR.ElreVia.Core.ComponentModel
 			}
 			Type serviceType = providerType.GetGenericArguments()[0];
 			return Activator.CreateInstance(typeof(Provider<>).MakeGenericType(serviceType), attr, serviceType, name);
+		}
+
+		/// <summary>
+		/// A type-information slot ("XTypeInfo") tells the type that the provider slot beside it ("XProvider") creates; its type is
+		/// null when no component implements that service.
+		/// </summary>
+		private static ISpecificTypeInformation TypeInformation(Type owner, string name)
+		{
+			string stem = name.EndsWith("TypeInfo") ? name.Substring(0, name.Length - "TypeInfo".Length) : name;
+			PropertyInfo provider = owner.GetProperty(stem + "Provider", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			Type serviceType = provider != null && provider.PropertyType.IsGenericType ? provider.PropertyType.GetGenericArguments()[0] : null;
+			return new SpecificTypeInformation { Type = serviceType == null ? null : ComponentManager.Singleton.FindImplementations(serviceType).FirstOrDefault() };
+		}
+
+		private class SpecificTypeInformation : ISpecificTypeInformation
+		{
+			public Type Type { get; set; }
 		}
 
 		private class FrameFormProxy : IWinFormWrapperProxy

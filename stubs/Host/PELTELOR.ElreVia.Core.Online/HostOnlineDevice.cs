@@ -41,6 +41,11 @@ namespace PELTELOR.ElreVia.Core.Online
 		public HostEtherCATBus EtherCATBus { get; set; }
 
 		/// <summary>
+		/// The CANopen nodes on the controller's CAN bus, reached through the FDT communication while the device is connected.
+		/// </summary>
+		public HostCANopenNodes CANopenNodes { get; } = new HostCANopenNodes();
+
+		/// <summary>
 		/// Connected with an EtherCAT bus, or while an application on it is logged in.
 		/// </summary>
 		public bool IsConnected

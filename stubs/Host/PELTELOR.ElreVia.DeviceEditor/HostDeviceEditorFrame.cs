@@ -114,7 +114,7 @@ namespace PELTELOR.ElreVia.DeviceEditor
 		public IEditorPage[] Pages => BaseDeviceEditors.SelectMany(e => e.Pages ?? new IEditorPage[0]).ToArray();
 
 		/// <summary>
-		/// A tab for each page of the editors (an editor that makes its pages when it is reloaded has none yet).
+		/// A tab for each page of the editors (an editor that makes its pages when it is reloaded has none until then).
 		/// </summary>
 		public Control Control
 		{
@@ -123,16 +123,33 @@ namespace PELTELOR.ElreVia.DeviceEditor
 				if (_tabs == null)
 				{
 					_tabs = new TabControl { Dock = DockStyle.Fill };
-					foreach (IEditorPage page in Pages.Where(p => p != null))
-					{
-						TabPage tab = new TabPage(page.PageName);
-						page.Control.Dock = DockStyle.Fill;
-						tab.Controls.Add(page.Control);
-						_tabs.TabPages.Add(tab);
-					}
+					FillTabs();
+					_tabs.SelectedIndexChanged += OnSelectedPageChanged;
 				}
 				return _tabs;
 			}
+		}
+
+		private void FillTabs()
+		{
+			_tabs.TabPages.Clear();
+			foreach (IEditorPage page in Pages.Where(p => p != null))
+			{
+				TabPage tab = new TabPage(page.PageName);
+				page.Control.Dock = DockStyle.Fill;
+				tab.Controls.Add(page.Control);
+				_tabs.TabPages.Add(tab);
+			}
+		}
+
+		/// <summary>
+		/// A page that is shown only while its tab is selected is told when its tab is selected and when another is.
+		/// </summary>
+		private void OnSelectedPageChanged(object sender, EventArgs e)
+		{
+			IEditorPage active = GetActiveEditorPage();
+			foreach (IVisibleEditor page in Pages.OfType<IVisibleEditor>())
+				page.IsHidden = (object)page != active;
 		}
 
 		public IEditorPage GetActiveEditorPage()
@@ -194,6 +211,9 @@ namespace PELTELOR.ElreVia.DeviceEditor
 			_toModify = null;
 			foreach (IBaseDeviceEditor editor in BaseDeviceEditors)
 				editor.Reload();
+			// An editor that makes its pages when it is reloaded gets its tabs now.
+			if (_tabs != null && _tabs.TabPages.Count != Pages.Count(p => p != null))
+				FillTabs();
 		}
 
 		public bool CanExecuteStandardCommand(Guid commandGuid)

@@ -1,5 +1,6 @@
 // Stands in for the host framework's device scan (its dialog not drawn): for the device it is opened on it takes the scanner factory
-// enabled for that device's type, reads the devices on the bus of the controller's online device with the scanner's additional columns,
+// enabled for that device's type, reads the devices on the bus of the controller's online device (its EtherCAT slaves, or for a CANopen
+// manager the CANopen nodes that tell their identity) with the scanner's additional columns,
 // lets the scanner build the tree, passes selections and edits to the scanner and copies scanned devices into the project.
 using System;
 using System.Collections.Generic;
@@ -24,6 +25,16 @@ namespace PELTELOR.ElreVia.DeviceScan
 
 		public const long ScanStationAlias = 6, ScanAutoIncrementAddress = 5, ScanPortStatus = 7;
 
+		/// <summary>
+		/// The device type of a CANopen manager and of a remote device, and the ids under which the scan tells a node's id and its
+		/// device type (object 16#1000).
+		/// </summary>
+		public const int CANopenManagerType = 16, CANopenRemoteDeviceType = 18;
+
+		public const long ScanNodeId = 100, ScanCANopenDeviceType = 0x01000000;
+
+		private readonly int _nDeviceType;
+
 		private readonly int _nProjectHandle;
 
 		private readonly Guid _deviceGuid;
@@ -33,6 +44,7 @@ namespace PELTELOR.ElreVia.DeviceScan
 			_nProjectHandle = nProjectHandle;
 			_deviceGuid = deviceGuid;
 			IDeviceObject device = (IDeviceObject)ObjectManager.GetObjectToRead(nProjectHandle, deviceGuid).Object;
+			_nDeviceType = device.DeviceIdentification.Type;
 			foreach (Type type in ComponentManager.Singleton.FindImplementations(typeof(IDeviceScannerFactory)))
 			{
 				IDeviceScannerFactory factory = (IDeviceScannerFactory)ComponentManager.Singleton.Instantiate(type);
@@ -60,7 +72,10 @@ namespace PELTELOR.ElreVia.DeviceScan
 		public List<IScannedDevice> Scan()
 		{
 			IMetaObjectStub plc = ComponentManager.Singleton.GetSystemInstance<IDeviceManager10>().GetPlcDevice(_nProjectHandle, _deviceGuid);
-			HostEtherCATBus bus = (ComponentManager.Singleton.GetSystemInstance<IOnlineManager>().GetOnlineDevice(plc.ObjectGuid) as HostOnlineDevice)?.EtherCATBus;
+			HostOnlineDevice online = ComponentManager.Singleton.GetSystemInstance<IOnlineManager>().GetOnlineDevice(plc.ObjectGuid) as HostOnlineDevice;
+			if (_nDeviceType == CANopenManagerType)
+				return ScanCANopen(online);
+			HostEtherCATBus bus = online?.EtherCATBus;
 			List<IScannedDevice> scanned = new List<IScannedDevice>();
 			if (bus == null)
 				return scanned;
@@ -85,6 +100,43 @@ namespace PELTELOR.ElreVia.DeviceScan
 						stValue = usValue.ToString(CultureInfo.InvariantCulture),
 					});
 				}
+				scanned.Add(device);
+			}
+			IDeviceScannerTree tree = Factory as IDeviceScannerTree;
+			return tree != null ? tree.ScanDevicesToTree(scanned) : scanned;
+		}
+
+		/// <summary>
+		/// The CANopen nodes on the controller's CAN bus that tell their identity (object 16#1018), while the controller is connected.
+		/// </summary>
+		private List<IScannedDevice> ScanCANopen(HostOnlineDevice online)
+		{
+			List<IScannedDevice> scanned = new List<IScannedDevice>();
+			if (online == null || !online.IsConnected)
+				return scanned;
+			foreach (byte byNodeId in online.CANopenNodes.NodeIds)
+			{
+				Func<ushort, byte, uint?> read = (usIndex, bySubIndex) =>
+				{
+					byte[] value = online.CANopenNodes.GetObject(byNodeId, usIndex, bySubIndex);
+					return value == null ? (uint?)null : BitConverter.ToUInt32(value.Concat(new byte[4]).Take(4).ToArray(), 0);
+				};
+				if (read(0x1018, 1) == null)
+					continue;
+				uint uiVendor = read(0x1018, 1).Value, uiProduct = read(0x1018, 2) ?? 0, uiRevision = read(0x1018, 3) ?? 0;
+				uint? deviceType = read(0x1000, 0);
+				HostScannedDevice device = new HostScannedDevice(CANopenRemoteDeviceType, string.Empty, uiVendor, uiProduct, uiRevision);
+				foreach (DeviceScanAdditionalParameters column in Factory.GetAdditionalParameters(CANopenRemoteDeviceType) ?? new List<DeviceScanAdditionalParameters>())
+				{
+					device.AdditionalParams.Add(new DeviceScanAdditionalParameters
+					{
+						stColumnName = column.stColumnName, bEditable = column.bEditable, bHidden = column.bHidden, alignment = column.alignment,
+						nIndex = column.nIndex, nColumnIndex = column.nColumnIndex, lParameterID = column.lParameterID, wType = column.wType, factory = column.factory,
+						stValue = column.lParameterID == ScanNodeId ? byNodeId.ToString(CultureInfo.InvariantCulture)
+							: column.lParameterID == ScanCANopenDeviceType && deviceType != null ? deviceType.Value.ToString(CultureInfo.InvariantCulture) : string.Empty,
+					});
+				}
+				device.DeviceID = Factory.GetDeviceType(CANopenRemoteDeviceType, (int)uiVendor, (int)uiProduct, (int)uiRevision, device.AdditionalParams);
 				scanned.Add(device);
 			}
 			IDeviceScannerTree tree = Factory as IDeviceScannerTree;

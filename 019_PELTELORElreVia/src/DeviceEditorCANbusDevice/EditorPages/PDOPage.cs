@@ -17,7 +17,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.EditorPages
 	/// <summary>
 	/// Adjusting PDOs
 	/// </summary>
-	public partial class PDOPage : EditorPageBase, IEditorPageAppearance3
+	public partial class PDOPage : EditorPageBase, IEditorPageAppearance3, IVisibleEditor
     {
         #region "Variables"
         // the frame in which this editorpage is placed

@@ -13,7 +13,7 @@ using PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.ObjectDictionary;
 namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.EditorPages
 {
     [AssociatedOnlineHelpTopic("core_canbus_configuration_editor.chm::/_cds_edt_canopen_local_device_srdo.htm")]
-    public partial class SRDOPage : SafetyEditorPageBase, IEditorPageAppearance3, IUpdateControls
+    public partial class SRDOPage : SafetyEditorPageBase, IEditorPageAppearance3, IUpdateControls, IVisibleEditor
     {
         private SRDOInfo _srdoInfo;
         private Boolean _isOnline;

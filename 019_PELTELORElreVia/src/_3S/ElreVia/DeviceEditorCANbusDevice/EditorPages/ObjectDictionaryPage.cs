@@ -12,7 +12,7 @@ using PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary;
 namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.EditorPages
 {
 	[AssociatedOnlineHelpTopic("core_canbus_configuration_editor.chm::/_can_edt_canopen_local_device_object_directory.htm")]
-	public class ObjectDictionaryPage : EditorPageBase, IEditorPageAppearance3
+	public class ObjectDictionaryPage : EditorPageBase, IEditorPageAppearance3, IVisibleEditor
 	{
 		#region private Fields
 		CANBusLocalDeviceEditor _editor;
