@@ -347,6 +347,38 @@ public class CANopenTests
             }, new[] { -1, 0, 1, 2, 2 });
     }
 
+    [Fact]
+    public void RemoteDevicePdoPage_FillsItsListsFromTheDeviceOnceItsTabIsSelected()
+    {
+        StartNotifications();
+        string eds = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".eds");
+        File.WriteAllText(eds, "[DeviceInfo]\nVendorName=Maker\nProductName=Remote\nNrOfTXPDO=1\n[OptionalObjects]\nSupportedObjects=1\n1=0x1800\n[1800]\nParameterName=TPDO1\n" +
+            "ObjectType=0x9\nSubNumber=3\n" + EdsObject("1800sub0", "Count", "0x0005", "ro", "2") + EdsObject("1800sub1", "COB-ID", "0x0007", "rw", "$NODEID+0x180") +
+            EdsObject("1800sub2", "Transmission type", "0x0005", "rw", "255"));
+        WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
+            WithPdoTypes(WithEds(Device(18, "Remote", Connector(18, "child", NodeId(2))), eds)) }, (handle, devices) =>
+        {
+            var config = PELTELOR.ElreVia.DeviceEditorCANbus.CANConfigurationManager.Instance;
+            var meta = Get<IObjectManager>().GetObjectToModify(handle, devices[2]);
+            var pdos = config.CreatePDOManager(meta);
+            pdos.SavePDOs(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO, new[] { pdos.CreatePDO(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO, 0) });
+            Get<IObjectManager>().SetObject(meta, true);
+            var frame = Open(handle, devices[2]);
+            using (var form = new Form())
+            {
+                form.Controls.Add(frame.Control);
+                form.Show();
+                frame.Reload();
+                Func<string[]> rows = () => frame.Pages[1].Control.Controls.Find("_PDOView", true).OfType<ListView>().SelectMany(view => view.Items.Cast<ListViewItem>())
+                    .Select(row => row.Text).ToArray();
+                // The page loads the device's PDOs only when the frame shows its tab.
+                Assert.Empty(rows());
+                ((TabControl)frame.Control).SelectedIndex = 1;
+                Assert.Equal(new[] { "16#1800: TPDO1" }, rows());
+            }
+        }, new[] { -1, 0, 1 });
+    }
+
     // The local types of a remote device's PDO communication parameter.
     private static string WithPdoTypes(string description) => description.Replace("</Types>", Struct("Struct_PDOParameterAvailable", "PDOInhibitTimeAvailable:BOOL PDOEventTimerAvailable:BOOL") +
         Struct("Struct_PDOCommunicationParameter", "COBID:UDINT TransmissionType:USINT EventTimer:UINT InhibitTime:UINT").Replace("</StructType>",

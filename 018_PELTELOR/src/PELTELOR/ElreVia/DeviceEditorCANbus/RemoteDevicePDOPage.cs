@@ -15,7 +15,7 @@ using PELTELOR.ElreVia.DeviceEditorCANbus.Controls;
 namespace PELTELOR.ElreVia.DeviceEditorCANbus
 {
 	[AssociatedOnlineHelpTopicAttribute("core_canbus_configuration_editor.chm::/_can_edt_canopen_device_pdos.htm")]
-	public partial class RemoteDevicePDOPage : CANEditorPageBase, IEditorPageAppearance3
+	public partial class RemoteDevicePDOPage : CANEditorPageBase, IEditorPageAppearance3, IVisibleEditor
 	{
 		/// <summary>
 		/// Starts hidden, so the first switch to visible in IsHidden counts as a hidden-to-visible

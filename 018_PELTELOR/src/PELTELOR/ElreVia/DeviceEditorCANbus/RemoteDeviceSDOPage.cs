@@ -21,7 +21,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 {
     [AssociatedOnlineHelpTopic("core_canbus_configuration_editor.chm::/_can_edt_canopen_remote_device_sdos.htm")]
     [AssociatedOnlineHelpTopic("core_canbus_configuration_editor.chm::/service_data_object_can.htm")]
-    public class RemoteDeviceSDOPage : CANEditorPageBase, IEditorPageAppearance3, ICommands
+    public class RemoteDeviceSDOPage : CANEditorPageBase, IEditorPageAppearance3, ICommands, IVisibleEditor
     {
         #region FIELDS ***********************************************************************
 

@@ -12,7 +12,7 @@ using PELTELOR.ElreVia.Core.OnlineHelp;
 namespace PELTELOR.ElreVia.DeviceEditorCANbus
 {
 	[AssociatedOnlineHelpTopicAttribute("core_canbus_configuration_editor.chm::/_can_edt_canopen_remote_device_srdos.htm")]
-	public partial class RemoteDeviceSRDOPage : CANSafetyEditorPageBase, IEditorPageAppearance3, IUpdateControls
+	public partial class RemoteDeviceSRDOPage : CANSafetyEditorPageBase, IEditorPageAppearance3, IUpdateControls, IVisibleEditor
 	{
 		public RemoteDeviceSRDOPage()
 		{
