@@ -92,13 +92,14 @@ namespace Product.Tests
 			Assert.Equal("PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy.LMMBrowser", OpenBy("{4B23BD72-348D-4A51-A33D-145F09AAA693}", "view", "language-model-browser").GetType().FullName);
 		}
 
-		// Opens a primary project with an application holding two POUs, runs the test and restores the project.
-		private static void InProject(int handle, Action<Guid> run)
+		// Opens a primary project with an application (at the top or below a device) holding two POUs, runs the test and restores the project.
+		private static void InProject(int handle, Action<Guid> run, bool bBelowDevice = false)
 		{
 			var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
 			var projects = (HostProjects)Engine.Projects;
 			IProject oldProject = projects.PrimaryProject;
-			Guid app = objectMgr.AddObject(handle, Guid.Empty, Guid.NewGuid(), new CodeSpyApplication011(), "Application", -1);
+			Guid device = bBelowDevice ? objectMgr.AddObject(handle, Guid.Empty, Guid.NewGuid(), new PELTELOR.ElreVia.DeviceObject.HostDeviceObject(new PELTELOR.ElreVia.Core.Device.HostDeviceIdentification(4096, "1", "1.0")), "Device", -1) : Guid.Empty;
+			Guid app = objectMgr.AddObject(handle, device, Guid.NewGuid(), new CodeSpyApplication011(), "Application", -1);
 			objectMgr.AddObject(handle, app, Guid.NewGuid(), new CodeSpyPou011(), "PLC_PRG", -1);
 			objectMgr.AddObject(handle, app, Guid.NewGuid(), new CodeSpyPou011(), "FB_Motor", -1);
 			try
@@ -341,6 +342,29 @@ namespace Product.Tests
 				var signatures = nodes[0].Nodes.Cast<System.Windows.Forms.TreeNode>().Single(n => n.Text == "CompileContexts").Nodes[0].Nodes[0].Nodes;
 				Assert.Equal(new[] { "FB_Motor", "PLC_PRG" }, signatures.Cast<System.Windows.Forms.TreeNode>().Select(n => n.Text).OrderBy(n => n));
 			});
+		}
+
+		[Fact]
+		public void OpenPOUInLMBrowserCommand_SelectsThePOUBelowItsDeviceAndApplication()
+		{
+			InProject(1121, app =>
+			{
+				ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid("{58A783AD-8FCF-4339-A7A3-F1A01F8EA461}")).ExecuteBatch(new string[0]);
+				var objectMgr = (HostObjectManager)ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+				Guid pou = objectMgr.GetMetaObjectStub(1121, app).SubObjectGuids.Single(g => objectMgr.GetMetaObjectStub(1121, g).Name == "FB_Motor");
+				((HostProject)Engine.Projects.PrimaryProject).SelectedSVNodes = new ISVNode[] { new HostSVNode(objectMgr, 1121, pou) };
+				var frame = new HostFrame();
+				Engine.Frame = frame;
+				try
+				{
+					ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid("{9529DD18-488B-4DA2-87EB-E2ACC3F3FB1D}")).ExecuteBatch(new string[0]);
+					Assert.Equal(@"LanguageModel\CompileContexts\Device.Application\Signatures\FB_Motor", ((System.Windows.Forms.TreeView)Field(frame.ActiveView, "m_treeView2")).SelectedNode?.FullPath);
+				}
+				finally
+				{
+					Engine.Frame = null;
+				}
+			}, true);
 		}
 
 		[Fact]

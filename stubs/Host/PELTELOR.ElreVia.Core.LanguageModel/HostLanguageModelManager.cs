@@ -285,7 +285,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		/// </summary>
 		public string CompileInfoFile(IProject project, Guid applicationGuid)
 		{
-			return System.IO.Path.ChangeExtension(project.Path, null) + "." + GetApplicationNameByGuid(applicationGuid) + ".compileinfo";
+			return System.IO.Path.ChangeExtension(project.Path, null) + "." + ComponentManager.Singleton.GetSystemInstance<IObjectManager>().GetMetaObjectStub(project.Handle, applicationGuid).Name + ".compileinfo";
 		}
 
 		/// <summary>
@@ -597,32 +597,32 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		}
 
 		/// <summary>
-		/// The name of the application object in the primary project; null when there is none.
+		/// "device.application": the name of the application object in the primary project after the name of the
+		/// device above it; the application's name alone when no device is above it; null when there is no application.
 		/// </summary>
 		public string GetApplicationNameByGuid(Guid applicationGuid)
 		{
 			IProject project = ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects.PrimaryProject;
 			IObjectManager objectManager = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
-			return project != null && objectManager.ExistsObject(project.Handle, applicationGuid) ? objectManager.GetMetaObjectStub(project.Handle, applicationGuid).Name : null;
+			if (project == null || !objectManager.ExistsObject(project.Handle, applicationGuid))
+				return null;
+			IMetaObjectStub application = objectManager.GetMetaObjectStub(project.Handle, applicationGuid);
+			for (IMetaObjectStub parent = application; parent.ParentObjectGuid != Guid.Empty && objectManager.ExistsObject(project.Handle, parent.ParentObjectGuid); )
+			{
+				parent = objectManager.GetMetaObjectStub(project.Handle, parent.ParentObjectGuid);
+				if (typeof(PELTELOR.ElreVia.DeviceObject.IDeviceObject).IsAssignableFrom(parent.ObjectType))
+					return parent.Name + "." + application.Name;
+			}
+			return application.Name;
 		}
 
 		/// <summary>
-		/// The application of that name below the device of that name, among the applications with a compile context.
+		/// The application with a compile context whose name (see GetApplicationNameByGuid) is "first.second", or first alone when second is empty.
 		/// </summary>
-		public Guid GetCompileContextGuidByName(string stApplicationName, string stDeviceName)
+		public Guid GetCompileContextGuidByName(string stFirstName, string stSecondName)
 		{
-			IProject project = ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects.PrimaryProject;
-			IObjectManager objectManager = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
-			foreach (Guid applicationGuid in CompileContexts.Keys)
-			{
-				if (project == null || !objectManager.ExistsObject(project.Handle, applicationGuid))
-					continue;
-				IMetaObjectStub application = objectManager.GetMetaObjectStub(project.Handle, applicationGuid);
-				IMetaObjectStub device = objectManager.ExistsObject(project.Handle, application.ParentObjectGuid) ? objectManager.GetMetaObjectStub(project.Handle, application.ParentObjectGuid) : null;
-				if (string.Equals(application.Name, stApplicationName, StringComparison.OrdinalIgnoreCase) && (stDeviceName == null || (device != null && string.Equals(device.Name, stDeviceName, StringComparison.OrdinalIgnoreCase))))
-					return applicationGuid;
-			}
-			return Guid.Empty;
+			string stName = string.IsNullOrEmpty(stSecondName) ? stFirstName : stFirstName + "." + stSecondName;
+			return CompileContexts.Keys.FirstOrDefault(applicationGuid => string.Equals(GetApplicationNameByGuid(applicationGuid), stName, StringComparison.OrdinalIgnoreCase));
 		}
 
 		ICompileContext[] ILanguageModelManager28.CompileContexts

@@ -8,7 +8,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	{
 		string GetApplicationNameByGuid(Guid applicationGuid);
 
-		Guid GetCompileContextGuidByName(string stApplicationName, string stDeviceName);
+		Guid GetCompileContextGuidByName(string stFirstName, string stSecondName);
 
 		ICompileContext[] CompileContexts { get; }
 
