@@ -760,10 +760,8 @@ namespace PELTELOR.ElreVia.CFCEditor
             }
 
             /// <summary>
-            /// order the items of one network topologically: an element follows the elements that
-            /// feed its inputs, except along feedback inputs; of the elements that may come next
-            /// the leftmost (then topmost) one comes first; items that are no elements keep their
-            /// order and come as soon as they are reached
+            /// order the items of one network by their data flow, through the CFC object's ordering: an
+            /// element follows the elements that feed its inputs, except along feedback inputs
             /// </summary>
             /// <param name="network">the items of the network, reordered in place</param>
             /// <param name="inputPinIdsToOutputPinIds">precomputed dictionary for faster lookup of connections' source pins</param>
@@ -778,69 +776,27 @@ namespace PELTELOR.ElreVia.CFCEditor
                 {
                     FindFeedbacks(item, itemIdsToFeedbacks, inputPinIdsToOutputPinIds, implObjForFindingFeedback);
                 }
-                LHashSet<long> networkIds = new LHashSet<long>(network.Select(item => item.Id));
-                LHashSet<long> placedIds = new LHashSet<long>();
-                LList<ICFCItem> remaining = new LList<ICFCItem>(network);
-                LList<ICFCItem> ordered = new LList<ICFCItem>();
-                while (remaining.Count > 0)
-                {
-                    ICFCItem next = remaining.FirstOrDefault(item => !(item is ICFCElement));
-                    if (next == null)
-                    {
-                        foreach (ICFCElement element in remaining.OfType<ICFCElement>())
-                        {
-                            if (IsReady(element, itemIdsToFeedbacks, networkIds, placedIds, inputPinIdsToOutputPinIds, implObjForFindingFeedback)
-                                && (next == null || IsLeftTopOf(element, (ICFCElement)next)))
-                            {
-                                next = element;
-                            }
-                        }
-                    }
-                    if (next == null)
-                    {
-                        // Only a loop without a feedback mark is left: it is broken at its leftmost element.
-                        foreach (ICFCElement element in remaining.OfType<ICFCElement>())
-                        {
-                            if (next == null || IsLeftTopOf(element, (ICFCElement)next))
-                            {
-                                next = element;
-                            }
-                        }
-                    }
-                    remaining.Remove(next);
-                    ordered.Add(next);
-                    placedIds.Add(next.Id);
-                }
+                List<ICFCItem> ordered = CFCOrderByDataFlowService.Order(new List<ICFCItem>(network), item => FeedingElementIds(item, itemIdsToFeedbacks, inputPinIdsToOutputPinIds, implObjForFindingFeedback));
                 network.Clear();
                 network.AddRange(ordered);
             }
 
             /// <summary>
-            /// are all elements of the network that feed the element's inputs (not along feedback) placed already?
+            /// the ids of the elements that feed the element's inputs, except along feedback
             /// </summary>
-            private static bool IsReady(ICFCElement element, LDictionary<long, bool[]> itemIdsToFeedbacks, LHashSet<long> networkIds, LHashSet<long> placedIds, LDictionary<long, long> inputPinIdsToOutputPinIds, ICFCImplementationObject implObj)
+            private static IEnumerable<long> FeedingElementIds(ICFCItem item, LDictionary<long, bool[]> itemIdsToFeedbacks, LDictionary<long, long> inputPinIdsToOutputPinIds, ICFCImplementationObject implObj)
             {
+                ICFCElement element = item as ICFCElement;
                 bool[] arFeedbacks;
-                itemIdsToFeedbacks.TryGetValue(element.Id, out arFeedbacks);
-                for (int i = 0; i < element.Inputs.Count; i++)
+                itemIdsToFeedbacks.TryGetValue(item.Id, out arFeedbacks);
+                for (int i = 0; element != null && i < element.Inputs.Count; i++)
                 {
-                    if (arFeedbacks != null && i < arFeedbacks.Length && arFeedbacks[i])
+                    ICFCElement source = (arFeedbacks != null && i < arFeedbacks.Length && arFeedbacks[i]) ? null : GetElementConnectedAtInput(element, i, inputPinIdsToOutputPinIds, implObj);
+                    if (source != null)
                     {
-                        continue;
-                    }
-                    ICFCElement source = GetElementConnectedAtInput(element, i, inputPinIdsToOutputPinIds, implObj);
-                    if (source != null && source.Id != element.Id && networkIds.Contains(source.Id) && !placedIds.Contains(source.Id))
-                    {
-                        return false;
+                        yield return source.Id;
                     }
                 }
-                return true;
-            }
-
-            private static bool IsLeftTopOf(ICFCElement element, ICFCElement other)
-            {
-                return element.Bounds.Left < other.Bounds.Left
-                    || (element.Bounds.Left == other.Bounds.Left && element.Bounds.Top < other.Bounds.Top);
             }
 
             /// <summary>

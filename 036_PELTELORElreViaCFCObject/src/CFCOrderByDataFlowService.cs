@@ -51,7 +51,7 @@ namespace PELTELOR.ElreVia.CFCObject
 			}
 			foreach (List<int> slots in segments.Where(segment => segment != null))
 			{
-				List<ICFCItem> ordered = Order(slots.Select(i => items[i]).ToList(), sources);
+				List<ICFCItem> ordered = Order(slots.Select(i => items[i]).ToList(), item => WaitsFor(item, sources));
 				for (int n = slots.Count - 1; n >= 0; n--)
 					_impl.Items.RemoveAt(slots[n]);
 				for (int n = 0; n < slots.Count; n++)
@@ -135,14 +135,22 @@ namespace PELTELOR.ElreVia.CFCObject
 			return pin != null && pin.OwningList != null ? pin.OwningList.Owner as ICFCElement : null;
 		}
 
-		private List<ICFCItem> Order(List<ICFCItem> remaining, Dictionary<long, List<ICFCElement>> sources)
+		/// <summary>
+		/// Orders the items so that each comes after the items of the set that it waits for; of the items
+		/// that may come next, the first in the given order comes first. A loop is broken at its marked
+		/// feedback start, else at its first item. The editor's "order by data flow" orders its networks
+		/// with this too.
+		/// </summary>
+		/// <param name="remaining">the items in their present order; emptied</param>
+		/// <param name="waitsFor">for an item, the ids of the items that must come before it</param>
+		public static List<ICFCItem> Order(List<ICFCItem> remaining, Func<ICFCItem, IEnumerable<long>> waitsFor)
 		{
 			HashSet<long> ids = new HashSet<long>(remaining.Select(item => item.Id));
 			HashSet<long> placed = new HashSet<long>();
 			List<ICFCItem> ordered = new List<ICFCItem>();
 			while (remaining.Count > 0)
 			{
-				ICFCItem next = remaining.FirstOrDefault(item => IsReady(item, sources, ids, placed))
+				ICFCItem next = remaining.FirstOrDefault(item => waitsFor(item).All(id => id == item.Id || !ids.Contains(id) || placed.Contains(id)))
 					?? remaining.FirstOrDefault(item => item is ICFCElement7 && ((ICFCElement7)item).IsFeedbackStart)
 					?? remaining[0];
 				remaining.Remove(next);
@@ -152,16 +160,19 @@ namespace PELTELOR.ElreVia.CFCObject
 			return ordered;
 		}
 
-		private bool IsReady(ICFCItem item, Dictionary<long, List<ICFCElement>> sources, HashSet<long> ids, HashSet<long> placed)
+		/// <summary>
+		/// The elements feeding the item, less those in its loop when it is a feedback start.
+		/// </summary>
+		private IEnumerable<long> WaitsFor(ICFCItem item, Dictionary<long, List<ICFCElement>> sources)
 		{
 			List<ICFCElement> feeding;
 			if (!sources.TryGetValue(item.Id, out feeding))
-				return true;
+				return Enumerable.Empty<long>();
 			IEnumerable<long> loop = Enumerable.Empty<long>();
 			ICFCElement7 element = item as ICFCElement7;
 			if (element != null && element.IsFeedbackStart)
 				IsWithinFeedback(element, out loop);
-			return feeding.All(source => source.Id == item.Id || !ids.Contains(source.Id) || placed.Contains(source.Id) || loop.Contains(source.Id));
+			return feeding.Select(source => source.Id).Where(id => !loop.Contains(id));
 		}
 	}
 }
