@@ -113,6 +113,7 @@ namespace Product.Tests
 				var lm = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
 				lm.CompileContexts.Remove(app);
 				lm.PrecompileContexts.Remove(app);
+				lm.DownloadIds.Remove(app);
 			}
 		}
 
@@ -153,11 +154,12 @@ namespace Product.Tests
 		});
 
 		// Builds the application of a loaded project, opens the CodeSpy view through its command and runs the test with the view's controller and the frame.
-		private static void InCodeSpy(int handle, Action<object, HostFrame> run)
+		private static void InCodeSpy(int handle, Action<object, HostFrame> run, Action<int, Guid> prepare = null)
 		{
 			Assert.NotNull(s_eventListener.Value);
 			InProject(handle, app =>
 			{
+				prepare?.Invoke(handle, app);
 				((IObjectManager6)ComponentManager.Singleton.GetSystemInstance<IObjectManager>()).FinishLoadProject(handle);
 				ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid("{58A783AD-8FCF-4339-A7A3-F1A01F8EA461}")).ExecuteBatch(new string[0]);
 				var frame = new HostFrame();
@@ -201,6 +203,67 @@ namespace Product.Tests
 		}
 
 		private static string CodeSpyString(string stKey) => (string)Product.GetType("PELTELOR.ElreVia.CodeSpy.Strings").GetProperty(stKey, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(null);
+
+		// A GVL, and a program whose code uses the GVL's variable (as GVL.nCount and nCount) and calls FB_Motor.
+		private static void AddCounter(int handle, Guid app)
+		{
+			var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			objectMgr.AddObject(handle, app, Guid.NewGuid(), new PELTELOR.ElreVia.GVLObject.HostGVLObject { DeclarationText = "VAR_GLOBAL\n\tnCount : INT;\nEND_VAR" }, "GVL", -1);
+			var pou = new PELTELOR.ElreVia.POUObject.HostPOUObject { DeclarationText = "PROGRAM Counter\nVAR\n\tbRun : BOOL;\nEND_VAR" };
+			((PELTELOR.ElreVia.STObject.ISTImplementationObject)pou.Implementation).TextDocument.Text = "IF bRun THEN\n\tGVL.nCount := nCount + 1;\n\tFB_Motor();\nEND_IF";
+			objectMgr.AddObject(handle, app, Guid.NewGuid(), pou, "Counter", -1);
+		}
+
+		// The POU names in the rows of a cross reference panel.
+		private static object[] CrossReferenceRows(object panel)
+		{
+			var rows = ((PELTELOR.ElreVia.Controls.Controls.TreeTableView)Field(panel, "_ttvCrossReferences")).Model.Sentinel;
+			return Enumerable.Range(0, rows.ChildCount).Select(i => rows.GetChild(i).GetValue(0)).ToArray();
+		}
+
+		[Fact]
+		public void CrossReferences_ListThePOUsThatUseAVariableOrCallAPOU()
+		{
+			InCodeSpy(1122, (controller, frame) =>
+			{
+				Call(controller, "ShowDetails", Node(controller, CodeSpyString("NodeCompiledApplicationSet") + "/Application/Counter"));
+				object details = Field(frame.ActiveView, "_signatureDetailsViewListener");
+				Call(details, "ShowCrossReferences", "NCOUNT");
+				Assert.Equal("nCount", ((System.Windows.Forms.TabPage)Field(frame.ActiveView, "_tabPageDefault")).Text);
+				Assert.Equal(new object[] { "Counter" }, CrossReferenceRows(Field(frame.ActiveView, "_crossReferencePanelDefault")));
+				Assert.Equal("GVL", ((System.Windows.Forms.TextBox)Field(Field(frame.ActiveView, "_crossReferencePanelDefault"), "_txtDeclaration")).Text);
+				Call(details, "ShowCrossReferences", "FB_MOTOR");
+				object callers = Field(frame.ActiveView, "_crossReferencePanelDefault");
+				Assert.Equal(new object[] { "Counter" }, CrossReferenceRows(callers));
+				Assert.Equal(CodeSpyString("CrossReferencesAccessCall"), ((PELTELOR.ElreVia.Controls.Controls.TreeTableView)Field(callers, "_ttvCrossReferences")).Model.Sentinel.GetChild(0).GetValue(2));
+			}, AddCounter);
+		}
+
+		[Fact]
+		public void VariableInformation_ShowsWhereTheCodeUsesAVariableAndWhoCallsAPOU()
+		{
+			InProject(1123, app =>
+			{
+				AddCounter(1123, app);
+				ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid("{58A783AD-8FCF-4339-A7A3-F1A01F8EA461}")).ExecuteBatch(new string[0]);
+				var view = OpenBy("{4B23BD72-348D-4A51-A33D-145F09AAA693}", "view", "language-model-browser");
+				((System.Windows.Forms.TextBox)Field(view, "m_textBox")).ContextMenu.MenuItems[1].PerformClick();
+				var dialog = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Single(f => f.GetType().Name == "VariableInformationDialog");
+				try
+				{
+					Func<string, string> text = stField => ((System.Windows.Forms.TextBox)Field(dialog, stField)).Text;
+					((System.Windows.Forms.TextBox)Field(dialog, "_txtDeclaration")).Text = "GVL.nCount";
+					Assert.Equal("GVL nCount", text("_textSignature") + " " + text("_textVariable"));
+					Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(text("_txtInfo"), " in Counter at Position").Count);
+					((System.Windows.Forms.TextBox)Field(dialog, "_txtDeclaration")).Text = "FB_Motor";
+					Assert.Equal("Declaring Objects:|Calling Objects:|Counter|Called Objects:|", text("_txtInfo").Replace("\r\n", "|"));
+				}
+				finally
+				{
+					dialog.Close();
+				}
+			});
+		}
 
 		[Fact]
 		public void SortedSignatures_ListTheCompiledPOUsOfTheSelectedApplication()
@@ -468,6 +531,178 @@ namespace Product.Tests
 			Assert.Contains("((IVariableExpression)statement2).Name, \"nSpeed\"", stCode);
 			Assert.Contains("((ILiteralExpression)statement3).ConstantType == TypeClass." + TypeClass.T_LINT.ToString("g"), stCode);
 			Assert.Contains("Assert.IsFalse(enumerator1.MoveNext()", stCode);
+		}
+
+		private static void Run(string stCommandGuid) => ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid(stCommandGuid)).ExecuteBatch(new string[0]);
+
+		private static Guid CodeId(Guid app)
+		{
+			Guid codeId, dataId;
+			((HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>()).GetDownloadIds(app, out codeId, out dataId);
+			return codeId;
+		}
+
+		[Fact]
+		public void DownloadContextCommands_AnOnlineChangeKeepsTheDownloadContextAndAFullCodeGenerationClearsIt()
+		{
+			string stDir = Path.Combine(Path.GetTempPath(), "CodeSpy011_" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(stDir);
+			try
+			{
+				InProject(1114, app =>
+				{
+					((HostProject)Engine.Projects.PrimaryProject).Path = Path.Combine(stDir, "Plant.project");
+					Run("{58A783AD-8FCF-4339-A7A3-F1A01F8EA461}");
+					Run("{8A25C86B-9C5A-4528-B216-1992B4F87D24}");
+					Guid codeId = CodeId(app);
+					Assert.NotEqual(Guid.Empty, codeId);
+
+					var onlineChange = ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid("{78005826-E279-4A76-B9C0-6B00372A9EC3}"));
+					Assert.Throws<BatchTooManyArgumentsException>(() => onlineChange.ExecuteBatch(new[] { "x" }));
+					onlineChange.ExecuteBatch(new string[0]);
+					Assert.True(File.Exists(Path.Combine(stDir, "Plant.Application.compileinfo")));
+					Assert.Equal(codeId, CodeId(app));
+
+					Run("{9CF89AD8-A309-4BA2-B868-933B641946E0}");
+					Assert.Equal(Guid.Empty, CodeId(app));
+				});
+			}
+			finally
+			{
+				Directory.Delete(stDir, true);
+			}
+		}
+
+		[Fact]
+		public void PrecompileCheck_ChecksThePOUsAddedSinceTheBuildAndPromptsTheTimeItTook()
+		{
+			InProject(1115, app =>
+			{
+				Run("{58A783AD-8FCF-4339-A7A3-F1A01F8EA461}");
+				ComponentManager.Singleton.GetSystemInstance<IObjectManager>().AddObject(1115, app, Guid.NewGuid(), new CodeSpyPou011(), "FB_Valve", -1);
+				Run("{812A3CB9-3A01-4EB0-A392-6C0FD193BA3C}");
+				Assert.Contains("FB_Valve", ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>().GetPrecompileContext(app).AllSignatures.Select(sig => sig.OrgName));
+				Assert.StartsWith("Zeit für check: ", ((HostMessageService)Engine.MessageService).Messages.Last().Value);
+			});
+		}
+
+		// Runs the dump command found by its guid (refused without a frame) in a frame, on an STA thread as the clipboard needs, and gives the clipboard's text.
+		private static string DumpToClipboard(string stCommandGuid)
+		{
+			var command = ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid(stCommandGuid));
+			Exception error = null;
+			string stText = null;
+			var thread = new System.Threading.Thread(() =>
+			{
+				try
+				{
+					System.Windows.Forms.Clipboard.Clear();
+					command.ExecuteBatch(new string[0]);
+					stText = System.Windows.Forms.Clipboard.GetText();
+				}
+				catch (Exception ex)
+				{
+					error = ex;
+				}
+			});
+			thread.SetApartmentState(System.Threading.ApartmentState.STA);
+			Engine.Frame = new HostFrame();
+			try
+			{
+				thread.Start();
+				thread.Join();
+			}
+			finally
+			{
+				Engine.Frame = null;
+			}
+			Assert.Null(error);
+			return stText.Replace("\r\n", "\n");
+		}
+
+		[Fact]
+		public void DumpCommands_CopyTheRegisteredAttributesAndTheSignaturesToTheClipboard()
+		{
+			Assert.Throws<BatchInteractiveException>(() => Run("{E7A3FEC1-79E3-4917-BC7B-6F4B9B914ECE}"));
+			string stAttributes = DumpToClipboard("{E7A3FEC1-79E3-4917-BC7B-6F4B9B914ECE}");
+			Assert.Contains("\nparameterCategory\n    Description: ", "\n" + stAttributes);
+			Assert.Contains("\nsfc-variable\n", stAttributes);
+
+			InProject(1116, app =>
+			{
+				Run("{58A783AD-8FCF-4339-A7A3-F1A01F8EA461}");
+				Assert.Throws<BatchInteractiveException>(() => Run("{59F0A7A6-7664-481C-AEAD-345001A573D5}"));
+				string stSignatures = DumpToClipboard("{59F0A7A6-7664-481C-AEAD-345001A573D5}");
+				Assert.Contains("Precompile Context: " + app + "-''\n", stSignatures);
+				Assert.Contains("Signature FB_Motor\n", stSignatures);
+				Assert.Contains("Signature PLC_PRG\n", stSignatures);
+			});
+		}
+	
+
+		// A POU of the host's POU plug-in, with a declaration, added to the application.
+		private static void AddValve(int handle, Guid app)
+		{
+			var valve = new PELTELOR.ElreVia.POUObject.HostPOUObject { DeclarationText = "FUNCTION_BLOCK FB_Valve\nVAR_INPUT\n\tbOpen : BOOL;\nEND_VAR" };
+			ComponentManager.Singleton.GetSystemInstance<IObjectManager>().AddObject(handle, app, Guid.NewGuid(), valve, "FB_Valve", -1);
+		}
+
+		private static void AssertValveModel(string stXml)
+		{
+			var pou = System.Xml.Linq.XElement.Parse(stXml).Elements("pou").Single();
+			Assert.Equal("FB_Valve", (string)pou.Attribute("name"));
+			Assert.Contains("bOpen : BOOL;", (string)pou.Element("interface"));
+		}
+
+		[Fact]
+		public void DumpXMLCodeCommand_CopiesTheLanguageModelsOfTheApplicationsPOUsToTheClipboard()
+		{
+			InProject(1117, app =>
+			{
+				AddValve(1117, app);
+				AssertValveModel(DumpToClipboard("{4DBABD5C-AECA-4C07-93D0-D2E21732DC08}"));
+			});
+		}
+
+		[Fact]
+		public void CreateUnitTestCommand_WritesTheXMLCodeAndATestMethodAsTheDialogSetsThem()
+		{
+			string stDir = Path.Combine(Path.GetTempPath(), "CodeSpy011_" + Guid.NewGuid().ToString("N"));
+			var options = ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.Options.IOptionStorage>().GetRootKey(PELTELOR.ElreVia.Core.Options.OptionRoot.CurrentStorage);
+			string[] oldOptions = options.ValueNames;
+			var timer = new System.Windows.Forms.Timer { Interval = 50 };
+			timer.Tick += (sender, e) =>
+			{
+				foreach (var dialog in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.GetType().Name == "UnitTestGeneratorDialog").ToList())
+				{
+					((System.Windows.Forms.TextBox)Field(dialog, "textBoxOutPath")).Text = stDir;
+					((System.Windows.Forms.TextBox)Field(dialog, "textBoxTestName")).Text = "Valve";
+					((System.Windows.Forms.TextBox)Field(dialog, "textBoxTestCategories")).Text = "Signature Tests, Online Change Tests";
+					((System.Windows.Forms.TextBox)Field(dialog, "textBoxJiraPunkt")).Text = "AB-12";
+					((System.Windows.Forms.Button)Field(dialog, "goButton")).PerformClick();
+				}
+			};
+			try
+			{
+				InProject(1118, app =>
+				{
+					AddValve(1118, app);
+					timer.Start();
+					Run("{BDA505E2-ED4D-4DF6-B1F5-4470693E09C9}");
+				});
+				AssertValveModel(File.ReadAllText(Path.Combine(stDir, "ValveResource.xml")));
+				string stMethod = File.ReadAllText(Path.Combine(stDir, "method.txt"));
+				Assert.Contains("[TestMethod, TestCategory(\"Signature Tests\"), TestCategory(\"Online Change Tests\")]\r\n        public void AB12_Valve () {", stMethod);
+				Assert.Contains("\"PELTELOR.ElreVia.LanguageModelManager.###RESOURCE###.ValveResource.xml\"", stMethod);
+			}
+			finally
+			{
+				timer.Dispose();
+				foreach (string stName in options.ValueNames.Except(oldOptions))
+					options.DeleteValue(stName);
+				if (Directory.Exists(stDir))
+					Directory.Delete(stDir, true);
+			}
 		}
 	}
 }

@@ -410,8 +410,10 @@ namespace Product.Tests
 			}
 			finally
 			{
+				// Only the forwarding set up here is taken back: what a part subscribed meanwhile (e.g. a cache's first use) stays.
 				foreach (var field in fields)
-					field.Field.SetValue(field.Object, field.Value);
+					field.Field.SetValue(field.Object, ((Delegate)field.Field.GetValue(field.Object))?.GetInvocationList()
+						.Where(handler => handler.Target != events || ((Delegate)field.Value)?.GetInvocationList().Contains(handler) == true).Aggregate((Delegate)null, Delegate.Combine));
 			}
 		}
 
@@ -482,6 +484,90 @@ namespace Product.Tests
 					field.SetValue(events, before);
 				}
 			});
+		}
+
+		// After the host's build lays out the GVLs' variables, a routing whose input lies where another routing's output lies is reported.
+		[Fact]
+		public void EventsRouting_AtBuild_AnInputAtAnotherRoutingsOutputIsReported()
+		{
+			WithProject("074B HX3040", (handle, plc, application) =>
+			{
+				Add(handle, application, new PELTELOR.ElreVia.GVLObject.HostGVLObject { DeclarationText = "VAR_GLOBAL\n\ta, b, c : BOOL;\nEND_VAR\n" }, "GVL");
+				// A CPU module whose firmware routes events, with its list of routings (header, default entry, entries).
+				const long header = 0x80018C12;
+				Func<string, string, string> element = (name, value) => $"<Element name='{name}'>{value}</Element>";
+				Func<long, string, string, string> parameter = (id, type, value) => $"<Parameter ParameterId='{id}' type='{type}'><Default>{value}</Default></Parameter>";
+				// The variables are kept as data locations ("ADR(GVL.a)").
+				Func<string, string, string> routing = (input, output) => element("InputVariableName", element("Address", $"ADR({input})")) + element("OutputVariableName", element("Address", $"ADR({output})"));
+				var cpu = new HostDeviceObject(new HostDeviceIdentification(40065, "074B HX3040", "1.0.0.165"));
+				cpu.Description = System.Xml.Linq.XElement.Parse("<DeviceDescription><Types namespace='local'><StructType name='Header'>" +
+					string.Concat(new[] { "Count", "MaxCount", "DefaultParameterId", "FirstParameterId" }.Select(c => $"<Component identifier='{c}' type='std:UDINT'/>")) +
+					"</StructType><StructType name='Location'><Component identifier='Address' type='std:STRING'/></StructType>" +
+					"<StructType name='Routing'><Component identifier='InputVariableName' type='local:Location'/><Component identifier='OutputVariableName' type='local:Location'/></StructType></Types>" +
+					"<Device><Connector moduleType='4096' interface='Nexto.HX3040' role='parent' connectorId='1'><HostParameterSet>" +
+					parameter(header, "local:Header", element("Count", "2") + element("MaxCount", "10") + element("DefaultParameterId", (header + 1).ToString()) + element("FirstParameterId", (header + 2).ToString())) +
+					parameter(header + 1, "local:Routing", routing("", "")) + parameter(header + 2, "local:Routing", routing("GVL.a", "GVL.b")) + parameter(header + 3, "local:Routing", routing("GVL.b", "GVL.c")) +
+					"</HostParameterSet></Connector></Device></DeviceDescription>");
+				HostDeviceXml.Expand(cpu.Description);
+				Add(handle, plc, cpu, "HX3040");
+				CompilationMessageStore.ClearMessages();
+				WithCompileEventsForwarded(() => ((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{A0DA4287-64ED-459e-81F0-98AB3667A58F}")));
+				Assert.Equal(new[] { "Event rounting cross setting verifier error message same variable name." },
+					CompilationMessageStore.GetMessages().Where(m => m.ProjectHandle == handle && m.Text.StartsWith("Event rounting")).Select(m => m.Text));
+			});
+		}
+
+		// The host's build types the GVL's double points by the DBP type of the LibDataTypes library that the application references (the
+		// repository holds it). On an HX module an OFF on bit 0 with its ON on bit 1 is a double point; an OFF on an odd bit is reported.
+		[Fact]
+		public void DoublePoints_AtBuild_AnOffOnAnOddBitIsReportedAndAPairIsNot()
+		{
+			Assert.True(Started.Value);
+			string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "dbp064_" + Guid.NewGuid().ToString("N"));
+			System.IO.Directory.CreateDirectory(folder);
+			IProject library = ((IProjects5)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects).CreateProject(folder, "LibDataTypes" + Guid.NewGuid().ToString("N") + ".library");
+			var info = new PELTELOR.ElreVia.ProjectInfoObject.HostProjectInfoObject();
+			info.PutValue("Title", "LibDataTypes");
+			info.PutValue("Version", "3.0.0.0");
+			info.PutValue("Company", "Manufacturer");
+			Objects.AddObject(library.Handle, Guid.Empty, Guid.NewGuid(), info, "Project Information", -1);
+			Objects.AddObject(library.Handle, Guid.Empty, Guid.NewGuid(), new PELTELOR.ElreVia.DUTObject.HostDUTObject { DeclarationText = "TYPE DBP :\nSTRUCT\n\tOFF : BOOL;\n\tON : BOOL;\nEND_STRUCT\nEND_TYPE\n" }, "DBP", -1);
+			library.Save();
+			library.Close();
+			var libraries = ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.LibManObject.IManagedLibraryManager>();
+			libraries.InstallLibrary(libraries.GetRepository(0), library.Path, true);
+			var events = ComponentManager.Singleton.GetSystemInstance<CodeBase.CommonInterfaces.IEventManager>();
+			var fields = new[] { "BeforeCompile", "AfterCompile" }.Select(name => events.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)).ToArray();
+			object[] before = fields.Select(field => field.GetValue(events)).ToArray();
+			try
+			{
+				WithProject("074B HX3040", (handle, plc, application) =>
+				{
+					((HostDeviceObject)Objects.GetObjectToRead(handle, plc).Object).Description = System.Xml.Linq.XElement.Parse("<DeviceDescription><Device/></DeviceDescription>");
+					Guid libMan = Add(handle, application, new PELTELOR.ElreVia.LibManObject.HostLibManObject(), "Library Manager");
+					ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.LibManObject.ILibraryLoader>().LoadLibrary("LibDataTypes, 3.0.0.0 (Manufacturer)", handle, libMan, false);
+					Add(handle, application, new PELTELOR.ElreVia.GVLObject.HostGVLObject { DeclarationText = "VAR_GLOBAL\n\tdp1, dp2 : DBP;\nEND_VAR\n" }, "GVL");
+					Func<int, string, string> bit = (n, variable) => $"<SubElement identifier='Bit{n}' type='std:BIT'><Mapping>{(variable == null ? "" : $"<VariableMapping Id='0' Variable='{variable}'/>")}</Mapping></SubElement>";
+					HostDeviceObject module = Device(40065, "074B HX1100");
+					module.Description = System.Xml.Linq.XElement.Parse("<DeviceDescription><Device><Connector moduleType='40065' interface='Nexto.WHSB' role='child' connectorId='1'><HostParameterSet>" +
+						"<Parameter ParameterId='1' type='std:BYTE'><Attributes channel='input'/><Name>%IB0</Name>" + bit(0, "GVL.dp1.OFF") + bit(1, "GVL.dp1.ON") + bit(2, null) + bit(3, "GVL.dp2.OFF") +
+						"</Parameter></HostParameterSet></Connector></Device></DeviceDescription>");
+					Guid hx1100 = Add(handle, plc, module, "HX1100");
+					// As at the program's start, the verifier is told that all system instances are created (its handlers are removed after).
+					((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.GetSystemInstance<Hadron.DoublePointVerifier>()).OnAllSystemInstancesAvailable();
+					CompilationMessageStore.ClearMessages();
+					WithCompileEventsForwarded(() => ((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{A0DA4287-64ED-459e-81F0-98AB3667A58F}")));
+					Assert.Equal(new[] { (hx1100, "Double point verifier element off.") },
+						CompilationMessageStore.GetMessages().Where(m => m.ProjectHandle == handle && m.Text.StartsWith("Double point")).Select(m => (m.ObjectGuid, m.Text)));
+				});
+			}
+			finally
+			{
+				for (int i = 0; i < fields.Length; i++)
+					fields[i].SetValue(events, before[i]);
+				System.IO.File.Delete(System.IO.Path.Combine(((PELTELOR.ElreVia.LibManObject.HostLibraryRepository)libraries.GetRepository(0)).Folder, System.IO.Path.GetFileName(library.Path)));
+				System.IO.Directory.Delete(folder, true);
+			}
 		}
 
 		[Fact]

@@ -6,7 +6,7 @@ using System.Xml.Linq;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public class HostCompileContext : ICompileContext18, ICompileContext11, ICompileContext3, ICompileContextCommon, ILMCompiledApplicationSet, ILMCompiledApplicationQuery
+	public class HostCompileContext : ICompileContext18, ICompileContext11, ICompileContext3, ICompileContextCommon, ILMCompiledApplicationSet, ILMCompiledApplicationQuery, ILMCompiledApplicationTypification
 	{
 		public HostCompileContext(Guid applicationGuid)
 		{
@@ -113,9 +113,24 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			return null;
 		}
 
-		public IScope CreateGlobalIScope() => null;
+		/// <summary>
+		/// A scope over the context's signatures and their variables.
+		/// </summary>
+		public IScope CreateGlobalIScope()
+		{
+			HostPreCompileContext context = new HostPreCompileContext(ApplicationGuid);
+			context.Signatures.AddRange(Signatures);
+			return new HostPrecompileScope(context, Guid.Empty);
+		}
 
-		public IScope CreateIScope(int nSignatureId) => null;
+		public IScope CreateIScope(int nSignatureId) => CreateScope(nSignatureId);
+
+		/// <summary>
+		/// A scope inside the signature: its own variables, then the GVLs'.
+		/// </summary>
+		public IScope CreateScope(int nSignatureId) => new HostScope(Signatures, nSignatureId);
+
+		public IScope CreateGlobalScope() => CreateGlobalIScope();
 
 		public ICodegenerator Codegenerator { get; set; }
 

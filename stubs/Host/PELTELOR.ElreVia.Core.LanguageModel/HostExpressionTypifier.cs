@@ -1,4 +1,4 @@
-// Stands in for the host framework's expression typifier: the compiler is not rebuilt, so it gives a name the type that is set for it on the language model manager stand-in (HostLanguageModelManager.VariableTypes), and any other expression keeps the type it has.
+// Stands in for the host framework's expression typifier: the compiler is not rebuilt, so it gives a name the type that is set for it on the language model manager stand-in (HostLanguageModelManager.VariableTypes), else the type the last build declared for it, and any other expression keeps the type it has.
 using System;
 using System.Collections.Generic;
 
@@ -13,9 +13,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		{
 		}
 
-		public HostExpressionTypifier(IDictionary<string, ICompiledType> variableTypes)
+		private readonly IScope _scope;
+
+		public HostExpressionTypifier(IDictionary<string, ICompiledType> variableTypes, IScope scope = null)
 		{
 			_variableTypes = variableTypes;
+			_scope = scope;
 		}
 
 		/// <summary>
@@ -27,6 +30,15 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			ICompiledType type;
 			if (node != null && (expression is IVariableExpression || expression is ICompoAccessExpression || expression is IIndexAccessExpression) && _variableTypes.TryGetValue(expression.ToString(), out type))
 				node.Type = type;
+			else if (node?.Declared(_scope) != null)
+				node.Type = node.Declared(_scope).Type;
+			// A name (or the component of GVL.x) learns the signature that declares it, or that it names, and its variable's id.
+			HostParser.VariableExpression name = (expression as HostParser.CompoAccessExpression)?.Right as HostParser.VariableExpression ?? expression as HostParser.VariableExpression;
+			if (name != null && node.GetSignature(_scope) != null)
+			{
+				name.SignatureId = node.GetSignature(_scope).Id;
+				name.VariableId = node.GetVariable(_scope)?.Id ?? -1;
+			}
 			if (expression is IOperatorExpression)
 				Array.ForEach(((IOperatorExpression)expression).Operands, TypifyExpression);
 			else if (expression is ICallExpression)

@@ -154,9 +154,15 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		public const int NominalCodeSize = 0x100;
 
 		/// <summary>
+		/// The memory area in which the build lays out the GVLs' variables.
+		/// </summary>
+		public const ushort DataArea = 1;
+
+		/// <summary>
 		/// Builds the application as far as the stand-in can: with the compiler version to use (the options' one when none is set),
 		/// the precompile and compile contexts get a signature for each object below the application (a GVL's or POU's with its declared variables)
-		/// and the list of the devices' diagnostic instances, between BeforeCompile and AfterCompile.
+		/// and the list of the devices' diagnostic instances, between BeforeCompile and AfterCompile; the GVLs' variables get their places in the
+		/// data area, and BeforeLocation and AfterLocation are raised once the compile context is set.
 		/// The build messages of earlier builds are cleared. True when the build gives no error.
 		/// </summary>
 		public bool Build(int nProjectHandle, Guid applicationGuid)
@@ -171,6 +177,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			HostPreCompileContext precompileContext = new HostPreCompileContext(applicationGuid);
 			HostCompileContext compileContext = new HostCompileContext(applicationGuid);
 			IObjectManager objectManager = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			// The libraries that the application references are the loaded ones.
+			LibraryContexts = ReferencedLibraryContexts(nProjectHandle, applicationGuid);
 			Stack<Guid> objects = new Stack<Guid>(objectManager.GetMetaObjectStub(nProjectHandle, applicationGuid).SubObjectGuids);
 			while (objects.Count > 0)
 			{
@@ -180,10 +188,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 				bool bGVL = typeof(PELTELOR.ElreVia.GVLObject.IGVLObject).IsAssignableFrom(stub.ObjectType);
 				HostSignature signature = new HostSignature(precompileContext.Signatures.Count + 1, stub.Name, bGVL ? Operator.GVL : Operator.NONE) { ObjectGuid = stub.ObjectGuid, LibraryPath = string.Empty };
 				if (typeof(HostTextObject).IsAssignableFrom(stub.ObjectType))
-					signature.Variables.AddRange(DeclaredVariables((objectManager.GetObjectToRead(nProjectHandle, stub.ObjectGuid).Object as HostTextObject)?.DeclarationText, bGVL));
+					signature.Variables.AddRange(DeclaredVariables((objectManager.GetObjectToRead(nProjectHandle, stub.ObjectGuid).Object as HostTextObject)?.DeclarationText, bGVL,
+						typeof(PELTELOR.ElreVia.DUTObject.IDUTObject).IsAssignableFrom(stub.ObjectType)));
 				precompileContext.Signatures.Add(signature);
 				compileContext.Signatures.Add(signature);
 			}
+			RecordReferences(nProjectHandle, compileContext);
 			HostSignature ioConfig = PELTELOR.ElreVia.DeviceObject.HostDiagnosisInstances.Create(nProjectHandle, applicationGuid, precompileContext.Signatures.Count + 1);
 			if (ioConfig != null)
 			{
@@ -200,13 +210,59 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			}
 			HostDataManager dataManager = new HostDataManager();
 			dataManager.Segments.Add(new HostDataSegment { Flags = DataSegmentFlags.F_CODE, Area = 0, Size = nCodeSize });
+			// The GVLs' variables are laid out one after another in the data area, each as large as its type.
+			int nDataSize = 0;
+			foreach (HostVariable variable in compileContext.Signatures.Where(s => s.POUType == Operator.GVL).SelectMany(s => s.All).OfType<HostVariable>())
+			{
+				variable.DataLocation = new DataLocation { Area = DataArea, Offset = nDataSize };
+				nDataSize += Math.Max(1, variable.Type.Size(null));
+			}
+			dataManager.Segments.Add(new HostDataSegment { Flags = DataSegmentFlags.F_DATA, Area = DataArea, Size = nDataSize });
 			compileContext.DataManager = dataManager;
 			PrecompileContexts[applicationGuid] = precompileContext;
 
 			RaiseBeforeCompile(applicationGuid);
 			CompileContexts[applicationGuid] = compileContext;
+			Raise(BeforeLocation, new CompileEventArgs(applicationGuid));
+			Raise(AfterLocation, new CompileEventArgs(applicationGuid));
 			RaiseAfterCompile(applicationGuid);
 			return storage == null || storage.GetMessages(category, PELTELOR.ElreVia.Core.Messages.Severity.Error | PELTELOR.ElreVia.Core.Messages.Severity.FatalError).Length == 0;
+		}
+
+		/// <summary>
+		/// A precompile context for each library that the application references and the repository holds, with a signature for each of the
+		/// library's DUTs (its elements as declared), whose library path is the library's display name.
+		/// </summary>
+		private IPreCompileContext[] ReferencedLibraryContexts(int nProjectHandle, Guid applicationGuid)
+		{
+			PELTELOR.ElreVia.LibManObject.ILibraryLoader3 loader = ComponentManager.Singleton.TryGetSystemInstance<PELTELOR.ElreVia.LibManObject.ILibraryLoader>() as PELTELOR.ElreVia.LibManObject.ILibraryLoader3;
+			PELTELOR.ElreVia.LibManObject.IManagedLibraryManager libraries = ComponentManager.Singleton.TryGetSystemInstance<PELTELOR.ElreVia.LibManObject.IManagedLibraryManager>();
+			List<IPreCompileContext> contexts = new List<IPreCompileContext>();
+			foreach (string stLibrary in loader?.GetReferencedLibraries(nProjectHandle, applicationGuid, null, null, true) ?? Enumerable.Empty<string>())
+			{
+				PELTELOR.ElreVia.LibManObject.IManagedLibraryRepository repository;
+				PELTELOR.ElreVia.LibManObject.HostManagedLibrary library = libraries?.FindLibrary(stLibrary, out repository) as PELTELOR.ElreVia.LibManObject.HostManagedLibrary;
+				if (library == null)
+					continue;
+				HostPreCompileContext context = new HostPreCompileContext(Guid.Empty) { LibraryPath = library.DisplayName, Namespace = library.DefaultNamespace };
+				foreach (HostStoredObject stored in library.Objects.Where(o => o.Object is PELTELOR.ElreVia.DUTObject.IDUTObject))
+				{
+					HostSignature signature = new HostSignature(context.Signatures.Count + 1, stored.Name, Operator.NONE) { ObjectGuid = stored.ObjectGuid, LibraryPath = library.DisplayName };
+					signature.Variables.AddRange(DeclaredVariables(((HostTextObject)stored.Object).DeclarationText, false, true));
+					context.Signatures.Add(signature);
+				}
+				contexts.Add(context);
+			}
+			return contexts.ToArray();
+		}
+
+		/// <summary>
+		/// The DUT of the loaded libraries that the type name names, bare or behind the library's namespace; null for none.
+		/// </summary>
+		public ISignature FindLibraryType(string stType)
+		{
+			return LibraryContexts.OfType<HostPreCompileContext>().SelectMany(context => context.Signatures.Where(s => string.Equals(s.OrgName, stType, StringComparison.OrdinalIgnoreCase)
+				|| string.Equals(context.Namespace + "." + s.OrgName, stType, StringComparison.OrdinalIgnoreCase))).FirstOrDefault();
 		}
 
 		/// <summary>
@@ -218,24 +274,27 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			{ "VAR_INPUT", new[] { VarFlag.Input, VarFlag.IsInput } },
 			{ "VAR_OUTPUT", new[] { VarFlag.Output, VarFlag.IsOutput } },
 			{ "VAR_IN_OUT", new[] { VarFlag.InOut, VarFlag.IsInOut } },
-			{ "VAR", new[] { VarFlag.Local } }
+			{ "VAR", new[] { VarFlag.Local } },
+			{ "STRUCT", new VarFlag[0] }
 		};
 
 		/// <summary>
-		/// The variables of the VAR_GLOBAL sections of a GVL's declaration, or of the VAR_INPUT, VAR_OUTPUT, VAR_IN_OUT and VAR sections
-		/// of a POU's, as the IEC parser reads them; a variable whose type is not an elementary type is left out (the stand-in knows no
-		/// other types).
+		/// The variables of the VAR_GLOBAL sections of a GVL's declaration, of the STRUCT of a DUT's, or of the VAR_INPUT, VAR_OUTPUT,
+		/// VAR_IN_OUT and VAR sections of a POU's, as the IEC parser reads them; a variable whose type is neither an elementary type nor a
+		/// DUT of the loaded libraries is left out (the stand-in knows no other types).
 		/// </summary>
-		private IEnumerable<IVariable> DeclaredVariables(string stDeclaration, bool bGVL)
+		private IEnumerable<IVariable> DeclaredVariables(string stDeclaration, bool bGVL, bool bDUT)
 		{
 			foreach (System.Text.RegularExpressions.Match section in System.Text.RegularExpressions.Regex.Matches(stDeclaration ?? string.Empty,
-				(bGVL ? @"\b(VAR_GLOBAL)\b" : @"\b(VAR_INPUT|VAR_OUTPUT|VAR_IN_OUT|VAR)\b") + @"(?:\s+(?:CONSTANT|RETAIN|PERSISTENT)\b)*(.*?)\bEND_VAR\b",
+				(bGVL ? @"\b(VAR_GLOBAL)\b" : bDUT ? @"\b(STRUCT)\b" : @"\b(VAR_INPUT|VAR_OUTPUT|VAR_IN_OUT|VAR)\b") + @"(?:\s+(?:CONSTANT|RETAIN|PERSISTENT)\b)*(.*?)\b" + (bDUT ? "END_STRUCT" : "END_VAR") + @"\b",
 				System.Text.RegularExpressions.RegexOptions.Singleline | System.Text.RegularExpressions.RegexOptions.IgnoreCase))
 			{
 				ISequenceStatement list = ((IParser3)CreateParser(CreateScanner(section.Groups[2].Value, false, false, false, false))).ParseVariableDeclarationList() as ISequenceStatement;
 				foreach (IVariableDeclarationStatement declaration in list?.Statements.OfType<IVariableDeclarationStatement>() ?? Enumerable.Empty<IVariableDeclarationStatement>())
 				{
-					if (declaration.DeclaredType is ICompiledType type)
+					string stTypeName = (declaration as HostParser.VariableDeclarationStatement)?.TypeName;
+					ICompiledType type = declaration.DeclaredType as ICompiledType ?? (stTypeName != null && FindLibraryType(stTypeName) != null ? new HostCompiledType(stTypeName) : null);
+					if (type != null)
 					{
 						foreach (IVariableExpression name in declaration.VariableNames.OfType<IVariableExpression>())
 						{
@@ -243,6 +302,61 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 							variable.Flags.UnionWith(SectionFlags[section.Groups[1].Value]);
 							yield return variable;
 						}
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Gives each variable of the compile context its id (its place in its signature) and records what the structured text of each
+		/// object's implementation names, as the compiler's cross references: a variable that it names (the object's own, a GVL's, or one
+		/// written as GVL.x) gets a cross reference to the object's signature and the positions of the names; a signature that it names
+		/// gets the object's signature among its callers, and the object's signature gets it among its callees.
+		/// </summary>
+		private void RecordReferences(int nProjectHandle, HostCompileContext context)
+		{
+			IObjectManager objectManager = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			foreach (HostSignature signature in context.Signatures.OfType<HostSignature>())
+				for (int i = 0; i < signature.Variables.Count; i++)
+					if (signature.Variables[i] is HostVariable variable)
+						variable.Id = i;
+			foreach (HostSignature signature in context.Signatures.OfType<HostSignature>())
+			{
+				if (!typeof(HostTextObject).IsAssignableFrom(objectManager.GetMetaObjectStub(nProjectHandle, signature.ObjectGuid).ObjectType))
+					continue;
+				string stCode = ((objectManager.GetObjectToRead(nProjectHandle, signature.ObjectGuid).Object as HostTextObject)?.Implementation as PELTELOR.ElreVia.STObject.ISTImplementationObject)?.TextDocument.Text;
+				IScanner scanner = CreateScanner(stCode ?? string.Empty, false, false, false, false);
+				List<IToken> tokens = new List<IToken>();
+				IToken token;
+				while (scanner.GetNext(out token) != TokenType.TOKEN_NONE)
+					tokens.Add(token);
+				IScope scope = context.CreateScope(signature.Id);
+				for (int i = 0; i < tokens.Count; i++)
+				{
+					if (tokens[i].Type != TokenType.Identifier || (i > 0 && scanner.GetTokenText(tokens[i - 1]) == "."))
+						continue;
+					HostParser.Node name = new HostParser.VariableExpression(scanner.GetIdentifier(tokens[i]));
+					if (i + 2 < tokens.Count && scanner.GetTokenText(tokens[i + 1]) == "." && tokens[i + 2].Type == TokenType.Identifier)
+					{
+						HostParser.Node component = new HostParser.CompoAccessExpression(name, new HostParser.VariableExpression(scanner.GetIdentifier(tokens[i + 2])));
+						if (component.GetVariable(scope) != null)
+							name = component;
+					}
+					IVariable referenced = name.GetVariable(scope);
+					ISignature named = name.GetSignature(scope);
+					if (referenced is HostVariable hostVariable && named != null)
+					{
+						if (!hostVariable.CrossReferences.Any(c => c.CodeId == signature.Id))
+							hostVariable.CrossReferences = hostVariable.CrossReferences.Concat(new[] { new HostCrossReference(signature.Id) }).ToArray();
+						string stKey = signature.Id + "/" + named.Id + "/" + referenced.Id;
+						ICodePosition[] positions;
+						context.ReferencePositions.TryGetValue(stKey, out positions);
+						context.ReferencePositions[stKey] = (positions ?? new ICodePosition[0]).Concat(new[] { new HostCodePosition(default(AccessFlag), tokens[i].SourceOffset) }).ToArray();
+					}
+					else if (referenced == null && named is HostSignature callee && callee != signature && callee.POUType != Operator.GVL && !callee.CallerIds.Contains(signature.Id))
+					{
+						callee.CallerIds = callee.CallerIds.Concat(new[] { signature.Id }).ToArray();
+						signature.CalleeIds = signature.CalleeIds.Concat(new[] { callee.Id }).ToArray();
 					}
 				}
 			}
@@ -289,10 +403,17 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		}
 
 		/// <summary>
-		/// The stand-in keeps no download context to update.
+		/// The code and data ids of each application's download context: the build that UpdateDownloadContext took as downloaded.
+		/// </summary>
+		public Dictionary<Guid, Guid[]> DownloadIds { get; } = new Dictionary<Guid, Guid[]>();
+
+		/// <summary>
+		/// Takes the application's last build as downloaded: its download context gets new code and data ids; without a build there is none.
 		/// </summary>
 		public void UpdateDownloadContext(Guid applicationGuid)
 		{
+			if (CompileContexts.ContainsKey(applicationGuid))
+				DownloadIds[applicationGuid] = new[] { Guid.NewGuid(), Guid.NewGuid() };
 		}
 
 		/// <summary>
@@ -406,7 +527,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			Dictionary<string, ICompiledType> types;
 			if (!VariableTypes.TryGetValue(applicationGuid, out types))
 				VariableTypes[applicationGuid] = types = new Dictionary<string, ICompiledType>(StringComparer.OrdinalIgnoreCase);
-			return new HostExpressionTypifier(types);
+			return new HostExpressionTypifier(types, (GetCompileContext(applicationGuid) as ICompileContext12)?.CreateGlobalIScope());
 		}
 
 		/// <summary>
@@ -631,11 +752,15 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		}
 
 		/// <summary>
-		/// The attributes that the plug-ins registered for declarations.
+		/// The attributes for declarations that are set on the stand-in.
 		/// </summary>
 		public List<IAttribute> Attributes { get; } = new List<IAttribute>();
 
-		public IEnumerable<IAttribute> RegisteredAttributes => Attributes;
+		/// <summary>
+		/// The attributes of the plug-ins' attribute providers (found by the component manager), then those set on the stand-in.
+		/// </summary>
+		public IEnumerable<IAttribute> RegisteredAttributes => ComponentManager.Singleton.FindImplementations(typeof(IAttributeProvider))
+			.SelectMany(t => ((IAttributeProvider)ComponentManager.Singleton.GetShared(t)).ProvidedAttributes).Concat(Attributes);
 
 		/// <summary>
 		/// Checks the application's objects by building it in the primary project.
@@ -648,19 +773,21 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		}
 
 		/// <summary>
-		/// The stand-in keeps no download context to clear.
+		/// Drops the application's download context.
 		/// </summary>
 		public void ClearDownloadContext(Guid applicationGuid)
 		{
+			DownloadIds.Remove(applicationGuid);
 		}
 
 		/// <summary>
-		/// The stand-in downloads no code, so there are no download ids.
+		/// The ids of the application's download context; empty ids when it has none.
 		/// </summary>
 		public void GetDownloadIds(Guid applicationGuid, out Guid codeId, out Guid dataId)
 		{
-			codeId = Guid.Empty;
-			dataId = Guid.Empty;
+			Guid[] ids;
+			codeId = DownloadIds.TryGetValue(applicationGuid, out ids) ? ids[0] : Guid.Empty;
+			dataId = ids != null ? ids[1] : Guid.Empty;
 		}
 
 		/// <summary>

@@ -32,6 +32,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 				IToken typeStart = _scanner.CurrentToken;
 				IType type = ParseTypeDeclaration();
 				_scanner.SetPosition(typeStart);
+				IToken typeToken;
+				string stTypeName = _scanner.GetNext(out typeToken) == TokenType.Identifier ? _scanner.GetIdentifier(typeToken) : null;
+				_scanner.SetPosition(typeStart);
 				int nTypeTokens = 0;
 				while ((stNext = ReadOperator()) != ":=" && stNext != ";")
 				{
@@ -42,7 +45,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 				IExpression init = stNext == ":=" ? ParseInitialization() : null;
 				if (stNext == ":=" && (init == null || ReadOperator() != ";"))
 					return null;
-				list.AddStatement(new VariableDeclarationStatement(names.ToArray(), nTypeTokens == 1 ? type : null, init));
+				list.AddStatement(new VariableDeclarationStatement(names.ToArray(), nTypeTokens == 1 ? type : null, init) { TypeName = nTypeTokens == 1 ? stTypeName : null });
 			}
 			return list;
 		}
@@ -115,6 +118,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			public IExpression AddressLocation => null;
 
 			public IType DeclaredType { get; }
+
+			/// <summary>
+			/// The name the type is written with when it is one identifier (also a type that is no elementary type); else null.
+			/// </summary>
+			internal string TypeName { get; set; }
 
 			internal override void Write(System.Text.StringBuilder sb, string stIndent)
 			{

@@ -209,7 +209,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		/// <summary>
 		/// A node of the parse tree; the typifier sets its type.
 		/// </summary>
-		internal abstract class Node : IExpression
+		internal abstract class Node : IExpression5, IExpression3
 		{
 			public ICodeGeneratorAttributes CGAttributes { get; set; }
 
@@ -219,7 +219,44 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 			public ICompiledType Type { get; set; }
 
-			public IDataLocation DataLocation(IScope scope) => null;
+			/// <summary>
+			/// Where the variable that the expression names lies, as the build laid it out; null for any other expression.
+			/// </summary>
+			public IDataLocation DataLocation(IScope scope) => Declared(scope)?.DataLocation;
+
+			/// <summary>
+			/// The variable that a name (bare, or behind its signature's name as GVL.x) declares in the scope; null for any other expression.
+			/// </summary>
+			internal IVariable Declared(IScope scope)
+			{
+				if (scope == null || !(this is IVariableExpression || this is ICompoAccessExpression))
+					return null;
+				string stText = ToString();
+				int nDot = stText.LastIndexOf('.');
+				if (nDot < 0)
+					return scope.FindVariable(stText).FirstOrDefault();
+				return scope.FindSignature(stText.Substring(0, nDot)).SelectMany(s => s.All ?? new IVariable[0])
+					.FirstOrDefault(v => string.Equals(v.Name, stText.Substring(nDot + 1), StringComparison.OrdinalIgnoreCase));
+			}
+
+			public IVariable GetVariable(IScope scope) => Declared(scope);
+
+			/// <summary>
+			/// The signature that declares the variable the expression names, else the signature that a name names; null for any other expression.
+			/// </summary>
+			public ISignature GetSignature(IScope scope)
+			{
+				IVariable variable = Declared(scope);
+				string stText = ToString();
+				int nDot = stText.LastIndexOf('.');
+				if (variable == null)
+					return this is IVariableExpression && scope != null ? scope.FindSignature(stText).FirstOrDefault() : null;
+				if (nDot >= 0)
+					return scope.FindSignature(stText.Substring(0, nDot)).FirstOrDefault(s => (s.All ?? new IVariable[0]).Contains(variable));
+				return (scope as HostScope)?.Declarer(variable) ?? (scope as HostPrecompileScope)?.GetIdentifierInfo(stText).FirstOrDefault(i => i.Variable == variable)?.Signature;
+			}
+
+			public ISignature GetSignatureEx(IScope scope) => GetSignature(scope);
 
 			public virtual ILiteralValue Literal(IScope scope) => null;
 

@@ -23,7 +23,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			return new VariableExpression(_scanner.GetIdentifier(token));
 		}
 
-		internal class VariableExpression : Node, IVariableExpression
+		internal class VariableExpression : Node, IVariableExpression2
 		{
 			public VariableExpression(string stName)
 			{
@@ -33,15 +33,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			public string Name { get; }
 
 			/// <summary>
-			/// The parser resolves no names, so the expression has no variable.
+			/// The signature that declares the name, or that it names, and the id of the variable it names, as the typifier finds them; -1 when none.
 			/// </summary>
-			public IVariable GetVariable(IScope scope) => null;
+			public int SignatureId { get; internal set; } = -1;
 
-			public ISignature GetSignature(IScope scope) => null;
-
-			public int SignatureId => -1;
-
-			public int VariableId => -1;
+			public int VariableId { get; internal set; } = -1;
 
 			public override void AcceptVisitor(IExprVisitor visitor)
 			{

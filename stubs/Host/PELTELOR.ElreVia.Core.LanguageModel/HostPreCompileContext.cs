@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public class HostPreCompileContext : IPreCompileContext10, ILMPreCompileSet
+	public class HostPreCompileContext : IPreCompileContext10, IPreCompileContext9, ILMPreCompileSet
 	{
 		public HostPreCompileContext(Guid applicationGuid)
 		{
@@ -60,6 +60,15 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		public ISignature[] FindSignature(string stName) => Signatures.Where(s => string.Equals(s.OrgName, stName, StringComparison.OrdinalIgnoreCase)).ToArray();
 
 		public ISignature4[] GetAllSignaturesFlat() => Signatures.OfType<ISignature4>().ToArray();
+
+		/// <summary>
+		/// Checks the application's POUs as they are now, as the language model manager checks its objects; the manager then holds
+		/// the checked context of the application.
+		/// </summary>
+		public void CheckAllPOUs()
+		{
+			((ILanguageModelManager28)PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>()).CheckAllApplicationObjects(ApplicationGuid);
+		}
 
 		/// <summary>
 		/// A scope over the signatures of the context and their variables.

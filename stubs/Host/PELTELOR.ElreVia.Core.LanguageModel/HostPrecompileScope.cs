@@ -36,11 +36,22 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			_context.Signatures.SelectMany(s => new[] { new HostIdentifierInfo(s.OrgName, s, null) }.Concat((s.All ?? new IVariable[0]).Select(v => new HostIdentifierInfo(v.OrgName, s, v)))).ToArray();
 
 		/// <summary>
-		/// The declared variables the expression names, written bare or behind the name of their signature (as GVL.x).
+		/// The declared variables the expression names, written bare or behind the name of their signature (as GVL.x); else the element
+		/// that it names of a variable whose type is a DUT of the loaded libraries (as x.ON), declared in that DUT.
 		/// </summary>
-		public IIdentifierInfo[] GetIdentifierInfo(string stExpression) =>
-			GetAllDeclarations().Where(i => i.Variable != null && (string.Equals(i.Name, stExpression.Trim(), StringComparison.OrdinalIgnoreCase)
-				|| string.Equals(i.Signature.OrgName + "." + i.Name, stExpression.Trim(), StringComparison.OrdinalIgnoreCase))).ToArray();
+		public IIdentifierInfo[] GetIdentifierInfo(string stExpression)
+		{
+			string stPath = stExpression.Trim();
+			IIdentifierInfo[] declared = GetAllDeclarations().Where(i => i.Variable != null && (string.Equals(i.Name, stPath, StringComparison.OrdinalIgnoreCase)
+				|| string.Equals(i.Signature.OrgName + "." + i.Name, stPath, StringComparison.OrdinalIgnoreCase))).ToArray();
+			int nDot = stPath.LastIndexOf('.');
+			HostLanguageModelManager manager = PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.TryGetSystemInstance<ILanguageModelManager>() as HostLanguageModelManager;
+			if (declared.Length > 0 || nDot < 0 || manager == null)
+				return declared;
+			return GetIdentifierInfo(stPath.Substring(0, nDot)).Select(i => i.Type?.Class == TypeClass.T_USERDEF ? manager.FindLibraryType(i.Type.ToString()) : null).Where(s => s != null)
+				.SelectMany(s => (s.All ?? new IVariable[0]).Where(v => string.Equals(v.Name, stPath.Substring(nDot + 1), StringComparison.OrdinalIgnoreCase))
+				.Select(v => (IIdentifierInfo)new HostIdentifierInfo(v.OrgName, s, v))).ToArray();
+		}
 
 		public ISignature FindSignatureGlobal(string stName) => _context.GetSignature(stName);
 

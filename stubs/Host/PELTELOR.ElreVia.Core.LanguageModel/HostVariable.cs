@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public class HostVariable : IVariable2
+	public class HostVariable : IVariable2, IVariable3
 	{
 		public HostVariable(string stName, ICompiledType type)
 		{
@@ -30,6 +30,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		public int Id { get; set; }
 
 		public ICrossReference[] CrossReferences { get; set; } = new ICrossReference[0];
+
+		/// <summary>
+		/// The stand-in declares no function block instances, so no variable has input assignments.
+		/// </summary>
+		public IAssignmentExpression[] InputAssignments => new IAssignmentExpression[0];
 
 		public IExpression Initial => null;
 

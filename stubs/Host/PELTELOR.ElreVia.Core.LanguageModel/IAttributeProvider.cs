@@ -8,5 +8,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 {
 	public interface IAttributeProvider
 	{
+		System.Collections.Generic.IEnumerable<IAttribute> ProvidedAttributes { get; }
 	}
 }

@@ -11,10 +11,11 @@ namespace PELTELOR.ElreVia.LibManObject
 {
 	public class HostManagedLibrary : IManagedLibrary
 	{
-		private HostManagedLibrary(string stFilePath, IProjectInfoObject projectInfo)
+		private HostManagedLibrary(string stFilePath, IProjectInfoObject projectInfo, HostStoredObject[] objects)
 		{
 			FilePath = stFilePath;
 			ProjectInfo = projectInfo;
+			Objects = objects;
 		}
 
 		/// <summary>
@@ -24,12 +25,18 @@ namespace PELTELOR.ElreVia.LibManObject
 		{
 			HostXmlArchiveReader reader = new HostXmlArchiveReader { ThrowIfTypeIsMissing = false };
 			reader.Initialize(stFilePath);
-			IProjectInfoObject info = (reader.Load() as HostProjectContents)?.Objects.Select(o => o.Object).OfType<IProjectInfoObject>().FirstOrDefault();
-			HostManagedLibrary library = info == null ? null : new HostManagedLibrary(stFilePath, info);
+			HostStoredObject[] objects = (reader.Load() as HostProjectContents)?.Objects.ToArray() ?? new HostStoredObject[0];
+			IProjectInfoObject info = objects.Select(o => o.Object).OfType<IProjectInfoObject>().FirstOrDefault();
+			HostManagedLibrary library = info == null ? null : new HostManagedLibrary(stFilePath, info, objects);
 			return library == null || string.IsNullOrEmpty(library.Title) || library.Version == null || string.IsNullOrEmpty(library.Company) ? null : library;
 		}
 
 		public string FilePath { get; }
+
+		/// <summary>
+		/// The objects of the library project, as the file holds them.
+		/// </summary>
+		public HostStoredObject[] Objects { get; }
 
 		public IProjectInfoObject ProjectInfo { get; }
 

@@ -1,5 +1,6 @@
 // Stands in for the host framework's POU object (the POU plug-in and its declaration parser are not in the repository): its
-// declaration and implementation are text documents; it holds the implementation language's factory guid it was created with.
+// declaration and implementation are text documents; it holds the implementation language's factory guid it was created with and gives
+// its language model as a pou element holding both texts.
 using System;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
@@ -7,7 +8,7 @@ using PELTELOR.ElreVia.Core.Objects;
 namespace PELTELOR.ElreVia.POUObject
 {
 	[TypeGuid("{6F9DAC99-8DE1-4efc-8465-68AC443B7D08}")]
-	public class HostPOUObject : HostTextObject, IPOUObject
+	public class HostPOUObject : HostTextObject, IPOUObject, ILanguageModelProvider
 	{
 		public HostPOUObject() : base(true, true)
 		{
@@ -23,6 +24,28 @@ namespace PELTELOR.ElreVia.POUObject
 		{
 			get { return base.UniqueIdGenerator; }
 			set { SetUniqueIdGenerator(value); }
+		}
+
+		/// <summary>
+		/// The POU's language model: a pou element with the object's id and name, its declaration as the interface and the text of an
+		/// ST implementation as the body.
+		/// </summary>
+		public string GetLanguageModel()
+		{
+			System.IO.StringWriter text = new System.IO.StringWriter();
+			using (System.Xml.XmlTextWriter writer = new System.Xml.XmlTextWriter(text))
+			{
+				writer.WriteStartElement("language-model");
+				writer.WriteStartElement("pou");
+				writer.WriteAttributeString("id", System.Xml.XmlConvert.ToString(MetaObject?.ObjectGuid ?? Guid.Empty));
+				writer.WriteAttributeString("object-id", System.Xml.XmlConvert.ToString(MetaObject?.ObjectGuid ?? Guid.Empty));
+				writer.WriteAttributeString("name", MetaObject?.Name ?? string.Empty);
+				writer.WriteElementString("interface", DeclarationText ?? string.Empty);
+				writer.WriteElementString("body", (Implementation as PELTELOR.ElreVia.STObject.ISTImplementationObject)?.TextDocument.Text ?? string.Empty);
+				writer.WriteEndElement();
+				writer.WriteEndElement();
+			}
+			return text.ToString();
 		}
 	}
 }

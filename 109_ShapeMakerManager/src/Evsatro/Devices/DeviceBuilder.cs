@@ -60,7 +60,8 @@ namespace Evsatro.Devices
         }
 
         /// <summary>
-        /// Creates the device for this data: one of the device type whose data type is the data's type.
+        /// Creates the device for this data: one of the device type whose data type is the data's type;
+        /// of several, the one with the identification id of the data's device object.
         /// </summary>
         /// <param name="deviceData">The device data.</param>
         /// <returns>The device, or null when no device type has this data type.</returns>
@@ -71,7 +72,8 @@ namespace Evsatro.Devices
                 return null;
             }
 
-            DeviceBase device = GetDevices().FirstOrDefault(candidate => candidate.DataType == deviceData.GetType());
+            string deviceId = deviceData.DeviceObject?.DeviceIdentification?.Id;
+            DeviceBase device = GetDevices().Where(candidate => candidate.DataType == deviceData.GetType()).OrderBy(candidate => candidate.DeviceId != deviceId).FirstOrDefault();
 
             if (device != null)
             {
