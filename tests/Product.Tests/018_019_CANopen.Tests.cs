@@ -103,6 +103,11 @@ public class CANopenTests
         Assert.Equal("Abort 05030000", provider.Format("AbortCode", (0x05030000).ToString()));
         Assert.Equal("Unknown abort code", provider.Format("abortcode", "12"));
         Assert.Equal("Nmt start", provider.Format("nmt", "1"));
+        // An emergency message (error code, error register, five manufacturer bytes, in hex) is named by its code, else by its class.
+        Assert.Equal("16#8110 (Error 8110)", provider.Format("EmcyErrorCode", "1081110102030405"));
+        Assert.Equal("16#8113 (Class 81xx)", provider.Format("emcyerrorcode", "1381110102030405"));
+        Assert.Equal("16#11 (Bit 0, Bit 4)", provider.Format("emcyerrorregister", "1081110102030405"));
+        Assert.Equal("", provider.Format("emcyerrorcode", "108111"));
         // Any other format is a number format; text that is no number stays as it is.
         Assert.Equal("FF", provider.Format("X", "255"));
         Assert.Equal("n/a", provider.Format("X", "n/a"));
@@ -635,6 +640,10 @@ public class CANopenTests
         public void TransactionAbort(string communicationReference) => Answers.Add("abort");
     }
 
+    // The service refuses a request while it still finishes the one before (it answers first): the DTM sends it again.
+    private static bool Send(PELTELOR.ElreVia.FdtCommunicationManager.IFdtComService service, string frame) =>
+        System.Threading.SpinWait.SpinUntil(() => service.TransactionRequest(Guid.NewGuid().ToString(), frame), 5000);
+
     [Fact]
     public void FdtService_ConnectsADtmThroughTheManagerAndAnswersItsSdoUploadFromTheNode()
     {
@@ -653,17 +662,17 @@ public class CANopenTests
                 string answer;
                 Assert.True(dtm.Answers.TryTake(out answer, 5000));
                 Assert.Contains("<ConnectResponse communicationReference=", answer);
-                Assert.True(service.TransactionRequest(Guid.NewGuid().ToString(), "<FDT xmlns:fdt='x'><SDOUploadRequest fdt:nodeId='7' index='4120' subIndex='1'/></FDT>"));
+                Assert.True(Send(service, "<FDT xmlns:fdt='x'><SDOUploadRequest fdt:nodeId='7' index='4120' subIndex='1'/></FDT>"));
                 Assert.True(dtm.Answers.TryTake(out answer, 5000));
                 Assert.Contains("<SDOUploadResponse ", answer);
                 Assert.Contains("<fdt:CommunicationData byteArray=\"A1020000\" />", answer);
                 // A value longer than one packet (255 bytes) goes in several and comes back whole.
                 string hex = string.Concat(Enumerable.Range(0, 300).Select(i => (i % 256).ToString("X2")));
-                Assert.True(service.TransactionRequest(Guid.NewGuid().ToString(), "<FDT xmlns:fdt='x'><SDODownloadRequest fdt:nodeId='7' index='8192' subIndex='0'><fdt:CommunicationData byteArray='" + hex + "'/></SDODownloadRequest></FDT>"));
+                Assert.True(Send(service, "<FDT xmlns:fdt='x'><SDODownloadRequest fdt:nodeId='7' index='8192' subIndex='0'><fdt:CommunicationData byteArray='" + hex + "'/></SDODownloadRequest></FDT>"));
                 Assert.True(dtm.Answers.TryTake(out answer, 5000));
                 Assert.Contains("<SDODownloadResponse ", answer);
                 Assert.Equal(300, nodes.GetObject(7, 0x2000, 0).Length);
-                Assert.True(service.TransactionRequest(Guid.NewGuid().ToString(), "<FDT xmlns:fdt='x'><SDOUploadRequest fdt:nodeId='7' index='8192' subIndex='0'/></FDT>"));
+                Assert.True(Send(service, "<FDT xmlns:fdt='x'><SDOUploadRequest fdt:nodeId='7' index='8192' subIndex='0'/></FDT>"));
                 Assert.True(dtm.Answers.TryTake(out answer, 5000));
                 Assert.Contains("byteArray=\"" + hex + "\"", answer);
             }
@@ -671,6 +680,154 @@ public class CANopenTests
             {
                 app.Logout();
             }
+        }, new[] { -1, 0, 1 });
+    }
+
+    [Fact]
+    public void FdtService_SendsTheEmergencyMessagesOfTheNodeToTheDtmThatSubscribed()
+    {
+        WithDevices(new[] { Plc, Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))) }, (handle, devices) =>
+        {
+            var nodes = ((PELTELOR.ElreVia.Core.Online.HostOnlineDevice)Get<PELTELOR.ElreVia.Core.Online.IOnlineManager>().GetOnlineDevice(devices[0])).CANopenNodes;
+            ((ICommandManager2)Get<IEngine>().CommandManager).ExecuteCommand(new Guid("{FE09B175-5F71-413a-B5ED-253520184B64}"), "Device0.Application");
+            var app = (PELTELOR.ElreVia.Core.Online.HostOnlineApplication)Get<PELTELOR.ElreVia.Core.Online.IOnlineManager>().GetApplication(Get<IEngine>().Projects.PrimaryProject.ActiveApplication);
+            try
+            {
+                var dtm = new Dtm();
+                var manager = (IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, devices[2]).Object;
+                var service = PELTELOR.ElreVia.FdtCommunicationManager.HostFdtCommunicationManager.Connect(manager, dtm, Guid.NewGuid().ToString(), "<FDT><ConnectRequest nodeID='7' emcyCANId='135'/></FDT>");
+                string answer;
+                Assert.True(dtm.Answers.TryTake(out answer, 5000));
+                // The code confirms a subscription only when the frame also holds an SDO request; the DTM waits for that.
+                nodes.SetObject(7, 0x1018, 1, BitConverter.GetBytes(0x2A1u));
+                Assert.True(Send(service, "<FDT xmlns:fdt='x'><SDOUploadRequest fdt:nodeId='7' index='4120' subIndex='1'/><SubscribeRequest/></FDT>"));
+                Assert.True(dtm.Answers.TryTake(out answer, 5000));
+                Assert.True(dtm.Answers.TryTake(out answer, 5000));
+                Assert.Contains("<SubscribeResponse ", answer);
+                // Each message goes to the DTM as it came; the subscription is renewed after each.
+                foreach (ushort code in new ushort[] { 0x8110, 0x2310 })
+                {
+                    nodes.SendEmergency(7, code, 0x11, new byte[] { 1, 2, 3, 4, 0xAB });
+                    Assert.True(dtm.Answers.TryTake(out answer, 5000));
+                    Assert.Contains("<EMCYWrite communicationReference=", answer);
+                    Assert.Contains("emergencyErrorCode=\"" + code + "\" errorRegister=\"17\" manufacturerSpecificErrorCode=\"01020304AB\"", answer);
+                }
+            }
+            finally
+            {
+                app.Logout();
+            }
+        }, new[] { -1, 0, 1 });
+    }
+
+    [Fact]
+    public void SafetySlave_MapsItsSafeIoRangeIntoAnSrdoMadeFromTheSafetyProfile()
+    {
+        WithDevices(new[] { Device(26, "Safety Device", Connector(17, "child", NodeId(5)) + Connector(26, "child", "", 2)) }, (handle, devices) =>
+        {
+            var frame = Open(handle, devices[0]);
+            using (var form = new Form())
+            {
+                form.Controls.Add(frame.Control);
+                form.Show();
+                frame.Reload();
+                var slave = (PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.SafetyCANSlaveParameter)frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter;
+                slave.SafetyIoRangeMgr.IoRanges.Add(new PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.IoRanges.SafetyIoRange("Valves", "BYTE")
+                    { nCount = 2, IOType = PELTELOR.ElreVia.DeviceEditorCANbusDevice.IoRanges.IoRangeType.Input, uiIndex = 0x6000, uiInverseIndex = 0x6001 });
+                slave.bChanged = true;
+                // On save the range's signals and their inverses are mapped in pairs into a transmit SRDO made from the safety profile's
+                // template (CANopen Profiles/v304.codb beside the program): its name, and COB-IDs from the node id (2 * 5 + 16#FF and + 16#100).
+                frame.Save(true);
+                var od = slave.OD;
+                Func<uint, int, string> value = (index, sub) => ((ISimpleObject)od.GetObject(index, sub)).DefaultValue;
+                Assert.Equal(new[] { "SRDO communication parameter", "0x01", "0x109", "0x10A" }, new[] { od.GetObject(0x1301).ParameterName, value(0x1301, 1), value(0x1301, 5), value(0x1301, 6) });
+                Assert.Equal(new[] { "0x60000108", "0x60010108", "0x60000208", "0x60010208" }, Enumerable.Range(1, 4).Select(sub => value(0x1381, sub)).ToArray());
+                // The SRDO page lists the SRDO and its mappings once the frame shows its tab.
+                ((TabControl)frame.Control).SelectedIndex = 1;
+                var rows = frame.Pages[1].Control.Controls.Find("_TSRDOEditor", true).Single().Controls.Find("_SRDOView", true).OfType<ListView>().Single().Items;
+                Assert.Equal(new[] { "16#1301: SRDO communication parameter", "Valves_1", "Valves_2" }, rows.Cast<ListViewItem>().Select(row => row.Text).ToArray());
+                // A receive SRDO is added from the profile's templates; the one in use is not offered.
+                string[] offered = null;
+                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.Forms.AddSRDOForm>(dialog =>
+                {
+                    var view = dialog.Controls.Find("_SRDOView", true).OfType<PELTELOR.ElreVia.Controls.Controls.TreeTableView>().Single();
+                    offered = view.Nodes.Select(node => (string)node.ModelNode.GetValue(0)).ToArray();
+                    view.Nodes[0].Selected = true;
+                }))
+                    Click(frame.Pages[1].Control.Controls.Find("_RSRDOEditor", true).Single(), "_toolStrip", "_btAddSRDO");
+                Assert.Equal(new object[] { 63, "16#1302: SRDO communication parameter" }, new object[] { offered.Length, offered[0] });
+                Assert.Equal(new[] { "0x02", "0x32" }, new[] { value(0x1302, 1), value(0x1302, 2) });
+            }
+        });
+    }
+
+    [Fact]
+    public void DtmPage_TheAdditionalControlWritesTheCanSettingsOfADtmDeviceIntoItsConnector()
+    {
+        var flags = new[] { "FLAG_DCF_Write", "FLAG_CreateAllSDOs", "FLAG_Optional", "FLAG_NotInitialize", "FLAG_ResetNode" };
+        string types = "<Types namespace='localTypes'>" + Struct("Struct_GeneralOptions", string.Join(" ", flags.Select(f => f + ":BOOL"))) + "</Types>";
+        string options = "<Parameter ParameterId='2' type='localTypes:Struct_GeneralOptions'><Attributes channel='none'/><Default>" +
+            string.Concat(flags.Select(f => "<Element name='" + f + "'>FALSE</Element>")) + "</Default><Name>GeneralOptions</Name></Parameter>";
+        WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
+            Device(18, "Remote", Connector(18, "child", NodeId(2) + options) + "<FunctionalAttribute name='dtmProgID'>Maker.Dtm</FunctionalAttribute>")
+            .Replace("<Types namespace='localTypes'/>", types) }, (handle, devices) =>
+        {
+            // A device made for a DTM (its description names the DTM) opens with the DTM page holding the bus's own settings.
+            var frame = Open(handle, devices[2]);
+            using (var form = new Form())
+            {
+                form.Controls.Add(frame.Control);
+                form.CreateControl();
+                frame.Reload();
+                Assert.Equal(new[] { "DTM" }, frame.Pages.Select(page => page.PageName).ToArray());
+                ((CheckBox)frame.Pages[0].Control.Controls.Find("_ckbOptionalDevice", true).Single()).Checked = true;
+                frame.Save(true);
+            }
+            var connector = ((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, devices[2]).Object).Connectors.Cast<IConnector>().Single();
+            Assert.Equal(new[] { "FALSE", "FALSE", "TRUE", "FALSE", "FALSE" }, flags.Select(f => connector.HostParameterSet.GetParameter(2).SubElements[f].Value).ToArray());
+        }, new[] { -1, 0, 1 });
+    }
+
+    // A DTM installed on the machine (a device's driver, not rebuilt), as the catalogue tells of it.
+    private class DtmInfo : PELTELOR.ElreVia.FdtIntegration.IDtmInformationExchange
+    {
+        public string DeviceName => "Valve";
+        public string DeviceTypeId => "";
+        public string DtmName => "Valve DTM";
+        public string DtmType => "Device";
+        public string ProgId => "Maker.ValveDtm";
+        public string Vendor => "Maker";
+        public string Version => "1.0";
+        public string HardwareRevision => "";
+        public string SoftwareRevision => "";
+        public string FdtVersion => "1.2";
+        public string FdtXml => "<DtmDeviceTypes><DtmDeviceType name='Valve'/></DtmDeviceTypes>";
+        public string FdtXmlType => "";
+        public string FdtDeviceTypeXml { get; set; }
+        public System.Collections.Generic.IList<string> SupportedProtocols => new[] { "5ACF9421-8950-4d76-845D-0DBA019A4944" };
+        public System.Drawing.Icon Icon => null;
+        public System.Drawing.Bitmap Bitmap => null;
+    }
+
+    [Fact]
+    public void DtmCatalogue_AddsACanopenDtmWithADescriptionFromItsEds_ItsDeviceOpensWithTheDtmPage()
+    {
+        string eds = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".eds");
+        File.WriteAllText(eds, "[DeviceInfo]\nVendorName=Maker\nVendorNumber=0x1A\nProductName=Valve\nProductNumber=0x2B\nRevisionNumber=0x3\n" +
+            "[MandatoryObjects]\nSupportedObjects=1\n1=0x1000\n" + EdsObject("1000", "Device Type", "0x0007", "ro", "0x191"));
+        string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        Directory.CreateDirectory(folder);
+        // The factory of the DTM's protocol makes the description and also writes it into the folder given.
+        var id = PELTELOR.ElreVia.FdtIntegration.HostDtmCatalogue.AddDtm(new DtmInfo { FdtDeviceTypeXml = "<DtmDeviceType deviceTypeInformation=\"" + eds + "\"/>" }, 0, folder);
+        Assert.Equal("18-Valve", id.Id);
+        WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
+            File.ReadAllText(Path.Combine(folder, "Maker.ValveDtm_CANopen_Valve_0.devdesc.xml")) }, (handle, devices) =>
+        {
+            var device = (IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, devices[2]).Object;
+            var parameters = device.Connectors.Cast<IConnector>().Single().HostParameterSet;
+            // The vendor and product numbers come from the EDS.
+            Assert.Equal(new[] { "Maker.ValveDtm", "16#1A", "43" }, new[] { device.Attributes["dtmProgID"], parameters.GetParameter(0x11018010).Value, parameters.GetParameter(0x11018020).Value });
+            Assert.Equal(new[] { "DTM" }, PageNames(Open(handle, devices[2])));
         }, new[] { -1, 0, 1 });
     }
 }

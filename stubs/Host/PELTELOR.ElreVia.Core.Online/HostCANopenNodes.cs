@@ -1,5 +1,6 @@
 // Stands in for the CANopen nodes on a controller's CAN bus (devices, not rebuilt): each node keeps the object values it is given or
-// that an SDO write sends it, answers an SDO read from them, and keeps the last NMT command it got.
+// that an SDO write sends it, answers an SDO read from them, keeps the last NMT command it got and sends the emergency messages it is
+// given to the one that subscribed to them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,7 +13,7 @@ namespace PELTELOR.ElreVia.Core.Online
 		/// <summary>
 		/// The service types of a request (its first byte) and the SDO commands.
 		/// </summary>
-		private const byte ServiceNmt = 0, ServiceSdo = 2;
+		private const byte ServiceNmt = 0, ServiceEmergency = 1, ServiceSdo = 2;
 
 		private const byte SdoRead = 0, SdoWrite = 1, SdoAbort = 2, SdoError = 3, SdoReadResponse = 4, SdoWriteResponse = 5, SdoAbortResponse = 6;
 
@@ -22,6 +23,11 @@ namespace PELTELOR.ElreVia.Core.Online
 		public const uint AbortNoObject = 0x06020000;
 
 		private readonly Dictionary<Tuple<byte, ushort, byte>, byte[]> _objects = new Dictionary<Tuple<byte, ushort, byte>, byte[]>();
+
+		/// <summary>
+		/// By node id, the one waiting for the node's next emergency message.
+		/// </summary>
+		private readonly Dictionary<byte, Action<byte[]>> _emergencySubscribers = new Dictionary<byte, Action<byte[]>>();
 
 		/// <summary>
 		/// The last NMT command each node got, by node id.
@@ -45,6 +51,41 @@ namespace PELTELOR.ElreVia.Core.Online
 		{
 			byte[] value;
 			return _objects.TryGetValue(Tuple.Create(byNodeId, usIndex, bySubIndex), out value) ? value : null;
+		}
+
+		/// <summary>
+		/// The node sends an emergency message (error code, error register, five manufacturer-specific bytes) to the one waiting for the
+		/// node's emergencies; with no one waiting, it is lost.
+		/// </summary>
+		public void SendEmergency(byte byNodeId, ushort usErrorCode, byte byErrorRegister, byte[] manufacturer)
+		{
+			MemoryStream stream = new MemoryStream();
+			BinaryWriter writer = new BinaryWriter(stream);
+			writer.Write(ServiceEmergency);
+			writer.Write(byNodeId);
+			writer.Write(usErrorCode);
+			writer.Write(byErrorRegister);
+			writer.Write(manufacturer);
+			Action<byte[]> subscriber;
+			lock (_emergencySubscribers)
+			{
+				if (_emergencySubscribers.TryGetValue(byNodeId, out subscriber))
+					_emergencySubscribers.Remove(byNodeId);
+			}
+			subscriber?.Invoke(stream.ToArray());
+		}
+
+		/// <summary>
+		/// Takes a subscription to a node's emergency messages (service 1, then the node id): the answer is the next message the node sends.
+		/// False for any other request.
+		/// </summary>
+		public bool Subscribe(byte[] request, Action<byte[]> answer)
+		{
+			if (request.Length < 2 || request[0] != ServiceEmergency)
+				return false;
+			lock (_emergencySubscribers)
+				_emergencySubscribers[request[1]] = answer;
+			return true;
 		}
 
 		/// <summary>

@@ -1,6 +1,7 @@
 // Stands in for the host framework's device editor frame: the editor view of a device. For the device it opens the editor of the device
 // editor factory that matches it best and, for each connector, that of the best connector editor factory, hands them the frame, and
-// shows their pages as tabs; the pages read and write the device through the frame.
+// shows their pages as tabs; the pages read and write the device through the frame. A device that came in as a DTM also gets the DTM
+// page (HostDtmEditor) for each connector that a DTM additional-control factory matches.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -98,6 +99,12 @@ namespace PELTELOR.ElreVia.DeviceEditor
 					editor.ConnectorEditorFrame = this;
 					editors.Add(editor);
 				}
+				// A device made for a DTM (its description names the DTM's ProgID) gets the DTM page with the additional control of the
+				// best factory for the connector.
+				PELTELOR.ElreVia.FdtIntegration.IFdtAdditionalControlFactory dtmFactory = device.Attributes["dtmProgID"] == null ? null :
+					Best<PELTELOR.ElreVia.FdtIntegration.IFdtAdditionalControlFactory>(f => f.GetMatch(device, connector));
+				if (dtmFactory != null)
+					editors.Add(new PELTELOR.ElreVia.FdtIntegration.HostDtmEditor(dtmFactory.GetAdditionalControl(connector, this), this, connector.ConnectorId));
 			}
 			BaseDeviceEditors = editors.ToArray();
 		}

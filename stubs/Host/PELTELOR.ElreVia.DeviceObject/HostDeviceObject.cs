@@ -39,6 +39,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 				XElement device = HostDeviceDescription.DeviceElement(value);
 				Connectors = new HostConnectorCollection(device, this);
 				CustomItems = new HostCustomItemList(device);
+				// The description's functional attributes (e.g. those that mark a device made for a DTM) are the device's attributes.
+				foreach (XElement attribute in device.Elements().Where(e => e.Name.LocalName == "FunctionalAttribute"))
+					Attributes[(string)attribute.Attribute("name")] = attribute.Value;
 				XElement parameterSet = HostDeviceXml.Child(device, "DeviceParameterSet");
 				if (parameterSet == null)
 				{

@@ -1,5 +1,6 @@
 // Stands in for the host framework's FDT communication: sends a fieldbus service through a controller's online device. The stand-in
-// reaches no fieldbus: while the online device is connected, its simulated CANopen nodes answer; otherwise the service fails.
+// reaches no fieldbus: while the online device is connected, its simulated CANopen nodes answer (an emergency subscription with the
+// node's next emergency message); otherwise the service fails.
 using System;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Online;
@@ -24,12 +25,19 @@ namespace PELTELOR.ElreVia.FdtCommunicationManager
 			HostOnlineDevice device = onlineDevice as HostOnlineDevice;
 			HostOnlineDevice.HostDataNodeWriter request = new HostOnlineDevice.HostDataNodeWriter();
 			fdtService.Writer(request, service);
-			byte[] answer = device != null && device.IsConnected ? device.CANopenNodes.Answer(request.Data) : null;
+			// An emergency subscription is answered when the node sends its next emergency message.
+			if (device != null && device.IsConnected && device.CANopenNodes.Subscribe(request.Data, emergency => Finish(fdtService, device.IsConnected ? emergency : null)))
+				return new HostFdtService.Result(service);
+			return Finish(fdtService, device != null && device.IsConnected ? device.CANopenNodes.Answer(request.Data) : null);
+		}
+
+		private static IAsyncResult Finish(HostFdtService service, byte[] answer)
+		{
 			service.ServiceResult = answer != null ? FdtServiceResults.Success : FdtServiceResults.FdtFault;
 			HostFdtService.Result result = new HostFdtService.Result(service);
-			if (answer != null && !fdtService.Reader(new HostServiceTagReader(0, answer), service))
+			if (answer != null && !service.Reader(new HostServiceTagReader(0, answer), service))
 				return result;
-			fdtService.Callback?.Invoke(result);
+			service.Callback?.Invoke(result);
 			return result;
 		}
 
