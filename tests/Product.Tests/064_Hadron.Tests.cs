@@ -497,7 +497,7 @@ namespace Product.Tests
 				const long header = 0x80018C12;
 				Func<string, string, string> element = (name, value) => $"<Element name='{name}'>{value}</Element>";
 				Func<long, string, string, string> parameter = (id, type, value) => $"<Parameter ParameterId='{id}' type='{type}'><Default>{value}</Default></Parameter>";
-				// The variables are kept as data locations ("ADR(GVL.a)").
+				// The variables are kept as data locations ("ADR(GVL.a)"); a routing to an undeclared variable is no error of the build.
 				Func<string, string, string> routing = (input, output) => element("InputVariableName", element("Address", $"ADR({input})")) + element("OutputVariableName", element("Address", $"ADR({output})"));
 				var cpu = new HostDeviceObject(new HostDeviceIdentification(40065, "074B HX3040", "1.0.0.165"));
 				cpu.Description = System.Xml.Linq.XElement.Parse("<DeviceDescription><Types namespace='local'><StructType name='Header'>" +
@@ -505,15 +505,15 @@ namespace Product.Tests
 					"</StructType><StructType name='Location'><Component identifier='Address' type='std:STRING'/></StructType>" +
 					"<StructType name='Routing'><Component identifier='InputVariableName' type='local:Location'/><Component identifier='OutputVariableName' type='local:Location'/></StructType></Types>" +
 					"<Device><Connector moduleType='4096' interface='Nexto.HX3040' role='parent' connectorId='1'><HostParameterSet>" +
-					parameter(header, "local:Header", element("Count", "2") + element("MaxCount", "10") + element("DefaultParameterId", (header + 1).ToString()) + element("FirstParameterId", (header + 2).ToString())) +
-					parameter(header + 1, "local:Routing", routing("", "")) + parameter(header + 2, "local:Routing", routing("GVL.a", "GVL.b")) + parameter(header + 3, "local:Routing", routing("GVL.b", "GVL.c")) +
+					parameter(header, "local:Header", element("Count", "3") + element("MaxCount", "10") + element("DefaultParameterId", (header + 1).ToString()) + element("FirstParameterId", (header + 2).ToString())) +
+					parameter(header + 1, "local:Routing", routing("", "")) + parameter(header + 2, "local:Routing", routing("GVL.a", "GVL.b")) + parameter(header + 3, "local:Routing", routing("GVL.b", "GVL.c")) + parameter(header + 4, "local:Routing", routing("GVL.c", "GVL.d")) +
 					"</HostParameterSet></Connector></Device></DeviceDescription>");
 				HostDeviceXml.Expand(cpu.Description);
 				Add(handle, plc, cpu, "HX3040");
 				CompilationMessageStore.ClearMessages();
 				WithCompileEventsForwarded(() => ((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{A0DA4287-64ED-459e-81F0-98AB3667A58F}")));
 				Assert.Equal(new[] { "Event rounting cross setting verifier error message same variable name." },
-					CompilationMessageStore.GetMessages().Where(m => m.ProjectHandle == handle && m.Text.StartsWith("Event rounting")).Select(m => m.Text));
+					CompilationMessageStore.GetMessages().Where(m => m.ProjectHandle == handle).Select(m => m.Text));
 			});
 		}
 

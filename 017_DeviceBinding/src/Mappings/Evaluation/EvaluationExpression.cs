@@ -487,7 +487,7 @@ namespace DeviceBinding.Mappings.Evaluation
             PouInfo pouInfo = this._context.GetPouInfo(variableName);
             if (pouInfo == null)
             {
-                throw new EvaluationException(CodeBase.Strings.MappingVariableName_VariableDoesNotExist, originalVarName);
+                throw new EvaluationException(CodeBase.Strings.MappingVariableName_VariableDoesNotExist, originalVarName, this._context.ApplicationName);
             }
 
             if (pouInfo.IsAmbiguous)
@@ -518,7 +518,7 @@ namespace DeviceBinding.Mappings.Evaluation
 
             if (this._declarVariable == null)
             {
-                throw new EvaluationException(CodeBase.Strings.MappingVariableName_VariableDoesNotExist, originalVarName);
+                throw new EvaluationException(CodeBase.Strings.MappingVariableName_VariableDoesNotExist, originalVarName, this._context.ApplicationName);
             }
         }
 
@@ -537,7 +537,7 @@ namespace DeviceBinding.Mappings.Evaluation
                 return;
             }
 
-            throw new EvaluationException(CodeBase.Strings.MappingVariableName_VariableDoesNotExist, string.Join(".", this._variableComposite.VariableName, originalVarName));
+            throw new EvaluationException(CodeBase.Strings.MappingVariableName_VariableDoesNotExist, string.Join(".", this._variableComposite.VariableName, originalVarName), this._variableComposite.PouName);
         }
 
         private void AnalyseVariable(IVariableExpression variableExp)
