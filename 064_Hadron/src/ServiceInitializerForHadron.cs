@@ -23,7 +23,8 @@ namespace Hadron
                 .AddAs<NextoSystem.Wizard.Actions.INextoSystemTargetWizardAction>().Service<Hadron.Wizard.Actions.TargetWizardActionForNextoHx>()
                 .AddAs<Veltebex.Hadron.Wizard.Actions.INextoHxTargetWizardAction>().Service<Hadron.Wizard.Actions.AddHadronPous>()
                 .AddAs<TargetWizard.Programs.IProgramsCreator>().Service<Hadron.Wizard.Programs.ProgramsCreatorForHadron>()
-                .AddAs<INextoSystemProgramsInitializer>().Service<Hadron.Wizard.Programs.NextoSystemProgramsInitializerForHadron>();
+                .AddAs<INextoSystemProgramsInitializer>().Service<Hadron.Wizard.Programs.NextoSystemProgramsInitializerForHadron>()
+                .AddAs<TargetWizard.Programs.IProgramsInitializer>().Service<Hadron.Wizard.Programs.NextoSystemProgramsInitializerForHadron>();
 
             ((IServiceBuilderForLifetime)builder.ScopedServices)
                 .Add<ITargetWizardRedundancyInfo, TargetWizardRedundancyInfo>();

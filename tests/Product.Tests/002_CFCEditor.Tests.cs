@@ -126,7 +126,7 @@ namespace Product.Tests
 			projects.PrimaryProject = project;
 			try
 			{
-				((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.CreateInstance(new Guid("{69C0FFF0-F1BD-49CF-9BA9-22556A9AE870}"))).OnAllSystemInstancesAvailable();
+				ComponentManager.Singleton.TryGetSystemInstance(ComponentManager.Singleton.GetTypeFromGuid(new Guid("{69C0FFF0-F1BD-49CF-9BA9-22556A9AE870}")));
 				IOptionKey options = CFCOptions(OptionRoot.HKUserProject);
 				options["CollapsedMonitoringItems"] = new List<string> { Guid.NewGuid() + "_7" };
 

@@ -148,9 +148,7 @@ namespace Product.Tests
 		// The CodeSpy event listener, set up once as the host does at start.
 		private static readonly Lazy<object> s_eventListener = new Lazy<object>(() =>
 		{
-			object listener = ComponentManager.Singleton.TryGetSystemInstance(Product.GetType("PELTELOR.ElreVia.CodeSpy.EventListener"));
-			((ISystemInstanceRequiresInitialization)listener).OnAllSystemInstancesAvailable();
-			return listener;
+			return ComponentManager.Singleton.TryGetSystemInstance(Product.GetType("PELTELOR.ElreVia.CodeSpy.EventListener"));
 		});
 
 		// Builds the application of a loaded project, opens the CodeSpy view through its command and runs the test with the view's controller and the frame.
@@ -215,9 +213,9 @@ namespace Product.Tests
 		}
 
 		// The POU names in the rows of a cross reference panel.
-		private static object[] CrossReferenceRows(object panel)
+		private static object[] CrossReferenceRows(object panel, string stView = "_ttvCrossReferences")
 		{
-			var rows = ((PELTELOR.ElreVia.Controls.Controls.TreeTableView)Field(panel, "_ttvCrossReferences")).Model.Sentinel;
+			var rows = ((PELTELOR.ElreVia.Controls.Controls.TreeTableView)Field(panel, stView)).Model.Sentinel;
 			return Enumerable.Range(0, rows.ChildCount).Select(i => rows.GetChild(i).GetValue(0)).ToArray();
 		}
 
@@ -272,9 +270,91 @@ namespace Product.Tests
 			{
 				Call(controller, "LanguageModelNodeSelected", Node(controller, CodeSpyString("NodeCompiledApplicationSet") + "/Application"));
 				Call(controller, "SortedSignatures");
-				var code = (PELTELOR.ElreVia.Controls.Controls.ITreeTableModel)Field(Field(frame.ActiveView, "_sortedSignaturesViewListener"), "_tableModelCode");
-				Assert.Equal(new[] { "FB_Motor", "PLC_PRG" }, Enumerable.Range(0, code.Sentinel.ChildCount).Select(i => code.Sentinel.GetChild(i).GetValue(3).ToString()).OrderBy(n => n));
+				// The code blocks by address, with their sizes, and the global variables by their places in the data area.
+				Func<string, string[]> rows = stModel => { var model = ((PELTELOR.ElreVia.Controls.Controls.ITreeTableModel)Field(Field(frame.ActiveView, "_sortedSignaturesViewListener"), stModel)).Sentinel; return Enumerable.Range(0, model.ChildCount).Select(i => string.Join(" ", Enumerable.Range(0, 5).Select(c => model.GetChild(i).GetValue(c))).Trim()).ToArray(); };
+				Assert.Equal(new[] { "0 0x0 (0) 256 GVL", "0 0x100 (256) 256 FB_Motor", "0 0x200 (512) 256 PLC_PRG" }, rows("_tableModelCode"));
+				Assert.Equal(new[] { "1 0x0 (0) 2 GVL nCount" }, rows("_tableModelVariables"));
+			}, (handle, app) => ComponentManager.Singleton.GetSystemInstance<IObjectManager>().AddObject(handle, app, Guid.NewGuid(), new PELTELOR.ElreVia.GVLObject.HostGVLObject { DeclarationText = "VAR_GLOBAL\n\tnCount : INT;\nEND_VAR" }, "GVL", -1));
+		}
+
+		[Fact]
+		public void EventListener_ABuildWithTheCodeSpyOpenRefreshesItsTree()
+		{
+			InCodeSpy(1124, (controller, frame) =>
+			{
+				var project = Engine.Projects.PrimaryProject;
+				ComponentManager.Singleton.GetSystemInstance<IObjectManager>().AddObject(project.Handle, project.ActiveApplication, Guid.NewGuid(), new CodeSpyPou011(), "FB_Valve", -1);
+				Assert.Null(Node(controller, CodeSpyString("NodeCompiledApplicationSet") + "/Application/FB_Valve"));
+				Run("{58A783AD-8FCF-4339-A7A3-F1A01F8EA461}");
+				Assert.NotNull(Node(controller, CodeSpyString("NodeCompiledApplicationSet") + "/Application/FB_Valve"));
 			});
+		}
+
+		[Fact]
+		public void EventListener_AfterTheProjectClosedTheTreeIsRefilledAtAnIdlePassOnceTheLibrariesAreLoaded()
+		{
+			InCodeSpy(1126, (controller, frame) =>
+			{
+				string stPath = CodeSpyString("NodeCompiledApplicationSet") + "/Application/PLC_PRG";
+				var objectMgr = (HostObjectManager)ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+				try
+				{
+					objectMgr.RaiseProjectClosing(1126);
+					Assert.Null(Node(controller, stPath));
+				}
+				finally
+				{
+					objectMgr.FinishLoadProject(1126);
+				}
+				Assert.Null(Node(controller, stPath));
+				// A modal loop, as the frame's, gives idle passes; the first one the throttle lets through refills the tree.
+				using (var form = new System.Windows.Forms.Form { ShowInTaskbar = false })
+				using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+				{
+					DateTime dtEnd = DateTime.Now.AddSeconds(10);
+					timer.Tick += (sender, e) => { if (Node(controller, stPath) != null || DateTime.Now > dtEnd) form.Close(); };
+					timer.Start();
+					form.ShowDialog();
+				}
+				Assert.NotNull(Node(controller, stPath));
+			});
+		}
+
+		[Fact]
+		public void LMBrowserCrossReferences_ListThePOUsThatUseTheVariableAtTheCaret()
+		{
+			InProject(1125, app =>
+			{
+				AddCounter(1125, app);
+				Run("{58A783AD-8FCF-4339-A7A3-F1A01F8EA461}");
+				var objectMgr = (HostObjectManager)ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+				Guid counter = objectMgr.GetMetaObjectStub(1125, app).SubObjectGuids.Single(g => objectMgr.GetMetaObjectStub(1125, g).Name == "Counter");
+				((HostProject)Engine.Projects.PrimaryProject).SelectedSVNodes = new ISVNode[] { new HostSVNode(objectMgr, 1125, counter) };
+				var frame = new HostFrame();
+				Engine.Frame = frame;
+				try
+				{
+					Run("{9529DD18-488B-4DA2-87EB-E2ACC3F3FB1D}");
+					var text = (System.Windows.Forms.TextBox)Field(frame.ActiveView, "m_textBox");
+					text.SelectionStart = text.Text.IndexOf("bRun") + 1;
+					text.SelectionLength = 0;
+					text.ContextMenu.MenuItems[0].PerformClick();
+				}
+				finally
+				{
+					Engine.Frame = null;
+				}
+				var panel = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Single(f => f.GetType().FullName == "PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy.CrossReferencePanel");
+				try
+				{
+					Assert.Equal("Counter", ((System.Windows.Forms.TextBox)Field(panel, "_txtDeclaration")).Text);
+					Assert.Equal(new[] { "Counter" }, CrossReferenceRows(panel, "_ttvUsers").Select(r => r.ToString()));
+				}
+				finally
+				{
+					panel.Close();
+				}
+			}, true);
 		}
 
 		[Fact]
@@ -318,8 +398,12 @@ namespace Product.Tests
 			InCodeSpy(1106, (controller, frame) =>
 			{
 				Call(controller, "ShowDetails", Node(controller, CodeSpyString("NodeCompiledApplicationSet") + "/Application"));
-				Assert.StartsWith("Application Application contains 2 pous, 0 access IO-Data, 2 are out of libs", ((System.Windows.Forms.TextBox)Field(frame.ActiveView, "_tbStatistics")).Text);
-			});
+				Assert.StartsWith("Application Application contains 3 pous, 0 access IO-Data, 3 are out of libs", ((System.Windows.Forms.TextBox)Field(frame.ActiveView, "_tbStatistics")).Text);
+				// The memory segments: type, size, allocated space, highest used address and gaps of each.
+				var segments = ((PELTELOR.ElreVia.Controls.Controls.TreeTableView)Field(Field(frame.ActiveView, "_memSettingsSegments"), "_ttvSegments")).Model.Sentinel;
+				Assert.Equal(new[] { "Code 768 0 768 0", "Data 2 0 2 0" }, Enumerable.Range(0, segments.ChildCount).Select(i => string.Join(" ", new[] { 4, 3, 5, 6, 7 }.Select(c => segments.GetChild(i).GetValue(c)))));
+				Assert.Equal("2", ((System.Windows.Forms.TextBox)Field(frame.ActiveView, "_tbSegmentSize")).Text);
+			}, (handle, app) => ComponentManager.Singleton.GetSystemInstance<IObjectManager>().AddObject(handle, app, Guid.NewGuid(), new PELTELOR.ElreVia.GVLObject.HostGVLObject { DeclarationText = "VAR_GLOBAL\n\tnCount : INT;\nEND_VAR" }, "GVL", -1));
 		}
 
 		[Fact]
@@ -375,6 +459,11 @@ namespace Product.Tests
 					var project = (HostProject)Engine.Projects.PrimaryProject;
 					project.Path = Path.Combine(stDir, "Plant.project");
 					ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid("{9CF89AD8-A309-4BA2-B868-933B641946E0}")).ExecuteBatch(new string[0]);
+					// The kept compile info of an older build, in which PLC_PRG's code was half as large.
+					string stInfo = Path.Combine(stDir, "Plant.Application.compileinfo");
+					var info = System.Xml.Linq.XElement.Load(stInfo);
+					info.Elements("POU").Single(p => (string)p.Attribute("Name") == "PLC_PRG").SetAttributeValue("CodeSize", 0x80);
+					info.Save(stInfo);
 					ComponentManager.Singleton.GetSystemInstance<IObjectManager>().AddObject(project.Handle, project.ActiveApplication, Guid.NewGuid(), new CodeSpyPou011(), "FB_Valve", -1);
 					ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid("{58A783AD-8FCF-4339-A7A3-F1A01F8EA461}")).ExecuteBatch(new string[0]);
 
@@ -385,6 +474,25 @@ namespace Product.Tests
 					Func<string, string[]> names = stModel => { var model = (PELTELOR.ElreVia.Controls.Controls.ITreeTableModel)Field(compare, stModel); return Enumerable.Range(0, model.Sentinel.ChildCount).Select(i => model.Sentinel.GetChild(i).GetValue(0).ToString()).ToArray(); };
 					Assert.Equal(new[] { "FB_Valve" }, names("_tableModelMissing1"));
 					Assert.Empty(names("_tableModelMissing2"));
+					Func<string, int[], string[]> rows = (stModel, columns) => { var model = (PELTELOR.ElreVia.Controls.Controls.ITreeTableModel)Field(compare, stModel); return Enumerable.Range(0, model.Sentinel.ChildCount).Select(i => string.Join(" ", columns.Select(c => model.Sentinel.GetChild(i).GetValue(c)))).ToArray(); };
+					Assert.Equal(new[] { "384 768 384 100" }, rows("_tableModelAggregated", new[] { 3, 4, 5, 6 }));
+					Assert.Equal(new[] { "PLC_PRG 128 256 128" }, rows("_tableModelChanged", new[] { 0, 2, 3, 4 }));
+
+					// The changed POU's details: its declaration in the old and the current build.
+					var changed = (PELTELOR.ElreVia.Controls.Controls.TreeTableView)Field(view, "_ttvChanged");
+					changed.Nodes[0].Selected = true;
+					Call(view, "OpenChangedSignatureDialog");
+					var dialog = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Single(f => f.GetType().Name == "ChangedSignatureDetailsDialog");
+					try
+					{
+						object texts = Field(dialog, "_dualTextAreaDisassembly");
+						Assert.Contains("PLC_PRG", ((PELTELOR.ElreVia.CodeSpy.DetailViews.Signature.STTextArea)Field(texts, "_textAreaLeft")).UnderlyingTextBox.Text);
+						Assert.Contains("PLC_PRG", ((PELTELOR.ElreVia.CodeSpy.DetailViews.Signature.STTextArea)Field(texts, "_textAreaRight")).UnderlyingTextBox.Text);
+					}
+					finally
+					{
+						dialog.Close();
+					}
 				});
 			}
 			finally
@@ -405,6 +513,44 @@ namespace Product.Tests
 				var signatures = nodes[0].Nodes.Cast<System.Windows.Forms.TreeNode>().Single(n => n.Text == "CompileContexts").Nodes[0].Nodes[0].Nodes;
 				Assert.Equal(new[] { "FB_Motor", "PLC_PRG" }, signatures.Cast<System.Windows.Forms.TreeNode>().Select(n => n.Text).OrderBy(n => n));
 			});
+		}
+
+		[Fact]
+		public void LMBrowserCallstack_NamesThePOUsAtTheTypedAddressesBelowTheApplication()
+		{
+			InProject(1127, app =>
+			{
+				Run("{58A783AD-8FCF-4339-A7A3-F1A01F8EA461}");
+				var view = OpenBy("{4B23BD72-348D-4A51-A33D-145F09AAA693}", "view", "language-model-browser");
+				var timer = new System.Windows.Forms.Timer { Interval = 50 };
+				timer.Tick += (sender, e) =>
+				{
+					foreach (var dialog in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.GetType().Name == "CallstackDialog").ToList())
+					{
+						// The user picks the application, types the code area's start and adds a frame's address.
+						var apps = (System.Windows.Forms.ComboBox)Field(dialog, "_cbApplication");
+						apps.SelectedIndex = apps.Items.IndexOf("Device.Application");
+						dialog.GetType().GetMethod("_cbApplication_SelectionChangeCommitted", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dialog, new object[] { apps, EventArgs.Empty });
+						((System.Windows.Forms.TextBox)Field(dialog, "_tbAreaStart")).Text = "0x10000";
+						((System.Windows.Forms.TextBox)Field(dialog, "_tbAddress")).Text = "0x10110";
+						((System.Windows.Forms.Button)Field(dialog, "_btnAddAddress")).PerformClick();
+						dialog.Close();
+					}
+				};
+				timer.Start();
+				try
+				{
+					((System.Windows.Forms.Control)view).ContextMenu.MenuItems[1].PerformClick();
+				}
+				finally
+				{
+					timer.Dispose();
+				}
+				var pous = ((HostCompileContext)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>().GetCompileContext(app)).AllPOUs;
+				var callstacks = ((System.Windows.Forms.TreeView)Field(view, "m_treeView2")).Nodes.Cast<System.Windows.Forms.TreeNode>().Single(n => n.Text == "Callstacks").Nodes;
+				Assert.Equal("Device.Application", callstacks[0].Text);
+				Assert.Equal(pous[1].Name + "\t\t10", ((string)callstacks[0].Tag).Trim());
+			}, true);
 		}
 
 		[Fact]

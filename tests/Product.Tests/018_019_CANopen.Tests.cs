@@ -138,6 +138,32 @@ public class CANopenTests
     }
 
     [Fact]
+    public void GeneralConfiguration_AddsAReadableSdoRangeAtTheFirstFreeIndexThroughItsDialogs()
+    {
+        string types = "<Types namespace='localTypes'>" + Struct("Struct_ParameterRange", "RangeName:STRING DataType:STRING Count:INT ODIndex:UDINT") + "</Types>";
+        WithDevices(new[] { Device(17, "Local Device", Connector(17, "child", ConfigVersion353)).Replace("<Types namespace='localTypes'/>", types) }, (handle, devices) =>
+        {
+            var frame = Open(handle, devices[0]);
+            using (var form = new Form())
+            {
+                form.Controls.Add(frame.Control);
+                form.Show();
+                frame.Reload();
+                var slave = frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter;
+                slave.OD.AddSimpleObject("Taken", 0x5800, ObjectTypes.VAR, DataTypes.UNSIGNED8, AccessTypes.ACCESS_RO, ObjectOwner.User);
+                // The add dialog proposes the first readable index the dictionary leaves free (from 16#5800 on); both dialogs are confirmed.
+                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.FormAddSDORange>(dialog => { }))
+                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.FormEditSDORange>(dialog => ((Button)dialog.Controls.Find("_btAddArea", true).Single()).PerformClick()))
+                    Press(frame.Pages[0].Control, "_btEditSDOParam");
+            }
+            var reopened = Open(handle, devices[0]);
+            PageNames(reopened);
+            var range = reopened.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter.SdoRangeMgr.SDORanges.Single();
+            Assert.Equal(new object[] { 0x5801u, "USINT", 1, PELTELOR.ElreVia.DeviceEditorCANbusDevice.SdoAccessType.Readable }, new object[] { range.uiIndex, range.stDatatype, range.nCount, range.AccessType });
+        });
+    }
+
+    [Fact]
     public void ObjectDictionary_IsExportedAsEdsFileWithItsObjects()
     {
         WithDevices(new[] { Device(17, "Local Device", Connector(17, "child", ConfigVersion353)) }, (handle, devices) =>
@@ -234,6 +260,74 @@ public class CANopenTests
                 var messages = Get<PELTELOR.ElreVia.Core.Messages.IMessageStorage>().GetMessages(PELTELOR.ElreVia.DeviceEditorCANbus.CANbusMessageCategory.Instance);
                 Assert.Equal(nodeIds[1] == 3 ? new string[0] : new[] { "Error Error node id double: Device3, Device4" }, messages.Select(m => m.Severity + " " + m.Text).ToArray());
             }, new[] { -1, 0, 1, 2, 2 });
+    }
+
+    [Fact]
+    public void CheckAndFix_ShowsTheDoubleNodeIdInTheConflictDialog_WhoseEditOfTheNodeIdFixesIt()
+    {
+        StartNotifications();
+        var config = PELTELOR.ElreVia.DeviceEditorCANbus.CANConfigurationManager.Instance;
+        WithDevices(new[] { Plc, Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(15, "child", NodeId(1).Replace("'1'", "'288'"))),
+            Device(18, "Remote A", Connector(18, "child", NodeId(2))), Device(18, "Remote B", Connector(18, "child", NodeId(3))) }, (handle, devices) =>
+        {
+            Assert.True(config.SetNodeID(devices[4], 2));
+            var frame = Open(handle, devices[2]);
+            using (var form = new Form())
+            {
+                form.Controls.Add(frame.Control);
+                form.Show();
+                frame.Reload();
+                var states = new System.Collections.Generic.List<string>();
+                string[] conflicts = null, after = null;
+                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbus.Controls.CheckAndFix>(check =>
+                {
+                    states.Add(check.Controls.Find("_lblCOBIDConflict", true).Single().Text);
+                    using (Answer<PELTELOR.ElreVia.DeviceEditorCANbus.COBIDConflictsForm>(dialog =>
+                    {
+                        var view = dialog.Controls.Find("_parametersTreeDoubleNodeId", true).OfType<PELTELOR.ElreVia.Controls.Controls.TreeTableView>().Single();
+                        Func<string[]> rows = () => view.Nodes.Select(node => node.ModelNode.GetValue(0) + " " + node.ModelNode.GetValue(1)).ToArray();
+                        conflicts = rows();
+                        // The node id typed into the second device's cell is saved into the device; the check then finds no clash.
+                        view.Nodes[1].BeginEdit(1);
+                        view.Controls.OfType<NumericUpDown>().Single().Value = 4;
+                        view.Nodes[1].EndEdit(1, false);
+                        after = rows();
+                    }, DialogResult.Cancel))
+                        Press(check, "_btFixCOBIDs");
+                    states.Add(check.Controls.Find("_lblCOBIDConflict", true).Single().Text);
+                }, DialogResult.Cancel))
+                    Press(frame.Pages[0].Control, "_btCheckAndFix");
+                Assert.Equal(new[] { "Device3 2", "Device4 2" }, conflicts);
+                Assert.Empty(after);
+                Assert.Equal(new[] { "Errors", "No error" }, states);
+                Assert.Equal(4u, config.ReadNodeID((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, devices[4]).Object));
+            }
+        }, new[] { -1, 0, 1, 2, 2 });
+    }
+
+    [Fact]
+    public void BuildCheck_ReportsAnObjectOfALocalDeviceMappedToAVariableTheApplicationLacks()
+    {
+        StartNotifications();
+        // The device's configurator options allow objects mapped to variables.
+        string types = OfflineInfoTypes.Replace("ObjectOwner' type='std:USINT'/></StructType></Types>", "ObjectOwner' type='std:USINT'/><Component identifier='IECVariable' type='std:STRING'/></StructType>" +
+            Struct("Struct_Options", "SupportVariableMapping:BOOL") + "</Types>");
+        string options = "<Parameter ParameterId='2' type='localTypes:Struct_Options'><Attributes channel='none'/><Default><Element name='SupportVariableMapping'>TRUE</Element></Default><Name>Options</Name></Parameter>";
+        WithDevices(new[] { Plc, Device(17, "Local Device", Connector(17, "child", ConfigVersion353 + options)).Replace("<Types namespace='localTypes'/>", types) }, (handle, devices) =>
+        {
+            var frame = Open(handle, devices[1]);
+            PageNames(frame);
+            var slave = frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter;
+            var record = slave.OD.AddStructuredObject("Limits", 0x2100, ObjectTypes.RECORD, ObjectOwner.User);
+            record.SubObjectList.AddSubObject(0, "Count", ObjectTypes.VAR, DataTypes.UNSIGNED8, AccessTypes.ACCESS_RO).DefaultValue = "0x1";
+            record.SubObjectList.AddSubObject(1, "Max", ObjectTypes.VAR, DataTypes.UNSIGNED16, AccessTypes.ACCESS_RW).IECVariable = "Missing";
+            slave.bChanged = true;
+            frame.Save(true);
+            // Before the compile the device notification checks the objects of the local devices of the built application.
+            ((HostLanguageModelManager)Get<ILanguageModelManager>()).Build(handle, Get<IEngine>().Projects.PrimaryProject.ActiveApplication);
+            var messages = Get<PELTELOR.ElreVia.Core.Messages.IMessageStorage>().GetMessages(new PELTELOR.ElreVia.Core.Messages.HostCompileMessageCategory());
+            Assert.Single(messages, m => m.Severity == PELTELOR.ElreVia.Core.Messages.Severity.Error && m.Text.EndsWith("Compile invalid mapping"));
+        }, new[] { -1, 0 });
     }
 
     [Fact]
@@ -396,8 +490,8 @@ public class CANopenTests
     {
         if (!s_bStarted)
         {
-            ((ISystemInstanceRequiresInitialization)Get<PELTELOR.ElreVia.DeviceEditorCANbusDevice.ICANDeviceNotification>()).OnAllSystemInstancesAvailable();
-            ((ISystemInstanceRequiresInitialization)Get<PELTELOR.ElreVia.DeviceEditorCANbus.ICANNotification>()).OnAllSystemInstancesAvailable();
+            Get<PELTELOR.ElreVia.DeviceEditorCANbusDevice.ICANDeviceNotification>();
+            Get<PELTELOR.ElreVia.DeviceEditorCANbus.ICANNotification>();
             s_bStarted = true;
         }
     }
@@ -486,6 +580,39 @@ public class CANopenTests
                     Click(view, "toolStrip1", "_btClone");
                 Assert.Equal("Object replacing question", question);
                 Assert.Equal(ObjectOwner.EDS, od.GetObject(0x2001).Owner);
+            }
+        });
+    }
+
+    [Fact]
+    public void ObjectDictionaryPage_AddsSubObjectsAfterTheLastOneAndCountsThemInSubIndex0()
+    {
+        WithDevices(new[] { Device(17, "Local Device", Connector(17, "child", ConfigVersion353)) }, (handle, devices) =>
+        {
+            var frame = Open(handle, devices[0]);
+            using (var form = new Form())
+            {
+                form.Controls.Add(frame.Control);
+                form.Show();
+                frame.Reload();
+                var od = frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter.OD;
+                var limits = od.AddStructuredObject("Limits", 0x2100, ObjectTypes.RECORD, ObjectOwner.User);
+                limits.SubObjectList.AddSubObject(0, "Count", ObjectTypes.VAR, DataTypes.UNSIGNED8, AccessTypes.ACCESS_RO).DefaultValue = "0x1";
+                limits.SubObjectList.AddSubObject(1, "Max", ObjectTypes.VAR, DataTypes.UNSIGNED32, AccessTypes.ACCESS_RW);
+                ((TabControl)frame.Control).SelectedIndex = 1;
+                var view = (PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.ODView)frame.Pages[1].Control.Controls.Find("_ODView", true).Single();
+                view.SelectObject(0x2100, -1);
+                // The dialog offers the sub-index after the last one; two sub-objects are added from there.
+                decimal offered = -1;
+                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.FormAddSubObject>(dialog =>
+                {
+                    offered = ((NumericUpDown)dialog.Controls.Find("_numSubindex", true).Single()).Value;
+                    ((NumericUpDown)dialog.Controls.Find("_numSubCount", true).Single()).Value = 2;
+                }))
+                    Click(view, "toolStrip1", "_btAddSubObject");
+                Assert.Equal(2, offered);
+                Assert.Equal(new[] { 0, 1, 2, 3 }, limits.SubObjectList.Cast<IODObject>().Select(sub => sub.SubIndex).ToArray());
+                Assert.Equal("0x3", ((ISimpleObject)od.GetObject(0x2100, 0)).DefaultValue);
             }
         });
     }
@@ -762,6 +889,53 @@ public class CANopenTests
     }
 
     [Fact]
+    public void SrdoMappingForm_RefusesAPairOfDifferentSizes_KeepsAPlainObjectWithItsInverse()
+    {
+        WithDevices(new[] { Device(26, "Safety Device", Connector(17, "child", NodeId(5)) + Connector(26, "child", "", 2)) }, (handle, devices) =>
+        {
+            var frame = Open(handle, devices[0]);
+            using (var form = new Form())
+            {
+                form.Controls.Add(frame.Control);
+                form.Show();
+                frame.Reload();
+                var od = frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter.OD;
+                var speed = od.AddSimpleObject("Speed", 0x2000, ObjectTypes.VAR, DataTypes.INTEGER16, AccessTypes.ACCESS_RW, ObjectOwner.User);
+                var inverse = od.AddSimpleObject("Speed_Inverted", 0x2001, ObjectTypes.VAR, DataTypes.INTEGER16, AccessTypes.ACCESS_RW, ObjectOwner.User);
+                var limit = od.AddSimpleObject("Limit", 0x2002, ObjectTypes.VAR, DataTypes.INTEGER32, AccessTypes.ACCESS_RW, ObjectOwner.User);
+                ((TabControl)frame.Control).SelectedIndex = 1;
+                var editor = frame.Pages[1].Control.Controls.Find("_RSRDOEditor", true).Single();
+                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.Forms.AddSRDOForm>(dialog =>
+                    dialog.Controls.Find("_SRDOView", true).OfType<PELTELOR.ElreVia.Controls.Controls.TreeTableView>().Single().Nodes[0].Selected = true))
+                    Click(editor, "_toolStrip", "_btAddSRDO");
+                var rows = editor.Controls.Find("_SRDOView", true).OfType<ListView>().Single();
+                rows.Items[0].Selected = true;
+                var checks = new System.Collections.Generic.List<object[]>();
+                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.Forms.SRDOMappingForm>(dialog =>
+                {
+                    // Each cell edit of a row picks its object in the mapping dialog; the form checks the pair after each accepted edit.
+                    var view = dialog.Controls.Find("_MappingView", true).OfType<PELTELOR.ElreVia.Controls.Controls.TreeTableView>().Single();
+                    Action<int, IODObject> pick = (row, obj) =>
+                    {
+                        using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.PDO.AddPDOMappingForm>(add => add.SelectObjects(new System.Collections.Generic.List<IODObject> { obj })))
+                            view.Nodes[row].Nodes[0].BeginEdit(1);
+                        checks.Add(new object[] { view.Nodes[1].Nodes[0].ModelNode.GetValue(1), dialog.Controls.Find("_btOK", true).Single().Enabled,
+                            dialog.Controls.Find("_lblError", true).Single().Text });
+                    };
+                    // The plain object brings its inverse (found by name); one of another size is refused; the right one is taken again.
+                    pick(0, speed);
+                    pick(1, limit);
+                    pick(1, inverse);
+                }))
+                    Click(editor, "_toolStrip", "_btAddMapping");
+                Assert.Equal(new[] { new object[] { "16#2001sub00", true, "Configuration OK" }, new object[] { "16#2002sub00", false, "SRDO mapping length mismatch" },
+                    new object[] { "16#2001sub00", true, "Configuration OK" } }, checks);
+                Assert.Equal(new[] { "Speed" }, rows.Items.Cast<ListViewItem>().Skip(1).Select(row => row.Text).ToArray());
+            }
+        });
+    }
+
+    [Fact]
     public void DtmPage_TheAdditionalControlWritesTheCanSettingsOfADtmDeviceIntoItsConnector()
     {
         var flags = new[] { "FLAG_DCF_Write", "FLAG_CreateAllSDOs", "FLAG_Optional", "FLAG_NotInitialize", "FLAG_ResetNode" };
@@ -829,5 +1003,204 @@ public class CANopenTests
             Assert.Equal(new[] { "Maker.ValveDtm", "16#1A", "43" }, new[] { device.Attributes["dtmProgID"], parameters.GetParameter(0x11018010).Value, parameters.GetParameter(0x11018020).Value });
             Assert.Equal(new[] { "DTM" }, PageNames(Open(handle, devices[2])));
         }, new[] { -1, 0, 1 });
+    }
+
+    private static string Param(int id, string type, string value, string name) =>
+        "<Parameter ParameterId='" + id + "' type='std:" + type + "'><Attributes channel='none'/><Default>" + value + "</Default><Name>" + name + "</Name></Parameter>";
+
+    [Fact]
+    public void DeviceUpdate_TheBusKeepsItsTimeProducerSettingsTakesTheNewOnesAndDropsTheRequiredConfigVersion()
+    {
+        string bus = Device(15, "CANbus Update", Connector(15, "parent", Param(0, "UDINT", "16#03050000", "Required") + Param(290, "UDINT", "16#100", "TimeCobId") + Param(292, "UINT", "1", "Other")));
+        var repository = Get<IDeviceRepository5>();
+        string file = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".devdesc.xml");
+        File.WriteAllText(file, bus.Replace("<Version>1.0", "<Version>2.0").Replace(">1<", ">2<"));
+        var newer = repository.ImportDevice(file, repository.Sources[0], false);
+        try
+        {
+            WithDevices(new[] { bus }, (handle, devices) =>
+            {
+                var meta = Get<IObjectManager>().GetObjectToModify(handle, devices[0]);
+                var parameters = ((IDeviceObject)meta.Object).Connectors.Cast<IConnector>().Single().HostParameterSet;
+                parameters.GetParameter(290).Value = "16#180";
+                parameters.GetParameter(292).Value = "5";
+                Get<IObjectManager>().SetObject(meta, true, null);
+                // The host's update command merges the old parameters through the bus's update factory.
+                ComponentManager.Singleton.CreateInstance<ICommand>(new Guid("{361c88a2-559e-4893-9fc5-c2fc635dcbc4}"))
+                    .ExecuteBatch(handle.ToString(), "15", "CANbus Update", "2.0", devices[0].ToString());
+                parameters = ((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, devices[0]).Object).Connectors.Cast<IConnector>().Single().HostParameterSet;
+                Assert.Equal(new object[] { "16#180", "2", false }, new object[] { parameters.GetParameter(290).Value, parameters.GetParameter(292).Value, parameters.Contains(0) });
+            });
+        }
+        finally
+        {
+            repository.RemoveDevice(newer, repository.Sources[0], false);
+        }
+    }
+
+    [Fact]
+    public void UpdateCatalogue_OfAControllerThatUpdatesOnlyDeviceVersions_OffersTheRemoteDevicesOtherVersionsOnly()
+    {
+        StartNotifications();
+        string remote = Device(18, "3C_4D", Connector(18, "child", NodeId(2)));
+        string plc = Plc.Replace("CAN PLC", "CAN PLC Update Versions").Replace("<Connector", "<TargetSettings><section name='deviceconfiguration'>" +
+            "<setting name='update-only-device-version'><value>TRUE</value></setting></section></TargetSettings><Connector");
+        foreach (bool onlyVersions in new[] { true, false })
+            WithDevices(new[] { onlyVersions ? plc : Plc, Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
+                remote, remote.Replace("<Version>1.0", "<Version>2.0"), Device(18, "3C_4E", Connector(18, "child", NodeId(2))) }, (handle, devices) =>
+            {
+                using (var dialog = (Form)((IDeviceManager2)Get<IDeviceManager>()).GetCreateDeviceDialog(Get<IObjectManager>().GetObjectToRead(handle, devices[3]), null))
+                {
+                    var offered = ((HostCreateDeviceDialog)dialog).Devices.Cast<IDeviceDescription>().Select(d => d.DeviceIdentification)
+                        .Where(id => id.Id.StartsWith("3C_4") || id.Id.StartsWith("CANbus")).Select(id => id.Id + " " + id.Version).OrderBy(id => id).ToArray();
+                    Assert.Equal(onlyVersions ? new[] { "3C_4D 1.0", "3C_4D 2.0" } : new[] { "3C_4D 1.0", "3C_4D 2.0", "3C_4E 1.0", "CANbus 1.0" }, offered);
+                }
+            }, new[] { -1, 0, 1, 2, -1, -1 });
+    }
+
+    private class Entry : PELTELOR.ElreVia.Core.Online.ILoggerEntries
+    {
+        public uint CmpID { get; set; }
+        public uint ErrorID { get; set; }
+        public uint InfoID { get; set; }
+    }
+
+    [Fact]
+    public void LoggerPages_ShowOnlyTheEntriesOfTheDevicesModuleWhereTheManagerHidesTheOthers()
+    {
+        string show = "<Parameter ParameterId='4098' type='std:BOOL'><Attributes channel='none'/><Default>TRUE</Default><Name>ShowLogger</Name></Parameter>";
+        // A remote device is filtered where its manager sets CAN_SHOW_LOGGER (018); a local device where its connector hides the CANopen
+        // entries (019, parameter 27). An entry's ErrorID holds the module type and instance (the host's connectors give 0 and 0).
+        WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(15, "child", show)),
+            Device(18, "Remote", Connector(18, "child", NodeId(2))), Device(17, "Local Device", Connector(17, "child", show.Replace("4098", "27"))), Device(17, "Local Device 2", Connector(17, "child")) },
+            (handle, devices) =>
+        {
+            Func<int, string, ILoggerPageFilter> filter = (device, factory) => ComponentManager.Singleton.CreateInstance<ILoggerPageFilterFactory>(new Guid(factory))
+                .CreateLoggerPageFilter(((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, devices[device]).Object).Connectors.Cast<IConnector>().First());
+            foreach (var shown in new[] { filter(2, "{26B8F794-6340-4F5F-B0EA-615E8033846F}"), filter(3, "{26109596-88A8-4D1F-A6DD-CD4C96AEDB4E}") })
+            {
+                Assert.True(shown.ShowLoggerEntry(new Entry { CmpID = 4130 }));
+                Assert.False(shown.ShowLoggerEntry(new Entry { CmpID = 4130, ErrorID = 0x10000 }));
+                Assert.False(shown.ShowLoggerEntry(new Entry { CmpID = 1 }));
+            }
+            Assert.Null(filter(4, "{26109596-88A8-4D1F-A6DD-CD4C96AEDB4E}"));
+        }, new[] { -1, 0, 1, -1, -1 });
+    }
+
+    [Fact]
+    public void ConfigurationManager_LetsASubscriberChangeTheSdosMadeWhenANodeIdIsSet()
+    {
+        StartNotifications();
+        string types = "<Types namespace='localTypes'>" + Struct("Struct_SDOParameters", "Index:UINT Subindex:USINT Value:UDINT Size:UINT AbortIfError:BOOL JumpToLine:BOOL Line:UINT") + "</Types>";
+        // The manager requires config version 3.5.1, which its devices take; their SDOs are then made in the layout that tells subscribers.
+        WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(15, "child", Param(0, "UDINT", "16#03050100", "Required")) +
+            Connector(16, "child", NodeId(1).Replace("'1'", "'288'"), 2)), Device(18, "Remote", Connector(18, "child", NodeId(2))).Replace("<Types namespace='localTypes'/>", types) }, (handle, devices) =>
+        {
+            var config = PELTELOR.ElreVia.DeviceEditorCANbus.CANConfigurationManager.Instance;
+            object sender = null;
+            EventHandler<PELTELOR.ElreVia.DeviceEditorCANbus.ImplicitSDOGenerationEventArgs> handler = (s, e) =>
+            {
+                sender = s;
+                e.SDOs.Add(config.CreateSDOManager(e.MetaDevice).CreateSDO(0x2000, 1, "Speed", TypeClass.UInt, "16#10"));
+            };
+            // The node id's SDOs are made anew; the manager hands them to its subscribers, who may add to them.
+            config.ImplicitSDOGeneration += handler;
+            try
+            {
+                Assert.True(config.SetNodeID(devices[2], 4));
+            }
+            finally
+            {
+                config.ImplicitSDOGeneration -= handler;
+            }
+            Assert.Same(config, sender);
+            var sdo = config.CreateSDOManager(Get<IObjectManager>().GetObjectToRead(handle, devices[2])).LoadSDOs().Single(s => s.Index == 0x2000);
+            Assert.Equal(new object[] { "Speed", "16#10" }, new object[] { sdo.Name, sdo.Value });
+        }, new[] { -1, 0, 1 });
+    }
+
+    [Fact]
+    public void ConfigurationManager_WritesTheEmcyCobIdOfItsFormulaAndTheHeartbeatConsumersIntoTheDevicesSlots()
+    {
+        StartNotifications();
+        string types = "<Types namespace='localTypes'>" + Struct("Struct_Emcy", "EMCYEnable:BOOL EMCYCOBID:UDINT") + Struct("Struct_Consumer", "HeartbeatConsumingNodeID:USINT HeartbeatTime:UINT") + "</Types>";
+        Func<int, string> consumer = id => "<Parameter ParameterId='" + id + "' type='localTypes:Struct_Consumer'><Attributes channel='none'/><Name>Consumer" + id + "</Name></Parameter>";
+        string parameters = NodeId(5) + "<Parameter ParameterId='" + 0x01014000 + "' type='localTypes:Struct_Emcy'><Attributes channel='none'/><Default><Element name='EMCYEnable'>TRUE</Element>" +
+            "<Element name='EMCYCOBID'>16#85</Element></Default><Name>Emcy</Name></Parameter>" + Param(0x01014001, "STRING", "'$NODEID+16#80'", "EmcyFormula") + consumer(0x11016010) + consumer(0x11016020);
+        WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
+            Device(18, "Remote", Connector(18, "child", parameters)).Replace("<Types namespace='localTypes'/>", types) }, (handle, devices) =>
+        {
+            var config = PELTELOR.ElreVia.DeviceEditorCANbus.CANConfigurationManager.Instance;
+            var meta = Get<IObjectManager>().GetObjectToModify(handle, devices[2]);
+            PELTELOR.ElreVia.DeviceEditorCANbus.EmcyParameters emcy;
+            Assert.True(config.ReadEmcyParameter((IDeviceObject)meta.Object, out emcy));
+            // The EMCY COB-ID is worked out from the formula and the node id.
+            emcy.CobIdFormula = "$NODEID+16#100";
+            Assert.True(config.SetEmcyParameter((IDeviceObject)meta.Object, emcy));
+            // Heartbeat consumers go into the slots 16#10 apart; more consumers than the device has slots are refused.
+            var consumers = new System.Collections.Generic.List<PELTELOR.ElreVia.DeviceEditorCANbus.HeartbeatConsumingParameter> {
+                new PELTELOR.ElreVia.DeviceEditorCANbus.HeartbeatConsumingParameter { uiNodeID = 2, uiConsumingTime = 300 },
+                new PELTELOR.ElreVia.DeviceEditorCANbus.HeartbeatConsumingParameter { uiNodeID = 3, uiConsumingTime = 400 } };
+            Assert.True(config.SetHeartbeatConsumingParameter((IDeviceObject)meta.Object, consumers));
+            Assert.False(config.SetHeartbeatConsumingParameter((IDeviceObject)meta.Object, consumers.Concat(consumers).ToList()));
+            Get<IObjectManager>().SetObject(meta, true, null);
+            var device = (IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, devices[2]).Object;
+            Assert.True(config.ReadEmcyParameter(device, out emcy));
+            Assert.Equal(new object[] { 0x105u, "$NODEID+16#100", true }, new object[] { emcy.CanId, emcy.CobIdFormula, emcy.Enabled });
+            System.Collections.Generic.List<PELTELOR.ElreVia.DeviceEditorCANbus.HeartbeatConsumingParameter> read;
+            Assert.True(config.ReadHeartbeatConsumingParameter(device, out read));
+            Assert.Equal(new[] { "2 300", "3 400" }, read.Select(c => c.uiNodeID + " " + c.uiConsumingTime).ToArray());
+        }, new[] { -1, 0, 1 });
+    }
+
+    [Fact]
+    public void InstallToRepository_UpdatesTheRemoteDevicesOfTheSlaveToItsNewerDescription()
+    {
+        StartNotifications();
+        var repository = Get<IDeviceRepository5>();
+        try
+        {
+            WithDevices(new[] { Device(17, "Local Device", Connector(17, "child", ConfigVersion353)), Device(15, "CANbus", Connector(15, "parent")),
+                Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))) }, (handle, devices) =>
+            {
+                var frame = Open(handle, devices[0]);
+                using (var form = new Form())
+                {
+                    form.Controls.Add(frame.Control);
+                    form.Show();
+                    frame.Reload();
+                    var od = frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter.OD;
+                    var identity = od.AddStructuredObject("Identity", 0x1018, ObjectTypes.RECORD, ObjectOwner.EDS);
+                    for (uint sub = 0; sub <= 3; sub++)
+                        identity.SubObjectList.AddSubObject(sub, "Id" + sub, ObjectTypes.VAR, DataTypes.UNSIGNED32, AccessTypes.ACCESS_RO).DefaultValue = sub == 0 ? "3" : "0";
+                    var page = frame.Pages[0].Control;
+                    Func<string, NumericUpDown> number = name => (NumericUpDown)page.Controls.Find(name, true).Single();
+                    page.Controls.Find("_tbProductName", true).Single().Text = "Valve";
+                    number("_numVendorNumber").Value = 0x1A;
+                    number("_numProductNumber").Value = 0x2B;
+                    number("_numRevisionNumber").Value = 1;
+                    // The slave's EDS is installed as the description of a remote device, which a manager in the project then holds.
+                    Press(page, "_btInstallToRepo");
+                    var first = repository.GetDevice(new PELTELOR.ElreVia.Core.Device.HostDeviceIdentification(18, "1A_2B", "Revision=16#00000001"));
+                    Assert.Equal("Valve", first.DeviceInfo.Name);
+                    ComponentManager.Singleton.CreateInstance<ICommand>(new Guid("{B3FFC7BE-394A-4e9c-8E85-2FE445849EF6}"))
+                        .ExecuteBatch(handle.ToString(), devices[2].ToString(), "-1", "18", "1A_2B", "Revision=16#00000001", "Remote");
+                    Guid remote = Get<IObjectManager>().GetAllObjects(handle, "Remote").Single();
+                    // A newer revision installed: the dialog lists the remote device and, confirmed, it is moved to the new description.
+                    number("_numRevisionNumber").Value = 2;
+                    var listed = new string[0];
+                    using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.UpdateDeviceForm>(dialog =>
+                        listed = dialog.UpdateInfo.Select(info => info.SourceDevDesc.Version + " > " + info.DestinationDevDesc.Version).ToArray()))
+                        Press(page, "_btInstallToRepo");
+                    Assert.Equal(new[] { "Revision=16#00000001 > Revision=16#00000002" }, listed);
+                    Assert.Equal("Revision=16#00000002", ((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, remote).Object).DeviceIdentification.Version);
+                }
+            }, new[] { -1, -1, 1 });
+        }
+        finally
+        {
+            foreach (var revision in new[] { "1", "2" })
+                repository.RemoveDevice(new PELTELOR.ElreVia.Core.Device.HostDeviceIdentification(18, "1A_2B", "Revision=16#0000000" + revision), repository.Sources[0], false);
+        }
     }
 }

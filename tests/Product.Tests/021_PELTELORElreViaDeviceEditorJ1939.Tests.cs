@@ -251,8 +251,7 @@ public class DeviceEditorJ1939Tests
     [Fact]
     public void Singleton_IsCreatedAtStartAndKeepsTheManagers()
     {
-        var singleton = Get<IJ1939Singleton>();
-        ((ISystemInstanceRequiresInitialization)singleton).OnAllSystemInstancesAvailable();
+        Get<IJ1939Singleton>();
         WithNetwork(new string[0], (handle, manager, ecus) =>
         {
             Assert.Contains(manager, Get<IJ1939Singleton>().J1939ManagerDeviceBuffer.DeviceGuids.Cast<Guid>());
@@ -262,7 +261,7 @@ public class DeviceEditorJ1939Tests
     [Fact]
     public void ConfigCheck_ReportsAddressConflictsOfRemoteEcusAsMessages()
     {
-        ((ISystemInstanceRequiresInitialization)Get<IJ1939Singleton>()).OnAllSystemInstancesAvailable();
+        Get<IJ1939Singleton>();
         var versions = (HostCompilerVersionManager)Get<ICompilerVersionManager>();
         var languageModels = (HostLanguageModelManager)Get<ILanguageModelManager>();
         Version old = versions.CompilerVersion;

@@ -382,7 +382,7 @@ namespace Product.Tests
 			// The controller is a system instance that the program creates and starts once.
 			if (!s_bControllerStarted)
 			{
-				((ISystemInstanceRequiresInitialization)Get<PELTELOR.ElreVia.DeviceEditorProfibus.Config.IProfibusConfigController>()).OnAllSystemInstancesAvailable();
+				Get<PELTELOR.ElreVia.DeviceEditorProfibus.Config.IProfibusConfigController>();
 				s_bControllerStarted = true;
 			}
 		}
@@ -420,7 +420,7 @@ namespace Product.Tests
 			// The controller is a system instance that the program creates and starts once.
 			if (!s_bControllerStarted)
 			{
-				((ISystemInstanceRequiresInitialization)Get<PELTELOR.ElreVia.DeviceEditorProfibus.Config.IProfibusConfigController>()).OnAllSystemInstancesAvailable();
+				Get<PELTELOR.ElreVia.DeviceEditorProfibus.Config.IProfibusConfigController>();
 				s_bControllerStarted = true;
 			}
 			WithBus(new[] { CompactSlave, ModularSlave }, (handle, master, slaves) =>
@@ -475,7 +475,7 @@ namespace Product.Tests
 		{
 			if (!s_bControllerStarted)
 			{
-				((ISystemInstanceRequiresInitialization)Get<PELTELOR.ElreVia.DeviceEditorProfibus.Config.IProfibusConfigController>()).OnAllSystemInstancesAvailable();
+				Get<PELTELOR.ElreVia.DeviceEditorProfibus.Config.IProfibusConfigController>();
 				s_bControllerStarted = true;
 			}
 			WithBus(new[] { CompactSlave, ModularSlave }, (handle, master, slaves) =>

@@ -61,19 +61,8 @@ namespace Product.Tests
 
 		private static T Get<T>() where T : class => ComponentManager.Singleton.GetSystemInstance<T>();
 
-		private static bool s_bControllerStarted;
-
 		// The config controller is a system instance the program creates at start (by its system interface) and initializes once.
-		private static object Controller()
-		{
-			object controller = Get<PELTELOR.ElreVia.ProfinetIO.Config.IConfigController>();
-			if (!s_bControllerStarted)
-			{
-				((ISystemInstanceRequiresInitialization)controller).OnAllSystemInstancesAvailable();
-				s_bControllerStarted = true;
-			}
-			return controller;
-		}
+		private static object Controller() => Get<PELTELOR.ElreVia.ProfinetIO.Config.IConfigController>();
 
 		private IDeviceIdentification Install(string stXml, string stFile)
 		{

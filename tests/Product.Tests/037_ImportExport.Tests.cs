@@ -185,7 +185,7 @@ namespace Product.Tests
 				outstation.AddressOutstation = 2;
 				adapter.SaveDevice(outstation);
 
-				((PELTELOR.ElreVia.Core.Components.ISystemInstanceRequiresInitialization)ComponentManager.Singleton.GetSystemInstance<Dnp3.Client.ProjectConstraintsVerifier>()).OnAllSystemInstancesAvailable();
+				ComponentManager.Singleton.GetSystemInstance<Dnp3.Client.ProjectConstraintsVerifier>();
 				ComponentManager.Singleton.CreateInstance<PELTELOR.ElreVia.Core.Commands.IStandardCommand>(new Guid("{444ee3df-e25a-487d-9052-c9a900399c1f}"))
 					.ExecuteBatch(new[] { stCsv, handle.ToString(), scope.GetVariable<Guid>("guid").ToString() });
 				string[] lines = File.ReadAllLines(stCsv);

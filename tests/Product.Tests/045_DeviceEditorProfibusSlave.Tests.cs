@@ -28,8 +28,7 @@ namespace Product.Tests
 		[Fact]
 		public void CompileCheck_ReportsASlaveWhoseModulesExceedItsInputLength()
 		{
-			var controller = (ISystemInstanceRequiresInitialization)ComponentManager.Singleton.GetSystemInstance<IDPDeviceConfigController>();
-			controller.OnAllSystemInstancesAvailable();
+			var controller = ComponentManager.Singleton.GetSystemInstance<IDPDeviceConfigController>();
 			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
 			HostLanguageModelManager languageModels = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
 			string stProject = Path.Combine(Path.GetTempPath(), "ScriptEngineTests", "Profibus.project");

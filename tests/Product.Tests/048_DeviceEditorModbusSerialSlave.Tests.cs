@@ -81,8 +81,7 @@ namespace Product.Tests
 		[Fact]
 		public void Initializer_GivesAnAddedSlaveOneInputChannelPerInputRegister()
 		{
-			var initializer = (ISystemInstanceRequiresInitialization)ComponentManager.Singleton.GetSystemInstance<IModbusSerialSlaveInitializer>();
-			initializer.OnAllSystemInstancesAvailable();
+			ComponentManager.Singleton.GetSystemInstance<IModbusSerialSlaveInitializer>();
 			// A slave with two input registers and one holding register, added from its description by the host's add-device command.
 			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
 			IDeviceIdentification id = repository.ImportDevice(new MemoryStream(Encoding.UTF8.GetBytes(

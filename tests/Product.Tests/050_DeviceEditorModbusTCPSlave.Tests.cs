@@ -74,8 +74,7 @@ namespace Product.Tests
 		[Fact]
 		public void Initializer_GivesAnAddedSlaveOneChannelPerRegister()
 		{
-			var initializer = (ISystemInstanceRequiresInitialization)ComponentManager.Singleton.GetSystemInstance<IModbusTCPSlaveInitializer>();
-			initializer.OnAllSystemInstancesAvailable();
+			ComponentManager.Singleton.GetSystemInstance<IModbusTCPSlaveInitializer>();
 			// A slave with two input registers and one holding register, added from its description by the host's add-device command.
 			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
 			IDeviceIdentification id = repository.ImportDevice(new MemoryStream(Encoding.UTF8.GetBytes(

@@ -155,8 +155,7 @@ namespace Product.Tests
 		[Fact]
 		public void ProjectCompatibilityHandler_PromptsForTheUpgradeAndUndoesOnCancel()
 		{
-			ProjectCompatibilityHandler handler = ComponentManager.Singleton.GetSystemInstance<ProjectCompatibilityHandler>();
-			handler.OnAllSystemInstancesAvailable();
+			ComponentManager.Singleton.GetSystemInstance<ProjectCompatibilityHandler>();
 			Engine.RaiseInitialized();
 			HostObjectManager objectManager = (HostObjectManager)ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
 

@@ -38,8 +38,8 @@ namespace Product.Tests.LantaLorTests
 			// As at the program's start: the products are known, no licence key is made (the unlicensed Lite product).
 			ProductInformation.SetProducts("Lite", new[] { new ProductInformation("P-LITE", "Product Lite", "Lite", null) });
 			LicenseKey.SetDefaultProduct(ProductInformation.Lite);
-			// The host lets the system instances finish their set-up once all of them exist.
-			((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.GetSystemInstance<DeviceVerification>()).OnAllSystemInstancesAvailable();
+			// The host creates the device verification, which finishes its set-up at once.
+			ComponentManager.Singleton.GetSystemInstance<DeviceVerification>();
 			return true;
 		});
 

@@ -37,16 +37,12 @@ namespace Product.Tests
 			Key.LicenseKey.SetDefaultProduct(Key.ProductInformation.Lite);
 			CodeBase.ProductDef.Setup("ELREVIA", "MasterTool", "Company", AppDomain.CurrentDomain.BaseDirectory, new Version(3, 5, 16));
 			MasterTool.MasterToolOEMCustomization.ConfigureCustomization("MT9000");
-			// The host creates the system instances, lets them finish their set-up and tells them that all of them are created
-			// (told here to 064's instances only; the device verification may have been set up by another test class).
-			((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.GetSystemInstance<Hadron.ProjectConstraintsVerifier>()).OnAllSystemInstancesAvailable();
-			ComponentManager.Singleton.GetSystemInstance<Hadron.MainPrgUpdate>().OnAllSystemInstancesAvailable();
-			var verification = ComponentManager.Singleton.GetSystemInstance<Evsatro.DiagramEditor.Verifications.DeviceVerification>();
-			var events = ComponentManager.Singleton.GetSystemInstance<CodeBase.CommonInterfaces.IEventManager>();
-			var beforeCompile = (Delegate)events.GetType().GetField("BeforeCompile", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(events);
-			if (beforeCompile == null || !beforeCompile.GetInvocationList().Any(handler => handler.Target == verification))
-				((ISystemInstanceRequiresInitialization)verification).OnAllSystemInstancesAvailable();
-			foreach (object instance in new object[] { ComponentManager.Singleton.GetSystemInstance<Hadron.BehavioralHooks>(), ComponentManager.Singleton.GetSystemInstance<Hadron.Iec61850.GenerateCode>(), ComponentManager.Singleton.GetSystemInstance<Hadron.Iec61850.SendConfigurationFile>() })
+			// The host creates the system instances, which finish their set-up at once, and tells them that all of them are created
+			// (told here to 064's instances only).
+			ComponentManager.Singleton.GetSystemInstance<Hadron.ProjectConstraintsVerifier>();
+			ComponentManager.Singleton.GetSystemInstance<Hadron.MainPrgUpdate>();
+			ComponentManager.Singleton.GetSystemInstance<Evsatro.DiagramEditor.Verifications.DeviceVerification>();
+			foreach (object instance in new object[] { ComponentManager.Singleton.GetSystemInstance<Hadron.BehavioralHooks>(), ComponentManager.Singleton.GetSystemInstance<Hadron.Iec61850.GenerateCode>(), ComponentManager.Singleton.GetSystemInstance<Hadron.Iec61850.SendConfigurationFile>(), ComponentManager.Singleton.GetSystemInstance<Hadron.BeforeUpdateCpuActions>() })
 				instance.GetType().GetMethod("OnAllSystemInstancesCreated", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(instance, new object[] { ComponentManager.Singleton, EventArgs.Empty });
 			return true;
 		});
@@ -128,26 +124,38 @@ namespace Product.Tests
 			});
 		}
 
+		// The new-project wizard (111) makes the project from the document its pages write (here: with the optional protection program) and
+		// runs its handlers under the target.
 		[Fact]
-		public void TargetWizard_ForAnHxTarget_AddsTheEngineeringAndAlarmProgramsToTheSystemPous()
+		public void NewProjectWizard_ForAnHxTarget_AddsTheProtectionEngineeringAndAlarmPrograms()
 		{
-			WithProject("074B HX3040", (handle, plc, application) =>
+			Assert.True(Started.Value);
+			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
+			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+			IProject old = projects.PrimaryProject;
+			Func<string, string, string[]> create = (id, redundant) =>
 			{
-				// The new-project wizard runs its actions in the scope of the created application.
-				var scope = (DependencyInjection.Services.IRunReferencedScope)ComponentManager.Singleton.GetSystemInstance<DependencyInjection.IServiceManager>().ServiceProvider
-					.GetService(typeof(DependencyInjection.Services.IRunReferencedScope));
-				scope.Execute(new CodeObject.ObjectRef(handle, application), services =>
-				{
-					foreach (TargetWizard.ITargetWizardAction action in services.GetServices<TargetWizard.ITargetWizardAction>())
-						action.Execute();
-					return true;
-				});
-				Func<string, IMetaObjectStub> pou = name => Objects.GetAllObjects(handle, name).Select(guid => Objects.GetMetaObjectStub(handle, guid)).SingleOrDefault();
-				Assert.Equal("SystemPOUs", Objects.GetMetaObjectStub(handle, pou("EngineeringPrg").ParentObjectGuid).Name);
-				Assert.Contains("PROGRAM AlarmPrg", ((PELTELOR.ElreVia.VarDeclObject.ITextVarDeclObject)((IPOUObject)Objects.GetObjectToRead(handle, pou("AlarmPrg").ObjectGuid).Object).Interface).TextDocument.Text);
-			});
-			// Another target gets neither.
-			WithProject("PLC-OTHER", (handle, plc, application) => Assert.Empty(Objects.GetAllObjects(handle, "EngineeringPrg")));
+				var project = ComponentManager.Singleton.CreateInstance<TargetWizard.Services.ICreateProject>(new Guid("{7FF1AA14-A6E0-4570-B76A-94C08C63623D}"))
+					.Execute(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "hx064" + Guid.NewGuid().ToString("N")), System.Xml.Linq.XDocument.Parse($"<Wizard Redundant='{redundant}'><Target Name='PLC' Type='4096' Id='{id}' Version='1.0.0.0' /><Programming><Pou Name='ProtPrg' Language='ST' /></Programming></Wizard>"));
+				Func<Guid, string> path = null;
+				path = guid => { IMetaObjectStub stub = Objects.GetMetaObjectStub(project.Handle, guid); return stub.ParentObjectGuid == Guid.Empty ? stub.Name : path(stub.ParentObjectGuid) + "/" + stub.Name; };
+				return Objects.GetAllObjects(project.Handle).Select(path).Where(p => p.EndsWith("Prg") || p.EndsWith("PRG")).Select(p => p.Substring(p.IndexOf("/Application/") + 13)).OrderBy(p => p).ToArray();
+			};
+			var imported = new[] { "074B HX3040", "PLC-OTHER" }.Select(id => repository.ImportDevice(new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes("<DeviceDescription><Device><DeviceIdentification><Type>4096</Type>" +
+				$"<Id>{id}</Id><Version>1.0.0.0</Version></DeviceIdentification><DeviceInfo><Name>CPU</Name></DeviceInfo></Device></DeviceDescription>")), repository.Sources[0], "", false)).ToArray();
+			try
+			{
+				Assert.Equal(new[] { "SystemPOUs/AlarmPrg", "SystemPOUs/EngineeringPrg", "SystemPOUs/ProtPrg", "UserPOUs/UserProtPrg" }, create("074B HX3040", "false"));
+				Assert.Equal(new[] { "SystemPOUs/AlarmPrg", "SystemPOUs/EngineeringPrg", "SystemPOUs/ProtPrg", "UserPOUs/NonSkippedProtPrg", "UserPOUs/UserProtPrg" }, create("074B HX3040", "true"));
+				// Another target gets the wizard's default program only.
+				Assert.Equal(new[] { "PLC_PRG" }, create("PLC-OTHER", "false"));
+			}
+			finally
+			{
+				foreach (IDeviceIdentification device in imported)
+					repository.RemoveDevice(device, repository.Sources[0], false);
+				projects.PrimaryProject = old;
+			}
 		}
 
 		[Fact]
@@ -179,10 +187,8 @@ namespace Product.Tests
 		[Fact]
 		public void ShapeLoader_BindsTheHadronDevicesToTheirShapeMakers()
 		{
-			// What the host does at start, once (another test class may have done it): create the system instances, then let them finish their set-up.
-			var repository = ComponentManager.Singleton.GetSystemInstance<IShapeMakerRepository>();
-			if (((System.Collections.IDictionary)repository.GetType().GetField("repository", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(repository)).Count == 0)
-				((ISystemInstanceRequiresInitialization)repository).OnAllSystemInstancesAvailable();
+			// What the host does at start: create the repository, which finishes its set-up at once.
+			ComponentManager.Singleton.GetSystemInstance<IShapeMakerRepository>();
 			var configuration = new Configuration();
 			Assert.IsType<HadronCpuModuleShapeMaker>(DeviceBuilder.ShapeHandler.WrapShape(new HX3040 { Data = new HX3040Data(Guid.NewGuid(), configuration) }).ShapeMakerObject);
 			Assert.IsType<HX8300ShapeMaker>(DeviceBuilder.ShapeHandler.WrapShape(new HX8300 { Data = new HX8300Data(Guid.NewGuid(), configuration) }).ShapeMakerObject);
@@ -395,6 +401,146 @@ namespace Product.Tests
 			});
 		}
 
+		// The HX3040's description with the lists of all its bindings (the events' variables kept as data locations), and its application,
+		// under its PLC logic, made the active one.
+		private static Guid HxCpuWithApplication(int handle, Guid plc, Guid cpu)
+		{
+			Type[] events = { typeof(Hadron.Bindings.CpuEventsGroupingAlarmBinding), typeof(Hadron.Bindings.CpuEventsGroupingBinding), typeof(Hadron.Bindings.CpuEventsRoutingBinding) };
+			var description = System.Xml.Linq.XElement.Parse(BindingDevices.Description(4096, new[] { typeof(Hadron.Bindings.CpuAlarmsBinding), typeof(Hadron.Bindings.CpuBinding), typeof(Hadron.Bindings.CpuEngineeringBinding) }.Concat(events).ToArray(), new string[0]));
+			var located = events.SelectMany(t => t.GetProperties()).Where(p => p.IsDefined(typeof(DeviceBinding.Mappings.MappingVariableAccessProviderAttribute), true))
+				.Select(p => p.GetCustomAttributes(typeof(DeviceBinding.ParameterBindAttribute), true).Cast<DeviceBinding.ParameterBindAttribute>().Single().SubElementName).ToList();
+			foreach (var component in description.Element("Types").Descendants("Component").Where(c => located.Contains((string)c.Attribute("identifier"))))
+				component.SetAttributeValue("type", "local:Location");
+			description.Element("Types").Add(System.Xml.Linq.XElement.Parse("<StructType name='Location'><Component identifier='Address' type='std:STRING'/></StructType>"));
+			HostDeviceXml.Expand(description);
+			((HostDeviceObject)Objects.GetObjectToRead(handle, cpu).Object).Description = description;
+			Guid application = Add(handle, Add(handle, plc, new PELTELOR.ElreVia.PlcLogicObject.HostPlcLogicObject(), "Plc Logic"), new HostApplicationObject(), "App");
+			((HostProject)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects.PrimaryProject).ActiveApplication = application;
+			return application;
+		}
+
+		private static void Build() => WithCompileEventsForwarded(() => ((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{A0DA4287-64ED-459e-81F0-98AB3667A58F}")));
+
+		// 093's check of the variables that more than one origin writes, after the build lays them out, gets the CPU's event groupings
+		// and routings from 064: a routing writing the variable of a grouping is reported.
+		[Fact]
+		public void Build_OfAnHxProject_ReportsAGroupingVariableThatARoutingAlsoWrites()
+		{
+			WithProject("074B HX3040", (handle, plc, application) =>
+			{
+				// The CPU module's firmware routes events.
+				((HostDeviceObject)Objects.GetObjectToRead(handle, plc).Object).Description = System.Xml.Linq.XElement.Parse("<DeviceDescription><Device/></DeviceDescription>");
+				Guid cpu = Add(handle, plc, new HostDeviceObject(new HostDeviceIdentification(40065, "074B HX3040", "1.0.0.165")), "HX3040");
+				application = HxCpuWithApplication(handle, plc, cpu);
+				Add(handle, application, new PELTELOR.ElreVia.GVLObject.HostGVLObject { DeclarationText = "VAR_GLOBAL\n\ta, b : BOOL;\nEND_VAR\n" }, "GVL");
+				var events = ComponentManager.Singleton.GetSystemInstance<CodeBase.CommonInterfaces.IEventManager>();
+				var field = events.GetType().GetField("AfterLocation", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+				object before = field.GetValue(events);
+				try
+				{
+					// The variables are edited as on the events pages, once a build has given the language model the variables.
+					Build();
+					var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
+						.Create(typeof(Hadron.Bindings.CpuEventsGroupingBinding), typeof(Hadron.Bindings.CpuEventsRoutingBinding));
+					var bindings = adapter.LoadDevices(Objects.GetMetaObjectStub(handle, cpu)).ToArray();
+					bindings.OfType<Hadron.Bindings.CpuEventsGroupingBinding>().Single().VariableName = "GVL.b";
+					var routing = bindings.OfType<Hadron.Bindings.CpuEventsRoutingBinding>().Single();
+					(routing.InputVariableName, routing.OutputVariableName) = ("GVL.a", "GVL.b");
+					adapter.SaveDevices(bindings);
+					// As at the program's start: 064's origins are stored and 093's check follows the build (taken back after).
+					((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.GetSystemInstance<Hadron.VerifyOriginVariable>()).OnAllSystemInstancesAvailable();
+					object check = ComponentManager.Singleton.GetSystemInstance<Protocols.Verifiers.IVerifyOriginVariables>();
+					check.GetType().GetMethod("AttachEventManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(check, null);
+					CompilationMessageStore.ClearMessages();
+					Build();
+					Assert.Equal(new[] { cpu }, CompilationMessageStore.GetMessages().Where(m => m.Text == "The variable App.GVL.b is used by more than one origin.").Select(m => m.ObjectGuid));
+				}
+				finally
+				{
+					field.SetValue(events, before);
+					var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
+					languageModel.PrecompileContexts.Remove(application);
+					languageModel.CompileContexts.Remove(application);
+				}
+			});
+		}
+
+		// Before the host's "update device" command moves an HX3040 CPU to another description, its service switches are set as the new
+		// description reads them (upper case) and the last one is switched on.
+		[Fact]
+		public void DeviceUpdate_OfAnHx3040Cpu_KeepsItsServiceSwitchesInUpperCaseAndSwitchesTheServiceOn()
+		{
+			Func<string, string> description = version => "<DeviceDescription><Types namespace='local'>" +
+				string.Concat(new[] { "SNTP", "IRIGB", "" }.Select(name => $"<StructType name='S{name}'><Component identifier='{(name == "" ? "" : name + "_")}SERVICE_ENABLE_DISABLE' type='std:BOOL'/></StructType>")) +
+				"</Types><Device><DeviceIdentification><Type>40065</Type><Id>074B HX3040</Id><Version>" + version + "</Version></DeviceIdentification><DeviceInfo><Name>HX3040</Name></DeviceInfo>" +
+				"<Connector moduleType='40065' interface='Nexto.HX3040' role='parent' connectorId='1'><HostParameterSet>" +
+				string.Concat(new[] { (2147484929L, "SNTP", "true"), (2147484933L, "IRIGB", "FALSE"), (2147484934L, "", "false") }.Select(p =>
+					$"<Parameter ParameterId='{p.Item1}' type='local:S{p.Item2}'><Default><Element name='{(p.Item2 == "" ? "" : p.Item2 + "_")}SERVICE_ENABLE_DISABLE'>{p.Item3}</Element></Default></Parameter>")) +
+				"</HostParameterSet></Connector></Device></DeviceDescription>";
+			Assert.True(Started.Value);
+			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
+			IDeviceIdentification imported = repository.ImportDevice(new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(description("1.1"))), repository.Sources[0], "", false);
+			try
+			{
+				WithProject("074B HX3040", (handle, plc, application) =>
+				{
+					HostDeviceObject cpu = Device(40065, "074B HX3040");
+					cpu.Description = System.Xml.Linq.XElement.Parse(description("1.0"));
+					HostDeviceXml.Expand(cpu.Description);
+					Guid guid = Add(handle, plc, cpu, "HX3040");
+					((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{361c88a2-559e-4893-9fc5-c2fc635dcbc4}"), handle.ToString(), "40065", "074B HX3040", "1.1", guid.ToString());
+					var updated = new CodeBase.Objects.DeviceEditor(handle, guid);
+					Assert.Equal(("1.1", "TRUE", "FALSE", "TRUE"), (updated.GetDeviceToRead().DeviceIdentification.Version, updated[1, 2147484929L, "SNTP_SERVICE_ENABLE_DISABLE"],
+						updated[1, 2147484933L, "IRIGB_SERVICE_ENABLE_DISABLE"], updated[1, 2147484934L, "SERVICE_ENABLE_DISABLE"]));
+				});
+			}
+			finally
+			{
+				repository.RemoveDevice(imported, repository.Sources[0], false);
+			}
+		}
+
+		// At build, 017's device verification runs 064's after-verify hook, which writes AlarmPrg from the CPU's alarms; the alarm's
+		// verifiers check its variables.
+		[Fact]
+		public void Build_OfAnHxProject_WritesTheCpuAlarmsIntoAlarmPrg()
+		{
+			WithProject("074B HX3040", (handle, plc, application) =>
+			{
+				application = HxCpuWithApplication(handle, plc, plc);
+				Add(handle, application, new PELTELOR.ElreVia.GVLObject.HostGVLObject { DeclarationText = "VAR_GLOBAL\n\tinp, sp : INT;\n\talm : BOOL;\nEND_VAR\n" }, "GVL");
+				Guid alarmPrg = Add(handle, application, new HostPOUObject(), "AlarmPrg");
+				var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
+					.Create(typeof(Hadron.Bindings.CpuAlarmsBinding));
+				var events = ComponentManager.Singleton.GetSystemInstance<CodeBase.CommonInterfaces.IEventManager>();
+				var field = events.GetType().GetField("BeforeCompile", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+				object before = field.GetValue(events);
+				Action compile = () => WithCompileEventsForwarded(() => ((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{A0DA4287-64ED-459e-81F0-98AB3667A58F}")));
+				try
+				{
+					// The alarm is edited as on the alarms page, once a build has given the language model the variables.
+					compile();
+					var alarm = (Hadron.Bindings.CpuAlarmsBinding)adapter.LoadDevices(Objects.GetMetaObjectStub(handle, plc)).Single();
+					(alarm.Input, alarm.AlarmType, alarm.Setpoint, alarm.Alarm) = ("GVL.inp", Hadron.Bindings.AlarmTypeEnum.GreaterThan, "GVL.sp", "GVL.alm");
+					adapter.SaveDevice(alarm);
+					// As at the program's start, the compile actions of 001 are set up (and taken back after).
+					((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.CreateInstance(new Guid("{216F23EB-6237-45F3-ADC8-5047DB5643DF}"))).OnAllSystemInstancesAvailable();
+					compile();
+					Assert.Equal("GVL.alm := GVL.inp > GVL.sp;", ((PELTELOR.ElreVia.STObject.ISTImplementationObject)((IPOUObject)Objects.GetObjectToRead(handle, alarmPrg).Object).Implementation).TextDocument.Text.Trim());
+					// The alarms page asks for the message of each property edited: the input is numeric, the alarm a BOOL.
+					(alarm.Input, alarm.Alarm) = ("GVL.alm", "GVL.inp");
+					Assert.Equal(("Alarms input verifier type message.", "Alarms alarm verifier type message."), (adapter.Verifier(alarm, "Input")?.Text, adapter.Verifier(alarm, "Alarm")?.Text));
+				}
+				finally
+				{
+					field.SetValue(events, before);
+					var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
+					languageModel.PrecompileContexts.Remove(application);
+					languageModel.CompileContexts.Remove(application);
+				}
+			});
+		}
+
 		// As at the program's start, the event manager forwards the host's compile events to the plug-ins; the handlers are restored after.
 		private static void WithCompileEventsForwarded(Action test)
 		{
@@ -402,8 +548,6 @@ namespace Product.Tests
 			var events = ComponentManager.Singleton.GetSystemInstance<CodeBase.CommonInterfaces.IEventManager>();
 			var fields = new[] { languageModel, projects }.SelectMany(o => o.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 				.Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)).Select(f => (Object: o, Field: f, Value: f.GetValue(o)))).ToArray();
-			if (!(fields.Single(f => f.Object == languageModel && f.Field.Name == "BeforeCompile").Value is Delegate forwarded) || !forwarded.GetInvocationList().Any(handler => handler.Target == events))
-				((ISystemInstanceRequiresInitialization)events).OnAllSystemInstancesAvailable();
 			try
 			{
 				test();
@@ -518,7 +662,8 @@ namespace Product.Tests
 		}
 
 		// The host's build types the GVL's double points by the DBP type of the LibDataTypes library that the application references (the
-		// repository holds it). On an HX module an OFF on bit 0 with its ON on bit 1 is a double point; an OFF on an odd bit is reported.
+		// repository holds it). On an HX module an OFF on bit 0 with its ON on bit 1 is a double point, written into the module's first
+		// double-point slot (the others get their defaults); an OFF on an odd bit is reported.
 		[Fact]
 		public void DoublePoints_AtBuild_AnOffOnAnOddBitIsReportedAndAPairIsNot()
 		{
@@ -551,14 +696,18 @@ namespace Product.Tests
 					HostDeviceObject module = Device(40065, "074B HX1100");
 					module.Description = System.Xml.Linq.XElement.Parse("<DeviceDescription><Device><Connector moduleType='40065' interface='Nexto.WHSB' role='child' connectorId='1'><HostParameterSet>" +
 						"<Parameter ParameterId='1' type='std:BYTE'><Attributes channel='input'/><Name>%IB0</Name>" + bit(0, "GVL.dp1.OFF") + bit(1, "GVL.dp1.ON") + bit(2, null) + bit(3, "GVL.dp2.OFF") +
-						"</Parameter></HostParameterSet></Connector></Device></DeviceDescription>");
+						"</Parameter><Parameter ParameterId='1627394047' type='std:UINT'><Default>2</Default></Parameter>" +
+						string.Concat(new[] { 1627394048, 1627394049 }.Select(id => $"<Parameter ParameterId='{id}' type='std:UINT'><SubElement identifier='Value' type='std:UINT'/></Parameter>")) +
+						"</HostParameterSet></Connector></Device></DeviceDescription>");
 					Guid hx1100 = Add(handle, plc, module, "HX1100");
-					// As at the program's start, the verifier is told that all system instances are created (its handlers are removed after).
-					((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.GetSystemInstance<Hadron.DoublePointVerifier>()).OnAllSystemInstancesAvailable();
+					// As at the program's start, the verifier is created and subscribes at once (its handlers are removed after).
+					ComponentManager.Singleton.GetSystemInstance<Hadron.DoublePointVerifier>();
 					CompilationMessageStore.ClearMessages();
 					WithCompileEventsForwarded(() => ((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{A0DA4287-64ED-459e-81F0-98AB3667A58F}")));
 					Assert.Equal(new[] { (hx1100, "Double point verifier element off.") },
 						CompilationMessageStore.GetMessages().Where(m => m.ProjectHandle == handle && m.Text.StartsWith("Double point")).Select(m => (m.ObjectGuid, m.Text)));
+					IParameterSet slots = CodeBase.Extensions.ConnectorCollectionExtension.GetConnector(((IDeviceObject)Objects.GetObjectToRead(handle, hx1100).Object).Connectors, "Nexto.WHSB", ConnectorRole.Child).HostParameterSet;
+					Assert.Equal(new[] { "32769", "515" }, new[] { 1627394048L, 1627394049L }.Select(id => ((IDataElement)slots.GetParameter(id)).SubElements["Value"].Value));
 				});
 			}
 			finally

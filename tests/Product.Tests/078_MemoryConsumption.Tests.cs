@@ -41,7 +41,7 @@ namespace Product.Tests
 	{
 		private static readonly Lazy<bool> s_loaderStarted = new Lazy<bool>(() =>
 		{
-			ComponentManager.Singleton.GetSystemInstance<MemoryValuesLoader>().OnAllSystemInstancesAvailable();
+			ComponentManager.Singleton.GetSystemInstance<MemoryValuesLoader>();
 			return true;
 		});
 
@@ -140,7 +140,6 @@ namespace Product.Tests
 		{
 			var manager = ComponentManager.Singleton.GetSystemInstance<CompilationMessageManager>();
 			var events = ComponentManager.Singleton.GetSystemInstance<IEventManager>();
-			manager.OnAllSystemInstancesAvailable();
 			// The event manager forwards the language model's AfterCompile; it is raised as it would forward it.
 			Action<Guid> afterCompile = guid => ((CompileEventHandler)events.GetType().GetField("AfterCompile", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
 				.GetValue(events))?.Invoke(events, new CompileEventArgs(guid));

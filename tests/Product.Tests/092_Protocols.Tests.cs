@@ -27,8 +27,8 @@ namespace Product.Tests
 			if (!s_started)
 			{
 				s_started = true;
-				((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.GetSystemInstance<IEventManager>()).OnAllSystemInstancesAvailable();
-				((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.GetSystemInstance<IPreventObjectModification>()).OnAllSystemInstancesAvailable();
+				ComponentManager.Singleton.GetSystemInstance<IEventManager>();
+				ComponentManager.Singleton.GetSystemInstance<IPreventObjectModification>();
 			}
 			return instance;
 		}
@@ -95,7 +95,7 @@ namespace Product.Tests
 			if (!s_verifierStarted)
 			{
 				s_verifierStarted = true;
-				((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.GetSystemInstance<Protocols.ProjectConstraints.ProjectConstraintsVerifier>()).OnAllSystemInstancesAvailable();
+				ComponentManager.Singleton.GetSystemInstance<Protocols.ProjectConstraints.ProjectConstraintsVerifier>();
 			}
 			const int handle = 9301;
 			var repository = ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.DeviceObject.IDeviceRepository5>();

@@ -77,7 +77,7 @@ namespace Product.Tests
 		public void BehavioralHooks_FollowLoginAndLogoutAndClearTheProjectsCompareFolderOnClosing()
 		{
 			Type hooksType = ComponentManager.Singleton.FindImplementations(typeof(ISystemInstanceRequiresInitialization)).Single(t => t.FullName == "RestorePoints.BehavioralHooks");
-			((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.GetShared(hooksType)).OnAllSystemInstancesAvailable();
+			ComponentManager.Singleton.GetShared(hooksType);
 			var onlineMgr = (HostOnlineManager)ComponentManager.Singleton.GetSystemInstance<IOnlineManager>();
 			onlineMgr.RaiseAfterApplicationLogin(new OnlineEventArgs(Guid.Empty));
 			Assert.True(BehavioralHooks.IsOnline);

@@ -94,7 +94,7 @@ namespace Product.Tests
 		// The host registers its providers' settings once, when all system instances are there.
 		private static readonly Lazy<bool> s_started = new Lazy<bool>(() =>
 		{
-			((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.GetTypeFromGuid(CortexM3SettingsGuid))).OnAllSystemInstancesAvailable();
+			ComponentManager.Singleton.GetShared(ComponentManager.Singleton.GetTypeFromGuid(CortexM3SettingsGuid));
 			return true;
 		});
 

@@ -25,8 +25,8 @@ namespace Product.Tests
 
 		private static readonly Lazy<bool> VerifierStarted = new Lazy<bool>(() =>
 		{
-			// The host lets the system instance finish its set-up once all of them exist.
-			((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.GetSystemInstance<ProjectConstraintsVerifier>()).OnAllSystemInstancesAvailable();
+			// The host creates the system instance, which finishes its set-up at once.
+			ComponentManager.Singleton.GetSystemInstance<ProjectConstraintsVerifier>();
 			return true;
 		});
 

@@ -52,10 +52,8 @@ namespace Product.Tests.ShapeMakerManagerTests
 	{
 		private static readonly Lazy<IShapeHandler> Handler = new Lazy<IShapeHandler>(() =>
 		{
-			// What the host does at start, once (another test class may have done it): create the system instances, then let them finish their set-up.
-			var repository = ComponentManager.Singleton.GetSystemInstance<IShapeMakerRepository>();
-			if (((System.Collections.IDictionary)repository.GetType().GetField("repository", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(repository)).Count == 0)
-				((ISystemInstanceRequiresInitialization)repository).OnAllSystemInstancesAvailable();
+			// What the host does at start: create the repository, which finishes its set-up at once.
+			ComponentManager.Singleton.GetSystemInstance<IShapeMakerRepository>();
 			return DeviceBuilder.ShapeHandler;
 		});
 

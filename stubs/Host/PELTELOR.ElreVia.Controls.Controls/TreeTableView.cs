@@ -22,6 +22,14 @@ namespace PELTELOR.ElreVia.Controls.Controls
 
 		private int _nUpdateCount;
 
+		private TreeTableViewNode _editNode;
+
+		private int _nEditColumn;
+
+		private Control _editControl;
+
+		private ITreeTableViewEditor _editor;
+
 		public TreeTableView()
 		{
 			DoubleBuffered = true;
@@ -306,12 +314,68 @@ namespace PELTELOR.ElreVia.Controls.Controls
 		public event TreeTableViewEditEventHandler AfterEditCancelled;
 
 		/// <summary>
-		/// The focused node; the stand-in keeps no focused column, so it is always 0.
+		/// The cell being edited, else the focused node; the stand-in keeps no other focused column, so it is then 0.
 		/// </summary>
 		public TreeTableViewNode GetFocusedNode(out int nColumnIndex)
 		{
-			nColumnIndex = 0;
-			return FocusedNode;
+			nColumnIndex = _editControl != null ? _nEditColumn : 0;
+			return _editControl != null ? _editNode : FocusedNode;
+		}
+
+		internal bool IsEditing(TreeTableViewNode node, int nColumnIndex)
+		{
+			return _editControl != null && _editNode == node && _nEditColumn == nColumnIndex;
+		}
+
+		/// <summary>
+		/// Asks the column's editor for its control (BeforeEdit may cancel); an editor that completes the edit at once has it accepted.
+		/// </summary>
+		internal void BeginEdit(TreeTableViewNode node, int nColumnIndex)
+		{
+			if (ReadOnly || _model == null || _editControl != null || !node.ModelNode.IsEditable(nColumnIndex))
+				return;
+			ITreeTableViewEditor editor = _model.GetColumn(nColumnIndex).Editor;
+			TreeTableViewEditEventArgs e = new TreeTableViewEditEventArgs(node, nColumnIndex);
+			BeforeEdit?.Invoke(this, e);
+			if (editor == null || e.Cancel)
+				return;
+			bool bEditComplete = false;
+			Control control = editor.BeginEdit(node, nColumnIndex, '\0', ref bEditComplete);
+			if (control == null)
+				return;
+			_editNode = node;
+			_nEditColumn = nColumnIndex;
+			_editControl = control;
+			_editor = editor;
+			if (bEditComplete)
+			{
+				EndEdit(node, nColumnIndex, false);
+				return;
+			}
+			control.Bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Entire);
+			Controls.Add(control);
+			control.Focus();
+		}
+
+		/// <summary>
+		/// Removes the edit control; accepted, the editor's value is set on the model node. Raises AfterEditAccepted or AfterEditCancelled.
+		/// </summary>
+		internal void EndEdit(TreeTableViewNode node, int nColumnIndex, bool bCancel)
+		{
+			if (!IsEditing(node, nColumnIndex))
+				return;
+			Control control = _editControl;
+			_editControl = null;
+			_editNode = null;
+			Controls.Remove(control);
+			if (!bCancel)
+				node.ModelNode.SetValue(nColumnIndex, _editor.AcceptEdit(node, control));
+			control.Dispose();
+			TreeTableViewEditEventArgs e = new TreeTableViewEditEventArgs(node, nColumnIndex);
+			if (bCancel)
+				AfterEditCancelled?.Invoke(this, e);
+			else
+				AfterEditAccepted?.Invoke(this, e);
 		}
 
 		public void FitToControl(bool bHeader, bool bShrink)

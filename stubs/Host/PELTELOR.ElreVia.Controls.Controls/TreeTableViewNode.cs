@@ -114,12 +114,9 @@ namespace PELTELOR.ElreVia.Controls.Controls
 			get { return Rectangle.Union(GetBounds(0, CellBoundsPortion.Entire), GetBounds(Math.Max(0, View.Columns.Count - 1), CellBoundsPortion.Entire)); }
 		}
 
-		/// <summary>
-		/// The stand-in edits no cell in place.
-		/// </summary>
 		public bool IsEditing(int nColumnIndex)
 		{
-			return false;
+			return View.IsEditing(this, nColumnIndex);
 		}
 
 		public bool Selected
@@ -162,17 +159,19 @@ namespace PELTELOR.ElreVia.Controls.Controls
 		}
 
 		/// <summary>
-		/// The stand-in edits no cell in place: there is no edit to begin.
+		/// Begins the edit of the cell through its column's editor, as a double click on it does.
 		/// </summary>
 		public void BeginEdit(int nColumnIndex)
 		{
+			View.BeginEdit(this, nColumnIndex);
 		}
 
 		/// <summary>
-		/// The stand-in edits no cell in place, so there is no edit to end.
+		/// Ends the edit of the cell: accepted, the editor's value goes into the model node.
 		/// </summary>
 		public void EndEdit(int nColumnIndex, bool bCancel)
 		{
+			View.EndEdit(this, nColumnIndex, bCancel);
 		}
 	}
 }

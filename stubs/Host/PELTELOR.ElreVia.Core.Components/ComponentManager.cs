@@ -16,6 +16,8 @@ namespace PELTELOR.ElreVia.Core.Components
 		private Dictionary<Guid, Type> _typesByGuid;
 		private List<Type> _systemTypes;
 		private readonly Dictionary<Type, object> _sharedInstances = new Dictionary<Type, object>();
+		private readonly Dictionary<Type, object> _initializedInstances = new Dictionary<Type, object>();
+		private bool _bCreatingSystemInstances;
 
 		public ComponentManager()
 		{
@@ -264,22 +266,48 @@ namespace PELTELOR.ElreVia.Core.Components
 		}
 
 		/// <summary>
-		/// Returns the one instance of a component class that all shared users get.
+		/// Returns the one instance of a component class that all shared users get. A system instance created here, outside
+		/// CreateSystemInstances, finishes its set-up at once (it is stored first, so that lookups from its set-up find it).
 		/// </summary>
 		public object GetShared(Type impl)
 		{
+			Scan();
+			object instance;
+			bool bInitialize = false;
 			lock (_lock)
 			{
-				object instance;
 				if (!_sharedInstances.TryGetValue(impl, out instance))
 				{
 					instance = Create(impl);
 					_sharedInstances[impl] = instance;
-					if (_systemTypes != null && _systemTypes.Contains(impl))
+					if (_systemTypes.Contains(impl))
+					{
 						SystemInstanceCreated?.Invoke(instance, EventArgs.Empty);
+						bInitialize = !_bCreatingSystemInstances;
+					}
 				}
-				return instance;
 			}
+			if (bInitialize)
+				Initialize(impl, instance);
+			return instance;
+		}
+
+		/// <summary>
+		/// Lets a system instance that asks for it finish its set-up, once.
+		/// </summary>
+		private void Initialize(Type type, object instance)
+		{
+			ISystemInstanceRequiresInitialization initialization = instance as ISystemInstanceRequiresInitialization;
+			if (initialization == null)
+				return;
+			lock (_lock)
+			{
+				object initialized;
+				if (_initializedInstances.TryGetValue(type, out initialized) && initialized == instance)
+					return;
+				_initializedInstances[type] = instance;
+			}
+			initialization.OnAllSystemInstancesAvailable();
 		}
 
 		/// <summary>
@@ -446,18 +474,22 @@ namespace PELTELOR.ElreVia.Core.Components
 		public void CreateSystemInstances(CreateSystemInstancesCallback callback)
 		{
 			Type[] types = SystemTypes.ToArray();
-			for (int i = 0; i < types.Length; i++)
+			_bCreatingSystemInstances = true;
+			try
 			{
-				TypeGuidAttribute typeGuid = TypeGuidAttribute.FromType(types[i]);
-				callback?.Invoke(PlugInCache.FindPlugIn(types[i].Assembly.ManifestModule.ModuleVersionId), typeGuid != null ? typeGuid.Guid : Guid.Empty, i + 1, types.Length);
-				GetShared(types[i]);
+				for (int i = 0; i < types.Length; i++)
+				{
+					TypeGuidAttribute typeGuid = TypeGuidAttribute.FromType(types[i]);
+					callback?.Invoke(PlugInCache.FindPlugIn(types[i].Assembly.ManifestModule.ModuleVersionId), typeGuid != null ? typeGuid.Guid : Guid.Empty, i + 1, types.Length);
+					GetShared(types[i]);
+				}
+			}
+			finally
+			{
+				_bCreatingSystemInstances = false;
 			}
 			foreach (Type type in types)
-			{
-				ISystemInstanceRequiresInitialization instance = GetShared(type) as ISystemInstanceRequiresInitialization;
-				if (instance != null)
-					instance.OnAllSystemInstancesAvailable();
-			}
+				Initialize(type, GetShared(type));
 			OnAllSystemInstancesCreated();
 		}
 

@@ -40,11 +40,17 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		private static readonly int[] s_sizes = { 0, 0, 1, 1, 1, 2, 4, 8, 1, 2, 4, 8, 1, 2, 4, 8, 4, 8, 81, 162, 4, 4, 4, 4, 8, 8, 8, 8 };
 
 		/// <summary>
-		/// The basic type of the IEC name (as WORD); null for any other name.
+		/// The basic type of the IEC name (as WORD), or of a basic type class's name as the stand-in's TypeClass gives it (as TypeInt16); a
+		/// safety type (as SAFEINT) has the class of the type it makes safe; null for any other name.
 		/// </summary>
 		public static HostCompiledType FromName(string stName)
 		{
+			if (stName.StartsWith("SAFE", System.StringComparison.OrdinalIgnoreCase) && stName.Length > 4)
+				stName = stName.Substring(4);
 			int nIndex = System.Array.FindIndex(s_names, name => string.Equals(name, stName, System.StringComparison.OrdinalIgnoreCase));
+			TypeClass typeClass;
+			if (nIndex < 0 && !char.IsDigit(stName[0]) && System.Enum.TryParse(stName, true, out typeClass) && (int)typeClass < s_names.Length)
+				nIndex = (int)typeClass;
 			return nIndex > 1 ? new HostCompiledType((TypeClass)nIndex) : null;
 		}
 

@@ -42,6 +42,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 				value = TimeSpan.FromMilliseconds(GetDuration(stText));
 				typeClass = TypeClass.T_TIME;
 			}
+			else if (System.Text.RegularExpressions.Regex.IsMatch(stText, @"^([A-Za-z]+#)?((2|8|16)#[0-9A-Fa-f_]+|[0-9_]+)$"))
+			{
+				// A typed or based integer literal such as "UDINT#5" or "16#2A".
+				GetInteger(stText, out value, out typeClass);
+			}
 			else if (long.TryParse(stText.Replace("_", ""), System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.CultureInfo.InvariantCulture, out lValue))
 			{
 				value = lValue;

@@ -219,6 +219,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			}
 			dataManager.Segments.Add(new HostDataSegment { Flags = DataSegmentFlags.F_DATA, Area = DataArea, Size = nDataSize });
 			compileContext.DataManager = dataManager;
+			// The data segment is as large as the build lays it out; retain variables get no segment of their own.
+			compileContext.MemorySettings = new HostMemorySettings { DataSegmentSize = nDataSize };
 			PrecompileContexts[applicationGuid] = precompileContext;
 
 			RaiseBeforeCompile(applicationGuid);
@@ -746,9 +748,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			return CompileContexts.Keys.FirstOrDefault(applicationGuid => string.Equals(GetApplicationNameByGuid(applicationGuid), stName, StringComparison.OrdinalIgnoreCase));
 		}
 
+		/// <summary>
+		/// The compile contexts of the primary project's applications (those that have a name).
+		/// </summary>
 		ICompileContext[] ILanguageModelManager28.CompileContexts
 		{
-			get { return CompileContexts.Values.ToArray(); }
+			get { return CompileContexts.Where(context => GetApplicationNameByGuid(context.Key) != null).Select(context => context.Value).ToArray(); }
 		}
 
 		/// <summary>

@@ -98,6 +98,14 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 					expression = new VariableExpression(_scanner.GetIdentifier(token));
 					break;
 				case TokenType.Operator:
+					if (_scanner.GetTokenText(token) == ".")
+					{
+						// A leading "." names the global scope (".GVL.x"): the name after it is read as written.
+						if (_scanner.GetNext(out token) != TokenType.Identifier)
+							return null;
+						expression = new VariableExpression(_scanner.GetIdentifier(token));
+						break;
+					}
 					if (_scanner.GetTokenText(token) != "(")
 						return null;
 					expression = ParseLevel(0);

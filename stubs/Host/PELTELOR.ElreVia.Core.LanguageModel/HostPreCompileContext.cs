@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public class HostPreCompileContext : IPreCompileContext10, IPreCompileContext9, ILMPreCompileSet
+	public class HostPreCompileContext : IPreCompileContext12, IPreCompileContext9, ILMPreCompileSet
 	{
 		public HostPreCompileContext(Guid applicationGuid)
 		{
@@ -17,6 +17,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		public List<ISignature> Signatures { get; } = new List<ISignature>();
 
 		public ISignature[] AllSignatures => Signatures.ToArray();
+
+		/// <summary>
+		/// The stand-in's contexts let their names be used without the namespace.
+		/// </summary>
+		public bool QualifiedAccessOnly => false;
 
 		public IEnumerable<ISignature> SignatureSet => Signatures;
 

@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace PELTELOR.ElreVia.Core.LanguageModel
 {
-	public class HostSignature : ISignature5, ISignature6
+	public class HostSignature : ISignature5, ISignature6, _ISignature
 	{
 		public HostSignature(int nId, string stName, Operator pouType)
 		{
@@ -66,6 +66,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		public Dictionary<string, string> AttributeValues { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
 		public IVariable[] All => Variables.ToArray();
+
+		public IVariable[] AllVariables => All;
 
 		public IVariable this[string stName] => Variables.FirstOrDefault(v => string.Equals(v.Name, stName, StringComparison.OrdinalIgnoreCase));
 

@@ -109,6 +109,21 @@ namespace PELTELOR.ElreVia.Core.Objects
 			return new HostMetaObject(_manager, ProjectHandle, ObjectGuid, ParentObjectGuid, Name, obj, IsToModify) { Properties = Properties };
 		}
 
+		/// <summary>
+		/// A meta object is the same as another of the same object of the same project, so that a copy taken for modifying finds what
+		/// was kept under the one read.
+		/// </summary>
+		public override bool Equals(object obj)
+		{
+			HostMetaObject other = obj as HostMetaObject;
+			return other != null && other.ProjectHandle == ProjectHandle && other.ObjectGuid == ObjectGuid;
+		}
+
+		public override int GetHashCode()
+		{
+			return ProjectHandle ^ ObjectGuid.GetHashCode();
+		}
+
 		public void ReplaceObject(IObject obj)
 		{
 			Object = obj;

@@ -52,8 +52,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 		{
 			get
 			{
+				// An element with no channel has an empty mapping: no address, no variables, kept nowhere.
 				if (ChannelType == ChannelType.None)
-					return null;
+					return new HostIoMapping(new XElement("Mapping"), this);
 				XElement mapping = HostDeviceXml.Child(Element, "Mapping");
 				if (mapping == null)
 				{

@@ -1,5 +1,6 @@
 // Stands in for the host framework's I/O mapping of a channel: the IEC address and the variables mapped to it, kept in the channel's
-// <Mapping> element. An automatic address is the first address of the channel's size in its area (%I for inputs, %Q for outputs).
+// <Mapping> element. An automatic address is the first address of the channel's size in its area (%I for inputs, %Q for outputs);
+// an element with no channel has an empty mapping with no address.
 using System;
 using System.Xml.Linq;
 
@@ -33,6 +34,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 
 		private string AutomaticAddress()
 		{
+			if (_dataElement.ChannelType == ChannelType.None)
+				return string.Empty;
 			string stArea = _dataElement.ChannelType == ChannelType.Input ? "%I" : "%Q";
 			switch (_dataElement.GetBitSize())
 			{

@@ -10,8 +10,12 @@ namespace Evsatro.Devices.ProjectUpdate
     {
         private static readonly List<Tuple<int, string, Action<int, Guid>>> BeforeUpdateDeviceActions = new List<Tuple<int, string, Action<int, Guid>>>();
 
+        private static bool isDeviceUpdatingHandled;
+
         /// <summary>
-        /// Registers an action to run before each update of a device with this type and id.
+        /// Registers an action to run before each update of a device with this type and id. The
+        /// device manager's updating event runs the actions for the device's identification
+        /// before the update.
         /// </summary>
         /// <param name="deviceType">The device type.</param>
         /// <param name="deviceId">The device id.</param>
@@ -21,6 +25,12 @@ namespace Evsatro.Devices.ProjectUpdate
             lock (BeforeUpdateDeviceActions)
             {
                 BeforeUpdateDeviceActions.Add(Tuple.Create(deviceType, deviceId, action));
+                if (!isDeviceUpdatingHandled)
+                {
+                    isDeviceUpdatingHandled = true;
+                    PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.DeviceObject.IDeviceManager>().DeviceUpdating +=
+                        (sender, e) => RunBeforeUpdateDeviceActions(e.DeviceIdentification.Type, e.DeviceIdentification.Id, e.ProjectHandle, e.ObjectGuid);
+                }
             }
         }
 

@@ -14,6 +14,6 @@ namespace Evsatro.DiagramEditor.Wizard
             this.xmlProvider = xmlProvider;
         }
 
-        public bool IsRedundant => bool.TryParse(xmlProvider.GetStringAttribute("@Redundant", "false"), out bool redundant) && redundant;
+        public bool IsRedundant => bool.TryParse(xmlProvider.GetStringAttribute("./@Redundant", "false"), out bool redundant) && redundant;
     }
 }

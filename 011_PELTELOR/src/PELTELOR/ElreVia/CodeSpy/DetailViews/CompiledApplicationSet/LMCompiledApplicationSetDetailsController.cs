@@ -94,7 +94,7 @@ namespace PELTELOR.ElreVia.CodeSpy.DetailViews.CompiledApplicationSet
                     if ((dataSegment.Flags & DataSegmentFlags.F_ALLOCATED) > 0)
                         iAllocatedSpace = memoryManager.SizeAllocated;
 
-                    SegmentNode segmentNode = new SegmentNode(iSegment, usArea, iAddress, iSize, stType, iHighestUsedAddress, iAllocatedSpace, iGapsCount);
+                    SegmentNode segmentNode = new SegmentNode(iSegment, usArea, iAddress, iSize, stType, iAllocatedSpace, iHighestUsedAddress, iGapsCount);
                     memSettingsSegmentsTableModel.AddNode(segmentNode);
                     // Gap lists are appended in segment order, so GetGapsNodes(i) returns the gaps
                     // of the segment with index i.

@@ -1,8 +1,9 @@
-// Stands in for the host framework's "update device" command: its batch arguments are the project handle, the new device type, id and
-// version, "-M=" and the module id (when given), and the device's object guid. The device gets a copy of the new description; for each
-// of its connectors the device-update factories that match it are started, merge each parameter the device had before into the new one
-// (a parameter no factory merges keeps its old value) or add a new one, and are ended; the device manager then tells that it was updated.
-// The modules of the device's old description below it follow it to the new description.
+// Stands in for the host framework's "replace device" command, which updates a device (named as the slots that ask for it name it): its
+// batch arguments are the project handle, the new device type, id and version, "-M=" and the module id (when given), and the device's
+// object guid. The device gets a copy of the new description; for each of its connectors the device-update factories that match it are
+// started, merge each parameter the device had before into the new one (a parameter no factory merges keeps its old value) or add a new
+// one, and are ended; the device manager then tells that it was updated. The modules of the device's old description below it follow it
+// to the new description.
 using System;
 using System.Drawing;
 using System.Globalization;
@@ -16,7 +17,7 @@ using PELTELOR.ElreVia.Core.Objects;
 namespace PELTELOR.ElreVia.DeviceObject
 {
 	[TypeGuid("{361c88a2-559e-4893-9fc5-c2fc635dcbc4}")]
-	public class HostUpdateDeviceCommand : ICommand
+	public class HostReplaceDeviceCmd : IStandardCommand
 	{
 		public Guid Category => Guid.Empty;
 
@@ -123,6 +124,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 					KeepValue(oldElement.SubElements[sub.Identifier], sub);
 			}
 		}
+
+		public string[] CreateBatchArguments() => new string[0];
 
 		public bool IsVisible(bool bContextMenu) => false;
 
