@@ -936,6 +936,72 @@ public class CANopenTests
     }
 
     [Fact]
+    public void SafetyRemoteDevice_TheSrdoPageListsItsSrdo_TheCrcPageKeepsAnEditedCrcAndFixesItToTheCalculatedOne()
+    {
+        StartNotifications();
+        // The EDS offers a transmit SRDO (16#1301, mapped at 16#1381; its CRC, 16#13FF sub 1, left at 0). Added, the device keeps it in its
+        // safety connector (the local types below) with the CRC that the code calculates.
+        string eds = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".eds");
+        File.WriteAllText(eds, "[DeviceInfo]\nVendorName=Maker\nProductName=Safe\n[OptionalObjects]\nSupportedObjects=5\n1=0x1301\n2=0x1381\n3=0x13FF\n4=0x6200\n5=0x6201\n" +
+            "[1301]\nParameterName=SRDO1\nObjectType=0x9\nSubNumber=7\n" + EdsObject("1301sub0", "Count", "0x0005", "ro", "6") + EdsObject("1301sub1", "Direction", "0x0005", "rw", "1") +
+            EdsObject("1301sub2", "Refresh time", "0x0006", "rw", "20") + EdsObject("1301sub3", "SRVT", "0x0005", "rw", "25") + EdsObject("1301sub4", "Transmission type", "0x0005", "ro", "254") +
+            EdsObject("1301sub5", "COB-ID 1", "0x0007", "rw", "0x109") + EdsObject("1301sub6", "COB-ID 2", "0x0007", "rw", "0x10A") +
+            "[1381]\nParameterName=SRDO1 mapping\nObjectType=0x9\nSubNumber=3\n" + EdsObject("1381sub0", "Count", "0x0005", "rw", "2") +
+            EdsObject("1381sub1", "Plain", "0x0007", "rw", "0x62000008") + EdsObject("1381sub2", "Inverse", "0x0007", "rw", "0x62010008") +
+            "[13FF]\nParameterName=SRDO CRC\nObjectType=0x8\nSubNumber=2\n" + EdsObject("13FFsub0", "Count", "0x0005", "ro", "1") + EdsObject("13FFsub1", "CRC SRDO1", "0x0006", "rw", "0") +
+            EdsObject("6200", "Valve", "0x0005", "rw", "0") + EdsObject("6201", "Valve_Inverted", "0x0005", "rw", "0"));
+        WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
+            WithEds(Device(21, "Safe Remote", Connector(18, "child", NodeId(2)) + Connector(21, "parent", "", 2)), eds).Replace("</Types>",
+            Struct("Struct_SRDOCommunicationParameter", "COBID1:UDINT COBID2:UDINT RefreshTime:UINT SCT:UINT SRVT:USINT Direction:USINT CRC:UINT CRCSubIndex:USINT Length:USINT") +
+            Struct("Struct_SRDOInfo", "IgnoreCRCMismatch:BOOL COBID1Formula:STRING") + Struct("Struct_PDOMappingEntry", "Index:UINT SubIndex:USINT ObjectLength:USINT") + "</Types>") }, (handle, devices) =>
+        {
+            Func<Form, HostDeviceEditorFrame> show = form =>
+            {
+                var frame = Open(handle, devices[2]);
+                form.Controls.Add(frame.Control);
+                form.Show();
+                frame.Reload();
+                return frame;
+            };
+            Func<HostDeviceEditorFrame, string, Control> page = (frame, name) => frame.Pages.Single(p => p.PageName == name).Control;
+            Func<HostDeviceEditorFrame, object[]> crc = frame =>
+            {
+                var crcPage = page(frame, "Remote device crcpage name");
+                var row = crcPage.Controls.Find("_CRCView", true).OfType<PELTELOR.ElreVia.Controls.Controls.TreeTableView>().Single().Nodes.Single().ModelNode;
+                return new object[] { row.GetValue(0), row.GetValue(1), row.GetValue(2), crcPage.Controls.Find("_btFixAllCRCs", true).Single().Enabled,
+                    crcPage.Controls.Find("_lblError", true).Single().Text };
+            };
+            using (var form = new Form())
+            {
+                var frame = show(form);
+                // The editor of the safety connector adds the SRDO and CRC pages; the SRDO page lists the device's transmit SRDO with its mapping.
+                Assert.Equal(new[] { "Remote device srdopage name", "Remote device crcpage name" }, frame.Pages.Skip(3).Select(p => p.PageName).ToArray());
+                var rows = page(frame, "Remote device srdopage name").Controls.Find("_TSRDOEditor", true).Single().Controls.Find("_SRDOView", true).OfType<ListView>().Single();
+                Assert.Equal(new[] { "16#1301: SRDO1", "Valve" }, rows.Items.Cast<ListViewItem>().Select(row => row.Text).ToArray());
+                // The CRC that the device got when it was added is the one the page calculates from the SRDO's settings and mapping.
+                Assert.Equal(new object[] { "16#1301", "SRDO1", "16#BF7C", false, "Config crcok" }, crc(frame));
+                // A CRC typed into its cell is saved and shows the mismatch; fixing takes the calculated one again.
+                ((TabControl)frame.Control).SelectedIndex = 4;
+                var view = page(frame, "Remote device crcpage name").Controls.Find("_CRCView", true).OfType<PELTELOR.ElreVia.Controls.Controls.TreeTableView>().Single();
+                view.Nodes[0].BeginEdit(2);
+                view.Controls.OfType<TextBox>().Single().Text = "16#1234";
+                view.Nodes[0].EndEdit(2, false);
+                Assert.Equal(new object[] { "16#1301", "SRDO1", "16#1234", true, "Config crcmismatch" }, crc(frame));
+                frame.Save(true);
+            }
+            using (var form = new Form())
+            {
+                // Reopened, the stored CRC still mismatches until the page fixes it.
+                var frame = show(form);
+                Assert.Equal(new object[] { "16#1301", "SRDO1", "16#1234", true, "Config crcmismatch" }, crc(frame));
+                ((TabControl)frame.Control).SelectedIndex = 4;
+                page(frame, "Remote device crcpage name").Controls.Find("_btFixAllCRCs", true).OfType<Button>().Single().PerformClick();
+                Assert.Equal(new object[] { "16#1301", "SRDO1", "16#BF7C", false, "Config crcok" }, crc(frame));
+            }
+        }, new[] { -1, 0, 1 });
+    }
+
+    [Fact]
     public void DtmPage_TheAdditionalControlWritesTheCanSettingsOfADtmDeviceIntoItsConnector()
     {
         var flags = new[] { "FLAG_DCF_Write", "FLAG_CreateAllSDOs", "FLAG_Optional", "FLAG_NotInitialize", "FLAG_ResetNode" };
