@@ -406,6 +406,29 @@ public class CANopenTests
     }
 
     [Fact]
+    public void AddedRemoteDevice_GetsTheResetSubindexTwoWhereItsEdsHasObject1011Sub2()
+    {
+        StartNotifications();
+        // The defaults of an added remote device are set from its EDS, read through the EDS helper.
+        Func<bool, string> eds = withSub2 =>
+        {
+            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".eds");
+            File.WriteAllText(path, "[DeviceInfo]\nVendorName=Maker\nProductName=Remote\n[OptionalObjects]\nSupportedObjects=1\n1=0x1011\n[1011]\nParameterName=Restore\nObjectType=0x8\nSubNumber=" +
+                (withSub2 ? "3\n" : "2\n") + EdsObject("1011sub0", "Count", "0x0005", "ro", withSub2 ? "2" : "1") + EdsObject("1011sub1", "All", "0x0007", "rw", "1") +
+                (withSub2 ? EdsObject("1011sub2", "Communication", "0x0007", "rw", "1") : ""));
+            return path;
+        };
+        string reset = "<Parameter ParameterId='16846848' type='std:USINT'><Attributes channel='none'/><Default>1</Default><Name>ResetSubindex</Name></Parameter>";
+        WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
+            WithEds(Device(18, "Remote A", Connector(18, "child", NodeId(2) + reset)), eds(true)), WithEds(Device(18, "Remote B", Connector(18, "child", NodeId(3) + reset)), eds(false)) }, (handle, devices) =>
+        {
+            Func<int, string> value = i => ((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, devices[i]).Object).Connectors.Cast<IConnector>()
+                .Single(c => c.ModuleType == 18).HostParameterSet.GetParameter(0x01011000).Value;
+            Assert.Equal(new[] { "2", "1" }, new[] { value(2), value(3) });
+        }, new[] { -1, 0, 1, 1 });
+    }
+
+    [Fact]
     public void BuildCheck_ReportsPdosOfTwoRemoteDevicesWithTheSameCobId_AnAddedDeviceGetsAFreeOne()
     {
         StartNotifications();
@@ -1268,5 +1291,83 @@ public class CANopenTests
             foreach (var revision in new[] { "1", "2" })
                 repository.RemoveDevice(new PELTELOR.ElreVia.Core.Device.HostDeviceIdentification(18, "1A_2B", "Revision=16#0000000" + revision), repository.Sources[0], false);
         }
+    }
+
+    [Fact]
+    public void Build_GivesAModuleOfARemoteDeviceTheDiagnosticBlockFromTheLibraryOfTheManagersStackPlaceholder()
+    {
+        // The manager's driver requires the CAN stack by its placeholder; the host resolves the placeholder to an installed library.
+        string title = "CanDiag" + Guid.NewGuid().ToString("N");
+        IProject library = ((IProjects5)Get<IEngine>().Projects).CreateProject(Path.GetTempPath(), title + ".library");
+        var info = new PELTELOR.ElreVia.ProjectInfoObject.HostProjectInfoObject();
+        foreach (var value in new[] { ("Title", title), ("Version", "1.0.0.0"), ("Company", "Maker"), ("DefaultNamespace", "CanNs") })
+            info.PutValue(value.Item1, value.Item2);
+        Get<IObjectManager>().AddObject(library.Handle, Guid.Empty, Guid.NewGuid(), info, "Project Information", -1);
+        library.Save();
+        library.Close();
+        var libraries = Get<PELTELOR.ElreVia.LibManObject.IManagedLibraryManager>();
+        libraries.InstallLibrary(libraries.GetRepository(0), library.Path, true);
+        string stack = "<DriverInfo><RequiredLib libname='" + title + "' vendor='Maker' version='1.0.0.0' placeholderlib='CanConfig'/></DriverInfo><HostParameterSet>";
+        string diag = "<Parameter ParameterId='33' type='std:STRING'><Attributes channel='none'/><Default>ModuleDiag</Default><Name>DiagFB</Name></Parameter>";
+        try
+        {
+            WithDevices(new[] { Plc, Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1)).Replace("<HostParameterSet>", stack)),
+                Device(18, "Remote", Connector(18, "child", NodeId(2) + diag) + Connector(19, "parent", "", 2)), Device(19, "Module", Connector(19, "child")) }, (handle, devices) =>
+            {
+                var languageModels = (HostLanguageModelManager)Get<ILanguageModelManager>();
+                languageModels.Build(handle, Get<IEngine>().Projects.PrimaryProject.ActiveApplication);
+                var list = (HostSignature)languageModels.GetCompileContext(Get<IEngine>().Projects.PrimaryProject.ActiveApplication).GetSignature("IoConfig_Globals");
+                Assert.Equal(new[] { "Device4:CanNs.ModuleDiag" }, list.Variables.Select(v => v.Name + ":" + v.Type).ToArray());
+            });
+        }
+        finally
+        {
+            File.Delete(Path.Combine(((PELTELOR.ElreVia.LibManObject.HostLibraryRepository)libraries.GetRepository(0)).Folder, Path.GetFileName(library.Path)));
+        }
+    }
+
+    [Fact]
+    public void DisableDeviceCommand_IsHiddenForACanopenModuleAsItsFactorySays_OfferedForTheRemoteDevice()
+    {
+        WithDevices(new[] { Device(18, "CANopen Device", Connector(18, "child")), Device(18, "CANopen Module", Connector(18, "child")) }, (handle, devices) =>
+        {
+            var command = ComponentManager.Singleton.CreateInstance<IToggleCommand>(new Guid("{6f0d2c8e-4b1a-4e7d-9a35-2c81f0b7d4e9}"));
+            var project = (HostProject)Get<IEngine>().Projects.PrimaryProject;
+            Func<int, bool> offered = i => { project.SelectedSVNodes = new ISVNode[] { new HostSVNode((HostObjectManager)Get<IObjectManager>(), handle, devices[i]) }; return command.IsVisible(true); };
+            Func<int, bool> disabled = i => ((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, devices[i]).Object).Disable;
+            Assert.True(offered(0));
+            command.ExecuteBatch(command.CreateBatchArguments());
+            Assert.True(disabled(0));
+            // A module below a remote device: the choice is hidden and the command refused, unless the module is already disabled.
+            Assert.False(offered(1));
+            Assert.Throws<BatchExecutionException>(() => command.ExecuteBatch(handle.ToString(), devices[1].ToString()));
+            Assert.False(disabled(1));
+            var module = Get<IObjectManager>().GetObjectToModify(handle, devices[1]);
+            ((IDeviceObject)module.Object).Disable = true;
+            Get<IObjectManager>().SetObject(module, true);
+            Assert.True(offered(1));
+        });
+    }
+
+    [Fact]
+    public void RemoteDevicePage_RoundsTheHeartbeatItEnablesToTheCycleOfTheBusTaskTheBusNames()
+    {
+        StartNotifications();
+        WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent").Replace("<HostParameterSet>", "<DriverInfo BusCycleTask='BusTask'/><HostParameterSet>")),
+            Device(16, "CANopen Manager", Connector(15, "child")), Device(18, "Remote", Connector(18, "child", NodeId(2))) }, (handle, devices) =>
+        {
+            Get<IObjectManager>().AddObject(handle, Guid.Empty, Guid.NewGuid(), new PELTELOR.ElreVia.TaskConfig.HostTaskObject { Interval = "4", IntervalUnit = "ms" }, "BusTask", -1);
+            var frame = Open(handle, devices[2]);
+            using (var form = new Form())
+            {
+                form.Controls.Add(frame.Control);
+                form.CreateControl();
+                frame.Reload();
+                var page = frame.Pages[0].Control;
+                ((CheckBox)page.Controls.Find("_ckbEnableHeartbeatGeneration", true).Single()).Checked = true;
+                // The default of 10 ms goes to the nearest multiple of the 4 ms bus cycle.
+                Assert.Equal(12, ((NumericUpDown)page.Controls.Find("_numHeartbeatProducerTime", true).Single()).Value);
+            }
+        });
     }
 }

@@ -255,6 +255,29 @@ namespace Product.Tests
 			Assert.Equal(("2.03.300.00", ""), (versions.GetOldSoftwareVersion("160E B040", "1.0.0.140"), versions.GetOldSoftwareVersion("074B HX3040", "1.0.0.140")));
 		}
 
+		// The frame's devices navigator asks every navigator extension: 064's CustomizedTreeView hides nothing of an HX project,
+		// while 099's hides a safety CPU.
+		[Fact]
+		public void Navigator_OfAnHxProject_ShowsEveryObjectThatCustomizedTreeViewLetsThrough()
+		{
+			// 099's extension reads its manager, a system instance made at the program's start.
+			ComponentManager.Singleton.GetSystemInstance<SafetySupport.IObjectsImportedManager>();
+			WithProject("074B HX3040", (handle, plc, application) =>
+			{
+				Add(handle, plc, Device(8, "NX3810"), "SafetyCpu");
+				Add(handle, plc, Device(40065, "HX1100"), "Module");
+				var view = new PELTELOR.ElreVia.Core.Views.HostFrame().OpenView(CodeBase.Guids.ObjectGuids.DeviceNavigatorFacotoryGuid, null);
+				using (var tree = (System.Windows.Forms.TreeView)view.Control)
+				{
+					Add(handle, application, new HostPOUObject(), "Prg");
+					Assert.Equal(new[] { "PLC", "Application", "Prg", "Module" }, Descendants(tree.Nodes).Select(n => n.Text));
+				}
+			});
+		}
+
+		private static System.Collections.Generic.IEnumerable<System.Windows.Forms.TreeNode> Descendants(System.Windows.Forms.TreeNodeCollection nodes) =>
+			nodes.Cast<System.Windows.Forms.TreeNode>().SelectMany(n => new[] { n }.Concat(Descendants(n.Nodes)));
+
 		// 070's client settings load the time to complete a command (ignored by default) only for a client under an HX controller.
 		[Fact]
 		public void Iec104ServerClient_LoadsTheCommandExecutionTimeOnlyUnderAnHxController()
@@ -534,6 +557,81 @@ namespace Product.Tests
 				finally
 				{
 					field.SetValue(events, before);
+					var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
+					languageModel.PrecompileContexts.Remove(application);
+					languageModel.CompileContexts.Remove(application);
+				}
+			});
+		}
+
+		// An alarm over arrays: AlarmPrg loops over the alarm's borders, reading the input at the offset of its lower border; an alarm or
+		// setpoint array of another size than the input is reported.
+		[Fact]
+		public void Build_OfAnHxProject_WritesAnArrayAlarmAsALoopAndReportsArraysOfAnotherSize()
+		{
+			WithProject("074B HX3040", (handle, plc, application) =>
+			{
+				application = HxCpuWithApplication(handle, plc, plc);
+				Add(handle, application, new PELTELOR.ElreVia.GVLObject.HostGVLObject { DeclarationText = "VAR_GLOBAL\n\tinp : ARRAY[2..4] OF INT;\n\tsp : INT;\n\tsps : ARRAY[1..2] OF INT;\n\talm : ARRAY[1..3] OF BOOL;\n\tfew : ARRAY[1..2] OF BOOL;\nEND_VAR\n" }, "GVL");
+				Guid alarmPrg = Add(handle, application, new HostPOUObject(), "AlarmPrg");
+				var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
+					.Create(typeof(Hadron.Bindings.CpuAlarmsBinding));
+				var events = ComponentManager.Singleton.GetSystemInstance<CodeBase.CommonInterfaces.IEventManager>();
+				var field = events.GetType().GetField("BeforeCompile", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+				object before = field.GetValue(events);
+				try
+				{
+					Build();
+					var alarm = (Hadron.Bindings.CpuAlarmsBinding)adapter.LoadDevices(Objects.GetMetaObjectStub(handle, plc)).Single();
+					(alarm.Input, alarm.AlarmType, alarm.Setpoint, alarm.Alarm) = ("GVL.inp", Hadron.Bindings.AlarmTypeEnum.GreaterThan, "GVL.sp", "GVL.alm");
+					adapter.SaveDevice(alarm);
+					((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.CreateInstance(new Guid("{216F23EB-6237-45F3-ADC8-5047DB5643DF}"))).OnAllSystemInstancesAvailable();
+					Build();
+					Assert.Equal("FOR I := 1 TO 3 DO\n\tGVL.alm[I] := GVL.inp[I + 1] > GVL.sp;\nEND_FOR;", ((PELTELOR.ElreVia.STObject.ISTImplementationObject)((IPOUObject)Objects.GetObjectToRead(handle, alarmPrg).Object).Implementation).TextDocument.Text.Trim());
+					(alarm.Setpoint, alarm.Alarm) = ("GVL.sps", "GVL.few");
+					Assert.Equal(("Alarms setpoint verifier size message.", "Alarms alarm verifier size message."), (adapter.Verifier(alarm, "Setpoint")?.Text, adapter.Verifier(alarm, "Alarm")?.Text));
+				}
+				finally
+				{
+					field.SetValue(events, before);
+					var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
+					languageModel.PrecompileContexts.Remove(application);
+					languageModel.CompileContexts.Remove(application);
+				}
+			});
+		}
+
+		// The engineering page asks the adapter for the message of each property edited, once a build has given the language model the
+		// variables: the input is an integer, the engineering value a REAL of the input's rank and size, and each minimum not above its maximum.
+		[Fact]
+		public void EngineeringScaling_EditedProperties_AreReportedByTheirRules()
+		{
+			WithProject("074B HX3040", (handle, plc, application) =>
+			{
+				application = HxCpuWithApplication(handle, plc, plc);
+				Add(handle, application, new PELTELOR.ElreVia.GVLObject.HostGVLObject { DeclarationText = "VAR_GLOBAL\n\traw, n : INT;\n\tflag : BOOL;\n\traws : ARRAY[1..3] OF INT;\n\teng : REAL;\n\tengs : ARRAY[1..2] OF REAL;\nEND_VAR\n" }, "GVL");
+				try
+				{
+					Build();
+					var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
+						.Create(typeof(Hadron.Bindings.CpuEngineeringBinding));
+					var binding = (Hadron.Bindings.CpuEngineeringBinding)adapter.LoadDevices(Objects.GetMetaObjectStub(handle, plc)).First();
+					Func<string, string> message = property => adapter.Verifier(binding, property)?.Text;
+					(binding.Input, binding.Engineering) = ("GVL.flag", "GVL.n");
+					Assert.Equal(("Input data type verifier attribute message.", "Engineering data type verifier message."), (message("Input"), message("Engineering")));
+					(binding.Input, binding.Engineering) = ("GVL.raw", "GVL.engs");
+					Assert.Equal((null, "Engeneering verifier should be single var."), (message("Input"), message("Engineering")));
+					binding.Input = "GVL.raws";
+					Assert.Equal("Engineering data size verifier message.", message("Engineering"));
+					(binding.Input, binding.Engineering) = ("GVL.raw", "GVL.eng");
+					Assert.Null(message("Engineering"));
+					(binding.InputMin, binding.InputMax, binding.EngMin, binding.EngMax) = (10, 0, 5, 1);
+					Assert.Equal(("Input min verifier attribute message.", "Eng min verifier attribute message."), (message("InputMin"), message("EngMin")));
+					(binding.InputMax, binding.EngMax) = (10, 5);
+					Assert.Equal(((string)null, (string)null), (message("InputMin"), message("EngMin")));
+				}
+				finally
+				{
 					var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
 					languageModel.PrecompileContexts.Remove(application);
 					languageModel.CompileContexts.Remove(application);

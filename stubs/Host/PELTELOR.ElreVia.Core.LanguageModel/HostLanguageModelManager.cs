@@ -282,8 +282,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		/// <summary>
 		/// The variables of the VAR_GLOBAL sections of a GVL's declaration, of the STRUCT of a DUT's, or of the VAR_INPUT, VAR_OUTPUT,
-		/// VAR_IN_OUT and VAR sections of a POU's, as the IEC parser reads them; a variable whose type is neither an elementary type nor a
-		/// DUT of the loaded libraries is left out (the stand-in knows no other types).
+		/// VAR_IN_OUT and VAR sections of a POU's, as the IEC parser reads them; a variable whose type is neither an elementary type (or an array of
+		/// one) nor a DUT of the loaded libraries is left out (the stand-in knows no other types).
 		/// </summary>
 		private IEnumerable<IVariable> DeclaredVariables(string stDeclaration, bool bGVL, bool bDUT)
 		{

@@ -1,5 +1,5 @@
 // Stands in for the host framework's IEC parser: a list of variable declarations ("a, b : INT := 5; c : T := (x := 1);"), each with
-// its names, its type (an elementary type is known by name, any other is read over) and its initialisation: a structure "(x := 1, ..)",
+// its names, its type (an elementary type is known by name, as is an array of one; any other is read over) and its initialisation: a structure "(x := 1, ..)",
 // an array "[1, 2, ..]" or an expression.
 using System;
 using System.Collections.Generic;
@@ -45,7 +45,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 				IExpression init = stNext == ":=" ? ParseInitialization() : null;
 				if (stNext == ":=" && (init == null || ReadOperator() != ";"))
 					return null;
-				list.AddStatement(new VariableDeclarationStatement(names.ToArray(), nTypeTokens == 1 ? type : null, init) { TypeName = nTypeTokens == 1 ? stTypeName : null });
+				list.AddStatement(new VariableDeclarationStatement(names.ToArray(), nTypeTokens == 1 || type is IArrayType ? type : null, init) { TypeName = nTypeTokens == 1 ? stTypeName : null });
 			}
 			return list;
 		}

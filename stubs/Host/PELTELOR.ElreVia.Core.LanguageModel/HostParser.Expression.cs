@@ -32,12 +32,31 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		}
 
 		/// <summary>
-		/// An elementary type named at the scanner's position (as BYTE); null for any other declaration, which the stand-in does not read.
+		/// An elementary type named at the scanner's position (as BYTE), or an array of one with integer borders (ARRAY[1..3, 0..1] OF INT);
+		/// null for any other declaration, which the stand-in does not read.
 		/// </summary>
 		public ICompiledType ParseTypeDeclaration()
 		{
 			IToken token;
-			return _scanner.Match(TokenType.Identifier, true, out token) < 0 ? null : HostCompiledType.FromName(_scanner.GetIdentifier(token));
+			if (_scanner.Match(TokenType.Identifier, true, out token) < 0)
+				return null;
+			if (!string.Equals(_scanner.GetIdentifier(token), "ARRAY", StringComparison.OrdinalIgnoreCase))
+				return HostCompiledType.FromName(_scanner.GetIdentifier(token));
+			List<IArrayDimension> dimensions = new List<IArrayDimension>();
+			string stNext = ReadOperator();
+			while (stNext == "[" || stNext == ",")
+			{
+				IExpression lower = ParseExpression();
+				if (!(lower is ILiteralExpression) || !Expect(".") || !Expect("."))
+					return null;
+				IExpression upper = ParseExpression();
+				if (!(upper is ILiteralExpression))
+					return null;
+				dimensions.Add(new HostArrayType.Dimension(lower, upper));
+				stNext = ReadOperator();
+			}
+			ICompiledType baseType = stNext == "]" && Expect("OF") ? ParseTypeDeclaration() : null;
+			return baseType is HostCompiledType ? new HostArrayType(baseType, dimensions.ToArray()) : null;
 		}
 
 		private IExpression ParseLevel(int nLevel)

@@ -9,11 +9,13 @@ using System.Xml.Linq;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Online;
+using PELTELOR.ElreVia.TaskConfig;
 
 namespace PELTELOR.ElreVia.DeviceObject
 {
-	public class HostDeviceObject : GenericObject2, IDeviceObject11, IDeviceObject15, IIoProvider, ILogicalDevice
+	public class HostDeviceObject : GenericObject2, IDeviceObject3, IDeviceObject11, IDeviceObject16, IIoProvider, ILogicalDevice
 	{
 		public HostDeviceObject(IDeviceIdentification deviceIdentification)
 		{
@@ -225,6 +227,33 @@ namespace PELTELOR.ElreVia.DeviceObject
 				IObjectManager objectManager = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
 				Guid parentGuid = MetaObject == null ? Guid.Empty : objectManager.GetMetaObjectStub(MetaObject.ProjectHandle, MetaObject.ObjectGuid).ParentObjectGuid;
 				return parentGuid == Guid.Empty ? null : objectManager.GetObjectToRead(MetaObject.ProjectHandle, parentGuid).Object as IIoProvider;
+			}
+		}
+
+		/// <summary>
+		/// The cycle time in µs of the device's bus cycle task: the task that the device's driver info or one of its connectors' names,
+		/// else the one its parent device names; 0 where none is named, the project holds no task of that name or the task is not cyclic.
+		/// </summary>
+		public void GetBusTask(out long lCycleTime)
+		{
+			lCycleTime = 0;
+			for (HostDeviceObject device = this; device != null && device.MetaObject != null; device = device.Parent as HostDeviceObject)
+			{
+				string stTask = new[] { device.DriverInfo }.Concat(device.Connectors?.OfType<IConnector2>().Select(c => c.DriverInfo) ?? Enumerable.Empty<IDriverInfo>())
+					.Select(d => d?.BusCycleTask).FirstOrDefault(name => !string.IsNullOrEmpty(name));
+				if (stTask == null)
+					continue;
+				IObjectManager objectManager = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+				ITaskObject task = objectManager.GetAllObjects(MetaObject.ProjectHandle, stTask)
+					.Select(g => objectManager.GetObjectToRead(MetaObject.ProjectHandle, g).Object).OfType<ITaskObject>().FirstOrDefault();
+				if (task != null && task.KindOf == KindOfTask.Cyclic)
+				{
+					string stInterval = task.Interval.Trim();
+					lCycleTime = stInterval.StartsWith("t#", StringComparison.OrdinalIgnoreCase)
+						? new HostConverterFromIEC().GetDuration(stInterval) * 1000
+						: long.Parse(stInterval, System.Globalization.CultureInfo.InvariantCulture) * (task.IntervalUnit.Trim() == "ms" ? 1000 : 1);
+				}
+				return;
 			}
 		}
 

@@ -1,0 +1,99 @@
+// Stands in for the host framework's devices navigator: a view that shows the primary project's objects as a tree, asking every
+// navigator extension the component manager finds whether a node is shown, and letting them draw it and change its icon. Its type
+// guid is the devices view's (004's DeviceNavigatorFacotoryGuid); the frame stand-in opens it when its window loads.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.Core.Views;
+
+namespace PELTELOR.ElreVia.NavigatorControl
+{
+	[TypeGuid("{D9B2B2CC-EA99-4c3b-AA42-1E5C49E65B84}")]
+	public class HostNavigatorControl : IView, INavigatorControl
+	{
+		private readonly TreeView _tree = new TreeView { Text = "Devices", ImageList = new ImageList() };
+
+		private readonly List<INavigatorControlExtension> _extensions;
+
+		private readonly IProjects _projects = ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+
+		private readonly IObjectManager _objectManager = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+
+		public HostNavigatorControl()
+		{
+			_extensions = ComponentManager.Singleton.FindImplementations(typeof(INavigatorControlExtension))
+				.Select(type => (INavigatorControlExtension)ComponentManager.Singleton.Instantiate(type)).ToList();
+			PrimaryProjectSwitchedEventHandler switched = (oldProject, newProject) => Fill();
+			ObjectEventHandler added = (sender, e) => FillIfShown(e.ProjectHandle);
+			ObjectRemovedEventHandler removed = (sender, e) => FillIfShown(e.MetaObject.ProjectHandle);
+			_projects.PrimaryProjectSwitched += switched;
+			_objectManager.ObjectAdded += added;
+			_objectManager.ObjectRemoved += removed;
+			_tree.Disposed += (sender, e) =>
+			{
+				_projects.PrimaryProjectSwitched -= switched;
+				_objectManager.ObjectAdded -= added;
+				_objectManager.ObjectRemoved -= removed;
+			};
+			Fill();
+		}
+
+		public Control Control => _tree;
+
+		public bool CanExecuteStandardCommand(Guid commandGuid)
+		{
+			return false;
+		}
+
+		public void ExecuteStandardCommand(Guid commandGuid)
+		{
+		}
+
+		private void FillIfShown(int nProjectHandle)
+		{
+			if (_projects.PrimaryProject != null && _projects.PrimaryProject.Handle == nProjectHandle)
+				Fill();
+		}
+
+		/// <summary>
+		/// The primary project's objects under the devices view; an object that an extension's filter refuses is left out with
+		/// its children. The stand-in keeps no data of its own for a node, so the callbacks are given none.
+		/// </summary>
+		private void Fill()
+		{
+			_tree.Nodes.Clear();
+			IProject project = _projects.PrimaryProject;
+			if (project != null)
+				AddNodes(_tree.Nodes, ((IObjectManager6)_objectManager).GetStructuredView(project.Handle, TypeGuidAttribute.FromObject(this).Guid).Children);
+		}
+
+		private void AddNodes(TreeNodeCollection nodes, ISVNode[] children)
+		{
+			foreach (ISVNode child in children)
+			{
+				IMetaObjectStub stub = child.GetMetaObjectStub();
+				if (!_extensions.All(extension => extension.GetAdditionalFilterCallback(this)?.Invoke(this, stub, null) ?? true))
+					continue;
+				TreeNode node = nodes.Add(child.ObjectGuid.ToString(), stub.Name);
+				node.Tag = stub;
+				Image icon = null;
+				foreach (INavigatorControlExtension extension in _extensions)
+				{
+					extension.GetAdditionalRenderingCallback(this)?.Invoke(this, stub, null);
+					(extension as INavigatorControlExtension2)?.GetAdditionalIconCallback(this)?.Invoke(this, stub, null, ref icon);
+				}
+				if (icon != null)
+				{
+					_tree.ImageList.Images.Add(child.ObjectGuid.ToString(), icon);
+					node.ImageKey = node.SelectedImageKey = child.ObjectGuid.ToString();
+				}
+				AddNodes(node.Nodes, child.Children);
+			}
+		}
+	}
+}
