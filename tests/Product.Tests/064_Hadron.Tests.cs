@@ -639,6 +639,127 @@ namespace Product.Tests
 			});
 		}
 
+		// The CPU parameters page asks for the message of each property edited: the second SNTP server may not repeat the first, and hot
+		// swap may not be off while CPU redundancy is on.
+		[Fact]
+		public void CpuParameters_SntpServersAndHotSwap_AreReportedByTheirRules()
+		{
+			WithProject("074B HX3040", (handle, plc, application) =>
+			{
+				var description = System.Xml.Linq.XElement.Parse(BindingDevices.Description(4096, new[] { typeof(Hadron.Bindings.CpuBinding) }, new string[0]));
+				// The CPU redundancy switch, off.
+				description.Descendants("HostParameterSet").First().Add(System.Xml.Linq.XElement.Parse("<Parameter ParameterId='2231369739' type='std:BOOL'><Default>FALSE</Default></Parameter>"));
+				HostDeviceXml.Expand(description);
+				var cpu = (HostDeviceObject)Objects.GetObjectToRead(handle, plc).Object;
+				cpu.Description = description;
+				var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
+					.Create(typeof(Hadron.Bindings.CpuBinding));
+				var binding = (Hadron.Bindings.CpuBinding)adapter.LoadDevices(Objects.GetMetaObjectStub(handle, plc)).Single();
+				Func<string, string> message = property => adapter.Verifier(binding, property)?.Text;
+				binding.EnableSntp = true;
+				(binding.SntpIPAddressFirstServer, binding.SntpIPAddressSecondServer) = ("[192, 168, 0, 5]", "[192, 168, 0, 5]");
+				Assert.Equal("Ipaddress sntp server verifier sntp servers same ip address.", message("SntpIPAddressSecondServer"));
+				binding.SntpIPAddressSecondServer = "[192, 168, 0, 6]";
+				Assert.Null(message("SntpIPAddressSecondServer"));
+				binding.HotSwap = 0;
+				Assert.Null(message("HotSwap"));
+				((IDeviceObject)cpu).Connectors.Cast<IConnector>().Select(c => c.HostParameterSet.GetParameter(2231369739)).First(p => p != null).Value = "TRUE";
+				Assert.Equal("Hot swap verifier message.", message("HotSwap"));
+				binding.HotSwap = 1;
+				Assert.Null(message("HotSwap"));
+			});
+		}
+
+		// The events pages ask for the message of each property edited, once a build has given the language model the variables: a routing
+		// maps single variables of one type among the accepted ones; a grouping's variable is a single BIT or BOOL, and it has inputs.
+		[Fact]
+		public void EventsPages_EditedProperties_AreReportedByTheirRules()
+		{
+			WithProject("074B HX3040", (handle, plc, application) =>
+			{
+				// The CPU module's firmware routes events.
+				((HostDeviceObject)Objects.GetObjectToRead(handle, plc).Object).Description = System.Xml.Linq.XElement.Parse("<DeviceDescription><Device/></DeviceDescription>");
+				Guid cpu = Add(handle, plc, new HostDeviceObject(new HostDeviceIdentification(40065, "074B HX3040", "1.0.0.165")), "HX3040");
+				application = HxCpuWithApplication(handle, plc, cpu);
+				Add(handle, application, new PELTELOR.ElreVia.GVLObject.HostGVLObject { DeclarationText = "VAR_GLOBAL\n\ta, b : BOOL;\n\tw : WORD;\n\tt, u : TIME;\n\tbits : ARRAY[1..2] OF BOOL;\nEND_VAR\n" }, "GVL");
+				try
+				{
+					Build();
+					var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
+						.Create(typeof(Hadron.Bindings.CpuEventsGroupingBinding), typeof(Hadron.Bindings.CpuEventsRoutingBinding));
+					var bindings = adapter.LoadDevices(Objects.GetMetaObjectStub(handle, cpu)).ToArray();
+					var routing = bindings.OfType<Hadron.Bindings.CpuEventsRoutingBinding>().Single();
+					var grouping = bindings.OfType<Hadron.Bindings.CpuEventsGroupingBinding>().Single();
+					Func<DeviceBinding.IDeviceBinding, string, string> message = (binding, property) => adapter.Verifier(binding, property)?.Text;
+					Func<(string, string)> routingMessages = () => (message(routing, "InputVariableName"), message(routing, "OutputVariableName"));
+					(routing.InputVariableName, routing.OutputVariableName) = ("GVL.a", "GVL.w");
+					Assert.Equal((null, "Event routing same type verifier attribute message."), routingMessages());
+					(routing.InputVariableName, routing.OutputVariableName) = ("GVL.bits", "GVL.bits");
+					Assert.Equal(("Event routing variable name verifier attribute message.", "Event routing variable name verifier attribute message."), routingMessages());
+					(routing.InputVariableName, routing.OutputVariableName) = ("GVL.t", "GVL.u");
+					Assert.Equal(("Data type verifier message.", "Data type verifier message."), routingMessages());
+					(routing.InputVariableName, routing.OutputVariableName) = ("GVL.a", "GVL.b");
+					Assert.Equal(((string)null, (string)null), routingMessages());
+					grouping.VariableName = "GVL.w";
+					Assert.Equal("Input verifier data type.", message(grouping, "VariableName"));
+					grouping.VariableName = "GVL.a";
+					Assert.Null(message(grouping, "VariableName"));
+					grouping.Inputs = new string[0];
+					Assert.Equal("Input verifier empty.", message(grouping, "Inputs"));
+				}
+				finally
+				{
+					var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
+					languageModel.PrecompileContexts.Remove(application);
+					languageModel.CompileContexts.Remove(application);
+				}
+			});
+		}
+
+		// The IEC 61850 server's mapping page asks for the message of each variable edited, once a build has given the language model the
+		// variables: no array, an origin of a supported type, an IEC variable of a type that takes the origin's and of a known attribute.
+		[Fact]
+		public void Iec61850Mapping_EditedVariables_AreReportedByTheirRules()
+		{
+			WithProject("074B HX3040", (handle, plc, application) =>
+			{
+				var description = System.Xml.Linq.XElement.Parse(BindingDevices.Description(40065, new[] { typeof(Hadron.Bindings.Iec61850ServerMappingBinding) }, new string[0]));
+				// The variables are kept as data locations.
+				foreach (var component in description.Element("Types").Descendants("Component").Where(c => ((string)c.Attribute("identifier")).EndsWith("VariableName")))
+					component.SetAttributeValue("type", "local:Location");
+				description.Element("Types").Add(System.Xml.Linq.XElement.Parse("<StructType name='Location'><Component identifier='Address' type='std:STRING'/></StructType>"));
+				HostDeviceXml.Expand(description);
+				HostDeviceObject server = Device(40065, "160E 0001");
+				server.Description = description;
+				Guid serverGuid = Add(handle, plc, server, "IEC_61850_Server");
+				Add(handle, application, new PELTELOR.ElreVia.GVLObject.HostGVLObject { DeclarationText = "VAR_GLOBAL\n\tstVal : BOOL;\n\tf : REAL;\nEND_VAR\n" }, "Ind1");
+				Add(handle, application, new PELTELOR.ElreVia.GVLObject.HostGVLObject { DeclarationText = "VAR_GLOBAL\n\tx : BOOL;\n\tt : TIME;\n\tbits : ARRAY[1..2] OF BOOL;\nEND_VAR\n" }, "GVL");
+				try
+				{
+					Build();
+					var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
+						.Create(typeof(Hadron.Bindings.Iec61850ServerMappingBinding));
+					var binding = (Hadron.Bindings.Iec61850ServerMappingBinding)adapter.LoadDevices(Objects.GetMetaObjectStub(handle, serverGuid)).Single();
+					Func<string, string, (string, string)> messages = (iec, origin) =>
+					{
+						(binding.Iec61850Variable, binding.OriginVariable) = (iec, origin);
+						return (adapter.Verifier(binding, "Iec61850Variable")?.Text, adapter.Verifier(binding, "OriginVariable")?.Text);
+					};
+					Assert.Equal(((string)null, (string)null), messages("Ind1.stVal", "GVL.x"));
+					Assert.Equal(("Mappings verifier invalid attribute message: x.", (string)null), messages("GVL.x", "Ind1.stVal"));
+					Assert.Equal(("Mapping verifier incompatible type: REAL, BOOL.", (string)null), messages("Ind1.f", "GVL.x"));
+					Assert.Equal(((string)null, "Mapping verifier origin type invalid: GVL.t, TIME."), messages("Ind1.stVal", "GVL.t"));
+					Assert.Equal(((string)null, "Iec61850 mapping not array verifier attribute can not be array: GVL.bits."), messages("Ind1.stVal", "GVL.bits"));
+				}
+				finally
+				{
+					var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
+					languageModel.PrecompileContexts.Remove(application);
+					languageModel.CompileContexts.Remove(application);
+				}
+			});
+		}
+
 		// As at the program's start, the event manager forwards the host's compile events to the plug-ins; the handlers are restored after.
 		private static void WithCompileEventsForwarded(Action test)
 		{
