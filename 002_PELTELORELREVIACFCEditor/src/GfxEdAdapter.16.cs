@@ -761,7 +761,8 @@ namespace PELTELOR.ElreVia.CFCEditor
 
             /// <summary>
             /// order the items of one network by their data flow, through the CFC object's ordering: an
-            /// element follows the elements that feed its inputs, except along feedback inputs
+            /// element follows the elements that feed its inputs, except along feedback inputs; of the
+            /// elements that may come next the leftmost (then topmost) one comes first
             /// </summary>
             /// <param name="network">the items of the network, reordered in place</param>
             /// <param name="inputPinIdsToOutputPinIds">precomputed dictionary for faster lookup of connections' source pins</param>
@@ -776,7 +777,9 @@ namespace PELTELOR.ElreVia.CFCEditor
                 {
                     FindFeedbacks(item, itemIdsToFeedbacks, inputPinIdsToOutputPinIds, implObjForFindingFeedback);
                 }
-                List<ICFCItem> ordered = CFCOrderByDataFlowService.Order(new List<ICFCItem>(network), item => FeedingElementIds(item, itemIdsToFeedbacks, inputPinIdsToOutputPinIds, implObjForFindingFeedback));
+                List<ICFCItem> leftToRight = network.OrderBy(item => item is ICFCElement ? ((ICFCElement)item).Bounds.Left : int.MinValue)
+                    .ThenBy(item => item is ICFCElement ? ((ICFCElement)item).Bounds.Top : int.MinValue).ToList();
+                List<ICFCItem> ordered = CFCOrderByDataFlowService.Order(leftToRight, item => FeedingElementIds(item, itemIdsToFeedbacks, inputPinIdsToOutputPinIds, implObjForFindingFeedback));
                 network.Clear();
                 network.AddRange(ordered);
             }

@@ -402,6 +402,25 @@ namespace Product.Tests
 			});
 		}
 
+		// Of the boxes that may run next, the leftmost runs first, though another lies above it.
+		[Fact]
+		public void OrderByDataFlow_RunsTheLeftmostOfTheReadyBoxesFirst()
+		{
+			WithThreeBoxes((cfc, body, boxes) =>
+			{
+				boxes[0].Bounds = new System.Drawing.Rectangle(300, 10, 40, 40);
+				boxes[1].Bounds = new System.Drawing.Rectangle(10, 200, 40, 40);
+				boxes[2].Bounds = new System.Drawing.Rectangle(150, 100, 40, 40);
+				for (int i = 0; i < 2; i++)
+				{
+					Select(cfc, boxes[2].Outputs[0], boxes[i].Inputs[0]);
+					Run(cfc, "cfc", "connectselectedpins");
+				}
+				Run(cfc, "cfc", "order", "dataflow");
+				Assert.Equal(new[] { 2, 1, 0 }, boxes.Select(body.GetExecutionOrder));
+			});
+		}
+
 		// The data-flow service of the CFC object finds the loop a box lies in (0 and 1 feed each
 		// other, 0 feeds 2), and orders the body with the loop broken at its marked feedback start.
 		[Fact]
