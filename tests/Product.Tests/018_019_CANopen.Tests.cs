@@ -41,7 +41,9 @@ public class CANopenTests
             for (int i = 0; i < ids.Length; i++)
             {
                 int parent = parents == null ? i - 1 : parents[i];
-                add.ExecuteBatch(project.Handle.ToString(), (parent < 0 ? Guid.Empty : guids[parent]).ToString(), "-1", ids[i].Type.ToString(), ids[i].Id, ids[i].Version, "Device" + i);
+                var module = ids[i] as PELTELOR.ElreVia.Core.Device.IModuleIdentification;
+                add.ExecuteBatch(new[] { project.Handle.ToString(), (parent < 0 ? Guid.Empty : guids[parent]).ToString(), "-1", ids[i].Type.ToString(), ids[i].Id, ids[i].Version,
+                    module?.ModuleId, "Device" + i }.Where(argument => argument != null).ToArray());
                 guids[i] = Get<IObjectManager>().GetAllObjects(project.Handle, "Device" + i).Single();
             }
             test(project.Handle, guids);
@@ -403,6 +405,42 @@ public class CANopenTests
             Assert.Null(pdos.CreateMapping(0x2001, 0, 16));
             Assert.Null(pdos.CreatePDO(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO, 1));
         }, new[] { -1, 0, 1 });
+    }
+
+    [Fact]
+    public void AddedModule_GetsTheDefaultPdoMappingOfItsRemoteDeviceThatTheMappingEventTells()
+    {
+        StartNotifications();
+        // The device's TPDO1 maps 16#6000 sub 1, an input that only its module (M1) brings.
+        string eds = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".eds");
+        File.WriteAllText(eds, "[DeviceInfo]\nVendorName=Maker\nProductName=Modular\nNrOfTXPDO=1\n[OptionalObjects]\nSupportedObjects=2\n1=0x1800\n2=0x1A00\n[1800]\nParameterName=TPDO1\n" +
+            "ObjectType=0x9\nSubNumber=3\n" + EdsObject("1800sub0", "Count", "0x0005", "ro", "2") + EdsObject("1800sub1", "COB-ID", "0x0007", "rw", "$NODEID+0x180") +
+            EdsObject("1800sub2", "Transmission type", "0x0005", "rw", "255") + "[1A00]\nParameterName=TPDO1 mapping\nObjectType=0x9\nSubNumber=2\n" +
+            EdsObject("1A00sub0", "Count", "0x0005", "rw", "1") + EdsObject("1A00sub1", "Entry 1", "0x0007", "rw", "0x60000108") +
+            "[SupportedModules]\nNrOfEntries=1\n[M1ModuleInfo]\nProductName=DI8\n[M1FixedObjects]\nNrOfEntries=1\n1=0x6000\n[M1FixedObj6000]\nParameterName=Inputs\nObjectType=0x8\nSubNumber=2\n" +
+            EdsObject("M1FixedObj6000sub0", "Count", "0x0005", "ro", "1") + EdsObject("M1FixedObj6000sub1", "Input", "0x0005", "ro", "0", "PDOMapping=1\n"));
+        string module = Device(18, "DI8", Connector(257, "child")).Replace("</Version>", "</Version><ModuleId>0</ModuleId>");
+        var config = PELTELOR.ElreVia.DeviceEditorCANbus.CANConfigurationManager.Instance;
+        var generated = new System.Collections.Generic.List<string>();
+        EventHandler<PELTELOR.ElreVia.DeviceEditorCANbus.AutoPDOMappingGenerationEventArgs> handler = (sender, e) => generated.Add((e.Type == PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.Transmit ? "TPDO" : "RPDO") + ":" +
+            string.Join(",", e.PDOs.Select(pdo => pdo.CommunicationIndex.ToString("X") + "=" + string.Join(" ", pdo.Mapping.Select(m => m.Index.ToString("X") + "." + m.SubIndex + "/" + m.BitLength)))));
+        config.AutoPDOMappingGeneration += handler;
+        try
+        {
+            WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
+                WithPdoTypes(WithEds(Device(18, "Modular", Connector(18, "child", NodeId(2)) + Connector(257, "parent", "", 2)), eds))
+                .Replace("</Types>", Struct("Struct_PDOMappingEntry", "Index:UINT SubIndex:USINT ObjectLength:USINT") + "</Types>"), module }, (handle, devices) =>
+            {
+                // The device added alone maps nothing; its module, once added (and plugged), gets its input into the device's TPDO1 (16#1800), which is saved.
+                Assert.Equal(new[] { "RPDO:", "TPDO:", "TPDO:1800=6000.1/8" }, generated.Distinct().ToArray());
+                var pdo = config.CreatePDOManager(Get<IObjectManager>().GetObjectToRead(handle, devices[2])).LoadPDOs(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO).Single();
+                Assert.Equal(new object[] { 0x1800u, "Input : Device3", 8u }, new object[] { pdo.CommunicationIndex, pdo.Mapping.Single().Name, pdo.Mapping.Single().BitLength });
+            }, new[] { -1, 0, 1, 2 });
+        }
+        finally
+        {
+            config.AutoPDOMappingGeneration -= handler;
+        }
     }
 
     [Fact]
@@ -1187,8 +1225,11 @@ public class CANopenTests
         {
             var config = PELTELOR.ElreVia.DeviceEditorCANbus.CANConfigurationManager.Instance;
             object sender = null;
+            // The stored device is checked again once modified and its SDOs made once more; the subscriber adds its SDO only the first time.
             EventHandler<PELTELOR.ElreVia.DeviceEditorCANbus.ImplicitSDOGenerationEventArgs> handler = (s, e) =>
             {
+                if (sender != null)
+                    return;
                 sender = s;
                 e.SDOs.Add(config.CreateSDOManager(e.MetaDevice).CreateSDO(0x2000, 1, "Speed", TypeClass.UInt, "16#10"));
             };

@@ -686,7 +686,7 @@ namespace Product.Tests
 				{
 					Build();
 					var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
-						.Create(typeof(Hadron.Bindings.CpuEventsGroupingBinding), typeof(Hadron.Bindings.CpuEventsRoutingBinding));
+						.Create(typeof(Hadron.Bindings.CpuEventsGroupingBinding), typeof(Hadron.Bindings.CpuEventsRoutingBinding), typeof(Hadron.Bindings.CpuBinding));
 					var bindings = adapter.LoadDevices(Objects.GetMetaObjectStub(handle, cpu)).ToArray();
 					var routing = bindings.OfType<Hadron.Bindings.CpuEventsRoutingBinding>().Single();
 					var grouping = bindings.OfType<Hadron.Bindings.CpuEventsGroupingBinding>().Single();
@@ -706,9 +706,24 @@ namespace Product.Tests
 					Assert.Null(message(grouping, "VariableName"));
 					grouping.Inputs = new string[0];
 					Assert.Equal("Input verifier empty.", message(grouping, "Inputs"));
+					// An input is a BIT, a BOOL or a DBP, so a WORD is not; the class-level check reports each such input, the CPU binding's check an input given twice.
+					var messager = (CdsObjectsHelper.Messages.IMessager)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(CdsObjectsHelper.Messages.IMessager)).First());
+					Func<string[]> reported = () =>
+					{
+						CompilationMessageStore.ClearMessages();
+						adapter.MasterVerifier.Verify(adapter.MasterVerifier.CreateMasterContext(Objects.GetMetaObjectStub(handle, cpu), bindings), messager);
+						return CompilationMessageStore.GetMessages().Select(m => m.Text).Where(t => t.StartsWith("Input verifier") || t.StartsWith("Repeated")).ToArray();
+					};
+					grouping.Inputs = new[] { "GVL.a", "GVL.b" };
+					Assert.Null(message(grouping, "Inputs"));
+					Assert.Empty(reported());
+					grouping.Inputs = new[] { "GVL.a", "GVL.w", "GVL.a" };
+					Assert.Equal("Input verifier invalid variable full message.", message(grouping, "Inputs"));
+					Assert.Equal(new[] { "Input verifier multi data type.", "Input verifier invalid variable full message.", "Repeated input variable verifier message." }, reported());
 				}
 				finally
 				{
+					CompilationMessageStore.ClearMessages();
 					var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
 					languageModel.PrecompileContexts.Remove(application);
 					languageModel.CompileContexts.Remove(application);

@@ -37,7 +37,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		/// <summary>
 		/// The declared variables the expression names, written bare or behind the name of their signature (as GVL.x); else the element
-		/// that it names of a variable whose type is a DUT of the loaded libraries (as x.ON), declared in that DUT.
+		/// that it names of a variable whose type is a DUT of the loaded libraries (as x.ON), declared in that DUT; else, for a member of
+		/// a declared variable whose type holds no such member (as b.ON for a BOOL b; a bit index is not such a member), one info with
+		/// no signature and no variable.
 		/// </summary>
 		public IIdentifierInfo[] GetIdentifierInfo(string stExpression)
 		{
@@ -45,12 +47,16 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			IIdentifierInfo[] declared = GetAllDeclarations().Where(i => i.Variable != null && (string.Equals(i.Name, stPath, StringComparison.OrdinalIgnoreCase)
 				|| string.Equals(i.Signature.OrgName + "." + i.Name, stPath, StringComparison.OrdinalIgnoreCase))).ToArray();
 			int nDot = stPath.LastIndexOf('.');
-			HostLanguageModelManager manager = PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.TryGetSystemInstance<ILanguageModelManager>() as HostLanguageModelManager;
-			if (declared.Length > 0 || nDot < 0 || manager == null)
+			if (declared.Length > 0 || nDot < 0)
 				return declared;
-			return GetIdentifierInfo(stPath.Substring(0, nDot)).Select(i => i.Type?.Class == TypeClass.T_USERDEF ? manager.FindLibraryType(i.Type.ToString()) : null).Where(s => s != null)
+			HostLanguageModelManager manager = PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.TryGetSystemInstance<ILanguageModelManager>() as HostLanguageModelManager;
+			IIdentifierInfo[] head = GetIdentifierInfo(stPath.Substring(0, nDot));
+			IIdentifierInfo[] members = head.Select(i => i.Type?.Class == TypeClass.T_USERDEF ? manager?.FindLibraryType(i.Type.ToString()) : null).Where(s => s != null)
 				.SelectMany(s => (s.All ?? new IVariable[0]).Where(v => string.Equals(v.Name, stPath.Substring(nDot + 1), StringComparison.OrdinalIgnoreCase))
 				.Select(v => (IIdentifierInfo)new HostIdentifierInfo(v.OrgName, s, v))).ToArray();
+			if (members.Length == 0 && head.Any(i => i.Variable != null) && !char.IsDigit(stPath.Substring(nDot + 1).FirstOrDefault()))
+				return new IIdentifierInfo[] { new HostIdentifierInfo(stPath, null, null) };
+			return members;
 		}
 
 		public ISignature FindSignatureGlobal(string stName) => _context.GetSignature(stName);

@@ -106,7 +106,11 @@ namespace PELTELOR.ElreVia.Core.Objects
 		public object Clone()
 		{
 			IObject obj = (Object as ICloneable)?.Clone() as IObject ?? Object;
-			return new HostMetaObject(_manager, ProjectHandle, ObjectGuid, ParentObjectGuid, Name, obj, IsToModify) { Properties = Properties };
+			HostMetaObject clone = new HostMetaObject(_manager, ProjectHandle, ObjectGuid, ParentObjectGuid, Name, obj, IsToModify) { Properties = Properties };
+			// A copied object belongs to the copy, as one taken for modifying belongs to its meta object.
+			if (obj != Object)
+				Attach(obj, clone);
+			return clone;
 		}
 
 		/// <summary>
