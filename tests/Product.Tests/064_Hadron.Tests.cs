@@ -255,7 +255,7 @@ namespace Product.Tests
 			Assert.Equal(("2.03.300.00", ""), (versions.GetOldSoftwareVersion("160E B040", "1.0.0.140"), versions.GetOldSoftwareVersion("074B HX3040", "1.0.0.140")));
 		}
 
-		// The frame's devices navigator asks every navigator extension: 064's CustomizedTreeView hides nothing of an HX project,
+		// The host's devices navigator asks every navigator extension: 064's CustomizedTreeView hides nothing of an HX project,
 		// while 099's hides a safety CPU.
 		[Fact]
 		public void Navigator_OfAnHxProject_ShowsEveryObjectThatCustomizedTreeViewLetsThrough()

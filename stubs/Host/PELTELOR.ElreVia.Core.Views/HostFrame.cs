@@ -1,4 +1,4 @@
-// Stands in for the host framework's frame window: a plain main window that shows each view opened in it on a tab of its own, under a menu built from its menu configuration; the devices navigator opens with the window.
+// Stands in for the host framework's frame window: a plain main window that shows each view opened in it on a tab of its own, under a menu built from its menu configuration.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -30,15 +30,6 @@ namespace PELTELOR.ElreVia.Core.Views
 				AddMenuItems(menu.Items, (Configuration.LoadMenuConfiguration(null, null) as HostMenuConfiguration)?.Root.Items ?? new List<IMenuItem>());
 				Form.Controls.Add(menu);
 				Form.MainMenuStrip = menu;
-				// The devices navigator opens beside the views already open; it does not take the place of the active one.
-				IView active = ActiveView;
-				TabPage selected = _tabs.SelectedTab;
-				OpenView(TypeGuidAttribute.FromType(typeof(NavigatorControl.HostNavigatorControl)).Guid, null);
-				if (active != null)
-				{
-					ActiveView = active;
-					_tabs.SelectedTab = selected;
-				}
 			};
 		}
 
