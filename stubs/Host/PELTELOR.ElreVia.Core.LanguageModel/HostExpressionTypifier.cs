@@ -8,12 +8,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	{
 		private readonly IDictionary<string, ICompiledType> _variableTypes;
 
+		private readonly IScope _scope;
+
 		public HostExpressionTypifier()
 			: this(new Dictionary<string, ICompiledType>())
 		{
 		}
-
-		private readonly IScope _scope;
 
 		public HostExpressionTypifier(IDictionary<string, ICompiledType> variableTypes, IScope scope = null)
 		{
@@ -27,17 +27,19 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		public void TypifyExpression(IExpression expression)
 		{
 			HostParser.Node node = expression as HostParser.Node;
+			IVariable declared = node?.Declared(_scope);
 			ICompiledType type;
 			if (node != null && (expression is IVariableExpression || expression is ICompoAccessExpression || expression is IIndexAccessExpression) && _variableTypes.TryGetValue(expression.ToString(), out type))
 				node.Type = type;
-			else if (node?.Declared(_scope) != null)
-				node.Type = node.Declared(_scope).Type;
+			else if (declared != null)
+				node.Type = declared.Type;
 			// A name (or the component of GVL.x) learns the signature that declares it, or that it names, and its variable's id.
 			HostParser.VariableExpression name = (expression as HostParser.CompoAccessExpression)?.Right as HostParser.VariableExpression ?? expression as HostParser.VariableExpression;
-			if (name != null && node.GetSignature(_scope) != null)
+			ISignature signature = name != null ? node.GetSignature(_scope) : null;
+			if (signature != null)
 			{
-				name.SignatureId = node.GetSignature(_scope).Id;
-				name.VariableId = node.GetVariable(_scope)?.Id ?? -1;
+				name.SignatureId = signature.Id;
+				name.VariableId = declared?.Id ?? -1;
 			}
 			if (expression is IOperatorExpression)
 				Array.ForEach(((IOperatorExpression)expression).Operands, TypifyExpression);
