@@ -679,6 +679,46 @@ public class CANopenTests
     }
 
     [Fact]
+    public void ObjectDictionaryPage_CheckPutsTheFaultsTheEdsCheckerFindsWithTheirObjectIntoTheEdsCheckCategory()
+    {
+        WithDevices(new[] { Device(17, "Local Device", Connector(17, "child", ConfigVersion353)) }, (handle, devices) =>
+        {
+            // The checker (CANopenEDSTools/CANchkEDS.exe) is started with the frame's active view as its dialogs' parent.
+            var engine = (HostEngine)Get<IEngine>();
+            var oldFrame = engine.Frame;
+            engine.Frame = oldFrame ?? new PELTELOR.ElreVia.Core.Views.HostFrame();
+            var frame = (HostDeviceEditorFrame)engine.Frame.OpenEditorView(Get<IObjectManager>().GetMetaObjectStub(handle, devices[0]), Guid.Empty, null);
+            try
+            {
+                using (var form = new Form())
+                {
+                    form.Controls.Add(frame.Control);
+                    form.Show();
+                    frame.Reload();
+                    var od = frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter.OD;
+                    od.AddSimpleObject("Device Type", 0x1000, ObjectTypes.VAR, DataTypes.UNSIGNED32, AccessTypes.ACCESS_RO, ObjectOwner.EDS).DefaultValue = "0x191";
+                    od.AddSimpleObject("Error Register", 0x1001, ObjectTypes.VAR, DataTypes.UNSIGNED8, AccessTypes.ACCESS_RO, ObjectOwner.EDS).DefaultValue = "0x0";
+                    var speed = od.AddSimpleObject("Speed", 0x2000, ObjectTypes.VAR, DataTypes.UNSIGNED16, AccessTypes.ACCESS_RW, ObjectOwner.User);
+                    speed.DefaultValue = "0x200";
+                    speed.ObjectRange = new ObjectLimits("0x0", "0x100");
+                    ((TabControl)frame.Control).SelectedIndex = 1;
+                    Click(frame.Pages[1].Control.Controls.Find("_ODView", true).Single(), "toolStrip1", "_btCheckOD");
+                    // The identity object is missing and the default value lies above the high limit; each message names its object.
+                    var storage = Get<PELTELOR.ElreVia.Core.Messages.IMessageStorage>();
+                    var messages = storage.GetMessages(storage.Categories.Single(category => category.Text == "EDS Check"));
+                    Assert.Equal(new[] { "[1018] Mandatory object is missing", "[2000] DefaultValue 0x200 is outside LowLimit 0x0 and HighLimit 0x100" }, messages.Select(message => message.Text).ToArray());
+                    Assert.Equal(new long[] { 0x1018FFF, 0x2000FFF }, messages.Select(message => message.Position).ToArray());
+                }
+            }
+            finally
+            {
+                engine.Frame.CloseView(frame);
+                engine.Frame = oldFrame;
+            }
+        });
+    }
+
+    [Fact]
     public void EdsImport_AnAddedLocalDeviceTakesTheObjectsOfItsEdsFile()
     {
         StartNotifications();

@@ -37,13 +37,14 @@ namespace Product.Tests
 			Key.LicenseKey.SetDefaultProduct(Key.ProductInformation.Lite);
 			CodeBase.ProductDef.Setup("ELREVIA", "MasterTool", "Company", AppDomain.CurrentDomain.BaseDirectory, new Version(3, 5, 16));
 			MasterTool.MasterToolOEMCustomization.ConfigureCustomization("MT9000");
-			// The host creates the system instances, which finish their set-up at once, and tells them that all of them are created
-			// (told here to 064's instances only).
+			// The host creates the system instances, which finish their set-up at once and are told that all of them are created.
 			ComponentManager.Singleton.GetSystemInstance<Hadron.ProjectConstraintsVerifier>();
 			ComponentManager.Singleton.GetSystemInstance<Hadron.MainPrgUpdate>();
 			ComponentManager.Singleton.GetSystemInstance<Evsatro.DiagramEditor.Verifications.DeviceVerification>();
-			foreach (object instance in new object[] { ComponentManager.Singleton.GetSystemInstance<Hadron.BehavioralHooks>(), ComponentManager.Singleton.GetSystemInstance<Hadron.Iec61850.GenerateCode>(), ComponentManager.Singleton.GetSystemInstance<Hadron.Iec61850.SendConfigurationFile>(), ComponentManager.Singleton.GetSystemInstance<Hadron.BeforeUpdateCpuActions>() })
-				instance.GetType().GetMethod("OnAllSystemInstancesCreated", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(instance, new object[] { ComponentManager.Singleton, EventArgs.Empty });
+			ComponentManager.Singleton.GetSystemInstance<Hadron.BehavioralHooks>();
+			ComponentManager.Singleton.GetSystemInstance<Hadron.Iec61850.GenerateCode>();
+			ComponentManager.Singleton.GetSystemInstance<Hadron.Iec61850.SendConfigurationFile>();
+			ComponentManager.Singleton.GetSystemInstance<Hadron.BeforeUpdateCpuActions>();
 			return true;
 		});
 
@@ -314,18 +315,39 @@ namespace Product.Tests
 		{
 		}
 
+		// From the program's start (no licence key): MT9000 runs a script that builds an HX project and writes the compile messages.
 		[Fact]
-		public void Compile_OfAnHxProject_ReportsTheUnlicensedDnp3ClientAndTheProtectionProgramWithoutItsTask()
+		public void Build_FromTheProgramsStart_ReportsTheUnlicensedDnp3ClientAndTheProtectionProgramWithoutItsTask()
 		{
-			WithProject("074B HX3040", (handle, plc, application) =>
+			string stFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "t064-build");
+			System.IO.Directory.CreateDirectory(stFolder);
+			string stResult = System.IO.Path.Combine(stFolder, "messages.txt"), stScript = System.IO.Path.Combine(stFolder, "build.py");
+			var descriptions = new[] { (4096, "074B HX3040"), (40065, "1026 8002") }.Select(d =>
 			{
-				Add(handle, plc, Device(40065, "1026 8002"), "DNP3_Client");
-				Add(handle, application, new HostPOUObject(), "ProtPrg");
-				Compile(application);
-				var messages = CompilationMessageStore.GetMessages().Where(m => m.ProjectHandle == handle).Select(m => m.Text).ToArray();
-				Assert.Contains("Project constraints verifier dnp3 client not allowed.", messages);
-				Assert.Contains("Project constraints verifier task not found: ProtPrg, ProtTask.", messages);
+				string stPath = System.IO.Path.Combine(stFolder, d.Item2 + ".devdesc.xml");
+				System.IO.File.WriteAllText(stPath, "<DeviceDescription><Device><DeviceIdentification><Type>" + d.Item1 + "</Type><Id>" + d.Item2 + "</Id><Version>1.0</Version>" +
+					"</DeviceIdentification><DeviceInfo><Name>" + d.Item2 + "</Name><Vendor>Maker</Vendor></DeviceInfo></Device></DeviceDescription>");
+				return "r'" + stPath + "'";
 			});
+			System.IO.File.WriteAllText(stScript,
+				"for f in (" + string.Join(", ", descriptions) + "): device_repository.import_device(f, device_repository.sources[0])\n" +
+				"p = projects.create(r'" + System.IO.Path.Combine(stFolder, "Hx.project") + "', True)\n" +
+				"p.add('PLC', DeviceID(4096, '074B HX3040', '1.0'))\n" +
+				"p.find('PLC')[0].add('DNP3_Client', DeviceID(40065, '1026 8002', '1.0'), None)\n" +
+				"p.active_application.create_pou('ProtPrg')\n" +
+				"system.commands['build'].execute()\n" +
+				"out = open(r'" + stResult + "', 'w')\n" +
+				"out.write('\\n'.join(system.get_messages('" + CodeBase.Guids.ComponentGuids.CompileMessageCategoryGuid + "')))\n" +
+				"out.close()\n");
+			System.IO.File.Delete(stResult);
+
+			var run = MT9000Process.Run("--noui --runscript \"" + stScript + "\"");
+			string[] messages = System.IO.File.Exists(stResult) ? System.IO.File.ReadAllLines(stResult) : new string[0];
+			System.IO.Directory.Delete(stFolder, true);
+
+			Assert.True(run.exitCode == 0, run.error);
+			Assert.Contains("Project constraints verifier dnp3 client not allowed.", messages);
+			Assert.Contains("Project constraints verifier task not found: ProtPrg, ProtTask.", messages);
 		}
 
 		[Fact]
@@ -471,9 +493,8 @@ namespace Product.Tests
 					(routing.InputVariableName, routing.OutputVariableName) = ("GVL.a", "GVL.b");
 					adapter.SaveDevices(bindings);
 					// As at the program's start: 064's origins are stored and 093's check follows the build (taken back after).
-					((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.GetSystemInstance<Hadron.VerifyOriginVariable>()).OnAllSystemInstancesAvailable();
-					object check = ComponentManager.Singleton.GetSystemInstance<Protocols.Verifiers.IVerifyOriginVariables>();
-					check.GetType().GetMethod("AttachEventManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(check, null);
+					ComponentManager.Singleton.GetSystemInstance<Hadron.VerifyOriginVariable>();
+					ComponentManager.Singleton.GetSystemInstance<Protocols.Verifiers.IVerifyOriginVariables>();
 					CompilationMessageStore.ClearMessages();
 					Build();
 					Assert.Equal(new[] { cpu }, CompilationMessageStore.GetMessages().Where(m => m.Text == "The variable App.GVL.b is used by more than one origin.").Select(m => m.ObjectGuid));
@@ -670,6 +691,45 @@ namespace Product.Tests
 			});
 		}
 
+		// The CPU's check of the build: SNTP's Ethernet interface is a NET interface that is on. The host adds the CPU with a child object for
+		// each explicit connector of its description, named after its interface name, whose host parameter 16 switches it on.
+		[Fact]
+		public void CpuVerifier_SntpOnANetInterfaceThatIsOff_IsReported()
+		{
+			WithProject("074B HX3040", (handle, plc, application) =>
+			{
+				var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
+				var description = System.Xml.Linq.XElement.Parse(BindingDevices.Description(40065, new[] { typeof(Hadron.Bindings.CpuBinding) }, new string[0]));
+				description.Element("Device").Add(new[] { 1, 2 }.Select(n => System.Xml.Linq.XElement.Parse($"<Connector moduleType='60000' interface='Common.Ethernet' role='parent' explicit='true' connectorId='{n + 1}'>" +
+					$"<InterfaceName>NET {n}</InterfaceName><HostParameterSet><Parameter ParameterId='16' type='std:BOOL'><Default>TRUE</Default></Parameter></HostParameterSet></Connector>")));
+				IDeviceIdentification id = repository.ImportDevice(new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(description.ToString())), repository.Sources[0], "", false);
+				try
+				{
+					ComponentManager.Singleton.CreateInstance<PELTELOR.ElreVia.Core.Commands.ICommand>(new Guid("{B3FFC7BE-394A-4e9c-8E85-2FE445849EF6}"))
+						.ExecuteBatch(handle.ToString(), plc.ToString(), "-1", "40065", "074B HX3040", "1.0", "HX3040");
+					var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
+						.Create(typeof(Hadron.Bindings.CpuBinding));
+					var binding = (Hadron.Bindings.CpuBinding)adapter.LoadDevices(Objects.GetMetaObjectStub(handle, Objects.GetAllObjects(handle, "HX3040").Single())).Single();
+					// SNTP on NET 2; PTP (off) keeps NET 1, as its interface is checked too.
+					(binding.EnableSntp, binding.SntpEthernetInterface, binding.PtpEthernetInterface) = (true, 2, 1);
+					Func<string[]> reported = () =>
+					{
+						CompilationMessageStore.ClearMessages();
+						adapter.Verifier(binding);
+						return CompilationMessageStore.GetMessages().Select(m => m.Text).Where(t => t.StartsWith("Sntp ethernet")).ToArray();
+					};
+					Assert.Empty(reported());
+					((IExplicitConnector)Objects.GetObjectToRead(handle, Objects.GetAllObjects(handle, "NET 2").Single()).Object).HostParameterSet.GetParameter(16).Value = "FALSE";
+					Assert.Equal(new[] { "Sntp ethernet interface verifier message." }, reported());
+				}
+				finally
+				{
+					CompilationMessageStore.ClearMessages();
+					repository.RemoveDevice(id, repository.Sources[0], false);
+				}
+			});
+		}
+
 		// The events pages ask for the message of each property edited, once a build has given the language model the variables: a routing
 		// maps single variables of one type among the accepted ones; a grouping's variable is a single BIT or BOOL, and it has inputs.
 		[Fact]
@@ -825,13 +885,11 @@ namespace Product.Tests
 				Add(handle, application, new PELTELOR.ElreVia.GVLObject.HostGVLObject { DeclarationText = "VAR_GLOBAL\n\tx, y : BOOL; (* plant *)\nEND_VAR\n" }, "GVL");
 				HostDeviceObject server = Device(40065, "160E 0001");
 				Add(handle, plc, server, "IEC_61850_Server");
-				// As at the program's start, the verifier is told that all system instances are created (its handler is removed after).
+				// The host creates the verifier, which is told at once that all system instances are created (its handler is removed after).
 				var events = ComponentManager.Singleton.GetSystemInstance<CodeBase.CommonInterfaces.IEventManager>();
 				var field = events.GetType().GetField("BeforeCompile", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
 				object before = field.GetValue(events);
-				object verifier = ComponentManager.Singleton.GetSystemInstance<Hadron.Iec61850.MappingsVerifier>();
-				if (before == null || !((Delegate)before).GetInvocationList().Any(handler => handler.Target == verifier))
-					verifier.GetType().GetMethod("OnAllSystemInstancesCreated", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(verifier, new object[] { ComponentManager.Singleton, EventArgs.Empty });
+				ComponentManager.Singleton.GetSystemInstance<Hadron.Iec61850.MappingsVerifier>();
 				Func<string, string[]> build = iecVariable =>
 				{
 					// The list header and one mapping, whose variables are kept as data locations ("ADR(GVL.x)").

@@ -154,13 +154,12 @@ namespace Product.Tests
 			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
 			IProject oldPrimary = projects.PrimaryProject;
 			projects.PrimaryProject = new HostProject { Handle = 9201 };
-			ComponentManager.Singleton.GetSystemInstance<IObjectManager>().AddObject(9201, Guid.Empty, app, new HostFolderObject(), "Application", -1);
+			ComponentManager.Singleton.GetSystemInstance<IObjectManager>().AddObject(9201, Guid.Empty, app, new PELTELOR.ElreVia.ApplicationObject.HostApplicationObject(), "Application", -1);
 			events.BeforeCompile += before;
 			events.AfterGenerateCode += generated;
 			try
 			{
-				languageModel.RaiseBeforeCompile(app);
-				languageModel.RaiseAfterGenerateCode(app);
+				languageModel.GenerateCode(app, false, false);
 			}
 			finally
 			{

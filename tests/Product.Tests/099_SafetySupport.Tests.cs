@@ -32,10 +32,8 @@ namespace Product.Tests
 
 		private static readonly Lazy<bool> ManagerStarted = new Lazy<bool>(() =>
 		{
-			// The host tells the manager that all system instances are created (told here to it only); it then watches the objects.
-			var manager = ObjectsImportedManager.Instance ?? (ObjectsImportedManager)ComponentManager.Singleton.GetSystemInstance<IObjectsImportedManager>();
-			manager.GetType().GetMethod("OnAllSystemInstancesCreated", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-				.Invoke(manager, new object[] { ComponentManager.Singleton, EventArgs.Empty });
+			// The host creates the manager, which is told at once that all system instances are created; it then watches the objects.
+			ComponentManager.Singleton.GetSystemInstance<IObjectsImportedManager>();
 			return true;
 		});
 

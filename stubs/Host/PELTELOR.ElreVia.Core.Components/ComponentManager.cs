@@ -18,6 +18,8 @@ namespace PELTELOR.ElreVia.Core.Components
 		private readonly Dictionary<Type, object> _sharedInstances = new Dictionary<Type, object>();
 		private readonly Dictionary<Type, object> _initializedInstances = new Dictionary<Type, object>();
 		private bool _bCreatingSystemInstances;
+		private EventHandler _allSystemInstancesCreated;
+		private List<EventHandler> _lateHandlers;
 
 		public ComponentManager()
 		{
@@ -103,13 +105,29 @@ namespace PELTELOR.ElreVia.Core.Components
 		}
 
 		/// <summary>
-		/// Raised once every system instance has been created (by ComponentManager5.CreateSystemInstances).
+		/// Raised once every system instance has been created (by ComponentManager5.CreateSystemInstances). A system instance created
+		/// on use, outside CreateSystemInstances, is told at once by the handlers that it adds while it is created.
 		/// </summary>
-		public event EventHandler AllSystemInstancesCreated;
+		public event EventHandler AllSystemInstancesCreated
+		{
+			add
+			{
+				lock (_lock)
+				{
+					_allSystemInstancesCreated += value;
+					_lateHandlers?.Add(value);
+				}
+			}
+			remove
+			{
+				lock (_lock)
+					_allSystemInstancesCreated -= value;
+			}
+		}
 
 		protected void OnAllSystemInstancesCreated()
 		{
-			AllSystemInstancesCreated?.Invoke(this, EventArgs.Empty);
+			_allSystemInstancesCreated?.Invoke(this, EventArgs.Empty);
 		}
 
 		/// <summary>
@@ -267,18 +285,30 @@ namespace PELTELOR.ElreVia.Core.Components
 
 		/// <summary>
 		/// Returns the one instance of a component class that all shared users get. A system instance created here, outside
-		/// CreateSystemInstances, finishes its set-up at once (it is stored first, so that lookups from its set-up find it).
+		/// CreateSystemInstances, finishes its set-up at once (it is stored first, so that lookups from its set-up find it) and is
+		/// then told that all system instances are created.
 		/// </summary>
 		public object GetShared(Type impl)
 		{
 			Scan();
 			object instance;
 			bool bInitialize = false;
+			List<EventHandler> handlers = null;
 			lock (_lock)
 			{
 				if (!_sharedInstances.TryGetValue(impl, out instance))
 				{
-					instance = Create(impl);
+					List<EventHandler> outerHandlers = _lateHandlers;
+					if (_systemTypes.Contains(impl) && !_bCreatingSystemInstances)
+						_lateHandlers = handlers = new List<EventHandler>();
+					try
+					{
+						instance = Create(impl);
+					}
+					finally
+					{
+						_lateHandlers = outerHandlers;
+					}
 					_sharedInstances[impl] = instance;
 					if (_systemTypes.Contains(impl))
 					{
@@ -289,6 +319,9 @@ namespace PELTELOR.ElreVia.Core.Components
 			}
 			if (bInitialize)
 				Initialize(impl, instance);
+			if (handlers != null)
+				foreach (EventHandler handler in handlers)
+					handler(this, EventArgs.Empty);
 			return instance;
 		}
 

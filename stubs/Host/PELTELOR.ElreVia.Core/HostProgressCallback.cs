@@ -2,7 +2,7 @@
 
 namespace PELTELOR.ElreVia.Core
 {
-	public class HostProgressCallback : IProgressCallback
+	public class HostProgressCallback : IProgressCallback2
 	{
 		public bool Abortable { get; set; }
 
@@ -17,6 +17,16 @@ namespace PELTELOR.ElreVia.Core
 		public void NextTask(string stTask, int nItems, string stUnit)
 		{
 			Task = stTask;
+		}
+
+		public void NextTask(string stTask)
+		{
+			Task = stTask;
+		}
+
+		public void TaskProgressAbsolute(string stItem, int nAbsoluteProgress)
+		{
+			Item = stItem;
 		}
 
 		public void TaskProgress(string stItem)

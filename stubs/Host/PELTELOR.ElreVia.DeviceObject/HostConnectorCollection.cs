@@ -1,4 +1,5 @@
-// Stands in for the host framework's connectors of a device: the <Connector> elements of its description, in their order.
+// Stands in for the host framework's connectors of a device: the <Connector> elements of its description, in their order (an explicit
+// one is an explicit connector).
 using System;
 using System.Collections;
 using System.Linq;
@@ -12,7 +13,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 
 		public HostConnectorCollection(XElement device, IDeviceObject owner)
 		{
-			_connectors = HostDeviceXml.Children(device, "Connector").Select(e => HostDeviceXml.Wrapper(e, x => new HostConnector(x, owner))).ToArray();
+			_connectors = HostDeviceXml.Children(device, "Connector").Select(e => HostDeviceXml.Wrapper(e, x => (bool?)x.Attribute("explicit") == true ? new HostExplicitConnector(x, owner) : new HostConnector(x, owner))).ToArray();
 		}
 
 		public int Count => _connectors.Length;

@@ -1,6 +1,7 @@
 // Stands in for the host framework's device object factory: its arguments are the device type, id and version (and a module id), and
 // the device gets the information of the installed description and a copy of its XML.
 using System;
+using System.Linq;
 using System.Xml.Linq;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Device;
@@ -33,12 +34,16 @@ namespace PELTELOR.ElreVia.DeviceObject
 		}
 
 		/// <summary>
-		/// A PLC (a device of the PLC types 0x10nn), or a programmable device (one whose description carries target settings), gets its PLC
-		/// logic with an application, as the host adds them.
+		/// Each explicit connector of the device becomes a child object of it, named after its interface name. A PLC (a device of the PLC
+		/// types 0x10nn), or a programmable device (one whose description carries target settings), gets its PLC logic with an application,
+		/// as the host adds them.
 		/// </summary>
 		public override void ObjectCreated(int nProjectHandle, Guid guidObject)
 		{
-			IDeviceObject device = ComponentManager.Singleton.GetSystemInstance<IObjectManager>().GetObjectToRead(nProjectHandle, guidObject).Object as IDeviceObject;
+			IObjectManager objectManager = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			IDeviceObject device = objectManager.GetObjectToRead(nProjectHandle, guidObject).Object as IDeviceObject;
+			foreach (IExplicitConnector connector in device?.Connectors?.OfType<IExplicitConnector>() ?? Enumerable.Empty<IExplicitConnector>())
+				objectManager.AddObject(nProjectHandle, guidObject, Guid.NewGuid(), connector, connector.VisibleInterfaceName, -1);
 			if (device?.DeviceIdentification != null && (device.DeviceIdentification.Type >> 8 == 0x10 || HostDeviceXml.Child((device as HostDeviceObject)?.Description, "TargetSettings") != null))
 				PlcLogicObject.HostPlcLogicObject.AddTo(nProjectHandle, guidObject);
 		}
