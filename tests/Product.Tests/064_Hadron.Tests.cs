@@ -48,13 +48,11 @@ namespace Product.Tests
 			return true;
 		});
 
-		// The event manager forwards the language model's BeforeCompile; it is raised as it would forward it.
-		private static void Compile(Guid application)
+		// The host's build command compiles the primary project's active application; the event manager forwards its events.
+		private static void Compile()
 		{
 			CompilationMessageStore.ClearMessages();
-			var events = ComponentManager.Singleton.GetSystemInstance<CodeBase.CommonInterfaces.IEventManager>();
-			((CompileEventHandler)events.GetType().GetField("BeforeCompile", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-				.GetValue(events))?.Invoke(events, new CompileEventArgs(application));
+			WithCompileEventsForwarded(() => ((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{A0DA4287-64ED-459e-81F0-98AB3667A58F}")));
 		}
 
 		private static Guid Add(int handle, Guid parent, IObject obj, string name) => Objects.AddObject(handle, parent, Guid.NewGuid(), obj, name, -1);
@@ -423,7 +421,7 @@ namespace Product.Tests
 				// The generated objects can't be renamed by hand.
 				Assert.ThrowsAny<Exception>(() => Objects.RenameObject(handle, pou, "Mine"));
 				Objects.RemoveObject(handle, server);
-				Compile(application);
+				Compile();
 				Assert.False(Objects.ExistsObject(handle, folder));
 				Assert.False(Objects.ExistsObject(handle, task));
 				Assert.True(Objects.ExistsObject(handle, other));
@@ -1031,7 +1029,7 @@ namespace Product.Tests
 			projects.PrimaryProject = project;
 			try
 			{
-				Compile(project.ActiveApplication);
+				Compile();
 				var messages = CompilationMessageStore.GetMessages().Where(m => m.ProjectHandle == handle && m.ObjectGuid == serverGuid).Select(m => m.Text).ToArray();
 				Assert.Equal(new[] { "Duplicated logical node index: 1, GGIO, GGIO node.", "Message index zero not allowed: MMXU node, 0." }, messages.OrderBy(m => m));
 			}
