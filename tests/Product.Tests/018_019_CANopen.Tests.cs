@@ -264,6 +264,36 @@ public class CANopenTests
             }, new[] { -1, 0, 1, 2, 2 });
     }
 
+    // From the program's start: MT9000 runs a script that adds a manager with two remote devices, gives the second the first's node id and
+    // builds; the CAN notification that the start made reports the clash.
+    [Fact]
+    public void BuildCheck_FromTheProgramsStart_ReportsTwoRemoteDevicesWithTheSameNodeId()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "t018-build");
+        Directory.CreateDirectory(folder);
+        string result = Path.Combine(folder, "messages.txt"), script = Path.Combine(folder, "build.py");
+        var descriptions = new[] { Plc, Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
+            Device(18, "Remote", Connector(18, "child", NodeId(2))) }.Select((text, i) => { string path = Path.Combine(folder, i + ".devdesc.xml"); File.WriteAllText(path, text); return "r'" + path + "'"; });
+        File.WriteAllText(script,
+            "for f in (" + string.Join(", ", descriptions) + "): device_repository.import_device(f, device_repository.sources[0])\n" +
+            "p = projects.create(r'" + Path.Combine(folder, "Can.project") + "', True)\n" +
+            "p.add('Plc', DeviceID(4096, 'CAN PLC', '1.0'))\n" +
+            "p.find('Plc')[0].add('Bus', DeviceID(15, 'CANbus', '1.0'), None)\n" +
+            "p.find('Bus', True)[0].add('Manager', DeviceID(16, 'CANopen Manager', '1.0'), None)\n" +
+            "for name in ('A', 'B'): p.find('Manager', True)[0].add(name, DeviceID(18, 'Remote', '1.0'), None)\n" +
+            "p.find('B', True)[0].connectors[0].host_parameters.by_id(1).value = p.find('A', True)[0].connectors[0].host_parameters.by_id(1).value\n" +
+            "system.commands['build'].execute()\n" +
+            "out = open(r'" + result + "', 'w')\n" +
+            "out.write('\\n'.join(system.get_messages('{20FBC011-8041-406f-BC58-EDBFA04369AA}')))\n" +
+            "out.close()\n");
+        var run = Product.Tests.MT9000Process.Run("--noui --runscript \"" + script + "\"");
+        string[] messages = File.Exists(result) ? File.ReadAllLines(result) : new string[0];
+        Directory.Delete(folder, true);
+
+        Assert.True(run.exitCode == 0, run.error);
+        Assert.Equal(new[] { "Error node id double: A, B" }, messages);
+    }
+
     [Fact]
     public void CheckAndFix_ShowsTheDoubleNodeIdInTheConflictDialog_WhoseEditOfTheNodeIdFixesIt()
     {
@@ -539,6 +569,62 @@ public class CANopenTests
         }, new[] { -1, 0, 1 });
     }
 
+    // Picks the entry of the dialog's transmission type list that ends as given.
+    private static void PickTransmissionType(Form dialog, string entry)
+    {
+        var types = (ComboBox)dialog.Controls.Find("_cbbTransmissionType", true).Single();
+        types.SelectedItem = types.Items.Cast<string>().Single(item => item.EndsWith(entry));
+    }
+
+    [Fact]
+    public void RemoteDevicePdoPage_PropertiesDialogSavesTheTransmissionTypeTimesAndCobId_RefusingACobIdOutsideThePdoRange()
+    {
+        StartNotifications();
+        string eds = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".eds");
+        File.WriteAllText(eds, "[DeviceInfo]\nVendorName=Maker\nProductName=Remote\nNrOfTXPDO=1\n[OptionalObjects]\nSupportedObjects=1\n1=0x1800\n[1800]\nParameterName=TPDO1\n" +
+            "ObjectType=0x9\nSubNumber=5\n" + EdsObject("1800sub0", "Count", "0x0005", "ro", "5") + EdsObject("1800sub1", "COB-ID", "0x0007", "rw", "$NODEID+0x180") +
+            EdsObject("1800sub2", "Transmission type", "0x0005", "rw", "255") + EdsObject("1800sub3", "Inhibit time", "0x0006", "rw", "0") +
+            EdsObject("1800sub5", "Event timer", "0x0006", "rw", "0"));
+        WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
+            WithPdoTypes(WithEds(Device(18, "Remote", Connector(18, "child", NodeId(2))), eds)) }, (handle, devices) =>
+        {
+            var config = PELTELOR.ElreVia.DeviceEditorCANbus.CANConfigurationManager.Instance;
+            var meta = Get<IObjectManager>().GetObjectToModify(handle, devices[2]);
+            var pdos = config.CreatePDOManager(meta);
+            pdos.SavePDOs(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO, new[] { pdos.CreatePDO(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO, 0) });
+            Get<IObjectManager>().SetObject(meta, true);
+            var frame = Open(handle, devices[2]);
+            using (var form = new Form())
+            {
+                form.Controls.Add(frame.Control);
+                form.Show();
+                frame.Reload();
+                ((TabControl)frame.Control).SelectedIndex = 1;
+                var rows = frame.Pages[1].Control.Controls.Find("_PDOView", true).OfType<ListView>().Single(view => view.Items.Count > 0);
+                rows.Items[0].Selected = true;
+                var offered = new System.Collections.Generic.List<bool>();
+                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbus.PDOPropertiesForm>(dialog =>
+                {
+                    Func<string, Control> find = name => dialog.Controls.Find(name, true).Single();
+                    // A COB-ID outside the PDO range leaves no OK to press; a formula in range does.
+                    find("_tbCOBID").Text = "16#701";
+                    offered.Add(find("_btOK").Enabled);
+                    find("_tbCOBID").Text = "$NODEID+16#280";
+                    offered.Add(find("_btOK").Enabled);
+                    PickTransmissionType(dialog, "254");
+                    ((NumericUpDown)find("_numInhibitTime")).Value = 20;
+                    ((NumericUpDown)find("_numEventTime")).Value = 100;
+                }))
+                    Click(rows.Parent, "_toolStrip", "_btEdit");
+                Assert.Equal(new[] { false, true }, offered);
+                frame.Save(true);
+            }
+            var pdo = config.CreatePDOManager(Get<IObjectManager>().GetObjectToRead(handle, devices[2])).LoadPDOs(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO).Single();
+            Assert.Equal(new object[] { (ushort)254, 20u, 100u, 0x282u, "$NODEID+16#280" },
+                new object[] { pdo.TransmissionType, pdo.InhibitTime, pdo.EventTime, pdo.COBID.CANID, pdo.COBID.COBIDFormula });
+        }, new[] { -1, 0, 1 });
+    }
+
     // The local types of a remote device's PDO communication parameter.
     private static string WithPdoTypes(string description) => description.Replace("</Types>", Struct("Struct_PDOParameterAvailable", "PDOInhibitTimeAvailable:BOOL PDOEventTimerAvailable:BOOL") +
         Struct("Struct_PDOCommunicationParameter", "COBID:UDINT TransmissionType:USINT EventTimer:UINT InhibitTime:UINT").Replace("</StructType>",
@@ -603,6 +689,45 @@ public class CANopenTests
                     Click(tpdos, "_toolStrip", "_btAddMapping");
                 Assert.Equal(new[] { "16#1801: Transmit PDO Communication Parameter", "Speed" }, rows.Items.Cast<ListViewItem>().Select(row => row.Text).ToArray());
                 Assert.Equal(new[] { "0x01", "0x20000010" }, new[] { od.GetObject(0x1A01, 0), od.GetObject(0x1A01, 1) }.Select(obj => ((ISimpleObject)obj).DefaultValue).ToArray());
+            }
+        });
+    }
+
+    [Fact]
+    public void PdoPage_PropertiesDialogWritesTheTransmissionTypeEventTimeAndCobIdFormulaIntoTheDictionary_RefusingAFormulaThatDoesNotParse()
+    {
+        WithDevices(new[] { Device(17, "Local Device", Connector(17, "child", ConfigVersion353)) }, (handle, devices) =>
+        {
+            var frame = Open(handle, devices[0]);
+            using (var form = new Form())
+            {
+                form.Controls.Add(frame.Control);
+                form.Show();
+                frame.Reload();
+                var od = frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter.OD;
+                ((TabControl)frame.Control).SelectedIndex = 2;
+                var tpdos = frame.Pages[2].Control.Controls.Find("_TPDOEditor", true).Single();
+                var rows = (ListView)tpdos.Controls.Find("_PDOView", true).Single();
+                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.PDO.AddPDOForm>(dialog => dialog.Controls.OfType<ListView>().Single().Items
+                    .Cast<ListViewItem>().First(item => ((PDOObject)item.Tag).uiIndex == 0x1801).Checked = true))
+                    Click(tpdos, "_toolStrip", "_btAddPDO");
+                rows.Items[0].Selected = true;
+                var offered = new System.Collections.Generic.List<bool>();
+                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.PDO.PDOPropertiesForm>(dialog =>
+                {
+                    Func<string, Control> find = name => dialog.Controls.Find(name, true).Single();
+                    // A formula that doesn't parse leaves no OK to press; a COB-ID outside the PDO range is only warned of.
+                    find("_tbCOBID").Text = "$NODEID+";
+                    offered.Add(find("_btOK").Enabled);
+                    find("_tbCOBID").Text = "16#701";
+                    offered.Add(find("_btOK").Enabled);
+                    find("_tbCOBID").Text = "$NODEID+16#300";
+                    PickTransmissionType(dialog, "254");
+                    ((NumericUpDown)find("_numEventTime")).Value = 100;
+                }))
+                    Click(tpdos, "_toolStrip", "_btEdit");
+                Assert.Equal(new[] { false, true }, offered);
+                Assert.Equal(new[] { "$NODEID+0x300", "0xFE", "0x64" }, new byte[] { 1, 2, 5 }.Select(sub => ((ISimpleObject)od.GetObject(0x1801, sub)).DefaultValue).ToArray());
             }
         });
     }
@@ -1450,5 +1575,47 @@ public class CANopenTests
                 Assert.Equal(12, ((NumericUpDown)page.Controls.Find("_numHeartbeatProducerTime", true).Single()).Value);
             }
         });
+    }
+
+    [Fact]
+    public void RemoteDevicePage_HeartbeatDialogEnablesAConsumerWithTheManagersNodeAndTimeAndSavesItsEdit_KeepingAReadOnlyOne()
+    {
+        StartNotifications();
+        string types = "<Types namespace='localTypes'>" + Struct("Struct_HeartbeatConsumingParameters", "HeartbeatConsumingNodeID:USINT HeartbeatTime:UINT") + "</Types>";
+        // The second consumer is read-only in the description and waits for node 3 every 400 ms.
+        Func<int, string, string> consumer = (id, rest) => "<Parameter ParameterId='" + id + "' type='localTypes:Struct_HeartbeatConsumingParameters'><Attributes channel='none'" + rest + "<Name>Consumer</Name></Parameter>";
+        // The manager produces its heartbeat as node 1 every 200 ms; its consumers wait 150 % of that.
+        string heartbeat = NodeId(1).Replace("'1'", "'288'") + Param(272, "UINT", "200", "Time") + Param(273, "BOOL", "TRUE", "Enable") + Param(274, "UINT", "1", "Node") + Param(275, "UINT", "150", "Ratio");
+        WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(15, "child", heartbeat)),
+            Device(18, "Remote", Connector(18, "child", NodeId(2) + consumer(0x11016010, "/>") + consumer(0x11016020, " offlineaccess='read'/><Default>" +
+                "<Element name='HeartbeatConsumingNodeID'>3</Element><Element name='HeartbeatTime'>400</Element></Default>"))).Replace("<Types namespace='localTypes'/>", types) }, (handle, devices) =>
+        {
+            var frame = Open(handle, devices[2]);
+            using (var form = new Form())
+            {
+                form.Controls.Add(frame.Control);
+                form.Show();
+                frame.Reload();
+                string[] enabled = null;
+                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbus.HeartbeatPropertiesForm>(dialog =>
+                {
+                    var view = dialog.Controls.Find("_parametersTree", true).OfType<PELTELOR.ElreVia.Controls.Controls.TreeTableView>().Single();
+                    // The ticked consumer takes the manager's node and time; its time is then edited.
+                    view.Nodes[0].BeginEdit(0);
+                    enabled = new[] { 1, 2 }.Select(column => view.Nodes[0].ModelNode.GetValue(column).ToString()).ToArray();
+                    view.Nodes[0].BeginEdit(2);
+                    view.Controls.OfType<NumericUpDown>().Single().Value = 500;
+                    view.Nodes[0].EndEdit(2, false);
+                    // The read-only consumer can't be unticked.
+                    view.Nodes[1].BeginEdit(0);
+                }))
+                    Press(frame.Pages[0].Control, "_btHeartbeatProperties");
+                Assert.Equal(new[] { "1", "300" }, enabled);
+                frame.Save(true);
+            }
+            var parameters = ((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, devices[2]).Object).Connectors.Cast<IConnector>().Single().HostParameterSet;
+            Assert.Equal(new[] { "1 500", "3 400" }, new[] { 0x11016010, 0x11016020 }.Select(id => parameters.GetParameter(id).SubElements["HeartbeatConsumingNodeID"].Value + " " +
+                parameters.GetParameter(id).SubElements["HeartbeatTime"].Value).ToArray());
+        }, new[] { -1, 0, 1 });
     }
 }

@@ -9,16 +9,20 @@ namespace PELTELOR.ElreVia.Controls.Controls
 		public static readonly CheckBoxTreeTableViewEditor CheckBox = new CheckBoxTreeTableViewEditor();
 
 		/// <summary>
-		/// The stand-in edits no such cell in place: no edit begins.
+		/// A bool cell is toggled at once (the edit completes as it begins); a cell of another value begins no edit.
 		/// </summary>
 		public Control BeginEdit(TreeTableViewNode node, int nColumnIndex, char cImmediate, ref bool bEditComplete)
 		{
-			return null;
+			object value = node.CellValues[nColumnIndex];
+			if (!(value is bool))
+				return null;
+			bEditComplete = true;
+			return new System.Windows.Forms.CheckBox { Checked = !(bool)value };
 		}
 
 		public object AcceptEdit(TreeTableViewNode node, Control control)
 		{
-			return null;
+			return ((System.Windows.Forms.CheckBox)control).Checked;
 		}
 
 		public virtual bool OneClickEdit(TreeTableViewNode node, int nColumnIndex)

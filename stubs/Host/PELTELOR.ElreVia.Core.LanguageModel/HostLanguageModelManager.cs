@@ -529,7 +529,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			Dictionary<string, ICompiledType> types;
 			if (!VariableTypes.TryGetValue(applicationGuid, out types))
 				VariableTypes[applicationGuid] = types = new Dictionary<string, ICompiledType>(StringComparer.OrdinalIgnoreCase);
-			return new HostExpressionTypifier(types, (GetCompileContext(applicationGuid) as ICompileContext12)?.CreateGlobalIScope());
+			ICompileContext12 context = GetCompileContext(applicationGuid) as ICompileContext12;
+			return new HostExpressionTypifier(types, bIncludeLocals && nSignatureId >= 0 ? context?.CreateIScope(nSignatureId) : context?.CreateGlobalIScope());
 		}
 
 		/// <summary>

@@ -289,7 +289,8 @@ namespace PELTELOR.ElreVia.EdsFiles
 
 		/// <summary>
 		/// The number of subentries (SubNumber); 0 for a simple variable. Without SubNumber the subentries are counted,
-		/// up to the last one when gaps are allowed, else up to the first gap.
+		/// up to the last one when gaps are allowed, else up to the first gap; where gaps are allowed, the number reaches
+		/// past the last subentry even when SubNumber is smaller.
 		/// </summary>
 		public int GetSubNumber(int nIndex, bool bAllowGaps)
 		{
@@ -300,7 +301,7 @@ namespace PELTELOR.ElreVia.EdsFiles
 		{
 			string main = Section(nIndex, -1, iModule, false) ?? Section(nIndex, -1, iModule, true);
 			string stSubNumber = Get(main, "SubNumber") ?? Get(main, "CompactSubObj");
-			if (stSubNumber != null)
+			if (stSubNumber != null && !bAllowGaps)
 				return ParseInt(stSubNumber, 0);
 			int count = 0;
 			for (int sub = 0; sub <= 0xFF; sub++)
@@ -310,7 +311,7 @@ namespace PELTELOR.ElreVia.EdsFiles
 				else if (!bAllowGaps)
 					break;
 			}
-			return count;
+			return stSubNumber != null ? Math.Max(ParseInt(stSubNumber, 0), count) : count;
 		}
 
 		public string GetObjectName(int nIndex, int nSubIndex)

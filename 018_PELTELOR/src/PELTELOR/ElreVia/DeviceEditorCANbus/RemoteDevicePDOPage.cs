@@ -347,10 +347,10 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 						lPDOsReceive.Add(outPdo);
 					}
 				}
-				PDOHelper helper = new PDOHelper(true, parent, lPDOsTransmit, _editor.EDSHelper);
+				PDOHelper helper = new PDOHelper(true, parent, lPDOsReceive, _editor.EDSHelper);
 				helper.SaveToConfig(hostModuleConnector);
 				helper.CreateIOMapping(hostModuleConnector);
-				PDOHelper helper1 = new PDOHelper(false, parent, lPDOsReceive, _editor.EDSHelper);
+				PDOHelper helper1 = new PDOHelper(false, parent, lPDOsTransmit, _editor.EDSHelper);
 				helper1.SaveToConfig(hostModuleConnector);
 				helper1.CreateIOMapping(hostModuleConnector);
 			}
