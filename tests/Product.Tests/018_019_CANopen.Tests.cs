@@ -1618,4 +1618,53 @@ public class CANopenTests
                 parameters.GetParameter(id).SubElements["HeartbeatTime"].Value).ToArray());
         }, new[] { -1, 0, 1 });
     }
+
+    [Fact]
+    public void RemoteDevicePage_SdoChannelDialogOffersTheEdsSecondServerChannelAndSavesItsNodeIntoTheChannelTable_FlaggingADoubleNode()
+    {
+        StartNotifications();
+        // The device's own channel 16#1200 has fixed COB-IDs; the second server channel 16#1201 has writable ones.
+        string eds = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".eds");
+        Func<int, string, string> channel = (n, access) => "[120" + n + "]\nParameterName=Server SDO\nObjectType=0x9\nSubNumber=3\n" + EdsObject("120" + n + "sub0", "Count", "0x0005", "ro", "2") +
+            EdsObject("120" + n + "sub1", "COB-ID client to server", "0x0007", access, "$NODEID+0x600") + EdsObject("120" + n + "sub2", "COB-ID server to client", "0x0007", access, "$NODEID+0x580");
+        File.WriteAllText(eds, "[DeviceInfo]\nVendorName=Maker\nProductName=Remote\n[OptionalObjects]\nSupportedObjects=2\n1=0x1200\n2=0x1201\n" + channel(0, "ro") + channel(1, "rw"));
+        string functions = "<Parameter ParameterId='0' type='localTypes:FLAGS_SupportedFunctions'><Attributes channel='none'/><Default>" +
+            "<Element name='MultipleSDOChannelsSupported'>TRUE</Element></Default><Name>SupportedFunctions</Name></Parameter>";
+        WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(15, "child", NodeId(1).Replace("'1'", "'288'"))),
+            WithEds(Device(18, "Remote", Connector(18, "child", NodeId(2) + functions)), eds).Replace("</Types>", Struct("FLAGS_SupportedFunctions",
+                "Nodeguarding_Supported:BOOL EMCY_Supported:BOOL HeartbeatProducing_Supported:BOOL HeartbeatConsuming_Supported:BOOL MultipleSDOChannelsSupported:BOOL") + "</Types>") }, (handle, devices) =>
+        {
+            var frame = Open(handle, devices[2]);
+            using (var form = new Form())
+            {
+                form.Controls.Add(frame.Control);
+                form.Show();
+                frame.Reload();
+                var seen = new System.Collections.Generic.List<string>();
+                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbus.SDOChannelForm>(dialog =>
+                {
+                    var view = dialog.Controls.Find("_ChannelTreeView", true).OfType<PELTELOR.ElreVia.Controls.Controls.TreeTableView>().Single();
+                    var error = dialog.Controls.Find("_lblError", true).Single();
+                    // Ticking channel 2 proposes the lowest node that neither the manager (1) nor the device (2) uses.
+                    view.Nodes[1].BeginEdit(1);
+                    seen.Add(view.Nodes.Count + " " + view.Nodes[1].ModelNode.GetValue(2) + " " + view.Nodes[1].ModelNode.GetValue(3));
+                    // The device's own node on the second channel is flagged; a free one is not.
+                    foreach (int node in new[] { 2, 5 })
+                    {
+                        view.Nodes[1].BeginEdit(2);
+                        view.Controls.OfType<NumericUpDown>().Single().Value = node;
+                        view.Nodes[1].EndEdit(2, false);
+                        seen.Add(error.Text);
+                    }
+                }))
+                    Press(frame.Pages[0].Control, "_btSDOChannelProperties");
+                Assert.Equal(new[] { "2 3 16#603", "Error sdochannel double id", "Configuration ok" }, seen);
+                frame.Save(true);
+            }
+            var parameters = ((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, devices[2]).Object).Connectors.Cast<IConnector>().Single().HostParameterSet;
+            // One table slot, for channel 2, holding node 5 as the build check reads it.
+            Assert.Equal("1", parameters.GetParameter(0x01200000).Value);
+            Assert.Equal(new byte[] { 5 }, PELTELOR.ElreVia.DeviceEditorCANbus.ConvertHelper.ConvertStringToArray(parameters.GetParameter(0x01200001).Value, 1));
+        }, new[] { -1, 0, 1 });
+    }
 }

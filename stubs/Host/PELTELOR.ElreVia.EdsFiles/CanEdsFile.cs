@@ -358,11 +358,16 @@ namespace PELTELOR.ElreVia.EdsFiles
 			return Entry(nIndex, nSubIndex, "AccessType") ?? "";
 		}
 
+		/// <summary>
+		/// One entry per SDO server channel (16#1200, 16#1201 ... up to the last the file lists): the access type of its
+		/// COB-ID client to server (subindex 1); a channel the file lacks reads as ro.
+		/// </summary>
 		public List<AccessType> GetSDOServerChannelAccessRights()
 		{
 			List<AccessType> rights = new List<AccessType>();
-			for (int sub = 0; HasObject(0x1200, sub); sub++)
-				rights.Add(GetAccessType(0x1200, sub));
+			int nLast = _objects.Where(i => i >= 0x1200 && i <= 0x127F).DefaultIfEmpty(0x11FF).Max();
+			for (int index = 0x1200; index <= nLast; index++)
+				rights.Add(GetAccessType(index, 1));
 			return rights;
 		}
 
