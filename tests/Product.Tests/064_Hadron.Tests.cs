@@ -353,8 +353,10 @@ namespace Product.Tests
 		{
 			WithProject("074B HX3040", (handle, plc, application) =>
 			{
-				// The CPU redundancy switch is the controller's parameter.
-				((HostDeviceObject)Objects.GetObjectToRead(handle, plc).Object).Description = System.Xml.Linq.XElement.Parse("<DeviceDescription><Device>" +
+				// The CPU redundancy switch is the controller's parameter; the controller has the information of its description.
+				var controller = (HostDeviceObject)Objects.GetObjectToRead(handle, plc).Object;
+				controller.DeviceInfo = new HostDeviceInfo();
+				controller.Description = System.Xml.Linq.XElement.Parse("<DeviceDescription><Device>" +
 					"<Connector moduleType='4096' interface='Common.PCI' role='parent' connectorId='0'><HostParameterSet>" +
 					"<Parameter ParameterId='2231369739' type='std:BOOL'><Value>TRUE</Value></Parameter></HostParameterSet></Connector></Device></DeviceDescription>");
 				Guid tasks = Add(handle, application, new PELTELOR.ElreVia.TaskConfig.HostTaskConfigObject(), "Task Configuration");
@@ -362,10 +364,10 @@ namespace Product.Tests
 					Add(handle, tasks, new PELTELOR.ElreVia.TaskConfig.HostTaskObject(), task);
 				Guid other = Add(handle, tasks, new PELTELOR.ElreVia.TaskConfig.HostTaskObject(), "FastTask");
 
-				// The plug-ins' before-compile verifiers run from the compile action of 001, as the host starts it.
+				// The plug-ins' before-compile verifiers run from the compile actions of 001, set up as at the program's start (and taken back after).
 				var events = ComponentManager.Singleton.GetSystemInstance<CodeBase.CommonInterfaces.IEventManager>();
-				var field = events.GetType().GetField("BeforeCompile", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-				object before = field.GetValue(events);
+				var fields = new[] { "BeforeCompile", "AfterCompile" }.Select(name => events.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)).ToArray();
+				object[] before = fields.Select(field => field.GetValue(events)).ToArray();
 				var posted = new System.Collections.Generic.List<Guid>();
 				MessageAddedEventHandler onAdded = (category, message) => posted.Add(message.ProjectHandle == handle && message.Severity == Severity.Error ? message.ObjectGuid : Guid.Empty);
 				IMessageStorage storage = ComponentManager.Singleton.GetSystemInstance<IMessageStorage>();
@@ -373,11 +375,12 @@ namespace Product.Tests
 				try
 				{
 					((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.CreateInstance(new Guid("{216F23EB-6237-45F3-ADC8-5047DB5643DF}"))).OnAllSystemInstancesAvailable();
-					((CompileEventHandler)Delegate.Remove((Delegate)field.GetValue(events), (Delegate)before))(events, new CompileEventArgs(application));
+					Compile();
 				}
 				finally
 				{
-					field.SetValue(events, before);
+					for (int i = 0; i < fields.Length; i++)
+						fields[i].SetValue(events, before[i]);
 					storage.MessageAdded -= onAdded;
 				}
 				Assert.Equal(new[] { other }, posted.Where(guid => guid != Guid.Empty).Distinct());
@@ -425,6 +428,23 @@ namespace Product.Tests
 				Assert.False(Objects.ExistsObject(handle, folder));
 				Assert.False(Objects.ExistsObject(handle, task));
 				Assert.True(Objects.ExistsObject(handle, other));
+			});
+		}
+
+		// Adding the server asks for the generation, which the next build runs first (no licence feature is asked for): the host's
+		// generator makes the folder of the generated POUs under the active application.
+		[Fact]
+		public void Iec61850_AddingTheServer_GeneratesItsPousBeforeTheNextCompile()
+		{
+			WithProject("074B HX3040", (handle, plc, application) =>
+			{
+				// The build's checks read the server's connectors (none here): the smallest description holds no more.
+				HostDeviceObject server = Device(40065, "160E 0001");
+				server.Description = System.Xml.Linq.XElement.Parse("<DeviceDescription><Device/></DeviceDescription>");
+				Add(handle, plc, server, "IEC_61850_Server");
+				Assert.Empty(Objects.GetAllObjects(handle, "IEC61850 Generated POUs"));
+				Compile();
+				Assert.Equal(application, Objects.GetMetaObjectStub(handle, Objects.GetAllObjects(handle, "IEC61850 Generated POUs").Single()).ParentObjectGuid);
 			});
 		}
 
@@ -555,8 +575,8 @@ namespace Product.Tests
 				var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
 					.Create(typeof(Hadron.Bindings.CpuAlarmsBinding));
 				var events = ComponentManager.Singleton.GetSystemInstance<CodeBase.CommonInterfaces.IEventManager>();
-				var field = events.GetType().GetField("BeforeCompile", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-				object before = field.GetValue(events);
+				var fields = new[] { "BeforeCompile", "AfterCompile" }.Select(name => events.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)).ToArray();
+				object[] before = fields.Select(field => field.GetValue(events)).ToArray();
 				Action compile = () => WithCompileEventsForwarded(() => ((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{A0DA4287-64ED-459e-81F0-98AB3667A58F}")));
 				try
 				{
@@ -575,7 +595,8 @@ namespace Product.Tests
 				}
 				finally
 				{
-					field.SetValue(events, before);
+					for (int i = 0; i < fields.Length; i++)
+						fields[i].SetValue(events, before[i]);
 					var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
 					languageModel.PrecompileContexts.Remove(application);
 					languageModel.CompileContexts.Remove(application);
@@ -596,8 +617,8 @@ namespace Product.Tests
 				var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
 					.Create(typeof(Hadron.Bindings.CpuAlarmsBinding));
 				var events = ComponentManager.Singleton.GetSystemInstance<CodeBase.CommonInterfaces.IEventManager>();
-				var field = events.GetType().GetField("BeforeCompile", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-				object before = field.GetValue(events);
+				var fields = new[] { "BeforeCompile", "AfterCompile" }.Select(name => events.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)).ToArray();
+				object[] before = fields.Select(field => field.GetValue(events)).ToArray();
 				try
 				{
 					Build();
@@ -612,7 +633,49 @@ namespace Product.Tests
 				}
 				finally
 				{
-					field.SetValue(events, before);
+					for (int i = 0; i < fields.Length; i++)
+						fields[i].SetValue(events, before[i]);
+					var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
+					languageModel.PrecompileContexts.Remove(application);
+					languageModel.CompileContexts.Remove(application);
+				}
+			});
+		}
+
+		// At build, 064's after-verify hook also writes EngineeringPrg from the CPU's engineering scalings: each gets the slope of its line,
+		// (EngMax - EngMin) / (InputMax - InputMin), and the offset taking InputMin to EngMin, and scales its input by them.
+		[Fact]
+		public void Build_OfAnHxProject_WritesTheCpuEngineeringScalingIntoEngineeringPrg()
+		{
+			WithProject("074B HX3040", (handle, plc, application) =>
+			{
+				application = HxCpuWithApplication(handle, plc, plc);
+				Add(handle, application, new PELTELOR.ElreVia.GVLObject.HostGVLObject { DeclarationText = "VAR_GLOBAL\n\traw : INT;\n\teng : REAL;\nEND_VAR\n" }, "GVL");
+				Guid engineeringPrg = Add(handle, application, new HostPOUObject(), "EngineeringPrg");
+				var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
+					.Create(typeof(Hadron.Bindings.CpuEngineeringBinding));
+				var events = ComponentManager.Singleton.GetSystemInstance<CodeBase.CommonInterfaces.IEventManager>();
+				var fields = new[] { "BeforeCompile", "AfterCompile" }.Select(name => events.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)).ToArray();
+				object[] before = fields.Select(field => field.GetValue(events)).ToArray();
+				try
+				{
+					// The scaling is edited as on the engineering page, once a build has given the language model the variables.
+					Build();
+					var scaling = (Hadron.Bindings.CpuEngineeringBinding)adapter.LoadDevices(Objects.GetMetaObjectStub(handle, plc)).First();
+					(scaling.Input, scaling.Engineering, scaling.InputMin, scaling.InputMax, scaling.EngMin, scaling.EngMax) = ("GVL.raw", "GVL.eng", 200, 1000, 0, 100);
+					adapter.SaveDevice(scaling);
+					((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.CreateInstance(new Guid("{216F23EB-6237-45F3-ADC8-5047DB5643DF}"))).OnAllSystemInstancesAvailable();
+					Build();
+					// The declaration follows the OEM's comment line.
+					var pou = (HostPOUObject)Objects.GetObjectToRead(handle, engineeringPrg).Object;
+					Assert.Equal("PROGRAM EngineeringPrg\nVAR\n\tLINE0_MF : REAL := (REAL#100 - REAL#0) / REAL#800;\n\tLINE0_AF : REAL := - (REAL#200 * (REAL#100 - REAL#0)) / REAL#800 + REAL#0;\nEND_VAR",
+						pou.DeclarationText.Substring(pou.DeclarationText.IndexOf("PROGRAM")));
+					Assert.Equal("GVL.eng := GVL.raw * LINE0_MF + LINE0_AF;", ((PELTELOR.ElreVia.STObject.ISTImplementationObject)pou.Implementation).TextDocument.Text.Trim());
+				}
+				finally
+				{
+					for (int i = 0; i < fields.Length; i++)
+						fields[i].SetValue(events, before[i]);
 					var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
 					languageModel.PrecompileContexts.Remove(application);
 					languageModel.CompileContexts.Remove(application);
@@ -729,7 +792,8 @@ namespace Product.Tests
 		}
 
 		// The events pages ask for the message of each property edited, once a build has given the language model the variables: a routing
-		// maps single variables of one type among the accepted ones; a grouping's variable is a single BIT or BOOL, and it has inputs.
+		// maps single variables of one type among the accepted ones; a grouping's variable is a single BIT or BOOL, and it has inputs; the
+		// groupings' alarm needs a variable while there are groupings, and without them a variable given is a single BIT or BOOL.
 		[Fact]
 		public void EventsPages_EditedProperties_AreReportedByTheirRules()
 		{
@@ -744,7 +808,7 @@ namespace Product.Tests
 				{
 					Build();
 					var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
-						.Create(typeof(Hadron.Bindings.CpuEventsGroupingBinding), typeof(Hadron.Bindings.CpuEventsRoutingBinding), typeof(Hadron.Bindings.CpuBinding));
+						.Create(typeof(Hadron.Bindings.CpuEventsGroupingBinding), typeof(Hadron.Bindings.CpuEventsRoutingBinding), typeof(Hadron.Bindings.CpuBinding), typeof(Hadron.Bindings.CpuEventsGroupingAlarmBinding));
 					var bindings = adapter.LoadDevices(Objects.GetMetaObjectStub(handle, cpu)).ToArray();
 					var routing = bindings.OfType<Hadron.Bindings.CpuEventsRoutingBinding>().Single();
 					var grouping = bindings.OfType<Hadron.Bindings.CpuEventsGroupingBinding>().Single();
@@ -778,6 +842,14 @@ namespace Product.Tests
 					grouping.Inputs = new[] { "GVL.a", "GVL.w", "GVL.a" };
 					Assert.Equal("Input verifier invalid variable full message.", message(grouping, "Inputs"));
 					Assert.Equal(new[] { "Input verifier multi data type.", "Input verifier invalid variable full message.", "Repeated input variable verifier message." }, reported());
+					var alarm = bindings.OfType<Hadron.Bindings.CpuEventsGroupingAlarmBinding>().Single();
+					Assert.Equal("Cpu events group alarm need variable message.", message(alarm, "AlarmExcessiveDelay"));
+					// The page's grid, emptied, cleans the groupings' list.
+					adapter.CleanParametersList(typeof(Hadron.Bindings.CpuEventsGroupingBinding), Objects.GetObjectToRead(handle, cpu));
+					alarm.AlarmExcessiveDelay = "GVL.w";
+					Assert.Equal("Input verifier data type.", message(alarm, "AlarmExcessiveDelay"));
+					alarm.AlarmExcessiveDelay = "GVL.a";
+					Assert.Null(message(alarm, "AlarmExcessiveDelay"));
 				}
 				finally
 				{
@@ -1044,14 +1116,31 @@ namespace Product.Tests
 	public class HadronEditorTests
 	{
 		// The device editor frame opens the CPU's editor, with the events routing page from firmware 1.0.0.165 on, and the IEC 61850 server's
-		// (its advanced settings page is off by default).
+		// (its advanced settings page is off by default, and shown once the local machine's configuration turns it on).
 		[Fact]
 		public void DeviceEditorFrame_OpensTheCpuAndIec61850ServerEditorsWithTheirPages()
 		{
+			var server = (512, new[] { typeof(Hadron.Bindings.Iec61850ServerMappingBinding), typeof(Hadron.Bindings.Iec61850ServerAdvancedSettingsBinding) });
 			Assert.Equal(new[] { "CpuDeviceEditor: CpuParametersPage, CpuSynchronismPage, CpuAlarmsPage, CpuEngineeringPage, CpuEventsGroupingPage, CpuEventsRoutingPage",
 				"Iec61850ServerDeviceEditor: Iec61850ServerMappingPage" },
 				BindingDevices.OpenEditorsOfVersion("1.0.0.165", new string[0], (40065, new[] { typeof(Hadron.Bindings.CpuBinding), typeof(Hadron.Bindings.CpuAlarmsBinding), typeof(Hadron.Bindings.CpuEngineeringBinding), typeof(Hadron.Bindings.CpuEventsGroupingAlarmBinding), typeof(Hadron.Bindings.CpuEventsGroupingBinding), typeof(Hadron.Bindings.CpuEventsRoutingBinding) }),
-				(512, new[] { typeof(Hadron.Bindings.Iec61850ServerMappingBinding), typeof(Hadron.Bindings.Iec61850ServerAdvancedSettingsBinding) })));
+				server));
+			// As at the program's start, the options are read under the product's company and name; all is taken back after.
+			var names = (Utility.ConfigurationOptions.CompanyName, Utility.ConfigurationOptions.ProductName);
+			(Utility.ConfigurationOptions.CompanyName, Utility.ConfigurationOptions.ProductName) = (MasterTool.MasterToolOEMCustomization.Options.CompanyName, MasterTool.MasterToolOEMCustomization.Options.ProductName);
+			string subKey = $@"SOFTWARE\{Utility.ConfigurationOptions.CompanyName}\{Utility.ConfigurationOptions.ProductName}\Configuration";
+			try
+			{
+				using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(subKey))
+					key.SetValue("ShowPageIec61850ServerAdvancedSettings", 1, Microsoft.Win32.RegistryValueKind.DWord);
+				Assert.Equal(new[] { "Iec61850ServerDeviceEditor: Iec61850ServerMappingPage, Iec61850ServerAdvancedSettingsPage" }, BindingDevices.OpenEditorsOfVersion("1.0.0.165", new string[0], server));
+			}
+			finally
+			{
+				using (var key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(subKey, true))
+					key?.DeleteValue("ShowPageIec61850ServerAdvancedSettings", false);
+				(Utility.ConfigurationOptions.CompanyName, Utility.ConfigurationOptions.ProductName) = names;
+			}
 		}
 
 		// Scripts (as the device catalogue) ask the host's device repository for a category by its number: 070's IEC 61850 server and
