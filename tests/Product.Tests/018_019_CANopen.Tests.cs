@@ -119,23 +119,53 @@ public class CANopenTests
         "<Component identifier='DataType' type='std:STRING'/><Component identifier='Count' type='std:INT'/><Component identifier='ForceNewPDO' type='std:BOOL'/>" +
         "<Component identifier='ODIndex' type='std:UDINT'/></StructType></Types>";
 
+    private static T Find<T>(Control dialog, string name) where T : Control => (T)dialog.Controls.Find(name, true).Single();
+
     [Fact]
-    public void GeneralConfiguration_SavesTheIoRangesIntoTheConnectorAndReadsThemBack()
+    public void GeneralConfiguration_SavesTheIoRangeAddedThroughItsDialogsIntoTheConnectorAndReadsItBack_RefusingATakenNameOrIndex()
     {
         WithDevices(new[] { Device(17, "Local Device", Connector(17, "child", ConfigVersion353)).Replace("<Types namespace='localTypes'/>", IoRangeType) }, (handle, devices) =>
         {
             var frame = Open(handle, devices[0]);
-            PageNames(frame);
-            var editor = frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single();
-            editor.SlaveParameter.IoRangeMgr.IoRanges.Add(new PELTELOR.ElreVia.DeviceEditorCANbusDevice.IoRanges.IoRange("Inputs", "BYTE")
-                { nCount = 3, IOType = PELTELOR.ElreVia.DeviceEditorCANbusDevice.IoRanges.IoRangeType.Input });
-            editor.SlaveParameter.bChanged = true;
-            frame.Save(true);
+            var okEnabled = new System.Collections.Generic.List<bool>();
+            using (var form = new Form())
+            {
+                form.Controls.Add(frame.Control);
+                form.Show();
+                frame.Reload();
+                // The page's button opens the range list, whose add button opens the add dialog; it proposes the first free input index from 16#3800 on.
+                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.FormEditIORange>(list =>
+                {
+                    using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.FormAddIORange>(dialog =>
+                    {
+                        Find<TextBox>(dialog, "_tbRangeName").Text = "Inputs";
+                        Find<ComboBox>(dialog, "_cbDatatype").Text = "UINT";
+                        Find<NumericUpDown>(dialog, "_numCount").Value = 3;
+                    }))
+                        Press(list, "_btAddArea");
+                    // A second range may take neither the name (in any case) nor the index of the first; a free index is taken.
+                    using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.FormAddIORange>(dialog =>
+                    {
+                        var ok = Find<Button>(dialog, "_btOK");
+                        Find<TextBox>(dialog, "_tbRangeName").Text = "INPUTS";
+                        okEnabled.Add(ok.Enabled);
+                        Find<TextBox>(dialog, "_tbRangeName").Text = "Others";
+                        Find<PELTELOR.ElreVia.CANopenCommon.Controls.NumericalHexControl>(dialog, "_numObjectIndex").Value = 0x3800;
+                        okEnabled.Add(ok.Enabled);
+                        Find<PELTELOR.ElreVia.CANopenCommon.Controls.NumericalHexControl>(dialog, "_numObjectIndex").Value = 0x3801;
+                        okEnabled.Add(ok.Enabled);
+                    }, DialogResult.Cancel))
+                        Press(list, "_btAddArea");
+                }))
+                    Press(frame.Pages[0].Control, "_btEditIO");
+            }
+            Assert.Equal(new[] { false, false, true }, okEnabled);
 
             var reopened = Open(handle, devices[0]);
             PageNames(reopened);
             var range = reopened.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter.IoRangeMgr.IoRanges.Single();
-            Assert.Equal(new object[] { "Inputs", "BYTE", 3, PELTELOR.ElreVia.DeviceEditorCANbusDevice.IoRanges.IoRangeType.Input }, new object[] { range.stRangeName, range.stDatatype, range.nCount, range.IOType });
+            Assert.Equal(new object[] { "Inputs", "UINT", 3, PELTELOR.ElreVia.DeviceEditorCANbusDevice.IoRanges.IoRangeType.Input, 0x3800u },
+                new object[] { range.stRangeName, range.stDatatype, range.nCount, range.IOType, range.uiIndex });
         });
     }
 
@@ -166,9 +196,12 @@ public class CANopenTests
     }
 
     [Fact]
-    public void ObjectDictionary_IsExportedAsEdsFileWithItsObjects()
+    public void SlaveEdsFileBuilder_WritesTheSavedObjectDictionaryOfALocalDeviceAsEds_ADeviceOfAnotherKindGetsFalse()
     {
-        WithDevices(new[] { Device(17, "Local Device", Connector(17, "child", ConfigVersion353)) }, (handle, devices) =>
+        string names = "<Parameter ParameterId='20' type='std:STRING'><Attributes channel='none'/><Default>'Maker'</Default><Name>VendorName</Name></Parameter>" +
+            "<Parameter ParameterId='21' type='std:STRING'><Attributes channel='none'/><Default>'Local Device'</Default><Name>ProductName</Name></Parameter>";
+        WithDevices(new[] { Device(17, "Local Device", Connector(17, "child", ConfigVersion353 + names)).Replace("<Types namespace='localTypes'/>", OfflineInfoTypes),
+            Device(15, "CANbus", Connector(15, "parent")) }, (handle, devices) =>
         {
             var frame = Open(handle, devices[0]);
             PageNames(frame);
@@ -176,15 +209,22 @@ public class CANopenTests
             od.AddSimpleObject("Device Type", 0x1000, ObjectTypes.VAR, DataTypes.UNSIGNED32, AccessTypes.ACCESS_RO, ObjectOwner.EDS).DefaultValue = "0x191";
             od.AddSimpleObject("Error Register", 0x1001, ObjectTypes.VAR, DataTypes.UNSIGNED8, AccessTypes.ACCESS_RO, ObjectOwner.EDS).DefaultValue = "0x0";
             od.AddSimpleObject("Speed", 0x2000, ObjectTypes.VAR, DataTypes.UNSIGNED16, AccessTypes.ACCESS_RW, ObjectOwner.User).DefaultValue = "0x10";
-            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".eds");
-            Assert.True(od.Export(path, "Maker", "Local Device", false));
+            frame.Save(true);
+            // Another plug-in finds the builder by its interface; it reads the device's saved configuration.
+            var builder = (PELTELOR.ElreVia.DeviceEditorCANbusDevice.IDeviceEditorCANBusDevice.ISlaveEDSFileBuilder)ComponentManager.Singleton.Instantiate(
+                ComponentManager.Singleton.FindImplementations(typeof(PELTELOR.ElreVia.DeviceEditorCANbusDevice.IDeviceEditorCANBusDevice.ISlaveEDSFileBuilder)).Single());
+            var stream = new MemoryStream();
+            Assert.True(builder.GetEDSFileStream(handle, devices[0], stream, "Local.eds"));
             // Mandatory and manufacturer objects are listed in their sections, and each object gets its own section.
-            var lines = File.ReadAllLines(path);
+            var lines = System.Text.Encoding.UTF8.GetString(stream.ToArray()).Split(new[] { "\r\n", "\n" }, StringSplitOptions.None);
             Func<string, int, string[]> section = (name, count) => lines.SkipWhile(line => line != name).Skip(1).Take(count).ToArray();
+            Assert.Equal(new[] { "FileName=Local.eds" }, section("[FileInfo]", 1));
+            Assert.Equal(new[] { "VendorName=Maker" }, section("[DeviceInfo]", 1));
             Assert.Equal(new[] { "SupportedObjects=2", "1=0x1000", "2=0x1001" }, section("[MandatoryObjects]", 3));
             Assert.Equal(new[] { "SupportedObjects=1", "1=0x2000" }, section("[ManufacturerObjects]", 2));
             Assert.Equal(new[] { "ParameterName=Speed", "ObjectType=0x07", "DataType=0x0006", "AccessType=rw", "DefaultValue=0x10", "PDOMapping=0" }, section("[2000]", 6));
-        });
+            Assert.False(builder.GetEDSFileStream(handle, devices[1], new MemoryStream(), "Bus.eds"));
+        }, new[] { -1, -1 });
     }
 
     [Fact]
@@ -622,6 +662,101 @@ public class CANopenTests
             var pdo = config.CreatePDOManager(Get<IObjectManager>().GetObjectToRead(handle, devices[2])).LoadPDOs(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO).Single();
             Assert.Equal(new object[] { (ushort)254, 20u, 100u, 0x282u, "$NODEID+16#280" },
                 new object[] { pdo.TransmissionType, pdo.InhibitTime, pdo.EventTime, pdo.COBID.CANID, pdo.COBID.COBIDFormula });
+        }, new[] { -1, 0, 1 });
+    }
+
+    [Fact]
+    public void RemoteDevicePdoPage_AddsAPdoOfTheEdsThroughTheAddDialogIntoTheDevice_RefusingMorePdosThanTheDeviceSupports()
+    {
+        StartNotifications();
+        // The device offers two receive PDOs in its EDS but supports one (parameter 4).
+        string eds = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".eds");
+        Func<int, string> rpdo = n => "[140" + n + "]\nParameterName=RPDO" + (n + 1) + "\nObjectType=0x9\nSubNumber=3\n" + EdsObject("140" + n + "sub0", "Count", "0x0005", "ro", "2") +
+            EdsObject("140" + n + "sub1", "COB-ID", "0x0007", "rw", "$NODEID+0x" + (n + 2) + "00") + EdsObject("140" + n + "sub2", "Transmission type", "0x0005", "rw", "255");
+        File.WriteAllText(eds, "[DeviceInfo]\nVendorName=Maker\nProductName=Remote\nNrOfRXPDO=2\n[OptionalObjects]\nSupportedObjects=2\n1=0x1400\n2=0x1401\n" + rpdo(0) + rpdo(1));
+        WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(15, "child", NodeId(1).Replace("'1'", "'288'"))),
+            WithPdoTypes(WithEds(Device(18, "Remote", Connector(18, "child", NodeId(2) + Param(4, "USINT", "1", "NrOfRxPDO"))), eds)) }, (handle, devices) =>
+        {
+            var frame = Open(handle, devices[2]);
+            using (var form = new Form())
+            {
+                form.Controls.Add(frame.Control);
+                form.Show();
+                frame.Reload();
+                ((TabControl)frame.Control).SelectedIndex = 1;
+                var rpdos = frame.Pages[1].Control.Controls.Find("PDOEditorControl", true).OfType<PELTELOR.ElreVia.DeviceEditorCANbus.Controls.PDOEditorControl>()
+                    .Single(editor => editor.PDOType == PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RPDO);
+                var offered = new System.Collections.Generic.List<bool>();
+                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbus.Controls.AddPDOForm>(dialog =>
+                {
+                    var view = dialog.Controls.Find("_PDOView", true).OfType<PELTELOR.ElreVia.Controls.Controls.TreeTableView>().Single();
+                    var ok = dialog.Controls.Find("_btOK", true).Single();
+                    // Both offered PDOs are more than the one free slot; the second alone fits.
+                    foreach (int row in new[] { 1, 0 })
+                    {
+                        view.Nodes[row].Selected = true;
+                        offered.Add(ok.Enabled);
+                    }
+                    view.Nodes[0].Selected = false;
+                    offered.Add(ok.Enabled);
+                }))
+                    Click(rpdos, "_toolStrip", "_btAddPDO");
+                Assert.Equal(new[] { true, false, true }, offered);
+                frame.Save(true);
+            }
+            // The added PDO takes its COB-ID from the EDS formula with the device's node.
+            var pdo = PELTELOR.ElreVia.DeviceEditorCANbus.CANConfigurationManager.Instance.CreatePDOManager(Get<IObjectManager>().GetObjectToRead(handle, devices[2]))
+                .LoadPDOs(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.TxPDO).Single();
+            Assert.Equal(new object[] { 0x1401u, "RPDO2", 0x302u }, new object[] { pdo.CommunicationIndex, pdo.Name, pdo.COBID.CANID });
+        }, new[] { -1, 0, 1 });
+    }
+
+    [Fact]
+    public void RemoteDeviceSdoPage_AddsAnSdoForAnObjectOfTheEdsThroughItsDialogAndSavesItsEditedValue_RefusingAValueOutsideTheObjectsType()
+    {
+        StartNotifications();
+        string eds = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".eds");
+        File.WriteAllText(eds, "[DeviceInfo]\nVendorName=Maker\nProductName=Remote\n[ManufacturerObjects]\nSupportedObjects=1\n1=0x2000\n" + EdsObject("2000", "Mode", "0x0005", "rw", "0"));
+        WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(15, "child", NodeId(1).Replace("'1'", "'288'"))),
+            WithEds(Device(18, "Remote", Connector(18, "child", NodeId(2))), eds).Replace("</Types>",
+                Struct("Struct_SDOParameters", "Index:UINT Subindex:USINT Value:UDINT Size:UINT AbortIfError:BOOL JumpToLine:BOOL Line:UINT") + "</Types>") }, (handle, devices) =>
+        {
+            var frame = Open(handle, devices[2]);
+            using (var form = new Form())
+            {
+                form.Controls.Add(frame.Control);
+                form.Show();
+                frame.Reload();
+                ((TabControl)frame.Control).SelectedIndex = 2;
+                var page = frame.Pages[2].Control;
+                var seen = new System.Collections.Generic.List<string>();
+                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbus.RemoteDeviceSDOSelect>(dialog =>
+                {
+                    // Picking the EDS's writable object takes its index and name; a value beyond its 8 bits is refused.
+                    dialog.Controls.Find("_parametersTree", true).OfType<PELTELOR.ElreVia.Controls.Controls.TreeTableView>().Single().Nodes.Single().Selected = true;
+                    var value = dialog.Controls.Find("_tbValue", true).Single();
+                    var ok = dialog.Controls.Find("_btOK", true).Single();
+                    foreach (string text in new[] { "300", "16#2A" })
+                    {
+                        value.Text = text;
+                        seen.Add(dialog.Controls.Find("_tbName", true).Single().Text + " " + ok.Enabled);
+                    }
+                }))
+                    Click(page, "_toolStrip", "_btNew");
+                // The added SDO is selected; its edit dialog shows its value, which is changed.
+                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbus.RemoteDeviceSDOSelect>(dialog =>
+                {
+                    var value = dialog.Controls.Find("_tbValue", true).Single();
+                    seen.Add(value.Text);
+                    value.Text = "7";
+                }))
+                    Click(page, "_toolStrip", "_btEdit");
+                Assert.Equal(new[] { "Mode False", "Mode True", "16#2A" }, seen);
+                frame.Save(true);
+            }
+            var sdo = PELTELOR.ElreVia.DeviceEditorCANbus.CANConfigurationManager.Instance.CreateSDOManager(Get<IObjectManager>().GetObjectToRead(handle, devices[2]))
+                .LoadSDOs().Single(read => read.Index == 0x2000);
+            Assert.Equal(new object[] { (ushort)0, "Mode", "7" }, new object[] { sdo.SubIndex, sdo.Name, sdo.Value });
         }, new[] { -1, 0, 1 });
     }
 

@@ -22,6 +22,8 @@ namespace PELTELOR.ElreVia.Controls.Controls
 
 		private int _nUpdateCount;
 
+		private bool _bStale;
+
 		private TreeTableViewNode _editNode;
 
 		private int _nEditColumn;
@@ -57,9 +59,17 @@ namespace PELTELOR.ElreVia.Controls.Controls
 			}
 		}
 
+		/// <summary>
+		/// The rows follow the model also while an update is open.
+		/// </summary>
 		public IList<TreeTableViewNode> Nodes
 		{
-			get { return _nodes; }
+			get
+			{
+				if (_bStale)
+					Rebuild();
+				return _nodes;
+			}
 		}
 
 		public TreeTableViewNodeCollection SelectedNodes
@@ -462,6 +472,8 @@ namespace PELTELOR.ElreVia.Controls.Controls
 		{
 			if (_nUpdateCount == 0)
 				Rebuild();
+			else
+				_bStale = true;
 		}
 
 		/// <summary>
@@ -469,6 +481,7 @@ namespace PELTELOR.ElreVia.Controls.Controls
 		/// </summary>
 		private void Rebuild()
 		{
+			_bStale = false;
 			List<ITreeTableNode> selected = new List<ITreeTableNode>();
 			foreach (TreeTableViewNode node in _selectedNodes)
 				selected.Add(node.ModelNode);

@@ -198,6 +198,19 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 					bOverflow = true;
 				ulValue = ulNext;
 			}
+			// A typed literal (USINT#300) overflows beyond its type's range; a based one (SINT#16#FF) is a bit pattern of the type's size.
+			ulong ulMax;
+			switch (match.Groups[1].Value.ToUpperInvariant())
+			{
+				case "SINT": ulMax = bUnsigned ? byte.MaxValue : (ulong)sbyte.MaxValue; break;
+				case "USINT": case "BYTE": ulMax = byte.MaxValue; break;
+				case "INT": ulMax = bUnsigned ? ushort.MaxValue : (ulong)short.MaxValue; break;
+				case "UINT": case "WORD": ulMax = ushort.MaxValue; break;
+				case "DINT": ulMax = bUnsigned ? uint.MaxValue : (ulong)int.MaxValue; break;
+				case "UDINT": case "DWORD": ulMax = uint.MaxValue; break;
+				default: ulMax = ulong.MaxValue; break;
+			}
+			bOverflow |= ulValue > ulMax;
 		}
 
 		/// <summary>
