@@ -1363,6 +1363,72 @@ public class CANopenTests
     }
 
     [Fact]
+    public void SafetyRemoteDevice_TheSrdoMappingFormRefusesAnObjectWithoutInverse_TheDeviceKeepsTheAddedPair()
+    {
+        StartNotifications();
+        // A transmit SRDO as in the test above, with no mapping yet; the EDS offers a pair (16#6200 and its inverse, matched by name) and
+        // an object without an inverse.
+        string eds = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".eds");
+        File.WriteAllText(eds, "[DeviceInfo]\nVendorName=Maker\nProductName=Safe\n[OptionalObjects]\nSupportedObjects=6\n1=0x1301\n2=0x1381\n3=0x13FF\n4=0x6200\n5=0x6201\n6=0x6202\n" +
+            "[1301]\nParameterName=SRDO1\nObjectType=0x9\nSubNumber=7\n" + EdsObject("1301sub0", "Count", "0x0005", "ro", "6") + EdsObject("1301sub1", "Direction", "0x0005", "rw", "1") +
+            EdsObject("1301sub2", "Refresh time", "0x0006", "rw", "20") + EdsObject("1301sub3", "SRVT", "0x0005", "rw", "25") + EdsObject("1301sub4", "Transmission type", "0x0005", "ro", "254") +
+            EdsObject("1301sub5", "COB-ID 1", "0x0007", "rw", "0x109") + EdsObject("1301sub6", "COB-ID 2", "0x0007", "rw", "0x10A") +
+            "[1381]\nParameterName=SRDO1 mapping\nObjectType=0x9\nSubNumber=1\n" + EdsObject("1381sub0", "Count", "0x0005", "rw", "0") +
+            "[13FF]\nParameterName=SRDO CRC\nObjectType=0x8\nSubNumber=2\n" + EdsObject("13FFsub0", "Count", "0x0005", "ro", "1") + EdsObject("13FFsub1", "CRC SRDO1", "0x0006", "rw", "0") +
+            EdsObject("6200", "Flow", "0x0006", "rw", "0") + EdsObject("6201", "Flow_Inverted", "0x0006", "rw", "0") + EdsObject("6202", "Level", "0x0006", "rw", "0"));
+        WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
+            WithEds(Device(21, "Safe Remote", Connector(18, "child", NodeId(2)) + Connector(21, "parent", "", 2)), eds).Replace("</Types>",
+            Struct("Struct_SRDOCommunicationParameter", "COBID1:UDINT COBID2:UDINT RefreshTime:UINT SCT:UINT SRVT:USINT Direction:USINT CRC:UINT CRCSubIndex:USINT Length:USINT") +
+            Struct("Struct_SRDOInfo", "IgnoreCRCMismatch:BOOL COBID1Formula:STRING") + Struct("Struct_PDOMappingEntry", "Index:UINT SubIndex:USINT ObjectLength:USINT") + "</Types>") }, (handle, devices) =>
+        {
+            var checks = new System.Collections.Generic.List<object[]>();
+            using (var form = new Form())
+            {
+                var frame = Open(handle, devices[2]);
+                form.Controls.Add(frame.Control);
+                form.Show();
+                frame.Reload();
+                ((TabControl)frame.Control).SelectedIndex = 3;
+                var editor = frame.Pages.Single(p => p.PageName == "Remote device srdopage name").Control.Controls.Find("_TSRDOEditor", true).Single();
+                var rows = editor.Controls.Find("_SRDOView", true).OfType<ListView>().Single();
+                // The add button of the selected SRDO opens the mapping dialog; editing the plain side's row picks its object in the object
+                // dialog (a click on its row), and the form fills in the inverse and checks the pair.
+                Action<string, DialogResult> add = (name, result) =>
+                {
+                    rows.Items[0].Selected = true;
+                    using (Answer<PELTELOR.ElreVia.DeviceEditorCANbus.Safety.SRDOMappingForm>(dialog =>
+                    {
+                        var view = dialog.Controls.Find("_MappingView", true).OfType<PELTELOR.ElreVia.Controls.Controls.TreeTableView>().Single();
+                        using (Answer<PELTELOR.ElreVia.DeviceEditorCANbus.RemoteDeviceSDOSelect>(select =>
+                        {
+                            var tree = select.Controls.Find("_parametersTree", true).OfType<PELTELOR.ElreVia.Controls.Controls.TreeTableView>().Single();
+                            var cell = tree.Nodes.SelectMany(node => new[] { node }.Concat(node.Nodes)).First(node => (string)node.ModelNode.GetValue(1) == name)
+                                .GetBounds(1, PELTELOR.ElreVia.Controls.Controls.CellBoundsPortion.Entire);
+                            typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                                .Invoke(tree, new object[] { new MouseEventArgs(MouseButtons.Left, 1, cell.X + 1, cell.Y + 1, 0) });
+                        }))
+                            view.Nodes[0].Nodes[0].BeginEdit(1);
+                        checks.Add(new object[] { view.Nodes[0].Nodes[0].ModelNode.GetValue(1), view.Nodes[1].Nodes[0].ModelNode.GetValue(1),
+                            dialog.Controls.Find("_btOK", true).Single().Enabled, dialog.Controls.Find("_lblError", true).Single().Text });
+                    }, result))
+                        Click(editor, "_toolStrip", "_btAddMapping");
+                };
+                // An object without an inverse is refused (the dialog is cancelled); one with its inverse is taken.
+                add("Level", DialogResult.Cancel);
+                add("Flow", DialogResult.OK);
+                Assert.Equal(new[] { new object[] { "16#6202sub00", "", false, "No inverse data object" }, new object[] { "16#6200sub00", "16#6201sub00", true, "Configuration ok" } },
+                    checks);
+                Assert.Equal(new[] { "16#1301: SRDO1", "Flow" }, rows.Items.Cast<ListViewItem>().Select(row => row.Text).ToArray());
+                frame.Save(true);
+            }
+            // The device's safety connector keeps the pair with its safety type.
+            var connector = ((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, devices[2]).Object).Connectors.Cast<IConnector>().Single(c => c.ConnectorId == 2);
+            Assert.Equal(new[] { "16#6200sub00 16#6201sub00 16 SAFEUINT" }, PELTELOR.ElreVia.DeviceEditorCANbus.Safety.SRDO.LoadSRDOFromConfig(connector, 0x1301).MappingList
+                .Select(mapping => mapping.PlainObject.DisplayString + " " + mapping.InverseObject.DisplayString + " " + mapping.PlainObject.uiLength + " " + mapping.Datatype).ToArray());
+        }, new[] { -1, 0, 1 });
+    }
+
+    [Fact]
     public void DtmPage_TheAdditionalControlWritesTheCanSettingsOfADtmDeviceIntoItsConnector()
     {
         var flags = new[] { "FLAG_DCF_Write", "FLAG_CreateAllSDOs", "FLAG_Optional", "FLAG_NotInitialize", "FLAG_ResetNode" };
