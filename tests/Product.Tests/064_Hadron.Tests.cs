@@ -905,7 +905,8 @@ namespace Product.Tests
 			});
 		}
 
-		// As at the program's start, the event manager forwards the host's compile events to the plug-ins; the handlers are restored after.
+		// The event manager forwards the host's compile events to the plug-ins, as at the program's start; the forwarding it adds to the host's
+		// language model and projects while the test runs is taken off after.
 		private static void WithCompileEventsForwarded(Action test)
 		{
 			object languageModel = ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>(), projects = ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
