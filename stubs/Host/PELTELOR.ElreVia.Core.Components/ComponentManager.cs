@@ -298,8 +298,9 @@ namespace PELTELOR.ElreVia.Core.Components
 			{
 				if (!_sharedInstances.TryGetValue(impl, out instance))
 				{
+					bool bSystem = _systemTypes.Contains(impl);
 					List<EventHandler> outerHandlers = _lateHandlers;
-					if (_systemTypes.Contains(impl) && !_bCreatingSystemInstances)
+					if (bSystem && !_bCreatingSystemInstances)
 						_lateHandlers = handlers = new List<EventHandler>();
 					try
 					{
@@ -310,7 +311,7 @@ namespace PELTELOR.ElreVia.Core.Components
 						_lateHandlers = outerHandlers;
 					}
 					_sharedInstances[impl] = instance;
-					if (_systemTypes.Contains(impl))
+					if (bSystem)
 					{
 						SystemInstanceCreated?.Invoke(instance, EventArgs.Empty);
 						bInitialize = !_bCreatingSystemInstances;

@@ -35,7 +35,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 				node.Type = declared.Type;
 			// A name (or the component of GVL.x) learns the signature that declares it, or that it names, and its variable's id.
 			HostParser.VariableExpression name = (expression as HostParser.CompoAccessExpression)?.Right as HostParser.VariableExpression ?? expression as HostParser.VariableExpression;
-			ISignature signature = name != null ? node.GetSignature(_scope) : null;
+			ISignature signature = name != null ? node.SignatureOf(_scope, declared) : null;
 			if (signature != null)
 			{
 				name.SignatureId = signature.Id;

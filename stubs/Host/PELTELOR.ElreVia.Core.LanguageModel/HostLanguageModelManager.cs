@@ -345,7 +345,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 							name = component;
 					}
 					IVariable referenced = name.GetVariable(scope);
-					ISignature named = name.GetSignature(scope);
+					ISignature named = name.SignatureOf(scope, referenced);
 					if (referenced is HostVariable hostVariable && named != null)
 					{
 						if (!hostVariable.CrossReferences.Any(c => c.CodeId == signature.Id))

@@ -271,9 +271,13 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			/// <summary>
 			/// The signature that declares the variable the expression names, else the signature that a name names; null for any other expression.
 			/// </summary>
-			public ISignature GetSignature(IScope scope)
+			public ISignature GetSignature(IScope scope) => SignatureOf(scope, Declared(scope));
+
+			/// <summary>
+			/// GetSignature for the variable that Declared gave the expression in the scope (null for none).
+			/// </summary>
+			internal ISignature SignatureOf(IScope scope, IVariable variable)
 			{
-				IVariable variable = Declared(scope);
 				string stText = ToString();
 				int nDot = stText.LastIndexOf('.');
 				if (variable == null)

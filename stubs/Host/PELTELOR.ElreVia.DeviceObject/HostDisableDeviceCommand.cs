@@ -43,7 +43,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 		{
 			IHideDeviceDisableFactory best = ComponentManager.Singleton.FindImplementations(typeof(IHideDeviceDisableFactory))
 				.Select(t => (IHideDeviceDisableFactory)ComponentManager.Singleton.Instantiate(t))
-				.Where(f => f.GetMatch(device) > 0).OrderByDescending(f => f.GetMatch(device)).FirstOrDefault();
+				.Select(f => new { Factory = f, Match = f.GetMatch(device) }).Where(f => f.Match > 0).OrderByDescending(f => f.Match).FirstOrDefault()?.Factory;
 			return best != null && best.HideDisableDevice(device);
 		}
 

@@ -1,6 +1,6 @@
 // Stands in for the host framework's devices navigator: a view that shows the primary project's objects as a tree, asking every
 // navigator extension the component manager finds whether a node is shown, and letting them draw it and change its icon. Its type
-// guid is the devices view's (004's DeviceNavigatorFacotoryGuid); the frame stand-in opens it when its window loads.
+// guid is the devices view's (004's DeviceNavigatorFacotoryGuid), by which it is opened as a view; the frame does not open it by itself.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
