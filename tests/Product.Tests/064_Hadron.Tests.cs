@@ -49,11 +49,38 @@ namespace Product.Tests
 		});
 
 		// The host's build command compiles the primary project's active application; the event manager forwards its events.
+		private static void Build() => WithCompileEventsForwarded(() => ((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{A0DA4287-64ED-459e-81F0-98AB3667A58F}")));
+
+		// A build with the messages of earlier builds cleared first.
 		private static void Compile()
 		{
 			CompilationMessageStore.ClearMessages();
-			WithCompileEventsForwarded(() => ((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{A0DA4287-64ED-459e-81F0-98AB3667A58F}")));
+			Build();
 		}
+
+		// 001's compile actions, set up by the test as at the program's start (StartCompileActions); what the test subscribes to the
+		// event manager's compile events and the application's contexts are taken back after.
+		private static void WithCompileActionsTakenBack(Guid application, Action test)
+		{
+			var events = ComponentManager.Singleton.GetSystemInstance<CodeBase.CommonInterfaces.IEventManager>();
+			var fields = new[] { "BeforeCompile", "AfterCompile" }.Select(name => events.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)).ToArray();
+			object[] before = fields.Select(field => field.GetValue(events)).ToArray();
+			try
+			{
+				test();
+			}
+			finally
+			{
+				for (int i = 0; i < fields.Length; i++)
+					fields[i].SetValue(events, before[i]);
+				var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
+				languageModel.PrecompileContexts.Remove(application);
+				languageModel.CompileContexts.Remove(application);
+			}
+		}
+
+		private static void StartCompileActions() =>
+			((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.CreateInstance(new Guid("{216F23EB-6237-45F3-ADC8-5047DB5643DF}"))).OnAllSystemInstancesAvailable();
 
 		private static Guid Add(int handle, Guid parent, IObject obj, string name) => Objects.AddObject(handle, parent, Guid.NewGuid(), obj, name, -1);
 
@@ -365,22 +392,20 @@ namespace Product.Tests
 				Guid other = Add(handle, tasks, new PELTELOR.ElreVia.TaskConfig.HostTaskObject(), "FastTask");
 
 				// The plug-ins' before-compile verifiers run from the compile actions of 001, set up as at the program's start (and taken back after).
-				var events = ComponentManager.Singleton.GetSystemInstance<CodeBase.CommonInterfaces.IEventManager>();
-				var fields = new[] { "BeforeCompile", "AfterCompile" }.Select(name => events.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)).ToArray();
-				object[] before = fields.Select(field => field.GetValue(events)).ToArray();
 				var posted = new System.Collections.Generic.List<Guid>();
 				MessageAddedEventHandler onAdded = (category, message) => posted.Add(message.ProjectHandle == handle && message.Severity == Severity.Error ? message.ObjectGuid : Guid.Empty);
 				IMessageStorage storage = ComponentManager.Singleton.GetSystemInstance<IMessageStorage>();
 				storage.MessageAdded += onAdded;
 				try
 				{
-					((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.CreateInstance(new Guid("{216F23EB-6237-45F3-ADC8-5047DB5643DF}"))).OnAllSystemInstancesAvailable();
-					Compile();
+					WithCompileActionsTakenBack(application, () =>
+					{
+						StartCompileActions();
+						Compile();
+					});
 				}
 				finally
 				{
-					for (int i = 0; i < fields.Length; i++)
-						fields[i].SetValue(events, before[i]);
 					storage.MessageAdded -= onAdded;
 				}
 				Assert.Equal(new[] { other }, posted.Where(guid => guid != Guid.Empty).Distinct());
@@ -482,7 +507,6 @@ namespace Product.Tests
 			return application;
 		}
 
-		private static void Build() => WithCompileEventsForwarded(() => ((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{A0DA4287-64ED-459e-81F0-98AB3667A58F}")));
 
 		// 093's check of the variables that more than one origin writes, after the build lays them out, gets the CPU's event groupings
 		// and routings from 064: a routing writing the variable of a grouping is reported.
@@ -574,33 +598,21 @@ namespace Product.Tests
 				Guid alarmPrg = Add(handle, application, new HostPOUObject(), "AlarmPrg");
 				var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
 					.Create(typeof(Hadron.Bindings.CpuAlarmsBinding));
-				var events = ComponentManager.Singleton.GetSystemInstance<CodeBase.CommonInterfaces.IEventManager>();
-				var fields = new[] { "BeforeCompile", "AfterCompile" }.Select(name => events.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)).ToArray();
-				object[] before = fields.Select(field => field.GetValue(events)).ToArray();
-				Action compile = () => WithCompileEventsForwarded(() => ((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{A0DA4287-64ED-459e-81F0-98AB3667A58F}")));
-				try
+				WithCompileActionsTakenBack(application, () =>
 				{
 					// The alarm is edited as on the alarms page, once a build has given the language model the variables.
-					compile();
+					Build();
 					var alarm = (Hadron.Bindings.CpuAlarmsBinding)adapter.LoadDevices(Objects.GetMetaObjectStub(handle, plc)).Single();
 					(alarm.Input, alarm.AlarmType, alarm.Setpoint, alarm.Alarm) = ("GVL.inp", Hadron.Bindings.AlarmTypeEnum.GreaterThan, "GVL.sp", "GVL.alm");
 					adapter.SaveDevice(alarm);
 					// As at the program's start, the compile actions of 001 are set up (and taken back after).
-					((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.CreateInstance(new Guid("{216F23EB-6237-45F3-ADC8-5047DB5643DF}"))).OnAllSystemInstancesAvailable();
-					compile();
+					StartCompileActions();
+					Build();
 					Assert.Equal("GVL.alm := GVL.inp > GVL.sp;", ((PELTELOR.ElreVia.STObject.ISTImplementationObject)((IPOUObject)Objects.GetObjectToRead(handle, alarmPrg).Object).Implementation).TextDocument.Text.Trim());
 					// The alarms page asks for the message of each property edited: the input is numeric, the alarm a BOOL.
 					(alarm.Input, alarm.Alarm) = ("GVL.alm", "GVL.inp");
 					Assert.Equal(("Alarms input verifier type message.", "Alarms alarm verifier type message."), (adapter.Verifier(alarm, "Input")?.Text, adapter.Verifier(alarm, "Alarm")?.Text));
-				}
-				finally
-				{
-					for (int i = 0; i < fields.Length; i++)
-						fields[i].SetValue(events, before[i]);
-					var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
-					languageModel.PrecompileContexts.Remove(application);
-					languageModel.CompileContexts.Remove(application);
-				}
+				});
 			});
 		}
 
@@ -616,29 +628,18 @@ namespace Product.Tests
 				Guid alarmPrg = Add(handle, application, new HostPOUObject(), "AlarmPrg");
 				var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
 					.Create(typeof(Hadron.Bindings.CpuAlarmsBinding));
-				var events = ComponentManager.Singleton.GetSystemInstance<CodeBase.CommonInterfaces.IEventManager>();
-				var fields = new[] { "BeforeCompile", "AfterCompile" }.Select(name => events.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)).ToArray();
-				object[] before = fields.Select(field => field.GetValue(events)).ToArray();
-				try
+				WithCompileActionsTakenBack(application, () =>
 				{
 					Build();
 					var alarm = (Hadron.Bindings.CpuAlarmsBinding)adapter.LoadDevices(Objects.GetMetaObjectStub(handle, plc)).Single();
 					(alarm.Input, alarm.AlarmType, alarm.Setpoint, alarm.Alarm) = ("GVL.inp", Hadron.Bindings.AlarmTypeEnum.GreaterThan, "GVL.sp", "GVL.alm");
 					adapter.SaveDevice(alarm);
-					((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.CreateInstance(new Guid("{216F23EB-6237-45F3-ADC8-5047DB5643DF}"))).OnAllSystemInstancesAvailable();
+					StartCompileActions();
 					Build();
 					Assert.Equal("FOR I := 1 TO 3 DO\n\tGVL.alm[I] := GVL.inp[I + 1] > GVL.sp;\nEND_FOR;", ((PELTELOR.ElreVia.STObject.ISTImplementationObject)((IPOUObject)Objects.GetObjectToRead(handle, alarmPrg).Object).Implementation).TextDocument.Text.Trim());
 					(alarm.Setpoint, alarm.Alarm) = ("GVL.sps", "GVL.few");
 					Assert.Equal(("Alarms setpoint verifier size message.", "Alarms alarm verifier size message."), (adapter.Verifier(alarm, "Setpoint")?.Text, adapter.Verifier(alarm, "Alarm")?.Text));
-				}
-				finally
-				{
-					for (int i = 0; i < fields.Length; i++)
-						fields[i].SetValue(events, before[i]);
-					var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
-					languageModel.PrecompileContexts.Remove(application);
-					languageModel.CompileContexts.Remove(application);
-				}
+				});
 			});
 		}
 
@@ -654,32 +655,21 @@ namespace Product.Tests
 				Guid engineeringPrg = Add(handle, application, new HostPOUObject(), "EngineeringPrg");
 				var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
 					.Create(typeof(Hadron.Bindings.CpuEngineeringBinding));
-				var events = ComponentManager.Singleton.GetSystemInstance<CodeBase.CommonInterfaces.IEventManager>();
-				var fields = new[] { "BeforeCompile", "AfterCompile" }.Select(name => events.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)).ToArray();
-				object[] before = fields.Select(field => field.GetValue(events)).ToArray();
-				try
+				WithCompileActionsTakenBack(application, () =>
 				{
 					// The scaling is edited as on the engineering page, once a build has given the language model the variables.
 					Build();
 					var scaling = (Hadron.Bindings.CpuEngineeringBinding)adapter.LoadDevices(Objects.GetMetaObjectStub(handle, plc)).First();
 					(scaling.Input, scaling.Engineering, scaling.InputMin, scaling.InputMax, scaling.EngMin, scaling.EngMax) = ("GVL.raw", "GVL.eng", 200, 1000, 0, 100);
 					adapter.SaveDevice(scaling);
-					((ISystemInstanceRequiresInitialization)ComponentManager.Singleton.CreateInstance(new Guid("{216F23EB-6237-45F3-ADC8-5047DB5643DF}"))).OnAllSystemInstancesAvailable();
+					StartCompileActions();
 					Build();
 					// The declaration follows the OEM's comment line.
 					var pou = (HostPOUObject)Objects.GetObjectToRead(handle, engineeringPrg).Object;
 					Assert.Equal("PROGRAM EngineeringPrg\nVAR\n\tLINE0_MF : REAL := (REAL#100 - REAL#0) / REAL#800;\n\tLINE0_AF : REAL := - (REAL#200 * (REAL#100 - REAL#0)) / REAL#800 + REAL#0;\nEND_VAR",
 						pou.DeclarationText.Substring(pou.DeclarationText.IndexOf("PROGRAM")));
 					Assert.Equal("GVL.eng := GVL.raw * LINE0_MF + LINE0_AF;", ((PELTELOR.ElreVia.STObject.ISTImplementationObject)pou.Implementation).TextDocument.Text.Trim());
-				}
-				finally
-				{
-					for (int i = 0; i < fields.Length; i++)
-						fields[i].SetValue(events, before[i]);
-					var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
-					languageModel.PrecompileContexts.Remove(application);
-					languageModel.CompileContexts.Remove(application);
-				}
+				});
 			});
 		}
 
@@ -1017,8 +1007,7 @@ namespace Product.Tests
 					"</HostParameterSet></Connector></Device></DeviceDescription>");
 				HostDeviceXml.Expand(cpu.Description);
 				Add(handle, plc, cpu, "HX3040");
-				CompilationMessageStore.ClearMessages();
-				WithCompileEventsForwarded(() => ((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{A0DA4287-64ED-459e-81F0-98AB3667A58F}")));
+				Compile();
 				Assert.Equal(new[] { "Event rounting cross setting verifier error message same variable name." },
 					CompilationMessageStore.GetMessages().Where(m => m.ProjectHandle == handle).Select(m => m.Text));
 			});
@@ -1065,8 +1054,7 @@ namespace Product.Tests
 					Guid hx1100 = Add(handle, plc, module, "HX1100");
 					// As at the program's start, the verifier is created and subscribes at once (its handlers are removed after).
 					ComponentManager.Singleton.GetSystemInstance<Hadron.DoublePointVerifier>();
-					CompilationMessageStore.ClearMessages();
-					WithCompileEventsForwarded(() => ((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{A0DA4287-64ED-459e-81F0-98AB3667A58F}")));
+					Compile();
 					Assert.Equal(new[] { (hx1100, "Double point verifier element off.") },
 						CompilationMessageStore.GetMessages().Where(m => m.ProjectHandle == handle && m.Text.StartsWith("Double point")).Select(m => (m.ObjectGuid, m.Text)));
 					IParameterSet slots = CodeBase.Extensions.ConnectorCollectionExtension.GetConnector(((IDeviceObject)Objects.GetObjectToRead(handle, hx1100).Object).Connectors, "Nexto.WHSB", ConnectorRole.Child).HostParameterSet;
