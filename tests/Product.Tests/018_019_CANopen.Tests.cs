@@ -57,6 +57,18 @@ public class CANopenTests
         }
     }
 
+    // Shows the frame's pages in a window and reloads them, as the host shows an opened editor.
+    private static void Shown(HostDeviceEditorFrame frame, Action test)
+    {
+        using (var form = new Form())
+        {
+            form.Controls.Add(frame.Control);
+            form.Show();
+            frame.Reload();
+            test();
+        }
+    }
+
     private static HostDeviceEditorFrame Open(int handle, Guid device) =>
         (HostDeviceEditorFrame)new PELTELOR.ElreVia.Core.Views.HostFrame().OpenEditorView(Get<IObjectManager>().GetMetaObjectStub(handle, device), Guid.Empty, null);
 
@@ -128,11 +140,8 @@ public class CANopenTests
         {
             var frame = Open(handle, devices[0]);
             var okEnabled = new System.Collections.Generic.List<bool>();
-            using (var form = new Form())
+            Shown(frame, () =>
             {
-                form.Controls.Add(frame.Control);
-                form.Show();
-                frame.Reload();
                 // The page's button opens the range list, whose add button opens the add dialog; it proposes the first free input index from 16#3800 on.
                 using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.FormEditIORange>(list =>
                 {
@@ -158,7 +167,7 @@ public class CANopenTests
                         Press(list, "_btAddArea");
                 }))
                     Press(frame.Pages[0].Control, "_btEditIO");
-            }
+            });
             Assert.Equal(new[] { false, false, true }, okEnabled);
 
             var reopened = Open(handle, devices[0]);
@@ -176,18 +185,15 @@ public class CANopenTests
         WithDevices(new[] { Device(17, "Local Device", Connector(17, "child", ConfigVersion353)).Replace("<Types namespace='localTypes'/>", types) }, (handle, devices) =>
         {
             var frame = Open(handle, devices[0]);
-            using (var form = new Form())
+            Shown(frame, () =>
             {
-                form.Controls.Add(frame.Control);
-                form.Show();
-                frame.Reload();
                 var slave = frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter;
                 slave.OD.AddSimpleObject("Taken", 0x5800, ObjectTypes.VAR, DataTypes.UNSIGNED8, AccessTypes.ACCESS_RO, ObjectOwner.User);
                 // The add dialog proposes the first readable index the dictionary leaves free (from 16#5800 on); both dialogs are confirmed.
                 using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.FormAddSDORange>(dialog => { }))
                 using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.FormEditSDORange>(dialog => ((Button)dialog.Controls.Find("_btAddArea", true).Single()).PerformClick()))
                     Press(frame.Pages[0].Control, "_btEditSDOParam");
-            }
+            });
             var reopened = Open(handle, devices[0]);
             PageNames(reopened);
             var range = reopened.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter.SdoRangeMgr.SDORanges.Single();
@@ -344,11 +350,8 @@ public class CANopenTests
         {
             Assert.True(config.SetNodeID(devices[4], 2));
             var frame = Open(handle, devices[2]);
-            using (var form = new Form())
+            Shown(frame, () =>
             {
-                form.Controls.Add(frame.Control);
-                form.Show();
-                frame.Reload();
                 var states = new System.Collections.Generic.List<string>();
                 string[] conflicts = null, after = null;
                 using (Answer<PELTELOR.ElreVia.DeviceEditorCANbus.Controls.CheckAndFix>(check =>
@@ -373,7 +376,7 @@ public class CANopenTests
                 Assert.Empty(after);
                 Assert.Equal(new[] { "Errors", "No error" }, states);
                 Assert.Equal(4u, config.ReadNodeID((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, devices[4]).Object));
-            }
+            });
         }, new[] { -1, 0, 1, 2, 2 });
     }
 
@@ -594,18 +597,15 @@ public class CANopenTests
             pdos.SavePDOs(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO, new[] { pdos.CreatePDO(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO, 0) });
             Get<IObjectManager>().SetObject(meta, true);
             var frame = Open(handle, devices[2]);
-            using (var form = new Form())
+            Shown(frame, () =>
             {
-                form.Controls.Add(frame.Control);
-                form.Show();
-                frame.Reload();
                 Func<string[]> rows = () => frame.Pages[1].Control.Controls.Find("_PDOView", true).OfType<ListView>().SelectMany(view => view.Items.Cast<ListViewItem>())
                     .Select(row => row.Text).ToArray();
                 // The page loads the device's PDOs only when the frame shows its tab.
                 Assert.Empty(rows());
                 ((TabControl)frame.Control).SelectedIndex = 1;
                 Assert.Equal(new[] { "16#1800: TPDO1" }, rows());
-            }
+            });
         }, new[] { -1, 0, 1 });
     }
 
@@ -634,11 +634,8 @@ public class CANopenTests
             pdos.SavePDOs(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO, new[] { pdos.CreatePDO(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO, 0) });
             Get<IObjectManager>().SetObject(meta, true);
             var frame = Open(handle, devices[2]);
-            using (var form = new Form())
+            Shown(frame, () =>
             {
-                form.Controls.Add(frame.Control);
-                form.Show();
-                frame.Reload();
                 ((TabControl)frame.Control).SelectedIndex = 1;
                 var rows = frame.Pages[1].Control.Controls.Find("_PDOView", true).OfType<ListView>().Single(view => view.Items.Count > 0);
                 rows.Items[0].Selected = true;
@@ -658,7 +655,7 @@ public class CANopenTests
                     Click(rows.Parent, "_toolStrip", "_btEdit");
                 Assert.Equal(new[] { false, true }, offered);
                 frame.Save(true);
-            }
+            });
             var pdo = config.CreatePDOManager(Get<IObjectManager>().GetObjectToRead(handle, devices[2])).LoadPDOs(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO).Single();
             Assert.Equal(new object[] { (ushort)254, 20u, 100u, 0x282u, "$NODEID+16#280" },
                 new object[] { pdo.TransmissionType, pdo.InhibitTime, pdo.EventTime, pdo.COBID.CANID, pdo.COBID.COBIDFormula });
@@ -678,11 +675,8 @@ public class CANopenTests
             WithPdoTypes(WithEds(Device(18, "Remote", Connector(18, "child", NodeId(2) + Param(4, "USINT", "1", "NrOfRxPDO"))), eds)) }, (handle, devices) =>
         {
             var frame = Open(handle, devices[2]);
-            using (var form = new Form())
+            Shown(frame, () =>
             {
-                form.Controls.Add(frame.Control);
-                form.Show();
-                frame.Reload();
                 ((TabControl)frame.Control).SelectedIndex = 1;
                 var rpdos = frame.Pages[1].Control.Controls.Find("PDOEditorControl", true).OfType<PELTELOR.ElreVia.DeviceEditorCANbus.Controls.PDOEditorControl>()
                     .Single(editor => editor.PDOType == PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RPDO);
@@ -703,7 +697,7 @@ public class CANopenTests
                     Click(rpdos, "_toolStrip", "_btAddPDO");
                 Assert.Equal(new[] { true, false, true }, offered);
                 frame.Save(true);
-            }
+            });
             // The added PDO takes its COB-ID from the EDS formula with the device's node.
             var pdo = PELTELOR.ElreVia.DeviceEditorCANbus.CANConfigurationManager.Instance.CreatePDOManager(Get<IObjectManager>().GetObjectToRead(handle, devices[2]))
                 .LoadPDOs(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.TxPDO).Single();
@@ -722,11 +716,8 @@ public class CANopenTests
                 Struct("Struct_SDOParameters", "Index:UINT Subindex:USINT Value:UDINT Size:UINT AbortIfError:BOOL JumpToLine:BOOL Line:UINT") + "</Types>") }, (handle, devices) =>
         {
             var frame = Open(handle, devices[2]);
-            using (var form = new Form())
+            Shown(frame, () =>
             {
-                form.Controls.Add(frame.Control);
-                form.Show();
-                frame.Reload();
                 ((TabControl)frame.Control).SelectedIndex = 2;
                 var page = frame.Pages[2].Control;
                 var seen = new System.Collections.Generic.List<string>();
@@ -753,7 +744,7 @@ public class CANopenTests
                     Click(page, "_toolStrip", "_btEdit");
                 Assert.Equal(new[] { "Mode False", "Mode True", "16#2A" }, seen);
                 frame.Save(true);
-            }
+            });
             var sdo = PELTELOR.ElreVia.DeviceEditorCANbus.CANConfigurationManager.Instance.CreateSDOManager(Get<IObjectManager>().GetObjectToRead(handle, devices[2]))
                 .LoadSDOs().Single(read => read.Index == 0x2000);
             Assert.Equal(new object[] { (ushort)0, "Mode", "7" }, new object[] { sdo.SubIndex, sdo.Name, sdo.Value });
@@ -805,11 +796,8 @@ public class CANopenTests
         WithDevices(new[] { Device(17, "Local Device", Connector(17, "child", ConfigVersion353)) }, (handle, devices) =>
         {
             var frame = Open(handle, devices[0]);
-            using (var form = new Form())
+            Shown(frame, () =>
             {
-                form.Controls.Add(frame.Control);
-                form.Show();
-                frame.Reload();
                 var od = frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter.OD;
                 var speed = od.AddSimpleObject("Speed", 0x2000, ObjectTypes.VAR, DataTypes.UNSIGNED16, AccessTypes.ACCESS_RW, ObjectOwner.User);
                 // The page fills its lists when the frame shows its tab.
@@ -824,7 +812,7 @@ public class CANopenTests
                     Click(tpdos, "_toolStrip", "_btAddMapping");
                 Assert.Equal(new[] { "16#1801: Transmit PDO Communication Parameter", "Speed" }, rows.Items.Cast<ListViewItem>().Select(row => row.Text).ToArray());
                 Assert.Equal(new[] { "0x01", "0x20000010" }, new[] { od.GetObject(0x1A01, 0), od.GetObject(0x1A01, 1) }.Select(obj => ((ISimpleObject)obj).DefaultValue).ToArray());
-            }
+            });
         });
     }
 
@@ -834,11 +822,8 @@ public class CANopenTests
         WithDevices(new[] { Device(17, "Local Device", Connector(17, "child", ConfigVersion353)) }, (handle, devices) =>
         {
             var frame = Open(handle, devices[0]);
-            using (var form = new Form())
+            Shown(frame, () =>
             {
-                form.Controls.Add(frame.Control);
-                form.Show();
-                frame.Reload();
                 var od = frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter.OD;
                 ((TabControl)frame.Control).SelectedIndex = 2;
                 var tpdos = frame.Pages[2].Control.Controls.Find("_TPDOEditor", true).Single();
@@ -863,7 +848,7 @@ public class CANopenTests
                     Click(tpdos, "_toolStrip", "_btEdit");
                 Assert.Equal(new[] { false, true }, offered);
                 Assert.Equal(new[] { "$NODEID+0x300", "0xFE", "0x64" }, new byte[] { 1, 2, 5 }.Select(sub => ((ISimpleObject)od.GetObject(0x1801, sub)).DefaultValue).ToArray());
-            }
+            });
         });
     }
 
@@ -873,11 +858,8 @@ public class CANopenTests
         WithDevices(new[] { Device(17, "Local Device", Connector(17, "child", ConfigVersion353)) }, (handle, devices) =>
         {
             var frame = Open(handle, devices[0]);
-            using (var form = new Form())
+            Shown(frame, () =>
             {
-                form.Controls.Add(frame.Control);
-                form.Show();
-                frame.Reload();
                 var od = frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter.OD;
                 ((TabControl)frame.Control).SelectedIndex = 1;
                 var view = (PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.ODView)frame.Pages[1].Control.Controls.Find("_ODView", true).Single();
@@ -901,7 +883,7 @@ public class CANopenTests
                     Click(view, "toolStrip1", "_btClone");
                 Assert.Equal("Object replacing question", question);
                 Assert.Equal(ObjectOwner.EDS, od.GetObject(0x2001).Owner);
-            }
+            });
         });
     }
 
@@ -911,11 +893,8 @@ public class CANopenTests
         WithDevices(new[] { Device(17, "Local Device", Connector(17, "child", ConfigVersion353)) }, (handle, devices) =>
         {
             var frame = Open(handle, devices[0]);
-            using (var form = new Form())
+            Shown(frame, () =>
             {
-                form.Controls.Add(frame.Control);
-                form.Show();
-                frame.Reload();
                 var od = frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter.OD;
                 var limits = od.AddStructuredObject("Limits", 0x2100, ObjectTypes.RECORD, ObjectOwner.User);
                 limits.SubObjectList.AddSubObject(0, "Count", ObjectTypes.VAR, DataTypes.UNSIGNED8, AccessTypes.ACCESS_RO).DefaultValue = "0x1";
@@ -934,7 +913,7 @@ public class CANopenTests
                 Assert.Equal(2, offered);
                 Assert.Equal(new[] { 0, 1, 2, 3 }, limits.SubObjectList.Cast<IODObject>().Select(sub => sub.SubIndex).ToArray());
                 Assert.Equal("0x3", ((ISimpleObject)od.GetObject(0x2100, 0)).DefaultValue);
-            }
+            });
         });
     }
 
@@ -950,11 +929,8 @@ public class CANopenTests
             var frame = (HostDeviceEditorFrame)engine.Frame.OpenEditorView(Get<IObjectManager>().GetMetaObjectStub(handle, devices[0]), Guid.Empty, null);
             try
             {
-                using (var form = new Form())
+                Shown(frame, () =>
                 {
-                    form.Controls.Add(frame.Control);
-                    form.Show();
-                    frame.Reload();
                     var od = frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter.OD;
                     od.AddSimpleObject("Device Type", 0x1000, ObjectTypes.VAR, DataTypes.UNSIGNED32, AccessTypes.ACCESS_RO, ObjectOwner.EDS).DefaultValue = "0x191";
                     od.AddSimpleObject("Error Register", 0x1001, ObjectTypes.VAR, DataTypes.UNSIGNED8, AccessTypes.ACCESS_RO, ObjectOwner.EDS).DefaultValue = "0x0";
@@ -968,7 +944,7 @@ public class CANopenTests
                     var messages = storage.GetMessages(storage.Categories.Single(category => category.Text == "EDS Check"));
                     Assert.Equal(new[] { "[1018] Mandatory object is missing", "[2000] DefaultValue 0x200 is outside LowLimit 0x0 and HighLimit 0x100" }, messages.Select(message => message.Text).ToArray());
                     Assert.Equal(new long[] { 0x1018FFF, 0x2000FFF }, messages.Select(message => message.Position).ToArray());
-                }
+                });
             }
             finally
             {
@@ -1214,11 +1190,8 @@ public class CANopenTests
         WithDevices(new[] { Device(26, "Safety Device", Connector(17, "child", NodeId(5)) + Connector(26, "child", "", 2)) }, (handle, devices) =>
         {
             var frame = Open(handle, devices[0]);
-            using (var form = new Form())
+            Shown(frame, () =>
             {
-                form.Controls.Add(frame.Control);
-                form.Show();
-                frame.Reload();
                 var slave = (PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.SafetyCANSlaveParameter)frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter;
                 slave.SafetyIoRangeMgr.IoRanges.Add(new PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.IoRanges.SafetyIoRange("Valves", "BYTE")
                     { nCount = 2, IOType = PELTELOR.ElreVia.DeviceEditorCANbusDevice.IoRanges.IoRangeType.Input, uiIndex = 0x6000, uiInverseIndex = 0x6001 });
@@ -1245,7 +1218,7 @@ public class CANopenTests
                     Click(frame.Pages[1].Control.Controls.Find("_RSRDOEditor", true).Single(), "_toolStrip", "_btAddSRDO");
                 Assert.Equal(new object[] { 63, "16#1302: SRDO communication parameter" }, new object[] { offered.Length, offered[0] });
                 Assert.Equal(new[] { "0x02", "0x32" }, new[] { value(0x1302, 1), value(0x1302, 2) });
-            }
+            });
         });
     }
 
@@ -1660,11 +1633,8 @@ public class CANopenTests
                 Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))) }, (handle, devices) =>
             {
                 var frame = Open(handle, devices[0]);
-                using (var form = new Form())
+                Shown(frame, () =>
                 {
-                    form.Controls.Add(frame.Control);
-                    form.Show();
-                    frame.Reload();
                     var od = frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter.OD;
                     var identity = od.AddStructuredObject("Identity", 0x1018, ObjectTypes.RECORD, ObjectOwner.EDS);
                     for (uint sub = 0; sub <= 3; sub++)
@@ -1690,7 +1660,7 @@ public class CANopenTests
                         Press(page, "_btInstallToRepo");
                     Assert.Equal(new[] { "Revision=16#00000001 > Revision=16#00000002" }, listed);
                     Assert.Equal("Revision=16#00000002", ((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, remote).Object).DeviceIdentification.Version);
-                }
+                });
             }, new[] { -1, -1, 1 });
         }
         finally
@@ -1792,11 +1762,8 @@ public class CANopenTests
                 "<Element name='HeartbeatConsumingNodeID'>3</Element><Element name='HeartbeatTime'>400</Element></Default>"))).Replace("<Types namespace='localTypes'/>", types) }, (handle, devices) =>
         {
             var frame = Open(handle, devices[2]);
-            using (var form = new Form())
+            Shown(frame, () =>
             {
-                form.Controls.Add(frame.Control);
-                form.Show();
-                frame.Reload();
                 string[] enabled = null;
                 using (Answer<PELTELOR.ElreVia.DeviceEditorCANbus.HeartbeatPropertiesForm>(dialog =>
                 {
@@ -1813,7 +1780,7 @@ public class CANopenTests
                     Press(frame.Pages[0].Control, "_btHeartbeatProperties");
                 Assert.Equal(new[] { "1", "300" }, enabled);
                 frame.Save(true);
-            }
+            });
             var parameters = ((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, devices[2]).Object).Connectors.Cast<IConnector>().Single().HostParameterSet;
             Assert.Equal(new[] { "1 500", "3 400" }, new[] { 0x11016010, 0x11016020 }.Select(id => parameters.GetParameter(id).SubElements["HeartbeatConsumingNodeID"].Value + " " +
                 parameters.GetParameter(id).SubElements["HeartbeatTime"].Value).ToArray());
@@ -1836,11 +1803,8 @@ public class CANopenTests
                 "Nodeguarding_Supported:BOOL EMCY_Supported:BOOL HeartbeatProducing_Supported:BOOL HeartbeatConsuming_Supported:BOOL MultipleSDOChannelsSupported:BOOL") + "</Types>") }, (handle, devices) =>
         {
             var frame = Open(handle, devices[2]);
-            using (var form = new Form())
+            Shown(frame, () =>
             {
-                form.Controls.Add(frame.Control);
-                form.Show();
-                frame.Reload();
                 var seen = new System.Collections.Generic.List<string>();
                 using (Answer<PELTELOR.ElreVia.DeviceEditorCANbus.SDOChannelForm>(dialog =>
                 {
@@ -1861,7 +1825,7 @@ public class CANopenTests
                     Press(frame.Pages[0].Control, "_btSDOChannelProperties");
                 Assert.Equal(new[] { "2 3 16#603", "Error sdochannel double id", "Configuration ok" }, seen);
                 frame.Save(true);
-            }
+            });
             var parameters = ((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, devices[2]).Object).Connectors.Cast<IConnector>().Single().HostParameterSet;
             // One table slot, for channel 2, holding node 5 as the build check reads it.
             Assert.Equal("1", parameters.GetParameter(0x01200000).Value);
