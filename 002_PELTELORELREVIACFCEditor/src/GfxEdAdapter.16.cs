@@ -773,7 +773,9 @@ namespace PELTELOR.ElreVia.CFCEditor
             {
                 Debug.Assert(network != null);
                 LDictionary<long, bool[]> itemIdsToFeedbacks = new LDictionary<long, bool[]>();
-                foreach (ICFCItem item in network)
+                // The first element of a loop that FindFeedbacks visits gets the loop's input marked
+                // as feedback and runs first in it, so marked feedback starts are visited first.
+                foreach (ICFCItem item in network.OrderBy(item => !(item is ICFCElement7 && ((ICFCElement7)item).IsFeedbackStart)))
                 {
                     FindFeedbacks(item, itemIdsToFeedbacks, inputPinIdsToOutputPinIds, implObjForFindingFeedback);
                 }

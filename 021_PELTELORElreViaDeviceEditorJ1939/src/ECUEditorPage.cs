@@ -6,6 +6,7 @@ using PELTELOR.ElreVia.DeviceObject;
 using System;
 using System.Globalization;
 using System.Windows.Forms;
+using PELTELOR.ElreVia.DeviceEditorCANbusDevice.EditorPages;
 
 namespace PELTELOR.ElreVia.DeviceEditorJ1939
 {

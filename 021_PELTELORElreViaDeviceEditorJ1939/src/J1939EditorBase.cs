@@ -9,6 +9,7 @@ using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Utilities;
+using PELTELOR.ElreVia.DeviceEditorCANbusDevice.EditorPages;
 
 namespace PELTELOR.ElreVia.DeviceEditorJ1939
 {

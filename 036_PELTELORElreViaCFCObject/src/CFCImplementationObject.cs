@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Text;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.ImplementationObject;
@@ -166,16 +167,91 @@ namespace PELTELOR.ElreVia.CFCObject
 		}
 
 		/// <summary>
-		/// The language model of CFC bodies is made by the host's compiler, which the stand-in lacks: no snippets.
+		/// The body declares no variables of its own: values pass from box to box within the statements.
 		/// </summary>
 		public string GetDeclarationSnippet()
 		{
 			return string.Empty;
 		}
 
+		/// <summary>
+		/// The ST of the body in its plainest form, in the order the elements run: a box with an instance (or a program's box) is
+		/// called with its wired inputs (inst(IN1 := x);), a box of an operator or function whose value is wired to nothing is called
+		/// with its wired inputs in order (ADD(x, 1);), and an output with a value wired to it is assigned that value (y := ADD(x, 1);).
+		/// A value wired to an input is the variable or value of an input element, an output of an instance (inst.Q), the call of an
+		/// operator or function box, or the value wired to the source mark of a sink connection mark.
+		/// </summary>
 		public string GetImplementationSnippet()
 		{
-			return string.Empty;
+			Dictionary<long, ICFCPin> sources = new Dictionary<long, ICFCPin>();
+			foreach (ICFCConnection connection in _items.OfType<ICFCConnection>().Where(c => c.SourcePin != null && c.DestinationPin != null))
+				sources[connection.DestinationPin.Id] = connection.SourcePin;
+			StringBuilder st = new StringBuilder();
+			foreach (ICFCElement element in _items.OfType<ICFCElement>())
+			{
+				if (element is CFCOutputElement && Value(sources, (ICFCPin)element.Inputs[0], new HashSet<long>()).Length > 0)
+					st.AppendFormat("{0} := {1};\r\n", Text(element, 0), Value(sources, (ICFCPin)element.Inputs[0], new HashSet<long>()));
+				else if (element is CFCBoxElement && Instance(element) != null)
+					st.AppendFormat("{0}({1});\r\n", Instance(element), string.Join(", ", element.Inputs.OfType<ICFCPin>()
+						.Select(pin => new { Name = Text(element, element.Inputs.IndexOf(pin)), Value = Value(sources, pin, new HashSet<long>()) })
+						.Where(input => input.Value.Length > 0).Select(input => input.Name + " := " + input.Value)));
+				else if (element is CFCBoxElement && !element.Outputs.OfType<ICFCPin>().Any(pin => sources.ContainsValue(pin)))
+					st.AppendFormat("{0};\r\n", Call(sources, element, new HashSet<long>()));
+			}
+			return st.ToString();
+		}
+
+		private static string Text(ICFCElement element, int nIndex)
+		{
+			ICFCText text = nIndex >= 0 && nIndex < element.Texts.Count ? element.Texts[nIndex] as ICFCText : null;
+			return text != null && text.Text != null ? text.Text.Trim() : string.Empty;
+		}
+
+		/// <summary>
+		/// The instance a box calls: its instance text, or its type for a program; null for an operator or function.
+		/// </summary>
+		private static string Instance(ICFCElement box)
+		{
+			if (box.KindOfCall == KindOfCall.Prg)
+				return Text(box, box.Inputs.Count + box.Outputs.Count);
+			string stInstance = Text(box, box.Inputs.Count + box.Outputs.Count + 1);
+			return stInstance.Length > 0 && stInstance != "???" ? stInstance : null;
+		}
+
+		private string Call(Dictionary<long, ICFCPin> sources, ICFCElement box, HashSet<long> path)
+		{
+			path.Add(box.Id);
+			string stCall = Text(box, box.Inputs.Count + box.Outputs.Count) + "(" + string.Join(", ", box.Inputs.OfType<ICFCPin>().Select(pin => Value(sources, pin, path)).Where(stValue => stValue.Length > 0)) + ")";
+			path.Remove(box.Id);
+			return stCall;
+		}
+
+		/// <summary>
+		/// The value wired to the input; empty for none, and for a box that the path to the input passes already (a loop).
+		/// </summary>
+		private string Value(Dictionary<long, ICFCPin> sources, ICFCPin input, HashSet<long> path)
+		{
+			ICFCPin source;
+			ICFCElement element = sources.TryGetValue(input.Id, out source) && source.OwningList != null ? source.OwningList.Owner as ICFCElement : null;
+			string stValue = string.Empty;
+			if (element is CFCInputElement)
+				stValue = Text(element, 0);
+			else if (element is CFCBoxElement && Instance(element) != null)
+				stValue = Instance(element) + "." + Text(element, element.Inputs.Count + element.Outputs.IndexOf(source));
+			else if (element is CFCBoxElement && !path.Contains(element.Id))
+				stValue = Call(sources, element, path);
+			else if (element is CFCSinkConnectionMark)
+			{
+				ICFCElement mark = _items.OfType<CFCSourceConnectionMark>().FirstOrDefault(m => Text(m, 0) == Text(element, 0));
+				if (mark != null && path.Add(mark.Id))
+				{
+					stValue = Value(sources, (ICFCPin)mark.Inputs[0], path);
+					path.Remove(mark.Id);
+				}
+			}
+			if (stValue.Length > 0 && source.Negated)
+				stValue = "NOT (" + stValue + ")";
+			return stValue.Length > 0 && input.Negated ? "NOT (" + stValue + ")" : stValue;
 		}
 
 		public bool AutoSizeCanvas

@@ -8,7 +8,7 @@ namespace PELTELOR.ElreVia.CFCObject
 	/// The language "Continuous Function Chart (CFC)" for new POUs, actions, methods and transitions:
 	/// it makes an empty CFC body.
 	/// </summary>
-	[TypeGuid("{8C4F2A7D-1E9B-4D36-A5C0-7B3E9D1F6A82}")]
+	[TypeGuid("{a4e3bc72-255d-4cf1-93a5-3d12da67b2e1}")]
 	public class CFCImplementationObjectFactory : IImplementationObjectFactory
 	{
 		public string Name

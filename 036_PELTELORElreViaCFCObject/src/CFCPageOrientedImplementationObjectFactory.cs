@@ -8,7 +8,7 @@ namespace PELTELOR.ElreVia.CFCObject
 	/// The language "Continuous Function Chart (CFC) - page-oriented": it makes an empty CFC body
 	/// drawn on pages.
 	/// </summary>
-	[TypeGuid("{D6B1E84A-3C7F-4A25-9E0D-5F2C8B1A7E63}")]
+	[TypeGuid("{13c55f2e-a820-4b3a-8a86-f42bd395d87f}")]
 	public class CFCPageOrientedImplementationObjectFactory : IImplementationObjectFactory
 	{
 		public string Name

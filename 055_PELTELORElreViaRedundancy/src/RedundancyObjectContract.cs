@@ -159,10 +159,10 @@ namespace PELTELOR.ElreVia.Redundancy
     }
 
     /// <summary>
-    /// A page that a redundancy editor shows.
+    /// A page that a redundancy editor shows; the editor reads its identifier and online mode.
     /// </summary>
     [ReleasedInterface]
-    public interface IRedundancyEditorPage : IEditorPage
+    public interface IRedundancyEditorPage : IEditorPage, IEditorPageAppearance2
     {
     }
 

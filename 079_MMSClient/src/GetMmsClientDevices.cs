@@ -8,7 +8,7 @@ using System.Linq;
 namespace MMS.Client
 {
     /// <summary>
-    /// Finds the MMS client devices sitting under explicit connectors of the given object.
+    /// Finds the MMS client devices sitting under explicit connectors of the controller that the given object belongs to.
     /// </summary>
     [TypeGuid("{B1F3A0D2-8E6C-4F5B-9A7B-3F5D7E8A9B0C}")]
     public class GetMmsClientDevices : IGetMmsClientDevices
@@ -18,7 +18,12 @@ namespace MMS.Client
             // Only connectors passing IsExplicitConnector(60000) are searched, and only children
             // matching IsDevice(43514, "160E 1850") are kept; an object with no such connector
             // yields an empty list.
-            return Devicer.GetExplicitConnectors(referenceStub)
+            IMetaObjectStub plcStub = referenceStub.GetPlcDeviceFrom();
+            if (plcStub == null)
+            {
+                return new List<IMetaObjectStub>();
+            }
+            return Devicer.GetExplicitConnectors(plcStub)
                 .Where(explicitConn => Devicer.IsExplicitConnector(explicitConn, 60000))             
                 .SelectMany(explicitConn => explicitConn.GetChildren<IDeviceObject>(), (explicitConn, child) => new { explicitConn, child})
                 .Where(b => Devicer.IsDevice(b.child, 43514, "160E 1850"))

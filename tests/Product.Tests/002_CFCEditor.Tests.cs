@@ -24,6 +24,7 @@ using PELTELOR.ElreVia.OnlineUI;
 using PELTELOR.ElreVia.POUEditor;
 using PELTELOR.ElreVia.POUObject;
 using PELTELOR.ElreVia.ProjectCompare;
+using PELTELOR.ElreVia.ToolBox;
 using PELTELOR.ElreVia.VarDeclObject;
 using PELTELOR.ElreVia.Utilities;
 using Xunit;
@@ -188,7 +189,7 @@ namespace Product.Tests
 			try
 			{
 				var factory = ComponentManager.Singleton.CreateInstance<IObjectFactory>(new Guid("{39c4ed2b-903c-464c-9041-7df4ecee9609}"));
-				IObject pou = factory.Create("", "{8C4F2A7D-1E9B-4D36-A5C0-7B3E9D1F6A82}", "", "PROGRAM CFC_PRG\nVAR\nEND_VAR", "PROGRAM");
+				IObject pou = factory.Create("", "{a4e3bc72-255d-4cf1-93a5-3d12da67b2e1}", "", "PROGRAM CFC_PRG\nVAR\nEND_VAR", "PROGRAM");
 				Guid guid = objects.AddObject(project.Handle, Guid.Empty, Guid.NewGuid(), pou, "CFC_PRG", -1);
 				if (engine.Frame == null)
 					engine.Frame = new HostFrame();
@@ -231,7 +232,7 @@ namespace Product.Tests
 			try
 			{
 				var factory = ComponentManager.Singleton.CreateInstance<IObjectFactory>(new Guid("{39c4ed2b-903c-464c-9041-7df4ecee9609}"));
-				IObject pou = factory.Create("", "{D6B1E84A-3C7F-4A25-9E0D-5F2C8B1A7E63}", "", "PROGRAM CFC_PAGES\nVAR\nEND_VAR", "PROGRAM");
+				IObject pou = factory.Create("", "{13c55f2e-a820-4b3a-8a86-f42bd395d87f}", "", "PROGRAM CFC_PAGES\nVAR\nEND_VAR", "PROGRAM");
 				IMetaObjectStub stub = objects.GetMetaObjectStub(project.Handle, objects.AddObject(project.Handle, Guid.Empty, Guid.NewGuid(), pou, "CFC_PAGES", -1));
 
 				Assert.True(Factory("{71A7DCFE-D44F-44AF-82AB-495CFA7E3845}").AcceptsObjectType(stub.ObjectType, stub.EmbeddedObjectTypes));
@@ -266,6 +267,28 @@ namespace Product.Tests
 				Assert.Equal(new[] { -1, 3, 4, 5, 6 }, added.Select(body.GetExecutionOrder));
 				Assert.True(added[4].EnEno);
 				Assert.False(boxes[0].EnEno);
+			});
+		}
+
+		// The editor opens the host's toolbox, which offers the editor's items; the composer picked
+		// there and dropped onto the editor is inserted, and the toolbox goes back to the pointer.
+		[Fact]
+		public void ToolBox_OffersTheEditorsItems_AndAComposerDroppedFromItIsInserted()
+		{
+			WithThreeBoxes((cfc, body, boxes) =>
+			{
+				IToolBoxView toolbox = ComponentManager.Singleton.GetSystemInstance<IEngine>().Frame.GetViews().OfType<IToolBoxView>().Last();
+				ListBox list = (ListBox)((IView)toolbox).Control;
+				Assert.Equal(cfc.ToolBoxItems, list.Items.Cast<IToolBoxItem>());
+				toolbox.SelectedItem = cfc.ToolBoxItems.Single(item => item.GetType().Name == "CFCComposerToolBoxItem");
+				Assert.Equal(ItemType.Composer, cfc.SelectedToolBoxItem);
+
+				GfxEdControl control = cfc.GetEdControl();
+				Point point = control.PointToScreen(new Point(300, 300));
+				typeof(Control).GetMethod("OnDragDrop", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { new DragEventArgs(new DataObject(toolbox.SelectedItem), 0, point.X, point.Y, DragDropEffects.Copy, DragDropEffects.Copy) });
+
+				Assert.Single(body.Items.OfType<CFCComposerElement>());
+				Assert.Equal(ItemType.Pointer, cfc.SelectedToolBoxItem);
 			});
 		}
 
@@ -448,6 +471,25 @@ namespace Product.Tests
 			});
 		}
 
+		// "Order by data flow" breaks a loop (0 and 1 feed each other, 0 feeds 2) at the box the
+		// user marked as the start of the feedback.
+		[Fact]
+		public void OrderByDataFlow_BreaksALoopAtTheMarkedFeedbackStart()
+		{
+			WithThreeBoxes((cfc, body, boxes) =>
+			{
+				foreach (int[] wire in new[] { new[] { 0, 1 }, new[] { 1, 0 }, new[] { 0, 2 } })
+				{
+					Select(cfc, boxes[wire[0]].Outputs[0], boxes[wire[1]].Inputs[0]);
+					Run(cfc, "cfc", "connectselectedpins");
+				}
+				Select(cfc, boxes[1]);
+				Run(cfc, "cfc", "set_start_feedback");
+				Run(cfc, "cfc", "order", "dataflow");
+				Assert.Equal(new[] { 1, 0, 2 }, boxes.Select(body.GetExecutionOrder));
+			});
+		}
+
 		// Compare of a CFC program with an older version of it where one box is gone: the host's
 		// compare opens the CFC viewer that the POU factory hands it, which shows the box as
 		// deleted; accepting takes it out of the program.
@@ -538,7 +580,7 @@ namespace Product.Tests
 			try
 			{
 				var factory = ComponentManager.Singleton.CreateInstance<IObjectFactory>(new Guid("{39c4ed2b-903c-464c-9041-7df4ecee9609}"));
-				IObject pou = factory.Create("", "{D6B1E84A-3C7F-4A25-9E0D-5F2C8B1A7E63}", "", "PROGRAM CFC_PAGES\nVAR\nEND_VAR", "PROGRAM");
+				IObject pou = factory.Create("", "{13c55f2e-a820-4b3a-8a86-f42bd395d87f}", "", "PROGRAM CFC_PAGES\nVAR\nEND_VAR", "PROGRAM");
 				Guid guid = objects.AddObject(project.Handle, Guid.Empty, Guid.NewGuid(), pou, "CFC_PAGES", -1);
 				if (engine.Frame == null)
 					engine.Frame = new HostFrame();
@@ -642,7 +684,7 @@ namespace Product.Tests
 				IDeviceIdentification ident = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository>().CreateDeviceIdentification(4096, "PLC-002", "1.0.0.0");
 				Guid app = objects.AddObject(handle, objects.AddObject(handle, Guid.Empty, Guid.NewGuid(), new HostDeviceObject(ident), "PLC", -1), Guid.NewGuid(), new HostApplicationObject(), "App", -1);
 				var factory = ComponentManager.Singleton.CreateInstance<IObjectFactory>(new Guid("{39c4ed2b-903c-464c-9041-7df4ecee9609}"));
-				IObject fb = factory.Create("", "{8C4F2A7D-1E9B-4D36-A5C0-7B3E9D1F6A82}", "", "FUNCTION_BLOCK FB_Pins\nVAR_INPUT\n\tIn1 : INT;\n\tIn2 : BOOL;\nEND_VAR\nVAR_OUTPUT\n\tOut1 : INT;\nEND_VAR\nVAR\n\tn : INT;\nEND_VAR", "FUNCTION_BLOCK");
+				IObject fb = factory.Create("", "{a4e3bc72-255d-4cf1-93a5-3d12da67b2e1}", "", "FUNCTION_BLOCK FB_Pins\nVAR_INPUT\n\tIn1 : INT;\n\tIn2 : BOOL;\nEND_VAR\nVAR_OUTPUT\n\tOut1 : INT;\nEND_VAR\nVAR\n\tn : INT;\nEND_VAR", "FUNCTION_BLOCK");
 				objects.AddObject(handle, app, Guid.NewGuid(), fb, "FB_Pins", -1);
 				try
 				{
@@ -668,6 +710,68 @@ namespace Product.Tests
 					languageModel.CompileContexts.Remove(app);
 				}
 			});
+		}
+
+		// The application's build reads the ST of a CFC program's body as it reads an ST body: the
+		// input x feeds the box of the function Twice, whose value is written to y; x and y are
+		// used by the program, which calls Twice.
+		[Fact]
+		public void Build_RecordsTheVariablesAndCallsOfTheBody()
+		{
+			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+			IObjectManager objects = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			var engine = (HostEngine)ComponentManager.Singleton.GetSystemInstance<IEngine>();
+			var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
+			IProject old = projects.PrimaryProject;
+			IFrame oldFrame = engine.Frame;
+			IProject project = projects.CreateProject(Path.GetTempPath(), "Cfc" + Guid.NewGuid().ToString("N"));
+			projects.PrimaryProject = project;
+			Guid app = Guid.Empty;
+			try
+			{
+				IDeviceIdentification ident = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository>().CreateDeviceIdentification(4096, "PLC-002", "1.0.0.0");
+				app = objects.AddObject(project.Handle, objects.AddObject(project.Handle, Guid.Empty, Guid.NewGuid(), new HostDeviceObject(ident), "PLC", -1), Guid.NewGuid(), new HostApplicationObject(), "App", -1);
+				var factory = ComponentManager.Singleton.CreateInstance<IObjectFactory>(new Guid("{39c4ed2b-903c-464c-9041-7df4ecee9609}"));
+				objects.AddObject(project.Handle, app, Guid.NewGuid(), factory.Create("", "", "", "FUNCTION Twice : INT\nVAR_INPUT\n\ti : INT;\nEND_VAR", "FUNCTION"), "Twice", -1);
+				Guid guid = objects.AddObject(project.Handle, app, Guid.NewGuid(), factory.Create("", "{a4e3bc72-255d-4cf1-93a5-3d12da67b2e1}", "", "PROGRAM CFC_PRG\nVAR\n\tx : INT;\n\ty : INT;\nEND_VAR", "PROGRAM"), "CFC_PRG", -1);
+				engine.Frame = new HostFrame();
+				IEditorView view = engine.Frame.OpenEditorView(objects.GetMetaObjectStub(project.Handle, guid), Guid.Empty, null);
+				var cfc = (CFCEditor)((HostImplementationEditorFrame)view).ImplementationEditor;
+				using (Form form = new Form())
+				{
+					form.Controls.Add(view.Control);
+					form.Show();
+					Application.DoEvents();
+					foreach (string stKind in new[] { "input", "emptybox", "output" })
+						Run(cfc, "cfc", "insert", stKind);
+					var body = (ICFCImplementationObject)((HostPOUObject)objects.GetObjectToRead(project.Handle, guid).Object).Implementation;
+					ICFCElement[] elements = body.Items.OfType<ICFCElement>().ToArray();
+					cfc.GetViewModel().ChangeText(((ICFCItem)elements[0].Texts[0]).Id, "x", true);
+					cfc.GetViewModel().ChangeText(elements[1].Id, false, "Twice", true);
+					cfc.GetViewModel().ChangeText(((ICFCItem)elements[2].Texts[0]).Id, "y", true);
+					for (int i = 0; i < 2; i++)
+					{
+						elements = body.Items.OfType<ICFCElement>().ToArray();
+						Select(cfc, elements[i].Outputs[0], elements[i + 1].Inputs[0]);
+						Run(cfc, "cfc", "connectselectedpins");
+					}
+				}
+				engine.Frame.CloseView(view);
+
+				Assert.True(languageModel.Build(project.Handle, app));
+				ISignature[] signatures = languageModel.GetCompileContext(app).AllSignatures;
+				ISignature program = signatures.Single(s => s.OrgName == "CFC_PRG");
+				Assert.All(program.All, variable => Assert.Contains(program.Id, ((HostVariable)variable).CrossReferences.Select(c => c.CodeId)));
+				Assert.Equal(new[] { program.Id }, ((HostSignature)signatures.Single(s => s.OrgName == "Twice")).CallerIds);
+			}
+			finally
+			{
+				languageModel.PrecompileContexts.Remove(app);
+				languageModel.CompileContexts.Remove(app);
+				engine.Frame = oldFrame;
+				projects.PrimaryProject = old;
+				projects.Remove(project);
+			}
 		}
 
 		// The watch box that the editor's inline monitoring shows for an item.
@@ -702,7 +806,7 @@ namespace Product.Tests
 				Guid plc = objects.AddObject(project.Handle, Guid.Empty, Guid.NewGuid(), new HostDeviceObject(ident), "PLC", -1);
 				Guid app = objects.AddObject(project.Handle, plc, Guid.NewGuid(), new HostApplicationObject(), "App", -1);
 				var factory = ComponentManager.Singleton.CreateInstance<IObjectFactory>(new Guid("{39c4ed2b-903c-464c-9041-7df4ecee9609}"));
-				IObject pou = factory.Create("", "{8C4F2A7D-1E9B-4D36-A5C0-7B3E9D1F6A82}", "", "PROGRAM CFC_PRG\nVAR\nEND_VAR", "PROGRAM");
+				IObject pou = factory.Create("", "{a4e3bc72-255d-4cf1-93a5-3d12da67b2e1}", "", "PROGRAM CFC_PRG\nVAR\nEND_VAR", "PROGRAM");
 				Guid guid = objects.AddObject(project.Handle, app, Guid.NewGuid(), pou, "CFC_PRG", -1);
 				engine.Frame = new HostFrame();
 				IEditorView view = engine.Frame.OpenEditorView(objects.GetMetaObjectStub(project.Handle, guid), Guid.Empty, null);

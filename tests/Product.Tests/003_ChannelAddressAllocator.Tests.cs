@@ -41,7 +41,7 @@ namespace Product.Tests
 
 			var free = helper.FindFreeRanges(registries, Channel("%IB0", 8), Range("%IX0.0", "%IX9.7")).ToList();
 
-			Assert.Equal(new[] { Range("%IX0.0", "%IX1.7"), Range("%IX4.0", "%IX9.6") }, free);
+			Assert.Equal(new[] { Range("%IX0.0", "%IX1.7"), Range("%IX4.0", "%IX9.7") }, free);
 		}
 
 		[Fact]

@@ -176,6 +176,28 @@ namespace Product.Tests
 			Assert.NotNull(new Utility.OEMCustomization(Oem.OemFilePath).ContactSupportUrl);
 		}
 
+		// From the program's start after the README's install step: the shipped OEM settings give the
+		// OEM file's profiles their names and the HX system programs their comments.
+		[Fact]
+		public void Oem_AtTheStartTheInstalledSettingsNameTheProfilesAndCommentTheSystemPrograms()
+		{
+			var script = Path.Combine(Path.GetTempPath(), "t004-oem.py");
+			File.WriteAllText(script, "import clr\nclr.AddReference('Product')\nfrom CodeBase.Customization import Oem\n"
+				+ "print('; '.join(p.LocalizedName for p in Oem.Profiles.GetProfiles()))\nprint(Oem.GetString('AlarmPrgComment'))\n");
+			try
+			{
+				var (exitCode, output, error) = MT9000Process.Run("--noui --runscript \"" + script + "\"");
+
+				Assert.True(exitCode == 0, error);
+				Assert.Contains("Fast; Fast Xtorm; Process", output + error);
+				Assert.Contains("// The alarm program", output + error);
+			}
+			finally
+			{
+				File.Delete(script);
+			}
+		}
+
 		[Fact]
 		public void CompileMessages_AreStoredAndTheMessageServiceReachesTheHost()
 		{

@@ -237,5 +237,59 @@ namespace Product.Tests
 			Assert.Throws<ArgumentException>(() => DescriptionLocalizedAttribute.GetDescription((Mode005)7));
 			Assert.Throws<ArgumentException>(() => DescriptionLocalizedAttribute.GetDescription(7));
 		}
+
+		// A DNP3 outstation, added by the program under a controller, opens with its list pages shown and is saved: the pages' grids,
+		// shown, are saved one after the other, and the mapping list keeps its one entry.
+		[Fact]
+		public void DeviceDataGrid_ShownListIsSavedWithoutTheGridsEmptyNewRow()
+		{
+			var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
+			string stProject = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ScriptEngineTests", "Grid005.project");
+			System.IO.File.Delete(stProject);
+			PELTELOR.ElreVia.ScriptEngine.IScriptScope scope = null;
+			ScriptHost.Run(() =>
+			{
+				using (var executor = (PELTELOR.ElreVia.ScriptEngine.IScriptExecutor4)ScriptHost.Engine.CreateScriptExecutor(null))
+				{
+					executor.LoadDrivers();
+					executor.ProvideObjectForScript("files", new[] {
+						ScriptHost.WriteFile("Dnp.devdesc.xml", BindingDevices.Description(1026, new[] { typeof(Dnp3.Client.Bindings.Dnp3ClientBinding), typeof(Dnp3.Client.Bindings.OutstationBinding), typeof(Dnp3.Client.Bindings.OutstationMappingBinding), typeof(Dnp3.Client.Bindings.OutstationCustomRequestBinding) }, new string[0])),
+						ScriptHost.WriteFile("Plc.devdesc.xml", "<DeviceDescription><Device><DeviceIdentification><Type>4096</Type><Id>1000 0001</Id><Version>1.0</Version></DeviceIdentification><DeviceInfo><Name>Plc</Name></DeviceInfo></Device></DeviceDescription>") });
+					executor.ExecuteSource(
+						"for f in files: device_repository.import_device(f, device_repository.sources[0])\n" +
+						"p = projects.create(r'" + stProject + "', True)\n" +
+						"p.add('Plc', DeviceID(4096, '1000 0001', '1.0'))\n" +
+						"p.find('Plc')[0].add('Client', DeviceID(1026, '1026 8002', '1.0'), None)\n" +
+						"p.find('Client', True)[0].add('Outstation', DeviceID(1026, '1026 8002', '1.0'), '0')\n" +
+						"handle, guid = p.handle, p.find('Outstation', True)[0].guid\n");
+					scope = executor.ScriptScope;
+				}
+			});
+			int handle = scope.GetVariable<int>("handle");
+			Guid guid = scope.GetVariable<Guid>("guid");
+			try
+			{
+				var view = new PELTELOR.ElreVia.Core.Views.HostFrame().OpenEditorView(objectMgr.GetMetaObjectStub(handle, guid), Guid.Empty, null);
+				using (var form = new Form())
+				{
+					form.Controls.Add(view.Control);
+					form.Show();
+					view.Editor.Reload();
+					foreach (var page in ((PELTELOR.ElreVia.DeviceEditor.IDeviceEditorFrame2)view).BaseDeviceEditors.SelectMany(e => e.Pages))
+						page.Control.Show();
+					((PELTELOR.ElreVia.DeviceEditor.IDeviceEditorFrame2)view).Save(true);
+				}
+				Assert.Equal(new long[] { 10000, 10001, 10002 }, ((IDeviceObject)objectMgr.GetObjectToRead(handle, guid).Object).Connectors.Cast<IConnector>()
+					.SelectMany(c => c.HostParameterSet.Cast<IParameter>()).Select(p => p.Id).Where(id => id >= 10000 && id < 20000));
+			}
+			finally
+			{
+				foreach (IDeviceDescription description in repository.GetAllDevices().Cast<IDeviceDescription>().ToList())
+					repository.RemoveDevice(description.DeviceIdentification, repository.Sources[0], false);
+				foreach (PELTELOR.ElreVia.Core.IProject project in ((PELTELOR.ElreVia.Core.HostProjects)ScriptHost.HostEngine.Projects).Projects.Where(p => p.Handle == handle).ToArray())
+					project.Close();
+			}
+		}
 	}
 }

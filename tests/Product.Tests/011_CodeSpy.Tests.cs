@@ -64,6 +64,7 @@ namespace Product.Tests
 			Assert.Equal("00000000 4889C8 : mov rax,rcx|00000003 C3 : ret", Decode("{c746dd9c-011f-4ab9-a555-eb14c69f50cf}", false, true, 0x48, 0x89, 0xC8, 0xC3));
 			Assert.Equal("00000000 38600001: addi r3, r0, #1|00000004 4E800020: bclr 20, 0", Decode("{f21ea3a3-23d3-4d1b-b90b-a65960403063}", true, false, 0x38, 0x60, 0x00, 0x01, 0x4E, 0x80, 0x00, 0x20));
 			Assert.Equal("00000000 0180000D: RET|00000004 000000ED: CALLA 0x0 -> @ 0x0", Decode("{E08C90CC-88B2-46a3-8363-4B2EC483F27E}", false, false, 0x0D, 0x00, 0x80, 0x01, 0xED, 0x00, 0x00, 0x00));
+			Assert.StartsWith("00000000 900005DA: 16_MOV D15, 5", Decode("{E08C90CC-88B2-46a3-8363-4B2EC483F27E}", false, false, 0xDA, 0x05, 0x00, 0x90));
 		}
 
 		// Runs the view command found by its guid in a frame and gives the view it made active.
@@ -231,7 +232,8 @@ namespace Product.Tests
 				Assert.Equal(new object[] { "Counter" }, CrossReferenceRows(Field(frame.ActiveView, "_crossReferencePanelDefault")));
 				Assert.Equal("GVL", ((System.Windows.Forms.TextBox)Field(Field(frame.ActiveView, "_crossReferencePanelDefault"), "_txtDeclaration")).Text);
 				Call(details, "ShowCrossReferences", "FB_MOTOR");
-				object callers = Field(frame.ActiveView, "_crossReferencePanelDefault");
+				// The frame gives the open cross references view again: the POU's callers are in a section (tab) of their own, brought to the front.
+				object callers = ((System.Windows.Forms.TabControl)Field(frame.ActiveView, "_tabControl")).SelectedTab.Controls[0];
 				Assert.Equal(new object[] { "Counter" }, CrossReferenceRows(callers));
 				Assert.Equal(CodeSpyString("CrossReferencesAccessCall"), ((PELTELOR.ElreVia.Controls.Controls.TreeTableView)Field(callers, "_ttvCrossReferences")).Model.Sentinel.GetChild(0).GetValue(2));
 			}, AddCounter);
@@ -404,6 +406,26 @@ namespace Product.Tests
 				Assert.Equal(new[] { "Code 768 0 768 0", "Data 2 0 2 0" }, Enumerable.Range(0, segments.ChildCount).Select(i => string.Join(" ", new[] { 4, 3, 5, 6, 7 }.Select(c => segments.GetChild(i).GetValue(c)))));
 				Assert.Equal("2", ((System.Windows.Forms.TextBox)Field(frame.ActiveView, "_tbSegmentSize")).Text);
 			}, (handle, app) => ComponentManager.Singleton.GetSystemInstance<IObjectManager>().AddObject(handle, app, Guid.NewGuid(), new PELTELOR.ElreVia.GVLObject.HostGVLObject { DeclarationText = "VAR_GLOBAL\n\tnCount : INT;\nEND_VAR" }, "GVL", -1));
+		}
+
+		// POUs made by the host's POU factory count by the kind their declaration names; the library manager makes no POU.
+		[Fact]
+		public void CompiledApplicationStatistics_CountThePOUsByTheirKind()
+		{
+			InCodeSpy(1128, (controller, frame) =>
+			{
+				Call(controller, "ShowDetails", Node(controller, CodeSpyString("NodeCompiledApplicationSet") + "/Application"));
+				string stText = ((System.Windows.Forms.TextBox)Field(frame.ActiveView, "_tbStatistics")).Text;
+				Assert.StartsWith("Application Application contains 5 pous", stText);
+				Assert.Contains("\r\n1 Programme\r\n1 Funktionsblöcke\r\n1 Funktionen\r\n", stText);
+			}, (handle, app) =>
+			{
+				var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+				var factory = ComponentManager.Singleton.CreateInstance<IObjectFactory>(new Guid("{39c4ed2b-903c-464c-9041-7df4ecee9609}"));
+				foreach (var pou in new[] { ("Main", "PROGRAM Main\nVAR\nEND_VAR"), ("FB_Timer", "(* timer *)\nFUNCTION_BLOCK FB_Timer\nVAR\nEND_VAR"), ("Scale", "FUNCTION Scale : INT\nVAR_INPUT\n\tv : INT;\nEND_VAR") })
+					objectMgr.AddObject(handle, app, Guid.NewGuid(), factory.Create(new[] { "", "", "", pou.Item2 }), pou.Item1, -1);
+				objectMgr.AddObject(handle, app, Guid.NewGuid(), new PELTELOR.ElreVia.LibManObject.HostLibManObject(), "Library Manager", -1);
+			});
 		}
 
 		[Fact]

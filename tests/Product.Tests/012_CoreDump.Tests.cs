@@ -182,6 +182,32 @@ namespace Product.Tests
 			Assert.Equal(r.BaseStream.Length, r.BaseStream.Position);
 		}
 
+		// The program's core-dump command writes the built, logged-in application's sections and reads their table of contents back.
+		[Fact]
+		public void CoreDumpCommand_WritesTheLoggedInApplicationsSectionsAndReadsThemBack()
+		{
+			string stFolder = Path.Combine(Path.GetTempPath(), "t012-dump");
+			Directory.CreateDirectory(stFolder);
+			string stPlc = Path.Combine(stFolder, "DumpPlc.devdesc.xml"), stScript = Path.Combine(stFolder, "dump.py");
+			File.WriteAllText(stPlc, "<DeviceDescription><Device><DeviceIdentification><Type>4096</Type><Id>Dump PLC</Id><Version>1.0</Version>" +
+				"</DeviceIdentification><DeviceInfo><Name>PLC</Name><Vendor>Maker</Vendor></DeviceInfo></Device></DeviceDescription>");
+			File.WriteAllText(stScript,
+				"device_repository.import_device(r'" + stPlc + "', device_repository.sources[0])\n" +
+				"p = projects.create(r'" + Path.Combine(stFolder, "Dump.project") + "', True)\n" +
+				"p.add('Plc', DeviceID(4096, 'Dump PLC', '1.0'))\n" +
+				"p.active_application.create_pou('POU_A')\n" +
+				"system.commands['build'].execute()\n" +
+				"online.create_online_application().login(OnlineChangeOption.Never, False)\n" +
+				"system.commands['online', 'coredump'].execute(r'" + Path.Combine(stFolder, "app.core") + "')\n");
+
+			var run = MT9000Process.Run("--noui --runscript \"" + stScript + "\"");
+
+			Assert.True(run.exitCode == 0, run.error);
+			// The simulated controller keeps no device log, so that section is left out; the build gives a code and a data area.
+			Assert.Equal(new[] { "TAG_CALLSTACK", "TAG_MEMORYAREA", "TAG_MEMORYAREA", "TAG_MONITORINGCALL", "TAG_RAWSTACK" },
+				System.Text.RegularExpressions.Regex.Matches(run.error, @"(TAG_\w+) \d+ \d+ None").Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value));
+		}
+
 		[Fact]
 		public void SwappingBinaryReader_ReadsMetadataAndNativeDataEachInItsByteOrder()
 		{

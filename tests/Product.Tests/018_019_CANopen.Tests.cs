@@ -23,13 +23,23 @@ public class CANopenTests
     private static string Connector(int moduleType, string role, string parameters = "", int id = 1) =>
         "<Connector moduleType='" + moduleType + "' interface='Common.CANopen' role='" + role + "' connectorId='" + id + "' hostpath='-1'><HostParameterSet>" + parameters + "</HostParameterSet></Connector>";
 
-    // Installs the descriptions, adds the devices one under the other or under the ones the parents name (through the host's add-device
-    // command) and hands the project handle and the devices' guids to the test; removes it all afterwards.
+    // The host's CANopen EDS converter.
+    private static readonly Guid EdsConverter = new Guid("{a6ba7280-45fe-4d58-abdc-692146d606d8}");
+
+    // Installs the descriptions (an EDS file, named by its path, through the host's CANopen EDS converter), adds the devices one under the
+    // other or under the ones the parents name (through the host's add-device command) and hands the project handle and the devices' guids
+    // to the test; removes it all afterwards.
     private static void WithDevices(string[] descriptions, Action<int, Guid[]> test, int[] parents = null)
     {
         var repository = Get<IDeviceRepository5>();
-        var files = descriptions.Select(text => { var path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".devdesc.xml"); File.WriteAllText(path, text); return path; }).ToArray();
-        var ids = files.Select(file => repository.ImportDevice(file, repository.Sources[0], false)).ToArray();
+        var ids = descriptions.Select(text =>
+        {
+            if (text.EndsWith(".eds"))
+                return repository.ImportDevice(text, repository.Sources[0], EdsConverter, false);
+            var path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".devdesc.xml");
+            File.WriteAllText(path, text);
+            return repository.ImportDevice(path, repository.Sources[0], false);
+        }).ToArray();
         var projects = (HostProjects)Get<IEngine>().Projects;
         IProject primary = projects.PrimaryProject;
         IProject project = projects.CreateProject(Path.GetTempPath(), Path.GetRandomFileName());
@@ -439,9 +449,8 @@ public class CANopenTests
     public void SdoManager_SavesTheSdosOfARemoteDeviceAndLoadsThemBack()
     {
         StartNotifications();
-        string types = "<Types namespace='localTypes'>" + Struct("Struct_SDOParameters", "Index:UINT Subindex:USINT Value:UDINT Size:UINT AbortIfError:BOOL JumpToLine:BOOL Line:UINT") + "</Types>";
         WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
-            Device(18, "Remote", Connector(18, "child", NodeId(2))).Replace("<Types namespace='localTypes'/>", types) }, (handle, devices) =>
+            Eds(0x2B, "ProductName=Remote\n") }, (handle, devices) =>
         {
             var config = PELTELOR.ElreVia.DeviceEditorCANbus.CANConfigurationManager.Instance;
             var meta = Get<IObjectManager>().GetObjectToModify(handle, devices[2]);
@@ -453,6 +462,14 @@ public class CANopenTests
         }, new[] { -1, 0, 1 });
     }
 
+    // Writes the EDS of a remote device of vendor 16#1A and the product given, with the [DeviceInfo] entries and objects that follow.
+    private static string Eds(int product, string rest)
+    {
+        string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".eds");
+        File.WriteAllText(path, "[DeviceInfo]\nVendorName=Maker\nVendorNumber=0x1A\nProductNumber=0x" + product.ToString("X") + "\n" + rest);
+        return path;
+    }
+
     private static string EdsObject(string index, string name, string type, string access, string value, string more = "") =>
         "[" + index + "]\nParameterName=" + name + "\nObjectType=0x7\nDataType=" + type + "\nAccessType=" + access + "\nDefaultValue=" + value + "\n" + more;
 
@@ -460,13 +477,12 @@ public class CANopenTests
     public void PdoManager_CreatesThePdosAndMappingsThatTheDevicesEdsOffers()
     {
         StartNotifications();
-        string eds = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".eds");
-        File.WriteAllText(eds, "[DeviceInfo]\nVendorName=Maker\nProductName=Remote\nNrOfTXPDO=1\n[OptionalObjects]\nSupportedObjects=1\n1=0x1800\n" +
+        string eds = Eds(0x2B, "ProductName=Remote\nNrOfTXPDO=1\n[OptionalObjects]\nSupportedObjects=1\n1=0x1800\n" +
             "[ManufacturerObjects]\nSupportedObjects=1\n1=0x2000\n[1800]\nParameterName=TPDO1\nObjectType=0x9\nSubNumber=3\n" +
             EdsObject("1800sub0", "Count", "0x0005", "ro", "2") + EdsObject("1800sub1", "COB-ID", "0x0007", "rw", "$NODEID+0x180") +
             EdsObject("1800sub2", "Transmission type", "0x0005", "rw", "255") + EdsObject("2000", "Speed", "0x0006", "ro", "0", "PDOMapping=1\n"));
         WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
-            WithEds(Device(18, "Remote", Connector(18, "child", NodeId(2))), eds) }, (handle, devices) =>
+            eds }, (handle, devices) =>
         {
             var config = PELTELOR.ElreVia.DeviceEditorCANbus.CANConfigurationManager.Instance;
             var pdos = config.CreatePDOManager(Get<IObjectManager>().GetObjectToRead(handle, devices[2]));
@@ -584,12 +600,11 @@ public class CANopenTests
     public void RemoteDevicePdoPage_FillsItsListsFromTheDeviceOnceItsTabIsSelected()
     {
         StartNotifications();
-        string eds = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".eds");
-        File.WriteAllText(eds, "[DeviceInfo]\nVendorName=Maker\nProductName=Remote\nNrOfTXPDO=1\n[OptionalObjects]\nSupportedObjects=1\n1=0x1800\n[1800]\nParameterName=TPDO1\n" +
+        string eds = Eds(0x2B, "ProductName=Remote\nNrOfTXPDO=1\n[OptionalObjects]\nSupportedObjects=1\n1=0x1800\n[1800]\nParameterName=TPDO1\n" +
             "ObjectType=0x9\nSubNumber=3\n" + EdsObject("1800sub0", "Count", "0x0005", "ro", "2") + EdsObject("1800sub1", "COB-ID", "0x0007", "rw", "$NODEID+0x180") +
             EdsObject("1800sub2", "Transmission type", "0x0005", "rw", "255"));
         WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
-            WithPdoTypes(WithEds(Device(18, "Remote", Connector(18, "child", NodeId(2))), eds)) }, (handle, devices) =>
+            eds }, (handle, devices) =>
         {
             var config = PELTELOR.ElreVia.DeviceEditorCANbus.CANConfigurationManager.Instance;
             var meta = Get<IObjectManager>().GetObjectToModify(handle, devices[2]);
@@ -620,13 +635,12 @@ public class CANopenTests
     public void RemoteDevicePdoPage_PropertiesDialogSavesTheTransmissionTypeTimesAndCobId_RefusingACobIdOutsideThePdoRange()
     {
         StartNotifications();
-        string eds = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".eds");
-        File.WriteAllText(eds, "[DeviceInfo]\nVendorName=Maker\nProductName=Remote\nNrOfTXPDO=1\n[OptionalObjects]\nSupportedObjects=1\n1=0x1800\n[1800]\nParameterName=TPDO1\n" +
+        string eds = Eds(0x2B, "ProductName=Remote\nNrOfTXPDO=1\n[OptionalObjects]\nSupportedObjects=1\n1=0x1800\n[1800]\nParameterName=TPDO1\n" +
             "ObjectType=0x9\nSubNumber=5\n" + EdsObject("1800sub0", "Count", "0x0005", "ro", "5") + EdsObject("1800sub1", "COB-ID", "0x0007", "rw", "$NODEID+0x180") +
             EdsObject("1800sub2", "Transmission type", "0x0005", "rw", "255") + EdsObject("1800sub3", "Inhibit time", "0x0006", "rw", "0") +
             EdsObject("1800sub5", "Event timer", "0x0006", "rw", "0"));
         WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
-            WithPdoTypes(WithEds(Device(18, "Remote", Connector(18, "child", NodeId(2))), eds)) }, (handle, devices) =>
+            eds }, (handle, devices) =>
         {
             var config = PELTELOR.ElreVia.DeviceEditorCANbus.CANConfigurationManager.Instance;
             var meta = Get<IObjectManager>().GetObjectToModify(handle, devices[2]);
@@ -657,7 +671,7 @@ public class CANopenTests
                 frame.Save(true);
             });
             var pdo = config.CreatePDOManager(Get<IObjectManager>().GetObjectToRead(handle, devices[2])).LoadPDOs(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO).Single();
-            Assert.Equal(new object[] { (ushort)254, 20u, 100u, 0x282u, "$NODEID+16#280" },
+            Assert.Equal(new object[] { (ushort)254, 20u, 100u, 0x281u, "$NODEID+16#280" },
                 new object[] { pdo.TransmissionType, pdo.InhibitTime, pdo.EventTime, pdo.COBID.CANID, pdo.COBID.COBIDFormula });
         }, new[] { -1, 0, 1 });
     }
@@ -666,13 +680,11 @@ public class CANopenTests
     public void RemoteDevicePdoPage_AddsAPdoOfTheEdsThroughTheAddDialogIntoTheDevice_RefusingMorePdosThanTheDeviceSupports()
     {
         StartNotifications();
-        // The device offers two receive PDOs in its EDS but supports one (parameter 4).
-        string eds = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".eds");
+        // The device offers two receive PDOs in its EDS but supports one (NrOfRXPDO, parameter 4).
         Func<int, string> rpdo = n => "[140" + n + "]\nParameterName=RPDO" + (n + 1) + "\nObjectType=0x9\nSubNumber=3\n" + EdsObject("140" + n + "sub0", "Count", "0x0005", "ro", "2") +
             EdsObject("140" + n + "sub1", "COB-ID", "0x0007", "rw", "$NODEID+0x" + (n + 2) + "00") + EdsObject("140" + n + "sub2", "Transmission type", "0x0005", "rw", "255");
-        File.WriteAllText(eds, "[DeviceInfo]\nVendorName=Maker\nProductName=Remote\nNrOfRXPDO=2\n[OptionalObjects]\nSupportedObjects=2\n1=0x1400\n2=0x1401\n" + rpdo(0) + rpdo(1));
         WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(15, "child", NodeId(1).Replace("'1'", "'288'"))),
-            WithPdoTypes(WithEds(Device(18, "Remote", Connector(18, "child", NodeId(2) + Param(4, "USINT", "1", "NrOfRxPDO"))), eds)) }, (handle, devices) =>
+            Eds(0x2B, "ProductName=Remote\nNrOfRXPDO=1\n[OptionalObjects]\nSupportedObjects=2\n1=0x1400\n2=0x1401\n" + rpdo(0) + rpdo(1)) }, (handle, devices) =>
         {
             var frame = Open(handle, devices[2]);
             Shown(frame, () =>
@@ -709,11 +721,9 @@ public class CANopenTests
     public void RemoteDeviceSdoPage_AddsAnSdoForAnObjectOfTheEdsThroughItsDialogAndSavesItsEditedValue_RefusingAValueOutsideTheObjectsType()
     {
         StartNotifications();
-        string eds = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".eds");
-        File.WriteAllText(eds, "[DeviceInfo]\nVendorName=Maker\nProductName=Remote\n[ManufacturerObjects]\nSupportedObjects=1\n1=0x2000\n" + EdsObject("2000", "Mode", "0x0005", "rw", "0"));
+        string eds = Eds(0x2B, "ProductName=Remote\n[ManufacturerObjects]\nSupportedObjects=1\n1=0x2000\n" + EdsObject("2000", "Mode", "0x0005", "rw", "0"));
         WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(15, "child", NodeId(1).Replace("'1'", "'288'"))),
-            WithEds(Device(18, "Remote", Connector(18, "child", NodeId(2))), eds).Replace("</Types>",
-                Struct("Struct_SDOParameters", "Index:UINT Subindex:USINT Value:UDINT Size:UINT AbortIfError:BOOL JumpToLine:BOOL Line:UINT") + "</Types>") }, (handle, devices) =>
+            eds }, (handle, devices) =>
         {
             var frame = Open(handle, devices[2]);
             Shown(frame, () =>
@@ -993,30 +1003,26 @@ public class CANopenTests
     [Fact]
     public void StatusPageOnlineServices_ReadAndWriteSdosAndSendNmtToTheNodeWhileLoggedIn()
     {
-        const string expert = "<Parameter ParameterId='512' type='std:BOOL'><Attributes channel='none'/><Default>TRUE</Default><Name>Expert</Name></Parameter>";
+        StartNotifications();
         WithDevices(new[] { Plc, Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
-            Device(18, "Remote", Connector(18, "child", NodeId(5)) + Connector(18, "parent", expert, 2)) }, (handle, devices) =>
+            Eds(0x2B, "ProductName=Remote\n") }, (handle, devices) =>
         {
             // The manager came in as a DTM (the host's FDT import marks it so).
             var manager = Get<IObjectManager>().GetObjectToModify(handle, devices[2]);
             ((IDeviceObject)manager.Object).Attributes["dtmType"] = "Device";
             ((IDeviceObject)manager.Object).Attributes["dtmProgID"] = "Maker.Dtm";
             Get<IObjectManager>().SetObject(manager, true, null);
-            var device = (IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, devices[3]).Object;
-            var connector = device.Connectors.Cast<IConnector>().First(c => c.ConnectorRole == ConnectorRole.Child);
+            // The online services are allowed in expert mode (the setting of the device's parent connector).
+            var remote = Get<IObjectManager>().GetObjectToModify(handle, devices[3]);
+            ((IDeviceObject)remote.Object).Connectors.Cast<IConnector>().Single(c => c.ConnectorRole == ConnectorRole.Parent).HostParameterSet.GetParameter(512).Value = "TRUE";
+            Get<IObjectManager>().SetObject(remote, true, null);
+            var connector = ((IDeviceObject)remote.Object).Connectors.Cast<IConnector>().Single(c => c.ConnectorRole == ConnectorRole.Child);
             byte node = byte.Parse(connector.HostParameterSet.GetParameter(1).Value);
-            var status = ComponentManager.Singleton.CreateInstance<IStatusPageAdditionalControlFactory>(new Guid("{0396FBEA-8532-4312-B4CC-C05BBB1D6229}"));
-            Assert.True(status.GetMatch(device, connector));
-            var control = status.GetAddtionalControl(device, connector);
             var frame = Open(handle, devices[3]);
-            control.ConnectorEditorFrame = frame;
-            using (var form = new Form())
+            Shown(frame, () =>
             {
-                form.Controls.Add(frame.Control);
-                form.Show();
-                frame.Reload();
-                var page = control.GetControl();
-                form.Controls.Add(page);
+                // The device editor's status page shows the control the CANopen status factory gives.
+                var page = frame.Pages.Single(p => p.PageName == "Status").Control;
                 var result = page.Controls.Find("_tbSDOResult", true).Single();
                 Func<string, PELTELOR.ElreVia.CANopenCommon.Controls.NumericalHexControl> field = name => page.Controls.Find(name, true).OfType<PELTELOR.ElreVia.CANopenCommon.Controls.NumericalHexControl>().Single();
                 var nodes = ((PELTELOR.ElreVia.Core.Online.HostOnlineDevice)Get<PELTELOR.ElreVia.Core.Online.IOnlineManager>().GetOnlineDevice(devices[0])).CANopenNodes;
@@ -1057,41 +1063,44 @@ public class CANopenTests
                     app.Logout();
                     engine.Frame = oldFrame;
                 }
-            }
+            });
         }, new[] { -1, 0, 1, 2 });
     }
 
+    // From the program's start: a script imports a remote device's EDS through the host's CANopen converter, adds a manager below a
+    // controller whose bus holds two nodes that tell their identity, logs in and runs the host's scan command on the manager.
     [Fact]
-    public void BusScan_FindsTheNodesThatTellTheirIdentityAndAddsOneWithItsNodeId()
+    public void ScanCommand_FromTheProgramsStart_AddsTheNodesOnTheBusThatHaveADescriptionBelowTheManagerWithTheirNodeIds()
     {
-        WithDevices(new[] { Plc, Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
-            Device(18, "1A_2B_1", Connector(18, "child", NodeId(2))) }, (handle, devices) =>
-        {
-            var nodes = ((PELTELOR.ElreVia.Core.Online.HostOnlineDevice)Get<PELTELOR.ElreVia.Core.Online.IOnlineManager>().GetOnlineDevice(devices[0])).CANopenNodes;
-            nodes.SetObject(7, 0x1018, 1, BitConverter.GetBytes(0x1Au));
-            nodes.SetObject(7, 0x1018, 2, BitConverter.GetBytes(0x2Bu));
-            nodes.SetObject(9, 0x1018, 1, BitConverter.GetBytes(0x99u));
-            StartNotifications();
-            var scan = new PELTELOR.ElreVia.DeviceScan.HostDeviceScan(handle, devices[2]);
-            Assert.Equal("CANopenDeviceScannerFactory", scan.Factory.GetType().Name);
-            // Offline the bus is not reached.
-            Assert.Empty(scan.Scan());
-            ((ICommandManager2)Get<IEngine>().CommandManager).ExecuteCommand(new Guid("{FE09B175-5F71-413a-B5ED-253520184B64}"), "Device0.Application");
-            var app = (PELTELOR.ElreVia.Core.Online.HostOnlineApplication)Get<PELTELOR.ElreVia.Core.Online.IOnlineManager>().GetApplication(Get<IEngine>().Projects.PrimaryProject.ActiveApplication);
-            try
-            {
-                var found = scan.Scan();
-                Assert.Equal(new[] { "_1A_2B_1", "Device not found" }, found.Select(d => d.DeviceName).ToArray());
-                Assert.Equal(new[] { false, true }, found.Select(d => d.DeviceError).ToArray());
-                Guid added = scan.CopyToProject(found[0], devices[2]);
-                var connector = ((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, added).Object).Connectors.Cast<IConnector>().Single();
-                Assert.Equal("7", connector.HostParameterSet.GetParameter(1).Value);
-            }
-            finally
-            {
-                app.Logout();
-            }
-        }, new[] { -1, 0, 1, 2 });
+        string folder = Path.Combine(Path.GetTempPath(), "t018-scan");
+        Directory.CreateDirectory(folder);
+        string result = Path.Combine(folder, "devices.txt"), script = Path.Combine(folder, "scan.py");
+        var descriptions = new[] { Plc, Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))) }
+            .Select((text, i) => { string path = Path.Combine(folder, i + ".devdesc.xml"); File.WriteAllText(path, text); return "r'" + path + "'"; });
+        string eds = Eds(0x5CA, "ProductName=Valve\n");
+        File.WriteAllText(script, "import clr\nclr.AddReference('Product')\nfrom System import Guid, BitConverter\n" +
+            "from PELTELOR.ElreVia.Core.Components import ComponentManager\nfrom PELTELOR.ElreVia.Core.Online import IOnlineManager\n" +
+            "for f in (" + string.Join(", ", descriptions) + "): device_repository.import_device(f, device_repository.sources[0])\n" +
+            "device_repository.import_device(r'" + eds + "', device_repository.sources[0], Guid('" + EdsConverter + "'))\n" +
+            "p = projects.create(r'" + Path.Combine(folder, "Scan.project") + "', True)\n" +
+            "p.add('Plc', DeviceID(4096, 'CAN PLC', '1.0'))\n" +
+            "p.find('Plc')[0].add('Bus', DeviceID(15, 'CANbus', '1.0'), None)\n" +
+            "p.find('Bus', True)[0].add('Manager', DeviceID(16, 'CANopen Manager', '1.0'), None)\n" +
+            "nodes = ComponentManager.Singleton.GetSystemInstance[IOnlineManager]().GetOnlineDevice(p.find('Plc')[0].guid).CANopenNodes\n" +
+            "for node, sub, value in ((7, 1, 0x1A), (7, 2, 0x5CA), (9, 1, 0x99)): nodes.SetObject(node, 0x1018, sub, BitConverter.GetBytes(value))\n" +
+            "online.create_online_application(p.active_application).login(OnlineChangeOption.Never, False)\n" +
+            "manager = p.find('Manager', True)[0]\n" +
+            "system.commands['device', 'scan'].execute(str(p.handle), str(manager.guid))\n" +
+            "out = open(r'" + result + "', 'w')\n" +
+            "out.write('\\n'.join(c.get_name(False) + ' ' + c.connectors[0].host_parameters.by_id(1).value for c in manager.get_children(False)))\n" +
+            "out.close()\n");
+        var run = Product.Tests.MT9000Process.Run("--noui --runscript \"" + script + "\"");
+        string[] devices = File.Exists(result) ? File.ReadAllLines(result) : new string[0];
+        Directory.Delete(folder, true);
+
+        Assert.True(run.exitCode == 0, run.error);
+        // Node 7 (the EDS's vendor and product) is added with its node id; node 9 has no description.
+        Assert.Equal(new[] { "Valve 7" }, devices);
     }
 
     // A DTM (not rebuilt) that keeps the answers its communication sends it.
@@ -1273,10 +1282,9 @@ public class CANopenTests
     public void SafetyRemoteDevice_TheSrdoPageListsItsSrdo_TheCrcPageKeepsAnEditedCrcAndFixesItToTheCalculatedOne()
     {
         StartNotifications();
-        // The EDS offers a transmit SRDO (16#1301, mapped at 16#1381; its CRC, 16#13FF sub 1, left at 0). Added, the device keeps it in its
-        // safety connector (the local types below) with the CRC that the code calculates.
-        string eds = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".eds");
-        File.WriteAllText(eds, "[DeviceInfo]\nVendorName=Maker\nProductName=Safe\n[OptionalObjects]\nSupportedObjects=5\n1=0x1301\n2=0x1381\n3=0x13FF\n4=0x6200\n5=0x6201\n" +
+        // The EDS offers a transmit SRDO (16#1301, mapped at 16#1381; its CRC, 16#13FF sub 1, left at 0), so it describes a safety remote
+        // device. Added, the device keeps the SRDO in its safety connector with the CRC that the code calculates.
+        string eds = Eds(0x5AFE, "ProductName=Safe\n[OptionalObjects]\nSupportedObjects=5\n1=0x1301\n2=0x1381\n3=0x13FF\n4=0x6200\n5=0x6201\n" +
             "[1301]\nParameterName=SRDO1\nObjectType=0x9\nSubNumber=7\n" + EdsObject("1301sub0", "Count", "0x0005", "ro", "6") + EdsObject("1301sub1", "Direction", "0x0005", "rw", "1") +
             EdsObject("1301sub2", "Refresh time", "0x0006", "rw", "20") + EdsObject("1301sub3", "SRVT", "0x0005", "rw", "25") + EdsObject("1301sub4", "Transmission type", "0x0005", "ro", "254") +
             EdsObject("1301sub5", "COB-ID 1", "0x0007", "rw", "0x109") + EdsObject("1301sub6", "COB-ID 2", "0x0007", "rw", "0x10A") +
@@ -1284,10 +1292,7 @@ public class CANopenTests
             EdsObject("1381sub1", "Plain", "0x0007", "rw", "0x62000008") + EdsObject("1381sub2", "Inverse", "0x0007", "rw", "0x62010008") +
             "[13FF]\nParameterName=SRDO CRC\nObjectType=0x8\nSubNumber=2\n" + EdsObject("13FFsub0", "Count", "0x0005", "ro", "1") + EdsObject("13FFsub1", "CRC SRDO1", "0x0006", "rw", "0") +
             EdsObject("6200", "Valve", "0x0005", "rw", "0") + EdsObject("6201", "Valve_Inverted", "0x0005", "rw", "0"));
-        WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
-            WithEds(Device(21, "Safe Remote", Connector(18, "child", NodeId(2)) + Connector(21, "parent", "", 2)), eds).Replace("</Types>",
-            Struct("Struct_SRDOCommunicationParameter", "COBID1:UDINT COBID2:UDINT RefreshTime:UINT SCT:UINT SRVT:USINT Direction:USINT CRC:UINT CRCSubIndex:USINT Length:USINT") +
-            Struct("Struct_SRDOInfo", "IgnoreCRCMismatch:BOOL COBID1Formula:STRING") + Struct("Struct_PDOMappingEntry", "Index:UINT SubIndex:USINT ObjectLength:USINT") + "</Types>") }, (handle, devices) =>
+        WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))), eds }, (handle, devices) =>
         {
             Func<Form, HostDeviceEditorFrame> show = form =>
             {
@@ -1341,18 +1346,14 @@ public class CANopenTests
         StartNotifications();
         // A transmit SRDO as in the test above, with no mapping yet; the EDS offers a pair (16#6200 and its inverse, matched by name) and
         // an object without an inverse.
-        string eds = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".eds");
-        File.WriteAllText(eds, "[DeviceInfo]\nVendorName=Maker\nProductName=Safe\n[OptionalObjects]\nSupportedObjects=6\n1=0x1301\n2=0x1381\n3=0x13FF\n4=0x6200\n5=0x6201\n6=0x6202\n" +
+        string eds = Eds(0x5AFF, "ProductName=Safe\n[OptionalObjects]\nSupportedObjects=6\n1=0x1301\n2=0x1381\n3=0x13FF\n4=0x6200\n5=0x6201\n6=0x6202\n" +
             "[1301]\nParameterName=SRDO1\nObjectType=0x9\nSubNumber=7\n" + EdsObject("1301sub0", "Count", "0x0005", "ro", "6") + EdsObject("1301sub1", "Direction", "0x0005", "rw", "1") +
             EdsObject("1301sub2", "Refresh time", "0x0006", "rw", "20") + EdsObject("1301sub3", "SRVT", "0x0005", "rw", "25") + EdsObject("1301sub4", "Transmission type", "0x0005", "ro", "254") +
             EdsObject("1301sub5", "COB-ID 1", "0x0007", "rw", "0x109") + EdsObject("1301sub6", "COB-ID 2", "0x0007", "rw", "0x10A") +
             "[1381]\nParameterName=SRDO1 mapping\nObjectType=0x9\nSubNumber=1\n" + EdsObject("1381sub0", "Count", "0x0005", "rw", "0") +
             "[13FF]\nParameterName=SRDO CRC\nObjectType=0x8\nSubNumber=2\n" + EdsObject("13FFsub0", "Count", "0x0005", "ro", "1") + EdsObject("13FFsub1", "CRC SRDO1", "0x0006", "rw", "0") +
             EdsObject("6200", "Flow", "0x0006", "rw", "0") + EdsObject("6201", "Flow_Inverted", "0x0006", "rw", "0") + EdsObject("6202", "Level", "0x0006", "rw", "0"));
-        WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
-            WithEds(Device(21, "Safe Remote", Connector(18, "child", NodeId(2)) + Connector(21, "parent", "", 2)), eds).Replace("</Types>",
-            Struct("Struct_SRDOCommunicationParameter", "COBID1:UDINT COBID2:UDINT RefreshTime:UINT SCT:UINT SRVT:USINT Direction:USINT CRC:UINT CRCSubIndex:USINT Length:USINT") +
-            Struct("Struct_SRDOInfo", "IgnoreCRCMismatch:BOOL COBID1Formula:STRING") + Struct("Struct_PDOMappingEntry", "Index:UINT SubIndex:USINT ObjectLength:USINT") + "</Types>") }, (handle, devices) =>
+        WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))), eds }, (handle, devices) =>
         {
             var checks = new System.Collections.Generic.List<object[]>();
             using (var form = new Form())
@@ -1395,7 +1396,7 @@ public class CANopenTests
                 frame.Save(true);
             }
             // The device's safety connector keeps the pair with its safety type.
-            var connector = ((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, devices[2]).Object).Connectors.Cast<IConnector>().Single(c => c.ConnectorId == 2);
+            var connector = ((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, devices[2]).Object).Connectors.Cast<IConnector>().Single(c => c.ModuleType == 21);
             Assert.Equal(new[] { "16#6200sub00 16#6201sub00 16 SAFEUINT" }, PELTELOR.ElreVia.DeviceEditorCANbus.Safety.SRDO.LoadSRDOFromConfig(connector, 0x1301).MappingList
                 .Select(mapping => mapping.PlainObject.DisplayString + " " + mapping.InverseObject.DisplayString + " " + mapping.PlainObject.uiLength + " " + mapping.Datatype).ToArray());
         }, new[] { -1, 0, 1 });
@@ -1475,7 +1476,7 @@ public class CANopenTests
         "<Parameter ParameterId='" + id + "' type='std:" + type + "'><Attributes channel='none'/><Default>" + value + "</Default><Name>" + name + "</Name></Parameter>";
 
     [Fact]
-    public void DeviceUpdate_TheBusKeepsItsTimeProducerSettingsTakesTheNewOnesAndDropsTheRequiredConfigVersion()
+    public void DeviceUpdate_TheBusKeepsItsTimeProducerSettingsTakesTheNewOnesAndTheNewRequiredConfigVersion()
     {
         string bus = Device(15, "CANbus Update", Connector(15, "parent", Param(0, "UDINT", "16#03050000", "Required") + Param(290, "UDINT", "16#100", "TimeCobId") + Param(292, "UINT", "1", "Other")));
         var repository = Get<IDeviceRepository5>();
@@ -1490,12 +1491,13 @@ public class CANopenTests
                 var parameters = ((IDeviceObject)meta.Object).Connectors.Cast<IConnector>().Single().HostParameterSet;
                 parameters.GetParameter(290).Value = "16#180";
                 parameters.GetParameter(292).Value = "5";
+                parameters.GetParameter(0).Value = "16#03040000";
                 Get<IObjectManager>().SetObject(meta, true, null);
                 // The host's update command merges the old parameters through the bus's update factory.
                 ComponentManager.Singleton.CreateInstance<ICommand>(new Guid("{361c88a2-559e-4893-9fc5-c2fc635dcbc4}"))
                     .ExecuteBatch(handle.ToString(), "15", "CANbus Update", "2.0", devices[0].ToString());
                 parameters = ((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, devices[0]).Object).Connectors.Cast<IConnector>().Single().HostParameterSet;
-                Assert.Equal(new object[] { "16#180", "2", false }, new object[] { parameters.GetParameter(290).Value, parameters.GetParameter(292).Value, parameters.Contains(0) });
+                Assert.Equal(new object[] { "16#180", "2", "16#03050000" }, new object[] { parameters.GetParameter(290).Value, parameters.GetParameter(292).Value, parameters.GetParameter(0).Value });
             });
         }
         finally

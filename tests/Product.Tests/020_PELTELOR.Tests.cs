@@ -421,6 +421,8 @@ namespace Product.Tests
 				{
 					EtherCATSDOPage page = frame.Pages.OfType<EtherCATSDOPage>().Single();
 					Add(page, "16#2000:00", "16#01,16#02,16#03,16#04");
+					// A single value comes back too.
+					Add(page, "16#2000:00", "5");
 					ChooseFile(path);
 					Field<ToolStripMenuItem>(page, "exportXmlListToolStripMenuItem").PerformClick();
 					string xml = File.ReadAllText(path);
@@ -432,10 +434,47 @@ namespace Product.Tests
 					ChooseFile(path);
 					Field<ToolStripMenuItem>(page, "importXmlListToolStripMenuItem").PerformClick();
 					frame.Save(true);
-					Assert.Equal(new[] { "16#2000:16#00=16#01,16#02,16#03,16#04" }, Sdos(handle, slaves[0]));
+					Assert.Equal(new[] { "16#2000:16#00=5", "16#2000:16#00=16#01,16#02,16#03,16#04" }, Sdos(handle, slaves[0]));
 				}
 				File.Delete(path);
 			});
+		}
+
+		// From the program's start: a slave imported from an ESI file by the EtherCAT converter and added below the master; at the login
+		// the simulated controller makes its bus from the project, so the slave answers the SDOs of its ESI object dictionary.
+		[Fact]
+		public void EsiSlave_FromTheProgramsStart_AnswersItsObjectsOnTheBusMadeAtLogin()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), "t020-esi-" + Guid.NewGuid().ToString("N")), script = Path.Combine(folder, "esi.py"), result = Path.Combine(folder, "out.txt");
+			Directory.CreateDirectory(folder);
+			string[] files = { Plc(""), Master, "<EtherCATInfo><Vendor><Id>#x2</Id><Name>Maker</Name></Vendor><Descriptions><Devices><Device><Type ProductCode='#x044C2C52' RevisionNo='#x00100000'>EL1100</Type>" +
+				"<Name LcId='1033'>EL1100 Input</Name><Mailbox><CoE/></Mailbox><Profile><Dictionary><Objects><Object><Index>#x2000</Index><Name>Setpoint</Name><Type>UDINT</Type><BitSize>32</BitSize>" +
+				"</Object></Objects></Dictionary></Profile></Device></Devices></Descriptions></EtherCATInfo>" };
+			for (int i = 0; i < files.Length; i++)
+				File.WriteAllText(Path.Combine(folder, i + (i < 2 ? ".devdesc.xml" : ".xml")), files[i]);
+			File.WriteAllText(script, "import clr\nclr.AddReference('Product')\nfrom System import Guid, Array, Byte\n" +
+				"from PELTELOR.ElreVia.Core.Components import ComponentManager\nfrom PELTELOR.ElreVia.Core.Objects import IObjectManager\nfrom PELTELOR.ElreVia.DeviceEditorEthercat import IEtherCATServices\n" +
+				"for i in (0, 1): device_repository.import_device(r'" + folder + "/%d.devdesc.xml' % i, device_repository.sources[0])\n" +
+				"device_repository.import_device(r'" + folder + "/2.xml', device_repository.sources[0], Guid('{3992c588-7bdb-4a7c-908d-f444808d8cd2}'))\n" +
+				"p = projects.create(r'" + Path.Combine(folder, "Esi.project") + "', True)\n" +
+				"p.add('PLC', DeviceID(4096, 'ECAT PLC', '1.0'))\n" +
+				"p.find('PLC')[0].add('Master', DeviceID(64, 'ECAT Master', '1.0'), None)\n" +
+				"p.find('Master', True)[0].add('Slave', DeviceID(65, '2_044C2C52', 'Revision=16#00100000'), None)\n" +
+				"online.create_online_application(p.active_application).login(OnlineChangeOption.Never, False)\n" +
+				"slave = ComponentManager.Singleton.GetSystemInstance[IObjectManager]().GetObjectToRead(p.handle, p.find('Slave', True)[0].guid).Object\n" +
+				"services = ComponentManager.Singleton.GetSystemInstance[IEtherCATServices]()\n" +
+				"before = services.CoE_SdoRead(slave, 0x2000, 0)\n" +
+				"services.CoE_SdoWrite(slave, 0x2000, 0, Array[Byte]([1, 2, 3, 4]))\n" +
+				"after = services.CoE_SdoRead(slave, 0x2000, 0)\n" +
+				"missing = services.CoE_SdoRead(slave, 0x6000, 0)\n" +
+				"out = open(r'" + result + "', 'w')\n" +
+				"out.write(repr([before[0], list(before[1]), list(after[1]), missing[0], hex(missing[2])]))\n" +
+				"out.close()\n");
+			var run = MT9000Process.Run("--noui --runscript \"" + script + "\"");
+			string text = File.Exists(result) ? File.ReadAllText(result) : run.error;
+			Directory.Delete(folder, true);
+
+			Assert.Equal("[True, [0, 0, 0, 0], [1, 2, 3, 4], False, '0x6020000']", text);
 		}
 	}
 }

@@ -126,9 +126,9 @@ public class DeviceEditorJ1939Tests
         WithNetwork(new[] { Ecu("Remote", "BYTE#5", "FALSE", ""), Ecu("Local", "BYTE#6", "TRUE", "") }, (handle, manager, ecus) =>
         {
             Assert.Equal(new[] { "Database" }, Open(handle, manager).Pages.Select(page => page.PageName).ToArray());
-            Assert.Equal(new[] { "General", "Tx signals" }, Open(handle, ecus[0]).Pages.Select(page => page.PageName).ToArray());
+            Assert.Equal(new[] { "General", "Tx signals", "Status" }, Open(handle, ecus[0]).Pages.Select(page => page.PageName).ToArray());
             // A local ECU (the controller itself) also receives signals.
-            Assert.Equal(new[] { "General", "Tx signals", "Rx signals" }, Open(handle, ecus[1]).Pages.Select(page => page.PageName).ToArray());
+            Assert.Equal(new[] { "General", "Tx signals", "Rx signals", "Status" }, Open(handle, ecus[1]).Pages.Select(page => page.PageName).ToArray());
         });
     }
 
@@ -159,6 +159,44 @@ public class DeviceEditorJ1939Tests
                     }
                     Assert.Equal(name == "Trucks.dbc" ? name : "", database().Value);
                 }
+            });
+        }
+        finally
+        {
+            Directory.Delete(folder, true);
+        }
+    }
+
+    [Fact]
+    public void DatabasePage_ListsTheInstalledDatabasesAndSavesTheOneSetAsDefault()
+    {
+        string folder = Path.Combine(ComponentManager.Singleton.RootFolder, "J1939 Databases");
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "Cars.dbc"), Network);
+        File.WriteAllText(Path.Combine(folder, "Trucks.dbc"), Network);
+        try
+        {
+            WithNetwork(new string[0], (handle, manager, ecus) =>
+            {
+                var frame = Open(handle, manager);
+                var page = frame.Pages.Single();
+                Func<string, object> field = name => page.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(page);
+                var messages = ((HostMessageService)Get<IEngine>().MessageService).Messages;
+                int count = messages.Count;
+                using (var form = new Form())
+                {
+                    form.Controls.Add(frame.Control);
+                    form.Show();
+                    frame.Reload();
+                    var list = (ListBox)field("_databaseListBox");
+                    Assert.Equal(new[] { "Cars", "Trucks" }, list.Items.Cast<object>().Select(list.GetItemText).ToArray());
+                    list.ClearSelected();
+                    list.SelectedIndex = 1;
+                    ((ToolStripButton)field("_btSetAsDefault")).PerformClick();
+                    frame.Save(true);
+                }
+                Assert.Equal(count, messages.Count);
+                Assert.Equal("Trucks.dbc", ((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, manager).Object).Connectors.Cast<IConnector>().Single().HostParameterSet.GetParameter(0).Value);
             });
         }
         finally
@@ -292,13 +330,11 @@ public class DeviceEditorJ1939Tests
     {
         WithNetwork(new[] { Ecu("Remote", "BYTE#5", "FALSE", "") }, (handle, manager, ecus) =>
         {
-            var device = (IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, ecus[0]).Object;
-            var connector = device.Connectors.Cast<IConnector>().Single();
-            var status = ComponentManager.Singleton.CreateInstance<IStatusPageAdditionalControlFactory>(new Guid("{5E28FC7D-FB0D-4345-9E25-127D39388436}"));
-            Assert.True(status.GetMatch(device, connector));
-            var control = status.GetAddtionalControl(device, connector);
-            control.ConnectorEditorFrame = (IConnectorEditorFrame)Open(handle, ecus[0]);
-            Assert.Equal("J1939StatusControl", control.GetControl().GetType().Name);
+            var connector = ((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, ecus[0]).Object).Connectors.Cast<IConnector>().Single();
+            // The ECU editor's status page shows the control of the J1939 status factory.
+            var frame = Open(handle, ecus[0]);
+            frame.Reload();
+            Assert.Equal("J1939StatusControl", frame.Pages.Single(page => page.PageName == "Status").Control.Controls[0].GetType().Name);
 
             var filter = ComponentManager.Singleton.CreateInstance<ILoggerPageFilterFactory>(new Guid("{538C75FB-83D0-45D8-A1E2-B9DADF163855}")).CreateLoggerPageFilter(connector);
             Assert.False(filter.ShowLoggerEntry(Fake<ILoggerEntries>.Of("CmpID", 1u, "ErrorID", 0u)));

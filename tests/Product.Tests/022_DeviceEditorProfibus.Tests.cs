@@ -319,35 +319,49 @@ namespace Product.Tests
 			});
 		}
 
+		// From the program's start (with its window): the controller holds the slave's diagnosis, written as BYTE literals after a login,
+		// and the diagnosis page of the slave's editor, opened by the frame, shows it.
 		[Fact]
 		public void DiagnosisPage_ShowsTheSlavesDiagnosisReadFromTheLoggedInController()
 		{
-			WithBus(new[] { CompactSlave }, (handle, master, slaves) =>
-			{
-				Guid app = Get<IEngine>().Projects.GetProjectByHandle(handle).ActiveApplication;
-				var online = (PELTELOR.ElreVia.Core.Online.HostOnlineApplication)Get<PELTELOR.ElreVia.Core.Online.IOnlineManager>().GetApplication(app);
-				online.IsLoggedIn = true;
-				try
-				{
-					// The controller reports the slave on the bus (DP), not ready for data exchange, with its ident number.
-					foreach (var value in new (string, object)[] { ("Status1", (byte)0x02), ("Status2", (byte)0x04), ("Status3", (byte)0), ("MasterAddress", (byte)1),
-						("IdentNumberHigh", (byte)0x12), ("IdentNumberLow", (byte)0x34), ("ExtDiagLen", (byte)0), ("ExtDiag", new object[0]) })
-						online.Values["Slave0.SlaveDiag." + value.Item1] = value.Item2;
-					Form window;
-					HostDeviceEditorFrame frame = Open(handle, slaves[0], out window);
-					using (window)
-					{
-						Control page = frame.Pages[1].Control;
-						Assert.Equal(new[] { "Slave not ready for data exchange", "1", "0x1234" },
-							new[] { "_stationStatusTextBox", "_masterAddressTextBox", "_identNrTextBox" }.Select(name => Field<TextBox>(page, name).Text).ToArray());
-					}
-				}
-				finally
-				{
-					online.IsLoggedIn = false;
-					online.Values.Clear();
-				}
-			});
+			// Ids of their own: the program shares the device repository with the other tests.
+			File.WriteAllText(Path.Combine(_dir, "plc.devdesc.xml"), Plc.Replace("DP PLC", "DP PLC 22"));
+			File.WriteAllText(Path.Combine(_dir, "master.gsd"), Master.Replace("0x0A0B", "0x0A22"));
+			File.WriteAllText(Path.Combine(_dir, "slave.gsd"), CompactSlave.Replace("0x1234", "0x2234"));
+			string stScript = Path.Combine(_dir, "diag.py"), stResult = Path.Combine(_dir, "out.txt");
+			File.WriteAllText(stScript, @"import clr
+clr.AddReference('Product')
+from System import Guid
+from System.Reflection import BindingFlags
+from PELTELOR.ElreVia.Core.Components import ComponentManager
+from PELTELOR.ElreVia.Core import IEngine
+from PELTELOR.ElreVia.Core.Objects import IObjectManager
+out = open(r'" + stResult + @"', 'w')
+try:
+    ids = [device_repository.import_device(r'" + _dir + @"/' + f, device_repository.sources[0]) for f in ('plc.devdesc.xml', 'master.gsd', 'slave.gsd')]
+    p = projects.create(r'" + _dir + @"/Diag.project', True)
+    p.add('PLC', ids[0])
+    p.find('PLC')[0].add('DP_Master', ids[1], None)
+    p.find('DP_Master', True)[0].add('Slave0', ids[2], None)
+    oa = online.create_online_application(p.active_application)
+    oa.login(OnlineChangeOption.Never, False)
+    for name, value in (('Status1', 'BYTE#2'), ('Status2', 'BYTE#4'), ('Status3', 'BYTE#0'), ('MasterAddress', 'BYTE#1'), ('IdentNumberHigh', 'BYTE#16#12'), ('IdentNumberLow', 'BYTE#16#34'), ('ExtDiagLen', 'BYTE#0')):
+        oa.set_prepared_value('Slave0.SlaveDiag.' + name, value)
+    oa.write_prepared_values()
+    om = ComponentManager.Singleton.GetSystemInstance[IObjectManager]()
+    view = ComponentManager.Singleton.GetSystemInstance[IEngine]().Frame.OpenEditorView(om.GetMetaObjectStub(p.handle, p.find('Slave0', True)[0].guid), Guid.Empty, None)
+    view.Reload()
+    page = view.Pages[1].Control
+    out.write('|'.join(page.GetType().GetField(n, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page).Text for n in ('_stationStatusTextBox', '_masterAddressTextBox', '_identNrTextBox')))
+except Exception as e:
+    out.write('error %s' % e)
+out.close()
+system.exit(0)
+");
+			var run = MT9000Process.Run("--runscript \"" + stScript + "\"");
+
+			Assert.True(run.exitCode == 0, run.error);
+			Assert.Equal("Slave not ready for data exchange|1|0x1234", File.ReadAllText(stResult));
 		}
 
 		[Fact]
@@ -371,6 +385,36 @@ namespace Product.Tests
 				finally
 				{
 					Uninstall(newer);
+				}
+			});
+		}
+
+		[Fact]
+		public void ScanCommand_OfTheMaster_ListsTheStationsOnTheBusAgainstTheSlavesOfTheProject()
+		{
+			WithBus(new[] { CompactSlave }, (handle, master, slaves) =>
+			{
+				// The controller's bus holds the project's slave (ident number 16#1234) and a station the project lacks.
+				byte address = byte.Parse(DpConnector(handle, slaves[0], 33).HostParameterSet.GetParameter(0x00050001).Value);
+				Guid plc = Get<IObjectManager>().GetMetaObjectStub(handle, master).ParentObjectGuid;
+				var stations = ((PELTELOR.ElreVia.Core.Online.HostOnlineDevice)Get<PELTELOR.ElreVia.Core.Online.IOnlineManager>().GetOnlineDevice(plc)).ProfibusStations;
+				stations[address] = 0x1234;
+				stations[(byte)(address + 1)] = 0x5678;
+				((ICommandManager2)Get<IEngine>().CommandManager).ExecuteCommand(new Guid("{FE09B175-5F71-413a-B5ED-253520184B64}"), "PLC.Application");
+				var app = (PELTELOR.ElreVia.Core.Online.HostOnlineApplication)Get<PELTELOR.ElreVia.Core.Online.IOnlineManager>().GetApplication(Get<IEngine>().Projects.PrimaryProject.ActiveApplication);
+				try
+				{
+					ComponentManager.Singleton.CreateInstance<ICommand>(new Guid("{5c0e3a7d-2b64-4f1e-8d9a-61b7c4e2f083}")).ExecuteBatch(handle.ToString(), master.ToString());
+					using (Form dialog = Application.OpenForms.Cast<Form>().Single(f => f.Text == "Scan Profibus"))
+					{
+						var view = dialog.Controls.OfType<PELTELOR.ElreVia.Controls.Controls.TreeTableView>().Single();
+						Assert.Equal(new[] { address + " 0x1234 In project Slave0", (address + 1) + " 0x5678 Not in project " }, 
+							view.Nodes.Select(node => string.Join(" ", Enumerable.Range(0, 4).Select(i => node.ModelNode.GetValue(i)))).ToArray());
+					}
+				}
+				finally
+				{
+					app.Logout();
 				}
 			});
 		}
@@ -439,19 +483,23 @@ namespace Product.Tests
 		}
 
 		[Fact]
-		public void DeviceUpdate_ToANewerGsdDropsTheGeneratedSlaveParameterSet()
+		public void DeviceUpdate_ToANewerGsdTakesTheSlaveParameterSetGeneratedFromIt()
 		{
 			WithBus(new[] { CompactSlave }, (handle, master, slaves) =>
 			{
 				IDeviceIdentification newer = Install(CompactSlave.Replace("Software_Release=\"1\"", "Software_Release=\"2\""), "newer.gsd");
 				try
 				{
-					Assert.NotNull(DpConnector(handle, slaves[0], 33).HostParameterSet.GetParameter(0x00050002));
+					IMetaObject mo = Get<IObjectManager>().GetObjectToModify(handle, slaves[0]);
+					IDataElement maxDiag = ((IDeviceObject)mo.Object).Connectors.Cast<IConnector>().Single(c => c.ModuleType == 33).HostParameterSet.GetParameter(0x00050002).SubElements["maxDiagDataLen"];
+					string stGenerated = maxDiag.Value;
+					maxDiag.Value = "99";
+					Get<IObjectManager>().SetObject(mo, true, null);
 					ICommand update = ComponentManager.Singleton.CreateInstance<ICommand>(new Guid("{361c88a2-559e-4893-9fc5-c2fc635dcbc4}"));
 					update.ExecuteBatch(handle.ToString(), newer.Type.ToString(), newer.Id, newer.Version, slaves[0].ToString());
 					IConnector slave = DpConnector(handle, slaves[0], 33);
 					Assert.Equal(newer.Version, DeviceOf(handle, slaves[0]).DeviceIdentification.Version);
-					Assert.Null(slave.HostParameterSet.GetParameter(0x00050002));
+					Assert.Equal(stGenerated, slave.HostParameterSet.GetParameter(0x00050002).SubElements["maxDiagDataLen"].Value);
 					Assert.Equal("[18, 52]", slave.HostParameterSet.GetParameter(0x00050000).SubElements["identNumber"].Value);
 				}
 				finally

@@ -388,40 +388,52 @@ namespace Product.Tests
 			Assert.Contains("The module M1 is not in the module list.", refused.Message);
 		}
 
-		// A device imported from a GSDML file: the TCI command finds the device tool registered for the file's vendor and device ID,
-		// and the tool's parameter file carries both. (Mono's registry gives key names in lower case, so the IDs hold no hex letters.)
+		// From the program's start: a device imported from a GSDML file, with module M1 added below it; the TCI command finds the device tool
+		// registered for the file's vendor and device ID and starts it with the tool parameter file, which carries both IDs and the module
+		// (plugged by an additional interface of the device's module connector). (Mono's registry gives key names in lower case, so the IDs
+		// hold no hex letters.)
 		[Fact]
-		public void TciCommand_FindsTheToolByTheVendorAndDeviceIdOfTheGsdmlFileAndExportsThem()
+		public void TciCommand_FromTheProgramsStart_StartsTheToolRegisteredForTheGsdmlDeviceWithItsParameterFile()
 		{
-			Controller();
 			string tci = (Environment.Is64BitProcess ? @"SOFTWARE\WOW6432Node\" : @"SOFTWARE\") + "PROFIBUS International";
+			string tool = Path.Combine(_dir, "tool.sh"), pid = Path.Combine(_dir, "tool.pid"), seen = Path.Combine(_dir, "seen.xml"), script = Path.Combine(_dir, "tci.py");
+			File.WriteAllText(tool, "#!/bin/sh\ncp \"$1\" '" + seen + "'\n");
+			System.Diagnostics.Process.Start("chmod", "+x " + tool).WaitForExit();
+			File.WriteAllText(pid, "<ProgramInterface xmlns='http://www.profibus.com/TCI/2006/03/PID'/>");
 			Microsoft.Win32.Registry.LocalMachine.CreateSubKey(tci + @"\TCI\PN-Devices\0x0042-0x0101\V1").Close();
 			using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(tci + @"\TCI\Tools\V1"))
-				key.SetValue("AppPath", "tool");
-			IDeviceIdentification dap = null;
+			{
+				key.SetValue("AppPath", tool);
+				key.SetValue("PID-File", pid);
+			}
+			using (Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.ClassesRoot.CreateSubKey("ELREVIA.ComTciSupport"))
+				key.SetValue(string.Empty, "TCISupportCOMServer.ComServer");
+			File.WriteAllText(Path.Combine(_dir, "plc.devdesc.xml"), Plc);
+			File.WriteAllText(Path.Combine(_dir, "master.devdesc.xml"), Master);
+			File.WriteAllText(Path.Combine(_dir, "GSDML-V2.35-Maker-IO-20240101.xml"), Gsdml("M1").Replace("0x002A", "0x0042"));
+			File.WriteAllText(script,
+				"for f in ('plc.devdesc.xml', 'master.devdesc.xml'): device_repository.import_device(r'" + _dir + "/' + f, device_repository.sources[0])\n" +
+				"dap = device_repository.import_device(r'" + _dir + "/GSDML-V2.35-Maker-IO-20240101.xml', device_repository.sources[0])\n" +
+				"p = projects.create(r'" + Path.Combine(_dir, "Tci.project") + "', True)\n" +
+				"p.add('PLC', DeviceID(4096, 'PN PLC', '1.0'))\n" +
+				"p.find('PLC')[0].add('PN_Master', DeviceID(80, 'PN Master', '1.0'), None)\n" +
+				"p.find('PN_Master', True)[0].add('IO', DeviceID(dap.type, dap.id, dap.version), None)\n" +
+				"p.find('IO', True)[0].add('DI8', DeviceID(dap.type, dap.id, dap.version), 'M1')\n" +
+				"system.commands['build'].execute()\n" +
+				"system.commands['TCIEntryPoint0', 'command'].execute(str(p.handle), str(p.find('IO', True)[0].guid))\n");
 			try
 			{
-				WithMaster(new[] { Gsdml("M1").Replace("0x002A", "0x0042") }, (handle, plc, master, slaves) =>
-				{
-					dap = ((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, slaves[0]).Object).DeviceIdentification;
-					Build(plc, master);
-					((HostProject)Get<IEngine>().Projects.PrimaryProject).SelectedSVNodes = new ISVNode[] { new HostSVNode((HostObjectManager)Get<IObjectManager>(), handle, slaves[0]) };
-					ICommand command = ComponentManager.Singleton.CreateInstance<ICommand>(new Guid("{A72F722E-5B29-4449-A6EA-D6280C2A2ED4}"));
-					Assert.Equal(new[] { handle.ToString(), slaves[0].ToString() }, ((IStandardCommand)command).CreateBatchArguments());
-					string tpf = Path.Combine(_dir, "TPF.xml");
-					MethodInfo createTpf = typeof(HostDeviceManager).Assembly.GetType("PELTELOR.ElreVia.ProfinetIO.TCI.TciTPfExport").GetMethod("CreateTpf", BindingFlags.Static | BindingFlags.NonPublic);
-					Assert.True((bool)createTpf.Invoke(null, new object[] { handle, slaves[0], tpf, "1", new PELTELOR.ElreVia.ProfinetIO.Tci.Pid.ProgramInterface() }));
-					string text = File.ReadAllText(tpf);
-					Assert.Contains("Name=\"VendorID\" Value=\"0x0042\"", text);
-					Assert.Contains("Name=\"IdentNumber\" Value=\"0x0101\"", text);
-				});
+				var run = MT9000Process.Run("--noui --runscript \"" + script + "\"");
+				Assert.True(File.Exists(seen), run.output + run.error);
+				string text = File.ReadAllText(seen);
+				Assert.Contains("Name=\"VendorID\" Value=\"0x0042\"", text);
+				Assert.Contains("Name=\"IdentNumber\" Value=\"0x0101\"", text);
+				Assert.Contains("Name=\"DI8\"", text);
 			}
 			finally
 			{
 				Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(tci);
-				IDeviceRepository5 repository = (IDeviceRepository5)Get<IDeviceRepository>();
-				if (dap != null)
-					repository.RemoveDevice(repository.CreateModuleIdentification(dap.Type, dap.Id, dap.Version, "M1"), repository.Sources[0], false);
+				Microsoft.Win32.Registry.ClassesRoot.DeleteSubKeyTree("ELREVIA.ComTciSupport");
 			}
 		}
 	}

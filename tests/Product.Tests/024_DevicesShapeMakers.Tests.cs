@@ -189,6 +189,38 @@ namespace Product.Tests.DevicesShapeMakers
 			Assert.False(document.HistoryService.IsPaused);
 		}
 
+		// Nexto devices added to a project by the add-device command: the diagram editor asks their shapes from the makers the Nexto
+		// shape loader binds them to.
+		[Fact]
+		public void DiagramEditor_DrawsAddedNextoDevicesWithTheMakersTheLoaderBinds()
+		{
+			var components = PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton;
+			components.GetSystemInstance<Evsatro.DiagramEditor.HostDiagramEditor>();
+			var repository = components.GetSystemInstance<PELTELOR.ElreVia.DeviceObject.IDeviceRepository5>();
+			var objects = components.GetSystemInstance<PELTELOR.ElreVia.Core.Objects.IObjectManager>();
+			string[] ids = { "NX4000", "NX9102", "PX2612", "AL2317", "NX9500" };
+			var installed = ids.Select(id => repository.ImportDevice(new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes("<DeviceDescription><Device><DeviceIdentification><Type>8</Type><Id>" + id +
+				"</Id><Version>1.0</Version></DeviceIdentification><DeviceInfo><Name>" + id + "</Name></DeviceInfo></Device></DeviceDescription>")), repository.Sources[0], "", false)).ToArray();
+			try
+			{
+				var makers = ids.Select(id =>
+				{
+					((PELTELOR.ElreVia.Core.ICommandManager2)components.GetSystemInstance<PELTELOR.ElreVia.Core.IEngine>().CommandManager).ExecuteCommand(
+						new Guid("{B3FFC7BE-394A-4e9c-8E85-2FE445849EF6}"), "2401", Guid.Empty.ToString(), "-1", "8", id, "1.0", id);
+					Guid device = objects.GetAllObjects(2401, id).Single();
+					Assert.NotNull(Evsatro.DiagramEditor.HostDiagramEditor.GetDiagram(2401).GetDescendantFromUniqueId(device, 1));
+					var data = Evsatro.Devices.DeviceData.Configuration.GetConfiguration(2401).GetDevice(device);
+					return Evsatro.Devices.DeviceBuilder.ShapeHandler.WrapShape(Evsatro.Devices.DeviceBuilder.CreateDeviceFromData(data)).ShapeMakerObject.GetType().Name;
+				});
+				Assert.Equal(new[] { "NX4000ShapeMaker", "NX9102ShapeMaker", "PX2612ShapeMaker", "AL2317ShapeMaker", "BusExpansionCableShapeMaker" }, makers.ToArray());
+			}
+			finally
+			{
+				foreach (var id in installed)
+					repository.RemoveDevice(id, repository.Sources[0], false);
+			}
+		}
+
 		[Fact]
 		public void PX2612_ShowsTheOtherHalfClusterNoteAndOneInwardPort()
 		{

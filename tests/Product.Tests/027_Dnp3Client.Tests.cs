@@ -133,4 +133,17 @@ namespace Product.Tests
 			Assert.True(outstation.AllowVerify(Parameter(7)));
 		}
 	}
+
+	[Collection("ScriptEngine")]
+	public class Dnp3ClientEditorTests
+	{
+		// The device editor frame opens the editors of the client and its outstation, added by the program from their descriptions, with
+		// their pages laid out from their resources.
+		[Fact]
+		public void DeviceEditorFrame_OpensTheClientAndOutstationEditorsWithTheirPages()
+		{
+			Assert.Equal(new[] { "DnpClientDeviceEditor: DnpClientGeneralParametersPage", "OutstationDeviceEditor: OutstationApplicationLayerPage, OutstationDataLinkLayerPage, OutstationMappingPage, OutstationCustomRequestPage" },
+				BindingDevices.OpenEditors(new string[0], (1026, new[] { typeof(Dnp3ClientBinding) }), (1026, new[] { typeof(OutstationBinding), typeof(OutstationMappingBinding), typeof(OutstationCustomRequestBinding) })));
+		}
+	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.Online;
@@ -69,6 +70,46 @@ namespace Product.Tests
 
 			Assert.Equal("(PLC_PRG.fb.x + )", interpreter.GetQualifiedExpression("x + y", "PLC_PRG.fb"));
 			Assert.Equal("((PLC_PRG.fb.arr[PLC_PRG.fb.i] = 1) AND TRUE)", interpreter.GetQualifiedExpression("arr[i] = 1 AND TRUE", "PLC_PRG.fb"));
+		}
+
+		// From the program's start: a script builds an application with a function block instance and logs in to the simulated controller; the
+		// online script driver reads a conversion, and the host's watch at the instance qualifies a member of its function block.
+		[Fact]
+		public void Watch_FromTheProgramsStart_EvaluatesAConversionAndAnExpressionAtAnInstance()
+		{
+			string stFolder = Path.Combine(Path.GetTempPath(), "t049-watch");
+			Directory.CreateDirectory(stFolder);
+			string stDevice = Path.Combine(stFolder, "T049.devdesc.xml"), stScript = Path.Combine(stFolder, "watch.py"), stResult = Path.Combine(stFolder, "values.txt");
+			File.WriteAllText(stDevice, "<DeviceDescription><Device><DeviceIdentification><Type>4096</Type><Id>T049</Id><Version>1.0</Version>" +
+				"</DeviceIdentification><DeviceInfo><Name>T049</Name><Vendor>Maker</Vendor></DeviceInfo></Device></DeviceDescription>");
+			File.WriteAllText(stScript,
+				"import clr\nclr.AddReference('Product')\n" +
+				"from PELTELOR.ElreVia.Core.Components import ComponentManager\nfrom PELTELOR.ElreVia.Core.LanguageModel import ILanguageModelManager\n" +
+				"from PELTELOR.ElreVia.Core.Online import IOnlineManager\n" +
+				"device_repository.import_device(r'" + stDevice + "', device_repository.sources[0])\n" +
+				"p = projects.create(r'" + Path.Combine(stFolder, "Watch.project") + "', True)\n" +
+				"p.add('PLC', DeviceID(4096, 'T049', '1.0'))\n" +
+				"app = p.active_application\n" +
+				"app.create_pou('Motor').textual_declaration.replace('FUNCTION_BLOCK Motor\\nVAR_INPUT\\n\\tspeed : INT;\\nEND_VAR\\n')\n" +
+				"app.create_pou('PLC_PRG', PouType.Program).textual_declaration.replace('PROGRAM PLC_PRG\\nVAR\\n\\tx : INT;\\n\\tm1 : Motor;\\nEND_VAR\\n')\n" +
+				"system.commands['build'].execute()\n" +
+				"oa = online.create_online_application(app)\n" +
+				"oa.login(OnlineChangeOption.Never, False)\n" +
+				"oa.set_prepared_value('PLC_PRG.x', '5')\n" +
+				"oa.set_prepared_value('PLC_PRG.m1.speed', '3')\n" +
+				"oa.write_prepared_values()\n" +
+				"ref = ComponentManager.Singleton.GetSystemInstance[ILanguageModelManager]().GetVarReference('speed > 2', app.get_name() + '.PLC_PRG.m1')\n" +
+				"out = open(r'" + stResult + "', 'w')\n" +
+				"out.write('\\n'.join([oa.read_value('INT_TO_REAL(PLC_PRG.x) / 2'), str(ref.Expression), str(ComponentManager.Singleton.GetSystemInstance[IOnlineManager]().CreateWatch(ref).Value)]))\n" +
+				"out.close()\n");
+			File.Delete(stResult);
+
+			var run = MT9000Process.Run("--noui --runscript \"" + stScript + "\"");
+			string[] values = File.Exists(stResult) ? File.ReadAllLines(stResult) : new string[0];
+			Directory.Delete(stFolder, true);
+
+			Assert.True(run.exitCode == 0, run.error);
+			Assert.Equal(new[] { "2.5", "(PLC_PRG.m1.speed > 2)", "True" }, values);
 		}
 	}
 }

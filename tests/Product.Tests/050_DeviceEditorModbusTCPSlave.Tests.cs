@@ -95,5 +95,33 @@ namespace Product.Tests
 				repository.RemoveDevice(id, repository.Sources[0], false);
 			}
 		}
+
+		// From the program's start: a slave added from a description without a configuration version (one word channel a register),
+		// updated to one of version 3.5.1.0, gets its register channels made anew (one array each) by the update hook.
+		[Fact]
+		public void DeviceUpdate_FromTheProgramsStart_ToConfigVersion3510_RebuildsTheChannels()
+		{
+			string stFolder = Path.Combine(Path.GetTempPath(), "t050-update");
+			Directory.CreateDirectory(stFolder);
+			string stScript = Path.Combine(stFolder, "update.py"), stResult = Path.Combine(stFolder, "ids.txt");
+			foreach (string stVersion in new[] { "1.0", "2.0" })
+				File.WriteAllText(Path.Combine(stFolder, stVersion + ".devdesc.xml"), "<DeviceDescription><Types namespace='localTypes'><BitfieldType name='TBitFieldWord' basetype='std:WORD'>" +
+					string.Concat(Enumerable.Range(0, 16).Select(i => "<Component identifier='Bit" + i + "' type='std:BOOL'/>")) + "</BitfieldType></Types><Device><DeviceIdentification><Type>115</Type><Id>Slave_050u</Id><Version>" + stVersion +
+					"</Version></DeviceIdentification><DeviceInfo><Name>Slave</Name></DeviceInfo><Connector moduleType='115' interface='Common.ModbusTCPSlave' role='child' connectorId='1'><HostParameterSet>" +
+					"<Parameter ParameterId='3' type='std:UINT'><Default>1</Default></Parameter><Parameter ParameterId='4' type='std:UINT'><Default>1</Default></Parameter>" +
+					(stVersion == "2.0" ? "<Parameter ParameterId='1879052288' type='std:UDINT'><Default>50659584</Default></Parameter>" : "") + "</HostParameterSet></Connector></Device></DeviceDescription>");
+			File.WriteAllText(stScript,
+				"for v in ('1.0', '2.0'): device_repository.import_device(r'" + stFolder + "/' + v + '.devdesc.xml', device_repository.sources[0])\n" +
+				"p = projects.create(r'" + Path.Combine(stFolder, "Update.project") + "', True)\n" +
+				"p.add('Slave', DeviceID(115, 'Slave_050u', '1.0'))\n" +
+				"p.find('Slave')[0].update(DeviceID(115, 'Slave_050u', '2.0'), None)\n" +
+				"with open(r'" + stResult + "', 'w') as f: f.write(' '.join([str(c.id) for c in p.find('Slave')[0].connectors[0].host_parameters] + [p.find('Slave')[0].connectors[0].host_parameters.by_id(1000).type_string]))\n");
+			File.Delete(stResult);
+
+			var run = MT9000Process.Run("--noui --runscript \"" + stScript + "\"");
+
+			Assert.True(run.exitCode == 0, run.error);
+			Assert.Equal("3 4 1879052288 1000 2000 std:ARRAY[0..0] OF WORD", File.ReadAllText(stResult));
+		}
 	}
 }

@@ -25,6 +25,19 @@ namespace Product.Tests
 			Assert.Throws<Exception>(() => ReadState(Tag("APChannelIDs", "ServiceResponseNak", (ushort)7)));
 		}
 
+		/// <summary>
+		/// From the program's start: a controller whose description names the editor's pages gets the redundancy editor with
+		/// those pages, in that order.
+		/// </summary>
+		[Fact]
+		public void Editor_FromTheProgramsStart_ShowsThePagesTheDescriptionNames()
+		{
+			string[] output = RedundancyProgram.Run("<Redundancy><EditorAppearance><ShowEditor>RegisteredAreasPage</ShowEditor><ShowEditor>RedundancySettingsPage</ShowEditor></EditorAppearance></Redundancy>",
+				"out.write(str([page.PageName for page in editor().Pages]))");
+
+			Assert.Equal(new[] { "['Register Areas', 'Settings']" }, output);
+		}
+
 		internal static IRedundancyServiceHandler3 Handler(params IServiceTagReader[] replies)
 		{
 			ITaggedServiceWriter writer = Fake<ITaggedServiceWriter>.Of("AddDataTag", (Func<object[], object>)(args => Fake<IDataNodeWriter>.Of()));

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using PELTELOR.ElreVia.ApplicationObject;
@@ -115,6 +117,66 @@ namespace Product.Tests.Redundancy
 		public T ObjectOf<T>(Guid guid)
 		{
 			return (T)ObjectMgr.GetObjectToRead(Handle, guid).Object;
+		}
+	}
+
+	/// <summary>
+	/// Starts the program with its window (the redundancy editor works in the frame) and a script that imports a controller
+	/// whose description has the given custom items, adds it to a new project with a redundancy object (ro) under its
+	/// application, and runs the given lines. In them editor() opens the redundancy editor, field(o, name) reads a field of a
+	/// page and pump(s) runs the message loop for s seconds; the lines written to out are returned.
+	/// </summary>
+	public static class RedundancyProgram
+	{
+		public static string[] Run(string stCustomItems, params string[] lines)
+		{
+			string stFolder = Path.Combine(Path.GetTempPath(), "t-redundancy-" + Guid.NewGuid().ToString("N")), stId = "RDCY " + stFolder.GetHashCode().ToString("X8");
+			Directory.CreateDirectory(stFolder);
+			string stDescription = Path.Combine(stFolder, "plc.devdesc.xml"), stScript = Path.Combine(stFolder, "run.py"), stResult = Path.Combine(stFolder, "out.txt");
+			File.WriteAllText(stDescription, "<DeviceDescription><Device><DeviceIdentification><Type>4096</Type><Id>" + stId + "</Id><Version>1.0</Version></DeviceIdentification>"
+				+ "<DeviceInfo><Name>PLC</Name><Vendor>Maker</Vendor></DeviceInfo><Custom>" + stCustomItems + "</Custom></Device></DeviceDescription>");
+			File.WriteAllText(stScript, @"import clr, time
+clr.AddReference('Product')
+clr.AddReference('System.Windows.Forms')
+from System import Guid
+from System.Reflection import BindingFlags
+from System.Windows.Forms import Application
+from PELTELOR.ElreVia.Core.Components import ComponentManager
+from PELTELOR.ElreVia.Core import IEngine
+from PELTELOR.ElreVia.Core.Objects import IObjectManager
+out = open(r'" + stResult + @"', 'w')
+def field(o, name):
+    return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o)
+def pump(seconds):
+    for i in range(int(seconds * 20)):
+        Application.DoEvents()
+        time.sleep(0.05)
+def editor():
+    view = ComponentManager.Singleton.GetSystemInstance[IEngine]().Frame.OpenEditorView(om.GetMetaObjectStub(p.handle, ro), Guid.Empty, None)
+    view.Editor.Reload()
+    return view
+try:
+    device_repository.import_device(r'" + stDescription + @"', device_repository.sources[0])
+    p = projects.create(r'" + Path.Combine(stFolder, "Redundancy.project") + @"', True)
+    p.add('PLC', DeviceID(4096, '" + stId + @"', '1.0'))
+    om = ComponentManager.Singleton.GetSystemInstance[IObjectManager]()
+    factory = ComponentManager.Singleton.CreateInstance(Guid('" + RedundancyTestProject.FactoryGuid + @"'))
+    ro = om.AddObject(p.handle, p.active_application.guid, Guid.NewGuid(), factory.Create(), factory.Name, -1)
+" + string.Concat(lines.Select(stLine => "    " + stLine + "\n")) + @"except Exception as e:
+    out.write('error %s' % e)
+out.close()
+system.exit(0)
+");
+			using (System.Diagnostics.Process process = MT9000Process.Start("--runscript \"" + stScript + "\""))
+			{
+				process.BeginOutputReadLine();
+				process.BeginErrorReadLine();
+				if (!process.WaitForExit(120000))
+					process.Kill();
+			}
+			string[] result = File.Exists(stResult) ? File.ReadAllLines(stResult) : new string[0];
+			Directory.Delete(stFolder, true);
+			return result;
 		}
 	}
 }

@@ -184,6 +184,22 @@ namespace Product.Tests
 			}
 		}
 
+		/// <summary>
+		/// From the program's start: the variables tab of the editor's register areas page lists the application's program
+		/// (and no function block).
+		/// </summary>
+		[Fact]
+		public void VariablesTab_FromTheProgramsStart_ListsTheApplicationsProgram()
+		{
+			string[] output = RedundancyProgram.Run("",
+				"p.active_application.create_pou('Prg', PouType.Program)",
+				"p.active_application.create_pou('Fb')",
+				"areas = [page for page in editor().Pages if page.PageName == 'Register Areas'][0]",
+				"out.write(str(field(field(areas, '_variablesPage'), '_areasView').Nodes.Count))");
+
+			Assert.Equal(new[] { "1" }, output);
+		}
+
 		private static IVariable3 Variable(string stName, bool bTemplate)
 		{
 			return Fake<IVariable3>.Of("OrgName", stName, "OriginalType", Fake<IType>.Of(), "Type", Fake<ICompiledType>.Of("Class", TypeClass.T_INT),

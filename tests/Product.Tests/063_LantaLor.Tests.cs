@@ -38,7 +38,8 @@ namespace Product.Tests.LantaLorTests
 			// As at the program's start: the products are known, no licence key is made (the unlicensed Lite product).
 			ProductInformation.SetProducts("Lite", new[] { new ProductInformation("P-LITE", "Product Lite", "Lite", null) });
 			LicenseKey.SetDefaultProduct(ProductInformation.Lite);
-			// The host creates the device verification, which finishes its set-up at once.
+			// The host creates the diagram editor and the device verification (in this order, as at start), which finish their set-up at once.
+			ComponentManager.Singleton.GetSystemInstance<Evsatro.DiagramEditor.HostDiagramEditor>();
 			ComponentManager.Singleton.GetSystemInstance<DeviceVerification>();
 			return true;
 		});
@@ -47,7 +48,7 @@ namespace Product.Tests.LantaLorTests
 
 		private static int s_handle = 6300;
 
-		// A primary project whose active application is under a PLC, with a configuration of one rack.
+		// A primary project whose active application is under a PLC, with one rack, which the diagram editor puts into the configuration.
 		private static void WithProject(Action<int, Guid, Configuration, RackDataBase> test)
 		{
 			Assert.True(Started.Value);
@@ -61,7 +62,8 @@ namespace Product.Tests.LantaLorTests
 				Guid plc = Objects.AddObject(handle, Guid.Empty, Guid.NewGuid(), Device(4096, "PLC"), "PLC", -1);
 				project.ActiveApplication = Objects.AddObject(handle, plc, Guid.NewGuid(), new LantaLorApplication(), "Application", -1);
 				var configuration = Configuration.GetConfiguration(handle);
-				test(handle, plc, configuration, new RackDataBase(Guid.NewGuid(), configuration) { Number = 0 });
+				Objects.AddObject(handle, plc, Guid.NewGuid(), Device(8, "074B HX9001"), "Rack0", -1);
+				test(handle, plc, configuration, configuration.GetRacks().Single());
 			}
 			finally
 			{
@@ -71,12 +73,22 @@ namespace Product.Tests.LantaLorTests
 
 		private static IObject Device(int type, string id) => new HostDeviceObject(new HostDeviceIdentification(type, id, "1.0"));
 
+		// A module added to the project; the diagram editor puts it into the rack at the slot it expects.
 		private static T Module<T>(int handle, Guid plc, Configuration configuration, RackDataBase rack, int slot, IObject device = null) where T : ModuleDataBase, new()
 		{
-			Guid guid = Objects.AddObject(handle, plc, Guid.NewGuid(), device ?? Device(8, typeof(T).Name), typeof(T).Name.Replace("Data", "_") + slot, -1);
-			var module = new T { UniqueId = guid, Configuration = configuration, Rack = rack, RackSlot = slot };
-			configuration.Add(module);
+			Guid guid = Objects.AddObject(handle, plc, Guid.NewGuid(), device ?? Device(8, "074B " + typeof(T).Name.Replace("Data", "")), typeof(T).Name.Replace("Data", "_") + slot, -1);
+			var module = (T)configuration.GetDevice(guid);
+			Assert.Equal((rack, slot), (module.Rack, module.RackSlot));
 			return module;
+		}
+
+		// A module whose bus connector's position parameter names its slot in rack 0.
+		private static IObject Positioned(string id, int slot)
+		{
+			var device = (HostDeviceObject)Device(8, id);
+			device.Description = System.Xml.Linq.XElement.Parse("<DeviceDescription><Device><Connector moduleType='8' interface='Hadron.Bus' role='child' connectorId='1'><HostParameterSet>" +
+				"<Parameter ParameterId='1074855936' type='std:DINT'><Value>" + slot + "</Value></Parameter></HostParameterSet></Connector></Device></DeviceDescription>");
+			return device;
 		}
 
 		private static string[] Compile(Guid application)
@@ -89,21 +101,46 @@ namespace Product.Tests.LantaLorTests
 			return CompilationMessageStore.GetMessages().Select(message => message.Text).Distinct().ToArray();
 		}
 
+		// From the program's start (no licence key): the HX3040 controller (whose bus position is slot 2), a rack and two power supplies
+		// added by the add-device command; the diagram editor puts the power supplies into slots 0 and 1, so the CPU's slot passes; the
+		// second rack needs the licence.
 		[Fact]
-		public void Compile_ARackWithTheCpuAfterTwoPowerSuppliesPasses_ASecondRackNeedsTheLicence()
+		public void Build_FromTheProgramsStart_ACpuAfterTwoPowerSuppliesPasses_ASecondRackNeedsTheLicence()
 		{
-			WithProject((handle, plc, configuration, rack) =>
+			string stFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "t063-build");
+			System.IO.Directory.CreateDirectory(stFolder);
+			string stResult = System.IO.Path.Combine(stFolder, "messages.txt"), stScript = System.IO.Path.Combine(stFolder, "build.py");
+			var descriptions = new[] { (4096, "074B HX3040", "<Connector moduleType='8' interface='Hadron.Bus' role='child' connectorId='1'><HostParameterSet>" +
+				"<Parameter ParameterId='1074855936' type='std:DINT'><Value>2</Value></Parameter></HostParameterSet></Connector>"), (8, "074B HX9001", ""), (8, "074B HX8300", ""), (8, "074B HX8305", "") }.Select(d =>
 			{
-				Module<HX8300Data>(handle, plc, configuration, rack, 0);
-				Module<HX8305Data>(handle, plc, configuration, rack, 1);
-				Module<HX3040Data>(handle, plc, configuration, rack, 2);
-				Guid application = ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects.PrimaryProject.ActiveApplication;
-				Assert.Empty(Compile(application));
-
-				// No licence key: the bus expansion is not allowed, so a second rack is an error.
-				new RackDataBase(Guid.NewGuid(), configuration) { Number = 1 };
-				Assert.Equal(new[] { "More than one rack needs a licence that allows the bus expansion." }, Compile(application));
+				string stPath = System.IO.Path.Combine(stFolder, d.Item2 + ".devdesc.xml");
+				System.IO.File.WriteAllText(stPath, "<DeviceDescription><Device><DeviceIdentification><Type>" + d.Item1 + "</Type><Id>" + d.Item2 + "</Id><Version>1.0</Version>" +
+					"</DeviceIdentification><DeviceInfo><Name>" + d.Item2 + "</Name></DeviceInfo>" + d.Item3 + "</Device></DeviceDescription>");
+				return "r'" + stPath + "'";
 			});
+			System.IO.File.WriteAllText(stScript,
+				"for f in (" + string.Join(", ", descriptions) + "): device_repository.import_device(f, device_repository.sources[0])\n" +
+				"p = projects.create(r'" + System.IO.Path.Combine(stFolder, "Hx.project") + "', True)\n" +
+				"p.add('PLC', DeviceID(4096, '074B HX3040', '1.0'))\n" +
+				"plc = p.find('PLC')[0]\n" +
+				"for name, id in (('Rack0', 'HX9001'), ('PS0', 'HX8300'), ('PS1', 'HX8305')): plc.add(name, DeviceID(8, '074B ' + id, '1.0'), None)\n" +
+				"def build():\n" +
+				"\tsystem.commands['build'].execute()\n" +
+				"\treturn '|'.join(system.get_messages('" + CodeBase.Guids.ComponentGuids.CompileMessageCategoryGuid + "'))\n" +
+				"first = build()\n" +
+				"plc.add('Rack1', DeviceID(8, '074B HX9001', '1.0'), None)\n" +
+				"out = open(r'" + stResult + "', 'w')\n" +
+				"out.write(first + '\\n' + build())\n" +
+				"out.close()\n");
+			System.IO.File.Delete(stResult);
+
+			var run = MT9000Process.Run("--noui --runscript \"" + stScript + "\"");
+			string[] messages = System.IO.File.Exists(stResult) ? System.IO.File.ReadAllLines(stResult) : new string[0];
+			System.IO.Directory.Delete(stFolder, true);
+
+			Assert.True(run.exitCode == 0, run.error);
+			Assert.DoesNotContain("slot", messages[0]);
+			Assert.Contains("More than one rack needs a licence that allows the bus expansion.", messages[1].Split('|'));
 		}
 
 		[Fact]
@@ -112,8 +149,8 @@ namespace Product.Tests.LantaLorTests
 			WithProject((handle, plc, configuration, rack) =>
 			{
 				Module<HX8320Data>(handle, plc, configuration, rack, 0);
-				Module<HX3040RData>(handle, plc, configuration, rack, 1);
-				Module<HX8325Data>(handle, plc, configuration, rack, 3);
+				Module<HX3040RData>(handle, plc, configuration, rack, 1, Device(8, "HX3040R"));
+				Module<HX8325Data>(handle, plc, configuration, rack, 3, Positioned("074B HX8325", 3));
 
 				var messages = Compile(ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects.PrimaryProject.ActiveApplication);
 
@@ -129,7 +166,7 @@ namespace Product.Tests.LantaLorTests
 		// A bus-expansion power supply whose cable-type parameter (an enumeration) holds the given value.
 		private static IObject BusExpansion(string cableValue)
 		{
-			var device = (HostDeviceObject)Device(8, "HX8300");
+			var device = (HostDeviceObject)Device(8, "074B HX8300");
 			device.Description = System.Xml.Linq.XElement.Parse("<DeviceDescription><Types><EnumType name='CableType' basetype='std:USINT'>" +
 				"<Enum identifier='NC'><VisibleName>Not connected</VisibleName><Value>0</Value></Enum><Enum identifier='C1'><VisibleName>Cable 1</VisibleName><Value>1</Value></Enum>" +
 				"</EnumType></Types><Device><Connector moduleType='8' interface='Hadron.Bus' role='child' connectorId='1'><HostParameterSet>" +
@@ -145,7 +182,7 @@ namespace Product.Tests.LantaLorTests
 			{
 				var main = Module<HX8300Data>(handle, plc, configuration, rack, 0, BusExpansion("0"));
 				Module<HX8305Data>(handle, plc, configuration, rack, 1);
-				new RackDataBase(Guid.NewGuid(), configuration) { Number = 1 };
+				Objects.AddObject(handle, plc, Guid.NewGuid(), Device(8, "074B HX9001"), "Rack1", -1);
 				Guid application = ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects.PrimaryProject.ActiveApplication;
 
 				Assert.Equal("Not connected", main.CableType);
@@ -164,9 +201,8 @@ namespace Product.Tests.LantaLorTests
 		{
 			WithProject((handle, plc, configuration, rack) =>
 			{
-				var cpu = new HX3040Data(Guid.NewGuid(), configuration) { Rack = rack, RackSlot = 0 };
-				// The diagram adds the device object of the CPU after its data: the device-add rules run.
-				Objects.AddObject(handle, plc, cpu.UniqueId, Device(8, "HX3040"), "CPU", -1);
+				// The diagram editor puts the CPU into the configuration before the device-add rules run.
+				Objects.AddObject(handle, plc, Guid.NewGuid(), Device(8, "074B HX3040"), "CPU", -1);
 
 				var layout = DeviceVerification.GetLibraryLayout(handle);
 				Assert.Equal(new[] { 43000 }, layout.BlockedBands);

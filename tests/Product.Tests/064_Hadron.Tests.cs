@@ -40,6 +40,7 @@ namespace Product.Tests
 			// The host creates the system instances, which finish their set-up at once and are told that all of them are created.
 			ComponentManager.Singleton.GetSystemInstance<Hadron.ProjectConstraintsVerifier>();
 			ComponentManager.Singleton.GetSystemInstance<Hadron.MainPrgUpdate>();
+			ComponentManager.Singleton.GetSystemInstance<Evsatro.DiagramEditor.HostDiagramEditor>();
 			ComponentManager.Singleton.GetSystemInstance<Evsatro.DiagramEditor.Verifications.DeviceVerification>();
 			ComponentManager.Singleton.GetSystemInstance<Hadron.BehavioralHooks>();
 			ComponentManager.Singleton.GetSystemInstance<Hadron.Iec61850.GenerateCode>();
@@ -489,17 +490,93 @@ namespace Product.Tests
 			});
 		}
 
-		// The HX3040's description with the lists of all its bindings (the events' variables kept as data locations), and its application,
-		// under its PLC logic, made the active one.
-		private static Guid HxCpuWithApplication(int handle, Guid plc, Guid cpu)
+		private static System.Xml.Linq.XElement HxCpuDescription(int type)
 		{
 			Type[] events = { typeof(Hadron.Bindings.CpuEventsGroupingAlarmBinding), typeof(Hadron.Bindings.CpuEventsGroupingBinding), typeof(Hadron.Bindings.CpuEventsRoutingBinding) };
-			var description = System.Xml.Linq.XElement.Parse(BindingDevices.Description(4096, new[] { typeof(Hadron.Bindings.CpuAlarmsBinding), typeof(Hadron.Bindings.CpuBinding), typeof(Hadron.Bindings.CpuEngineeringBinding) }.Concat(events).ToArray(), new string[0]));
+			var description = System.Xml.Linq.XElement.Parse(BindingDevices.Description(type, new[] { typeof(Hadron.Bindings.CpuAlarmsBinding), typeof(Hadron.Bindings.CpuBinding), typeof(Hadron.Bindings.CpuEngineeringBinding) }.Concat(events).ToArray(), new string[0]));
 			var located = events.SelectMany(t => t.GetProperties()).Where(p => p.IsDefined(typeof(DeviceBinding.Mappings.MappingVariableAccessProviderAttribute), true))
 				.Select(p => p.GetCustomAttributes(typeof(DeviceBinding.ParameterBindAttribute), true).Cast<DeviceBinding.ParameterBindAttribute>().Single().SubElementName).ToList();
 			foreach (var component in description.Element("Types").Descendants("Component").Where(c => located.Contains((string)c.Attribute("identifier"))))
 				component.SetAttributeValue("type", "local:Location");
 			description.Element("Types").Add(System.Xml.Linq.XElement.Parse("<StructType name='Location'><Component identifier='Address' type='std:STRING'/></StructType>"));
+			return description;
+		}
+
+		// A project the new-project wizard makes for the installed HX3040 controller, with the HX3040 CPU (its description with the lists
+		// of all its bindings) added below the controller by the add-device command; the test gets the project's handle, the controller and
+		// the CPU.
+		private static void WithWizardHxProject(Action<int, Guid, Guid> test)
+		{
+			Assert.True(Started.Value);
+			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
+			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+			IProject old = projects.PrimaryProject;
+			var imported = new[] { "<DeviceDescription><Device><DeviceIdentification><Type>4096</Type><Id>074B HX3040</Id><Version>1.0.0.0</Version></DeviceIdentification><DeviceInfo><Name>HX3040</Name></DeviceInfo></Device></DeviceDescription>",
+				HxCpuDescription(40065).ToString() }.Select(xml => repository.ImportDevice(new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(xml)), repository.Sources[0], "", false)).ToArray();
+			try
+			{
+				var project = ComponentManager.Singleton.CreateInstance<TargetWizard.Services.ICreateProject>(new Guid("{7FF1AA14-A6E0-4570-B76A-94C08C63623D}"))
+					.Execute(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "hx064" + Guid.NewGuid().ToString("N")), System.Xml.Linq.XDocument.Parse("<Wizard Redundant='false'><Target Name='Device' Type='4096' Id='074B HX3040' Version='1.0.0.0' /></Wizard>"));
+				Guid controller = Objects.GetAllObjects(project.Handle).Single(guid => Objects.GetMetaObjectStub(project.Handle, guid).ParentObjectGuid == Guid.Empty);
+				((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{B3FFC7BE-394A-4e9c-8E85-2FE445849EF6}"), project.Handle.ToString(), controller.ToString(), "-1", "40065", "074B HX3040", "1.0", "CPU");
+				test(project.Handle, controller, Objects.GetAllObjects(project.Handle, "CPU").Single());
+			}
+			finally
+			{
+				foreach (IDeviceIdentification device in imported)
+					repository.RemoveDevice(device, repository.Sources[0], false);
+				projects.PrimaryProject = old;
+			}
+		}
+
+		// In the wizard's project, the build writes the CPU's alarms into AlarmPrg, which the wizard put in the SystemPOUs folder.
+		[Fact]
+		public void Build_OfAWizardHxProject_WritesTheCpuAlarmsIntoAlarmPrgInSystemPous()
+		{
+			WithWizardHxProject((handle, controller, cpu) =>
+			{
+				Guid application = ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects.PrimaryProject.ActiveApplication;
+				Add(handle, application, new PELTELOR.ElreVia.GVLObject.HostGVLObject { DeclarationText = "VAR_GLOBAL\n\tinp, sp : INT;\n\talm : BOOL;\nEND_VAR\n" }, "GVL");
+				var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
+					.Create(typeof(Hadron.Bindings.CpuAlarmsBinding));
+				WithCompileActionsTakenBack(application, () =>
+				{
+					Build();
+					var alarm = (Hadron.Bindings.CpuAlarmsBinding)adapter.LoadDevices(Objects.GetMetaObjectStub(handle, cpu)).Single();
+					(alarm.Input, alarm.AlarmType, alarm.Setpoint, alarm.Alarm) = ("GVL.inp", Hadron.Bindings.AlarmTypeEnum.GreaterThan, "GVL.sp", "GVL.alm");
+					adapter.SaveDevice(alarm);
+					StartCompileActions();
+					Build();
+					IMetaObjectStub alarmPrg = Objects.GetMetaObjectStub(handle, Objects.GetAllObjects(handle, "AlarmPrg").Single());
+					Assert.Equal("SystemPOUs", Objects.GetMetaObjectStub(handle, alarmPrg.ParentObjectGuid).Name);
+					Assert.Equal("GVL.alm := GVL.inp > GVL.sp;", ((PELTELOR.ElreVia.STObject.ISTImplementationObject)((IPOUObject)Objects.GetObjectToRead(handle, alarmPrg.ObjectGuid).Object).Implementation).TextDocument.Text.Trim());
+				});
+			});
+		}
+
+		// The CPU's editor opens (and reloads) on the CPU below the controller; the controller, which the wizard adds with the CPU's id,
+		// gets another editor (the CPU's page reads its device's parent, and the controller has none).
+		[Fact]
+		public void DeviceEditors_OfAWizardHxProject_OpenTheCpuEditorOnTheCpuBelowTheController()
+		{
+			WithWizardHxProject((handle, controller, cpu) =>
+			{
+				Func<Guid, string> open = guid =>
+				{
+					PELTELOR.ElreVia.Core.Views.IEditorView view = new PELTELOR.ElreVia.Core.Views.HostFrame().OpenEditorView(Objects.GetMetaObjectStub(handle, guid), Guid.Empty, null);
+					view.Editor.Reload();
+					return ((IDeviceEditorFrame2)view).BaseDeviceEditors.SingleOrDefault()?.GetType().FullName;
+				};
+				Assert.Equal("Hadron.ModulePages.CpuDeviceEditor", open(cpu));
+				Assert.NotEqual("Hadron.ModulePages.CpuDeviceEditor", open(controller));
+			});
+		}
+
+		// The HX3040's description with the lists of all its bindings (the events' variables kept as data locations), and its application,
+		// under its PLC logic, made the active one.
+		private static Guid HxCpuWithApplication(int handle, Guid plc, Guid cpu)
+		{
+			var description = HxCpuDescription(4096);
 			HostDeviceXml.Expand(description);
 			((HostDeviceObject)Objects.GetObjectToRead(handle, cpu).Object).Description = description;
 			Guid application = Add(handle, Add(handle, plc, new PELTELOR.ElreVia.PlcLogicObject.HostPlcLogicObject(), "Plc Logic"), new HostApplicationObject(), "App");

@@ -78,6 +78,32 @@ namespace Product.Tests.LantaLorShapeMakers
 			Assert.Equal("HX9003(01)", ((NLabel)line.Labels.GetChildByName("RackNo_label")).Text);
 		}
 
+		// An HX9003 rack added to a project by the add-device command: the diagram editor draws it with its maker, one port a slot on
+		// the rack's blank placeholder image.
+		[Fact]
+		public void DiagramEditor_DrawsAnAddedHxRackWithOnePortASlot()
+		{
+			var components = PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton;
+			components.GetSystemInstance<Evsatro.DiagramEditor.HostDiagramEditor>();
+			var repository = components.GetSystemInstance<PELTELOR.ElreVia.DeviceObject.IDeviceRepository5>();
+			var installed = repository.ImportDevice(new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes("<DeviceDescription><Device><DeviceIdentification><Type>8</Type><Id>074B HX9003</Id>" +
+				"<Version>1.0</Version></DeviceIdentification><DeviceInfo><Name>HX9003</Name></DeviceInfo></Device></DeviceDescription>")), repository.Sources[0], "", false);
+			try
+			{
+				((PELTELOR.ElreVia.Core.ICommandManager2)components.GetSystemInstance<PELTELOR.ElreVia.Core.IEngine>().CommandManager).ExecuteCommand(
+					new Guid("{B3FFC7BE-394A-4e9c-8E85-2FE445849EF6}"), "6501", Guid.Empty.ToString(), "-1", "8", "074B HX9003", "1.0", "Rack");
+				Guid rack = components.GetSystemInstance<PELTELOR.ElreVia.Core.Objects.IObjectManager>().GetAllObjects(6501, "Rack").Single();
+
+				var shape = (NGroup)Evsatro.DiagramEditor.HostDiagramEditor.GetDiagram(6501).GetDescendantFromUniqueId(rack, 1);
+				Assert.Equal(Enumerable.Range(1, 10).Select(slot => $"Slot_{slot:00}"), shape.Ports.Cast<NPort>().Select(port => port.Name));
+				Assert.Equal(740f, ((NShape)shape.Shapes.GetChildAt(0)).Width);
+			}
+			finally
+			{
+				repository.RemoveDevice(installed, repository.Sources[0], false);
+			}
+		}
+
 		[Fact]
 		public void HX9102_HasOneOutPortButOffersNoOutwardConnector()
 		{

@@ -33,11 +33,31 @@ namespace Product.Tests
 		/// </summary>
 		public static string CommonApplicationFolder => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), ProductPathComponent);
 
-		public static Process Start(string args)
+		/// <summary>
+		/// The product's common folder, where the OEM settings are read: under Mono the program files
+		/// folder is empty, so it lies under the working directory.
+		/// </summary>
+		public static string CommonFolder => Path.Combine(Folder, "Weldera Electronics", ProductPathComponent, "MT9000", "Common");
+
+		/// <summary>
+		/// Starts the program as the README does, after its install step; with ownDisplay under an Xvfb
+		/// of its own (xvfb-run -a), as the README's console start.
+		/// </summary>
+		public static Process Start(string args, bool ownDisplay = false)
 		{
-			// The installer makes the product's common folder; the program stops without it.
+			// The install step makes the product's common folders, as the installer does, and puts the
+			// shipped OEM settings into the one where they are read.
 			Directory.CreateDirectory(CommonApplicationFolder);
-			var info = new ProcessStartInfo("mono", "\"" + Path.Combine(Folder, "MT9000.exe") + "\" " + args)
+			Directory.CreateDirectory(Path.Combine(CommonFolder, "OemSettings"));
+			foreach (var file in Directory.GetFiles(Path.Combine(Folder, "OemSettings")))
+			{
+				// Mono may refuse to overwrite a file this process copied before (sharing violation): a copy is renewed only when it differs.
+				var installed = Path.Combine(CommonFolder, "OemSettings", Path.GetFileName(file));
+				if (!File.Exists(installed) || File.ReadAllText(installed) != File.ReadAllText(file))
+					File.Copy(file, installed, true);
+			}
+			var exe = "\"" + Path.Combine(Folder, "MT9000.exe") + "\" " + args;
+			var info = new ProcessStartInfo(ownDisplay ? "xvfb-run" : "mono", ownDisplay ? "-a mono " + exe : exe)
 			{
 				UseShellExecute = false,
 				RedirectStandardOutput = true,
@@ -47,9 +67,9 @@ namespace Product.Tests
 			return Process.Start(info);
 		}
 
-		public static (int exitCode, string output, string error) Run(string args)
+		public static (int exitCode, string output, string error) Run(string args, bool ownDisplay = false)
 		{
-			using (var process = Start(args))
+			using (var process = Start(args, ownDisplay))
 			{
 				var error = process.StandardError.ReadToEndAsync();
 				var output = process.StandardOutput.ReadToEnd();
@@ -64,7 +84,7 @@ namespace Product.Tests
 		[Fact]
 		public void ConsoleStartReachesReadyAndExitsWithZero()
 		{
-			var (exitCode, output, error) = MT9000Process.Run("--noui");
+			var (exitCode, output, error) = MT9000Process.Run("--noui", ownDisplay: true);
 
 			Assert.True(exitCode == 0, error);
 			Assert.Contains("Console ready.", output);

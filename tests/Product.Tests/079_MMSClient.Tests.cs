@@ -3,10 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using MMS.Client.SCLs;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceObject;
+using PELTELOR.ElreVia.ScriptEngine;
 using Xunit;
 
 namespace Product.Tests
@@ -59,6 +62,81 @@ namespace Product.Tests
 		{
 			Assert.Equal(new[] { "MmsClientDeviceEditor: MmsClientGeneralParametersPage", "IedDeviceEditor: IedGeneralPage, IedMappingsPage, IedReportsPage" },
 				BindingDevices.OpenEditors(new string[0], (43514, new[] { Type.GetType("MMS.Client.Bindings.MmsClientDeviceBinding, Product") }), (43512, new[] { Type.GetType("MMS.Client.IEDs.Bindings.IedDeviceBinding, Product"), typeof(MMS.Client.IEDs.Bindings.IedReportsBinding), typeof(MMS.Client.IEDs.Bindings.IedMappingBinding) })));
+		}
+
+		// The "Import SCD" command on a client added under the controller's NET 1 embeds the chosen file (zipped) under the application as the
+		// host's external file object, which the client then reads the SCD back from.
+		[Fact]
+		public void ImportScdCommand_EmbedsTheScdInTheApplicationAndReadsItBack()
+		{
+			string stScd = ScriptHost.WriteFile("Station.scd", "<SCL xmlns='http://www.iec.ch/61850/2003/SCL'><Communication><SubNetwork name='N'><ConnectedAP iedName='IED1' apName='AP1'><Address/></ConnectedAP>" +
+				"</SubNetwork></Communication><IED name='IED1'><AccessPoint name='AP1'/></IED><DataTypeTemplates><LNodeType id='L'/><DOType id='D'/><DAType id='A'/></DataTypeTemplates></SCL>");
+			string[] files =
+			{
+				ScriptHost.WriteFile("ScdPlc.devdesc.xml", "<DeviceDescription><Device><DeviceIdentification><Type>4096</Type><Id>Scd PLC</Id><Version>1.0</Version></DeviceIdentification><DeviceInfo><Name>PLC</Name></DeviceInfo>" +
+					"<Connector moduleType='60000' interface='Common.Ethernet' role='parent' explicit='true' connectorId='2' hostpath='-1'><InterfaceName>NET 1</InterfaceName></Connector></Device></DeviceDescription>"),
+				ScriptHost.WriteFile("ScdClient.devdesc.xml", "<DeviceDescription><Device><DeviceIdentification><Type>43514</Type><Id>160E 1850</Id><Version>1.0</Version></DeviceIdentification><DeviceInfo><Name>Client</Name></DeviceInfo>" +
+					"<Connector moduleType='43514' interface='Common.Ethernet' role='child' connectorId='1' hostpath='-1'/><Connector moduleType='43514' interface='Mms' role='parent' connectorId='2' hostpath='1'><HostParameterSet>" +
+					"<Parameter ParameterId='6' type='std:STRING'><Default>''</Default><Name>Scd</Name></Parameter><Parameter ParameterId='7' type='std:STRING'><Default>''</Default><Name>Hash</Name></Parameter></HostParameterSet></Connector></Device></DeviceDescription>")
+			};
+			var projects = (HostProjects)ScriptHost.HostEngine.Projects;
+			var objectMgr = (HostObjectManager)ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			IScriptScope scope = null;
+			ScriptHost.Run(() =>
+			{
+				using (var executor = (IScriptExecutor4)ScriptHost.Engine.CreateScriptExecutor(null))
+				{
+					executor.LoadDrivers();
+					executor.ProvideObjectForScript("files", files);
+					executor.ExecuteSource(
+						"for f in files: device_repository.import_device(f, device_repository.sources[0])\n" +
+						"p = projects.create(r'" + Path.Combine(Path.GetTempPath(), "ScriptEngineTests", "Scd.project") + "', True)\n" +
+						"p.add('Plc', DeviceID(4096, 'Scd PLC', '1.0'))\n" +
+						"p.find('NET 1', True)[0].add('Client', DeviceID(43514, '160E 1850', '1.0'))\n" +
+						"handle, client, application = p.handle, p.find('Client', True)[0].guid, p.active_application.guid\n");
+					scope = executor.ScriptScope;
+				}
+			});
+			int handle = scope.GetVariable<int>("handle");
+			try
+			{
+				((HostProject)projects.PrimaryProject).SelectedSVNodes = new ISVNode[] { new HostSVNode(objectMgr, handle, scope.GetVariable<Guid>("client")) };
+				// The file dialog is answered with the file.
+				var timer = new System.Windows.Forms.Timer { Interval = 50 };
+				timer.Tick += (sender, e) =>
+				{
+					foreach (System.Windows.Forms.Form form in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => f.Visible && f.Modal).ToList())
+					{
+						var controls = new List<System.Windows.Forms.Control> { form };
+						for (int i = 0; i < controls.Count; i++)
+							controls.AddRange(controls[i].Controls.Cast<System.Windows.Forms.Control>());
+						var name = controls.OfType<System.Windows.Forms.ComboBox>().FirstOrDefault(c => c.GetType() == typeof(System.Windows.Forms.ComboBox) && c.DropDownStyle == System.Windows.Forms.ComboBoxStyle.DropDown);
+						if (name == null)
+							continue;
+						timer.Stop();
+						name.Text = stScd;
+						form.AcceptButton.PerformClick();
+					}
+				};
+				timer.Start();
+				ComponentManager.Singleton.CreateInstance<PELTELOR.ElreVia.Core.Commands.ICommand>(new Guid("{9F0874F5-B6B0-4419-8709-EAD877CDDD0C}")).ExecuteBatch(new string[0]);
+				timer.Stop();
+
+				IMetaObjectStub scd = objectMgr.GetMetaObjectStub(handle, objectMgr.GetMetaObjectStub(handle, scope.GetVariable<Guid>("application")).SubObjectGuids
+					.Single(g => objectMgr.GetMetaObjectStub(handle, g).Name == "Station.scd"));
+				Assert.IsAssignableFrom<PELTELOR.ElreVia.ExternalFileObject.IExternalFileObject4>(objectMgr.GetObjectToRead(handle, scd.ObjectGuid).Object);
+				string stRead = ((MMS.Client.SCD.ISCDProvider)ComponentManager.Singleton.GetShared(typeof(MMS.Client.Files.SCDProvider))).GetTemporaryScdFile();
+				Assert.Equal(File.ReadAllText(stScd), File.ReadAllText(stRead));
+				File.Delete(stRead);
+			}
+			finally
+			{
+				var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
+				foreach (IDeviceDescription description in repository.GetAllDevices().Cast<IDeviceDescription>().ToList())
+					repository.RemoveDevice(description.DeviceIdentification, repository.Sources[0], false);
+				foreach (IProject project in projects.Projects.Where(p => p.Handle == handle).ToArray())
+					project.Close();
+			}
 		}
 	}
 }

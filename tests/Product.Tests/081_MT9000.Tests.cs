@@ -51,5 +51,55 @@ namespace Product.Tests
 			Assert.True(frameSeen);
 			Assert.False(File.Exists(importFile));
 		}
+
+		// The window start with a project (--file): the frame opens the devices navigator, which shows the project; a double-click on a CFC
+		// POU opens its editor, which fills its tab. The script (--runscript) looks once the window runs, then closes it.
+		[Fact]
+		public void WindowStartShowsTheProjectInTheDevicesNavigatorWhoseDoubleClickOpensAnEditorFillingItsTab()
+		{
+			string stFolder = Path.Combine(Path.GetTempPath(), "t081-navigator");
+			Directory.CreateDirectory(stFolder);
+			string stDevice = Path.Combine(stFolder, "T081.devdesc.xml"), stProject = Path.Combine(stFolder, "Nav.project"), stMake = Path.Combine(stFolder, "make.py"),
+				stLook = Path.Combine(stFolder, "look.py"), stResult = Path.Combine(stFolder, "result.txt");
+			File.WriteAllText(stDevice, "<DeviceDescription><Device><DeviceIdentification><Type>4096</Type><Id>T081</Id><Version>1.0</Version>" +
+				"</DeviceIdentification><DeviceInfo><Name>T081</Name><Vendor>Maker</Vendor></DeviceInfo></Device></DeviceDescription>");
+			File.WriteAllText(stMake,
+				"device_repository.import_device(r'" + stDevice + "', device_repository.sources[0])\n" +
+				"p = projects.create(r'" + stProject + "', True)\n" +
+				"p.add('PLC', DeviceID(4096, 'T081', '1.0'))\n" +
+				"p.active_application.create_pou('Flow', PouType.Program, ImplementationLanguages.cfc)\n" +
+				"p.save()\n");
+			File.WriteAllText(stLook,
+				"import clr\nclr.AddReference('System.Windows.Forms')\nclr.AddReference('Product')\n" +
+				"from System.Windows.Forms import Timer, TreeView, TreeNodeMouseClickEventArgs, MouseButtons\nfrom System.Reflection import BindingFlags\n" +
+				"from PELTELOR.ElreVia.Core.Components import ComponentManager\nfrom PELTELOR.ElreVia.Core import IEngine\n" +
+				"frame = ComponentManager.Singleton.GetSystemInstance[IEngine]().Frame\n" +
+				"timer = Timer()\n" +
+				"def nodes(c): return [m for n in c for m in [n] + nodes(n.Nodes)]\n" +
+				"def tick(s, e):\n" +
+				"    timer.Stop()\n" +
+				"    out = open(r'" + stResult + "', 'w')\n" +
+				"    try:\n" +
+				"        tree = frame.GetViews()[0].Control\n" +
+				"        out.write(frame.GetViews()[0].GetType().Name + '\\n' + ', '.join(n.Text for n in nodes(tree.Nodes)) + '\\n')\n" +
+				"        flow = [n for n in nodes(tree.Nodes) if n.Text == 'Flow'][0]\n" +
+				"        clr.GetClrType(TreeView).GetMethod('OnNodeMouseDoubleClick', BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tree, (TreeNodeMouseClickEventArgs(flow, MouseButtons.Left, 2, 0, 0),))\n" +
+				"        editor = frame.GetEditorViews()[0]\n" +
+				"        out.write(editor.Caption + '\\n' + str(editor.ImplementationEditor.GetEdControl().Size == editor.Control.Parent.ClientSize))\n" +
+				"    finally:\n" +
+				"        out.close()\n" +
+				"        frame.Form.Close()\n" +
+				"timer.Tick += tick\n" +
+				"timer.Start()\n");
+			File.Delete(stResult);
+
+			var make = MT9000Process.Run("--noui --runscript \"" + stMake + "\"");
+			var look = MT9000Process.Run("--file \"" + stProject + "\" --runscript \"" + stLook + "\"");
+			string[] result = File.Exists(stResult) ? File.ReadAllLines(stResult) : new string[0];
+			Directory.Delete(stFolder, true);
+
+			Assert.True(make.exitCode == 0, make.error);
+			Assert.Equal(new[] { "HostNavigatorControl", "PLC, Plc Logic, Application, Library Manager, Flow", "Flow", "True" }, result);
+		}
 	}
 }

@@ -66,7 +66,7 @@ namespace Product.Tests
 		// An FBD body made by the host's NWL implementation factory, owned by a program of the project 88.
 		internal static HostNWLImplementationObject CreateFbdBody(string stName, string stDeclaration)
 		{
-			var factory = ComponentManager.Singleton.CreateInstance<IImplementationObjectFactory>(new Guid("{6a1b0f54-8c1e-4c56-9f0e-0b2d1c8e7a31}"));
+			var factory = ComponentManager.Singleton.CreateInstance<IImplementationObjectFactory>(new Guid("{c2e2244b-c806-41b4-8ad3-7a0e25ce1393}"));
 			var body = (HostNWLImplementationObject)factory.Create();
 			var pou = new HostPOUObject { DeclarationText = stDeclaration };
 			pou.Implementation = body;
@@ -336,6 +336,74 @@ namespace Product.Tests
 			Assert.Equal(new[] { "The local id 1 is not unique.", "Unknown FBD element: wire" }, reporter.Messages);
 			var assign = (IBoxTreeAssign)read.GetNetwork(0).GetTree(0);
 			Assert.Equal("a", ((IBoxTreeOperand)assign.RValue).Operand.OperandExpr);
+		}
+	}
+
+	// From the program's start: MT9000 imports a function and an FBD program (the TON instance t1 whose Q goes to q, a rising edge of a
+	// to x, a call of the function Twice), writes the program's ST and declarations, builds the application and writes what the build recorded.
+	public class NWLProgramStartTests
+	{
+		private static readonly Lazy<string[]> s_run = new Lazy<string[]>(() =>
+		{
+			string stFolder = Path.Combine(Path.GetTempPath(), "t088-build");
+			Directory.CreateDirectory(stFolder);
+			string stDevice = Path.Combine(stFolder, "plc.devdesc.xml"), stXml = Path.Combine(stFolder, "pous.xml");
+			string stScript = Path.Combine(stFolder, "build.py"), stResult = Path.Combine(stFolder, "result.txt");
+			File.WriteAllText(stDevice, "<DeviceDescription><Device><DeviceIdentification><Type>4096</Type><Id>088 PLC</Id><Version>1.0</Version></DeviceIdentification>"
+				+ "<DeviceInfo><Name>088 PLC</Name><Vendor>Maker</Vendor></DeviceInfo></Device></DeviceDescription>");
+			Func<string, string, string> pou = (stName, stRest) => "<pou name='" + stName + "' guid='" + Guid.NewGuid() + "' parentGuid='" + Guid.Empty + "'>" + stRest + "</pou>";
+			Func<int, string, string> input = (nId, stPin) => "<variable formalParameter='" + stPin + "'><connectionPointIn><connection refLocalId='" + nId + "'/></connectionPointIn></variable>";
+			Func<int, int, string, string> output = (nId, nFrom, stTarget) => "<outVariable localId='" + nId + "'><connectionPointIn><connection refLocalId='" + nFrom + "'/></connectionPointIn><expression>" + stTarget + "</expression></outVariable>";
+			File.WriteAllText(stXml, "<project xmlns='http://www.plcopen.org/xml/tc6_0200'><types><pous>"
+				+ pou("Twice", "<interface><textDeclaration>FUNCTION Twice : INT\nVAR_INPUT\n\tv : INT;\nEND_VAR</textDeclaration></interface><body><ST>Twice := v * 2;</ST></body>")
+				+ pou("Blink", "<interface><textDeclaration>PROGRAM Blink\nVAR\n\ts, q, a, x : BOOL;\n\tt1 : TON;\n\tm, n : INT;\nEND_VAR</textDeclaration></interface><body><FBD xmlns=''>"
+					+ "<inVariable localId='1'><expression>s</expression></inVariable><inVariable localId='2'><expression>T#2S</expression></inVariable>"
+					+ "<block localId='3' typeName='TON' instanceName='t1'><inputVariables>" + input(1, "IN") + input(2, "PT") + "</inputVariables><inOutVariables/><outputVariables>"
+					+ "<variable formalParameter='Q'><connectionPointOut/></variable><variable formalParameter='ET'><connectionPointOut/></variable></outputVariables></block>" + output(4, 3, "q")
+					+ "<inVariable localId='5' edge='rising'><expression>a</expression></inVariable>" + output(6, 5, "x")
+					+ "<inVariable localId='7'><expression>m</expression></inVariable><block localId='8' typeName='Twice'><inputVariables>" + input(7, "v") + "</inputVariables>"
+					+ "<inOutVariables/><outputVariables><variable formalParameter=''><connectionPointOut/></variable></outputVariables></block>" + output(9, 8, "n")
+					+ "</FBD></body>")
+				+ "</pous></types></project>");
+			File.WriteAllText(stScript,
+				"import clr\nclr.AddReference('Product')\n" +
+				"from PELTELOR.ElreVia.Core.Components import ComponentManager\n" +
+				"from PELTELOR.ElreVia.Core.Objects import IObjectManager\n" +
+				"from PELTELOR.ElreVia.Core.LanguageModel import ILanguageModelManager\n" +
+				"device_repository.import_device(r'" + stDevice + "', device_repository.sources[0])\n" +
+				"p = projects.create(r'" + Path.Combine(stFolder, "Fbd.project") + "', True)\n" +
+				"p.add('PLC', DeviceID(4096, '088 PLC', '1.0'))\n" +
+				"p.active_application.import_xml(r'" + stXml + "', False)\n" +
+				"body = ComponentManager.Singleton.GetSystemInstance[IObjectManager]().GetObjectToRead(p.handle, p.find('Blink', True)[0].guid).Object.Implementation\n" +
+				"snippets = [body.GetImplementationSnippet(), body.GetDeclarationSnippet()]\n" +
+				"system.commands['build'].execute()\n" +
+				"blink = ComponentManager.Singleton.GetSystemInstance[ILanguageModelManager]().GetCompileContext(p.active_application.guid).GetSignature('Blink')\n" +
+				"out = open(r'" + stResult + "', 'w')\n" +
+				"out.write('\\n--\\n'.join(snippets + [','.join(v.Name for v in blink.All if len(v.CrossReferences) > 0), str(len(blink.CalleeIds))]))\n" +
+				"out.close()\n");
+			File.Delete(stResult);
+			var run = MT9000Process.Run("--noui --runscript \"" + stScript + "\"");
+			Assert.True(run.exitCode == 0, run.error);
+			return File.ReadAllText(stResult).Split(new[] { "\n--\n" }, StringSplitOptions.None);
+		});
+
+		[Fact]
+		public void FunctionBlockCall_GivesItsFirstOutputToTheVariableItIsWiredTo()
+		{
+			Assert.StartsWith("t1(IN := s, PT := T#2S);\r\nq := t1.Q;\r\n", s_run.Value[0]);
+		}
+
+		[Fact]
+		public void RisingEdge_IsDeclaredUnderTheNameItIsCalledBy()
+		{
+			string stTrigger = System.Text.RegularExpressions.Regex.Match(s_run.Value[0], @"(\w+)\(CLK := a\);\r\nx := \1\.Q;").Groups[1].Value;
+			Assert.Contains("} " + stTrigger + " : R_TRIG;", s_run.Value[1]);
+		}
+
+		[Fact]
+		public void Build_RecordsTheVariablesAndTheCallOfTheFbdBody()
+		{
+			Assert.Equal(new[] { "s,q,a,x,m,n", "1" }, s_run.Value.Skip(2));
 		}
 	}
 }

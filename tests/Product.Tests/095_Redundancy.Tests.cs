@@ -97,6 +97,53 @@ namespace Product.Tests
 				log.Skip(nComplex + 1).Where(entry => !(entry is byte)).Take(4).ToArray());
 		}
 
+		/// <summary>
+		/// From the program's start: beside the IP settings tab, the settings page shows no Ethernet (MAC address) tabs.
+		/// </summary>
+		[Fact]
+		public void SettingsPage_FromTheProgramsStart_HidesTheEthernetTabsBesideTheIpTab()
+		{
+			string[] output = RedundancyProgram.Run("",
+				"settings = [page for page in editor().Pages if page.PageName == 'Settings'][0]",
+				"out.write(str([tab.Text for tab in field(settings, '_tabControl').TabPages]))");
+
+			Assert.Equal(new[] { "['IP Settings', 'Redundancy System Settings']" }, output);
+		}
+
+		/// <summary>
+		/// From the program's start: with the application logged in, the state page (its refresh switched on) shows the state
+		/// that the controller answers, which comes after the read was started.
+		/// </summary>
+		[Fact]
+		public void StatePage_FromTheProgramsStart_ShowsTheStateOfTheLoggedInController()
+		{
+			string[] output = RedundancyProgram.Run("",
+				"system.commands['online', 'multipledownload'].execute('PLC.Application', 'stay-logged-in')",
+				"state = [page for page in editor().Pages if page.PageName == 'State'][0]",
+				"field(state, '_refreshButton').PerformClick()",
+				"pump(3)",
+				"out.write(field(state, '_lbRedundancyStatePlc1').Text)");
+
+			Assert.Equal(new[] { "State: Active" }, output);
+		}
+
+		/// <summary>
+		/// From the program's start: the batch command sets the path of PLC 2 (the redundancy object's device) to the controller
+		/// of that name behind a gateway, whose identification the controller tells.
+		/// </summary>
+		[Fact]
+		public void SetActivePathPlc2_FromTheProgramsStart_SetsTheGatewayAndNodeOfTheSecondController()
+		{
+			string[] output = RedundancyProgram.Run("",
+				"gateway = online.gateways.add_new_gateway('GW095', {})",
+				"plc2 = om.GetObjectToRead(p.handle, ro).Object.DeviceObjectGuid",
+				"system.commands['redundancy', 'setactivepathplc2'].execute(str(ro), 'GW095', om.GetMetaObjectStub(p.handle, plc2).Name)",
+				"settings = om.GetObjectToRead(p.handle, plc2).Object.CommunicationSettings",
+				"out.write('%s %s' % (settings.Gateway == gateway.guid, settings.Name == om.GetMetaObjectStub(p.handle, plc2).Name))");
+
+			Assert.Equal(new[] { "True True" }, output);
+		}
+
 		private class Application095 : HostObject, PELTELOR.ElreVia.ApplicationObject.IApplicationObject { }
 
 		[Fact]

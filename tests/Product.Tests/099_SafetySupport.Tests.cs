@@ -32,8 +32,9 @@ namespace Product.Tests
 
 		private static readonly Lazy<bool> ManagerStarted = new Lazy<bool>(() =>
 		{
-			// The host creates the manager, which is told at once that all system instances are created; it then watches the objects.
+			// The host creates the manager and the diagram editor, which are told at once that all system instances are created; they then watch the objects.
 			ComponentManager.Singleton.GetSystemInstance<IObjectsImportedManager>();
+			ComponentManager.Singleton.GetSystemInstance<Evsatro.DiagramEditor.HostDiagramEditor>();
 			return true;
 		});
 
@@ -51,6 +52,14 @@ namespace Product.Tests
 			{
 				projects.PrimaryProject = old;
 			}
+		}
+
+		// The HX3040 controller with a rack below it, which the diagram editor puts into the project's configuration.
+		private static Guid HxController(int handle)
+		{
+			Guid plc = Objects.AddObject(handle, Guid.Empty, Guid.NewGuid(), Device(4096, "074B HX3040"), "PLC", -1);
+			Objects.AddObject(handle, plc, Guid.NewGuid(), Device(8, "074B HX9001"), "Rack", -1);
+			return plc;
 		}
 
 		private static HostDeviceObject Device(int type, string id, XElement connector = null)
@@ -173,7 +182,7 @@ namespace Product.Tests
 			var manager = ObjectsImportedManager.Instance ?? (ObjectsImportedManager)ComponentManager.Singleton.GetSystemInstance<IObjectsImportedManager>();
 			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
 			Func<int, string, string, IDeviceIdentification> install = (type, id, settings) => repository.ImportDevice(new MemoryStream(Description(type, id, settings)), repository.Sources[0], "", false);
-			IDeviceIdentification[] installed = { install(32, "NX5001", ""), install(40065, "NX3810", "<TargetSettings/>"), null };
+			IDeviceIdentification[] installed = { install(32, "NX5001", ""), install(40065, "NX3810", "<TargetSettings/>"), install(4096, "074B HX3040", ""), install(8, "074B HX9001", ""), null };
 
 			// The safety project: a safety CPU in slot 3 whose logical I/O holds two logical devices, and a PROFIBUS slave in slot 4
 			// whose two modules are mapped onto them.
@@ -197,11 +206,16 @@ namespace Product.Tests
 				WithProject(9904, () =>
 				{
 					var project = (HostProject)projects.PrimaryProject;
-					Guid plc = Objects.AddObject(9904, Guid.Empty, Guid.NewGuid(), Device(4096, "PLC"), "PLC", -1);
+					// The HX3040 controller and its rack, added by the add-device command.
+					Func<Guid, int, string, Guid> add = (parent, type, id) =>
+					{
+						((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{B3FFC7BE-394A-4e9c-8E85-2FE445849EF6}"), "9904", parent.ToString(), "-1", type.ToString(), id, "1.0.0.0", id);
+						return Objects.GetAllObjects(9904, id).Single();
+					};
+					Guid plc = add(Guid.Empty, 4096, "074B HX3040");
+					add(plc, 8, "074B HX9001");
 					project.ActiveApplication = Objects.AddObject(9904, plc, Guid.NewGuid(), new PELTELOR.ElreVia.ApplicationObject.HostApplicationObject(), "Application", -1);
-					var configuration = Evsatro.Devices.DeviceData.Configuration.GetConfiguration(9904);
-					var rack = new Evsatro.Devices.DeviceData.DevicesBase.RackDataBase(Guid.NewGuid(), configuration) { TotalSlots = 8 };
-					new LantaLor.DeviceData.Modules.Cpu.HX3040Data(plc, configuration) { Rack = rack };
+					var rack = Evsatro.Devices.DeviceData.Configuration.GetConfiguration(9904).GetRacks().Single();
 
 					var import = (IStandardCommand)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager.GetBatchCommand(new[] { "project", "importsafety" });
 					import.ExecuteBatch(new[] { safety.Path });
@@ -215,7 +229,7 @@ namespace Product.Tests
 					Assert.Equal(logicalIo, Objects.GetMetaObjectStub(9904, logical[0]).ParentObjectGuid);
 					Assert.Contains(logicalIo, CodeBase.Extensions.ObjectManagerExtension.GetDescendants(Objects, 9904, slots[3]).Select(stub => stub.ObjectGuid));
 					Assert.True(manager.IsObjectImported(9904, modules[1]) && manager.IsObjectImported(9904, slots[3]));
-					Assert.NotNull(repository.GetDevice(installed[2] = repository.CreateDeviceIdentification(34, "FDI", "1.0.0.0")));
+					Assert.NotNull(repository.GetDevice(installed[4] = repository.CreateDeviceIdentification(34, "FDI", "1.0.0.0")));
 				});
 			}
 			finally
@@ -245,10 +259,8 @@ namespace Product.Tests
 			WithProject(9903, () =>
 			{
 				var project = (HostProject)projects.PrimaryProject;
-				Guid plc = Objects.AddObject(9903, Guid.Empty, Guid.NewGuid(), Device(4096, "PLC"), "PLC", -1);
+				Guid plc = HxController(9903);
 				project.ActiveApplication = Objects.AddObject(9903, plc, Guid.NewGuid(), new PELTELOR.ElreVia.ApplicationObject.HostApplicationObject(), "Application", -1);
-				var configuration = Evsatro.Devices.DeviceData.Configuration.GetConfiguration(9903);
-				new LantaLor.DeviceData.Modules.Cpu.HX3040Data(plc, configuration) { Rack = new Evsatro.Devices.DeviceData.DevicesBase.RackDataBase(Guid.NewGuid(), configuration) };
 				var import = (IStandardCommand)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager.GetBatchCommand(new[] { "project", "importsafety" });
 
 				var refused = Assert.ThrowsAny<Exception>(() => import.ExecuteBatch(new[] { safetyFile("Other", true) }));
@@ -322,10 +334,8 @@ namespace Product.Tests
 				WithProject(9906, () =>
 				{
 					var project = (HostProject)projects.PrimaryProject;
-					Guid plc = Objects.AddObject(9906, Guid.Empty, Guid.NewGuid(), Device(4096, "PLC"), "PLC", -1);
+					Guid plc = HxController(9906);
 					Guid application = project.ActiveApplication = Objects.AddObject(9906, plc, Guid.NewGuid(), new PELTELOR.ElreVia.ApplicationObject.HostApplicationObject(), "Application", -1);
-					var configuration = Evsatro.Devices.DeviceData.Configuration.GetConfiguration(9906);
-					new LantaLor.DeviceData.Modules.Cpu.HX3040Data(plc, configuration) { Rack = new Evsatro.Devices.DeviceData.DevicesBase.RackDataBase(Guid.NewGuid(), configuration) { TotalSlots = 8 } };
 
 					((IStandardCommand)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager.GetBatchCommand(new[] { "project", "importsafety" })).ExecuteBatch(new[] { safety.Path });
 

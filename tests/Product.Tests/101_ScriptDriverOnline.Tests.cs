@@ -122,5 +122,32 @@ namespace Product.Tests
 				}
 			});
 		}
+
+		// From the program's start: after a login the simulated controller holds the literal initial values of the program's variables.
+		[Fact]
+		public void Login_FromTheProgramsStart_LoadsTheDeclaredInitialValues()
+		{
+			string stFolder = Path.Combine(Path.GetTempPath(), "t101-login");
+			Directory.CreateDirectory(stFolder);
+			string stDevice = Path.Combine(stFolder, "plc.devdesc.xml"), stScript = Path.Combine(stFolder, "login.py"), stResult = Path.Combine(stFolder, "values.txt");
+			File.WriteAllText(stDevice, "<DeviceDescription><Device><DeviceIdentification><Type>4096</Type><Id>101 PLC</Id><Version>1.0</Version></DeviceIdentification>"
+				+ "<DeviceInfo><Name>101 PLC</Name><Vendor>Maker</Vendor></DeviceInfo></Device></DeviceDescription>");
+			File.WriteAllText(stScript,
+				"device_repository.import_device(r'" + stDevice + "', device_repository.sources[0])\n" +
+				"p = projects.create(r'" + Path.Combine(stFolder, "Login.project") + "', True)\n" +
+				"p.add('PLC', DeviceID(4096, '101 PLC', '1.0'))\n" +
+				"p.active_application.create_program('Main').textual_declaration.replace('PROGRAM Main\\nVAR\\n\\tx : INT := 5;\\n\\tb : BOOL := TRUE;\\n\\ty : INT;\\nEND_VAR\\n')\n" +
+				"oa = online.create_online_application(p.active_application)\n" +
+				"oa.login(OnlineChangeOption.Never, False)\n" +
+				"out = open(r'" + stResult + "', 'w')\n" +
+				"out.write(repr([oa.read_value('Main.x'), oa.read_value('Main.b'), oa.read_value('Main.y')]))\n" +
+				"out.close()\n");
+			File.Delete(stResult);
+
+			var run = MT9000Process.Run("--noui --runscript \"" + stScript + "\"");
+
+			Assert.True(run.exitCode == 0, run.error);
+			Assert.Equal("['5', 'TRUE', None]", File.ReadAllText(stResult));
+		}
 	}
 }

@@ -95,6 +95,33 @@ namespace Product.Tests
 				});
 		}
 
+		// The program saves a project with a controller, reopens it and logs in to the active application it kept; the controller gives its object type.
+		[Fact]
+		public void Projects_ReopenedByTheProgram_KeepTheActiveApplicationForTheLogin()
+		{
+			string stFolder = Path.Combine(Path.GetTempPath(), "t102-active");
+			Directory.CreateDirectory(stFolder);
+			string stPlc = Path.Combine(stFolder, "ActivePlc.devdesc.xml"), stResult = Path.Combine(stFolder, "result.txt"), stScript = Path.Combine(stFolder, "active.py");
+			File.WriteAllText(stPlc, "<DeviceDescription><Device><DeviceIdentification><Type>4096</Type><Id>Active PLC</Id><Version>1.0</Version>" +
+				"</DeviceIdentification><DeviceInfo><Name>PLC</Name><Vendor>Maker</Vendor></DeviceInfo></Device></DeviceDescription>");
+			File.WriteAllText(stScript,
+				"device_repository.import_device(r'" + stPlc + "', device_repository.sources[0])\n" +
+				"p = projects.create(r'" + Path.Combine(stFolder, "Active.project") + "', True)\n" +
+				"p.add('Plc', DeviceID(4096, 'Active PLC', '1.0'))\n" +
+				"p.save()\n" +
+				"p.close()\n" +
+				"q = projects.open(r'" + Path.Combine(stFolder, "Active.project") + "', primary=True)\n" +
+				"oa = online.create_online_application()\n" +
+				"oa.login(OnlineChangeOption.Never, False)\n" +
+				"with open(r'" + stResult + "', 'w') as f: f.write(q.active_application.get_name(False) + ' ' + str(oa.is_logged_in) + ' ' + str(q.find('Plc')[0].type))\n");
+			File.Delete(stResult);
+
+			var run = MT9000Process.Run("--noui --runscript \"" + stScript + "\"");
+
+			Assert.True(run.exitCode == 0, run.error);
+			Assert.Equal("Application True 225bfe47-7336-4dbc-9419-4105a7c831fa", File.ReadAllText(stResult));
+		}
+
 		[Fact]
 		public void UserManagement_CreatesUsersAndGroupsAndLogsAUserOn()
 		{
@@ -180,6 +207,27 @@ namespace Product.Tests
 				});
 		}
 
+		// The program compares two projects whose POU was written alike in each: the POUs are equal, though each has its own guid.
+		[Fact]
+		public void CompareTo_FindsPOUsWrittenAlikeInTwoProjectsEqual()
+		{
+			string stFolder = Path.Combine(Path.GetTempPath(), "t102-compare");
+			Directory.CreateDirectory(stFolder);
+			string stResult = Path.Combine(stFolder, "result.txt"), stScript = Path.Combine(stFolder, "compare.py");
+			File.WriteAllText(stScript,
+				"a = projects.create(r'" + Path.Combine(stFolder, "A.project") + "', True)\n" +
+				"b = projects.create(r'" + Path.Combine(stFolder, "B.project") + "', False)\n" +
+				"for p in (a, b): p.create_pou('Motor').textual_implementation.replace('x := 1;')\n" +
+				"with open(r'" + stResult + "', 'w') as f: f.write(' '.join(str(int(c.differences)) for c in a.compare_to(b)))\n");
+			File.Delete(stResult);
+
+			var run = MT9000Process.Run("--noui --runscript \"" + stScript + "\"");
+
+			Assert.True(run.exitCode == 0, run.error);
+			// Equal 0 (content changed would be 4).
+			Assert.Equal("0", File.ReadAllText(stResult));
+		}
+
 		[Fact]
 		public void ExportXml_WritesPLCopenXmlThatImportXmlReadsBack_AndHandsAnSfcBodyToItsLanguage()
 		{
@@ -237,13 +285,32 @@ namespace Product.Tests
 					scope =>
 					{
 						var languageModels = (PELTELOR.ElreVia.Core.LanguageModel.HostLanguageModelManager)PELTELOR.ElreVia.Core.Components.ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelManager>();
-						Assert.Equal(new[] { "Library Manager", "POU_A", "POU_B" }, languageModels.GetPrecompileContext(scope.GetVariable<System.Guid>("guid")).AllSignatures.Select(sig => sig.OrgName).OrderBy(n => n));
+						Assert.Equal(new[] { "POU_A", "POU_B" }, languageModels.GetPrecompileContext(scope.GetVariable<System.Guid>("guid")).AllSignatures.Select(sig => sig.OrgName).OrderBy(n => n));
 					});
 			}
 			finally
 			{
 				repository.RemoveDevice(id, repository.Sources[0], false);
 			}
+		}
+
+		// The program creates POUs in the two CFC languages that scripts name, each with a graphical body.
+		[Fact]
+		public void CreatePou_InTheCFCLanguages_GivesGraphicalBodies()
+		{
+			string stFolder = Path.Combine(Path.GetTempPath(), "t102-cfc");
+			Directory.CreateDirectory(stFolder);
+			string stResult = Path.Combine(stFolder, "result.txt"), stScript = Path.Combine(stFolder, "cfc.py");
+			File.WriteAllText(stScript,
+				"p = projects.create(r'" + Path.Combine(stFolder, "Cfc.project") + "', True)\n" +
+				"pous = [p.create_pou(n, PouType.Program, l) for n, l in (('Chart', ImplementationLanguages.cfc), ('Pages', ImplementationLanguages.page_oriented_cfc))]\n" +
+				"with open(r'" + stResult + "', 'w') as f: f.write(' '.join(str(pou.has_textual_implementation) for pou in pous))\n");
+			File.Delete(stResult);
+
+			var run = MT9000Process.Run("--noui --runscript \"" + stScript + "\"");
+
+			Assert.True(run.exitCode == 0, run.error);
+			Assert.Equal("False False", File.ReadAllText(stResult));
 		}
 	}
 }

@@ -107,5 +107,68 @@ namespace Product.Tests
 			Assert.Equal(100, form.Progress);
 			Assert.Equal("Wait", form.Message);
 		}
+
+		// From the program's start (with its window): the frame's device editor of a device whose description holds a packed Modbus channel
+		// shows the UI factory's channel page; a double-click on its row (the WPF table can't be shown under Mono: the page's handler is
+		// called) opens the channel editor, whose cycle time and comment are written into the device.
+		[Fact]
+		public void ChannelPage_OfADevicesEditor_OpensTheChannelEditorAndKeepsWhatItWrites()
+		{
+			string stFolder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "t112-channels");
+			System.IO.Directory.CreateDirectory(stFolder);
+			string stDevice = System.IO.Path.Combine(stFolder, "slave.devdesc.xml"), stScript = System.IO.Path.Combine(stFolder, "edit.py"), stResult = System.IO.Path.Combine(stFolder, "out.txt");
+			System.IO.File.WriteAllText(stDevice, "<DeviceDescription><Types namespace='localTypes'><StructType name='ModbusChannelPacked'>" +
+				string.Concat(new[] { ("FunctionCode", 3), ("Trigger", 5), ("CycleTime", 100), ("ReadOffset", 16), ("ReadLength", 2), ("ErrorHandling", 0), ("WriteOffset", 0), ("WriteLength", 0) }
+					.Select(c => "<Component identifier='" + c.Item1 + "' type='std:WORD'><Default>" + c.Item2 + "</Default></Component>")) +
+				"</StructType></Types><Device><DeviceIdentification><Type>4097</Type><Id>Slave_112</Id><Version>1.0</Version></DeviceIdentification><DeviceInfo><Name>Slave</Name></DeviceInfo>" +
+				"<Connector moduleType='4097' interface='Modbus.Channels' role='child' connectorId='1'><HostParameterSet><Parameter ParameterId='100' type='ModbusChannelPacked'><Name>Channel 1</Name>" +
+				"</Parameter></HostParameterSet></Connector></Device></DeviceDescription>");
+			System.IO.File.WriteAllText(stScript, @"import clr
+clr.AddReference('Product')
+clr.AddReference('System.Windows.Forms')
+from System import Guid
+from System.Reflection import BindingFlags
+from System.Windows.Forms import Application, Timer
+from PELTELOR.ElreVia.Core.Components import ComponentManager
+from PELTELOR.ElreVia.Core import IEngine
+from PELTELOR.ElreVia.Core.Objects import IObjectManager
+from UIFactory import DataTableDoubleClickEventArgs
+out = open(r'" + stResult + @"', 'w')
+def answer(s, e):
+    for form in list(Application.OpenForms):
+        if form.GetType().Name == 'ModbusChannelEditorForm':
+            timer.Stop()
+            form.Controls.Find('cycleTimeValue', True)[0].Text = '250'
+            form.Controls.Find('commentValue', True)[0].Text = 'new'
+            form.Controls.Find('okButton', True)[0].PerformClick()
+timer = Timer()
+timer.Interval = 50
+timer.Tick += answer
+try:
+    device_repository.import_device(r'" + stDevice + @"', device_repository.sources[0])
+    p = projects.create(r'" + stFolder + @"/Channels.project', True)
+    p.add('Slave', DeviceID(4097, 'Slave_112', '1.0'))
+    om = ComponentManager.Singleton.GetSystemInstance[IObjectManager]()
+    guid = p.find('Slave')[0].guid
+    view = ComponentManager.Singleton.GetSystemInstance[IEngine]().Frame.OpenEditorView(om.GetMetaObjectStub(p.handle, guid), Guid.Empty, None)
+    view.Reload()
+    page = [pg for pg in view.Pages if pg.PageName == 'Modbus Slave Channel'][0]
+    channels = page.GetType().GetField('_channelPage', BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page)
+    timer.Start()
+    channels.GetType().GetMethod('OnDoubleClick', BindingFlags.NonPublic | BindingFlags.Instance).Invoke(channels, (None, DataTableDoubleClickEventArgs(SelectedItem=channels.Items[0])))
+    channel = list(om.GetObjectToRead(p.handle, guid).Object.Connectors)[0].HostParameterSet.GetParameter(100)
+    out.write(channel.SubElements['CycleTime'].Value + '|' + channel.UserComment + '|' + channels.Items[0].Trigger)
+except Exception as e:
+    out.write('error %s' % e)
+out.close()
+system.exit(0)
+");
+			System.IO.File.Delete(stResult);
+
+			var run = MT9000Process.Run("--runscript \"" + stScript + "\"");
+
+			Assert.True(run.exitCode == 0, run.error);
+			Assert.Equal("250|new|Cyclic, t#250ms", System.IO.File.ReadAllText(stResult));
+		}
 	}
 }

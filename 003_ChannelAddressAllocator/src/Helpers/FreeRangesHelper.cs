@@ -47,10 +47,10 @@ namespace ChannelAddressAllocator.Helpers
                 freeRangeStart = mappingStart + deviceMapping.SizeInBits;
             }
 
-            // The final free range stops one bit before the filter end.
-            if (freeRangeStart < rangeFilter.EndRange)
+            // The final free range runs to the filter end, which is its last bit.
+            if (freeRangeStart <= rangeFilter.EndRange)
             {
-                yield return new AddressRange(freeRangeStart, rangeFilter.EndRange - 1);
+                yield return new AddressRange(freeRangeStart, rangeFilter.EndRange);
             }
         }
 

@@ -175,6 +175,9 @@ namespace CodeBaseUI.Grid
 		public void Save()
 		{
 			this.EndEdit();
+			// Mono's grid adds its new row to the list while the rows load; that row, which no user filled and Windows never adds, is dropped.
+			foreach (DataRowView view in ((DataView)this._bindingSource.List).Cast<DataRowView>().Where(v => v.IsNew && v[BindingColumnName] == DBNull.Value).ToList())
+				view.CancelEdit();
 			this._bindingSource.EndEdit();
 			if (this._dataTable.GetChanges() == null)
 			{

@@ -14,10 +14,11 @@ using static PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer.Signal;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer;
+using PELTELOR.ElreVia.DeviceEditorCANbusDevice.EditorPages;
 
 namespace PELTELOR.ElreVia.DeviceEditorJ1939.ECUPages
 {
-    public class SignalEditorPage : EditorPageBase, IEditorPageAppearance3, IHasAssociatedOnlineHelpTopic2, IVisibleEditor, ICommands
+    public class SignalEditorPage : EditorPageBase, IEditorPageAppearance3, IHasAssociatedOnlineHelpTopic2, IVisibleEditor, PELTELOR.ElreVia.DeviceEditorCANbusDevice.ICommands
     {
         private readonly J1939PGConfigHelper _pgHelper;
         private readonly bool _bTxSignals;

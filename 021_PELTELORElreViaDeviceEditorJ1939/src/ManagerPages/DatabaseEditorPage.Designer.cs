@@ -60,8 +60,8 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ManagerPages
             // databaseListBindingSource
             // 
             this.databaseListBindingSource.AllowNew = true;
-            this.databaseListBindingSource.DataMember = "DatabaseList";
             this.databaseListBindingSource.DataSource = this._managerConfigBindingSource;
+            this.databaseListBindingSource.DataMember = "DatabaseList";
             // 
             // _gbDatabase
             // 

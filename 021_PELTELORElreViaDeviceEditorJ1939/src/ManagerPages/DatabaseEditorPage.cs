@@ -2,6 +2,7 @@ using PELTELOR.ElreVia.Controls;
 using PELTELOR.ElreVia.Core;
 using System;
 using System.Linq;
+using PELTELOR.ElreVia.DeviceEditorCANbusDevice.EditorPages;
 
 namespace PELTELOR.ElreVia.DeviceEditorJ1939.ManagerPages
 {
@@ -23,8 +24,9 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ManagerPages
         internal void Register(PELTELOR.ElreVia.DeviceEditor.IConnectorEditor editor)
         {
             // BeginInit defers binding-source updates until EndInit, so the list box does not bind
-            // to a half-loaded model while the handler reloads it.
+            // to a half-loaded model while the handler reloads it, nor its list to a model not yet listed.
             ((System.ComponentModel.ISupportInitialize)_managerConfigBindingSource).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)databaseListBindingSource).BeginInit();
 
             // Guid.Empty when no device object is associated; ReloadAllOpenedDatabaseEditors then
             // skips no manager.
@@ -41,6 +43,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ManagerPages
             _managerConfigBindingSource.DataSource = _configModel;
 
             ((System.ComponentModel.ISupportInitialize)_managerConfigBindingSource).EndInit();
+            ((System.ComponentModel.ISupportInitialize)databaseListBindingSource).EndInit();
         }
 
         /// <summary>

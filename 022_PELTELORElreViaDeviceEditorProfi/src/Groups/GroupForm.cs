@@ -8,6 +8,7 @@ using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Views;
 using PELTELOR.ElreVia.DeviceEditorProfibus.Data;
 using PELTELOR.ElreVia.DeviceEditorProfibus.Scan;
+using PELTELOR.ElreVia.ProfinetIO.ConfigControls;
 
 namespace PELTELOR.ElreVia.DeviceEditorProfibus.Groups
 {

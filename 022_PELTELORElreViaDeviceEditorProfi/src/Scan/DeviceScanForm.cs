@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Controls.Controls;
 using PELTELOR.ElreVia.DeviceEditorProfibus.Data;
+using PELTELOR.ElreVia.ProfinetIO.ConfigControls;
 
 namespace PELTELOR.ElreVia.DeviceEditorProfibus.Scan
 {

@@ -19,8 +19,9 @@ namespace Hadron.ModulePages
             int match = -1;
 
             // A module identification with the same id is refused, so this editor applies only to
-            // the top-level device and never to a module entry.
-            if (deviceObject.DeviceIdentification.Id == "074B HX3040" && !(deviceObject.DeviceIdentification is IModuleIdentification))
+            // the CPU device and never to a module entry; nor to the controller (the target the
+            // wizard adds, of the same id), since the CPU stands below it and its page reads the parent.
+            if (deviceObject.DeviceIdentification.Id == "074B HX3040" && !(deviceObject.DeviceIdentification is IModuleIdentification) && !CodeObject.Devicer.IsPlcDevice(deviceObject))
             {
                 match = 1000;
             }

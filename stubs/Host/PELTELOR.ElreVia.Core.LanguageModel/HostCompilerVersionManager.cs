@@ -43,6 +43,16 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		}
 
 		/// <summary>
+		/// Sets the default version on the system instance when it has none.
+		/// </summary>
+		public static void UseDefaultWhenNoneIsSet()
+		{
+			HostCompilerVersionManager versions = ComponentManager.Singleton.TryGetSystemInstance<ICompilerVersionManager>() as HostCompilerVersionManager;
+			if (versions != null && versions.CompilerVersion == null)
+				versions.CompilerVersion = DefaultCompilerVersion;
+		}
+
+		/// <summary>
 		/// The compiler versions installed with the host (none until they are added).
 		/// </summary>
 		public System.Collections.Generic.List<Version> AvailableVersions { get; } = new System.Collections.Generic.List<Version>();

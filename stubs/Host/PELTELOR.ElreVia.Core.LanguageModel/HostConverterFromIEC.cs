@@ -42,15 +42,17 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 				value = TimeSpan.FromMilliseconds(GetDuration(stText));
 				typeClass = TypeClass.T_TIME;
 			}
-			else if (System.Text.RegularExpressions.Regex.IsMatch(stText, @"^([A-Za-z]+#)?((2|8|16)#[0-9A-Fa-f_]+|[0-9_]+)$"))
+			else if (System.Text.RegularExpressions.Regex.IsMatch(stText, @"^([A-Za-z]+#)?((2|8|16)#[0-9A-Fa-f_]+|-?[0-9_]+)$"))
 			{
-				// A typed or based integer literal such as "UDINT#5" or "16#2A".
+				// A typed or based integer literal such as "UDINT#5", "INT#-5" or "16#2A".
 				GetInteger(stText, out value, out typeClass);
 			}
+			else if (stText.StartsWith("REAL#", StringComparison.OrdinalIgnoreCase) || stText.StartsWith("LREAL#", StringComparison.OrdinalIgnoreCase))
+				GetReal(stText, out value, out typeClass);
 			else if (long.TryParse(stText.Replace("_", ""), System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.CultureInfo.InvariantCulture, out lValue))
 			{
-				value = lValue;
 				typeClass = lValue >= int.MinValue && lValue <= int.MaxValue ? TypeClass.T_DINT : TypeClass.T_LINT;
+				value = IntegerOf(lValue, typeClass);
 			}
 			else if (double.TryParse(stText.Replace("_", ""), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dValue))
 			{
@@ -62,23 +64,56 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		}
 
 		/// <summary>
-		/// The value of an integer literal such as "42", "UINT#42" or "16#2A"; the type prefix is dropped.
+		/// The value of an integer literal such as "42", "UINT#42" or "16#2A", in the .NET type of its IEC type (a BYTE a byte, an INT a short ...);
+		/// an untyped literal is a DINT, or a LINT beyond.
 		/// </summary>
 		public void GetInteger(string stLiteral, out object value, out TypeClass typeClass)
 		{
 			string stText = stLiteral.Trim().Replace("_", "");
 			int nHash = stText.LastIndexOf('#');
 			int nBase = 10;
+			HostCompiledType type = null;
 			if (nHash >= 0)
 			{
 				int.TryParse(stText.Substring(0, nHash).Substring(stText.Substring(0, nHash).LastIndexOf('#') + 1), out nBase);
 				if (nBase != 2 && nBase != 8 && nBase != 16)
 					nBase = 10;
+				if (!char.IsDigit(stText[0]))
+					type = HostCompiledType.FromName(stText.Substring(0, stText.IndexOf('#')));
 				stText = stText.Substring(nHash + 1);
 			}
 			long lValue = nBase == 10 ? long.Parse(stText, System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.CultureInfo.InvariantCulture) : Convert.ToInt64(stText, nBase);
-			value = lValue;
-			typeClass = lValue >= int.MinValue && lValue <= int.MaxValue ? TypeClass.T_DINT : TypeClass.T_LINT;
+			typeClass = type != null ? type.Class : lValue >= int.MinValue && lValue <= int.MaxValue ? TypeClass.T_DINT : TypeClass.T_LINT;
+			value = IntegerOf(lValue, typeClass);
+		}
+
+		private static object IntegerOf(long lValue, TypeClass typeClass)
+		{
+			switch (typeClass)
+			{
+				case TypeClass.T_BYTE:
+				case TypeClass.T_USINT:
+					return unchecked((byte)lValue);
+				case TypeClass.T_SINT:
+					return unchecked((sbyte)lValue);
+				case TypeClass.T_WORD:
+				case TypeClass.T_UINT:
+					return unchecked((ushort)lValue);
+				case TypeClass.T_INT:
+					return unchecked((short)lValue);
+				case TypeClass.T_DWORD:
+				case TypeClass.T_UDINT:
+					return unchecked((uint)lValue);
+				case TypeClass.T_DINT:
+					return unchecked((int)lValue);
+				case TypeClass.T_LWORD:
+				case TypeClass.T_ULINT:
+					return unchecked((ulong)lValue);
+				case TypeClass.T_BOOL:
+					return lValue != 0;
+				default:
+					return lValue;
+			}
 		}
 
 		/// <summary>
@@ -111,13 +146,15 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		}
 
 		/// <summary>
-		/// The value of a real literal such as "1.5" or "REAL#1.5" as a double; REAL when so typed, else LREAL.
+		/// The value of a real literal such as "1.5" or "REAL#1.5": a REAL (a float) when so typed, else an LREAL (a double).
 		/// </summary>
 		public void GetReal(string stLiteral, out object value, out TypeClass typeClass)
 		{
 			string stText = stLiteral.Trim();
 			value = double.Parse(stText.Substring(stText.IndexOf('#') + 1).Replace("_", ""), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
 			typeClass = stText.StartsWith("REAL#", StringComparison.OrdinalIgnoreCase) ? TypeClass.T_REAL : TypeClass.T_LREAL;
+			if (typeClass == TypeClass.T_REAL)
+				value = (float)(double)value;
 		}
 
 		public bool GetBoolean(string stLiteral)

@@ -49,6 +49,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 				Array.ForEach(((IIndexAccessExpression)expression).Accesses, TypifyExpression);
 			else if (expression is HostParser.ParenthesisExpression)
 				TypifyExpression(((HostParser.ParenthesisExpression)expression).Inner);
+			else if (expression is HostParser.ConversionExpression)
+			{
+				// A conversion is of the type it converts to.
+				node.Type = new HostCompiledType(((IConversionExpression)expression).To);
+				TypifyExpression(((IConversionExpression)expression).Exp);
+			}
 		}
 	}
 }

@@ -160,16 +160,15 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		/// <summary>
 		/// Builds the application as far as the stand-in can: with the compiler version to use (the options' one when none is set),
-		/// the precompile and compile contexts get a signature for each object below the application (a GVL's or POU's with its declared variables)
+		/// the precompile and compile contexts get a signature for each object below the application but the library manager (a GVL's, DUT's or POU's, with its kind and
+		/// its declared variables, those of its body's declaration snippet included)
 		/// and the list of the devices' diagnostic instances, between BeforeCompile and AfterCompile; the GVLs' variables get their places in the
 		/// data area, and BeforeLocation and AfterLocation are raised once the compile context is set.
 		/// The build messages of earlier builds are cleared. True when the build gives no error.
 		/// </summary>
 		public bool Build(int nProjectHandle, Guid applicationGuid)
 		{
-			HostCompilerVersionManager versions = ComponentManager.Singleton.TryGetSystemInstance<ICompilerVersionManager>() as HostCompilerVersionManager;
-			if (versions != null && versions.CompilerVersion == null)
-				versions.CompilerVersion = HostCompilerVersionManager.DefaultCompilerVersion;
+			HostCompilerVersionManager.UseDefaultWhenNoneIsSet();
 			PELTELOR.ElreVia.Core.Messages.IMessageStorage storage = ComponentManager.Singleton.TryGetSystemInstance<PELTELOR.ElreVia.Core.Messages.IMessageStorage>();
 			PELTELOR.ElreVia.Core.Messages.IMessageCategory category = new PELTELOR.ElreVia.Core.Messages.HostCompileMessageCategory();
 			storage?.ClearMessages(category);
@@ -177,6 +176,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			HostPreCompileContext precompileContext = new HostPreCompileContext(applicationGuid);
 			HostCompileContext compileContext = new HostCompileContext(applicationGuid);
 			IObjectManager objectManager = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			// The application's own POUs and DUTs are types of its variables too (an instance of a function block of the application).
+			_applicationTypes = new HashSet<string>(Below(objectManager, nProjectHandle, applicationGuid).Where(s => typeof(HostTextObject).IsAssignableFrom(s.ObjectType)).Select(s => s.Name), StringComparer.OrdinalIgnoreCase);
 			// The libraries that the application references are the loaded ones.
 			LibraryContexts = ReferencedLibraryContexts(nProjectHandle, applicationGuid);
 			Stack<Guid> objects = new Stack<Guid>(objectManager.GetMetaObjectStub(nProjectHandle, applicationGuid).SubObjectGuids);
@@ -185,11 +186,17 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 				IMetaObjectStub stub = objectManager.GetMetaObjectStub(nProjectHandle, objects.Pop());
 				foreach (Guid subObjectGuid in stub.SubObjectGuids)
 					objects.Push(subObjectGuid);
+				// The library manager's libraries are loaded as library contexts: it is no signature of its own.
+				if (typeof(PELTELOR.ElreVia.LibManObject.ILibManObject).IsAssignableFrom(stub.ObjectType))
+					continue;
 				bool bGVL = typeof(PELTELOR.ElreVia.GVLObject.IGVLObject).IsAssignableFrom(stub.ObjectType);
-				HostSignature signature = new HostSignature(precompileContext.Signatures.Count + 1, stub.Name, bGVL ? Operator.GVL : Operator.NONE) { ObjectGuid = stub.ObjectGuid, LibraryPath = string.Empty };
-				if (typeof(HostTextObject).IsAssignableFrom(stub.ObjectType))
-					signature.Variables.AddRange(DeclaredVariables((objectManager.GetObjectToRead(nProjectHandle, stub.ObjectGuid).Object as HostTextObject)?.DeclarationText, bGVL,
-						typeof(PELTELOR.ElreVia.DUTObject.IDUTObject).IsAssignableFrom(stub.ObjectType)));
+				bool bDUT = typeof(PELTELOR.ElreVia.DUTObject.IDUTObject).IsAssignableFrom(stub.ObjectType);
+				HostTextObject textObject = typeof(HostTextObject).IsAssignableFrom(stub.ObjectType) ? objectManager.GetObjectToRead(nProjectHandle, stub.ObjectGuid).Object as HostTextObject : null;
+				HostSignature signature = new HostSignature(precompileContext.Signatures.Count + 1, stub.Name, bGVL ? Operator.GVL : bDUT ? Operator.DUT : POUKind(textObject?.DeclarationText))
+					{ ObjectGuid = stub.ObjectGuid, LibraryPath = string.Empty };
+				// A body declares the hidden variables its own code needs (an FBD body its edge triggers) in its declaration snippet.
+				if (textObject != null)
+					signature.Variables.AddRange(DeclaredVariables(textObject.DeclarationText + "\n" + (textObject.Implementation as ILanguageModelSnippetProvider)?.GetDeclarationSnippet(), bGVL, bDUT));
 				precompileContext.Signatures.Add(signature);
 				compileContext.Signatures.Add(signature);
 			}
@@ -221,6 +228,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			compileContext.DataManager = dataManager;
 			// The data segment is as large as the build lays it out; retain variables get no segment of their own.
 			compileContext.MemorySettings = new HostMemorySettings { DataSegmentSize = nDataSize };
+			// The application's areas on the controller are the code and the data area, as large as the build lays them out.
+			compileContext.Areas.Add(new HostArea { Index = 0, Size = nCodeSize, Flags = AreaFlags.AREA_FLAG_READABLE_ONLINE });
+			compileContext.Areas.Add(new HostArea { Index = DataArea, Size = nDataSize, Flags = AreaFlags.AREA_FLAG_READABLE_ONLINE });
 			PrecompileContexts[applicationGuid] = precompileContext;
 
 			RaiseBeforeCompile(applicationGuid);
@@ -229,6 +239,29 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			Raise(AfterLocation, new CompileEventArgs(applicationGuid));
 			RaiseAfterCompile(applicationGuid);
 			return storage == null || storage.GetMessages(category, PELTELOR.ElreVia.Core.Messages.Severity.Error | PELTELOR.ElreVia.Core.Messages.Severity.FatalError).Length == 0;
+		}
+
+		/// <summary>
+		/// The kinds of POU that the first word of a declaration names.
+		/// </summary>
+		private static readonly Dictionary<string, Operator> POUKinds = new Dictionary<string, Operator>(StringComparer.OrdinalIgnoreCase)
+		{
+			{ "PROGRAM", Operator.Program },
+			{ "FUNCTION_BLOCK", Operator.FB },
+			{ "FUNCTION", Operator.Function },
+			{ "METHOD", Operator.Method },
+			{ "INTERFACE", Operator.Interface }
+		};
+
+		/// <summary>
+		/// The kind of POU that the declaration begins with (comments and pragmas aside); none for another declaration.
+		/// </summary>
+		private Operator POUKind(string stDeclaration)
+		{
+			IScanner scanner = CreateScanner(stDeclaration ?? string.Empty, false, false, false, false);
+			IToken token;
+			Operator kind;
+			return scanner.GetNext(out token) != TokenType.TOKEN_NONE && POUKinds.TryGetValue(scanner.GetTokenText(token), out kind) ? kind : Operator.NONE;
 		}
 
 		/// <summary>
@@ -280,10 +313,22 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			{ "STRUCT", new VarFlag[0] }
 		};
 
+		private HashSet<string> _applicationTypes = new HashSet<string>();
+
+		private static IEnumerable<IMetaObjectStub> Below(IObjectManager objectManager, int nProjectHandle, Guid objectGuid)
+		{
+			foreach (Guid subObjectGuid in objectManager.GetMetaObjectStub(nProjectHandle, objectGuid).SubObjectGuids)
+			{
+				yield return objectManager.GetMetaObjectStub(nProjectHandle, subObjectGuid);
+				foreach (IMetaObjectStub stub in Below(objectManager, nProjectHandle, subObjectGuid))
+					yield return stub;
+			}
+		}
+
 		/// <summary>
 		/// The variables of the VAR_GLOBAL sections of a GVL's declaration, of the STRUCT of a DUT's, or of the VAR_INPUT, VAR_OUTPUT,
 		/// VAR_IN_OUT and VAR sections of a POU's, as the IEC parser reads them; a variable whose type is neither an elementary type (or an array of
-		/// one) nor a DUT of the loaded libraries is left out (the stand-in knows no other types).
+		/// one) nor a POU or DUT of the application or a DUT of the loaded libraries is left out (the stand-in knows no other types).
 		/// </summary>
 		private IEnumerable<IVariable> DeclaredVariables(string stDeclaration, bool bGVL, bool bDUT)
 		{
@@ -295,12 +340,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 				foreach (IVariableDeclarationStatement declaration in list?.Statements.OfType<IVariableDeclarationStatement>() ?? Enumerable.Empty<IVariableDeclarationStatement>())
 				{
 					string stTypeName = (declaration as HostParser.VariableDeclarationStatement)?.TypeName;
-					ICompiledType type = declaration.DeclaredType as ICompiledType ?? (stTypeName != null && FindLibraryType(stTypeName) != null ? new HostCompiledType(stTypeName) : null);
+					ICompiledType type = declaration.DeclaredType as ICompiledType ?? (stTypeName != null && (_applicationTypes.Contains(stTypeName) || FindLibraryType(stTypeName) != null) ? new HostCompiledType(stTypeName) : null);
 					if (type != null)
 					{
 						foreach (IVariableExpression name in declaration.VariableNames.OfType<IVariableExpression>())
 						{
-							HostVariable variable = new HostVariable(name.Name, type);
+							HostVariable variable = new HostVariable(name.Name, type) { Initial = declaration.InitializationExpression };
 							variable.Flags.UnionWith(SectionFlags[section.Groups[1].Value]);
 							yield return variable;
 						}
@@ -311,7 +356,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		/// <summary>
 		/// Gives each variable of the compile context its id (its place in its signature) and records what the structured text of each
-		/// object's implementation names, as the compiler's cross references: a variable that it names (the object's own, a GVL's, or one
+		/// object's implementation (its implementation snippet) names, as the compiler's cross references: a variable that it names (the object's own, a GVL's, or one
 		/// written as GVL.x) gets a cross reference to the object's signature and the positions of the names; a signature that it names
 		/// gets the object's signature among its callers, and the object's signature gets it among its callees.
 		/// </summary>
@@ -326,7 +371,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			{
 				if (!typeof(HostTextObject).IsAssignableFrom(objectManager.GetMetaObjectStub(nProjectHandle, signature.ObjectGuid).ObjectType))
 					continue;
-				string stCode = ((objectManager.GetObjectToRead(nProjectHandle, signature.ObjectGuid).Object as HostTextObject)?.Implementation as PELTELOR.ElreVia.STObject.ISTImplementationObject)?.TextDocument.Text;
+				string stCode = ((objectManager.GetObjectToRead(nProjectHandle, signature.ObjectGuid).Object as HostTextObject)?.Implementation as ILanguageModelSnippetProvider)?.GetImplementationSnippet();
 				IScanner scanner = CreateScanner(stCode ?? string.Empty, false, false, false, false);
 				List<IToken> tokens = new List<IToken>();
 				IToken token;
@@ -678,8 +723,20 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			return null;
 		}
 
+		/// <summary>
+		/// A name at an instance is the name behind the instance path; an expression of several names (as speed > 0) at an instance in an
+		/// application (App.PLC_PRG.m1) is the expression as the online expression interpreter qualifies it there.
+		/// </summary>
 		public IVarRef GetVarReference(string stExpression, string stInstancePath)
 		{
+			IProject project = ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects.PrimaryProject;
+			int nDot = stInstancePath?.IndexOf('.') ?? -1;
+			IExpression expression = new HostParser(new HostScanner(stExpression ?? string.Empty)).ParseExpression();
+			if (project != null && nDot > 0 && (expression is IOperatorExpression || expression is IConversionExpression || expression is HostParser.ParenthesisExpression))
+			{
+				foreach (Guid applicationGuid in ComponentManager.Singleton.GetSystemInstance<IObjectManager>().GetAllObjects(project.Handle, stInstancePath.Substring(0, nDot)).Where(CompileContexts.ContainsKey))
+					return GetVarReference(applicationGuid, new OnlineExpressionInterpreter.OnlineExpressionInterpreter(applicationGuid).GetQualifiedExpression(stExpression, stInstancePath.Substring(nDot + 1)));
+			}
 			return GetVarReference(string.IsNullOrEmpty(stInstancePath) ? stExpression : stInstancePath + "." + stExpression);
 		}
 

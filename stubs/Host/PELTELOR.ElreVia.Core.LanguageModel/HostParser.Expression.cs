@@ -1,4 +1,4 @@
-// Stands in for the host framework's IEC parser: the expressions of ST (operators by IEC precedence, parentheses, integer, boolean and string literals, names with components, indexes and calls), read over the scanner's tokens.
+// Stands in for the host framework's IEC parser: the expressions of ST (operators by IEC precedence, parentheses, integer, boolean, duration and string literals, names with components, indexes, calls and conversions), read over the scanner's tokens.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -109,6 +109,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 					return bOverflow ? null : new LiteralExpression(_scanner.GetTokenText(token), (long)ulValue, null);
 				case TokenType.BoolLiteral:
 					return new LiteralExpression(_scanner.GetTokenText(token), _scanner.GetBoolean(token) ? 1 : 0, null);
+				case TokenType.TOKEN_DURATION:
+					uint uiDuration = 0;
+					bool bDurationOverflow = false;
+					_scanner.GetDuration(token, ref uiDuration, ref bDurationOverflow);
+					return bDurationOverflow ? null : new LiteralExpression(_scanner.GetTokenText(token), uiDuration, null);
 				case TokenType.StringLiteral:
 				case TokenType.WStringLiteral:
 					string stText = _scanner.GetTokenText(token);
@@ -157,7 +162,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 					List<IExpression> arguments = ParseList(")", true, names);
 					if (arguments == null)
 						return null;
-					expression = new CallExpression(expression, arguments.Select((a, i) => (IAssignmentExpression)new AssignmentExpression(names[i] == null ? null : new VariableExpression(names[i]), a)).ToArray());
+					// A conversion function of two elementary types (INT_TO_REAL) with one argument by position converts that argument.
+					string[] types = (expression as VariableExpression)?.Name.ToUpperInvariant().Split(new[] { "_TO_" }, StringSplitOptions.None);
+					if (types?.Length == 2 && arguments.Count == 1 && names[0] == null && types.All(t => t.Length > 0 && HostCompiledType.FromName(t) != null))
+						expression = new ConversionExpression(expression.ToString(), HostCompiledType.FromName(types[0]).Class, HostCompiledType.FromName(types[1]).Class, arguments[0]);
+					else
+						expression = new CallExpression(expression, arguments.Select((a, i) => (IAssignmentExpression)new AssignmentExpression(names[i] == null ? null : new VariableExpression(names[i]), a)).ToArray());
 				}
 				else
 				{
@@ -252,18 +262,36 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			public IDataLocation DataLocation(IScope scope) => Declared(scope)?.DataLocation;
 
 			/// <summary>
-			/// The variable that a name (bare, or behind its signature's name as GVL.x) declares in the scope; null for any other expression.
+			/// The variable that a name (bare, behind its signature's name as GVL.x, or behind an instance as PLC_PRG.m1.speed) declares in the scope;
+			/// null for any other expression.
 			/// </summary>
 			internal IVariable Declared(IScope scope)
 			{
 				if (scope == null || !(this is IVariableExpression || this is ICompoAccessExpression))
 					return null;
-				string stText = ToString();
+				return Declared(scope, ToString());
+			}
+
+			private static IVariable Declared(IScope scope, string stText)
+			{
 				int nDot = stText.LastIndexOf('.');
 				if (nDot < 0)
 					return scope.FindVariable(stText).FirstOrDefault();
-				return scope.FindSignature(stText.Substring(0, nDot)).SelectMany(s => s.All ?? new IVariable[0])
+				return Owners(scope, stText.Substring(0, nDot)).SelectMany(s => s.All ?? new IVariable[0])
 					.FirstOrDefault(v => string.Equals(v.Name, stText.Substring(nDot + 1), StringComparison.OrdinalIgnoreCase));
+			}
+
+			/// <summary>
+			/// The signatures whose members follow the prefix of a path: those it names, else the function block's or structure's that is the type of
+			/// the variable it names.
+			/// </summary>
+			private static ISignature[] Owners(IScope scope, string stPrefix)
+			{
+				ISignature[] signatures = scope.FindSignature(stPrefix);
+				if (signatures.Length > 0)
+					return signatures;
+				ICompiledType type = Declared(scope, stPrefix)?.Type;
+				return type?.Class == TypeClass.T_USERDEF ? scope.FindSignature(type.ToString()) : signatures;
 			}
 
 			public IVariable GetVariable(IScope scope) => Declared(scope);
@@ -283,7 +311,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 				if (variable == null)
 					return this is IVariableExpression && scope != null ? scope.FindSignature(stText).FirstOrDefault() : null;
 				if (nDot >= 0)
-					return scope.FindSignature(stText.Substring(0, nDot)).FirstOrDefault(s => (s.All ?? new IVariable[0]).Contains(variable));
+					return Owners(scope, stText.Substring(0, nDot)).FirstOrDefault(s => (s.All ?? new IVariable[0]).Contains(variable));
 				return (scope as HostScope)?.Declarer(variable) ?? (scope as HostPrecompileScope)?.GetIdentifierInfo(stText).FirstOrDefault(i => i.Variable == variable)?.Signature;
 			}
 
@@ -430,6 +458,34 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			public override void AcceptVisitor(IExprVisitor visitor) => (visitor as IExprVisitor2)?.visit(this);
 
 			public override string ToString() => LValue == null ? RValue.ToString() : LValue + " := " + RValue;
+		}
+
+		/// <summary>
+		/// A conversion written as the call of its conversion function, as INT_TO_REAL(x).
+		/// </summary>
+		internal class ConversionExpression : Node, IConversionExpression
+		{
+			private readonly string _stFunction;
+
+			public ConversionExpression(string stFunction, TypeClass from, TypeClass to, IExpression exp)
+			{
+				_stFunction = stFunction;
+				From = from;
+				To = to;
+				Exp = exp;
+			}
+
+			public IExpression Exp { get; }
+
+			public TypeClass From { get; }
+
+			public TypeClass To { get; }
+
+			public bool Implicit => false;
+
+			public override void AcceptVisitor(IExprVisitor visitor) => (visitor as IExprVisitor2)?.visit(this);
+
+			public override string ToString() => _stFunction + "(" + Exp + ")";
 		}
 
 		internal class CallExpression : Node, ICallExpression

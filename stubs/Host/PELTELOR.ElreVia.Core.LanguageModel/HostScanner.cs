@@ -1,4 +1,4 @@
-// Stands in for the host framework's IEC scanner (the compiler is not rebuilt): it splits a text into whitespace, comments, pragmas, string literals, identifiers, integer and duration literals and operator characters.
+// Stands in for the host framework's IEC scanner (the compiler is not rebuilt): it splits a text into whitespace, comments, pragmas, string literals, identifiers, integer and duration literals, operator characters and the keyword PROGRAM (an operator token).
 using System;
 using System.Globalization;
 using System.Text.RegularExpressions;
@@ -111,8 +111,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			Operator op;
 			if (token.Type == TokenType.Operator)
 			{
-				switch (GetTokenText(token))
+				switch (GetTokenText(token).ToUpperInvariant())
 				{
+					case "PROGRAM": return Operator.Program;
 					case "[": return Operator.BracketL;
 					case "]": return Operator.BracketR;
 					case ",": return Operator.Comma;
@@ -287,7 +288,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 				return new HostToken(TokenType.TOKEN_DURATION, nPosition, match.Length, null);
 			if ((match = s_integer.Match(_stText, nPosition)).Success)
 				return new HostToken(TokenType.TOKEN_INTEGER, nPosition, match.Length, match.Groups[1].Success ? match.Groups[1].Value : null);
-			if ((match = s_identifier.Match(_stText, nPosition)).Success)
+			// The keyword that starts a program's declaration is an operator token (Operator.Program), as the host's scanner gives it.
+			if ((match = s_identifier.Match(_stText, nPosition)).Success && string.Equals(match.Value, "PROGRAM", StringComparison.OrdinalIgnoreCase))
+				return new HostToken(TokenType.Operator, nPosition, match.Length, null);
+			if (match.Success)
 				return new HostToken(match.Value == "_" ? TokenType.Underline : IsBoolean(match.Value) ? TokenType.BoolLiteral : TokenType.Identifier, nPosition, match.Length, null);
 			return new HostToken(TokenType.Operator, nPosition, 1, null);
 		}

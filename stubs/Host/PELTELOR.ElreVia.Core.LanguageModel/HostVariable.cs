@@ -36,7 +36,10 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		/// </summary>
 		public IAssignmentExpression[] InputAssignments => new IAssignmentExpression[0];
 
-		public IExpression Initial => null;
+		/// <summary>
+		/// The initial value that the declaration gives; null for none.
+		/// </summary>
+		public IExpression Initial { get; set; }
 
 		public string Comment { get; set; }
 

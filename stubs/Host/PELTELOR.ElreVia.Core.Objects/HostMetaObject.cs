@@ -7,7 +7,7 @@ using PELTELOR.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.Core.Objects
 {
-	public class HostMetaObject : IMetaObject2, IMetaObjectStub3
+	public class HostMetaObject : IMetaObject2, IMetaObjectStub3, ICloneable
 	{
 		private readonly HostObjectManager _manager;
 

@@ -1,11 +1,17 @@
 // Stands in for the EtherCAT master running on a controller and its bus (a device, not rebuilt): it holds the slaves it is given, in bus
-// order, gives them station addresses from 1001 on, and answers the EtherCAT services of the online device as the slaves would.
+// order, gives them station addresses from 1001 on, and answers the EtherCAT services of the online device as the slaves would. At login
+// the simulated controller makes its bus from the project (FromProject).
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Xml.Linq;
+using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceEditorEthercat;
+using PELTELOR.ElreVia.DeviceObject;
 
 namespace PELTELOR.ElreVia.Core.Online
 {
@@ -32,6 +38,59 @@ namespace PELTELOR.ElreVia.Core.Online
 			slave.StationAddress = (ushort)(FirstStationAddress + _slaves.Count);
 			_slaves.Add(slave);
 			return slave;
+		}
+
+		/// <summary>
+		/// The bus of the controller's EtherCAT master in the primary project, or null when it has none: one slave for each device below the
+		/// master, in the project's order (depth first), with the vendor id and product code its description's id gives in hex
+		/// ("2_044C2C52"), the revision of its parameter 10, and each object of its ESI object dictionary, zero-filled.
+		/// </summary>
+		public static HostEtherCATBus FromProject(Guid controllerGuid)
+		{
+			IProject project = ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects.PrimaryProject;
+			IObjectManager objectManager = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			if (project == null || !objectManager.ExistsObject(project.Handle, controllerGuid))
+				return null;
+			Func<Guid, IDeviceObject> device = guid => objectManager.GetObjectToRead(project.Handle, guid).Object as IDeviceObject;
+			Func<Guid, IEnumerable<Guid>> below = null;
+			below = guid => objectManager.GetMetaObjectStub(project.Handle, guid).SubObjectGuids.SelectMany(sub => device(sub) != null ? new[] { sub }.Concat(below(sub)) : Enumerable.Empty<Guid>());
+			Guid master = below(controllerGuid).FirstOrDefault(guid => device(guid).DeviceIdentification?.Type == ETCNotification.MasterDeviceType);
+			if (master == Guid.Empty)
+				return null;
+			HostEtherCATBus bus = new HostEtherCATBus();
+			foreach (IDeviceObject slave in below(master).Select(device))
+			{
+				string[] id = slave.DeviceIdentification.Id.Split(' ')[0].Split('_');
+				IParameter revision = slave.Connectors.Cast<IConnector>().Select(c => c.HostParameterSet).FirstOrDefault(set => set.Contains(10))?.GetParameter(10);
+				HostEtherCATSlave added = bus.AddSlave(new HostEtherCATSlave(Hex(id[0]), id.Length > 1 ? Hex(id[1]) : 0, revision == null ? 0 : Hex(revision.Value.Replace("16#", ""))));
+				XElement dictionary = (slave.CustomItems?.Cast<ICustomItem>() ?? Enumerable.Empty<ICustomItem>()).SelectMany(item => XElement.Parse(item.Data).DescendantsAndSelf())
+					.FirstOrDefault(e => e.Name.LocalName == "Dictionary");
+				Func<XElement, string, string> text = (e, name) => e.Elements().FirstOrDefault(c => c.Name.LocalName == name)?.Value;
+				foreach (XElement obj in dictionary?.Descendants().Where(e => e.Name.LocalName == "Object") ?? Enumerable.Empty<XElement>())
+				{
+					XElement dataType = dictionary.Descendants().FirstOrDefault(e => e.Name.LocalName == "DataType" && text(e, "Name") == text(obj, "Type") && e.Elements().Any(c => c.Name.LocalName == "SubItem"));
+					foreach (XElement item in dataType?.Elements().Where(e => e.Name.LocalName == "SubItem") ?? new[] { obj })
+						added.SetObject((ushort)EsiNumber(text(obj, "Index")), (byte)EsiNumber(text(item, "SubIdx")), new byte[(EsiNumber(text(item, "BitSize")) + 7) / 8]);
+				}
+			}
+			return bus;
+		}
+
+		private static uint Hex(string stValue)
+		{
+			uint value;
+			uint.TryParse(stValue, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out value);
+			return value;
+		}
+
+		/// <summary>
+		/// ESI numbers are decimal or hex with the prefix "#x".
+		/// </summary>
+		private static uint EsiNumber(string stValue)
+		{
+			stValue = (stValue ?? string.Empty).Trim();
+			uint value;
+			return stValue.StartsWith("#x", StringComparison.OrdinalIgnoreCase) ? Hex(stValue.Substring(2)) : uint.TryParse(stValue, out value) ? value : 0;
 		}
 
 		/// <summary>

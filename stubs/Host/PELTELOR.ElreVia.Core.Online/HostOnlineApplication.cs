@@ -1,4 +1,5 @@
-// Stands in for the host framework's online application on a plain simulated controller: a login (Login) loads it stopped, start, stop and reset change its state, and its variables' values are kept in memory (Values); it answers "not connected" only when it is not logged in.
+// Stands in for the host framework's online application on a plain simulated controller: a login (Login) loads it stopped (its variables
+// holding their literal initial values, its areas cleared), start, stop and reset change its state, and its variables' values are kept in memory (Values); it answers "not connected" only when it is not logged in.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -158,11 +159,24 @@ namespace PELTELOR.ElreVia.Core.Online
 		}
 
 		/// <summary>
-		/// Downloads the application to the simulated controller and logs in: it is loaded stopped.
+		/// Downloads the application to the simulated controller and logs in: it is loaded stopped, and the variables of its last build that are
+		/// declared with a literal as initial value hold that value.
 		/// </summary>
 		public void Login()
 		{
 			ApplicationState = ApplicationState.Stopped;
+			ILanguageModelManager languageModel = ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
+			foreach (ISignature signature in languageModel.GetCompileContext(ApplicationGuid)?.AllSignatures ?? new ISignature[0])
+				foreach (HostVariable variable in signature.All.OfType<HostVariable>().Where(v => v.Initial is ILiteralExpression))
+				{
+					object value;
+					TypeClass typeClass;
+					languageModel.GetConverterFromIEC().GetLiteralValue(variable.Initial.ToString(), out value, out typeClass);
+					Values[signature.OrgName + "." + variable.Name] = value;
+				}
+			// The controller holds the areas of the last build, cleared.
+			foreach (IArea2 area in (languageModel.GetCompileContext(ApplicationGuid) as HostCompileContext)?.Areas ?? new List<IArea2>())
+				AreaMemory[area.Index] = new byte[area.Size];
 			(OnlineDevice as HostOnlineDevice)?.SharedConnect(this);
 			RaiseAfterApplicationLogin();
 			(ComponentManager.Singleton.GetSystemInstance<IOnlineManager>() as HostOnlineManager)?.RaiseAfterApplicationLogin(new OnlineEventArgs(ApplicationGuid));
@@ -310,13 +324,14 @@ namespace PELTELOR.ElreVia.Core.Online
 		public Dictionary<string, object> Values { get; } = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 
 		/// <summary>
-		/// A literal reads its own value; a name reads its value from <see cref="Values"/>, and one that has none stays unknown.
+		/// A literal reads its own value (TRUE and FALSE a bool); a name reads its value from <see cref="Values"/>, and one that has none stays unknown.
 		/// </summary>
 		public IOnlineVarRef CreateOnlineVarRef(IExpression expression)
 		{
 			ILiteralExpression literal = expression as ILiteralExpression;
+			bool bValue;
 			if (literal != null)
-				return new HostOnlineVarRef(expression, VarRefState.Good, literal.LongValue);
+				return new HostOnlineVarRef(expression, VarRefState.Good, bool.TryParse(expression.ToString(), out bValue) ? (object)bValue : literal.LongValue);
 			object value;
 			if (Values.TryGetValue(expression.ToString(), out value))
 				return new HostOnlineVarRef(expression, VarRefState.Good, value);

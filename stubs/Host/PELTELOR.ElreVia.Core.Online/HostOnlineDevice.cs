@@ -1,10 +1,12 @@
 // Stands in for the host framework's online device: a connection to a controller that the stand-in cannot reach. Services are built as usual, but executing them fails as with an unreachable device.
-// Only a controller given an EtherCAT bus (EtherCATBus) connects, and then answers the EtherCAT services from that bus. While its connection is shared (a script's device, a logged-in application) it transfers files to and from a folder of its own (FileFolder).
+// Only a controller given an EtherCAT bus (EtherCATBus; at a shared connect, such as a login, the one its project holds) connects, and then answers the EtherCAT services from that bus. While its connection is shared (a script's device, a logged-in application) it transfers files to and from a folder of its own (FileFolder).
+// The services it answers complete a moment after their Begin call has returned, as a controller's answer comes over the network; it tells the identification of the device it simulates.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using PELTELOR.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.Core.Online
 {
@@ -44,6 +46,11 @@ namespace PELTELOR.ElreVia.Core.Online
 		/// The CANopen nodes on the controller's CAN bus, reached through the FDT communication while the device is connected.
 		/// </summary>
 		public HostCANopenNodes CANopenNodes { get; } = new HostCANopenNodes();
+
+		/// <summary>
+		/// The stations on the controller's PROFIBUS (devices, not rebuilt): their ident numbers by station address.
+		/// </summary>
+		public SortedDictionary<byte, ushort> ProfibusStations { get; } = new SortedDictionary<byte, ushort>();
 
 		/// <summary>
 		/// Connected with an EtherCAT bus, or while an application on it is logged in.
@@ -132,8 +139,12 @@ namespace PELTELOR.ElreVia.Core.Online
 			_bConnected = false;
 		}
 
+		/// <summary>
+		/// A controller with no EtherCAT bus yet gets the one its project places below its EtherCAT master, if any.
+		/// </summary>
 		public void SharedConnect(object sharer)
 		{
+			EtherCATBus = EtherCATBus ?? HostEtherCATBus.FromProject(DeviceObjectGuid);
 			lock (_sharers)
 				_sharers.Add(sharer);
 		}
@@ -194,7 +205,8 @@ namespace PELTELOR.ElreVia.Core.Online
 		}
 
 		/// <summary>
-		/// The redundancy services of a controller with a logged-in application and the EtherCAT services of one with a bus are answered, at once: the result completes synchronously.
+		/// The redundancy services of a controller with a logged-in application and the EtherCAT services of one with a bus are answered
+		/// a moment later, on a thread-pool thread, which then calls the callback: the result does not complete synchronously.
 		/// </summary>
 		public IAsyncResult BeginExecuteService(IServiceWriter writer, AsyncCallback callback, object asyncState)
 		{
@@ -202,34 +214,45 @@ namespace PELTELOR.ElreVia.Core.Online
 				throw new DeviceNotConnectedException("No controller is connected.");
 			HostServiceWriter request = (HostServiceWriter)writer;
 			if (request.ServiceGroup == REDUNDANCY_SERVICE_GROUP)
-				return new HostAsyncResult(asyncState, Redundancy(request));
+				return new HostAsyncResult(asyncState, Redundancy(request), callback);
 			if (EtherCATBus == null)
 				throw new DeviceNotConnectedException("No controller is connected.");
-			return new HostAsyncResult(asyncState, EtherCATBus.Execute(request));
+			return new HostAsyncResult(asyncState, EtherCATBus.Execute(request), callback);
 		}
 
+		/// <summary>
+		/// Waits for the answer.
+		/// </summary>
 		public IServiceReader EndExecuteService(IAsyncResult asyncResult)
 		{
+			asyncResult.AsyncWaitHandle.WaitOne();
 			return ((HostAsyncResult)asyncResult).Answer;
 		}
 
 		private class HostAsyncResult : IAsyncResult
 		{
-			public HostAsyncResult(object asyncState, IServiceReader answer)
+			private readonly System.Threading.ManualResetEvent _completed = new System.Threading.ManualResetEvent(false);
+
+			public HostAsyncResult(object asyncState, IServiceReader answer, AsyncCallback callback)
 			{
 				AsyncState = asyncState;
 				Answer = answer;
+				System.Threading.Tasks.Task.Delay(10).ContinueWith(task =>
+				{
+					_completed.Set();
+					callback?.Invoke(this);
+				});
 			}
 
 			public IServiceReader Answer { get; }
 
 			public object AsyncState { get; }
 
-			public System.Threading.WaitHandle AsyncWaitHandle => new System.Threading.ManualResetEvent(true);
+			public System.Threading.WaitHandle AsyncWaitHandle => _completed;
 
-			public bool CompletedSynchronously => true;
+			public bool CompletedSynchronously => false;
 
-			public bool IsCompleted => true;
+			public bool IsCompleted => _completed.WaitOne(0);
 		}
 
 		public void SetDeviceIdentification(PELTELOR.ElreVia.Core.Device.IDeviceIdentification deviceIdentification)
@@ -240,11 +263,28 @@ namespace PELTELOR.ElreVia.Core.Online
 		public PELTELOR.ElreVia.Core.Device.IDeviceIdentification DeviceIdentification { get; private set; }
 
 		/// <summary>
-		/// No controller answers, so the target tells no identification.
+		/// The address behind a gateway that the online device was made for (a device's name, which the gateway lists; bracketed as a typed address may be).
+		/// </summary>
+		public string Address { get; set; }
+
+		/// <summary>
+		/// The simulated controller tells the identification of the device it simulates: the device object, else the primary project's device
+		/// that the address names (its name is the node name); with no such device, no controller answers.
 		/// </summary>
 		public PELTELOR.ElreVia.Core.Device.IDeviceIdentification GetTargetIdent(out string stDescription, out string stAddress, out string stNodeName)
 		{
-			throw new DeviceNotConnectedException("No controller is connected.");
+			IProject project = ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects.PrimaryProject;
+			Objects.IObjectManager objectManager = ComponentManager.Singleton.GetSystemInstance<Objects.IObjectManager>();
+			Guid device = project == null ? Guid.Empty : DeviceObjectGuid != Guid.Empty ? DeviceObjectGuid : objectManager.GetAllObjects(project.Handle).FirstOrDefault(guid =>
+				typeof(PELTELOR.ElreVia.DeviceObject.IDeviceObject).IsAssignableFrom(objectManager.GetMetaObjectStub(project.Handle, guid).ObjectType)
+				&& objectManager.GetMetaObjectStub(project.Handle, guid).Name == Address?.Trim('[', ']'));
+			if (device == Guid.Empty || !objectManager.ExistsObject(project.Handle, device))
+				throw new DeviceNotConnectedException("No controller is connected.");
+			Objects.IMetaObject metaObject = objectManager.GetObjectToRead(project.Handle, device);
+			stNodeName = metaObject.Name;
+			stAddress = Address ?? metaObject.Name;
+			stDescription = metaObject.Name;
+			return ((PELTELOR.ElreVia.DeviceObject.IDeviceObject)metaObject.Object).DeviceIdentification;
 		}
 
 		public void GetServiceStatus(IAsyncResult asyncResult, out int nErrorCode, out byte byStateOfComplex, out int nStatus0, out int nStatus1)

@@ -209,7 +209,7 @@ namespace PELTELOR.ElreVia.Core.Online
 
 		public IOnlineDevice CreateOnlineDevice(string stGatewayName, IDeviceAddress deviceAddress)
 		{
-			return new HostOnlineDevice();
+			return new HostOnlineDevice { Address = deviceAddress?.ToString() };
 		}
 
 		/// <summary>

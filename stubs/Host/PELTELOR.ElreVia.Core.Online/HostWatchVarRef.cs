@@ -1,4 +1,4 @@
-// Stands in for the host framework's watch of a variable on the simulated controller: it reads the value that the online application keeps for the expression.
+// Stands in for the host framework's watch of a variable or an expression on the simulated controller: it reads the value that the online application keeps for the expression.
 using PELTELOR.ElreVia.Core.LanguageModel;
 
 namespace PELTELOR.ElreVia.Core.Online
@@ -20,12 +20,21 @@ namespace PELTELOR.ElreVia.Core.Online
 		/// </summary>
 		public VarRefState State => _application.IsLoggedIn ? VarRefState.Good : VarRefState.Unknown;
 
+		/// <summary>
+		/// An expression that names no variable (an operation or a conversion) is worked out from the constant expression that the online
+		/// expression interpreter writes of it with the current values.
+		/// </summary>
 		public object Value
 		{
 			get
 			{
-				object value;
-				return _application.IsLoggedIn && _application.Values.TryGetValue(Expression.ToString(), out value) ? value : null;
+				object value = null;
+				if (!_application.IsLoggedIn || _application.Values.TryGetValue(Expression.ToString(), out value))
+					return value;
+				if (!(Expression is IOperatorExpression || Expression is IConversionExpression || Expression is HostParser.ParenthesisExpression))
+					return null;
+				ICompiledType type;
+				return HostConstantEvaluator.Evaluate(new OnlineExpressionInterpreter.OnlineExpressionInterpreter(_application.ApplicationGuid).GetConstantExpression(Expression.ToString(), out type));
 			}
 		}
 

@@ -1,4 +1,4 @@
-// Stands in for the host framework's frame window: a plain main window that shows each view opened in it on a tab of its own, under a menu built from its menu configuration.
+// Stands in for the host framework's frame window: a plain main window that shows each view opened in it on a tab of its own, under a menu built from its menu configuration; the devices navigator opens with the program's window.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -30,6 +30,21 @@ namespace PELTELOR.ElreVia.Core.Views
 				AddMenuItems(menu.Items, (Configuration.LoadMenuConfiguration(null, null) as HostMenuConfiguration)?.Root.Items ?? new List<IMenuItem>());
 				Form.Controls.Add(menu);
 				Form.MainMenuStrip = menu;
+				// Once the frame runs as the program's window (in its message loop), the devices navigator opens beside the views already open; it
+				// does not take the place of the active one. A frame shown outside the program's message loop opens none.
+				Form.BeginInvoke(new Action(() =>
+				{
+					if (!System.Windows.Forms.Application.MessageLoop || Form.IsDisposed)
+						return;
+					IView active = ActiveView;
+					TabPage selected = _tabs.SelectedTab;
+					OpenView(TypeGuidAttribute.FromType(typeof(NavigatorControl.HostNavigatorControl)).Guid, null);
+					if (active != null)
+					{
+						ActiveView = active;
+						_tabs.SelectedTab = selected;
+					}
+				}));
 			};
 		}
 
@@ -90,13 +105,26 @@ namespace PELTELOR.ElreVia.Core.Views
 		}
 
 		/// <summary>
-		/// The guid names a view factory, whose view is opened, or the view itself.
+		/// The guid names a view factory, whose view is opened, or the view itself. A view of that kind that is open already is given
+		/// again; a view opened while an editor is in front opens beside it.
 		/// </summary>
 		public IView OpenView(Guid viewFactoryGuid, string stInstancePath)
 		{
 			object instance = ComponentManager.Singleton.CreateInstance(viewFactoryGuid);
 			IViewFactory factory = instance as IViewFactory;
-			return Add(factory != null ? factory.Create() : instance as IView);
+			IView view = factory != null ? factory.Create() : instance as IView;
+			IView open = _views.FirstOrDefault(v => !(v is IEditorView) && v.GetType() == view?.GetType());
+			if (open != null)
+				return open;
+			TabPage selected = _tabs.SelectedTab;
+			IView active = ActiveView;
+			Add(view);
+			if (selected?.Tag is IEditorView)
+			{
+				ActiveView = active;
+				_tabs.SelectedTab = selected;
+			}
+			return view;
 		}
 
 		/// <summary>

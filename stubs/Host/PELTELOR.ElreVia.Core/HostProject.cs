@@ -1,5 +1,5 @@
-// Stands in for the host framework's project: it holds the handle, path, attributes and profile that are set on it; saving writes the project file with its profile name and
-// objects.
+// Stands in for the host framework's project: it holds the handle, path, attributes and profile that are set on it; saving writes the project file with its profile name,
+// active application and objects.
 using System.Collections.Generic;
 using System.IO;
 using PELTELOR.ElreVia.Core.Components;
@@ -80,7 +80,9 @@ namespace PELTELOR.ElreVia.Core
 		{
 			HostXmlArchiveWriter writer = new HostXmlArchiveWriter();
 			writer.Initialize(Path, System.Text.Encoding.UTF8);
-			writer.Save(HostProjectContents.Of(Handle, ProfileName));
+			HostProjectContents contents = HostProjectContents.Of(Handle, ProfileName);
+			contents.ActiveApplication = ActiveApplication;
+			writer.Save(contents);
 			Dirty = false;
 			DirtyChanged?.Invoke(this);
 			return true;

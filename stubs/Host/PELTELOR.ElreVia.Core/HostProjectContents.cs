@@ -1,4 +1,4 @@
-// Stands in for the host framework's project file contents: the profile name, every object of the project with its place and the auxiliary file entries, written
+// Stands in for the host framework's project file contents: the profile name, the active application, every object of the project with its place and the auxiliary file entries, written
 // and read through the archive.
 using System;
 using System.Collections.Generic;
@@ -12,6 +12,9 @@ namespace PELTELOR.ElreVia.Core
 	{
 		[DefaultSerialization("ProfileName")]
 		public string ProfileName { get; set; }
+
+		[DefaultSerialization("ActiveApplication")]
+		public Guid ActiveApplication { get; set; }
 
 		[DefaultSerialization("Objects")]
 		public List<HostStoredObject> Objects { get; set; } = new List<HostStoredObject>();

@@ -53,10 +53,14 @@ namespace PELTELOR.ElreVia.Core
 
 		/// <summary>
 		/// The new project's file is "name.project" in the location, or the name itself when it has an extension; it is written when the project is saved.
+		/// The project is made with the active profile.
 		/// </summary>
 		public IProject CreateProject(string stLocation, string stName, params Guid[] attributes)
 		{
-			return Add(Path.Combine(stLocation, Path.HasExtension(stName) ? stName : stName + ".project"), attributes);
+			HostProject project = Add(Path.Combine(stLocation, Path.HasExtension(stName) ? stName : stName + ".project"), attributes);
+			project.Profile = Components.ComponentManager.Singleton.ActiveProfile;
+			project.ProfileName = Components.ComponentManager.Singleton.ActiveProfileName;
+			return project;
 		}
 
 		public IProject OpenProject(string stPath, params Guid[] attributes)
@@ -76,6 +80,7 @@ namespace PELTELOR.ElreVia.Core
 					HostProjectContents contents = (HostProjectContents)reader.Load();
 					project.ProfileName = contents.ProfileName;
 					contents.AddTo(project.Handle);
+					project.ActiveApplication = contents.ActiveApplication;
 				}
 			}
 			finally
@@ -108,10 +113,12 @@ namespace PELTELOR.ElreVia.Core
 		}
 
 		/// <summary>
-		/// A project given the object manager that reads it in counts as loading from before it becomes the primary project.
+		/// A project given the object manager that reads it in counts as loading from before it becomes the primary project. A project always has
+		/// a compiler version: the host's current one when none is set yet.
 		/// </summary>
 		private HostProject Add(string stPath, Guid[] attributes, HostObjectManager loadingIn = null)
 		{
+			LanguageModel.HostCompilerVersionManager.UseDefaultWhenNoneIsSet();
 			HostProject project = new HostProject { Handle = s_nextHandle++, Path = stPath, Owner = this };
 			project.Attributes.AddRange(attributes ?? new Guid[0]);
 			_projects.Add(project);

@@ -1,7 +1,9 @@
 // Stands in for the host framework's device editor frame: the editor view of a device. For the device it opens the editor of the device
 // editor factory that matches it best and, for each connector, that of the best connector editor factory, hands them the frame, and
 // shows their pages as tabs; the pages read and write the device through the frame. A device that came in as a DTM also gets the DTM
-// page (HostDtmEditor) for each connector that a DTM additional-control factory matches.
+// page (HostDtmEditor) for each connector that a DTM additional-control factory matches. Where status-page factories match connectors,
+// the status page (HostStatusPage) shows their controls. A connector holding Modbus channels or initial values gets their pages
+// (HostModbusChannelEditor) from the registered UI factory.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -82,6 +84,7 @@ namespace PELTELOR.ElreVia.DeviceEditor
 			_tabs = null;
 			IDeviceObject device = GetDeviceObject(false);
 			List<IBaseDeviceEditor> editors = new List<IBaseDeviceEditor>();
+			List<IStatusPageAdditionalControl> statusControls = new List<IStatusPageAdditionalControl>();
 			IDeviceEditorFactory deviceFactory = Best<IDeviceEditorFactory>(f => f.GetMatch(device));
 			if (deviceFactory != null)
 			{
@@ -105,7 +108,26 @@ namespace PELTELOR.ElreVia.DeviceEditor
 					Best<PELTELOR.ElreVia.FdtIntegration.IFdtAdditionalControlFactory>(f => f.GetMatch(device, connector));
 				if (dtmFactory != null)
 					editors.Add(new PELTELOR.ElreVia.FdtIntegration.HostDtmEditor(dtmFactory.GetAdditionalControl(connector, this), this, connector.ConnectorId));
+				// The registered UI factory makes the pages of the Modbus channels and initial values that the connector holds.
+				Type uiFactory = ComponentManager.Singleton.FindImplementations(typeof(IUIFactory)).FirstOrDefault();
+				foreach (string stType in new[] { HostModbusChannelEditor.ChannelType, HostModbusChannelEditor.InitType })
+				{
+					if (uiFactory != null && HostModbusChannelEditor.Channels(connector, stType).Length > 0)
+						editors.Add(new HostModbusChannelEditor((IUIFactory)ComponentManager.Singleton.Instantiate(uiFactory), this, connector.ConnectorId, stType));
+				}
+				foreach (Type type in ComponentManager.Singleton.FindImplementations(typeof(IStatusPageAdditionalControlFactory)))
+				{
+					IStatusPageAdditionalControlFactory statusFactory = (IStatusPageAdditionalControlFactory)ComponentManager.Singleton.Instantiate(type);
+					if (!statusFactory.GetMatch(device, connector))
+						continue;
+					IStatusPageAdditionalControl control = statusFactory.GetAddtionalControl(device, connector);
+					control.ConnectorId = connector.ConnectorId;
+					control.ConnectorEditorFrame = this;
+					statusControls.Add(control);
+				}
 			}
+			if (statusControls.Count > 0)
+				editors.Add(new HostStatusPage(statusControls));
 			BaseDeviceEditors = editors.ToArray();
 		}
 

@@ -67,7 +67,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 
 		public string Value
 		{
-			get { return HostDeviceXml.Text(HostDeviceXml.Child(Element, "Value")) ?? DefaultValue ?? (HasSubElements ? string.Empty : HostDeviceXml.InitialValue(BaseType)); }
+			get { return HostDeviceXml.Text(HostDeviceXml.Child(Element, "Value")) ?? DefaultValue ?? (IsStructured ? string.Empty : HostDeviceXml.InitialValue(BaseType)); }
 			set { Element.SetElementValue("Value", value); }
 		}
 
@@ -80,7 +80,10 @@ namespace PELTELOR.ElreVia.DeviceObject
 			}
 		}
 
-		public bool HasBaseType => !HasSubElements;
+		public bool HasBaseType => !IsStructured;
+
+		// Sub-elements other than the bits of an I/O channel.
+		private bool IsStructured => HostDeviceXml.Children(Element, "SubElement").Any(e => e.Attribute("bit") == null);
 
 		public virtual string Identifier => (string)Element.Attribute("identifier");
 
@@ -99,7 +102,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 			get
 			{
 				string stDefault = HostDeviceXml.Text(HostDeviceXml.Child(Element, "Default"));
-				return string.IsNullOrEmpty(stDefault) && !HasSubElements ? HostDeviceXml.InitialValue(BaseType) : stDefault;
+				return string.IsNullOrEmpty(stDefault) && !IsStructured ? HostDeviceXml.InitialValue(BaseType) : stDefault;
 			}
 		}
 

@@ -143,7 +143,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 		}
 
 		/// <summary>
-		/// The devices below the connector's device that plug into it: those with a child connector of its interface.
+		/// The devices below the connector's device that plug into it: those with a child connector of its interface or one of its additional interfaces.
 		/// </summary>
 		public IList<IDeviceManagerInfo> GetChildDevices(IConnector connector)
 		{
@@ -156,7 +156,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 			{
 				IDeviceManagerInfo child = CreateInfo(metaObject.ProjectHandle, childGuid);
 				IDeviceObject device = child?.Object as IDeviceObject;
-				if (device?.Connectors != null && device.Connectors.Cast<IConnector>().Any(con => con.ConnectorRole == ConnectorRole.Child && con.Interface == connector.Interface))
+				if (device?.Connectors != null && device.Connectors.Cast<IConnector>().Any(con => con.ConnectorRole == ConnectorRole.Child && (con.Interface == connector.Interface || ((connector as IConnector7)?.AdditionalInterfaces?.Contains(con.Interface) ?? false))))
 					children.Add(child);
 			}
 			return children;

@@ -15,6 +15,7 @@ using PELTELOR.ElreVia.TaskConfig;
 
 namespace PELTELOR.ElreVia.DeviceObject
 {
+	[TypeGuid("{225bfe47-7336-4dbc-9419-4105a7c831fa}")] // the device object's guid that 004 names (ObjectGuids.DeviceObjectGuid)
 	public class HostDeviceObject : GenericObject2, IDeviceObject3, IDeviceObject11, IDeviceObject16, IIoProvider, ILogicalDevice
 	{
 		public HostDeviceObject(IDeviceIdentification deviceIdentification)

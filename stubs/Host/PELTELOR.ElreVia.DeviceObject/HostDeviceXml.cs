@@ -113,7 +113,10 @@ namespace PELTELOR.ElreVia.DeviceObject
 			XElement type = FindType(element, (string)element.Attribute("type"));
 			XElement defaultValue = Child(element, "Default");
 			if (type == null && nDepth <= 16)
+			{
 				ExpandInlineArray(element, defaultValue, nDepth);
+				ExpandChannelBits(element);
+			}
 			if (type == null || nDepth > 16)
 				return;
 			if (type.Name.LocalName == "RangeType")
@@ -155,6 +158,24 @@ namespace PELTELOR.ElreVia.DeviceObject
 				element.Add(sub);
 				ExpandElement(sub, nDepth + 1);
 			}
+		}
+
+		/// <summary>
+		/// A BYTE, WORD, DWORD or LWORD I/O channel (or item of an array channel) has one BOOL sub-element a bit ("Bit0" ...), each mapped on
+		/// its own; the element keeps its base type and value.
+		/// </summary>
+		private static void ExpandChannelBits(XElement element)
+		{
+			XElement parameter = element.Name.LocalName == "Parameter" ? element : element.Parent;
+			if (parameter == null || parameter.Name.LocalName != "Parameter"
+				|| (parameter != element && !TypeName((string)parameter.Attribute("type") ?? string.Empty).StartsWith("ARRAY", StringComparison.OrdinalIgnoreCase)))
+				return;
+			string stChannel = (string)Child(parameter, "Attributes")?.Attribute("channel");
+			string stType = TypeName((string)element.Attribute("type") ?? string.Empty).ToUpperInvariant();
+			if (string.IsNullOrEmpty(stChannel) || stChannel == "none" || !new[] { "BYTE", "WORD", "DWORD", "LWORD" }.Contains(stType))
+				return;
+			for (int i = 0; i < BitSize(stType); i++)
+				element.Add(new XElement("SubElement", new XAttribute("identifier", "Bit" + i.ToString(CultureInfo.InvariantCulture)), new XAttribute("type", "std:BOOL"), new XAttribute("bit", true)));
 		}
 
 		/// <summary>

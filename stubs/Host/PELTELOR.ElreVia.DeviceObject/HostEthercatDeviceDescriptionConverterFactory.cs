@@ -1,5 +1,5 @@
-// Stands in for the host framework's EtherCAT (ESI) device description converter factory, which no part holds: its converter refuses
-// every file. It names no file pattern, so the repository hands it only files imported by its guid.
+// Stands in for the host framework's EtherCAT (ESI) device description converter factory, which no part holds: its converter is
+// HostEthercatEsiConverter. It names no file pattern (ESI files are plain *.xml), so the repository hands it only files imported by its guid.
 using PELTELOR.ElreVia.Core.Components;
 
 namespace PELTELOR.ElreVia.DeviceObject
@@ -13,7 +13,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 
 		public IDeviceDescriptionConverter Create()
 		{
-			return new HostUnavailableDeviceDescriptionConverter("EtherCAT XML device description");
+			return new HostEthercatEsiConverter();
 		}
 	}
 }

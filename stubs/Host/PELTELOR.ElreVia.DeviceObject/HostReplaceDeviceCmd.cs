@@ -1,9 +1,9 @@
 // Stands in for the host framework's "replace device" command, which updates a device (named as the slots that ask for it name it): its
 // batch arguments are the project handle, the new device type, id and version, "-M=" and the module id (when given), and the device's
 // object guid. The device gets a copy of the new description; for each of its connectors the device-update factories that match it are
-// started, merge each parameter the device had before into the new one (a parameter no factory merges keeps its old value) or add a new
-// one, and are ended; the device manager then tells that it was updated. The modules of the device's old description below it follow it
-// to the new description.
+// started (on the device's connector as it was before the update), merge each parameter the device had before into the new one (a
+// parameter no factory merges keeps its old value) or add a new one, and are ended; a parameter that only the device had stays. The
+// device manager then tells that it was updated. The modules of the device's old description below it follow it to the new description.
 using System;
 using System.Drawing;
 using System.Globalization;
@@ -96,9 +96,11 @@ namespace PELTELOR.ElreVia.DeviceObject
 			foreach (IConnector connector in new HostConnectorCollection(HostDeviceDescription.DeviceElement(copy), device))
 			{
 				IConnector oldConnector = oldConnectors?.Cast<IConnector>().FirstOrDefault(c => c.ConnectorId == connector.ConnectorId);
+				long[] describedIds = connector.HostParameterSet.Cast<IParameter>().Select(p => p.Id).ToArray();
 				IUpdateDeviceParametersFactory[] matching = factories.Where(f => f.GetMatch(device, connector)).ToArray();
+				// The factories start on the connector as it was before the update, and end on the updated one.
 				foreach (IUpdateDeviceParametersFactory factory in matching)
-					factory.StartUpdateParameters(device, connector);
+					factory.StartUpdateParameters(device, oldConnector ?? connector);
 				IParameterSet parameters = connector.HostParameterSet;
 				foreach (IParameter parameter in parameters.Cast<IParameter>().ToArray())
 				{
@@ -108,6 +110,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 					else if (!matching.Any(f => f.MergeParameter(parameters, oldParameter, parameter)) && oldParameter.GetTypeString() == parameter.GetTypeString())
 						KeepValue(oldParameter, parameter);
 				}
+				// A parameter the device had and the new description has not (as the channels a plug-in made) stays.
+				foreach (HostParameter oldParameter in (oldConnector?.HostParameterSet.Cast<IParameter>() ?? new IParameter[0]).OfType<HostParameter>().Where(p => !describedIds.Contains(p.Id)).ToArray())
+					((HostParameterSet)parameters).Element.Add(new XElement(oldParameter.Element));
 				foreach (IUpdateDeviceParametersFactory factory in matching)
 					factory.EndUpdateParameters(device, connector);
 			}

@@ -1,6 +1,7 @@
 // Stands in for the host framework's devices navigator: a view that shows the primary project's objects as a tree, asking every
 // navigator extension the component manager finds whether a node is shown, and letting them draw it and change its icon. Its type
-// guid is the devices view's (004's DeviceNavigatorFacotoryGuid), by which it is opened as a view; the frame does not open it by itself.
+// guid is the devices view's (004's DeviceNavigatorFacotoryGuid), by which it is opened as a view, as the program's frame window opens it. A double-click
+// on a node opens the object's editor.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -39,6 +40,13 @@ namespace PELTELOR.ElreVia.NavigatorControl
 				_projects.PrimaryProjectSwitched -= switched;
 				_objectManager.ObjectAdded -= added;
 				_objectManager.ObjectRemoved -= removed;
+			};
+			// A double-click opens the node's object in its editor, as the frame opens one.
+			_tree.NodeMouseDoubleClick += (sender, e) =>
+			{
+				IMetaObjectStub stub = e.Node.Tag as IMetaObjectStub;
+				if (stub != null)
+					ComponentManager.Singleton.GetSystemInstance<IEngine>().Frame?.OpenEditorView(stub, Guid.Empty, null);
 			};
 			Fill();
 		}

@@ -1,6 +1,6 @@
 // Stands in for the host framework's POU object (the POU plug-in and its declaration parser are not in the repository): its
 // declaration and implementation are text documents; it holds the implementation language's factory guid it was created with and gives
-// its language model as a pou element holding both texts.
+// its language model as a pou element holding its declaration and the ST of its implementation.
 using System;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
@@ -27,8 +27,8 @@ namespace PELTELOR.ElreVia.POUObject
 		}
 
 		/// <summary>
-		/// The POU's language model: a pou element with the object's id and name, its declaration as the interface and the text of an
-		/// ST implementation as the body.
+		/// The POU's language model: a pou element with the object's id and name, its declaration as the interface and the ST that its
+		/// implementation gives (its implementation snippet) as the body.
 		/// </summary>
 		public string GetLanguageModel()
 		{
@@ -41,7 +41,7 @@ namespace PELTELOR.ElreVia.POUObject
 				writer.WriteAttributeString("object-id", System.Xml.XmlConvert.ToString(MetaObject?.ObjectGuid ?? Guid.Empty));
 				writer.WriteAttributeString("name", MetaObject?.Name ?? string.Empty);
 				writer.WriteElementString("interface", DeclarationText ?? string.Empty);
-				writer.WriteElementString("body", (Implementation as PELTELOR.ElreVia.STObject.ISTImplementationObject)?.TextDocument.Text ?? string.Empty);
+				writer.WriteElementString("body", (Implementation as PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelSnippetProvider)?.GetImplementationSnippet() ?? string.Empty);
 				writer.WriteEndElement();
 				writer.WriteEndElement();
 			}

@@ -1,4 +1,4 @@
-// Stands in for the host framework's project compare: the system instance of IProjectDiffService; it pairs the objects of two projects by guid (else by their path of names) and compares each pair: the embedded objects of a POU through the comparer that a part registers for their type, other values by their serialised form.
+// Stands in for the host framework's project compare: the system instance of IProjectDiffService; it pairs the objects of two projects by guid (else by their path of names) and compares each pair: the embedded objects of a POU through the comparer that a part registers for their type, a textual declaration or implementation by its text, other values by their serialised form.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -103,7 +103,8 @@ namespace PELTELOR.ElreVia.ProjectCompare
 		}
 
 		/// <summary>
-		/// An embedded object is compared by the comparer registered for its type; otherwise two values are equal when they serialise alike.
+		/// An embedded object is compared by the comparer registered for its type, a textual declaration or ST implementation by the text written in it
+		/// (its serialised form names the object's guid); otherwise two values are equal when they serialise alike.
 		/// </summary>
 		private static bool Equal(object left, object right, IProjectDiffOptions options)
 		{
@@ -115,7 +116,15 @@ namespace PELTELOR.ElreVia.ProjectCompare
 				.FirstOrDefault(c => c.AcceptsObjectType(left.GetType())) : null;
 			if (comparer != null)
 				return comparer.CheckEquality((IEmbeddedObject)left, (IEmbeddedObject)right, options.IgnoreWhitespace, options.IgnoreComments, options.IgnoreProperties);
+			PELTELOR.ElreVia.TextDocument.ITextDocument leftText = TextOf(left), rightText = TextOf(right);
+			if (leftText != null && rightText != null)
+				return leftText.Text == rightText.Text;
 			return Serialize(left) == Serialize(right);
+		}
+
+		private static PELTELOR.ElreVia.TextDocument.ITextDocument TextOf(object value)
+		{
+			return (value as PELTELOR.ElreVia.VarDeclObject.ITextVarDeclObject)?.TextDocument ?? (value as PELTELOR.ElreVia.STObject.ISTImplementationObject)?.TextDocument;
 		}
 
 		private static string Serialize(object value)

@@ -8,7 +8,7 @@ using PELTELOR.ElreVia.InputAssistant;
 
 namespace PELTELOR.ElreVia.SFCObject
 {
-	public interface ISFCImplementationObject : PELTELOR.ElreVia.ImplementationObject.IImplementationObject
+	public interface ISFCImplementationObject : PELTELOR.ElreVia.ImplementationObject.IImplementationObject, PELTELOR.ElreVia.Core.LanguageModel.ILanguageModelSnippetProvider
 	{
 		ISFCSegment Root { get; }
 		long IDVOID { get; }
@@ -25,8 +25,6 @@ namespace PELTELOR.ElreVia.SFCObject
 		ISFCAttributeCategory AddCategory(ISFCAttributeCategory category);
 		ISFCAttributeDescription AddAttribute(ISFCAttributeDescription attribute);
 		string GetContentString(ref long nPosition, ref int nLength, bool bWord);
-		string GetDeclarationSnippet();
-		string GetImplementationSnippet();
 		void AddCategoriesAndAttributes();
 		event SFCElementEventHandler ElementAdded;
 		event SFCElementEventHandler ElementRemoved;

@@ -5,5 +5,6 @@ namespace PELTELOR.ElreVia.ToolBox
 {
 	public interface IHasToolBoxItems
 	{
+		IToolBoxItem[] ToolBoxItems { get; }
 	}
 }

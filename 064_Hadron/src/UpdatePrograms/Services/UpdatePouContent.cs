@@ -6,8 +6,10 @@ using CdsObjectsHelper.Pous;
 using CodeBase;
 using CodeObject;
 using CommunityToolkit.Diagnostics;
+using System.Linq;
 using PELTELOR.ElreVia.Core.Messages;
 using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.POUObject;
 using Protocols.PreventModification;
 using PELTELOR.ElreVia.UserManagement;
 
@@ -37,14 +39,16 @@ internal class UpdatePouContent : IUpdatePouContent
     }
 
     /// <summary>
-    /// A missing POU is silently skipped. Otherwise the edit goes through the modification guard,
-    /// which opens the editor and saves the object.
+    /// The POU is looked for directly under the application, then in its folders (the wizard puts
+    /// the system programs in SystemPOUs). A missing POU is silently skipped. Otherwise the edit
+    /// goes through the modification guard, which opens the editor and saves the object.
     /// </summary>
     public void Execute(IFinder finder, string pouName, string interfaceContent, string implementationContent)
     {
         Guard.IsNotNull(finder, nameof(finder));
 
-        var pouStub = finder.GetPou(pouName);
+        var pouStub = finder.GetPou(pouName)
+            ?? finder.ApplicationStub.GetDescendants().FirstOrDefault(stub => stub.HasName<IPOUObject>(pouName));
         if (pouStub is null)
         {
             return;

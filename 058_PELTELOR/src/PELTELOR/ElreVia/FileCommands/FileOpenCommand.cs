@@ -48,7 +48,8 @@ namespace PELTELOR.ElreVia.FileCommands
 		}
 
 		/// <summary>
-		/// The one argument is the path of the project; the current project is closed first.
+		/// The arguments are the path of the project and, optionally, the guid of the converter or filter to open it with (empty: none); the
+		/// current project is closed first.
 		/// </summary>
 		public void ExecuteBatch(string[] arguments)
 		{
@@ -56,10 +57,10 @@ namespace PELTELOR.ElreVia.FileCommands
 				throw new ArgumentNullException("arguments");
 			else if (arguments.Length < 1)
 				throw new BatchTooFewArgumentsException(BatchCommand, arguments.Length, 1);
-			else if (arguments.Length > 1)
-				throw new BatchTooManyArgumentsException(BatchCommand, arguments.Length, 1);
+			else if (arguments.Length > 2)
+				throw new BatchTooManyArgumentsException(BatchCommand, arguments.Length, 2);
 
-			FileCommandHelper.OpenProject(arguments[0], false, Guid.Empty);
+			FileCommandHelper.OpenProject(arguments[0], false, arguments.Length > 1 ? new Guid(arguments[1]) : Guid.Empty);
 		}
 
 		public Icon LargeIcon

@@ -131,8 +131,7 @@ namespace PELTELOR.ElreVia.NWLObject
 
 		/// <summary>
 		/// The output pin that carries the box's own value: the first output parameter without a
-		/// name; for an operator or function without named outputs, the first pin after ENO. A
-		/// function block call has none.
+		/// name; else (an operator, or a function block's first output) the first pin after ENO.
 		/// </summary>
 		internal static int? GetBoxMainOutputIndex(IBoxTreeBox ibtb)
 		{
@@ -146,8 +145,6 @@ namespace PELTELOR.ElreVia.NWLObject
 						return i;
 				}
 			}
-			if (!OperatorLikeCall(ibtb))
-				return null;
 			int nIndex = GetEnoByPropertyOrParam(ibtb) ? 1 : 0;
 			return nIndex < nOutputs ? nIndex : (int?)null;
 		}

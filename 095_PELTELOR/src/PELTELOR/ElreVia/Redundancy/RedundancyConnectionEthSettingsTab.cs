@@ -16,7 +16,7 @@ namespace PELTELOR.ElreVia.Redundancy
     /// <summary>
     /// Settings tab for the MAC addresses of both controllers on the first redundancy link.
     /// </summary>
-    public class RedundancyConnectionEthSettingsTab : UserControl, IRedundancySettingsTab
+    public class RedundancyConnectionEthSettingsTab : UserControl, IRedundancySettingsTab, IRedundancySettingsTabAppearance
     {
         public RedundancyConnectionEthSettingsTab(IRedundancySettingsPage settingsPage)
         {

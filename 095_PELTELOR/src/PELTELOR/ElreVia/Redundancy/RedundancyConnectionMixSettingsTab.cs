@@ -10,7 +10,7 @@ using PELTELOR.ElreVia.DeviceObject;
 
 namespace PELTELOR.ElreVia.Redundancy
 {
-	public partial class RedundancyConnectionMixSettingsTab : System.Windows.Forms.UserControl, IRedundancySettingsTab
+	public partial class RedundancyConnectionMixSettingsTab : System.Windows.Forms.UserControl, IRedundancySettingsTab, IRedundancySettingsTabAppearance
 	{
 		#region Const
 

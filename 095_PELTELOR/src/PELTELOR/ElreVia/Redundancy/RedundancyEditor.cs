@@ -1213,6 +1213,7 @@ namespace PELTELOR.ElreVia.Redundancy
       resources.ApplyResources(this._tabControl, "_tabControl");
       this._tabControl.Name = "_tabControl";
       this._tabControl.SelectedIndex = 0;
+      this._tabControl.SelectedIndexChanged += new EventHandler(this.OnTabControlSelectedIndexChanged);
       // 
       // RedundancyEditor
       // 

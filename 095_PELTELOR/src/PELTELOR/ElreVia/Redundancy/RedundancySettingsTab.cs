@@ -12,7 +12,7 @@ namespace PELTELOR.ElreVia.Redundancy
     /// <summary>
     /// Common settings tab page for both plc1 and plc2
     /// </summary>
-    public partial class RedundancySettingsTab : UserControl, IRedundancySettingsTab
+    public partial class RedundancySettingsTab : UserControl, IRedundancySettingsTab, IRedundancySettingsTabAppearance
     {
         private IRedundancySettingsPage _settingsPage;
         private bool _bInReload;

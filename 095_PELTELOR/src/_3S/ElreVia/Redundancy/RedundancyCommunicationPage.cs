@@ -18,7 +18,7 @@ using PELTELOR.ElreVia.PlcLogicObject;
 
 namespace PELTELOR.ElreVia.Redundancy
 {
-  public partial class RedundancyCommunicationPage : UserControl, IBaseRedundancyEditor, IRedundancyEditorPage
+  public partial class RedundancyCommunicationPage : UserControl, IBaseRedundancyEditor, IRedundancyEditorPage, IVisibleEditor
   {
     #region Statics
 

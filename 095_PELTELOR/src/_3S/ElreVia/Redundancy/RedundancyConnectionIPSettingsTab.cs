@@ -6,7 +6,7 @@ using PELTELOR.ElreVia.DeviceEditor;
 
 namespace PELTELOR.ElreVia.Redundancy
 {
-    public partial class RedundancyConnectionIPSettingsTab : UserControl, IRedundancySettingsTab
+    public partial class RedundancyConnectionIPSettingsTab : UserControl, IRedundancySettingsTab, IRedundancySettingsTabAppearance
     {
         internal static string PAGE_IDENTIFIER = "RedundancyLinkSettingsTab";
 

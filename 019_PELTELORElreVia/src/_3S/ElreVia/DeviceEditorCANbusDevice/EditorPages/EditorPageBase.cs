@@ -40,7 +40,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.EditorPages
         #endregion
 
         #region Interface IEditorPage
-        public bool CanExecuteStandardCommand(Guid commandGuid)
+        public virtual bool CanExecuteStandardCommand(Guid commandGuid)
         {
             if (commandGuid != CommandGuids.GUID_EDITSELECTALL && commandGuid != CommandGuids.GUID_EDITDELETE)
             {
@@ -62,7 +62,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.EditorPages
             return false;
         }
 
-        public void ExecuteStandardCommand(Guid commandGuid)
+        public virtual void ExecuteStandardCommand(Guid commandGuid)
         {
             ICommands commands = GetFocusedCommandControl();
             if (commands != null)

@@ -1,5 +1,6 @@
 namespace Evsatro.Devices.ShapeControllers.Racks
 {
+    using System.Drawing;
     using Evsatro.Devices.ShapeControllers.DevicesBase;
 
     /// <summary>
@@ -13,6 +14,14 @@ namespace Evsatro.Devices.ShapeControllers.Racks
         public override int Family
         {
             get { return DeviceCategories.NextoFamilyId; }
+        }
+
+        /// <summary>
+        /// Gets the image of the rack: a blank placeholder, drawn at half size, with 47 units per slot and 57 at the ends.
+        /// </summary>
+        public override Bitmap DeviceBitmap
+        {
+            get { return new Bitmap((int)(this.Slots * 94) + 114, 620); }
         }
     }
 }

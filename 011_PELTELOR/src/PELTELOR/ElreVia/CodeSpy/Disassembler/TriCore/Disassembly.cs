@@ -119,10 +119,9 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.TriCore
 								PrintReg(sb, cArray[0], uiRegN, true);
 								if(cArray.Length > 2)
 								{
-									// Appends everything after the second character as a suffix;
-									// the length passed is one more than remains, which Substring
-									// rejects for any word longer than two characters.
-									sb.AppendFormat("{0}", word.Substring(2, (word.Length - 1)));
+									// Appends what follows the register (after a fixed register's
+									// number) as a suffix.
+									sb.AppendFormat("{0}", word.Substring(cArray[1] == '1' ? 3 : 2));
 								}
 								break;
 
