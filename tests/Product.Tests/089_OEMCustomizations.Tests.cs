@@ -31,24 +31,25 @@ namespace Product.Tests
 			var callback = (EditorPageAppearanceCallback)SystemInstances.Engine.OEMCustomization.GetValue("DeviceEditor", "AppearanceCallback");
 			var service = ComponentManager.Singleton.GetSystemInstance<IOEMCustomizationService>();
 			Guid device = Guid.NewGuid();
-			SystemInstances.ObjectMgr.AddObject(89, Guid.Empty, device, null, "Device", -1);
+			// A handle no project of the run gets (projects are numbered from 1), so the bare device is seen by no later project.
+			SystemInstances.ObjectMgr.AddObject(8901, Guid.Empty, device, null, "Device", -1);
 			object sender = null;
 			EventHandler<PageAppearanceArgs> hide = (s, e) => { sender = s; e.Visible = false; };
 
 			bool show = true;
-			callback(89, device, null, null, ref show);
+			callback(8901, device, null, null, ref show);
 			Assert.True(show);
 
 			service.PageAppearenceEvent += hide;
 			try
 			{
-				callback(89, device, null, null, ref show);
+				callback(8901, device, null, null, ref show);
 				Assert.False(show);
 				Assert.Equal(device, ((IMetaObjectStub)sender).ObjectGuid);
 
 				using (RegistryKey key = Registry.LocalMachine.CreateSubKey(subKey))
 					key.SetValue("ShowAllDeviceAppearances", 1, RegistryValueKind.DWord);
-				callback(89, device, null, null, ref show);
+				callback(8901, device, null, null, ref show);
 				Assert.True(show);
 			}
 			finally
