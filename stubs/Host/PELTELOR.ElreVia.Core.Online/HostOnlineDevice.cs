@@ -275,9 +275,9 @@ namespace PELTELOR.ElreVia.Core.Online
 		{
 			IProject project = ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects.PrimaryProject;
 			Objects.IObjectManager objectManager = ComponentManager.Singleton.GetSystemInstance<Objects.IObjectManager>();
-			Guid device = project == null ? Guid.Empty : DeviceObjectGuid != Guid.Empty ? DeviceObjectGuid : objectManager.GetAllObjects(project.Handle).FirstOrDefault(guid =>
-				typeof(PELTELOR.ElreVia.DeviceObject.IDeviceObject).IsAssignableFrom(objectManager.GetMetaObjectStub(project.Handle, guid).ObjectType)
-				&& objectManager.GetMetaObjectStub(project.Handle, guid).Name == Address?.Trim('[', ']'));
+			Guid device = project == null ? Guid.Empty : DeviceObjectGuid != Guid.Empty ? DeviceObjectGuid : objectManager.GetAllObjects(project.Handle)
+				.Select(guid => objectManager.GetMetaObjectStub(project.Handle, guid))
+				.FirstOrDefault(stub => typeof(PELTELOR.ElreVia.DeviceObject.IDeviceObject).IsAssignableFrom(stub.ObjectType) && stub.Name == Address?.Trim('[', ']'))?.ObjectGuid ?? Guid.Empty;
 			if (device == Guid.Empty || !objectManager.ExistsObject(project.Handle, device))
 				throw new DeviceNotConnectedException("No controller is connected.");
 			Objects.IMetaObject metaObject = objectManager.GetObjectToRead(project.Handle, device);
