@@ -72,9 +72,16 @@ namespace Product.Tests
 			using (var process = Start(args, ownDisplay))
 			{
 				var error = process.StandardError.ReadToEndAsync();
-				var output = process.StandardOutput.ReadToEnd();
-				Assert.True(process.WaitForExit(120000));
-				return (process.ExitCode, output, error.Result);
+				var output = process.StandardOutput.ReadToEndAsync();
+				// A start that does not end fails its test instead of holding the run: it is stopped with what it started (xvfb-run's Xvfb and mono).
+				if (!process.WaitForExit(300000))
+				{
+					Process.Start("pkill", "-KILL -P " + process.Id).WaitForExit();
+					process.Kill();
+					Assert.True(false, "MT9000 " + args + " did not end within five minutes");
+				}
+				process.WaitForExit();
+				return (process.ExitCode, output.Result, error.Result);
 			}
 		}
 	}
