@@ -172,8 +172,8 @@ namespace Product.Tests
 				$"<Id>{id}</Id><Version>1.0.0.0</Version></DeviceIdentification><DeviceInfo><Name>CPU</Name></DeviceInfo></Device></DeviceDescription>")), repository.Sources[0], "", false)).ToArray();
 			try
 			{
-				Assert.Equal(new[] { "SystemPOUs/AlarmPrg", "SystemPOUs/EngineeringPrg", "SystemPOUs/ProtPrg", "UserPOUs/UserProtPrg" }, create("074B HX3040", "false"));
-				Assert.Equal(new[] { "SystemPOUs/AlarmPrg", "SystemPOUs/EngineeringPrg", "SystemPOUs/ProtPrg", "UserPOUs/NonSkippedProtPrg", "UserPOUs/UserProtPrg" }, create("074B HX3040", "true"));
+				Assert.Equal(new[] { "MainPrg", "SystemPOUs/AlarmPrg", "SystemPOUs/EngineeringPrg", "SystemPOUs/ProtPrg", "UserPOUs/UserProtPrg" }, create("074B HX3040", "false"));
+				Assert.Equal(new[] { "MainPrg", "SystemPOUs/AlarmPrg", "SystemPOUs/EngineeringPrg", "SystemPOUs/ProtPrg", "UserPOUs/NonSkippedProtPrg", "UserPOUs/UserProtPrg" }, create("074B HX3040", "true"));
 				// Another target gets the wizard's default program only.
 				Assert.Equal(new[] { "PLC_PRG" }, create("PLC-OTHER", "false"));
 			}
@@ -181,6 +181,34 @@ namespace Product.Tests
 			{
 				foreach (IDeviceIdentification device in imported)
 					repository.RemoveDevice(device, repository.Sources[0], false);
+				projects.PrimaryProject = old;
+			}
+		}
+
+		// The diagram editor's wizard step gives a redundant HX project MainPrg with the body 064's provider gives for the primary CPU;
+		// the project update, with no CPU in the project that has CPU redundancy on, gives MainPrg the plain body (064's MainPrgUpdate).
+		[Fact]
+		public void NewProjectWizard_ForARedundantHxTarget_AddsMainPrgWithTheRedundantBodyThatTheProjectUpdateSwitches()
+		{
+			Assert.True(Started.Value);
+			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
+			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+			IProject old = projects.PrimaryProject;
+			IDeviceIdentification imported = repository.ImportDevice(new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes("<DeviceDescription><Device><DeviceIdentification><Type>4096</Type>" +
+				"<Id>074B HX3040</Id><Version>1.0.0.0</Version></DeviceIdentification><DeviceInfo><Name>CPU</Name></DeviceInfo></Device></DeviceDescription>")), repository.Sources[0], "", false);
+			try
+			{
+				IProject project = ComponentManager.Singleton.CreateInstance<TargetWizard.Services.ICreateProject>(new Guid("{7FF1AA14-A6E0-4570-B76A-94C08C63623D}"))
+					.Execute(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "hx064" + Guid.NewGuid().ToString("N")), System.Xml.Linq.XDocument.Parse("<Wizard Redundant='true'><Target Name='PLC' Type='4096' Id='074B HX3040' Version='1.0.0.0' /></Wizard>"));
+				Guid mainPrg = Objects.GetAllObjects(project.Handle, "MainPrg").Single();
+				Func<string> body = () => System.Text.RegularExpressions.Regex.Replace(((PELTELOR.ElreVia.STObject.ISTImplementationObject)((IPOUObject)Objects.GetObjectToRead(project.Handle, mainPrg).Object).Implementation).TextDocument.Text, @"\s+", string.Empty);
+				Assert.Equal("StartPrg();NonSkippedPrg();EngineeringPrg();AlarmPrg();UserPrg();SpecialVariablesPrg();SpecialVariablesRedundantPrg();", body());
+				((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{5e1d613e-c3d9-4a45-8c42-6f534983d90b}"), "074B HX3040", "1.0", "Profile", "noui");
+				Assert.Equal("StartPrg();EngineeringPrg();AlarmPrg();UserPrg();SpecialVariablesPrg();", body());
+			}
+			finally
+			{
+				repository.RemoveDevice(imported, repository.Sources[0], false);
 				projects.PrimaryProject = old;
 			}
 		}
