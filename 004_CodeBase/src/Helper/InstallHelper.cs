@@ -45,6 +45,13 @@ namespace CodeBase.Helper
                 "~ DPIUNAWARE",
                 RegistryValueKind.String
             );
+
+            // Mono's registry writes the value out on a timer three seconds later, and a program
+            // that exits just then never ends: it is written out now.
+            using (RegistryKey layers = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows NT\CurrentVersion\AppCompatFlags\Layers"))
+            {
+                layers?.Flush();
+            }
         }
     }
 }
