@@ -74,11 +74,11 @@ namespace Product.Tests
 				var error = process.StandardError.ReadToEndAsync();
 				var output = process.StandardOutput.ReadToEndAsync();
 				// A start that does not end fails its test instead of holding the run: it is stopped with what it started (xvfb-run's Xvfb and mono).
-				if (!process.WaitForExit(300000))
+				if (!process.WaitForExit(120000))
 				{
 					Process.Start("pkill", "-KILL -P " + process.Id).WaitForExit();
 					process.Kill();
-					Assert.True(false, "MT9000 " + args + " did not end within five minutes");
+					Assert.True(false, "MT9000 " + args + " did not end within two minutes");
 				}
 				process.WaitForExit();
 				return (process.ExitCode, output.Result, error.Result);
