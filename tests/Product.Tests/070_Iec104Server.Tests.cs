@@ -1,10 +1,14 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using DeviceBinding;
 using Iec104.Server;
 using Iec104.Server.Bindings;
 using Iec104.Server.Bindings.Verifiers;
 using PELTELOR.ElreVia.Core.Components;
+using PELTELOR.ElreVia.Core.Objects;
+using PELTELOR.ElreVia.ScriptEngine;
 using PELTELOR.ElreVia.Core.Device;
 using PELTELOR.ElreVia.DeviceEditor;
 using PELTELOR.ElreVia.DeviceObject;
@@ -75,6 +79,53 @@ namespace Product.Tests
 		{
 			Assert.Equal(new[] { "Iec104ServerDeviceEditor: Iec104ServerGeneralParametersPage", "ClientConnectedDeviceEditor: ClientConnectedMappingPage, ClientConnectedDataLinkLayerPage, ClientConnectedApplicationLayerPage" },
 				BindingDevices.OpenEditors(new[] { "Iec104Type" }, (1027, new[] { typeof(Iec104.Server.Bindings.Iec104ServerBinding) }), (1027, new[] { typeof(Iec104.Server.Bindings.ClientConnectedBinding), typeof(Iec104.Server.Bindings.ClientConnectedSettingsBinding), typeof(Iec104.Server.Bindings.ClientConnectedMappingBinding) })));
+		}
+
+		// A connected client, added by the program under its server, opens with its data-link page: a common address entered there is saved.
+		[Fact]
+		public void DataLinkLayerPage_SavesTheCommonAddressEnteredIntoTheClient()
+		{
+			var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
+			string stProject = Path.Combine(Path.GetTempPath(), "ScriptEngineTests", "DataLink070.project");
+			File.Delete(stProject);
+			IScriptScope scope = null;
+			ScriptHost.Run(() =>
+			{
+				using (var executor = (IScriptExecutor4)ScriptHost.Engine.CreateScriptExecutor(null))
+				{
+					executor.LoadDrivers();
+					executor.ProvideObjectForScript("files", new[] {
+						ScriptHost.WriteFile("Iec104Server.devdesc.xml", BindingDevices.Description(1027, new[] { typeof(Iec104ServerBinding), typeof(ClientConnectedBinding), typeof(ClientConnectedSettingsBinding), typeof(ClientConnectedMappingBinding) }, new[] { "Iec104Type" })),
+						ScriptHost.WriteFile("Plc.devdesc.xml", "<DeviceDescription><Device><DeviceIdentification><Type>4096</Type><Id>1000 0001</Id><Version>1.0</Version></DeviceIdentification><DeviceInfo><Name>Plc</Name></DeviceInfo></Device></DeviceDescription>") });
+					executor.ExecuteSource(
+						"for f in files: device_repository.import_device(f, device_repository.sources[0])\n" +
+						"p = projects.create(r'" + stProject + "', True)\n" +
+						"p.add('Plc', DeviceID(4096, '1000 0001', '1.0'))\n" +
+						"p.find('Plc')[0].add('Server', DeviceID(1027, '160E 1041', '1.0'), None)\n" +
+						"p.find('Server', True)[0].add('Client', DeviceID(1027, '160E 1041', '1.0'), '0')\n" +
+						"handle, guid = p.handle, p.find('Client', True)[0].guid\n");
+					scope = executor.ScriptScope;
+				}
+			});
+			int handle = scope.GetVariable<int>("handle");
+			Guid guid = scope.GetVariable<Guid>("guid");
+			try
+			{
+				var view = new PELTELOR.ElreVia.Core.Views.HostFrame().OpenEditorView(objectMgr.GetMetaObjectStub(handle, guid), Guid.Empty, null);
+				view.Editor.Reload();
+				var page = ((IDeviceEditorFrame2)view).BaseDeviceEditors.Single().Pages.Single(p => p.GetType().Name == "ClientConnectedDataLinkLayerPage");
+				((NumericUpDown)page.Control.Controls.Find("commonAddressASDUControl", true).Single()).Value = 7;
+				Assert.Equal("7", ((IDeviceObject)objectMgr.GetObjectToRead(handle, guid).Object).Connectors.Cast<IConnector>().Single().HostParameterSet
+					.GetParameter(Iec104ServerCommon.ConnectedClientCommonAddressAsduParameterId).Value);
+			}
+			finally
+			{
+				foreach (IDeviceDescription description in repository.GetAllDevices().Cast<IDeviceDescription>().ToList())
+					repository.RemoveDevice(description.DeviceIdentification, repository.Sources[0], false);
+				foreach (PELTELOR.ElreVia.Core.IProject project in ((PELTELOR.ElreVia.Core.HostProjects)ScriptHost.HostEngine.Projects).Projects.Where(p => p.Handle == handle).ToArray())
+					project.Close();
+			}
 		}
 	}
 }

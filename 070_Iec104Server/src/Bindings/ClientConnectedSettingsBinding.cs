@@ -31,46 +31,46 @@ namespace Iec104.Server.Bindings
 		/// <summary>
 		/// GetListenPorts reports this port under the same position id.
 		/// </summary>
-		[ParameterBind(Iec104ServerCommon.ConnectedClientPortNumberParameterId)]
+		[ParameterBind(Iec104ServerCommon.ConnectedClientPortNumberParameterId, Iec104ServerCommon.DataLinkLayerGroupId)]
 		[PositionId(Iec104ServerCommon.ConnectedClientPortNumberParameterId)]
 		[Exportable]
 		public int PortNumber { get; set; }
 
-		[ParameterBind(Iec104ServerCommon.ConnectedClientIPAddressParameterId)]
+		[ParameterBind(Iec104ServerCommon.ConnectedClientIPAddressParameterId, Iec104ServerCommon.DataLinkLayerGroupId)]
 		[PositionId(Iec104ServerCommon.ConnectedClientIPAddressParameterId)]
 		[IPAddressVerifier(Iec104ServerCommon.ConnectedClientIPAddressParameterId)]
 		[IPAddressAccessProvider]
 		[Exportable]
 		public string IPAddress { get; set; }
 
-		[ParameterBind(Iec104ServerCommon.ConnectedClientCommonAddressAsduParameterId)]
+		[ParameterBind(Iec104ServerCommon.ConnectedClientCommonAddressAsduParameterId, Iec104ServerCommon.DataLinkLayerGroupId)]
 		[PositionId(Iec104ServerCommon.ConnectedClientCommonAddressAsduParameterId)]
 		[Exportable]
 		public int CommonAddressASDU { get; set; }
 
-		[ParameterBind(Iec104ServerCommon.ConnectedClientTimeOutSendApduParameterId)]
+		[ParameterBind(Iec104ServerCommon.ConnectedClientTimeOutSendApduParameterId, Iec104ServerCommon.DataLinkLayerGroupId)]
 		[PositionId(Iec104ServerCommon.ConnectedClientTimeOutSendApduParameterId)]
 		[LinkLayerTimeOutsVerifier(Iec104ServerCommon.ConnectedClientTimeOutSendApduParameterId)]
 		[Exportable]
 		public int TimeOutT1 { get; set; }
 
-		[ParameterBind(Iec104ServerCommon.ConnectedClientTimeOutAcknowledgeParameterId)]
+		[ParameterBind(Iec104ServerCommon.ConnectedClientTimeOutAcknowledgeParameterId, Iec104ServerCommon.DataLinkLayerGroupId)]
 		[PositionId(Iec104ServerCommon.ConnectedClientTimeOutAcknowledgeParameterId)]
 		[Exportable]
 		public int TimeOutT2 { get; set; }
 
-		[ParameterBind(Iec104ServerCommon.ConnectedClientTimeOutSendTestFrameParameterId)]
+		[ParameterBind(Iec104ServerCommon.ConnectedClientTimeOutSendTestFrameParameterId, Iec104ServerCommon.DataLinkLayerGroupId)]
 		[PositionId(Iec104ServerCommon.ConnectedClientTimeOutSendTestFrameParameterId)]
 		[LinkLayerTimeOutsVerifier(Iec104ServerCommon.ConnectedClientTimeOutSendTestFrameParameterId)]
 		[Exportable]
 		public int TimeOutT3 { get; set; }
 
-		[ParameterBind(Iec104ServerCommon.ConnectedClientMaximumDifferenceParameterId)]
+		[ParameterBind(Iec104ServerCommon.ConnectedClientMaximumDifferenceParameterId, Iec104ServerCommon.DataLinkLayerGroupId)]
 		[PositionId(Iec104ServerCommon.ConnectedClientMaximumDifferenceParameterId)]
 		[Exportable]
 		public int ParameterK { get; set; }
 
-		[ParameterBind(Iec104ServerCommon.ConnectedClientLatestAcknowledgeParameterId)]
+		[ParameterBind(Iec104ServerCommon.ConnectedClientLatestAcknowledgeParameterId, Iec104ServerCommon.DataLinkLayerGroupId)]
 		[PositionId(Iec104ServerCommon.ConnectedClientLatestAcknowledgeParameterId)]
 		[Exportable]
 		public int ParameterW { get; set; }
