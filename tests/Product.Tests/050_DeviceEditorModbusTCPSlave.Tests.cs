@@ -27,6 +27,35 @@ namespace Product.Tests
 			return ModbusSerialSlaveTests.Slave(values, added, role, nModuleType);
 		}
 
+		// From the program's start: a slave added from a description without a configuration version and with two input registers (one
+		// word channel each), updated to one of version 3.5.1.0, gets one array channel of both registers.
+		[Fact]
+		public void DeviceUpdate_FromTheProgramsStart_OfASlaveWithTwoInputRegisters_MakesOneArrayOfBoth()
+		{
+			string stFolder = Path.Combine(Path.GetTempPath(), "t050-update2");
+			Directory.CreateDirectory(stFolder);
+			string stScript = Path.Combine(stFolder, "update.py"), stResult = Path.Combine(stFolder, "result.txt");
+			foreach (string stVersion in new[] { "1.0", "2.0" })
+				File.WriteAllText(Path.Combine(stFolder, stVersion + ".devdesc.xml"), "<DeviceDescription><Types namespace='localTypes'><BitfieldType name='TBitFieldWord' basetype='std:WORD'>" +
+					string.Concat(Enumerable.Range(0, 16).Select(i => "<Component identifier='Bit" + i + "' type='std:BOOL'/>")) + "</BitfieldType></Types><Device><DeviceIdentification><Type>115</Type><Id>Slave_050v</Id><Version>" +
+					stVersion + "</Version></DeviceIdentification><DeviceInfo><Name>Slave</Name></DeviceInfo><Connector moduleType='115' interface='Common.ModbusTCPSlave' role='child' connectorId='1'>" +
+					"<HostParameterSet><Parameter ParameterId='3' type='std:UINT'><Default>2</Default></Parameter><Parameter ParameterId='4' type='std:UINT'><Default>1</Default></Parameter>" +
+					(stVersion == "2.0" ? "<Parameter ParameterId='1879052288' type='std:UDINT'><Default>50659584</Default></Parameter>" : "") + "</HostParameterSet></Connector></Device></DeviceDescription>");
+			File.WriteAllText(stScript,
+				"for v in ('1.0', '2.0'): device_repository.import_device(r'" + stFolder + "/' + v + '.devdesc.xml', device_repository.sources[0])\n" +
+				"p = projects.create(r'" + Path.Combine(stFolder, "Update.project") + "', True)\n" +
+				"p.add('Slave', DeviceID(115, 'Slave_050v', '1.0'))\n" +
+				"p.find('Slave')[0].update(DeviceID(115, 'Slave_050v', '2.0'), None)\n" +
+				"c = p.find('Slave')[0].connectors[0]\n" +
+				"with open(r'" + stResult + "', 'w') as f: f.write(' '.join([str(x.id) for x in c.host_parameters] + [c.host_parameters.by_id(1000).type_string]))\n");
+			File.Delete(stResult);
+
+			var run = MT9000Process.Run("--noui --runscript \"" + stScript + "\"");
+
+			Assert.True(run.exitCode == 0, run.error);
+			Assert.Equal("3 4 1879052288 1000 2000 std:ARRAY[0..1] OF WORD", File.ReadAllText(stResult));
+		}
+
 		[Fact]
 		public void EditorFactory_OpensTheConfigAndGatewayPagesOnModbusTCPSlaveConnectorsOnly()
 		{

@@ -2,6 +2,7 @@ using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceObject;
 using PELTELOR.ElreVia.DeviceEditorModbusSerialSlave;
+using PELTELOR.ElreVia.DeviceEditorModbusSerialSlave.Util;
 using System;
 using System.Collections.Generic;
 
@@ -144,19 +145,18 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave
 		//--------------------------------------------------------------
 		private void UpdateChannelIO(IConnector con)
 		{
+			var paramSet = con.HostParameterSet as IParameterSet2;
+			var sizes = new ParameterSetAdapter(paramSet);
+			// Input registers start at parameter id 1000 and output registers at 2000, one
+			// parameter per register; they are read before the model's load resizes the channels.
+			RegisterIOMapping inputIoMapping = GetRegisterMapping(con, 1000, sizes.ReadNumber<ushort>(3).NumericValue);
+			RegisterIOMapping outputIoMapping = GetRegisterMapping(con, 2000, sizes.ReadNumber<ushort>(4).NumericValue);
+
 			var model = new ModbusTCPSlaveModel();
 			model.LoadData(con);
 
-			var paramSet = con.HostParameterSet as IParameterSet2;
-			// Input registers start at parameter id 1000 and output registers at 2000, one
-			// parameter per register.
-			RegisterIOMapping inputIoMapping = GetRegisterMapping(con, 1000, model.InputAssemblySize);
-			IParameter inputIO = IOParameterUtil2.CreateInputParameter(model.InputAssemblySize, paramSet, false);
-			IOParameterUtil2.ApplyMapping(inputIO, paramSet, inputIoMapping);
-
-			RegisterIOMapping outputIoMapping = GetRegisterMapping(con, 2000, model.OutputAssemblySize);
-			IParameter outputIO = IOParameterUtil2.CreateOutputParameter(model.OutputAssemblySize, paramSet);
-			IOParameterUtil2.ApplyMapping(outputIO, paramSet, outputIoMapping);
+			IOParameterUtil2.ApplyMapping(paramSet.GetParameter(1000), paramSet, inputIoMapping);
+			IOParameterUtil2.ApplyMapping(paramSet.GetParameter(2000), paramSet, outputIoMapping);
 		}
 
 		//--------------------------------------------------------------
