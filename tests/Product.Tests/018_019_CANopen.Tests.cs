@@ -1012,15 +1012,14 @@ public class CANopenTests
             ((IDeviceObject)manager.Object).Attributes["dtmType"] = "Device";
             ((IDeviceObject)manager.Object).Attributes["dtmProgID"] = "Maker.Dtm";
             Get<IObjectManager>().SetObject(manager, true, null);
-            // The online services are allowed in expert mode (the setting of the device's parent connector).
-            var remote = Get<IObjectManager>().GetObjectToModify(handle, devices[3]);
-            ((IDeviceObject)remote.Object).Connectors.Cast<IConnector>().Single(c => c.ConnectorRole == ConnectorRole.Parent).HostParameterSet.GetParameter(512).Value = "TRUE";
-            Get<IObjectManager>().SetObject(remote, true, null);
-            var connector = ((IDeviceObject)remote.Object).Connectors.Cast<IConnector>().Single(c => c.ConnectorRole == ConnectorRole.Child);
+            var connector = ((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, devices[3]).Object).Connectors.Cast<IConnector>().Single(c => c.ConnectorRole == ConnectorRole.Child);
             byte node = byte.Parse(connector.HostParameterSet.GetParameter(1).Value);
             var frame = Open(handle, devices[3]);
             Shown(frame, () =>
             {
+                // The online services are allowed in expert mode: the user ticks the expert box on the remote-device page and saves.
+                ((CheckBox)frame.Pages.Single(p => p.PageName == "Remote device editor page name").Control.Controls.Find("_ckbExpert", true).Single()).Checked = true;
+                frame.Save(true);
                 // The device editor's status page shows the control the CANopen status factory gives.
                 var page = frame.Pages.Single(p => p.PageName == "Status").Control;
                 var result = page.Controls.Find("_tbSDOResult", true).Single();
@@ -1068,9 +1067,9 @@ public class CANopenTests
     }
 
     // From the program's start: a script imports a remote device's EDS through the host's CANopen converter, adds a manager below a
-    // controller whose bus holds two nodes that tell their identity, logs in and runs the host's scan command on the manager.
+    // controller whose bus holds three nodes that tell their identity, logs in and runs the host's scan command on the manager twice.
     [Fact]
-    public void ScanCommand_FromTheProgramsStart_AddsTheNodesOnTheBusThatHaveADescriptionBelowTheManagerWithTheirNodeIds()
+    public void ScanCommand_FromTheProgramsStart_AddsTheNodesOnTheBusThatHaveADescriptionAndAreNotInTheProjectUnderUniqueNamesWithTheirNodeIds()
     {
         string folder = Path.Combine(Path.GetTempPath(), "t018-scan");
         Directory.CreateDirectory(folder);
@@ -1087,10 +1086,10 @@ public class CANopenTests
             "p.find('Plc')[0].add('Bus', DeviceID(15, 'CANbus', '1.0'), None)\n" +
             "p.find('Bus', True)[0].add('Manager', DeviceID(16, 'CANopen Manager', '1.0'), None)\n" +
             "nodes = ComponentManager.Singleton.GetSystemInstance[IOnlineManager]().GetOnlineDevice(p.find('Plc')[0].guid).CANopenNodes\n" +
-            "for node, sub, value in ((7, 1, 0x1A), (7, 2, 0x5CA), (9, 1, 0x99)): nodes.SetObject(node, 0x1018, sub, BitConverter.GetBytes(value))\n" +
+            "for node, sub, value in ((7, 1, 0x1A), (7, 2, 0x5CA), (8, 1, 0x1A), (8, 2, 0x5CA), (9, 1, 0x99)): nodes.SetObject(node, 0x1018, sub, BitConverter.GetBytes(value))\n" +
             "online.create_online_application(p.active_application).login(OnlineChangeOption.Never, False)\n" +
             "manager = p.find('Manager', True)[0]\n" +
-            "system.commands['device', 'scan'].execute(str(p.handle), str(manager.guid))\n" +
+            "for i in range(2): system.commands['device', 'scan'].execute(str(p.handle), str(manager.guid))\n" +
             "out = open(r'" + result + "', 'w')\n" +
             "out.write('\\n'.join(c.get_name(False) + ' ' + c.connectors[0].host_parameters.by_id(1).value for c in manager.get_children(False)))\n" +
             "out.close()\n");
@@ -1099,8 +1098,8 @@ public class CANopenTests
         Directory.Delete(folder, true);
 
         Assert.True(run.exitCode == 0, run.error);
-        // Node 7 (the EDS's vendor and product) is added with its node id; node 9 has no description.
-        Assert.Equal(new[] { "Valve 7" }, devices);
+        // Nodes 7 and 8 (the EDS's vendor and product) are added once, each under its own name, with their node ids; node 9 has no description.
+        Assert.Equal(new[] { "Valve 7", "Valve1 8" }, devices);
     }
 
     // A DTM (not rebuilt) that keeps the answers its communication sends it.

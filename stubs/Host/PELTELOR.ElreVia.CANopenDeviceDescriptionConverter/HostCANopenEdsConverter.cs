@@ -4,8 +4,7 @@
 // vendor from [DeviceInfo], the EDS as its additional file (a copy kept in $TMPDIR/CANopenEds, as the file handed in may be deleted after
 // the import), and the local types in which the CANopen pages keep SDOs, PDOs, their mappings, heartbeat consumers and SRDOs. Its child
 // connector holds the node id and the numbers of receive and transmit PDOs the EDS names (parameters 4 and 5, NrOfRXPDO and NrOfTXPDO);
-// its parent connector 18 holds the expert setting (parameter 512, off) that the status page's online services ask for; a safety device
-// has its parent connector 21 beside them. A file without vendor and product number is refused.
+// a safety device has its parent connector 21 beside it. A file without vendor and product number is refused.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -64,8 +63,7 @@ namespace PELTELOR.ElreVia.CANopenDeviceDescriptionConverter
 					new XElement("AdditionalFile", new XAttribute("key", "Common.File.EDS.NativeDescription"), "local:eds")),
 				new XElement("Files", new XElement("File", new XAttribute("identifier", "eds"), stEdsCopy)),
 				Connector(18, "child", 1, Parameter(1, "USINT", "1", "NodeId"), Parameter(4, "UINT", eds.GetNrOfRXPDO().ToString(), "NrOfRXPDO"),
-					Parameter(5, "UINT", eds.GetNrOfTXPDO().ToString(), "NrOfTXPDO")),
-				Connector(18, "parent", 2, Parameter(512, "BOOL", "FALSE", "ExpertSettings")));
+					Parameter(5, "UINT", eds.GetNrOfTXPDO().ToString(), "NrOfTXPDO")));
 			if (bSafety)
 				device.Add(Connector(21, "parent", 3));
 			_description = new XDocument(new XElement("DeviceDescription", types, device));

@@ -164,15 +164,33 @@ namespace PELTELOR.ElreVia.DeviceScan
 		}
 
 		/// <summary>
-		/// Adds the device with its first description below the parent (and the devices behind it below it) and lets the scanner save
-		/// its column values in it.
+		/// The device below the parent that the scanned device is: the one the scanner matches by the device's own data, or for a
+		/// scanner that matches by position the one at the device's position with its description; else Guid.Empty.
+		/// </summary>
+		public Guid FindInProject(IScannedDevice device, Guid parentGuid)
+		{
+			Guid[] children = ObjectManager.GetMetaObjectStub(_nProjectHandle, parentGuid).SubObjectGuids;
+			IScannerBusPositionIndependent independent = Factory as IScannerBusPositionIndependent;
+			if (independent != null)
+				return independent.FindMatchingDevice(new ScannerDeviceItem { DeviceType = device.DeviceID, iDeviceType = device.DeviceType, AdditionalParams = device.AdditionalParams },
+					_nProjectHandle, children);
+			IDeviceObject held = device.Index < children.Length ? ObjectManager.GetObjectToRead(_nProjectHandle, children[device.Index]).Object as IDeviceObject : null;
+			return held != null && held.DeviceIdentification.Type == device.DevDesc.DeviceIdentification.Type && held.DeviceIdentification.Id == device.DevDesc.DeviceIdentification.Id
+				? children[device.Index] : Guid.Empty;
+		}
+
+		/// <summary>
+		/// Adds the device with its first description below the parent, under its name made unique among the parent's children (and the
+		/// devices behind it below it), and lets the scanner save its column values in it.
 		/// </summary>
 		public Guid CopyToProject(IScannedDevice device, Guid parentGuid)
 		{
 			ICommand add = ComponentManager.Singleton.CreateInstance<ICommand>(new Guid("{B3FFC7BE-394A-4e9c-8E85-2FE445849EF6}"));
 			PELTELOR.ElreVia.Core.Device.IDeviceIdentification id = device.DevDesc.DeviceIdentification;
 			Guid[] before = ObjectManager.GetMetaObjectStub(_nProjectHandle, parentGuid).SubObjectGuids;
-			add.ExecuteBatch(_nProjectHandle.ToString(CultureInfo.InvariantCulture), parentGuid.ToString(), "-1", id.Type.ToString(CultureInfo.InvariantCulture), id.Id, id.Version, device.DeviceName);
+			Guid conflict;
+			add.ExecuteBatch(_nProjectHandle.ToString(CultureInfo.InvariantCulture), parentGuid.ToString(), "-1", id.Type.ToString(CultureInfo.InvariantCulture), id.Id, id.Version,
+				ObjectManager.GetUniqueName(_nProjectHandle, parentGuid, Guid.Empty, device.DeviceName, out conflict));
 			Guid added = ObjectManager.GetMetaObjectStub(_nProjectHandle, parentGuid).SubObjectGuids.Except(before).Single();
 			IMetaObject metaObject = ObjectManager.GetObjectToModify(_nProjectHandle, added);
 			IDeviceObject root = (IDeviceObject)ObjectManager.GetObjectToRead(_nProjectHandle, _deviceGuid).Object;

@@ -1,7 +1,8 @@
 // Stands in for the host framework's "scan for devices" command on the bus device selected in the primary project (a CANopen manager,
 // an EtherCAT master, a PROFIBUS DP master); its batch arguments are the project handle and the device's object guid. Where a scanner
 // factory is enabled for the device's type it opens the host's scan (HostDeviceScan, its dialog not drawn) with that scanner, scans the
-// bus and copies each device found that has a description into the project below the device, as the dialog's "copy all devices" does.
+// bus and copies each device found that has a description and that the project does not hold yet into the project below the device, as
+// the dialog's "copy all devices" does.
 // A DP master offers no scanner factory: for it the command opens the PROFIBUS part's own scan dialog, which scans through the host's
 // scan service.
 using System;
@@ -86,7 +87,8 @@ namespace PELTELOR.ElreVia.DeviceScan
 			if (scan.Factory == null)
 				throw new BatchExecutionException(BatchCommand, "No scanner is offered for the device");
 			foreach (IScannedDevice found in scan.Scan().Where(d => d.DevDesc != null && !d.DeviceError))
-				scan.CopyToProject(found, deviceGuid);
+				if (scan.FindInProject(found, deviceGuid) == Guid.Empty)
+					scan.CopyToProject(found, deviceGuid);
 		}
 
 		public void AddedToUI()

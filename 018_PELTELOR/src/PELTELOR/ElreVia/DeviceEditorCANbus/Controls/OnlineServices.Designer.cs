@@ -463,7 +463,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.Controls
 
                 foreach (IConnector con in deviceObject.Connectors)
                 {
-                    if (con.ConnectorRole == ConnectorRole.Master && con.ModuleType == CANConstants.REMOTE_DEVICE)
+                    if (con.ConnectorRole == ConnectorRole.Child && con.ModuleType == CANConstants.REMOTE_DEVICE)
                     {
                         if (con.HostParameterSet.Contains(CANConstants.CAN_DEVICE_EXPERTSETTINGS))
                         {
