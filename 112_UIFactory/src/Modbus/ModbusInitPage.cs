@@ -1,7 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.Windows.Forms;
 
 using PELTELOR.ElreVia.DeviceObject;
 using UIFactory.Resources;
@@ -12,99 +9,20 @@ namespace UIFactory.Modbus
     /// The page that lists the initial values a Modbus master writes, one row each, in a data table; a
     /// double-click on a row asks the editor to edit that value.
     /// </summary>
-    public class ModbusInitPage : IModbusInitPage
+    public class ModbusInitPage : ModbusPage<ModbusInitItem>, IModbusInitPage
     {
-        private readonly List<ModbusInitItem> items = new List<ModbusInitItem>();
-
-        private Control control;
-
-        private object table;
-
-        public event EventHandler EditChannel;
-
-        public IList<ModbusInitItem> Items => this.items;
-
-        /// <summary>
-        /// The data table is made on first use, inside a host for Windows Forms.
-        /// </summary>
-        public Control Control => this.control ?? (this.control = this.CreateControl());
-
-        /// <summary>
-        /// Rows are numbered from 1 in the order given.
-        /// </summary>
-        public void SetChannels(IEnumerable<IParameter> channels)
+        protected override IEnumerable<(string Header, string Property, bool AlignRight)> Columns => new[]
         {
-            this.items.Clear();
-            foreach (IParameter channel in channels)
-            {
-                this.items.Add(new ModbusInitItem(channel as IParameter21, this.items.Count + 1));
-            }
+            (string.Empty, "Line", false),
+            (Strings.ModbusPage_AccessType, "AccessType", false),
+            (Strings.ModbusPage_RegisterOffset, "WriteOffset", true),
+            (Strings.ModbusPage_Length, "WriteLength", true),
+            (Strings.ModbusPage_DefaultValue, "DefaultValue", true),
+            (Strings.ModbusPage_Comment, "Comment", false),
+        };
 
-            if (this.table != null)
-            {
-                this.FillTable();
-            }
-        }
+        protected override ModbusInitItem CreateItem(IParameter21 channel, int line) => new ModbusInitItem(channel, line);
 
-        /// <summary>
-        /// The row of the channel with the same id is replaced, keeping its line; a channel not
-        /// shown is ignored.
-        /// </summary>
-        public void UpdateChannel(IParameter channel)
-        {
-            int index = this.items.FindIndex(item => item.ParamId == channel.Id);
-            if (index < 0)
-            {
-                return;
-            }
-
-            ModbusInitItem oldItem = this.items[index];
-            this.items[index] = new ModbusInitItem(channel as IParameter21, index + 1);
-            if (this.table != null)
-            {
-                this.ReplaceRow(oldItem, this.items[index]);
-            }
-        }
-
-        private Control CreateControl()
-        {
-            var dataTable = new DataTable();
-            dataTable.AddColumnWithLeftAlignment(string.Empty, "Line");
-            dataTable.AddColumnWithLeftAlignment(Strings.ModbusPage_AccessType, "AccessType");
-            dataTable.AddColumnWithRightAlignmentCu(Strings.ModbusPage_RegisterOffset, "WriteOffset");
-            dataTable.AddColumnWithRightAlignmentCu(Strings.ModbusPage_Length, "WriteLength");
-            dataTable.AddColumnWithRightAlignmentCu(Strings.ModbusPage_DefaultValue, "DefaultValue");
-            dataTable.AddColumnWithLeftAlignment(Strings.ModbusPage_Comment, "Comment");
-            dataTable.DataTablePreviewMouseDoubleClick = this.OnDoubleClick;
-            this.table = dataTable;
-            this.FillTable();
-            return new System.Windows.Forms.Integration.ElementHost { Child = dataTable, Dock = DockStyle.Fill };
-        }
-
-        private void FillTable()
-        {
-            var dataTable = (DataTable)this.table;
-            dataTable.ClearRows();
-            foreach (ModbusInitItem item in this.items)
-            {
-                dataTable.AddRow(item);
-            }
-        }
-
-        /// <summary>
-        /// Kept apart so that the data table's types are loaded only once the table exists.
-        /// </summary>
-        private void ReplaceRow(ModbusInitItem oldItem, ModbusInitItem newItem)
-        {
-            ((DataTable)this.table).ReplaceRow(oldItem, newItem);
-        }
-
-        private void OnDoubleClick(object sender, DataTableDoubleClickEventArgs e)
-        {
-            if (e.SelectedItem is ModbusInitItem item && item.ParamId != 0)
-            {
-                this.EditChannel?.Invoke(this, new ModbusChannelEditEventArgs { ParameterId = item.ParamId });
-            }
-        }
+        protected override long ParamId(ModbusInitItem item) => item.ParamId;
     }
 }
