@@ -16,7 +16,7 @@ namespace Hadron.ModulePages
    /// <summary>
    /// ModulePage for CpuParameters
    /// </summary>
-   public partial class CpuParametersControl : UserControl, IHasAssociatedOnlineHelpTopic
+   public partial class CpuParametersControl : UserControl, IHasAssociatedOnlineHelpTopic, ICpuPageControl
    {
       private readonly IDeviceEditorFrame _deviceEditorFrame;
       private FormParameterLoader _loader;

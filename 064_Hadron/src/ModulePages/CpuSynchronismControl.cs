@@ -15,7 +15,7 @@ namespace Hadron.ModulePages
     /// <summary>
     /// User control to represent clock configuration.
     /// </summary>
-    public class CpuSynchronismControl : UserControl, IHasAssociatedOnlineHelpTopic
+    public class CpuSynchronismControl : UserControl, IHasAssociatedOnlineHelpTopic, ICpuPageControl
     {
         #region CONSTRUTOR
 

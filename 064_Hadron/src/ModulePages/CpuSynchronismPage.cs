@@ -1,9 +1,4 @@
-using System;
-using System.Collections.Generic;
-using System.Drawing;
-using System.Windows.Forms;
 using PELTELOR.ElreVia.DeviceEditor;
-using CodeBaseUI.DeviceEditor;
 
 namespace Hadron.ModulePages
 {
@@ -11,102 +6,21 @@ namespace Hadron.ModulePages
     /// Forwards the editor-page calls to a CpuSynchronismControl.
     /// </summary>
     [PELTELOR.ElreVia.Core.Components.TypeGuid("{d316712e-473f-4226-887c-f7da49e01e0c}")]
-    public class CpuSynchronismPage : ICodeBaseEditorPage
+    public class CpuSynchronismPage : CpuControlPage<CpuSynchronismControl>
     {
-        private CpuSynchronismControl _control;
-
         public CpuSynchronismPage(IDeviceEditorFrame deviceEditorFrame)
+            : base(new CpuSynchronismControl(deviceEditorFrame))
         {
-            _control = new CpuSynchronismControl(deviceEditorFrame);
         }
 
-        public Control Control
-        {
-            get { return _control; }
-        }
-
-        public Icon Icon
-        {
-            get { return null; }
-        }
-
-        public string PageName
+        public override string PageName
         {
             get { return Strings.Cpu_Synchronism; }
         }
 
-        public string PageIdentifier
+        public override string PageIdentifier
         {
             get { return "CpuSynchronism"; }
-        }
-
-        public IList<Control> OnlineModeExcludeList
-        {
-            get { return new List<Control>(); }
-        }
-
-        public bool IsOnline
-        {
-            set { _control.Enabled = !value; }
-        }
-
-        [Obsolete("This property is not more used by IEditorPageAppearance3 and it always returns FALSE.")]
-        public bool HasOnlineMode
-        {
-            get { return false; }
-        }
-
-        public void Reload()
-        {
-            _control.Reload();
-        }
-
-        public void Save()
-        {
-            _control.Save();
-        }
-
-        public bool CanExecuteStandardCommand(Guid commandGuid)
-        {
-            return false;
-        }
-
-        public void ExecuteStandardCommand(Guid commandGuid)
-        {
-        }
-
-        public void Mark(long nPosition, int nLength, object tag)
-        {
-        }
-
-        public void Select(long nPosition, int nLength)
-        {
-            _control.SelectPosition(nPosition, nLength);
-        }
-
-        public void UnmarkAll(object tag)
-        {
-        }
-
-        public void GetSelection(out long lPosition, out short sOffset, out int nLength)
-        {
-            lPosition = 0;
-            sOffset = 0;
-            nLength = 0;
-        }
-
-        public bool CanSelect(long position, int length)
-        {
-            return _control.CanSelectPosition(position, length);
-        }
-
-        public void Dispose()
-        {
-            if (_control != null)
-            {
-                _control.Dispose();
-                _control = null;
-            }
         }
     }
 }
