@@ -26,13 +26,7 @@ namespace Product.Tests
 		public void Factory_IsOfferedUnderTheApplicationOfATarget_AndCreatesTheProgramNamedOnItsPage()
 		{
 			var factory = (DataloggerObjectFactory)ComponentManager.Singleton.CreateInstance<IObjectFactory>(FactoryGuid);
-			Guid plc = NextoVickieTests.AddDevice(1401, Guid.Empty, 4096, "PLC-086");
-			Guid app = ObjectMgr.AddObject(1401, plc, Guid.NewGuid(), new DataloggerApplication014(), "Application", -1);
-			Guid other = NextoVickieTests.AddDevice(1401, Guid.Empty, 4096, "PLC-OTHER");
-			Guid otherApp = ObjectMgr.AddObject(1401, other, Guid.NewGuid(), new DataloggerApplication014(), "Application", -1);
-			Assert.True(factory.AcceptsParentObject(ObjectMgr.GetObjectToRead(1401, app).Object));
-			Assert.False(factory.AcceptsParentObject(ObjectMgr.GetObjectToRead(1401, otherApp).Object));
-			Assert.False(factory.AcceptsParentObject(ObjectMgr.GetObjectToRead(1401, plc).Object));
+			IsOfferedOnlyUnderAnApplicationOfAController(1401, factory);
 
 			factory.ObjectNameControl.Text = "Logger";
 			var pou = (HostPOUObject)factory.Create();
@@ -42,103 +36,150 @@ namespace Product.Tests
 			Assert.Throws<BatchExecutionException>(() => factory.Create(new[] { "", Guid.NewGuid().ToString(), "", "", "4" }));
 		}
 
-		[Fact]
-		public void ClosingTheWizardPage_CancellingTheConfigurationDialogRemovesTheCreatedProgram()
+		// The factory is offered under the application of a controller of the family (PLC-086), not under another's, nor under the controller.
+		internal static void IsOfferedOnlyUnderAnApplicationOfAController(int nHandle, IObjectFactory factory)
 		{
-			var factory = (DataloggerObjectFactory)ComponentManager.Singleton.CreateInstance<IObjectFactory>(FactoryGuid);
-			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
-			IProject old = projects.PrimaryProject;
-			Guid pou = ObjectMgr.AddObject(1402, Guid.Empty, Guid.NewGuid(), new HostPOUObject(), "Logger", -1);
-			var dialogs = new List<string>();
+			Guid plc = NextoVickieTests.AddDevice(nHandle, Guid.Empty, 4096, "PLC-086");
+			Guid app = ObjectMgr.AddObject(nHandle, plc, Guid.NewGuid(), new DataloggerApplication014(), "Application", -1);
+			Guid other = NextoVickieTests.AddDevice(nHandle, Guid.Empty, 4096, "PLC-OTHER");
+			Guid otherApp = ObjectMgr.AddObject(nHandle, other, Guid.NewGuid(), new DataloggerApplication014(), "Application", -1);
+			try
+			{
+				Assert.True(factory.AcceptsParentObject(ObjectMgr.GetObjectToRead(nHandle, app).Object));
+				Assert.False(factory.AcceptsParentObject(ObjectMgr.GetObjectToRead(nHandle, otherApp).Object));
+				Assert.False(factory.AcceptsParentObject(ObjectMgr.GetObjectToRead(nHandle, plc).Object));
+			}
+			finally
+			{
+				ObjectMgr.RemoveObject(nHandle, plc);
+				ObjectMgr.RemoveObject(nHandle, other);
+			}
+		}
+
+		// As the host's new-object dialog does: the wizard page of the factory's program, just added, is shown and closed; each
+		// configuration dialog (a TForm) that opens meanwhile is answered.
+		private static void CloseWizardPage<TForm>(int nHandle, IObjectFactory factory, Control wizardPage, Guid pou, Action<TForm> answer) where TForm : Form
+		{
 			var timer = new Timer { Interval = 50 };
 			timer.Tick += (s, e) =>
 			{
-				foreach (Form form in Application.OpenForms.OfType<DataloggerWizardConfigurationPageForm>().ToArray())
-				{
-					dialogs.Add(form.Text);
-					form.DialogResult = DialogResult.Cancel;
-				}
+				foreach (TForm form in Application.OpenForms.OfType<TForm>().ToArray())
+					answer(form);
 			};
 			try
 			{
-				projects.PrimaryProject = new HostProject { Handle = 1402 };
-				factory.ObjectCreated(1402, pou);
-				factory.WizardPage.CreateControl();
+				factory.ObjectCreated(nHandle, pou);
+				wizardPage.CreateControl();
 				timer.Start();
-				factory.WizardPage.Dispose();
+				wizardPage.Dispose();
 			}
 			finally
 			{
 				timer.Dispose();
-				projects.PrimaryProject = old;
 			}
-			Assert.Equal(new[] { "Datalogger Configuration" }, dialogs);
-			Assert.False(ObjectMgr.ExistsObject(1402, pou));
 		}
 
-		[Fact]
-		public void ConfirmingTheWizard_WritesTheProgramIntoANewPouOfTheBuiltApplicationAndAddsItToTheMainTask()
+		// The wizard page of a program of the given name, just added in the primary project of the given handle, is closed and its
+		// configuration dialog cancelled; the test gets the dialogs' texts and whether the program is kept.
+		internal static (string[], bool) CancelWizard<TForm>(int nHandle, IObjectFactory factory, Control wizardPage, string stName) where TForm : Form
 		{
-			const int handle = 1404;
+			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+			IProject old = projects.PrimaryProject;
+			Guid pou = ObjectMgr.AddObject(nHandle, Guid.Empty, Guid.NewGuid(), new HostPOUObject(), stName, -1);
+			var dialogs = new List<string>();
+			try
+			{
+				projects.PrimaryProject = new HostProject { Handle = nHandle };
+				CloseWizardPage<TForm>(nHandle, factory, wizardPage, pou, form =>
+				{
+					dialogs.Add(form.Text);
+					form.DialogResult = DialogResult.Cancel;
+				});
+			}
+			finally
+			{
+				projects.PrimaryProject = old;
+			}
+			return (dialogs.ToArray(), ObjectMgr.ExistsObject(nHandle, pou));
+		}
+
+		// In the primary project of the given handle, a controller (its description imported, added by the add-device command) whose
+		// application, built, has a MainTask; the factory's program, named on its page, is added to the application and its wizard page
+		// closed, the configuration dialog filled in and confirmed. The test gets the program as written and the MainTask's programs.
+		internal static (HostPOUObject, string[]) ConfirmWizard<TForm>(int nHandle, IObjectFactory factory, Control nameControl, Control wizardPage, string stName, Action<TForm> fill) where TForm : Form
+		{
 			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
 			IProject old = projects.PrimaryProject;
 			var repository = ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.DeviceObject.IDeviceRepository5>();
 			var cpu = repository.ImportDevice(new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes("<DeviceDescription><Device><DeviceIdentification><Type>4096</Type>"
-				+ "<Id>1404 0001</Id><Version>1.0.0.0</Version></DeviceIdentification><DeviceInfo><Name>CPU</Name></DeviceInfo></Device></DeviceDescription>")), repository.Sources[0], "", false);
-			var timer = new Timer { Interval = 50 };
-			timer.Tick += (s, e) =>
-			{
-				foreach (Form form in Application.OpenForms.OfType<DataloggerWizardConfigurationPageForm>().ToArray())
-				{
-					form.Controls.Find("singleLineMappingDone", true).Single().Text = "xLogDone";
-					form.DialogResult = DialogResult.OK;
-				}
-			};
+				+ $"<Id>{nHandle} 0001</Id><Version>1.0.0.0</Version></DeviceIdentification><DeviceInfo><Name>CPU</Name></DeviceInfo></Device></DeviceDescription>")), repository.Sources[0], "", false);
 			try
 			{
-				projects.PrimaryProject = new HostProject { Handle = handle };
+				projects.PrimaryProject = new HostProject { Handle = nHandle };
 				var addDevice = (CdsObjectsHelper.Devices.Services.IAddNewDeviceToProject)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(CdsObjectsHelper.Devices.Services.IAddNewDeviceToProject)).First());
-				IMetaObjectStub plc = CodeObject.Stubber.ToStub(handle, addDevice.Execute(new CodeObject.ObjectRef(handle, Guid.Empty), null, 4096, "1404 0001").ObjectGuid);
+				IMetaObjectStub plc = CodeObject.Stubber.ToStub(nHandle, addDevice.Execute(new CodeObject.ObjectRef(nHandle, Guid.Empty), null, 4096, $"{nHandle} 0001").ObjectGuid);
 				IMetaObjectStub app = CodeObject.MetaObjectStubExtension.GetChild<PELTELOR.ElreVia.ApplicationObject.IApplicationObject>(CodeObject.MetaObjectStubExtension.GetChild<PELTELOR.ElreVia.PlcLogicObject.IPlcLogicObject>(plc));
 				Func<Guid, IObject> create = guid => ComponentManager.Singleton.CreateInstance<IObjectFactory>(guid).Create();
-				Guid taskConfig = ObjectMgr.AddObject(handle, app.ObjectGuid, Guid.NewGuid(), create(CodeBase.Guids.ObjectGuids.TaskConfigurationFactoryGuid), "Task Configuration", -1);
-				Guid task = ObjectMgr.AddObject(handle, taskConfig, Guid.NewGuid(), create(CodeBase.Guids.ObjectGuids.TaskObjectFactoryGuid), "MainTask", -1);
-				Assert.True(((HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>()).Build(handle, app.ObjectGuid));
+				Guid taskConfig = ObjectMgr.AddObject(nHandle, app.ObjectGuid, Guid.NewGuid(), create(CodeBase.Guids.ObjectGuids.TaskConfigurationFactoryGuid), "Task Configuration", -1);
+				Guid task = ObjectMgr.AddObject(nHandle, taskConfig, Guid.NewGuid(), create(CodeBase.Guids.ObjectGuids.TaskObjectFactoryGuid), "MainTask", -1);
+				Assert.True(((HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>()).Build(nHandle, app.ObjectGuid));
 
-				var factory = (DataloggerObjectFactory)ComponentManager.Singleton.CreateInstance<IObjectFactory>(FactoryGuid);
-				factory.ObjectNameControl.Text = "Logger";
-				Guid pou = ObjectMgr.AddObject(handle, app.ObjectGuid, Guid.NewGuid(), factory.Create(), "Logger", -1);
-				factory.ObjectCreated(handle, pou);
-				factory.WizardPage.CreateControl();
-				timer.Start();
-				factory.WizardPage.Dispose();
+				nameControl.Text = stName;
+				Guid pou = ObjectMgr.AddObject(nHandle, app.ObjectGuid, Guid.NewGuid(), factory.Create(), stName, -1);
+				CloseWizardPage<TForm>(nHandle, factory, wizardPage, pou, form =>
+				{
+					fill(form);
+					form.DialogResult = DialogResult.OK;
+				});
 
-				var read = (HostPOUObject)ObjectMgr.GetObjectToRead(handle, pou).Object;
-				Assert.Contains("\txLogDone: BOOL;", read.DeclarationText);
-				Assert.Contains("xLogDone := Datalogger.Done;", ((PELTELOR.ElreVia.STObject.ISTImplementationObject)read.Implementation).TextDocument.Text);
-				Assert.Equal(new[] { "Logger" }, ((PELTELOR.ElreVia.TaskConfig.ITaskObject)ObjectMgr.GetObjectToRead(handle, task).Object).POUs.Select(called => called.Name));
+				return ((HostPOUObject)ObjectMgr.GetObjectToRead(nHandle, pou).Object,
+					((PELTELOR.ElreVia.TaskConfig.ITaskObject)ObjectMgr.GetObjectToRead(nHandle, task).Object).POUs.Select(called => called.Name).ToArray());
 			}
 			finally
 			{
-				timer.Dispose();
 				projects.PrimaryProject = old;
 				repository.RemoveDevice(cpu, repository.Sources[0], false);
 			}
 		}
 
-		[Fact]
-		public void CodeGenerator_DeclaresTheUnknownTagsAndCallsTheDataloggerWithTheConfiguredInputs()
+		// An application of the given handle, which knows one variable, Known: every other name is new to it.
+		internal static Guid ApplicationKnowingOneVariable(int nHandle)
 		{
-			Guid app = ObjectMgr.AddObject(1403, Guid.Empty, Guid.NewGuid(), new DataloggerApplication014(), "Application", -1);
-			Guid pou = ObjectMgr.AddObject(1403, app, Guid.NewGuid(), new HostPOUObject(), "Logger", -1);
-			var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
-			// The application knows one variable, Known; every other name is new to it.
-			languageModel.PrecompileContexts[app] = LmObject.Of<IPreCompileContext>(new Dictionary<string, object>
+			Guid app = ObjectMgr.AddObject(nHandle, Guid.Empty, Guid.NewGuid(), new DataloggerApplication014(), "Application", -1);
+			((HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>()).PrecompileContexts[app] = LmObject.Of<IPreCompileContext>(new Dictionary<string, object>
 			{
 				["GetIdentifierInfo"] = (Func<Guid, string, IIdentifierInfo[]>)((guid, name) => name == "Known"
 					? new[] { LmObject.Of<IIdentifierInfo>(new Dictionary<string, object> { ["Variable"] = LmObject.Of<IVariable>(new Dictionary<string, object>()) }) }
 					: new IIdentifierInfo[0]),
 			});
+			return app;
+		}
+
+		[Fact]
+		public void ClosingTheWizardPage_CancellingTheConfigurationDialogRemovesTheCreatedProgram()
+		{
+			var factory = (DataloggerObjectFactory)ComponentManager.Singleton.CreateInstance<IObjectFactory>(FactoryGuid);
+			(string[] dialogs, bool kept) = CancelWizard<DataloggerWizardConfigurationPageForm>(1402, factory, factory.WizardPage, "Logger");
+			Assert.Equal(new[] { "Datalogger Configuration" }, dialogs);
+			Assert.False(kept);
+		}
+
+		[Fact]
+		public void ConfirmingTheWizard_WritesTheProgramIntoANewPouOfTheBuiltApplicationAndAddsItToTheMainTask()
+		{
+			var factory = (DataloggerObjectFactory)ComponentManager.Singleton.CreateInstance<IObjectFactory>(FactoryGuid);
+			(HostPOUObject read, string[] called) = ConfirmWizard<DataloggerWizardConfigurationPageForm>(1404, factory, factory.ObjectNameControl, factory.WizardPage, "Logger",
+				form => form.Controls.Find("singleLineMappingDone", true).Single().Text = "xLogDone");
+			Assert.Contains("\txLogDone: BOOL;", read.DeclarationText);
+			Assert.Contains("xLogDone := Datalogger.Done;", ((PELTELOR.ElreVia.STObject.ISTImplementationObject)read.Implementation).TextDocument.Text);
+			Assert.Equal(new[] { "Logger" }, called);
+		}
+
+		[Fact]
+		public void CodeGenerator_DeclaresTheUnknownTagsAndCallsTheDataloggerWithTheConfiguredInputs()
+		{
+			Guid app = ApplicationKnowingOneVariable(1403);
+			Guid pou = ObjectMgr.AddObject(1403, app, Guid.NewGuid(), new HostPOUObject(), "Logger", -1);
 			var parameters = new DataloggerParameters
 			{
 				ConfigurationParameters = new ConfigurationParameters { FileName = "log", RecInterval = "500", StorageMode = "USB", Trigger = "GVL.xStart", CommaDelimiter = true },
@@ -173,7 +214,7 @@ namespace Product.Tests
 			}
 			finally
 			{
-				languageModel.PrecompileContexts.Remove(app);
+				((HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>()).PrecompileContexts.Remove(app);
 			}
 		}
 	}

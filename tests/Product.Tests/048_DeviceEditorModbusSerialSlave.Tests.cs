@@ -72,30 +72,42 @@ namespace Product.Tests
 		[Fact]
 		public void DeviceUpdate_HandlesModbusSerialSlaveConnectorsOnly()
 		{
-			IUpdateDeviceParametersFactory update = ComponentManager.Singleton.CreateInstance<IUpdateDeviceParametersFactory>(DeviceUpdateGuid);
-			Assert.True(update.GetMatch(null, Slave(new Dictionary<long, string>())));
-			Assert.False(update.GetMatch(null, Slave(new Dictionary<long, string>(), role: ConnectorRole.Parent)));
-			Assert.False(update.GetMatch(null, Slave(new Dictionary<long, string>(), nModuleType: 95)));
+			UpdateHandlesOnly(DeviceUpdateGuid, Slave(new Dictionary<long, string>()), Slave(new Dictionary<long, string>(), role: ConnectorRole.Parent), Slave(new Dictionary<long, string>(), nModuleType: 95));
+		}
+
+		// The update hook takes the slave's connector, and neither the parent's nor one of another module type.
+		internal static void UpdateHandlesOnly(Guid updateGuid, IConnector slave, IConnector parent, IConnector other)
+		{
+			IUpdateDeviceParametersFactory update = ComponentManager.Singleton.CreateInstance<IUpdateDeviceParametersFactory>(updateGuid);
+			Assert.True(update.GetMatch(null, slave));
+			Assert.False(update.GetMatch(null, parent));
+			Assert.False(update.GetMatch(null, other));
 		}
 
 		[Fact]
 		public void Initializer_GivesAnAddedSlaveOneInputChannelPerInputRegister()
 		{
 			ComponentManager.Singleton.GetSystemInstance<IModbusSerialSlaveInitializer>();
-			// A slave with two input registers and one holding register, added from its description by the host's add-device command.
+			Assert.Equal(new[] { 12L, 13L, 1000L, 1001L, 2000L }, AddedSlaveParameterIds(4801, 94, "Slave_048", "Common.ModbusSerialSlave", 12, 13));
+		}
+
+		// A slave with two input registers and one holding register (the parameters given), added from its description by the host's
+		// add-device command; the test gets the ids of its host parameters.
+		internal static long[] AddedSlaveParameterIds(int nHandle, int nType, string stId, string stInterface, long nInputs, long nHoldings)
+		{
 			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
 			IDeviceIdentification id = repository.ImportDevice(new MemoryStream(Encoding.UTF8.GetBytes(
-				"<DeviceDescription><Device><DeviceIdentification><Type>94</Type><Id>Slave_048</Id><Version>1.0</Version></DeviceIdentification><DeviceInfo><Name>Slave</Name></DeviceInfo>" +
-				"<Connector moduleType='94' interface='Common.ModbusSerialSlave' role='child' connectorId='1'><HostParameterSet><Parameter ParameterId='12' type='std:UINT'><Default>2</Default></Parameter>" +
-				"<Parameter ParameterId='13' type='std:UINT'><Default>1</Default></Parameter></HostParameterSet></Connector></Device></DeviceDescription>")), repository.Sources[0], "slave.devdesc.xml", false);
+				$"<DeviceDescription><Device><DeviceIdentification><Type>{nType}</Type><Id>{stId}</Id><Version>1.0</Version></DeviceIdentification><DeviceInfo><Name>Slave</Name></DeviceInfo>" +
+				$"<Connector moduleType='{nType}' interface='{stInterface}' role='child' connectorId='1'><HostParameterSet><Parameter ParameterId='{nInputs}' type='std:UINT'><Default>2</Default></Parameter>" +
+				$"<Parameter ParameterId='{nHoldings}' type='std:UINT'><Default>1</Default></Parameter></HostParameterSet></Connector></Device></DeviceDescription>")), repository.Sources[0], "slave.devdesc.xml", false);
 			try
 			{
 				((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{B3FFC7BE-394A-4e9c-8E85-2FE445849EF6}"),
-					"4801", Guid.Empty.ToString(), "-1", "94", "Slave_048", "1.0", "Modbus_Slave");
+					nHandle.ToString(), Guid.Empty.ToString(), "-1", nType.ToString(), stId, "1.0", "Slave");
 				IObjectManager objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
-				IDeviceObject device = (IDeviceObject)objectMgr.GetObjectToRead(4801, objectMgr.GetAllObjects(4801, "Modbus_Slave").Single()).Object;
+				IDeviceObject device = (IDeviceObject)objectMgr.GetObjectToRead(nHandle, objectMgr.GetAllObjects(nHandle, "Slave").Single()).Object;
 				IParameterSet parameters = device.Connectors.Cast<IConnector>().Single().HostParameterSet;
-				Assert.Equal(new[] { 12L, 13L, 1000L, 1001L, 2000L }, parameters.Cast<IParameter>().Select(p => p.Id).OrderBy(p => p).ToArray());
+				return parameters.Cast<IParameter>().Select(p => p.Id).OrderBy(p => p).ToArray();
 			}
 			finally
 			{
@@ -108,27 +120,36 @@ namespace Product.Tests
 		[Fact]
 		public void DeviceUpdate_FromTheProgramsStart_ToConfigVersion3510_RebuildsTheChannels()
 		{
-			string stFolder = Path.Combine(Path.GetTempPath(), "t048-update");
+			Assert.Equal("12 13 1879052288 1000 2000", UpdatedSlave("t048-update", 94, "Slave_048u", "Common.ModbusSerialSlave",
+				"<Parameter ParameterId='12' type='std:UINT'><Default>2</Default></Parameter><Parameter ParameterId='13' type='std:UINT'><Default>1</Default></Parameter>",
+				"' '.join(str(c.id) for c in parameters)"));
+		}
+
+		// The program's script adds a slave from a description of version 1.0 (with the register parameters given) and updates it to
+		// version 2.0, which holds configuration version 3.5.1.0; the test gets what the script writes of the updated slave's parameters.
+		internal static string UpdatedSlave(string stTest, int nType, string stId, string stInterface, string stParameters, string stWritten)
+		{
+			string stFolder = Path.Combine(Path.GetTempPath(), stTest);
 			Directory.CreateDirectory(stFolder);
 			string stScript = Path.Combine(stFolder, "update.py"), stResult = Path.Combine(stFolder, "ids.txt");
 			foreach (string stVersion in new[] { "1.0", "2.0" })
 				File.WriteAllText(Path.Combine(stFolder, stVersion + ".devdesc.xml"), "<DeviceDescription><Types namespace='localTypes'><BitfieldType name='TBitFieldWord' basetype='std:WORD'>" +
-					string.Concat(Enumerable.Range(0, 16).Select(i => "<Component identifier='Bit" + i + "' type='std:BOOL'/>")) + "</BitfieldType></Types><Device><DeviceIdentification><Type>94</Type><Id>Slave_048u</Id><Version>" + stVersion +
-					"</Version></DeviceIdentification><DeviceInfo><Name>Slave</Name></DeviceInfo><Connector moduleType='94' interface='Common.ModbusSerialSlave' role='child' connectorId='1'><HostParameterSet>" +
-					"<Parameter ParameterId='12' type='std:UINT'><Default>2</Default></Parameter><Parameter ParameterId='13' type='std:UINT'><Default>1</Default></Parameter>" +
-					(stVersion == "2.0" ? "<Parameter ParameterId='1879052288' type='std:UDINT'><Default>50659584</Default></Parameter>" : "") + "</HostParameterSet></Connector></Device></DeviceDescription>");
+					string.Concat(Enumerable.Range(0, 16).Select(i => "<Component identifier='Bit" + i + "' type='std:BOOL'/>")) + "</BitfieldType></Types><Device><DeviceIdentification><Type>" + nType + "</Type><Id>" + stId + "</Id><Version>" + stVersion +
+					"</Version></DeviceIdentification><DeviceInfo><Name>Slave</Name></DeviceInfo><Connector moduleType='" + nType + "' interface='" + stInterface + "' role='child' connectorId='1'><HostParameterSet>" +
+					stParameters + (stVersion == "2.0" ? "<Parameter ParameterId='1879052288' type='std:UDINT'><Default>50659584</Default></Parameter>" : "") + "</HostParameterSet></Connector></Device></DeviceDescription>");
 			File.WriteAllText(stScript,
 				"for v in ('1.0', '2.0'): device_repository.import_device(r'" + stFolder + "/' + v + '.devdesc.xml', device_repository.sources[0])\n" +
 				"p = projects.create(r'" + Path.Combine(stFolder, "Update.project") + "', True)\n" +
-				"p.add('Slave', DeviceID(94, 'Slave_048u', '1.0'))\n" +
-				"p.find('Slave')[0].update(DeviceID(94, 'Slave_048u', '2.0'), None)\n" +
-				"with open(r'" + stResult + "', 'w') as f: f.write(' '.join(str(c.id) for c in p.find('Slave')[0].connectors[0].host_parameters))\n");
+				"p.add('Slave', DeviceID(" + nType + ", '" + stId + "', '1.0'))\n" +
+				"p.find('Slave')[0].update(DeviceID(" + nType + ", '" + stId + "', '2.0'), None)\n" +
+				"parameters = p.find('Slave')[0].connectors[0].host_parameters\n" +
+				"with open(r'" + stResult + "', 'w') as f: f.write(" + stWritten + ")\n");
 			File.Delete(stResult);
 
 			var run = MT9000Process.Run("--noui --runscript \"" + stScript + "\"");
 
 			Assert.True(run.exitCode == 0, run.error);
-			Assert.Equal("12 13 1879052288 1000 2000", File.ReadAllText(stResult));
+			return File.ReadAllText(stResult);
 		}
 	}
 }

@@ -65,35 +65,14 @@ namespace Product.Tests
 		[Fact]
 		public void DeviceUpdate_HandlesModbusTCPSlaveServerConnectorsOnly()
 		{
-			IUpdateDeviceParametersFactory update = ComponentManager.Singleton.CreateInstance<IUpdateDeviceParametersFactory>(DeviceUpdateGuid);
-			Assert.True(update.GetMatch(null, Slave(new Dictionary<long, string>())));
-			Assert.False(update.GetMatch(null, Slave(new Dictionary<long, string>(), role: ConnectorRole.Parent)));
-			Assert.False(update.GetMatch(null, Slave(new Dictionary<long, string>(), nModuleType: 94)));
+			ModbusSerialSlaveTests.UpdateHandlesOnly(DeviceUpdateGuid, Slave(new Dictionary<long, string>()), Slave(new Dictionary<long, string>(), role: ConnectorRole.Parent), Slave(new Dictionary<long, string>(), nModuleType: 94));
 		}
 
 		[Fact]
 		public void Initializer_GivesAnAddedSlaveOneChannelPerRegister()
 		{
 			ComponentManager.Singleton.GetSystemInstance<IModbusTCPSlaveInitializer>();
-			// A slave with two input registers and one holding register, added from its description by the host's add-device command.
-			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
-			IDeviceIdentification id = repository.ImportDevice(new MemoryStream(Encoding.UTF8.GetBytes(
-				"<DeviceDescription><Device><DeviceIdentification><Type>115</Type><Id>Slave_050</Id><Version>1.0</Version></DeviceIdentification><DeviceInfo><Name>Slave</Name></DeviceInfo>" +
-				"<Connector moduleType='115' interface='Common.ModbusTCPSlave' role='child' connectorId='1'><HostParameterSet><Parameter ParameterId='3' type='std:UINT'><Default>2</Default></Parameter>" +
-				"<Parameter ParameterId='4' type='std:UINT'><Default>1</Default></Parameter></HostParameterSet></Connector></Device></DeviceDescription>")), repository.Sources[0], "slave.devdesc.xml", false);
-			try
-			{
-				((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{B3FFC7BE-394A-4e9c-8E85-2FE445849EF6}"),
-					"5001", Guid.Empty.ToString(), "-1", "115", "Slave_050", "1.0", "Modbus_TCP_Slave");
-				IObjectManager objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
-				IDeviceObject device = (IDeviceObject)objectMgr.GetObjectToRead(5001, objectMgr.GetAllObjects(5001, "Modbus_TCP_Slave").Single()).Object;
-				IParameterSet parameters = device.Connectors.Cast<IConnector>().Single().HostParameterSet;
-				Assert.Equal(new[] { 3L, 4L, 1000L, 1001L, 2000L }, parameters.Cast<IParameter>().Select(p => p.Id).OrderBy(p => p).ToArray());
-			}
-			finally
-			{
-				repository.RemoveDevice(id, repository.Sources[0], false);
-			}
+			Assert.Equal(new[] { 3L, 4L, 1000L, 1001L, 2000L }, ModbusSerialSlaveTests.AddedSlaveParameterIds(5001, 115, "Slave_050", "Common.ModbusTCPSlave", 3, 4));
 		}
 
 		// From the program's start: a slave added from a description without a configuration version (one word channel a register),
@@ -101,27 +80,9 @@ namespace Product.Tests
 		[Fact]
 		public void DeviceUpdate_FromTheProgramsStart_ToConfigVersion3510_RebuildsTheChannels()
 		{
-			string stFolder = Path.Combine(Path.GetTempPath(), "t050-update");
-			Directory.CreateDirectory(stFolder);
-			string stScript = Path.Combine(stFolder, "update.py"), stResult = Path.Combine(stFolder, "ids.txt");
-			foreach (string stVersion in new[] { "1.0", "2.0" })
-				File.WriteAllText(Path.Combine(stFolder, stVersion + ".devdesc.xml"), "<DeviceDescription><Types namespace='localTypes'><BitfieldType name='TBitFieldWord' basetype='std:WORD'>" +
-					string.Concat(Enumerable.Range(0, 16).Select(i => "<Component identifier='Bit" + i + "' type='std:BOOL'/>")) + "</BitfieldType></Types><Device><DeviceIdentification><Type>115</Type><Id>Slave_050u</Id><Version>" + stVersion +
-					"</Version></DeviceIdentification><DeviceInfo><Name>Slave</Name></DeviceInfo><Connector moduleType='115' interface='Common.ModbusTCPSlave' role='child' connectorId='1'><HostParameterSet>" +
-					"<Parameter ParameterId='3' type='std:UINT'><Default>1</Default></Parameter><Parameter ParameterId='4' type='std:UINT'><Default>1</Default></Parameter>" +
-					(stVersion == "2.0" ? "<Parameter ParameterId='1879052288' type='std:UDINT'><Default>50659584</Default></Parameter>" : "") + "</HostParameterSet></Connector></Device></DeviceDescription>");
-			File.WriteAllText(stScript,
-				"for v in ('1.0', '2.0'): device_repository.import_device(r'" + stFolder + "/' + v + '.devdesc.xml', device_repository.sources[0])\n" +
-				"p = projects.create(r'" + Path.Combine(stFolder, "Update.project") + "', True)\n" +
-				"p.add('Slave', DeviceID(115, 'Slave_050u', '1.0'))\n" +
-				"p.find('Slave')[0].update(DeviceID(115, 'Slave_050u', '2.0'), None)\n" +
-				"with open(r'" + stResult + "', 'w') as f: f.write(' '.join([str(c.id) for c in p.find('Slave')[0].connectors[0].host_parameters] + [p.find('Slave')[0].connectors[0].host_parameters.by_id(1000).type_string]))\n");
-			File.Delete(stResult);
-
-			var run = MT9000Process.Run("--noui --runscript \"" + stScript + "\"");
-
-			Assert.True(run.exitCode == 0, run.error);
-			Assert.Equal("3 4 1879052288 1000 2000 std:ARRAY[0..0] OF WORD", File.ReadAllText(stResult));
+			Assert.Equal("3 4 1879052288 1000 2000 std:ARRAY[0..0] OF WORD", ModbusSerialSlaveTests.UpdatedSlave("t050-update", 115, "Slave_050u", "Common.ModbusTCPSlave",
+				"<Parameter ParameterId='3' type='std:UINT'><Default>1</Default></Parameter><Parameter ParameterId='4' type='std:UINT'><Default>1</Default></Parameter>",
+				"' '.join([str(c.id) for c in parameters] + [parameters.by_id(1000).type_string])"));
 		}
 	}
 }

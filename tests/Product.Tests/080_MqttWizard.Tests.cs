@@ -20,8 +20,6 @@ using Xunit;
 
 namespace Product.Tests
 {
-	public class MqttWizardApplication : HostObject, PELTELOR.ElreVia.ApplicationObject.IApplicationObject { }
-
 	public class MqttWizardTests
 	{
 		private static readonly Guid FactoryGuid = new Guid("435D9FC9-25DA-4AFB-937A-3A125D1041D3");
@@ -50,109 +48,31 @@ namespace Product.Tests
 		[Fact]
 		public void Factory_IsOfferedOnlyUnderAnApplicationOfAController()
 		{
-			const int handle = 9080;
-			Guid plc = NextoVickieTests.AddDevice(handle, Guid.Empty, 4096, "PLC-086");
-			Guid app = ObjectMgr.AddObject(handle, plc, Guid.NewGuid(), new MqttWizardApplication(), "Application", -1);
-			Guid other = NextoVickieTests.AddDevice(handle, Guid.Empty, 4096, "PLC-OTHER");
-			Guid otherApp = ObjectMgr.AddObject(handle, other, Guid.NewGuid(), new MqttWizardApplication(), "Application", -1);
-			try
-			{
-				var factory = NewFactory();
-				Assert.True(factory.AcceptsParentObject(ObjectMgr.GetObjectToRead(handle, app).Object));
-				Assert.False(factory.AcceptsParentObject(ObjectMgr.GetObjectToRead(handle, otherApp).Object));
-				Assert.False(factory.AcceptsParentObject(ObjectMgr.GetObjectToRead(handle, plc).Object));
-			}
-			finally
-			{
-				ObjectMgr.RemoveObject(handle, plc);
-				ObjectMgr.RemoveObject(handle, other);
-			}
+			DataloggerWizardTests.IsOfferedOnlyUnderAnApplicationOfAController(9080, NewFactory());
 		}
 
 		[Fact]
 		public void ClosingTheWizardPage_CancellingTheConfigurationDialogRemovesTheCreatedProgram()
 		{
 			var factory = NewFactory();
-			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
-			IProject old = projects.PrimaryProject;
-			Guid pou = ObjectMgr.AddObject(9081, Guid.Empty, Guid.NewGuid(), new HostPOUObject(), "Telemetry", -1);
-			var dialogs = new List<string>();
-			var timer = new Timer { Interval = 50 };
-			timer.Tick += (s, e) =>
-			{
-				foreach (Form form in Application.OpenForms.OfType<MqttWizardConfigurationPageForm>().ToArray())
-				{
-					dialogs.Add(form.Text);
-					form.DialogResult = DialogResult.Cancel;
-				}
-			};
-			try
-			{
-				projects.PrimaryProject = new HostProject { Handle = 9081 };
-				factory.ObjectCreated(9081, pou);
-				factory.WizardPage.CreateControl();
-				timer.Start();
-				factory.WizardPage.Dispose();
-			}
-			finally
-			{
-				timer.Dispose();
-				projects.PrimaryProject = old;
-			}
+			(string[] dialogs, bool kept) = DataloggerWizardTests.CancelWizard<MqttWizardConfigurationPageForm>(9081, factory, factory.WizardPage, "Telemetry");
 			Assert.Equal(new[] { "MQTT Client Configuration" }, dialogs);
-			Assert.False(ObjectMgr.ExistsObject(9081, pou));
+			Assert.False(kept);
 		}
 
 		[Fact]
 		public void ConfirmingTheWizard_WritesTheProgramIntoANewPouOfTheBuiltApplicationAndAddsItToTheMainTask()
 		{
-			const int handle = 9083;
-			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
-			IProject old = projects.PrimaryProject;
-			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
-			var cpu = repository.ImportDevice(new MemoryStream(Encoding.UTF8.GetBytes("<DeviceDescription><Device><DeviceIdentification><Type>4096</Type>"
-				+ "<Id>9083 0001</Id><Version>1.0.0.0</Version></DeviceIdentification><DeviceInfo><Name>CPU</Name></DeviceInfo></Device></DeviceDescription>")), repository.Sources[0], "", false);
-			var timer = new Timer { Interval = 50 };
-			timer.Tick += (s, e) =>
+			var factory = NewFactory();
+			(HostPOUObject read, string[] called) = DataloggerWizardTests.ConfirmWizard<MqttWizardConfigurationPageForm>(9083, factory, factory.ObjectNameControl, factory.WizardPage, "Telemetry", form =>
 			{
-				foreach (Form form in Application.OpenForms.OfType<MqttWizardConfigurationPageForm>().ToArray())
-				{
-					form.Controls.Find("textBoxHostName", true).Single().Text = "broker.local";
-					form.Controls.Find("mappingConnected", true).Single().Text = "xOnline";
-					form.DialogResult = DialogResult.OK;
-				}
-			};
-			try
-			{
-				projects.PrimaryProject = new HostProject { Handle = handle };
-				var addDevice = (CdsObjectsHelper.Devices.Services.IAddNewDeviceToProject)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(CdsObjectsHelper.Devices.Services.IAddNewDeviceToProject)).First());
-				IMetaObjectStub plc = CodeObject.Stubber.ToStub(handle, addDevice.Execute(new CodeObject.ObjectRef(handle, Guid.Empty), null, 4096, "9083 0001").ObjectGuid);
-				IMetaObjectStub app = CodeObject.MetaObjectStubExtension.GetChild<PELTELOR.ElreVia.ApplicationObject.IApplicationObject>(CodeObject.MetaObjectStubExtension.GetChild<PELTELOR.ElreVia.PlcLogicObject.IPlcLogicObject>(plc));
-				Func<Guid, IObject> create = guid => ComponentManager.Singleton.CreateInstance<IObjectFactory>(guid).Create();
-				Guid taskConfig = ObjectMgr.AddObject(handle, app.ObjectGuid, Guid.NewGuid(), create(CodeBase.Guids.ObjectGuids.TaskConfigurationFactoryGuid), "Task Configuration", -1);
-				Guid task = ObjectMgr.AddObject(handle, taskConfig, Guid.NewGuid(), create(CodeBase.Guids.ObjectGuids.TaskObjectFactoryGuid), "MainTask", -1);
-				Assert.True(((HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>()).Build(handle, app.ObjectGuid));
-
-				var factory = NewFactory();
-				factory.ObjectNameControl.Text = "Telemetry";
-				Guid pou = ObjectMgr.AddObject(handle, app.ObjectGuid, Guid.NewGuid(), factory.Create(), "Telemetry", -1);
-				factory.ObjectCreated(handle, pou);
-				factory.WizardPage.CreateControl();
-				timer.Start();
-				factory.WizardPage.Dispose();
-
-				var read = (HostPOUObject)ObjectMgr.GetObjectToRead(handle, pou).Object;
-				Assert.Contains("\tsHostName: STRING := 'broker.local';", read.DeclarationText);
-				Assert.Contains("\txOnline: BOOL;", read.DeclarationText);
-				Assert.Contains("xOnline := MQTT_CLIENT.CONNECTED;", ((PELTELOR.ElreVia.STObject.ISTImplementationObject)read.Implementation).TextDocument.Text);
-				Assert.Equal(new[] { "Telemetry" }, ((PELTELOR.ElreVia.TaskConfig.ITaskObject)ObjectMgr.GetObjectToRead(handle, task).Object).POUs.Select(called => called.Name));
-			}
-			finally
-			{
-				timer.Dispose();
-				projects.PrimaryProject = old;
-				repository.RemoveDevice(cpu, repository.Sources[0], false);
-			}
+				form.Controls.Find("textBoxHostName", true).Single().Text = "broker.local";
+				form.Controls.Find("mappingConnected", true).Single().Text = "xOnline";
+			});
+			Assert.Contains("\tsHostName: STRING := 'broker.local';", read.DeclarationText);
+			Assert.Contains("\txOnline: BOOL;", read.DeclarationText);
+			Assert.Contains("xOnline := MQTT_CLIENT.CONNECTED;", ((PELTELOR.ElreVia.STObject.ISTImplementationObject)read.Implementation).TextDocument.Text);
+			Assert.Equal(new[] { "Telemetry" }, called);
 		}
 
 		[Fact]
@@ -177,16 +97,8 @@ namespace Product.Tests
 		[Fact]
 		public void CodeGenerator_WritesTheEnteredBrokerPublishersAndSubscribersIntoTheProgram()
 		{
-			Guid app = ObjectMgr.AddObject(9082, Guid.Empty, Guid.NewGuid(), new MqttWizardApplication(), "Application", -1);
+			Guid app = DataloggerWizardTests.ApplicationKnowingOneVariable(9082);
 			Guid pou = ObjectMgr.AddObject(9082, app, Guid.NewGuid(), new HostPOUObject(), "Telemetry", -1);
-			var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
-			// The application knows one variable, Known; every other name is new to it.
-			languageModel.PrecompileContexts[app] = LmObject.Of<IPreCompileContext>(new Dictionary<string, object>
-			{
-				["GetIdentifierInfo"] = (Func<Guid, string, IIdentifierInfo[]>)((guid, name) => name == "Known"
-					? new[] { LmObject.Of<IIdentifierInfo>(new Dictionary<string, object> { ["Variable"] = LmObject.Of<IVariable>(new Dictionary<string, object>()) }) }
-					: new IIdentifierInfo[0]),
-			});
 			try
 			{
 				using (var form = new MqttWizardConfigurationPageForm())
@@ -230,7 +142,7 @@ namespace Product.Tests
 			}
 			finally
 			{
-				languageModel.PrecompileContexts.Remove(app);
+				((HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>()).PrecompileContexts.Remove(app);
 				ObjectMgr.RemoveObject(9082, app);
 			}
 		}
