@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using CodeBase.Messages;
 using Evsatro.Devices;
@@ -74,10 +75,42 @@ namespace Product.Tests
 			{
 				for (int i = 0; i < fields.Length; i++)
 					fields[i].SetValue(events, before[i]);
-				var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
-				languageModel.PrecompileContexts.Remove(application);
-				languageModel.CompileContexts.Remove(application);
+				TakeBackContexts(application);
 			}
+		}
+
+		// The compile contexts that a build gave the language model for the application are taken back.
+		private static void TakeBackContexts(Guid application)
+		{
+			var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
+			languageModel.PrecompileContexts.Remove(application);
+			languageModel.CompileContexts.Remove(application);
+		}
+
+		// The GVL is added to the application; once a build has given the language model its variables, the CPU's binding of type T is
+		// edited as on its page and saved, and the build, with 001's compile actions set up as at the program's start (taken back after),
+		// writes the CPU's programs. The test gets the adapter and the binding.
+		private static void BuildEdited<T>(int handle, Guid application, Guid cpu, string gvl, Func<IEnumerable<T>, T> edit, Action<DeviceBinding.IDeviceAdapter, T> test) where T : DeviceBinding.IDeviceBinding
+		{
+			Add(handle, application, new PELTELOR.ElreVia.GVLObject.HostGVLObject { DeclarationText = gvl }, "GVL");
+			var adapter = Adapter(typeof(T));
+			WithCompileActionsTakenBack(application, () =>
+			{
+				Build();
+				T binding = edit(adapter.LoadDevices(Objects.GetMetaObjectStub(handle, cpu)).Cast<T>());
+				adapter.SaveDevice(binding);
+				StartCompileActions();
+				Build();
+				test(adapter, binding);
+			});
+		}
+
+		// The alarm as edited on the alarms page: the input above the setpoint raises it.
+		private static Hadron.Bindings.CpuAlarmsBinding InputAboveSetpoint(IEnumerable<Hadron.Bindings.CpuAlarmsBinding> alarms)
+		{
+			var alarm = alarms.Single();
+			(alarm.Input, alarm.AlarmType, alarm.Setpoint, alarm.Alarm) = ("GVL.inp", Hadron.Bindings.AlarmTypeEnum.GreaterThan, "GVL.sp", "GVL.alm");
+			return alarm;
 		}
 
 		private static void StartCompileActions() =>
@@ -86,6 +119,13 @@ namespace Product.Tests
 		private static Guid Add(int handle, Guid parent, IObject obj, string name) => Objects.AddObject(handle, parent, Guid.NewGuid(), obj, name, -1);
 
 		private static HostDeviceObject Device(int type, string id) => new HostDeviceObject(new HostDeviceIdentification(type, id, "1.0"));
+
+		// The device adapter of the given bindings, from the shared adapter factory, as the pages get it.
+		private static DeviceBinding.IDeviceAdapter Adapter(params Type[] bindings) =>
+			((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First())).Create(bindings);
+
+		private static string Implementation(int handle, Guid pou) =>
+			((PELTELOR.ElreVia.STObject.ISTImplementationObject)((IPOUObject)Objects.GetObjectToRead(handle, pou).Object).Implementation).TextDocument.Text;
 
 		// A primary project whose active application is under a PLC of the given id.
 		private static void WithProject(string plcId, Action<int, Guid, Guid> test)
@@ -137,8 +177,7 @@ namespace Product.Tests
 				Add(handle, plc, Device(40065, "074B HX3040"), "HX3040");
 				Guid input = Add(handle, plc, Module("074B HX1100", 0x02000002, "input", "%IX10.0", "Sensor"), "HX1100");
 				Guid output = Add(handle, plc, Module("074B HX2200", 0x01000003, "output", "%QX20.1", "Valve"), "HX2200");
-				var factory = (DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First());
-				var adapter = factory.Create(typeof(Hadron.Bindings.IOModules.HX1100MappingBinding), typeof(Hadron.Bindings.IOModules.HX2200MappingBinding));
+				var adapter = Adapter(typeof(Hadron.Bindings.IOModules.HX1100MappingBinding), typeof(Hadron.Bindings.IOModules.HX2200MappingBinding));
 
 				var sensor = (Hadron.Bindings.IOModules.HX1100MappingBinding)adapter.LoadDevices(Objects.GetMetaObjectStub(handle, input)).Single();
 				var valve = (Hadron.Bindings.IOModules.HX2200MappingBinding)adapter.LoadDevices(Objects.GetMetaObjectStub(handle, output)).Single();
@@ -156,26 +195,37 @@ namespace Product.Tests
 		[Fact]
 		public void NewProjectWizard_ForAnHxTarget_AddsTheProtectionEngineeringAndAlarmPrograms()
 		{
-			Assert.True(Started.Value);
-			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
-			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
-			IProject old = projects.PrimaryProject;
 			Func<string, string, string[]> create = (id, redundant) =>
 			{
-				var project = ComponentManager.Singleton.CreateInstance<TargetWizard.Services.ICreateProject>(new Guid("{7FF1AA14-A6E0-4570-B76A-94C08C63623D}"))
-					.Execute(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "hx064" + Guid.NewGuid().ToString("N")), System.Xml.Linq.XDocument.Parse($"<Wizard Redundant='{redundant}'><Target Name='PLC' Type='4096' Id='{id}' Version='1.0.0.0' /><Programming><Pou Name='ProtPrg' Language='ST' /></Programming></Wizard>"));
+				IProject project = CreateByWizard($"<Wizard Redundant='{redundant}'><Target Name='PLC' Type='4096' Id='{id}' Version='1.0.0.0' /><Programming><Pou Name='ProtPrg' Language='ST' /></Programming></Wizard>");
 				Func<Guid, string> path = null;
 				path = guid => { IMetaObjectStub stub = Objects.GetMetaObjectStub(project.Handle, guid); return stub.ParentObjectGuid == Guid.Empty ? stub.Name : path(stub.ParentObjectGuid) + "/" + stub.Name; };
 				return Objects.GetAllObjects(project.Handle).Select(path).Where(p => p.EndsWith("Prg") || p.EndsWith("PRG")).Select(p => p.Substring(p.IndexOf("/Application/") + 13)).OrderBy(p => p).ToArray();
 			};
-			var imported = new[] { "074B HX3040", "PLC-OTHER" }.Select(id => repository.ImportDevice(new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes("<DeviceDescription><Device><DeviceIdentification><Type>4096</Type>" +
-				$"<Id>{id}</Id><Version>1.0.0.0</Version></DeviceIdentification><DeviceInfo><Name>CPU</Name></DeviceInfo></Device></DeviceDescription>")), repository.Sources[0], "", false)).ToArray();
-			try
+			WithInstalled(new[] { ControllerDescription("074B HX3040", "CPU"), ControllerDescription("PLC-OTHER", "CPU") }, () =>
 			{
 				Assert.Equal(new[] { "MainPrg", "SystemPOUs/AlarmPrg", "SystemPOUs/EngineeringPrg", "SystemPOUs/ProtPrg", "UserPOUs/UserProtPrg" }, create("074B HX3040", "false"));
 				Assert.Equal(new[] { "MainPrg", "SystemPOUs/AlarmPrg", "SystemPOUs/EngineeringPrg", "SystemPOUs/ProtPrg", "UserPOUs/NonSkippedProtPrg", "UserPOUs/UserProtPrg" }, create("074B HX3040", "true"));
 				// Another target gets the wizard's default program only.
 				Assert.Equal(new[] { "PLC_PRG" }, create("PLC-OTHER", "false"));
+			});
+		}
+
+		// The description of a controller (type 4096) of the given id, as the device repository installs it.
+		private static string ControllerDescription(string id, string name) => "<DeviceDescription><Device><DeviceIdentification><Type>4096</Type>" +
+			$"<Id>{id}</Id><Version>1.0.0.0</Version></DeviceIdentification><DeviceInfo><Name>{name}</Name></DeviceInfo></Device></DeviceDescription>";
+
+		// The descriptions are installed in the device repository while the test runs; the primary project is put back after.
+		private static void WithInstalled(string[] descriptions, Action test)
+		{
+			Assert.True(Started.Value);
+			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
+			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+			IProject old = projects.PrimaryProject;
+			var imported = descriptions.Select(xml => repository.ImportDevice(new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(xml)), repository.Sources[0], "", false)).ToArray();
+			try
+			{
+				test();
 			}
 			finally
 			{
@@ -185,32 +235,24 @@ namespace Product.Tests
 			}
 		}
 
+		// The new-project wizard (111) makes a project from the document its pages write.
+		private static IProject CreateByWizard(string wizard) => ComponentManager.Singleton.CreateInstance<TargetWizard.Services.ICreateProject>(new Guid("{7FF1AA14-A6E0-4570-B76A-94C08C63623D}"))
+			.Execute(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "hx064" + Guid.NewGuid().ToString("N")), System.Xml.Linq.XDocument.Parse(wizard));
+
 		// The diagram editor's wizard step gives a redundant HX project MainPrg with the body 064's provider gives for the primary CPU;
 		// the project update, with no CPU in the project that has CPU redundancy on, gives MainPrg the plain body (064's MainPrgUpdate).
 		[Fact]
 		public void NewProjectWizard_ForARedundantHxTarget_AddsMainPrgWithTheRedundantBodyThatTheProjectUpdateSwitches()
 		{
-			Assert.True(Started.Value);
-			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
-			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
-			IProject old = projects.PrimaryProject;
-			IDeviceIdentification imported = repository.ImportDevice(new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes("<DeviceDescription><Device><DeviceIdentification><Type>4096</Type>" +
-				"<Id>074B HX3040</Id><Version>1.0.0.0</Version></DeviceIdentification><DeviceInfo><Name>CPU</Name></DeviceInfo></Device></DeviceDescription>")), repository.Sources[0], "", false);
-			try
+			WithInstalled(new[] { ControllerDescription("074B HX3040", "CPU") }, () =>
 			{
-				IProject project = ComponentManager.Singleton.CreateInstance<TargetWizard.Services.ICreateProject>(new Guid("{7FF1AA14-A6E0-4570-B76A-94C08C63623D}"))
-					.Execute(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "hx064" + Guid.NewGuid().ToString("N")), System.Xml.Linq.XDocument.Parse("<Wizard Redundant='true'><Target Name='PLC' Type='4096' Id='074B HX3040' Version='1.0.0.0' /></Wizard>"));
+				IProject project = CreateByWizard("<Wizard Redundant='true'><Target Name='PLC' Type='4096' Id='074B HX3040' Version='1.0.0.0' /></Wizard>");
 				Guid mainPrg = Objects.GetAllObjects(project.Handle, "MainPrg").Single();
-				Func<string> body = () => System.Text.RegularExpressions.Regex.Replace(((PELTELOR.ElreVia.STObject.ISTImplementationObject)((IPOUObject)Objects.GetObjectToRead(project.Handle, mainPrg).Object).Implementation).TextDocument.Text, @"\s+", string.Empty);
+				Func<string> body = () => System.Text.RegularExpressions.Regex.Replace(Implementation(project.Handle, mainPrg), @"\s+", string.Empty);
 				Assert.Equal("StartPrg();NonSkippedPrg();EngineeringPrg();AlarmPrg();UserPrg();SpecialVariablesPrg();SpecialVariablesRedundantPrg();", body());
 				((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{5e1d613e-c3d9-4a45-8c42-6f534983d90b}"), "074B HX3040", "1.0", "Profile", "noui");
 				Assert.Equal("StartPrg();EngineeringPrg();AlarmPrg();UserPrg();SpecialVariablesPrg();", body());
-			}
-			finally
-			{
-				repository.RemoveDevice(imported, repository.Sources[0], false);
-				projects.PrimaryProject = old;
-			}
+			});
 		}
 
 		[Fact]
@@ -340,8 +382,7 @@ namespace Product.Tests
 			var description = System.Xml.Linq.XElement.Parse(BindingDevices.Description(1027, new[] { typeof(Iec104.Server.Bindings.ClientConnectedSettingsBinding) }, new string[0]));
 			description.Descendants("ModuleDevice").Single().Name = "Device";
 			description.Descendants("Parameter").Single(p => (string)p.Attribute("ParameterId") == "102").Element("Default").Value = "30000";
-			var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
-				.Create(typeof(Iec104.Server.Bindings.ClientConnectedSettingsBinding));
+			var adapter = Adapter(typeof(Iec104.Server.Bindings.ClientConnectedSettingsBinding));
 			Func<string, long> loaded = plcId =>
 			{
 				long time = -1;
@@ -451,8 +492,7 @@ namespace Product.Tests
 				var description = System.Xml.Linq.XElement.Parse(BindingDevices.Description(4096, new[] { typeof(Hadron.Bindings.CpuBinding) }, new string[0]));
 				HostDeviceXml.Expand(description);
 				((HostDeviceObject)Objects.GetObjectToRead(handle, plc).Object).Description = description;
-				var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
-					.Create(typeof(Hadron.Bindings.CpuBinding));
+				var adapter = Adapter(typeof(Hadron.Bindings.CpuBinding));
 				var binding = (Hadron.Bindings.CpuBinding)adapter.LoadDevices(Objects.GetMetaObjectStub(handle, plc)).Single();
 				Func<string, string> message = property => adapter.Verifier(binding, property)?.Text;
 				// The control center and SNTP both on, each with priority 0; PTP (also 0) stays off.
@@ -512,7 +552,7 @@ namespace Product.Tests
 				Guid mainPrg = Add(handle, Add(handle, logic, new HostApplicationObject(), "App"), new HostPOUObject(), "MainPrg");
 				// The project update's legacy step, as 091's ExecuteLegacyUpdate runs it once the controller is replaced.
 				((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{5e1d613e-c3d9-4a45-8c42-6f534983d90b}"), "074B HX3040", "1.0", "Profile", "noui");
-				string text = ((PELTELOR.ElreVia.STObject.ISTImplementationObject)((IPOUObject)Objects.GetObjectToRead(handle, mainPrg).Object).Implementation).TextDocument.Text;
+				string text = Implementation(handle, mainPrg);
 				Func<string, string> squeeze = code => System.Text.RegularExpressions.Regex.Replace(code, @"\s+", string.Empty);
 				Assert.Equal(squeeze(Evsatro.Utilities.ProductInformationInfo.XtormMainPrgImplementation), squeeze(text));
 			});
@@ -535,49 +575,31 @@ namespace Product.Tests
 		// the CPU.
 		private static void WithWizardHxProject(Action<int, Guid, Guid> test)
 		{
-			Assert.True(Started.Value);
-			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
-			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
-			IProject old = projects.PrimaryProject;
-			var imported = new[] { "<DeviceDescription><Device><DeviceIdentification><Type>4096</Type><Id>074B HX3040</Id><Version>1.0.0.0</Version></DeviceIdentification><DeviceInfo><Name>HX3040</Name></DeviceInfo></Device></DeviceDescription>",
-				HxCpuDescription(40065).ToString() }.Select(xml => repository.ImportDevice(new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(xml)), repository.Sources[0], "", false)).ToArray();
-			try
+			WithInstalled(new[] { ControllerDescription("074B HX3040", "HX3040"), HxCpuDescription(40065).ToString() }, () =>
 			{
-				var project = ComponentManager.Singleton.CreateInstance<TargetWizard.Services.ICreateProject>(new Guid("{7FF1AA14-A6E0-4570-B76A-94C08C63623D}"))
-					.Execute(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "hx064" + Guid.NewGuid().ToString("N")), System.Xml.Linq.XDocument.Parse("<Wizard Redundant='false'><Target Name='Device' Type='4096' Id='074B HX3040' Version='1.0.0.0' /></Wizard>"));
+				IProject project = CreateByWizard("<Wizard Redundant='false'><Target Name='Device' Type='4096' Id='074B HX3040' Version='1.0.0.0' /></Wizard>");
 				Guid controller = Objects.GetAllObjects(project.Handle).Single(guid => Objects.GetMetaObjectStub(project.Handle, guid).ParentObjectGuid == Guid.Empty);
 				((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{B3FFC7BE-394A-4e9c-8E85-2FE445849EF6}"), project.Handle.ToString(), controller.ToString(), "-1", "40065", "074B HX3040", "1.0", "CPU");
 				test(project.Handle, controller, Objects.GetAllObjects(project.Handle, "CPU").Single());
-			}
-			finally
-			{
-				foreach (IDeviceIdentification device in imported)
-					repository.RemoveDevice(device, repository.Sources[0], false);
-				projects.PrimaryProject = old;
-			}
+			});
 		}
 
-		// In the wizard's project, the build writes the CPU's alarms into AlarmPrg, which the wizard put in the SystemPOUs folder.
+		// In the wizard's project, at build, 017's device verification runs 064's after-verify hook, which writes the CPU's alarms into
+		// AlarmPrg, which the wizard put in the SystemPOUs folder; the alarm's verifiers check its variables.
 		[Fact]
 		public void Build_OfAWizardHxProject_WritesTheCpuAlarmsIntoAlarmPrgInSystemPous()
 		{
 			WithWizardHxProject((handle, controller, cpu) =>
 			{
 				Guid application = ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects.PrimaryProject.ActiveApplication;
-				Add(handle, application, new PELTELOR.ElreVia.GVLObject.HostGVLObject { DeclarationText = "VAR_GLOBAL\n\tinp, sp : INT;\n\talm : BOOL;\nEND_VAR\n" }, "GVL");
-				var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
-					.Create(typeof(Hadron.Bindings.CpuAlarmsBinding));
-				WithCompileActionsTakenBack(application, () =>
+				BuildEdited<Hadron.Bindings.CpuAlarmsBinding>(handle, application, cpu, "VAR_GLOBAL\n\tinp, sp : INT;\n\talm : BOOL;\nEND_VAR\n", InputAboveSetpoint, (adapter, alarm) =>
 				{
-					Build();
-					var alarm = (Hadron.Bindings.CpuAlarmsBinding)adapter.LoadDevices(Objects.GetMetaObjectStub(handle, cpu)).Single();
-					(alarm.Input, alarm.AlarmType, alarm.Setpoint, alarm.Alarm) = ("GVL.inp", Hadron.Bindings.AlarmTypeEnum.GreaterThan, "GVL.sp", "GVL.alm");
-					adapter.SaveDevice(alarm);
-					StartCompileActions();
-					Build();
 					IMetaObjectStub alarmPrg = Objects.GetMetaObjectStub(handle, Objects.GetAllObjects(handle, "AlarmPrg").Single());
 					Assert.Equal("SystemPOUs", Objects.GetMetaObjectStub(handle, alarmPrg.ParentObjectGuid).Name);
-					Assert.Equal("GVL.alm := GVL.inp > GVL.sp;", ((PELTELOR.ElreVia.STObject.ISTImplementationObject)((IPOUObject)Objects.GetObjectToRead(handle, alarmPrg.ObjectGuid).Object).Implementation).TextDocument.Text.Trim());
+					Assert.Equal("GVL.alm := GVL.inp > GVL.sp;", Implementation(handle, alarmPrg.ObjectGuid).Trim());
+					// The alarms page asks for the message of each property edited: the input is numeric, the alarm a BOOL.
+					(alarm.Input, alarm.Alarm) = ("GVL.alm", "GVL.inp");
+					Assert.Equal(("Alarms input verifier type message.", "Alarms alarm verifier type message."), (adapter.Verifier(alarm, "Input")?.Text, adapter.Verifier(alarm, "Alarm")?.Text));
 				});
 			});
 		}
@@ -613,6 +635,17 @@ namespace Product.Tests
 		}
 
 
+		// An HX3040 CPU module whose firmware routes events, below the controller, its application holding the GVL; the test gets the CPU
+		// and the application.
+		private static (Guid, Guid) EventRoutingCpu(int handle, Guid plc, string gvl)
+		{
+			((HostDeviceObject)Objects.GetObjectToRead(handle, plc).Object).Description = System.Xml.Linq.XElement.Parse("<DeviceDescription><Device/></DeviceDescription>");
+			Guid cpu = Add(handle, plc, new HostDeviceObject(new HostDeviceIdentification(40065, "074B HX3040", "1.0.0.165")), "HX3040");
+			Guid application = HxCpuWithApplication(handle, plc, cpu);
+			Add(handle, application, new PELTELOR.ElreVia.GVLObject.HostGVLObject { DeclarationText = gvl }, "GVL");
+			return (cpu, application);
+		}
+
 		// 093's check of the variables that more than one origin writes, after the build lays them out, gets the CPU's event groupings
 		// and routings from 064: a routing writing the variable of a grouping is reported.
 		[Fact]
@@ -620,11 +653,8 @@ namespace Product.Tests
 		{
 			WithProject("074B HX3040", (handle, plc, application) =>
 			{
-				// The CPU module's firmware routes events.
-				((HostDeviceObject)Objects.GetObjectToRead(handle, plc).Object).Description = System.Xml.Linq.XElement.Parse("<DeviceDescription><Device/></DeviceDescription>");
-				Guid cpu = Add(handle, plc, new HostDeviceObject(new HostDeviceIdentification(40065, "074B HX3040", "1.0.0.165")), "HX3040");
-				application = HxCpuWithApplication(handle, plc, cpu);
-				Add(handle, application, new PELTELOR.ElreVia.GVLObject.HostGVLObject { DeclarationText = "VAR_GLOBAL\n\ta, b : BOOL;\nEND_VAR\n" }, "GVL");
+				Guid cpu;
+				(cpu, application) = EventRoutingCpu(handle, plc, "VAR_GLOBAL\n\ta, b : BOOL;\nEND_VAR\n");
 				var events = ComponentManager.Singleton.GetSystemInstance<CodeBase.CommonInterfaces.IEventManager>();
 				var field = events.GetType().GetField("AfterLocation", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 				object before = field.GetValue(events);
@@ -632,8 +662,7 @@ namespace Product.Tests
 				{
 					// The variables are edited as on the events pages, once a build has given the language model the variables.
 					Build();
-					var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
-						.Create(typeof(Hadron.Bindings.CpuEventsGroupingBinding), typeof(Hadron.Bindings.CpuEventsRoutingBinding));
+					var adapter = Adapter(typeof(Hadron.Bindings.CpuEventsGroupingBinding), typeof(Hadron.Bindings.CpuEventsRoutingBinding));
 					var bindings = adapter.LoadDevices(Objects.GetMetaObjectStub(handle, cpu)).ToArray();
 					bindings.OfType<Hadron.Bindings.CpuEventsGroupingBinding>().Single().VariableName = "GVL.b";
 					var routing = bindings.OfType<Hadron.Bindings.CpuEventsRoutingBinding>().Single();
@@ -649,9 +678,7 @@ namespace Product.Tests
 				finally
 				{
 					field.SetValue(events, before);
-					var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
-					languageModel.PrecompileContexts.Remove(application);
-					languageModel.CompileContexts.Remove(application);
+					TakeBackContexts(application);
 				}
 			});
 		}
@@ -691,36 +718,6 @@ namespace Product.Tests
 			}
 		}
 
-		// At build, 017's device verification runs 064's after-verify hook, which writes AlarmPrg from the CPU's alarms; the alarm's
-		// verifiers check its variables.
-		[Fact]
-		public void Build_OfAnHxProject_WritesTheCpuAlarmsIntoAlarmPrg()
-		{
-			WithProject("074B HX3040", (handle, plc, application) =>
-			{
-				application = HxCpuWithApplication(handle, plc, plc);
-				Add(handle, application, new PELTELOR.ElreVia.GVLObject.HostGVLObject { DeclarationText = "VAR_GLOBAL\n\tinp, sp : INT;\n\talm : BOOL;\nEND_VAR\n" }, "GVL");
-				Guid alarmPrg = Add(handle, application, new HostPOUObject(), "AlarmPrg");
-				var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
-					.Create(typeof(Hadron.Bindings.CpuAlarmsBinding));
-				WithCompileActionsTakenBack(application, () =>
-				{
-					// The alarm is edited as on the alarms page, once a build has given the language model the variables.
-					Build();
-					var alarm = (Hadron.Bindings.CpuAlarmsBinding)adapter.LoadDevices(Objects.GetMetaObjectStub(handle, plc)).Single();
-					(alarm.Input, alarm.AlarmType, alarm.Setpoint, alarm.Alarm) = ("GVL.inp", Hadron.Bindings.AlarmTypeEnum.GreaterThan, "GVL.sp", "GVL.alm");
-					adapter.SaveDevice(alarm);
-					// As at the program's start, the compile actions of 001 are set up (and taken back after).
-					StartCompileActions();
-					Build();
-					Assert.Equal("GVL.alm := GVL.inp > GVL.sp;", ((PELTELOR.ElreVia.STObject.ISTImplementationObject)((IPOUObject)Objects.GetObjectToRead(handle, alarmPrg).Object).Implementation).TextDocument.Text.Trim());
-					// The alarms page asks for the message of each property edited: the input is numeric, the alarm a BOOL.
-					(alarm.Input, alarm.Alarm) = ("GVL.alm", "GVL.inp");
-					Assert.Equal(("Alarms input verifier type message.", "Alarms alarm verifier type message."), (adapter.Verifier(alarm, "Input")?.Text, adapter.Verifier(alarm, "Alarm")?.Text));
-				});
-			});
-		}
-
 		// An alarm over arrays: AlarmPrg loops over the alarm's borders, reading the input at the offset of its lower border; an alarm or
 		// setpoint array of another size than the input is reported.
 		[Fact]
@@ -729,19 +726,11 @@ namespace Product.Tests
 			WithProject("074B HX3040", (handle, plc, application) =>
 			{
 				application = HxCpuWithApplication(handle, plc, plc);
-				Add(handle, application, new PELTELOR.ElreVia.GVLObject.HostGVLObject { DeclarationText = "VAR_GLOBAL\n\tinp : ARRAY[2..4] OF INT;\n\tsp : INT;\n\tsps : ARRAY[1..2] OF INT;\n\talm : ARRAY[1..3] OF BOOL;\n\tfew : ARRAY[1..2] OF BOOL;\nEND_VAR\n" }, "GVL");
 				Guid alarmPrg = Add(handle, application, new HostPOUObject(), "AlarmPrg");
-				var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
-					.Create(typeof(Hadron.Bindings.CpuAlarmsBinding));
-				WithCompileActionsTakenBack(application, () =>
+				BuildEdited<Hadron.Bindings.CpuAlarmsBinding>(handle, application, plc, "VAR_GLOBAL\n\tinp : ARRAY[2..4] OF INT;\n\tsp : INT;\n\tsps : ARRAY[1..2] OF INT;\n\talm : ARRAY[1..3] OF BOOL;\n\tfew : ARRAY[1..2] OF BOOL;\nEND_VAR\n",
+					InputAboveSetpoint, (adapter, alarm) =>
 				{
-					Build();
-					var alarm = (Hadron.Bindings.CpuAlarmsBinding)adapter.LoadDevices(Objects.GetMetaObjectStub(handle, plc)).Single();
-					(alarm.Input, alarm.AlarmType, alarm.Setpoint, alarm.Alarm) = ("GVL.inp", Hadron.Bindings.AlarmTypeEnum.GreaterThan, "GVL.sp", "GVL.alm");
-					adapter.SaveDevice(alarm);
-					StartCompileActions();
-					Build();
-					Assert.Equal("FOR I := 1 TO 3 DO\n\tGVL.alm[I] := GVL.inp[I + 1] > GVL.sp;\nEND_FOR;", ((PELTELOR.ElreVia.STObject.ISTImplementationObject)((IPOUObject)Objects.GetObjectToRead(handle, alarmPrg).Object).Implementation).TextDocument.Text.Trim());
+					Assert.Equal("FOR I := 1 TO 3 DO\n\tGVL.alm[I] := GVL.inp[I + 1] > GVL.sp;\nEND_FOR;", Implementation(handle, alarmPrg).Trim());
 					(alarm.Setpoint, alarm.Alarm) = ("GVL.sps", "GVL.few");
 					Assert.Equal(("Alarms setpoint verifier size message.", "Alarms alarm verifier size message."), (adapter.Verifier(alarm, "Setpoint")?.Text, adapter.Verifier(alarm, "Alarm")?.Text));
 				});
@@ -756,24 +745,19 @@ namespace Product.Tests
 			WithProject("074B HX3040", (handle, plc, application) =>
 			{
 				application = HxCpuWithApplication(handle, plc, plc);
-				Add(handle, application, new PELTELOR.ElreVia.GVLObject.HostGVLObject { DeclarationText = "VAR_GLOBAL\n\traw : INT;\n\teng : REAL;\nEND_VAR\n" }, "GVL");
 				Guid engineeringPrg = Add(handle, application, new HostPOUObject(), "EngineeringPrg");
-				var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
-					.Create(typeof(Hadron.Bindings.CpuEngineeringBinding));
-				WithCompileActionsTakenBack(application, () =>
+				BuildEdited<Hadron.Bindings.CpuEngineeringBinding>(handle, application, plc, "VAR_GLOBAL\n\traw : INT;\n\teng : REAL;\nEND_VAR\n", scalings =>
 				{
-					// The scaling is edited as on the engineering page, once a build has given the language model the variables.
-					Build();
-					var scaling = (Hadron.Bindings.CpuEngineeringBinding)adapter.LoadDevices(Objects.GetMetaObjectStub(handle, plc)).First();
+					var scaling = scalings.First();
 					(scaling.Input, scaling.Engineering, scaling.InputMin, scaling.InputMax, scaling.EngMin, scaling.EngMax) = ("GVL.raw", "GVL.eng", 200, 1000, 0, 100);
-					adapter.SaveDevice(scaling);
-					StartCompileActions();
-					Build();
+					return scaling;
+				}, (adapter, scaling) =>
+				{
 					// The declaration follows the OEM's comment line.
 					var pou = (HostPOUObject)Objects.GetObjectToRead(handle, engineeringPrg).Object;
 					Assert.Equal("PROGRAM EngineeringPrg\nVAR\n\tLINE0_MF : REAL := (REAL#100 - REAL#0) / REAL#800;\n\tLINE0_AF : REAL := - (REAL#200 * (REAL#100 - REAL#0)) / REAL#800 + REAL#0;\nEND_VAR",
 						pou.DeclarationText.Substring(pou.DeclarationText.IndexOf("PROGRAM")));
-					Assert.Equal("GVL.eng := GVL.raw * LINE0_MF + LINE0_AF;", ((PELTELOR.ElreVia.STObject.ISTImplementationObject)pou.Implementation).TextDocument.Text.Trim());
+					Assert.Equal("GVL.eng := GVL.raw * LINE0_MF + LINE0_AF;", Implementation(handle, engineeringPrg).Trim());
 				});
 			});
 		}
@@ -790,8 +774,7 @@ namespace Product.Tests
 				try
 				{
 					Build();
-					var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
-						.Create(typeof(Hadron.Bindings.CpuEngineeringBinding));
+					var adapter = Adapter(typeof(Hadron.Bindings.CpuEngineeringBinding));
 					var binding = (Hadron.Bindings.CpuEngineeringBinding)adapter.LoadDevices(Objects.GetMetaObjectStub(handle, plc)).First();
 					Func<string, string> message = property => adapter.Verifier(binding, property)?.Text;
 					(binding.Input, binding.Engineering) = ("GVL.flag", "GVL.n");
@@ -809,9 +792,7 @@ namespace Product.Tests
 				}
 				finally
 				{
-					var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
-					languageModel.PrecompileContexts.Remove(application);
-					languageModel.CompileContexts.Remove(application);
+					TakeBackContexts(application);
 				}
 			});
 		}
@@ -829,8 +810,7 @@ namespace Product.Tests
 				HostDeviceXml.Expand(description);
 				var cpu = (HostDeviceObject)Objects.GetObjectToRead(handle, plc).Object;
 				cpu.Description = description;
-				var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
-					.Create(typeof(Hadron.Bindings.CpuBinding));
+				var adapter = Adapter(typeof(Hadron.Bindings.CpuBinding));
 				var binding = (Hadron.Bindings.CpuBinding)adapter.LoadDevices(Objects.GetMetaObjectStub(handle, plc)).Single();
 				Func<string, string> message = property => adapter.Verifier(binding, property)?.Text;
 				binding.EnableSntp = true;
@@ -863,8 +843,7 @@ namespace Product.Tests
 				{
 					ComponentManager.Singleton.CreateInstance<PELTELOR.ElreVia.Core.Commands.ICommand>(new Guid("{B3FFC7BE-394A-4e9c-8E85-2FE445849EF6}"))
 						.ExecuteBatch(handle.ToString(), plc.ToString(), "-1", "40065", "074B HX3040", "1.0", "HX3040");
-					var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
-						.Create(typeof(Hadron.Bindings.CpuBinding));
+					var adapter = Adapter(typeof(Hadron.Bindings.CpuBinding));
 					var binding = (Hadron.Bindings.CpuBinding)adapter.LoadDevices(Objects.GetMetaObjectStub(handle, Objects.GetAllObjects(handle, "HX3040").Single())).Single();
 					// SNTP on NET 2; PTP (off) keeps NET 1, as its interface is checked too.
 					(binding.EnableSntp, binding.SntpEthernetInterface, binding.PtpEthernetInterface) = (true, 2, 1);
@@ -894,16 +873,12 @@ namespace Product.Tests
 		{
 			WithProject("074B HX3040", (handle, plc, application) =>
 			{
-				// The CPU module's firmware routes events.
-				((HostDeviceObject)Objects.GetObjectToRead(handle, plc).Object).Description = System.Xml.Linq.XElement.Parse("<DeviceDescription><Device/></DeviceDescription>");
-				Guid cpu = Add(handle, plc, new HostDeviceObject(new HostDeviceIdentification(40065, "074B HX3040", "1.0.0.165")), "HX3040");
-				application = HxCpuWithApplication(handle, plc, cpu);
-				Add(handle, application, new PELTELOR.ElreVia.GVLObject.HostGVLObject { DeclarationText = "VAR_GLOBAL\n\ta, b : BOOL;\n\tw : WORD;\n\tt, u : TIME;\n\tbits : ARRAY[1..2] OF BOOL;\nEND_VAR\n" }, "GVL");
+				Guid cpu;
+				(cpu, application) = EventRoutingCpu(handle, plc, "VAR_GLOBAL\n\ta, b : BOOL;\n\tw : WORD;\n\tt, u : TIME;\n\tbits : ARRAY[1..2] OF BOOL;\nEND_VAR\n");
 				try
 				{
 					Build();
-					var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
-						.Create(typeof(Hadron.Bindings.CpuEventsGroupingBinding), typeof(Hadron.Bindings.CpuEventsRoutingBinding), typeof(Hadron.Bindings.CpuBinding), typeof(Hadron.Bindings.CpuEventsGroupingAlarmBinding));
+					var adapter = Adapter(typeof(Hadron.Bindings.CpuEventsGroupingBinding), typeof(Hadron.Bindings.CpuEventsRoutingBinding), typeof(Hadron.Bindings.CpuBinding), typeof(Hadron.Bindings.CpuEventsGroupingAlarmBinding));
 					var bindings = adapter.LoadDevices(Objects.GetMetaObjectStub(handle, cpu)).ToArray();
 					var routing = bindings.OfType<Hadron.Bindings.CpuEventsRoutingBinding>().Single();
 					var grouping = bindings.OfType<Hadron.Bindings.CpuEventsGroupingBinding>().Single();
@@ -949,9 +924,7 @@ namespace Product.Tests
 				finally
 				{
 					CompilationMessageStore.ClearMessages();
-					var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
-					languageModel.PrecompileContexts.Remove(application);
-					languageModel.CompileContexts.Remove(application);
+					TakeBackContexts(application);
 				}
 			});
 		}
@@ -977,8 +950,7 @@ namespace Product.Tests
 				try
 				{
 					Build();
-					var adapter = ((DeviceBinding.IDeviceAdapterFactory)ComponentManager.Singleton.GetShared(ComponentManager.Singleton.FindImplementations(typeof(DeviceBinding.IDeviceAdapterFactory)).First()))
-						.Create(typeof(Hadron.Bindings.Iec61850ServerMappingBinding));
+					var adapter = Adapter(typeof(Hadron.Bindings.Iec61850ServerMappingBinding));
 					var binding = (Hadron.Bindings.Iec61850ServerMappingBinding)adapter.LoadDevices(Objects.GetMetaObjectStub(handle, serverGuid)).Single();
 					Func<string, string, (string, string)> messages = (iec, origin) =>
 					{
@@ -993,9 +965,7 @@ namespace Product.Tests
 				}
 				finally
 				{
-					var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
-					languageModel.PrecompileContexts.Remove(application);
-					languageModel.CompileContexts.Remove(application);
+					TakeBackContexts(application);
 				}
 			});
 		}

@@ -36,12 +36,34 @@ namespace Product.Tests
 			}
 		}
 
+		// The file of a new project in the tests' folder, none there yet.
+		private static string NewProjectPath(string stName)
+		{
+			string stPath = Path.Combine(Path.GetTempPath(), "ScriptEngineTests", stName + ".project");
+			Directory.CreateDirectory(Path.GetDirectoryName(stPath));
+			File.Delete(stPath);
+			return stPath;
+		}
+
+		// The program, from its start, runs the script made for the folder of the test's files; the test gets the script's result.
+		private static string RunByTheProgram(string stTest, System.Func<string, string> script)
+		{
+			string stFolder = Path.Combine(Path.GetTempPath(), stTest);
+			Directory.CreateDirectory(stFolder);
+			string stResult = Path.Combine(stFolder, "result.txt"), stScript = Path.Combine(stFolder, "script.py");
+			File.WriteAllText(stScript, script(stFolder) + "with open(r'" + stResult + "', 'w') as f: f.write(result)\n");
+			File.Delete(stResult);
+
+			var run = MT9000Process.Run("--noui --runscript \"" + stScript + "\"");
+
+			Assert.True(run.exitCode == 0, run.error);
+			return File.ReadAllText(stResult);
+		}
+
 		[Fact]
 		public void Projects_CreatesSavesClosesAndReopensThePrimaryProject()
 		{
-			string stPath = Path.Combine(Path.GetTempPath(), "ScriptEngineTests", "Created.project");
-			Directory.CreateDirectory(Path.GetDirectoryName(stPath));
-			File.Delete(stPath);
+			string stPath = NewProjectPath("Created");
 			RunScript(
 				"p = projects.create(r'" + stPath + "', True)\n" +
 				"created = (p.primary, p.library, projects.primary == p)\n" +
@@ -64,9 +86,7 @@ namespace Product.Tests
 		[Fact]
 		public void Objects_AreCreatedRenamedRemovedAndEditedAndKeptThroughSaveAndOpen()
 		{
-			string stPath = Path.Combine(Path.GetTempPath(), "ScriptEngineTests", "Objects.project");
-			Directory.CreateDirectory(Path.GetDirectoryName(stPath));
-			File.Delete(stPath);
+			string stPath = NewProjectPath("Objects");
 			RunScript(
 				"p = projects.create(r'" + stPath + "', True)\n" +
 				"prg = p.create_program('Main_PRG')\n" +
@@ -99,27 +119,22 @@ namespace Product.Tests
 		[Fact]
 		public void Projects_ReopenedByTheProgram_KeepTheActiveApplicationForTheLogin()
 		{
-			string stFolder = Path.Combine(Path.GetTempPath(), "t102-active");
-			Directory.CreateDirectory(stFolder);
-			string stPlc = Path.Combine(stFolder, "ActivePlc.devdesc.xml"), stResult = Path.Combine(stFolder, "result.txt"), stScript = Path.Combine(stFolder, "active.py");
-			File.WriteAllText(stPlc, "<DeviceDescription><Device><DeviceIdentification><Type>4096</Type><Id>Active PLC</Id><Version>1.0</Version>" +
-				"</DeviceIdentification><DeviceInfo><Name>PLC</Name><Vendor>Maker</Vendor></DeviceInfo></Device></DeviceDescription>");
-			File.WriteAllText(stScript,
-				"device_repository.import_device(r'" + stPlc + "', device_repository.sources[0])\n" +
-				"p = projects.create(r'" + Path.Combine(stFolder, "Active.project") + "', True)\n" +
-				"p.add('Plc', DeviceID(4096, 'Active PLC', '1.0'))\n" +
-				"p.save()\n" +
-				"p.close()\n" +
-				"q = projects.open(r'" + Path.Combine(stFolder, "Active.project") + "', primary=True)\n" +
-				"oa = online.create_online_application()\n" +
-				"oa.login(OnlineChangeOption.Never, False)\n" +
-				"with open(r'" + stResult + "', 'w') as f: f.write(q.active_application.get_name(False) + ' ' + str(oa.is_logged_in) + ' ' + str(q.find('Plc')[0].type))\n");
-			File.Delete(stResult);
-
-			var run = MT9000Process.Run("--noui --runscript \"" + stScript + "\"");
-
-			Assert.True(run.exitCode == 0, run.error);
-			Assert.Equal("Application True 225bfe47-7336-4dbc-9419-4105a7c831fa", File.ReadAllText(stResult));
+			string result = RunByTheProgram("t102-active", stFolder =>
+			{
+				string stPlc = Path.Combine(stFolder, "ActivePlc.devdesc.xml");
+				File.WriteAllText(stPlc, "<DeviceDescription><Device><DeviceIdentification><Type>4096</Type><Id>Active PLC</Id><Version>1.0</Version>" +
+					"</DeviceIdentification><DeviceInfo><Name>PLC</Name><Vendor>Maker</Vendor></DeviceInfo></Device></DeviceDescription>");
+				return "device_repository.import_device(r'" + stPlc + "', device_repository.sources[0])\n" +
+					"p = projects.create(r'" + Path.Combine(stFolder, "Active.project") + "', True)\n" +
+					"p.add('Plc', DeviceID(4096, 'Active PLC', '1.0'))\n" +
+					"p.save()\n" +
+					"p.close()\n" +
+					"q = projects.open(r'" + Path.Combine(stFolder, "Active.project") + "', primary=True)\n" +
+					"oa = online.create_online_application()\n" +
+					"oa.login(OnlineChangeOption.Never, False)\n" +
+					"result = q.active_application.get_name(False) + ' ' + str(oa.is_logged_in) + ' ' + str(q.find('Plc')[0].type)\n";
+			});
+			Assert.Equal("Application True 225bfe47-7336-4dbc-9419-4105a7c831fa", result);
 		}
 
 		[Fact]
@@ -141,8 +156,7 @@ namespace Product.Tests
 		[Fact]
 		public void Projects_OpeningAMissingFileFailsWithItsName()
 		{
-			string stPath = Path.Combine(Path.GetTempPath(), "ScriptEngineTests", "Missing.project");
-			File.Delete(stPath);
+			string stPath = NewProjectPath("Missing");
 			RunScript(
 				"try:\n" +
 				"    projects.open(r'" + stPath + "')\n" +
@@ -155,10 +169,8 @@ namespace Product.Tests
 		[Fact]
 		public void ExportNative_WritesTheObjectsThatImportNativePutsBackIntoTheProject()
 		{
-			string stPath = Path.Combine(Path.GetTempPath(), "ScriptEngineTests", "Native.project");
+			string stPath = NewProjectPath("Native");
 			string stExport = Path.Combine(Path.GetTempPath(), "ScriptEngineTests", "Native.export");
-			Directory.CreateDirectory(Path.GetDirectoryName(stPath));
-			File.Delete(stPath);
 			RunScript(
 				"p = projects.create(r'" + stPath + "', True)\n" +
 				"prg = p.create_program('Main_PRG')\n" +
@@ -181,10 +193,8 @@ namespace Product.Tests
 		[Fact]
 		public void CompareTo_ComparesTwoVersionsOfTheProjectObjectByObject()
 		{
-			string stPath = Path.Combine(Path.GetTempPath(), "ScriptEngineTests", "Left.project");
+			string stPath = NewProjectPath("Left");
 			string stCopy = Path.Combine(Path.GetTempPath(), "ScriptEngineTests", "Right.project");
-			Directory.CreateDirectory(Path.GetDirectoryName(stPath));
-			File.Delete(stPath);
 			RunScript(
 				"import System\n" +
 				"p = projects.create(r'" + stPath + "', True)\n" +
@@ -211,30 +221,20 @@ namespace Product.Tests
 		[Fact]
 		public void CompareTo_FindsPOUsWrittenAlikeInTwoProjectsEqual()
 		{
-			string stFolder = Path.Combine(Path.GetTempPath(), "t102-compare");
-			Directory.CreateDirectory(stFolder);
-			string stResult = Path.Combine(stFolder, "result.txt"), stScript = Path.Combine(stFolder, "compare.py");
-			File.WriteAllText(stScript,
+			string result = RunByTheProgram("t102-compare", stFolder =>
 				"a = projects.create(r'" + Path.Combine(stFolder, "A.project") + "', True)\n" +
 				"b = projects.create(r'" + Path.Combine(stFolder, "B.project") + "', False)\n" +
 				"for p in (a, b): p.create_pou('Motor').textual_implementation.replace('x := 1;')\n" +
-				"with open(r'" + stResult + "', 'w') as f: f.write(' '.join(str(int(c.differences)) for c in a.compare_to(b)))\n");
-			File.Delete(stResult);
-
-			var run = MT9000Process.Run("--noui --runscript \"" + stScript + "\"");
-
-			Assert.True(run.exitCode == 0, run.error);
+				"result = ' '.join(str(int(c.differences)) for c in a.compare_to(b))\n");
 			// Equal 0 (content changed would be 4).
-			Assert.Equal("0", File.ReadAllText(stResult));
+			Assert.Equal("0", result);
 		}
 
 		[Fact]
 		public void ExportXml_WritesPLCopenXmlThatImportXmlReadsBack_AndHandsAnSfcBodyToItsLanguage()
 		{
-			string stPath = Path.Combine(Path.GetTempPath(), "ScriptEngineTests", "Xml.project");
+			string stPath = NewProjectPath("Xml");
 			string stXml = Path.Combine(Path.GetTempPath(), "ScriptEngineTests", "Xml.xml");
-			Directory.CreateDirectory(Path.GetDirectoryName(stPath));
-			File.Delete(stPath);
 			RunScript(
 				"p = projects.create(r'" + stPath + "', True)\n" +
 				"prg = p.create_program('Main_PRG')\n" +
@@ -298,19 +298,11 @@ namespace Product.Tests
 		[Fact]
 		public void CreatePou_InTheCFCLanguages_GivesGraphicalBodies()
 		{
-			string stFolder = Path.Combine(Path.GetTempPath(), "t102-cfc");
-			Directory.CreateDirectory(stFolder);
-			string stResult = Path.Combine(stFolder, "result.txt"), stScript = Path.Combine(stFolder, "cfc.py");
-			File.WriteAllText(stScript,
+			string result = RunByTheProgram("t102-cfc", stFolder =>
 				"p = projects.create(r'" + Path.Combine(stFolder, "Cfc.project") + "', True)\n" +
 				"pous = [p.create_pou(n, PouType.Program, l) for n, l in (('Chart', ImplementationLanguages.cfc), ('Pages', ImplementationLanguages.page_oriented_cfc))]\n" +
-				"with open(r'" + stResult + "', 'w') as f: f.write(' '.join(str(pou.has_textual_implementation) for pou in pous))\n");
-			File.Delete(stResult);
-
-			var run = MT9000Process.Run("--noui --runscript \"" + stScript + "\"");
-
-			Assert.True(run.exitCode == 0, run.error);
-			Assert.Equal("False False", File.ReadAllText(stResult));
+				"result = ' '.join(str(pou.has_textual_implementation) for pou in pous)\n");
+			Assert.Equal("False False", result);
 		}
 	}
 }
