@@ -53,19 +53,26 @@ namespace Product.Tests
 		public void Editor_ShowsTheSlaveParametersOnItsPage()
 		{
 			IConnector slave = Slave(new Dictionary<long, string> { [10L] = "7", [12L] = "UINT#3", [13L] = "16#4", [11L] = "0" });
-			IConnectorEditor editor = ComponentManager.Singleton.CreateInstance<IConnectorEditorFactory>(EditorFactoryGuid).Create(null, slave, null);
+			WithEditorPage(EditorFactoryGuid, slave, page =>
+			{
+				Assert.Equal(7m, ((NumericUpDown)page.Controls.Find("unitIDNumericUpDown", true).Single()).Value);
+				Assert.Equal(3m, ((NumericUpDown)page.Controls.Find("inputAssemblySize", true).Single()).Value);
+				Assert.Equal(4m, ((NumericUpDown)page.Controls.Find("outputAssemblySize", true).Single()).Value);
+				Assert.False(((CheckBox)page.Controls.Find("enableTimeOut", true).Single()).Checked);
+			});
+		}
+
+		// The first page of the slave's editor, shown in a form and reloaded.
+		internal static void WithEditorPage(Guid editorFactoryGuid, IConnector slave, Action<Control> test)
+		{
+			IConnectorEditor editor = ComponentManager.Singleton.CreateInstance<IConnectorEditorFactory>(editorFactoryGuid).Create(null, slave, null);
 			editor.ConnectorEditorFrame = Fake<IConnectorEditorFrame>.Of("GetConnector", slave);
 			using (Form form = new Form())
 			{
 				form.Controls.Add(editor.Pages[0].Control);
 				form.CreateControl();
 				editor.Reload();
-
-				Control page = editor.Pages[0].Control;
-				Assert.Equal(7m, ((NumericUpDown)page.Controls.Find("unitIDNumericUpDown", true).Single()).Value);
-				Assert.Equal(3m, ((NumericUpDown)page.Controls.Find("inputAssemblySize", true).Single()).Value);
-				Assert.Equal(4m, ((NumericUpDown)page.Controls.Find("outputAssemblySize", true).Single()).Value);
-				Assert.False(((CheckBox)page.Controls.Find("enableTimeOut", true).Single()).Checked);
+				test(editor.Pages[0].Control);
 			}
 		}
 

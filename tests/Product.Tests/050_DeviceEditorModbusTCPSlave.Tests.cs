@@ -44,22 +44,15 @@ namespace Product.Tests
 		public void Editor_ShowsTheSlaveParametersAndLimitsOnItsPage()
 		{
 			IConnector slave = Slave(new Dictionary<long, string> { [3L] = "UINT#3", [4L] = "16#4", [0L] = "0", [6L] = "503" });
-			IConnectorEditor editor = ComponentManager.Singleton.CreateInstance<IConnectorEditorFactory>(EditorFactoryGuid).Create(null, slave, null);
-			editor.ConnectorEditorFrame = Fake<IConnectorEditorFrame>.Of("GetConnector", slave);
-			using (Form form = new Form())
+			ModbusSerialSlaveTests.WithEditorPage(EditorFactoryGuid, slave, page =>
 			{
-				form.Controls.Add(editor.Pages[0].Control);
-				form.CreateControl();
-				editor.Reload();
-
-				Control page = editor.Pages[0].Control;
 				Assert.Equal(3m, ((NumericUpDown)page.Controls.Find("inputAssemblySize", true).Single()).Value);
 				Assert.Equal(4m, ((NumericUpDown)page.Controls.Find("outputAssemblySize", true).Single()).Value);
 				Assert.Equal(503m, ((NumericUpDown)page.Controls.Find("slavePortNumericUpDown", true).Single()).Value);
 				Assert.False(((CheckBox)page.Controls.Find("enableTimeOut", true).Single()).Checked);
 				// Writable holding registers need parameter 11, which the slave does not define.
 				Assert.False(((CheckBox)page.Controls.Find("writableCheckBox", true).Single()).Enabled);
-			}
+			});
 		}
 
 		[Fact]
