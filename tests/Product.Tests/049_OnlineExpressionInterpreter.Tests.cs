@@ -73,9 +73,10 @@ namespace Product.Tests
 		}
 
 		// From the program's start: a script builds an application with a function block instance and logs in to the simulated controller; the
-		// online script driver reads a conversion, and the host's watch at the instance qualifies a member of its function block.
+		// online script driver reads a conversion, the host's watch at the instance qualifies a member of its function block, and a faulty
+		// expression is refused as such.
 		[Fact]
-		public void Watch_FromTheProgramsStart_EvaluatesAConversionAndAnExpressionAtAnInstance()
+		public void Watch_FromTheProgramsStart_EvaluatesAConversionAndAnExpressionAtAnInstanceAndRefusesAFaultyOne()
 		{
 			string stFolder = Path.Combine(Path.GetTempPath(), "t049-watch");
 			Directory.CreateDirectory(stFolder);
@@ -99,8 +100,9 @@ namespace Product.Tests
 				"oa.set_prepared_value('PLC_PRG.m1.speed', '3')\n" +
 				"oa.write_prepared_values()\n" +
 				"ref = ComponentManager.Singleton.GetSystemInstance[ILanguageModelManager]().GetVarReference('speed > 2', app.get_name() + '.PLC_PRG.m1')\n" +
+				"try:\n    oa.read_value('PLC_PRG.x +')\nexcept Exception as e:\n    error = str(e)\n" +
 				"out = open(r'" + stResult + "', 'w')\n" +
-				"out.write('\\n'.join([oa.read_value('INT_TO_REAL(PLC_PRG.x) / 2'), str(ref.Expression), str(ComponentManager.Singleton.GetSystemInstance[IOnlineManager]().CreateWatch(ref).Value)]))\n" +
+				"out.write('\\n'.join([oa.read_value('INT_TO_REAL(PLC_PRG.x) / 2'), str(ref.Expression), str(ComponentManager.Singleton.GetSystemInstance[IOnlineManager]().CreateWatch(ref).Value), error]))\n" +
 				"out.close()\n");
 			File.Delete(stResult);
 
@@ -109,7 +111,7 @@ namespace Product.Tests
 			Directory.Delete(stFolder, true);
 
 			Assert.True(run.exitCode == 0, run.error);
-			Assert.Equal(new[] { "2.5", "(PLC_PRG.m1.speed > 2)", "True" }, values);
+			Assert.Equal(new[] { "2.5", "(PLC_PRG.m1.speed > 2)", "True", "'PLC_PRG.x +' is no expression." }, values);
 		}
 	}
 }

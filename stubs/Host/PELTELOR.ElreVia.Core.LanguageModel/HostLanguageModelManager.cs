@@ -542,19 +542,21 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		}
 
 		/// <summary>
-		/// The variable that an operand names in a built application, typed as VariableTypes gives it; null for a literal or text that is no operand.
+		/// The variable that an operand names in a built application, typed as VariableTypes gives it; null for a literal. Text that is no
+		/// expression is refused, as the compiler refuses it.
 		/// </summary>
 		private IVarRef CreateVarReference(Guid applicationGuid, string stExpression)
 		{
-			IExpression expression;
+			IExpression expression = null;
 			try
 			{
 				expression = new HostParser(new HostScanner(stExpression ?? string.Empty)).ParseExpression();
 			}
 			catch (Exception)
 			{
-				return null;
 			}
+			if (expression == null)
+				throw new ArgumentException(string.Format("'{0}' is no expression.", stExpression));
 			HostParser.Node node = expression as HostParser.Node;
 			if (node == null || expression is ILiteralExpression)
 				return null;

@@ -1,4 +1,4 @@
-// Stands in for the host framework's IEC parser: the expressions of ST (operators by IEC precedence, parentheses, integer, boolean, duration and string literals, names with components, indexes, calls and conversions), read over the scanner's tokens.
+// Stands in for the host framework's IEC parser: the expressions of ST (operators by IEC precedence, parentheses, integer, real, boolean, duration and string literals, names with components, indexes, calls and conversions), read over the scanner's tokens.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -107,6 +107,11 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 					Operator literalType;
 					_scanner.GetInteger(token, out ulValue, out bUnsigned, out literalType, out bOverflow);
 					return bOverflow ? null : new LiteralExpression(_scanner.GetTokenText(token), (long)ulValue, null);
+				case TokenType.Number:
+					double dValue;
+					bool bRealOverflow;
+					_scanner.GetReal(token, out dValue, out literalType, out bRealOverflow);
+					return bRealOverflow ? null : new LiteralExpression(_scanner.GetTokenText(token), (long)dValue, null) { RealValue = dValue };
 				case TokenType.BoolLiteral:
 					return new LiteralExpression(_scanner.GetTokenText(token), _scanner.GetBoolean(token) ? 1 : 0, null);
 				case TokenType.TOKEN_DURATION:
@@ -386,16 +391,21 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			/// </summary>
 			public string StringValue { get; }
 
-			public double RealValue => LongValue;
+			private double? _dReal;
+
+			/// <summary>
+			/// The value of a real literal; the whole number of the others.
+			/// </summary>
+			public double RealValue { get { return _dReal ?? LongValue; } internal set { _dReal = value; } }
 
 			public ulong ULongValue => (ulong)LongValue;
 
 			/// <summary>
-			/// STRING for a string literal, else LINT: the parser keeps every number as a 64-bit value.
+			/// STRING for a string literal, LREAL for a real one, else LINT: the parser keeps every number as a 64-bit value.
 			/// </summary>
-			public TypeClass ConstantType => StringValue != null ? TypeClass.T_STRING : TypeClass.T_LINT;
+			public TypeClass ConstantType => StringValue != null ? TypeClass.T_STRING : _dReal == null ? TypeClass.T_LINT : TypeClass.T_LREAL;
 
-			public bool Negative => LongValue < 0;
+			public bool Negative => RealValue < 0;
 
 			public ILiteralValue LiteralValue => null;
 

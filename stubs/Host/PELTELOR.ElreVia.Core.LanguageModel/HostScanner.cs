@@ -1,4 +1,4 @@
-// Stands in for the host framework's IEC scanner (the compiler is not rebuilt): it splits a text into whitespace, comments, pragmas, string literals, identifiers, integer and duration literals, operator characters and the keyword PROGRAM (an operator token).
+// Stands in for the host framework's IEC scanner (the compiler is not rebuilt): it splits a text into whitespace, comments, pragmas, string literals, identifiers, integer, real (Number) and duration literals, operator characters and the keyword PROGRAM (an operator token).
 using System;
 using System.Globalization;
 using System.Text.RegularExpressions;
@@ -12,6 +12,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		private static readonly Regex s_durationPart = new Regex(@"(\d+(?:\.\d+)?)(d|h|ms|m|s|us|ns)", RegexOptions.IgnoreCase);
 
 		private static readonly Regex s_integer = new Regex(@"\G(?:([A-Za-z]+)#)?(?:(2|8|16)#([0-9A-Fa-f_]+)|(\d[\d_]*))(?![\w#]|\.(?!\.))");
+
+		private static readonly Regex s_real = new Regex(@"\G(?:([A-Za-z]+)#)?\d[\d_]*(?:\.\d[\d_]*(?:[Ee][+-]?\d+)?|[Ee][+-]?\d+)(?![\w#])");
 
 		private static readonly Regex s_identifier = new Regex(@"\G[A-Za-z_][A-Za-z0-9_]*");
 
@@ -286,6 +288,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 				return new HostToken(TokenType.DIRECT, nPosition, match.Length, null);
 			if ((match = s_duration.Match(_stText, nPosition)).Success)
 				return new HostToken(TokenType.TOKEN_DURATION, nPosition, match.Length, null);
+			if ((match = s_real.Match(_stText, nPosition)).Success)
+				return new HostToken(TokenType.Number, nPosition, match.Length, match.Groups[1].Success ? match.Groups[1].Value : null);
 			if ((match = s_integer.Match(_stText, nPosition)).Success)
 				return new HostToken(TokenType.TOKEN_INTEGER, nPosition, match.Length, match.Groups[1].Success ? match.Groups[1].Value : null);
 			// The keyword that starts a program's declaration is an operator token (Operator.Program), as the host's scanner gives it.

@@ -1,5 +1,5 @@
 // Stands in for the host framework's online application on a plain simulated controller: a login (Login) loads it stopped (its variables
-// holding their literal initial values, its areas cleared), start, stop and reset change its state, and its variables' values are kept in memory (Values); it answers "not connected" only when it is not logged in.
+// holding their literal initial values or their types' initial values, its areas cleared), start, stop and reset change its state, and its variables' values are kept in memory (Values); it answers "not connected" only when it is not logged in.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -160,18 +160,18 @@ namespace PELTELOR.ElreVia.Core.Online
 
 		/// <summary>
 		/// Downloads the application to the simulated controller and logs in: it is loaded stopped, and the variables of its last build that are
-		/// declared with a literal as initial value hold that value.
+		/// declared with a literal as initial value hold that value; those of an elementary type declared without one hold their type's.
 		/// </summary>
 		public void Login()
 		{
 			ApplicationState = ApplicationState.Stopped;
 			ILanguageModelManager languageModel = ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
 			foreach (ISignature signature in languageModel.GetCompileContext(ApplicationGuid)?.AllSignatures ?? new ISignature[0])
-				foreach (HostVariable variable in signature.All.OfType<HostVariable>().Where(v => v.Initial is ILiteralExpression))
+				foreach (HostVariable variable in signature.All.OfType<HostVariable>().Where(v => v.Initial is ILiteralExpression || v.Initial == null && InitialLiteral(v.Type) != null))
 				{
 					object value;
 					TypeClass typeClass;
-					languageModel.GetConverterFromIEC().GetLiteralValue(variable.Initial.ToString(), out value, out typeClass);
+					languageModel.GetConverterFromIEC().GetLiteralValue(variable.Initial?.ToString() ?? InitialLiteral(variable.Type), out value, out typeClass);
 					Values[signature.OrgName + "." + variable.Name] = value;
 				}
 			// The controller holds the areas of the last build, cleared.
@@ -180,6 +180,21 @@ namespace PELTELOR.ElreVia.Core.Online
 			(OnlineDevice as HostOnlineDevice)?.SharedConnect(this);
 			RaiseAfterApplicationLogin();
 			(ComponentManager.Singleton.GetSystemInstance<IOnlineManager>() as HostOnlineManager)?.RaiseAfterApplicationLogin(new OnlineEventArgs(ApplicationGuid));
+		}
+
+		/// <summary>
+		/// The initial value of an elementary type, as a literal: zero, FALSE, an empty string or a zero duration; null for other types.
+		/// </summary>
+		private static string InitialLiteral(ICompiledType type)
+		{
+			switch (type.Class)
+			{
+				case TypeClass.T_STRING: return "''";
+				case TypeClass.T_WSTRING: return "\"\"";
+				case TypeClass.T_TIME: case TypeClass.T_LTIME: return "T#0ms";
+				case TypeClass.T_REAL: case TypeClass.T_LREAL: return type + "#0.0";
+			}
+			return type.Class >= TypeClass.T_BOOL && type.Class <= TypeClass.T_ULINT ? type + "#0" : null;
 		}
 
 		public void Logout()
@@ -331,7 +346,7 @@ namespace PELTELOR.ElreVia.Core.Online
 			ILiteralExpression literal = expression as ILiteralExpression;
 			bool bValue;
 			if (literal != null)
-				return new HostOnlineVarRef(expression, VarRefState.Good, bool.TryParse(expression.ToString(), out bValue) ? (object)bValue : literal.LongValue);
+				return new HostOnlineVarRef(expression, VarRefState.Good, bool.TryParse(expression.ToString(), out bValue) ? (object)bValue : literal.ConstantType == TypeClass.T_LREAL ? (object)literal.RealValue : literal.LongValue);
 			object value;
 			if (Values.TryGetValue(expression.ToString(), out value))
 				return new HostOnlineVarRef(expression, VarRefState.Good, value);
