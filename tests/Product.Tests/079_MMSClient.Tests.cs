@@ -64,8 +64,8 @@ namespace Product.Tests
 				BindingDevices.OpenEditors(new string[0], (43514, new[] { Type.GetType("MMS.Client.Bindings.MmsClientDeviceBinding, Product") }), (43512, new[] { Type.GetType("MMS.Client.IEDs.Bindings.IedDeviceBinding, Product"), typeof(MMS.Client.IEDs.Bindings.IedReportsBinding), typeof(MMS.Client.IEDs.Bindings.IedMappingBinding) })));
 		}
 
-		// The "Import SCD" command on a client added under the controller's NET 1 embeds the chosen file (zipped) under the application as the
-		// host's external file object, which the client then reads the SCD back from.
+		// The "Import SCD" command, chosen in the devices view's context menu on a client added under the controller's NET 1, embeds the chosen
+		// file (zipped) under the application as the host's external file object, which the client then reads the SCD back from.
 		[Fact]
 		public void ImportScdCommand_EmbedsTheScdInTheApplicationAndReadsItBack()
 		{
@@ -100,7 +100,9 @@ namespace Product.Tests
 			int handle = scope.GetVariable<int>("handle");
 			try
 			{
-				((HostProject)projects.PrimaryProject).SelectedSVNodes = new ISVNode[] { new HostSVNode(objectMgr, handle, scope.GetVariable<Guid>("client")) };
+				// The devices view as the host opens it, the client selected there.
+				var tree = (System.Windows.Forms.TreeView)ComponentManager.Singleton.CreateInstance<PELTELOR.ElreVia.Core.Views.IView>(new Guid("{D9B2B2CC-EA99-4c3b-AA42-1E5C49E65B84}")).Control;
+				tree.SelectedNode = tree.Nodes.Find(scope.GetVariable<Guid>("client").ToString(), true).Single();
 				// The file dialog is answered with the file.
 				var timer = new System.Windows.Forms.Timer { Interval = 50 };
 				timer.Tick += (sender, e) =>
@@ -119,7 +121,8 @@ namespace Product.Tests
 					}
 				};
 				timer.Start();
-				ComponentManager.Singleton.CreateInstance<PELTELOR.ElreVia.Core.Commands.ICommand>(new Guid("{9F0874F5-B6B0-4419-8709-EAD877CDDD0C}")).ExecuteBatch(new string[0]);
+				tree.ContextMenuStrip.Show(tree, System.Drawing.Point.Empty);
+				tree.ContextMenuStrip.Items.Cast<System.Windows.Forms.ToolStripItem>().Single(item => item.Text == "Import scd file command").PerformClick();
 				timer.Stop();
 
 				IMetaObjectStub scd = objectMgr.GetMetaObjectStub(handle, objectMgr.GetMetaObjectStub(handle, scope.GetVariable<Guid>("application")).SubObjectGuids

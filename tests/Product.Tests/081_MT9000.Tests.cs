@@ -53,9 +53,10 @@ namespace Product.Tests
 		}
 
 		// The window start with a project (--file): the frame opens the devices navigator, which shows the project; a double-click on a CFC
-		// POU opens its editor, which fills its tab. The script (--runscript) looks once the window runs, then closes it.
+		// POU opens its editor, which fills its tab, captioned with the POU's name. With a page-oriented CFC opened after it and its tab brought
+		// back to the front, the toolbox lists its items. The script (--runscript) looks once the window runs, then closes it.
 		[Fact]
-		public void WindowStartShowsTheProjectInTheDevicesNavigatorWhoseDoubleClickOpensAnEditorFillingItsTab()
+		public void WindowStartShowsTheProjectInTheDevicesNavigatorWhoseDoubleClickOpensAnEditorFillingItsTab_TheToolboxFollowsTheTabInFront()
 		{
 			string stFolder = Path.Combine(Path.GetTempPath(), "t081-navigator");
 			Directory.CreateDirectory(stFolder);
@@ -68,10 +69,11 @@ namespace Product.Tests
 				"p = projects.create(r'" + stProject + "', True)\n" +
 				"p.add('PLC', DeviceID(4096, 'T081', '1.0'))\n" +
 				"p.active_application.create_pou('Flow', PouType.Program, ImplementationLanguages.cfc)\n" +
+				"p.active_application.create_pou('Pages', PouType.Program, ImplementationLanguages.page_oriented_cfc)\n" +
 				"p.save()\n");
 			File.WriteAllText(stLook,
 				"import clr\nclr.AddReference('System.Windows.Forms')\nclr.AddReference('Product')\n" +
-				"from System.Windows.Forms import Timer, TreeView, TreeNodeMouseClickEventArgs, MouseButtons\nfrom System.Reflection import BindingFlags\n" +
+				"from System.Windows.Forms import Timer, TreeView, TreeNodeMouseClickEventArgs, MouseButtons, TabControl\nfrom System.Reflection import BindingFlags\n" +
 				"from PELTELOR.ElreVia.Core.Components import ComponentManager\nfrom PELTELOR.ElreVia.Core import IEngine\n" +
 				"frame = ComponentManager.Singleton.GetSystemInstance[IEngine]().Frame\n" +
 				"timer = Timer()\n" +
@@ -82,10 +84,15 @@ namespace Product.Tests
 				"    try:\n" +
 				"        tree = frame.GetViews()[0].Control\n" +
 				"        out.write(frame.GetViews()[0].GetType().Name + '\\n' + ', '.join(n.Text for n in nodes(tree.Nodes)) + '\\n')\n" +
-				"        flow = [n for n in nodes(tree.Nodes) if n.Text == 'Flow'][0]\n" +
-				"        clr.GetClrType(TreeView).GetMethod('OnNodeMouseDoubleClick', BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tree, (TreeNodeMouseClickEventArgs(flow, MouseButtons.Left, 2, 0, 0),))\n" +
+				"        for name in ['Flow', 'Pages']:\n" +
+				"            node = [n for n in nodes(tree.Nodes) if n.Text == name][0]\n" +
+				"            clr.GetClrType(TreeView).GetMethod('OnNodeMouseDoubleClick', BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tree, (TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 2, 0, 0),))\n" +
 				"        editor = frame.GetEditorViews()[0]\n" +
-				"        out.write(editor.Caption + '\\n' + str(editor.ImplementationEditor.GetEdControl().Size == editor.Control.Parent.ClientSize))\n" +
+				"        out.write(editor.Caption + '\\n' + str(editor.ImplementationEditor.GetEdControl().Size == editor.Control.Parent.ClientSize) + '\\n')\n" +
+				"        tabs = [c for c in frame.Form.Controls if isinstance(c, TabControl)][0]\n" +
+				"        tabs.SelectedTab = editor.Control.Parent\n" +
+				"        tabs.SelectedTab = [t for t in tabs.TabPages if t.Text == 'HostToolBoxView'][0]\n" +
+				"        out.write(', '.join(t.Text for t in tabs.TabPages) + '\\n' + str(list(tabs.SelectedTab.Controls[0].Items) == list(editor.ImplementationEditor.ToolBoxItems)))\n" +
 				"    finally:\n" +
 				"        out.close()\n" +
 				"        frame.Form.Close()\n" +
@@ -99,7 +106,7 @@ namespace Product.Tests
 			Directory.Delete(stFolder, true);
 
 			Assert.True(make.exitCode == 0, make.error);
-			Assert.Equal(new[] { "HostNavigatorControl", "PLC, Plc Logic, Application, Library Manager, Flow", "Flow", "True" }, result);
+			Assert.Equal(new[] { "HostNavigatorControl", "PLC, Plc Logic, Application, Library Manager, Flow, Pages", "Flow", "True", "Devices, Flow, HostToolBoxView, Pages", "True" }, result);
 		}
 	}
 }

@@ -175,6 +175,13 @@ namespace Product.Tests
 			return stream.ToArray();
 		}
 
+		// A device added by the add-device command from its installed description; a controller gets its PLC logic with an application.
+		private static Guid AddDevice(int handle, Guid parent, int type, string id)
+		{
+			((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{B3FFC7BE-394A-4e9c-8E85-2FE445849EF6}"), handle.ToString(), parent.ToString(), "-1", type.ToString(), id, "1.0.0.0", id);
+			return Objects.GetAllObjects(handle, id).Single();
+		}
+
 		[Fact]
 		public void ImportSafetyProject_AddsTheSafetyCpuAndTheProfibusSlaveWithTheirMappedModules()
 		{
@@ -207,13 +214,8 @@ namespace Product.Tests
 				{
 					var project = (HostProject)projects.PrimaryProject;
 					// The HX3040 controller and its rack, added by the add-device command.
-					Func<Guid, int, string, Guid> add = (parent, type, id) =>
-					{
-						((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{B3FFC7BE-394A-4e9c-8E85-2FE445849EF6}"), "9904", parent.ToString(), "-1", type.ToString(), id, "1.0.0.0", id);
-						return Objects.GetAllObjects(9904, id).Single();
-					};
-					Guid plc = add(Guid.Empty, 4096, "074B HX3040");
-					add(plc, 8, "074B HX9001");
+					Guid plc = AddDevice(9904, Guid.Empty, 4096, "074B HX3040");
+					AddDevice(9904, plc, 8, "074B HX9001");
 					project.ActiveApplication = Objects.AddObject(9904, plc, Guid.NewGuid(), new PELTELOR.ElreVia.ApplicationObject.HostApplicationObject(), "Application", -1);
 					var rack = Evsatro.Devices.DeviceData.Configuration.GetConfiguration(9904).GetRacks().Single();
 
@@ -312,7 +314,8 @@ namespace Product.Tests
 			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
 			var manager = ObjectsImportedManager.Instance ?? (ObjectsImportedManager)ComponentManager.Singleton.GetSystemInstance<IObjectsImportedManager>();
 			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
-			IDeviceIdentification cpuId = repository.ImportDevice(new MemoryStream(Description(40065, "NX3810", "<TargetSettings/>")), repository.Sources[0], "", false);
+			IDeviceIdentification[] installed = new[] { (40065, "NX3810", "<TargetSettings/>"), (4096, "074B HX3040", ""), (8, "074B HX9001", "") }
+				.Select(d => repository.ImportDevice(new MemoryStream(Description(d.Item1, d.Item2, d.Item3)), repository.Sources[0], "", false)).ToArray();
 
 			// The safety project: a safety CPU whose logical I/O holds an exchange device, and a logical GVL in a folder mapped onto it.
 			IProject safety = projects.CreateProject(Path.GetTempPath(), "safety" + Guid.NewGuid().ToString("N"));
@@ -333,9 +336,9 @@ namespace Product.Tests
 			{
 				WithProject(9906, () =>
 				{
-					var project = (HostProject)projects.PrimaryProject;
-					Guid plc = HxController(9906);
-					Guid application = project.ActiveApplication = Objects.AddObject(9906, plc, Guid.NewGuid(), new PELTELOR.ElreVia.ApplicationObject.HostApplicationObject(), "Application", -1);
+					// The controller and its rack, added by the add-device command: its application stands at Device / Plc Logic / Application.
+					AddDevice(9906, AddDevice(9906, Guid.Empty, 4096, "074B HX3040"), 8, "074B HX9001");
+					Guid application = projects.PrimaryProject.ActiveApplication = Objects.GetAllObjects(9906, "Application").Single();
 
 					((IStandardCommand)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager.GetBatchCommand(new[] { "project", "importsafety" })).ExecuteBatch(new[] { safety.Path });
 
@@ -353,7 +356,8 @@ namespace Product.Tests
 			}
 			finally
 			{
-				repository.RemoveDevice(cpuId, repository.Sources[0], false);
+				foreach (IDeviceIdentification id in installed)
+					repository.RemoveDevice(id, repository.Sources[0], false);
 			}
 		}
 	}

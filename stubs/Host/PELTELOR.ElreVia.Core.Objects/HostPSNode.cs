@@ -106,12 +106,12 @@ namespace PELTELOR.ElreVia.Core.Objects
 		}
 
 		/// <summary>
-		/// The depth of the node: 1 at the top of the project.
+		/// The depth of the node: 0 at the top of the project, so that an application below a device's PLC logic stands at 2.
 		/// </summary>
 		public int GetLevel()
 		{
 			IPSNode parent = ParentNode;
-			return parent == null ? 1 : parent.GetLevel() + 1;
+			return parent == null ? 0 : parent.GetLevel() + 1;
 		}
 
 		/// <summary>

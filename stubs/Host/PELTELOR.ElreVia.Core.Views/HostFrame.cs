@@ -24,6 +24,7 @@ namespace PELTELOR.ElreVia.Core.Views
 				StartPosition = FormStartPosition.CenterScreen
 			};
 			Form.Controls.Add(_tabs);
+			_tabs.SelectedIndexChanged += (sender, e) => _editorInFront = _tabs.SelectedTab?.Tag as IEditorView ?? _editorInFront;
 			Form.Load += (sender, e) =>
 			{
 				MenuStrip menu = new MenuStrip();
@@ -99,9 +100,14 @@ namespace PELTELOR.ElreVia.Core.Views
 
 		public IView ActiveView { get; set; }
 
+		private IEditorView _editorInFront;
+
+		/// <summary>
+		/// The editor whose tab was selected last (a tool view's tab leaves it in front), else the last one opened.
+		/// </summary>
 		public IEditorView EditorViewInFront
 		{
-			get { return _views.OfType<IEditorView>().LastOrDefault(); }
+			get { return _views.Contains(_editorInFront) ? _editorInFront : _views.OfType<IEditorView>().LastOrDefault(); }
 		}
 
 		/// <summary>
@@ -160,12 +166,18 @@ namespace PELTELOR.ElreVia.Core.Views
 		public IViewFactoryManager ViewFactoryManager { get; } = new HostViewFactoryManager();
 
 		/// <summary>
-		/// The tab of the view takes the text of the view's control.
+		/// The tab of the view takes its caption: an editor's caption (the object's name), else the text of the view's control.
 		/// </summary>
 		public void UpdateCaption(IView view)
 		{
-			foreach (TabPage page in _tabs.TabPages.Cast<TabPage>().Where(p => p.Tag == view && view.Control != null && !string.IsNullOrEmpty(view.Control.Text)))
-				page.Text = view.Control.Text;
+			foreach (TabPage page in _tabs.TabPages.Cast<TabPage>().Where(p => p.Tag == view && !string.IsNullOrEmpty(Caption(view))))
+				page.Text = Caption(view);
+		}
+
+		private static string Caption(IView view)
+		{
+			string stCaption = (view as IEditorView)?.Caption;
+			return string.IsNullOrEmpty(stCaption) ? view.Control?.Text : stCaption;
 		}
 
 		public IView[] GetViews()
@@ -233,11 +245,12 @@ namespace PELTELOR.ElreVia.Core.Views
 			if (view != null)
 			{
 				_views.Add(view);
+				_editorInFront = view as IEditorView ?? _editorInFront;
 				ActiveView = view;
 				ViewOpened?.Invoke(this, new ViewEventArgs(view));
 				if (view.Control != null)
 				{
-					TabPage page = new TabPage(string.IsNullOrEmpty(view.Control.Text) ? view.GetType().Name : view.Control.Text) { Tag = view };
+					TabPage page = new TabPage(string.IsNullOrEmpty(Caption(view)) ? view.GetType().Name : Caption(view)) { Tag = view };
 					view.Control.Dock = DockStyle.Fill;
 					page.Controls.Add(view.Control);
 					_tabs.TabPages.Add(page);

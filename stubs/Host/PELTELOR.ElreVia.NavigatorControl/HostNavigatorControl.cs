@@ -1,13 +1,15 @@
 // Stands in for the host framework's devices navigator: a view that shows the primary project's objects as a tree, asking every
 // navigator extension the component manager finds whether a node is shown, and letting them draw it and change its icon. Its type
 // guid is the devices view's (004's DeviceNavigatorFacotoryGuid), by which it is opened as a view, as the program's frame window opens it. A double-click
-// on a node opens the object's editor.
+// on a node opens the object's editor; the selected node is the primary project's selection, and the context menu offers the registered
+// commands that are visible in a context menu and enabled for it.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using PELTELOR.ElreVia.Core;
+using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.Core.Views;
@@ -44,11 +46,44 @@ namespace PELTELOR.ElreVia.NavigatorControl
 			// A double-click opens the node's object in its editor, as the frame opens one.
 			_tree.NodeMouseDoubleClick += (sender, e) =>
 			{
-				IMetaObjectStub stub = e.Node.Tag as IMetaObjectStub;
+				IMetaObjectStub stub = (e.Node.Tag as ISVNode)?.GetMetaObjectStub();
 				if (stub != null)
 					ComponentManager.Singleton.GetSystemInstance<IEngine>().Frame?.OpenEditorView(stub, Guid.Empty, null);
 			};
+			_tree.AfterSelect += (sender, e) => _projects.PrimaryProject?.SelectSVNodes(new[] { (ISVNode)e.Node.Tag }, false);
+			_tree.NodeMouseClick += (sender, e) =>
+			{
+				if (e.Button == MouseButtons.Right)
+					_tree.SelectedNode = e.Node;
+			};
+			_tree.ContextMenuStrip = new ContextMenuStrip();
+			_tree.ContextMenuStrip.Opening += (sender, e) => e.Cancel = !FillContextMenu();
 			Fill();
+		}
+
+		/// <summary>
+		/// The commands asked at the moment the menu opens; a click runs the command as the frame's menu does.
+		/// </summary>
+		private bool FillContextMenu()
+		{
+			HostCommandManager commandManager = (HostCommandManager)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager;
+			_tree.ContextMenuStrip.Items.Clear();
+			foreach (ICommand command in commandManager.Commands.Where(command => command.IsVisible(true) && command.Enabled))
+			{
+				Guid commandGuid = TypeGuidAttribute.FromObject(command).Guid;
+				_tree.ContextMenuStrip.Items.Add(command.Name, null, (sender, e) =>
+				{
+					try
+					{
+						commandManager.ExecuteStandardCommand(commandGuid, true);
+					}
+					catch (Exception ex)
+					{
+						MessageBox.Show(ex.Message);
+					}
+				});
+			}
+			return _tree.ContextMenuStrip.Items.Count > 0;
 		}
 
 		public Control Control => _tree;
@@ -88,7 +123,7 @@ namespace PELTELOR.ElreVia.NavigatorControl
 				if (!_extensions.All(extension => extension.GetAdditionalFilterCallback(this)?.Invoke(this, stub, null) ?? true))
 					continue;
 				TreeNode node = nodes.Add(child.ObjectGuid.ToString(), stub.Name);
-				node.Tag = stub;
+				node.Tag = child;
 				Image icon = null;
 				foreach (INavigatorControlExtension extension in _extensions)
 				{

@@ -1,5 +1,5 @@
 // Stands in for the host framework's toolbox view: a list of the toolbox items of the editor in front (the control of its view that
-// has toolbox items), filled again when a view opens. The item the user selects is the one the editor inserts next, and an item
+// has toolbox items), filled again when a view opens and when its tab is brought to the front. The item the user selects is the one the editor inserts next, and an item
 // dragged from the list is dropped onto the editor as its own type's data. Its type guid is the toolbox view factory's, by which an
 // editor opens it as a view.
 using System;
@@ -24,6 +24,11 @@ namespace PELTELOR.ElreVia.ToolBox
 			EventHandler<ViewEventArgs> opened = (sender, e) => Fill();
 			_frame.ViewOpened += opened;
 			_list.Disposed += (sender, e) => _frame.ViewOpened -= opened;
+			_list.VisibleChanged += (sender, e) =>
+			{
+				if (_list.Visible)
+					Fill();
+			};
 			_list.Format += (sender, e) => e.Value = ((IToolBoxItem)e.ListItem).Name;
 			_list.MouseMove += (sender, e) =>
 			{
