@@ -340,7 +340,8 @@ namespace Product.Tests
 	}
 
 	// From the program's start: MT9000 imports a function and an FBD program (the TON instance t1 whose Q goes to q, a rising edge of a
-	// to x, a call of the function Twice), writes the program's ST and declarations, builds the application and writes what the build recorded.
+	// to x, a call of the function Twice), writes the program's ST and declarations, builds the application and writes what the build recorded;
+	// then the ST of an LD and an FBD program with a negated input, a program calling the function F_Scale and one with a TON wired to q and e.
 	public class NWLProgramStartTests
 	{
 		private static readonly Lazy<string[]> s_run = new Lazy<string[]>(() =>
@@ -354,6 +355,10 @@ namespace Product.Tests
 			Func<string, string, string> pou = (stName, stRest) => "<pou name='" + stName + "' guid='" + Guid.NewGuid() + "' parentGuid='" + Guid.Empty + "'>" + stRest + "</pou>";
 			Func<int, string, string> input = (nId, stPin) => "<variable formalParameter='" + stPin + "'><connectionPointIn><connection refLocalId='" + nId + "'/></connectionPointIn></variable>";
 			Func<int, int, string, string> output = (nId, nFrom, stTarget) => "<outVariable localId='" + nId + "'><connectionPointIn><connection refLocalId='" + nFrom + "'/></connectionPointIn><expression>" + stTarget + "</expression></outVariable>";
+			Func<int, int, string, string, string> pinOutput = (nId, nFrom, stPin, stTarget) => "<outVariable localId='" + nId + "'><connectionPointIn><connection refLocalId='" + nFrom
+				+ "' formalParameter='" + stPin + "'/></connectionPointIn><expression>" + stTarget + "</expression></outVariable>";
+			Func<int, int, string, string, string> contact = (nId, nFrom, stVariable, stNegated) => "<contact localId='" + nId + "'" + stNegated + "><connectionPointIn><connection refLocalId='" + nFrom
+				+ "'/></connectionPointIn><variable>" + stVariable + "</variable></contact>";
 			File.WriteAllText(stXml, "<project xmlns='http://www.plcopen.org/xml/tc6_0200'><types><pous>"
 				+ pou("Twice", "<interface><textDeclaration>FUNCTION Twice : INT\nVAR_INPUT\n\tv : INT;\nEND_VAR</textDeclaration></interface><body><ST>Twice := v * 2;</ST></body>")
 				+ pou("Blink", "<interface><textDeclaration>PROGRAM Blink\nVAR\n\ts, q, a, x : BOOL;\n\tt1 : TON;\n\tm, n : INT;\nEND_VAR</textDeclaration></interface><body><FBD xmlns=''>"
@@ -364,6 +369,25 @@ namespace Product.Tests
 					+ "<inVariable localId='7'><expression>m</expression></inVariable><block localId='8' typeName='Twice'><inputVariables>" + input(7, "v") + "</inputVariables>"
 					+ "<inOutVariables/><outputVariables><variable formalParameter=''><connectionPointOut/></variable></outputVariables></block>" + output(9, 8, "n")
 					+ "</FBD></body>")
+				+ pou("NegLd", "<interface><textDeclaration>PROGRAM NegLd\nVAR\n\ta, b, x : BOOL;\nEND_VAR</textDeclaration></interface><body><LD xmlns=''>"
+					+ "<leftPowerRail localId='0'><connectionPointOut formalParameter='none'/></leftPowerRail>" + contact(2, 0, "a", "") + contact(3, 2, "b", " negated='true'")
+					+ "<coil localId='4'><connectionPointIn><connection refLocalId='3'/></connectionPointIn><variable>x</variable></coil>"
+					+ "<rightPowerRail localId='1'><connectionPointIn><connection refLocalId='4'/></connectionPointIn></rightPowerRail></LD></body>")
+				+ pou("NegFbd", "<interface><textDeclaration>PROGRAM NegFbd\nVAR\n\ta, b, x : BOOL;\nEND_VAR</textDeclaration></interface><body><FBD xmlns=''>"
+					+ "<inVariable localId='1'><expression>a</expression></inVariable><inVariable localId='2' negated='true'><expression>b</expression></inVariable>"
+					+ "<block localId='3' typeName='AND'><inputVariables>" + input(1, "") + input(2, "") + "</inputVariables><inOutVariables/><outputVariables>"
+					+ "<variable formalParameter=''><connectionPointOut/></variable></outputVariables></block>" + output(4, 3, "x") + "</FBD></body>")
+				+ pou("F_Scale", "<interface><textDeclaration>FUNCTION F_Scale : INT\nVAR_INPUT\n\tv : INT;\nEND_VAR</textDeclaration></interface><body><ST>F_Scale := v * 10;</ST></body>")
+				+ pou("Scale", "<interface><textDeclaration>PROGRAM Scale\nVAR\n\tm, y : INT;\nEND_VAR</textDeclaration></interface><body><FBD xmlns=''>"
+					+ "<inVariable localId='1'><expression>m</expression></inVariable><block localId='2' typeName='F_Scale'><inputVariables>" + input(1, "v") + "</inputVariables>"
+					+ "<inOutVariables/><outputVariables><variable formalParameter=''><connectionPointOut/></variable></outputVariables><addData>"
+					+ "<data name='http://www.3s-software.com/plcopenxml/fbdcalltype' handleUnknown='implementation'><CallType xmlns=''>function</CallType></data></addData></block>"
+					+ output(3, 2, "y") + "</FBD></body>")
+				+ pou("Timer", "<interface><textDeclaration>PROGRAM Timer\nVAR\n\ts, q : BOOL;\n\te : TIME;\n\tt1 : TON;\nEND_VAR</textDeclaration></interface><body><FBD xmlns=''>"
+					+ "<inVariable localId='1'><expression>s</expression></inVariable><inVariable localId='2'><expression>T#2S</expression></inVariable>"
+					+ "<block localId='3' typeName='TON' instanceName='t1'><inputVariables>" + input(1, "IN") + input(2, "PT") + "</inputVariables><inOutVariables/><outputVariables>"
+					+ "<variable formalParameter='Q'><connectionPointOut/></variable><variable formalParameter='ET'><connectionPointOut/></variable></outputVariables></block>"
+					+ pinOutput(4, 3, "Q", "q") + pinOutput(5, 3, "ET", "e") + "</FBD></body>")
 				+ "</pous></types></project>");
 			File.WriteAllText(stScript,
 				"import clr\nclr.AddReference('Product')\n" +
@@ -374,12 +398,13 @@ namespace Product.Tests
 				"p = projects.create(r'" + Path.Combine(stFolder, "Fbd.project") + "', True)\n" +
 				"p.add('PLC', DeviceID(4096, '088 PLC', '1.0'))\n" +
 				"p.active_application.import_xml(r'" + stXml + "', False)\n" +
-				"body = ComponentManager.Singleton.GetSystemInstance[IObjectManager]().GetObjectToRead(p.handle, p.find('Blink', True)[0].guid).Object.Implementation\n" +
-				"snippets = [body.GetImplementationSnippet(), body.GetDeclarationSnippet()]\n" +
+				"body = lambda name: ComponentManager.Singleton.GetSystemInstance[IObjectManager]().GetObjectToRead(p.handle, p.find(name, True)[0].guid).Object.Implementation\n" +
+				"snippets = [body('Blink').GetImplementationSnippet(), body('Blink').GetDeclarationSnippet()]\n" +
 				"system.commands['build'].execute()\n" +
 				"blink = ComponentManager.Singleton.GetSystemInstance[ILanguageModelManager]().GetCompileContext(p.active_application.guid).GetSignature('Blink')\n" +
 				"out = open(r'" + stResult + "', 'w')\n" +
-				"out.write('\\n--\\n'.join(snippets + [','.join(v.Name for v in blink.All if len(v.CrossReferences) > 0), str(len(blink.CalleeIds))]))\n" +
+				"out.write('\\n--\\n'.join(snippets + [','.join(v.Name for v in blink.All if len(v.CrossReferences) > 0), str(len(blink.CalleeIds))]\n" +
+				"\t+ [body(name).GetImplementationSnippet() for name in ('NegLd', 'NegFbd', 'Scale', 'Timer')]))\n" +
 				"out.close()\n");
 			File.Delete(stResult);
 			var run = MT9000Process.Run("--noui --runscript \"" + stScript + "\"");
@@ -403,7 +428,28 @@ namespace Product.Tests
 		[Fact]
 		public void Build_RecordsTheVariablesAndTheCallOfTheFbdBody()
 		{
-			Assert.Equal(new[] { "s,q,a,x,m,n", "1" }, s_run.Value.Skip(2));
+			Assert.Equal(new[] { "s,q,a,x,m,n", "1" }, s_run.Value.Skip(2).Take(2));
+		}
+
+		// The negation of an LD contact and of an FBD block's input variable is read by the ST of the body.
+		[Fact]
+		public void NegatedContactAndBoxInput_GiveTheNegatedOperand()
+		{
+			Assert.Equal(new[] { "x := a AND NOT b;\r\n", "x := a AND NOT b;\r\n" }, s_run.Value.Skip(4).Take(2));
+		}
+
+		// A box of the call type function calls the function with its input and gives the value to its output.
+		[Fact]
+		public void FunctionBox_CallsTheFunction()
+		{
+			Assert.Equal("y := F_Scale(v := m);\r\n", s_run.Value[6]);
+		}
+
+		// A block instance whose two outputs are wired to variables is imported and gives each output to its variable.
+		[Fact]
+		public void FunctionBlockWithTwoWiredOutputs_GivesEachOutputToItsVariable()
+		{
+			Assert.Equal("t1(IN := s, PT := T#2S);\r\nq := t1.Q;\r\ne := t1.ET;\r\n", s_run.Value[7]);
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stands in for the host framework's BoxTreeOperand: an operand as the input of a network item.
+// Stands in for the host framework's BoxTreeOperand: an operand as the input of a network item, whose flags are its operand's.
 namespace PELTELOR.ElreVia.NWLObject
 {
 	public class BoxTreeOperand : BoxTreeItem, IBoxTreeOperand
@@ -6,6 +6,7 @@ namespace PELTELOR.ElreVia.NWLObject
 		public BoxTreeOperand(IOperand operand)
 		{
 			Operand = operand;
+			Flags = (operand as Operand)?.Flags ?? Flags;
 		}
 
 		public IOperand Operand { get; }

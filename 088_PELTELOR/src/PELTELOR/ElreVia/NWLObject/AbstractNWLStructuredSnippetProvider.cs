@@ -333,11 +333,11 @@ namespace PELTELOR.ElreVia.NWLObject
 		}
 
 		/// <summary>
-		/// A box that calls a function or method: not called like an operator and without an instance of a block.
+		/// A box that calls a function or method: of the call type function, or not called like an operator and without an instance of a block.
 		/// </summary>
 		protected static bool FuncOrMethod(IBoxTreeBox ibtb)
 		{
-			if (Common.OperatorLikeCall(ibtb))
+			if (Common.OperatorLikeCall(ibtb) && ibtb.CallType != Operator.Function)
 				return false;
 			switch (ibtb.CallType)
 			{

@@ -13,8 +13,9 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 	/// <summary>
 	/// Turns one terminal element of an imported FBD body and everything that feeds it into a box
 	/// tree: output variables, jumps and returns become assignments, blocks boxes, input variables
-	/// operands. A block read by more than one element becomes a branch (demux); a tree that reads
-	/// an element already built into an earlier network joins that network.
+	/// operands. A block whose outputs each go to one output variable alone gives them to those
+	/// variables; another block read by more than one element becomes a branch (demux); a tree
+	/// that reads an element already built into an earlier network joins that network.
 	/// </summary>
 	internal class FBDImplementationPartFactory : IImplementationPartFactory<FBDImplementationPart>
 	{
@@ -66,11 +67,46 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 
 		public FBDImplementationPart CreateImplementationPart(OutVariable outVariable)
 		{
+			Block block = _fbd[outVariable.GetInputConnections()?.FirstOrDefault()?.RefLocalId ?? ulong.MaxValue] as Block;
+			LList<ulong> readers;
+			if (block != null && !_results.ContainsKey(block.LocalId) && _fbd.Map.TryGetValue(block.LocalId, out readers) && readers.Count > 1)
+			{
+				int[] pins = readers.Select(id => _fbd[id] is OutVariable ? OutputIndex(block, (OutVariable)_fbd[id]) : -1).ToArray();
+				if (pins.All(pin => pin >= 0) && pins.Distinct().Count() == pins.Length)
+					return Part(Outputs(block, readers, pins));
+			}
+			return Part(Assign(outVariable, Target(outVariable)));
+		}
+
+		private static Operand Target(OutVariable outVariable)
+		{
 			Operand target = new Operand(outVariable.Expression);
 			target.Comment = outVariable.Documentation ?? string.Empty;
 			target.Flags.Negation = outVariable.Negated;
 			SetModifiers(target.Flags, outVariable.Edge, outVariable.Storage);
-			return Part(Assign(outVariable, target));
+			return target;
+		}
+
+		private static int OutputIndex(Block block, OutVariable reader)
+		{
+			string stPin = reader.GetInputConnections().First().FormalParameter;
+			return block.OutputVariables.IndexOf(block.OutputVariables.FirstOrDefault(v => v.FormalParameter == stPin));
+		}
+
+		/// <summary>
+		/// A block whose outputs are each read by one output variable, and by nothing else, is a box
+		/// that gives each output to its variable.
+		/// </summary>
+		private IBoxTree Outputs(Block block, LList<ulong> readers, int[] pins)
+		{
+			Consume(block.LocalId);
+			IBoxTreeBox box = (IBoxTreeBox)Box(block);
+			for (int i = 0; i < pins.Length; i++)
+			{
+				Consume(readers[i]);
+				box.Outputs.List[pins[i]] = Target((OutVariable)_fbd[readers[i]]);
+			}
+			return box;
 		}
 
 		public FBDImplementationPart CreateImplementationPart(Jump jump)
