@@ -375,7 +375,7 @@ namespace Product.Tests
 					+ "<rightPowerRail localId='1'><connectionPointIn><connection refLocalId='4'/></connectionPointIn></rightPowerRail></LD></body>")
 				+ pou("NegFbd", "<interface><textDeclaration>PROGRAM NegFbd\nVAR\n\ta, b, x : BOOL;\nEND_VAR</textDeclaration></interface><body><FBD xmlns=''>"
 					+ "<inVariable localId='1'><expression>a</expression></inVariable><inVariable localId='2' negated='true'><expression>b</expression></inVariable>"
-					+ "<block localId='3' typeName='AND'><inputVariables>" + input(1, "") + input(2, "") + "</inputVariables><inOutVariables/><outputVariables>"
+					+ "<block localId='3' typeName='AND'><inputVariables>" + "<variable formalParameter='' negated='true'><connectionPointIn><connection refLocalId='1'/></connectionPointIn></variable>" + input(2, "") + "</inputVariables><inOutVariables/><outputVariables>"
 					+ "<variable formalParameter=''><connectionPointOut/></variable></outputVariables></block>" + output(4, 3, "x") + "</FBD></body>")
 				+ pou("F_Scale", "<interface><textDeclaration>FUNCTION F_Scale : INT\nVAR_INPUT\n\tv : INT;\nEND_VAR</textDeclaration></interface><body><ST>F_Scale := v * 10;</ST></body>")
 				+ pou("Scale", "<interface><textDeclaration>PROGRAM Scale\nVAR\n\tm, y : INT;\nEND_VAR</textDeclaration></interface><body><FBD xmlns=''>"
@@ -431,11 +431,12 @@ namespace Product.Tests
 			Assert.Equal(new[] { "s,q,a,x,m,n", "1" }, s_run.Value.Skip(2).Take(2));
 		}
 
-		// The negation of an LD contact and of an FBD block's input variable is read by the ST of the body.
+		// The negation of an LD contact, of an FBD block's input (in a body that keeps no flags on box inputs) and of an input variable
+		// is read by the ST of the body.
 		[Fact]
-		public void NegatedContactAndBoxInput_GiveTheNegatedOperand()
+		public void NegatedContactAndBoxInputs_GiveTheNegatedOperands()
 		{
-			Assert.Equal(new[] { "x := a AND NOT b;\r\n", "x := a AND NOT b;\r\n" }, s_run.Value.Skip(4).Take(2));
+			Assert.Equal(new[] { "x := a AND NOT b;\r\n", "x := NOT a AND NOT b;\r\n" }, s_run.Value.Skip(4).Take(2));
 		}
 
 		// A box of the call type function calls the function with its input and gives the value to its output.

@@ -271,6 +271,12 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 				new ParamList(inNames, inTypes), new ParamList(outNames, ParamTypes(block.AddData, OutputParamTypesDataName, outNames.Length)), new OperandList(outputs));
 			if (_fbd.SupportsBoxInputFlags)
 				box.InputFlags = inFlags;
+			else
+			{
+				// A body that keeps no flags on box inputs negates the tree that feeds the input.
+				for (i = 0; i < inputs.Length; i++)
+					inputs[i].Flags.Negation |= inFlags[i].Negation;
+			}
 			_results[block.LocalId] = box;
 			return box;
 		}
