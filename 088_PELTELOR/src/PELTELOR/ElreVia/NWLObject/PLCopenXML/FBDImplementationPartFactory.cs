@@ -67,7 +67,8 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 
 		public FBDImplementationPart CreateImplementationPart(OutVariable outVariable)
 		{
-			Block block = _fbd[outVariable.GetInputConnections()?.FirstOrDefault()?.RefLocalId ?? ulong.MaxValue] as Block;
+			Connection connection = outVariable.GetInputConnections()?.FirstOrDefault();
+			Block block = connection != null ? _fbd[connection.RefLocalId] as Block : null;
 			LList<ulong> readers;
 			if (block != null && !_results.ContainsKey(block.LocalId) && _fbd.Map.TryGetValue(block.LocalId, out readers) && readers.Count > 1)
 			{
