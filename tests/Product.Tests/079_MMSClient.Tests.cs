@@ -67,7 +67,14 @@ namespace Product.Tests
 		// The "Import SCD" command on a client added under the controller's NET 1 embeds the chosen file (zipped) under the application as the
 		// host's external file object, which the client then reads the SCD back from.
 		[Fact]
-		public void ImportScdCommand_EmbedsTheScdInTheApplicationAndReadsItBack()
+		public void ImportScdCommand_EmbedsTheScdInTheApplicationAndReadsItBack() => ImportScd(false);
+
+		// Saved and reopened through the host's save and open, the project keeps the controller's NET 1 with the client below it, so the
+		// client finds the SCD it imported again.
+		[Fact]
+		public void ImportScdCommand_TheClientFindsItsScdAgainAfterTheProjectIsReopened() => ImportScd(true);
+
+		private static void ImportScd(bool bReopen)
 		{
 			string stScd = ScriptHost.WriteFile("Station.scd", "<SCL xmlns='http://www.iec.ch/61850/2003/SCL'><Communication><SubNetwork name='N'><ConnectedAP iedName='IED1' apName='AP1'><Address/></ConnectedAP>" +
 				"</SubNetwork></Communication><IED name='IED1'><AccessPoint name='AP1'/></IED><DataTypeTemplates><LNodeType id='L'/><DOType id='D'/><DAType id='A'/></DataTypeTemplates></SCL>");
@@ -79,6 +86,8 @@ namespace Product.Tests
 					"<Connector moduleType='43514' interface='Common.Ethernet' role='child' connectorId='1' hostpath='-1'/><Connector moduleType='43514' interface='Mms' role='parent' connectorId='2' hostpath='1'><HostParameterSet>" +
 					"<Parameter ParameterId='6' type='std:STRING'><Default>''</Default><Name>Scd</Name></Parameter><Parameter ParameterId='7' type='std:STRING'><Default>''</Default><Name>Hash</Name></Parameter></HostParameterSet></Connector></Device></DeviceDescription>")
 			};
+			string stProject = Path.Combine(Path.GetTempPath(), "ScriptEngineTests", "Scd.project");
+			File.Delete(stProject);
 			var projects = (HostProjects)ScriptHost.HostEngine.Projects;
 			var objectMgr = (HostObjectManager)ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
 			IScriptScope scope = null;
@@ -90,7 +99,7 @@ namespace Product.Tests
 					executor.ProvideObjectForScript("files", files);
 					executor.ExecuteSource(
 						"for f in files: device_repository.import_device(f, device_repository.sources[0])\n" +
-						"p = projects.create(r'" + Path.Combine(Path.GetTempPath(), "ScriptEngineTests", "Scd.project") + "', True)\n" +
+						"p = projects.create(r'" + stProject + "', True)\n" +
 						"p.add('Plc', DeviceID(4096, 'Scd PLC', '1.0'))\n" +
 						"p.find('NET 1', True)[0].add('Client', DeviceID(43514, '160E 1850', '1.0'))\n" +
 						"handle, client, application = p.handle, p.find('Client', True)[0].guid, p.active_application.guid\n");
@@ -121,11 +130,27 @@ namespace Product.Tests
 				timer.Start();
 				ComponentManager.Singleton.CreateInstance<PELTELOR.ElreVia.Core.Commands.ICommand>(new Guid("{9F0874F5-B6B0-4419-8709-EAD877CDDD0C}")).ExecuteBatch(new string[0]);
 				timer.Stop();
+				if (bReopen)
+				{
+					ScriptHost.Run(() =>
+					{
+						using (var executor = (IScriptExecutor4)ScriptHost.Engine.CreateScriptExecutor(null))
+						{
+							executor.LoadDrivers();
+							executor.ExecuteSource("projects.primary.save()\nprojects.primary.close()\np = projects.open(r'" + stProject + "', primary=True)\n" +
+								"handle, application = p.handle, p.active_application.guid\n");
+							scope = executor.ScriptScope;
+						}
+					});
+					handle = scope.GetVariable<int>("handle");
+				}
 
+				var provider = (MMS.Client.SCD.ISCDProvider)ComponentManager.Singleton.GetShared(typeof(MMS.Client.Files.SCDProvider));
 				IMetaObjectStub scd = objectMgr.GetMetaObjectStub(handle, objectMgr.GetMetaObjectStub(handle, scope.GetVariable<Guid>("application")).SubObjectGuids
 					.Single(g => objectMgr.GetMetaObjectStub(handle, g).Name == "Station.scd"));
 				Assert.IsAssignableFrom<PELTELOR.ElreVia.ExternalFileObject.IExternalFileObject4>(objectMgr.GetObjectToRead(handle, scd.ObjectGuid).Object);
-				string stRead = ((MMS.Client.SCD.ISCDProvider)ComponentManager.Singleton.GetShared(typeof(MMS.Client.Files.SCDProvider))).GetTemporaryScdFile();
+				Assert.True(provider.IsSCDExternalFileFromMmsClient(scd));
+				string stRead = provider.GetTemporaryScdFile();
 				Assert.Equal(File.ReadAllText(stScd), File.ReadAllText(stRead));
 				File.Delete(stRead);
 			}

@@ -11,7 +11,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public class HostConnector : IConnector12, IIoProvider
 	{
-		private readonly IDeviceObject _device;
+		[NonSerialized]
+		private IDeviceObject _device;
 
 		public HostConnector(XElement element, IDeviceObject device)
 		{
@@ -19,7 +20,17 @@ namespace PELTELOR.ElreVia.DeviceObject
 			_device = device;
 		}
 
-		public XElement Element { get; }
+		[field: NonSerialized]
+		public XElement Element { get; private set; }
+
+		/// <summary>
+		/// Gives a connector read back from a project the element and device of the connector it stands for.
+		/// </summary>
+		protected void Bind(HostConnector connector)
+		{
+			Element = connector?.Element;
+			_device = connector?._device;
+		}
 
 		public int ConnectorId => (int?)Element.Attribute("connectorId") ?? 0;
 

@@ -1,17 +1,39 @@
 // Stands in for the host framework's explicit connector: a <Connector explicit="true"> of a device's description, which the device lists
-// among its connectors and the project holds as a child object of the device (see HostDeviceObjectFactory.ObjectCreated).
+// among its connectors and the project holds as a child object of the device (see HostDeviceObjectFactory.ObjectCreated). The project
+// saves it by its connector id; read back and added under its device, it stands for the device's connector of that id.
+using System;
 using System.Xml.Linq;
+using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 
 namespace PELTELOR.ElreVia.DeviceObject
 {
+	[Serializable]
 	public class HostExplicitConnector : HostConnector, IExplicitConnector
 	{
+		private readonly int _connectorId;
+
+		[NonSerialized]
+		private IMetaObject _metaObject;
+
 		public HostExplicitConnector(XElement element, IDeviceObject device) : base(element, device)
 		{
+			_connectorId = ConnectorId;
 		}
 
-		public IMetaObject MetaObject { get; set; }
+		/// <summary>
+		/// A connector read back from a project takes the element and device of its parent device's connector once it is added.
+		/// </summary>
+		public IMetaObject MetaObject
+		{
+			get { return _metaObject; }
+			set
+			{
+				_metaObject = value;
+				if (Element == null && value != null)
+					Bind(((ComponentManager.Singleton.GetSystemInstance<IObjectManager>().GetObjectToRead(value.ProjectHandle, value.ParentObjectGuid).Object as IDeviceObject)?.Connectors as IConnectorCollection2)?.GetById(_connectorId) as HostExplicitConnector);
+			}
+		}
 
 		public IUniqueIdGenerator UniqueIdGenerator => null;
 
