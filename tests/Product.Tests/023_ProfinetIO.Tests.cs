@@ -388,9 +388,33 @@ namespace Product.Tests
 			Assert.Contains("The module M1 is not in the module list.", refused.Message);
 		}
 
+		// From the program's start: the modules of a device imported from a GSDML file, one added below the device's explicit "Modules"
+		// connector and one below the device, get the slots of their positions after the connector (the access point's own slot 0 is none).
+		[Fact]
+		public void ConfigController_FromTheProgramsStart_GivesGsdmlModulesTheSlotsOfTheirPositions()
+		{
+			string result = Path.Combine(_dir, "slots.txt"), script = Path.Combine(_dir, "slots.py");
+			File.WriteAllText(Path.Combine(_dir, "plc.devdesc.xml"), Plc);
+			File.WriteAllText(Path.Combine(_dir, "master.devdesc.xml"), Master);
+			File.WriteAllText(Path.Combine(_dir, "GSDML-V2.35-Maker-IO-20240101.xml"), Gsdml("M1").Replace("'0..1'", "'0..2'").Replace("AllowedInSlots='1'", "AllowedInSlots='1..2'"));
+			File.WriteAllText(script,
+				"for f in ('plc.devdesc.xml', 'master.devdesc.xml'): device_repository.import_device(r'" + _dir + "/' + f, device_repository.sources[0])\n" +
+				"dap = device_repository.import_device(r'" + _dir + "/GSDML-V2.35-Maker-IO-20240101.xml', device_repository.sources[0])\n" +
+				"p = projects.create(r'" + Path.Combine(_dir, "Slots.project") + "', True)\n" +
+				"p.add('PLC', DeviceID(4096, 'PN PLC', '1.0'))\n" +
+				"p.find('PLC')[0].add('PN_Master', DeviceID(80, 'PN Master', '1.0'), None)\n" +
+				"p.find('PN_Master', True)[0].add('IO', DeviceID(dap.type, dap.id, dap.version), None)\n" +
+				"p.find('Modules', True)[0].add('DI8a', DeviceID(dap.type, dap.id, dap.version), 'M1')\n" +
+				"p.find('IO', True)[0].add('DI8b', DeviceID(dap.type, dap.id, dap.version), 'M1')\n" +
+				"with open(r'" + result + "', 'w') as f: f.write(' '.join(str(p.find(m, True)[0].connectors[0].host_parameters.by_id(1879052291).value) for m in ('DI8a', 'DI8b')))\n");
+			var run = MT9000Process.Run("--noui --runscript \"" + script + "\"");
+			Assert.True(File.Exists(result), run.output + run.error);
+			Assert.Equal("1 2", File.ReadAllText(result));
+		}
+
 		// From the program's start: a device imported from a GSDML file, with module M1 added below it; the TCI command finds the device tool
 		// registered for the file's vendor and device ID and starts it with the tool parameter file, which carries both IDs and the module
-		// (plugged by an additional interface of the device's module connector). (Mono's registry gives key names in lower case, so the IDs
+		// (plugged by an additional interface of the device's module connector) in its slot. (Mono's registry gives key names in lower case, so the IDs
 		// hold no hex letters.)
 		[Fact]
 		public void TciCommand_FromTheProgramsStart_StartsTheToolRegisteredForTheGsdmlDeviceWithItsParameterFile()
@@ -429,6 +453,7 @@ namespace Product.Tests
 				Assert.Contains("Name=\"VendorID\" Value=\"0x0042\"", text);
 				Assert.Contains("Name=\"IdentNumber\" Value=\"0x0101\"", text);
 				Assert.Contains("Name=\"DI8\"", text);
+				Assert.Contains("Name=\"Slot\" Value=\"1\"", text);
 			}
 			finally
 			{

@@ -185,20 +185,27 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
         }
 
         /// <summary>
-        /// The position of the child among the devices below the parent.
+        /// The position of the child among the devices below the parent. An explicit connector of the
+        /// parent stands among them as one (CheckSlot takes it off again), and the devices plugged
+        /// into it follow it.
         /// </summary>
         internal int GetDeviceIndex(IDeviceManagerInfo parentInfo, Guid childGuid)
         {
             IMetaObjectStub stub = APEnvironment.ObjectMgr.GetMetaObjectStub(parentInfo.ProjectHandle, parentInfo.ObjectGuid);
+            List<Guid> subGuids = new List<Guid>(stub.SubObjectGuids);
             int index = 0;
-            foreach (Guid subGuid in stub.SubObjectGuids)
+            for (int i = 0; i < subGuids.Count; i++)
             {
-                if (subGuid == childGuid)
+                if (subGuids[i] == childGuid)
                 {
                     return index;
                 }
-                IMetaObjectStub subStub = APEnvironment.ObjectMgr.GetMetaObjectStub(parentInfo.ProjectHandle, subGuid);
-                if (typeof(IDeviceObject).IsAssignableFrom(subStub.ObjectType))
+                IMetaObjectStub subStub = APEnvironment.ObjectMgr.GetMetaObjectStub(parentInfo.ProjectHandle, subGuids[i]);
+                if (typeof(IExplicitConnector).IsAssignableFrom(subStub.ObjectType))
+                {
+                    subGuids.InsertRange(i + 1, subStub.SubObjectGuids);
+                }
+                if (typeof(IDeviceObject).IsAssignableFrom(subStub.ObjectType) || typeof(IExplicitConnector).IsAssignableFrom(subStub.ObjectType))
                 {
                     index++;
                 }

@@ -81,9 +81,13 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 		internal List<UInt16> PhysicalSlots { get; private set; }
 		internal List<ModuleRef> ModuleRefs { get; private set; }
 
+		/// <summary>
+		/// The slots of a device access point's modules: its physical slots but its own (the first it is fixed in, else slot 0), so
+		/// that the first module's position gives the first of them.
+		/// </summary>
 		internal SlotManager(DeviceAccessPointItemT dapItem, ISO15745Profile gsd)
 		{
-			PhysicalSlots = ValueList<ushort>.Create(dapItem.PhysicalSlots, TypeCode.UInt16).GetValues(x => x).ToList();
+			PhysicalSlots = ValueList<ushort>.Create(dapItem.PhysicalSlots, TypeCode.UInt16).GetValues(x => x).Where(slot => slot != Primitives.ReadValueList(dapItem.FixedInSlots).FirstOrDefault()).ToList();
 			ModuleRefs = new List<ModuleRef>();
 			if (dapItem.UseableModules != null)
 			{

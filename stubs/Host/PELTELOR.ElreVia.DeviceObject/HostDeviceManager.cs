@@ -143,7 +143,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 		}
 
 		/// <summary>
-		/// The devices below the connector's device that plug into it: those with a child connector of its interface or one of its additional interfaces.
+		/// The devices below the connector's device, or below an explicit connector's own object, that plug into it: those with a child
+		/// connector of its interface or one of its additional interfaces.
 		/// </summary>
 		public IList<IDeviceManagerInfo> GetChildDevices(IConnector connector)
 		{
@@ -152,7 +153,11 @@ namespace PELTELOR.ElreVia.DeviceObject
 			if (metaObject == null)
 				return children;
 			IObjectManager objectManager = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
-			foreach (Guid childGuid in objectManager.GetMetaObjectStub(metaObject.ProjectHandle, metaObject.ObjectGuid).SubObjectGuids)
+			IMetaObject explicitConnector = (connector as IExplicitConnector)?.MetaObject;
+			IEnumerable<Guid> childGuids = objectManager.GetMetaObjectStub(metaObject.ProjectHandle, metaObject.ObjectGuid).SubObjectGuids;
+			if (explicitConnector != null)
+				childGuids = childGuids.Concat(objectManager.GetMetaObjectStub(explicitConnector.ProjectHandle, explicitConnector.ObjectGuid).SubObjectGuids);
+			foreach (Guid childGuid in childGuids)
 			{
 				IDeviceManagerInfo child = CreateInfo(metaObject.ProjectHandle, childGuid);
 				IDeviceObject device = child?.Object as IDeviceObject;

@@ -22,7 +22,8 @@ namespace PELTELOR.ElreVia.DeviceObject
 		}
 
 		/// <summary>
-		/// A connector read back from a project takes the element and device of its parent device's connector once it is added.
+		/// A connector read back from a project takes the element and device of its parent device's connector once it is added, and that
+		/// connector gets its meta object.
 		/// </summary>
 		public IMetaObject MetaObject
 		{
@@ -30,8 +31,14 @@ namespace PELTELOR.ElreVia.DeviceObject
 			set
 			{
 				_metaObject = value;
-				if (Element == null && value != null)
-					Bind(((ComponentManager.Singleton.GetSystemInstance<IObjectManager>().GetObjectToRead(value.ProjectHandle, value.ParentObjectGuid).Object as IDeviceObject)?.Connectors as IConnectorCollection2)?.GetById(_connectorId) as HostExplicitConnector);
+				HostExplicitConnector connector = Element == null && value != null
+					? ((ComponentManager.Singleton.GetSystemInstance<IObjectManager>().GetObjectToRead(value.ProjectHandle, value.ParentObjectGuid).Object as IDeviceObject)?.Connectors as IConnectorCollection2)?.GetById(_connectorId) as HostExplicitConnector
+					: null;
+				if (connector != null)
+				{
+					Bind(connector);
+					connector._metaObject = value;
+				}
 			}
 		}
 
