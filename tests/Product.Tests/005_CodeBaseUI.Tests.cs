@@ -238,10 +238,10 @@ namespace Product.Tests
 			Assert.Throws<ArgumentException>(() => DescriptionLocalizedAttribute.GetDescription(7));
 		}
 
-		// A DNP3 outstation, added by the program under a controller, opens with its list pages shown and is saved: the pages' grids,
-		// shown, are saved one after the other, and the mapping list keeps its one entry.
+		// A DNP3 outstation, added by the program under a controller with two mappings, opens with its list pages shown; a user types a
+		// value into a cell of the second mapping and saves: the grid shows both, and the list keeps its two entries, the second edited.
 		[Fact]
-		public void DeviceDataGrid_ShownListIsSavedWithoutTheGridsEmptyNewRow()
+		public void DeviceDataGrid_ShowsEveryEntryAndSavesTheEditedCellWithoutRowsTheUserDidNotAdd()
 		{
 			var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
 			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
@@ -254,7 +254,7 @@ namespace Product.Tests
 				{
 					executor.LoadDrivers();
 					executor.ProvideObjectForScript("files", new[] {
-						ScriptHost.WriteFile("Dnp.devdesc.xml", BindingDevices.Description(1026, new[] { typeof(Dnp3.Client.Bindings.Dnp3ClientBinding), typeof(Dnp3.Client.Bindings.OutstationBinding), typeof(Dnp3.Client.Bindings.OutstationMappingBinding), typeof(Dnp3.Client.Bindings.OutstationCustomRequestBinding) }, new string[0])),
+						ScriptHost.WriteFile("Dnp.devdesc.xml", BindingDevices.Description(1026, new[] { typeof(Dnp3.Client.Bindings.Dnp3ClientBinding), typeof(Dnp3.Client.Bindings.OutstationBinding), typeof(Dnp3.Client.Bindings.OutstationMappingBinding), typeof(Dnp3.Client.Bindings.OutstationCustomRequestBinding) }, new string[0], entries: 2)),
 						ScriptHost.WriteFile("Plc.devdesc.xml", "<DeviceDescription><Device><DeviceIdentification><Type>4096</Type><Id>1000 0001</Id><Version>1.0</Version></DeviceIdentification><DeviceInfo><Name>Plc</Name></DeviceInfo></Device></DeviceDescription>") });
 					executor.ExecuteSource(
 						"for f in files: device_repository.import_device(f, device_repository.sources[0])\n" +
@@ -278,10 +278,18 @@ namespace Product.Tests
 					view.Editor.Reload();
 					foreach (var page in ((PELTELOR.ElreVia.DeviceEditor.IDeviceEditorFrame2)view).BaseDeviceEditors.SelectMany(e => e.Pages))
 						page.Control.Show();
+					var grid = (DeviceDataGrid)view.Control.Controls.Find("mappingGrid", true).Single();
+					Assert.Equal(2, grid.Rows.Cast<DataGridViewRow>().Count(r => !r.IsNewRow));
+					grid.CurrentCell = grid.Rows[1].Cells["DnpIndex"];
+					grid.BeginEdit(true);
+					grid.EditingControl.Text = "7";
+					grid.EndEdit();
 					((PELTELOR.ElreVia.DeviceEditor.IDeviceEditorFrame2)view).Save(true);
 				}
-				Assert.Equal(new long[] { 10000, 10001, 10002 }, ((IDeviceObject)objectMgr.GetObjectToRead(handle, guid).Object).Connectors.Cast<IConnector>()
-					.SelectMany(c => c.HostParameterSet.Cast<IParameter>()).Select(p => p.Id).Where(id => id >= 10000 && id < 20000));
+				IParameter[] mappings = ((IDeviceObject)objectMgr.GetObjectToRead(handle, guid).Object).Connectors.Cast<IConnector>()
+					.SelectMany(c => c.HostParameterSet.Cast<IParameter>()).Where(p => p.Id >= 10000 && p.Id < 20000).ToArray();
+				Assert.Equal(new long[] { 10000, 10001, 10002, 10003 }, mappings.Select(p => p.Id));
+				Assert.Equal("7", mappings[3].SubElements["DnpIndex"].Value);
 			}
 			finally
 			{

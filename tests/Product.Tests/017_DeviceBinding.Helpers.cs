@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using DeviceBinding;
+using DeviceBinding.Mappings;
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
@@ -29,6 +30,15 @@ namespace Product.Tests
 			return "local:E" + name;
 		}
 
+		// A list entry's mapping variable is a structure that holds its address.
+		private static string EntryType(PropertyInfo property, string name, List<string> types, string[] enumerations)
+		{
+			if (!typeof(IMappingVariable).IsAssignableFrom(property.PropertyType))
+				return Type(property, name, types, enumerations);
+			types.Add(Struct("Mapping", new[] { ("Address", "std:STRING") }));
+			return "local:Mapping";
+		}
+
 		private static string Default(PropertyInfo property) =>
 			property.GetCustomAttributes().Any(a => a.GetType().Name.StartsWith("IPAddress")) ? "192.168.0.1" : property.PropertyType == typeof(string) ? "" : "0";
 
@@ -45,7 +55,7 @@ namespace Product.Tests
 		private static string Element(string name, object value) => "<Element name='" + name + "'>" + value + "</Element>";
 
 		// The connector and the parameters of the bindings of one device (module id "" for the device itself); the types go to types.
-		private static string Connector(Type[] bindings, string moduleId, string role, List<string> types, string[] enumerations)
+		private static string Connector(Type[] bindings, string moduleId, string role, List<string> types, string[] enumerations, int entries)
 		{
 			Type[] mine = bindings.Where(b => ModuleId(b) == moduleId).ToArray();
 			ConnectorBindAttribute connector = mine.First().GetCustomAttribute<ConnectorBindAttribute>();
@@ -63,10 +73,10 @@ namespace Product.Tests
 			foreach (Type list in mine.Where(b => b.GetCustomAttribute<ParametersListHeaderAttribute>() != null))
 			{
 				long header = list.GetCustomAttribute<ParametersListHeaderAttribute>().HeaderId;
-				types.Add(Struct("S" + header, Binds(list).Where(b => b.Bind.SubElementName != null).Select(b => (b.Bind.SubElementName, Type(b.Property, b.Bind.SubElementName, types, enumerations))).Distinct().ToList()));
-				parameters.Add(Parameter(header, "local:Header", Element("Count", 1) + Element("MaxCount", 10) + Element("DefaultParameterId", header + 1) + Element("FirstParameterId", header + 2)));
+				types.Add(Struct("S" + header, Binds(list).Where(b => b.Bind.SubElementName != null).Select(b => (b.Bind.SubElementName, EntryType(b.Property, b.Bind.SubElementName, types, enumerations))).Distinct().ToList()));
+				parameters.Add(Parameter(header, "local:Header", Element("Count", entries) + Element("MaxCount", 10) + Element("DefaultParameterId", header + 1) + Element("FirstParameterId", header + 2)));
 				parameters.Add(Parameter(header + 1, "local:S" + header, ""));
-				parameters.Add(Parameter(header + 2, "local:S" + header, ""));
+				parameters.AddRange(Enumerable.Range(2, entries).Select(i => Parameter(header + i, "local:S" + header, "")));
 			}
 			return "<Connector moduleType='" + (connector.ModuleType ?? 1) + "' interface='" + (connector.InterfaceName ?? "Bus") + "' role='" + role + "' connectorId='1' hostpath='-1'><HostParameterSet>" +
 				string.Concat(parameters) + "</HostParameterSet></Connector>";
@@ -77,14 +87,14 @@ namespace Product.Tests
 		// A binding that a device match finds (it names no device) is given with the device's own.
 		private static string ModuleId(Type binding) => Bind(binding)?.ModuleId ?? "";
 
-		// One description for all devices of one id: the device and a module for each module id that the bindings name.
-		public static string Description(int type, Type[] bindings, string[] enumerations, string version = "1.0")
+		// One description for all devices of one id: the device and a module for each module id that the bindings name, each list with its entries.
+		public static string Description(int type, Type[] bindings, string[] enumerations, string version = "1.0", int entries = 1)
 		{
 			var types = new List<string> { Struct("Header", new[] { ("Count", "std:UINT"), ("MaxCount", "std:UINT"), ("DefaultParameterId", "std:UDINT"), ("FirstParameterId", "std:UDINT") }) };
 			string identification = "<DeviceIdentification><Type>" + type + "</Type><Id>" + Bind(bindings[0]).DeviceId + "</Id><Version>" + version + "</Version>";
 			string devices = string.Concat(bindings.Select(ModuleId).Distinct().Select(moduleId => moduleId == ""
-				? "<Device>" + identification + "</DeviceIdentification><DeviceInfo><Name>Device</Name></DeviceInfo>" + Connector(bindings, "", "parent", types, enumerations) + "</Device>"
-				: "<ModuleDevice>" + identification + "<ModuleId>" + moduleId + "</ModuleId></DeviceIdentification><DeviceInfo><Name>Module</Name></DeviceInfo>" + Connector(bindings, moduleId, "child", types, enumerations) + "</ModuleDevice>"));
+				? "<Device>" + identification + "</DeviceIdentification><DeviceInfo><Name>Device</Name></DeviceInfo>" + Connector(bindings, "", "parent", types, enumerations, entries) + "</Device>"
+				: "<ModuleDevice>" + identification + "<ModuleId>" + moduleId + "</ModuleId></DeviceIdentification><DeviceInfo><Name>Module</Name></DeviceInfo>" + Connector(bindings, moduleId, "child", types, enumerations, entries) + "</ModuleDevice>"));
 			return "<DeviceDescription><Types namespace='local'>" + string.Concat(types.Distinct()) + "</Types>" + devices + "</DeviceDescription>";
 		}
 

@@ -137,6 +137,10 @@ namespace CodeBaseUI.Grid
 				.OrderBy(b => (b as IDeviceIndexed)?.Index ?? 0)
 				.ToList();
 
+			// Mono's grid hears of the first row of its empty list by the list's position before the row itself, takes its new row for it
+			// and adds a row to the list, which Windows does not; so it has no new row while the rows load.
+			bool allowUserToAddRows = this.AllowUserToAddRows;
+			this.AllowUserToAddRows = false;
 			this._isLoading = true;
 			try
 			{
@@ -153,6 +157,7 @@ namespace CodeBaseUI.Grid
 			finally
 			{
 				this._isLoading = false;
+				this.AllowUserToAddRows = allowUserToAddRows;
 			}
 
 			if (deviceBindings.Count > 0)
@@ -175,9 +180,6 @@ namespace CodeBaseUI.Grid
 		public void Save()
 		{
 			this.EndEdit();
-			// Mono's grid adds its new row to the list while the rows load; that row, which no user filled and Windows never adds, is dropped.
-			foreach (DataRowView view in ((DataView)this._bindingSource.List).Cast<DataRowView>().Where(v => v.IsNew && v[BindingColumnName] == DBNull.Value).ToList())
-				view.CancelEdit();
 			this._bindingSource.EndEdit();
 			if (this._dataTable.GetChanges() == null)
 			{
