@@ -64,20 +64,25 @@ namespace Product.Tests
 				BindingDevices.OpenEditors(new string[0], (43514, new[] { Type.GetType("MMS.Client.Bindings.MmsClientDeviceBinding, Product") }), (43512, new[] { Type.GetType("MMS.Client.IEDs.Bindings.IedDeviceBinding, Product"), typeof(MMS.Client.IEDs.Bindings.IedReportsBinding), typeof(MMS.Client.IEDs.Bindings.IedMappingBinding) })));
 		}
 
-		// The "Import SCD" command on a client added under the controller's NET 1 embeds the chosen file (zipped) under the application as the
-		// host's external file object, which the client then reads the SCD back from.
-		[Fact]
-		public void ImportScdCommand_EmbedsTheScdInTheApplicationAndReadsItBack()
+		private const string Station = "<SCL xmlns='http://www.iec.ch/61850/2003/SCL'><Communication><SubNetwork name='N'><ConnectedAP iedName='IED1' apName='AP1'><Address><P type='IP'>10.0.0.5</P></Address></ConnectedAP>" +
+			"</SubNetwork></Communication><IED name='IED1'><AccessPoint name='AP1'/></IED><DataTypeTemplates><LNodeType id='L'/><DOType id='D'/><DAType id='A'/></DataTypeTemplates></SCL>";
+
+		// Adds a controller, a client under its NET 1 and what the script lines add, selects the object whose guid the script names, and runs the
+		// command, its file dialog answered with the station file; check is given the project's handle and the script's scope.
+		private static void RunCommand(string command, string add, string selected, Action<int, IScriptScope> check)
 		{
-			string stScd = ScriptHost.WriteFile("Station.scd", "<SCL xmlns='http://www.iec.ch/61850/2003/SCL'><Communication><SubNetwork name='N'><ConnectedAP iedName='IED1' apName='AP1'><Address/></ConnectedAP>" +
-				"</SubNetwork></Communication><IED name='IED1'><AccessPoint name='AP1'/></IED><DataTypeTemplates><LNodeType id='L'/><DOType id='D'/><DAType id='A'/></DataTypeTemplates></SCL>");
+			string stScd = ScriptHost.WriteFile("Station.scd", Station);
 			string[] files =
 			{
 				ScriptHost.WriteFile("ScdPlc.devdesc.xml", "<DeviceDescription><Device><DeviceIdentification><Type>4096</Type><Id>Scd PLC</Id><Version>1.0</Version></DeviceIdentification><DeviceInfo><Name>PLC</Name></DeviceInfo>" +
 					"<Connector moduleType='60000' interface='Common.Ethernet' role='parent' explicit='true' connectorId='2' hostpath='-1'><InterfaceName>NET 1</InterfaceName></Connector></Device></DeviceDescription>"),
 				ScriptHost.WriteFile("ScdClient.devdesc.xml", "<DeviceDescription><Device><DeviceIdentification><Type>43514</Type><Id>160E 1850</Id><Version>1.0</Version></DeviceIdentification><DeviceInfo><Name>Client</Name></DeviceInfo>" +
 					"<Connector moduleType='43514' interface='Common.Ethernet' role='child' connectorId='1' hostpath='-1'/><Connector moduleType='43514' interface='Mms' role='parent' connectorId='2' hostpath='1'><HostParameterSet>" +
-					"<Parameter ParameterId='6' type='std:STRING'><Default>''</Default><Name>Scd</Name></Parameter><Parameter ParameterId='7' type='std:STRING'><Default>''</Default><Name>Hash</Name></Parameter></HostParameterSet></Connector></Device></DeviceDescription>")
+					"<Parameter ParameterId='6' type='std:STRING'><Default>''</Default><Name>Scd</Name></Parameter><Parameter ParameterId='7' type='std:STRING'><Default>''</Default><Name>Hash</Name></Parameter></HostParameterSet></Connector></Device></DeviceDescription>"),
+				ScriptHost.WriteFile("ScdIed.devdesc.xml", "<DeviceDescription><Device><DeviceIdentification><Type>43512</Type><Id>160E 1851</Id><Version>1.0</Version></DeviceIdentification><DeviceInfo><Name>Ied</Name></DeviceInfo>" +
+					"<Connector moduleType='43513' interface='Mms' role='child' connectorId='1' hostpath='-1'/><Connector moduleType='43512' interface='Ied' role='parent' connectorId='2' hostpath='1'><HostParameterSet>" +
+					string.Concat(Enumerable.Range(1, 7).Select(id => "<Parameter ParameterId='" + id + "' type='std:" + (id == 3 ? "UINT'><Default>102" : "STRING'><Default>''") + "</Default><Name>P" + id + "</Name></Parameter>")) +
+					"</HostParameterSet></Connector></Device></DeviceDescription>")
 			};
 			var projects = (HostProjects)ScriptHost.HostEngine.Projects;
 			var objectMgr = (HostObjectManager)ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
@@ -92,7 +97,7 @@ namespace Product.Tests
 						"for f in files: device_repository.import_device(f, device_repository.sources[0])\n" +
 						"p = projects.create(r'" + Path.Combine(Path.GetTempPath(), "ScriptEngineTests", "Scd.project") + "', True)\n" +
 						"p.add('Plc', DeviceID(4096, 'Scd PLC', '1.0'))\n" +
-						"p.find('NET 1', True)[0].add('Client', DeviceID(43514, '160E 1850', '1.0'))\n" +
+						"p.find('NET 1', True)[0].add('Client', DeviceID(43514, '160E 1850', '1.0'))\n" + add +
 						"handle, client, application = p.handle, p.find('Client', True)[0].guid, p.active_application.guid\n");
 					scope = executor.ScriptScope;
 				}
@@ -100,7 +105,7 @@ namespace Product.Tests
 			int handle = scope.GetVariable<int>("handle");
 			try
 			{
-				((HostProject)projects.PrimaryProject).SelectedSVNodes = new ISVNode[] { new HostSVNode(objectMgr, handle, scope.GetVariable<Guid>("client")) };
+				((HostProject)projects.PrimaryProject).SelectedSVNodes = new ISVNode[] { new HostSVNode(objectMgr, handle, scope.GetVariable<Guid>(selected)) };
 				// The file dialog is answered with the file.
 				var timer = new System.Windows.Forms.Timer { Interval = 50 };
 				timer.Tick += (sender, e) =>
@@ -119,15 +124,9 @@ namespace Product.Tests
 					}
 				};
 				timer.Start();
-				ComponentManager.Singleton.CreateInstance<PELTELOR.ElreVia.Core.Commands.ICommand>(new Guid("{9F0874F5-B6B0-4419-8709-EAD877CDDD0C}")).ExecuteBatch(new string[0]);
+				ComponentManager.Singleton.CreateInstance<PELTELOR.ElreVia.Core.Commands.ICommand>(new Guid(command)).ExecuteBatch(new string[0]);
 				timer.Stop();
-
-				IMetaObjectStub scd = objectMgr.GetMetaObjectStub(handle, objectMgr.GetMetaObjectStub(handle, scope.GetVariable<Guid>("application")).SubObjectGuids
-					.Single(g => objectMgr.GetMetaObjectStub(handle, g).Name == "Station.scd"));
-				Assert.IsAssignableFrom<PELTELOR.ElreVia.ExternalFileObject.IExternalFileObject4>(objectMgr.GetObjectToRead(handle, scd.ObjectGuid).Object);
-				string stRead = ((MMS.Client.SCD.ISCDProvider)ComponentManager.Singleton.GetShared(typeof(MMS.Client.Files.SCDProvider))).GetTemporaryScdFile();
-				Assert.Equal(File.ReadAllText(stScd), File.ReadAllText(stRead));
-				File.Delete(stRead);
+				check(handle, scope);
 			}
 			finally
 			{
@@ -137,6 +136,40 @@ namespace Product.Tests
 				foreach (IProject project in projects.Projects.Where(p => p.Handle == handle).ToArray())
 					project.Close();
 			}
+		}
+
+		// The SCD that the client reads back from the application's external file object of the given name.
+		private static string ReadScd(int handle, Guid application, string name)
+		{
+			var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			IMetaObjectStub scd = objectMgr.GetMetaObjectStub(handle, objectMgr.GetMetaObjectStub(handle, application).SubObjectGuids.Single(g => objectMgr.GetMetaObjectStub(handle, g).Name == name));
+			Assert.IsAssignableFrom<PELTELOR.ElreVia.ExternalFileObject.IExternalFileObject4>(objectMgr.GetObjectToRead(handle, scd.ObjectGuid).Object);
+			string stRead = ((MMS.Client.SCD.ISCDProvider)ComponentManager.Singleton.GetShared(typeof(MMS.Client.Files.SCDProvider))).GetTemporaryScdFile();
+			string stScd = File.ReadAllText(stRead);
+			File.Delete(stRead);
+			return stScd;
+		}
+
+		// The "Import SCD" command on a client added under the controller's NET 1 embeds the chosen file (zipped) under the application as the
+		// host's external file object, which the client then reads the SCD back from.
+		[Fact]
+		public void ImportScdCommand_EmbedsTheScdInTheApplicationAndReadsItBack()
+		{
+			RunCommand("{9F0874F5-B6B0-4419-8709-EAD877CDDD0C}", "", "client", (handle, scope) => Assert.Equal(Station, ReadScd(handle, scope.GetVariable<Guid>("application"), "Station.scd")));
+		}
+
+		// "Import SCL" on an IED added under a client whose project has no SCD yet starts the project's SCD from the default one, merges the
+		// file's IED into it, and names the IED device after it.
+		[Fact]
+		public void ImportSclCommand_MergesTheIedIntoTheDefaultScdOfAProjectWithoutOne()
+		{
+			RunCommand("{CF951B04-C946-43FC-A48D-5C964BDB3CBC}", "p.find('Client', True)[0].add('Ied', DeviceID(43512, '160E 1851', '1.0'), None)\nied = p.find('Ied', True)[0].guid\n", "ied", (handle, scope) =>
+			{
+				System.Xml.Linq.XElement scd = System.Xml.Linq.XElement.Parse(ReadScd(handle, scope.GetVariable<Guid>("application"), "Substation.scd"));
+				Assert.Equal(new[] { "Communication", "IED", "DataTypeTemplates" }, scd.Elements().Select(e => e.Name.LocalName));
+				Assert.Equal("10.0.0.5", scd.Descendants().Single(e => e.Name.LocalName == "P").Value);
+				Assert.Equal("IED1", ComponentManager.Singleton.GetSystemInstance<IObjectManager>().GetMetaObjectStub(handle, scope.GetVariable<Guid>("ied")).Name);
+			});
 		}
 	}
 }
