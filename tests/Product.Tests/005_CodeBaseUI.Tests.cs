@@ -237,7 +237,11 @@ namespace Product.Tests
 			Assert.Throws<ArgumentException>(() => DescriptionLocalizedAttribute.GetDescription((Mode005)7));
 			Assert.Throws<ArgumentException>(() => DescriptionLocalizedAttribute.GetDescription(7));
 		}
+	}
 
+	[Collection("ScriptEngine")]
+	public class CodeBaseUIEditorTests
+	{
 		// A DNP3 outstation, added by the program under a controller with two mappings, opens with its list pages shown; a user types a
 		// value into a cell of the second mapping and saves: the grid shows both, and the list keeps its two entries, the second edited.
 		[Fact]
