@@ -749,15 +749,18 @@ namespace Product.Tests
 				BuildEdited<Hadron.Bindings.CpuEngineeringBinding>(handle, application, plc, "VAR_GLOBAL\n\traw : INT;\n\teng : REAL;\nEND_VAR\n", scalings =>
 				{
 					var scaling = scalings.First();
-					(scaling.Input, scaling.Engineering, scaling.InputMin, scaling.InputMax, scaling.EngMin, scaling.EngMax) = ("GVL.raw", "GVL.eng", 200, 1000, 0, 100);
+					(scaling.Input, scaling.Engineering, scaling.InputMin, scaling.InputMax, scaling.EngMin, scaling.EngMax) = ("GVL.raw", "GVL.eng", 200, 1000, -50, 100);
 					return scaling;
 				}, (adapter, scaling) =>
 				{
 					// The declaration follows the OEM's comment line.
 					var pou = (HostPOUObject)Objects.GetObjectToRead(handle, engineeringPrg).Object;
-					Assert.Equal("PROGRAM EngineeringPrg\nVAR\n\tLINE0_MF : REAL := (REAL#100 - REAL#0) / REAL#800;\n\tLINE0_AF : REAL := - (REAL#200 * (REAL#100 - REAL#0)) / REAL#800 + REAL#0;\nEND_VAR",
+					Assert.Equal("PROGRAM EngineeringPrg\nVAR\n\tLINE0_MF : REAL := (REAL#100 - REAL#-50) / REAL#800;\n\tLINE0_AF : REAL := - (REAL#200 * (REAL#100 - REAL#-50)) / REAL#800 + REAL#-50;\nEND_VAR",
 						pou.DeclarationText.Substring(pou.DeclarationText.IndexOf("PROGRAM")));
 					Assert.Equal("GVL.eng := GVL.raw * LINE0_MF + LINE0_AF;", Implementation(handle, engineeringPrg).Trim());
+					// The next build declares both constants: the negated offset and the negative limit are read.
+					Build();
+					Assert.Equal(new[] { "LINE0_MF", "LINE0_AF" }, ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>().GetCompileContext(application).GetSignature("EngineeringPrg").All.Select(v => v.Name));
 				});
 			});
 		}

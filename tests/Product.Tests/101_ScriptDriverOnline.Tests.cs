@@ -137,18 +137,18 @@ namespace Product.Tests
 				"device_repository.import_device(r'" + stDevice + "', device_repository.sources[0])\n" +
 				"p = projects.create(r'" + Path.Combine(stFolder, "Login.project") + "', True)\n" +
 				"p.add('PLC', DeviceID(4096, '101 PLC', '1.0'))\n" +
-				"p.active_application.create_program('Main').textual_declaration.replace('PROGRAM Main\\nVAR\\n\\tx : INT := 5;\\n\\tr : REAL := 2.5;\\n\\te : LREAL := 2.5E-3;\\n\\tb : BOOL := TRUE;\\n\\ty : INT;\\n\\tf : BOOL;\\n\\ts : STRING;\\nEND_VAR\\n')\n" +
+				"p.active_application.create_program('Main').textual_declaration.replace('PROGRAM Main\\nVAR\\n\\tx : INT := 5;\\n\\tr : REAL := 2.5;\\n\\tn : REAL := -2.5;\\n\\te : LREAL := 2.5E-3;\\n\\tb : BOOL := TRUE;\\n\\ty : INT;\\n\\tf : BOOL;\\n\\ts : STRING;\\nEND_VAR\\n')\n" +
 				"oa = online.create_online_application(p.active_application)\n" +
 				"oa.login(OnlineChangeOption.Never, False)\n" +
 				"out = open(r'" + stResult + "', 'w')\n" +
-				"out.write(repr([oa.read_value('Main.' + v) for v in ['x', 'r', 'e', 'b', 'y', 'f', 's']]))\n" +
+				"out.write(repr([oa.read_value('Main.' + v) for v in ['x', 'r', 'n', 'e', 'b', 'y', 'f', 's']]))\n" +
 				"out.close()\n");
 			File.Delete(stResult);
 
 			var run = MT9000Process.Run("--noui --runscript \"" + stScript + "\"");
 
 			Assert.True(run.exitCode == 0, run.error);
-			Assert.Equal("['5', '2.5', '0.0025', 'TRUE', '0', 'FALSE', \"''\"]", File.ReadAllText(stResult));
+			Assert.Equal("['5', '2.5', '-2.5', '0.0025', 'TRUE', '0', 'FALSE', \"''\"]", File.ReadAllText(stResult));
 		}
 	}
 }

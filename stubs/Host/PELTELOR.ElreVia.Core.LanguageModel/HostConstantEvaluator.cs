@@ -15,7 +15,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		/// </summary>
 		public static object Evaluate(string stExpression)
 		{
-			// The scanner reads no real number nor a typed negative one (INT#-3): each number (outside a string) is read here and stands in the text as a name.
+			// Each number (outside a string) is read here as the value of its type (a REAL a float) and stands in the text as a name.
 			List<object> numbers = new List<object>();
 			string stText = s_number.Replace(stExpression ?? string.Empty, match =>
 			{
@@ -57,6 +57,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 				operands.Add(Evaluate(operand, numbers));
 			if (operands.Contains(null))
 				return null;
+			if (operands.Count == 1 && op.Code == Operator.NEG)
+				return operands[0] is float ? -(float)operands[0] : operands[0] is double ? (object)-(double)operands[0] : -System.Convert.ToInt64(operands[0]);
 			if (operands.Count == 1)
 				return operands[0] is bool ? (object)!(bool)operands[0] : ~System.Convert.ToInt64(operands[0]);
 			object left = operands[0], right = operands[1];

@@ -1,4 +1,4 @@
-// Stands in for the host framework's IEC parser: the expressions of ST (operators by IEC precedence, parentheses, integer, real, boolean, duration and string literals, names with components, indexes, calls and conversions), read over the scanner's tokens.
+// Stands in for the host framework's IEC parser: the expressions of ST (operators by IEC precedence, NOT and the minus sign, parentheses, integer, real, boolean, duration and string literals, names with components, indexes, calls and conversions), read over the scanner's tokens.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -82,13 +82,19 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			return left;
 		}
 
+		/// <summary>
+		/// NOT or a sign before an operand: a minus before a number makes a negative literal (-2.5, REAL#-2.5), before any other operand a negation.
+		/// </summary>
 		private IExpression ParseUnary()
 		{
 			IToken before = _scanner.CurrentToken;
-			if (string.Equals(ReadOperator(), "NOT", StringComparison.OrdinalIgnoreCase))
+			string stOperator = ReadOperator();
+			if (stOperator == "NOT" || stOperator == "-")
 			{
+				bool bNumber = stOperator == "-" && (Peek() == TokenType.TOKEN_INTEGER || Peek() == TokenType.Number);
 				IExpression operand = ParseUnary();
-				return operand == null ? null : new OperatorExpression(Operator.NOT, "NOT", operand);
+				IExpression negative = bNumber ? (operand as LiteralExpression)?.Negated() : null;
+				return negative ?? (operand == null ? null : new OperatorExpression(stOperator == "-" ? Operator.NEG : Operator.NOT, stOperator, operand));
 			}
 			_scanner.SetPosition(before);
 			return ParsePrimary();
@@ -106,7 +112,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 					bool bUnsigned, bOverflow;
 					Operator literalType;
 					_scanner.GetInteger(token, out ulValue, out bUnsigned, out literalType, out bOverflow);
-					return bOverflow ? null : new LiteralExpression(_scanner.GetTokenText(token), (long)ulValue, null);
+					return bOverflow ? null : new LiteralExpression(_scanner.GetTokenText(token), _scanner.GetTokenText(token).Contains("#-") ? -(long)ulValue : (long)ulValue, null);
 				case TokenType.Number:
 					double dValue;
 					bool bRealOverflow;
@@ -408,6 +414,17 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			public bool Negative => RealValue < 0;
 
 			public ILiteralValue LiteralValue => null;
+
+			/// <summary>
+			/// The number with a minus written before it, as one literal (-2.5, REAL#-2.5); null for a based or already signed number.
+			/// </summary>
+			internal LiteralExpression Negated()
+			{
+				int nDigits = char.IsDigit(_stText[0]) ? 0 : _stText.IndexOf('#') + 1;
+				if (_stText.IndexOf('#', nDigits) >= 0 || _stText[nDigits] == '-')
+					return null;
+				return new LiteralExpression(_stText.Insert(nDigits, "-"), -LongValue, null) { _dReal = -_dReal };
+			}
 
 			public override void AcceptVisitor(IExprVisitor visitor) => (visitor as IExprVisitor2)?.visit(this);
 

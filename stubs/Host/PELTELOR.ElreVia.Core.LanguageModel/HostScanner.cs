@@ -11,9 +11,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 
 		private static readonly Regex s_durationPart = new Regex(@"(\d+(?:\.\d+)?)(d|h|ms|m|s|us|ns)", RegexOptions.IgnoreCase);
 
-		private static readonly Regex s_integer = new Regex(@"\G(?:([A-Za-z]+)#)?(?:(2|8|16)#([0-9A-Fa-f_]+)|(\d[\d_]*))(?![\w#]|\.(?!\.))");
+		private static readonly Regex s_integer = new Regex(@"\G(?:([A-Za-z]+)#-?)?(?:(2|8|16)#([0-9A-Fa-f_]+)|(\d[\d_]*))(?![\w#]|\.(?!\.))");
 
-		private static readonly Regex s_real = new Regex(@"\G(?:([A-Za-z]+)#)?\d[\d_]*(?:\.\d[\d_]*(?:[Ee][+-]?\d+)?|[Ee][+-]?\d+)(?![\w#])");
+		private static readonly Regex s_real = new Regex(@"\G(?:([A-Za-z]+)#-?)?\d[\d_]*(?:\.\d[\d_]*(?:[Ee][+-]?\d+)?|[Ee][+-]?\d+)(?![\w#])");
 
 		private static readonly Regex s_identifier = new Regex(@"\G[A-Za-z_][A-Za-z0-9_]*");
 
