@@ -671,45 +671,118 @@ namespace Product.Tests
 			});
 		}
 
+		// The POUs of the declarations are built below the application of a controller added to the primary project, so that the
+		// open editor finds their signatures; the job gets the application, whose build is dropped after it.
+		private static void WithPOUsBuilt(Action<Guid> job, params string[] declarations)
+		{
+			var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
+			IObjectManager objects = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			int handle = ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects.PrimaryProject.Handle;
+			IDeviceIdentification ident = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository>().CreateDeviceIdentification(4096, "PLC-002", "1.0.0.0");
+			Guid app = objects.AddObject(handle, objects.AddObject(handle, Guid.Empty, Guid.NewGuid(), new HostDeviceObject(ident), "PLC", -1), Guid.NewGuid(), new HostApplicationObject(), "App", -1);
+			var factory = ComponentManager.Singleton.CreateInstance<IObjectFactory>(new Guid("{39c4ed2b-903c-464c-9041-7df4ecee9609}"));
+			foreach (string stDeclaration in declarations)
+				objects.AddObject(handle, app, Guid.NewGuid(), factory.Create("", "{a4e3bc72-255d-4cf1-93a5-3d12da67b2e1}", "", stDeclaration, stDeclaration.Split()[0]), stDeclaration.Split()[1], -1);
+			try
+			{
+				Assert.True(languageModel.Build(handle, app));
+				job(app);
+			}
+			finally
+			{
+				languageModel.PrecompileContexts.Remove(app);
+				languageModel.CompileContexts.Remove(app);
+			}
+		}
+
 		// A box typed as a function block gets the block's inputs and outputs, which the build reads
 		// from its declaration; "reset pins" gives them back after pins were renamed.
 		[Fact]
 		public void ResetPins_GivesABoxThePinsOfItsFunctionBlock()
 		{
-			WithThreeBoxes((cfc, body, boxes) =>
+			WithThreeBoxes((cfc, body, boxes) => WithPOUsBuilt(app =>
 			{
-				var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
-				IObjectManager objects = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
-				int handle = ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects.PrimaryProject.Handle;
-				IDeviceIdentification ident = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository>().CreateDeviceIdentification(4096, "PLC-002", "1.0.0.0");
-				Guid app = objects.AddObject(handle, objects.AddObject(handle, Guid.Empty, Guid.NewGuid(), new HostDeviceObject(ident), "PLC", -1), Guid.NewGuid(), new HostApplicationObject(), "App", -1);
-				var factory = ComponentManager.Singleton.CreateInstance<IObjectFactory>(new Guid("{39c4ed2b-903c-464c-9041-7df4ecee9609}"));
-				IObject fb = factory.Create("", "{a4e3bc72-255d-4cf1-93a5-3d12da67b2e1}", "", "FUNCTION_BLOCK FB_Pins\nVAR_INPUT\n\tIn1 : INT;\n\tIn2 : BOOL;\nEND_VAR\nVAR_OUTPUT\n\tOut1 : INT;\nEND_VAR\nVAR\n\tn : INT;\nEND_VAR", "FUNCTION_BLOCK");
-				objects.AddObject(handle, app, Guid.NewGuid(), fb, "FB_Pins", -1);
-				try
+				Func<string[]> pins = () =>
 				{
-					Assert.True(languageModel.Build(handle, app));
-					Func<string[]> pins = () =>
-					{
-						var box = (ICFCElement)body.Find(boxes[0].Id);
-						return box.Texts.Cast<ICFCText>().Take(box.Inputs.Count + box.Outputs.Count).Select(text => text.Text).ToArray();
-					};
-					cfc.GetViewModel().ChangeText(boxes[0].Id, false, "FB_Pins", true);
-					Assert.Equal(new[] { "In1", "In2", "Out1" }, pins());
+					var box = (ICFCElement)body.Find(boxes[0].Id);
+					return box.Texts.Cast<ICFCText>().Take(box.Inputs.Count + box.Outputs.Count).Select(text => text.Text).ToArray();
+				};
+				cfc.GetViewModel().ChangeText(boxes[0].Id, false, "FB_Pins", true);
+				Assert.Equal(new[] { "In1", "In2", "Out1" }, pins());
 
-					cfc.GetViewModel().ChangeText(boxes[0].Id, 0, true, "Gone", true);
-					cfc.GetViewModel().ChangeText(boxes[0].Id, 0, false, "Old", true);
-					Assert.Equal(new[] { "Gone", "In2", "Old" }, pins());
-					Select(cfc, body.Find(boxes[0].Id));
-					Run(cfc, "cfc", "resetpins");
-					Assert.Equal(new[] { "In1", "In2", "Out1" }, pins());
-				}
-				finally
+				cfc.GetViewModel().ChangeText(boxes[0].Id, 0, true, "Gone", true);
+				cfc.GetViewModel().ChangeText(boxes[0].Id, 0, false, "Old", true);
+				Assert.Equal(new[] { "Gone", "In2", "Old" }, pins());
+				Select(cfc, body.Find(boxes[0].Id));
+				Run(cfc, "cfc", "resetpins");
+				Assert.Equal(new[] { "In1", "In2", "Out1" }, pins());
+			}, "FUNCTION_BLOCK FB_Pins\nVAR_INPUT\n\tIn1 : INT;\n\tIn2 : BOOL;\nEND_VAR\nVAR_OUTPUT\n\tOut1 : INT;\nEND_VAR\nVAR\n\tn : INT;\nEND_VAR"));
+		}
+
+		// A function block's name typed into a box of a program below the application, ended by Enter (which WinForms types as a
+		// carriage return), proposes an instance name, whose edit the editor opens; Enter accepts it, and the program declares it.
+		[Fact]
+		public void FunctionBlockBox_EnterAcceptsTheProposedInstanceName_WhichIsDeclared()
+		{
+			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+			IObjectManager objects = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			var engine = (HostEngine)ComponentManager.Singleton.GetSystemInstance<IEngine>();
+			IProject old = projects.PrimaryProject;
+			IFrame oldFrame = engine.Frame;
+			IProject project = projects.CreateProject(Path.GetTempPath(), "Cfc" + Guid.NewGuid().ToString("N"));
+			projects.PrimaryProject = project;
+			try
+			{
+				WithPOUsBuilt(app =>
 				{
-					languageModel.PrecompileContexts.Remove(app);
-					languageModel.CompileContexts.Remove(app);
-				}
-			});
+					Guid guid = objects.GetMetaObjectStub(project.Handle, app).SubObjectGuids.Single(sub => objects.GetMetaObjectStub(project.Handle, sub).Name == "CFC_PRG");
+					engine.Frame = new HostFrame();
+					IEditorView view = engine.Frame.OpenEditorView(objects.GetMetaObjectStub(project.Handle, guid), Guid.Empty, null);
+					var cfc = (CFCEditor)((HostImplementationEditorFrame)view).ImplementationEditor;
+					using (Form form = new Form())
+					{
+						form.Controls.Add(view.Control);
+						form.Show();
+						form.Activate();
+						Application.DoEvents();
+						Run(cfc, "cfc", "insert", "emptybox");
+						ICFCElement box = ((ICFCImplementationObject)((HostPOUObject)objects.GetObjectToRead(project.Handle, guid).Object).Implementation).Items.OfType<ICFCElement>().Single();
+						Func<Control, IEnumerable<Control>> all = null;
+						all = control => control.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(all(child)));
+						Func<TextBox> editor = () => all(form).OfType<TextBox>().Single();
+						Action enter = () => typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(editor(), new object[] { new KeyPressEventArgs('\r') });
+						object typeCell = cfc.GetViewModel().GetCellForItem(((ICFCItem)box.Texts[box.Inputs.Count + box.Outputs.Count]).Id);
+						typeCell.GetType().GetMethod("BeginEdit", Type.EmptyTypes).Invoke(typeCell, null);
+						editor().Text = "FB_Cnt";
+						enter();
+						Assert.Equal("FB_Cnt_0", editor().Text);
+						enter();
+
+						Assert.Empty(all(form).OfType<TextBox>());
+						Assert.Contains("FB_Cnt_0 : FB_Cnt;", ((HostTextObject)objects.GetObjectToRead(project.Handle, guid).Object).DeclarationText);
+					}
+					engine.Frame.CloseView(view);
+				}, "FUNCTION_BLOCK FB_Cnt\nVAR_INPUT\n\ti : INT;\nEND_VAR\nVAR_OUTPUT\n\tq : INT;\nEND_VAR", "PROGRAM CFC_PRG\nVAR\nEND_VAR");
+			}
+			finally
+			{
+				engine.Frame = oldFrame;
+				projects.PrimaryProject = old;
+				projects.Remove(project);
+			}
+		}
+
+		// Typing a program's name into a box makes it a call of the program, with the program's inputs and outputs as its pins
+		// and no instance.
+		[Fact]
+		public void ProgramBox_IsACallOfTheProgramWithItsPins()
+		{
+			WithThreeBoxes((cfc, body, boxes) => WithPOUsBuilt(app =>
+			{
+				cfc.GetViewModel().ChangeText(boxes[0].Id, false, "Other", true);
+
+				Assert.Equal(new[] { "i", "q", "Other", "" }, ((ICFCElement)body.Find(boxes[0].Id)).Texts.Cast<ICFCText>().Select(text => text.Text));
+			}, "PROGRAM Other\nVAR_INPUT\n\ti : INT;\nEND_VAR\nVAR_OUTPUT\n\tq : INT;\nEND_VAR"));
 		}
 
 		// The application's build reads the ST of a CFC program's body as it reads an ST body: the

@@ -101,5 +101,44 @@ namespace Product.Tests
 			Assert.True(make.exitCode == 0, make.error);
 			Assert.Equal(new[] { "HostNavigatorControl", "PLC, Plc Logic, Application, Library Manager, Flow", "Flow", "True" }, result);
 		}
+
+		// From the program's start with its window: a build while the frame shows a CFC program's editor checks the configuration
+		// without failing (the editor's message indications read the type guid of each message category that the checks clear).
+		[Fact]
+		public void WindowStartBuildsWithACfcEditorOpenAndTheConfigurationChecksPass()
+		{
+			string stFolder = Path.Combine(Path.GetTempPath(), "t081-build");
+			Directory.CreateDirectory(stFolder);
+			string stDevice = Path.Combine(stFolder, "T081.devdesc.xml"), stScript = Path.Combine(stFolder, "build.py"), stResult = Path.Combine(stFolder, "result.txt");
+			File.WriteAllText(stDevice, "<DeviceDescription><Device><DeviceIdentification><Type>4096</Type><Id>T081</Id><Version>1.0</Version>" +
+				"</DeviceIdentification><DeviceInfo><Name>T081</Name><Vendor>Maker</Vendor></DeviceInfo></Device></DeviceDescription>");
+			File.WriteAllText(stScript,
+				"import clr\nclr.AddReference('System.Windows.Forms')\nclr.AddReference('Product')\nfrom System import Guid\nfrom System.Windows.Forms import Timer\n" +
+				"from PELTELOR.ElreVia.Core.Components import ComponentManager\nfrom PELTELOR.ElreVia.Core import IEngine\nfrom PELTELOR.ElreVia.Core.Objects import IObjectManager\n" +
+				"device_repository.import_device(r'" + stDevice + "', device_repository.sources[0])\n" +
+				"p = projects.create(r'" + Path.Combine(stFolder, "Build.project") + "', True)\n" +
+				"p.add('PLC', DeviceID(4096, 'T081', '1.0'))\n" +
+				"p.active_application.create_pou('Flow', PouType.Program, ImplementationLanguages.cfc)\n" +
+				"frame = ComponentManager.Singleton.GetSystemInstance[IEngine]().Frame\n" +
+				"timer = Timer()\n" +
+				"def tick(s, e):\n" +
+				"    timer.Stop()\n" +
+				"    try:\n" +
+				"        frame.OpenEditorView(ComponentManager.Singleton.GetSystemInstance[IObjectManager]().GetMetaObjectStub(p.handle, p.find('Flow', True)[0].guid), Guid.Empty, None)\n" +
+				"        system.commands['build'].execute()\n" +
+				"        open(r'" + stResult + "', 'w').close()\n" +
+				"    finally:\n" +
+				"        frame.Form.Close()\n" +
+				"timer.Tick += tick\n" +
+				"timer.Start()\n");
+			File.Delete(stResult);
+
+			var run = MT9000Process.Run("--runscript \"" + stScript + "\"");
+			bool bBuilt = File.Exists(stResult);
+			Directory.Delete(stFolder, true);
+
+			Assert.True(run.exitCode == 0 && bBuilt, run.error);
+			Assert.DoesNotContain("Error validating config", run.output + run.error);
+		}
 	}
 }

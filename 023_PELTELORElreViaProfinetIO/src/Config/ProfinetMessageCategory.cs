@@ -1,4 +1,5 @@
 using System.Drawing;
+using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Messages;
 
 namespace PELTELOR.ElreVia.ProfinetIO.Config
@@ -6,6 +7,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
     /// <summary>
     /// The message category of the PROFINET configuration check.
     /// </summary>
+    [TypeGuid("{5A3E032A-411B-4CFB-9784-1FA05DA8B0C5}")]
     internal class ProfinetMessageCategory : IMessageCategory
     {
         internal static readonly ProfinetMessageCategory Instance = new ProfinetMessageCategory();
@@ -24,6 +26,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
     /// <summary>
     /// The message category of the check of controllers that work as PROFINET devices.
     /// </summary>
+    [TypeGuid("{06E16DC8-93B7-4E50-9AE0-DF1C02C1ACB9}")]
     internal class ProfinetDeviceMessageCategory : IMessageCategory
     {
         internal static readonly ProfinetDeviceMessageCategory Instance = new ProfinetDeviceMessageCategory();

@@ -194,6 +194,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 				HostTextObject textObject = typeof(HostTextObject).IsAssignableFrom(stub.ObjectType) ? objectManager.GetObjectToRead(nProjectHandle, stub.ObjectGuid).Object as HostTextObject : null;
 				HostSignature signature = new HostSignature(precompileContext.Signatures.Count + 1, stub.Name, bGVL ? Operator.GVL : bDUT ? Operator.DUT : POUKind(textObject?.DeclarationText))
 					{ ObjectGuid = stub.ObjectGuid, LibraryPath = string.Empty };
+				// A program's signature is its own parent (the POU that its actions and the calls into it are checked against).
+				if (signature.POUType == Operator.Program)
+					signature.ParentObjectGuid = stub.ObjectGuid;
 				// A body declares the hidden variables its own code needs (an FBD body its edge triggers) in its declaration snippet.
 				if (textObject != null)
 					signature.Variables.AddRange(DeclaredVariables(textObject.DeclarationText + "\n" + (textObject.Implementation as ILanguageModelSnippetProvider)?.GetDeclarationSnippet(), bGVL, bDUT));

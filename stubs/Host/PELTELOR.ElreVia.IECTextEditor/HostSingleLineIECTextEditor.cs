@@ -1,4 +1,4 @@
-// Stands in for the host framework's single-line IEC text editor: a plain text box without syntax colouring or IntelliSense; the callbacks and formatters set on it are kept, and each typed character is first offered to the user input callback.
+// Stands in for the host framework's single-line IEC text editor: a plain text box without syntax colouring or IntelliSense; the callbacks and formatters set on it are kept, and each typed character is first offered to the user input callback (Enter as a line feed).
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -14,7 +14,8 @@ namespace PELTELOR.ElreVia.IECTextEditor
 
 		public HostSingleLineIECTextEditor()
 		{
-			_textBox.KeyPress += (sender, e) => e.Handled = UserInputCallback != null && UserInputCallback(e.KeyChar);
+			// Enter reaches the user input callback as a line feed, as the host's editor gives it (WinForms types it as a carriage return).
+			_textBox.KeyPress += (sender, e) => e.Handled = UserInputCallback != null && UserInputCallback(e.KeyChar == '\r' ? '\n' : e.KeyChar);
 		}
 
 		public Color BackColor
