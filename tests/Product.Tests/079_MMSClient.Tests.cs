@@ -109,6 +109,10 @@ namespace Product.Tests
 			int handle = scope.GetVariable<int>("handle");
 			try
 			{
+				// The system instances that the program creates at its start and that the devices view's extensions and the commands'
+				// checks read (the test host creates system instances on first use).
+				ComponentManager.Singleton.GetSystemInstance<SafetySupport.IObjectsImportedManager>();
+				ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.DeviceEditorCANbus.ICANNotification>();
 				// The devices view as the host opens it, the object selected there.
 				var tree = (System.Windows.Forms.TreeView)ComponentManager.Singleton.CreateInstance<PELTELOR.ElreVia.Core.Views.IView>(new Guid("{D9B2B2CC-EA99-4c3b-AA42-1E5C49E65B84}")).Control;
 				tree.SelectedNode = tree.Nodes.Find(scope.GetVariable<Guid>(selected).ToString(), true).Single();
@@ -156,6 +160,8 @@ namespace Product.Tests
 					repository.RemoveDevice(description.DeviceIdentification, repository.Sources[0], false);
 				foreach (IProject project in projects.Projects.Where(p => p.Handle == handle).ToArray())
 					project.Close();
+				// The shared SCD provider keeps the closed project's SCD file, which a later project's SCL import would merge into.
+				((MMS.Client.SCD.ISCDProvider)ComponentManager.Singleton.GetShared(typeof(MMS.Client.Files.SCDProvider))).SCDExternalFileObject = null;
 			}
 		}
 
