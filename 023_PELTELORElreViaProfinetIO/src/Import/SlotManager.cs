@@ -87,7 +87,8 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 		/// </summary>
 		internal SlotManager(DeviceAccessPointItemT dapItem, ISO15745Profile gsd)
 		{
-			PhysicalSlots = ValueList<ushort>.Create(dapItem.PhysicalSlots, TypeCode.UInt16).GetValues(x => x).Where(slot => slot != Primitives.ReadValueList(dapItem.FixedInSlots).FirstOrDefault()).ToList();
+			ushort ownSlot = Primitives.ReadValueList(dapItem.FixedInSlots).FirstOrDefault();
+			PhysicalSlots = ValueList<ushort>.Create(dapItem.PhysicalSlots, TypeCode.UInt16).GetValues(x => x).Where(slot => slot != ownSlot).ToList();
 			ModuleRefs = new List<ModuleRef>();
 			if (dapItem.UseableModules != null)
 			{
