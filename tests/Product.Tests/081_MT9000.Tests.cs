@@ -54,7 +54,8 @@ namespace Product.Tests
 
 		// The window start with a project (--file): the frame opens the devices navigator, which shows the project; a double-click on a CFC
 		// POU opens its editor, which fills its tab, captioned with the POU's name. With a page-oriented CFC opened after it and its tab brought
-		// back to the front, the toolbox lists its items. The script (--runscript) looks once the window runs, then closes it.
+		// back to the front, the toolbox lists its items; the reopened project keeps its active application, which the build command builds. The script
+		// (--runscript) looks once the window runs, then closes it.
 		[Fact]
 		public void WindowStartShowsTheProjectInTheDevicesNavigatorWhoseDoubleClickOpensAnEditorFillingItsTab_TheToolboxFollowsTheTabInFront()
 		{
@@ -74,7 +75,7 @@ namespace Product.Tests
 			File.WriteAllText(stLook,
 				"import clr\nclr.AddReference('System.Windows.Forms')\nclr.AddReference('Product')\n" +
 				"from System.Windows.Forms import Timer, TreeView, TreeNodeMouseClickEventArgs, MouseButtons, TabControl\nfrom System.Reflection import BindingFlags\n" +
-				"from PELTELOR.ElreVia.Core.Components import ComponentManager\nfrom PELTELOR.ElreVia.Core import IEngine\n" +
+				"from PELTELOR.ElreVia.Core.Components import ComponentManager\nfrom PELTELOR.ElreVia.Core import IEngine\nfrom PELTELOR.ElreVia.Core.LanguageModel import ILanguageModelManager\n" +
 				"frame = ComponentManager.Singleton.GetSystemInstance[IEngine]().Frame\n" +
 				"timer = Timer()\n" +
 				"def nodes(c): return [m for n in c for m in [n] + nodes(n.Nodes)]\n" +
@@ -93,6 +94,11 @@ namespace Product.Tests
 				"        tabs.SelectedTab = editor.Control.Parent\n" +
 				"        tabs.SelectedTab = [t for t in tabs.TabPages if t.Text == 'HostToolBoxView'][0]\n" +
 				"        out.write(', '.join(t.Text for t in tabs.TabPages) + '\\n' + str(list(tabs.SelectedTab.Controls[0].Items) == list(editor.ImplementationEditor.ToolBoxItems)))\n" +
+				"        try:\n" +
+				"            system.commands['build'].execute()\n" +
+				"            out.write('\\n' + str(ComponentManager.Singleton.GetSystemInstance[ILanguageModelManager]().GetCompileContext(projects.primary.active_application.guid) is not None))\n" +
+				"        except Exception as e:\n" +
+				"            out.write('\\n' + str(e))\n" +
 				"    finally:\n" +
 				"        out.close()\n" +
 				"        frame.Form.Close()\n" +
@@ -106,7 +112,7 @@ namespace Product.Tests
 			Directory.Delete(stFolder, true);
 
 			Assert.True(make.exitCode == 0, make.error);
-			Assert.Equal(new[] { "HostNavigatorControl", "PLC, Plc Logic, Application, Library Manager, Flow, Pages", "Flow", "True", "Devices, Flow, HostToolBoxView, Pages", "True" }, result);
+			Assert.Equal(new[] { "HostNavigatorControl", "PLC, Plc Logic, Application, Library Manager, Flow, Pages", "Flow", "True", "Devices, Flow, HostToolBoxView, Pages", "True", "True" }, result);
 		}
 
 		// From the program's start with its window: a build while the frame shows a CFC program's editor checks the configuration
