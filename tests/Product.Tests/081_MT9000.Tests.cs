@@ -54,9 +54,11 @@ namespace Product.Tests
 
 		// The window start with a project (--file): the frame opens the devices navigator, which shows the project; a double-click on a CFC
 		// POU opens its editor, which fills its tab, captioned with the POU's name. With a page-oriented CFC opened after it and its tab brought
-		// back to the front, the toolbox lists its items. The script (--runscript) looks once the window runs, then closes it.
+		// back to the front, the toolbox lists its items. "Add Device" from the context menu of the controller, right-clicked, opens the device
+		// catalogue, whose "Add" puts the chosen controller below it with its PLC logic and application, as the add-device command does. The
+		// script (--runscript) looks once the window runs, then closes it.
 		[Fact]
-		public void WindowStartShowsTheProjectInTheDevicesNavigatorWhoseDoubleClickOpensAnEditorFillingItsTab_TheToolboxFollowsTheTabInFront()
+		public void WindowStartShowsTheProjectInTheDevicesNavigatorWhoseDoubleClickOpensAnEditorFillingItsTab_TheToolboxFollowsTheTabInFront_AddDeviceFromTheContextMenu()
 		{
 			string stFolder = Path.Combine(Path.GetTempPath(), "t081-navigator");
 			Directory.CreateDirectory(stFolder);
@@ -72,12 +74,14 @@ namespace Product.Tests
 				"p.active_application.create_pou('Pages', PouType.Program, ImplementationLanguages.page_oriented_cfc)\n" +
 				"p.save()\n");
 			File.WriteAllText(stLook,
-				"import clr\nclr.AddReference('System.Windows.Forms')\nclr.AddReference('Product')\n" +
-				"from System.Windows.Forms import Timer, TreeView, TreeNodeMouseClickEventArgs, MouseButtons, TabControl\nfrom System.Reflection import BindingFlags\n" +
+				"device_repository.import_device(r'" + stDevice + "', device_repository.sources[0])\n" +
+				"import clr\nclr.AddReference('System.Windows.Forms')\nclr.AddReference('System.Drawing')\nclr.AddReference('Product')\n" +
+				"from System.Windows.Forms import Timer, TreeView, TreeNodeMouseClickEventArgs, MouseButtons, TabControl, Application, ListBox, Button\nfrom System.Drawing import Point\nfrom System.Reflection import BindingFlags\n" +
 				"from PELTELOR.ElreVia.Core.Components import ComponentManager\nfrom PELTELOR.ElreVia.Core import IEngine\n" +
 				"frame = ComponentManager.Singleton.GetSystemInstance[IEngine]().Frame\n" +
 				"timer = Timer()\n" +
 				"def nodes(c): return [m for n in c for m in [n] + nodes(n.Nodes)]\n" +
+				"def click(tree, name, button, clicks): clr.GetClrType(TreeView).GetMethod('OnNodeMouse' + ('DoubleClick' if clicks == 2 else 'Click'), BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tree, (TreeNodeMouseClickEventArgs([n for n in nodes(tree.Nodes) if n.Text == name][0], button, clicks, 0, 0),))\n" +
 				"def tick(s, e):\n" +
 				"    timer.Stop()\n" +
 				"    out = open(r'" + stResult + "', 'w')\n" +
@@ -85,14 +89,21 @@ namespace Product.Tests
 				"        tree = frame.GetViews()[0].Control\n" +
 				"        out.write(frame.GetViews()[0].GetType().Name + '\\n' + ', '.join(n.Text for n in nodes(tree.Nodes)) + '\\n')\n" +
 				"        for name in ['Flow', 'Pages']:\n" +
-				"            node = [n for n in nodes(tree.Nodes) if n.Text == name][0]\n" +
-				"            clr.GetClrType(TreeView).GetMethod('OnNodeMouseDoubleClick', BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tree, (TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 2, 0, 0),))\n" +
+				"            click(tree, name, MouseButtons.Left, 2)\n" +
 				"        editor = frame.GetEditorViews()[0]\n" +
 				"        out.write(editor.Caption + '\\n' + str(editor.ImplementationEditor.GetEdControl().Size == editor.Control.Parent.ClientSize) + '\\n')\n" +
 				"        tabs = [c for c in frame.Form.Controls if isinstance(c, TabControl)][0]\n" +
 				"        tabs.SelectedTab = editor.Control.Parent\n" +
 				"        tabs.SelectedTab = [t for t in tabs.TabPages if t.Text == 'HostToolBoxView'][0]\n" +
-				"        out.write(', '.join(t.Text for t in tabs.TabPages) + '\\n' + str(list(tabs.SelectedTab.Controls[0].Items) == list(editor.ImplementationEditor.ToolBoxItems)))\n" +
+				"        out.write(', '.join(t.Text for t in tabs.TabPages) + '\\n' + str(list(tabs.SelectedTab.Controls[0].Items) == list(editor.ImplementationEditor.ToolBoxItems)) + '\\n')\n" +
+				"        click(tree, 'PLC', MouseButtons.Right, 1)\n" +
+				"        tree.ContextMenuStrip.Show(tree, Point.Empty)\n" +
+				"        [i for i in tree.ContextMenuStrip.Items if i.Text == 'Add Device'][0].PerformClick()\n" +
+				"        dialog = [f for f in Application.OpenForms if f.Text == 'Add Device'][0]\n" +
+				"        [c for c in dialog.Controls if isinstance(c, ListBox)][0].SelectedItem = [d for d in dialog.Devices if d.DeviceInfo.Name == 'T081'][0]\n" +
+				"        [c for c in dialog.Controls if isinstance(c, Button)][0].PerformClick()\n" +
+				"        dialog.Close()\n" +
+				"        out.write(', '.join(n.Text for n in nodes(tree.Nodes)))\n" +
 				"    finally:\n" +
 				"        out.close()\n" +
 				"        frame.Form.Close()\n" +
@@ -106,7 +117,8 @@ namespace Product.Tests
 			Directory.Delete(stFolder, true);
 
 			Assert.True(make.exitCode == 0, make.error);
-			Assert.Equal(new[] { "HostNavigatorControl", "PLC, Plc Logic, Application, Library Manager, Flow, Pages", "Flow", "True", "Devices, Flow, HostToolBoxView, Pages", "True" }, result);
+			Assert.Equal(new[] { "HostNavigatorControl", "PLC, Plc Logic, Application, Library Manager, Flow, Pages", "Flow", "True", "Devices, Flow, HostToolBoxView, Pages", "True",
+				"PLC, Plc Logic, Application, Library Manager, Flow, Pages, T081, Plc Logic, Application, Library Manager" }, result);
 		}
 	}
 }

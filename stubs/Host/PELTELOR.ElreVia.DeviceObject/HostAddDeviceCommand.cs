@@ -1,10 +1,13 @@
 // Stands in for the host framework's "add device" command: its batch arguments are the project handle, the parent object's guid, the
 // index in the parent, the device type, id and version, the module id (when given) and the name; the device is made from the installed
 // description and added to the project under the parent (a PLC with its PLC logic and application); the device manager tells that it was plugged, and the project structure that
-// the transaction is completed.
+// the transaction is completed. Run without arguments, as the devices view's context menu runs it, it opens the device catalogue dialog
+// for the selected object, which adds the chosen device the same way.
 using System;
 using System.Drawing;
 using System.Globalization;
+using System.Linq;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Commands;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
@@ -32,30 +35,42 @@ namespace PELTELOR.ElreVia.DeviceObject
 
 		public void ExecuteBatch(params string[] arguments)
 		{
+			if (arguments.Length == 0)
+			{
+				ISVNode node = ComponentManager.Singleton.GetSystemInstance<IEngine>()?.Projects.PrimaryProject?.SelectedSVNodes?.FirstOrDefault();
+				new HostCreateDeviceDialog(node?.GetObjectToRead(), null).Show();
+				return;
+			}
 			if (arguments.Length < 7)
 				throw new BatchTooFewArgumentsException(BatchCommand, arguments.Length, 7);
 			if (arguments.Length > 8)
 				throw new BatchTooManyArgumentsException(BatchCommand, arguments.Length, 8);
-			int nProjectHandle = int.Parse(arguments[0], CultureInfo.InvariantCulture);
-			Guid parentGuid = new Guid(arguments[1]);
-			int nIndex = int.Parse(arguments[2], CultureInfo.InvariantCulture);
 			string[] deviceArguments = new string[arguments.Length - 4];
 			Array.Copy(arguments, 3, deviceArguments, 0, deviceArguments.Length);
+			AddDevice(int.Parse(arguments[0], CultureInfo.InvariantCulture), new Guid(arguments[1]), int.Parse(arguments[2], CultureInfo.InvariantCulture), deviceArguments, arguments[arguments.Length - 1]);
+		}
+
+		/// <summary>
+		/// Makes the device from its type, id and version (and module id) and adds it under the parent with the name; the object's guid.
+		/// </summary>
+		public static Guid AddDevice(int nProjectHandle, Guid parentGuid, int nIndex, string[] deviceArguments, string stName)
+		{
 			HostDeviceObjectFactory factory = new HostDeviceObjectFactory();
 			HostDeviceObject device = (HostDeviceObject)factory.Create(deviceArguments);
 			if (device.Description == null)
-				throw new InvalidOperationException("No device description is installed for device " + arguments[4] + " version " + arguments[5]);
+				throw new InvalidOperationException("No device description is installed for device " + deviceArguments[1] + " version " + deviceArguments[2]);
 			IObjectManager objectManager = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
-			Guid objectGuid = objectManager.AddObject(nProjectHandle, parentGuid, Guid.NewGuid(), device, arguments[arguments.Length - 1], nIndex);
+			Guid objectGuid = objectManager.AddObject(nProjectHandle, parentGuid, Guid.NewGuid(), device, stName, nIndex);
 			factory.ObjectCreated(nProjectHandle, objectGuid);
 			// A device is plugged below another object; one added at the top of the project is plugged nowhere.
 			if (parentGuid != Guid.Empty)
 				(ComponentManager.Singleton.GetSystemInstance<IDeviceManager>() as HostDeviceManager)?.RaiseDevicePlugged(new DeviceEventArgs(nProjectHandle, objectGuid, device.DeviceIdentification));
 			HostObjectManager hostObjectManager = objectManager as HostObjectManager;
 			hostObjectManager?.RaiseTransactionCompleted(nProjectHandle, new HostPSChange(hostObjectManager.GetProjectStructure(nProjectHandle).FindNode(objectGuid), PSChangeAction.Added));
+			return objectGuid;
 		}
 
-		public bool IsVisible(bool bContextMenu) => false;
+		public virtual bool IsVisible(bool bContextMenu) => bContextMenu;
 
 		public void AddedToUI()
 		{

@@ -1,6 +1,6 @@
 // Stands in for the host framework's device catalogue dialog: it lists the installed devices that the filter and the registered
 // catalogue filters (which see the target object, the device a dialog for updating is opened on) let through, and "Add"
-// makes the selected one and adds it to the project under the target object.
+// adds the selected one to the project under the target object as the add-device command does.
 using System;
 using System.Linq;
 using System.Windows.Forms;
@@ -59,12 +59,9 @@ namespace PELTELOR.ElreVia.DeviceObject
 				return;
 			Core.Device.IDeviceIdentification id = device.DeviceIdentification;
 			string stModuleId = (id as Core.Device.IModuleIdentification)?.ModuleId;
-			IDeviceObject deviceObject = (IDeviceObject)new HostDeviceObjectFactory().Create(stModuleId == null
+			CreatedDevice = HostAddDeviceCommand.AddDevice(_target.ProjectHandle, _target.ObjectGuid, -1, stModuleId == null
 				? new[] { id.Type.ToString(), id.Id, id.Version }
-				: new[] { id.Type.ToString(), id.Id, id.Version, stModuleId });
-			IObjectManager objectManager = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
-			CreatedDevice = Guid.NewGuid();
-			objectManager.AddObject(_target.ProjectHandle, _target.ObjectGuid, CreatedDevice, deviceObject, device.DeviceInfo.Name, -1);
+				: new[] { id.Type.ToString(), id.Id, id.Version, stModuleId }, device.DeviceInfo.Name);
 			DeviceCreated?.Invoke(this, EventArgs.Empty);
 		}
 	}

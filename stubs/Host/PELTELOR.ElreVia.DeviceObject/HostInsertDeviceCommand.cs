@@ -1,5 +1,5 @@
 // Stands in for the host framework's "insert device" command: the same batch arguments as the "add device" command, the device being
-// inserted below a device at the index given (-1 adds it at the end).
+// inserted below a device at the index given (-1 adds it at the end). The devices view's context menu offers only "Add Device".
 using System;
 using PELTELOR.ElreVia.Core.Components;
 
@@ -11,5 +11,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 		public override string Name => "Insert Device";
 
 		public override string[] BatchCommand => new[] { "device", "insert" };
+
+		public override bool IsVisible(bool bContextMenu) => false;
 	}
 }
