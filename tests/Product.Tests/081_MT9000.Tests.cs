@@ -56,7 +56,7 @@ namespace Product.Tests
 		// POU opens its editor, which fills its tab, captioned with the POU's name. With a page-oriented CFC opened after it and its tab brought
 		// back to the front, the toolbox lists its items. "Add Device" from the context menu of the controller, right-clicked, opens the device
 		// catalogue, whose "Add" puts the chosen controller below it with its PLC logic and application, as the add-device command does. The
-		// script (--runscript) looks once the window runs, then closes it.
+		// script (--runscript) looks once the window runs, writes a fault rather than raising it (the program restarts itself on one), then closes it.
 		[Fact]
 		public void WindowStartShowsTheProjectInTheDevicesNavigatorWhoseDoubleClickOpensAnEditorFillingItsTab_TheToolboxFollowsTheTabInFront_AddDeviceFromTheContextMenu()
 		{
@@ -104,6 +104,8 @@ namespace Product.Tests
 				"        [c for c in dialog.Controls if isinstance(c, Button)][0].PerformClick()\n" +
 				"        dialog.Close()\n" +
 				"        out.write(', '.join(n.Text for n in nodes(tree.Nodes)))\n" +
+				"    except Exception as ex:\n" +
+				"        out.write(str(ex))\n" +
 				"    finally:\n" +
 				"        out.close()\n" +
 				"        frame.Form.Close()\n" +
