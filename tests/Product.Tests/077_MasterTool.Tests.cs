@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Evsatro.Utilities;
 using Key;
 using MasterTool;
@@ -81,6 +82,9 @@ namespace Product.Tests
 					Assert.True(false, "MT9000 " + args + " did not end within two minutes");
 				}
 				process.WaitForExit();
+				// A program that restarted itself (as it does after an unhandled fault) leaves its output open to the new process.
+				if (!Task.WaitAll(new Task[] { error, output }, 120000))
+					Assert.True(false, "MT9000 " + args + " ended, but its output stayed open within two minutes (a restarted program)");
 				return (process.ExitCode, output.Result, error.Result);
 			}
 		}
