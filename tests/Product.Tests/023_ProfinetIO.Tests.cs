@@ -389,14 +389,20 @@ namespace Product.Tests
 		}
 
 		// From the program's start: the modules of a device imported from a GSDML file, one added below the device's explicit "Modules"
-		// connector and one below the device, get the slots of their positions after the connector (the access point's own slot 0 is none).
+		// connector and one below the device, get the slots of their positions after the connector (the access point's own slot 0 is none);
+		// the submodules below the explicit "Submodules" connectors of the access point and of a module get the subslots of their positions
+		// among the submodules (physical subslots 1.., raised by one as the import writes them), whatever connectors and modules precede them.
 		[Fact]
 		public void ConfigController_FromTheProgramsStart_GivesGsdmlModulesTheSlotsOfTheirPositions()
 		{
 			string result = Path.Combine(_dir, "slots.txt"), script = Path.Combine(_dir, "slots.py");
 			File.WriteAllText(Path.Combine(_dir, "plc.devdesc.xml"), Plc);
 			File.WriteAllText(Path.Combine(_dir, "master.devdesc.xml"), Master);
-			File.WriteAllText(Path.Combine(_dir, "GSDML-V2.35-Maker-IO-20240101.xml"), Gsdml("M1").Replace("'0..1'", "'0..2'").Replace("AllowedInSlots='1'", "AllowedInSlots='1..2'"));
+			File.WriteAllText(Path.Combine(_dir, "GSDML-V2.35-Maker-IO-20240101.xml"), Gsdml("M1").Replace("'0..1'", "'0..2'").Replace("AllowedInSlots='1'", "AllowedInSlots='1..2'").Replace("PhysicalSubslots='1'", "PhysicalSubslots='1..3'")
+				.Replace("ModuleIdentNumber='0x00000010'", "ModuleIdentNumber='0x00000010' PhysicalSubslots='1..2'")
+				.Replace("<VirtualSubmoduleList>", "<UseableSubmodules><SubmoduleItemRef SubmoduleItemTarget='SM1' AllowedInSubslots='1..2'/></UseableSubmodules><VirtualSubmoduleList>")
+				.Replace("</UseableModules>", "</UseableModules><UseableSubmodules><SubmoduleItemRef SubmoduleItemTarget='SM1' AllowedInSubslots='1..3'/></UseableSubmodules>")
+				.Replace("</ModuleList>", "</ModuleList><SubmoduleList><SubmoduleItem ID='SM1' SubmoduleIdentNumber='0x0002'><IOData><Input><DataItem DataType='Unsigned8' TextId='T_IN'/></Input></IOData><ModuleInfo><Name TextId='T_M1'/></ModuleInfo></SubmoduleItem></SubmoduleList>"));
 			File.WriteAllText(script,
 				"for f in ('plc.devdesc.xml', 'master.devdesc.xml'): device_repository.import_device(r'" + _dir + "/' + f, device_repository.sources[0])\n" +
 				"dap = device_repository.import_device(r'" + _dir + "/GSDML-V2.35-Maker-IO-20240101.xml', device_repository.sources[0])\n" +
@@ -405,11 +411,13 @@ namespace Product.Tests
 				"p.find('PLC')[0].add('PN_Master', DeviceID(80, 'PN Master', '1.0'), None)\n" +
 				"p.find('PN_Master', True)[0].add('IO', DeviceID(dap.type, dap.id, dap.version), None)\n" +
 				"p.find('Modules', True)[0].add('DI8a', DeviceID(dap.type, dap.id, dap.version), 'M1')\n" +
+				"for s in ('S1', 'S2'): p.find('IO', True)[0].find('Submodules')[0].add(s, DeviceID(dap.type, dap.id, dap.version), 'SM1')\n" +
+				"p.find('DI8a', True)[0].find('Submodules')[0].add('S3', DeviceID(dap.type, dap.id, dap.version), 'SM1')\n" +
 				"p.find('IO', True)[0].add('DI8b', DeviceID(dap.type, dap.id, dap.version), 'M1')\n" +
-				"with open(r'" + result + "', 'w') as f: f.write(' '.join(str(p.find(m, True)[0].connectors[0].host_parameters.by_id(1879052291).value) for m in ('DI8a', 'DI8b')))\n");
+				"with open(r'" + result + "', 'w') as f: f.write(' '.join(str(p.find(m, True)[0].connectors[0].host_parameters.by_id(1879052291 + (m[0] == 'S')).value) for m in ('DI8a', 'DI8b', 'S1', 'S2', 'S3')))\n");
 			var run = MT9000Process.Run("--noui --runscript \"" + script + "\"");
 			Assert.True(File.Exists(result), run.output + run.error);
-			Assert.Equal("1 2", File.ReadAllText(result));
+			Assert.Equal("1 2 2 3 2", File.ReadAllText(result));
 		}
 
 		// From the program's start: a device imported from a GSDML file, with module M1 added below it; the TCI command finds the device tool

@@ -185,14 +185,16 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
         }
 
         /// <summary>
-        /// The position of the child among the devices below the parent. An explicit connector of the
-        /// parent stands among them as one (CheckSlot takes it off again), and the devices plugged
-        /// into it follow it.
+        /// The position of the child among the devices of its kind (submodules, or the others) below
+        /// the parent. An explicit connector of the parent stands among the others as one (CheckSlot
+        /// takes it off again), a submodule connector as none (CheckSubslot takes nothing off), and
+        /// the devices plugged into it follow it.
         /// </summary>
         internal int GetDeviceIndex(IDeviceManagerInfo parentInfo, Guid childGuid)
         {
             IMetaObjectStub stub = APEnvironment.ObjectMgr.GetMetaObjectStub(parentInfo.ProjectHandle, parentInfo.ObjectGuid);
             List<Guid> subGuids = new List<Guid>(stub.SubObjectGuids);
+            bool submodule = GetSubmoduleChildConnector(APEnvironment.DeviceMgr.CreateInfo(parentInfo.ProjectHandle, childGuid)) != null;
             int index = 0;
             for (int i = 0; i < subGuids.Count; i++)
             {
@@ -205,7 +207,10 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                 {
                     subGuids.InsertRange(i + 1, subStub.SubObjectGuids);
                 }
-                if (typeof(IDeviceObject).IsAssignableFrom(subStub.ObjectType) || typeof(IExplicitConnector).IsAssignableFrom(subStub.ObjectType))
+                if (typeof(IDeviceObject).IsAssignableFrom(subStub.ObjectType)
+                    ? (GetSubmoduleChildConnector(APEnvironment.DeviceMgr.CreateInfo(parentInfo.ProjectHandle, subGuids[i])) != null) == submodule
+                    : typeof(IExplicitConnector).IsAssignableFrom(subStub.ObjectType) && !submodule
+                        && ((IConnector)APEnvironment.ObjectMgr.GetObjectToRead(parentInfo.ProjectHandle, subGuids[i]).Object).ModuleType != (int)ConnectorClass.PROFINETSubmodule)
                 {
                     index++;
                 }
