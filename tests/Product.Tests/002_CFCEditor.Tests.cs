@@ -121,11 +121,7 @@ namespace Product.Tests
 		[Fact]
 		public void EditorService_DropsCollapsedMonitoringOfObjectsGoneFromTheClosingProject()
 		{
-			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
-			IProject old = projects.PrimaryProject;
-			IProject project = projects.CreateProject(Path.GetTempPath(), "Cfc" + Guid.NewGuid().ToString("N"));
-			projects.PrimaryProject = project;
-			try
+			WithProject(project =>
 			{
 				ComponentManager.Singleton.TryGetSystemInstance(ComponentManager.Singleton.GetTypeFromGuid(new Guid("{69C0FFF0-F1BD-49CF-9BA9-22556A9AE870}")));
 				IOptionKey options = CFCOptions(OptionRoot.HKUserProject);
@@ -134,12 +130,7 @@ namespace Product.Tests
 				((HostObjectManager)ComponentManager.Singleton.GetSystemInstance<IObjectManager>()).RaiseProjectClosing(project.Handle);
 
 				Assert.Empty((IList<string>)options["CollapsedMonitoringItems"]);
-			}
-			finally
-			{
-				projects.PrimaryProject = old;
-				projects.Remove(project);
-			}
+			});
 		}
 	
 		// A connection mark routed across editors is kept as a global constant of the hidden GVL,
@@ -174,42 +165,37 @@ namespace Product.Tests
 			cfc.Focus();
 		}
 
-		// A new project holds a program whose body the host's POU factory makes in CFC; the host
-		// opens its editor (the one factory that takes a free CFC body), where "cfc insert emptybox"
-		// puts three boxes into the program's body.
-		private static void WithThreeBoxes(Action<CFCEditor, ICFCImplementationObject, ICFCElement[]> job, Action<IProject, Guid> then = null)
+		// Wires the output to the input by "connect selected pins".
+		private static void Connect(CFCEditor cfc, ICFCItem output, ICFCItem input)
+		{
+			Select(cfc, output, input);
+			Run(cfc, "cfc", "connectselectedpins");
+		}
+
+		// Wires the boxes into a loop: 0 and 1 feed each other, 0 feeds 2.
+		private static void ConnectLoop(CFCEditor cfc, ICFCElement[] boxes)
+		{
+			foreach (int[] wire in new[] { new[] { 0, 1 }, new[] { 1, 0 }, new[] { 0, 2 } })
+				Connect(cfc, boxes[wire[0]].Outputs[0], boxes[wire[1]].Inputs[0]);
+		}
+
+		// The languages of the host's POU factory: free CFC, and CFC drawn on pages.
+		private const string CFCLanguage = "{a4e3bc72-255d-4cf1-93a5-3d12da67b2e1}";
+		private const string PagedCFCLanguage = "{13c55f2e-a820-4b3a-8a86-f42bd395d87f}";
+
+		// A new project is the primary project while the job runs; the host's primary project and
+		// frame are given back, and the project removed, after it.
+		private static void WithProject(Action<IProject> job)
 		{
 			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
-			IObjectManager objects = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			var engine = (HostEngine)ComponentManager.Singleton.GetSystemInstance<IEngine>();
 			IProject old = projects.PrimaryProject;
+			IFrame oldFrame = engine.Frame;
 			IProject project = projects.CreateProject(Path.GetTempPath(), "Cfc" + Guid.NewGuid().ToString("N"));
 			projects.PrimaryProject = project;
-			var engine = (HostEngine)ComponentManager.Singleton.GetSystemInstance<IEngine>();
-			IFrame oldFrame = engine.Frame;
 			try
 			{
-				var factory = ComponentManager.Singleton.CreateInstance<IObjectFactory>(new Guid("{39c4ed2b-903c-464c-9041-7df4ecee9609}"));
-				IObject pou = factory.Create("", "{a4e3bc72-255d-4cf1-93a5-3d12da67b2e1}", "", "PROGRAM CFC_PRG\nVAR\nEND_VAR", "PROGRAM");
-				Guid guid = objects.AddObject(project.Handle, Guid.Empty, Guid.NewGuid(), pou, "CFC_PRG", -1);
-				if (engine.Frame == null)
-					engine.Frame = new HostFrame();
-				IEditorView view = engine.Frame.OpenEditorView(objects.GetMetaObjectStub(project.Handle, guid), Guid.Empty, null);
-				var cfc = Assert.IsType<CFCEditor>(((HostImplementationEditorFrame)view).ImplementationEditor);
-				using (Form form = new Form())
-				{
-					form.Controls.Add(view.Control);
-					form.Show();
-					form.Activate();
-					Application.DoEvents();
-					for (int i = 0; i < 3; i++)
-						Run(cfc, "cfc", "insert", "emptybox");
-					var body = (ICFCImplementationObject)((HostPOUObject)objects.GetObjectToRead(project.Handle, guid).Object).Implementation;
-					ICFCElement[] boxes = body.Items.OfType<ICFCElement>().ToArray();
-					Assert.Equal(3, boxes.Length);
-					job(cfc, body, boxes);
-				}
-				engine.Frame.CloseView(view);
-				then?.Invoke(project, guid);
+				job(project);
 			}
 			finally
 			{
@@ -219,36 +205,100 @@ namespace Product.Tests
 			}
 		}
 
+		// Adds below the parent a POU that the host's POU factory makes in the language, of the kind
+		// and name that its declaration begins with.
+		private static Guid AddPOU(int nProjectHandle, Guid parent, string stLanguage, string stDeclaration)
+		{
+			var factory = ComponentManager.Singleton.CreateInstance<IObjectFactory>(new Guid("{39c4ed2b-903c-464c-9041-7df4ecee9609}"));
+			string[] words = stDeclaration.Split();
+			return ComponentManager.Singleton.GetSystemInstance<IObjectManager>().AddObject(nProjectHandle, parent, Guid.NewGuid(), factory.Create("", stLanguage, "", stDeclaration, words[0]), words[1], -1);
+		}
+
+		// Adds a controller with an application to the project; returns the application.
+		private static Guid AddApplication(int nProjectHandle)
+		{
+			IObjectManager objects = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			IDeviceIdentification ident = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository>().CreateDeviceIdentification(4096, "PLC-002", "1.0.0.0");
+			return objects.AddObject(nProjectHandle, objects.AddObject(nProjectHandle, Guid.Empty, Guid.NewGuid(), new HostDeviceObject(ident), "PLC", -1), Guid.NewGuid(), new HostApplicationObject(), "App", -1);
+		}
+
+		// The CFC body of the POU, as the object manager reads it.
+		private static ICFCImplementationObject Body(int nProjectHandle, Guid guid)
+		{
+			return (ICFCImplementationObject)((HostPOUObject)ComponentManager.Singleton.GetSystemInstance<IObjectManager>().GetObjectToRead(nProjectHandle, guid).Object).Implementation;
+		}
+
+		// The host's frame opens the editor of the POU, shown in a form while the job runs and closed
+		// after it.
+		private static void InEditor(int nProjectHandle, Guid guid, Action<CFCEditor, Form> job)
+		{
+			var engine = (HostEngine)ComponentManager.Singleton.GetSystemInstance<IEngine>();
+			engine.Frame = new HostFrame();
+			IEditorView view = engine.Frame.OpenEditorView(ComponentManager.Singleton.GetSystemInstance<IObjectManager>().GetMetaObjectStub(nProjectHandle, guid), Guid.Empty, null);
+			var cfc = Assert.IsType<CFCEditor>(((HostImplementationEditorFrame)view).ImplementationEditor);
+			using (Form form = new Form())
+			{
+				form.Controls.Add(view.Control);
+				form.Show();
+				form.Activate();
+				Application.DoEvents();
+				job(cfc, form);
+			}
+			engine.Frame.CloseView(view);
+		}
+
+		// The project is saved and opened a second time while the job runs; the second one is
+		// removed, and the file deleted, after it.
+		private static void Reopened(IProject project, Action<IProject> job)
+		{
+			project.Save();
+			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+			IProject reopened = projects.OpenProject(((HostProject)project).Path);
+			try
+			{
+				job(reopened);
+			}
+			finally
+			{
+				projects.Remove(reopened);
+				File.Delete(((HostProject)project).Path);
+			}
+		}
+
+		// A new project holds a program whose body the host's POU factory makes in CFC; the host
+		// opens its editor (the one factory that takes a free CFC body), where "cfc insert emptybox"
+		// puts three boxes into the program's body.
+		private static void WithThreeBoxes(Action<CFCEditor, ICFCImplementationObject, ICFCElement[]> job, Action<IProject, Guid> then = null)
+		{
+			WithProject(project =>
+			{
+				Guid guid = AddPOU(project.Handle, Guid.Empty, CFCLanguage, "PROGRAM CFC_PRG\nVAR\nEND_VAR");
+				InEditor(project.Handle, guid, (cfc, form) =>
+				{
+					for (int i = 0; i < 3; i++)
+						Run(cfc, "cfc", "insert", "emptybox");
+					ICFCImplementationObject body = Body(project.Handle, guid);
+					ICFCElement[] boxes = body.Items.OfType<ICFCElement>().ToArray();
+					Assert.Equal(3, boxes.Length);
+					job(cfc, body, boxes);
+				});
+				then?.Invoke(project, guid);
+			});
+		}
+
 		// A program created in the page-oriented CFC language is opened by the host in the
 		// page-oriented editor, whose body is drawn on pages.
 		[Fact]
 		public void PageOrientedBody_OpensInThePageOrientedEditor()
 		{
-			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
-			IObjectManager objects = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
-			IProject project = projects.CreateProject(Path.GetTempPath(), "Cfc" + Guid.NewGuid().ToString("N"));
-			var engine = (HostEngine)ComponentManager.Singleton.GetSystemInstance<IEngine>();
-			IFrame oldFrame = engine.Frame;
-			try
+			WithProject(project =>
 			{
-				var factory = ComponentManager.Singleton.CreateInstance<IObjectFactory>(new Guid("{39c4ed2b-903c-464c-9041-7df4ecee9609}"));
-				IObject pou = factory.Create("", "{13c55f2e-a820-4b3a-8a86-f42bd395d87f}", "", "PROGRAM CFC_PAGES\nVAR\nEND_VAR", "PROGRAM");
-				IMetaObjectStub stub = objects.GetMetaObjectStub(project.Handle, objects.AddObject(project.Handle, Guid.Empty, Guid.NewGuid(), pou, "CFC_PAGES", -1));
+				IMetaObjectStub stub = ComponentManager.Singleton.GetSystemInstance<IObjectManager>().GetMetaObjectStub(project.Handle, AddPOU(project.Handle, Guid.Empty, PagedCFCLanguage, "PROGRAM CFC_PAGES\nVAR\nEND_VAR"));
 
 				Assert.True(Factory("{71A7DCFE-D44F-44AF-82AB-495CFA7E3845}").AcceptsObjectType(stub.ObjectType, stub.EmbeddedObjectTypes));
 				Assert.False(Factory("{0439A81C-EDBD-4420-993B-1D9B73027C74}").AcceptsObjectType(stub.ObjectType, stub.EmbeddedObjectTypes));
-				if (engine.Frame == null)
-					engine.Frame = new HostFrame();
-				IEditorView view = engine.Frame.OpenEditorView(stub, Guid.Empty, null);
-				Assert.IsType<CFCEditor>(((HostImplementationEditorFrame)view).ImplementationEditor);
-				Assert.IsAssignableFrom<ICFCSupportsPages>(((HostPOUObject)objects.GetObjectToRead(project.Handle, stub.ObjectGuid).Object).Implementation);
-				engine.Frame.CloseView(view);
-			}
-			finally
-			{
-				engine.Frame = oldFrame;
-				projects.Remove(project);
-			}
+				InEditor(project.Handle, stub.ObjectGuid, (cfc, form) => Assert.IsAssignableFrom<ICFCSupportsPages>(Body(project.Handle, stub.ObjectGuid)));
+			});
 		}
 
 		// Each insert command puts its kind of element after the boxes; all but the input run, and
@@ -323,27 +373,16 @@ namespace Product.Tests
 				Select(cfc, boxes[1].Inputs[0]);
 				Run(cfc, "cfc", "selectconnectedpins");
 				Assert.Equal(new[] { boxes[0].Outputs[0].Id }, cfc.GetSelection().Select(range => range.Position));
-			}, (project, guid) =>
+			}, (project, guid) => Reopened(project, reopened =>
 			{
 				// The body is saved with the project and read back with its wires between the same pins.
-				project.Save();
-				var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
-				IProject reopened = projects.OpenProject(((HostProject)project).Path);
-				try
-				{
-					var body = (ICFCImplementationObject)((HostPOUObject)ComponentManager.Singleton.GetSystemInstance<IObjectManager>().GetObjectToRead(reopened.Handle, guid).Object).Implementation;
-					ICFCElement[] boxes = body.Items.OfType<ICFCElement>().ToArray();
-					ICFCConnection[] wires = body.Items.OfType<ICFCConnection>().ToArray();
-					Assert.Equal(2, wires.Length);
-					Assert.Same(boxes[0].Outputs[0], wires[0].SourcePin);
-					Assert.Same(boxes[2].Inputs[0], wires[1].DestinationPin);
-				}
-				finally
-				{
-					projects.Remove(reopened);
-					File.Delete(((HostProject)project).Path);
-				}
-			});
+				ICFCImplementationObject body = Body(reopened.Handle, guid);
+				ICFCElement[] boxes = body.Items.OfType<ICFCElement>().ToArray();
+				ICFCConnection[] wires = body.Items.OfType<ICFCConnection>().ToArray();
+				Assert.Equal(2, wires.Length);
+				Assert.Same(boxes[0].Outputs[0], wires[0].SourcePin);
+				Assert.Same(boxes[2].Inputs[0], wires[1].DestinationPin);
+			}));
 		}
 
 		// "Route all connections" gives each wire a path of its own in the body's routing table.
@@ -353,10 +392,7 @@ namespace Product.Tests
 			WithThreeBoxes((cfc, body, boxes) =>
 			{
 				for (int i = 0; i < 2; i++)
-				{
-					Select(cfc, boxes[i].Outputs[0], boxes[i + 1].Inputs[0]);
-					Run(cfc, "cfc", "connectselectedpins");
-				}
+					Connect(cfc, boxes[i].Outputs[0], boxes[i + 1].Inputs[0]);
 				Run(cfc, "cfc", "routeallconnections");
 
 				var paths = (ICFCConnectionPathTable3)((ICFCRoutingImplementationObject)body).RoutingPaths;
@@ -376,8 +412,7 @@ namespace Product.Tests
 		{
 			WithThreeBoxes((cfc, body, boxes) =>
 			{
-				Select(cfc, boxes[0].Outputs[0], boxes[1].Inputs[0]);
-				Run(cfc, "cfc", "connectselectedpins");
+				Connect(cfc, boxes[0].Outputs[0], boxes[1].Inputs[0]);
 				var editor = (IEditorView)cfc.Parent;
 
 				editor.ExecuteStandardCommand(new Guid("{9ECCAF22-3293-4165-943E-88C2C40B4A58}"));
@@ -416,10 +451,7 @@ namespace Product.Tests
 			WithThreeBoxes((cfc, body, boxes) =>
 			{
 				for (int i = 2; i > 0; i--)
-				{
-					Select(cfc, boxes[i].Outputs[0], boxes[i - 1].Inputs[0]);
-					Run(cfc, "cfc", "connectselectedpins");
-				}
+					Connect(cfc, boxes[i].Outputs[0], boxes[i - 1].Inputs[0]);
 				Run(cfc, "cfc", "order", "dataflow");
 				Assert.Equal(new[] { 2, 1, 0 }, boxes.Select(body.GetExecutionOrder));
 			});
@@ -435,10 +467,7 @@ namespace Product.Tests
 				boxes[1].Bounds = new System.Drawing.Rectangle(10, 200, 40, 40);
 				boxes[2].Bounds = new System.Drawing.Rectangle(150, 100, 40, 40);
 				for (int i = 0; i < 2; i++)
-				{
-					Select(cfc, boxes[2].Outputs[0], boxes[i].Inputs[0]);
-					Run(cfc, "cfc", "connectselectedpins");
-				}
+					Connect(cfc, boxes[2].Outputs[0], boxes[i].Inputs[0]);
 				Run(cfc, "cfc", "order", "dataflow");
 				Assert.Equal(new[] { 2, 1, 0 }, boxes.Select(body.GetExecutionOrder));
 			});
@@ -451,11 +480,7 @@ namespace Product.Tests
 		{
 			WithThreeBoxes((cfc, body, boxes) =>
 			{
-				foreach (int[] wire in new[] { new[] { 0, 1 }, new[] { 1, 0 }, new[] { 0, 2 } })
-				{
-					Select(cfc, boxes[wire[0]].Outputs[0], boxes[wire[1]].Inputs[0]);
-					Run(cfc, "cfc", "connectselectedpins");
-				}
+				ConnectLoop(cfc, boxes);
 				var service = ComponentManager.Singleton.CreateInstance<ICFCOrderByDataFlowService>(new Guid("{C4A7E1F8-2B63-4D95-8E0A-7F3B9D2C6A14}"));
 				service.Initialize(body, null);
 				IEnumerable<long> loop;
@@ -478,11 +503,7 @@ namespace Product.Tests
 		{
 			WithThreeBoxes((cfc, body, boxes) =>
 			{
-				foreach (int[] wire in new[] { new[] { 0, 1 }, new[] { 1, 0 }, new[] { 0, 2 } })
-				{
-					Select(cfc, boxes[wire[0]].Outputs[0], boxes[wire[1]].Inputs[0]);
-					Run(cfc, "cfc", "connectselectedpins");
-				}
+				ConnectLoop(cfc, boxes);
 				Select(cfc, boxes[1]);
 				Run(cfc, "cfc", "set_start_feedback");
 				Run(cfc, "cfc", "order", "dataflow");
@@ -496,36 +517,24 @@ namespace Product.Tests
 		[Fact]
 		public void ProjectCompare_ShowsAndAcceptsADeletedBox()
 		{
-			WithThreeBoxes((cfc, body, boxes) => { }, (project, guid) =>
+			WithThreeBoxes((cfc, body, boxes) => { }, (project, guid) => Reopened(project, older =>
 			{
-				project.Save();
-				var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
 				IObjectManager objects = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
-				IProject older = projects.OpenProject(((HostProject)project).Path);
-				try
-				{
-					IMetaObject mo = objects.GetObjectToModify(older.Handle, guid);
-					var olderBody = (ICFCImplementationObject)((HostPOUObject)mo.Object).Implementation;
-					olderBody.Items.Remove(olderBody.Items.OfType<ICFCElement>().Last());
-					objects.SetObject(mo, true, null);
+				IMetaObject mo = objects.GetObjectToModify(older.Handle, guid);
+				var olderBody = (ICFCImplementationObject)((HostPOUObject)mo.Object).Implementation;
+				olderBody.Items.Remove(olderBody.Items.OfType<ICFCElement>().Last());
+				objects.SetObject(mo, true, null);
 
-					var diffs = (HostProjectDiffService)ComponentManager.Singleton.GetSystemInstance<IProjectDiffService>();
-					var pouViewer = Assert.IsType<HostPOUEmbeddedDiffViewer>(diffs.CreateEmbeddedDiffViewer(project.Handle, guid, older.Handle, guid, diffs.CreateDiffOptions()));
-					var viewer = Assert.IsType<CFCEmbeddedDiffViewer>(pouViewer.ImplementationViewer);
-					viewer.UpdateContents(false);
-					Assert.Equal(new[] { 0, 1, 0 }, new[] { viewer.AdditionsCount, viewer.DeletionsCount, viewer.ChangesCount });
+				var diffs = (HostProjectDiffService)ComponentManager.Singleton.GetSystemInstance<IProjectDiffService>();
+				var pouViewer = Assert.IsType<HostPOUEmbeddedDiffViewer>(diffs.CreateEmbeddedDiffViewer(project.Handle, guid, older.Handle, guid, diffs.CreateDiffOptions()));
+				var viewer = Assert.IsType<CFCEmbeddedDiffViewer>(pouViewer.ImplementationViewer);
+				viewer.UpdateContents(false);
+				Assert.Equal(new[] { 0, 1, 0 }, new[] { viewer.AdditionsCount, viewer.DeletionsCount, viewer.ChangesCount });
 
-					viewer.SetAllAcceptStates(AcceptState.Accepted);
-					viewer.Finish(true);
-					var body = (ICFCImplementationObject)((HostPOUObject)objects.GetObjectToRead(project.Handle, guid).Object).Implementation;
-					Assert.Equal(olderBody.Items.OfType<ICFCElement>().Select(box => box.Id), body.Items.OfType<ICFCElement>().Select(box => box.Id));
-				}
-				finally
-				{
-					projects.Remove(older);
-					File.Delete(((HostProject)project).Path);
-				}
-			});
+				viewer.SetAllAcceptStates(AcceptState.Accepted);
+				viewer.Finish(true);
+				Assert.Equal(olderBody.Items.OfType<ICFCElement>().Select(box => box.Id), Body(project.Handle, guid).Items.OfType<ICFCElement>().Select(box => box.Id));
+			}));
 		}
 
 		// The host prints the editor through its IPrintableEx: divided into pages or as a poster,
@@ -570,31 +579,15 @@ namespace Product.Tests
 		[Fact]
 		public void PageOrientedBody_PageSizeAndWorkingSheet()
 		{
-			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
-			IObjectManager objects = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
-			IProject old = projects.PrimaryProject;
-			IProject project = projects.CreateProject(Path.GetTempPath(), "Cfc" + Guid.NewGuid().ToString("N"));
-			projects.PrimaryProject = project;
-			var engine = (HostEngine)ComponentManager.Singleton.GetSystemInstance<IEngine>();
-			IFrame oldFrame = engine.Frame;
-			try
+			WithProject(project =>
 			{
-				var factory = ComponentManager.Singleton.CreateInstance<IObjectFactory>(new Guid("{39c4ed2b-903c-464c-9041-7df4ecee9609}"));
-				IObject pou = factory.Create("", "{13c55f2e-a820-4b3a-8a86-f42bd395d87f}", "", "PROGRAM CFC_PAGES\nVAR\nEND_VAR", "PROGRAM");
-				Guid guid = objects.AddObject(project.Handle, Guid.Empty, Guid.NewGuid(), pou, "CFC_PAGES", -1);
-				if (engine.Frame == null)
-					engine.Frame = new HostFrame();
-				IEditorView view = engine.Frame.OpenEditorView(objects.GetMetaObjectStub(project.Handle, guid), Guid.Empty, null);
-				var cfc = (CFCEditor)((HostImplementationEditorFrame)view).ImplementationEditor;
-				using (Form form = new Form())
+				Guid guid = AddPOU(project.Handle, Guid.Empty, PagedCFCLanguage, "PROGRAM CFC_PAGES\nVAR\nEND_VAR");
+				InEditor(project.Handle, guid, (cfc, form) =>
 				{
-					form.Controls.Add(view.Control);
-					form.Show();
-					Application.DoEvents();
 					Run(cfc, "cfc", "insert", "emptybox");
 					cfc.Focus();
 					Cfc("cfc", "editpagesize").ExecuteBatch(new[] { "60", "40", "3", "False" });
-					var body = (ICFCImplementationObject)((HostPOUObject)objects.GetObjectToRead(project.Handle, guid).Object).Implementation;
+					ICFCImplementationObject body = Body(project.Handle, guid);
 					ICFCPage page = body.Items.OfType<ICFCPage>().Single();
 					Assert.Equal(new Size(60, 40), page.Bounds.Size);
 					Assert.Equal(3, page.MarginWidth);
@@ -604,15 +597,8 @@ namespace Product.Tests
 					cfc.Focus();
 					Cfc("cfc", "editworkingsheet").ExecuteBatch(new[] { "0", "0", "2", "3" });
 					Assert.Equal(new Point(at.X + 2, at.Y + 3), box.Bounds.Location);
-				}
-				engine.Frame.CloseView(view);
-			}
-			finally
-			{
-				engine.Frame = oldFrame;
-				projects.PrimaryProject = old;
-				projects.Remove(project);
-			}
+				});
+			});
 		}
 
 		// Values prepared online for a box's parameter are taken into the program: by "incur
@@ -661,8 +647,7 @@ namespace Product.Tests
 				composer = (ICFCElement)body.Find(composer.Id);
 				Assert.True(composer.Inputs.Count >= 3);
 				ICFCItem wired = composer.Inputs[1];
-				Select(cfc, boxes[0].Outputs[0], wired);
-				Run(cfc, "cfc", "connectselectedpins");
+				Connect(cfc, boxes[0].Outputs[0], wired);
 
 				Select(cfc, composer);
 				Run(cfc, "cfc", "removeunusedpins");
@@ -675,18 +660,22 @@ namespace Product.Tests
 		// open editor finds their signatures; the job gets the application, whose build is dropped after it.
 		private static void WithPOUsBuilt(Action<Guid> job, params string[] declarations)
 		{
-			var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
-			IObjectManager objects = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
 			int handle = ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects.PrimaryProject.Handle;
-			IDeviceIdentification ident = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository>().CreateDeviceIdentification(4096, "PLC-002", "1.0.0.0");
-			Guid app = objects.AddObject(handle, objects.AddObject(handle, Guid.Empty, Guid.NewGuid(), new HostDeviceObject(ident), "PLC", -1), Guid.NewGuid(), new HostApplicationObject(), "App", -1);
-			var factory = ComponentManager.Singleton.CreateInstance<IObjectFactory>(new Guid("{39c4ed2b-903c-464c-9041-7df4ecee9609}"));
+			Guid app = AddApplication(handle);
 			foreach (string stDeclaration in declarations)
-				objects.AddObject(handle, app, Guid.NewGuid(), factory.Create("", "{a4e3bc72-255d-4cf1-93a5-3d12da67b2e1}", "", stDeclaration, stDeclaration.Split()[0]), stDeclaration.Split()[1], -1);
+				AddPOU(handle, app, CFCLanguage, stDeclaration);
+			WithBuild(handle, app, languageModel => job(app));
+		}
+
+		// The host's language model builds the application, and the job runs on the build, which is
+		// dropped after it.
+		private static void WithBuild(int nProjectHandle, Guid app, Action<HostLanguageModelManager> job)
+		{
+			var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
 			try
 			{
-				Assert.True(languageModel.Build(handle, app));
-				job(app);
+				Assert.True(languageModel.Build(nProjectHandle, app));
+				job(languageModel);
 			}
 			finally
 			{
@@ -724,52 +713,29 @@ namespace Product.Tests
 		[Fact]
 		public void FunctionBlockBox_EnterAcceptsTheProposedInstanceName_WhichIsDeclared()
 		{
-			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
-			IObjectManager objects = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
-			var engine = (HostEngine)ComponentManager.Singleton.GetSystemInstance<IEngine>();
-			IProject old = projects.PrimaryProject;
-			IFrame oldFrame = engine.Frame;
-			IProject project = projects.CreateProject(Path.GetTempPath(), "Cfc" + Guid.NewGuid().ToString("N"));
-			projects.PrimaryProject = project;
-			try
+			WithProject(project => WithPOUsBuilt(app =>
 			{
-				WithPOUsBuilt(app =>
+				IObjectManager objects = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+				Guid guid = objects.GetMetaObjectStub(project.Handle, app).SubObjectGuids.Single(sub => objects.GetMetaObjectStub(project.Handle, sub).Name == "CFC_PRG");
+				InEditor(project.Handle, guid, (cfc, form) =>
 				{
-					Guid guid = objects.GetMetaObjectStub(project.Handle, app).SubObjectGuids.Single(sub => objects.GetMetaObjectStub(project.Handle, sub).Name == "CFC_PRG");
-					engine.Frame = new HostFrame();
-					IEditorView view = engine.Frame.OpenEditorView(objects.GetMetaObjectStub(project.Handle, guid), Guid.Empty, null);
-					var cfc = (CFCEditor)((HostImplementationEditorFrame)view).ImplementationEditor;
-					using (Form form = new Form())
-					{
-						form.Controls.Add(view.Control);
-						form.Show();
-						form.Activate();
-						Application.DoEvents();
-						Run(cfc, "cfc", "insert", "emptybox");
-						ICFCElement box = ((ICFCImplementationObject)((HostPOUObject)objects.GetObjectToRead(project.Handle, guid).Object).Implementation).Items.OfType<ICFCElement>().Single();
-						Func<Control, IEnumerable<Control>> all = null;
-						all = control => control.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(all(child)));
-						Func<TextBox> editor = () => all(form).OfType<TextBox>().Single();
-						Action enter = () => typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(editor(), new object[] { new KeyPressEventArgs('\r') });
-						object typeCell = cfc.GetViewModel().GetCellForItem(((ICFCItem)box.Texts[box.Inputs.Count + box.Outputs.Count]).Id);
-						typeCell.GetType().GetMethod("BeginEdit", Type.EmptyTypes).Invoke(typeCell, null);
-						editor().Text = "FB_Cnt";
-						enter();
-						Assert.Equal("FB_Cnt_0", editor().Text);
-						enter();
+					Run(cfc, "cfc", "insert", "emptybox");
+					ICFCElement box = Body(project.Handle, guid).Items.OfType<ICFCElement>().Single();
+					Func<Control, IEnumerable<Control>> all = null;
+					all = control => control.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(all(child)));
+					Func<TextBox> editor = () => all(form).OfType<TextBox>().Single();
+					Action enter = () => typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(editor(), new object[] { new KeyPressEventArgs('\r') });
+					object typeCell = cfc.GetViewModel().GetCellForItem(((ICFCItem)box.Texts[box.Inputs.Count + box.Outputs.Count]).Id);
+					typeCell.GetType().GetMethod("BeginEdit", Type.EmptyTypes).Invoke(typeCell, null);
+					editor().Text = "FB_Cnt";
+					enter();
+					Assert.Equal("FB_Cnt_0", editor().Text);
+					enter();
 
-						Assert.Empty(all(form).OfType<TextBox>());
-						Assert.Contains("FB_Cnt_0 : FB_Cnt;", ((HostTextObject)objects.GetObjectToRead(project.Handle, guid).Object).DeclarationText);
-					}
-					engine.Frame.CloseView(view);
-				}, "FUNCTION_BLOCK FB_Cnt\nVAR_INPUT\n\ti : INT;\nEND_VAR\nVAR_OUTPUT\n\tq : INT;\nEND_VAR", "PROGRAM CFC_PRG\nVAR\nEND_VAR");
-			}
-			finally
-			{
-				engine.Frame = oldFrame;
-				projects.PrimaryProject = old;
-				projects.Remove(project);
-			}
+					Assert.Empty(all(form).OfType<TextBox>());
+					Assert.Contains("FB_Cnt_0 : FB_Cnt;", ((HostTextObject)objects.GetObjectToRead(project.Handle, guid).Object).DeclarationText);
+				});
+			}, "FUNCTION_BLOCK FB_Cnt\nVAR_INPUT\n\ti : INT;\nEND_VAR\nVAR_OUTPUT\n\tq : INT;\nEND_VAR", "PROGRAM CFC_PRG\nVAR\nEND_VAR"));
 		}
 
 		// Typing a program's name into a box makes it a call of the program, with the program's inputs and outputs as its pins
@@ -791,33 +757,16 @@ namespace Product.Tests
 		[Fact]
 		public void Build_RecordsTheVariablesAndCallsOfTheBody()
 		{
-			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
-			IObjectManager objects = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
-			var engine = (HostEngine)ComponentManager.Singleton.GetSystemInstance<IEngine>();
-			var languageModel = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
-			IProject old = projects.PrimaryProject;
-			IFrame oldFrame = engine.Frame;
-			IProject project = projects.CreateProject(Path.GetTempPath(), "Cfc" + Guid.NewGuid().ToString("N"));
-			projects.PrimaryProject = project;
-			Guid app = Guid.Empty;
-			try
+			WithProject(project =>
 			{
-				IDeviceIdentification ident = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository>().CreateDeviceIdentification(4096, "PLC-002", "1.0.0.0");
-				app = objects.AddObject(project.Handle, objects.AddObject(project.Handle, Guid.Empty, Guid.NewGuid(), new HostDeviceObject(ident), "PLC", -1), Guid.NewGuid(), new HostApplicationObject(), "App", -1);
-				var factory = ComponentManager.Singleton.CreateInstance<IObjectFactory>(new Guid("{39c4ed2b-903c-464c-9041-7df4ecee9609}"));
-				objects.AddObject(project.Handle, app, Guid.NewGuid(), factory.Create("", "", "", "FUNCTION Twice : INT\nVAR_INPUT\n\ti : INT;\nEND_VAR", "FUNCTION"), "Twice", -1);
-				Guid guid = objects.AddObject(project.Handle, app, Guid.NewGuid(), factory.Create("", "{a4e3bc72-255d-4cf1-93a5-3d12da67b2e1}", "", "PROGRAM CFC_PRG\nVAR\n\tx : INT;\n\ty : INT;\nEND_VAR", "PROGRAM"), "CFC_PRG", -1);
-				engine.Frame = new HostFrame();
-				IEditorView view = engine.Frame.OpenEditorView(objects.GetMetaObjectStub(project.Handle, guid), Guid.Empty, null);
-				var cfc = (CFCEditor)((HostImplementationEditorFrame)view).ImplementationEditor;
-				using (Form form = new Form())
+				Guid app = AddApplication(project.Handle);
+				AddPOU(project.Handle, app, "", "FUNCTION Twice : INT\nVAR_INPUT\n\ti : INT;\nEND_VAR");
+				Guid guid = AddPOU(project.Handle, app, CFCLanguage, "PROGRAM CFC_PRG\nVAR\n\tx : INT;\n\ty : INT;\nEND_VAR");
+				InEditor(project.Handle, guid, (cfc, form) =>
 				{
-					form.Controls.Add(view.Control);
-					form.Show();
-					Application.DoEvents();
 					foreach (string stKind in new[] { "input", "emptybox", "output" })
 						Run(cfc, "cfc", "insert", stKind);
-					var body = (ICFCImplementationObject)((HostPOUObject)objects.GetObjectToRead(project.Handle, guid).Object).Implementation;
+					ICFCImplementationObject body = Body(project.Handle, guid);
 					ICFCElement[] elements = body.Items.OfType<ICFCElement>().ToArray();
 					cfc.GetViewModel().ChangeText(((ICFCItem)elements[0].Texts[0]).Id, "x", true);
 					cfc.GetViewModel().ChangeText(elements[1].Id, false, "Twice", true);
@@ -825,26 +774,18 @@ namespace Product.Tests
 					for (int i = 0; i < 2; i++)
 					{
 						elements = body.Items.OfType<ICFCElement>().ToArray();
-						Select(cfc, elements[i].Outputs[0], elements[i + 1].Inputs[0]);
-						Run(cfc, "cfc", "connectselectedpins");
+						Connect(cfc, elements[i].Outputs[0], elements[i + 1].Inputs[0]);
 					}
-				}
-				engine.Frame.CloseView(view);
+				});
 
-				Assert.True(languageModel.Build(project.Handle, app));
-				ISignature[] signatures = languageModel.GetCompileContext(app).AllSignatures;
-				ISignature program = signatures.Single(s => s.OrgName == "CFC_PRG");
-				Assert.All(program.All, variable => Assert.Contains(program.Id, ((HostVariable)variable).CrossReferences.Select(c => c.CodeId)));
-				Assert.Equal(new[] { program.Id }, ((HostSignature)signatures.Single(s => s.OrgName == "Twice")).CallerIds);
-			}
-			finally
-			{
-				languageModel.PrecompileContexts.Remove(app);
-				languageModel.CompileContexts.Remove(app);
-				engine.Frame = oldFrame;
-				projects.PrimaryProject = old;
-				projects.Remove(project);
-			}
+				WithBuild(project.Handle, app, languageModel =>
+				{
+					ISignature[] signatures = languageModel.GetCompileContext(app).AllSignatures;
+					ISignature program = signatures.Single(s => s.OrgName == "CFC_PRG");
+					Assert.All(program.All, variable => Assert.Contains(program.Id, ((HostVariable)variable).CrossReferences.Select(c => c.CodeId)));
+					Assert.Equal(new[] { program.Id }, ((HostSignature)signatures.Single(s => s.OrgName == "Twice")).CallerIds);
+				});
+			});
 		}
 
 		// The watch box that the editor's inline monitoring shows for an item.
@@ -865,77 +806,58 @@ namespace Product.Tests
 		[Fact]
 		public void Online_WatchBoxesShowTheControllersValuesAndADoubleClickPreparesTheInput()
 		{
-			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
-			IObjectManager objects = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
-			var engine = (HostEngine)ComponentManager.Singleton.GetSystemInstance<IEngine>();
-			IProject old = projects.PrimaryProject;
-			IFrame oldFrame = engine.Frame;
-			IProject project = projects.CreateProject(Path.GetTempPath(), "Cfc" + Guid.NewGuid().ToString("N"));
-			projects.PrimaryProject = project;
-			IOnlineApplication online = null;
-			try
+			WithProject(project =>
 			{
-				IDeviceIdentification ident = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository>().CreateDeviceIdentification(4096, "PLC-002", "1.0.0.0");
-				Guid plc = objects.AddObject(project.Handle, Guid.Empty, Guid.NewGuid(), new HostDeviceObject(ident), "PLC", -1);
-				Guid app = objects.AddObject(project.Handle, plc, Guid.NewGuid(), new HostApplicationObject(), "App", -1);
-				var factory = ComponentManager.Singleton.CreateInstance<IObjectFactory>(new Guid("{39c4ed2b-903c-464c-9041-7df4ecee9609}"));
-				IObject pou = factory.Create("", "{a4e3bc72-255d-4cf1-93a5-3d12da67b2e1}", "", "PROGRAM CFC_PRG\nVAR\nEND_VAR", "PROGRAM");
-				Guid guid = objects.AddObject(project.Handle, app, Guid.NewGuid(), pou, "CFC_PRG", -1);
-				engine.Frame = new HostFrame();
-				IEditorView view = engine.Frame.OpenEditorView(objects.GetMetaObjectStub(project.Handle, guid), Guid.Empty, null);
-				var cfc = (CFCEditor)((HostImplementationEditorFrame)view).ImplementationEditor;
-				using (Form form = new Form())
+				Guid app = AddApplication(project.Handle);
+				Guid guid = AddPOU(project.Handle, app, CFCLanguage, "PROGRAM CFC_PRG\nVAR\nEND_VAR");
+				IOnlineApplication online = null;
+				try
 				{
-					form.Controls.Add(view.Control);
-					form.Show();
-					Application.DoEvents();
-					Run(cfc, "cfc", "insert", "input");
-					Run(cfc, "cfc", "insert", "output");
-					var body = (ICFCImplementationObject)((HostPOUObject)objects.GetObjectToRead(project.Handle, guid).Object).Implementation;
-					ICFCElement input = body.Items.OfType<CFCInputElement>().Single();
-					ICFCElement output = body.Items.OfType<CFCOutputElement>().Single();
-					cfc.GetViewModel().ChangeText(((ICFCItem)input.Texts[0]).Id, "x", true);
-					cfc.GetViewModel().ChangeText(((ICFCItem)output.Texts[0]).Id, "y", true);
-					Select(cfc, input.Outputs[0], output.Inputs[0]);
-					Run(cfc, "cfc", "connectselectedpins");
-					online = ComponentManager.Singleton.GetSystemInstance<IOnlineManager>().GetApplication(app);
-					((HostOnlineApplication)online).Values["CFC_PRG.x"] = true;
-					((HostOnlineApplication)online).Values["CFC_PRG.y"] = 7;
+					InEditor(project.Handle, guid, (cfc, form) =>
+					{
+						Run(cfc, "cfc", "insert", "input");
+						Run(cfc, "cfc", "insert", "output");
+						ICFCImplementationObject body = Body(project.Handle, guid);
+						ICFCElement input = body.Items.OfType<CFCInputElement>().Single();
+						ICFCElement output = body.Items.OfType<CFCOutputElement>().Single();
+						cfc.GetViewModel().ChangeText(((ICFCItem)input.Texts[0]).Id, "x", true);
+						cfc.GetViewModel().ChangeText(((ICFCItem)output.Texts[0]).Id, "y", true);
+						Connect(cfc, input.Outputs[0], output.Inputs[0]);
+						online = ComponentManager.Singleton.GetSystemInstance<IOnlineManager>().GetApplication(app);
+						((HostOnlineApplication)online).Values["CFC_PRG.x"] = true;
+						((HostOnlineApplication)online).Values["CFC_PRG.y"] = 7;
 
-					((ICommandManager2)engine.CommandManager).ExecuteCommand(new Guid("{FE09B175-5F71-413a-B5ED-253520184B64}"), "PLC.App", "stay-logged-in");
-					ComponentManager.Singleton.GetSystemInstance<IOnlineUIServices3>().Login(app);
+						((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{FE09B175-5F71-413a-B5ED-253520184B64}"), "PLC.App", "stay-logged-in");
+						ComponentManager.Singleton.GetSystemInstance<IOnlineUIServices3>().Login(app);
 
-					Assert.Equal(app, cfc.OnlineState.OnlineApplication);
-					Assert.Equal("TRUE", WatchBoxOf(cfc, cfc.ImplementationObject.Find(input.Id)).ValueString);
-					Assert.Equal("7", WatchBoxOf(cfc, cfc.ImplementationObject.Find(output.Id)).ValueString);
-					Assert.True(WatchBoxOf(cfc, cfc.ImplementationObject.Find(output.Id)).IsExpanded);
-					Run(cfc, "cfc", "collapseallwatches");
-					Assert.False(WatchBoxOf(cfc, cfc.ImplementationObject.Find(output.Id)).IsExpanded);
-					Run(cfc, "cfc", "expandallwatches");
+						Assert.Equal(app, cfc.OnlineState.OnlineApplication);
+						Assert.Equal("TRUE", WatchBoxOf(cfc, cfc.ImplementationObject.Find(input.Id)).ValueString);
+						Assert.Equal("7", WatchBoxOf(cfc, cfc.ImplementationObject.Find(output.Id)).ValueString);
+						Assert.True(WatchBoxOf(cfc, cfc.ImplementationObject.Find(output.Id)).IsExpanded);
+						Run(cfc, "cfc", "collapseallwatches");
+						Assert.False(WatchBoxOf(cfc, cfc.ImplementationObject.Find(output.Id)).IsExpanded);
+						Run(cfc, "cfc", "expandallwatches");
 
-					var cell = (GfxCell)cfc.GetViewModel().GetCellForItem(input.Id);
-					GfxEdControl control = cfc.GetEdControl();
-					Point point = control.PointToControl(new Point(cell.AbsoluteBounds.X + cell.AbsoluteBounds.Width / 2, cell.AbsoluteBounds.Y + cell.AbsoluteBounds.Height / 2));
-					typeof(Control).GetMethod("OnMouseDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 2, point.X, point.Y, 0) });
-					IOnlineVarRef prepared = Assert.Single(online.PreparedVarRefs);
-					Assert.Equal("CFC_PRG.x", prepared.Expression.ToString());
-					Assert.Equal(false, prepared.PreparedValue);
-					online.ForceVariables(online.PreparedVarRefs);
-					Assert.Equal("FALSE", WatchBoxOf(cfc, cfc.ImplementationObject.Find(input.Id)).ValueString);
+						var cell = (GfxCell)cfc.GetViewModel().GetCellForItem(input.Id);
+						GfxEdControl control = cfc.GetEdControl();
+						Point point = control.PointToControl(new Point(cell.AbsoluteBounds.X + cell.AbsoluteBounds.Width / 2, cell.AbsoluteBounds.Y + cell.AbsoluteBounds.Height / 2));
+						typeof(Control).GetMethod("OnMouseDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 2, point.X, point.Y, 0) });
+						IOnlineVarRef prepared = Assert.Single(online.PreparedVarRefs);
+						Assert.Equal("CFC_PRG.x", prepared.Expression.ToString());
+						Assert.Equal(false, prepared.PreparedValue);
+						online.ForceVariables(online.PreparedVarRefs);
+						Assert.Equal("FALSE", WatchBoxOf(cfc, cfc.ImplementationObject.Find(input.Id)).ValueString);
 
-					online.Logout();
-					Assert.Equal(Guid.Empty, cfc.OnlineState.OnlineApplication);
-					Assert.Null(WatchBoxOf(cfc, cfc.ImplementationObject.Find(input.Id)));
+						online.Logout();
+						Assert.Equal(Guid.Empty, cfc.OnlineState.OnlineApplication);
+						Assert.Null(WatchBoxOf(cfc, cfc.ImplementationObject.Find(input.Id)));
+					});
 				}
-				engine.Frame.CloseView(view);
-			}
-			finally
-			{
-				online?.Logout();
-				engine.Frame = oldFrame;
-				projects.PrimaryProject = old;
-				projects.Remove(project);
-			}
+				finally
+				{
+					online?.Logout();
+				}
+			});
 		}
 	}
 }
