@@ -257,18 +257,23 @@ namespace Product.Tests
 			});
 		}
 
-		// The host's scan command on the master adds the slaves of the bus that the project lacks, each under its own name.
+		// The host's scan command on the master adds the slaves of the bus that the project lacks, each under its own name, also
+		// behind a slave without a description (which it skips); a second scan adds nothing.
 		[Fact]
 		public void ScanCommand_AddsOnlyTheSlavesTheProjectLacks_EachUnderItsOwnName()
 		{
 			WithBus(new[] { Slave("2_044C2C52 A") }, (handle, master, slaves, bus) =>
 			{
+				bus.AddSlave(new HostEtherCATSlave(2, 0x7777, 1));
 				bus.AddSlave(new HostEtherCATSlave(2, 0x044C2C52, 0x00100000));
 				bus.AddSlave(new HostEtherCATSlave(2, 0x044C2C52, 0x00100000));
 				ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.DeviceEditorCANbus.ICANNotification>();
-				ComponentManager.Singleton.CreateInstance<ICommand>(new Guid("{5c0e3a7d-2b64-4f1e-8d9a-61b7c4e2f083}")).ExecuteBatch(handle.ToString(), master.ToString());
-				Assert.Equal(new[] { "Slave0", "EtherCAT_2_044C2C52_A", "EtherCAT_2_044C2C52_A1" },
-					Get<IObjectManager>().GetMetaObjectStub(handle, master).SubObjectGuids.Select(guid => Get<IObjectManager>().GetMetaObjectStub(handle, guid).Name).ToArray());
+				for (int i = 0; i < 2; i++)
+				{
+					ComponentManager.Singleton.CreateInstance<ICommand>(new Guid("{5c0e3a7d-2b64-4f1e-8d9a-61b7c4e2f083}")).ExecuteBatch(handle.ToString(), master.ToString());
+					Assert.Equal(new[] { "Slave0", "EtherCAT_2_044C2C52_A", "EtherCAT_2_044C2C52_A1" },
+						Get<IObjectManager>().GetMetaObjectStub(handle, master).SubObjectGuids.Select(guid => Get<IObjectManager>().GetMetaObjectStub(handle, guid).Name).ToArray());
+				}
 			});
 		}
 

@@ -39,6 +39,11 @@ namespace PELTELOR.ElreVia.DeviceScan
 
 		private readonly Guid _deviceGuid;
 
+		/// <summary>
+		/// The project's devices that scanned devices were matched with or copied to.
+		/// </summary>
+		private readonly HashSet<Guid> _taken = new HashSet<Guid>();
+
 		public HostDeviceScan(int nProjectHandle, Guid deviceGuid)
 		{
 			_nProjectHandle = nProjectHandle;
@@ -164,8 +169,9 @@ namespace PELTELOR.ElreVia.DeviceScan
 		}
 
 		/// <summary>
-		/// The device below the parent that the scanned device is: the one the scanner matches by the device's own data, or for a
-		/// scanner that matches by position the one at the device's position with its description; else Guid.Empty.
+		/// The device below the parent that the scanned device is: the one the scanner matches by the device's own data, or else the
+		/// first one in the project's order with its description that no other device of this scan was matched with or copied to (not
+		/// the one at the scanner's index, which a slave skipped for want of a description shifts); else Guid.Empty.
 		/// </summary>
 		public Guid FindInProject(IScannedDevice device, Guid parentGuid)
 		{
@@ -174,9 +180,10 @@ namespace PELTELOR.ElreVia.DeviceScan
 			if (independent != null)
 				return independent.FindMatchingDevice(new ScannerDeviceItem { DeviceType = device.DeviceID, iDeviceType = device.DeviceType, AdditionalParams = device.AdditionalParams },
 					_nProjectHandle, children);
-			IDeviceObject held = device.Index < children.Length ? ObjectManager.GetObjectToRead(_nProjectHandle, children[device.Index]).Object as IDeviceObject : null;
-			return held != null && held.DeviceIdentification.Type == device.DevDesc.DeviceIdentification.Type && held.DeviceIdentification.Id == device.DevDesc.DeviceIdentification.Id
-				? children[device.Index] : Guid.Empty;
+			Guid found = children.Except(_taken).FirstOrDefault(child => ObjectManager.GetObjectToRead(_nProjectHandle, child).Object is IDeviceObject held
+				&& held.DeviceIdentification.Type == device.DevDesc.DeviceIdentification.Type && held.DeviceIdentification.Id == device.DevDesc.DeviceIdentification.Id);
+			_taken.Add(found);
+			return found;
 		}
 
 		/// <summary>
@@ -192,6 +199,7 @@ namespace PELTELOR.ElreVia.DeviceScan
 			add.ExecuteBatch(_nProjectHandle.ToString(CultureInfo.InvariantCulture), parentGuid.ToString(), "-1", id.Type.ToString(CultureInfo.InvariantCulture), id.Id, id.Version,
 				ObjectManager.GetUniqueName(_nProjectHandle, parentGuid, Guid.Empty, device.DeviceName, out conflict));
 			Guid added = ObjectManager.GetMetaObjectStub(_nProjectHandle, parentGuid).SubObjectGuids.Except(before).Single();
+			_taken.Add(added);
 			IMetaObject metaObject = ObjectManager.GetObjectToModify(_nProjectHandle, added);
 			IDeviceObject root = (IDeviceObject)ObjectManager.GetObjectToRead(_nProjectHandle, _deviceGuid).Object;
 			Factory.SaveData(device.AdditionalParams, (IDeviceObject)metaObject.Object, root);
