@@ -74,9 +74,9 @@ namespace Product.Tests
 
 		// From the program's start: a script builds an application with a function block instance and logs in to the simulated controller; the
 		// online script driver reads a conversion, the host's watch at the instance qualifies a member of its function block, and a faulty
-		// expression is refused as such.
+		// expression or text behind an expression is refused as such, and a literal reads its value.
 		[Fact]
-		public void Watch_FromTheProgramsStart_EvaluatesAConversionAndAnExpressionAtAnInstanceAndRefusesAFaultyOne()
+		public void Watch_FromTheProgramsStart_EvaluatesAConversionAndAnExpressionAtAnInstanceAndALiteralAndRefusesFaultyOnes()
 		{
 			string stFolder = Path.Combine(Path.GetTempPath(), "t049-watch");
 			Directory.CreateDirectory(stFolder);
@@ -100,9 +100,9 @@ namespace Product.Tests
 				"oa.set_prepared_value('PLC_PRG.m1.speed', '3')\n" +
 				"oa.write_prepared_values()\n" +
 				"ref = ComponentManager.Singleton.GetSystemInstance[ILanguageModelManager]().GetVarReference('speed > 2', app.get_name() + '.PLC_PRG.m1')\n" +
-				"try:\n    oa.read_value('PLC_PRG.x +')\nexcept Exception as e:\n    error = str(e)\n" +
+				"def read(text):\n    try:\n        return oa.read_value(text)\n    except Exception as e:\n        return str(e)\n" +
 				"out = open(r'" + stResult + "', 'w')\n" +
-				"out.write('\\n'.join([oa.read_value('INT_TO_REAL(PLC_PRG.x) / 2'), str(ref.Expression), str(ComponentManager.Singleton.GetSystemInstance[IOnlineManager]().CreateWatch(ref).Value), error]))\n" +
+				"out.write('\\n'.join([read('INT_TO_REAL(PLC_PRG.x) / 2'), str(ref.Expression), str(ComponentManager.Singleton.GetSystemInstance[IOnlineManager]().CreateWatch(ref).Value)] + [read(text) for text in ['PLC_PRG.x +', 'PLC_PRG.x 3', 'PLC_PRG.x )', '1.2.3', '5']]))\n" +
 				"out.close()\n");
 			File.Delete(stResult);
 
@@ -111,7 +111,7 @@ namespace Product.Tests
 			Directory.Delete(stFolder, true);
 
 			Assert.True(run.exitCode == 0, run.error);
-			Assert.Equal(new[] { "2.5", "(PLC_PRG.m1.speed > 2)", "True", "'PLC_PRG.x +' is no expression." }, values);
+			Assert.Equal(new[] { "2.5", "(PLC_PRG.m1.speed > 2)", "True", "'PLC_PRG.x +' is no expression.", "'PLC_PRG.x 3' is no expression.", "'PLC_PRG.x )' is no expression.", "'1.2.3' is no expression.", "5" }, values);
 		}
 	}
 }

@@ -545,15 +545,15 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		}
 
 		/// <summary>
-		/// The variable that an operand names in a built application, typed as VariableTypes gives it; null for a literal. Text that is no
-		/// expression is refused, as the compiler refuses it.
+		/// The variable that an operand names in a built application, or the literal, typed as VariableTypes gives it. Text that is no
+		/// expression, or more than one, is refused, as the compiler refuses it.
 		/// </summary>
 		private IVarRef CreateVarReference(Guid applicationGuid, string stExpression)
 		{
 			IExpression expression = null;
 			try
 			{
-				expression = new HostParser(new HostScanner(stExpression ?? string.Empty)).ParseExpression();
+				expression = new HostLanguageModelBuilder().CreateExpression(stExpression);
 			}
 			catch (Exception)
 			{
@@ -561,7 +561,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			if (expression == null)
 				throw new ArgumentException(string.Format("'{0}' is no expression.", stExpression));
 			HostParser.Node node = expression as HostParser.Node;
-			if (node == null || expression is ILiteralExpression)
+			if (node == null)
 				return null;
 			Dictionary<string, ICompiledType> types;
 			ICompiledType type;
@@ -736,7 +736,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		{
 			IProject project = ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects.PrimaryProject;
 			int nDot = stInstancePath?.IndexOf('.') ?? -1;
-			IExpression expression = new HostParser(new HostScanner(stExpression ?? string.Empty)).ParseExpression();
+			IExpression expression = new HostLanguageModelBuilder().CreateExpression(stExpression);
 			if (project != null && nDot > 0 && (expression is IOperatorExpression || expression is IConversionExpression || expression is HostParser.ParenthesisExpression))
 			{
 				foreach (Guid applicationGuid in ComponentManager.Singleton.GetSystemInstance<IObjectManager>().GetAllObjects(project.Handle, stInstancePath.Substring(0, nDot)).Where(CompileContexts.ContainsKey))

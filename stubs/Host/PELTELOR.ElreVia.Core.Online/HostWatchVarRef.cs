@@ -21,7 +21,7 @@ namespace PELTELOR.ElreVia.Core.Online
 		public VarRefState State => _application.IsLoggedIn ? VarRefState.Good : VarRefState.Unknown;
 
 		/// <summary>
-		/// An expression that names no variable (an operation or a conversion) is worked out from the constant expression that the online
+		/// An expression that names no variable (an operation, a conversion or a literal) is worked out from the constant expression that the online
 		/// expression interpreter writes of it with the current values.
 		/// </summary>
 		public object Value
@@ -31,7 +31,7 @@ namespace PELTELOR.ElreVia.Core.Online
 				object value = null;
 				if (!_application.IsLoggedIn || _application.Values.TryGetValue(Expression.ToString(), out value))
 					return value;
-				if (!(Expression is IOperatorExpression || Expression is IConversionExpression || Expression is HostParser.ParenthesisExpression))
+				if (!(Expression is IOperatorExpression || Expression is IConversionExpression || Expression is HostParser.ParenthesisExpression || Expression is ILiteralExpression))
 					return null;
 				ICompiledType type;
 				return HostConstantEvaluator.Evaluate(new OnlineExpressionInterpreter.OnlineExpressionInterpreter(_application.ApplicationGuid).GetConstantExpression(Expression.ToString(), out type));
