@@ -54,7 +54,8 @@ namespace Product.Tests
 
 		// The window start with a project (--file): the frame opens the devices navigator, which shows the project; a double-click on a CFC
 		// POU opens its editor, which fills its tab, captioned with the POU's name. With a page-oriented CFC opened after it and its tab brought
-		// back to the front, the toolbox lists its items; the reopened project keeps its active application, which the build command builds.
+		// back to the front, the toolbox tab lists its items by their names; the main menu names each category, the add-device command's
+		// being "Device"; the reopened project keeps its active application, which the build command builds.
 		// "Add Device" from the context menu of the controller, right-clicked, opens the device catalogue, whose "Add" puts the chosen
 		// controller below it with its PLC logic and application, as the add-device command does. The script (--runscript) looks once the
 		// window runs, writes a fault rather than raising it (the program restarts itself on one), then closes it.
@@ -95,8 +96,10 @@ namespace Product.Tests
 				"        out.write(editor.Caption + '\\n' + str(editor.ImplementationEditor.GetEdControl().Size == editor.Control.Parent.ClientSize) + '\\n')\n" +
 				"        tabs = [c for c in frame.Form.Controls if isinstance(c, TabControl)][0]\n" +
 				"        tabs.SelectedTab = editor.Control.Parent\n" +
-				"        tabs.SelectedTab = [t for t in tabs.TabPages if t.Text == 'HostToolBoxView'][0]\n" +
-				"        out.write(', '.join(t.Text for t in tabs.TabPages) + '\\n' + str(list(tabs.SelectedTab.Controls[0].Items) == list(editor.ImplementationEditor.ToolBoxItems)) + '\\n')\n" +
+				"        tabs.SelectedTab = [t for t in tabs.TabPages if t.Text == 'Toolbox'][0]\n" +
+				"        toolbox = tabs.SelectedTab.Controls[0]\n" +
+				"        out.write(', '.join(t.Text for t in tabs.TabPages) + '\\n' + str([toolbox.GetItemText(i) for i in toolbox.Items] == [i.Name for i in editor.ImplementationEditor.ToolBoxItems]) + '\\n')\n" +
+				"        out.write(', '.join(i.Text for i in frame.Form.MainMenuStrip.Items if '{' in i.Text or 'Add Device' in [d.Text for d in i.DropDownItems]) + '\\n')\n" +
 				"        system.commands['build'].execute()\n" +
 				"        out.write(str(ComponentManager.Singleton.GetSystemInstance[ILanguageModelManager]().GetCompileContext(projects.primary.active_application.guid) is not None) + '\\n')\n" +
 				"        click(tree, 'PLC', MouseButtons.Right, 1)\n" +
@@ -122,7 +125,7 @@ namespace Product.Tests
 			Directory.Delete(stFolder, true);
 
 			Assert.True(make.exitCode == 0, make.error);
-			Assert.Equal(new[] { "HostNavigatorControl", "PLC, Plc Logic, Application, Library Manager, Flow, Pages", "Flow", "True", "Devices, Flow, HostToolBoxView, Pages", "True", "True",
+			Assert.Equal(new[] { "HostNavigatorControl", "PLC, Plc Logic, Application, Library Manager, Flow, Pages", "Flow", "True", "Devices, Flow, Toolbox, Pages", "True", "Device", "True",
 				"PLC, Plc Logic, Application, Library Manager, Flow, Pages, T081, Plc Logic, Application, Library Manager" }, result);
 		}
 

@@ -112,7 +112,21 @@ namespace PELTELOR.ElreVia.Core.Views
 		}
 
 		/// <summary>
-		/// The plug-ins' [TypeGuid] commands by the text of their category (the category's guid where it has no text).
+		/// The host's own command categories, which no plug-in declares: by the names the plug-ins' constants give them, and the online menu's, which the host's login command takes.
+		/// </summary>
+		private static readonly Dictionary<Guid, string> HostCategories = new Dictionary<Guid, string>
+		{
+			{ new Guid("{61ACA6D6-F298-47be-972E-99601E7E9410}"), "Device" },
+			{ new Guid("{7550cc92-8a35-4635-a6a8-7b1882215928}"), "View" },
+			{ new Guid("{5D307819-752A-4ea4-BCAC-D96D23491133}"), "Tools" },
+			{ new Guid("{414200CE-C35B-4217-93A1-2D86F73732B0}"), "Build" },
+			{ new Guid("{02ABB186-7154-49dd-9B61-6357AC0D60EE}"), "Object" },
+			{ new Guid("{ab91ad5b-a221-457b-b0a7-04dec62342cb}"), "Help" },
+			{ new Guid("{8DDBE3C7-2966-4A4B-B3B2-5E5B8E0A1F52}"), "Online" }
+		};
+
+		/// <summary>
+		/// The plug-ins' [TypeGuid] commands by the text of their category (a host category's name, else the category's guid where it has no text).
 		/// A command that cannot be created here is left out.
 		/// </summary>
 		private static IEnumerable<KeyValuePair<string, Guid[]>> Categories()
@@ -129,7 +143,7 @@ namespace PELTELOR.ElreVia.Core.Views
 				}
 			}
 			return commands.GroupBy(c => c.Value.Category).Select(g => new KeyValuePair<string, Guid[]>(
-				(ComponentManager.Singleton.TryCreateInstance(g.Key) as ICommandCategory)?.Text ?? g.Key.ToString("B"),
+				(ComponentManager.Singleton.TryCreateInstance(g.Key) as ICommandCategory)?.Text ?? (HostCategories.TryGetValue(g.Key, out string stName) ? stName : g.Key.ToString("B")),
 				g.Select(c => c.Key).OrderBy(guid => guid).ToArray())).OrderBy(p => p.Key, StringComparer.Ordinal).ToList();
 		}
 	}

@@ -16,7 +16,7 @@ namespace PELTELOR.ElreVia.DeviceEditorIEC61850
 	{
 		private static readonly XNamespace Scl = "http://www.iec.ch/61850/2003/SCL";
 
-		public Guid Category => Guid.Empty;
+		public Guid Category => new Guid("{61ACA6D6-F298-47be-972E-99601E7E9410}");
 
 		public string Name => "IEC 61850 Export";
 

@@ -14,7 +14,7 @@ namespace PELTELOR.ElreVia.DeviceEditorIEC61850
 	{
 		public const string FolderName = "IEC61850 Generated POUs";
 
-		public Guid Category => Guid.Empty;
+		public Guid Category => new Guid("{61ACA6D6-F298-47be-972E-99601E7E9410}");
 
 		public string Name => "IEC 61850 Generate Code";
 

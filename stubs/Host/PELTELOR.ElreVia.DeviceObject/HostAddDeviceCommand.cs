@@ -17,7 +17,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[TypeGuid("{B3FFC7BE-394A-4e9c-8E85-2FE445849EF6}")]
 	public class HostAddDeviceCommand : ICommand
 	{
-		public Guid Category => Guid.Empty;
+		public Guid Category => new Guid("{61ACA6D6-F298-47be-972E-99601E7E9410}");
 
 		public virtual string Name => "Add Device";
 

@@ -16,7 +16,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[TypeGuid("{6f0d2c8e-4b1a-4e7d-9a35-2c81f0b7d4e9}")]
 	public class HostDisableDeviceCommand : IToggleCommand
 	{
-		public Guid Category => Guid.Empty;
+		public Guid Category => new Guid("{61ACA6D6-F298-47be-972E-99601E7E9410}");
 
 		public string Name => "Disable Device";
 

@@ -16,7 +16,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[TypeGuid("{E898828E-47A5-4e5c-BC0F-4008FF1999EB}")]
 	public class HostExportIoMappingsCommand : ICommand
 	{
-		public Guid Category => Guid.Empty;
+		public Guid Category => new Guid("{61ACA6D6-F298-47be-972E-99601E7E9410}");
 
 		public string Name => "Export Mappings to CSV";
 

@@ -19,7 +19,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 	[TypeGuid("{361c88a2-559e-4893-9fc5-c2fc635dcbc4}")]
 	public class HostReplaceDeviceCmd : IStandardCommand
 	{
-		public Guid Category => Guid.Empty;
+		public Guid Category => new Guid("{61ACA6D6-F298-47be-972E-99601E7E9410}");
 
 		public string Name => "Update Device";
 

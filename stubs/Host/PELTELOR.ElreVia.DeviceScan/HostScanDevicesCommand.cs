@@ -25,7 +25,7 @@ namespace PELTELOR.ElreVia.DeviceScan
 		/// </summary>
 		private const int DpMasterType = 32;
 
-		public Guid Category => Guid.Empty;
+		public Guid Category => new Guid("{61ACA6D6-F298-47be-972E-99601E7E9410}");
 
 		public string Name => "Scan For Devices";
 

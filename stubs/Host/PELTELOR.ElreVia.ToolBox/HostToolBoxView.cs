@@ -15,7 +15,7 @@ namespace PELTELOR.ElreVia.ToolBox
 	[TypeGuid("{1C243B97-28C7-494b-BF6C-4B158342FA86}")]
 	public class HostToolBoxView : IView, IToolBoxView
 	{
-		private readonly ListBox _list = new ListBox();
+		private readonly ListBox _list = new ListBox { Text = "Toolbox", FormattingEnabled = true };
 
 		private readonly IFrame _frame = ComponentManager.Singleton.GetSystemInstance<IEngine>().Frame;
 
