@@ -69,9 +69,9 @@ namespace Product.Tests
 
 		// Adds a controller, a client under its NET 1 and what the script lines add, selects the object whose guid the script names in the
 		// devices view as the host opens it, and chooses the command in the view's context menu, its file dialog answered with the station
-		// file; where asked, the project is then saved and reopened through the host's save and open. check is given the project's handle
-		// and the script's scope.
-		private static void RunCommand(string command, string add, string selected, bool bReopen, Action<int, IScriptScope> check)
+		// file; where asked, the project is then saved and reopened through the host's save and open. check is given the project's handle,
+		// the script's scope and the devices view's tree.
+		private static void RunCommand(string command, string add, string selected, bool bReopen, Action<int, IScriptScope, System.Windows.Forms.TreeView> check)
 		{
 			string stScd = ScriptHost.WriteFile("Station.scd", Station);
 			string[] files =
@@ -151,7 +151,7 @@ namespace Product.Tests
 					});
 					handle = scope.GetVariable<int>("handle");
 				}
-				check(handle, scope);
+				check(handle, scope, tree);
 			}
 			finally
 			{
@@ -180,7 +180,8 @@ namespace Product.Tests
 		}
 
 		// The "Import SCD" command, chosen in the devices view's context menu on a client added under the controller's NET 1, embeds the chosen
-		// file (zipped) under the application as the host's external file object, which the client then reads the SCD back from.
+		// file (zipped) under the application as the host's external file object, which the client then reads the SCD back from; the devices
+		// view shows the IED that the import added by the name it renamed it to.
 		[Fact]
 		public void ImportScdCommand_EmbedsTheScdInTheApplicationAndReadsItBack() => ImportScd(false);
 
@@ -191,7 +192,11 @@ namespace Product.Tests
 
 		private static void ImportScd(bool bReopen)
 		{
-			RunCommand("Import scd file command", "", "client", bReopen, (handle, scope) => Assert.Equal(Station, ReadScd(handle, scope.GetVariable<Guid>("application"), "Station.scd")));
+			RunCommand("Import scd file command", "", "client", bReopen, (handle, scope, tree) =>
+			{
+				Assert.Equal(Station, ReadScd(handle, scope.GetVariable<Guid>("application"), "Station.scd"));
+				Assert.Equal("IED1", tree.Nodes.Find(ComponentManager.Singleton.GetSystemInstance<IObjectManager>().GetAllObjects(handle, "IED1").Single().ToString(), true).Single().Text);
+			});
 		}
 
 		// "Import SCL" on an IED added under a client whose project has no SCD yet starts the project's SCD from the default one, merges the
@@ -199,7 +204,7 @@ namespace Product.Tests
 		[Fact]
 		public void ImportSclCommand_MergesTheIedIntoTheDefaultScdOfAProjectWithoutOne()
 		{
-			RunCommand("Import scl file command", "p.find('Client', True)[0].add('Ied', DeviceID(43512, '160E 1851', '1.0'), None)\nied = p.find('Ied', True)[0].guid\n", "ied", false, (handle, scope) =>
+			RunCommand("Import scl file command", "p.find('Client', True)[0].add('Ied', DeviceID(43512, '160E 1851', '1.0'), None)\nied = p.find('Ied', True)[0].guid\n", "ied", false, (handle, scope, tree) =>
 			{
 				System.Xml.Linq.XElement scd = System.Xml.Linq.XElement.Parse(ReadScd(handle, scope.GetVariable<Guid>("application"), "Substation.scd"));
 				Assert.Equal(new[] { "Communication", "IED", "DataTypeTemplates" }, scd.Elements().Select(e => e.Name.LocalName));

@@ -34,14 +34,17 @@ namespace PELTELOR.ElreVia.NavigatorControl
 			PrimaryProjectSwitchedEventHandler switched = (oldProject, newProject) => Fill();
 			ObjectEventHandler added = (sender, e) => FillIfShown(e.ProjectHandle);
 			ObjectRemovedEventHandler removed = (sender, e) => FillIfShown(e.MetaObject.ProjectHandle);
+			ObjectRenamedEventHandler renamed = (sender, e) => FillIfShown(e.ProjectHandle);
 			_projects.PrimaryProjectSwitched += switched;
 			_objectManager.ObjectAdded += added;
 			_objectManager.ObjectRemoved += removed;
+			_objectManager.ObjectRenamed += renamed;
 			_tree.Disposed += (sender, e) =>
 			{
 				_projects.PrimaryProjectSwitched -= switched;
 				_objectManager.ObjectAdded -= added;
 				_objectManager.ObjectRemoved -= removed;
+				_objectManager.ObjectRenamed -= renamed;
 			};
 			// A double-click opens the node's object in its editor, as the frame opens one.
 			_tree.NodeMouseDoubleClick += (sender, e) =>
