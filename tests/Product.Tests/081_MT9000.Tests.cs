@@ -55,9 +55,10 @@ namespace Product.Tests
 		// The window start with a project (--file): the frame opens the devices navigator, which shows the project; a double-click on a CFC
 		// POU opens its editor, which fills its tab, captioned with the POU's name. With a page-oriented CFC opened after it and its tab brought
 		// back to the front, the toolbox lists its items; the reopened project keeps its active application, which the build command builds.
-		// "Add Device" from the context menu of the controller, right-clicked, opens the device catalogue, whose "Add" puts the chosen
-		// controller below it with its PLC logic and application, as the add-device command does. The script (--runscript) looks once the
-		// window runs, writes a fault rather than raising it (the program restarts itself on one), then closes it.
+		// "Add Device", not offered on a POU, from the context menu of the controller, right-clicked, opens the device catalogue, which lists
+		// the devices by name and whose "Add" adds nothing with none picked and puts the chosen controller below it with its PLC logic and
+		// application, as the add-device command does; with nothing selected it puts it at the project's top. The script (--runscript)
+		// looks once the window runs, writes a fault rather than raising it (the program restarts itself on one), then closes it.
 		[Fact]
 		public void WindowStartShowsTheProjectInTheDevicesNavigatorWhoseDoubleClickOpensAnEditorFillingItsTab_TheToolboxFollowsTheTabInFront_AddDeviceFromTheContextMenu()
 		{
@@ -99,13 +100,20 @@ namespace Product.Tests
 				"        out.write(', '.join(t.Text for t in tabs.TabPages) + '\\n' + str(list(tabs.SelectedTab.Controls[0].Items) == list(editor.ImplementationEditor.ToolBoxItems)) + '\\n')\n" +
 				"        system.commands['build'].execute()\n" +
 				"        out.write(str(ComponentManager.Singleton.GetSystemInstance[ILanguageModelManager]().GetCompileContext(projects.primary.active_application.guid) is not None) + '\\n')\n" +
-				"        click(tree, 'PLC', MouseButtons.Right, 1)\n" +
+				"        click(tree, 'Flow', MouseButtons.Right, 1)\n" +
 				"        tree.ContextMenuStrip.Show(tree, Point.Empty)\n" +
-				"        [i for i in tree.ContextMenuStrip.Items if i.Text == 'Add Device'][0].PerformClick()\n" +
-				"        dialog = [f for f in Application.OpenForms if f.Text == 'Add Device'][0]\n" +
-				"        [c for c in dialog.Controls if isinstance(c, ListBox)][0].SelectedItem = [d for d in dialog.Devices if d.DeviceInfo.Name == 'T081'][0]\n" +
-				"        [c for c in dialog.Controls if isinstance(c, Button)][0].PerformClick()\n" +
-				"        dialog.Close()\n" +
+				"        out.write(str('Add Device' in [i.Text for i in tree.ContextMenuStrip.Items]) + '\\n')\n" +
+				"        for name in ['PLC', None]:\n" +
+				"            if name: click(tree, name, MouseButtons.Right, 1)\n" +
+				"            else: ComponentManager.Singleton.GetSystemInstance[IEngine]().Projects.PrimaryProject.SelectSVNodes(None, False)\n" +
+				"            tree.ContextMenuStrip.Show(tree, Point.Empty)\n" +
+				"            [i for i in tree.ContextMenuStrip.Items if i.Text == 'Add Device'][0].PerformClick()\n" +
+				"            dialog = [f for f in Application.OpenForms if f.Text == 'Add Device'][0]\n" +
+				"            devices, add = [c for c in dialog.Controls if isinstance(c, ListBox)][0], [c for c in dialog.Controls if isinstance(c, Button)][0]\n" +
+				"            add.PerformClick()\n" +
+				"            devices.SelectedItem = [d for d in devices.Items if devices.GetItemText(d) == 'T081'][0]\n" +
+				"            add.PerformClick()\n" +
+				"            dialog.Close()\n" +
 				"        out.write(', '.join(n.Text for n in nodes(tree.Nodes)))\n" +
 				"    except Exception as ex:\n" +
 				"        out.write(str(ex))\n" +
@@ -123,7 +131,7 @@ namespace Product.Tests
 
 			Assert.True(make.exitCode == 0, make.error);
 			Assert.Equal(new[] { "HostNavigatorControl", "PLC, Plc Logic, Application, Library Manager, Flow, Pages", "Flow", "True", "Devices, Flow, HostToolBoxView, Pages", "True", "True",
-				"PLC, Plc Logic, Application, Library Manager, Flow, Pages, T081, Plc Logic, Application, Library Manager" }, result);
+				"False", "PLC, Plc Logic, Application, Library Manager, Flow, Pages, T081, Plc Logic, Application, Library Manager, T081, Plc Logic, Application, Library Manager" }, result);
 		}
 
 		// From the program's start with its window: a build while the frame shows a CFC program's editor checks the configuration

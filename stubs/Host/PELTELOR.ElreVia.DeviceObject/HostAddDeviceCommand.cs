@@ -2,7 +2,8 @@
 // index in the parent, the device type, id and version, the module id (when given) and the name; the device is made from the installed
 // description and added to the project under the parent (a PLC with its PLC logic and application); the device manager tells that it was plugged, and the project structure that
 // the transaction is completed. Run without arguments, as the devices view's context menu runs it, it opens the device catalogue dialog
-// for the selected object, which adds the chosen device the same way.
+// for the selected object, which adds the chosen device the same way; it is offered and enabled where a device can be added: on a device
+// or a device's connector, or with nothing selected (the project's top level).
 using System;
 using System.Drawing;
 using System.Globalization;
@@ -29,7 +30,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 
 		public Icon LargeIcon => null;
 
-		public bool Enabled => true;
+		public bool Enabled => CanAdd();
 
 		public virtual string[] BatchCommand => new[] { "device", "add" };
 
@@ -37,8 +38,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 		{
 			if (arguments.Length == 0)
 			{
-				ISVNode node = ComponentManager.Singleton.GetSystemInstance<IEngine>()?.Projects.PrimaryProject?.SelectedSVNodes?.FirstOrDefault();
-				new HostCreateDeviceDialog(node?.GetObjectToRead(), null).Show();
+				new HostCreateDeviceDialog(SelectedNode()?.GetObjectToRead(), null).Show();
 				return;
 			}
 			if (arguments.Length < 7)
@@ -70,7 +70,18 @@ namespace PELTELOR.ElreVia.DeviceObject
 			return objectGuid;
 		}
 
-		public virtual bool IsVisible(bool bContextMenu) => bContextMenu;
+		private static ISVNode SelectedNode()
+		{
+			return ComponentManager.Singleton.GetSystemInstance<IEngine>()?.Projects.PrimaryProject?.SelectedSVNodes?.FirstOrDefault();
+		}
+
+		private static bool CanAdd()
+		{
+			Type objectType = SelectedNode()?.ObjectType;
+			return objectType == null || typeof(IDeviceObject).IsAssignableFrom(objectType) || typeof(IExplicitConnector).IsAssignableFrom(objectType);
+		}
+
+		public virtual bool IsVisible(bool bContextMenu) => bContextMenu && CanAdd();
 
 		public void AddedToUI()
 		{

@@ -1,9 +1,10 @@
 // Stands in for the host framework's device catalogue dialog: it lists the installed devices that the filter and the registered
-// catalogue filters (which see the target object, the device a dialog for updating is opened on) let through, and "Add"
-// adds the selected one to the project under the target object as the add-device command does.
+// catalogue filters (which see the target object, the device a dialog for updating is opened on) let through, each by its name, and "Add"
+// adds the selected one to the project under the target object (with none, at the primary project's top) as the add-device command does.
 using System;
 using System.Linq;
 using System.Windows.Forms;
+using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 
@@ -11,7 +12,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 {
 	public class HostCreateDeviceDialog : Form, ICreateDeviceDialog
 	{
-		private readonly ListBox _devices = new ListBox { Dock = DockStyle.Fill };
+		private readonly ListBox _devices = new ListBox { Dock = DockStyle.Fill, FormattingEnabled = true };
 
 		private readonly Button _add = new Button { Text = "Add", Dock = DockStyle.Bottom };
 
@@ -29,7 +30,7 @@ namespace PELTELOR.ElreVia.DeviceObject
 				if ((filter == null || filter.Match(device)) && !catalogueFilters.Any(f => f.Match(target, device, null, out bool bHide) && bHide))
 					_devices.Items.Add(device);
 			}
-			_devices.DisplayMember = "DeviceInfo.Name";
+			_devices.Format += (sender, e) => e.Value = ((IDeviceDescription)e.ListItem).DeviceInfo.Name;
 			_add.Click += (sender, e) => AddSelected();
 			Controls.Add(_devices);
 			Controls.Add(_add);
@@ -50,16 +51,17 @@ namespace PELTELOR.ElreVia.DeviceObject
 		}
 
 		/// <summary>
-		/// Adds the selected device (the first when none is selected) under the target and raises DeviceCreated.
+		/// Adds the selected device under the target and raises DeviceCreated; with none selected it adds nothing.
 		/// </summary>
 		public void AddSelected()
 		{
-			IDeviceDescription device = (IDeviceDescription)(_devices.SelectedItem ?? _devices.Items.Cast<object>().FirstOrDefault());
-			if (device == null || _target == null)
+			IDeviceDescription device = (IDeviceDescription)_devices.SelectedItem;
+			if (device == null)
 				return;
 			Core.Device.IDeviceIdentification id = device.DeviceIdentification;
 			string stModuleId = (id as Core.Device.IModuleIdentification)?.ModuleId;
-			CreatedDevice = HostAddDeviceCommand.AddDevice(_target.ProjectHandle, _target.ObjectGuid, -1, stModuleId == null
+			int nProjectHandle = _target?.ProjectHandle ?? ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects.PrimaryProject.Handle;
+			CreatedDevice = HostAddDeviceCommand.AddDevice(nProjectHandle, _target?.ObjectGuid ?? Guid.Empty, -1, stModuleId == null
 				? new[] { id.Type.ToString(), id.Id, id.Version }
 				: new[] { id.Type.ToString(), id.Id, id.Version, stModuleId }, device.DeviceInfo.Name);
 			DeviceCreated?.Invoke(this, EventArgs.Empty);
