@@ -124,7 +124,8 @@ namespace Product.Tests
 		}
 
 		// From the program's start: after a login the simulated controller holds the literal initial values of the program's variables (REAL
-		// literals with a fraction or an exponent among them), and the variables declared without one hold their type's initial value.
+		// literals with a fraction or an exponent, DATE, TOD and DT literals among them), and the variables declared without one hold their type's
+		// initial value; a DATE literal written to a variable is read back.
 		[Fact]
 		public void Login_FromTheProgramsStart_LoadsTheDeclaredInitialValuesAndTheTypesInitialValues()
 		{
@@ -137,18 +138,22 @@ namespace Product.Tests
 				"device_repository.import_device(r'" + stDevice + "', device_repository.sources[0])\n" +
 				"p = projects.create(r'" + Path.Combine(stFolder, "Login.project") + "', True)\n" +
 				"p.add('PLC', DeviceID(4096, '101 PLC', '1.0'))\n" +
-				"p.active_application.create_program('Main').textual_declaration.replace('PROGRAM Main\\nVAR\\n\\tx : INT := 5;\\n\\tr : REAL := 2.5;\\n\\tn : REAL := -2.5;\\n\\te : LREAL := 2.5E-3;\\n\\tb : BOOL := TRUE;\\n\\ty : INT;\\n\\tf : BOOL;\\n\\ts : STRING;\\nEND_VAR\\n')\n" +
+				"p.active_application.create_program('Main').textual_declaration.replace('PROGRAM Main\\nVAR\\n\\tx : INT := 5;\\n\\tr : REAL := 2.5;\\n\\tn : REAL := -2.5;\\n\\te : LREAL := 2.5E-3;\\n\\tb : BOOL := TRUE;\\n\\ty : INT;\\n\\tf : BOOL;\\n\\ts : STRING;\\n\\td : DATE := D#2020-01-02;\\n\\tt : TOD := TOD#10:20:30;\\n\\tc : DT := DATE_AND_TIME#2020-01-02-10:20:30;\\n\\tt2 : TOD;\\n\\td2 : DATE;\\nEND_VAR\\n')\n" +
 				"oa = online.create_online_application(p.active_application)\n" +
 				"oa.login(OnlineChangeOption.Never, False)\n" +
+				"values = [oa.read_value('Main.' + v) for v in ['x', 'r', 'n', 'e', 'b', 'y', 'f', 's', 'd', 't', 'c', 't2', 'd2']]\n" +
+				"oa.set_prepared_value('Main.d2', 'D#2021-03-04')\n" +
+				"oa.write_prepared_values()\n" +
 				"out = open(r'" + stResult + "', 'w')\n" +
-				"out.write(repr([oa.read_value('Main.' + v) for v in ['x', 'r', 'n', 'e', 'b', 'y', 'f', 's']]))\n" +
+				"out.write(repr(values + [oa.read_value('Main.d2')]))\n" +
 				"out.close()\n");
 			File.Delete(stResult);
 
 			var run = MT9000Process.Run("--noui --runscript \"" + stScript + "\"");
 
 			Assert.True(run.exitCode == 0, run.error);
-			Assert.Equal("['5', '2.5', '-2.5', '0.0025', 'TRUE', '0', 'FALSE', \"''\"]", File.ReadAllText(stResult));
+			Assert.Equal("['5', '2.5', '-2.5', '0.0025', 'TRUE', '0', 'FALSE', \"''\", 'D#2020-01-02', 'TOD#10:20:30', 'DT#2020-01-02-10:20:30', 'TOD#00:00:00', "
+				+ "'D#1970-01-01', 'D#2021-03-04']", File.ReadAllText(stResult));
 		}
 	}
 }

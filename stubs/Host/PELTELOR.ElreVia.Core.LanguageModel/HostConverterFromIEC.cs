@@ -20,7 +20,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		}
 
 		/// <summary>
-		/// The value of a BOOL, string, duration, integer or real literal, with its type class.
+		/// The value of a BOOL, string, duration, date/time, integer or real literal, with its type class.
 		/// </summary>
 		public void GetLiteralValue(string stLiteral, out object value, out TypeClass typeClass)
 		{
@@ -41,6 +41,12 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			{
 				value = TimeSpan.FromMilliseconds(GetDuration(stText));
 				typeClass = TypeClass.T_TIME;
+			}
+			else if (System.Text.RegularExpressions.Regex.IsMatch(stText, "^(D|DATE|DT|DATE_AND_TIME|TOD|TIME_OF_DAY)#", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+			{
+				string stType = stText.Substring(0, stText.IndexOf('#')).ToUpperInvariant();
+				typeClass = stType[0] == 'T' ? TypeClass.T_TIMEOFDAY : stType == "DT" || stType == "DATE_AND_TIME" ? TypeClass.T_DATEANDTIME : TypeClass.T_DATE;
+				value = typeClass == TypeClass.T_TIMEOFDAY ? GetTimeOfDay(stText) : typeClass == TypeClass.T_DATE ? GetDate(stText) : GetDateAndTime(stText);
 			}
 			else if (System.Text.RegularExpressions.Regex.IsMatch(stText, @"^([A-Za-z]+#)?((2|8|16)#[0-9A-Fa-f_]+|-?[0-9_]+)$"))
 			{

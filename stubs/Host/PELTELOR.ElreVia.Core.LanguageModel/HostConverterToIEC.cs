@@ -1,4 +1,4 @@
-// Stands in for the host framework's converter to IEC literals: it writes BOOL, string, duration and number values as literals.
+// Stands in for the host framework's converter to IEC literals: it writes BOOL, string, duration, date/time and number values as literals.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -55,6 +55,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 				return typeClass == TypeClass.T_WSTRING ? "\"" + value + "\"" : "'" + value + "'";
 			if (value is TimeSpan)
 				return "T#" + ((TimeSpan)value).TotalMilliseconds.ToString(CultureInfo.InvariantCulture) + "ms";
+			if (value is DateTime)
+				return typeClass == TypeClass.T_DATE ? GetDate((DateTime)value) : typeClass == TypeClass.T_TIMEOFDAY ? GetTimeOfDay((DateTime)value) : GetDateAndTime((DateTime)value);
 			IFormattable formattable = value as IFormattable;
 			return formattable != null ? formattable.ToString(null, CultureInfo.InvariantCulture) : Convert.ToString(value, CultureInfo.InvariantCulture);
 		}

@@ -563,9 +563,9 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			HostParser.Node node = expression as HostParser.Node;
 			if (node == null || expression is ILiteralExpression)
 				return null;
-			Dictionary<string, ICompiledType> types;
-			ICompiledType type;
-			node.Type = VariableTypes.TryGetValue(applicationGuid, out types) && types.TryGetValue(expression.ToString(), out type) ? type : new HostCompiledType(TypeClass.T_NONE);
+			// A name not in VariableTypes is of the type the last build declared for it, as the typifier gives it; anything else of none.
+			node.Type = new HostCompiledType(TypeClass.T_NONE);
+			((IExpressionTypifier2)CreateTypifier(applicationGuid, -1, true, false)).TypifyExpression(expression);
 			return new HostVarRef(applicationGuid, expression);
 		}
 

@@ -1,4 +1,4 @@
-// Stands in for the host framework's IEC parser: the expressions of ST (operators by IEC precedence, NOT and the minus sign, parentheses, integer, real, boolean, duration and string literals, names with components, indexes, calls and conversions), read over the scanner's tokens.
+// Stands in for the host framework's IEC parser: the expressions of ST (operators by IEC precedence, NOT and the minus sign, parentheses, integer, real, boolean, duration, date/time and string literals, names with components, indexes, calls and conversions), read over the scanner's tokens.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -125,6 +125,20 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 					bool bDurationOverflow = false;
 					_scanner.GetDuration(token, ref uiDuration, ref bDurationOverflow);
 					return bDurationOverflow ? null : new LiteralExpression(_scanner.GetTokenText(token), uiDuration, null);
+				case TokenType.TOKEN_DATETIME:
+					// The seconds since 1970 (of a time of day the milliseconds since midnight); a day or time that does not exist is no literal.
+					object date;
+					TypeClass dateClass;
+					try
+					{
+						new HostConverterFromIEC().GetLiteralValue(_scanner.GetTokenText(token), out date, out dateClass);
+					}
+					catch (FormatException)
+					{
+						return null;
+					}
+					TimeSpan since = (DateTime)date - new DateTime(1970, 1, 1);
+					return new LiteralExpression(_scanner.GetTokenText(token), dateClass == TypeClass.T_TIMEOFDAY ? (long)since.TotalMilliseconds : (long)since.TotalSeconds, null);
 				case TokenType.StringLiteral:
 				case TokenType.WStringLiteral:
 					string stText = _scanner.GetTokenText(token);

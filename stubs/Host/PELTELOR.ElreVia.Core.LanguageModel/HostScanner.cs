@@ -1,4 +1,4 @@
-// Stands in for the host framework's IEC scanner (the compiler is not rebuilt): it splits a text into whitespace, comments, pragmas, string literals, identifiers, integer, real (Number) and duration literals, operator characters and the keyword PROGRAM (an operator token).
+// Stands in for the host framework's IEC scanner (the compiler is not rebuilt): it splits a text into whitespace, comments, pragmas, string literals, identifiers, integer, real (Number), duration and date/time literals, operator characters and the keyword PROGRAM (an operator token).
 using System;
 using System.Globalization;
 using System.Text.RegularExpressions;
@@ -8,6 +8,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 	public class HostScanner : IScanner
 	{
 		private static readonly Regex s_duration = new Regex(@"\G(?:L?TIME|L?T)#(-?)((?:\d+(?:\.\d+)?(?:d|h|ms|m|s|us|ns)_?)+)", RegexOptions.IgnoreCase);
+
+		private static readonly Regex s_date = new Regex(@"\G(?:(?:D|DATE)#\d+-\d+-\d+|(?:DT|DATE_AND_TIME)#\d+-\d+-\d+-\d+:\d+:\d+(?:\.\d+)?|(?:TOD|TIME_OF_DAY)#\d+:\d+:\d+(?:\.\d+)?)(?![\w#])", RegexOptions.IgnoreCase);
 
 		private static readonly Regex s_durationPart = new Regex(@"(\d+(?:\.\d+)?)(d|h|ms|m|s|us|ns)", RegexOptions.IgnoreCase);
 
@@ -288,6 +290,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 				return new HostToken(TokenType.DIRECT, nPosition, match.Length, null);
 			if ((match = s_duration.Match(_stText, nPosition)).Success)
 				return new HostToken(TokenType.TOKEN_DURATION, nPosition, match.Length, null);
+			if ((match = s_date.Match(_stText, nPosition)).Success)
+				return new HostToken(TokenType.TOKEN_DATETIME, nPosition, match.Length, null);
 			if ((match = s_real.Match(_stText, nPosition)).Success)
 				return new HostToken(TokenType.Number, nPosition, match.Length, match.Groups[1].Success ? match.Groups[1].Value : null);
 			if ((match = s_integer.Match(_stText, nPosition)).Success)

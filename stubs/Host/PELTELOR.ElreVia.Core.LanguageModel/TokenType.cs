@@ -40,5 +40,7 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		Error = BoolLiteral + 2,
 		NULL,
 		Assignment,
+		// A date, time-of-day or date-and-time literal (D#2020-01-02, TOD#10:20:30, DT#2020-01-02-10:20:30).
+		TOKEN_DATETIME,
 	}
 }

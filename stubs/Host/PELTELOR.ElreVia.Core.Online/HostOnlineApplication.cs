@@ -183,7 +183,7 @@ namespace PELTELOR.ElreVia.Core.Online
 		}
 
 		/// <summary>
-		/// The initial value of an elementary type, as a literal: zero, FALSE, an empty string or a zero duration; null for other types.
+		/// The initial value of an elementary type, as a literal: zero, FALSE, an empty string, a zero duration or 1970-01-01 at midnight; null for other types.
 		/// </summary>
 		private static string InitialLiteral(ICompiledType type)
 		{
@@ -192,6 +192,9 @@ namespace PELTELOR.ElreVia.Core.Online
 				case TypeClass.T_STRING: return "''";
 				case TypeClass.T_WSTRING: return "\"\"";
 				case TypeClass.T_TIME: case TypeClass.T_LTIME: return "T#0ms";
+				case TypeClass.T_DATE: return "D#1970-01-01";
+				case TypeClass.T_TIMEOFDAY: return "TOD#00:00:00";
+				case TypeClass.T_DATEANDTIME: return "DT#1970-01-01-00:00:00";
 				case TypeClass.T_REAL: case TypeClass.T_LREAL: return type + "#0.0";
 			}
 			return type.Class >= TypeClass.T_BOOL && type.Class <= TypeClass.T_ULINT ? type + "#0" : null;
