@@ -320,33 +320,43 @@ public class CANopenTests
             }, new[] { -1, 0, 1, 2, 2 });
     }
 
+    // From the program's start: MT9000 runs a script (in the folder t018-<name>) that begins with the lines given, imports the descriptions of
+    // a controller, its bus and a manager and those given, creates a project holding the three ('Plc', 'Bus', 'Manager'), goes on with the
+    // steps given and writes the lines that the expression given lists; the run ends well, and the lines written are handed back.
+    private static string[] RunFromStart(string name, string[] descriptions, string first, string steps, string lines)
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "t018-" + name);
+        Directory.CreateDirectory(folder);
+        string result = Path.Combine(folder, "result.txt"), script = Path.Combine(folder, name + ".py");
+        var paths = new[] { Plc, Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))) }.Concat(descriptions)
+            .Select((text, i) => { string path = Path.Combine(folder, i + ".devdesc.xml"); File.WriteAllText(path, text); return "r'" + path + "'"; });
+        File.WriteAllText(script, first +
+            "for f in (" + string.Join(", ", paths) + "): device_repository.import_device(f, device_repository.sources[0])\n" +
+            "p = projects.create(r'" + Path.Combine(folder, name + ".project") + "', True)\n" +
+            "p.add('Plc', DeviceID(4096, 'CAN PLC', '1.0'))\n" +
+            "p.find('Plc')[0].add('Bus', DeviceID(15, 'CANbus', '1.0'), None)\n" +
+            "p.find('Bus', True)[0].add('Manager', DeviceID(16, 'CANopen Manager', '1.0'), None)\n" + steps +
+            "out = open(r'" + result + "', 'w')\n" +
+            "out.write('\\n'.join(" + lines + "))\n" +
+            "out.close()\n");
+        var run = Product.Tests.MT9000Process.Run("--noui --runscript \"" + script + "\"");
+        string[] written = File.Exists(result) ? File.ReadAllLines(result) : new string[0];
+        Directory.Delete(folder, true);
+
+        Assert.True(run.exitCode == 0, run.error);
+        return written;
+    }
+
     // From the program's start: MT9000 runs a script that adds a manager with two remote devices, gives the second the first's node id and
     // builds; the CAN notification that the start made reports the clash.
     [Fact]
     public void BuildCheck_FromTheProgramsStart_ReportsTwoRemoteDevicesWithTheSameNodeId()
     {
-        string folder = Path.Combine(Path.GetTempPath(), "t018-build");
-        Directory.CreateDirectory(folder);
-        string result = Path.Combine(folder, "messages.txt"), script = Path.Combine(folder, "build.py");
-        var descriptions = new[] { Plc, Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
-            Device(18, "Remote", Connector(18, "child", NodeId(2))) }.Select((text, i) => { string path = Path.Combine(folder, i + ".devdesc.xml"); File.WriteAllText(path, text); return "r'" + path + "'"; });
-        File.WriteAllText(script,
-            "for f in (" + string.Join(", ", descriptions) + "): device_repository.import_device(f, device_repository.sources[0])\n" +
-            "p = projects.create(r'" + Path.Combine(folder, "Can.project") + "', True)\n" +
-            "p.add('Plc', DeviceID(4096, 'CAN PLC', '1.0'))\n" +
-            "p.find('Plc')[0].add('Bus', DeviceID(15, 'CANbus', '1.0'), None)\n" +
-            "p.find('Bus', True)[0].add('Manager', DeviceID(16, 'CANopen Manager', '1.0'), None)\n" +
+        string[] messages = RunFromStart("build", new[] { Device(18, "Remote", Connector(18, "child", NodeId(2))) }, "",
             "for name in ('A', 'B'): p.find('Manager', True)[0].add(name, DeviceID(18, 'Remote', '1.0'), None)\n" +
             "p.find('B', True)[0].connectors[0].host_parameters.by_id(1).value = p.find('A', True)[0].connectors[0].host_parameters.by_id(1).value\n" +
-            "system.commands['build'].execute()\n" +
-            "out = open(r'" + result + "', 'w')\n" +
-            "out.write('\\n'.join(system.get_messages('{20FBC011-8041-406f-BC58-EDBFA04369AA}')))\n" +
-            "out.close()\n");
-        var run = Product.Tests.MT9000Process.Run("--noui --runscript \"" + script + "\"");
-        string[] messages = File.Exists(result) ? File.ReadAllLines(result) : new string[0];
-        Directory.Delete(folder, true);
-
-        Assert.True(run.exitCode == 0, run.error);
+            "system.commands['build'].execute()\n",
+            "system.get_messages('{20FBC011-8041-406f-BC58-EDBFA04369AA}')");
         Assert.Equal(new[] { "Error node id double: A, B" }, messages);
     }
 
@@ -462,13 +472,16 @@ public class CANopenTests
         }, new[] { -1, 0, 1 });
     }
 
-    // Writes the EDS of a remote device of vendor 16#1A and the product given, with the [DeviceInfo] entries and objects that follow.
-    private static string Eds(int product, string rest)
+    // Writes the EDS given into a file of its own and hands back its path.
+    private static string EdsFile(string text)
     {
         string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".eds");
-        File.WriteAllText(path, "[DeviceInfo]\nVendorName=Maker\nVendorNumber=0x1A\nProductNumber=0x" + product.ToString("X") + "\n" + rest);
+        File.WriteAllText(path, text);
         return path;
     }
+
+    // Writes the EDS of a remote device of vendor 16#1A and the product given, with the [DeviceInfo] entries and objects that follow.
+    private static string Eds(int product, string rest) => EdsFile("[DeviceInfo]\nVendorName=Maker\nVendorNumber=0x1A\nProductNumber=0x" + product.ToString("X") + "\n" + rest);
 
     private static string EdsObject(string index, string name, string type, string access, string value, string more = "") =>
         "[" + index + "]\nParameterName=" + name + "\nObjectType=0x7\nDataType=" + type + "\nAccessType=" + access + "\nDefaultValue=" + value + "\n" + more;
@@ -501,8 +514,7 @@ public class CANopenTests
     {
         StartNotifications();
         // The device's TPDO1 maps 16#6000 sub 1, an input that only its module (M1) brings.
-        string eds = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".eds");
-        File.WriteAllText(eds, "[DeviceInfo]\nVendorName=Maker\nProductName=Modular\nNrOfTXPDO=1\n[OptionalObjects]\nSupportedObjects=2\n1=0x1800\n2=0x1A00\n[1800]\nParameterName=TPDO1\n" +
+        string eds = EdsFile("[DeviceInfo]\nVendorName=Maker\nProductName=Modular\nNrOfTXPDO=1\n[OptionalObjects]\nSupportedObjects=2\n1=0x1800\n2=0x1A00\n[1800]\nParameterName=TPDO1\n" +
             "ObjectType=0x9\nSubNumber=3\n" + EdsObject("1800sub0", "Count", "0x0005", "ro", "2") + EdsObject("1800sub1", "COB-ID", "0x0007", "rw", "$NODEID+0x180") +
             EdsObject("1800sub2", "Transmission type", "0x0005", "rw", "255") + "[1A00]\nParameterName=TPDO1 mapping\nObjectType=0x9\nSubNumber=2\n" +
             EdsObject("1A00sub0", "Count", "0x0005", "rw", "1") + EdsObject("1A00sub1", "Entry 1", "0x0007", "rw", "0x60000108") +
@@ -537,14 +549,9 @@ public class CANopenTests
     {
         StartNotifications();
         // The defaults of an added remote device are set from its EDS, read through the EDS helper.
-        Func<bool, string> eds = withSub2 =>
-        {
-            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".eds");
-            File.WriteAllText(path, "[DeviceInfo]\nVendorName=Maker\nProductName=Remote\n[OptionalObjects]\nSupportedObjects=1\n1=0x1011\n[1011]\nParameterName=Restore\nObjectType=0x8\nSubNumber=" +
-                (withSub2 ? "3\n" : "2\n") + EdsObject("1011sub0", "Count", "0x0005", "ro", withSub2 ? "2" : "1") + EdsObject("1011sub1", "All", "0x0007", "rw", "1") +
-                (withSub2 ? EdsObject("1011sub2", "Communication", "0x0007", "rw", "1") : ""));
-            return path;
-        };
+        Func<bool, string> eds = withSub2 => EdsFile("[DeviceInfo]\nVendorName=Maker\nProductName=Remote\n[OptionalObjects]\nSupportedObjects=1\n1=0x1011\n[1011]\nParameterName=Restore\n" +
+            "ObjectType=0x8\nSubNumber=" + (withSub2 ? "3\n" : "2\n") + EdsObject("1011sub0", "Count", "0x0005", "ro", withSub2 ? "2" : "1") + EdsObject("1011sub1", "All", "0x0007", "rw", "1") +
+            (withSub2 ? EdsObject("1011sub2", "Communication", "0x0007", "rw", "1") : ""));
         string reset = "<Parameter ParameterId='16846848' type='std:USINT'><Attributes channel='none'/><Default>1</Default><Name>ResetSubindex</Name></Parameter>";
         WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
             WithEds(Device(18, "Remote A", Connector(18, "child", NodeId(2) + reset)), eds(true)), WithEds(Device(18, "Remote B", Connector(18, "child", NodeId(3) + reset)), eds(false)) }, (handle, devices) =>
@@ -555,19 +562,23 @@ public class CANopenTests
         }, new[] { -1, 0, 1, 1 });
     }
 
+    // Has the PDO manager make the device's first PDO from its EDS and save it into the device.
+    private static void SaveFirstPdo(int handle, Guid device)
+    {
+        var meta = Get<IObjectManager>().GetObjectToModify(handle, device);
+        var pdos = PELTELOR.ElreVia.DeviceEditorCANbus.CANConfigurationManager.Instance.CreatePDOManager(meta);
+        pdos.SavePDOs(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO, new[] { pdos.CreatePDO(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO, 0) });
+        Get<IObjectManager>().SetObject(meta, true);
+    }
+
     [Fact]
     public void BuildCheck_ReportsPdosOfTwoRemoteDevicesWithTheSameCobId_AnAddedDeviceGetsAFreeOne()
     {
         StartNotifications();
         // Each device transmits its TPDO1 (16#1800); with node ids 2 and 3 both formulas give 16#182.
-        Func<string, string> eds = cobId =>
-        {
-            string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".eds");
-            File.WriteAllText(path, "[DeviceInfo]\nVendorName=Maker\nProductName=Remote\nNrOfTXPDO=1\n[OptionalObjects]\nSupportedObjects=1\n1=0x1800\n[1800]\nParameterName=TPDO1\n" +
-                "ObjectType=0x9\nSubNumber=3\n" + EdsObject("1800sub0", "Count", "0x0005", "ro", "2") + EdsObject("1800sub1", "COB-ID", "0x0007", "rw", cobId) +
-                EdsObject("1800sub2", "Transmission type", "0x0005", "rw", "255"));
-            return path;
-        };
+        Func<string, string> eds = cobId => EdsFile("[DeviceInfo]\nVendorName=Maker\nProductName=Remote\nNrOfTXPDO=1\n[OptionalObjects]\nSupportedObjects=1\n1=0x1800\n[1800]\nParameterName=TPDO1\n" +
+            "ObjectType=0x9\nSubNumber=3\n" + EdsObject("1800sub0", "Count", "0x0005", "ro", "2") + EdsObject("1800sub1", "COB-ID", "0x0007", "rw", cobId) +
+            EdsObject("1800sub2", "Transmission type", "0x0005", "rw", "255"));
         // The description may carry the PDO already (its COB-ID formula and communication parameter).
         Func<int, string, bool, string> remote = (nodeId, cobId, withPdo) => WithPdoTypes(WithEds(Device(18, "Remote " + nodeId, Connector(18, "child", NodeId(nodeId) + (withPdo ?
             "<Parameter ParameterId='25165825' type='std:STRING'><Attributes channel='none'/><Default>'" + cobId.Replace("0x", "16#") + "'</Default><Name>Formula</Name></Parameter>" +
@@ -580,12 +591,7 @@ public class CANopenTests
             {
                 // Where the description holds no PDO, the PDO manager makes it from the EDS and saves it into the device.
                 foreach (var device in withPdo ? new Guid[0] : devices.Skip(3))
-                {
-                    var meta = Get<IObjectManager>().GetObjectToModify(handle, device);
-                    var pdos = config.CreatePDOManager(meta);
-                    pdos.SavePDOs(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO, new[] { pdos.CreatePDO(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO, 0) });
-                    Get<IObjectManager>().SetObject(meta, true);
-                }
+                    SaveFirstPdo(handle, device);
                 // Once added, the second device's clashing COB-ID is replaced by a free one.
                 var cobIds = devices.Skip(3).Select(device => config.CreatePDOManager(Get<IObjectManager>().GetObjectToRead(handle, device))
                     .LoadPDOs(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO).Single().COBID).Select(cobId => cobId.CANID + " " + cobId.COBIDFormula).ToArray();
@@ -606,11 +612,7 @@ public class CANopenTests
         WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
             eds }, (handle, devices) =>
         {
-            var config = PELTELOR.ElreVia.DeviceEditorCANbus.CANConfigurationManager.Instance;
-            var meta = Get<IObjectManager>().GetObjectToModify(handle, devices[2]);
-            var pdos = config.CreatePDOManager(meta);
-            pdos.SavePDOs(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO, new[] { pdos.CreatePDO(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO, 0) });
-            Get<IObjectManager>().SetObject(meta, true);
+            SaveFirstPdo(handle, devices[2]);
             var frame = Open(handle, devices[2]);
             Shown(frame, () =>
             {
@@ -643,10 +645,7 @@ public class CANopenTests
             eds }, (handle, devices) =>
         {
             var config = PELTELOR.ElreVia.DeviceEditorCANbus.CANConfigurationManager.Instance;
-            var meta = Get<IObjectManager>().GetObjectToModify(handle, devices[2]);
-            var pdos = config.CreatePDOManager(meta);
-            pdos.SavePDOs(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO, new[] { pdos.CreatePDO(PELTELOR.ElreVia.DeviceEditorCANbus.PDOType.RxPDO, 0) });
-            Get<IObjectManager>().SetObject(meta, true);
+            SaveFirstPdo(handle, devices[2]);
             var frame = Open(handle, devices[2]);
             Shown(frame, () =>
             {
@@ -800,130 +799,123 @@ public class CANopenTests
     private static void Click(Control control, string toolStrip, string button) =>
         control.Controls.Find(toolStrip, true).OfType<ToolStrip>().Single().Items[button].PerformClick();
 
-    [Fact]
-    public void PdoPage_AddsATransmitPdoAndMapsAnObjectOfTheDictionaryIntoIt()
+    // Shows the editor of a local device of configuration version 3.5.4.0 and hands its frame and object dictionary to the test.
+    private static void ShownLocalDevice(Action<HostDeviceEditorFrame, CANObjectDictionary> test)
     {
         WithDevices(new[] { Device(17, "Local Device", Connector(17, "child", ConfigVersion353)) }, (handle, devices) =>
         {
             var frame = Open(handle, devices[0]);
-            Shown(frame, () =>
-            {
-                var od = frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter.OD;
-                var speed = od.AddSimpleObject("Speed", 0x2000, ObjectTypes.VAR, DataTypes.UNSIGNED16, AccessTypes.ACCESS_RW, ObjectOwner.User);
-                // The page fills its lists when the frame shows its tab.
-                ((TabControl)frame.Control).SelectedIndex = 2;
-                var tpdos = frame.Pages[2].Control.Controls.Find("_TPDOEditor", true).Single();
-                var rows = (ListView)tpdos.Controls.Find("_PDOView", true).Single();
-                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.PDO.AddPDOForm>(dialog => dialog.Controls.OfType<ListView>().Single().Items
-                    .Cast<ListViewItem>().First(item => ((PDOObject)item.Tag).uiIndex == 0x1801).Checked = true))
-                    Click(tpdos, "_toolStrip", "_btAddPDO");
-                // The added PDO is selected; the mapping dialog lists the dictionary's mappable objects.
-                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.PDO.AddPDOMappingForm>(dialog => dialog.SelectObjects(new System.Collections.Generic.List<IODObject> { speed })))
-                    Click(tpdos, "_toolStrip", "_btAddMapping");
-                Assert.Equal(new[] { "16#1801: Transmit PDO Communication Parameter", "Speed" }, rows.Items.Cast<ListViewItem>().Select(row => row.Text).ToArray());
-                Assert.Equal(new[] { "0x01", "0x20000010" }, new[] { od.GetObject(0x1A01, 0), od.GetObject(0x1A01, 1) }.Select(obj => ((ISimpleObject)obj).DefaultValue).ToArray());
-            });
+            Shown(frame, () => test(frame, frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter.OD));
+        });
+    }
+
+    // Adds the transmit PDO 16#1801 through the add dialog of the PDO page, which the frame then shows, and hands back the page's transmit PDO editor.
+    private static Control AddTransmitPdo(HostDeviceEditorFrame frame)
+    {
+        ((TabControl)frame.Control).SelectedIndex = 2;
+        var tpdos = frame.Pages[2].Control.Controls.Find("_TPDOEditor", true).Single();
+        using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.PDO.AddPDOForm>(dialog => dialog.Controls.OfType<ListView>().Single().Items
+            .Cast<ListViewItem>().First(item => ((PDOObject)item.Tag).uiIndex == 0x1801).Checked = true))
+            Click(tpdos, "_toolStrip", "_btAddPDO");
+        return tpdos;
+    }
+
+    [Fact]
+    public void PdoPage_AddsATransmitPdoAndMapsAnObjectOfTheDictionaryIntoIt()
+    {
+        ShownLocalDevice((frame, od) =>
+        {
+            var speed = od.AddSimpleObject("Speed", 0x2000, ObjectTypes.VAR, DataTypes.UNSIGNED16, AccessTypes.ACCESS_RW, ObjectOwner.User);
+            // The page fills its lists when the frame shows its tab.
+            var tpdos = AddTransmitPdo(frame);
+            var rows = (ListView)tpdos.Controls.Find("_PDOView", true).Single();
+            // The added PDO is selected; the mapping dialog lists the dictionary's mappable objects.
+            using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.PDO.AddPDOMappingForm>(dialog => dialog.SelectObjects(new System.Collections.Generic.List<IODObject> { speed })))
+                Click(tpdos, "_toolStrip", "_btAddMapping");
+            Assert.Equal(new[] { "16#1801: Transmit PDO Communication Parameter", "Speed" }, rows.Items.Cast<ListViewItem>().Select(row => row.Text).ToArray());
+            Assert.Equal(new[] { "0x01", "0x20000010" }, new[] { od.GetObject(0x1A01, 0), od.GetObject(0x1A01, 1) }.Select(obj => ((ISimpleObject)obj).DefaultValue).ToArray());
         });
     }
 
     [Fact]
     public void PdoPage_PropertiesDialogWritesTheTransmissionTypeEventTimeAndCobIdFormulaIntoTheDictionary_RefusingAFormulaThatDoesNotParse()
     {
-        WithDevices(new[] { Device(17, "Local Device", Connector(17, "child", ConfigVersion353)) }, (handle, devices) =>
+        ShownLocalDevice((frame, od) =>
         {
-            var frame = Open(handle, devices[0]);
-            Shown(frame, () =>
+            var tpdos = AddTransmitPdo(frame);
+            var rows = (ListView)tpdos.Controls.Find("_PDOView", true).Single();
+            rows.Items[0].Selected = true;
+            var offered = new System.Collections.Generic.List<bool>();
+            using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.PDO.PDOPropertiesForm>(dialog =>
             {
-                var od = frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter.OD;
-                ((TabControl)frame.Control).SelectedIndex = 2;
-                var tpdos = frame.Pages[2].Control.Controls.Find("_TPDOEditor", true).Single();
-                var rows = (ListView)tpdos.Controls.Find("_PDOView", true).Single();
-                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.PDO.AddPDOForm>(dialog => dialog.Controls.OfType<ListView>().Single().Items
-                    .Cast<ListViewItem>().First(item => ((PDOObject)item.Tag).uiIndex == 0x1801).Checked = true))
-                    Click(tpdos, "_toolStrip", "_btAddPDO");
-                rows.Items[0].Selected = true;
-                var offered = new System.Collections.Generic.List<bool>();
-                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.PDO.PDOPropertiesForm>(dialog =>
-                {
-                    Func<string, Control> find = name => dialog.Controls.Find(name, true).Single();
-                    // A formula that doesn't parse leaves no OK to press; a COB-ID outside the PDO range is only warned of.
-                    find("_tbCOBID").Text = "$NODEID+";
-                    offered.Add(find("_btOK").Enabled);
-                    find("_tbCOBID").Text = "16#701";
-                    offered.Add(find("_btOK").Enabled);
-                    find("_tbCOBID").Text = "$NODEID+16#300";
-                    PickTransmissionType(dialog, "254");
-                    ((NumericUpDown)find("_numEventTime")).Value = 100;
-                }))
-                    Click(tpdos, "_toolStrip", "_btEdit");
-                Assert.Equal(new[] { false, true }, offered);
-                Assert.Equal(new[] { "$NODEID+0x300", "0xFE", "0x64" }, new byte[] { 1, 2, 5 }.Select(sub => ((ISimpleObject)od.GetObject(0x1801, sub)).DefaultValue).ToArray());
-            });
+                Func<string, Control> find = name => dialog.Controls.Find(name, true).Single();
+                // A formula that doesn't parse leaves no OK to press; a COB-ID outside the PDO range is only warned of.
+                find("_tbCOBID").Text = "$NODEID+";
+                offered.Add(find("_btOK").Enabled);
+                find("_tbCOBID").Text = "16#701";
+                offered.Add(find("_btOK").Enabled);
+                find("_tbCOBID").Text = "$NODEID+16#300";
+                PickTransmissionType(dialog, "254");
+                ((NumericUpDown)find("_numEventTime")).Value = 100;
+            }))
+                Click(tpdos, "_toolStrip", "_btEdit");
+            Assert.Equal(new[] { false, true }, offered);
+            Assert.Equal(new[] { "$NODEID+0x300", "0xFE", "0x64" }, new byte[] { 1, 2, 5 }.Select(sub => ((ISimpleObject)od.GetObject(0x1801, sub)).DefaultValue).ToArray());
         });
     }
 
     [Fact]
     public void ObjectDictionaryPage_AddsAnObjectClonesItAndAsksBeforeReplacingOne()
     {
-        WithDevices(new[] { Device(17, "Local Device", Connector(17, "child", ConfigVersion353)) }, (handle, devices) =>
+        ShownLocalDevice((frame, od) =>
         {
-            var frame = Open(handle, devices[0]);
-            Shown(frame, () =>
-            {
-                var od = frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter.OD;
-                ((TabControl)frame.Control).SelectedIndex = 1;
-                var view = (PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.ODView)frame.Pages[1].Control.Controls.Find("_ODView", true).Single();
-                // The add dialog stays open; it adds an object at the index typed in.
-                Click(view, "toolStrip1", "_btAddObject");
-                var add = Application.OpenForms.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.FormAddODObject>().Single();
-                ((NumericUpDown)add.Controls.Find("_numIndex", true).Single()).Value = 0x2000;
-                ((Button)add.Controls.Find("_btAdd", true).Single()).PerformClick();
-                add.Close();
-                Assert.Equal(ObjectOwner.User, od.GetObject(0x2000).Owner);
-                // The selected object is cloned to the next two indices.
-                view.SelectObject(0x2000, -1);
-                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.FormCloneObject>(dialog => ((NumericUpDown)dialog.Controls.Find("_numCount", true).Single()).Value = 2))
-                    Click(view, "toolStrip1", "_btClone");
-                Assert.Equal(new uint[] { 0x2000, 0x2001, 0x2002 }, od.Where(obj => obj.Index >= 0x2000).Select(obj => obj.Index).ToArray());
-                // Cloning onto an index in use asks first; declined, the object there stays.
-                od.GetObject(0x2001).Owner = ObjectOwner.EDS;
-                string question = null;
-                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.FormCloneObject>(dialog => { }))
-                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.FormConflictedObject>(dialog => question = dialog.Controls.Find("_lbMessageLabel", true).Single().Text, DialogResult.No))
-                    Click(view, "toolStrip1", "_btClone");
-                Assert.Equal("Object replacing question", question);
-                Assert.Equal(ObjectOwner.EDS, od.GetObject(0x2001).Owner);
-            });
+            ((TabControl)frame.Control).SelectedIndex = 1;
+            var view = (PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.ODView)frame.Pages[1].Control.Controls.Find("_ODView", true).Single();
+            // The add dialog stays open; it adds an object at the index typed in.
+            Click(view, "toolStrip1", "_btAddObject");
+            var add = Application.OpenForms.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.FormAddODObject>().Single();
+            ((NumericUpDown)add.Controls.Find("_numIndex", true).Single()).Value = 0x2000;
+            ((Button)add.Controls.Find("_btAdd", true).Single()).PerformClick();
+            add.Close();
+            Assert.Equal(ObjectOwner.User, od.GetObject(0x2000).Owner);
+            // The selected object is cloned to the next two indices.
+            view.SelectObject(0x2000, -1);
+            using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.FormCloneObject>(dialog => ((NumericUpDown)dialog.Controls.Find("_numCount", true).Single()).Value = 2))
+                Click(view, "toolStrip1", "_btClone");
+            Assert.Equal(new uint[] { 0x2000, 0x2001, 0x2002 }, od.Where(obj => obj.Index >= 0x2000).Select(obj => obj.Index).ToArray());
+            // Cloning onto an index in use asks first; declined, the object there stays.
+            od.GetObject(0x2001).Owner = ObjectOwner.EDS;
+            string question = null;
+            using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.FormCloneObject>(dialog => { }))
+            using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.FormConflictedObject>(dialog => question = dialog.Controls.Find("_lbMessageLabel", true).Single().Text, DialogResult.No))
+                Click(view, "toolStrip1", "_btClone");
+            Assert.Equal("Object replacing question", question);
+            Assert.Equal(ObjectOwner.EDS, od.GetObject(0x2001).Owner);
         });
     }
 
     [Fact]
     public void ObjectDictionaryPage_AddsSubObjectsAfterTheLastOneAndCountsThemInSubIndex0()
     {
-        WithDevices(new[] { Device(17, "Local Device", Connector(17, "child", ConfigVersion353)) }, (handle, devices) =>
+        ShownLocalDevice((frame, od) =>
         {
-            var frame = Open(handle, devices[0]);
-            Shown(frame, () =>
+            var limits = od.AddStructuredObject("Limits", 0x2100, ObjectTypes.RECORD, ObjectOwner.User);
+            limits.SubObjectList.AddSubObject(0, "Count", ObjectTypes.VAR, DataTypes.UNSIGNED8, AccessTypes.ACCESS_RO).DefaultValue = "0x1";
+            limits.SubObjectList.AddSubObject(1, "Max", ObjectTypes.VAR, DataTypes.UNSIGNED32, AccessTypes.ACCESS_RW);
+            ((TabControl)frame.Control).SelectedIndex = 1;
+            var view = (PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.ODView)frame.Pages[1].Control.Controls.Find("_ODView", true).Single();
+            view.SelectObject(0x2100, -1);
+            // The dialog offers the sub-index after the last one; two sub-objects are added from there.
+            decimal offered = -1;
+            using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.FormAddSubObject>(dialog =>
             {
-                var od = frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter.OD;
-                var limits = od.AddStructuredObject("Limits", 0x2100, ObjectTypes.RECORD, ObjectOwner.User);
-                limits.SubObjectList.AddSubObject(0, "Count", ObjectTypes.VAR, DataTypes.UNSIGNED8, AccessTypes.ACCESS_RO).DefaultValue = "0x1";
-                limits.SubObjectList.AddSubObject(1, "Max", ObjectTypes.VAR, DataTypes.UNSIGNED32, AccessTypes.ACCESS_RW);
-                ((TabControl)frame.Control).SelectedIndex = 1;
-                var view = (PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.ODView)frame.Pages[1].Control.Controls.Find("_ODView", true).Single();
-                view.SelectObject(0x2100, -1);
-                // The dialog offers the sub-index after the last one; two sub-objects are added from there.
-                decimal offered = -1;
-                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.FormAddSubObject>(dialog =>
-                {
-                    offered = ((NumericUpDown)dialog.Controls.Find("_numSubindex", true).Single()).Value;
-                    ((NumericUpDown)dialog.Controls.Find("_numSubCount", true).Single()).Value = 2;
-                }))
-                    Click(view, "toolStrip1", "_btAddSubObject");
-                Assert.Equal(2, offered);
-                Assert.Equal(new[] { 0, 1, 2, 3 }, limits.SubObjectList.Cast<IODObject>().Select(sub => sub.SubIndex).ToArray());
-                Assert.Equal("0x3", ((ISimpleObject)od.GetObject(0x2100, 0)).DefaultValue);
-            });
+                offered = ((NumericUpDown)dialog.Controls.Find("_numSubindex", true).Single()).Value;
+                ((NumericUpDown)dialog.Controls.Find("_numSubCount", true).Single()).Value = 2;
+            }))
+                Click(view, "toolStrip1", "_btAddSubObject");
+            Assert.Equal(2, offered);
+            Assert.Equal(new[] { 0, 1, 2, 3 }, limits.SubObjectList.Cast<IODObject>().Select(sub => sub.SubIndex).ToArray());
+            Assert.Equal("0x3", ((ISimpleObject)od.GetObject(0x2100, 0)).DefaultValue);
         });
     }
 
@@ -1071,33 +1063,16 @@ public class CANopenTests
     [Fact]
     public void ScanCommand_FromTheProgramsStart_AddsTheNodesOnTheBusThatHaveADescriptionAndAreNotInTheProjectUnderUniqueNamesWithTheirNodeIds()
     {
-        string folder = Path.Combine(Path.GetTempPath(), "t018-scan");
-        Directory.CreateDirectory(folder);
-        string result = Path.Combine(folder, "devices.txt"), script = Path.Combine(folder, "scan.py");
-        var descriptions = new[] { Plc, Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))) }
-            .Select((text, i) => { string path = Path.Combine(folder, i + ".devdesc.xml"); File.WriteAllText(path, text); return "r'" + path + "'"; });
         string eds = Eds(0x5CA, "ProductName=Valve\n");
-        File.WriteAllText(script, "import clr\nclr.AddReference('Product')\nfrom System import Guid, BitConverter\n" +
+        string[] devices = RunFromStart("scan", new string[0], "import clr\nclr.AddReference('Product')\nfrom System import Guid, BitConverter\n" +
             "from PELTELOR.ElreVia.Core.Components import ComponentManager\nfrom PELTELOR.ElreVia.Core.Online import IOnlineManager\n" +
-            "for f in (" + string.Join(", ", descriptions) + "): device_repository.import_device(f, device_repository.sources[0])\n" +
-            "device_repository.import_device(r'" + eds + "', device_repository.sources[0], Guid('" + EdsConverter + "'))\n" +
-            "p = projects.create(r'" + Path.Combine(folder, "Scan.project") + "', True)\n" +
-            "p.add('Plc', DeviceID(4096, 'CAN PLC', '1.0'))\n" +
-            "p.find('Plc')[0].add('Bus', DeviceID(15, 'CANbus', '1.0'), None)\n" +
-            "p.find('Bus', True)[0].add('Manager', DeviceID(16, 'CANopen Manager', '1.0'), None)\n" +
+            "device_repository.import_device(r'" + eds + "', device_repository.sources[0], Guid('" + EdsConverter + "'))\n",
             "nodes = ComponentManager.Singleton.GetSystemInstance[IOnlineManager]().GetOnlineDevice(p.find('Plc')[0].guid).CANopenNodes\n" +
             "for node, sub, value in ((7, 1, 0x1A), (7, 2, 0x5CA), (8, 1, 0x1A), (8, 2, 0x5CA), (9, 1, 0x99)): nodes.SetObject(node, 0x1018, sub, BitConverter.GetBytes(value))\n" +
             "online.create_online_application(p.active_application).login(OnlineChangeOption.Never, False)\n" +
             "manager = p.find('Manager', True)[0]\n" +
-            "for i in range(2): system.commands['device', 'scan'].execute(str(p.handle), str(manager.guid))\n" +
-            "out = open(r'" + result + "', 'w')\n" +
-            "out.write('\\n'.join(c.get_name(False) + ' ' + c.connectors[0].host_parameters.by_id(1).value for c in manager.get_children(False)))\n" +
-            "out.close()\n");
-        var run = Product.Tests.MT9000Process.Run("--noui --runscript \"" + script + "\"");
-        string[] devices = File.Exists(result) ? File.ReadAllLines(result) : new string[0];
-        Directory.Delete(folder, true);
-
-        Assert.True(run.exitCode == 0, run.error);
+            "for i in range(2): system.commands['device', 'scan'].execute(str(p.handle), str(manager.guid))\n",
+            "c.get_name(False) + ' ' + c.connectors[0].host_parameters.by_id(1).value for c in manager.get_children(False)");
         // Nodes 7 and 8 (the EDS's vendor and product) are added once, each under its own name, with their node ids; node 9 has no description.
         Assert.Equal(new[] { "Valve 7", "Valve1 8" }, devices);
     }
@@ -1116,8 +1091,9 @@ public class CANopenTests
     private static bool Send(PELTELOR.ElreVia.FdtCommunicationManager.IFdtComService service, string frame) =>
         System.Threading.SpinWait.SpinUntil(() => service.TransactionRequest(Guid.NewGuid().ToString(), frame), 5000);
 
-    [Fact]
-    public void FdtService_ConnectsADtmThroughTheManagerAndAnswersItsSdoUploadFromTheNode()
+    // Connects a DTM through the manager of a controller's bus (node 7 telling its identity, 16#1018 sub 1), while logged in, with the connect
+    // request given; hands the bus's nodes, the DTM and the service to the test.
+    private static void WithDtmConnected(string request, Action<PELTELOR.ElreVia.Core.Online.HostCANopenNodes, Dtm, PELTELOR.ElreVia.FdtCommunicationManager.IFdtComService> test)
     {
         WithDevices(new[] { Plc, Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))) }, (handle, devices) =>
         {
@@ -1129,24 +1105,7 @@ public class CANopenTests
             {
                 var dtm = new Dtm();
                 var manager = (IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, devices[2]).Object;
-                var service = PELTELOR.ElreVia.FdtCommunicationManager.HostFdtCommunicationManager.Connect(manager, dtm, Guid.NewGuid().ToString(), "<FDT><ConnectRequest nodeID='7'/></FDT>");
-                Assert.Equal("CANopenFDTService", service.GetType().Name);
-                string answer;
-                Assert.True(dtm.Answers.TryTake(out answer, 5000));
-                Assert.Contains("<ConnectResponse communicationReference=", answer);
-                Assert.True(Send(service, "<FDT xmlns:fdt='x'><SDOUploadRequest fdt:nodeId='7' index='4120' subIndex='1'/></FDT>"));
-                Assert.True(dtm.Answers.TryTake(out answer, 5000));
-                Assert.Contains("<SDOUploadResponse ", answer);
-                Assert.Contains("<fdt:CommunicationData byteArray=\"A1020000\" />", answer);
-                // A value longer than one packet (255 bytes) goes in several and comes back whole.
-                string hex = string.Concat(Enumerable.Range(0, 300).Select(i => (i % 256).ToString("X2")));
-                Assert.True(Send(service, "<FDT xmlns:fdt='x'><SDODownloadRequest fdt:nodeId='7' index='8192' subIndex='0'><fdt:CommunicationData byteArray='" + hex + "'/></SDODownloadRequest></FDT>"));
-                Assert.True(dtm.Answers.TryTake(out answer, 5000));
-                Assert.Contains("<SDODownloadResponse ", answer);
-                Assert.Equal(300, nodes.GetObject(7, 0x2000, 0).Length);
-                Assert.True(Send(service, "<FDT xmlns:fdt='x'><SDOUploadRequest fdt:nodeId='7' index='8192' subIndex='0'/></FDT>"));
-                Assert.True(dtm.Answers.TryTake(out answer, 5000));
-                Assert.Contains("byteArray=\"" + hex + "\"", answer);
+                test(nodes, dtm, PELTELOR.ElreVia.FdtCommunicationManager.HostFdtCommunicationManager.Connect(manager, dtm, Guid.NewGuid().ToString(), request));
             }
             finally
             {
@@ -1156,40 +1115,51 @@ public class CANopenTests
     }
 
     [Fact]
+    public void FdtService_ConnectsADtmThroughTheManagerAndAnswersItsSdoUploadFromTheNode()
+    {
+        WithDtmConnected("<FDT><ConnectRequest nodeID='7'/></FDT>", (nodes, dtm, service) =>
+        {
+            Assert.Equal("CANopenFDTService", service.GetType().Name);
+            string answer;
+            Assert.True(dtm.Answers.TryTake(out answer, 5000));
+            Assert.Contains("<ConnectResponse communicationReference=", answer);
+            Assert.True(Send(service, "<FDT xmlns:fdt='x'><SDOUploadRequest fdt:nodeId='7' index='4120' subIndex='1'/></FDT>"));
+            Assert.True(dtm.Answers.TryTake(out answer, 5000));
+            Assert.Contains("<SDOUploadResponse ", answer);
+            Assert.Contains("<fdt:CommunicationData byteArray=\"A1020000\" />", answer);
+            // A value longer than one packet (255 bytes) goes in several and comes back whole.
+            string hex = string.Concat(Enumerable.Range(0, 300).Select(i => (i % 256).ToString("X2")));
+            Assert.True(Send(service, "<FDT xmlns:fdt='x'><SDODownloadRequest fdt:nodeId='7' index='8192' subIndex='0'><fdt:CommunicationData byteArray='" + hex + "'/></SDODownloadRequest></FDT>"));
+            Assert.True(dtm.Answers.TryTake(out answer, 5000));
+            Assert.Contains("<SDODownloadResponse ", answer);
+            Assert.Equal(300, nodes.GetObject(7, 0x2000, 0).Length);
+            Assert.True(Send(service, "<FDT xmlns:fdt='x'><SDOUploadRequest fdt:nodeId='7' index='8192' subIndex='0'/></FDT>"));
+            Assert.True(dtm.Answers.TryTake(out answer, 5000));
+            Assert.Contains("byteArray=\"" + hex + "\"", answer);
+        });
+    }
+
+    [Fact]
     public void FdtService_SendsTheEmergencyMessagesOfTheNodeToTheDtmThatSubscribed()
     {
-        WithDevices(new[] { Plc, Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))) }, (handle, devices) =>
+        WithDtmConnected("<FDT><ConnectRequest nodeID='7' emcyCANId='135'/></FDT>", (nodes, dtm, service) =>
         {
-            var nodes = ((PELTELOR.ElreVia.Core.Online.HostOnlineDevice)Get<PELTELOR.ElreVia.Core.Online.IOnlineManager>().GetOnlineDevice(devices[0])).CANopenNodes;
-            ((ICommandManager2)Get<IEngine>().CommandManager).ExecuteCommand(new Guid("{FE09B175-5F71-413a-B5ED-253520184B64}"), "Device0.Application");
-            var app = (PELTELOR.ElreVia.Core.Online.HostOnlineApplication)Get<PELTELOR.ElreVia.Core.Online.IOnlineManager>().GetApplication(Get<IEngine>().Projects.PrimaryProject.ActiveApplication);
-            try
+            string answer;
+            Assert.True(dtm.Answers.TryTake(out answer, 5000));
+            // The code confirms a subscription only when the frame also holds an SDO request; the DTM waits for that.
+            Assert.True(Send(service, "<FDT xmlns:fdt='x'><SDOUploadRequest fdt:nodeId='7' index='4120' subIndex='1'/><SubscribeRequest/></FDT>"));
+            Assert.True(dtm.Answers.TryTake(out answer, 5000));
+            Assert.True(dtm.Answers.TryTake(out answer, 5000));
+            Assert.Contains("<SubscribeResponse ", answer);
+            // Each message goes to the DTM as it came; the subscription is renewed after each.
+            foreach (ushort code in new ushort[] { 0x8110, 0x2310 })
             {
-                var dtm = new Dtm();
-                var manager = (IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, devices[2]).Object;
-                var service = PELTELOR.ElreVia.FdtCommunicationManager.HostFdtCommunicationManager.Connect(manager, dtm, Guid.NewGuid().ToString(), "<FDT><ConnectRequest nodeID='7' emcyCANId='135'/></FDT>");
-                string answer;
+                nodes.SendEmergency(7, code, 0x11, new byte[] { 1, 2, 3, 4, 0xAB });
                 Assert.True(dtm.Answers.TryTake(out answer, 5000));
-                // The code confirms a subscription only when the frame also holds an SDO request; the DTM waits for that.
-                nodes.SetObject(7, 0x1018, 1, BitConverter.GetBytes(0x2A1u));
-                Assert.True(Send(service, "<FDT xmlns:fdt='x'><SDOUploadRequest fdt:nodeId='7' index='4120' subIndex='1'/><SubscribeRequest/></FDT>"));
-                Assert.True(dtm.Answers.TryTake(out answer, 5000));
-                Assert.True(dtm.Answers.TryTake(out answer, 5000));
-                Assert.Contains("<SubscribeResponse ", answer);
-                // Each message goes to the DTM as it came; the subscription is renewed after each.
-                foreach (ushort code in new ushort[] { 0x8110, 0x2310 })
-                {
-                    nodes.SendEmergency(7, code, 0x11, new byte[] { 1, 2, 3, 4, 0xAB });
-                    Assert.True(dtm.Answers.TryTake(out answer, 5000));
-                    Assert.Contains("<EMCYWrite communicationReference=", answer);
-                    Assert.Contains("emergencyErrorCode=\"" + code + "\" errorRegister=\"17\" manufacturerSpecificErrorCode=\"01020304AB\"", answer);
-                }
+                Assert.Contains("<EMCYWrite communicationReference=", answer);
+                Assert.Contains("emergencyErrorCode=\"" + code + "\" errorRegister=\"17\" manufacturerSpecificErrorCode=\"01020304AB\"", answer);
             }
-            finally
-            {
-                app.Logout();
-            }
-        }, new[] { -1, 0, 1 });
+        });
     }
 
     [Fact]
@@ -1277,20 +1247,27 @@ public class CANopenTests
         });
     }
 
+    // Writes the EDS of a safety remote device of the product given: a transmit SRDO (16#1301) with the mapping given (16#1381, from its
+    // SubNumber on), its CRC (16#13FF sub 1) left at 0, and the objects given from 16#6200 on.
+    private static string SafetyEds(int product, string mapping, params string[] objects) =>
+        Eds(product, "ProductName=Safe\n[OptionalObjects]\nSupportedObjects=" + (objects.Length + 3) + "\n1=0x1301\n2=0x1381\n3=0x13FF\n" +
+            string.Concat(objects.Select((obj, i) => (i + 4) + "=0x620" + i + "\n")) +
+            "[1301]\nParameterName=SRDO1\nObjectType=0x9\nSubNumber=7\n" + EdsObject("1301sub0", "Count", "0x0005", "ro", "6") + EdsObject("1301sub1", "Direction", "0x0005", "rw", "1") +
+            EdsObject("1301sub2", "Refresh time", "0x0006", "rw", "20") + EdsObject("1301sub3", "SRVT", "0x0005", "rw", "25") + EdsObject("1301sub4", "Transmission type", "0x0005", "ro", "254") +
+            EdsObject("1301sub5", "COB-ID 1", "0x0007", "rw", "0x109") + EdsObject("1301sub6", "COB-ID 2", "0x0007", "rw", "0x10A") +
+            "[1381]\nParameterName=SRDO1 mapping\nObjectType=0x9\n" + mapping +
+            "[13FF]\nParameterName=SRDO CRC\nObjectType=0x8\nSubNumber=2\n" + EdsObject("13FFsub0", "Count", "0x0005", "ro", "1") + EdsObject("13FFsub1", "CRC SRDO1", "0x0006", "rw", "0") +
+            string.Concat(objects));
+
     [Fact]
     public void SafetyRemoteDevice_TheSrdoPageListsItsSrdo_TheCrcPageKeepsAnEditedCrcAndFixesItToTheCalculatedOne()
     {
         StartNotifications();
         // The EDS offers a transmit SRDO (16#1301, mapped at 16#1381; its CRC, 16#13FF sub 1, left at 0), so it describes a safety remote
         // device. Added, the device keeps the SRDO in its safety connector with the CRC that the code calculates.
-        string eds = Eds(0x5AFE, "ProductName=Safe\n[OptionalObjects]\nSupportedObjects=5\n1=0x1301\n2=0x1381\n3=0x13FF\n4=0x6200\n5=0x6201\n" +
-            "[1301]\nParameterName=SRDO1\nObjectType=0x9\nSubNumber=7\n" + EdsObject("1301sub0", "Count", "0x0005", "ro", "6") + EdsObject("1301sub1", "Direction", "0x0005", "rw", "1") +
-            EdsObject("1301sub2", "Refresh time", "0x0006", "rw", "20") + EdsObject("1301sub3", "SRVT", "0x0005", "rw", "25") + EdsObject("1301sub4", "Transmission type", "0x0005", "ro", "254") +
-            EdsObject("1301sub5", "COB-ID 1", "0x0007", "rw", "0x109") + EdsObject("1301sub6", "COB-ID 2", "0x0007", "rw", "0x10A") +
-            "[1381]\nParameterName=SRDO1 mapping\nObjectType=0x9\nSubNumber=3\n" + EdsObject("1381sub0", "Count", "0x0005", "rw", "2") +
-            EdsObject("1381sub1", "Plain", "0x0007", "rw", "0x62000008") + EdsObject("1381sub2", "Inverse", "0x0007", "rw", "0x62010008") +
-            "[13FF]\nParameterName=SRDO CRC\nObjectType=0x8\nSubNumber=2\n" + EdsObject("13FFsub0", "Count", "0x0005", "ro", "1") + EdsObject("13FFsub1", "CRC SRDO1", "0x0006", "rw", "0") +
-            EdsObject("6200", "Valve", "0x0005", "rw", "0") + EdsObject("6201", "Valve_Inverted", "0x0005", "rw", "0"));
+        string eds = SafetyEds(0x5AFE, "SubNumber=3\n" + EdsObject("1381sub0", "Count", "0x0005", "rw", "2") +
+            EdsObject("1381sub1", "Plain", "0x0007", "rw", "0x62000008") + EdsObject("1381sub2", "Inverse", "0x0007", "rw", "0x62010008"),
+            EdsObject("6200", "Valve", "0x0005", "rw", "0"), EdsObject("6201", "Valve_Inverted", "0x0005", "rw", "0"));
         WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))), eds }, (handle, devices) =>
         {
             Func<Form, HostDeviceEditorFrame> show = form =>
@@ -1345,13 +1322,8 @@ public class CANopenTests
         StartNotifications();
         // A transmit SRDO as in the test above, with no mapping yet; the EDS offers a pair (16#6200 and its inverse, matched by name) and
         // an object without an inverse.
-        string eds = Eds(0x5AFF, "ProductName=Safe\n[OptionalObjects]\nSupportedObjects=6\n1=0x1301\n2=0x1381\n3=0x13FF\n4=0x6200\n5=0x6201\n6=0x6202\n" +
-            "[1301]\nParameterName=SRDO1\nObjectType=0x9\nSubNumber=7\n" + EdsObject("1301sub0", "Count", "0x0005", "ro", "6") + EdsObject("1301sub1", "Direction", "0x0005", "rw", "1") +
-            EdsObject("1301sub2", "Refresh time", "0x0006", "rw", "20") + EdsObject("1301sub3", "SRVT", "0x0005", "rw", "25") + EdsObject("1301sub4", "Transmission type", "0x0005", "ro", "254") +
-            EdsObject("1301sub5", "COB-ID 1", "0x0007", "rw", "0x109") + EdsObject("1301sub6", "COB-ID 2", "0x0007", "rw", "0x10A") +
-            "[1381]\nParameterName=SRDO1 mapping\nObjectType=0x9\nSubNumber=1\n" + EdsObject("1381sub0", "Count", "0x0005", "rw", "0") +
-            "[13FF]\nParameterName=SRDO CRC\nObjectType=0x8\nSubNumber=2\n" + EdsObject("13FFsub0", "Count", "0x0005", "ro", "1") + EdsObject("13FFsub1", "CRC SRDO1", "0x0006", "rw", "0") +
-            EdsObject("6200", "Flow", "0x0006", "rw", "0") + EdsObject("6201", "Flow_Inverted", "0x0006", "rw", "0") + EdsObject("6202", "Level", "0x0006", "rw", "0"));
+        string eds = SafetyEds(0x5AFF, "SubNumber=1\n" + EdsObject("1381sub0", "Count", "0x0005", "rw", "0"),
+            EdsObject("6200", "Flow", "0x0006", "rw", "0"), EdsObject("6201", "Flow_Inverted", "0x0006", "rw", "0"), EdsObject("6202", "Level", "0x0006", "rw", "0"));
         WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))), eds }, (handle, devices) =>
         {
             var checks = new System.Collections.Generic.List<object[]>();
@@ -1452,8 +1424,7 @@ public class CANopenTests
     [Fact]
     public void DtmCatalogue_AddsACanopenDtmWithADescriptionFromItsEds_ItsDeviceOpensWithTheDtmPage()
     {
-        string eds = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".eds");
-        File.WriteAllText(eds, "[DeviceInfo]\nVendorName=Maker\nVendorNumber=0x1A\nProductName=Valve\nProductNumber=0x2B\nRevisionNumber=0x3\n" +
+        string eds = EdsFile("[DeviceInfo]\nVendorName=Maker\nVendorNumber=0x1A\nProductName=Valve\nProductNumber=0x2B\nRevisionNumber=0x3\n" +
             "[MandatoryObjects]\nSupportedObjects=1\n1=0x1000\n" + EdsObject("1000", "Device Type", "0x0007", "ro", "0x191"));
         string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
         Directory.CreateDirectory(folder);
@@ -1793,10 +1764,9 @@ public class CANopenTests
     {
         StartNotifications();
         // The device's own channel 16#1200 has fixed COB-IDs; the second server channel 16#1201 has writable ones.
-        string eds = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".eds");
         Func<int, string, string> channel = (n, access) => "[120" + n + "]\nParameterName=Server SDO\nObjectType=0x9\nSubNumber=3\n" + EdsObject("120" + n + "sub0", "Count", "0x0005", "ro", "2") +
             EdsObject("120" + n + "sub1", "COB-ID client to server", "0x0007", access, "$NODEID+0x600") + EdsObject("120" + n + "sub2", "COB-ID server to client", "0x0007", access, "$NODEID+0x580");
-        File.WriteAllText(eds, "[DeviceInfo]\nVendorName=Maker\nProductName=Remote\n[OptionalObjects]\nSupportedObjects=2\n1=0x1200\n2=0x1201\n" + channel(0, "ro") + channel(1, "rw"));
+        string eds = EdsFile("[DeviceInfo]\nVendorName=Maker\nProductName=Remote\n[OptionalObjects]\nSupportedObjects=2\n1=0x1200\n2=0x1201\n" + channel(0, "ro") + channel(1, "rw"));
         string functions = "<Parameter ParameterId='0' type='localTypes:FLAGS_SupportedFunctions'><Attributes channel='none'/><Default>" +
             "<Element name='MultipleSDOChannelsSupported'>TRUE</Element></Default><Name>SupportedFunctions</Name></Parameter>";
         WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(15, "child", NodeId(1).Replace("'1'", "'288'"))),
