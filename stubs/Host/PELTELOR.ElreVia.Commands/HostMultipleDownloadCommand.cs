@@ -15,9 +15,9 @@ namespace PELTELOR.ElreVia.Commands
 	public class HostMultipleDownloadCommand : ICommand
 	{
 		/// <summary>
-		/// The online menu's category.
+		/// The build menu's category: it builds the applications before it downloads them.
 		/// </summary>
-		public Guid Category => new Guid("{8DDBE3C7-2966-4A4B-B3B2-5E5B8E0A1F52}");
+		public Guid Category => new Guid("{414200CE-C35B-4217-93A1-2D86F73732B0}");
 
 		public string Name => "Multiple Download";
 

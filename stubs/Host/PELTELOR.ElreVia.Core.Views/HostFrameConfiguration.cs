@@ -112,7 +112,7 @@ namespace PELTELOR.ElreVia.Core.Views
 		}
 
 		/// <summary>
-		/// The host's own command categories, which no plug-in declares: by the names the plug-ins' constants give them, and the online menu's, which the host's login command takes.
+		/// The host's own command categories, which no plug-in declares: by the names the plug-ins' constants give them.
 		/// </summary>
 		private static readonly Dictionary<Guid, string> HostCategories = new Dictionary<Guid, string>
 		{
@@ -121,8 +121,7 @@ namespace PELTELOR.ElreVia.Core.Views
 			{ new Guid("{5D307819-752A-4ea4-BCAC-D96D23491133}"), "Tools" },
 			{ new Guid("{414200CE-C35B-4217-93A1-2D86F73732B0}"), "Build" },
 			{ new Guid("{02ABB186-7154-49dd-9B61-6357AC0D60EE}"), "Object" },
-			{ new Guid("{ab91ad5b-a221-457b-b0a7-04dec62342cb}"), "Help" },
-			{ new Guid("{8DDBE3C7-2966-4A4B-B3B2-5E5B8E0A1F52}"), "Online" }
+			{ new Guid("{ab91ad5b-a221-457b-b0a7-04dec62342cb}"), "Help" }
 		};
 
 		/// <summary>
