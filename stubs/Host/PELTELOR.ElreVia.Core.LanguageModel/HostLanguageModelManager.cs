@@ -545,8 +545,8 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 		}
 
 		/// <summary>
-		/// The variable that an operand names in a built application, or the literal, typed as VariableTypes gives it. Text that is no
-		/// expression, or more than one, is refused, as the compiler refuses it.
+		/// The variable that an operand names in a built application, or the literal, typed as the typifier gives it (VariableTypes, else the
+		/// last build's declaration, else none). Text that is no expression, or more than one, is refused, as the compiler refuses it.
 		/// </summary>
 		private IVarRef CreateVarReference(Guid applicationGuid, string stExpression)
 		{
@@ -563,7 +563,6 @@ namespace PELTELOR.ElreVia.Core.LanguageModel
 			HostParser.Node node = expression as HostParser.Node;
 			if (node == null)
 				return null;
-			// A name not in VariableTypes is of the type the last build declared for it, as the typifier gives it; anything else of none.
 			node.Type = new HostCompiledType(TypeClass.T_NONE);
 			((IExpressionTypifier2)CreateTypifier(applicationGuid, -1, true, false)).TypifyExpression(expression);
 			return new HostVarRef(applicationGuid, expression);
