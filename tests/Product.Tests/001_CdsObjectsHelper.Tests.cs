@@ -202,7 +202,8 @@ namespace Product.Tests
 			Func<string, string> install = version => repository.ImportDevice(new MemoryStream(Encoding.UTF8.GetBytes(
 				"<DeviceDescription><Device><DeviceIdentification><Type>4096</Type><Id>0000 1007</Id><Version>" + version +
 				"</Version></DeviceIdentification><DeviceInfo><Name>IO Unit - A</Name></DeviceInfo></Device></DeviceDescription>")), repository.Sources[0], "", false).Version;
-			string[] versions = { install("1.2.0.0"), install("1.10.0.0"), install("1.9.0.0") };
+			// A version that does not parse, installed last, does not displace the newest one.
+			string[] versions = { install("1.2.0.0"), install("1.10.0.0"), install("1.9.0.0"), install("1.0.0-beta") };
 			try
 			{
 				var plc = new ObjectRef(project.Handle, mgr.AddObject(project.Handle, Guid.Empty, Guid.NewGuid(), new HostDeviceObject(repository.CreateDeviceIdentification(4096, "0000 1000", "1.0")), "PLC", -1));

@@ -78,7 +78,7 @@ namespace CdsObjectsHelper.Devices.Services
                         matchingDevice = candidate;
                     }
                 }
-                else
+                else if (matchingDevice == null)
                 {
                     matchingDevice = candidate;
                     break;
