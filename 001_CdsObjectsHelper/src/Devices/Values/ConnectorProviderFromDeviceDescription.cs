@@ -27,7 +27,7 @@ namespace CdsObjectsHelper.Devices.Values
             if (modifiable)
             {
                 // Writes go through a modifiable connector, so any attempt to set a value through
-                // a description-based accessor fails here with an exception rather than returning
+                // a description-based accessor fails here; ValueAccessor.TrySetValue reports it as
                 // false.
                 throw new InvalidOperationException("Access modifiable connector is not supported by a device description.");
             }

@@ -56,8 +56,18 @@ namespace CdsObjectsHelper.Devices.Values
 
         public bool TrySetValue(string newValue, int connectorId, long parameterId, string subElementPath)
         {
-            // Writes always ask for a modifiable connector; for a device description this throws.
-            var connector = this.GetConnector(connectorId, true);
+            // Writes always ask for a modifiable connector; a device description cannot give one,
+            // which is reported as a failed write.
+            IConnector connector;
+            try
+            {
+                connector = this.GetConnector(connectorId, true);
+            }
+            catch (System.InvalidOperationException)
+            {
+                return false;
+            }
+
             return this.parameterHelper.TrySetValue(newValue, connector, parameterId, subElementPath);
         }
     }
