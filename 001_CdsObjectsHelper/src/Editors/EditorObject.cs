@@ -106,8 +106,13 @@ namespace CdsObjectsHelper.Editors
         /// <inheritdoc/>
         public void SetObject(int nProjectHandle, Guid objectGuid)
         {
-            // Does not reset metaObject; a handle cached for the previous object stays in use
-            // until Reload is called.
+            // A handle cached for a different object is dropped so the next access fetches the
+            // new target.
+            if (nProjectHandle != ProjectHandle || objectGuid != ObjectGuid)
+            {
+                metaObject = null;
+            }
+
             ProjectHandle = nProjectHandle;
             ObjectGuid = objectGuid;
         }
