@@ -54,8 +54,8 @@ namespace PELTELOR.ElreVia.CFCEditor
 			ICFCRoutingImplementationObject routingObject = _host.GetReducedImplementationObject(false) as ICFCRoutingImplementationObject;
 			if(routingObject!=null)
 			{
-				// The stored snapshot instance itself is assigned, so repeated undos share it.
-				routingObject.RoutingPaths = this._connectionTable;
+				// A copy of the stored snapshot is assigned, so repeated undos restore the same state.
+				routingObject.RoutingPaths = (ICFCConnectionPathTable)((ICloneable)this._connectionTable).Clone();
 			}
 			return null;
 		}
