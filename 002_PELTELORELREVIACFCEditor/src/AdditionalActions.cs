@@ -381,7 +381,7 @@ namespace PELTELOR.ElreVia.CFCEditor
     }
 
     /// <summary>
-    /// Passes null as the selection, so Undo calls Group with _selectedItems set to null.
+    /// Passes null as the selection. Redo records the ids of the items it ungroups, and Undo groups them again.
     /// </summary>
     internal class UngroupElementsAction : AbstractElementGroupAction
     {
@@ -397,6 +397,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 
         public override object Redo()
         {
+            _selectedItems = _groupId.HasValue ? _host.ImplementationObject.Items.OfType<ICFCItem5>().Where(item => item.ElementGroupId == _groupId).Select(item => item.Id).ToArray() : new long[0];
             Ungroup();
             return null;
         }

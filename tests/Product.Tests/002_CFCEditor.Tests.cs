@@ -443,6 +443,27 @@ namespace Product.Tests
 			});
 		}
 
+		// "Ungroup elements" frees the boxes of the selected group, and the host's undo groups them
+		// again.
+		[Fact]
+		public void UngroupElements_IsUndoneThroughTheHostEditor()
+		{
+			WithThreeBoxes((cfc, body, boxes) =>
+			{
+				Select(cfc, boxes[0], boxes[1]);
+				Run(cfc, "cfc", "createelementgroup");
+				Guid? group = ((ICFCItem5)boxes[0]).ElementGroupId;
+				Assert.True(group.HasValue);
+				Run(cfc, "cfc", "ungroupelements");
+				Assert.False(((ICFCItem5)body.Find(boxes[0].Id)).ElementGroupId.HasValue);
+
+				((IEditorView)cfc.Parent).ExecuteStandardCommand(new Guid("{9ECCAF22-3293-4165-943E-88C2C40B4A58}"));
+				Assert.Equal(group, ((ICFCItem5)body.Find(boxes[0].Id)).ElementGroupId);
+				Assert.Equal(group, ((ICFCItem5)body.Find(boxes[1].Id)).ElementGroupId);
+				Assert.False(((ICFCItem5)body.Find(boxes[2].Id)).ElementGroupId.HasValue);
+			});
+		}
+
 		// "Order by data flow" runs each box after the boxes that feed it: wired 2 -> 1 -> 0, the
 		// boxes run in the order 2, 1, 0.
 		[Fact]
