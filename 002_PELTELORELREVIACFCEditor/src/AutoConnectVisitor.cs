@@ -91,11 +91,18 @@ namespace PELTELOR.ElreVia.CFCEditor
                                         connection.SourcePin = otherPin;
                                         connection.DestinationPin = selectedPin;
                                     }                           
-                                    autoConnections.Add(connection);
+                                    bool alreadyAdded = false;
+                                    foreach (ICFCConnection existing in autoConnections.ToArray())
+                                    {
+                                        if (existing.SourcePin == connection.SourcePin && existing.DestinationPin == connection.DestinationPin)
+                                            alreadyAdded = true;
+                                    }
+                                    if (!alreadyAdded)
+                                        autoConnections.Add(connection);
 
                                     // Only the first matching partner is used, so each selected
                                     // pin gets at most one new connection. If two selected pins
-                                    // match each other, the pair is created once from each side.
+                                    // match each other, the pair is created only once.
                                     break;
                                 }
                             }
