@@ -148,7 +148,9 @@ namespace PELTELOR.ElreVia.CFCEditor
 					Rectangle rBetonBounds = this.AbsoluteBounds;
 
 					// calculate Bounds
-					Size sButtonSize = this.Control.CreateGraphics().MeasureString(Strings.ParamatersButtonText, this.Font).ToSize();
+					Size sButtonSize;
+					using (Graphics gMeasure = this.Control.CreateGraphics())
+						sButtonSize = gMeasure.MeasureString(Strings.ParamatersButtonText, this.Font).ToSize();
 					// Anchored in the last grid row of the cell, 2 pixels in from the left, sized
 					// to the measured caption plus 2.
 					rButtonBounds = new Rectangle(
