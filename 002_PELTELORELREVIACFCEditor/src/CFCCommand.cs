@@ -27,12 +27,12 @@ namespace PELTELOR.ElreVia.CFCEditor
 		private static readonly string[] BATCH_COMMAND = { "cfc", "editparameters" };
 
 		/// <summary>
-		/// Returns no arguments even though ExecuteBatch demands exactly one, so a recorded line
-		/// would fail its argument check when replayed.
+		/// Returns the single item id argument that ExecuteBatch demands; -1 is passed, as in Enabled,
+		/// so no particular block is named.
 		/// </summary>
 		public string[] CreateBatchArguments()
 		{
-			return new string[0];
+			return new string[] { (-1L).ToString() };
 		}
 		#endregion
 
