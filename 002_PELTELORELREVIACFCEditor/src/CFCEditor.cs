@@ -1740,6 +1740,10 @@ namespace PELTELOR.ElreVia.CFCEditor
                 _currentImplementationObject.ItemAdded -= OnImplementationObjectItemAdded;
                 _currentImplementationObject.ItemChanged -= OnImplementationObjectItemChanged;
                 _currentImplementationObject.ItemRemoved -= OnImplementationObjectItemRemoved;
+                if (_currentImplementationObject is ICFCOrderedImplementationObject)
+                {
+                    ((ICFCOrderedImplementationObject)_currentImplementationObject).AsyncLanguageModelGenerationFinished -= OnLanguageModelGenerationFinished;
+                }
                 _currentImplementationObject = null;
             }
 
@@ -2231,6 +2235,16 @@ namespace PELTELOR.ElreVia.CFCEditor
             if (_handleDestroyed)
             {
                 return;
+            }
+            if (_currentImplementationObject != null)
+            {
+                _currentImplementationObject.ItemAdded -= OnImplementationObjectItemAdded;
+                _currentImplementationObject.ItemChanged -= OnImplementationObjectItemChanged;
+                _currentImplementationObject.ItemRemoved -= OnImplementationObjectItemRemoved;
+                if (_currentImplementationObject is ICFCOrderedImplementationObject)
+                {
+                    ((ICFCOrderedImplementationObject)_currentImplementationObject).AsyncLanguageModelGenerationFinished -= OnLanguageModelGenerationFinished;
+                }
             }
             _currentImplementationObject = null;
             this.GetImplementationObject(false, true);
