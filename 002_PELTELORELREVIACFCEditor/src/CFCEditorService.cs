@@ -67,13 +67,13 @@ namespace PELTELOR.ElreVia.CFCEditor
 		{
 			// find and remove from monitoring options
 			IList<string> monitoredCFCs = OptionsHelper.CollapsedMonitoringObjects;
-			// Key is "<hostGuid>_<itemId>", and StartsWith also matches longer ids sharing the
-			// prefix, e.g. key ending "_12" matches "_123".
+			// Key is "<hostGuid>_<itemId>"; an entry matches only when the id in it is not
+			// followed by further digits, e.g. key ending "_12" does not match "_123".
 			string key = host.ObjectGuid.ToString() + "_" + itemId.ToString();
 			bool changed = false;
 			for (int i = monitoredCFCs.Count - 1; i >= 0; i--)
 			{
-				if (monitoredCFCs[i].StartsWith(key))
+				if (monitoredCFCs[i].StartsWith(key) && (monitoredCFCs[i].Length == key.Length || !char.IsDigit(monitoredCFCs[i][key.Length])))
 				{
 					changed = true;
 					monitoredCFCs.RemoveAt(i);
