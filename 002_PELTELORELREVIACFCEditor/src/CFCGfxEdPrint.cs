@@ -48,7 +48,8 @@ namespace PELTELOR.ElreVia.CFCEditor
             // Width and height in pages; the first page may differ from the rest. Height 2500,
             // first page 1000 and others 800 give (2500-1000)/800+2 = 3 pages.
             nHorzPages = ((ptRightBottom.X - ptLeftTop.X) / firstPageRect.Width) + 1;
-            nVertPages = ((ptRightBottom.Y - ptLeftTop.Y - firstPageRect.Height) / subsequentPageRect.Height) + 2;
+            nVertPages = (ptRightBottom.Y - ptLeftTop.Y <= firstPageRect.Height) ? 1
+                : ((ptRightBottom.Y - ptLeftTop.Y - firstPageRect.Height) / subsequentPageRect.Height) + 2;
         }
 
         /// <summary>
