@@ -421,10 +421,10 @@ namespace PELTELOR.ElreVia.CFCEditor
         {
             get
             {
-                // This throws a NullReferenceException outside debug builds if the pin does not
-                // implement ICFCPin2.
+                // Pins that do not implement ICFCPin2 fall back to SetReset, as in OnPaintCellLayer.
                 ICFCPin2 pin = Adapter.Host.ImplementationObject.Find(this.ItemId) as ICFCPin2;
-                Debug.Assert(pin != null);
+                if (pin == null)
+                    return (SetResetRef)((ICFCPinCell)this).SetReset;
                 return pin.SetResetRef;
             }
         }
