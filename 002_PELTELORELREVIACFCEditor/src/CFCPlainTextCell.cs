@@ -344,6 +344,8 @@ namespace PELTELOR.ElreVia.CFCEditor
 				stNewText = _textBox.Text;
 				_textBox.KeyDown -= new KeyEventHandler(OnTextBoxKeyDown);
 				_textBox.TextChanged -= new EventHandler(OnTextBoxTextChanged);
+				// Disposing the box also disposes the hint label it contains.
+				_textBox.Dispose();
 				// Set to null before OnAfterEdit, so a BeginEdit called again from that handler
 				// does not find the old box.
 				_textBox = null;
