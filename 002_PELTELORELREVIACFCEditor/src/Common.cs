@@ -298,8 +298,10 @@ namespace PELTELOR.ElreVia.CFCEditor
             ICFCElement owner = (ICFCElement)((null != pin.OwningList) ? pin.OwningList.Owner : null);
             Debug.Assert(null != owner);
 
-            string result = ((ICFCText)owner.Texts[owner.Inputs.Count + owner.Outputs.Count]).Text;
-            string pou = ((ICFCText)owner.Texts[owner.Inputs.Count + owner.Outputs.Count + 1]).Text;
+            // Elements with a single text, such as inputs and outputs, use that text instead.
+            int nElementTextIndex = owner.Inputs.Count + owner.Outputs.Count;
+            string result = (nElementTextIndex < owner.Texts.Count) ? ((ICFCText)owner.Texts[nElementTextIndex]).Text : ((ICFCText)owner.Texts[0]).Text;
+            string pou = (nElementTextIndex + 1 < owner.Texts.Count) ? ((ICFCText)owner.Texts[nElementTextIndex + 1]).Text : String.Empty;
             // Falls back to the pin direction when the pin has no name of its own.
             string var = pin.Direction.ToString();
             Guid ownerType = TypeGuidAttribute.FromObject(owner).Guid;
@@ -325,7 +327,7 @@ namespace PELTELOR.ElreVia.CFCEditor
                 else if (length > 1)
                     var = var + "[" + index.ToString() + "]";
             }
-            // The result has the form "<text at Inputs+Outputs>.<pin name>".
+            // The result has the form "<element text>.<pin name>".
             return result + "." + var;
         }
 
