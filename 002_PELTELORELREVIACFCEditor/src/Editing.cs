@@ -237,7 +237,8 @@ namespace PELTELOR.ElreVia.CFCEditor
 		/// <param name="list">Item list to be swapped.</param>
 		protected void UndoSwapping (ICFCItemList list)
 		{
-			Debug.Assert (_swapActions != null);
+			if (_swapActions == null)
+				return;
 			// Undo walks the records backwards. Each SwapAction.Undo restores exactly the list
 			// state that its Redo started from.
 			for (int i = _swapActions.Count - 1;i >= 0;i--)
@@ -660,7 +661,8 @@ namespace PELTELOR.ElreVia.CFCEditor
 		/// <param name="list">Item list to be swapped.</param>
 		protected void UndoSwapping (ICFCItemList list)
 		{
-			Debug.Assert (_swapActions != null);
+			if (_swapActions == null)
+				return;
 			for (int i = _swapActions.Count - 1;i >= 0;i--)
 			{
 				SwapAction swapAction = _swapActions [i];
@@ -1079,7 +1081,7 @@ namespace PELTELOR.ElreVia.CFCEditor
             }
             else
             {
-                if (!(box as ICFCParameter).Type.ToString().Equals(_tNewType.ToString(), StringComparison.InvariantCultureIgnoreCase))
+                if ((box as ICFCParameter).Type != null && !(box as ICFCParameter).Type.ToString().Equals(_tNewType.ToString(), StringComparison.InvariantCultureIgnoreCase))
                     (box as ICFCParameter).Type = _tNewType;
             }
 
