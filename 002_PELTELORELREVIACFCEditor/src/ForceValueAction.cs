@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Resources;
 using System.Threading;
+using System.Text.RegularExpressions;
 
 using PELTELOR.ElreVia;
 using PELTELOR.ElreVia.LanguageModelUtilities;
@@ -145,8 +146,9 @@ namespace PELTELOR.ElreVia.CFCEditor
                         string subtrahend = _stStatement.Substring(0, _stStatement.IndexOf(":=") - 1);
                         // An earlier assignment to the same target is removed first so only the
                         // latest forced value stays in the code.
-                        if (!String.IsNullOrEmpty(_existingBP.CodeToExecute) && _existingBP.CodeToExecute.Contains(subtrahend))
-                            _existingBP.CodeToExecute = RemoveStatementFromCode(subtrahend, _existingBP.CodeToExecute);
+                        string pattern = @"(?m)^\s*" + Regex.Escape(subtrahend.Trim()) + @"\s*:=[^;]*;";
+                        if (!String.IsNullOrEmpty(_existingBP.CodeToExecute) && Regex.IsMatch(_existingBP.CodeToExecute, pattern))
+                            _existingBP.CodeToExecute = new Regex(pattern).Replace(_existingBP.CodeToExecute, String.Empty, 1).TrimEnd();
                         if (!String.IsNullOrEmpty(_existingBP.CodeToExecute))
                         {
                             // Statements are joined with a newline, and each is expected to end
