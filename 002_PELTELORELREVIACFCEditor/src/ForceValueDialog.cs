@@ -193,7 +193,7 @@ namespace PELTELOR.ElreVia.CFCEditor
                     TypeClass typeClass;
                     IConverterFromIEC converter = ((ILanguageModelManager21)APEnvironment.LanguageModelMgr).GetConverterFromIEC(); 
                     // When _type is not an ICompiledType, nothing is checked and _stForcedValue
-                    // keeps the value passed to Initialize.
+                    // takes the entry as typed.
                     ICompiledType compiledType = _type as ICompiledType;
 					// check if it is a array or a struct then dont do validity checking
 					if (compiledType != null)
@@ -226,6 +226,8 @@ namespace PELTELOR.ElreVia.CFCEditor
 							_stForcedValue = _prepareValueTextBox.Text;
 						}
 					}
+					else
+						_stForcedValue = _bIsEnum ? _prepareValueComboBox.Text : _prepareValueTextBox.Text;
                 }
                 catch (Exception ex)
                 {
