@@ -121,9 +121,9 @@ namespace PELTELOR.ElreVia.CFCEditor
                 var templateText = (ICFCText)box.Texts[indexInBox];
                 var insertBefore = box.Texts[indexInAll].Id;
                 var last = false;
-                // This compares a Texts-based index with Outputs.Count - 1, so it is true only
-                // when those numbers happen to be equal.
-                if (indexInAll == box.Outputs.Count - 1)
+                // When the target is the last output slot, the text is appended at the end of the
+                // outputs instead of being inserted before a text id.
+                if (indexInAll == box.Inputs.Count + box.Outputs.Count - 1)
                 {
                     insertBefore = -1;
                     last = true;
