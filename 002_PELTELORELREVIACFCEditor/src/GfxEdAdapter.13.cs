@@ -726,7 +726,7 @@ namespace PELTELOR.ElreVia.CFCEditor
             Debug.Assert(sourcePin != null);
             ICFCPin targetPin;
             bool expandableElement = false;
-            if (sourcePin.Direction == PinDirection.Input)
+            if (sourcePin.Direction == PinDirection.Output)
             {
                 targetPin = Common.GetFreeInput(Host.ImplementationObject, Host.ImplementationObject.Find(((CFCBasicElementCell)targetCell).ItemId) as ICFCElement);
                 if (targetPin == null)
