@@ -505,7 +505,7 @@ namespace PELTELOR.ElreVia.CFCEditor
                     var textIndex = element.Inputs.Count + element.Outputs.Count;
                     ICFCText innerText = element.Texts[textIndex] as ICFCText;
                     iis = pcc.GetIdentifierInfo(Host.ObjectGuid, innerText.Text);
-                    theIdentifier = iis != null ? iis[0] : null;
+                    theIdentifier = iis != null && iis.Length > 0 ? iis[0] : null;
                 }
             }
 
