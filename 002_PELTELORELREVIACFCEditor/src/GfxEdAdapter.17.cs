@@ -346,9 +346,9 @@ namespace PELTELOR.ElreVia.CFCEditor
 					Debug.Assert(item != null);
 					if (item is ICFCPin)
 					{
-						// Connections are looked up in this adapter's host, while the item itself
-						// came from the source host.
-						IList<ICFCConnection> connections = Common.GetAssociatedConnections(_adapter.Host.ImplementationObject, (ICFCPin)item, false);
+						// Connections are looked up in the source host, which the item itself
+						// came from.
+						IList<ICFCConnection> connections = Common.GetAssociatedConnections(_adapter.SourceHost.ImplementationObject, (ICFCPin)item, false);
 						if ((connections != null) && (connections.Count > 0))
 							return true;
 					}
@@ -395,9 +395,9 @@ namespace PELTELOR.ElreVia.CFCEditor
 								if (((sink != null) && (TypeGuidAttribute.FromObject(sink).Guid == APEnvironment.CFCSinkConnectionMarkTypeGuid)) ||
 								    ((source != null) && (TypeGuidAttribute.FromObject(source).Guid == APEnvironment.CFCSourceConnectionMarkTypeGuid)))
 								{
-									// Both ends are dereferenced, so a connection is only taken as
-									// routed when both of them are ICFCElement8.
-									return sink.IsRoutedOver2Editors && source.IsRoutedOver2Editors;
+									// A connection is only taken as routed when both of its ends
+									// are ICFCElement8.
+									return (sink != null) && (source != null) && sink.IsRoutedOver2Editors && source.IsRoutedOver2Editors;
 								}
 							}
 						}
