@@ -401,7 +401,7 @@ namespace PELTELOR.ElreVia.CFCEditor
       }
 
       /// <summary>
-      /// Mirrors the input-pin command but does not clear the pending element id afterwards.
+      /// Mirrors the input-pin command; the pending element id applies to one call only.
       /// </summary>
       public void Do(Action<IUndoableAction> action)
       {
@@ -416,6 +416,7 @@ namespace PELTELOR.ElreVia.CFCEditor
           elementId = _adapter.SelectedItems[0];
         }
         element = _adapter.Host.ImplementationObject.Find(elementId) as ICFCElement;
+        _adapter.AddPinToComplexElementId = null;
         if (element != null)
         {
           // The new output is appended at index Outputs.Count, and the element is looked up again
