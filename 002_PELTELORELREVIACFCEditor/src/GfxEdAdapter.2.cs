@@ -368,7 +368,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 						DateTime.Now + MAXIMUM_COMPLEX_ROUTING_TIMESPAN, 
 						MAXIMUM_SINGLE_CONNECTION_ROUTING_TIMESPAN, 
 						routingImplObj, 
-                        ((CFCEditor)Host).RoutingWithTimeout ? MAXIMUM_ADVANCED_ROUTING_TIMESPAN : (TimeSpan?)null,
+                        (!(Host is CFCEditor) || ((CFCEditor)Host).RoutingWithTimeout) ? MAXIMUM_ADVANCED_ROUTING_TIMESPAN : (TimeSpan?)null,
                         Common.GetSelectedPageId(Host),
                         _invalidConnections);
 					OnRoutingDone(new CFCRoutingEventArgs(Host.ProjectHandle, Host.ObjectGuid));
