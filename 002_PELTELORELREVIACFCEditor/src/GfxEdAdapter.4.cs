@@ -392,7 +392,10 @@ namespace PELTELOR.ElreVia.CFCEditor
                         foreach (GfxCell cell in cells)
                         {
                             /* if the cell is a pin, the group is selected, if the pin is connected */
-                            ICFCPin pin = this.Host.ImplementationObject.Find(((CFCCell)cell).ItemId) as ICFCPin;
+                            CFCCell cfcCellOfPin = cell as CFCCell;
+                            ICFCPin pin = (cfcCellOfPin != null)
+                                ? this.Host.ImplementationObject.Find(cfcCellOfPin.ItemId) as ICFCPin
+                                : null;
                             if (pin != null)
                             {
                                 foreach (ICFCConnection connection in Common.GetAssociatedConnections(
