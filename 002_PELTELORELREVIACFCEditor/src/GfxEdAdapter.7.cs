@@ -278,7 +278,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 
 				if (cfcPin != null)
 				{
-					ConnectOnType(cfcPin, null, stVariable);
+					ConnectOnType(cfcPin, null, stText);
 				}
 			}
 			else if (cfcCell is CFCSynEdTextCell)
@@ -404,7 +404,10 @@ namespace PELTELOR.ElreVia.CFCEditor
 			}
 			// For a property the signature orgname is relevant
 			itemName = info.Signature.OrgName;
-			itemName = itemName.Replace(strToErase, "");
+			if (strToErase.Length > 0)
+			{
+				itemName = itemName.Replace(strToErase, "");
+			}
 			return type;
 		}
 
@@ -506,9 +509,8 @@ namespace PELTELOR.ElreVia.CFCEditor
 		{
 			string optPrefix = null;
 			// A signature from a different object than the edited one is prefixed with its
-			// parent's name. A null signature makes both comparisons true and then dereferences
-			// it.
-			if (theIdent.Signature?.ParentObjectGuid != Guid.Empty && theIdent.Signature?.ParentObjectGuid != Host.ObjectGuid)
+			// parent's name. A null signature gets no parent prefix.
+			if (theIdent.Signature != null && theIdent.Signature.ParentObjectGuid != Guid.Empty && theIdent.Signature.ParentObjectGuid != Host.ObjectGuid)
 			{
 				IPreCompileContext ctxt;
 				ISignature6 sigOfParent =
