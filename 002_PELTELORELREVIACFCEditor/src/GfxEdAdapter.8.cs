@@ -118,6 +118,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 			try
 			{
 				LList<ICFCConnection> allConnections = new LList<ICFCConnection>();
+				LList<ICFCConnection> sourceConnections = new LList<ICFCConnection>();
 
 				for (int i = 0; i < e.ItemIds.Length; i++)
 				{
@@ -184,12 +185,11 @@ namespace PELTELOR.ElreVia.CFCEditor
 								if (connectionBelongsToDraggedItem)
 								{
 									ICloneable iClone = conn;
-									// Contains compares the original connection while the list
-									// holds clones, so a connection reached from both of its
-									// elements may be added twice unless the clones compare equal
-									// to it.
-									if (!allConnections.Contains(iClone as ICFCConnection))
+									// The originals are tracked separately, so a connection
+									// reached from both of its elements is cloned only once.
+									if (!sourceConnections.Contains(conn))
 									{
+										sourceConnections.Add(conn);
 										allConnections.Add(iClone.Clone() as ICFCConnection);
 									}
 								}
@@ -295,6 +295,10 @@ namespace PELTELOR.ElreVia.CFCEditor
 						long destId = id2NewId.ContainsKey(tempDestId) ? id2NewId[tempDestId] : tempDestId;
 						ICFCPin sourcePin = Host.ImplementationObject.Find(sourceId) as ICFCPin;
 						ICFCPin destPin = Host.ImplementationObject.Find(destId) as ICFCPin;
+						
+						// Connections whose other end was not dragged have no pin here.
+						if (sourcePin == null || destPin == null)
+							continue;
 						
 						Debug.Assert(sourcePin != null);
 						Debug.Assert(destPin != null);
