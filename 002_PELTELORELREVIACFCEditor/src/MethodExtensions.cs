@@ -32,10 +32,9 @@ namespace PELTELOR.ElreVia.CFCEditor
                 StringBuilder tempSB = new StringBuilder();
                 foreach (var s in arrayParts)
                 {
-                    // A chunk is flushed only after it already exceeds chunkSize, and the word is
-                    // appended after this check, so chunks can be longer than chunkSize. Example
-                    // with chunkSize 3: "ab cd ef" gives "ab cd " and "ef ".
-                    if (tempSB.Length > chunkSize)
+                    // A chunk is flushed before a word that would make it longer than chunkSize.
+                    // A single word longer than chunkSize still gives a chunk longer than chunkSize.
+                    if (tempSB.Length > 0 && tempSB.Length + s.Length + 1 > chunkSize)
                     {
                         returnList.Add(tempSB.ToString());
                         tempSB.Clear();
@@ -124,6 +123,7 @@ namespace PELTELOR.ElreVia.CFCEditor
                             k.Reset();
                             k.MoveNext();
                             found = 0;
+                            continue;
                         }
 
                         p_moveNext = p.MoveNext();
