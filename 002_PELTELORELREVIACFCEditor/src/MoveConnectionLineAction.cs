@@ -297,7 +297,7 @@ namespace PELTELOR.ElreVia.CFCEditor
                                 _newEndpoint.Flags |= PointFlags.TopOffset;
 
                                 //check if point before and after is controlpoint -> skip if condition is met
-                                if (ptLineStartBefore.IsControlpoint && _newStartpoint.Y < ptLineStartBefore.Y && _lineSegment.StartPoint.Y > ptLineStartBefore.Y)//if before is controlpoint and moving has to be skipped
+                                if (ptLineStartBefore.IsControlpoint && _newStartpoint.Y > ptLineStartBefore.Y && _lineSegment.StartPoint.Y < ptLineStartBefore.Y)//if before is controlpoint and moving has to be skipped
                                     return null;
                                 if (ptLineEndAfter.IsControlpoint && _newEndpoint.Y > ptLineEndAfter.Y && _lineSegment.EndPoint.Y < ptLineEndAfter.Y)//if after is controlpoint and moving has to be skipped
                                     return null;
