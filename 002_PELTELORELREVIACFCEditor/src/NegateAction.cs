@@ -27,6 +27,8 @@ namespace PELTELOR.ElreVia.CFCEditor
 
 		private bool _bNegate;
 
+		private bool[] _bOriginalNegated;
+
 		/// <summary>
 		/// Constructs a new instance of <see cref="NegateAction"/>.
 		/// </summary>
@@ -43,6 +45,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 			Debug.Assert(implObj != null);
 			// Items that are not pins are ignored.
 			LList<long> lstIds = new LList<long>();
+			LList<bool> lstNegated = new LList<bool>();
 			// We iterate all CFC view element ids and test, if each of them is an CFC element. If that is the case, we go
 			// on to test, if the passed CFC element is a pin.
 			_bNegate = false;
@@ -53,6 +56,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 				{
 					ICFCPin pin = (ICFCPin)item;
 					lstIds.Add(nItemId);
+					lstNegated.Add(pin.Negated);
 					// The batch negates if any selected pin is not negated yet; it un-negates only
 					// when all of them already are.
 					if (!pin.Negated)
@@ -63,6 +67,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 			}
 			// An empty result is allowed and makes Undo and Redo do nothing.
 			_itemIds = lstIds.ToArray();
+			_bOriginalNegated = lstNegated.ToArray();
 		}
 
 		/// <summary>
@@ -81,13 +86,13 @@ namespace PELTELOR.ElreVia.CFCEditor
 		{
 			ICFCImplementationObject implObj = GetModifiableImplementationObject();
 			Debug.Assert(implObj != null);
+			int i = 0;
 			foreach (long nItemId in _itemIds)
 			{
 				ICFCPin pin = implObj.Find(nItemId) as ICFCPin;
 				Debug.Assert(pin != null);
-				// Undo sets every pin to the opposite of the batch value rather than its own
-				// earlier state, so pins that differed before end up the same.
-				pin.Negated = (!_bNegate);
+				// Undo restores every pin to its own earlier state.
+				pin.Negated = _bOriginalNegated[i++];
 			}
 			return _itemIds;
 		}

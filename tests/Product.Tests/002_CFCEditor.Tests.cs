@@ -426,6 +426,27 @@ namespace Product.Tests
 			});
 		}
 
+		// "Negate" on two pins of which one is negated already negates both; the host's undo gives
+		// each pin the state it had before.
+		[Fact]
+		public void Negate_UndoGivesEachPinItsOwnStateBack()
+		{
+			WithThreeBoxes((cfc, body, boxes) =>
+			{
+				ICFCItem input = boxes[0].Inputs[0], output = boxes[0].Outputs[0];
+				Func<ICFCItem, bool> negated = pin => ((ICFCPin)body.Find(pin.Id)).Negated;
+				Select(cfc, input);
+				Assert.True(((ICFCEditorTester)cfc).CmdNegate());
+				Select(cfc, input, output);
+				Assert.True(((ICFCEditorTester)cfc).CmdNegate());
+				Assert.True(negated(input) && negated(output));
+
+				((IEditorView)cfc.Parent).ExecuteStandardCommand(new Guid("{9ECCAF22-3293-4165-943E-88C2C40B4A58}"));
+				Assert.True(negated(input));
+				Assert.False(negated(output));
+			});
+		}
+
 		// The boxes run in the order they were inserted; "move down" and "move up" shift the
 		// selected box one place in the run.
 		[Fact]
