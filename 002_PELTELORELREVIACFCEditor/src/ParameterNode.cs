@@ -181,6 +181,10 @@ namespace PELTELOR.ElreVia.CFCEditor
 						{
                             CheckRange(() => { return ((dVal >= dMin) && (dVal <= dMax)); }, stValue, _parameter.Min, _parameter.Max);
 						}
+						else
+						{
+							_stNewValue = stValue;
+						}
                     }
 
                     #endregion
