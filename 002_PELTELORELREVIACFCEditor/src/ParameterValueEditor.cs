@@ -60,8 +60,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 			if (view == null)
 				throw new ArgumentException("The node is not associated with a view.");
 
-			// Can be null when the row is not a parameter; the categories read below then assume a
-			// parameter row.
+			// Can be null when the row is not a parameter; no categories are offered for such a row.
 			ParameterNode modelNode = node.View.GetModelNode(node) as ParameterNode;
 
 			Panel panel = new Panel();
@@ -80,7 +79,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 
 			ISingleLineIECTextEditor8 editor = APEnvironment.CreateSingleLineIECTextEditor() as ISingleLineIECTextEditor8;
 			Debug.Assert(editor != null);
-			_categories = modelNode.Parameter.InputAssistantCategories;
+			_categories = (modelNode != null) ? modelNode.Parameter.InputAssistantCategories : new IInputAssistantCategory[0];
 			Debug.Assert(_categories != null);
 
             // Only a ParameterModel supplies an object guid and project handle; otherwise the
