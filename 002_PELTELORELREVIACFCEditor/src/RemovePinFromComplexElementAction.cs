@@ -101,9 +101,9 @@ namespace PELTELOR.ElreVia.CFCEditor
       }
       
       private static void RemoveConnections(ICFCImplementationObject implObj, ICFCElement element) {
-         // Acts only when the implementation object is also an ICFCRoutingConnection. The cast
-         // then needs it to be an ICFCRoutingImplementationObject.
-         if (implObj is ICFCRoutingConnection) { // ==> ElreVia 2.3.9.55
+         // Acts only when the implementation object is also an ICFCRoutingImplementationObject,
+         // which the cast then relies on.
+         if (implObj is ICFCRoutingImplementationObject) { // ==> ElreVia 2.3.9.55
             // routing table may store connections, that are not stored in implementation object -> see #32410
             Common.RemoveAllAssociatedConnectionsOutOfRoutingTable((ICFCRoutingImplementationObject)implObj, element);
          }
