@@ -5,6 +5,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 	using System;
 	using System.Diagnostics;
 	using System.Reflection;
+	using System.Text.RegularExpressions;
 
 	using PELTELOR.ElreVia.Core;
 	using PELTELOR.ElreVia.Core.Objects;
@@ -234,6 +235,10 @@ namespace PELTELOR.ElreVia.CFCEditor
 		{
 			// Without a list yet no name can clash, so the first index is returned; for example
 			// the result is the connection mark name with "_1" appended.
+			if ((RoutedConnectionMarkHandler._gdGVLObject == Guid.Empty) && (RoutedConnectionMarkHandler._gdAppObject != Guid.Empty))
+			{
+				RoutedConnectionMarkHandler._gdGVLObject = RoutedConnectionMarkHandler.GetGlobalConnectionMarkVariableList();
+			}
 			if (RoutedConnectionMarkHandler._gdGVLObject == Guid.Empty)
 			{
 				return string.Format("{0}_1", Common.ST_ROUTED_CONNECTIONMARK_NAME);
@@ -251,9 +256,8 @@ namespace PELTELOR.ElreVia.CFCEditor
 					while (true)
 					{
 						string s = string.Format("{0}_{1}", Common.ST_ROUTED_CONNECTIONMARK_NAME, i);
-						// The check is a substring test on the declaration text, so a name is also
-						// taken when it is only part of a longer declared name, for example "_1"
-						// inside "_12".
+						// The check is a whole-name test on the declaration text, so "_1" is not
+						// taken just because "_12" is declared.
 						if (GlobalConnectionMarkVariableIsInGvl(iGvlObject, s) == false)
 						{
 							return s;
@@ -997,7 +1001,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 				{
 					iMetaObj = APEnvironment.ObjectMgr.GetObjectToModify(RoutedConnectionMarkHandler._nProjectHandle, RoutedConnectionMarkHandler._gdGVLObject);
 					IGVLObject4 iGvlObject = (IGVLObject4)iMetaObj.Object;
-					// The substring test keeps a declaration from being added twice when another
+					// The name test keeps a declaration from being added twice when another
 					// mark already declared it.
 					if (GlobalConnectionMarkVariableIsInGvl(iGvlObject, globalConnectionVariable.Name) == false)
 					{
@@ -1138,8 +1142,8 @@ namespace PELTELOR.ElreVia.CFCEditor
 
 			string stDeclaration = gvlObject.Interface.GetDeclarationSnippet();
 
-			// A plain substring match on the declaration text, not a parse.
-			if ((stDeclaration != null) && (stDeclaration.Length > 0) && (stDeclaration.Contains(stVarName)))
+			// A whole-word match on the declaration text, not a parse.
+			if ((stDeclaration != null) && (stDeclaration.Length > 0) && (Regex.IsMatch(stDeclaration, @"\b" + Regex.Escape(stVarName) + @"\b")))
 			{
 				return true;
 			}
