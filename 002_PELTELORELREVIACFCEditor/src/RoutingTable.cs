@@ -63,10 +63,10 @@ namespace PELTELOR.ElreVia.CFCEditor
                 foreach (int connectionIndex in con)
                 {
                     if (_collisions.Contains(connectionIndex)
-                        && _endPoints != null
-                        && _endPoints.Any(p => GetIndex(p.X, p.Y) == connectionIndex))
+                        && _originalEndPoints != null
+                        && _originalEndPoints.Any(p => GetIndex(p.X, p.Y) == connectionIndex))
                     {
-                        int index = _endPoints.IndexOf(_endPoints.First(p => GetIndex(p.X, p.Y) == connectionIndex));
+                        int index = _originalEndPoints.IndexOf(_originalEndPoints.First(p => GetIndex(p.X, p.Y) == connectionIndex));
                         yield return _connectionIds[index];
                     }
                 }
@@ -140,7 +140,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 						// others are ignored.
 						if (!(points == null || points.Count() != 2))
 						{
-							UnroutableConnection uConnection = new UnroutableConnection(points.First().ToPoint(), points.Last().ToPoint(), GetIndex(points.Last().X, points.Last().Y));
+							UnroutableConnection uConnection = new UnroutableConnection(points.First().ToPoint(), points.Last().ToPoint(), con.ConnectionId);
 							_unroutableConnections.Add(uConnection);
 						}
 					}
@@ -700,7 +700,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 				foreach (int i in connectionsToEliminate)
 				{
 					Point start = _startPoints[i];
-					Point end = _endPoints[i];
+					Point end = _originalEndPoints[i];
 					AddUnroutableConnection(start, end, routedConnections);
 				}
 			}
