@@ -195,17 +195,24 @@ namespace PELTELOR.ElreVia.CFCEditor
 			Debug.Assert(implObj != null);
 			ICFCElement element = implObj.Find(_nItemId) as ICFCElement;
 			Debug.Assert(element != null);
-			// Remove uses the stored references, so after an undo that inserted clones these may
-			// not be the objects in the lists.
-			element.Inputs.Remove(_enPin);
-			element.Outputs.Remove(_enoPin);
-			element.Texts.Remove(_enText);
-			element.Texts.Remove(_enoText);
+			// Remove looks up the items by their position, as SetEnEno may have inserted clones
+			// instead of the stored objects.
+			ICFCPin enPin = element.Inputs[0] as ICFCPin;
+			ICFCPin enoPin = element.Outputs[0] as ICFCPin;
+			ICFCText enText = element.Texts[0] as ICFCText;
+			ICFCText enoText = element.Texts[element.Inputs.Count] as ICFCText;
+			LList<ICFCConnection> lstConnections = new LList<ICFCConnection>();
+			lstConnections.AddRange(Common.GetAssociatedConnections(implObj, enPin, false));
+			lstConnections.AddRange(Common.GetAssociatedConnections(implObj, enoPin, false));
+			element.Inputs.Remove(enPin);
+			element.Outputs.Remove(enoPin);
+			element.Texts.Remove(enText);
+			element.Texts.Remove(enoText);
 			element.EnEno = false;
 			// Routing is cleared before the connections are dropped, while the element's
 			// connections still exist.
 			RemoveConnections(implObj, element);
-			foreach (ICFCConnection oneConn in _connections)
+			foreach (ICFCConnection oneConn in lstConnections)
 			{
 				// Remove the connections, too.
 				oneConn.OwningList.Remove(oneConn); // Setting the ICFCPins to null does not work; we have to remove ICFCConnections directly!

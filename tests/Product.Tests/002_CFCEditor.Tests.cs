@@ -447,6 +447,29 @@ namespace Product.Tests
 			});
 		}
 
+		// EN/ENO taken from a box whose EN is wired takes the wire away; the host's undo brings
+		// both back, and its redo takes them away again.
+		[Fact]
+		public void EnEno_RemovedFromAWiredBox_UndoAndRedo()
+		{
+			WithThreeBoxes((cfc, body, boxes) =>
+			{
+				var editor = (IEditorView)cfc.Parent;
+				Run(cfc, "cfc", "insert", "BoxWithEnEno");
+				ICFCElement enBox = body.Items.OfType<ICFCElement>().Last();
+				Connect(cfc, boxes[0].Outputs[0], enBox.Inputs[0]);
+				cfc.GetViewModel().EnEno(new[] { enBox.Id });
+				Assert.Empty(body.Items.OfType<ICFCConnection>());
+
+				editor.ExecuteStandardCommand(new Guid("{9ECCAF22-3293-4165-943E-88C2C40B4A58}"));
+				Assert.Single(body.Items.OfType<ICFCConnection>());
+				Assert.True(((ICFCElement)body.Find(enBox.Id)).EnEno);
+				editor.ExecuteStandardCommand(new Guid("{871B29A1-9E9F-47f9-A5CE-D56C40976743}"));
+				Assert.Empty(body.Items.OfType<ICFCConnection>());
+				Assert.False(((ICFCElement)body.Find(enBox.Id)).EnEno);
+			});
+		}
+
 		// The boxes run in the order they were inserted; "move down" and "move up" shift the
 		// selected box one place in the run.
 		[Fact]
