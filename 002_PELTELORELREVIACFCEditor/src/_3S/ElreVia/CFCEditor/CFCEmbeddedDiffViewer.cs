@@ -587,6 +587,10 @@ namespace PELTELOR.ElreVia.CFCEditor
 			{
 				if (acceptState != AcceptState.NotAccepted)
 				{
+                    if (_acceptedItems.ContainsKey(nVirtualElement))
+                    {
+                        return null;
+                    }
                     // The copy goes to the right item's index when that index fits the left list;
                     // otherwise it is appended. Example: index 3 with 5 left items inserts at 3,
                     // and index 7 appends. An IndexOf of -1 also passes the check and appends.
@@ -1063,7 +1067,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 							// the new connection's source.
 							int indexOfClonedElement = pageElements.ToList().IndexOf(sourceItem as ICFCElement);
 
-							if (sourceItem != null)
+							if (sourceItem != null && indexOfClonedElement >= 0)
 							{
 								ICFCConnection newConnection = APEnvironment.CreateCFCConnection();
 								(newConnection as ICFCItem).Accept(visitor);
