@@ -94,6 +94,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 		{
 			_numericScale.KeyDown -= new KeyEventHandler(OnNumericScaleKeyDown);
 			_displayGridPointsCheckBox.CheckedChanged -= _displayGridPointsCheckBox_CheckedChanged;
+			base.DestroyHandle();
 		}
 
 
