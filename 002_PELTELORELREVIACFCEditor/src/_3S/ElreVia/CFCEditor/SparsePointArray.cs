@@ -271,8 +271,8 @@ namespace PELTELOR.ElreVia.CFCEditor
         /// <param name="connectionIndex">Index to delete</param>
         public void ClearConnectionIndices(int connectionIndex)
         {
-            // Only one of the two maps is searched. If the id is found among single entries,
-            // entries for it in _connectionIndices2 stay in place.
+            // Both maps are searched, because one connection may own single points and also share
+            // other points.
             if (_connectionIndices1.ContainsValue(connectionIndex))
             {
                 LList<KeyValuePair<int, int>> itemsToRemove = new LList<KeyValuePair<int, int>>();
@@ -283,7 +283,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 
                 itemsToRemove.ForEach(p => _connectionIndices1.Remove(p.Key));
             }
-            else if (_connectionIndices2.Values.Any(p => p.Any(t => t == connectionIndex)))
+            if (_connectionIndices2.Values.Any(p => p.Any(t => t == connectionIndex)))
             {
                 LList<KeyValuePair<int, LHashSet<int>>> itemsToUpdate = new LList<KeyValuePair<int, LHashSet<int>>>();
 
