@@ -149,6 +149,9 @@ namespace PELTELOR.ElreVia.CFCEditor
                     if (key1 != null && !(key1 is ICFCElement))
                     {
                         _elementToWatchBox.Remove(key1);
+                        _onlineVarRefToWatchBox.Remove(watchBox.OnlineVarRef);
+                        watchBox.OnlineVarRef.Changed -= _handler;
+                        watchBox.OnlineVarRef.Release();
                         break;
                     }
 
@@ -156,6 +159,9 @@ namespace PELTELOR.ElreVia.CFCEditor
                     if (key2 != null && !(key2 is ICFCElement))
                     {
                         _elementToWatchBox.Remove(key2);
+                        _onlineVarRefToWatchBox.Remove(current.OnlineVarRef);
+                        current.OnlineVarRef.Changed -= _handler;
+                        current.OnlineVarRef.Release();
                         break;
                     }
                 }
@@ -234,7 +240,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 
             // Nothing is rebuilt while the online state matches the last refill, unless the caller
             // forces it.
-            if (!_onlineState.Equals(host.OnlineState) && !bRefillAlways)
+            if (_onlineState.Equals(host.OnlineState) && !bRefillAlways)
             {
                 return;
             }
