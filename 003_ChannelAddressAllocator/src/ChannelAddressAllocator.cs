@@ -80,6 +80,8 @@ namespace ChannelAddressAllocator
             bool IsNotValidTarget()
             {
                 var firstChange = e.Changes.FirstOrDefault();
+                if (firstChange is null)
+                    return true;
                 var changeStub = AP.Deps.Stubber.ToStub(firstChange.AffectedNode);
                 return AP.NextoSystem.GetTargetDeviceFrom(changeStub) is null;
             }
