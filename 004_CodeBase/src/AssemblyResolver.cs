@@ -69,7 +69,7 @@ namespace CodeBase
 			return null;
 
 			string GetFilePath(string architectFolder) => Path.Combine(LacBinariesFolder, architectFolder, relativeFilePath);
-			string GetPublicKeyToken() => BitConverter.ToString(assemblyName.GetPublicKeyToken()).Replace("-", string.Empty);
+			string GetPublicKeyToken() => assemblyName.GetPublicKeyToken() is byte[] token ? BitConverter.ToString(token).Replace("-", string.Empty) : null;
 		}
 
 		private const string LacBinArchtectMsilSubFolder = "GAC_MSIL";
