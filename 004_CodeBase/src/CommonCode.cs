@@ -342,7 +342,7 @@ namespace CodeBase
                 double intervalValue = Convert.ToDouble(Regex.Split(intervalStringList[1], "[a-z]")[0], CultureInfo.InvariantCulture);
                 // The unit is what follows the numeric part. Any unit not listed below, including
                 // "us", returns 0.
-                string[] r = Regex.Split(intervalStringList[1], "[0-9]+.+[0-9]");
+                string[] r = Regex.Split(intervalStringList[1], "[0-9.]+");
                 string postfix = r[r.Length - 1];
                 switch (postfix)
                 {
@@ -661,11 +661,15 @@ namespace CodeBase
                 var idx = (arrayVariable.Type as IArrayType).Dimensions;
                 for (int j = 0; j < idx.Length; j++)
                 {
-                    x = Convert.ToInt32(idx[j].UpperBorder.Literal(scope).SignedLong);
-
-                    return ((IVariable)arrayVariable).CompiledType.BaseType.Size(scope)
-                        * x
+                    int count = Convert.ToInt32(idx[j].UpperBorder.Literal(scope).SignedLong)
+                        - Convert.ToInt32(idx[j].LowerBorder.Literal(scope).SignedLong)
                         + 1;
+                    x = j == 0 ? count : x * count;
+                }
+
+                if (x != 0)
+                {
+                    return ((IVariable)arrayVariable).CompiledType.BaseType.Size(scope) * x;
                 }
 
                 // An array type with no dimensions gives size 0.
@@ -698,11 +702,15 @@ namespace CodeBase
                 var idx = (arrayVariable.Type as IArrayType).Dimensions;
                 for (int j = 0; j < idx.Length; j++)
                 {
-                    x = Convert.ToInt32(idx[j].UpperBorder.Literal(scope).SignedLong);
-
-                    return ((IVariable)arrayVariable).CompiledType.BaseType.Size(scope)
-                        * x
+                    int count = Convert.ToInt32(idx[j].UpperBorder.Literal(scope).SignedLong)
+                        - Convert.ToInt32(idx[j].LowerBorder.Literal(scope).SignedLong)
                         + 1;
+                    x = j == 0 ? count : x * count;
+                }
+
+                if (x != 0)
+                {
+                    return ((IVariable)arrayVariable).CompiledType.BaseType.Size(scope) * x;
                 }
 
                 return 0;
