@@ -14,8 +14,8 @@ namespace CodeBase.Customization.Helpers
         public static IEnumerable<OemWizardPLC> GetWizardPlcs()
         {
             return Oem.Wizard.PLCCategories
+                .Where(plcCategory => plcCategory.PLCSubCategories != null)
                 .SelectMany(plcCategory => plcCategory.PLCSubCategories, (plcCategory, plcSubcategories) => (plcCategory, plcSubcategories))
-                .Where(c => c.plcCategory.PLCSubCategories != null)
                 .SelectMany(c => c.plcSubcategories.PLCs, (c, plc) => plc);
         }
 
