@@ -9,8 +9,8 @@ namespace CodeBase
   public class DeviceAttributeCache
   {
     /// <summary>
-    /// Returns null for a null stub or a non-device object; the cache key is the device guid alone,
-    /// so a second attribute name for the same device returns the first value cached.
+    /// Returns null for a null stub or a non-device object; the cache key is the device guid together
+    /// with the attribute name, so each attribute of a device is cached separately.
     /// </summary>
     public string GetAttributeValue(IMetaObjectStub stub, string attributeName)
     {
@@ -23,17 +23,18 @@ namespace CodeBase
         this.attributesByDevices.Clear();
       this.projectHandle = stub.ProjectHandle;
 
-      if ( !this.attributesByDevices.TryGetValue( stub.ObjectGuid, out string value ) )
+      var key = Tuple.Create( stub.ObjectGuid, attributeName );
+      if ( !this.attributesByDevices.TryGetValue( key, out string value ) )
       {
         var device = stub.ToObject<IDeviceObject>();
         value = device.Attributes[attributeName];
-        this.attributesByDevices[stub.ObjectGuid] = value;
+        this.attributesByDevices[key] = value;
         return value;
       }
       return value;
     }
 
-    private readonly Dictionary<Guid, string> attributesByDevices = new Dictionary<Guid, string>();
+    private readonly Dictionary<Tuple<Guid, string>, string> attributesByDevices = new Dictionary<Tuple<Guid, string>, string>();
     private int projectHandle = -1;
   }
 }
