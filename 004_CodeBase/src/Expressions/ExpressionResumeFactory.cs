@@ -43,7 +43,7 @@ namespace CodeBase.Expressions
             // A leading application name is stripped case-insensitively so that qualified and
             // unqualified text resolve the same way; the full original text is kept in the result.
             var exprText = expressionText.StartsWith(
-                _applicationName,
+                _applicationName + ".",
                 StringComparison.OrdinalIgnoreCase)
                 ? expressionText.Substring(_applicationName.Length)
                 : expressionText;
