@@ -31,13 +31,13 @@ namespace CodeBase.Extensions
       if (version == null || compilerVersionMgr6 == null)
         return false;
 
-      // A component left out of the version string is -1 and casts to 65535, so "3.5" is compared
-      // as 3.5.65535.65535.
+      // A component left out of the version string is -1 and is treated as 0, so "3.5" is compared
+      // as 3.5.0.0.
       return compilerVersionMgr6.CompilerVersionGreaterEq
       ((ushort)version.Major,
         (ushort)version.Minor,
-        (ushort)version.Build,
-        (ushort)version.Revision);
+        (ushort)Math.Max(0, version.Build),
+        (ushort)Math.Max(0, version.Revision));
     }
   }
 }
