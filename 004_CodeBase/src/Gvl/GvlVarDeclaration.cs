@@ -48,7 +48,7 @@ namespace CodeBase.Gvl
         /// <summary>
         ///     Scope of the variable.
         /// </summary>
-        public VarDeclarationScope Scope => VarDeclarationScope.TaskLocal | VarDeclarationScope.Local | VarDeclarationScope.Global;
+        public VarDeclarationScope Scope => VarDeclarationScope.Global;
 
         /// <summary>
         ///     Type of the variable.
