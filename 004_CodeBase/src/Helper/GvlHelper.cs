@@ -268,6 +268,7 @@ namespace CodeBase.Helper
                 // changes.
                 this._gvlName = gvl.MetaObject.Name;
                 this._variables = new Dictionary<string, string>();
+                this._clearGvl = false;
                 this.InTransaction = true;
             }
             else
@@ -330,8 +331,8 @@ namespace CodeBase.Helper
                 }
 
                 // The transaction ends only after a successful save; if the save throws,
-                // InTransaction stays true and the collected variables remain. _clearGvl is never
-                // reset, so it stays in force for later transactions on this instance.
+                // InTransaction stays true and the collected variables remain. _clearGvl is reset
+                // when the next transaction opens.
                 this.InTransaction = false;
             }
             else
