@@ -32,8 +32,10 @@ namespace CodeBase.Helper
                     ComponentManager.Singleton.InstanceFactory.SystemInstanceCreated += this.OnSystemInstanceCreated;
                 }
 
-                // Dictionary.Add throws on a second pending action for the same interface type.
-                this._attachSystemInstancesList.Add(systemInterfaceType, attachAction);
+                // A second pending action for the same interface type is chained onto the first.
+                Action pendingAction;
+                this._attachSystemInstancesList.TryGetValue(systemInterfaceType, out pendingAction);
+                this._attachSystemInstancesList[systemInterfaceType] = pendingAction + attachAction;
             }
         }
 
