@@ -33,6 +33,9 @@ namespace Product.Tests
 		[ParameterBind(104)]
 		public string Variable { get; set; }
 
+		[ParameterBind(105)]
+		public float Gain { get; set; }
+
 		[ParameterBind(110)]
 		public int Mode1 { get; set; }
 
@@ -80,7 +83,7 @@ namespace Product.Tests
 		}
 
 		static TestDevice017 Device() => new TestDevice017("dev-005",
-			Param(100, "42", "INT", "Speed", "rpm", "0", "100"), Param(102, "[192, 168, 0, 1]", "ARRAY [0..3] OF BYTE", "Address"), Param(103, "-3.3", "STRING", "Zone"), Param(104, "'PLC_PRG.x'", "STRING", "Variable"),
+			Param(100, "42", "INT", "Speed", "rpm", "0", "100"), Param(102, "[192, 168, 0, 1]", "ARRAY [0..3] OF BYTE", "Address"), Param(103, "-3.3", "STRING", "Zone"), Param(104, "'PLC_PRG.x'", "STRING", "Variable"), Param(105, "2.5", "LREAL", "Gain"),
 			Mode(110, "1"), Mode(111, "2"));
 
 		// The loader of a device editor page: the editor shows the device added to the project.
@@ -121,6 +124,11 @@ namespace Product.Tests
 			loader.Reload();
 			Assert.Equal("9", box.Text);
 
+			// An LREAL parameter without a declared range takes any double.
+			var gain = new TextBox();
+			loader.LoadControl("Gain", gain);
+			Assert.Equal("2.5", gain.Text);
+
 			// A property the device has no parameter for is hidden with its label.
 			var missing = new TextBox();
 			loader.LoadControl("Nothing", missing, label);
@@ -143,6 +151,9 @@ namespace Product.Tests
 			// Texts of STRING parameters are stored quoted.
 			Assert.Equal(("[10, 0, 0, 2]", "'05.00'"), (device.Parameters[102].Value, device.Parameters[103].Value));
 			Assert.Equal(new byte[] { 10, 0, 0, 2 }, ip.IpByteArray);
+			device.Parameters[103].Value = "-10.0";
+			loader.Reload();
+			Assert.Equal("-10:00", zone.Text);
 		}
 	
 		[Fact]

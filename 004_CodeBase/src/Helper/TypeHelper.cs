@@ -77,8 +77,10 @@ namespace CodeBase.Helper
                     maxValue = float.MaxValue.ToString(CultureInfo.InvariantCulture);
                     break;
                 case "LREAL":
-                    minValue = double.MinValue.ToString(CultureInfo.InvariantCulture);
-                    maxValue = double.MaxValue.ToString(CultureInfo.InvariantCulture);
+                    // Round-trip text, so the limits parse back as double; the shorter text lies
+                    // beyond double.MaxValue and does not parse.
+                    minValue = double.MinValue.ToString("R", CultureInfo.InvariantCulture);
+                    maxValue = double.MaxValue.ToString("R", CultureInfo.InvariantCulture);
                     break;
 
                 case "BYTE":
@@ -188,7 +190,19 @@ namespace CodeBase.Helper
                     {
                         // Enum.Parse accepts a member name or a numeric string, and throws if the
                         // value is neither.
-                        object parsedValue = Enum.Parse(propertyDescription.PropertyInfo.PropertyType, value);
+                        object parsedValue;
+                        try
+                        {
+                            parsedValue = Enum.Parse(propertyDescription.PropertyInfo.PropertyType, value);
+                        }
+                        catch(ArgumentException)
+                        {
+                            return VerificationsResult.InvalidValue;
+                        }
+                        catch(OverflowException)
+                        {
+                            return VerificationsResult.InvalidValue;
+                        }
                         // The enum value is turned into a number through its hash code. For an
                         // int-based enum that is the underlying value, e.g. a member declared as 3
                         // yields "3".
@@ -244,9 +258,9 @@ namespace CodeBase.Helper
                 string hourOffset = tokens[0];
                 string minuteOffset = tokens.Length > 1 ? tokens[1] : "0";
 
-                // A leading minus gets a zero inserted after it, and other hour parts are padded
+                // The digits after a leading minus are padded to two, and other hour parts are padded
                 // to two digits. For example "-5" becomes "-05" and "5" becomes "05".
-                hourOffset = hourOffset.StartsWith("-", StringComparison.Ordinal) ? hourOffset.Insert(1, "0") : hourOffset.PadLeft(2, '0');
+                hourOffset = hourOffset.StartsWith("-", StringComparison.Ordinal) ? "-" + hourOffset.Substring(1).PadLeft(2, '0') : hourOffset.PadLeft(2, '0');
                 // Minutes are padded on the right, so "5.3" gives "05:30" and "5" alone gives
                 // "05:00".
                 minuteOffset = minuteOffset.PadRight(2, '0');
@@ -425,10 +439,9 @@ namespace CodeBase.Helper
         private static VerificationsResult VerifyIsFloatAndBetweenRange(IPropertyDescription propertyDescription, string value)
         {
             NumberStyles numberStyles = VerifyNumberStyle(propertyDescription.BaseType);
-            // The limits are read as float while the value is read as double. The float limits are
-            // widened to double for the comparison.
-            ConvertStringToFloat(numberStyles, propertyDescription.MinValue, out float minValue);
-            ConvertStringToFloat(numberStyles, propertyDescription.MaxValue, out float maxValue);
+            // The limits and the value are all read as double for the comparison.
+            ConvertStringToDouble(numberStyles, propertyDescription.MinValue, out double minValue);
+            ConvertStringToDouble(numberStyles, propertyDescription.MaxValue, out double maxValue);
             // A value that does not parse as a number reports InvalidValue rather than OutOfRange.
             if(ConvertStringToDouble(numberStyles, value, out double valueConverted))
             {
