@@ -150,8 +150,8 @@ namespace CodeBase.Mappings
             }
             catch (Exception)
             {
-                // Any exception rolls back, but success may still be true, so the devices
-                // collected so far are still saved below.
+                // Any exception rolls back and clears success, so no devices are saved below.
+                success = false;
                 _helper.RollbackTransaction();
             }
             finally
@@ -161,7 +161,7 @@ namespace CodeBase.Mappings
             }
 
             // Saving happens after the transaction is closed, and only if no mapping failed the
-            // modifiable-object check.
+            // modifiable-object check and no exception occurred.
             if (success)
                 GenerationStorage.Adapter.SaveDevices(changedElements);
 
@@ -215,6 +215,7 @@ namespace CodeBase.Mappings
             {
                 // The guard avoids a second rollback when the loop already rolled back before an
                 // exception.
+                isSuccess = false;
                 if (_helper.InTransaction)
                     _helper.RollbackTransaction();
             }
