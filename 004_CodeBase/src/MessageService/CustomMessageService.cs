@@ -114,10 +114,10 @@ namespace CodeBase.MessageService
         }
 
         /// <summary>
-        /// Unlike the other members this one is not virtual, so a subclass cannot replace it by
+        /// Like the other members this one is virtual, so a subclass can replace it by
         /// override. Hiding it with new only takes effect through this class's own type.
         /// </summary>
-        public PromptResult PromptWithCustomControls(string stMessage, ICustomControlProvider controlProvider, PromptChoice choice, PromptResult defaultResult, System.EventHandler detailsClickHandler, System.EventArgs detailsClickArgs, string stMessageKey, params object[] messageArguments)
+        public virtual PromptResult PromptWithCustomControls(string stMessage, ICustomControlProvider controlProvider, PromptChoice choice, PromptResult defaultResult, System.EventHandler detailsClickHandler, System.EventArgs detailsClickArgs, string stMessageKey, params object[] messageArguments)
         {
             return this.DefaultMessageService.PromptWithCustomControls(stMessage, controlProvider, choice, defaultResult, detailsClickHandler, detailsClickArgs, stMessageKey, messageArguments);
         }
