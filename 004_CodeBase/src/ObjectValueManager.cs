@@ -96,9 +96,9 @@ namespace CodeBase
 
 		private void SaveCache( int projectHandle )
 		{
-			// The values are copied to an array so entries can be removed from the dictionary
-			// inside the loop. When nothing has been loaded yet, the cache is null and this gives
-			// an empty sequence.
+			// The cache is first made to hold this project's entries. The values are copied to an
+			// array so entries can be removed from the dictionary inside the loop.
+			ReloadCache( projectHandle );
 			IEnumerable<ObjectInfo> objectInfos = objectInfosCache?.Values.ToArray() ?? Enumerable.Empty<ObjectInfo>();
 
 			foreach( ObjectInfo objectInfo in objectInfos )
