@@ -197,8 +197,8 @@ namespace CodeBase.Objects
         {
             if (this.MetaObjectChanged != null)
             {
-                // Subscribers receive the delegate itself as the sender, not the editor.
-                this.MetaObjectChanged(this.MetaObjectChanged, EventArgs.Empty);
+                // Subscribers receive the editor as the sender.
+                this.MetaObjectChanged(this, EventArgs.Empty);
             }
         }
     }
