@@ -98,6 +98,7 @@ namespace CodeBase.Utils
             return value.Replace("'", string.Empty)
                 .Trim('[', ' ', ']')
                 .Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
+                .Select(item => item.TrimStart(' '))
                 .ToList();
         }
     }
