@@ -20,7 +20,7 @@ namespace CodeBase.Verifiers
         /// <summary>
         /// This regex is used to validate that the IP is inside [ ] characters.
         /// </summary>
-        private static readonly Regex _IPAddressRegex = new Regex(@"^s*\[(\s*\d+\s*,){3}\s*\d+\s*\]s*$", RegexOptions.Compiled);
+        private static readonly Regex _IPAddressRegex = new Regex(@"^\s*\[(\s*\d+\s*,){3}\s*\d+\s*\]\s*$", RegexOptions.Compiled);
 
         /// <summary>
         /// This regex is used to find numbers when parsing the IP address.
