@@ -43,9 +43,22 @@ namespace CodeBaseUI.Grid
 			textbox.KeyDown += OnKeyDown;
 			textbox.TextChanged -= OnTextChanged;
 			textbox.TextChanged += OnTextChanged;
+			// Clears the count left over from an earlier edit of this cell.
+			_previousCount = -1;
 			// Raise the row while editing; OnLeave sets it back to the normal height.
 			this.DataGridView.Rows[rowIndex].MinimumHeight = MultilineCellHeight;
 			base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
+		}
+
+		public override void DetachEditingControl()
+		{
+			var textbox = this.DataGridView.EditingControl as TextBox;
+			if (textbox != null)
+			{
+				textbox.KeyDown -= OnKeyDown;
+				textbox.TextChanged -= OnTextChanged;
+			}
+			base.DetachEditingControl();
 		}
 
 		protected override void OnMouseClick(DataGridViewCellMouseEventArgs e)
@@ -160,6 +173,7 @@ namespace CodeBaseUI.Grid
 				// Clearing the undo buffer stops a second undo from bringing back the rejected
 				// text.
 				textBox.ClearUndo();
+				actualCount = textBox.Lines.Length;
 				AP.Deps.Engine.MessageService.Warning(string.Format(CultureInfo.CurrentCulture, Strings.MultilineTextBoxCell_MaximumElementsWarning, maxCount));
 			}
 
