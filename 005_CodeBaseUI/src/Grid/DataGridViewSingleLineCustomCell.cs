@@ -42,5 +42,16 @@ namespace CodeBaseUI.Grid
 			editingControl.OnButtonClickHandler += this._editingControlButtonHandler;
 			editingControl.Value = initialFormattedValue as string ?? string.Empty;
 		}
+
+		public override void DetachEditingControl()
+		{
+			GenericVariableEditingControl editingControl = this.DataGridView?.EditingControl as GenericVariableEditingControl;
+			if (editingControl != null && this._editingControlButtonHandler != null)
+			{
+				editingControl.OnButtonClickHandler -= this._editingControlButtonHandler;
+				this._editingControlButtonHandler = null;
+			}
+			base.DetachEditingControl();
+		}
 	}
 }
