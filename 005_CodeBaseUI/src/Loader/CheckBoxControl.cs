@@ -32,7 +32,7 @@ namespace CodeBaseUI.Loader
                 // save the value straight back.
                 if (CheckControl.Checked != value || CheckControl.CheckState == CheckState.Indeterminate)
                 {
-                    CheckControl.Checked = value;
+                    CheckControl.CheckState = value ? CheckState.Checked : CheckState.Unchecked;
                 }
             }
             else
