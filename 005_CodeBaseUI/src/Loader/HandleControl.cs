@@ -102,7 +102,7 @@ namespace CodeBaseUI.Loader
         public TabControl ParentTabControl
         {
             // Null when the page is not hosted directly in a TabControl.
-            get { return this.ParentTabPage.Parent as TabControl; }
+            get { return this.ParentTabPage?.Parent as TabControl; }
         }
 
         /// <summary>
@@ -307,7 +307,7 @@ namespace CodeBaseUI.Loader
             {
                 this.Control.Select();
             }
-            else
+            else if (this.ParentTabControl != null)
             {
                 // A control on an unselected tab cannot take focus, so selection is deferred until
                 // the tab control changes its selected tab.
@@ -356,7 +356,12 @@ namespace CodeBaseUI.Loader
         private static TabPage FindParentTabControl(Control control)
         {
             // Walks up parents until a TabPage is found; a control with no TabPage ancestor
-            // reaches a null parent and throws.
+            // yields null.
+            if (control.Parent == null)
+            {
+                return null;
+            }
+
             return control.Parent is TabPage ? control.Parent as TabPage : FindParentTabControl(control.Parent);
         }
 
