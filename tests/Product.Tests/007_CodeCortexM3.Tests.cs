@@ -60,6 +60,24 @@ namespace Product.Tests
 		}
 
 		[Fact]
+		public void KeepsTheSignOfANegatedSint()
+		{
+			IRiscBackEnd cpu = Start(new DeviceSettings(), out RiscTestCompiler compiler);
+			cpu.GeneratePOUProlog(false, 0, 0, compiler.Pou);
+			IRegister r = cpu.AllocateRegister(TypeClass.T_SINT);
+			cpu.CodeLoadConstant(5, TypeClass.T_SINT, r);
+			cpu.CodeOperator(Operator.NOT, TypeClass.T_SINT, r, null, ref r);
+			cpu.CodeStore(TypeClass.T_SINT, cpu.FramePointer, null, -8, r);
+			cpu.FreeRegister(r);
+			cpu.GeneratePOUEpilog(false, 0);
+			string code = RiscTestCompiler.Disassemble(cpu.GenerateCode(compiler.Pou));
+
+			Assert.Empty(compiler.Errors);
+			// NOT 5 is -6 as a SINT, not 250.
+			Assert.Matches(@"MVN\s+(R\d+), R\d+\s*\n.*SXTB\s+\1, \1", code);
+		}
+
+		[Fact]
 		public void ReadsTheTargetsByteOrder_AndRegistersItsClangSetting()
 		{
 			var settings = new DeviceSettings();

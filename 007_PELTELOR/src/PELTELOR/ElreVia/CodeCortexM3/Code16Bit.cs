@@ -339,9 +339,12 @@ namespace PELTELOR.ElreVia.CodeCortexM3
                         SetReg(ref usInstruction, RegDest, 0);
                         SetReg(ref usInstruction, Reg1, 3);
                         AppendInstruction(usInstruction);
-                        // MVN sets the upper bits too, so narrower types are zero-extended again
-                        // afterwards.
-                        _cpu.CodeZeroExtend(RegDest, RegDest, tc);
+                        // MVN sets the upper bits too, so narrower types are extended to their
+                        // type's width again afterwards.
+                        if (_cpu.Adapter.IsSigned(tc))
+                            _cpu.CodeSignExtend(RegDest, RegDest, tc);
+                        else
+                            _cpu.CodeZeroExtend(RegDest, RegDest, tc);
                         return true;
                     }
 
