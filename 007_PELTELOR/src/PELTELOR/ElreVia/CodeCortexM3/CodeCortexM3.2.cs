@@ -367,8 +367,8 @@ namespace PELTELOR.ElreVia.CodeCortexM3
                 nOffset += nSize - 1;
             }
 
-            // Works on a copy so RegSrc keeps its value. The copy is rotated by 8 before each
-            // later store, bringing the next byte into bits 0..7.
+            // Works on a copy so RegSrc keeps its value. The copy is rotated right by 8 (left by
+            // 24) before each later store, bringing the next byte into bits 0..7.
             m_16Bit.CodeMove(RegSrc, TempReg);
             CodeStore(TypeClass.BYTE, RegBase, null, nOffset, TempReg, -1);
             for (int i = 1; i < nSize; i++)
@@ -381,7 +381,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
                 {
                     nOffset++;
                 }
-                if (!CodeOperatorConst(Operator.scrol, TypeClass.DWORD, TempReg, 8L, ref TempReg, false)) //SROL.D
+                if (!CodeOperatorConst(Operator.scrol, TypeClass.DWORD, TempReg, 24L, ref TempReg, false)) //SROL.D
                 {
                     Assert(false, "Invalid operator");
                 }
