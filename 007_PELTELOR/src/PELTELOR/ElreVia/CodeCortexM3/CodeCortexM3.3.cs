@@ -133,6 +133,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
                             string sLabelNe = Adapter.MakeUniqueLabel("CAS_EQ");
 
                             IRegister IRegLoad = AllocateRegister(TypeClass.DWORD);
+                            IRegister IRegStore = AllocateRegister(TypeClass.DWORD);
 
                             string sLabel = Adapter.MakeUniqueLabel("__compareandswap__");
                             DefineLabel(sLabel);
@@ -141,14 +142,15 @@ namespace PELTELOR.ElreVia.CodeCortexM3
                             // When the loaded value differs from Reg2, control goes to the branch
                             // that only writes the old value back.
                             CodeJump(Operator.NE, TypeClass.DWORD, Reg2, IRegLoad, sLabelEq);
-                            // The store-exclusive replaces RegDest with its status, 0 on success
-                            // and 1 on failure.
-                            CodeStoreExclusive(TypeClass.DWORD, Reg1, ref RegDest, 0);
+                            // The store-exclusive replaces the copy of RegDest with its status, 0
+                            // on success and 1 on failure.
+                            CodeMove(RegDest, IRegStore);
+                            CodeStoreExclusive(TypeClass.DWORD, Reg1, ref IRegStore, 0);
 
-                            CodeJump(RegDest, sLabel, false);
+                            CodeJump(IRegStore, sLabel, false);
                             // On success the status is 0, so the logical NOT turns it into 1 as
                             // the result meaning "swapped".
-                            CodeOperator(Operator.LOG_NOT, TypeClass.BOOL, RegDest, null, ref RegDest);
+                            CodeOperator(Operator.LOG_NOT, TypeClass.BOOL, IRegStore, null, ref RegDest);
                             CodeJump(sLabelNe);
 
                             DefineLabel(sLabelEq);
@@ -160,6 +162,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
                             // No swap took place, so the result is 0.
                             CodeLoadConstant(0, TypeClass.DWORD, RegDest);
                             DefineLabel(sLabelNe);
+                            FreeRegister(IRegStore);
                             FreeRegister(IRegLoad);
                         }
                         break;
