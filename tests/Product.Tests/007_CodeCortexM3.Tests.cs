@@ -78,6 +78,25 @@ namespace Product.Tests
 		}
 
 		[Fact]
+		public void KeepsTheSignOfANegativeDintWidenedToLint()
+		{
+			IRiscBackEnd cpu = Start(new DeviceSettings(), out RiscTestCompiler compiler);
+			cpu.GeneratePOUProlog(false, 0, 0, compiler.Pou);
+			IRegister d = cpu.AllocateRegister(TypeClass.T_DINT);
+			cpu.CodeLoadConstant(-10, TypeClass.T_DINT, d);
+			IRegister l = cpu.CodeConvert(d, TypeClass.T_DINT, TypeClass.T_LINT, false);
+			cpu.CodeStore(TypeClass.T_LINT, cpu.FramePointer, null, -16, l);
+			cpu.FreeRegister(l);
+			cpu.GeneratePOUEpilog(false, 0);
+			string code = RiscTestCompiler.Disassemble(cpu.GenerateCode(compiler.Pou));
+
+			Assert.Empty(compiler.Errors);
+			// The high word of -10 becomes 0xFFFFFFFF and is not cleared again.
+			Assert.Matches(@"ORN\s+(R\d+), \1, #0", code);
+			Assert.DoesNotMatch(@"ORN\s+(R\d+), \1, #0\s*\n.*MOV\s+\1, #0\s", code);
+		}
+
+		[Fact]
 		public void ReadsTheTargetsByteOrder_AndRegistersItsClangSetting()
 		{
 			var settings = new DeviceSettings();

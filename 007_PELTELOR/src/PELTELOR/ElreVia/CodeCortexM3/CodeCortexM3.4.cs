@@ -84,22 +84,21 @@ namespace PELTELOR.ElreVia.CodeCortexM3
 					CheckConstantTable(16);
 					// Signed widening sets the high word to the sign of the low word. Example: low
 					// 0xFFFFFFF6 (-10) gives high 0xFFFFFFFF, and low 5 gives high 0.
-					CodeCountLeadingZeros(RL, RH);
+					CodeLoadConstant(0, TypeClass.DWord, RH);
 					uint hDword = 0;
 					// if - then
-					if (false == m_16Bit.CodeCompareImmediate(RH, 0))
+					if (false == m_16Bit.CodeCompareImmediate(RL, 0))
 					{
-						hDword = 0xF1B00F00; // cmp RH, #0
-						SetRegN(ref hDword, RH);
+						hDword = 0xF1B00F00; // cmp RL, #0
+						SetRegN(ref hDword, RL);
 						SetImm12(ref hDword, 0);
 						AppendInstruction(hDword);
 					}
-					CodeIfThen(Condition.EQ);
+					CodeIfThen(Condition.LT);
 					hDword = 0xF0600000; // orn RH, RH, #0
 					SetRegN(ref hDword, RH);
 					SetRegD(ref hDword, RH);
 					AppendInstruction(hDword);
-					CodeLoadConstant(0, TypeClass.DWord, RH);
 				}
 				else
 				{
@@ -301,6 +300,8 @@ namespace PELTELOR.ElreVia.CodeCortexM3
 			{
 				if(m_adapter.IsLType(tc))
 				{
+					CodeLoadConstant(0, TypeClass.DWord, regtmp);
+					CodeJump(Operator.ne, TypeClass.DWord, RegSwitch.PartnerReg, regtmp, lEND_JT);
 					regmp = AllocateRegister(TypeClass.DWord);
 					m_16Bit.CodeMove(RegSwitch,regmp);
 				}
