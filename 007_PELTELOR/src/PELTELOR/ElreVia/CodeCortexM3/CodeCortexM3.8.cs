@@ -69,8 +69,8 @@ namespace PELTELOR.ElreVia.CodeCortexM3
 				SetBits(ref uiCondition, 0, 11, b12);
 				SetBits(ref uiCondition, 16, 10, b16);
 				SetBit(ref uiCondition, 26, b24 == 1);
-				SetBit(ref uiCondition, 13, bJ2);
-				SetBit(ref uiCondition, 11, bJ1);
+				SetBit(ref uiCondition, 13, bJ1);
+				SetBit(ref uiCondition, 11, bJ2);
 			}
 			else
 			{
