@@ -18,7 +18,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
         private void CodeMoveGPR_to_FPR(IRegister RegGPR, IRegister RegFPU)
         {
             Assert(RegFPU.Type == RegisterType.REG&& RegGPR.Type == RegisterType.GP, "Incompatible register type");
-            // The FPU register number is halved; the odd member of a pair uses the 0xEE200A10
+            // The FPU register number is halved; the odd member of a pair uses the 0xEE000A90
             // encoding, the even one 0xEE000A10.
             if (RegFPU.Num % 2 == 0)
             {
@@ -29,7 +29,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
             }
             else
             {
-                uint uiInstr = 0xEE200A10;
+                uint uiInstr = 0xEE000A90;
                 BitHelper.SetBits(ref uiInstr, 16, 4, RegFPU.Num / 2);
                 BitHelper.SetBits(ref uiInstr, 12, 4, RegGPR.Num);
                 AppendInstruction(uiInstr);
