@@ -196,7 +196,11 @@ namespace PELTELOR.ElreVia.CodeCortexM3
         public bool WithBranch
         {
             get { return _bWithBranch; }
-            set { _bWithBranch = value; }
+            set
+            {
+                _bWithBranch = value;
+                UpdateOffsets();
+            }
         }
 
         public void AddConstant(ConstantTableEntry cte)
