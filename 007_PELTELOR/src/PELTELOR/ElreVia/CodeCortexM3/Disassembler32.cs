@@ -106,7 +106,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
                   // The 8-bit offset counts words, so it is scaled by 4. For example, imm8 = 3
                   // gives #12.
                   wOffset = (UInt16)(BitHelper.GetBits(uiInstruction, 0, 8) << 2);
-                  s = String.Format("STREX\tR{0:D}, R{1:D} [R{2:D}, #{3}]", bReg2, bSRc1Rd, bReg1, wOffset);
+                  s = String.Format("STREX\tR{0:D}, R{1:D} [R{2:D}, #{3}]", bSRc1Rd, bReg2, bReg1, wOffset);
                   sb.Append(s);
                   return true;
                }
@@ -133,13 +133,13 @@ namespace PELTELOR.ElreVia.CodeCortexM3
                   bReg2 = (byte)BitHelper.GetBits(uiInstruction, 12, 4);
                   if ((byte)BitHelper.GetBits(uiInstruction, 4, 4) == 4)
                   {
-                     s = String.Format("STREXB\tR{0:D}, R{1:D} [R{2:D}]", bReg2, bSRc1Rd, bReg1);
+                     s = String.Format("STREXB\tR{0:D}, R{1:D} [R{2:D}]", bSRc1Rd, bReg2, bReg1);
                      sb.Append(s);
                      return true;
                   }
                   if ((byte)BitHelper.GetBits(uiInstruction, 4, 4) == 5)
                   {
-                     s = String.Format("STREXH\tR{0:D}, R{1:D} [R{2:D}]", bReg2, bSRc1Rd, bReg1);
+                     s = String.Format("STREXH\tR{0:D}, R{1:D} [R{2:D}]", bSRc1Rd, bReg2, bReg1);
                      sb.Append(s);
                      return true;
                   }
@@ -1476,7 +1476,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
                   chPrec = 'X';
                   if (imm8 > 3)
                   {
-                     strReglist = String.Format("{{D{0:D}-D{1:D}}}", fd, (imm8 - 1) / 2 - 1);
+                     strReglist = String.Format("{{D{0:D}-D{1:D}}}", fd, fd + (imm8 - 1) / 2 - 1);
                   }
                   else
                      strReglist = String.Format("{{D{0:D}}}", fd);
@@ -1486,7 +1486,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
                   chPrec = 'D';
                   if (imm8 > 2)
                   {
-                     strReglist = String.Format("{{D{0:D}-D{1:D}}}", fd, imm8 / 2 - 1);
+                     strReglist = String.Format("{{D{0:D}-D{1:D}}}", fd, fd + imm8 / 2 - 1);
                   }
                   else
                      strReglist = String.Format("{{D{0:D}}}", fd);
@@ -1753,9 +1753,9 @@ namespace PELTELOR.ElreVia.CodeCortexM3
                      {
                         if (bSinglePrecision)
                         {
-                           // The integer result goes to a single register. fd is doubled here
-                           // because the double-precision fd numbering counts pairs.
-                           strFd = FormatFPURegister(fd * 2, true, false);
+                           // The integer result goes to a single register. fd already holds the
+                           // single register index here.
+                           strFd = FormatFPURegister(fd, true, false);
                            strFm = FormatFPURegister(fm, true, false);
                            strMnemonic = "FTOUIS";
                         }
@@ -1770,7 +1770,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
                      {
                         if (bSinglePrecision)
                         {
-                           strFd = FormatFPURegister(fd * 2, true, false);
+                           strFd = FormatFPURegister(fd, true, false);
                            strFm = FormatFPURegister(fm, true, false);
                            strMnemonic = "FTOUIZS";
                         }
@@ -1788,7 +1788,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
                      {
                         if (bSinglePrecision)
                         {
-                           strFd = FormatFPURegister(fd * 2, true, false);
+                           strFd = FormatFPURegister(fd, true, false);
                            strFm = FormatFPURegister(fm, true, false);
                            strMnemonic = "FTOSIS";
                         }
@@ -1803,7 +1803,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
                      {
                         if (bSinglePrecision)
                         {
-                           strFd = FormatFPURegister(fd * 2, true, false);
+                           strFd = FormatFPURegister(fd, true, false);
                            strFm = FormatFPURegister(fm, true, false);
                            strMnemonic = "FTOSIZS";
                         }
