@@ -97,6 +97,36 @@ namespace Product.Tests
 		}
 
 		[Fact]
+		public void FillsEverySlotOfAJumpTableThatCasesShare()
+		{
+			IRiscBackEnd cpu = Start(new DeviceSettings(), out RiscTestCompiler compiler);
+			cpu.GeneratePOUProlog(false, 0, 0, compiler.Pou);
+			IRegister r = cpu.AllocateRegister(TypeClass.T_DINT);
+			cpu.CodeLoadConstant(1, TypeClass.T_DINT, r);
+			// CASE r OF 0, 1: ... 2: ... END_CASE
+			IRiscJumpTable jt = cpu.CreateJumpTable(TypeClass.T_DINT, 0, 2);
+			jt.AddLabel("CASE_0_1", 0);
+			jt.AddLabel("CASE_0_1", 1);
+			jt.AddLabel("CASE_2", 2);
+			cpu.CodeJumpTable(r, jt);
+			cpu.DefineLabel("CASE_0_1");
+			cpu.CodeStore(TypeClass.T_DINT, cpu.FramePointer, null, -8, r);
+			cpu.DefineLabel("CASE_2");
+			cpu.FreeRegister(r);
+			cpu.GeneratePOUEpilog(false, 0);
+			string code = RiscTestCompiler.Disassemble(cpu.GenerateCode(compiler.Pou));
+
+			Assert.Empty(compiler.Errors);
+			var slots = System.Text.RegularExpressions.Regex.Matches(code, @"[0-9A-F]{8}\t[0-9A-F]{8}\t\(@([0-9A-F]{8})\)");
+			Assert.Equal(3, slots.Count);
+			// Values 0 and 1 both jump to the STR of their case, and 2 just past it.
+			string target = System.Text.RegularExpressions.Regex.Match(code, @"([0-9A-F]{8})\s+[0-9A-F]{8}:\s+STR\s+R\d+, \[R7, #-0x0008\]").Groups[1].Value;
+			Assert.Equal(target, slots[0].Groups[1].Value);
+			Assert.Equal(target, slots[1].Groups[1].Value);
+			Assert.NotEqual(target, slots[2].Groups[1].Value);
+		}
+
+		[Fact]
 		public void ReadsTheTargetsByteOrder_AndRegistersItsClangSetting()
 		{
 			var settings = new DeviceSettings();

@@ -83,20 +83,21 @@ namespace PELTELOR.ElreVia.CodeCortexM3
         public bool ResolveLabel(int nDistance, string stLabel, IRiscBackEnd BackEnd)
         {
             UInt32 uiCodeSize = CodeSize;
+            bool bFound = false;
             for (int i = 0; i < m_arLabels.Length; ++i)
             {
-                // Only the first entry with this label gets the value, so a label shared by
-                // several case values fills only one of them.
+                // Every entry with this label gets the value, so a label shared by
+                // several case values fills all of them.
                 if (m_arLabels[i] == stLabel)
                 {
                     // Offset is taken from the table's base: CodeSize + distance; for example a
                     // 5-entry table (20 bytes) and distance 8 give 28.
                     m_arOffsets[i] = (int)((long)uiCodeSize + nDistance);
 
-                   return true;
+                   bFound = true;
                 }
             }
-            return false;
+            return bFound;
         }
 
         public void AddLabel(string stLabel, long lValue)
