@@ -293,7 +293,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
 				// Use same operation as when floating point calculation result is needed,
 				// but don't put a register on the operands' stack.
 
-				CodeFPUOperator(Operator.Sub, tcOperands, Reg1, Reg2, null);
+				CodeFPUOperator(op, tcOperands, Reg1, Reg2, null);
 
 			}
 			else
@@ -404,7 +404,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
 			}
 
 			if (toBeSavedRegisters == null)
-				return null;
+				toBeSavedRegisters = new System.Collections.Generic.List<IRegister>();
 
 			uint nGPRRegCount = 0;
 
@@ -595,7 +595,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
 				}
 				if (!IsCalleeSavedRegister(R_BP))
 				{
-					_regList.Add(R_GP);
+					_regList.Add(R_BP);
 				}
 				if (m_bInstancePointerUsed && !IsCalleeSavedRegister(R_IP))
 				{
