@@ -67,7 +67,7 @@ namespace CodeObject
             {
                 cache = CreateCache();
                 // Loading raises a single Add event that lists every key.
-                CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, cache.Keys));
+                CollectionChanged?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, cache.Keys.ToList()));
                 return true;
             }
 
