@@ -56,9 +56,9 @@ namespace CodeObject {
             if (match(referenceStub) && referenceStub.GetParent().IsType<IApplicationObject>()) {
                  return referenceStub;
             }
-            // Throws when no application is found on the path, since the result of
-            // GetApplicationFrom is used without a null check.
-            return Finder.GetApplicationFrom(referenceStub).GetChild(match);
+            // Returns null when no application is found on the path, since the result of
+            // GetApplicationFrom is checked for null before use.
+            return Finder.GetApplicationFrom(referenceStub)?.GetChild(match);
         }
 
         public static IMetaObjectStub GetApplicationChildFrom<TObject>(IMetaObjectStub referenceStub) {
