@@ -96,7 +96,7 @@ namespace PELTELOR.ElreVia.CodePPC
             // still free to use.
             this.CodeLoad(TypeClass.DINT, this.R_FP, null, 4, this.R_HELP, -1);
             this.CodeMoveToLinkRegister(this.R_HELP);
-            if (this.DAPU && this.bVersionGreaterEqualV35810)
+            if (this.DAPU)
             {
                 this.EpilogCodeLoadUsedGPRegister(bSystemExit, this.m_nMaxCalleeSize + iIndexReturn);
             }
