@@ -371,7 +371,7 @@ namespace PELTELOR.ElreVia.CodePPC
 								{
 									uns = InsertBits(0, 31, 0, 6);		// addze
 									uns = InsertBits(uns, RegDest.PartnerReg.Num, 6, 5);
-									uns = InsertBits(uns, RegDest.PartnerReg.Num, 11, 5);
+									uns = InsertBits(uns, Reg1.PartnerReg.Num, 11, 5);
 									uns = InsertBits(uns, 202, 22, 9);
 								}
 								else
