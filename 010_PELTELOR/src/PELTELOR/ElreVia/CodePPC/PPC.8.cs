@@ -476,6 +476,10 @@ namespace PELTELOR.ElreVia.CodePPC
 			case Operator.OP_MUL_ASSIGN:
 				// The signed 16-bit multiplier is split the same way as the logical immediates,
 				// with the high 5 bits at position 6 this time.
+				if (this.Adapter.IsLInteger(tc))
+				{
+					return false;
+				}
 				if (FitsInSignedShort(l))
 				{
 					val2 = InsertBits(0u, 28u, 0, 6);
@@ -606,11 +610,11 @@ namespace PELTELOR.ElreVia.CodePPC
 				{
 					return false;
 				}
-				val2 = InsertBits(28u, 7u, 0, 6);
+				val2 = InsertBits(0u, 28u, 0, 6);
 				val2 = InsertBits(val2, RegDest.Num, 11, 5);
 				val2 = InsertBits(val2, 18u, 16, 5);
-				val2 = InsertBits(val2, (uint)l, 6, 5);
-				val2 = InsertBits(val2, (uint)(l >> 5), 21, 11);
+				val2 = InsertBits(val2, BitHelper.GetBits((uint)(l >> 16), 11, 5), 6, 5);
+				val2 = InsertBits(val2, BitHelper.GetBits((uint)(l >> 16), 0, 11), 21, 11);
 				this.AppendVLE32Instruction(val2);
 				return true;
 			}
