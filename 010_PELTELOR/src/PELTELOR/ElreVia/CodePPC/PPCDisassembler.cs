@@ -1493,16 +1493,16 @@ namespace PELTELOR.ElreVia.CodePPC
 						case 0x0D:
 							return string.Format("se_cmpl  \tr{0:D}, r{1:D}", rA_se, rY_se);
 						case 0xE8:
-							// The 8-bit displacement is doubled, and the sbyte cast keeps only the
-							// low 8 bits of that result before sign-extending. For example, field
-							// 0x7F becomes 0xFE, which is -2.
-							sbyte i8_se_branch = (sbyte)(ExtractBitsVLE(usInstruction, 8, 8) << 1);
+							// The 8-bit displacement is sign-extended through the sbyte cast and
+							// then doubled. For example, field 0x7F becomes 254 and field 0xFF
+							// becomes -2.
+							int i8_se_branch = (sbyte)ExtractBitsVLE(usInstruction, 8, 8) << 1;
 							// The target is relative to this halfword's address. The uint cast
 							// wraps backwards for negative offsets.
 							uint iAddress = (uint)(uiInstructionAddress + i8_se_branch);
 							return string.Format("se_b    \t{0:D}    (0x{1:X8})", i8_se_branch, iAddress);
 						case 0xE9:
-							sbyte i8_se_branch_ = (sbyte)(ExtractBitsVLE(usInstruction, 8, 8) << 1);
+							int i8_se_branch_ = (sbyte)ExtractBitsVLE(usInstruction, 8, 8) << 1;
 							uint iAddress_ = (uint)(uiInstructionAddress + i8_se_branch_);
 							return string.Format("se_bl   \t{0:D}    (0x{1:X8})", i8_se_branch_, iAddress_);
 					}
@@ -1556,7 +1556,7 @@ namespace PELTELOR.ElreVia.CodePPC
 
 					if (op5bit == 28)
 					{
-						sbyte i8_se_branch = (sbyte)(ExtractBitsVLE(usInstruction, 8, 8) << 1);
+						int i8_se_branch = (sbyte)ExtractBitsVLE(usInstruction, 8, 8) << 1;
 						uint iAddress = (uint)(uiInstructionAddress + i8_se_branch);
 						// se_bc has a 1-bit BO and a 2-bit BI. The branch offset is decoded the
 						// same way as for se_b.
