@@ -177,12 +177,14 @@ namespace PELTELOR.ElreVia.CodePPC
 				ushort usInstruction = be.InsertBitsShort(0, 28, 0, 5);
 				usInstruction = be.InsertBitsShort(usInstruction, ccCondBit, 5, 1);
 				usInstruction = be.InsertBitsShort(usInstruction, ccCondEntry, 6, 2);
-				// Skip displacement of 2 halfwords is 4 bytes.
-				usInstruction = be.InsertBitsShort(usInstruction, 2, 8, 8);
+				// Skip displacement of 3 halfwords is 6 bytes.
+				usInstruction = be.InsertBitsShort(usInstruction, 3, 8, 8);
 				m_Instructions.Add(new VLE16InstructionEntry(usInstruction));
 
+				// The long jump starts one halfword after the branch, so its displacement is one
+				// halfword shorter.
 				uint uiInstruction = be.InsertBits(0, 60, 0, 7);
-				uiInstruction = be.InsertBits(uiInstruction, (uint)nDistance, 7, 24);
+				uiInstruction = be.InsertBits(uiInstruction, (uint)(nDistance - 1), 7, 24);
 				m_Instructions.Add(new VLE32InstructionEntry(uiInstruction));
 			}
 			// A changed size shifts later offsets, so every distance must be recomputed.
