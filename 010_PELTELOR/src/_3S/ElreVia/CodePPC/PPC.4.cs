@@ -537,17 +537,18 @@ namespace PELTELOR.ElreVia.CodePPC
 			// Offsets are stored relative to the table start; nDistance is measured from the table
 			// end, so the table size is added back.
 			uint ui = CodeSize;
+			bool bFound = false;
 
 			for (int i = 0; i < m_arLabels.Length; ++i)
 			{
-				// Only the first slot holding this label is filled per call.
+				// Every slot holding this label is filled per call.
 				if (m_arLabels[i] == stLabel)
 				{
 					m_arOffsets[i] = (int)ui + nDistance;
-					return true;
+					bFound = true;
 				}
 			}
-			return false;
+			return bFound;
 		}
 
 		public void AddLabel(string stLabel, long lValue)
