@@ -101,10 +101,22 @@ namespace PELTELOR.ElreVia.CodeSpy
             get
             {
                 // Recursive: true when every successor is empty and final in turn. A block with no
-                // successors is final, and a cycle made only of empty blocks recurses until the
-                // stack overflows.
-                return Successors.All(b => b.IsEmpty && b.IsFinalBlock);
+                // successors is final, and a block already on the walk is not followed again.
+                return IsFinalBlockFrom(this, new HashSet<CFGBlock>());
             }
+        }
+
+        /// <summary>
+        /// Walks the successors of <paramref name="block"/>, following each block once.
+        /// </summary>
+        private static bool IsFinalBlockFrom(CFGBlock block, HashSet<CFGBlock> visited)
+        {
+            if (!visited.Add(block))
+            {
+                return true;
+            }
+
+            return block.Successors.All(b => b.IsEmpty && IsFinalBlockFrom(b, visited));
         }
 
         /// <summary>
