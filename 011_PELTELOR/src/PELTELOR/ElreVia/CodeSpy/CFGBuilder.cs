@@ -326,7 +326,7 @@ namespace PELTELOR.ElreVia.CodeSpy
 			// it; both lead on to the following code.
 			if (call.Condition != null)
 			{
-				CFGBlock cfgbPrevious = _cfgbCurrent;
+				CFGBlock cfgbPrevious = _cfgbCurrent != null ? _cfgbCurrent : _cfgbSucc;
 				CFGBlock cfgbCall = CreateBlock(false);
 				AddExpr(cfgbCall, call);
 				AddSuccessor(cfgbCall, cfgbPrevious);
