@@ -126,7 +126,7 @@ namespace PELTELOR.ElreVia.CodeSpy
 
                 // Angle brackets and braces are escaped because they have meaning in record-shaped
                 // node labels; CRLF becomes the left-aligned line break.
-                string strRepr = strExpr.Replace("<", "\\<").Replace(">", "\\>").Replace("\r\n", "\\l").Replace("{", "\\{").Replace("}", "\\}");
+                string strRepr = strExpr.Replace("<", "\\<").Replace(">", "\\>").Replace("\r\n", "\\l").Replace("{", "\\{").Replace("}", "\\}").Replace("\"", "\\\"").Replace("|", "\\|");
                 sb.AppendFormat("{0}: {1}\\l", iExprementCount + 1, strRepr);
                 ++iExprementCount;
             }
