@@ -376,6 +376,10 @@ namespace Product.Tests
 					Call(controller, "Callstack");
 					object callstack = Field(frame.ActiveView, "_callstackViewListener");
 					Assert.Equal("0x10000", ((System.Windows.Forms.TextBox)Field(frame.ActiveView, "_tbAreaStart")).Text);
+					// An empty action of the first POU: no code, so it starts where the next POU starts.
+					var context = (HostCompileContext)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>().GetCompileContext(project.ActiveApplication);
+					((HostSignature)context.Signatures.Single(s => s.Id == context.AllPOUs[0].SignatureId)).SubSignatureList.Add(new HostSignature(99, "EmptyAction", Operator.ACTION));
+					context.CompiledPOUs.Add(new HostCompiledPOU("EmptyAction", 99, 0, context.AllPOUs[1].CompiledCode.Location.Offset, 0));
 					// The frames' addresses, typed into the view's rows as the user copies them from the controller's call stack.
 					foreach (var entry in online.CallStackEntries)
 					{

@@ -121,12 +121,13 @@ namespace PELTELOR.ElreVia.CodeSpy.Callstack
           _slSignatures.Add (pouCompiled.CompiledCode.Location.Offset, sgn) ;
         }
         // Sub signatures are added next to their parent, not nested. The zero-size check above is
-        // not applied to them.
+        // applied to them as well.
         foreach (ISignature sgnSub in sgn.SubSignatures)
         {
           ICompiledPOU pouCompiledSub = _compiledApplicationSet.GetCompiledPOUById (sgnSub.Id) ;
           if (null != pouCompiledSub 
-              && pouCompiledSub.CompiledCode != null)
+              && pouCompiledSub.CompiledCode != null 
+              && pouCompiledSub.CompiledCode.CodeSize != 0)
           {
             _slSignatures.Add (pouCompiledSub.CompiledCode.Location.Offset, sgnSub) ;
           }
