@@ -198,6 +198,11 @@ namespace Product.Tests
 			{
 				Assert.NotNull(Node(controller, CodeSpyString("NodeCompiledApplicationSet") + "/Application/PLC_PRG"));
 				Assert.NotNull(Node(controller, CodeSpyString("NodePreCompileSets") + "/Application/FB_Motor"));
+				// An interface of the last library in the compiled application shows below that library.
+				var context = (HostCompileContext)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>().GetCompileContext(Engine.Projects.PrimaryProject.ActiveApplication);
+				context.Signatures.Add(new HostSignature(99, "ITimer", Operator._Interface) { LibraryPath = "Timers, 1.0 (Vendor)" });
+				controller.GetType().GetMethod("RefillLMBrowser", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(controller, null);
+				Assert.NotNull(Node(controller, "Timers, 1.0 (Vendor)/ITimer"));
 			});
 		}
 

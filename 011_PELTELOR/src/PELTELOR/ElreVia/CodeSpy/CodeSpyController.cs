@@ -748,8 +748,8 @@ namespace PELTELOR.ElreVia.CodeSpy
                   _preservableData.OpenedViews.Remove( sigDetailsView as IView );
                   newDetailView.SetCaptionAndDescription( oldCaption, oldDescription );
                }
-               // A view that is not a signature details view is added as null.
-               _preservableData.OpenedViews.Add( newDetailView as IView );
+               // Every shown view is tracked, whatever its kind.
+               _preservableData.OpenedViews.Add( viewToShow );
             }
          }
          catch (Exception ex)
@@ -1255,10 +1255,19 @@ namespace PELTELOR.ElreVia.CodeSpy
                         }
                      }
                   }
-                  // The groups of the last library path are only added to the library grouping
-                  // node here; the flush at a new path never runs for the last path, so its
-                  // interface groups collected in entityLibraryEntitiesNodes are not attached to
-                  // it.
+                  // The flush at a new path never runs for the last path, so its interface groups
+                  // collected in entityLibraryEntitiesNodes are attached to it here.
+                  foreach( GroupingNode node in entityLibraryEntitiesNodes )
+                  {
+                     if( node.ChildCount == 1 )
+                     {
+                        interfaceLibraryEntityGroupingNode.AddChildNode( node.GetChild( 0 ) as SignatureNode );
+                     }
+                     else
+                     {
+                        interfaceLibraryEntityGroupingNode.AddChildNode( node );
+                     }
+                  }
                   gnodes.AddRange( path2GroupingNode.Values );
                   foreach (ILanguageModelNode node in gnodes)
                   {
