@@ -82,11 +82,11 @@ namespace PELTELOR.ElreVia.CodeSpy.Compare
                     _stCompany.Equals(library._stCompany);
             }
 
-            // Otherwise the result depends only on the other object's fields, so this branch is
-            // not symmetric with the first.
+            // Otherwise both fields are matched ordinally with null counted as empty, as in
+            // GetHashCode.
             return
-                string.IsNullOrEmpty(library._stTitle) &&
-                !string.IsNullOrEmpty(library._stCompany);
+                (_stTitle ?? string.Empty).Equals(library._stTitle ?? string.Empty) &&
+                (_stCompany ?? string.Empty).Equals(library._stCompany ?? string.Empty);
         }
 
         public override int GetHashCode()
