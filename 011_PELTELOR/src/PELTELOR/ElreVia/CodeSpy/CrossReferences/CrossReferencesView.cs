@@ -452,14 +452,20 @@ namespace PELTELOR.ElreVia.CodeSpy.CrossReferences
 			if (expr is IIndexAccessExpression)
 			{
 				IIndexAccessExpression indexExpr = (IIndexAccessExpression)expr;
-				IVariableExpression varExpr = (IVariableExpression2)indexExpr.Var;
-				return varExpr.SignatureId;
+				IVariableExpression varExpr = indexExpr.Var as IVariableExpression2;
+				if (varExpr != null)
+					return varExpr.SignatureId;
+				IExpression4 baseExpr = indexExpr.Var as IExpression4;
+				return baseExpr != null ? GetSignatureIdFromExpression(baseExpr) : -1;
 			}
 			if (expr is IDeRefAccessExpression)
 			{
 				IDeRefAccessExpression deRefExpr = (IDeRefAccessExpression)expr;
-				IVariableExpression varExpr = (IVariableExpression2)deRefExpr.Base;
-				return varExpr.SignatureId;
+				IVariableExpression varExpr = deRefExpr.Base as IVariableExpression2;
+				if (varExpr != null)
+					return varExpr.SignatureId;
+				IExpression4 baseExpr = deRefExpr.Base as IExpression4;
+				return baseExpr != null ? GetSignatureIdFromExpression(baseExpr) : -1;
 			}
 			return -1;
 		}
