@@ -540,7 +540,7 @@ namespace PELTELOR.ElreVia.CodeSpy.DetailViews.Signature
     /// </summary>
     private static IVariable[] ProcessOperators(ref int index, STWriterHelper stwriter, IScanner scanner, ISignature signature)
     {
-      IVariable[] vars = null;
+      IVariable[] vars = new IVariable[0];
       Operator op = 0;
 
       //global, access and configuration variable lists are written as a single block
@@ -604,7 +604,7 @@ namespace PELTELOR.ElreVia.CodeSpy.DetailViews.Signature
       }
 
       // Empty sections write nothing, not even a keyword. Index 7 on a signature without
-      // ISignature5 leaves vars null at this point.
+      // ISignature5 leaves vars as an empty array at this point.
       if (vars.Length == 0)
       {
         return vars;
@@ -901,7 +901,7 @@ namespace PELTELOR.ElreVia.CodeSpy.DetailViews.Signature
     private static void ProcessAssignments(STWriterHelper stwriter, IVariable var)
     {
       IVariable3 var3 = var as IVariable3;
-      if (var != null && var3.InputAssignments != null)
+      if (var3 != null && var3.InputAssignments != null)
       {
         stwriter.AddToken("(");
         // Every assignment is followed by a comma, including the last one.
@@ -1303,7 +1303,7 @@ namespace PELTELOR.ElreVia.CodeSpy.DetailViews.Signature
 
                   if (item == Environment.NewLine || i == array.Length - 1)
                   {
-                    newline.AddToken(textToWrite + Environment.NewLine, token.Type);
+                    newline.AddToken(textToWrite + (item == Environment.NewLine ? "" : item) + Environment.NewLine, token.Type);
                     lines.Add(newline);
                     newline = new STCodeLine();
                     textToWrite = "";
