@@ -758,7 +758,7 @@ namespace PELTELOR.ElreVia.CodeSpy.DetailViews.Signature
 
 	    /// <summary>
 	    /// Writes the POU keyword, name and, where there is one, the type text; each declaration
-	    /// list is then visited through a cast to IPOUDeclarationStatement.
+	    /// list is then visited.
 	    /// </summary>
 	    public void visit(IPOUDeclarationStatement pds)
 	    {
@@ -774,7 +774,7 @@ namespace PELTELOR.ElreVia.CodeSpy.DetailViews.Signature
 		    
 		    foreach (IVariableDeclarationListStatement vdls in pds.DeclarationLists)
 		    {
-			    ((IPOUDeclarationStatement)vdls).AcceptVisitor(this);
+			    vdls.AcceptVisitor(this);
 		    }
 	    }
 
@@ -906,10 +906,10 @@ namespace PELTELOR.ElreVia.CodeSpy.DetailViews.Signature
 
 			IList<IAssignmentExpression> outputAssigns = call.OutputAssigns;
 			// A comma is written before every output when there was at least one input; with no
-			// inputs, several outputs are written without commas between them.
+			// inputs, a comma is written before every output except the first.
 			for (var i = 0; i < outputAssigns.Count; ++i)
 			{
-				if (bMoreInputs)
+				if (bMoreInputs || i > 0)
 				{
 					STWriter.AddToken(",", ESTOptions.Operator);
 					STWriter.AddToken(" ");
@@ -1790,8 +1790,9 @@ namespace PELTELOR.ElreVia.CodeSpy.DetailViews.Signature
 		    IList<IExpression> initvalues = arrayinit.InitValues;
 		    if (_bArrayInitialisationNewLines)
 		    {
-				// The flag is copied before the loop, since inner values reset _bMultiArrayInit.
+				// The flag is copied and cleared before the loop, so the inner values are written.
 				bool bMultiArrayInit = _bMultiArrayInit;
+				_bMultiArrayInit = false;
 				// An empty current line is reused so the bracket does not leave a blank line
 				// before it.
 				if (STWriter.CurrentCodeLine.IsEmpty)
