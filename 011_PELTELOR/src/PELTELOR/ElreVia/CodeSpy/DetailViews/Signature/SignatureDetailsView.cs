@@ -742,9 +742,8 @@ namespace PELTELOR.ElreVia.CodeSpy.DetailViews.Signature
 
                 // Walk left from the caret to the first character that is not a letter, digit or
                 // underscore; the word starts one past it. If none is found, from stays at the
-                // caret. The loop reads text[caretIndex], so the caret must be before the end of
-                // the text; a caret at the end indexes past the string.
-                for (int ind = caretIndex; ind >= 0; ind--)
+                // caret. A caret at the end of the text starts the walk at the last character.
+                for (int ind = Math.Min(caretIndex, text.Length - 1); ind >= 0; ind--)
                 {
                     // if its a special character, stop. notice that the special characters are based on the language model sting.
                     if (Char.IsWhiteSpace(text[ind]) || (!Char.IsLetterOrDigit(text[ind]) && !text[ind].Equals('_')))
