@@ -54,6 +54,9 @@ namespace Product.Tests
 
 		private static string Decode(string stTarget, bool bMotorola, bool bX64, params byte[] code) => Flat(Disassemble(Disassembler(stTarget, bMotorola, bX64), code));
 
+		// The instruction words as they lie in memory, little-endian.
+		private static byte[] Words(params uint[] words) => words.SelectMany(BitConverter.GetBytes).ToArray();
+
 		[Fact]
 		public void Disassemblers_DecodeEachTargetsMachineCode()
 		{
@@ -65,6 +68,8 @@ namespace Product.Tests
 			Assert.Equal("00000000 38600001: addi r3, r0, #1|00000004 4E800020: bclr 20, 0", Decode("{f21ea3a3-23d3-4d1b-b90b-a65960403063}", true, false, 0x38, 0x60, 0x00, 0x01, 0x4E, 0x80, 0x00, 0x20));
 			Assert.Equal("00000000 0180000D: RET|00000004 000000ED: CALLA 0x0 -> @ 0x0", Decode("{E08C90CC-88B2-46a3-8363-4B2EC483F27E}", false, false, 0x0D, 0x00, 0x80, 0x01, 0xED, 0x00, 0x00, 0x00));
 			Assert.StartsWith("00000000 900005DA: 16_MOV D15, 5", Decode("{E08C90CC-88B2-46a3-8363-4B2EC483F27E}", false, false, 0xDA, 0x05, 0x00, 0x90));
+			// MSR field masks, the ^ of a block load against its write-back, a single-precision float-to-integer destination.
+			Assert.Equal("00000000 E121F000: MSR CPSR_c, R0|00000004 E129F000: MSR CPSR_fc, R0|00000008 E8D00002: LDMIA R0, 0x0002^ {R1}|0000000C E8B00002: LDMIA R0!, 0x0002 {R1}|00000010 EEBD1A40: FTOSIS S2, S0", Decode("{CC6D601F-AB32-4991-AC54-1EE1B3E1C871}", false, false, Words(0xE121F000, 0xE129F000, 0xE8D00002, 0xE8B00002, 0xEEBD1A40)));
 		}
 
 		// Runs the view command found by its guid in a frame and gives the view it made active.

@@ -678,47 +678,36 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM
 			byte byRm = ((byte)BitHelper.GetBits(uiInstruction, 0, 4)); // Bits 0-3
 
 			byte byOpcode = ((byte)BitHelper.GetBits(uiInstruction, 16, 4)); // Bits 16-19
-			if (bySpsr == 1)
+			// Each bit of the field mask names one field: bit 16 c, 17 x, 18 s, 19 f. They are
+			// written in the order f, s, x, c, so mask 9 gives _fc. An empty mask prints "???".
+			string stFields = string.Empty;
+			if ((byOpcode & 8) != 0)
 			{
-				switch (byOpcode)
-				{
-					case 0:
-						st = string.Format("MSR{0}\t SPSR_c, R{1:D}", stCondition, byRm);
-						break;
-					case 1:
-						st = string.Format("MSR{0}\t SPSR_x, R{1:D}", stCondition, byRm);
-						break;
-					case 2:
-						st = string.Format("MSR{0}\t SPSR_s, R{1:D}", stCondition, byRm);
-						break;
-					case 4:
-						st = string.Format("MSR{0}\t SPSR_f, R{1:D}", stCondition, byRm);
-						break;
-					default:
-						st = "???";
-						break;
-				}
+				stFields += "f";
+			}
+			if ((byOpcode & 4) != 0)
+			{
+				stFields += "s";
+			}
+			if ((byOpcode & 2) != 0)
+			{
+				stFields += "x";
+			}
+			if ((byOpcode & 1) != 0)
+			{
+				stFields += "c";
+			}
+			if (stFields.Length == 0)
+			{
+				st = "???";
+			}
+			else if (bySpsr == 1)
+			{
+				st = string.Format("MSR{0}\t SPSR_{1}, R{2:D}", stCondition, stFields, byRm);
 			}
 			else
 			{
-				switch (byOpcode)
-				{
-					case 0:
-						st = string.Format("MSR{0}\t CPSR_c, R{1:D}", stCondition, byRm);
-						break;
-					case 1:
-						st = string.Format("MSR{0}\t CPSR_x, R{1:D}", stCondition, byRm);
-						break;
-					case 2:
-						st = string.Format("MSR{0}\t CPSR_s, R{1:D}", stCondition, byRm);
-						break;
-					case 4:
-						st = string.Format("MSR{0}\t CPSR_f, R{1:D}", stCondition, byRm);
-						break;
-					default:
-						st = string.Format("???");
-						break;
-				}
+				st = string.Format("MSR{0}\t CPSR_{1}, R{2:D}", stCondition, stFields, byRm);
 			}
 		}
 
@@ -1118,7 +1107,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM
 			}
 
 			string stUpdateRegister = string.Empty;
-			if (bW)
+			if (BitHelper.GetBit(uiInstruction, 22) == 1)
 			{
 				stUpdateRegister = "^";
 			}
@@ -1494,9 +1483,9 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM
 								if (bSinglePrecision)
 								{
 									// The integer result is always a single register. Its number
-									// is the destination value doubled, and the precision flag is
+									// is the destination value, and the precision flag is
 									// forced to single.
-									stDestReg = FormatFPURegister(iDestRegNum * 2, true, false);
+									stDestReg = FormatFPURegister(iDestRegNum, true, false);
 									stArg2Reg = FormatFPURegister(iSourceReg2Num, true, false);
 									stOpcode = "FTOUIS";
 								}
@@ -1511,7 +1500,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM
 							{
 								if (bSinglePrecision)
 								{
-									stDestReg = FormatFPURegister(iDestRegNum * 2, true, false);
+									stDestReg = FormatFPURegister(iDestRegNum, true, false);
 									stArg2Reg = FormatFPURegister(iSourceReg2Num, true, false);
 									stOpcode = "FTOUIZS";
 								}
@@ -1530,7 +1519,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM
 							{
 								if (bSinglePrecision)
 								{
-									stDestReg = FormatFPURegister(iDestRegNum * 2, true, false);
+									stDestReg = FormatFPURegister(iDestRegNum, true, false);
 									stArg2Reg = FormatFPURegister(iSourceReg2Num, true, false);
 									stOpcode = "FTOSIS";
 								}
@@ -1545,7 +1534,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM
 							{
 								if (bSinglePrecision)
 								{
-									stDestReg = FormatFPURegister(iDestRegNum * 2, true, false);
+									stDestReg = FormatFPURegister(iDestRegNum, true, false);
 									stArg2Reg = FormatFPURegister(iSourceReg2Num, true, false);
 									stOpcode = "FTOSIZS";
 								}
