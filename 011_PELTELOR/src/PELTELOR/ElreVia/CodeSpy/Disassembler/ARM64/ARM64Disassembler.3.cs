@@ -167,19 +167,18 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
                     break;
                 // This is the only opcode whose key keeps the size bits. With U clear, sizes 0 to
                 // 3 give and, bic, orr and orn as 0x03, 0x23, 0x43 and 0x63. The logical forms
-                // print bare register names with no arrangement suffix, so Q never changes their
-                // text.
+                // print every register with the byte arrangement that Q selects.
                 case 0x03 /*00011*/:
-                    sRes = string.Format("{0,-8}{1}, {2}, {3}", "and", GetFPURegName(Rd, FPUSize.None), GetFPURegName(Rn, FPUSize.None), GetFPURegName(Rm, FPUSize.None));
+                    sRes = string.Format("{0,-8}{1}.{4}, {2}.{4}, {3}.{4}", "and", GetFPURegName(Rd, FPUSize.None), GetFPURegName(Rn, FPUSize.None), GetFPURegName(Rm, FPUSize.None), GetT(Q, 0));
                     break;
                 case 0x23 /*00011*/:
-                    sRes = string.Format("{0,-8}{1}, {2}, {3}", "bic", GetFPURegName(Rd, FPUSize.None), GetFPURegName(Rn, FPUSize.None), GetFPURegName(Rm, FPUSize.None));
+                    sRes = string.Format("{0,-8}{1}.{4}, {2}.{4}, {3}.{4}", "bic", GetFPURegName(Rd, FPUSize.None), GetFPURegName(Rn, FPUSize.None), GetFPURegName(Rm, FPUSize.None), GetT(Q, 0));
                     break;
                 case 0x43 /*00011*/:
-                    sRes = string.Format("{0,-8}{1}, {2}, {3}", "orr", GetFPURegName(Rd, FPUSize.None), GetFPURegName(Rn, FPUSize.None), GetFPURegName(Rm, FPUSize.None));
+                    sRes = string.Format("{0,-8}{1}.{4}, {2}.{4}, {3}.{4}", "orr", GetFPURegName(Rd, FPUSize.None), GetFPURegName(Rn, FPUSize.None), GetFPURegName(Rm, FPUSize.None), GetT(Q, 0));
                     break;
                 case 0x63 /*00011*/:
-                    sRes = string.Format("{0,-8}{1}, {2}, {3}", "orn", GetFPURegName(Rd, FPUSize.None), GetFPURegName(Rn, FPUSize.None), GetFPURegName(Rm, FPUSize.None));
+                    sRes = string.Format("{0,-8}{1}.{4}, {2}.{4}, {3}.{4}", "orn", GetFPURegName(Rd, FPUSize.None), GetFPURegName(Rn, FPUSize.None), GetFPURegName(Rm, FPUSize.None), GetT(Q, 0));
                     break;
                 // Keys from 0x80 up have U set. Each one pairs with the case 0x80 lower, for
                 // example uhadd with shadd and cmhi with cmgt.
@@ -300,16 +299,16 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
                 // With U set, the logical opcode selects eor, bsl, bit and bif by size 0 to 3,
                 // which gives keys 0x83, 0xA3, 0xC3 and 0xE3.
                 case 0x83 /*00011*/:
-                    sRes = string.Format("{0,-8}{1}, {2}, {3}", "eor", GetFPURegName(Rd, FPUSize.None), GetFPURegName(Rn, FPUSize.None), GetFPURegName(Rm, FPUSize.None));
+                    sRes = string.Format("{0,-8}{1}.{4}, {2}.{4}, {3}.{4}", "eor", GetFPURegName(Rd, FPUSize.None), GetFPURegName(Rn, FPUSize.None), GetFPURegName(Rm, FPUSize.None), GetT(Q, 0));
                     break;
                 case 0xA3 /*00011*/:
-                    sRes = string.Format("{0,-8}{1}, {2}, {3}", "bsl", GetFPURegName(Rd, FPUSize.None), GetFPURegName(Rn, FPUSize.None), GetFPURegName(Rm, FPUSize.None));
+                    sRes = string.Format("{0,-8}{1}.{4}, {2}.{4}, {3}.{4}", "bsl", GetFPURegName(Rd, FPUSize.None), GetFPURegName(Rn, FPUSize.None), GetFPURegName(Rm, FPUSize.None), GetT(Q, 0));
                     break;
                 case 0xC3 /*00011*/:
-                    sRes = string.Format("{0,-8}{1}, {2}, {3}", "bit", GetFPURegName(Rd, FPUSize.None), GetFPURegName(Rn, FPUSize.None), GetFPURegName(Rm, FPUSize.None));
+                    sRes = string.Format("{0,-8}{1}.{4}, {2}.{4}, {3}.{4}", "bit", GetFPURegName(Rd, FPUSize.None), GetFPURegName(Rn, FPUSize.None), GetFPURegName(Rm, FPUSize.None), GetT(Q, 0));
                     break;
                 case 0xE3 /*00011*/:
-                    sRes = string.Format("{0,-8}{1}, {2}, {3}", "bif", GetFPURegName(Rd, FPUSize.None), GetFPURegName(Rn, FPUSize.None), GetFPURegName(Rm, FPUSize.None));
+                    sRes = string.Format("{0,-8}{1}.{4}, {2}.{4}, {3}.{4}", "bif", GetFPURegName(Rd, FPUSize.None), GetFPURegName(Rn, FPUSize.None), GetFPURegName(Rm, FPUSize.None), GetT(Q, 0));
                     break;
             }
             return sRes;
