@@ -26,7 +26,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
             // The signed forms therefore sit below 0x10, and each unsigned form is its signed
             // counterpart plus 0x10. For example, U=1 with field 0b1000 gives 0x18, umlal, the
             // partner of smlal at 0x08.
-            uint opcode = GetBits(uiInstruction, 11, 4) | (U ? (uint)1 << 4 : 0x00);
+            uint opcode = GetBits(uiInstruction, 12, 4) | (U ? (uint)1 << 4 : 0x00);
             // The destination arrangement depends on size alone. The source arrangement also takes
             // Q, because Q picks which half of the source registers is used.
             String arrangement = GetTa(size);
