@@ -49,7 +49,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
 						// Size 0 prints both vectors with halfword arrangements and the H:L:M
 						// index.
 						strInstruction = string.Format("{0,-8}{1}.{2}, {3}.{4}, {5}.H[{6}]",
-							"fmlal",
+							"fmla",
 							GetFPURegName(Vd, FPUSize.None),
 							GetT(Q, 1),
 							GetFPURegName(Vn, FPUSize.None),
@@ -61,15 +61,15 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
 					{
 						if ((size != 1 || Q))
 						{
-							uint index = (size == 0) ? ((H << 1) | L) : H;
+							uint index = (size == 2) ? ((H << 1) | L) : H;
 
 							strInstruction = string.Format("{0,-8}{1}.{2}, {3}.{4}, {5}.{6}[{7}]",
-								"fmlal",
+								"fmla",
 								GetFPURegName(Vd, FPUSize.None),
 								GetT(Q, size),
 								GetFPURegName(Vn, FPUSize.None),
 								GetT(Q, size),
-								GetFPURegName(Vm, FPUSize.None),
+								GetFPURegName((M << 4) | Vm, FPUSize.None),
 								GetT(size),
 								index);
 						}
@@ -136,7 +136,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
 				case 5:
 					if (size == 0)
 					{
-						uint index = size == 1 ? H : (H << 1) | L;
+						uint index = (H << 2) | (L << 1) | M;
 						strInstruction = string.Format("{0,-8}{1}.{2}, {3}.{4}, {5}.H[{6}]",
 							"fmls",
 							GetFPURegName(Vd, FPUSize.None),
@@ -148,14 +148,14 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
 					}
 					else if (size >= 2)
 					{
-						uint index = size == 1 ? H : (H << 1) | L;
+						uint index = size == 3 ? H : (H << 1) | L;
 						strInstruction = string.Format("{0,-8}{1}.{2}, {3}.{4}, {5}.{6}[{7}]",
 							"fmls",
 							GetFPURegName(Vd, FPUSize.None),
 							GetT(Q, size),
 							GetFPURegName(Vn, FPUSize.None),
 							GetT(Q, size),
-							GetFPURegName(Vm, FPUSize.None),
+							GetFPURegName((M << 4) | Vm, FPUSize.None),
 							GetT(size),
 							index);
 					}
@@ -246,7 +246,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
 							GetT(Q, size),
 							GetFPURegName(Vn, FPUSize.None),
 							GetT(Q, size),
-							GetFPURegName(Vm, FPUSize.None),
+							GetFPURegName((M << 4) | Vm, FPUSize.None),
 							GetT(size),
 							index);
 					}
@@ -483,7 +483,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
 							GetT(Q, size),
 							GetFPURegName(Vn, FPUSize.None),
 							GetT(Q, size),
-							GetFPURegName(Vm, FPUSize.None),
+							GetFPURegName((M << 4) | Vm, FPUSize.None),
 							GetT(size),
 							index);
 					}
@@ -621,10 +621,11 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
 			// One arrangement, taken from Q and size, is used for every register in the list.
 			string T = GetT(Q, size);
 			string strRm = "???";
-			if (Rm == 15)
+			if (Rm == 31)
 			{
-				strRm = "#32";
-				if (Q) { strRm = "#64"; }
+				uint regs = opcode == 0b0111 ? 1u : (opcode >= 0b1000 ? 2u : (opcode >= 0b0100 ? 3u : 4u));
+				strRm = "#" + (regs * 8);
+				if (Q) { strRm = "#" + (regs * 16); }
 			}
 			else
 			{
@@ -707,7 +708,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
 				case 0b001:
 					return ((ulong)imm8 << 40) | ((ulong)imm8 << 8);
 				case 0b010:
-					return ((ulong)imm8 << 56) | ((ulong)imm8 << 16);
+					return ((ulong)imm8 << 48) | ((ulong)imm8 << 16);
 				case 0b011:
 					return ((ulong)imm8 << 56) | ((ulong)imm8 << 24);
 				case 0b100:
@@ -757,8 +758,8 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
 						ulong a = (imm8 & 0b10000000) == 0 ? (ulong)0 : 1;
 						ulong b = (imm8 & 0b01000000) == 0 ? 1UL : 0;
 						ulong c = (imm8 & 0b01000000) == 0 ? (ulong)0 : 31;
-						ulong d = (imm8 & 0b00100000) == 0 ? (ulong)0 : 1;
-						ulong imm32 = ((a << 26) | (b << 25) | (c << 20) | (d << 19));
+						ulong d = (ulong)(imm8 & 0b00111111);
+						ulong imm32 = ((a << 31) | (b << 30) | (c << 25) | (d << 19));
 						return (imm32 << 32) | imm32;
 					}
 					else
@@ -766,8 +767,8 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
 						ulong a = (imm8 & 0b10000000) == 0 ? (ulong)0 : 1;
 						ulong b = (imm8 & 0b01000000) == 0 ? (ulong)1 : 0;
 						ulong c = (imm8 & 0b01000000) == 0 ? (ulong)0 : 0xffUL;
-						ulong d = (imm8 & 0b00100000) == 0 ? (ulong)0 : 1;
-						return ((a << 58) | (b << 57) | (c << 49) | (d <<48));
+						ulong d = (ulong)(imm8 & 0b00111111);
+						return ((a << 63) | (b << 62) | (c << 54) | (d << 48));
 					}
 				default:
 					return 0;
