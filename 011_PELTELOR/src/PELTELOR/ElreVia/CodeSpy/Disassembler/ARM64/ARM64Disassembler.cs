@@ -168,7 +168,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
                 uint b5 = GetBits(uiInstruction, 31, 1);
                 uint b40 = GetBits(uiInstruction, 19, 5);
 
-                result = $"{opc,-8}{xt}, #{imm}    (@{(int)(uiInstructionAddress + imm):X8})";
+                result = $"{opc,-8}{xt}, #{(b5 << 5) | b40}, #{imm}    (@{(int)(uiInstructionAddress + imm):X8})";
             }
             else if (GetBits(uiInstruction, 25, 7) == 42)
             {
