@@ -206,7 +206,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
                     }
                     else
                     {
-                        sASM = String.Format("{0,-8}{1}, {2}, {3}, {4}", "adds", sRd64, sRn64, sReg, extSx64);
+                        sASM = String.Format("{0,-8}{1}, {2}, {3}, {4}", "adds", sRd64, sRn64, sReg, extSx32);
                     }
                     break;
                 case 0b11000:
@@ -217,11 +217,11 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
                     string sReg3 = GetSecondSourceRegister(GetRm(uiInstruction), option);
                     if (uiRd == 31)
                     {
-                        sASM = String.Format("{0,-8}{1}, {2}, {3}", "cmp", sRn64, sReg3, extSx64);
+                        sASM = String.Format("{0,-8}{1}, {2}, {3}", "cmp", sRn64, sReg3, extSx32);
                     }
                     else
                     {
-                        sASM = String.Format("{0,-8}{1}, {2}, {3}, {4}", "subs", sRd64, sRn64, sReg3, extSx64);
+                        sASM = String.Format("{0,-8}{1}, {2}, {3}, {4}", "subs", sRd64, sRn64, sReg3, extSx32);
                     }
                     break;
             }
