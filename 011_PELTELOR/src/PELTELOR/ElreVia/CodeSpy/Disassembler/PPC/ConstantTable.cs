@@ -203,7 +203,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.PPC
 					{
 						// This includes one terminator byte, and the result is rounded up to a
 						// multiple of 4. For example, "abc" is 4 bytes and "abcd" is 8.
-						int nSize = m_string.Length + 1;
+						int nSize = _bytes != null ? _bytes.Length : Encoding.Default.GetByteCount(m_string) + 1;
 						if (nSize % 4 != 0)
 							nSize += 4 - (nSize % 4);
 						return nSize;
@@ -212,7 +212,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.PPC
 					{
 						// This uses two bytes per character including the terminator, rounded up
 						// to 4. For example, "ab" gives 6, rounded to 8.
-						int nSize = (m_string.Length + 1) * 2;
+						int nSize = _bytes != null ? _bytes.Length : (m_string.Length + 1) * 2;
 						if (nSize % 4 != 0)
 							nSize += 4 - (nSize % 4);
 						return nSize;
@@ -273,10 +273,12 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.PPC
 				case TypeClass.t_string:
 				case TypeClass.t_wstring:
 				{
-                    // Preset bytes are written as they are, with no terminator or padding added.
+                    // Preset bytes are written as they are, with no terminator added, and padded to a multiple of 4.
                     if(_bytes != null)
                     {
                         bw.Write(_bytes);
+                        for (int i = 0; i < (4 - _bytes.Length % 4) % 4; i++)
+                            bw.Write((byte)0);
                         break;
                     }
                     Encoding encoding = null;
@@ -301,8 +303,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.PPC
 						if (m_tc == TypeClass.t_wstring)
 							nPad++;
 					}
-					// Padding is meant to keep the written length equal to Size, but that holds
-					// only if the encoding uses one byte per character for narrow strings.
+					// Padding keeps the written length equal to Size.
 					if (((bytes.Length + nPad) % 4) != 0)
 						nPad += 4 - ((bytes.Length + nPad) % 4);
 					for (int i = 0; i < nPad; i++)
