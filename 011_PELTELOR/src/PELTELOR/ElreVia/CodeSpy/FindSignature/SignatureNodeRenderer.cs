@@ -141,15 +141,13 @@ namespace PELTELOR.ElreVia.CodeSpy.FindSignature
 
 		internal override void ExportColumnTitles(StreamWriter sw, string stDelimiter)
 		{
-			// Writes three delimiter-terminated titles, each followed by the delimiter, so with
-			// ";" the result is "A;B;C;".
+			// Writes two delimiter-terminated titles, each followed by the delimiter, so with
+			// ";" the result is "A;B;".
 			string stValue = string.Empty;
 
-			stValue += Strings.ColumnLibraryLibrary_Title;
+			stValue += Strings.FindSignatureName;
 			stValue += stDelimiter;
-			stValue += Strings.ColumnLibraryVersion_Title;
-			stValue += stDelimiter;
-			stValue += Strings.ColumnLibraryVendor_Title;
+			stValue += Strings.FindSignaturePath;
 			stValue += stDelimiter;
 
 			sw.Write(stValue);
