@@ -168,10 +168,9 @@ namespace PELTELOR.ElreVia.CodeSpy {
                 // below the roots will ever match.
                 stNodePath = string.Format("{0}{1}{2}", stPathPrefix, LanguageModelTableModel.PATH_DELIMITER, expandedNode.NodeLabel);
             }
-            // Add throws ArgumentException on a duplicate key, so two sibling branches with the
-            // same label, or two roots with the same label passed in together, make the whole
-            // restore fail before any node is expanded.
-            htNodePathsToExpand.Add(stNodePath, null);
+            // A duplicate key is stored only once, so two sibling branches with the same label,
+            // or two roots with the same label passed in together, share one path.
+            htNodePathsToExpand[stNodePath] = null;
             stPathPrefix = string.Format("{0}{1}{2}", stPathPrefix, LanguageModelTableModel.PATH_DELIMITER, expandedNode.NodeLabel);
             for (int i = 0; i < expandedNode.ChildCount; i++) {
                 ExpandedNode childNode = expandedNode.GetChild(i);
@@ -243,8 +242,7 @@ namespace PELTELOR.ElreVia.CodeSpy {
         /// </summary>
         /// <param name="rootNodesToExpand">ICollection der zu expandierenden Knoten.</param>
         internal void ExpandNodes(ICollection<ExpandedNode> rootNodesToExpand) {
-            // The paths are all collected before the view is touched, so a duplicate-key failure
-            // leaves the view unchanged.
+            // The paths are all collected before the view is touched.
             if (this._ttv != null && rootNodesToExpand != null) {
                 Dictionary<string, object> htNodePathsToExpand = new Dictionary<string, object>();
                 foreach (ExpandedNode expandedNode in rootNodesToExpand) {
