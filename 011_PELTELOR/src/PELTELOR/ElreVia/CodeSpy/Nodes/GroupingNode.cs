@@ -232,8 +232,12 @@ namespace PELTELOR.ElreVia.CodeSpy.Nodes
 
     public int GetIndex(ITreeTableNode node)
     {
-      // Ignores the argument and asks the sentinel for this node's own index.
-      return _model.Sentinel.GetIndex(this);
+      // Position of the given node among this node's children, or -1 when it is not one of them.
+      if(_lstChildren == null)
+      {
+        return -1;
+      }
+      return _lstChildren.IndexOf(node as ILanguageModelNode);
     }
 
     /// <summary>
