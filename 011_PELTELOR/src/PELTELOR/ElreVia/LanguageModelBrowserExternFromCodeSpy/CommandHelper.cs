@@ -211,8 +211,7 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy {
 
     public static void DumpXMLCodeSubObjects(IMetaObjectStub most, XmlWriter xmlwriter, int nProj, bool bWithLibraryManager = false) {
       // When most is null, all objects of the project are walked instead of the children of one
-      // stub. Nested objects then reappear through the recursion, so they can be written more than
-      // once.
+      // stub. Nested objects are then already in that list, so no recursion takes place.
       Guid[] subObjects = null;
       if (most != null) {
         subObjects = most.SubObjectGuids;
@@ -258,10 +257,12 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy {
               node.WriteTo(xmlwriter);
             }
           }
-          // Recurses into the children of every matching object. Children of objects that do not
-          // match are skipped, and so is their whole subtree. The recursive call does not pass
-          // bWithLibraryManager, so library managers are included only at the top level.
-          DumpXMLCodeSubObjects(APEnvironment.ObjectMgr.GetMetaObjectStub(metaSub.ProjectHandle, metaSub.ObjectGuid), xmlwriter, nProj);
+          // When a stub was given, recurses into the children of every matching object. Children of
+          // objects that do not match are skipped, and so is their whole subtree. The recursive call
+          // does not pass bWithLibraryManager, so library managers are included only at the top level.
+          if (most != null) {
+            DumpXMLCodeSubObjects(APEnvironment.ObjectMgr.GetMetaObjectStub(metaSub.ProjectHandle, metaSub.ObjectGuid), xmlwriter, nProj);
+          }
         }
       }
     }
