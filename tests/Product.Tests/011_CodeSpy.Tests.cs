@@ -714,6 +714,13 @@ namespace Product.Tests
 			Assert.Contains("((IVariableExpression)statement2).Name, \"nSpeed\"", stCode);
 			Assert.Contains("((ILiteralExpression)statement3).ConstantType == TypeClass." + TypeClass.T_LINT.ToString("g"), stCode);
 			Assert.Contains("Assert.IsFalse(enumerator1.MoveNext()", stCode);
+
+			// An IF without ELSE asserts that its own IfElse is null.
+			var builder = (ILanguageModelBuilder5)((ILanguageModelManager28)lm).CreateLanguageModelBuilder();
+			code.Clear();
+			visitor = Activator.CreateInstance(visitor.GetType(), code);
+			((IExprVisitor2)visitor).visit((IIfStatement)builder.CreateIfStatement(expression, builder.CreateExpressionStatement(expression)));
+			Assert.Contains("Assert.IsNull(((IIfStatement)statement0).IfElse,", code.ToString());
 		}
 
 		private static void Run(string stCommandGuid) => ComponentManager.Singleton.CreateInstance<IStandardCommand>(new Guid(stCommandGuid)).ExecuteBatch(new string[0]);

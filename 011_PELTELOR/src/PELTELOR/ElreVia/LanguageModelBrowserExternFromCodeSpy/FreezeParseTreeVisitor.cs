@@ -30,6 +30,17 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
 			stringBuilder = writer;
 		}
 
+		/// <summary>
+		/// escapes text so it can be placed inside a generated C# string literal
+		/// </summary>
+		private static string Escape(string text)
+		{
+			if (text == null) {
+				return text;
+			}
+			return text.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\r", "\\r").Replace("\n", "\\n").Replace("\t", "\\t");
+		}
+
 		///<see cref="IRepeatStatement"/>
 		public void visit(IRepeatStatement repeat)
 		{
@@ -118,11 +129,11 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
 			IStatement ifElse = ifst.IfElse;
 			if (ifElse == null) {
 				
-				stringBuilder.AppendFormat("\t\t\tAssert.IsNull(statement{0}, \"IfElse of Statement{0} should be null but is not\");\n", statementIndex);
+				stringBuilder.AppendFormat("\t\t\tAssert.IsNull(((IIfStatement)statement{0}).IfElse, \"IfElse of Statement{0} should be null but is not\");\n", local);
 			
 			} else {
 				
-				stringBuilder.AppendFormat("\t\t\tAssert.IsNotNull(statement{0}, \"IfElse of Statement{0} should not be null but is not\");\n", statementIndex);
+				stringBuilder.AppendFormat("\t\t\tAssert.IsNotNull(((IIfStatement)statement{0}).IfElse, \"IfElse of Statement{0} should not be null but is not\");\n", local);
 				// A number for the else variable is only taken when an else branch exists.
 				++statementIndex;
 				stringBuilder.AppendFormat("\t\t\tvar statement{0} = (({2})statement{1}).IfElse;\n", statementIndex, local, ifst.GetType());
@@ -180,7 +191,7 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
 			int local = statementIndex;
 			stringBuilder.AppendFormat("\t\t\t// expected statement: {0}\n", comment.ToString());
 			stringBuilder.AppendFormat("\t\t\tAssert.IsInstanceOfType(statement{0}, typeof({1}), \"Statement{0} should be {1} but is not\");\n", local, comment.GetType());
-			stringBuilder.AppendFormat("\t\t\tAssert.AreEqual(((ICommentStatement)statement{0}).Text,\"{1}\", \"comment string is off for statement{0}\");\n", local, comment.Text);
+			stringBuilder.AppendFormat("\t\t\tAssert.AreEqual(((ICommentStatement)statement{0}).Text,\"{1}\", \"comment string is off for statement{0}\");\n", local, Escape(comment.Text));
 		}
 		
 		///<see cref="IExpressionStatement"/>
@@ -277,7 +288,7 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
 				case TypeClass.TYP_wstring:
 				case TypeClass.TYP_lwstring:
 				{
-					string s = literal.StringValue;
+					string s = Escape(literal.StringValue);
 					stringBuilder.AppendFormat("\t\t\tAssert.IsTrue( ((ILiteralExpression)statement{0}).StringValue == \"{1}\",\"wrong constant for statement{0}\");\n", local, s);
 					break;
 				}
@@ -497,11 +508,11 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
 			IStatement ifElse = pifst.IfElseStatement;
 			if (ifElse == null) {
 				
-				stringBuilder.AppendFormat("\t\t\tAssert.IsNull(statement{0}, \"IfElse of Statement{0} should be null but is not\");\n", statementIndex);
+				stringBuilder.AppendFormat("\t\t\tAssert.IsNull(((IPragmaIfStatement)statement{0}).IfElseStatement, \"IfElse of Statement{0} should be null but is not\");\n", local);
 			
 			} else {
 				
-				stringBuilder.AppendFormat("\t\t\tAssert.IsNotNull(statement{0}, \"IfElse of Statement{0} should not be null but is not\");\n", statementIndex);
+				stringBuilder.AppendFormat("\t\t\tAssert.IsNotNull(((IPragmaIfStatement)statement{0}).IfElseStatement, \"IfElse of Statement{0} should not be null but is not\");\n", local);
 				// A number for the else variable is only taken when an else branch exists.
 				++statementIndex;
 				stringBuilder.AppendFormat("\t\t\tvar statement{0} = (({2})statement{1}).IfElseStatement;\n", statementIndex, local, pifst.GetType());
