@@ -1143,8 +1143,8 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
                 {
                     precom = precomSets[i];
 					// Applications with no name are skipped only when internal information is
-					// suppressed. That shifts the child indices that OnSelectionChanged derives
-					// with GetIndex, so that mapping is only exact when nothing is skipped here.
+					// suppressed. OnSelectionChanged skips the same applications when it maps
+					// the child indices it derives with GetIndex.
 					if (String.IsNullOrEmpty(xLMmgr.GetApplicationNameByGuid(precom.ApplicationGuid)) && this._suppressInternalInformation)
 						continue;
                     tn4 = new TreeNode(xLMmgr.GetApplicationNameByGuid(precom.ApplicationGuid));
@@ -2065,6 +2065,17 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
 			}
 		}
 
+        private static bool IsSuppressedSignature(ISignature xsign)
+        {
+            return xsign.OrgName.Contains("__") ||
+                   xsign.GetFlag(SignatureFlag.Generated) ||
+                   xsign.GetFlag(SignatureFlag.ReferenceContext) ||
+                   xsign.OrgName == "VERSION" ||
+                   xsign.OrgName.StartsWith("GVL_Io_") ||
+                   xsign.OrgName.StartsWith("IoConfig_") ||
+                   xsign.Name.StartsWith("_IMPLICIT");
+        }
+
         private static string GetSearchName(ISignature sign)
         {
             if (!String.IsNullOrEmpty(sign.LibraryPath))
@@ -2147,6 +2158,10 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
                                 if (tn1.Text == "PrecompileContexts")
                                 {
                                     List<ILMPreCompileSet> precomSets = new List<ILMPreCompileSet>(xSvcMgr.PreCompileService.PrecompileSets);
+                                    if (_suppressInternalInformation)
+                                    {
+                                        precomSets.RemoveAll(p => String.IsNullOrEmpty(APEnvironment.LanguageModelMgr.GetApplicationNameByGuid(p.ApplicationGuid)));
+                                    }
                                     List<ILMPreCompileSet> libSets = new List<ILMPreCompileSet>(xSvcMgr.PreCompileService.LibrarySets);
 
                                     SortedList<String, ILMPreCompileSet> precomSetList = new SortedList<string, ILMPreCompileSet>();
@@ -2282,15 +2297,19 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
                             // Any change to the sorting or filtering there must be mirrored here.
                             List<ISignature> signs = new List<ISignature>(comcon.SignatureSet);
                             SortSignatures(signs, comcon as ILMPreCompileSet);
+                            if (_suppressInternalInformation && comcon2 != null)
+                            {
+                                signs.RemoveAll(IsSuppressedSignature);
+                            }
 
                             nIndex = GetIndex(tn4);
 
                             if (nIndex < 0)
                                 return;
 
-                            // nIndex is a position among the sibling nodes. It matches the signs
-                            // list only when no signatures were filtered out while the tree was
-                            // built; with suppression active, the displayed nodes are a subset.
+                            // nIndex is a position among the sibling nodes. Signatures hidden
+                            // while the tree was built are removed from signs above, so the
+                            // positions line up.
                             ISignature s0 = signs[nIndex];
 
                             _viewedNodesHistory.Visited(new HistoryItem(tn4, comcon1 as ICompileContext11, s0 as ISignature4));
