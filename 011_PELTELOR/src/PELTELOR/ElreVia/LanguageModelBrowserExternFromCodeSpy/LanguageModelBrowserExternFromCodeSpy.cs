@@ -125,11 +125,29 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
                     DumpIgnoredCompiledPous(sbCompare, lstIgnored_CC1, lstIgnored_CC2);
                 }
 
-                // The lists and size map filled here are not written to the report below.
+                // The lists, size map and byte difference count filled here are written to the report
+                // below.
                 List<CompilerObject> lstNotFoundInCC1;
                 List<CompilerObject> lstNotFoundInCC2;
                 Dictionary<CompilerObject, KeyValuePair<int, int>> dictDifferentCodeSizes;
-                CompareByCompiledPous(dictCompiledPous_CC1, dictCompiledPous_CC2, out lstNotFoundInCC1, out lstNotFoundInCC2, out dictDifferentCodeSizes);
+                int iDifferentCount;
+                CompareByCompiledPous(dictCompiledPous_CC1, dictCompiledPous_CC2, out lstNotFoundInCC1, out lstNotFoundInCC2, out dictDifferentCodeSizes, out iDifferentCount);
+                foreach (CompilerObject co in lstNotFoundInCC1)
+                {
+                    sbCompare.AppendLine(string.Format("Not found in {0}: {1}", _stNameHint1, co));
+                }
+                foreach (CompilerObject co in lstNotFoundInCC2)
+                {
+                    sbCompare.AppendLine(string.Format("Not found in {0}: {1}", _stNameHint2, co));
+                }
+                foreach (KeyValuePair<CompilerObject, KeyValuePair<int, int>> pairSize in dictDifferentCodeSizes)
+                {
+                    sbCompare.AppendLine(string.Format("Different code size {0}: {1} bytes <-> {2} bytes", pairSize.Key, pairSize.Value.Key, pairSize.Value.Value));
+                }
+                if (iDifferentCount > 0)
+                {
+                    sbCompare.AppendLine(string.Format("Different code bytes in {0} compiled pou(s) of equal size", iDifferentCount));
+                }
 
                 return sbCompare.ToString();
             }
@@ -235,7 +253,7 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
         /// find units that are missing from set 1.
         /// </summary>
         private static void CompareByCompiledPous(Dictionary<CompilerObject, ICompiledPOU> dictCompiledPous_CC1, Dictionary<CompilerObject, ICompiledPOU> dictCompiledPous_CC2,
-                                                  out List<CompilerObject> lstNotFoundInCC1, out List<CompilerObject> lstNotFoundInCC2, out Dictionary<CompilerObject, KeyValuePair<int, int>> dictDifferentCodeSizes)
+                                                  out List<CompilerObject> lstNotFoundInCC1, out List<CompilerObject> lstNotFoundInCC2, out Dictionary<CompilerObject, KeyValuePair<int, int>> dictDifferentCodeSizes, out int iDifferentCount)
         {
             lstNotFoundInCC1 = new List<CompilerObject>();
             lstNotFoundInCC2 = new List<CompilerObject>();
@@ -243,7 +261,7 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
 
             List<CompilerObject> lstSamePous = new List<CompilerObject>();
 
-            int iDifferentCount = 0;
+            iDifferentCount = 0;
 
             foreach (var pair in dictCompiledPous_CC1)
             {
@@ -368,8 +386,8 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
 
         /// <summary>
         /// Sums code size per library display name, then keys the sums by title and company; the
-        /// version is parsed but takes no part in equality, so two names that differ only in
-        /// version would collide on Add and throw.
+        /// version is parsed but takes no part in equality, so the sums of two names that differ
+        /// only in version are added up under one key.
         /// </summary>
         internal Dictionary<LibraryIdentification, int> DetermineAggregatedCodeSizeSums(Dictionary<CompilerObject, ICompiledPOU> htCompiledPous)
         {
@@ -405,7 +423,11 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
                 string stCompany = null;
                 APEnvironment.LibraryLoader.ParseDisplayName(keypair.Key, out stTitle, out stVersion, out stCompany);
                 LibraryIdentification libIdent = new LibraryIdentification(stTitle, stVersion, stCompany);
-                htAggregatedCodeSizes.Add(libIdent, iCodeSizeSum);
+                int iExistingSum;
+                if (htAggregatedCodeSizes.TryGetValue(libIdent, out iExistingSum))
+                    htAggregatedCodeSizes[libIdent] = iExistingSum + iCodeSizeSum;
+                else
+                    htAggregatedCodeSizes.Add(libIdent, iCodeSizeSum);
             }
 
             return htAggregatedCodeSizes;
