@@ -32,11 +32,11 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
                 settings.nOfErr = (int) numericUpDownErrors.Value;
                 // When nothing is selected in the library box, libContext stays null.
                 settings.libContext = ((libPreCompCtxtWrapper)comboBoxLibrary.SelectedItem)?.context;
-                // A signature counts as chosen whenever any entry is selected, so freezing is
+                // A signature counts as chosen whenever a signature entry is selected, so freezing is
                 // switched on by the selection alone, with no separate checkbox.
-                settings.freezeParseTree = !(comboBoxFreezeSignature.SelectedIndex == -1);
+                settings.freezeParseTree = comboBoxFreezeSignature.SelectedItem is signatureWrapper;
                 settings.usePrecompilNotCompileForFreeze = radioButtonPrecompile.Checked;
-                settings.signatureToFreeze = ((signatureWrapper)comboBoxFreezeSignature.SelectedItem)?.signature;
+                settings.signatureToFreeze = (comboBoxFreezeSignature.SelectedItem as signatureWrapper)?.signature;
                 
                 return settings;
             }
