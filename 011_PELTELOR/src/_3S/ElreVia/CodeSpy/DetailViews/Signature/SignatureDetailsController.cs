@@ -438,7 +438,10 @@ namespace PELTELOR.ElreVia.CodeSpy.DetailViews.Signature
                     // below, which need the file to be unlocked.
                     using (var file = new FileStream(outputFile, FileMode.Open, FileAccess.Read))
                     {
-                        img = Image.FromStream(file);
+                        using (var loaded = Image.FromStream(file))
+                        {
+                            img = new Bitmap(loaded);
+                        }
                     }
                     if (img != null)
                     {
