@@ -25,9 +25,9 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
 			// "???" is what the caller gets whenever no branch below matches.
 			string sInstr = "???";
 
-			// << binds tighter than |, so this is cella | (a << 5). Example: cella 0b0110 and a 1
-			// give 0b100110.
-			uint cmode = cella | a << 5;
+			// << binds tighter than |, so this is cella | (a << 4). Example: cella 0b0110 and a 1
+			// give 0b10110.
+			uint cmode = cella | a << 4;
 			// Places the 3-bit b above the 5-bit cmode_03, giving an 8-bit value 0..255. Example:
 			// b 0b101 and cmode_03 0b00011 give 0b10100011 = 163.
 			uint imm8 = b << 5 | cmode_03;
@@ -125,13 +125,13 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
 				else if ((cmode & 0b11111) == 0b01111)
 				{
 					//FLOAT
-					double floatImm8 = (GetBit(imm8, 7) ? -1 : 1) * Math.Pow(2, ((int)GetBits(imm8, 4, 3) - 3)) * (16 + GetBits(imm8, 0, 4) / 16d);
+					double floatImm8 = (GetBit(imm8, 7) ? -1 : 1) * Math.Pow(2, ((int)(GetBits(imm8, 4, 3) ^ 0b100) - 3)) * ((16 + GetBits(imm8, 0, 4)) / 16d);
 					sInstr = String.Format("{0,-8}{1}.{2}, #{3}", "fmov", GetFPURegName(Rd), GetT(op, 2), floatImm8);
 				}
-				else if ((cmode & 0b111111) == 0b111111 && (op == true))
+				else if ((cmode & 0b11111) == 0b11111 && (op == true))
 				{
 					//DOUBLE
-					double floatImm8 = (GetBit(imm8, 7) ? -1 : 1) * Math.Pow(2, ((int)GetBits(imm8, 4, 3) - 3)) * (16 + GetBits(imm8, 0, 4) / 16d);
+					double floatImm8 = (GetBit(imm8, 7) ? -1 : 1) * Math.Pow(2, ((int)(GetBits(imm8, 4, 3) ^ 0b100) - 3)) * ((16 + GetBits(imm8, 0, 4)) / 16d);
 					sInstr = String.Format("{0,-8}{1}.2D, #{2}", "fmov", GetFPURegName(Rd), floatImm8);
 				}
 			}
@@ -140,7 +140,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
 				if ((cmode & 0b11111) == 0b01111)
 				{
 					// Uses the same imm8 expansion as in the o2 == 0 branch.
-					double floatImm8 = (GetBit(imm8, 7) ? -1 : 1) * Math.Pow(2, ((int)GetBits(imm8, 4, 3) - 3)) * (16 + GetBits(imm8, 0, 4) / 16d);
+					double floatImm8 = (GetBit(imm8, 7) ? -1 : 1) * Math.Pow(2, ((int)(GetBits(imm8, 4, 3) ^ 0b100) - 3)) * ((16 + GetBits(imm8, 0, 4)) / 16d);
 					sInstr = String.Format("{0,-8}{1}.{2}, #{3}", "fmov", GetFPURegName(Rd), GetT(op, 1), floatImm8);
 				}
 			}
@@ -559,7 +559,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
 				if (L == true)
 				{
 					string arrangement = GetT(Q, size);
-					if (isImm) { sPostIndex = GetImm2(size); }
+					if (isImm) { sPostIndex = "#" + (3 << (int)size); }
 					sInstr = String.Format("{0,-8}{1}.{2} - {3}.{4}, [{5}], {6}", "ld3r", GetFPURegName(rt), arrangement, GetFPURegName(rt + 2), arrangement, rn, sPostIndex);
 				}
 			}
@@ -624,7 +624,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
 				if (L == true)
 				{
 					string arrangement = GetT(Q, size);
-					if (isImm) { sPostIndex = GetImm2(size); }
+					if (isImm) { sPostIndex = "#" + (2 << (int)size); }
 					sInstr = String.Format("{0,-8}{1}.{2} - {3}.{4}, [{5}], {6}", "ld2r", GetFPURegName(rt), arrangement, GetFPURegName(rt + 1), arrangement, rn, sPostIndex);
 				}
 			}
@@ -633,7 +633,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
 				if (L == true)
 				{
 					string arrangement = GetT(Q, size);
-					if (isImm) { sPostIndex = GetImm2(size); }
+					if (isImm) { sPostIndex = "#" + (4 << (int)size); }
 					sInstr = String.Format("{0,-8}{1}.{2} - {3}.{4}, [{5}], {6}", "ld4r", GetFPURegName(rt), arrangement, GetFPURegName(rt + 3), arrangement, rn, sPostIndex);
 				}
 			}
