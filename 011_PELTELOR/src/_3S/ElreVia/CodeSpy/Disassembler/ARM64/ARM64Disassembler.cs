@@ -407,11 +407,11 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
             string FPU_Q_Rt = GetFPURegName(GetRt(uiInstruction), FPUSize.Q);
             string FPU_Q_Rt2 = GetFPURegName(GetRt2(uiInstruction), FPUSize.Q);
             string Rn = GetRn(uiInstruction, true);
-            // The three offsets each grow by a factor of 4: imm7 times 4, 16 and 64. Example: imm7
-            // = -2 gives -8, -32 and -128. Each case below picks one of them.
+            // The three offsets each grow by a factor of 2: imm7 times 4, 8 and 16. Example: imm7
+            // = -2 gives -8, -16 and -32. Each case below picks one of them.
             int iImm7 = GetImm7(uiInstruction) * 4;
-            int iImm7_a = iImm7 * 4;
-            int iImm7_b = iImm7_a * 4;
+            int iImm7_a = iImm7 * 2;
+            int iImm7_b = iImm7_a * 2;
             // opc 1 with V clear (0x04, 0x05) and all of opc 3 (0x0c to 0x0f) have no case here
             // and yield "???".
             switch (sw)
@@ -813,7 +813,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
             // With Q set, all 16 values of imm4 are taken as the index.
             if ((!bQ && !GetBit(imm4, 3)))
             {
-                index = GetBits(imm4, 0, 2);
+                index = GetBits(imm4, 0, 3);
             }
             else if (bQ)
             {
@@ -855,7 +855,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
             // taken from imm4 rather than imm5.
             if (bQ && bOp)
             {
-                uint uiIndex2 = GetBits(imm4, iLowestSetBit - 1, 4 - iLowestSetBit);
+                uint uiIndex2 = GetBits(imm4, iLowestSetBit, 4 - iLowestSetBit);
                 string br = GetT((uint)iLowestSetBit);
                 return string.Format("{0,-8}{1}.{2}[{3}] {4}.{5}[{6}]", "ins", GetFPURegName(Rd), br, uiIndex, GetFPURegName(Rn), br, uiIndex2);
             }
@@ -880,10 +880,10 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
                         str = string.Format("{0,-8}{1} {2}.{3}[{4}], {5}", "ins", GetFPURegName(Rd), GetT((uint)iLowestSetBit), uiIndex, GetRegisterName(Rn, (iLowestSetBit >= 3), true));
                         break;
                     case 0x05:	//	smov
-                        if (!bOp) str = string.Format("{0,-8}{1} {2}, {3}.{4}[{5}]", "smov", GetRegisterName(Rd, bQ, false), GetFPURegName(Rd), GetT((uint)iLowestSetBit), uiIndex);
+                        if (!bOp) str = string.Format("{0,-8}{1}, {2}.{3}[{4}]", "smov", GetRegisterName(Rd, bQ, false), GetFPURegName(Rn), GetT((uint)iLowestSetBit), uiIndex);
                         break;
                     case 0x07:	//	umov
-                        if (!bOp) str = string.Format("{0,-8}{1} {2}, {3}.{4}[{5}]", "umov", GetRegisterName(Rd, bQ, false), GetFPURegName(Rd), GetT((uint)iLowestSetBit), uiIndex);
+                        if (!bOp) str = string.Format("{0,-8}{1}, {2}.{3}[{4}]", "umov", GetRegisterName(Rd, bQ, false), GetFPURegName(Rn), GetT((uint)iLowestSetBit), uiIndex);
                         break;
                 }
             }
