@@ -188,7 +188,7 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
                     valueNode = new GenericDataNode(name);
                     foreach (var item in lvl)
                     {
-                        valueNode.AddChildNode(GetValueNode(item.ToString(), item));
+                        if (item != null) valueNode.AddChildNode(GetValueNode(item.ToString(), item));
                     }
                     break;
                 }
@@ -200,7 +200,8 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
                     valueNode = new GenericDataNode(string.Format("{0}[{1}]", name, arr.LongLength));
                     for (long i = 0; i < arr.LongLength; i++)
                     {
-                        valueNode.AddChildNode(GetValueNode(string.Format("{0}[{1}]", name, i), arr.GetValue(i)));
+                        GenericDataNode elementNode = GetValueNode(string.Format("{0}[{1}]", name, i), arr.GetValue(i));
+                        if (elementNode != null) valueNode.AddChildNode(elementNode);
                     }
                     break;
                 }
