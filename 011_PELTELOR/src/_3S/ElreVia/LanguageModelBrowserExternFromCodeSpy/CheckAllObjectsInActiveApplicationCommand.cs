@@ -116,13 +116,13 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
         /// <remarks>This method is called by executing a batch file in ElreVia.</remarks>
 		public void ExecuteBatch(string[] arguments)
         {
-            // The loop runs once: every path through the body sets bContinue, including the catch.
+            // The loop runs once: every path through the body sets bContinue or rethrows.
             bool bContinue = false;
             while (!bContinue)
             {
                 try
                 {
-                    // These argument exceptions are caught below, so a batch caller never sees
+                    // These argument exceptions are rethrown below, so a batch caller sees
                     // them.
                     if (arguments == null)
                         throw new ArgumentNullException("arguments");
@@ -138,9 +138,9 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
                 }
                 catch
                 {
-                    // Any failure, including from CheckAll, is swallowed and ends the command
-                    // silently.
-                    bContinue = true;
+                    // Any failure, including from CheckAll, ends the command and is passed on
+                    // to the caller.
+                    throw;
                 }
             }
             
