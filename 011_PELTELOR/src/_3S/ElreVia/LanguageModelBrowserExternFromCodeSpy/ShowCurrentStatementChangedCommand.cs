@@ -20,10 +20,9 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
     public class ShowCurrentStatementChangedCommand : IToggleCommand
     {
 		/// <summary>
-		/// The same batch path is also declared by the code generation commands in this assembly,
-		/// so batch lookup by path alone does not tell them apart.
+		/// The batch path is specific to this command, so batch lookup by path alone finds it.
 		/// </summary>
-		private static readonly string[] BATCH_COMMAND = new string[] { "project", "generatecodeactiveapp" };
+		private static readonly string[] BATCH_COMMAND = new string[] { "online", "showcurrentstatementchanged" };
 
         #region ICommand Members
         /// <summary>
