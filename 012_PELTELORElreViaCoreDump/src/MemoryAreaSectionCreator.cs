@@ -104,7 +104,8 @@ namespace PELTELOR.ElreVia.CoreDump
 			SetupCodeFiltering(out bool bCodeLocationKnown, out LList<CodeLocation> codeLocations);
             // An online-readable area is only dumped when its code regions are known; otherwise
             // code would be read in full.
-            if ((_area.Flags & AreaFlags.AREA_FLAG_READABLE_ONLINE) != 0 && !bCodeLocationKnown)
+            // Without a compile context the application and pointer size are unknown.
+            if (_comcon == null || ((_area.Flags & AreaFlags.AREA_FLAG_READABLE_ONLINE) != 0 && !bCodeLocationKnown))
             {
                 return false;
             }

@@ -124,6 +124,9 @@ namespace Product.Tests
 			var other = Guid.NewGuid();
 			Write("MemoryAreaSectionCreator", "TAG_MEMORYAREA", new object[] { area, other }, out created, out _);
 			Assert.False(created);
+			// Nor is an area that is not read online: without a compile context the pointer size is not known.
+			Write("MemoryAreaSectionCreator", "TAG_MEMORYAREA", new object[] { new HostArea { Index = 2, Size = 3000 }, other }, out created, out _);
+			Assert.False(created);
 		}
 
 		[Fact]
