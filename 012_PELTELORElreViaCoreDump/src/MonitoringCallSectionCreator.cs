@@ -28,6 +28,11 @@ namespace PELTELOR.ElreVia.CoreDump
 
 		protected override bool CreateSection(BinaryWriter binWriter)
         {
+            if (_comcon == null)
+            {
+                return false;
+            }
+
             CreateListOfInstancePaths();
 
             return StoreValuesInDump(binWriter);

@@ -183,6 +183,10 @@ namespace Product.Tests
 			Assert.Equal(new object[] { (ushort)3, 0x40, (ushort)1, 0x900, 2, (short)300 },
 				new object[] { r.ReadUInt16(), r.ReadInt32(), r.ReadUInt16(), r.ReadInt32(), r.ReadInt32(), r.ReadInt16() });
 			Assert.Equal(r.BaseStream.Length, r.BaseStream.Position);
+
+			// Without a compile context no property is known, so the section is left out.
+			Write("MonitoringCallSectionCreator", "TAG_MONITORINGCALL", new object[] { Guid.NewGuid() }, out created, out _);
+			Assert.False(created);
 		}
 
 		// The program's core-dump command writes the built, logged-in application's sections and reads their table of contents back.
