@@ -21,14 +21,14 @@ namespace PELTELOR.ElreVia.CoreDump
 		{
 			_appGuid = appGuid;
 			_comcon = APEnvironment.LanguageModelMgr.GetReferenceContextIfAvailable(_appGuid) as ICompileContext10;
-			// Needs a compile context for the pointer size; without one this constructor throws.
-			_dataLoader = new StackDataLoader(_appGuid, _comcon.PointerSize);
+			// Needs a compile context for the pointer size; without one the section is skipped.
+			_dataLoader = _comcon != null ? new StackDataLoader(_appGuid, _comcon.PointerSize) : null;
 		}
 
 		protected override bool CreateSection(BinaryWriter binWriter)
         {
 			var app = APEnvironment.OnlineMgr.GetApplication(_appGuid);
-			if (app == null)
+			if (app == null || _dataLoader == null)
 			{
 				return false;
 			}

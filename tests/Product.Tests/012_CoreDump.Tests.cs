@@ -154,6 +154,12 @@ namespace Product.Tests
 			Write("RawStackSectionCreator", "TAG_RAWSTACK", new object[] { app }, out created, out section);
 			Assert.True(created);
 			Assert.Equal("Incomplete", Get<object>(section, "Flags").ToString());
+
+			// An application without a compile context has no known pointer size, so its stack is left out.
+			var other = Guid.NewGuid();
+			App(other).CallStackEntries.Add(new HostCallStackEntry { LocationPOU = Loc(1, 0x100), StackPointer = 0x1000 });
+			Write("RawStackSectionCreator", "TAG_RAWSTACK", new object[] { other }, out created, out _);
+			Assert.False(created);
 		}
 
 		[Fact]
