@@ -23,6 +23,8 @@ namespace DeviceBinding
         /// </summary>
         private static List<Assembly> _assembliesToScan = new List<Assembly>();
 
+        private static bool _allAssembliesScanned;
+
         [SuppressMessage(
             "Microsoft.Performance",
             "CA1810:InitializeReferenceTypeStaticFieldsInline",
@@ -54,9 +56,9 @@ namespace DeviceBinding
             Justification = "It's better to be a method that a property.")]
         public static IEnumerable<Type> GetTypesFromAllAssemblies()
         {
-            // An empty cache means no full scan has happened yet, so every loaded assembly is
-            // scanned and the pending queue is dropped as redundant.
-            if (_deviceBindingTypes.Count == 0)
+            // Until a full scan has happened, every loaded assembly is scanned and the pending
+            // queue is dropped as redundant.
+            if (!_allAssembliesScanned)
             {
                 // Is not necessary scanned by OnAssemblyLoad.
                 lock (_assembliesToScan)
@@ -70,6 +72,8 @@ namespace DeviceBinding
                 {
                     ScanAssembly(assembly);
                 }
+
+                _allAssembliesScanned = true;
             }
             else
             {
@@ -112,8 +116,8 @@ namespace DeviceBinding
         {
             string assemblyFullName = assembly.FullName;
 
-            // The entry is added before its types are collected, so if GetTypes throws, the
-            // assembly remains cached with an empty or partial list.
+            // Types whose dependencies cannot be loaded are skipped; the assembly's other types
+            // are still scanned.
             if (!_deviceBindingTypes.ContainsKey(assemblyFullName))
             {
                 // We'll use this a lot, do this once here.
@@ -124,7 +128,7 @@ namespace DeviceBinding
                 var plugInTypes = new List<Type>();
                 _deviceBindingTypes.Add(assemblyFullName, plugInTypes);
 
-                foreach (Type type in assembly.GetTypes())
+                foreach (Type type in GetLoadableTypes(assembly))
                 {
                     // A type must be a concrete IDeviceBinding and carry DeviceBind or
                     // DeviceMatch, inherited ones included; either attribute alone is enough.
@@ -140,6 +144,18 @@ namespace DeviceBinding
             }
 
             return _deviceBindingTypes[assemblyFullName];
+        }
+
+        private static IEnumerable<Type> GetLoadableTypes(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                return e.Types.Where(t => t != null);
+            }
         }
     }
 }
