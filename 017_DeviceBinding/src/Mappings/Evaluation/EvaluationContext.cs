@@ -361,7 +361,8 @@ namespace DeviceBinding.Mappings.Evaluation
         {
             // Strips a leading application name and its dot, e.g. "App.GVL.x" becomes "GVL.x" for
             // an application named App.
-            string pathToResolve = accessPath.StartsWith(ApplicationName, StringComparison.OrdinalIgnoreCase) ?
+            string pathToResolve = accessPath.StartsWith(ApplicationName, StringComparison.OrdinalIgnoreCase)
+                            && (accessPath.Length == ApplicationName.Length || accessPath[ApplicationName.Length] == '.') ?
                             accessPath.Substring(ApplicationName.Length).TrimStart('.') : accessPath;
 
             // The buffer is read with the full path but written with the stripped path.
