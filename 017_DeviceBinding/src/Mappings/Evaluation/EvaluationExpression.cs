@@ -627,14 +627,14 @@ namespace DeviceBinding.Mappings.Evaluation
         {
             if (this._identifierInfo != null && this._identifierInfo.Variable != null && this._identifierInfo.Variable.Type != null)
             {
-                // The literal's own compiled type decides the bit width. For example, a 2-byte
+                // The type of the accessed variable decides the bit width. For example, a 2-byte
                 // type gives 16 bits, so indexes 0 to 15 are valid.
                 var bitIndexInfo = this._context.GetIdentifierInfo(literalExp.ToString());
                 int num = (int)literalExp.LongValue;
                 var type = bitIndexInfo.Type as ICompiledType;
 
                 bool isInt = type.IsInteger;
-                int size = TypeHelper.GetSize(type.Class) * 8;
+                int size = TypeHelper.GetSize(this._identifierInfo.Type.Class) * 8;
 
                 if (isInt && num >= 0 && num < size)
                 {
