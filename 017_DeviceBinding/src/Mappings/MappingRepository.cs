@@ -73,7 +73,7 @@ namespace DeviceBinding.Mappings
 
         private static IEnumerable<FieldInfo> GetFieldsOf(Type deviceBindingType)
         {
-            var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            var flags = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
             // Walks base types too, because GetFields does not return private fields declared in
             // base classes.
