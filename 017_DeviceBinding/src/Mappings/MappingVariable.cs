@@ -90,7 +90,7 @@ namespace DeviceBinding.Mappings
                 // with the name returned by validation.
                 _variableName = value;
                 // While reload is suspended the name changes but all derived properties keep their
-                // previous values until the name is set again after ResumePropertyReload.
+                // previous values until ResumePropertyReload is called.
                 if (_isReloadProperties)
                 {
                     UpdatePropertyValues();
@@ -318,6 +318,7 @@ namespace DeviceBinding.Mappings
         public void ResumePropertyReload()
         {
             _isReloadProperties = true;
+            UpdatePropertyValues();
         }
 
         /// <summary>
