@@ -56,8 +56,9 @@ namespace DeviceBinding.Mappings.Verifiers
                 IMappingVariable mappingVarAttr = MappingVariableNameVerifier.GetMappingVariable(deviceBinding, _propertyInfo);
                 IHasMappingVariable hasVariable = deviceBinding as IHasMappingVariable;
 
-                // An empty variable name is left to the name verifiers and counts as valid here.
-                if (mappingVarAttr != null && string.IsNullOrEmpty(mappingVarAttr.VariableName))
+                // A missing mapping variable counts as valid here, and so does an empty variable
+                // name, which is left to the name verifiers.
+                if (mappingVarAttr == null || string.IsNullOrEmpty(mappingVarAttr.VariableName))
                 {
                     return true;
                 }
