@@ -929,7 +929,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 													var mapping = PDOHelper.ReadPDOFromEDS(objectDict, pdo.CommunicationIndex);
 
 													if (mapping != null && mapping.IsCOBIDReadonly)
-														return;
+														continue;
 												}
 
 												IConnector remoteDeviceToSetConnector =
@@ -1261,9 +1261,12 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 				_bUndoActive = false;
 			}
 			//unregister undo events
-			_undoMgr.AfterEndCompoundAction -= _undoMgr_AfterEndCompoundAction;
-			_undoMgr.ActionUndone -= _undoMgr_ActionUndone;
-			_undoMgr.ActionRedone -= _undoMgr_ActionRedone;
+			if (_undoMgr != null)
+			{
+				_undoMgr.AfterEndCompoundAction -= _undoMgr_AfterEndCompoundAction;
+				_undoMgr.ActionUndone -= _undoMgr_ActionUndone;
+				_undoMgr.ActionRedone -= _undoMgr_ActionRedone;
+			}
 		
 			this._bChangeActive = false;
 		}
