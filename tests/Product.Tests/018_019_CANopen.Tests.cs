@@ -105,6 +105,11 @@ public class CANopenTests
             Assert.Equal(new[] { "Canmanager editor page name" }, PageNames(Open(handle, devices[1])));
             Assert.Equal(new[] { "Remote device editor page name", "Remote device pdopage name", "Remote device sdopage name" }, PageNames(Open(handle, devices[2])));
         });
+        // A manager whose own connector is of the manager's module type gets the same page.
+        WithDevices(new[] { Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child")) }, (handle, devices) =>
+        {
+            Assert.Equal(new[] { "Canmanager editor page name" }, PageNames(Open(handle, devices[1])));
+        });
         // A local device of a configuration version below 3.5.4.0 gets the old general page; the safety slave adds its SRDO page.
         WithDevices(new[] { Device(17, "Local Device", Connector(17, "child")), Device(26, "Safety Device", Connector(17, "child") + Connector(26, "child", "", 2)) }, (handle, devices) =>
         {

@@ -68,8 +68,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
       if (moduleType == CANConstants.CAN_TYPE && connector.ConnectorRole == ConnectorRole.Master)
       {
         return new CANbusConnectorEditor(deviceObject, connector, paramFilter);
-      } else if (moduleType == CANConstants.CAN_TYPE && connector.ConnectorRole == ConnectorRole.Slave) {
-        // A CAN_TYPE slave connector gets the CANopen master editor.
+      } else if ((moduleType == CANConstants.CAN_TYPE || moduleType == CANConstants.CANOPEN_MANAGER) && connector.ConnectorRole == ConnectorRole.Slave) {
+        // A CAN_TYPE or CANOPEN_MANAGER slave connector gets the CANopen master editor.
         return new CANopenMasterConnectorEditor(deviceObject, connector, paramFilter);
       } else if (moduleType == CANConstants.CAN_MODULE) {
         return new CANopenModuleConnectorEditor(deviceObject, connector, paramFilter);
