@@ -171,10 +171,10 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                                 break;
                         }
                     }
-                    // This searches the whole document, not the current FDTChannel node. Every
-                    // channel in the document therefore takes its addresses from all PDOAddress
-                    // nodes in turn, and the last node with an attribute wins.
-                    foreach (XmlNode node in doc.GetElementsByTagName("PDOAddress"))
+                    // This searches only the current FDTChannel node. The channel takes its
+                    // addresses from its PDOAddress nodes in turn, and the last node with an
+                    // attribute wins.
+                    foreach (XmlNode node in ((XmlElement)xml).GetElementsByTagName("PDOAddress"))
                     {
                         attr = node.Attributes?["cobId"];
                         if (attr != null)
@@ -196,9 +196,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                         if (attr != null)
                             uint.TryParse(attr.Value, out pch.uiBitOffset);
                     }
-                    // Like the PDO loop, this reads every SDOAddress in the document. Each parsed
+                    // Like the PDO loop, this reads every SDOAddress in the channel. Each parsed
                     // attribute overwrites the previous value, and a failed parse writes 0.
-                    foreach (XmlNode node in doc.GetElementsByTagName("SDOAddress"))
+                    foreach (XmlNode node in ((XmlElement)xml).GetElementsByTagName("SDOAddress"))
                     {
                         attr = node.Attributes?["index"];
                         if (attr != null)
