@@ -199,6 +199,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 
                     // store channel at last
                     bool bMulti = false; // presence of channel subelements -> bit channels on an own PDO entry
+                    dContainedParams.Clear();
                     foreach (XmlNode channelrefs in nodeMappingEntry)
                     {
                         if (channelrefs.Name != "fdt:ChannelReferences")
@@ -209,7 +210,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                                 continue;
                             attr = channel.Attributes["idref"];
                             if (attr != null)
-                                dContainedParams.Add(attr.Value, null);
+                                dContainedParams[attr.Value] = null;
                         }
                     }
                     // More than one referenced channel means the entry carries packed bit channels
