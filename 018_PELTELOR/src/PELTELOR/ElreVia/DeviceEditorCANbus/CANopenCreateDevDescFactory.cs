@@ -494,7 +494,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                 szType = "";
 
                 // The send lists are not cleared between tool sections. Each later section adds to
-                // them, and the SDO block below rebuilds every entry gathered so far.
+                // them, and the SDO block below builds every gathered entry once, at the last section.
                 foreach (IniSection tl in lstLibSections)
                 {
                     string sKey = "sendbefore";
@@ -568,11 +568,10 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                         }
                     }
 
-                    if (clsSDOsSection != null)
+                    if (clsSDOsSection != null && tl == lstLibSections[lstLibSections.Count - 1])
                     {
-                        // The counter restarts for each tool section, so the SDO ids start again
-                        // at 0x20001000. When there is more than one tool section, the same
-                        // parameter ids are added again.
+                        // This block runs only for the last tool section, when the send lists hold
+                        // the entries of all sections, so each parameter id is added once.
                         nCount = 0;
                         for (int nSend = 0; nSend < 2; nSend++)
                         {
