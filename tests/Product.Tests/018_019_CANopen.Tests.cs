@@ -1151,7 +1151,7 @@ public class CANopenTests
         {
             string answer;
             Assert.True(dtm.Answers.TryTake(out answer, 5000));
-            // The code confirms a subscription only when the frame also holds an SDO request; the DTM waits for that.
+            // A frame with an SDO request and a subscription gets both answers.
             Assert.True(Send(service, "<FDT xmlns:fdt='x'><SDOUploadRequest fdt:nodeId='7' index='4120' subIndex='1'/><SubscribeRequest/></FDT>"));
             Assert.True(dtm.Answers.TryTake(out answer, 5000));
             Assert.True(dtm.Answers.TryTake(out answer, 5000));
@@ -1164,6 +1164,10 @@ public class CANopenTests
                 Assert.Contains("<EMCYWrite communicationReference=", answer);
                 Assert.Contains("emergencyErrorCode=\"" + code + "\" errorRegister=\"17\" manufacturerSpecificErrorCode=\"01020304AB\"", answer);
             }
+            // A frame holding only the unsubscription is answered too.
+            Assert.True(Send(service, "<FDT><UnsubscribeRequest/></FDT>"));
+            Assert.True(dtm.Answers.TryTake(out answer, 5000));
+            Assert.Contains("<UnsubscribeResponse ", answer);
         });
     }
 

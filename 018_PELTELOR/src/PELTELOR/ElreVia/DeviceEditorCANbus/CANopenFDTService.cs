@@ -52,6 +52,11 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 		/// recreated for every request.
 		/// </summary>
 		private System.Threading.Timer            _transactionTimer;
+
+		/// <summary>
+		/// Guards creation and release of the transaction timer.
+		/// </summary>
+		private readonly object                   _transactionTimerLock = new object();
 		
 		/// <summary>
 		/// Sets the CAN node ID of the slave device (1...127).
@@ -564,31 +569,37 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 		{
 			// Only one transaction is accepted at a time. A rejected request gets no reply, only
 			// the false return value.
-			if (this._bPending || this._bSDORequestPending)
+			lock (this._transactionTimerLock)
 			{
-                System.Diagnostics.Debug.WriteLine("ERROR: TransactionRequest denied, a request is already in progress!");
-				return false;
+				if (this._bPending || this._bSDORequestPending || this._transactionTimer != null)
+				{
+					System.Diagnostics.Debug.WriteLine("ERROR: TransactionRequest denied, a request is already in progress!");
+					return false;
+				}
+
+				//setup a temp instance object which is the payload for the timer which 
+				//will call the delayed request method.
+				TempTransactionRequest temp = new TempTransactionRequest(invokeId, fieldbusFrame);
+
+				//the timer adds an additional thread switch to the calling ElreVia DTM thread
+				//e.g. first switch occurs in FdtCommunicationManager
+				//		second switch occurs in TimedTransactionRequest
+				_transactionTimer = new Timer(TimedTransactionRequest, temp, 5, Timeout.Infinite);
+
+				return true;
 			}
-
-			//setup a temp instance object which is the payload for the timer which 
-			//will call the delayed request method.
-			TempTransactionRequest temp = new TempTransactionRequest(invokeId, fieldbusFrame);
-
-			//the timer adds an additional thread switch to the calling ElreVia DTM thread
-			//e.g. first switch occurs in FdtCommunicationManager
-			//		second switch occurs in TimedTransactionRequest
-			_transactionTimer = new Timer(TimedTransactionRequest, temp, 5, Timeout.Infinite);
-
-			return true;
 		}
 
 		private void TimedTransactionRequest (object tempTransactionRequest)
 		{
-			if (this._transactionTimer != null)
+			lock (this._transactionTimerLock)
 			{
-				//to restart the timer later we have to dispose the current one and create a new one!
-				this._transactionTimer.Dispose();
-				this._transactionTimer = null;
+				if (this._transactionTimer != null)
+				{
+					//to restart the timer later we have to dispose the current one and create a new one!
+					this._transactionTimer.Dispose();
+					this._transactionTimer = null;
+				}
 			}
 
 			TempTransactionRequest temp = tempTransactionRequest as TempTransactionRequest;
@@ -827,18 +838,19 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 					}
 					if(bReadEmcyRegisterRead)
 					{
-						// bSent is not set here either, so a subscribe that is not combined with a
-						// sent SDO service gets no SubscribeResponse below.
+						// bSent is set here so that the SubscribeResponse below is sent.
 						this._onlineService.CANopenEmergency((byte)_uiNodeID,
 							refNr,
 							(ushort)_uiEmcyId,
 							new AsyncCallback(EmcyServiceFinished));
 						this._bEmcySubscripted = true;
+						bSent = true;
 					}
 
 					if(bReadEmcyRegisterStop)
 					{
 						this._bEmcySubscripted = false;
+						bSent = true;
 					}
 				}
 				catch(System.SystemException ex)
