@@ -255,12 +255,12 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.COBID
                 catch
                 {
                 }
-                // The stored bit 31 overrides: set if stored set, cleared if stored clear, so the
-                // earlier tristate handling never survives.
-                if ((uiValueExist & 0x80000000) != 0)
+                // For tristate the stored bit 31 overrides: set if stored set, cleared if stored
+                // clear; an explicit on/off state is kept.
+                if (state == Tristate.tristate && (uiValueExist & 0x80000000) != 0)
                     uiValue |= 0x80000000;
 
-                if (((uiValue & 0x80000000) != 0) && ((uiValueExist & 0x80000000) == 0))
+                if (state == Tristate.tristate && ((uiValue & 0x80000000) != 0) && ((uiValueExist & 0x80000000) == 0))
                     uiValue &= ~0x80000000;
 
                 String stHex = converter.GetInteger(uiValue, TypeClass.UDInt);
