@@ -325,6 +325,23 @@ public class CANopenTests
             }, new[] { -1, 0, 1, 2, 2 });
     }
 
+    [Fact]
+    public void BuildCheck_ADeactivatedTimeObjectKeepsNoIdentifier_AnotherDeviceProducesTimeOnItWithoutError()
+    {
+        StartNotifications();
+        string types = "<Types namespace='localTypes'>" + Struct("Struct_Time", "TimeProducingEnable:BOOL TimeConsumingEnable:BOOL TimeProducingCOBID:UDINT") + "</Types>";
+        Func<string, string> remote = producing => Device(18, "Remote " + producing, Connector(18, "child", NodeId(2) +
+            "<Parameter ParameterId='16850944' type='localTypes:Struct_Time'><Attributes channel='none'/><Default><Element name='TimeProducingEnable'>" + producing +
+            "</Element><Element name='TimeConsumingEnable'>FALSE</Element><Element name='TimeProducingCOBID'>16#100</Element></Default><Name>Time</Name></Parameter>"))
+            .Replace("<Types namespace='localTypes'/>", types);
+        WithDevices(new[] { Plc, Device(15, "CANbus", Connector(15, "parent")), Device(16, "CANopen Manager", Connector(16, "child", NodeId(1).Replace("'1'", "'288'"))),
+            remote("FALSE"), remote("TRUE") }, (handle, devices) =>
+        {
+            ((HostLanguageModelManager)Get<ILanguageModelManager>()).Build(handle, Get<IEngine>().Projects.PrimaryProject.ActiveApplication);
+            Assert.Empty(Get<PELTELOR.ElreVia.Core.Messages.IMessageStorage>().GetMessages(PELTELOR.ElreVia.DeviceEditorCANbus.CANbusMessageCategory.Instance));
+        }, new[] { -1, 0, 1, 2, 2 });
+    }
+
     // From the program's start: MT9000 runs a script (in the folder t018-<name>) that begins with the lines given, imports the descriptions of
     // a controller, its bus and a manager and those given, creates a project holding the three ('Plc', 'Bus', 'Manager'), goes on with the
     // steps given and writes the lines that the expression given lists; the run ends well, and the lines written are handed back.

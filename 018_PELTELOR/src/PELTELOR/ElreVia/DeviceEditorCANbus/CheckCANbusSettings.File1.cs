@@ -494,7 +494,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                                                     }
                                                 }
 
-                                                if (!_dtRxCanIds.ContainsKey(canTimeStamp.CanId))
+                                                if (canTimeStamp.TimeType != TimeType.Disabled && !_dtRxCanIds.ContainsKey(canTimeStamp.CanId))
                                                     _dtRxCanIds[canTimeStamp.CanId] = canTimeStamp;
                                             }
                                         }
