@@ -679,9 +679,14 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.Controls
             // context menu button
             if(e.KeyData == Keys.Apps)
             {
-                // The context menu opens just below the focused row.
-                Point pt = _PDOView.FocusedItem.Position;
-                pt.Y += _PDOView.FocusedItem.Bounds.Height;
+                // The context menu opens just below the focused row, or at the top left when no
+                // row has focus.
+                Point pt = Point.Empty;
+                if (_PDOView.FocusedItem != null)
+                {
+                    pt = _PDOView.FocusedItem.Position;
+                    pt.Y += _PDOView.FocusedItem.Bounds.Height;
+                }
                 _contextMenuStrip.Show(_PDOView, pt);
             }
         }
