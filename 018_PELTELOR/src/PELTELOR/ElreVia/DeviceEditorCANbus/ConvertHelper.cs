@@ -139,6 +139,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                 catch (Exception ex)
                 {
                     ex.ToString();
+                    byAddress = null;
                 }
             }
 
