@@ -183,7 +183,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.DeviceUpdate
             {
                 if (newparam.IsWritable())
                 {
-                    return !(_currentUpdateContext.PreviousEDSPDOs?.Contains((UInt32)(PDOHelper.GetPDOCommunicationIndex(newparam))) ?? true);
+                    return !(_currentUpdateContext.PreviousEDSPDOs?.Contains((UInt32)(PDOHelper.GetPDOCommunicationIndex(newparam))) ?? false);
                 }
                 return true;
             }
