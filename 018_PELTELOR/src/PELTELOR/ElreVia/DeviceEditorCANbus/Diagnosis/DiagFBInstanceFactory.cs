@@ -46,9 +46,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.Diagnosis
                         IConnector slavecon = CANHelper.GetRemoteDeviceConnector(deviceobj);
                         string diagfb;
                         ILibManItem outlibItem;
-                        // slavecon may be null or not an IConnector2. TryFindModuleDiagFB calls
-                        // members on it without a null check.
-                        if (TryFindModuleDiagFB(slavecon as IConnector2, out diagfb, out outlibItem))
+                        // slavecon may be null or not an IConnector2; then there is no diagnosis FB.
+                        if (slavecon is IConnector2 && TryFindModuleDiagFB(slavecon as IConnector2, out diagfb, out outlibItem))
                         {
                             libItem = outlibItem;
                             return diagfb;
@@ -82,8 +81,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.Diagnosis
                 {
                     foreach (IRequiredLib3 requiredLib in drvInfo.RequiredLibs)
                     {
-                        if (requiredLib.PlaceHolderLib.Equals(CANConstants.REQUIREDLIB_CANCONFIG, StringComparison.InvariantCultureIgnoreCase)  
-                            || requiredLib.PlaceHolderLib.Equals(CANConstants.REQUIREDLIB_CANOPENSTACK, StringComparison.InvariantCultureIgnoreCase))
+                        if (string.Equals(requiredLib.PlaceHolderLib, CANConstants.REQUIREDLIB_CANCONFIG, StringComparison.InvariantCultureIgnoreCase)  
+                            || string.Equals(requiredLib.PlaceHolderLib, CANConstants.REQUIREDLIB_CANOPENSTACK, StringComparison.InvariantCultureIgnoreCase))
                         {
                             placeholderlib = requiredLib;
                             // The break leaves only the inner loop, so a later connector's match
