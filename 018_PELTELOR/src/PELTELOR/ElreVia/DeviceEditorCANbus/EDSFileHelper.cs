@@ -466,6 +466,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                             }
                             catch (Exception)
                             {
+                                _EdsFile = null;
                                 APEnvironment.MessageService.Error(Strings.EDSFileNotFound, MessageKeys.EDSFileNotFound);
                             }
                         }
@@ -957,6 +958,11 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                                             newitem.sGroupName = item.sGroupName;
                                             newitem.uiIndex = item.uiIndex;
                                             newitem.ExtendedObjectInfo = new ExtendedObject();
+                                            if (newitem.uiBitSize == 0)
+                                            {
+                                                Debug.Assert(newitem.uiBitSize != 0, String.Format("Object dictionary entry with zero length 0x{0:X4}:sub{1:X2}", newitem.uiIndex, newitem.usSubIndex));
+                                                break;
+                                            }
                                             date.Add(newitem);
                                             item = newitem;
                                         }
