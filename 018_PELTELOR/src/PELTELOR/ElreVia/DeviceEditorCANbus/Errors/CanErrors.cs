@@ -184,9 +184,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.Errors
                     strLanguageModel += string.Format("{{messageguid '{0}'}}\n", ObjectGuid);
                     strLanguageModel += string.Format("{{p {0} }}\n", ErrorPosition);
                 }
-                // The message goes into single quotes unescaped, so a quote inside the text ends
-                // the quoted value early.
-                strLanguageModel += string.Format("{{{0} '" + strMessage + "' show_precompile}}\n", eType);
+                // The message goes into single quotes, so a quote or dollar sign inside it is
+                // escaped with '$'.
+                strLanguageModel += string.Format("{{{0} '{1}' show_precompile}}\n", eType, strMessage.Replace("$", "$$").Replace("'", "$'"));
                 return strLanguageModel;
             }
         }
