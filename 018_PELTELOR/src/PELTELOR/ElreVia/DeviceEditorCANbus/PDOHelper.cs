@@ -1237,6 +1237,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                             if (objEntry == null || objEntry.IsExtendedObject)
                             {
                                 pdoOffset += mapping.uiLength;
+                                iCurSubIndex++;
                                 continue; // handled by modules
                             }
                         }
