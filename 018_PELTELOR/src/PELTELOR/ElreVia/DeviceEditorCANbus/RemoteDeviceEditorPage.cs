@@ -893,6 +893,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                     {
                         _numNodeId.Value = value;
                     }
+                    catch
+                    {
+                    }
                     finally
                     {
                         _bChanged = true;
