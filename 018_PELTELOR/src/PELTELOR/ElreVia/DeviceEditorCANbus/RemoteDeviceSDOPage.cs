@@ -649,7 +649,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                     {
                         // This reverses the division done in Reload. A shown 5 is written as
                         // "5000".
-                        sdoTimeoutParam.Value = (_numSDOTimeout.Value * 1000).ToString();
+                        sdoTimeoutParam.Value = Convert.ToUInt32(_numSDOTimeout.Value * 1000).ToString();
 
                         // set PSD for Timeout-Param, so it's not downloaded if there is no need for
                         // SDO-Timeout configured value = 1sec (1000ms)
