@@ -1230,7 +1230,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 				}
 
 				uint uiCombinedLength = 0;
-				if (iNumItems == 1)
+				if (iNumItems <= 1)
 				{
 					uiCombinedLength = (uint)_numLength.Value;
 				}
