@@ -334,9 +334,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                     IOChannelDescription thisSub = this.lSubChannels[i];
                     IOChannelDescription newSub = NewDesc.lSubChannels[i];
 
-                    // Once a sub-channel reports an update, the short-circuit skips merging the
-                    // remaining sub-channels.
-                    bSubLayerUpdated = bSubLayerUpdated || thisSub.MergeRecursive(newSub, channelType);
+                    // Every sub-channel is merged, even after an earlier one reported an update.
+                    bSubLayerUpdated = thisSub.MergeRecursive(newSub, channelType) || bSubLayerUpdated;
                 }
             }
 
