@@ -207,7 +207,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 					// their subindex.
 					if (ItemData.usSubIndex == 0 && _parent == null)
 					{
-						sValue = converter.GetInteger(ItemData.uiIndex, TypeClass.SInt);
+						sValue = converter.GetInteger(ItemData.uiIndex, TypeClass.Word);
 						if (!HasChildren)
 							sValue += ":16#00";
 					}
