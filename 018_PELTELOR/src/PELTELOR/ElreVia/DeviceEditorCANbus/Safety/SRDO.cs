@@ -357,9 +357,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.Safety
             {
                 for (uint i = 0x101; i <= 0x17F; i += 2)
                 {
-                    // Only the candidate first identifier is looked up in the table before it is
+                    // Both candidate identifiers are looked up in the table before they are
                     // taken.
-                    if (!lAllCOBIDs.ContainsKey(i))
+                    if (!lAllCOBIDs.ContainsKey(i) && !lAllCOBIDs.ContainsKey(i + 1))
                     {
                         // Removes this object from the lists under its old identifiers before
                         // COBID1 changes, because the keys are computed from the current value.
