@@ -314,11 +314,13 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                 foreach (RemoteDeviceContainer c in lContainers)
                 {
                     progress.TaskProgress(c.MetaDevice.Name);
-                    // An early return still passes through finally with RevertOnFinish unset, so
-                    // containers converted so far are written back as successful and the master's
-                    // version is set, even though false is returned.
+                    // An early return marks the run for revert, so finally hands every container
+                    // back with false and the master's version is not stored.
                     if (!CANConfigVersionManager.ConvertConfigOfSlave(c.MetaDevice, c.MetaModuleList, CurrentVersion, DestinationVersion, false))
+                    {
+                        RevertOnFinish = true;
                         return false;
+                    }
                 }
             }
             catch
