@@ -276,6 +276,9 @@ namespace PELTELOR.ElreVia.CANopenCommon.Controls
         protected override void ValidateEditText()
         {
             ParseValue();
+            // The text is taken, so refreshing it is no user edit to validate again.
+            UserEdit = false;
+            UpdateEditText();
 
             // Raised on every validation, even when the value did not change.
             OnValueChanged(EventArgs.Empty);
