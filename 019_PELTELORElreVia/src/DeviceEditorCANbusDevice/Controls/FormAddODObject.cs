@@ -364,10 +364,13 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls
 
         void FormAddODObject_FormClosing(object sender, FormClosingEventArgs e)
         {
-            Hide();
-            // Cancelling keeps the instance and its loaded tree for the next show; disposal is
-            // left to the owner.
-            e.Cancel = true;
+            if (e.CloseReason == CloseReason.UserClosing)
+            {
+                Hide();
+                // Cancelling keeps the instance and its loaded tree for the next show; disposal is
+                // left to the owner.
+                e.Cancel = true;
+            }
         }
 
         void FormAddODObject_Activated(object sender, EventArgs e)
