@@ -386,7 +386,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls
 
 
             // Check cache first
-            if (dtCache.TryGetValue(item.Type, out pass) || (!item.Selectable && (item.Type != null && item.Type.Equals("Application", StringComparison.InvariantCultureIgnoreCase))))
+            if ((item.Type != null && dtCache.TryGetValue(item.Type, out pass)) || (!item.Selectable && (item.Type != null && item.Type.Equals("Application", StringComparison.InvariantCultureIgnoreCase))))
             {
                 return pass;
             }
@@ -429,8 +429,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls
 
             // Results are cached by type name only for selectable items. Every later item with the
             // same type reuses that result.
-            if (item.Selectable)
-                dtCache?.Add(item.Type, pass);
+            if (item.Selectable && item.Type != null)
+                dtCache[item.Type] = pass;
 
             return pass;
         }
