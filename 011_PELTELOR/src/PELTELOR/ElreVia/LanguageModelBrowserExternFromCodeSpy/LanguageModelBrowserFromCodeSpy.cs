@@ -155,7 +155,9 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
                 foreach (ISignature sigSub in sigMain.SubSignatures)
                 {
                     ICompiledPOU cpouSubPast = _comcon.GetCompiledPOUById(sigSub.Id);
-                    if (cpouSubPast != null && cpouSubPast.CompiledCode != null)
+                    // A sub-signature without code may share its offset with another POU, so it
+                    // gets no entry; the duplicate key would abort the fill.
+                    if (cpouSubPast != null && cpouSubPast.CompiledCode != null && cpouSubPast.CompiledCode.CodeSize != 0)
                     {
                         _slSignatures.Add(cpouSubPast.CompiledCode.Location.Offset, sigSub);
                     }
