@@ -120,9 +120,9 @@ namespace PELTELOR.ElreVia.CFCEditor
 
         public override object Undo()
         {
-            // The stored clone itself is assigned, so a second Undo after a later Redo would reuse
-            // the same table instance.
-            _impl.RoutingPaths = _connectionTable;
+            // A copy of the stored clone is assigned, so a second Undo after a later Redo restores
+            // the same state.
+            _impl.RoutingPaths = (ICFCConnectionPathTable)((ICloneable)_connectionTable).Clone();
             return null;
         }
     }
