@@ -250,8 +250,12 @@ namespace PELTELOR.ElreVia.CodeSpy.Nodes
 
 		public int GetIndex(ITreeTableNode node)
 		{
-			// Ignores the node argument and returns this node's own index in the model's Sentinel.
-			return _model.Sentinel.GetIndex(this);
+			// Position of the given node among this node's children, or -1 when it is not one of them.
+			if(_lstChildren == null)
+			{
+				return -1;
+			}
+			return _lstChildren.IndexOf(node as SignatureNode);
 		}
 
 		public object GetValue(int nColumnIndex)
