@@ -82,11 +82,15 @@ namespace PELTELOR.ElreVia.CodeSpy.DetailViews.Signature
 		}
 
 		/// <summary>
-		/// The argument is ignored; the index of this row is taken from the model's sentinel.
+		/// Position of the given node among this row's children, or -1 when it is not one of them.
 		/// </summary>
 		public int GetIndex(ITreeTableNode node)
 		{
-			return _model.Sentinel.GetIndex(this);
+			if (_lstChildren == null)
+			{
+				return -1;
+			}
+			return _lstChildren.IndexOf(node as MiscNode);
 		}
 
 		public void SwapChildren(int nIndex1, int nIndex2)
