@@ -139,7 +139,7 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
         /// <remarks>This method is called by executing a batch file in ElreVia.</remarks>
 		public void ExecuteBatch(string[] arguments)
         {
-            // Runs once: both the success path and the catch set bContinue.
+            // Runs once: the success path sets bContinue and the catch rethrows.
             bool bContinue = false;
             while (!bContinue)
             {
@@ -151,7 +151,7 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
                     if (arguments.Length != 0)
                         throw new BatchTooManyArgumentsException(BATCH_COMMAND, arguments.Length, 0);
 
-					// Opening a window needs the main frame; without it the exception is swallowed
+					// Opening a window needs the main frame; without it the exception is passed on
 					// by the catch below.
 					if (APEnvironment.Engine.Frame == null)
 						throw new BatchInteractiveException(BatchCommand);
@@ -160,16 +160,16 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
 					Debug.Assert(po != null);
 
 					// The selection rule of Enabled is only asserted here; a changed selection
-					// throws and is silently swallowed.
+					// throws and is passed on to the caller.
 					Debug.Assert(po.SelectedSVNodes != null && po.SelectedSVNodes.Length == 1);
 					CommandHelper.OpenPOUInLMBrowser(po.SelectedSVNodes[0].ObjectGuid);
                     bContinue = true;
                 }
                 catch
                 {
-                    // Every failure, argument errors included, ends the command without being
-                    // reported.
-                    bContinue = true;
+                    // Every failure, argument errors included, ends the command and is passed on
+                    // to the caller.
+                    throw;
                 }
             }
             
