@@ -326,8 +326,8 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
 
 		public void ExecuteBatch(string[] arguments)
 		{
-			// Every path sets bBreakLoop, so the body runs exactly once. The catch swallows every
-			// exception, including the argument errors, so a batch caller sees no failure.
+			// The body runs exactly once: the success path sets bBreakLoop and the catch rethrows
+			// every exception, including the argument errors, so a batch caller sees the failure.
 			bool bBreakLoop = false;
 
 			while (!bBreakLoop)
@@ -349,7 +349,7 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
 				}
 				catch
 				{
-					bBreakLoop = true;
+					throw;
 				}
 			}
 		}
@@ -433,7 +433,7 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
 		}
 
 		/// <summary>
-		/// Runs once. Any exception, including invalid arguments, is swallowed.
+		/// Runs once. Any exception, including invalid arguments, is passed on to the caller.
 		/// </summary>
 		public void ExecuteBatch(string[] arguments)
 		{
@@ -454,7 +454,7 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
 				}
 				catch
 				{
-					bBreakLoop = true;
+					throw;
 				}
 			}
 		}
