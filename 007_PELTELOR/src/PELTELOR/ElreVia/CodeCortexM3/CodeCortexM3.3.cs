@@ -262,9 +262,10 @@ namespace PELTELOR.ElreVia.CodeCortexM3
                                 SetRegD(ref imask, RegDest);
                                 SetRegM(ref imask, Reg1);
                                 AppendInstruction(imask, false);
-                                // MVN sets the bits above the type width, so they are cleared
-                                // again for narrow unsigned types.
-                                CodeZeroExtend(RegDest, RegDest, tc);
+                                // MVN sets the bits above the type width, so narrow types are
+                                // extended to their type's width again.
+                                if (Adapter.IsSigned(tc)) CodeSignExtend(RegDest, RegDest, tc);
+                                else CodeZeroExtend(RegDest, RegDest, tc);
                             }
                         }
                         break;
