@@ -1215,7 +1215,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
 
             // S:I1:I2:imm10:imm11 is 24 bits, and after the shift by 1 it is a 25-bit halfword
             // offset.
-            uint uiSignedOffset = uiImm11H | (uiImm10L << 11) | (uiI1 << 21) | (uiI2 << 22) | (uiTBit26 << 23);
+            uint uiSignedOffset = uiImm11H | (uiImm10L << 11) | (uiI2 << 21) | (uiI1 << 22) | (uiTBit26 << 23);
             uiSignedOffset <<= 1;
             if (uiTBit26 == 1)
                uiSignedOffset = ((uint)0xFE << 24) | uiSignedOffset;
