@@ -47,7 +47,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Errors
 		{
 			get
 			{
-				string text = Text;
+				string text = Text.Replace("$", "$$").Replace("'", "$'");
 				string bitmap = string.Empty;
 				string severity;
 				switch (Severity)
@@ -64,10 +64,10 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Errors
 					bitmap += string.Format("{{messageguid '{0}'}}\n", ObjectGuid);
 					bitmap += string.Format("{{p {0} }}\n", Position);
 				}
-				// The text is inserted without escaping, so a quote in it ends the quoted value
-				// early.
-				bitmap += string.Format("{{{0} '" + text + "' show_precompile}}\n", severity);
-				bitmap += string.Format("{{{0} '" + text + "' show_compile}}\n\r", severity);
+				// The text goes into single quotes, so a quote or dollar sign in it is escaped
+				// with '$' above.
+				bitmap += string.Format("{{{0} '{1}' show_precompile}}\n", severity, text);
+				bitmap += string.Format("{{{0} '{1}' show_compile}}\n\r", severity, text);
 
 				return bitmap;
 			}
