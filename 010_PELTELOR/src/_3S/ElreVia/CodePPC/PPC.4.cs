@@ -1097,7 +1097,7 @@ namespace PELTELOR.ElreVia.CodePPC
 							// Strings without explicit bytes count one terminator byte (two for
 							// WSTRING) and are padded to a multiple of 4; e.g. "abc" needs 4
 							// bytes, "abcd" needs 8.
-							int len = _bytes != null ? _bytes.Length : m_string.Length + 1;
+							int len = _bytes != null ? _bytes.Length : Encoding.Default.GetByteCount(m_string) + 1;
 							if (len % 4 != 0)
 							{
 								len += 4 - (len % 4);
@@ -1184,10 +1184,14 @@ namespace PELTELOR.ElreVia.CodePPC
 					break;
 				case TypeClass.WSTRING:
 				case TypeClass.STRING:
-                    // Explicit bytes are written as given; Size then uses their length, rounded up
-                    // to 4.
+                    // Explicit bytes are written as given and padded to a multiple of 4, as Size
+                    // counts them.
                     if (_bytes != null)
+                    {
                         bw.Write(_bytes);
+                        for (int i = 0; i < (4 - _bytes.Length % 4) % 4; i++)
+                            bw.Write((byte)0);
+                    }
 				    else
                         DumpStringLegacy(bw, BackEnd);
 					break;
