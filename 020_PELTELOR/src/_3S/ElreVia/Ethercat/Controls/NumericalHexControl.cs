@@ -243,6 +243,9 @@ namespace PELTELOR.ElreVia.Ethercat.Controls
         {
             decimal dPreviousValue = _uiValue;
             ParseValue(base.Text);
+            // The edit box shows the value taken, not the typed text; refreshing it is no user edit.
+            UserEdit = false;
+            UpdateEditText();
             if(dPreviousValue != _uiValue)
                 OnValueChanged(EventArgs.Empty);
         }
