@@ -388,7 +388,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 						ICFCText instanceText = elem.Texts[nInstanceNameIndex] as ICFCText;
 						identifierInfo = preCompileContext.GetIdentifierInfo(Host.ObjectGuid, instanceText.Text);
 						// Only the first identifier match is used for the insertion test.
-						instanceInfo = identifierInfo != null ? identifierInfo[0] : null;
+						instanceInfo = identifierInfo != null && identifierInfo.Length > 0 ? identifierInfo[0] : null;
 					}
 					
 					if (instanceInfo != null && TestInsertIntoConnection(instanceInfo, sourcePin, destPin))
