@@ -509,6 +509,23 @@ namespace PELTELOR.ElreVia.CFCEditor
         }
 
         /// <summary>
+        /// Detaches the editor's handlers from the current implementation object, if there is one.
+        /// </summary>
+        private void DetachImplementationObject()
+        {
+            if (_currentImplementationObject != null)
+            {
+                _currentImplementationObject.ItemAdded -= OnImplementationObjectItemAdded;
+                _currentImplementationObject.ItemChanged -= OnImplementationObjectItemChanged;
+                _currentImplementationObject.ItemRemoved -= OnImplementationObjectItemRemoved;
+                if (_currentImplementationObject is ICFCOrderedImplementationObject)
+                {
+                    ((ICFCOrderedImplementationObject)_currentImplementationObject).AsyncLanguageModelGenerationFinished -= OnLanguageModelGenerationFinished;
+                }
+            }
+        }
+
+        /// <summary>
         /// Detaches every handler from the previous object before attaching to the new one, so item
         /// events of a replaced object no longer reach the adapter.
         /// </summary>
@@ -516,17 +533,7 @@ namespace PELTELOR.ElreVia.CFCEditor
         {
             Debug.Assert(impl != null);
 
-            if (_currentImplementationObject != null)
-            {
-                _currentImplementationObject.ItemAdded -= OnImplementationObjectItemAdded;
-                _currentImplementationObject.ItemChanged -= OnImplementationObjectItemChanged;
-                _currentImplementationObject.ItemRemoved -= OnImplementationObjectItemRemoved;
-
-								if (_currentImplementationObject is ICFCOrderedImplementationObject)
-								{
-									((ICFCOrderedImplementationObject)_currentImplementationObject).AsyncLanguageModelGenerationFinished -= OnLanguageModelGenerationFinished;
-  							}
-			}
+            DetachImplementationObject();
 
             // Computed before the field is overwritten. The very first assignment returns false,
             // so loading the first object never clears the undo history.
@@ -1735,17 +1742,8 @@ namespace PELTELOR.ElreVia.CFCEditor
             APEnvironment.Engine.Frame.ViewClosed -= OnFrameViewClosed;
 
             // cleanup events for implementation object even if an other control still has a reference to that object
-            if (_currentImplementationObject != null)
-            {
-                _currentImplementationObject.ItemAdded -= OnImplementationObjectItemAdded;
-                _currentImplementationObject.ItemChanged -= OnImplementationObjectItemChanged;
-                _currentImplementationObject.ItemRemoved -= OnImplementationObjectItemRemoved;
-                if (_currentImplementationObject is ICFCOrderedImplementationObject)
-                {
-                    ((ICFCOrderedImplementationObject)_currentImplementationObject).AsyncLanguageModelGenerationFinished -= OnLanguageModelGenerationFinished;
-                }
-                _currentImplementationObject = null;
-            }
+            DetachImplementationObject();
+            _currentImplementationObject = null;
 
             if (_undoMgr != null && _undoMgr is IUndoManager5)
             {
@@ -2236,16 +2234,7 @@ namespace PELTELOR.ElreVia.CFCEditor
             {
                 return;
             }
-            if (_currentImplementationObject != null)
-            {
-                _currentImplementationObject.ItemAdded -= OnImplementationObjectItemAdded;
-                _currentImplementationObject.ItemChanged -= OnImplementationObjectItemChanged;
-                _currentImplementationObject.ItemRemoved -= OnImplementationObjectItemRemoved;
-                if (_currentImplementationObject is ICFCOrderedImplementationObject)
-                {
-                    ((ICFCOrderedImplementationObject)_currentImplementationObject).AsyncLanguageModelGenerationFinished -= OnLanguageModelGenerationFinished;
-                }
-            }
+            DetachImplementationObject();
             _currentImplementationObject = null;
             this.GetImplementationObject(false, true);
 
