@@ -91,13 +91,7 @@ namespace PELTELOR.ElreVia.CFCEditor
                                         connection.SourcePin = otherPin;
                                         connection.DestinationPin = selectedPin;
                                     }                           
-                                    bool alreadyAdded = false;
-                                    foreach (ICFCConnection existing in autoConnections.ToArray())
-                                    {
-                                        if (existing.SourcePin == connection.SourcePin && existing.DestinationPin == connection.DestinationPin)
-                                            alreadyAdded = true;
-                                    }
-                                    if (!alreadyAdded)
+                                    if (!autoConnections.Exists(existing => existing.SourcePin == connection.SourcePin && existing.DestinationPin == connection.DestinationPin))
                                         autoConnections.Add(connection);
 
                                     // Only the first matching partner is used, so each selected
