@@ -1175,20 +1175,7 @@ namespace PELTELOR.ElreVia.CodeSpy
                         if (false == path2GroupingNode.TryGetValue( sign.LibraryPath, out libraryEntityGroupingNode ))
                         {
                            // Fill library entity structures
-                           foreach( GroupingNode node in entityLibraryEntitiesNodes )
-                           {
-                              if( node.ChildCount == 1 )
-                              {
-                                 // A group holding only the interface signature itself is
-                                 // flattened to that signature node, so no single-entry folder
-                                 // appears.
-                                 interfaceLibraryEntityGroupingNode.AddChildNode( node.GetChild( 0 ) as SignatureNode );
-                              }
-                              else
-                              {
-                                 interfaceLibraryEntityGroupingNode.AddChildNode( node );
-                              }
-                           }
+                           AddInterfaceGroups( interfaceLibraryEntityGroupingNode, entityLibraryEntitiesNodes );
                            // The list is reset so groups are flushed into only the library they
                            // were collected for.
                            entityLibraryEntitiesNodes = new List<GroupingNode>();
@@ -1257,17 +1244,7 @@ namespace PELTELOR.ElreVia.CodeSpy
                   }
                   // The flush at a new path never runs for the last path, so its interface groups
                   // collected in entityLibraryEntitiesNodes are attached to it here.
-                  foreach( GroupingNode node in entityLibraryEntitiesNodes )
-                  {
-                     if( node.ChildCount == 1 )
-                     {
-                        interfaceLibraryEntityGroupingNode.AddChildNode( node.GetChild( 0 ) as SignatureNode );
-                     }
-                     else
-                     {
-                        interfaceLibraryEntityGroupingNode.AddChildNode( node );
-                     }
-                  }
+                  AddInterfaceGroups( interfaceLibraryEntityGroupingNode, entityLibraryEntitiesNodes );
                   gnodes.AddRange( path2GroupingNode.Values );
                   foreach (ILanguageModelNode node in gnodes)
                   {
@@ -1421,6 +1398,28 @@ namespace PELTELOR.ElreVia.CodeSpy
 
          // refresh the model
          _codeSpyModelListener.SetTableModel( _tableModelLanguageModel );
+      }
+
+      /// <summary>
+      /// Adds the interface groups collected for a library to that library's node.
+      /// </summary>
+      /// <param name="libraryNode">the library's grouping node</param>
+      /// <param name="groups">the interface groups collected for it</param>
+      private static void AddInterfaceGroups( GroupingNode libraryNode, List<GroupingNode> groups )
+      {
+         foreach( GroupingNode node in groups )
+         {
+            if( node.ChildCount == 1 )
+            {
+               // A group holding only the interface signature itself is flattened to that
+               // signature node, so no single-entry folder appears.
+               libraryNode.AddChildNode( node.GetChild( 0 ) as SignatureNode );
+            }
+            else
+            {
+               libraryNode.AddChildNode( node );
+            }
+         }
       }
 
       /// <summary>
