@@ -341,10 +341,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
                         AppendInstruction(usInstruction);
                         // MVN sets the upper bits too, so narrower types are extended to their
                         // type's width again afterwards.
-                        if (_cpu.Adapter.IsSigned(tc))
-                            _cpu.CodeSignExtend(RegDest, RegDest, tc);
-                        else
-                            _cpu.CodeZeroExtend(RegDest, RegDest, tc);
+                        _cpu.CodeExtendRegister(tc, RegDest);
                         return true;
                     }
 

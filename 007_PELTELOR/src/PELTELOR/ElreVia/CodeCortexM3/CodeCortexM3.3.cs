@@ -264,8 +264,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
                                 AppendInstruction(imask, false);
                                 // MVN sets the bits above the type width, so narrow types are
                                 // extended to their type's width again.
-                                if (Adapter.IsSigned(tc)) CodeSignExtend(RegDest, RegDest, tc);
-                                else CodeZeroExtend(RegDest, RegDest, tc);
+                                CodeExtendRegister(tc, RegDest);
                             }
                         }
                         break;
