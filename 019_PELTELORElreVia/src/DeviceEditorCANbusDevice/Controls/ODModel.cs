@@ -181,10 +181,15 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls
     {
       _eLastEventArgs = e;
       ODNode node = GetModelNode(e.Object);
+      if (node == null)
+        return;
       // The node keeps its place in the tree and only takes over the object now stored at that
       // address. This makes the view show a change instead of a remove followed by an insert.
       node.SetItemData (_OD.GetObject(e.Object.Index, e.Object.SubIndex), null);
-      UnderlyingModel.RaiseStructureChanged(new TreeTableModelEventArgs(Sentinel, Sentinel.GetIndex(node), node));
+      ITreeTableNode parent = node.Parent;
+      if (parent == null)
+        parent = Sentinel;
+      UnderlyingModel.RaiseStructureChanged(new TreeTableModelEventArgs(parent, parent.GetIndex(node), node));
     }
 
     /// <summary>
