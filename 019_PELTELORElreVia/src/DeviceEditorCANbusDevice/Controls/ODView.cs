@@ -786,7 +786,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls
 
         public bool CanDelete
         {
-            get { return _parametersTree.SelectedNodes.Count > 0; }
+            get { return !_bReadonly && _parametersTree.SelectedNodes.Count > 0; }
         }
 
         public bool CanSelectAll
@@ -822,6 +822,10 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls
 
         public void DeleteSelectedItems()
         {
+            if (_bReadonly)
+            {
+                return;
+            }
             this.DeleteSelectedObjects();
         }
 		#endregion
@@ -1278,7 +1282,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls
             if (disposing && components != null)
             {
                 components.Dispose();
-                _model.Dispose();
+                _model?.Dispose();
             }
             base.Dispose(disposing);
         }
