@@ -492,7 +492,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.PDO
                     {
                         DeletePDO(item as PDOViewItem);
                     }
-                    else if (item is PDOMappingViewItem)
+                    else if (item is PDOMappingViewItem && !_PDOView.SelectedItems.Contains((item as PDOMappingViewItem).Parent))
                     {
                         DeletePDOMapping(item as PDOMappingViewItem);
                     }
