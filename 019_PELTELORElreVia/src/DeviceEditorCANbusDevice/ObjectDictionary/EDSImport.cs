@@ -51,14 +51,14 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
         {
             get
             {
-                return _EdsFile.GetProductName();
+                return _EdsFile != null ? _EdsFile.GetProductName() : null;
             }
         }
         public string VendorName
         {
             get
             {
-                return _EdsFile.GetVendorName();
+                return _EdsFile != null ? _EdsFile.GetVendorName() : null;
             }
         }
         //Generates the OD based on the EDS file
@@ -372,7 +372,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
             }
             catch
             {   
-                //ignore every errors here. the desired item will be missing, which hopefully cause a compile error             
+                //errors are passed on to the caller, which records the item as skipped
+                throw;
             }
         }        
     }
