@@ -56,9 +56,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary {
 
                 _lSubObjectList.Add(uiSubIndex, so);
                 so.Parent = _ParentObject;
-                // This throws when the parent has no dictionary, because so.OD is then null; the
-                // object has already been added by then.
-                so.OD.OnODObjectAdded(new ODObjectEventArgs(so));
+                // When the parent has no dictionary, so.OD is null and no event is raised.
+                so.OD?.OnODObjectAdded(new ODObjectEventArgs(so));
             }
         }
         #endregion
@@ -131,7 +130,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary {
             => (_lSubObjectList.Values as IEnumerator<ISimpleObject>)?.Current;
 
         public bool MoveNext()
-            => _lSubObjectList != null && ((IEnumerator<ISimpleObject>)_lSubObjectList.Values).MoveNext();
+            => _lSubObjectList != null && ((_lSubObjectList.Values as IEnumerator<ISimpleObject>)?.MoveNext() ?? false);
 
         public void Reset()
             => (_lSubObjectList.Values as IEnumerator<ISimpleObject>)?.Reset();
