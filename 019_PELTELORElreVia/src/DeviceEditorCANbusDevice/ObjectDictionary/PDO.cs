@@ -350,10 +350,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
                     CANObjectDictionary tmpOD = new CANObjectDictionary();
 
                     var comobj = database.CreateCODBObject(this.uiIndex, -1, ObjectOwner.User, false) as IStructuredObject;
-                    // A missing template returns at once, so the built-in defaults below are not
-                    // applied and ComObj keeps its earlier value.
-                    if (comobj == null) return;
-                    tmpOD.AddObject(comobj);
+                    // A missing template makes the read below fail, so the built-in defaults are
+                    // applied instead.
+                    if (comobj != null) tmpOD.AddObject(comobj);
 
                     var mappingobj = database.CreateCODBObject(this.uiIndex + 0x0200, -1, ObjectOwner.User, true) as IStructuredObject;
                     tmpOD.AddObject(mappingobj);
