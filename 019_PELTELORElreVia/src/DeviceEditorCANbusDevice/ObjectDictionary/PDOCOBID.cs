@@ -93,8 +93,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
         {
             get
             {
-                // Only the low 13 bits are returned, so 0x80000181 gives 0x181.
-                return (uiCOBID & 0x1FFF);
+                // Only the low 11 bits (29 bits for an extended frame) are returned, so 0x80000181 gives 0x181.
+                return b29BitFrame ? (uiCOBID & 0x1FFFFFFF) : (uiCOBID & 0x7FF);
             }
         }
 
