@@ -16,6 +16,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
         public static string Normalize(string stValue)
         {
             // A null value throws here.
+            stValue = stValue.Trim();
             if (!stValue.StartsWith("'"))
             {
                 stValue = stValue.Insert(0, "'");
