@@ -32,7 +32,12 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.OldImplementation.Controls
         /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
         private void _btOK_Click(object sender, EventArgs e)
         {
-            // Closes with OK without consulting the name error provider.
+            // Closes with OK only if the name is a valid identifier that is not used yet.
+            if (!IECHelper.CheckIecIdentifier(_tbRangeName.Text) || !checkRangeName(_tbRangeName.Text))
+            {
+                this.DialogResult = DialogResult.None;
+                return;
+            }
             this.DialogResult = DialogResult.OK;
             this.Close();
         }
