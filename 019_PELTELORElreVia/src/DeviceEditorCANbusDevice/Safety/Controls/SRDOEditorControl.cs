@@ -496,7 +496,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.Controls
                     {
                         DeleteSRDO(view as SRDOViewItem);
                     }
-                    else if (view is SRDOMappingViewItem)
+                    else if (view is SRDOMappingViewItem && !_SRDOView.SelectedItems.Contains((view as SRDOMappingViewItem).Parent))
                     {
                         DeleteSRDOMapping(view as SRDOMappingViewItem);
                     }
