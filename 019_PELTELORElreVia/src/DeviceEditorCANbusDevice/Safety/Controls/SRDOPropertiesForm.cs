@@ -81,8 +81,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.Controls
             Debug.Assert(null != _numCOBID2);
             Debug.Assert(null != _srdo);
 #endif
-            _srdo.COBID1.uiCOBID     = (uint)_numCOBID1.Value;
-            _srdo.COBID2.uiCOBID     = (uint)_numCOBID2.Value;
+            _srdo.COBID1.uiCOBID     = (_srdo.COBID1.uiCOBID & 0xE0000000) | (uint)_numCOBID1.Value;
+            _srdo.COBID2.uiCOBID     = (_srdo.COBID2.uiCOBID & 0xE0000000) | (uint)_numCOBID2.Value;
 
             Close();
             DialogResult = DialogResult.OK;
