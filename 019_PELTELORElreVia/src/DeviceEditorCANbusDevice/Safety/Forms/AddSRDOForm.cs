@@ -80,7 +80,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.Forms
 				foreach (SRDOObject currentSRDO in lTemplateSRDOs.Values)
 				{
 					SRDOObject mySRDO;
-					if (lConfigSRDOs != null && !lConfigSRDOs.TryGetValue(currentSRDO.ComObj.Index, out mySRDO))
+					if (lConfigSRDOs == null || !lConfigSRDOs.TryGetValue(currentSRDO.ComObj.Index, out mySRDO))
 					{
 						_model.AddSRDONode(currentSRDO);
 					}
