@@ -147,13 +147,14 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.ObjectDictionary
             {
                 mappingObject = CreateSRDOMappingObject(OD, database, uiMappingIndex, this.SRDO.eOwner);
             }
-            // Sub 0 gets the sub-object count before these entries are saved, so a newly added
-            // pair is not included in that count.
-            mappingObject.SubObjectList.GetSubObject(0).DefaultValue = EDSHelper.ConvertStringAsHex((ulong)mappingObject.SubObjectList.Count, 2);
+            // Both entries are saved first, so sub 0 gets the sub-object count including the pair
+            // just saved and excluding sub 0 itself.
+            bool bSaved = MappingPlainObject.SaveToOD(OD, database, uiMappingIndex, byPlainMappingSubIdx) &&
+                          MappingInverseObject.SaveToOD(OD, database, uiMappingIndex, (byte) (byPlainMappingSubIdx + 1));
+            mappingObject.SubObjectList.GetSubObject(0).DefaultValue = EDSHelper.ConvertStringAsHex((ulong)(mappingObject.SubObjectList.Count - 1), 2);
 
 
-            return MappingPlainObject.SaveToOD(OD, database, uiMappingIndex, byPlainMappingSubIdx) &&
-                   MappingInverseObject.SaveToOD(OD, database, uiMappingIndex, (byte) (byPlainMappingSubIdx + 1));
+            return bSaved;
         }
 
         /// <summary>
