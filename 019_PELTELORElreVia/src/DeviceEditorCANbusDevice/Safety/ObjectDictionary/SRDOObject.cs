@@ -382,9 +382,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.ObjectDictionary
                     subobj = devCfg.SubObjectList[0];
                 }
 
-                // The count is taken before this message's own signature is added, so it does not
-                // include that entry.
-                subobj.DefaultValue = EDSHelper.ConvertStringAsHex((ulong)(devCfg.SubObjectList.Count - 1), 2);
+                // The count is taken before this message's own signature is added, so that entry
+                // is counted in advance when it does not exist yet.
+                subobj.DefaultValue = EDSHelper.ConvertStringAsHex((ulong)(devCfg.SubObjectList.Count - (devCfg.SubObjectList.Contains(uiIndex - 0x1300) ? 1 : 0)), 2);
 
                 if (!devCfg.SubObjectList.Contains(uiIndex - 0x1300))
                 {
@@ -403,15 +403,16 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.ObjectDictionary
                         CRCSubObject = devCfg.SubObjectList.AddSubObject(uiIndex - 0x1300,
                             stName, ObjectTypes.VAR, DataTypes.UNSIGNED16, AccessTypes.ACCESS_RW);
                     }
+                    subobj = CRCSubObject;
                 }
                 else
                 {
                     subobj = devCfg.SubObjectList[uiIndex - 0x1300];
+                    CRCSubObject = subobj;
                 }
 
-                // This writes to subobj, which is the sub-entry that was just read from 0x13FF
-                // when the signature already existed. When a new signature was created it is the
-                // count entry from above.
+                // This writes to subobj, which is this message's signature sub-entry in 0x13FF,
+                // whether it already existed or was just created.
                 subobj.DefaultValue = @"0";
 
                 // The allowed direction is stored in the dictionary, apart from the object
