@@ -5,6 +5,7 @@ using System.IO;
 using System.Diagnostics;
 using System.Text.RegularExpressions;
 using System.Globalization;
+using System.Threading;
 
 using PELTELOR.ElreVia.Core;
 using PELTELOR.ElreVia.Core.Messages;
@@ -175,6 +176,10 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.EDS_Check
                     p.StartInfo = psi;
                     p.Start();
 
+                    Thread errorReader = new Thread(() => p.StandardError.ReadToEnd());
+                    errorReader.IsBackground = true;
+                    errorReader.Start();
+
                     using (StreamReader output = p.StandardOutput)
                     {
                         while (!output.EndOfStream)
@@ -220,15 +225,16 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.EDS_Check
                     }
                     using (StreamReader input = p.StandardError)
                     {
-                        input.ReadToEnd();
+                        errorReader.Join();
                     }
 
                     p.WaitForExit();
                     exitCode = p.ExitCode;
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                _lEDSMessages.Add(new EDSCheckMessage(Severity.Error, -1, Guid.Empty, "EDS check could not be run: " + ex.Message));
             }
 
             return exitCode != 0;
