@@ -689,7 +689,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
                                         for (int i = 0; i < 32; i++)
                                         {
                                             uint uiSRDOIndex = (uint)(CANopenSafetyConstants.SRDO_BASE_IDX + n * 32 + i);
-                                            InformationDirection dir = ba[i] ? InformationDirection.TX : InformationDirection.RX;
+                                            InformationDirection dir = ba[i] ? InformationDirection.RX : InformationDirection.TX;
                                             dtSRDODirection.Add(uiSRDOIndex, dir);
                                         }
                                     }
@@ -1067,6 +1067,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
                 _bInUpdateSRDOObjects = true;
 
                 HashSet<ISimpleObject> setSOToReset = new HashSet<ISimpleObject>(_dtObjectRelatedSafetyParameters.Values);
+                setSOToReset.Remove(null);
                 foreach (SRDOObject SRDO in SRDO_Info.lSRDOList.Values)
                 {
                     ChannelType type = ChannelType.None;
