@@ -85,7 +85,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
 				var objGuidString = _slaveParams.ObjectGuid.ToString();
 
 				stTempFolder = APEnvironment.Engine.TemporaryFileService.GetTempFolder(objGuidString);
-				stEDSFile = Path.Combine(stTempFolder, _slaveParams.stProductName + ".eds");
+				stEDSFile = Path.Combine(stTempFolder, string.Join("_", (_slaveParams.stProductName + ".eds").Split(Path.GetInvalidFileNameChars())));
 
 				// The return value is ignored; if the export fails, the import below fails to open
 				// or parse the file and bRet ends up false.
