@@ -1331,8 +1331,9 @@ namespace PELTELOR.ElreVia.Ethercat
 						filestream.Close();
 					}
 				}
-				catch
+				catch (Exception ex)
 				{
+					APEnvironment.MessageService.Error(ex.Message, "ErrorExportXml");
 				}
 			}
 		}
