@@ -107,21 +107,27 @@ namespace PELTELOR.ElreVia.Ethercat
                     {
                         // The whole top-level window is disabled while the service call runs, so
                         // no second write can start. Any exception is swallowed by the empty
-                        // catch, and in that case the window is not re-enabled.
+                        // catch, and the window is re-enabled in either case.
                         Control top = _btAssignAddress;
 						//look for top level parent
 						while (top.Parent != null)
 							top = top.Parent;
                         top.Enabled = false;
-						if (APEnvironment.EthercatService.SendAliasAddressService(onlineMasterDevice, masterDevice.ObjectGuid, Guid.Empty, uiAutoIncAddress, true, uiAliasAddress))
-						{
-							APEnvironment.MessageService.Information(Strings.MessageWriteEEprom, "MessageWriteEEprom");
-						}
-						else
-						{
-							APEnvironment.MessageService.Error(Strings.MessageWriteEEpromWatchdogExpired, "MessageWriteEEpromWatchdogExpired");
-						}
-						top.Enabled = true;
+                        try
+                        {
+							if (APEnvironment.EthercatService.SendAliasAddressService(onlineMasterDevice, masterDevice.ObjectGuid, Guid.Empty, uiAutoIncAddress, true, uiAliasAddress))
+							{
+								APEnvironment.MessageService.Information(Strings.MessageWriteEEprom, "MessageWriteEEprom");
+							}
+							else
+							{
+								APEnvironment.MessageService.Error(Strings.MessageWriteEEpromWatchdogExpired, "MessageWriteEEpromWatchdogExpired");
+							}
+                        }
+                        finally
+                        {
+							top.Enabled = true;
+                        }
 					}
 				}
 			}
@@ -757,6 +763,7 @@ namespace PELTELOR.ElreVia.Ethercat
                             // bFound, so the last such connector in the description decides the
                             // match. A description without them keeps bFound false and is disposed
                             // below.
+                            bFound = false;
                             byte iRevisionLimit = 255;
                             foreach (IConnector con in devdesc.Connectors)
                             {
@@ -817,6 +824,8 @@ namespace PELTELOR.ElreVia.Ethercat
                         }
                     }
                 }
+
+                bFound = foundDevDesc != null;
 
                 // Search for scanned device description part
                 if (bFound == false && scanDevice.device.DeviceType == 68)
