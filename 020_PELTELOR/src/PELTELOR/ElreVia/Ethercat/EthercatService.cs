@@ -404,7 +404,7 @@ namespace PELTELOR.ElreVia.Ethercat
 					{
 						// The first 4 bytes of the error payload are read as a little-endian abort
 						// code.
-						uiAbortCode = BitConverter.ToUInt32(request.byData, 0);
+						uiAbortCode = (request.byData != null && request.byData.Length >= 4) ? BitConverter.ToUInt32(request.byData, 0) : 0;
 					}
 					else
 					{
@@ -492,7 +492,7 @@ namespace PELTELOR.ElreVia.Ethercat
 				{
 					if (request.bySDOCommand == ETCCoERequestResponse.ETCCoESDOCommands.SDOERROR)
 					{
-						uiAbortCode = BitConverter.ToUInt32(request.byData, 0);
+						uiAbortCode = (request.byData != null && request.byData.Length >= 4) ? BitConverter.ToUInt32(request.byData, 0) : 0;
 					}
 					else
 					{
@@ -596,6 +596,8 @@ namespace PELTELOR.ElreVia.Ethercat
 				{
 					// A zero size marks the failure and also stops the progress report in finally.
 					request.uiCompleteDataSize = 0;
+					request.byResponse = ETCUpDownload.Response.ErrorResponse;
+					request.byData = new byte[4];
 				}
 				finally
 				{
@@ -725,7 +727,15 @@ namespace PELTELOR.ElreVia.Ethercat
 							readBack.uiPacketSize--;
 						}
 
-						etcService.EtcService.SendETCService(ETCOnlineServiceType.EEpromUpload, readBack, FileWriter, FileReader, DownloadServiceFinished);
+						etcService.EtcService.SendETCService(ETCOnlineServiceType.EEpromUpload, readBack, FileWriter, FileReader, delegate (IAsyncResult readBackResult)
+						{
+							DownloadServiceFinished(readBackResult);
+							if (!string.IsNullOrEmpty(readBack.stErrorText))
+							{
+								fileservice.stErrorText = readBack.stErrorText;
+								fileservice.byResponse = ETCUpDownload.Response.ErrorResponse;
+							}
+						});
 						// This returns without removing from the pending list, so WaitService
 						// keeps waiting for the verify read.
 						return;
@@ -852,9 +862,9 @@ namespace PELTELOR.ElreVia.Ethercat
 			// shortened by one so a second packet follows. Example: 100 bytes are sent as 99 and
 			// then 1.
 			request.uiPacketSize = (ushort)Math.Min(255U, request.uiCompleteDataSize);
-			if (request.uiPacketSize == request.uiCompleteDataSize)
+			if (request.uiPacketSize == request.uiCompleteDataSize && request.uiPacketSize > 0)
 			{
-				// An empty byData makes this wrap to 65535 and then fail the copy in FileWriter.
+				// Only reached for a non-empty byData.
 				request.uiPacketSize--;
 			}
 
@@ -1079,7 +1089,7 @@ namespace PELTELOR.ElreVia.Ethercat
 			// This uses the same packet split as FoEDownload, and the completion callback verifies
 			// the data afterwards.
 			request.uiPacketSize = (ushort)Math.Min(255U, request.uiCompleteDataSize);
-			if (request.uiPacketSize == request.uiCompleteDataSize)
+			if (request.uiPacketSize == request.uiCompleteDataSize && request.uiPacketSize > 0)
 			{
 				request.uiPacketSize--;
 			}
