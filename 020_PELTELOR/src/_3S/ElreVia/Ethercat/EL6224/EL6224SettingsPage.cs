@@ -149,7 +149,7 @@ namespace PELTELOR.ElreVia.Ethercat.EL6224
         }
 
         /// <summary>
-        /// Reads host parameter 1003; a check box is only ever set here, never cleared, and a
+        /// Reads host parameter 1003; a check box is set or cleared here, and a
         /// nonzero ID means the check is on.
         /// </summary>
         private void DoCheckBoxes(IConnector con)
@@ -165,6 +165,10 @@ namespace PELTELOR.ElreVia.Ethercat.EL6224
                 {
                     _ckbCheckVendor.Checked = true;
                 }
+                else
+                {
+                    _ckbCheckVendor.Checked = false;
+                }
             }
             stValue = parIO.SubElements["DeviceID"]?.Value;
             if(!string.IsNullOrEmpty(stValue))
@@ -173,6 +177,10 @@ namespace PELTELOR.ElreVia.Ethercat.EL6224
                 if(iValue != 0)
                 {
                     _ckbDeviceID.Checked = true;
+                }
+                else
+                {
+                    _ckbDeviceID.Checked = false;
                 }
             }
 
