@@ -88,6 +88,8 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
                     // The old tree model belongs to the previous database. It is dropped here and
                     // rebuilt by the next search.
                     _model = null;
+                    _SignalTreeTable.Model = null;
+                    _lastSearchDatabase = null;
                     _Description.Text = string.Empty;
                     // Rebuilding the combobox items sets SelectedIndex, which raises
                     // _cmbDatabase_SelectedIndexChanged and sets this property again. That
@@ -288,7 +290,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
 		
         private void SignalTreeTable_ColumnClick(object sender, ColumnClickEventArgs e)
         {
-            _model.SortByColumn(e.Column);
+            _model?.SortByColumn(e.Column);
         }
 
         private void SignalTreeTable_SelectionChanged(object sender, EventArgs e)
