@@ -1177,8 +1177,9 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.Controls.MemoryView
 
         private void CalculateCurrentMouseOverRectangle()
         {
-            MouseMovePosition = new Point(Control.MousePosition.X,
-                Control.MousePosition.Y - AutoScrollPosition.Y);
+            var clientMousePosition = PointToClient(Control.MousePosition);
+            MouseMovePosition = new Point(clientMousePosition.X,
+                clientMousePosition.Y - AutoScrollPosition.Y);
             
             var currentRectangle = Array.Find(BaseRectangles, rect => 
                 rect.IntersectsWith(new Rectangle(MouseMovePosition, new Size(1, 1))));
@@ -1491,7 +1492,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.Controls.MemoryView
                 highestBitUtilized = Math.Max(signal.Signal.Link.BitPos + signal.Signal.usBitSize - 1, highestBitUtilized);
             }
 
-            for (var index = 0; index <= highestBitUtilized; index++)
+            for (var index = 0; index <= highestBitUtilized && index < _bitBoxList.Count; index++)
             {
                 BitBox bit = _bitBoxList[index];
                 if (bit.GetSignalCountInBitBox() > 1)
