@@ -169,9 +169,10 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.Controls.MemoryView
             else
             {
                 // Widens the space one bit at a time until it reaches the name, for example
-                // BitWidth 20 and padding 4 grow 16, 32, 48.
+                // BitWidth 20 and padding 4 grow 16, 32, 48. A bit no wider than the padding
+                // leaves no space to widen.
                 int availableWidth = BitWidth - PgGraphicHelper.StringPadding;
-                while (nameSize.Width < availableWidth)
+                while (availableWidth > 0 && availableWidth < nameSize.Width)
                     availableWidth += BitWidth - PgGraphicHelper.StringPadding;
 
                 text = TruncateString(Signal.sName, DefaultFont, availableWidth, false, g);
