@@ -59,8 +59,8 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer
                 if (_databaseVersion == 0)
                 {
                     pg.uiPGN = (uint)reader.GetInt32(0);
-                    pg.sName = reader.GetString(1);
-                    pg.sDescription = reader.GetString(2);
+                    pg.sName = ReadNullableString(reader, 1);
+                    pg.sDescription = ReadNullableString(reader, 2);
                     pg.usLength = (ushort)reader.GetInt32(3);
                     pg.byPriority = reader.GetByte(4);
                 }
@@ -70,8 +70,8 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer
                     // id through a uint cast.
                     pg._databaseId = reader.GetInt64(0);
                     pg.uiPGN = (uint)reader.GetInt32(1);
-                    pg.sName = reader.GetString(2);
-                    pg.sDescription = reader.GetString(3);
+                    pg.sName = ReadNullableString(reader, 2);
+                    pg.sDescription = ReadNullableString(reader, 3);
                     pg.usLength = (ushort)reader.GetInt32(4);
                     pg.byPriority = reader.GetByte(5);
                 }
@@ -81,6 +81,11 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer
             {
             }
             return null;
+        }
+
+        private static string ReadNullableString(IDataReader reader, int index)
+        {
+            return reader.IsDBNull(index) ? null : reader.GetString(index);
         }
 
         /// <summary>
@@ -403,23 +408,16 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer
                     // First save back the signals to the DB
                     foreach (var signal in pg.SignalList)
                     {
-                        // A failure affects only this signal. Earlier signals and the PG row stay
-                        // in the database, and there is no transaction to roll them back.
-                        try
-                        {
+                        // A failure stops the save at this signal and is passed on. Earlier signals
+                        // and the PG row stay in the database, and there is no transaction to roll
+                        // them back.
+                        // Each signal is saved before its link, because from version 1 on the
+                        // link stores signal._databaseId, which the save is expected to fill in.
+                        _sigDAO.Save(signal);
 
-                            // Each signal is saved before its link, because from version 1 on the
-                            // link stores signal._databaseId, which the save is expected to fill
-                            // in.
-                            _sigDAO.Save(signal);
-
-                            // Insert the pg-signal relation
-                            PrepareInsertPgSignalCommand(pg, signal);
-                            _insertPgSignalStm.ExecuteNonQuery();
-                        }
-                        catch
-                        {
-                        }
+                        // Insert the pg-signal relation
+                        PrepareInsertPgSignalCommand(pg, signal);
+                        _insertPgSignalStm.ExecuteNonQuery();
                     }
                 }
             }
