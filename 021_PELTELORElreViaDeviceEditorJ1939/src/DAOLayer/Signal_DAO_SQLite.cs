@@ -220,7 +220,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer
                             _getSignalsByPGStm.Prepare();
                             _getSignalsByPGStm.Parameters.Add(new SQLiteParameter());
                         }
-                        ((SQLiteParameter)_getSignalsByPGStm.Parameters[0]).Value = (Object)pg._databaseId.ToString();
+                        ((SQLiteParameter)_getSignalsByPGStm.Parameters[0]).Value = (_databaseVersion == 0) ? (Object)PGN : (Object)pg._databaseId.ToString();
                         using (IDataReader reader2 = _getSignalsByPGStm.ExecuteReader())
                         {
                             try
@@ -384,7 +384,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer
         public void Save(Signal signal)
         {
             //check if there is an equal signal in the DB
-            var sig = FindSignalsBySPN(signal.uiSPN).Find(item => item.IsEqual(signal));
+            var sig = FindSignalsBySPN(signal.uiSPN).Find(item => item != null && item.IsEqual(signal));
             if (sig == null)
             {
                 //save to db if not equal signal was found
