@@ -218,15 +218,14 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.DBC.NetworkImport
             var sortedNonVersionDevices = new SortedList<string, IDeviceDescription>();
             foreach (var devdesc in sameVersion)
             {
-                // SortedList.Add throws on a duplicate key, so two descriptions with the same
-                // version string make this method throw.
+                // A later description with the same version string replaces the earlier one.
                 if (Version.TryParse(devdesc.DeviceIdentification.Version, out var version))
                 {
-                    sorted.Add(version, devdesc);
+                    sorted[version] = devdesc;
                 }
                 else
                 {
-                    sortedNonVersionDevices.Add(devdesc.DeviceIdentification.Version, devdesc);
+                    sortedNonVersionDevices[devdesc.DeviceIdentification.Version] = devdesc;
                 }
             }
 
