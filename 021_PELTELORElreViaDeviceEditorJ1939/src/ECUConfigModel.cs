@@ -101,6 +101,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
                 {
                     _bECUSupervisionEnabled = value;
                     NotifyPropertyChanged("bECUSupervisionEnabled");
+                    NotifyPropertyChanged("bECULifeTimeEnabled");
                 }
             }
         }
@@ -155,6 +156,16 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
                 {
                     _ecuName.Name = value;
                     NotifyPropertyChanged("ulName");
+                    NotifyPropertyChanged("bArbitraryAddress");
+                    NotifyPropertyChanged("byIndustryGroup");
+                    NotifyPropertyChanged("byVehicleSystemInstance");
+                    NotifyPropertyChanged("byVehicleSystem");
+                    NotifyPropertyChanged("bReserved");
+                    NotifyPropertyChanged("byFunction");
+                    NotifyPropertyChanged("byFunctionInstance");
+                    NotifyPropertyChanged("byECUInstance");
+                    NotifyPropertyChanged("usManufacturerCode");
+                    NotifyPropertyChanged("uiIdentityNumber");
                 }
             }
         }
