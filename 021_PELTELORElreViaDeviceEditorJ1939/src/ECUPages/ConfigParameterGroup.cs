@@ -219,6 +219,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ECUPages
 			ConfigParameterGroup newPg = MemberwiseClone() as ConfigParameterGroup;
 			if (null != newPg)
 			{
+				newPg._propertyList = null;
 				newPg.TxSettings = TxSettings?.DeepCopy();
 				newPg.SignalList = SignalList.Select(signal => signal.DeepCopy()).ToList();
 			}
@@ -380,7 +381,11 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ECUPages
 			switch (prop.Key)
 			{
 				case PgnId:
-					_PGN.uiPgn = (uint)prop.Value;
+					this.uiPGN = (uint)prop.Value;
+					if (null != TxSettings)
+					{
+						this._propertyList[DestinationId].IsReadOnly = Type != ParameterGroup.PGType.P2P;
+					}
 					break;
 				case NameId:
 					this.sName = (string)prop.Value;
