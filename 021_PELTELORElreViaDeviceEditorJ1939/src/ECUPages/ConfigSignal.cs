@@ -68,12 +68,13 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ECUPages
         }
 
         /// <summary>
-        /// MemberwiseClone shares _propertyList with the original, but Mapping and Link are cloned
-        /// so edits to the copy do not leak back.
+        /// MemberwiseClone shares _propertyList with the original, so the copy drops it and builds
+        /// its own; Mapping and Link are cloned so edits to the copy do not leak back.
         /// </summary>
         public ConfigSignal DeepCopy()
         {
             var copy = (ConfigSignal)this.MemberwiseClone();
+            copy._propertyList = null;
             if (this.Mapping != null)
             {
                 copy.Mapping = this.Mapping.DeepCopy();
