@@ -1242,11 +1242,11 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ECUPages
                     _PGList.Nodes[pgIndex].Expand();
                 }
 
-                // Clearing Selected inside a foreach over SelectedNodes changes the collection
-                // while it is enumerated.
-                foreach (TreeTableViewNode selectedNode in _PGList.SelectedNodes)
+                // Clearing Selected removes the node from SelectedNodes, so item 0 is cleared
+                // until the collection is empty.
+                while (_PGList.SelectedNodes.Count > 0)
                 {
-                    selectedNode.Selected = false;
+                    _PGList.SelectedNodes[0].Selected = false;
                 }
                 _PGList.Nodes[pgIndex].Nodes[signalIndex].Selected = true;
             }
