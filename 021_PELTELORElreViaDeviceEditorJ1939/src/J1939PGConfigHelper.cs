@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer;
 using PELTELOR.ElreVia.DeviceEditorJ1939.ECUPages;
@@ -145,9 +146,9 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
                         configSignal.sDescription = converterIEC.GetDoubleByteString(parameter.SubElements[J1939Constants.SIGNAL_OFFLINE_DESC].Value);
                         configSignal.sUnit = converterIEC.GetDoubleByteString(parameter.SubElements[J1939Constants.SIGNAL_OFFLINE_UNIT].Value);
                         Double minMax;
-                        Double.TryParse(parameter.SubElements[J1939Constants.SIGNAL_OFFLINE_MIN].Value, out minMax);
+                        Double.TryParse(parameter.SubElements[J1939Constants.SIGNAL_OFFLINE_MIN].Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out minMax);
                         configSignal.dMin = minMax;
-                        Double.TryParse(parameter.SubElements[J1939Constants.SIGNAL_OFFLINE_MAX].Value, out minMax);
+                        Double.TryParse(parameter.SubElements[J1939Constants.SIGNAL_OFFLINE_MAX].Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out minMax);
                         configSignal.dMax = minMax;
 
                         // read online data
@@ -589,7 +590,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
                                 parameter.SubElements[J1939Constants.SIGNAL_OFFLINE_UNIT].Value = converter.GetDoubleByteString(configSignal.sUnit, true);
                                 // The replace call forces a dot as the decimal separator under
                                 // locales that use a comma. Double.TryParse on load uses the
-                                // current culture, though.
+                                // invariant culture to match.
                                 parameter.SubElements[J1939Constants.SIGNAL_OFFLINE_MIN].Value = configSignal.dMin.ToString().Replace(',', '.');
                                 parameter.SubElements[J1939Constants.SIGNAL_OFFLINE_MAX].Value = configSignal.dMax.ToString().Replace(',', '.');
 
