@@ -157,6 +157,9 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ManagerPages
                             {
                                 if (APEnvironment.MessageService.Prompt(string.Format(Strings.DatabaseAlreadyInstalled, System.IO.Path.GetFileNameWithoutExtension(dbc)), PromptChoice.YesNo, PromptResult.No, "DatabaseAlreadyInstalled") == PromptResult.Yes)
                                 {
+                                    // The chosen file already is the installed one; it is kept as it is.
+                                    if (string.Equals(System.IO.Path.GetFullPath(dbc), System.IO.Path.GetFullPath(destination), StringComparison.OrdinalIgnoreCase))
+                                        continue;
                                     Utilities.AuthFile.Delete(destination);
                                 }
                                 else
