@@ -32,8 +32,8 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.StatusControl
     protected override void OnHandleCreated(EventArgs e)
     {
       _device = _frame.GetAssociatedDeviceObject(false);
-      IDeviceObject plcDevice = J1939Helper.GetPLCDevice(_device);
-      _plcOnlineDevice = APEnvironment.OnlineMgr.GetOnlineDevice(plcDevice.MetaObject.ObjectGuid);
+      IDeviceObject plcDevice = _device != null ? J1939Helper.GetPLCDevice(_device) : null;
+      _plcOnlineDevice = plcDevice != null ? APEnvironment.OnlineMgr.GetOnlineDevice(plcDevice.MetaObject.ObjectGuid) : null;
 
       if (_device != null)
       {
