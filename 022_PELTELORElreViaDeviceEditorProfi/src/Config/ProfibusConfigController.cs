@@ -508,12 +508,13 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Config
                                 oldAddress = (int)ParameterUtil.GetNumeric(stationAddressPrm.Value);
                             }
                         }
-                        // If the current address is free, newAddress stays 0 and it is passed to
-                        // InitSlave as 0. If the address is taken, the lowest free address from 1
-                        // to 255 is chosen. For example, with addresses {1, 2, 3} taken, a slave
-                        // that also has address 2 gets 4. Each chosen address is reserved at once
-                        // so later slaves in the same batch skip it. If all addresses from 1 to
-                        // 255 are used, the result also stays 0.
+                        // If the current address is free, the slave keeps it, newAddress stays 0
+                        // and it is passed to InitSlave as 0. If the address is taken, the lowest
+                        // free address from 1 to 255 is chosen. For example, with addresses
+                        // {1, 2, 3} taken, a slave that also has address 2 gets 4. Each kept or
+                        // chosen address is reserved at once so later slaves in the same batch
+                        // skip it. If all addresses from 1 to 255 are used, the result also stays
+                        // 0.
                         int newAddress = 0;
                         if (stationAddresses.Contains(oldAddress))
                         {
@@ -526,6 +527,10 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Config
                                     break;
                                 }
                             }
+                        }
+                        else
+                        {
+                            stationAddresses.Add(oldAddress);
                         }
                         ProfibusData data = new ProfibusData();
                         IDeviceManagerInfo info = APEnvironment.DeviceMgr.CreateInfo(addDevice);
