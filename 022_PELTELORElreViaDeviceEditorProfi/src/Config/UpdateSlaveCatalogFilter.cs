@@ -21,7 +21,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Config
         /// Matches a dot with a non-space character on either side, used to find the two dots of a
         /// version-style device ID.
         /// </summary>
-        private readonly Regex r = new Regex(@"[^ ]\.[^ ]", RegexOptions.Compiled);
+        private readonly Regex r = new Regex(@"(?<=[^ ])\.(?=[^ ])", RegexOptions.Compiled);
 
         public bool Match(Core.Objects.IMetaObjectStub mos, IDeviceDescription devdesc, IRepositorySource source, out bool bDoNotShowDevice)
         {
@@ -94,8 +94,8 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Config
         }
 
         /// <summary>
-        /// Parses either "XXXX model" with a four-digit hex ident, or "&lt;decimal ident&gt;.x.y
-        /// model"; returns null for other forms.
+        /// Parses either "XXXX model" with a four-digit hex ident, or "&lt;decimal ident&gt;.&lt;GSD
+        /// file name&gt;.&lt;model&gt;"; returns null for other forms.
         /// </summary>
         private PBIdentInfo GetIdentInfo(IDeviceIdentification deviceID)
         {
@@ -124,11 +124,11 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Config
                     identInfo.identNr = identNr;
                     MatchCollection matches = r.Matches(identStr);
 
-                    // Exactly two dotted matches are required; the model starts two characters
-                    // past the second match.
+                    // Exactly two dotted matches are required; the model starts right after the
+                    // second dot.
                     if (matches.Count == 2)
                     {
-                        identInfo.modelName = identStr.Substring(matches[1].Index + 2);
+                        identInfo.modelName = identStr.Substring(matches[1].Index + 1);
                         return identInfo;
                     }
                 }
