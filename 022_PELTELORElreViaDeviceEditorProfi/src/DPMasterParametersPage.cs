@@ -256,7 +256,8 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus
 				else if (path[0] == MasterPrmComponents.fdlAdd.Name)
 				{
 					long lfdlAdd = ParameterUtil.GetNumeric(dataelement.Value);
-					_stationAddress.Value = (byte)(lfdlAdd & 0xff);
+					byte sad = (byte)(lfdlAdd & 0xff);
+					_stationAddress.Value = sad <= _stationAddress.Maximum ? sad : _stationAddress.Maximum;
 				}
 				else if (path[0] == MasterPrmComponents.hsa.Name)
 				{
@@ -876,7 +877,8 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus
 				{
 					// Only the low byte of the stored address is used.
 					long lfdlAdd = ParameterUtil.GetNumeric(baudrate.Value);
-					_stationAddress.Value = (byte)(lfdlAdd & 0xff);
+					byte sad = (byte)(lfdlAdd & 0xff);
+					_stationAddress.Value = sad <= _stationAddress.Maximum ? sad : _stationAddress.Maximum;
 				}
 
 				baudrate = _helper.GetComponent(parameter, MasterPrmComponents.hsa.Name);
