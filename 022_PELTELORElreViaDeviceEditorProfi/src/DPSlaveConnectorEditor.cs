@@ -23,9 +23,10 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus
 			DPEditorPageHelper helper = new DPEditorPageHelper(this);
 			IUsrPrmFactory fParameterFactory = null;
 			DPFParameterPage fParameterPage = null;
-			// Both component paths hold the same two names, so the same filter answer governs the
-			// parameter page and the safety page.
-			var paramUsrPrmPar = new[] { SlavePrmDataComponents.userPrmData.Name, UsrPrmDataComponents.FParameter.Name };
+			// The parameter page is filtered on the userParameter component of the user parameter
+			// data and the safety page on its FParameter component, so each page has its own filter
+			// answer.
+			var paramUsrPrmPar = new[] { SlavePrmDataComponents.userPrmData.Name, UsrPrmDataComponents.userParameter.Name };
 			var paramFParameterPar = new[] { SlavePrmDataComponents.userPrmData.Name, UsrPrmDataComponents.FParameter.Name };
 			// Without a filter both pages are built; a filter returning true hides the page.
 			if(paramFilter == null || !paramFilter(SlaveParams.SlavePrmData.Id, /*compPath*/paramUsrPrmPar)) {
