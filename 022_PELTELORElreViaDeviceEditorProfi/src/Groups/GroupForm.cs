@@ -60,7 +60,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Groups
             {
                 foreach (ProfibusGroup group in groups)
                 {
-                    groupModel.AddRootNode(new GroupNode(groupModel, this.slaveModel.Sentinel, group));
+                    groupModel.AddRootNode(new GroupNode(groupModel, groupModel.Sentinel, group));
                 }
             }
             finally
