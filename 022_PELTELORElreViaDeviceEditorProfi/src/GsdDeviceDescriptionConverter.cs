@@ -1227,7 +1227,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus {
 							int nReduce = AddModuleChannelType(builder, config, ref idx, bOutLen, out stSafeType);
 							if (nReduce == 0 && string.IsNullOrEmpty(stSafeType)) break;
 							bOutLen -= nReduce;
-							SetChannelParameter(AddChannelParameter(builder, connector, ModuleParams.Output, nOutputs, stSafeType, null), ChannelType.ProcessDataProduced);
+							SetChannelParameter(AddChannelParameter(builder, connector, ModuleParams.Output, nOutputs, stSafeType, null), channeltype);
 							nOutputs++;
 							nLen -= (idx - nIdxTypeRef);
 
