@@ -1702,6 +1702,10 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus
 						else
 							throw scanner.CreateErrorUnknownKeyword(stKeyword);
 					}
+					catch(GsdEndOfFileException)
+					{
+						throw;
+					}
 					catch(GsdException ex)
 					{
 						AddError(ex);
@@ -1869,6 +1873,10 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus
 							scanner.SkipLine();
 						}
 					}
+					catch(GsdEndOfFileException)
+					{
+						throw;
+					}
 					catch(GsdException ex)
 					{
 						AddError(ex);
@@ -1964,6 +1972,10 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus
 					else
 						throw CreateErrorInvalidLine(scanner);
 				}
+				catch(GsdEndOfFileException)
+				{
+					throw;
+				}
 				catch(GsdException ex)
 				{
 					AddError(ex);
@@ -2037,6 +2049,10 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus
 						scanner.ReadEndOfLine(true);
 						return unitDiagType;
 					}
+				}
+				catch(GsdEndOfFileException)
+				{
+					throw;
 				}
 				catch(GsdException ex)
 				{
