@@ -202,7 +202,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus
 						// at the end acts as continuation.
 						if (_nLineOffset == _stLine.Length)
 						{
-							stAdd = _stLine.Substring(nFirst, _nLineOffset - nFirst);
+							stAdd = _stLine.Substring(nFirst, _nLineOffset - 1 - nFirst);
 
 							if (ret == null)
 								ret = stAdd;
@@ -482,7 +482,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus
 				// but whitespace or a comment.
 				if (_stLine.TrimStart(new char[0]).StartsWith(stStartDelim, StringComparison.CurrentCultureIgnoreCase))
 				{
-					_nLineOffset = stStartDelim.Length;
+					_nLineOffset = _stLine.Length - _stLine.TrimStart(new char[0]).Length + stStartDelim.Length;
 					if (NextToken(true).TokenType == GsdTokenType.EndOfLine)
 						break;
 				}
