@@ -165,11 +165,19 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.OnlineStatus
                 onlineApp.OperatingStateChanged += OnOperatingStateChanged;
                 onlineApp.AfterApplicationLogin += OnAfterApplicationLogin;
                 onlineApp.AfterApplicationLogout += OnAfterApplicationLogout;
-                // Start fires here on login alone, without checking the Run state, unlike
-                // OnAfterApplicationLogin.
+                // Start fires here on login only when the application is in Run; otherwise
+                // pending defers it, as in OnAfterApplicationLogin.
                 if (onlineApp.IsLoggedIn)
                 {
-                    FireStart();
+                    if ((onlineApp.OperatingState & OperatingState.Run) != 0)
+                    {
+                        pending = false;
+                        FireStart();
+                    }
+                    else
+                    {
+                        pending = true;
+                    }
                 }
             }
         }
