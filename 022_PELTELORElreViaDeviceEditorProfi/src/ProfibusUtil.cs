@@ -736,14 +736,14 @@
         }
 
         /// <summary>
-        /// Searches only connectors that carry the master parameter set. A parameter that exists
-        /// only on other connectors is never found, and the caller then uses the value 0.
+        /// Searches the connectors that carry the requested parameter. When no connector has it,
+        /// null is returned and the caller then uses the value 0.
         /// </summary>
         private IDataElement FindParameterComponent(IDeviceObject device, long paramID, String componentName)
         {
             foreach (IConnector connector in device.Connectors)
             {
-                if (connector.HostParameterSet.Contains(MasterParams.MasterPrmSet.Id))
+                if (connector.HostParameterSet.Contains(paramID))
                 {
                     IParameter parameter = connector.HostParameterSet.GetParameter(paramID);
                     if (parameter != null && parameter.SubElements.Contains(componentName))
