@@ -262,7 +262,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
 				if (preparingUpdate)
 					if (!inSubDeviceUpdate)
 					{
-                        inUpdate = false;
+                        inUpdate = true;
 						try {
 							if (_config != null)
 							{
@@ -383,9 +383,8 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                     if (parent == null)
                     {// Change on Slot (External Network Adapters)
                         IMetaObjectStub subParentStub = APEnvironment.ObjectMgr.GetMetaObjectStub(projectHandle, objectStub.ParentObjectGuid);
-                        // subParentStub is used without a null check; the parent of a plugged
-                        // object is expected to exist.
-                        if (typeof(IExplicitConnector).IsAssignableFrom(subParentStub.ObjectType))
+                        // subParentStub is null when the plugged object has no parent object.
+                        if (subParentStub != null && typeof(IExplicitConnector).IsAssignableFrom(subParentStub.ObjectType))
                         {
                             parent = FindPNDevice(subParentStub.ParentObjectGuid);
                         }
@@ -1040,7 +1039,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                                                 undo.BeginCompoundAction("PN Update");
                                             }
 											try {
-                                                UpdateSubmoduleConfig(subslotPair, newSubslotNr, updateSubmoduleSwappingInfo, updateSubmoduleIOxS, masterIoxs, updateSubmoduleLogMapInfo, createSwappingInfo);
+                                                UpdateSubmoduleConfig(subslotPair, updateSubslot ? newSubslotNr : subslotPair.submodule.subslotNumber, updateSubmoduleSwappingInfo, updateSubmoduleIOxS, masterIoxs, updateSubmoduleLogMapInfo, createSwappingInfo);
 											}
 											catch {}
 										}
@@ -1164,7 +1163,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                                                     undo.BeginCompoundAction("PN Update");
                                                 }
 												try {
-                                                    UpdateSubmoduleConfig(subslotPair, newSubslotNr, updateSubmoduleSwappingInfo, updateSubmoduleIOxS, masterIoxs, updateSubmoduleLogMapInfo, createSwappingInfo);
+                                                    UpdateSubmoduleConfig(subslotPair, updateSubslot ? newSubslotNr : subslotPair.submodule.subslotNumber, updateSubmoduleSwappingInfo, updateSubmoduleIOxS, masterIoxs, updateSubmoduleLogMapInfo, createSwappingInfo);
 												}
 												catch {}
 											}
