@@ -246,6 +246,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                 foreach (PortData portData in pdevData.ports)
                 {
                     PortNode portNode = new PortNode(slaveConfig, pdevData, portData);
+                    portNode.StationNode = stationNode;
                     stationNode.ports.Add(portNode);
                     PeerPortConfig peerPort = portData.peerPort;
                     if (peerPort != null)
@@ -253,14 +254,14 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                         PNDevice peerSlaveConfig = PNDevices.Find(x => string.Equals(x.StationName, peerPort.StationName, StringComparison.InvariantCultureIgnoreCase));
                         if (peerSlaveConfig != null && !addedSlaves.Contains(peerSlaveConfig))
                         {
-                            // The peer's own node is built only to register it and its neighbours
-                            // in addedSlaves. The returned node is dropped; the port walk reaches
-                            // peers through PortNode.PeerPortNode instead.
-                            CreateStationNode(peerSlaveConfig, addedSlaves);
+                            // The peer's own node registers it and its neighbours in addedSlaves;
+                            // the port walk reaches it through PortNode.PeerPortNode.
+                            StationNode peerStationNode = CreateStationNode(peerSlaveConfig, addedSlaves);
                             PortData peerPortData = FindPort(peerSlaveConfig, 0, peerPort.portNr);
                             if (peerPortData != null)
                             {
                                 addedSlaves.Add(peerSlaveConfig);
+                                portNode.PeerPortNode = peerStationNode.ports.Find(x => x.portData == peerPortData);
                             }
                         }
                     }
