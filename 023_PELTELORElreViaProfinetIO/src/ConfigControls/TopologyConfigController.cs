@@ -356,20 +356,20 @@ namespace PELTELOR.ElreVia.ProfinetIO.ConfigControls
             if (controllerPort != null)
             {
               // A scanned controller port counts as connected unless its peer has port number 0
-              // and an empty station name; a null peer also takes this branch.
-              if (controllerPort.peerPort == null
-                || controllerPort.peerPort.portNr != 0
-                || !string.IsNullOrEmpty(controllerPort.peerPort.StationName))
+              // and an empty station name; a null peer takes the other branch.
+              if (controllerPort.peerPort != null
+                && (controllerPort.peerPort.portNr != 0
+                || !string.IsNullOrEmpty(controllerPort.peerPort.StationName)))
               {
                 bool update = portData.peerPort == null || controllerPort.peerPort.portNr != portData.peerPort.portNr || !string.Equals(controllerPort.peerPort.StationName, portData.peerPort.StationName, StringComparison.InvariantCultureIgnoreCase);
                 if (update)
                 {
-                  // The cable delay worked out in this block is not passed on; the controller port
-                  // is always updated with null.
+                  // The cable delay worked out in this block is passed on to the configured
+                  // controller port.
                   uint? cableDelay = null;
                   SlaveConfig slaveConfig = FindStation(controllerPort.peerPort.StationName);
                   // FindStation returns null when the peer name is not a configured slave.
-                  if (slaveConfig.IsIRT || portData.peerPort?.CableDelay > 0)
+                  if (slaveConfig != null && (slaveConfig.IsIRT || portData.peerPort?.CableDelay > 0))
                   {
                     TopoScanItem controllerItem = items.Find(d => string.Equals(d.slave.scanInfo.StationName, slaveConfig.StationName, StringComparison.InvariantCultureIgnoreCase));
                     if (controllerItem != null)
@@ -396,7 +396,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.ConfigControls
                       }
                     }
                   }
-                  configUtil.UpdatePeerPortConfig(PNConfig, PNConfig, controllerPort, controllerPort.peerPort.StationName, controllerPort.peerPort.portNr, null);
+                  configUtil.UpdatePeerPortConfig(PNConfig, PNConfig, portData, controllerPort.peerPort.StationName, controllerPort.peerPort.portNr, cableDelay);
                 }
               }
               else
@@ -405,7 +405,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.ConfigControls
                 bool delete = portData.peerPort != null && !string.IsNullOrEmpty(portData.peerPort.StationName);
                 if (delete)
                 {
-                  configUtil.DeletePeerPortConfig(PNConfig, PNConfig, controllerPort);
+                  configUtil.DeletePeerPortConfig(PNConfig, PNConfig, portData);
                 }
               }
             }
