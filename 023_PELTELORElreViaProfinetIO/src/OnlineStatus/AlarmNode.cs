@@ -59,7 +59,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.OnlineStatus
                   for (int i = 1; i < list.Count; i++)
                   {
                      OnlineServices.DiagMessage errorMessage = list[i];
-                     var node = new AlarmNodeBase(treeTableModel, parent, errorMessage);
+                     var node = new AlarmNodeBase(treeTableModel, this, errorMessage);
                      AddChild(node);
                   }
                }
