@@ -164,9 +164,9 @@ namespace DevicesShapeMakers.ShapeMakers.DevicesBase
         public override
             bool CanConnect(InwardConnector portBeingConnected, OutwardConnector externalPort)
         {
-            // A failed base check still returns true, as does a plug that is neither a port nor a
-            // plug; only a plug reaching a port whose name does not start with "Connector" is
-            // refused.
+            // A failed base check is refused, while a plug that is neither a port nor a plug
+            // returns true; a plug reaching a port whose name does not start with "Connector" is
+            // also refused.
             if (base.CanConnect(portBeingConnected, externalPort))
             {
                 if (externalPort.Port != null)
@@ -177,9 +177,11 @@ namespace DevicesShapeMakers.ShapeMakers.DevicesBase
                 {
                     return portBeingConnected.Port.Name.StartsWith("Connector", StringComparison.Ordinal);
                 }
+
+                return true;
             }
 
-            return true;
+            return false;
         }
 
         public void DrawDisconnectedSignal()
