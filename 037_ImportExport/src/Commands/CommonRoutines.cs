@@ -292,10 +292,7 @@ namespace ImportExport.Commands
                 IPSNode psNode = ps.FindNode(folder.ParentNode.ObjectGuid, true);
                 string folderName = GetFolderOfPOUandGvl(psNode, projectHandle, folderList);
 
-                if (!string.IsNullOrEmpty(folderName))
-                {
-                    folderList += folderName + "\\" + folder.ParentNode?.ToString();
-                }
+                folderList = folderName + "\\" + folder.ParentNode?.ToString();
             }
 
             return folderList;
@@ -593,6 +590,7 @@ namespace ImportExport.Commands
                 }
             }
 
+            objectForExport = allPousAndInfo.Length > 0;
             foreach (string pou in allPousAndInfo)
             {
                 if (objectForExport)
@@ -854,7 +852,7 @@ namespace ImportExport.Commands
                 if (!string.IsNullOrEmpty(compruebaError))
                 {
                     showUserMessages = false;
-                    throw new InvalidDataException((result));
+                    throw new InvalidDataException((compruebaError));
                 }
 
                 if ((_deviceBindings != null) && (_deviceBindings.Count == 0))
@@ -2019,8 +2017,10 @@ namespace ImportExport.Commands
 
                 int folderIndex = 0;
                 bool folderExists = false;
+                string levelPath = createdPath;
                 while (folderNames.Length > folderIndex)
                 {
+                    folderExists = false;
                     foreach (Guid guid in AP.Deps.ObjectMgr.GetAllObjects(projectHandle))
                     {
                         IMetaObjectStub mos = AP.Deps.ObjectMgr.GetMetaObjectStub(projectHandle, guid);
@@ -2028,9 +2028,10 @@ namespace ImportExport.Commands
                         {
                             IPSNode psNode = ps.FindNode(mos.ObjectGuid, true);
                             string folderTree = GetFolderOfPOUandGvl(psNode, projectHandle, string.Empty);
-                            if (folderTree.ToUpper(CultureInfo.InvariantCulture) == createdPath.ToUpper(CultureInfo.InvariantCulture))
+                            if (folderTree.ToUpper(CultureInfo.InvariantCulture) == levelPath.ToUpper(CultureInfo.InvariantCulture))
                             {
                                 folderExists = true;
+                                parentGuid = mos.ObjectGuid;
                                 break;
                             }
                         }
@@ -2044,6 +2045,7 @@ namespace ImportExport.Commands
                         parentGuid = newFolder.ObjectGuid;
                     }
 
+                    levelPath += "\\" + folderNames[folderIndex];
                     folderIndex++;
                 }
             }
