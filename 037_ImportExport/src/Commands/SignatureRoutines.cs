@@ -239,11 +239,10 @@ namespace ImportExport.Commands
                         .GetSystemInstance<IPreventObjectModification>();
                     ModificationOption mOptions =
                         po.GetModificationOption(projectHandle, metaObjStub.ObjectGuid);
-                    // HasFlag with the combined value is true only when all three options are set,
-                    // so the object is treated as unmodifiable only in that case.
+                    // The object is treated as unmodifiable when its text is protected against
+                    // modification.
                     if (!mOptions.HasFlag(
-                            ModificationOption.Delete | ModificationOption.ModifyText |
-                            ModificationOption.RenameIdentifiers) && !CommonRoutines.IsPidRetainGVL(metaObjStub))
+                            ModificationOption.ModifyText) && !CommonRoutines.IsPidRetainGVL(metaObjStub))
                     {
                         return true;
                     }
@@ -1012,7 +1011,7 @@ namespace ImportExport.Commands
                             signatureVariable.Initialization = selectedVariable.Initial == null ? string.Empty : selectedVariable.Initial.ToString();
                             // Variables declared in the object's own source have a non-empty
                             // source guid. The function and function-block branch below writes
-                            // only rows whose guid is empty.
+                            // only rows whose guid is empty or the object's own guid.
                             signatureVariable.SourcePositionGuid = selectedVariable.SourcePosition.ObjectGuid;
 
                             string comment = string.Empty;
@@ -1114,7 +1113,7 @@ namespace ImportExport.Commands
 
                             foreach (Variable variable in variables)
                             {
-                                if (variable.SourcePositionGuid == Guid.Empty)
+                                if (variable.SourcePositionGuid == Guid.Empty || variable.SourcePositionGuid == selectedSignature.ObjectGuid)
                                 {
                                     if (selectedSignature.Outputs.Length != 0)
                                     {
