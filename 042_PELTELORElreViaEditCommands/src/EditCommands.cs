@@ -730,22 +730,22 @@ namespace PELTELOR.ElreVia.EditCommands
 							// Check whether the editor is a child of a view that has its own handling of the command.
 							// In this case, do not treat it as an editor, so the view will get the command.
 							var editorView = ctl.Parent as ISuppressStandardControlHandling;
-							// Here the suppression check is made on the parent, while for text
-							// boxes below it is made on the control itself.
+							// Here the suppression check is made on the parent, as it is for text
+							// boxes below.
 							if (editorView != null && editorView.HandleStandardCommandByView(gdCmd))
 								return null;
 							
 							return ctl;
 
 						default:
-							// A TextBoxBase that does not implement
+							// A TextBoxBase whose parent does not implement
 							// ISuppressStandardControlHandling always handles the command
 							// directly.
 							if (ctl is TextBoxBase)
 							{
 								// Check whether the edit box is a child of a view that has its own handling of the command.
 								// In this case, do not treat it as an editor, so the view will get the command.
-								var ctlSuppress = ctl as ISuppressStandardControlHandling;
+								var ctlSuppress = ctl.Parent as ISuppressStandardControlHandling;
 								if (ctlSuppress == null || !ctlSuppress.HandleStandardCommandByView(gdCmd))
 								{
 									return ctl;
