@@ -1932,8 +1932,9 @@ namespace PELTELOR.ElreVia.PackageManagerCLI
 	            WindowStyle = ProcessWindowStyle.Hidden
 	        });
 
-			// Only standard output is drained. Standard error is redirected but never read, so a
-			// child that writes a lot to it can block.
+			// Standard error is drained on a separate task while standard output is read here,
+			// so a child that writes a lot to either stream does not block.
+			Task redirectStandardError = Task.Run(() => RedirectOutput(pSelf3.StandardError));
 			StreamReader outReader = pSelf3.StandardOutput;
 	        while (!outReader.EndOfStream)
 	        {
