@@ -459,6 +459,10 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibusSlave.EditorPages
                 {
                     this.Value = range[index];
                 }
+                else if (RangeCheck)
+                {
+                    index = FindIndex((ushort)this.Value);
+                }
             });
         }
 
