@@ -22,7 +22,7 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
 		#endregion
 		#region Privates
 		/// <summary>
-		/// Keyed by hash code: a second delegate with an equal hash is not stored, and a failure is
+		/// Keyed by hash code: delegates with an equal hash share one entry, and a failure is
 		/// only logged.
 		/// </summary>
 		internal static void RegisterCallback(PFASYNCCALLBACK callback)
@@ -32,9 +32,16 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
 				int hashCode = callback.GetHashCode();
 				lock (_lock)
 				{
-					if (!_dictCallbacks.ContainsKey(hashCode))
+					Object entry;
+					if (!_dictCallbacks.TryGetValue(hashCode, out entry))
 					{
-						_dictCallbacks.Add(hashCode, callback);
+						List<Object> list = new List<Object>();
+						list.Add(callback);
+						_dictCallbacks.Add(hashCode, list);
+					}
+					else
+					{
+						((List<Object>)entry).Add(callback);
 					}
 				}
 			}
@@ -53,12 +60,22 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
 					lock (_lock)
 					{
 						
-						if (_dictCallbacks.ContainsKey(hashCode))
+						Object entry;
+						if (_dictCallbacks.TryGetValue(hashCode, out entry))
 						{
 							// Keeps the delegate alive up to this point so it cannot be collected
 							// before its entry is removed.
 							GC.KeepAlive(callback);
-							_dictCallbacks.Remove(hashCode);
+							List<Object> list = (List<Object>)entry;
+							int index = list.FindIndex(delegate(Object o) { return Object.ReferenceEquals(o, callback); });
+							if (index >= 0)
+							{
+								list.RemoveAt(index);
+							}
+							if (list.Count == 0)
+							{
+								_dictCallbacks.Remove(hashCode);
+							}
 						}
 					}
 				}
