@@ -85,7 +85,10 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
                 {
                     timeout = 120;
                 }
-                ActiveWait(result, timeout);
+                if (!ActiveWait(result, timeout))
+                {
+                    throw new GWException("Connect timeout");
+                }
             }
             lock (this)
             {
@@ -170,8 +173,8 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
         /// <include file="ElreViaComments.xml" path="ElreViaComments/Interface[@name='IGatewayConnection']/Method[@name='EndEnumDevices(System.IAsyncResult)']/*" />
         public void EndEnumDevices(IAsyncResult asyncResult)
         {
-            // The pending request is detached under the lock, so only the first of several End
-            // calls waits; later calls return at once.
+            // The pending request stays in its slot until it has completed, so the native
+            // callbacks can still reach it; the slot is cleared after the wait.
             EnumDevicesAsyncResult asyncRes;
             lock (this)
             {
@@ -180,7 +183,6 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
                     return;
                 }
                 asyncRes = this._enumDevicesAsyncResult;
-                this._enumDevicesAsyncResult = null;
             }
             if (!asyncRes.IsCompleted)
             {
@@ -190,6 +192,10 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
             }
             lock (this)
             {
+                if (object.ReferenceEquals(this._enumDevicesAsyncResult, asyncRes))
+                {
+                    this._enumDevicesAsyncResult = null;
+                }
                 if (asyncRes.HasWaitHandle)
                 {
                     asyncRes.AsyncWaitHandle.Close();
