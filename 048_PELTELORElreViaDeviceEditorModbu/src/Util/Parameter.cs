@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.DeviceObject;
 using System.Text.RegularExpressions;
@@ -472,8 +473,8 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusSerialSlave.Util
       IDataElement element = Parameter[component];
       if (element != null)
       {
-        // Convert.ToString uses the current culture and writes no IEC quoting or prefix.
-        String stValue = Convert.ToString(conv);
+        // Numbers are written with the invariant culture and booleans as TRUE/FALSE; no IEC quoting or prefix is added.
+        String stValue = conv is bool ? ((bool)conv ? "TRUE" : "FALSE") : Convert.ToString(conv, CultureInfo.InvariantCulture);
         element.Value = stValue;
       }
     }
