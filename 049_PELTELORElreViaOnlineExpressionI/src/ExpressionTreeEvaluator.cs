@@ -141,7 +141,7 @@ namespace PELTELOR.ElreVia.OnlineExpressionInterpreter
             {
                 // A long whose declared type is a time span is treated as milliseconds. For
                 // example, 1500 gives "TIME#1500ms", and no LINT# prefix is added.
-                if ((onlineVarRef.Expression.Type != null) &&
+                if ((onlineVarRef.Expression != null) && (onlineVarRef.Expression.Type != null) &&
                     (onlineVarRef.Expression.Type.Class == TypeClass.TypeTimeSpan))
                     svalue = string.Format("TIME#{0}ms", Convert.ToInt64(value));
                 if (svalue == null)
@@ -216,7 +216,7 @@ namespace PELTELOR.ElreVia.OnlineExpressionInterpreter
                 }
             }
             /* Time types: Time, Date, Date_and_time, TOD */
-            else if (value is DateTime && onlineVarRef.Expression.Type != null)
+            else if (value is DateTime && onlineVarRef.Expression != null && onlineVarRef.Expression.Type != null)
             {
                 DateTime datetime = (DateTime)value;
                 switch (onlineVarRef.Expression.Type.Class)
