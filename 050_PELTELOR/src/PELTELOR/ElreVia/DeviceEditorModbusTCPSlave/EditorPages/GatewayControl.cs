@@ -44,6 +44,7 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave.EditorPages
             ConfigureComponents(con);
 
             this.configModel.PropertyChanged += new PropertyChangedEventHandler(ConfigModel_PropertyChanged);
+            this.DisplayValues();
         }
 
         private void ConfigModel_PropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -102,9 +103,11 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave.EditorPages
             // ValueMember.
             if (baudratePar.EnumValues.Length > 0)
             {
+                applyValues = true;
                 BaudrateComboBox.DataSource = baudratePar.EnumValues;
                 BaudrateComboBox.DisplayMember = "VisibleName";
                 BaudrateComboBox.ValueMember = "Value";
+                applyValues = false;
             }
 
         }
