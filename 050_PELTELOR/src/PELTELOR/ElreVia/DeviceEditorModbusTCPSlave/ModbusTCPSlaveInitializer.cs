@@ -32,10 +32,8 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave
 		private void OnObjectCreated(object sender, ObjectEventArgs e)
 		{
 			var device = DeviceObjectManager.GetDevice(e);
-			if (null != device)
+			if (null != device && null != device.Connectors)
 			{
-				// Devices of any other type return before their connectors are scanned.
-				if (device.DeviceIdentification.Type != ModbusTCPSlaveEditorFactory.MODULE_TYPE) return;
 				foreach (IConnector con in device.Connectors)
 				{
 					if (CheckConnector(con))
