@@ -329,6 +329,7 @@ namespace PELTELOR.ElreVia.IPMCLI
 							    Console.WriteLine(s_resourceMgr.GetString("UnrecognizedOption"), key);
 							    return 1;
 						    case "callingprocessid":
+							    bContains = false;
 							    break;
 					    }
 					    // Reaching this point with a second action-selecting option aborts. For
