@@ -478,6 +478,7 @@ namespace PELTELOR.ElreVia.BasicOperatingMode
                     }
 
                     _bigPanel1.Controls.Remove(pick);
+                    pick.Dispose();
                 }
 
                 _pickListPanels.Clear();
