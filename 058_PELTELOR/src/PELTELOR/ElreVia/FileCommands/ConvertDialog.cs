@@ -54,7 +54,7 @@ namespace PELTELOR.ElreVia.FileCommands
                 throw new ArgumentNullException( "stPath" );
 
             _stPath = stPath;
-            _bEnableSpecialResource = false;
+            _bEnableSpecialResource = bEnableSpecialResource;
         }
 
         #endregion
