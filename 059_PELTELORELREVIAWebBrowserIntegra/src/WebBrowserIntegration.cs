@@ -28,7 +28,7 @@ namespace PELTELOR.ElreVia.WebBrowserIntegration
                 CefSettings settings = new CefSettings();
                 settings.IgnoreCertificateErrors = false;
                 settings.PersistSessionCookies = false;
-                settings.RemoteDebuggingPort = 8888;
+                settings.RemoteDebuggingPort = 0;
                 settings.BrowserSubprocessPath = CefAssemblyLoader.CombinePath("CefSharp.BrowserSubprocess.exe");
                 settings.LogFile = APEnvironment.Engine.TemporaryFileService.GetTempFile("WBI_DebugLog", "log");
                 settings.CefCommandLineArgs.Add("disable-gpu-shader-disk-cache", "1");
