@@ -93,6 +93,9 @@ namespace PELTELOR.ElreVia.Redundancy
 			if (_stIpAddressPlc1FirstLink != settings.IpAddressPlc1FirstLink ||
 				_stIpAddressPlc2FirstLink != settings.IpAddressPlc2FirstLink ||
 				_bUseSecondLink != settings.UseSecondLink ||
+				_stIpAddressPlc1SecondLink != settings.IpAddressPlc1SecondLink ||
+				_stIpAddressPlc2SecondLink != settings.IpAddressPlc2SecondLink ||
+				_usPortSecondLink != settings.PortSecondLink ||
 				_usPortFirstLink != settings.PortFirstLink ||
 				_uiStandbyWaitTime != settings.StandbyWaitTime ||
 				_stRedundancyTaskName != settings.RedundancyTaskName ||
