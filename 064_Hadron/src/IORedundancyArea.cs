@@ -18,8 +18,8 @@ namespace Hadron
         {
             if (redundancyObject is not null)
             {
-                // Keeps, for each channel type, the mapped direct address with the highest
-                // component. This sets how far the redundant area must reach.
+                // Keeps, for each channel type, the mapped direct address that reaches the
+                // highest byte. This sets how far the redundant area must reach.
                 var directVariables = new Dictionary<ChannelType, IDirectVariable>();
 
                 var objects = AP.Deps.ObjectMgr.GetAllObjects(projectHandle);
@@ -56,9 +56,9 @@ namespace Hadron
 
                                             if (directVariables.ContainsKey(parameter.ChannelType))
                                             {
-                                                // Compares only the largest address component. When
+                                                // Compares the byte each address reaches. When
                                                 // two addresses tie, the first one found is kept.
-                                                if (directVariables[parameter.ChannelType].Components.Max() < directVariable.Components.Max())
+                                                if (GetSize(directVariables[parameter.ChannelType]) < GetSize(directVariable))
                                                 {
                                                     directVariables[parameter.ChannelType] = directVariable;
                                                 }
@@ -122,11 +122,12 @@ namespace Hadron
 
         private static long GetSize(IDirectVariable directVariable)
         {
-            // Any size not listed here adds 0 bytes.
+            // Any size not listed here gives 0 bytes.
             var directVariableSize = 0;
 
             switch (directVariable.Size)
             {
+                case DirectVariableSize.Bit:
                 case DirectVariableSize.Byte:
                     directVariableSize = 1;
                     break;
@@ -143,8 +144,8 @@ namespace Hadron
             }
 
             // Ends the area just past the highest mapped item. For example, a word at component 10
-            // gives 10 + 2 = 12 bytes from byte 0.
-            return directVariable.Components.Max() + directVariableSize;
+            // gives (10 + 1) * 2 = 22 bytes from byte 0; a bit at 10.x gives 11 bytes.
+            return (directVariable.Components.First() + 1L) * directVariableSize;
         }
     }
 }
