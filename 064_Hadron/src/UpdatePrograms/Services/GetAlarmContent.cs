@@ -33,9 +33,9 @@ internal class GetAlarmContent : IGetAlarmContent
                 yValue += "<";
             }
             var dimensionsCount = alarm.InputArrayDimensions.Count;
-            // Tracks the highest dimension count across all alarms, so the declaration later gets
-            // enough loop indices (I, J, K) for the deepest loop.
-            if (dimensionsCount > count)
+            // Tracks the highest dimension count across all alarms that produce code, so the declaration
+            // later gets enough loop indices (I, J, K) for the deepest loop.
+            if (dimensionsCount > count && dimensionsCount <= 3)
             {
                 count = dimensionsCount;
             }
