@@ -31,8 +31,8 @@ internal class GetEngineeringContent : IGetEngineeringContent
             // 0 = -25.
             stringBuilder_interface.AppendFormat(CultureInfo.InvariantCulture, "\r\n\tLINE{0}_AF : REAL := - (REAL#{1} * (REAL#{2} - REAL#{3})) / REAL#{4} + REAL#{3};", ((IDeviceIndexed)engineering).Index, engineering.InputMin, engineering.EngMax, engineering.EngMin, engineering.InputMax - engineering.InputMin);
             var dimensionsCount = engineering.EngArrayDimensions.Count;
-            // The deepest engineering array decides which loop indices are declared later.
-            if (dimensionsCount > count)
+            // The deepest engineering array that gets loops decides which loop indices are declared later.
+            if (dimensionsCount > count && dimensionsCount <= 3)
             {
                 count = dimensionsCount;
             }
