@@ -22,7 +22,7 @@ namespace IpmCli2.Commands.Helpers
             if (!iter.MoveNext())
                 // returns null if there no path
                 return null;
-            const char delimiter = '\\';
+            char delimiter = Path.DirectorySeparatorChar;
             // Only the first path is reduced to its directory; later paths are compared whole, up
             // to the current prefix length.
             string prefix = Path.GetDirectoryName(iter.Current);
@@ -37,10 +37,14 @@ namespace IpmCli2.Commands.Helpers
                     if (prefixChar != currentChar)
                     {
                         // get the last common delimiter before the break
-                        prefixLength = Math.Min(prefixLength, prefix.LastIndexOf(delimiter, Math.Max(i - 1, 0)));
+                        prefixLength = Math.Max(0, Math.Min(prefixLength, prefix.LastIndexOf(delimiter, Math.Max(i - 1, 0))));
                         break;
                     }
                 }
+                // the shared part must end at a folder boundary of the current path
+                if (prefixLength > 0 && prefix[prefixLength - 1] != delimiter
+                    && (current.Length <= prefixLength || current[prefixLength] != delimiter))
+                    prefixLength = Math.Max(0, prefix.LastIndexOf(delimiter, prefixLength - 1));
             }
             return prefix.Substring(0, prefixLength);
         }
