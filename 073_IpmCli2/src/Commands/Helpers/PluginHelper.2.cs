@@ -26,7 +26,7 @@ namespace IpmCli2.Commands.Helpers
                 return Directory.GetFiles(dirPath, "*.plugin.dll");
 
             if (pluginsOption != null)
-                return pluginsOption.Length > 0 ? pluginsOption.Split(';') : Array.Empty<string>();
+                return pluginsOption.Length > 0 ? pluginsOption.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries) : Array.Empty<string>();
 
             throw new WrongCommandLineArgumentsException("Must have -files or -directory options.");
         }
