@@ -60,9 +60,9 @@ namespace IpmCli2.Commands
             if (!string.IsNullOrEmpty(outputCompiledLibrariesPath))
             {
                 // Path.GetDirectoryName returns an empty string for a bare file name, and
-                // Directory.CreateDirectory throws on it, so give the list option with a directory
-                // part.
-                Directory.CreateDirectory(Path.GetDirectoryName(outputCompiledLibrariesPath));
+                // Directory.CreateDirectory throws on it, so the full path is used to find the
+                // directory.
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(outputCompiledLibrariesPath)));
                 File.WriteAllLines(outputCompiledLibrariesPath, savedPaths);
             }
 
