@@ -29,7 +29,9 @@ namespace IpmCli2.Commands.Services
 
             // cria o diretório antes de compilar, se houver algum erro ao criar
             // o diretório pode-se evitar fazer uma compilação desperdiçada
-            Directory.CreateDirectory(Path.GetDirectoryName(destCompiledPath));
+            string destDirectory = Path.GetDirectoryName(destCompiledPath);
+            if (!string.IsNullOrEmpty(destDirectory))
+                Directory.CreateDirectory(destDirectory);
 
             // The inspection option is a persisted setting, so its value is kept here and put back
             // in the finally block even if opening or saving throws.
