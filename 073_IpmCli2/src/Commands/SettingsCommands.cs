@@ -40,9 +40,8 @@ namespace IpmCli2.Commands
             var configuration = LoadShortcutsCommand.GetShortcutConfiguration();
 
             // Creates the output folder first so the writer can create the file. If the file has
-            // no directory part, GetDirectoryName returns an empty string and CreateDirectory
-            // throws.
-            Directory.CreateDirectory(Path.GetDirectoryName(currentSettings.File));
+            // no directory part, the full path resolves it to the current folder.
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(currentSettings.File)));
 
             // The configuration is written as a UTF-8 XML archive through the IDE's own writer, so
             // the matching load command can read it back.
@@ -66,7 +65,7 @@ namespace IpmCli2.Commands
             // Same steps as saveshortcuts, but for the toolbar layout.
             var configuration = LoadToolbarCommand.GetToolbarConfiguration();
 
-            Directory.CreateDirectory(Path.GetDirectoryName(currentSettings.File));
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(currentSettings.File)));
 
             var support = ComponentManager.Singleton.CreateInstance<IArchiveWriter>(Guids.Objects.XmlArchiveWriter);
             support.Initialize(currentSettings.File, Encoding.UTF8);
@@ -88,7 +87,7 @@ namespace IpmCli2.Commands
             // Same steps as saveshortcuts, but for the menu layout.
             var configuration = LoadMenuCommand.GetMenuConfiguration();
 
-            Directory.CreateDirectory(Path.GetDirectoryName(currentSettings.File));
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(currentSettings.File)));
 
             var support = ComponentManager.Singleton.CreateInstance<IArchiveWriter>(Guids.Objects.XmlArchiveWriter);
             support.Initialize(currentSettings.File, Encoding.UTF8);
