@@ -98,8 +98,9 @@ namespace IpmCli2.Commands
                 File.Delete(satellitePath);
 
             // Copy new language satellite assemblies.
+            var srcSatellites = Directory.GetFiles(srcPluginFolder, "*.resources.dll", SearchOption.AllDirectories);
 
-            var structSatellites = from satellitePath in existSatellites
+            var structSatellites = from satellitePath in srcSatellites
                                    select new { satellitePath, baseName = Path.GetFileNameWithoutExtension(satellitePath) + ".dll"
                                          } into e
                                    select new { e, dirPath = Path.GetDirectoryName(e.satellitePath) } into e
