@@ -81,7 +81,8 @@ namespace MasterTool
             }
             catch (Exception ex)
             {
-                Debugger.Break();
+                if (Debugger.IsAttached)
+                    Debugger.Break();
                 // The exception is written to a crash file and not rethrown, so Main always
                 // returns normally.
                 Crash.CrashReport.AutoSaveExceptionFile(ex);
