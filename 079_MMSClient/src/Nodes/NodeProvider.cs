@@ -60,10 +60,11 @@ namespace MMS.Client.Nodes
                 // row.
                 if (addDataAttibuteWindow.SelectedNodes.ToList().IndexOf(node) == 0
                     && dataTable.Rows.Count > 0
-                    && dataTable.Rows.Count > dataGridViewCellclicked.RowIndex)
+                    && dataTable.Rows.Count > dataGridViewCellclicked.RowIndex
+                    && dataGridViewCellclicked.OwningRow.DataBoundItem is DataRowView clickedRow)
                 {
                     // Replace clicked row -> prevent empty row
-                    dataTable.Rows[dataGridViewCellclicked.OwningRow.Index][columnName] = node.Path;
+                    clickedRow.Row[columnName] = node.Path;
                 }
                 else
                 {
