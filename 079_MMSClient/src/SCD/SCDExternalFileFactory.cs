@@ -33,7 +33,12 @@ namespace MMS.Client.SCD
             {
                 // The temp folder is deleted on a pool thread, after the external file object has
                 // taken in the zip.
-                ThreadPool.QueueUserWorkItem(_ => Directory.Delete(scdTempPath, true));
+                ThreadPool.QueueUserWorkItem(_ =>
+                {
+                    try { Directory.Delete(scdTempPath, true); }
+                    catch (IOException) { }
+                    catch (UnauthorizedAccessException) { }
+                });
             }
 
             AP.Deps.SCLProvider.UpdateSclInformationFrom(mmsClientStub);
