@@ -54,7 +54,7 @@ public class ImportSCLService : IImportSCLService
         var iedImportedXelement = ieds.FirstOrDefault()!;
         var iedImportedName = iedImportedXelement.Attribute("name")?.Value;
         // A null name matches no child, so the import then continues.
-        if (HasIEDSameName(mmsClientStub, iedImportedName))
+        if (HasIEDSameName(iedDeviceStub, iedImportedName))
         {
             return;
         }
@@ -78,10 +78,10 @@ public class ImportSCLService : IImportSCLService
     /// </summary>
     private bool HasIEDSameName(IMetaObjectStub iedDeviceStub, string? iedName)
     {
-        // Called with the client stub, so this resolves one level higher than the IED device's
-        // parent; the comparison ignores case.
+        // Called with the IED device stub, so this resolves the IED device's parent; the IED
+        // device itself is skipped, so a re-import keeps its name. The comparison ignores case.
         var mmsClientStub = CodeObject.Stubber.ToStub(iedDeviceStub.ProjectHandle, iedDeviceStub.ParentObjectGuid);
-        foreach (var guid in mmsClientStub.SubObjectGuids)
+        foreach (var guid in mmsClientStub.SubObjectGuids.Where(guid => guid != iedDeviceStub.ObjectGuid))
         {
             var stub = CodeObject.Stubber.ToStub(mmsClientStub.ProjectHandle, guid);
             if (stub.Name.Equals(iedName, StringComparison.OrdinalIgnoreCase))
