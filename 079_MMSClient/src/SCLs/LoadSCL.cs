@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 using PELTELOR.ElreVia.Core.Components;
@@ -20,7 +22,7 @@ public class LoadSCL : ILoadSCL
         {
             lXDocument = XDocument.Load(filePath);
         }
-        catch (InvalidOperationException ex)
+        catch (Exception ex) when (ex is InvalidOperationException or XmlException or IOException or UnauthorizedAccessException)
         {
             AP.Deps.MessageError.Show(ex.Message);
             return null;
@@ -33,8 +35,16 @@ public class LoadSCL : ILoadSCL
 
         serializer = new XmlSerializer(typeof(MMS.Client.Serializers.SCL));
         // Deserializing from the root avoids rereading the file; an XML that does not match SCL
-        // throws.
-        using var xmlReader = lXDocument.Root.CreateReader();
-        return (MMS.Client.Serializers.SCL?)serializer.Deserialize(xmlReader);
+        // shows an error message.
+        try
+        {
+            using var xmlReader = lXDocument.Root.CreateReader();
+            return (MMS.Client.Serializers.SCL?)serializer.Deserialize(xmlReader);
+        }
+        catch (InvalidOperationException ex)
+        {
+            AP.Deps.MessageError.Show(ex.Message);
+            return null;
+        }
     }
 }
