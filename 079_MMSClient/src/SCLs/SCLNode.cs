@@ -59,7 +59,7 @@ namespace MMS.Client.SCLs
             {
                 // Logical devices without an LN array are skipped, so LN0-only devices do not
                 // appear.
-                if (lDevice.LN == null) continue;
+                if (lDevice?.LN == null) continue;
 
                 TreeNode lDeviceNode = CreateTreeNode(lDevice.Inst, new LDevice());
                 serverNode.Nodes.Add(lDeviceNode);
