@@ -486,12 +486,10 @@ namespace MqttWizard
 
 								// A tag already declared as a variable in the application is not
 								// redeclared as a local variable.
-								if (identifierInfoContent.Any(identifier => identifier.Variable != null))
+								if (!identifierInfoContent.Any(identifier => identifier.Variable != null))
 								{
-									continue;
+									localVariblesCode.AppendLine("\t" + nodeValue + " : " + nodeType + ";");
 								}
-
-								localVariblesCode.AppendLine("\t" + nodeValue + " : " + nodeType + ";");
 							}
 
 							if (nodeUseWizardValue)
