@@ -173,12 +173,16 @@ namespace PELTELOR.ElreVia.NWLObject
 			string stAttributes = "{attribute 'hide'} ";
 			if (_ownerObject != null)
 			{
-				// Unlike the element overload, a method gets 'instancevar' here without any
-				// compiler-version or parent check.
+				// As in the element overload, a method gets 'instancevar' only under the
+				// compiler-version and parent checks.
 				if (_bPouMethod)
 				{
-					stAttributes += "{attribute 'instancevar'} ";
-					_bInstanceVarAttributeDeclared = true;
+					if ((!APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 8, 0) || _bParentObjectIsFunctionBlock)
+						&& APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 4, 2, 0))
+					{
+						stAttributes += "{attribute 'instancevar'} ";
+						_bInstanceVarAttributeDeclared = true;
+					}
 				}
 				else if (APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 3, 30) && !_bFunction)
 				{
