@@ -945,7 +945,7 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
             IBoxTree ibtStart = ibtt.Input;
             if (ibtStart != null)
             {
-                ((IBoxTree)ibtt).Visit(this);
+                ibtStart.Visit(this);
             }
         }
 
