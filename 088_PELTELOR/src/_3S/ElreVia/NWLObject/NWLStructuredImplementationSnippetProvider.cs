@@ -800,7 +800,7 @@ namespace PELTELOR.ElreVia.NWLObject
                 SetPosition(ibtb, NWLElementPosition.AllOnelineDefault);
 
 
-                if (exprEn != null)
+                if (bEnabled)
                     exprInputs.Insert(0, exprEn);
 
                 for (int i = nNrParams; i < @params.Length; i++)
@@ -1179,7 +1179,7 @@ namespace PELTELOR.ElreVia.NWLObject
                 if (APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 2, 0) && (ibtb.Flags as IFlags2).Negation2)
                 {
                     exprOut = Builder.CreateNegatedExpression(exprOut);
-                    if (bIsTopLevel)
+                    if (bIsTopLevel && exprEnVar != null)
                     {
                         exprEnVar = Builder.CreateNegatedExpression(exprEnVar);
                     }
