@@ -707,8 +707,8 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
                     iWalker = 0;
 
                     // The walk starts at the subnetwork that no branch targets, so sources come
-                    // before their branches. Without such a start, every index stays 0, so the
-                    // copy repeats the first tree.
+                    // before their branches. Subnetworks the walk does not reach follow in their
+                    // original order.
                     BranchInformation mainbranch = this.GetBranchBySource(be.InitialSubnetwork);
 
                     if (mainbranch != null)
@@ -717,8 +717,15 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
                         ProcessBranch(mainbranch);
                     }
 
-                    // Indices that the branch walk never reached stay 0, so the first tree is
-                    // appended again in their place.
+                    for (int i = 0; i < cnt && iWalker < cnt; ++i)
+                    {
+                        if (Array.IndexOf(_sortIndices, i, 0, iWalker) < 0)
+                        {
+                            _sortIndices[iWalker++] = i;
+                        }
+                    }
+
+                    // Every subnetwork now has its place in the sort order.
                     for (int i = 0; i < cnt; ++i)
                     {
                         int iIndex = _sortIndices[i];
@@ -818,7 +825,8 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
                             chain.Add(id);
                             // Follows each consumer downstream and records every element reached.
                             // The same id appearing twice in the chain means two paths reconverge.
-                            // Recursion does not stop on a cycle.
+                            // A path that returns to an element already on it stops there and
+                            // does not record that element again.
                             BuildChain(id, chain);
                         }
                     }
@@ -847,12 +855,21 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 
             internal void BuildChain(ulong element, LList<ulong> chain)
             {
+                BuildChain(element, chain, new HashSet<ulong> { element });
+            }
+
+            private void BuildChain(ulong element, LList<ulong> chain, HashSet<ulong> path)
+            {
                 if (_fbd.Map.TryGetValue(element, out LList<ulong> vals))
                 {
                     foreach (var val in vals)
                     {
-                        chain.Add(val);
-                        BuildChain(val, chain);
+                        if (path.Add(val))
+                        {
+                            chain.Add(val);
+                            BuildChain(val, chain, path);
+                            path.Remove(val);
+                        }
                     }
                 }
             }
@@ -1401,8 +1418,8 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
                 }
 
                 // A null terminal means the network's terminals are used up. Queued intermediates
-                // are then processed. Once none are left, a final call flushes pending texts and
-                // any leftover elements, and the loop ends.
+                // are then processed. Once none are left, a final call flushes pending texts, and
+                // the loop ends.
                 if (gob == null)
                 {
                     int cnt = queuedIntermediates.Count;
@@ -1677,9 +1694,9 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 
             INetwork network = new Network();
 
-            // With nothing left to build, an empty network is returned that carries only the
-            // queued texts.
-            if (pending.Count == 0 && gob == null)
+            // Without a terminal to build from, an empty network is returned that carries only
+            // the queued texts.
+            if (gob == null)
             {
                 ApplyNetworkTexts(network, reporter, queuedTitles, queuedComments, queuedLabels);
                 return network;
