@@ -8,8 +8,7 @@ namespace OEMSettings
 	using System.Runtime.CompilerServices;
 
 	/// <summary>
-	/// Remembers per device either a settings dictionary or null, where null means the first lookup
-	/// found nothing.
+	/// Remembers per device a settings dictionary holding the values found so far for that device.
 	/// </summary>
 	internal class OEMSettingsCache
 	{
@@ -41,32 +40,26 @@ namespace OEMSettings
 
 		public bool TryGetTargetValue(IDeviceIdentification targetIdentification, string key, out object? value)
 		{
-			// Only the key of the first lookup for a device is stored; a later different key on
-			// that device is looked up in the stored dictionary only.
+			// Every key found for a device is stored; a key not yet stored is looked up in the
+			// targets.
 			if (!this.cache.TryGetValue(targetIdentification, out Settings? cachedSettings))
 			{
-				if (!this.targets.TryGetTargetValue(targetIdentification, key, out value))
-				{
-					// Caches a miss as null so the device is not queried again.
-					this.cache.Add(targetIdentification, null);
-					return false;
-				}
-
-				cachedSettings = new Settings
-				{
-					{ key, value },
-				};
-
+				cachedSettings = new Settings();
 				this.cache.Add(targetIdentification, cachedSettings);
 			}
 
-			if (cachedSettings == null)
+			if (cachedSettings.TryGetValue(key, out value))
 			{
-				value = null;
+				return true;
+			}
+
+			if (!this.targets.TryGetTargetValue(targetIdentification, key, out value))
+			{
 				return false;
 			}
 
-			return cachedSettings.TryGetValue(key, out value);
+			cachedSettings.Add(key, value);
+			return true;
 		}
 	}
 }
