@@ -509,10 +509,12 @@ namespace PELTELOR.ElreVia.RecipeManObject
                                             // user defined data type: struct data type or array of struct
                                             ICompileContext cc = APEnvironment.LanguageModelMgr.GetCompileContext(appStub.ObjectGuid);
                                             // Without a compile context, scope or parser the
-                                            // member is skipped, but it is still never added to
-                                            // exploded.
+                                            // member is skipped and recorded as exploded.
                                             if (cc == null)
+                                            {
+                                                exploded.Add(explodableMember);
                                                 continue;
+                                            }
                                             var rootScope = cc.CreateGlobalIScope() as IScope2;
                                             // The type name is parsed as an expression so that its
                                             // declaration can be looked up in the global scope.
@@ -520,7 +522,10 @@ namespace PELTELOR.ElreVia.RecipeManObject
                                             var scan = APEnvironment.LanguageModelMgr.CreateScanner(explodableMember.Type, false, false, false, false);
                                             var parser = APEnvironment.LanguageModelMgr.CreateParser(scan) as IParser4;
                                             if (parser == null || rootScope == null)
+                                            {
+                                                exploded.Add(explodableMember);
                                                 continue;
+                                            }
 
                                             var expression = parser.ParseExpression(); 
                                             var signatures = rootScope.FindSignature(expression);
@@ -530,7 +535,10 @@ namespace PELTELOR.ElreVia.RecipeManObject
                                                 signat = signatures[0];
                                             }
                                             if (signat == null)
+                                            {
+                                                exploded.Add(explodableMember);
                                                 continue;
+                                            }
                                             
                                             foreach(var explosionMember in signat.All)
                                             {
