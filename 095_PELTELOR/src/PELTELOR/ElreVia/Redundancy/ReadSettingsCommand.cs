@@ -345,9 +345,8 @@ namespace PELTELOR.ElreVia.Redundancy
                             {
                                 // Each PLC reports itself as PLC1, so its PLC1 fields are mapped
                                 // onto the project's PLC2 fields.
-                                IRedundancySettings readSettingsPlc2 = serviceHandlerPlc2.EndReadSettings(asyncResultPlc2) as IRedundancySettings2;
-                                // If the cast gives null, this dereference throws and the failure
-                                // is reported as a PLC2 read error.
+                                IRedundancySettings readSettingsPlc2 = serviceHandlerPlc2.EndReadSettings(asyncResultPlc2);
+                                // A failure in this comparison is reported as a PLC2 read error.
                                 if ((readSettingsPlc2.EthercatNICSettingPlc1 != redundancyObject.Settings.EthercatNICSettingPlc2) ||
                                     ((readSettingsPlc2 is IRedundancySettings2) && (redundancyObject.Settings is IRedundancySettings2) &&
                                      (((IRedundancySettings2)readSettingsPlc2).MacAddressPlc1 != ((IRedundancySettings2)redundancyObject.Settings).MacAddressPlc2)))
@@ -364,11 +363,13 @@ namespace PELTELOR.ElreVia.Redundancy
                                         }
                                         redundancyObject = metaObject.Object as IRedundancyObject;
                                     }
-                                    // The cast assumes settings of version 2; if they are not, the
-                                    // catch below reports a PLC2 error even though the NIC value
-                                    // was already written.
+                                    // The MAC address is taken only when both settings are of
+                                    // version 2.
                                     redundancyObject.Settings.EthercatNICSettingPlc2 = readSettingsPlc2.EthercatNICSettingPlc1;
-                                    ((IRedundancySettings2)redundancyObject.Settings).MacAddressPlc2 = ((IRedundancySettings2)readSettingsPlc2).MacAddressPlc1;
+                                    if ((readSettingsPlc2 is IRedundancySettings2) && (redundancyObject.Settings is IRedundancySettings2))
+                                    {
+                                        ((IRedundancySettings2)redundancyObject.Settings).MacAddressPlc2 = ((IRedundancySettings2)readSettingsPlc2).MacAddressPlc1;
+                                    }
                                 }
                             }
                             catch
