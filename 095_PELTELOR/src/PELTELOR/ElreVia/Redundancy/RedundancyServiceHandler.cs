@@ -58,6 +58,7 @@ namespace PELTELOR.ElreVia.Redundancy
 			private ManualResetEvent _waitHandle;
 			private Exception _ex;
 			private bool _bCompletedSynchronously;
+			private bool _bCompleted;
 
 			
 			/// <summary>
@@ -68,6 +69,7 @@ namespace PELTELOR.ElreVia.Redundancy
 				_callback = callback;
 				_state = state;
 				_waitHandle = new ManualResetEvent(false);
+				_bCompletedSynchronously = true;
 			}
 
 			/// <summary>
@@ -86,6 +88,14 @@ namespace PELTELOR.ElreVia.Redundancy
 			{
 				// The handle is signaled before the callback runs, so a callback that calls End
 				// does not block.
+				lock (this)
+				{
+					if (_bCompleted)
+					{
+						return;
+					}
+					_bCompleted = true;
+				}
 				try
 				{
 					_waitHandle.Set();
