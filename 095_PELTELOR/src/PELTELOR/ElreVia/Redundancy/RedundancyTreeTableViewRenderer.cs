@@ -141,6 +141,12 @@ namespace PELTELOR.ElreVia.Redundancy
 
             RedundancyTreeTableNodeData data = node.CellValues[nColumnIndex] as RedundancyTreeTableNodeData;
 
+            // A cell value of another type draws nothing, so it needs no width.
+            if (data == null)
+            {
+                return 0;
+            }
+
             // The width is icons plus text, e.g. a 16-pixel image and two 16-pixel icons give 3 ×
             // 20 = 60 pixels before the text.
             int preferredWidth = 0;
@@ -189,6 +195,12 @@ namespace PELTELOR.ElreVia.Redundancy
 
             // Get the drawing area of the cell
             Rectangle bounds = node.GetBounds(nColumnIndex, CellBoundsPortion.Label);
+
+            // A cell value of another type has no icons, so the whole cell area is returned.
+            if (data == null)
+            {
+                return bounds;
+            }
 
             if ((data.ComplexIcon != null) || ((data.DecoratingIcons != null) && (data.DecoratingIcons.Length > 0)))
             {
