@@ -154,7 +154,8 @@ namespace PELTELOR.ElreVia.Redundancy
                         taNode = _areasView.GetModelNode(node) as RegisteredAddressesTreeTableNode;
                         // Only the first selected row is deleted, and only after the user answers
                         // Yes. The area is unregistered before its row is removed from the model.
-                        if (APEnvironment.MessageService.Prompt(Resources.PromptDeleteArea, 
+                        if (taNode.Modifyable && taNode.Area.Id != -1 && !_editorFrame.GetRedundancyObject(false).LocatedReadonly &&
+                            APEnvironment.MessageService.Prompt(Resources.PromptDeleteArea, 
                             PromptChoice.YesNo, PromptResult.Yes, "PromptDeleteArea") == PromptResult.Yes)
                         {
                             _editorFrame.GetRedundancyObject(true).UnregisterRedundantArea(taNode.Area.Id);
@@ -305,7 +306,7 @@ namespace PELTELOR.ElreVia.Redundancy
                 RegisteredAddressesTreeTableNode taNode = _areasView.GetModelNode(node) as RegisteredAddressesTreeTableNode;
                 // Only modifiable rows open the edit dialog. Reload marks registered areas
                 // modifiable and default areas not.
-                if (taNode.Modifyable)
+                if (taNode.Modifyable && !_editorFrame.GetRedundancyObject(false).LocatedReadonly)
                 {
                     OnEditButtonClick(sender, e);
                 }
