@@ -85,7 +85,10 @@ namespace PELTELOR.ElreVia.Redundancy
                 if (index > -1)
                 {
                     int index2 = sName.IndexOf('.', index + 1);
-                    sName = sName.Remove(index, index2 - index);
+                    if (index2 > -1)
+                    {
+                        sName = sName.Remove(index, index2 - index);
+                    }
                 }
 
                 Icon[] rgIcons = new Icon[] { icon };
