@@ -99,12 +99,13 @@ namespace PELTELOR.ElreVia.Redundancy
         #region Event Handling
 
         /// <summary>
-        /// OK and Cancel close by disposing. The result comes from each button's DialogResult: OK,
-        /// or Abort for Cancel.
+        /// OK closes the form and Cancel closes by disposing. The result comes from each button's
+        /// DialogResult: OK, or Abort for Cancel.
         /// </summary>
         private void OnOkButtonClick(object sender, EventArgs e)
         {
-            Dispose();
+            this.DialogResult = DialogResult.OK;
+            this.Close();
         }
         private void OnCancelButtonClick(object sender, EventArgs e)
         {
