@@ -521,6 +521,7 @@ namespace PELTELOR.ElreVia.Redundancy
         if (gateway.IsConnected)
         {
           _onlineStateGw1 = GatewayOnlineState.Online;
+          UpdateControlStatesGw1();
           return;
         }
         // Non-null means a probe is still outstanding, so no second one is started.
@@ -629,6 +630,7 @@ namespace PELTELOR.ElreVia.Redundancy
         if (gateway.IsConnected)
         {
           _onlineStateGw2 = GatewayOnlineState.Online;
+          UpdateControlStatesGw2();
           return;
         }
         if (_asyncResultGw2 == null)
@@ -994,55 +996,55 @@ namespace PELTELOR.ElreVia.Redundancy
       // Each control is reparented onto _imageConnection at the same screen position. Windows
       // Forms paints a Transparent background with the parent's image; without this step the
       // controls would show the page's white background over the connection drawing.
-      Point location = this.PointToScreen(_pbLaptop.Location);
+      Point location = _pbLaptop.Parent.PointToScreen(_pbLaptop.Location);
       location = _imageConnection.PointToClient(location);
       _pbLaptop.Parent = _imageConnection;
       _pbLaptop.Location = location;
       _pbLaptop.BackColor = Color.Transparent;
 
-      location = this.PointToScreen(_pbGw1.Location);
+      location = _pbGw1.Parent.PointToScreen(_pbGw1.Location);
       location = _imageConnection.PointToClient(location);
       _pbGw1.Parent = _imageConnection;
       _pbGw1.Location = location;
       _pbGw1.BackColor = Color.Transparent;
 
-      location = this.PointToScreen(_pbGw2.Location);
+      location = _pbGw2.Parent.PointToScreen(_pbGw2.Location);
       location = _imageConnection.PointToClient(location);
       _pbGw2.Parent = _imageConnection;
       _pbGw2.Location = location;
       _pbGw2.BackColor = Color.Transparent;
 
-      location = this.PointToScreen(_pbPlc1.Location);
+      location = _pbPlc1.Parent.PointToScreen(_pbPlc1.Location);
       location = _imageConnection.PointToClient(location);
       _pbPlc1.Parent = _imageConnection;
       _pbPlc1.Location = location;
       _pbPlc1.BackColor = Color.Transparent;
 
-      location = this.PointToScreen(_pbPlc2.Location);
+      location = _pbPlc2.Parent.PointToScreen(_pbPlc2.Location);
       location = _imageConnection.PointToClient(location);
       _pbPlc2.Parent = _imageConnection;
       _pbPlc2.Location = location;
       _pbPlc2.BackColor = Color.Transparent;
 
-      location = this.PointToScreen(_imageUnderlayGw1.Location);
+      location = _imageUnderlayGw1.Parent.PointToScreen(_imageUnderlayGw1.Location);
       location = _imageConnection.PointToClient(location);
       _imageUnderlayGw1.Parent = _imageConnection;
       _imageUnderlayGw1.Location = location;
       _imageUnderlayGw1.BackColor = Color.Transparent;
 
-      location = this.PointToScreen(_imageUnderlayGw2.Location);
+      location = _imageUnderlayGw2.Parent.PointToScreen(_imageUnderlayGw2.Location);
       location = _imageConnection.PointToClient(location);
       _imageUnderlayGw2.Parent = _imageConnection;
       _imageUnderlayGw2.Location = location;
       _imageUnderlayGw2.BackColor = Color.Transparent;
 
-      location = this.PointToScreen(_imageUnderlayPlc1.Location);
+      location = _imageUnderlayPlc1.Parent.PointToScreen(_imageUnderlayPlc1.Location);
       location = _imageConnection.PointToClient(location);
       _imageUnderlayPlc1.Parent = _imageConnection;
       _imageUnderlayPlc1.Location = location;
       _imageUnderlayPlc1.BackColor = Color.Transparent;
 
-      location = this.PointToScreen(_imageUnderlayPlc2.Location);
+      location = _imageUnderlayPlc2.Parent.PointToScreen(_imageUnderlayPlc2.Location);
       location = _imageConnection.PointToClient(location);
       _imageUnderlayPlc2.Parent = _imageConnection;
       _imageUnderlayPlc2.Location = location;
@@ -1050,25 +1052,25 @@ namespace PELTELOR.ElreVia.Redundancy
 
       // State overlays are parented to the device picture boxes, so they move along when
       // HideGateways or ShowGateways shifts those boxes.
-      location = this.PointToScreen(_imageOverlayGw1.Location);
+      location = _imageOverlayGw1.Parent.PointToScreen(_imageOverlayGw1.Location);
       location = _pbGw1.PointToClient(location);
       _imageOverlayGw1.Parent = _pbGw1;
       _imageOverlayGw1.Location = location;
       _imageOverlayGw1.BackColor = Color.Transparent;
 
-      location = this.PointToScreen(_imageOverlayGw2.Location);
+      location = _imageOverlayGw2.Parent.PointToScreen(_imageOverlayGw2.Location);
       location = _pbGw2.PointToClient(location);
       _imageOverlayGw2.Parent = _pbGw2;
       _imageOverlayGw2.Location = location;
       _imageOverlayGw2.BackColor = Color.Transparent;
 
-      location = this.PointToScreen(_imageOverlayPlc1.Location);
+      location = _imageOverlayPlc1.Parent.PointToScreen(_imageOverlayPlc1.Location);
       location = _pbPlc1.PointToClient(location);
       _imageOverlayPlc1.Parent = _pbPlc1;
       _imageOverlayPlc1.Location = location;
       _imageOverlayPlc1.BackColor = Color.Transparent;
 
-      location = this.PointToScreen(_imageOverlayPlc2.Location);
+      location = _imageOverlayPlc2.Parent.PointToScreen(_imageOverlayPlc2.Location);
       location = _pbPlc2.PointToClient(location);
       _imageOverlayPlc2.Parent = _pbPlc2;
       _imageOverlayPlc2.Location = location;
