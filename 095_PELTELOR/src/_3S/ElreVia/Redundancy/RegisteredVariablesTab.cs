@@ -169,7 +169,7 @@ namespace PELTELOR.ElreVia.Redundancy
                     mos = APEnvironment.ObjectMgr.GetMetaObjectStub(e.MetaObject.ProjectHandle, gObj);
                     if (typeof(IRedundancyObject).IsAssignableFrom(mos.ObjectType))
                     {
-                        mo = APEnvironment.ObjectMgr.GetObjectToRead(mos.ProjectHandle, gObj);
+                        mo = APEnvironment.ObjectMgr.GetObjectToModify(mos.ProjectHandle, gObj);
                         break;
                     }
                 }
