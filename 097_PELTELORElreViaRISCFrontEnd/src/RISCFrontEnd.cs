@@ -61,9 +61,9 @@ namespace PELTELOR.ElreVia.RISCFrontEnd
         private readonly IRiscBackEndFactory RiscBackEndFactory;
 
         /// <summary>
-        /// Copies up to 4 bytes, or up to 8 bytes when the target has 64-bit constants, using the
-        /// widest loads that both alignments allow. It returns false when no pattern fits: larger
-        /// sizes, unknown alignment above 4 bytes, or odd alignment at 5 to 8 bytes. A size of 0
+        /// Copies up to 4 bytes, or exactly 8 bytes when the target has 64-bit constants, using the
+        /// widest loads that both alignments allow. It returns false when no pattern fits: sizes
+        /// 5 to 7, larger sizes, unknown alignment above 4 bytes, or odd alignment at 8 bytes. A size of 0
         /// emits nothing and counts as done.
         /// </summary>
         private bool CodeShortMemcopy(IRegister RegSrc, int nAlignmentSrc, IRegister RegDest, int nAlignmentDest, uint uiSize)
@@ -133,7 +133,7 @@ namespace PELTELOR.ElreVia.RISCFrontEnd
 
                 return true;
             }
-            else if (uiSize <= 8 && GetProperty(CodegeneratorProperties.K_HAS_64BIT_CONSTANTS))
+            else if (uiSize == 8 && GetProperty(CodegeneratorProperties.K_HAS_64BIT_CONSTANTS))
             {
                 if ((nAlignmentSrc % 8 == 0) && (nAlignmentDest % 8 == 0))
                 {
@@ -321,7 +321,7 @@ namespace PELTELOR.ElreVia.RISCFrontEnd
             {
                 IRegister r = BackEnd.AllocateRegister(tc);
 
-                if (!BackEnd.CodeOperatorConst(Operator.NEQ, tc, RegOp1, nOp2, ref r, false))
+                if (!BackEnd.CodeOperatorConst(op, tc, RegOp1, nOp2, ref r, false))
                 {
                     BackEnd.CodeLoadConstant(nOp2, tc, r);
                     BackEnd.CodeOperator(op, tc, RegOp1, r, ref r);
@@ -351,7 +351,7 @@ namespace PELTELOR.ElreVia.RISCFrontEnd
             int nOptSize = nByteSize / typesize * typesize;
 
             // jump to endlabel if index == maxindex + initoffset
-            CodeJump(Operator.NEQ, TypeClass.T_INT32, RegCounter, nOptSize + nOffset, stEndLabel);
+            CodeJump(Operator.EQ, TypeClass.T_INT32, RegCounter, nOptSize + nOffset, stEndLabel);
 
             // perform the load/store
             IRegister RegTmp = BackEnd.AllocateRegister(TypeClass.T_INT32);
