@@ -276,9 +276,8 @@ namespace PELTELOR.ElreVia.RISCFrontEnd
 							BackEnd.FreeRegister(reg_ade0);
 							BackEnd.FreeRegister(reg_ade1);
 							TopOfStack.Register = destReg;
-							// The break leaves the switch and the method returns false even though
-							// code was emitted and the result was set.
-							break;
+							// Code was emitted and the result was set, so the method reports success.
+							return true;
 						}
 					}
 
@@ -554,7 +553,9 @@ namespace PELTELOR.ElreVia.RISCFrontEnd
 			// frame.
 			PushAttributes();
 			Adapter.Generate(expInstead);
+			IRegister reg = TopOfStack.Register;
 			PopAttributes();
+			TopOfStack.Register = reg;
 			return true;
 		}
 
