@@ -208,7 +208,8 @@ namespace SafetySupport
           // reads back the same regardless of the machine's locale.
           DateTime lastWriteTimeUtc = DateTime.Parse(
             elementSafetyProjectFile.Attribute(AttribNameLastWriteTime).Value,
-            CultureInfo.InvariantCulture);
+            CultureInfo.InvariantCulture,
+            DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal);
 
           return new SafetyProjectFile(fullName, lastWriteTimeUtc);
         }
