@@ -21,7 +21,7 @@ namespace PELTELOR.ElreVia.ScriptDriverDeviceObject
         {
             _nIndex = nIndex;
             _reqLib = reqLib;
-            // Cached at construction; getters below read it, so they reflect the state at the time
+            // Cached at construction; the FbName getter reads it, so it reflects the state at the time
             // this wrapper was created.
             _fbInstance = GetReadable<IFbInstance>();
         }
@@ -61,7 +61,7 @@ namespace PELTELOR.ElreVia.ScriptDriverDeviceObject
         {
             get
             {
-                return ((IFbInstance3)_fbInstance).FbNameDiag;
+                return ((IFbInstance3)GetReadable<IFbInstance>()).FbNameDiag;
             }
             set
             {
@@ -81,7 +81,7 @@ namespace PELTELOR.ElreVia.ScriptDriverDeviceObject
         {
             get
             {
-                return ((IFbInstance5)_fbInstance).BaseName;
+                return ((IFbInstance5)GetReadable<IFbInstance>()).BaseName;
             }
             set
             {
@@ -113,7 +113,7 @@ namespace PELTELOR.ElreVia.ScriptDriverDeviceObject
         { 
             get
             {
-                return _fbInstance.InitMethodName;
+                return GetReadable<IFbInstance>().InitMethodName;
             }
             set
             {
