@@ -154,7 +154,7 @@ namespace PELTELOR.ElreVia.ScriptDriverDeviceObject
 		/// </summary>
 		public bool Equals(IScriptDeviceParameterSet other)
 		{
-			return parent.Equals(other.parent);
+			return other != null && parent.Equals(other.parent);
 		}
 
 		#endregion
