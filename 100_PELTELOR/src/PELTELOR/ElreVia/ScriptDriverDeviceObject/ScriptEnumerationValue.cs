@@ -55,7 +55,7 @@ namespace PELTELOR.ElreVia.ScriptDriverDeviceObject
 
         public bool Equals(IScriptEnumerationValue other)
         {
-            return other != null && value.Equals(other.value) && parent.Equals(other.parent);
+            return other != null && value.Equals(other.value) && object.Equals(parent, other.parent);
         }
 
         public override bool Equals(object obj)
