@@ -19,7 +19,7 @@ namespace PELTELOR.ElreVia.ScriptDriverDeviceObject
         public ScriptInstanceMapping(ScriptDeviceInstance fbInstance)
         {
             _fbInstance = fbInstance;
-            // Cached mapping used by all getters; later writes are not seen through this object.
+            // Mapping read at construction; the getters read the current mapping on each call.
             _mapping = GetReadable<IVariableMapping>();
         }
 
@@ -49,7 +49,7 @@ namespace PELTELOR.ElreVia.ScriptDriverDeviceObject
         {
             get
             {
-                return _mapping.Id;
+                return GetReadable<IVariableMapping>().Id;
             }
         }
 
@@ -63,7 +63,7 @@ namespace PELTELOR.ElreVia.ScriptDriverDeviceObject
         { 
             get
             {
-                return _mapping.Variable;
+                return GetReadable<IVariableMapping>().Variable;
             }
             set
             {
@@ -81,7 +81,7 @@ namespace PELTELOR.ElreVia.ScriptDriverDeviceObject
         {
             get
             {
-                return ((IVariableMapping2)_mapping).DefaultVariable;
+                return GetReadable<IVariableMapping2>().DefaultVariable;
             }
         }
 
@@ -95,7 +95,7 @@ namespace PELTELOR.ElreVia.ScriptDriverDeviceObject
         {
             get
             {
-                return _mapping.CreateVariable;
+                return GetReadable<IVariableMapping>().CreateVariable;
             }
         }
 
@@ -110,7 +110,7 @@ namespace PELTELOR.ElreVia.ScriptDriverDeviceObject
             get
             {
                 // Always the inverse of mapping_creates_variable; both read CreateVariable.
-                return !_mapping.CreateVariable;
+                return !GetReadable<IVariableMapping>().CreateVariable;
             }
         }
         #endregion
