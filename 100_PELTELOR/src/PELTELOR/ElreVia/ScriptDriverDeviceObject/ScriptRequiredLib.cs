@@ -12,8 +12,9 @@ namespace PELTELOR.ElreVia.ScriptDriverDeviceObject
     public class ScriptRequiredLib : IScriptDeviceRequiredLib
     {
         /// <summary>
-        /// Snapshot taken once at construction; getters read this cached object, so values written
-        /// through PerformWithWriteableCopy may not show up here until a new wrapper is made.
+        /// Snapshot taken once at construction; the getters that still read this cached object
+        /// may not show values written through PerformWithWriteableCopy until a new wrapper is
+        /// made.
         /// </summary>
         private readonly IRequiredLib _reqLib;
         private readonly ScriptDriverInfo _scriptDriverInfo;
@@ -60,7 +61,7 @@ namespace PELTELOR.ElreVia.ScriptDriverDeviceObject
         { 
             get
             {
-                return _reqLib.LibName;
+                return GetReadable<IRequiredLib>().LibName;
             }
             set
             {
@@ -80,7 +81,7 @@ namespace PELTELOR.ElreVia.ScriptDriverDeviceObject
         { 
             get
             {
-                return _reqLib.Vendor;
+                return GetReadable<IRequiredLib>().Vendor;
             }
             set
             {
@@ -98,7 +99,7 @@ namespace PELTELOR.ElreVia.ScriptDriverDeviceObject
         {
             get
             {
-                return _reqLib.Version;
+                return GetReadable<IRequiredLib>().Version;
             }
             set
             {
@@ -116,7 +117,7 @@ namespace PELTELOR.ElreVia.ScriptDriverDeviceObject
         { 
             get
             {
-                return ((IRequiredLib4)_reqLib).Identifier;
+                return ((IRequiredLib4)GetReadable<IRequiredLib>()).Identifier;
             }
             set
             {
