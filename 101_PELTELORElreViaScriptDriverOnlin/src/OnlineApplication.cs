@@ -420,8 +420,8 @@ namespace PELTELOR.ElreVia.ScriptDriverOnline
 				throw new InvalidOperationException(Resources.ApplicationNotLoggedIn);
 			}
 			IList<string> failedExpressions = new List<string>();
-			// When the bulk release fails, every variable that still holds a prepared value is
-			// reported as failed.
+			// When the bulk release fails, every variable that still holds a prepared value or is
+			// still forced is reported as failed.
 			if (!Application.ReleaseForceValues())
 			{
 				// try to operate single variables
@@ -430,6 +430,14 @@ namespace PELTELOR.ElreVia.ScriptDriverOnline
 					if (forcedVarRef.PreparedValue != null)
 					{
 						failedExpressions.Add(forcedVarRef.Expression.ToString());
+					}
+				}
+				foreach (IOnlineVarRef forcedVarRef in Application.GetForcedVarRefs())
+				{
+					string expr = forcedVarRef.Expression.ToString();
+					if (!failedExpressions.Contains(expr))
+					{
+						failedExpressions.Add(expr);
 					}
 				}
 			}
