@@ -82,9 +82,11 @@ namespace PELTELOR.ElreVia.ScriptDriverOnline
 
         public bool __contains__(object item)
         {
-            // The item is unboxed straight to long, so a boxed int, a string or null throws
-            // instead of returning false.
-            long id = (long)item;
+            // Only integral ids can match; any other item, including null, is not contained.
+            if (!(item is long || item is int || item is short || item is sbyte ||
+                  item is byte || item is ushort || item is uint))
+                return false;
+            long id = Convert.ToInt64(item);
             return _descriptionCache.ContainsKey(id);
         }
     }
