@@ -238,12 +238,12 @@ namespace PELTELOR.ElreVia.ScriptDriverProjects
         }
 
         /// <summary>
-        /// The shared default list is handed out as is, and the setter is not blocked, so a script
-        /// changing it alters the default for every later archive call.
+        /// Each call hands out a copy of the shared default list, so a script changing it does not
+        /// alter the default for later archive calls.
         /// </summary>
         public IList<IScriptProjectArchiveCategory> @default
         {
-            get { return _default.Value; }
+            get { return new List<IScriptProjectArchiveCategory>(_default.Value); }
         }
 
         /// <summary>
