@@ -1004,6 +1004,8 @@ namespace PELTELOR.ElreVia.ScriptDriverProjects
                 {
                     if (writable.ProjectInfo.ContainsValue(key))
                     {
+                        object value = null;
+                        Verify(key, ref value, writable.ProjectInfo);
                         writable.ProjectInfo.RemoveValue(key);
                         writable.Commit();
                         return true;
