@@ -237,7 +237,7 @@ namespace PELTELOR.ElreVia.ScriptDriverProjects {
         } else if (projectpath.EndsWith("/") || projectpath.EndsWith("\\")) {
           Directory.CreateDirectory(projectpath);
           point = Path.Combine(projectpath, primaryFilename);
-        } else if (Directory.Exists(Path.GetDirectoryName(projectpath))) {
+        } else if (string.IsNullOrEmpty(Path.GetDirectoryName(projectpath)) || Directory.Exists(Path.GetDirectoryName(projectpath))) {
           point = projectpath;
         } else if (projectpath.EndsWith(".project", StringComparison.OrdinalIgnoreCase) ||
                    projectpath.EndsWith(".library", StringComparison.OrdinalIgnoreCase)) {
