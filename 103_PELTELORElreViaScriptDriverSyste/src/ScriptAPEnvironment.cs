@@ -34,7 +34,7 @@ namespace PELTELOR.ElreVia.ScriptDriverSystem
         /// The provider is injected as optional, so it may be absent when no message categories are
         /// registered.
         /// </summary>
-        public static IEnumerable<IMessageCategory> MessageCategories => s_bag.Value.MessageCategoriesProvider.Value;
+        public static IEnumerable<IMessageCategory> MessageCategories => s_bag.Value.MessageCategoriesProvider?.Value ?? Enumerable.Empty<IMessageCategory>();
         public static IMessageCategory CreateMessageCategory(Guid typeGuid) => s_bag.Value.AnyMessageCategoryProvider.Create(typeGuid);
     }
 
