@@ -66,7 +66,7 @@ namespace PELTELOR.ElreVia.ScriptDriverSystem
         }
 
         public string save_file_dialog(string title = null, string filename = null, string directory = null, string filter = null, int? filter_index = null,
-                                       string default_extension = null, Guid? stateguid = null, bool check_file_exists = true,
+                                       string default_extension = null, Guid? stateguid = null, bool check_file_exists = false,
                                        bool check_path_exists = false, bool check_overwrite = true, bool check_create = false)
         {
             using (var dialog = new SaveFileDialog())
