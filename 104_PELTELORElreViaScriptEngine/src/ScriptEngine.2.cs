@@ -36,6 +36,9 @@ namespace PELTELOR.ElreVia.ScriptEngine
 		/// The visible name, the letter.
 		protected string _name;
 
+		/// The cache whose names were last handed out as sub-commands.
+		ScriptByLetterCommandsSource.ScriptCache _menuCache;
+
 		/// Locates this class within the batch message framework.
 		public string[] BatchCommand
 		{
@@ -57,9 +60,9 @@ namespace PELTELOR.ElreVia.ScriptEngine
 
 		public string[] CreateBatchArguments(int nIndex)
 		{
-			// The index is validated against the cache as it is now; a rescan between building the
-			// menu and this call can make the index refer to another script.
-			ScriptByLetterCommandsSource.ScriptCache cache = s_scriptSource.Value[_letter];
+			// The index is validated against the cache whose names were last listed, so a rescan
+			// between building the menu and this call does not change the chosen script.
+			ScriptByLetterCommandsSource.ScriptCache cache = _menuCache ?? s_scriptSource.Value[_letter];
 			if (nIndex < 0 || nIndex >= cache.Count)
 			{
 				throw new ArgumentOutOfRangeException("nIndex");
@@ -69,7 +72,7 @@ namespace PELTELOR.ElreVia.ScriptEngine
 
 		public string[] CreateBatchArguments(int nIndex, bool bInvokedByContextMenu)
 		{
-			ScriptByLetterCommandsSource.ScriptCache cache = s_scriptSource.Value[_letter];
+			ScriptByLetterCommandsSource.ScriptCache cache = _menuCache ?? s_scriptSource.Value[_letter];
 			if (nIndex < 0 || nIndex >= cache.Count)
 			{
 				throw new ArgumentOutOfRangeException("nIndex");
@@ -152,7 +155,8 @@ namespace PELTELOR.ElreVia.ScriptEngine
 
 			get
 			{
-				return s_scriptSource.Value[_letter].Names;
+				_menuCache = s_scriptSource.Value[_letter];
+				return _menuCache.Names;
 			}
 		}
 
@@ -798,12 +802,11 @@ namespace PELTELOR.ElreVia.ScriptEngine
 		{
 			string stEffectivePath = Path.Combine(stScriptBaseDir, stRelativeScriptPath);
 
-			// StartsWith on the raw combined string rejects rooted paths but does not normalize;
-			// the separate "\.." check is what refuses relative climbs such as "sub\..\..\x.py". A
-			// path that begins with ".." is not caught by that check, since it has no leading
-			// backslash.
+			// The combined path is normalized before the StartsWith check, so any climb out of the
+			// base dir, with either kind of separator, is refused; the "\.." check is kept as well.
 			bool outsideBounds = Path.IsPathRooted(stRelativeScriptPath)
-				|| !(stEffectivePath.StartsWith(stScriptBaseDir));
+				|| !(Path.GetFullPath(stEffectivePath).StartsWith(
+					Path.GetFullPath(stScriptBaseDir) + Path.DirectorySeparatorChar, StringComparison.Ordinal));
 			bool traversal = stRelativeScriptPath.Contains("\\..");
 
 			if (outsideBounds || traversal)
