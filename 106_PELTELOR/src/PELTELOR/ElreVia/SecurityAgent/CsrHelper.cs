@@ -172,6 +172,7 @@ namespace PELTELOR.ElreVia.SecurityAgent
         bool TryGetRtsExportFolderInfo(out IDirInfo[] dirInfo)
         {
             dirInfo = new IDirInfo[] { };
+            bool succeeded = false;
             try
             {
                 if (!(_onlineDevice.CreateDirFunctionService() is IDirectoryFunctionService4 dirService))
@@ -190,6 +191,7 @@ namespace PELTELOR.ElreVia.SecurityAgent
                     Application.DoEvents();
                 }
                 dirInfo = dirService.EndGetDirectoryInfo(result);
+                succeeded = true;
                 return true;
             }
             catch
@@ -197,10 +199,9 @@ namespace PELTELOR.ElreVia.SecurityAgent
             }
             finally
             {
-                // An empty listing, whether from failure or from an empty folder, ends the
-                // connection. A successful call on an empty folder still returns true, but after
-                // cleanup.
-                if (0 == dirInfo.Length) // avoid NPEs with restricted access to certificate config files. (Hint: Only causes extra error messages for users)
+                // A failed listing ends the connection. A successful call on an empty folder
+                // returns true and keeps the connection.
+                if (!succeeded && 0 == dirInfo.Length) // avoid NPEs with restricted access to certificate config files. (Hint: Only causes extra error messages for users)
                 {
                     CleanUp();
                 }
