@@ -77,7 +77,7 @@ namespace PELTELOR.ElreVia.SecurityAgent
                 {
                     // An icon is drawn only when the cell is wider than the icon plus a 4 px
                     // margin. With 16 px icons the width must be above 20.
-                    if (rLabelBounds.Width > SystemInformation.SmallIconSize.Width + 4)
+                    if (cellValue.Image != null && rLabelBounds.Width > SystemInformation.SmallIconSize.Width + 4)
                     {
                         g.DrawImageUnscaled(cellValue.Image, rLabelBounds.Left + 2, rLabelBounds.Top + (rLabelBounds.Height - SystemInformation.SmallIconSize.Height) / 2, SystemInformation.SmallIconSize.Width, SystemInformation.SmallIconSize.Height);
                     }
