@@ -97,7 +97,10 @@ namespace PELTELOR.ElreVia
 
                 // Attaches the change handler to the value that came with the copy; the Value
                 // setter is bypassed here.
-                _value.ValueChanged += new GenericValueChangedEventHandler(HandleValueChanged);
+                if (_value != null)
+                {
+                    _value.ValueChanged += new GenericValueChangedEventHandler(HandleValueChanged);
+                }
             }
 
             public override void AfterDeserialize()
@@ -107,7 +110,10 @@ namespace PELTELOR.ElreVia
                 _bReadOnlyInst = true;
 
                 // Attaches the handler to the loaded value, so changes after load are reported.
-                _value.ValueChanged += new GenericValueChangedEventHandler(HandleValueChanged);
+                if (_value != null)
+                {
+                    _value.ValueChanged += new GenericValueChangedEventHandler(HandleValueChanged);
+                }
             }
 
             #endregion
