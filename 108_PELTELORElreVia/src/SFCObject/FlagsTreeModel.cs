@@ -69,7 +69,7 @@ namespace PELTELOR.ElreVia.SFCObject
 			else
 				index = this.UnderlyingModel.Sentinel.GetIndex(node);
 
-			this.RaiseChanged(new TreeTableModelEventArgs(node, index, node));
+			this.RaiseChanged(new TreeTableModelEventArgs(node.Parent, index, node));
 		}
 		
 		
