@@ -305,7 +305,7 @@ namespace PELTELOR.ElreVia.SFCObject
         }
 
         /// <summary>
-        /// Step S1 gives __implObj_S1, and a jump to S1 gives __implObj_Jump_to_S1.
+        /// Step S1 gives __implObj_S1, and a jump to S1 reached from T1 gives __implObj_T1_Jump_to_S1.
         /// </summary>
         private string GetImplName(ISFCElement elem)
         {
@@ -314,6 +314,11 @@ namespace PELTELOR.ElreVia.SFCObject
             {
                 //Jump requires custom name: since step already exists for this Jump
                 string jumpName = JUMP_NAME_PREFIX + elem.Name.Value.Value;
+                ISFCElementMetaData jumpData;
+                if (_dictSFCElementResultData.TryGetValue(jumpElem, out jumpData) && jumpData.PreviousElements.Count > 0)
+                {
+                    jumpName = string.Join("_", jumpData.PreviousElements.Select(n => n.Name.Value.Value)) + "_" + jumpName;
+                }
                 return METASTEPS_VAR_PREFIX + IMPL_DECL_PREFIX_NAME + "_" + jumpName;
             }
             return METASTEPS_VAR_PREFIX + IMPL_DECL_PREFIX_NAME + "_" + elem.Name.Value.Value;
@@ -326,8 +331,8 @@ namespace PELTELOR.ElreVia.SFCObject
         protected MetaStepsType SFCMetaStepsType { get; set; }
         /// <summary>
         /// Every segment starts from the same predecessors: the list popped here is pushed again
-        /// before each segment. Afterwards the ends of all segments replace it. Example: segments
-        /// ending in T1 and T2, then S3, give S3 the PreviousElements [T1, T2].
+        /// before each segment. Afterwards the ends of all segments not ending in a jump replace
+        /// it. Example: segments ending in T1 and T2, then S3, give S3 the PreviousElements [T1, T2].
         /// </summary>
         public void VisitBranch(ISFCBranch sfcbranch)
         {
@@ -346,7 +351,10 @@ namespace PELTELOR.ElreVia.SFCObject
                     _elementListStack.Push(currListTop);
                 }
                 sfcbranch.GetSegment(i).Accept(this);
-                lastVisitedBranchElems.Add(_lastVisitedElement);
+                if (!(_lastVisitedElement is ISFCJump))
+                {
+                    lastVisitedBranchElems.Add(_lastVisitedElement);
+                }
             }
 
             //remove once propagated elements from branch
