@@ -145,9 +145,9 @@ namespace PELTELOR.ElreVia.SFCObject
             IParser parser = ((ILanguageModelManager21)APEnvironment.LanguageModelMgr).CreateParser(scanner);
             System.Diagnostics.Debug.Assert(parser != null);
             expression = (parser as IParser2).ParseExpression();
-            if (expression != null)
+            if (expression != null && scope != null)
             {
-                // scope is used without a null check here, although the namespace step above
+                // scope is checked for null here, since the namespace step above
                 // allows for a null scope.
                 ISignature tagSignature = scope.FindSignatureGlobal(expression);
                 if (null != tagSignature)
