@@ -389,10 +389,10 @@ namespace PELTELOR.ElreVia.SFCObject
 							    bIllegalThis = true;
 							}
 						}
-						// The range stops at SegmentCount-2, so the segment just before the last
-						// is never counted as a valid one in between. With 4 segments only index 1
-						// is tested.
-						if (!(last is ISFCJump) && i>0 && i<sfcbranch.SegmentCount-2) 
+						// The range stops at SegmentCount-2 inclusive, so every segment between the
+						// first and the last is tested. With 4 segments indices 1 and 2
+						// are tested.
+						if (!(last is ISFCJump) && i>0 && i<sfcbranch.SegmentCount-1) 
 						{
 						    bValidInbetween = true;
 						}
