@@ -1540,8 +1540,10 @@ namespace PELTELOR.ElreVia.SFCObject
 					if (ObjectIsToPaste(alObjectsToPaste, reference.ObjectGuid) == null)
 					{
 						IMetaObjectStub referencedStub = APEnvironment.ObjectMgr.GetMetaObjectStub(mosAction.ProjectHandle, reference.ObjectGuid);
+						bool bVisited = objReferences.Any(r => r.ObjectGuid == reference.ObjectGuid);
 						objReferences.Add(reference);
-						AddAdditionalObjects(objReferences, referencedStub, alObjectsToPaste);
+						if (!bVisited)
+							AddAdditionalObjects(objReferences, referencedStub, alObjectsToPaste);
 					}
 				}
 			}
