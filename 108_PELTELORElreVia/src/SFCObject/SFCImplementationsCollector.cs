@@ -170,6 +170,7 @@ namespace PELTELOR.ElreVia.SFCObject
         {
             get
             {
+                bool bFirstRead = !_bClosed;
                 if (!_bClosed)
                 {
                     GeneratePendingElements();
@@ -222,7 +223,7 @@ namespace PELTELOR.ElreVia.SFCObject
                 // On newer compilers the activation and deactivation code is built here, once per
                 // action, sorted by ActionComparer. This makes the output order independent of the
                 // order in which actions were visited. Older compilers built it during the visit.
-                if (APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 2, 1, 20))
+                if (bFirstRead && APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 2, 1, 20))
                 {
                     LList<ISFCActionAssociation> lActions = new LList<ISFCActionAssociation>(_actions.Values);
                     lActions.Sort(ActionComparer.Default);
