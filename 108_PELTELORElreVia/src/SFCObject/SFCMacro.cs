@@ -63,7 +63,7 @@ namespace PELTELOR.ElreVia.SFCObject
 		/// </summary>
 		[DefaultSerialization("Segment")]
 		[StorageVersion("3.3.0.0")]
-		[DefaultDuplication(DuplicationMethod.Reference)]
+		[DefaultDuplication(DuplicationMethod.Deep)]
 		protected SFCSegment	_segment	= new SFCSegment();
 	}
 }
