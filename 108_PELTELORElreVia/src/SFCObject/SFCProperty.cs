@@ -50,9 +50,8 @@ namespace PELTELOR.ElreVia.SFCObject
 				}
 				return null;
 			}
-			// On load this writes into _flags even when the value is null, so a null entry can sit
-			// in the dictionary.
-			set { _flags[Flags.SFCErrorAnalyzation] = value; }
+			// On load a null value is skipped, so no null entry is written into _flags.
+			set { if(value != null) _flags[Flags.SFCErrorAnalyzation] = value; }
 		}
 
 		[DefaultSerialization("SFCErrorAnalyzationTable"), StorageVersion(Common.VERSION_3_5_3_40), StorageDefaultValue(null),
@@ -68,7 +67,7 @@ namespace PELTELOR.ElreVia.SFCObject
 				}
 				return null;
 			}
-			set { _flags[Flags.SFCErrorAnalyzationTable] = value; }
+			set { if(value != null) _flags[Flags.SFCErrorAnalyzationTable] = value; }
 		}
 
 		[DefaultSerialization("SFCCurrentSteps"), StorageVersion(Common.VERSION_4_0_0_0), StorageDefaultValue(null),
@@ -85,7 +84,7 @@ namespace PELTELOR.ElreVia.SFCObject
 				}
 				return null;
 			}
-			set { _flags[Flags.CurrentSteps] = value; }
+			set { if(value != null) _flags[Flags.CurrentSteps] = value; }
 		}
 
         [DefaultSerialization("SFCMetaSteps"), StorageVersion("4.3.0.0"), StorageDefaultValue(null), DefaultDuplication(DuplicationMethod.Serialize)]
@@ -101,7 +100,7 @@ namespace PELTELOR.ElreVia.SFCObject
                 }
                 return null;
             }
-            set { _flags[Flags.MetaSteps] = value; }
+            set { if (value != null) _flags[Flags.MetaSteps] = value; }
         }
 
 		#endregion
@@ -371,7 +370,12 @@ namespace PELTELOR.ElreVia.SFCObject
 					LDictionary<Flags, ISFCPropertyFlagData> dictionary;
 					if(info.GetTargetVersion(this) < new Version(3, 5, 3, 0))
 					{
-						dictionary = new LDictionary<Flags, ISFCPropertyFlagData>(_bUseDefaults ? _flagsGlobal : _flags);
+						dictionary = new LDictionary<Flags, ISFCPropertyFlagData>(_flags);
+						if(_bUseDefaults)
+						{
+							foreach(Flags flag in _flags.Keys)
+								dictionary[flag] = AddFlagGlobal(flag);
+						}
 					}
 					else
 					{
