@@ -270,7 +270,7 @@ namespace PELTELOR.ElreVia.SFCObject.PLCopenXML
                     Debug.Assert(tcontainer.SFCItem != null);
                     result = tcontainer.SFCItem as ISFCSegment;
                 }
-                else if (tcontainer is ISFCBranch)
+                else if (tcontainer is SFCTouchedBranch)
                 {
                     Debug.Assert(tcontainer.SFCItem is ISFCBranch);
                     result = _sfcElementFactory.CreateSegment();
