@@ -566,12 +566,12 @@ namespace PELTELOR.ElreVia.SFCObject
 
 		public void AttachToElementAdded(SFCElementEventHandler eh)
 		{
-			_elementList.ElementAdded += new SFCElementEventHandler(eh);
+			_elementList.ElementAdded += eh;
 		}
 
 		public void AttachToElementRemoved(SFCElementEventHandler eh)
 		{
-			_elementList.ElementRemoved += new SFCElementEventHandler(eh);
+			_elementList.ElementRemoved += eh;
 		}
 		
 		public void DetachFromElementAdded(SFCElementEventHandler eh)
