@@ -103,9 +103,9 @@ public class TargetInfoFactory : ITargetInfoFactory
         StringBuilder stringBuilder,
         string fullKey)
     {
-        // A null array from the settings manager would throw on Length here.
+        // A null array from the settings manager means the device lists no features.
         var stringKeys = oemSettingsManager.GetTargetValue<string[]>(deviceIdentification, fullKey);
-        if (stringKeys.Length == 0)
+        if (stringKeys == null || stringKeys.Length == 0)
         {
             return;
         }
