@@ -123,7 +123,7 @@ public class SelectTargetViewModel : ISelectTargetViewModel, IWizardPage
 
     /// <summary>
     /// Matching is case-insensitive via upper-invariant comparison. A family that matches by its
-    /// own name keeps its current target list; a family kept only because a target matches has its
+    /// own name shows all its targets; a family kept only because a target matches has its
     /// targets narrowed to the matches.
     /// </summary>
     public void Filter(string filterText)
@@ -148,6 +148,10 @@ public class SelectTargetViewModel : ISelectTargetViewModel, IWizardPage
                 if (!targetFamily.Name.ToUpperInvariant().Contains(filterText.ToUpperInvariant()))
                 {
                     targetFamily.Filter(filterText);
+                }
+                else
+                {
+                    targetFamily.ResetFilter();
                 }
             }
         }
