@@ -130,9 +130,9 @@ namespace UtilityUI.Controls
             }
             else
             {
-                // Programmatic text is parsed with the invariant culture and throws if it cannot
-                // be read.
-                decimal currentValue = decimal.Parse(Text, CultureInfo.InvariantCulture);
+                // Programmatic text is parsed with the current culture, as the base formats it,
+                // and throws if it cannot be read.
+                decimal currentValue = decimal.Parse(Text, CultureInfo.CurrentCulture);
                 // Bounds here are exclusive, so a value exactly at Minimum or Maximum keeps a
                 // pending error.
                 if (currentValue > Minimum && currentValue < Maximum)
