@@ -198,10 +198,10 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
         /// </summary>
         object open_file_dialog([Optional] string title, [Optional] string filename, [Optional] string directory, [Optional] string filter, [Optional] int? filter_index, [Optional] string default_extension, [Optional] System.Guid? stateguid, [Optional] bool multiselect, bool check_file_exists = true, bool check_path_exists = true);
         /// <summary>
-        /// The DefaultParameterValue attributes make check_file_exists and check_overwrite default
-        /// to true for callers that leave them out.
+        /// The DefaultParameterValue attribute makes check_overwrite default to true for callers
+        /// that leave it out; check_file_exists defaults to false, so a new file name is accepted.
         /// </summary>
-        string save_file_dialog([Optional] string title, [Optional] string filename, [Optional] string directory, [Optional] string filter, [Optional] int? filter_index, [Optional] string default_extension, [Optional] System.Guid? stateguid, [Optional, DefaultParameterValue(true)] bool check_file_exists, [Optional] bool check_path_exists, [Optional, DefaultParameterValue(true)] bool check_overwrite, [Optional] bool check_create);
+        string save_file_dialog([Optional] string title, [Optional] string filename, [Optional] string directory, [Optional] string filter, [Optional] int? filter_index, [Optional] string default_extension, [Optional] System.Guid? stateguid, [Optional] bool check_file_exists, [Optional] bool check_path_exists, [Optional, DefaultParameterValue(true)] bool check_overwrite, [Optional] bool check_create);
 
         /// <summary>
         /// An empty path starts the dialog at root_folder, which defaults to the computer root.
