@@ -112,11 +112,13 @@ namespace Product.Tests
 					executor.LoadDrivers();
 					executor.ExecuteSource(
 						"driver = online.gateway_drivers.default_driver.name\n" +
+						"ids = [i in online.gateway_drivers.default_driver.gateway_parameters for i in (1, 1217, 'Port', None)]\n" +
 						"gw = online.gateways.add_new_gateway('Local101', {'Port': 1218})\n" +
 						"found = [g.name for g in online.gateways.find_with_name('Local101')]\n" +
 						"online.gateways.remove_gateway(gw)\n" +
 						"left = len(list(online.gateways.find_with_name('Local101')))\n");
 					Assert.Equal("Gateway TCP/IP", executor.ScriptScope.GetVariable<string>("driver"));
+					Assert.Equal(new object[] { true, false, false, false }, executor.ScriptScope.GetVariable<System.Collections.Generic.IList<object>>("ids"));
 					Assert.Equal(new object[] { "Local101" }, executor.ScriptScope.GetVariable<System.Collections.Generic.IList<object>>("found"));
 					Assert.Equal(0, executor.ScriptScope.GetVariable<int>("left"));
 				}
