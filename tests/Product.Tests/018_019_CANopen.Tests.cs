@@ -860,6 +860,25 @@ public class CANopenTests
     }
 
     [Fact]
+    public void PdoPage_DeletesAPdoSelectedTogetherWithItsMapping()
+    {
+        ShownLocalDevice((frame, od) =>
+        {
+            var speed = od.AddSimpleObject("Speed", 0x2000, ObjectTypes.VAR, DataTypes.UNSIGNED16, AccessTypes.ACCESS_RW, ObjectOwner.User);
+            var tpdos = AddTransmitPdo(frame);
+            var rows = (ListView)tpdos.Controls.Find("_PDOView", true).Single();
+            using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.PDO.AddPDOMappingForm>(dialog => dialog.SelectObjects(new System.Collections.Generic.List<IODObject> { speed })))
+                Click(tpdos, "_toolStrip", "_btAddMapping");
+            // The PDO row and its mapping row, both selected, are deleted together; the PDO's objects leave the dictionary.
+            foreach (ListViewItem row in rows.Items)
+                row.Selected = true;
+            Click(tpdos, "_toolStrip", "_btDelete");
+            Assert.Empty(rows.Items);
+            Assert.Equal(new IODObject[] { null, null }, new[] { od.GetObject(0x1801), od.GetObject(0x1A01) });
+        });
+    }
+
+    [Fact]
     public void PdoPage_PropertiesDialogWritesTheTransmissionTypeEventTimeAndCobIdFormulaIntoTheDictionary_RefusingAFormulaThatDoesNotParse()
     {
         ShownLocalDevice((frame, od) =>
