@@ -1246,6 +1246,25 @@ public class CANopenTests
     }
 
     [Fact]
+    public void SrdoPage_AnAddedSrdoGetsItsSignatureEntryAndTheEntryCount()
+    {
+        WithDevices(new[] { Device(26, "Safety Device", Connector(17, "child", NodeId(5)) + Connector(26, "child", "", 2)) }, (handle, devices) =>
+        {
+            var frame = Open(handle, devices[0]);
+            Shown(frame, () =>
+            {
+                var od = frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter.OD;
+                ((TabControl)frame.Control).SelectedIndex = 1;
+                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.Forms.AddSRDOForm>(dialog =>
+                    dialog.Controls.Find("_SRDOView", true).OfType<PELTELOR.ElreVia.Controls.Controls.TreeTableView>().Single().Nodes[0].Selected = true))
+                    Click(frame.Pages[1].Control.Controls.Find("_RSRDOEditor", true).Single(), "_toolStrip", "_btAddSRDO");
+                // The first SRDO (16#1301) makes the signature object 16#13FF with one entry, sub 1, its signature, at 0.
+                Assert.Equal(new[] { "0x01", "0" }, new[] { 0, 1 }.Select(sub => ((ISimpleObject)od.GetObject(0x13FF, sub)).DefaultValue).ToArray());
+            });
+        });
+    }
+
+    [Fact]
     public void SrdoMappingForm_RefusesAPairOfDifferentSizes_KeepsAPlainObjectWithItsInverse()
     {
         WithDevices(new[] { Device(26, "Safety Device", Connector(17, "child", NodeId(5)) + Connector(26, "child", "", 2)) }, (handle, devices) =>
