@@ -490,7 +490,6 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
                     return;
                 }
                 enumDeviceStatus = this._enumDevicesAsyncResult;
-                this._enumDevicesAsyncResult = null;
             }
             if (!enumDeviceStatus.IsCompleted)
             {
@@ -498,6 +497,10 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
             }
             lock (this)
             {
+                if (object.ReferenceEquals(this._enumDevicesAsyncResult, enumDeviceStatus))
+                {
+                    this._enumDevicesAsyncResult = null;
+                }
                 if (enumDeviceStatus.HasWaitHandle)
                 {
                     enumDeviceStatus.AsyncWaitHandle.Close();
@@ -522,7 +525,6 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
                     return;
                 }
                 enumDeviceStatus = this._enumDevicesAsyncResult;
-                this._enumDevicesAsyncResult = null;
             }
             if (!enumDeviceStatus.IsCompleted)
             {
@@ -530,6 +532,10 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
             }
             lock (this)
             {
+                if (object.ReferenceEquals(this._enumDevicesAsyncResult, enumDeviceStatus))
+                {
+                    this._enumDevicesAsyncResult = null;
+                }
                 if (enumDeviceStatus.HasWaitHandle)
                 {
                     enumDeviceStatus.AsyncWaitHandle.Close();
@@ -720,7 +726,6 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
                     return;
                 }
                 enumDeviceStatus = this._enumDevicesAsyncResult;
-                this._enumDevicesAsyncResult = null;
             }
             if (!enumDeviceStatus.IsCompleted)
             {
@@ -728,6 +733,10 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
             }
             lock (this)
             {
+                if (object.ReferenceEquals(this._enumDevicesAsyncResult, enumDeviceStatus))
+                {
+                    this._enumDevicesAsyncResult = null;
+                }
                 if (enumDeviceStatus.HasWaitHandle)
                 {
                     enumDeviceStatus.AsyncWaitHandle.Close();
