@@ -62,17 +62,17 @@ namespace Product.Tests
 			});
 		}
 
-		// The first page of the slave's editor, shown in a form and reloaded.
-		internal static void WithEditorPage(Guid editorFactoryGuid, IConnector slave, Action<Control> test)
+		// A page of the slave's editor (the first one unless told), shown in a form and reloaded.
+		internal static void WithEditorPage(Guid editorFactoryGuid, IConnector slave, Action<Control> test, int nPage = 0)
 		{
 			IConnectorEditor editor = ComponentManager.Singleton.CreateInstance<IConnectorEditorFactory>(editorFactoryGuid).Create(null, slave, null);
 			editor.ConnectorEditorFrame = Fake<IConnectorEditorFrame>.Of("GetConnector", slave);
 			using (Form form = new Form())
 			{
-				form.Controls.Add(editor.Pages[0].Control);
+				form.Controls.Add(editor.Pages[nPage].Control);
 				form.CreateControl();
 				editor.Reload();
-				test(editor.Pages[0].Control);
+				test(editor.Pages[nPage].Control);
 			}
 		}
 

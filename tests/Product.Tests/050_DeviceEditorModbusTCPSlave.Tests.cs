@@ -84,6 +84,26 @@ namespace Product.Tests
 			});
 		}
 
+		// A slave whose serial gateway is on, at COM3 and the second of two baud rates.
+		[Fact]
+		public void GatewayPage_ShowsTheStoredGatewaySettings()
+		{
+			var device = new HostDeviceObject(new HostDeviceIdentification(115, "Slave_050g", "1.0"));
+			device.Description = System.Xml.Linq.XElement.Parse("<DeviceDescription><Types><EnumType name='Baud' basetype='std:UDINT'>" +
+				"<Enum identifier='B9600'><VisibleName>9600</VisibleName><Value>9600</Value></Enum><Enum identifier='B19200'><VisibleName>19200</VisibleName><Value>19200</Value></Enum>" +
+				"</EnumType><RangeType name='Size' basetype='std:UINT'><Min>0</Min><Max>1000</Max></RangeType></Types><Device><Connector moduleType='115' interface='Common.ModbusTCPSlave' role='child' connectorId='1'><HostParameterSet>" +
+				"<Parameter ParameterId='0' type='local:Size'><Default>0</Default></Parameter><Parameter ParameterId='3' type='local:Size'><Default>1</Default></Parameter>" +
+				"<Parameter ParameterId='4' type='local:Size'><Default>1</Default></Parameter><Parameter ParameterId='6' type='std:UINT'><Default>502</Default></Parameter>" +
+				"<Parameter ParameterId='30' type='std:BOOL'><Default>TRUE</Default></Parameter><Parameter ParameterId='31' type='std:BYTE'><Default>3</Default></Parameter>" +
+				"<Parameter ParameterId='32' type='local:Baud'><Default>19200</Default></Parameter></HostParameterSet></Connector></Device></DeviceDescription>");
+			ModbusSerialSlaveTests.WithEditorPage(EditorFactoryGuid, device.Connectors[0], page =>
+			{
+				Assert.True(((CheckBox)page.Controls.Find("EnableCheckBox", true).Single()).Checked);
+				Assert.Equal(3m, ((NumericUpDown)page.Controls.Find("ComPortNumericUpDown", true).Single()).Value);
+				Assert.Equal(19200u, ((ComboBox)page.Controls.Find("BaudrateComboBox", true).Single()).SelectedValue);
+			}, 1);
+		}
+
 		[Fact]
 		public void DeviceUpdate_HandlesModbusTCPSlaveServerConnectorsOnly()
 		{
