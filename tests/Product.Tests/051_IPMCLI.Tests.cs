@@ -43,6 +43,8 @@ namespace Product.Tests
 			var two = Run("--install", plugIn, "--uninstall", "x");
 			Assert.Equal(1, two.Code);
 			Assert.Contains("Only one command", two.Out);
+			// The calling process id is no command of its own.
+			Assert.Equal(0, Run("--callingprocessid", "42", "--install", plugIn).Code);
 		}
 
 		[Fact]
