@@ -158,6 +158,9 @@ namespace Product.Tests
 			copy = (IRedundancySettings3)((GenericObject2)settings).Clone();
 			copy.TransmitSynchServices = true;
 			Assert.False(settings.IsEqual(copy));
+			copy = (IRedundancySettings3)((GenericObject2)settings).Clone();
+			copy.IpAddressPlc2SecondLink = "192.168.2.2";
+			Assert.False(settings.IsEqual(copy));
 		}
 
 		[Fact]
