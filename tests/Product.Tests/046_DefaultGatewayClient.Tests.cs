@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Threading;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Online;
 using Xunit;
@@ -53,6 +54,23 @@ namespace Product.Tests
 			connection.EndDisconnect(connection.BeginDisconnect(null, null));
 			Assert.False(connection.IsConnected);
 			Assert.Throws<GWNotConnectedException>(() => connection.BeginEnumDevices((d, r) => found.Add(d), null, 1000, null));
+		}
+
+		[Fact]
+		public void EndEnumDevices_FromAnotherThreadBeforeTheScanIsOver_WaitsForTheScanAndItsDevice()
+		{
+			IGatewayConnection4 connection = Connection("localhost");
+			connection.EndConnect(connection.BeginConnect(null, null));
+			var found = new List<ITargetDescription>();
+			// Ended right after it began, three times over, so that at least one End comes before the scan is over.
+			var scans = new Thread(() =>
+			{
+				for (int i = 0; i < 3; i++)
+					connection.EndEnumDevices(connection.BeginEnumDevices((d, r) => found.Add(d), null, 1000, null));
+			}) { IsBackground = true };
+			scans.Start();
+			Assert.True(scans.Join(10000));
+			Assert.Equal(3, found.Count);
 		}
 
 		[Fact]
