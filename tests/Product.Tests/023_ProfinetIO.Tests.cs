@@ -348,6 +348,21 @@ namespace Product.Tests
 			});
 		}
 
+		[Fact]
+		public void IrtValidation_BuildChecksTheDevicesLinkedBehindTheRootDevice()
+		{
+			Controller();
+			Func<int, string> irt = nRatio => "<Parameter ParameterId='1879052305' type='std:UINT'><Attributes/><Default>3</Default></Parameter><Parameter ParameterId='1879052303' type='std:UINT'><Attributes/><Default>" + nRatio + "</Default></Parameter>";
+			string a = Slave("PN IO A", "io-a", stPorts: irt(1) + Port(1, "controller", 1) + Port(2, "io-b", 1));
+			string b = Slave("PN IO B", "io-b", stPorts: irt(32) + Port(1, "io-a", 2));
+			WithMaster(new[] { a, b }, (handle, plc, master, slaves) =>
+			{
+				// io-a is the root (its port 1 leads to the master) and io-b is linked behind it: io-b's ports and reduction ratio are checked too.
+				Assert.Equal(new[] { "IRT-Config: Reduction Ratio > 16 not allowed", "IRT-Config: no Cable Delay defined for port-001", "IRT-Config: no Cable Delay defined for port-001",
+					"IRT-Config: no Cable Delay defined for port-002", "IRT-Planning: IRT planning is not available" }, Build(plc, master).OrderBy(m => m, StringComparer.Ordinal));
+			});
+		}
+
 		// A GSDML file: a device access point (slot 0) taking module M1, which holds an 8-bit input submodule; the module list holds stModule.
 		private static string Gsdml(string stModule) =>
 			"<ISO15745Profile xmlns='http://www.profibus.com/GSDML/2003/11/DeviceProfile'><ProfileBody><DeviceIdentity VendorID='0x002A' DeviceID='0x0101'>" +
