@@ -24,10 +24,21 @@ namespace PELTELOR.ElreVia.Core.Online
 		/// </summary>
 		public bool DoUpDateCurrentPositionInRunState { get; set; }
 
+		private ApplicationState _applicationState;
+
 		/// <summary>
-		/// The state that the controller reports; while it is not logged in it is not known.
+		/// The state that the controller reports; while it is not logged in it is not known. The operating state follows it: Run while
+		/// the application runs.
 		/// </summary>
-		public ApplicationState ApplicationState { get; set; }
+		public ApplicationState ApplicationState
+		{
+			get { return _applicationState; }
+			set
+			{
+				_applicationState = value;
+				OperatingState = value == ApplicationState.Running ? OperatingState.Run : 0;
+			}
+		}
 
 		private OperatingState _operatingState;
 
