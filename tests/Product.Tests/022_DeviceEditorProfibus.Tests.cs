@@ -320,7 +320,7 @@ namespace Product.Tests
 		}
 
 		// From the program's start (with its window): the controller holds the slave's diagnosis, written as BYTE literals after a login,
-		// and the diagnosis page of the slave's editor, opened by the frame, shows it.
+		// and the diagnosis page of the slave's editor, opened by the frame while the application runs, shows it.
 		[Fact]
 		public void DiagnosisPage_ShowsTheSlavesDiagnosisReadFromTheLoggedInController()
 		{
@@ -348,6 +348,7 @@ try:
     for name, value in (('Status1', 'BYTE#2'), ('Status2', 'BYTE#4'), ('Status3', 'BYTE#0'), ('MasterAddress', 'BYTE#1'), ('IdentNumberHigh', 'BYTE#16#12'), ('IdentNumberLow', 'BYTE#16#34'), ('ExtDiagLen', 'BYTE#0')):
         oa.set_prepared_value('Slave0.SlaveDiag.' + name, value)
     oa.write_prepared_values()
+    oa.start()
     om = ComponentManager.Singleton.GetSystemInstance[IObjectManager]()
     view = ComponentManager.Singleton.GetSystemInstance[IEngine]().Frame.OpenEditorView(om.GetMetaObjectStub(p.handle, p.find('Slave0', True)[0].guid), Guid.Empty, None)
     view.Reload()
