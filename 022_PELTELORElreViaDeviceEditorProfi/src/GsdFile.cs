@@ -1777,6 +1777,10 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus
 						else
 							throw scanner.CreateErrorUnknownKeyword(stKeyword);
 					}
+					catch(GsdEndOfFileException)
+					{
+						throw;
+					}
 					catch(GsdException ex)
 					{
 						AddError(ex);
@@ -2100,6 +2104,10 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus
 					}
 					else
 						throw CreateErrorInvalidLine(scanner);
+				}
+				catch(GsdEndOfFileException)
+				{
+					throw;
 				}
 				catch(GsdException ex)
 				{
