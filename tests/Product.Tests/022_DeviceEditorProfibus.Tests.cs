@@ -194,6 +194,21 @@ namespace Product.Tests
 		}
 
 		[Fact]
+		public void GsdImport_OfAFileThatEndsInsideAPrmTextBlock_InstallsWhatItRead()
+		{
+			// The file ends before EndPrmText: the import reports the open block and installs the slave read up to there.
+			IDeviceIdentification id = Install(CompactSlave.Replace("0x1234", "0x1235") + "PrmText=1\nText(0)=\"Off\"\n", "open.gsd");
+			try
+			{
+				Assert.Equal("Compact IO", Get<IDeviceRepository>().GetDevice(id).DeviceInfo.Name);
+			}
+			finally
+			{
+				Uninstall(id);
+			}
+		}
+
+		[Fact]
 		public void SlaveEditor_ShowsTheUserParametersOfTheGsdSymbolicallyAndSavesAChange()
 		{
 			WithBus(new[] { ModularSlave }, (handle, master, slaves) =>
