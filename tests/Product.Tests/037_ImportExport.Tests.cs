@@ -92,6 +92,44 @@ namespace Product.Tests
 		}
 
 		[Fact]
+		public void SignatureExport_WritesTheVariablesDeclaredInTheFunctionItself()
+		{
+			var engine = ComponentManager.Singleton.GetSystemInstance<IEngine>();
+			var projects = (HostProjects)engine.Projects;
+			var lmm = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
+			IProject old = projects.PrimaryProject;
+			IProject project = projects.CreateProject(Path.GetTempPath(), "ImportExport" + Guid.NewGuid().ToString("N"));
+			projects.PrimaryProject = project;
+			Guid app = Guid.NewGuid();
+			project.ActiveApplication = app;
+			Guid function = ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.Objects.IObjectManager>().AddObject(project.Handle, Guid.Empty, Guid.NewGuid(), new PELTELOR.ElreVia.POUObject.HostPOUObject(), "F_A", -1);
+			// The return value and the input are declared in the function's own source.
+			Func<string, string, VarFlag, IVariable> variable = (stName, stType, flag) => Fake<IVariable>.Of("OrgName", stName, "Type", Fake<ICompiledType>.Of("ToString", stType),
+				"SourcePosition", Fake<ISourcePosition>.Of("ObjectGuid", function), "Attributes", new string[0], "GetFlag", (Func<VarFlag, bool>)(f => f == flag));
+			IVariable result = variable("F_A", "BOOL", VarFlag.Output), count = variable("count", "INT", VarFlag.Input);
+			IVariable[] none = new IVariable[0];
+			ISignature signature = Fake<ISignature>.Of("OrgName", "F_A", "Name", "F_A", "POUType", Operator.Function, "ObjectGuid", function, "Messages", new IMessage[0], "Attributes", new string[0],
+				"All", new[] { result, count }, "Outputs", new[] { result }, "Inputs", new[] { count }, "InOuts", none, "Statics", none, "Temps", none, "Locals", none);
+			lmm.PrecompileContexts[app] = Fake<IPreCompileContext>.Of("GetSignature", (Func<object[], object>)(args => Equals(args[0], function) ? signature : null));
+			try
+			{
+				Assert.Equal(new[]
+				{
+					"#FUNCTION;Attributes;Return;Code;",
+					"F_A;;BOOL;\"\"",
+					"#FUNCTION_Variables;Scope;Name;Address;Datatype;Initialization;Comment;Attributes;",
+					"F_A;VarInput;count;;INT;;;",
+				}, SignatureRoutines.Export(project.Handle, function, string.Empty, true).Split(new[] { "\r\n" }, StringSplitOptions.None));
+			}
+			finally
+			{
+				lmm.PrecompileContexts.Remove(app);
+				projects.PrimaryProject = old;
+				projects.Remove(project);
+			}
+		}
+
+		[Fact]
 		public void ImportMainMenuCommand_ReadsTheFileIntoThePrimaryProjectAndReportsARowWithoutDevice()
 		{
 			var engine = ComponentManager.Singleton.GetSystemInstance<IEngine>();
