@@ -19,8 +19,8 @@ namespace DevicesShapeMakers.ShapeMakers.Connectors
 
         public bool CanConnectTo(InwardConnector inwardConnector)
         {
-            // Mirrors the inward check with arguments in the same inward, outward order, so both
-            // directions give the same result.
+            // The outward side's own shape maker (given the inward connector first, as in the
+            // inward check) and device wrapper decide, so a cable's own rules apply to its plug.
             return (ParentMaker.CanConnect(inwardConnector, this) && ParentWrapper.CanConnectTo(inwardConnector.ParentWrapper));
         }
         #endregion
