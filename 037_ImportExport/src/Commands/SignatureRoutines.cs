@@ -1394,7 +1394,7 @@ namespace ImportExport.Commands
                 folders = CommonRoutines.GetFolderOfPOUandGvl(parent, projectHandle, string.Empty) + "\\";
             }
 
-            // Contains the folder path with a trailing backslash, such as "F1\F2\", or an empty
+            // Contains the folder path with a trailing backslash, such as "\F1\F2\", or an empty
             // string when the object's parent is not a folder. Import later splits names on the
             // backslash and keeps only the last segment.
             return folders;
