@@ -183,6 +183,20 @@ namespace Product.Tests
 		}
 
 		[Fact]
+		public void GsdImport_ReadsAnIndentedStartKeywordAndAStringContinuedOnTheNextLine()
+		{
+			IDeviceIdentification id = Install("  " + CompactSlave.Replace("Ident_Number=0x1234", "Ident_Number=0x1236").Replace("Vendor_Name=\"Test Vendor\"", "Vendor_Name=\"Test \\\nVendor\""), "wrapped.gsd");
+			try
+			{
+				Assert.Equal("Test Vendor", Get<IDeviceRepository>().GetDevice(id).DeviceInfo.Vendor);
+			}
+			finally
+			{
+				Uninstall(id);
+			}
+		}
+
+		[Fact]
 		public void GsdImport_ReportsWhatGsdCheckFindsInTheGsdMessages()
 		{
 			IMessageStorage storage = Get<IMessageStorage>();
@@ -302,6 +316,30 @@ namespace Product.Tests
 					frame.Save(true);
 					IDataElement prmSet = DpConnector(handle, master, 32).HostParameterSet.GetParameter(0x00050000);
 					Assert.Equal(new[] { "20", "20" }, new[] { prmSet.SubElements["fdlAdd"].Value, prmSet.SubElements["hsa"].Value });
+				}
+			});
+		}
+
+		[Fact]
+		public void MasterEditor_ShowsAStoredStationAddressAbove125AsTheHighestAndStillSavesAnEdit()
+		{
+			WithBus(new string[0], (handle, master, slaves) =>
+			{
+				IMetaObject mo = Get<IObjectManager>().GetObjectToModify(handle, master);
+				// The GSD gives the master no bus addresses; here the stored ones are 130 and 126.
+				IDataElement prmSet = ((IDeviceObject)mo.Object).Connectors.Cast<IConnector>().Single(c => c.ModuleType == 32).HostParameterSet.GetParameter(0x00050000);
+				prmSet.SubElements["fdlAdd"].Value = "130";
+				prmSet.SubElements["hsa"].Value = "126";
+				Get<IObjectManager>().SetObject(mo, true, null);
+				Form window;
+				HostDeviceEditorFrame frame = Open(handle, master, out window);
+				using (window)
+				{
+					Control page = frame.Pages[0].Control;
+					Assert.Equal(125m, Field<NumericUpDown>(page, "_stationAddress").Value);
+					Field<NumericUpDown>(page, "_highestStationAddress").Value = 100;
+					frame.Save(true);
+					Assert.Equal("100", DpConnector(handle, master, 32).HostParameterSet.GetParameter(0x00050000).SubElements["hsa"].Value);
 				}
 			});
 		}
