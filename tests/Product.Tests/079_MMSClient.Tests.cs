@@ -212,5 +212,13 @@ namespace Product.Tests
 				Assert.Equal("IED1", ComponentManager.Singleton.GetSystemInstance<IObjectManager>().GetMetaObjectStub(handle, scope.GetVariable<Guid>("ied")).Name);
 			});
 		}
+
+		// "Import SCL" of a file whose IED another IED of the client is named after is refused: the IED keeps its name.
+		[Fact]
+		public void ImportSclCommand_RefusesAnIedThatAnotherIedOfTheClientIsNamedAfter()
+		{
+			RunCommand("Import scl file command", "c = p.find('Client', True)[0]\nc.add('IED1', DeviceID(43512, '160E 1851', '1.0'), None)\nc.add('Ied', DeviceID(43512, '160E 1851', '1.0'), None)\nied = p.find('Ied', True)[0].guid\n", "ied", false,
+				(handle, scope, tree) => Assert.Equal("Ied", ComponentManager.Singleton.GetSystemInstance<IObjectManager>().GetMetaObjectStub(handle, scope.GetVariable<Guid>("ied")).Name));
+		}
 	}
 }
