@@ -220,5 +220,13 @@ namespace Product.Tests
 			RunCommand("Import scl file command", "c = p.find('Client', True)[0]\nc.add('IED1', DeviceID(43512, '160E 1851', '1.0'), None)\nc.add('Ied', DeviceID(43512, '160E 1851', '1.0'), None)\nied = p.find('Ied', True)[0].guid\n", "ied", false,
 				(handle, scope, tree) => Assert.Equal("Ied", ComponentManager.Singleton.GetSystemInstance<IObjectManager>().GetMetaObjectStub(handle, scope.GetVariable<Guid>("ied")).Name));
 		}
+
+		// "Import SCL" of an XML file that is no SCL shows an error instead of throwing: the IED keeps its name.
+		[Fact]
+		public void ImportSclCommand_OfAnXmlThatIsNoScl_LeavesTheIedAsItWas()
+		{
+			RunCommand("Import scl file command", "with open(r'" + ScriptHost.WriteFile("Station.scd", "") + "', 'w') as f: f.write('<x/>')\np.find('Client', True)[0].add('Ied', DeviceID(43512, '160E 1851', '1.0'), None)\nied = p.find('Ied', True)[0].guid\n", "ied", false,
+				(handle, scope, tree) => Assert.Equal("Ied", ComponentManager.Singleton.GetSystemInstance<IObjectManager>().GetMetaObjectStub(handle, scope.GetVariable<Guid>("ied")).Name));
+		}
 	}
 }
