@@ -105,6 +105,15 @@ namespace Product.Tests
 				File.Delete(saved);
 			}
 		}
+
+		// savecompiledlibraries keeps each library's folders below the folder that all the libraries share; a library beside the first one's
+		// folder, its name beginning with that folder's name, does not make that folder the shared one.
+		[Fact]
+		public void SaveCompiledLibraries_KeepsTheFoldersBelowTheOneThatAllLibrariesShare()
+		{
+			string libs = "-libs:" + Path.Combine(folder, "lib", "x.library") + ";" + Path.Combine(folder, "lib.library");
+			Assert.Contains("Saving: " + Path.Combine(folder, "out", "lib", "x.compiled-library"), Run("savecompiledlibraries", "-profile:p", libs, "-savetodir:" + Path.Combine(folder, "out")).Out);
+		}
 	
 
 		// The native, the EDS (031) and the GSD converter (022) install their files; a file that is no device description fails the run.
