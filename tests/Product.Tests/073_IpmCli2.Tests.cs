@@ -106,6 +106,24 @@ namespace Product.Tests
 			}
 		}
 
+		// updateplugins with a files list that ends with a semicolon checks the files it names and goes on to the end.
+		[Fact]
+		public void UpdatePlugins_AFilesListEndingWithASemicolon_ChecksTheFilesItNames()
+		{
+			string name = "ipmcli2" + Guid.NewGuid().ToString("N");
+			try
+			{
+				Assert.Equal(0, Run("addplugin", "-profile:" + name, "-guid:" + Guid.NewGuid(), "-version:1.0").Code);
+				var result = Run("updateplugins", "-profile:" + name, "-f:" + Path.Combine(folder, "none.dll") + ";");
+				Assert.Equal(0, result.Code);
+				Assert.Contains("Success=0, Skipped=0, Fails=1", result.Out);
+			}
+			finally
+			{
+				File.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Profiles", name + ".profile"));
+			}
+		}
+
 		// savecompiledlibraries keeps each library's folders below the folder that all the libraries share; a library beside the first one's
 		// folder, its name beginning with that folder's name, does not make that folder the shared one.
 		[Fact]
