@@ -265,6 +265,9 @@ public class DeviceEditorJ1939Tests
                         Assert.Equal(2, bits.SignalBitBoxList.Count);
                         Assert.Equal(spn == 595u, bits.AllBitsIntersected);
                     }
+                    // A click on a signal in the editor selects that signal in the list in place of the group.
+                    editor.RaiseSelectionChanged(2);
+                    Assert.Equal(new[] { list.Nodes[1].Nodes[2] }, list.SelectedNodes);
                 }
                 finally
                 {
