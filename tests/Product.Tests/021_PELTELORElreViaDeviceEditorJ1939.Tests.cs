@@ -289,6 +289,37 @@ public class DeviceEditorJ1939Tests
         });
     }
 
+    // Under a locale with a decimal comma a signal's stored maximum of 1.5 stays 1.5 when the page loads and saves it.
+    [Fact]
+    public void SignalPage_KeepsAFractionalSignalLimitUnderADecimalCommaLocale()
+    {
+        string pgs = Pg(0, 0xFEF1, "CCVS", (84, 8, 16)).Replace("<Element name='Max'>0</Element>", "<Element name='Max'>1.5</Element>");
+        WithNetwork(new[] { Ecu("Local", "BYTE#5", "TRUE", pgs) }, (handle, manager, ecus) =>
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var frame = Open(handle, ecus[0]);
+                using (var form = new Form())
+                {
+                    form.Controls.Add(frame.Control);
+                    form.CreateControl();
+                    frame.Reload();
+                    var list = (TreeTableView)frame.Pages[1].Control.Controls.Find("_PGList", true).Single();
+                    ((ITreeTableNode2)list.Model.Sentinel.GetChild(0)).SetValue(0, SeveralCheckedStates.Checked);
+                    frame.Save(true);
+                }
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+            var connector = ((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, ecus[0]).Object).Connectors.Cast<IConnector>().Single();
+            Assert.Equal("1.5", connector.HostParameterSet.GetParameter(0x1001000 + 16).SubElements["Max"].Value);
+        });
+    }
+
     [Fact]
     public void Singleton_IsCreatedAtStartAndKeepsTheManagers()
     {
