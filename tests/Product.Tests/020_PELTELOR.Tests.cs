@@ -415,7 +415,7 @@ namespace Product.Tests
 		private static System.Collections.Generic.IEnumerable<Control> AllControls(Control control) => control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(AllControls(c)));
 
 		// Answers the next file dialog with the path, as the user types it and presses Save or Open.
-		private static void ChooseFile(string path)
+		internal static void ChooseFile(string path)
 		{
 			WhenShown(form =>
 			{

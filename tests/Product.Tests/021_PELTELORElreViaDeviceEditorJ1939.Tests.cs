@@ -205,6 +205,39 @@ public class DeviceEditorJ1939Tests
         }
     }
 
+    // The user installs the database that already lies in the folder and confirms the overwrite: the database stays.
+    [Fact]
+    public void DatabasePage_InstallingAnInstalledDatabaseAgainKeepsIt()
+    {
+        string folder = Path.Combine(ComponentManager.Singleton.RootFolder, "J1939 Databases"), installed = Path.Combine(folder, "Trucks.db");
+        Directory.CreateDirectory(folder);
+        using (var dbc = DAOFactory.GetDaoFactory(WriteFile(Network, ".dbc")))
+            Assert.True(dbc.SaveToFile(installed, out string error), error);
+        try
+        {
+            WithNetwork(new string[0], (handle, manager, ecus) =>
+            {
+                var frame = Open(handle, manager);
+                var page = frame.Pages.Single();
+                using (var form = new Form())
+                {
+                    form.Controls.Add(frame.Control);
+                    form.Show();
+                    frame.Reload();
+                    ((HostMessageService)Get<IMessageServiceWithKeys>()).PromptAnswers.Enqueue(PromptResult.Yes);
+                    Product.Tests.EthercatTests.ChooseFile(installed);
+                    ((ToolStripButton)page.GetType().GetField("_btInstall", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(page)).PerformClick();
+                }
+            });
+            using (var factory = DAOFactory.GetDaoFactory(installed))
+                Assert.Equal("EEC1", factory.GetPgDao().FindPGByPGN(0xF004)?.sName);
+        }
+        finally
+        {
+            Directory.Delete(folder, true);
+        }
+    }
+
     [Fact]
     public void EcuPage_ShowsTheEcuSettingsOfTheDevice()
     {
