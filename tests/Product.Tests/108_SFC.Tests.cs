@@ -78,5 +78,72 @@ namespace Product.Tests
 				loader.LoadedPlaceholders.AddRange(placeholders);
 			}
 		}
+
+		// With meta steps on, each of two jumps to Init gets its own instance, and the jump that ends
+		// a segment of an alternative branch is no predecessor of the step after the branch.
+		[Fact]
+		public void MetaSteps_DeclareEachJumpToAStepOnceAndGiveAJumpInABranchNoFollower()
+		{
+			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+			var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			var primary = projects.PrimaryProject;
+			var loader = ComponentManager.Singleton.GetSystemInstance<HostLibraryLoader>();
+			var libraries = loader.LoadedLibraries.ToArray();
+			var placeholders = loader.LoadedPlaceholders.ToArray();
+			Guid libMan = objectMgr.AddObject(108, Guid.Empty, Guid.NewGuid(), ComponentManager.Singleton.CreateInstance<IObject>(new Guid("{adb5cb65-8e1d-4a00-b70a-375ea27582f3}")), "Library Manager", -1);
+			var info = new PELTELOR.ElreVia.ProjectInfoObject.HostProjectInfoObject();
+			info.PutValue("UseMetaStepsEnabled", true);
+			Guid infoGuid = objectMgr.AddObject(108, Guid.Empty, Guid.NewGuid(), info, "Project Information", -1);
+			var pou = new HostPOUObject { UniqueIdGenerator = new CountingIdGenerator() };
+			Guid pouGuid = objectMgr.AddObject(108, Guid.Empty, Guid.NewGuid(), pou, "SfcPrg", -1);
+			var prop = new SFCProperty();
+			prop.GetFlagData(Flags.MetaSteps).Use = true;
+			objectMgr.GetObjectToRead(108, pouGuid).AddProperty(prop);
+			projects.PrimaryProject = new HostProject { Handle = 108 };
+			try
+			{
+				// Init, then T1 jumping to Init or T2 going on to S2, then T3 jumping to Init.
+				var elements = new SFCElementFactory();
+				var sfc = (ISFCImplementationObject)ComponentManager.Singleton.CreateInstance<IImplementationObjectFactory>(new Guid("{BA020298-5C00-4558-8DA5-551CFF5B4AA9}")).Create();
+				var branch = elements.CreateBranch();
+				foreach (string transition in new[] { "T1", "T2" })
+				{
+					var segment = elements.CreateSegment();
+					var t = elements.CreateTransition();
+					t.Name.Value.Value = transition;
+					segment.AppendElement((ISFCSegmentElement)t);
+					if (transition == "T1")
+					{
+						var jump = elements.CreateJump();
+						jump.Name.Value.Value = "Init";
+						segment.AppendElement((ISFCSegmentElement)jump);
+					}
+					branch.AppendSegment(segment);
+				}
+				var step = elements.CreateStep();
+				step.Name.Value.Value = "S2";
+				sfc.Root.InsertElement(1, (ISFCSegmentElement)step);
+				sfc.Root.InsertElement(1, (ISFCSegmentElement)branch);
+				((ISFCTransition)sfc.Root.GetElement(3)).Name.Value.Value = "T3";
+				pou.Implementation = sfc;
+				sfc.OwnerObject = pou;
+
+				string declarations = sfc.GetDeclarationSnippet();
+				Assert.Contains("\t__implObj_T1_Jump_to_Init: SFCJump := (wsName := \"T1_Jump_to_Init\", itfStep := __implObj_Init,paPreElements := ADR(__implObj_T1_Jump_to_Init_PRE),uiPreElements := 1);", declarations);
+				Assert.Contains("\t__implObj_T3_Jump_to_Init: SFCJump", declarations);
+				Assert.Contains("\t__implObj_S2_PRE : ARRAY [0..0] OF ISFCElement := [__implObj_T2];", declarations);
+			}
+			finally
+			{
+				projects.PrimaryProject = primary;
+				objectMgr.RemoveObject(108, pouGuid);
+				objectMgr.RemoveObject(108, infoGuid);
+				objectMgr.RemoveObject(108, libMan);
+				loader.LoadedLibraries.Clear();
+				loader.LoadedLibraries.AddRange(libraries);
+				loader.LoadedPlaceholders.Clear();
+				loader.LoadedPlaceholders.AddRange(placeholders);
+			}
+		}
 	}
 }
