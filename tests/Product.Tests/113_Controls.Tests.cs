@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Globalization;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using UtilityUI.Controls;
 using Xunit;
@@ -38,6 +40,28 @@ namespace Product.Tests
 			Assert.Contains("0", messages[1]);
 			Assert.Contains("10", messages[1]);
 			Assert.Contains("Speed", messages[2]);
+		}
+
+		// Under a culture with a comma decimal separator a value set by the program is read back
+		// from the text the box shows for it.
+		[Fact]
+		public void ValueSetUnderACommaCultureIsShownInThatCulture()
+		{
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			try
+			{
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+				using (var box = new NumericUpDownExtended { Maximum = 10000, DecimalPlaces = 1, ThousandsSeparator = true })
+				{
+					box.Value = 1234.5m;
+
+					Assert.Equal("1.234,5", box.Text);
+				}
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+			}
 		}
 	}
 }
