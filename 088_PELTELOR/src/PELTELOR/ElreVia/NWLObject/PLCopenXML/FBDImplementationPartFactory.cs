@@ -33,6 +33,7 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 		private readonly ulong _ulLocalId;
 		private readonly IPLCopenXMLImportReporter _reporter;
 		private readonly LList<ulong> _consumed = new LList<ulong>();
+		private readonly LList<ulong> _building = new LList<ulong>();
 		private INetwork _existingNetwork;
 		private IBoxTree _tree;
 
@@ -208,6 +209,12 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 				_reporter.ReportWarning(Strings.PLCopenXMLUnsupportedConnection + " " + gob.LocalId);
 				return new BoxTreeOperand(new Operand(string.Empty));
 			}
+			// An output fed back into its own block's inputs, directly or through other blocks, is cut there.
+			if (_building.Contains(block.LocalId))
+			{
+				_reporter.ReportWarning(Strings.PLCopenXMLUnsupportedConnection + " " + block.LocalId);
+				return new BoxTreeOperand(new Operand(string.Empty));
+			}
 			LList<ulong> readers;
 			bool bBranch = _fbd.Map.TryGetValue(block.LocalId, out readers) && readers.Count > 1;
 			int nVarId = (int)(block.LocalId % 10000000000uL);
@@ -239,6 +246,7 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 			string[] inTypes = ParamTypes(block.AddData, InputParamTypesDataName, inputs.Length);
 			IFlags2[] inFlags = new IFlags2[inputs.Length];
 			int i = 0;
+			_building.Add(block.LocalId);
 			foreach (AbstractBoxVariable variable in block.InputVariables.Cast<AbstractBoxVariable>().Concat(block.InOutVariables))
 			{
 				ConnectionPointIn cpi = variable is BoxInputVariable ? ((BoxInputVariable)variable).ConnectionPointIn : ((BoxInOutVariable)variable).ConnectionPointIn;
@@ -253,6 +261,7 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 				inFlags[i] = flags;
 				i++;
 			}
+			_building.Remove(block.LocalId);
 			IOperand[] outputs = new IOperand[block.OutputVariables.Count];
 			string[] outNames = new string[outputs.Length];
 			for (int o = 0; o < outputs.Length; o++)
