@@ -199,6 +199,38 @@ namespace Product.Tests
 				+ "m := NOT k;\r\n{warning '", st.Substring(0, st.IndexOf("{warning '") + 10));
 		}
 
+		// On an older compiler a block call with EN whose EN input is open passes each other input to its own parameter.
+		[Fact]
+		public void ImplementationSnippet_OnAnOlderCompilerPassesTheInputsOfACallWithAnOpenEn()
+		{
+			var body = CreateFbdBody("PLC_PRG", "PROGRAM PLC_PRG\r\nVAR\r\nEND_VAR\r\n");
+			var network = new Network();
+			network.AppendTree(new BoxTreeBox("TON", Operator.Call, new Operand("t1"), new IBoxTree[] { Var(""), Var("a"), Var("pt") },
+				new ParamList(new[] { "EN", "IN", "PT" }, null), new ParamList(new[] { "Q", "ET" }, null), new OperandList(new Operand("q"), null)) { En = true });
+			body.AppendNetwork(network);
+			string st = WithCompilerVersion(new Version(3, 5, 1, 0), () => body.GetImplementationSnippet());
+			Remove(body);
+
+			Assert.Equal("t1(IN := a, PT := pt, Q => q);\r\n", st);
+		}
+
+		// A negated block call without EN/ENO on top of its network assigns no EN/ENO variable.
+		[Fact]
+		public void ImplementationSnippet_OfANegatedCallWithoutEnEnoAssignsNoEnoVariable()
+		{
+			var body = CreateFbdBody("PLC_PRG", "PROGRAM PLC_PRG\r\nVAR\r\nEND_VAR\r\n");
+			var network = new Network();
+			var ton = new BoxTreeBox("TON", Operator.Call, new Operand("t1"), new IBoxTree[] { Var("a"), Var("pt") },
+				new ParamList(new[] { "IN", "PT" }, null), new ParamList(new[] { "Q", "ET" }, null), new OperandList(new Operand("q"), null));
+			ton.Flags.Negation2 = true;
+			network.AppendTree(ton);
+			body.AppendNetwork(network);
+			string st = WithCompilerVersion(new Version(3, 5, 16, 0), () => body.GetImplementationSnippet());
+			Remove(body);
+
+			Assert.Equal("t1(IN := a, PT := pt);\r\nq := t1.Q;\r\n", st);
+		}
+
 		private class Reporter : IPLCopenXMLExportReporter, IPLCopenXMLImportReporter
 		{
 			public readonly List<string> Messages = new List<string>();
@@ -296,6 +328,27 @@ namespace Product.Tests
 			Assert.Equal(new[] { "b", "c" }, parallel.Trees.Cast<IBoxTreeOperand>().Select(o => o.Operand.OperandExpr).ToArray());
 		}
 
+		// A box that ends its rung without an output (a terminator) is exported with its inputs and read back.
+		[Fact]
+		public void LdBody_WithABoxEndingTheRungIsExportedAndReadBack()
+		{
+			var body = CreateFbdBody("PRG_LDT", "PROGRAM PRG_LDT\r\nVAR\r\n\ta, b : INT;\r\nEND_VAR\r\n");
+			body.DefaultViewMode = "Ld";
+			var network = new Network();
+			network.AppendTree(new BoxTreeTerminator(Box("ADD", Var("a"), Var("b"))));
+			body.AppendNetwork(network);
+			var reporter = new Reporter();
+
+			string xml = ExportAndImport(body, reporter);
+			var read = Imported("PRG_LDT");
+			Remove((HostNWLImplementationObject)read);
+
+			Assert.Equal(1, xml.Split(new[] { "<block " }, StringSplitOptions.None).Length - 1);
+			Assert.Empty(reporter.Messages);
+			var add = Assert.IsAssignableFrom<IBoxTreeBox>(Assert.Single(read.NetworkList).GetTree(0));
+			Assert.Equal(new[] { "a", "b" }, add.InputItemList.Cast<IBoxTreeOperand>().Select(o => o.Operand.OperandExpr).ToArray());
+		}
+
 		// A negated assignment is written as an implicit NOT block and read back as the assignment's negation.
 		[Fact]
 		public void FbdBody_NegatedAssignmentBecomesAnInlineNotBlockAndBack()
@@ -336,6 +389,26 @@ namespace Product.Tests
 			Assert.Equal(new[] { "The local id 1 is not unique.", "Unknown FBD element: wire" }, reporter.Messages);
 			var assign = (IBoxTreeAssign)read.GetNetwork(0).GetTree(0);
 			Assert.Equal("a", ((IBoxTreeOperand)assign.RValue).Operand.OperandExpr);
+		}
+
+		// The reader reports the connection of a block output that feeds back to the block's own input.
+		[Fact]
+		public void FbdImport_ReportsABlockOutputFedBackToItsOwnInput()
+		{
+			Func<int, string> input = nId => "<variable formalParameter=''><connectionPointIn><connection refLocalId='" + nId + "'/></connectionPointIn></variable>";
+			string xml = "<project xmlns='http://www.plcopen.org/xml/tc6_0200'><types><pous><pou name='PRG_LOOP' guid='" + Guid.NewGuid() + "' parentGuid='" + Guid.Empty + "'>"
+				+ "<interface><textDeclaration>PROGRAM PRG_LOOP</textDeclaration></interface><body><FBD xmlns=''>"
+				+ "<inVariable localId='1'><expression>a</expression></inVariable>"
+				+ "<block localId='2' typeName='ADD'><inputVariables>" + input(1) + input(2) + "</inputVariables><inOutVariables/>"
+				+ "<outputVariables><variable formalParameter=''><connectionPointOut/></variable></outputVariables></block>"
+				+ "<outVariable localId='3'><connectionPointIn><connection refLocalId='2'/></connectionPointIn><expression>x</expression></outVariable>"
+				+ "</FBD></body></pou></pous></types></project>";
+			var import = ComponentManager.Singleton.CreateInstance<IPLCopenXMLImportService>(new Guid("{8F3A5B94-AD6E-4B1F-8C4A-3B4C5D6E7F80}"));
+			var reporter = new Reporter();
+			IPLCopenXMLFile file = import.Open(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(xml)));
+			import.Import(88, Guid.Empty, file, file.Objects, true, reporter);
+
+			Assert.Contains("The connection is not supported: 2", reporter.Messages);
 		}
 	}
 
