@@ -62,6 +62,33 @@ namespace Product.Tests
 			Assert.Equal(2, ((IRecipeDefinitionObject)objectMgr.GetObjectToRead(project.Handle, definition.ObjectGuid).Object).Variables.Count);
 		}
 
+		// Offline no compile context resolves the type of a struct variable: the struct is left out, its neighbour is stored.
+		[Fact]
+		public void SaveActualValues_OfflineLeavesOutAStructWhoseTypeIsNotResolved()
+		{
+			var engine = ComponentManager.Singleton.GetSystemInstance<IEngine3>();
+			IProject project = engine.Projects.CreateProject(Path.GetTempPath(), "Recipes" + Guid.NewGuid().ToString("N"), ProjectAttributes.Primary);
+			var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			Guid appGuid = objectMgr.AddObject(project.Handle, Guid.Empty, Guid.NewGuid(), HostObjectProxy<IObject>.Of(new Dictionary<string, object>()), "App", -1);
+			Guid listGuid = objectMgr.AddObject(project.Handle, appGuid, Guid.NewGuid(), HostObjectProxy<IObject>.Of(new Dictionary<string, object>()), "PersistentVars", -1);
+			Func<string, TypeClass, IVariable> variable = (stName, typeClass) => HostObjectProxy<IVariable>.Of(new Dictionary<string, object>
+			{
+				["OrgName"] = stName,
+				["Type"] = HostObjectProxy<ICompiledType>.Of(new Dictionary<string, object> { ["Class"] = typeClass }),
+			});
+			var signature = HostObjectProxy<ISignature2>.Of(new Dictionary<string, object>
+			{
+				["OrgName"] = "PersistentVars",
+				["All"] = new[] { variable("s", TypeClass.Userdef), variable("a", TypeClass.Int) },
+			});
+
+			Assert.Equal(-1, ComponentManager.Singleton.CreateInstance<IVarPersistentValueStorage>(StorageGuid).SaveActualValues(project.Handle, listGuid, signature));
+
+			IMetaObjectStub manager = objectMgr.GetMetaObjectStub(project.Handle, objectMgr.GetMetaObjectStub(project.Handle, appGuid).SubObjectGuids.Last());
+			var rdo = (IRecipeDefinitionObject)objectMgr.GetObjectToRead(project.Handle, manager.SubObjectGuids.Single()).Object;
+			Assert.Equal(new[] { "PersistentVars.a" }, rdo.Variables.Select(v => v.VariableName));
+		}
+
 		[Fact]
 		public void ConfigWizardPage_IsLaidOutFromItsResources()
 		{
