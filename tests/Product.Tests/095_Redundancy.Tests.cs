@@ -98,6 +98,26 @@ namespace Product.Tests
 		}
 
 		/// <summary>
+		/// A read that the device completes at once is flagged as completed synchronously: the caller reads the settings
+		/// from the returned result, and its callback is not called inside Begin.
+		/// </summary>
+		[Fact]
+		public void ServiceHandler_ReadCompletedAtOnceIsFlaggedSynchronousAndReadByTheCaller()
+		{
+			IOnlineDevice device = Fake<IOnlineDevice>.Of("CreateService", Fake<ITaggedServiceWriter>.Of("AddDataTag", Fake<IDataNodeWriter>.Of()),
+				"BeginExecuteService", (Func<IServiceWriter, AsyncCallback, object, IAsyncResult>)((w, callback, state) => Fake<IAsyncResult>.Of("AsyncState", state, "CompletedSynchronously", true)),
+				"EndExecuteService", Fake<IServiceReader>.Of("GetEnumerator", (Func<object[], object>)(args => new IServiceTagReader[0].GetEnumerator())));
+			IRedundancyServiceHandler handler = ComponentManager.Singleton.GetSystemInstance<IRedundancyOnlineManager>().CreateRedundancyServiceHandler(device);
+			int nCallbacks = 0;
+
+			IAsyncResult result = handler.BeginReadSettings(ar => { nCallbacks++; handler.EndReadSettings(ar); }, null);
+
+			Assert.True(result.CompletedSynchronously);
+			Assert.Equal(0, nCallbacks);
+			Assert.NotNull(handler.EndReadSettings(result));
+		}
+
+		/// <summary>
 		/// From the program's start: beside the IP settings tab, the settings page shows no Ethernet (MAC address) tabs.
 		/// </summary>
 		[Fact]
