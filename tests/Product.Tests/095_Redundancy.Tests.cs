@@ -104,10 +104,7 @@ namespace Product.Tests
 		[Fact]
 		public void ServiceHandler_ReadCompletedAtOnceIsFlaggedSynchronousAndReadByTheCaller()
 		{
-			IOnlineDevice device = Fake<IOnlineDevice>.Of("CreateService", Fake<ITaggedServiceWriter>.Of("AddDataTag", Fake<IDataNodeWriter>.Of()),
-				"BeginExecuteService", (Func<IServiceWriter, AsyncCallback, object, IAsyncResult>)((w, callback, state) => Fake<IAsyncResult>.Of("AsyncState", state, "CompletedSynchronously", true)),
-				"EndExecuteService", Fake<IServiceReader>.Of("GetEnumerator", (Func<object[], object>)(args => new IServiceTagReader[0].GetEnumerator())));
-			IRedundancyServiceHandler handler = ComponentManager.Singleton.GetSystemInstance<IRedundancyOnlineManager>().CreateRedundancyServiceHandler(device);
+			IRedundancyServiceHandler3 handler = RedundancyServiceContractTests.Handler();
 			int nCallbacks = 0;
 
 			IAsyncResult result = handler.BeginReadSettings(ar => { nCallbacks++; handler.EndReadSettings(ar); }, null);
@@ -115,6 +112,30 @@ namespace Product.Tests
 			Assert.True(result.CompletedSynchronously);
 			Assert.Equal(0, nCallbacks);
 			Assert.NotNull(handler.EndReadSettings(result));
+		}
+
+		/// <summary>
+		/// A write that the controller confirms later calls the caller's callback once.
+		/// </summary>
+		[Fact]
+		public void ServiceHandler_WriteConfirmedLaterCallsTheCallbackOnce()
+		{
+			AsyncCallback reply = null;
+			IAsyncResult pending = null;
+			IServiceTagReader[] replies = { RedundancyServiceContractTests.Reply("ZallanexOptions", "VendorId", RedundancyServiceContractTests.Tag("APChannelIDs", "ChannelRedOk", null)) };
+			Func<object[], object> addDataTag = args => Fake<IDataNodeWriter>.Of();
+			IOnlineDevice device = Fake<IOnlineDevice>.Of("CreateService", Fake<ITaggedServiceWriter>.Of("AddDataTag", addDataTag, "AddComplexTag", (Func<object[], object>)(args => Fake<IComplexNodeWriter>.Of("AddDataTag", addDataTag))),
+				"BeginExecuteService", (Func<object[], object>)(args => { reply = (AsyncCallback)args[1]; return pending = Fake<IAsyncResult>.Of("AsyncState", args[2], "CompletedSynchronously", false); }),
+				"EndExecuteService", Fake<IServiceReader>.Of("GetEnumerator", (Func<object[], object>)(args => replies.GetEnumerator())));
+			IRedundancySettings settings = ComponentManager.Singleton.CreateInstance<IRedundancySettings>(new Guid("{5CD2E929-F4BB-4fa9-9BFC-EE91103AD3A0}"));
+			IRedundancyServiceHandler handler = ComponentManager.Singleton.GetSystemInstance<IRedundancyOnlineManager>().CreateRedundancyServiceHandler(device);
+			int nCallbacks = 0;
+
+			IAsyncResult result = handler.BeginWriteSettings(ar => nCallbacks++, null, settings, "Application", 0, false);
+			reply(pending);
+
+			Assert.Equal(1, nCallbacks);
+			Assert.True(handler.EndWriteSettings(result));
 		}
 
 		/// <summary>
