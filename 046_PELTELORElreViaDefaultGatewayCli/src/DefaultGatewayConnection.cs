@@ -482,30 +482,8 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
         /// <include file="ElreViaComments.xml" path="ElreViaComments/Interface[@name='IGatewayConnection2']/Method[@name='EndResolveBlockDriverAddress(System.IAsyncResult)']/*" />
         public void EndResolveBlockDriverAddress(IAsyncResult asyncResult)
         {
-            EnumDevicesAsyncResult enumDeviceStatus;
-            lock (this)
-            {
-                if (this._enumDevicesAsyncResult == null)
-                {
-                    return;
-                }
-                enumDeviceStatus = this._enumDevicesAsyncResult;
-            }
-            if (!enumDeviceStatus.IsCompleted)
-            {
-                ActiveWait(enumDeviceStatus, System.Int32.MaxValue);
-            }
-            lock (this)
-            {
-                if (object.ReferenceEquals(this._enumDevicesAsyncResult, enumDeviceStatus))
-                {
-                    this._enumDevicesAsyncResult = null;
-                }
-                if (enumDeviceStatus.HasWaitHandle)
-                {
-                    enumDeviceStatus.AsyncWaitHandle.Close();
-                }
-            }
+            // A resolve request waits in the same slot as a device scan.
+            EndEnumDevices(asyncResult);
         }
 
         /// <include file="ElreViaComments.xml" path="ElreViaComments/Interface[@name='IGatewayConnection2']/Method[@name='BeginResolveAddress(System.Byte,System.Byte[],PELTELOR.ElreVia.Core.Online.EnumDevicesCallback,System.AsyncCallback,System.Object)']/*" />
@@ -517,30 +495,8 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
         /// <include file="ElreViaComments.xml" path="ElreViaComments/Interface[@name='IGatewayConnection2']/Method[@name='EndResolveAddress(System.IAsyncResult)']/*" />
         public void EndResolveAddress(IAsyncResult asyncResult)
         {
-            EnumDevicesAsyncResult enumDeviceStatus;
-            lock (this)
-            {
-                if (this._enumDevicesAsyncResult == null)
-                {
-                    return;
-                }
-                enumDeviceStatus = this._enumDevicesAsyncResult;
-            }
-            if (!enumDeviceStatus.IsCompleted)
-            {
-                ActiveWait(enumDeviceStatus, System.Int32.MaxValue);
-            }
-            lock (this)
-            {
-                if (object.ReferenceEquals(this._enumDevicesAsyncResult, enumDeviceStatus))
-                {
-                    this._enumDevicesAsyncResult = null;
-                }
-                if (enumDeviceStatus.HasWaitHandle)
-                {
-                    enumDeviceStatus.AsyncWaitHandle.Close();
-                }
-            }
+            // A resolve request waits in the same slot as a device scan.
+            EndEnumDevices(asyncResult);
         }
 
     #endregion
@@ -718,30 +674,8 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
         /// <include file="ElreViaComments.xml" path="ElreViaComments/Interface[@name='IGatewayConnection3']/Method[@name='EndResolveName(System.IAsyncResult)']/*" />
         public void EndResolveName(IAsyncResult asyncResult)
         {
-            EnumDevicesAsyncResult enumDeviceStatus;
-            lock (this)
-            {
-                if (this._enumDevicesAsyncResult == null)
-                {
-                    return;
-                }
-                enumDeviceStatus = this._enumDevicesAsyncResult;
-            }
-            if (!enumDeviceStatus.IsCompleted)
-            {
-                ActiveWait(enumDeviceStatus, System.Int32.MaxValue);
-            }
-            lock (this)
-            {
-                if (object.ReferenceEquals(this._enumDevicesAsyncResult, enumDeviceStatus))
-                {
-                    this._enumDevicesAsyncResult = null;
-                }
-                if (enumDeviceStatus.HasWaitHandle)
-                {
-                    enumDeviceStatus.AsyncWaitHandle.Close();
-                }
-            }
+            // A resolve request waits in the same slot as a device scan.
+            EndEnumDevices(asyncResult);
         }
     #endregion
 
