@@ -842,18 +842,25 @@ public class CANopenTests
         return tpdos;
     }
 
+    // Adds the object Speed (16#2000) to the dictionary and maps it into the transmit PDO 16#1801 added through the PDO page; hands back the
+    // page's transmit PDO editor and its rows.
+    private static ListView MapSpeedIntoATransmitPdo(HostDeviceEditorFrame frame, CANObjectDictionary od, out Control tpdos)
+    {
+        var speed = od.AddSimpleObject("Speed", 0x2000, ObjectTypes.VAR, DataTypes.UNSIGNED16, AccessTypes.ACCESS_RW, ObjectOwner.User);
+        // The page fills its lists when the frame shows its tab.
+        tpdos = AddTransmitPdo(frame);
+        // The added PDO is selected; the mapping dialog lists the dictionary's mappable objects.
+        using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.PDO.AddPDOMappingForm>(dialog => dialog.SelectObjects(new System.Collections.Generic.List<IODObject> { speed })))
+            Click(tpdos, "_toolStrip", "_btAddMapping");
+        return (ListView)tpdos.Controls.Find("_PDOView", true).Single();
+    }
+
     [Fact]
     public void PdoPage_AddsATransmitPdoAndMapsAnObjectOfTheDictionaryIntoIt()
     {
         ShownLocalDevice((frame, od) =>
         {
-            var speed = od.AddSimpleObject("Speed", 0x2000, ObjectTypes.VAR, DataTypes.UNSIGNED16, AccessTypes.ACCESS_RW, ObjectOwner.User);
-            // The page fills its lists when the frame shows its tab.
-            var tpdos = AddTransmitPdo(frame);
-            var rows = (ListView)tpdos.Controls.Find("_PDOView", true).Single();
-            // The added PDO is selected; the mapping dialog lists the dictionary's mappable objects.
-            using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.PDO.AddPDOMappingForm>(dialog => dialog.SelectObjects(new System.Collections.Generic.List<IODObject> { speed })))
-                Click(tpdos, "_toolStrip", "_btAddMapping");
+            var rows = MapSpeedIntoATransmitPdo(frame, od, out _);
             Assert.Equal(new[] { "16#1801: Transmit PDO Communication Parameter", "Speed" }, rows.Items.Cast<ListViewItem>().Select(row => row.Text).ToArray());
             Assert.Equal(new[] { "0x01", "0x20000010" }, new[] { od.GetObject(0x1A01, 0), od.GetObject(0x1A01, 1) }.Select(obj => ((ISimpleObject)obj).DefaultValue).ToArray());
         });
@@ -864,11 +871,7 @@ public class CANopenTests
     {
         ShownLocalDevice((frame, od) =>
         {
-            var speed = od.AddSimpleObject("Speed", 0x2000, ObjectTypes.VAR, DataTypes.UNSIGNED16, AccessTypes.ACCESS_RW, ObjectOwner.User);
-            var tpdos = AddTransmitPdo(frame);
-            var rows = (ListView)tpdos.Controls.Find("_PDOView", true).Single();
-            using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Controls.PDO.AddPDOMappingForm>(dialog => dialog.SelectObjects(new System.Collections.Generic.List<IODObject> { speed })))
-                Click(tpdos, "_toolStrip", "_btAddMapping");
+            var rows = MapSpeedIntoATransmitPdo(frame, od, out Control tpdos);
             // The PDO row and its mapping row, both selected, are deleted together; the PDO's objects leave the dictionary.
             foreach (ListViewItem row in rows.Items)
                 row.Selected = true;
