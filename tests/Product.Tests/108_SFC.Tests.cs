@@ -33,18 +33,7 @@ namespace Product.Tests
 		[Fact]
 		public void ImplementationSnippet_SwitchesFromInitBackToInitAndReportsAJumpToNoStep()
 		{
-			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
-			var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
-			var primary = projects.PrimaryProject;
-			var loader = ComponentManager.Singleton.GetSystemInstance<HostLibraryLoader>();
-			var libraries = loader.LoadedLibraries.ToArray();
-			var placeholders = loader.LoadedPlaceholders.ToArray();
-			var pou = new HostPOUObject { UniqueIdGenerator = new CountingIdGenerator() };
-			Guid pouGuid = objectMgr.AddObject(108, Guid.Empty, Guid.NewGuid(), pou, "SfcPrg", -1);
-			// The project's own library manager, which gets the SFC library when the compiler version asks for it.
-			Guid libMan = objectMgr.AddObject(108, Guid.Empty, Guid.NewGuid(), ComponentManager.Singleton.CreateInstance<IObject>(new Guid("{adb5cb65-8e1d-4a00-b70a-375ea27582f3}")), "Library Manager", -1);
-			projects.PrimaryProject = new HostProject { Handle = 108 };
-			try
+			WithSfcPou((pou, pouGuid) =>
 			{
 				var factory = ComponentManager.Singleton.CreateInstance<IImplementationObjectFactory>(new Guid("{BA020298-5C00-4558-8DA5-551CFF5B4AA9}"));
 				var sfc = (ISFCImplementationObject)factory.Create();
@@ -66,17 +55,7 @@ namespace Product.Tests
 				string errors = sfc.GetImplementationSnippet();
 				Assert.Contains("{p " + sfc.Root.GetElement(2).Id + "}{error 'The jump target $'Nowhere$' is not defined.'}", errors);
 				Assert.DoesNotContain("Init__to__Init", errors);
-			}
-			finally
-			{
-				projects.PrimaryProject = primary;
-				objectMgr.RemoveObject(108, pouGuid);
-				objectMgr.RemoveObject(108, libMan);
-				loader.LoadedLibraries.Clear();
-				loader.LoadedLibraries.AddRange(libraries);
-				loader.LoadedPlaceholders.Clear();
-				loader.LoadedPlaceholders.AddRange(placeholders);
-			}
+			});
 		}
 
 		// With meta steps on, each of two jumps to Init gets its own instance, and the jump that ends
@@ -84,24 +63,13 @@ namespace Product.Tests
 		[Fact]
 		public void MetaSteps_DeclareEachJumpToAStepOnceAndGiveAJumpInABranchNoFollower()
 		{
-			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
-			var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
-			var primary = projects.PrimaryProject;
-			var loader = ComponentManager.Singleton.GetSystemInstance<HostLibraryLoader>();
-			var libraries = loader.LoadedLibraries.ToArray();
-			var placeholders = loader.LoadedPlaceholders.ToArray();
-			Guid libMan = objectMgr.AddObject(108, Guid.Empty, Guid.NewGuid(), ComponentManager.Singleton.CreateInstance<IObject>(new Guid("{adb5cb65-8e1d-4a00-b70a-375ea27582f3}")), "Library Manager", -1);
 			var info = new PELTELOR.ElreVia.ProjectInfoObject.HostProjectInfoObject();
 			info.PutValue("UseMetaStepsEnabled", true);
-			Guid infoGuid = objectMgr.AddObject(108, Guid.Empty, Guid.NewGuid(), info, "Project Information", -1);
-			var pou = new HostPOUObject { UniqueIdGenerator = new CountingIdGenerator() };
-			Guid pouGuid = objectMgr.AddObject(108, Guid.Empty, Guid.NewGuid(), pou, "SfcPrg", -1);
-			var prop = new SFCProperty();
-			prop.GetFlagData(Flags.MetaSteps).Use = true;
-			objectMgr.GetObjectToRead(108, pouGuid).AddProperty(prop);
-			projects.PrimaryProject = new HostProject { Handle = 108 };
-			try
+			WithSfcPou((pou, pouGuid) =>
 			{
+				var prop = new SFCProperty();
+				prop.GetFlagData(Flags.MetaSteps).Use = true;
+				ComponentManager.Singleton.GetSystemInstance<IObjectManager>().GetObjectToRead(108, pouGuid).AddProperty(prop);
 				// Init, then T1 jumping to Init or T2 going on to S2, then T3 jumping to Init.
 				var elements = new SFCElementFactory();
 				var sfc = (ISFCImplementationObject)ComponentManager.Singleton.CreateInstance<IImplementationObjectFactory>(new Guid("{BA020298-5C00-4558-8DA5-551CFF5B4AA9}")).Create();
@@ -132,13 +100,34 @@ namespace Product.Tests
 				Assert.Contains("\t__implObj_T1_Jump_to_Init: SFCJump := (wsName := \"T1_Jump_to_Init\", itfStep := __implObj_Init,paPreElements := ADR(__implObj_T1_Jump_to_Init_PRE),uiPreElements := 1);", declarations);
 				Assert.Contains("\t__implObj_T3_Jump_to_Init: SFCJump", declarations);
 				Assert.Contains("\t__implObj_S2_PRE : ARRAY [0..0] OF ISFCElement := [__implObj_T2];", declarations);
+			}, (info, "Project Information"));
+		}
+
+		// Adds to project 108 the project's own library manager, which gets the SFC library when the compiler version asks for
+		// it, the objects given and an SFC POU, makes 108 the primary project and hands the POU and its guid to the job;
+		// afterwards the objects are removed and the primary project and the loaded libraries are put back.
+		private static void WithSfcPou(Action<HostPOUObject, Guid> job, params (IObject obj, string name)[] objects)
+		{
+			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+			var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			var primary = projects.PrimaryProject;
+			var loader = ComponentManager.Singleton.GetSystemInstance<HostLibraryLoader>();
+			var libraries = loader.LoadedLibraries.ToArray();
+			var placeholders = loader.LoadedPlaceholders.ToArray();
+			var added = new[] { (ComponentManager.Singleton.CreateInstance<IObject>(new Guid("{adb5cb65-8e1d-4a00-b70a-375ea27582f3}")), "Library Manager") }.Concat(objects)
+				.Select(o => objectMgr.AddObject(108, Guid.Empty, Guid.NewGuid(), o.Item1, o.Item2, -1)).ToList();
+			var pou = new HostPOUObject { UniqueIdGenerator = new CountingIdGenerator() };
+			added.Add(objectMgr.AddObject(108, Guid.Empty, Guid.NewGuid(), pou, "SfcPrg", -1));
+			projects.PrimaryProject = new HostProject { Handle = 108 };
+			try
+			{
+				job(pou, added.Last());
 			}
 			finally
 			{
 				projects.PrimaryProject = primary;
-				objectMgr.RemoveObject(108, pouGuid);
-				objectMgr.RemoveObject(108, infoGuid);
-				objectMgr.RemoveObject(108, libMan);
+				added.Reverse();
+				added.ForEach(guid => objectMgr.RemoveObject(108, guid));
 				loader.LoadedLibraries.Clear();
 				loader.LoadedLibraries.AddRange(libraries);
 				loader.LoadedPlaceholders.Clear();
