@@ -100,19 +100,30 @@ namespace Product.Tests
 		[Fact]
 		public void Serialization_OutsideThePrimaryProjectKeepsOnlyTheImplementationLayoutInMemory()
 		{
-			var implementation = TextDocumentHelpers.Create(Guid.NewGuid(), 99, TextDocumentUseCase.Implementation);
-			var declaration = TextDocumentHelpers.Create(Guid.NewGuid(), 99, TextDocumentUseCase.Declaration);
-			foreach (var doc in new[] { implementation, declaration })
+			// Another project is the primary one, whatever projects earlier tests left open.
+			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
+			IProject primary = projects.PrimaryProject;
+			projects.PrimaryProject = new HostProject { Handle = 41 };
+			try
 			{
-				doc.Text = "a\nb";
-				var stored = (GenericObject2)doc;
-				stored.BeforeSerialize();
-				var loaded = (GenericObject2)ComponentManager.Singleton.CreateInstance(TextDocumentHelpers.TextDocumentGuid);
-				foreach (string name in stored.SerializableValueNames)
-					loaded.SetSerializableValue(name, stored.GetSerializableValue(name, null, null), null, null);
-				loaded.AfterDeserialize();
-				long[] expected = doc == implementation ? Ids(doc) : new[] { -1L, -1L };
-				Assert.Equal(expected, Ids((ITextDocument)loaded));
+				var implementation = TextDocumentHelpers.Create(Guid.NewGuid(), 99, TextDocumentUseCase.Implementation);
+				var declaration = TextDocumentHelpers.Create(Guid.NewGuid(), 99, TextDocumentUseCase.Declaration);
+				foreach (var doc in new[] { implementation, declaration })
+				{
+					doc.Text = "a\nb";
+					var stored = (GenericObject2)doc;
+					stored.BeforeSerialize();
+					var loaded = (GenericObject2)ComponentManager.Singleton.CreateInstance(TextDocumentHelpers.TextDocumentGuid);
+					foreach (string name in stored.SerializableValueNames)
+						loaded.SetSerializableValue(name, stored.GetSerializableValue(name, null, null), null, null);
+					loaded.AfterDeserialize();
+					long[] expected = doc == implementation ? Ids(doc) : new[] { -1L, -1L };
+					Assert.Equal(expected, Ids((ITextDocument)loaded));
+				}
+			}
+			finally
+			{
+				projects.PrimaryProject = primary;
 			}
 		}
 	}
