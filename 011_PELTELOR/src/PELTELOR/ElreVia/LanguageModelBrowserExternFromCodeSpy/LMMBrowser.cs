@@ -1145,7 +1145,7 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
 					// Applications with no name are skipped only when internal information is
 					// suppressed. OnSelectionChanged skips the same applications when it maps
 					// the child indices it derives with GetIndex.
-					if (String.IsNullOrEmpty(xLMmgr.GetApplicationNameByGuid(precom.ApplicationGuid)) && this._suppressInternalInformation)
+					if (IsUnnamedApplication(precom) && this._suppressInternalInformation)
 						continue;
                     tn4 = new TreeNode(xLMmgr.GetApplicationNameByGuid(precom.ApplicationGuid));
                 }
@@ -1258,16 +1258,7 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
                     // Internal signatures are hidden only while _suppressInternalInformation is
                     // set. In that mode, Tags are precomputed so that selecting a node shows its
                     // text directly instead of recomputing it in OnSelectionChanged.
-                    if (!_suppressInternalInformation ||
-                           !xsign.OrgName.Contains("__") &&
-                           !xsign.GetFlag(SignatureFlag.Generated) &&
-                           !xsign.GetFlag(SignatureFlag.ReferenceContext)&&
-                           !(xsign.OrgName == "VERSION") &&
-                           !(xsign.OrgName.StartsWith("GVL_Io_")) &&
-                           !(xsign.OrgName.StartsWith("IoConfig_")) &&
-                           !(xsign.Name.StartsWith("_IMPLICIT"))
-                           )
-
+                    if (!_suppressInternalInformation || !IsSuppressedSignature(xsign))
                     {
                         TreeNode tn9 = new TreeNode(xsign.OrgName);
                         tn8.Nodes.Add(tn9);
@@ -2076,6 +2067,11 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
                    xsign.Name.StartsWith("_IMPLICIT");
         }
 
+        private static bool IsUnnamedApplication(ILMPreCompileSet precom)
+        {
+            return String.IsNullOrEmpty(APEnvironment.LanguageModelMgr.GetApplicationNameByGuid(precom.ApplicationGuid));
+        }
+
         private static string GetSearchName(ISignature sign)
         {
             if (!String.IsNullOrEmpty(sign.LibraryPath))
@@ -2160,7 +2156,7 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
                                     List<ILMPreCompileSet> precomSets = new List<ILMPreCompileSet>(xSvcMgr.PreCompileService.PrecompileSets);
                                     if (_suppressInternalInformation)
                                     {
-                                        precomSets.RemoveAll(p => String.IsNullOrEmpty(APEnvironment.LanguageModelMgr.GetApplicationNameByGuid(p.ApplicationGuid)));
+                                        precomSets.RemoveAll(IsUnnamedApplication);
                                     }
                                     List<ILMPreCompileSet> libSets = new List<ILMPreCompileSet>(xSvcMgr.PreCompileService.LibrarySets);
 
@@ -2292,9 +2288,9 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
                             ILMCompiledApplicationSet comcon1 = comcon as ILMCompiledApplicationSet;
                             ILMPreCompileSet comcon2 = comcon as ILMPreCompileSet;
 
-                            // The signature list is sorted the same way as in RefillLMBrowser so
-                            // that the child index of the tree node points at the same signature.
-                            // Any change to the sorting or filtering there must be mirrored here.
+                            // The signature list is sorted and filtered as in RefillLMBrowser, with the
+                            // same SortSignatures and IsSuppressedSignature, so that the child index of
+                            // the tree node points at the same signature.
                             List<ISignature> signs = new List<ISignature>(comcon.SignatureSet);
                             SortSignatures(signs, comcon as ILMPreCompileSet);
                             if (_suppressInternalInformation && comcon2 != null)
