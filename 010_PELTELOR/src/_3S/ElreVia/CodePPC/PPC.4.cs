@@ -1184,16 +1184,7 @@ namespace PELTELOR.ElreVia.CodePPC
 					break;
 				case TypeClass.WSTRING:
 				case TypeClass.STRING:
-                    // Explicit bytes are written as given and padded to a multiple of 4, as Size
-                    // counts them.
-                    if (_bytes != null)
-                    {
-                        bw.Write(_bytes);
-                        for (int i = 0; i < (4 - _bytes.Length % 4) % 4; i++)
-                            bw.Write((byte)0);
-                    }
-				    else
-                        DumpStringLegacy(bw, BackEnd);
+					DumpStringLegacy(bw, BackEnd);
 					break;
 			}
 		}
@@ -1215,12 +1206,12 @@ namespace PELTELOR.ElreVia.CodePPC
 					enc = Encoding.BigEndianUnicode;
 				}
 			}
-			byte[] arst = enc.GetBytes(m_string);
+			byte[] arst = _bytes ?? enc.GetBytes(m_string);
 			bw.Write(arst);
 			//termination
 			int nSpaceToAlign = 0;
-			// Adds the terminator; the later padding rounds the total to a multiple of 4 to match
-			// Size.
+			// Explicit bytes are written as given, without a terminator. Otherwise this adds the
+			// terminator; the later padding rounds the total to a multiple of 4 to match Size.
 			if (_bytes == null)
 			{
                 nSpaceToAlign = 1;

@@ -273,14 +273,6 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.PPC
 				case TypeClass.t_string:
 				case TypeClass.t_wstring:
 				{
-                    // Preset bytes are written as they are, with no terminator added, and padded to a multiple of 4.
-                    if(_bytes != null)
-                    {
-                        bw.Write(_bytes);
-                        for (int i = 0; i < (4 - _bytes.Length % 4) % 4; i++)
-                            bw.Write((byte)0);
-                        break;
-                    }
                     Encoding encoding = null;
 					if (m_tc == TypeClass.t_string)
 						encoding = Encoding.Default;
@@ -292,11 +284,10 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.PPC
 						if (BackEnd.Options.MotorolaByteOrder)
 							encoding = Encoding.BigEndianUnicode;
 					}
-					byte[] bytes = encoding.GetBytes(m_string);
+					byte[] bytes = _bytes ?? encoding.GetBytes(m_string);
 					bw.Write(bytes);
 					int nPad = 0;
-					// This check is always true at this point, because the preset-bytes case
-					// breaks out earlier.
+					// Preset bytes are written as they are, with no terminator added.
 					if (_bytes == null)
 					{
 						nPad = 1;
