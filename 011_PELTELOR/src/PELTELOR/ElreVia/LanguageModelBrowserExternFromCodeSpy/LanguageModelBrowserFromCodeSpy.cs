@@ -326,32 +326,16 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
 
 		public void ExecuteBatch(string[] arguments)
 		{
-			// The body runs exactly once: the success path sets bBreakLoop and the catch rethrows
-			// every exception, including the argument errors, so a batch caller sees the failure.
-			bool bBreakLoop = false;
+			if (arguments == null)
+				throw new ArgumentNullException("arguments");
+			if (arguments.Length != 0)
+				throw new PELTELOR.ElreVia.Core.Commands.BatchTooManyArgumentsException(BATCH_COMMAND, arguments.Length, 0);
 
-			while (!bBreakLoop)
-			{
-				try
-				{
-					if (arguments == null)
-						throw new ArgumentNullException("arguments");
-					if (arguments.Length != 0)
-						throw new PELTELOR.ElreVia.Core.Commands.BatchTooManyArgumentsException(BATCH_COMMAND, arguments.Length, 0);
-
-					// The download context is cleared before code generation, so generation does
-					// not start from the earlier context.
-					AP.LanguageModelMgr.ClearDownloadContext(CommandHelper.ActiveApplicationGuid);
-					Debug.Assert(CommandHelper.ApplicationName != CommandHelper.NoActiveApplication);
-					CommandHelper.GenerateCode(CommandHelper.ActiveApplicationGuid, false, true);
-					
-					bBreakLoop = true;
-				}
-				catch
-				{
-					throw;
-				}
-			}
+			// The download context is cleared before code generation, so generation does
+			// not start from the earlier context.
+			AP.LanguageModelMgr.ClearDownloadContext(CommandHelper.ActiveApplicationGuid);
+			Debug.Assert(CommandHelper.ApplicationName != CommandHelper.NoActiveApplication);
+			CommandHelper.GenerateCode(CommandHelper.ActiveApplicationGuid, false, true);
 		}
 
 		public Icon SmallIcon
@@ -433,30 +417,16 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
 		}
 
 		/// <summary>
-		/// Runs once. Any exception, including invalid arguments, is passed on to the caller.
+		/// Any exception, including invalid arguments, is passed on to the caller.
 		/// </summary>
 		public void ExecuteBatch(string[] arguments)
 		{
-			bool bBreakLoop = false;
+			if (arguments == null)
+				throw new ArgumentNullException("arguments");
+			if (arguments.Length != 0)
+				throw new PELTELOR.ElreVia.Core.Commands.BatchTooManyArgumentsException(BATCH_COMMAND, arguments.Length, 0);
 
-			while (!bBreakLoop)
-			{
-				try
-				{
-					if (arguments == null)
-						throw new ArgumentNullException("arguments");
-					if (arguments.Length != 0)
-						throw new PELTELOR.ElreVia.Core.Commands.BatchTooManyArgumentsException(BATCH_COMMAND, arguments.Length, 0);
-
-					PELTELOR.ElreVia.Core.SystemInstances.LanguageModelMgr.UpdateDownloadContext(CommandHelper.ActiveApplicationGuid);
-
-					bBreakLoop = true;
-				}
-				catch
-				{
-					throw;
-				}
-			}
+			PELTELOR.ElreVia.Core.SystemInstances.LanguageModelMgr.UpdateDownloadContext(CommandHelper.ActiveApplicationGuid);
 		}
 
 		public Icon SmallIcon

@@ -116,34 +116,17 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
         /// <remarks>This method is called by executing a batch file in ElreVia.</remarks>
 		public void ExecuteBatch(string[] arguments)
         {
-            // The loop runs once: every path through the body sets bContinue or rethrows.
-            bool bContinue = false;
-            while (!bContinue)
-            {
-                try
-                {
-                    // These argument exceptions are rethrown below, so a batch caller sees
-                    // them.
-                    if (arguments == null)
-                        throw new ArgumentNullException("arguments");
+            // Argument errors and any failure from CheckAll reach the batch caller.
+            if (arguments == null)
+                throw new ArgumentNullException("arguments");
 
-                    if (arguments.Length != 0)
-                        throw new BatchTooManyArgumentsException(BATCH_COMMAND, arguments.Length, 0);
+            if (arguments.Length != 0)
+                throw new BatchTooManyArgumentsException(BATCH_COMMAND, arguments.Length, 0);
 
-                    // Checked only in debug builds; release builds go on to CheckAll regardless.
-                    Debug.Assert(CommandHelper.ApplicationName != CommandHelper.NoActiveApplication);
+            // Checked only in debug builds; release builds go on to CheckAll regardless.
+            Debug.Assert(CommandHelper.ApplicationName != CommandHelper.NoActiveApplication);
 
-					CommandHelper.CheckAll(CommandHelper.ActiveApplicationGuid);
-                    bContinue = true;
-                }
-                catch
-                {
-                    // Any failure, including from CheckAll, ends the command and is passed on
-                    // to the caller.
-                    throw;
-                }
-            }
-            
+			CommandHelper.CheckAll(CommandHelper.ActiveApplicationGuid);
         }
 
         #endregion

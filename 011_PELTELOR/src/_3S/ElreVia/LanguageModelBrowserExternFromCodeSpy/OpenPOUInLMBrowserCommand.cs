@@ -139,40 +139,24 @@ namespace PELTELOR.ElreVia.LanguageModelBrowserExternFromCodeSpy
         /// <remarks>This method is called by executing a batch file in ElreVia.</remarks>
 		public void ExecuteBatch(string[] arguments)
         {
-            // Runs once: the success path sets bContinue and the catch rethrows.
-            bool bContinue = false;
-            while (!bContinue)
-            {
-                try
-                {
-                    if (arguments == null)
-                        throw new ArgumentNullException("arguments");
+            if (arguments == null)
+                throw new ArgumentNullException("arguments");
 
-                    if (arguments.Length != 0)
-                        throw new BatchTooManyArgumentsException(BATCH_COMMAND, arguments.Length, 0);
+            if (arguments.Length != 0)
+                throw new BatchTooManyArgumentsException(BATCH_COMMAND, arguments.Length, 0);
 
-					// Opening a window needs the main frame; without it the exception is passed on
-					// by the catch below.
-					if (APEnvironment.Engine.Frame == null)
-						throw new BatchInteractiveException(BatchCommand);
+			// Opening a window needs the main frame; without it the exception reaches the
+			// caller.
+			if (APEnvironment.Engine.Frame == null)
+				throw new BatchInteractiveException(BatchCommand);
 
-					IProject po = APEnvironment.Engine.Projects.PrimaryProject;
-					Debug.Assert(po != null);
+			IProject po = APEnvironment.Engine.Projects.PrimaryProject;
+			Debug.Assert(po != null);
 
-					// The selection rule of Enabled is only asserted here; a changed selection
-					// throws and is passed on to the caller.
-					Debug.Assert(po.SelectedSVNodes != null && po.SelectedSVNodes.Length == 1);
-					CommandHelper.OpenPOUInLMBrowser(po.SelectedSVNodes[0].ObjectGuid);
-                    bContinue = true;
-                }
-                catch
-                {
-                    // Every failure, argument errors included, ends the command and is passed on
-                    // to the caller.
-                    throw;
-                }
-            }
-            
+			// The selection rule of Enabled is only asserted here; a changed selection
+			// throws and is passed on to the caller.
+			Debug.Assert(po.SelectedSVNodes != null && po.SelectedSVNodes.Length == 1);
+			CommandHelper.OpenPOUInLMBrowser(po.SelectedSVNodes[0].ObjectGuid);
         }
 
         #endregion
