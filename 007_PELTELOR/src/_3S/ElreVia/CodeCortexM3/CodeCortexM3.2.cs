@@ -391,25 +391,17 @@ namespace PELTELOR.ElreVia.CodeCortexM3
 			if (bExternal)
 				return null;
 
-			System.Collections.Generic.List<IRegister> toBeSavedRegisters = null;
+			System.Collections.Generic.List<IRegister> toBeSavedRegisters = new System.Collections.Generic.List<IRegister>();
 			System.Collections.ArrayList list = RegMan.GetRegisterList(RegisterType.GPR);
 			foreach (IRegister reg in list)
 			{
 				if (reg.Usage > 0 && !IsCalleeSavedRegister(reg))
 				{
-					if (toBeSavedRegisters == null)
-						toBeSavedRegisters = new System.Collections.Generic.List<IRegister>();
 					toBeSavedRegisters.Add(reg);
 				}
 			}
 
-			if (toBeSavedRegisters == null)
-				toBeSavedRegisters = new System.Collections.Generic.List<IRegister>();
-
-			uint nGPRRegCount = 0;
-
-			if (toBeSavedRegisters != null)
-				nGPRRegCount = (uint)toBeSavedRegisters.Count;
+			uint nGPRRegCount = (uint)toBeSavedRegisters.Count;
 
 			uint FirstFPUReg = uint.MaxValue;
 			uint LastFPUReg = uint.MaxValue;
@@ -449,7 +441,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
 
 			CallInfo ret = null;
 
-			if (toBeSavedRegisters != null && toBeSavedRegisters.Count > 0)
+			if (toBeSavedRegisters.Count > 0)
 			{
 				if (!(m_16Bit.CodePush(toBeSavedRegisters.ToArray())))
 				{
