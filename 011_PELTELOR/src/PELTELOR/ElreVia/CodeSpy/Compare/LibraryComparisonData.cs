@@ -73,17 +73,8 @@ namespace PELTELOR.ElreVia.CodeSpy.Compare
                 return false;
             }
 
-            // With title and company both set, equality is an ordinal match on both, ignoring
-            // version.
-            if (!string.IsNullOrEmpty(_stTitle) && !string.IsNullOrEmpty(_stCompany))
-            {
-                return
-                    _stTitle.Equals(library._stTitle) &&
-                    _stCompany.Equals(library._stCompany);
-            }
-
-            // Otherwise both fields are matched ordinally with null counted as empty, as in
-            // GetHashCode.
+            // Title and company are matched ordinally with null counted as empty, as in
+            // GetHashCode; the version is ignored.
             return
                 (_stTitle ?? string.Empty).Equals(library._stTitle ?? string.Empty) &&
                 (_stCompany ?? string.Empty).Equals(library._stCompany ?? string.Empty);
