@@ -330,50 +330,43 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
         }
 
         //Add an object using the data in the EDS file
+        //errors are passed on to the caller, which records the item as skipped
         private void AddObject(CANObjectDictionary OD, IStructuredObject parent, int iIndex, int iSubIndex)
         {
-            try
-            {
-                //Obtain object properties
-                string ObjName = _EdsFile.GetObjectName(iIndex, iSubIndex);
-                AccessTypes Access = (AccessTypes)_EdsFile.GetAccessType(iIndex, iSubIndex);
-                DataTypes DataType = (DataTypes)_EdsFile.GetDataTypeIndex(iIndex, iSubIndex);
-                int ObjType = _EdsFile.GetObjectType(iIndex, iSubIndex);
-                //Check supported Data Types
-                if (!CANObjectDictionary.SupportedDataTypes.Contains(DataType)) return;
+            //Obtain object properties
+            string ObjName = _EdsFile.GetObjectName(iIndex, iSubIndex);
+            AccessTypes Access = (AccessTypes)_EdsFile.GetAccessType(iIndex, iSubIndex);
+            DataTypes DataType = (DataTypes)_EdsFile.GetDataTypeIndex(iIndex, iSubIndex);
+            int ObjType = _EdsFile.GetObjectType(iIndex, iSubIndex);
+            //Check supported Data Types
+            if (!CANObjectDictionary.SupportedDataTypes.Contains(DataType)) return;
 
-                //Create object in OD
-                ISimpleObject obj = null;
-                if (parent != null)
-                {                    
-                    obj = parent.SubObjectList.AddSubObject((uint)iSubIndex,
-                        ObjName,
-                        (ObjectTypes)ObjType,
-                        DataType,
-                        Access);
-                }
-                else
-                {
-                    obj = OD.AddSimpleObject(ObjName, (uint)iIndex, (ObjectTypes)ObjType, DataType, Access, ObjectOwner.EDS);
-                }
-                // Set again for subobjects because AddSubObject takes no owner argument.
-                obj.Owner = ObjectOwner.EDS;
-                //Fetch object value and limits
-                obj.PDOMapping = _EdsFile.GetPDOMapping(iIndex, iSubIndex);
-                obj.DefaultValue = _EdsFile.GetDefaultValue(iIndex, iSubIndex);
-                String sLowLimit = _EdsFile.GetLowLimitString(iIndex, iSubIndex, -1, false);
-                String sHighLimit = _EdsFile.GetHighLimitString(iIndex, iSubIndex, -1, false);
-                // A range is only set when both limits are present; a single limit alone is
-                // ignored.
-                if (!(String.IsNullOrWhiteSpace(sHighLimit) || String.IsNullOrWhiteSpace(sLowLimit)))
-                {
-                    obj.ObjectRange = new ObjectLimits(sLowLimit, sHighLimit);
-                }
+            //Create object in OD
+            ISimpleObject obj = null;
+            if (parent != null)
+            {                    
+                obj = parent.SubObjectList.AddSubObject((uint)iSubIndex,
+                    ObjName,
+                    (ObjectTypes)ObjType,
+                    DataType,
+                    Access);
             }
-            catch
-            {   
-                //errors are passed on to the caller, which records the item as skipped
-                throw;
+            else
+            {
+                obj = OD.AddSimpleObject(ObjName, (uint)iIndex, (ObjectTypes)ObjType, DataType, Access, ObjectOwner.EDS);
+            }
+            // Set again for subobjects because AddSubObject takes no owner argument.
+            obj.Owner = ObjectOwner.EDS;
+            //Fetch object value and limits
+            obj.PDOMapping = _EdsFile.GetPDOMapping(iIndex, iSubIndex);
+            obj.DefaultValue = _EdsFile.GetDefaultValue(iIndex, iSubIndex);
+            String sLowLimit = _EdsFile.GetLowLimitString(iIndex, iSubIndex, -1, false);
+            String sHighLimit = _EdsFile.GetHighLimitString(iIndex, iSubIndex, -1, false);
+            // A range is only set when both limits are present; a single limit alone is
+            // ignored.
+            if (!(String.IsNullOrWhiteSpace(sHighLimit) || String.IsNullOrWhiteSpace(sLowLimit)))
+            {
+                obj.ObjectRange = new ObjectLimits(sLowLimit, sHighLimit);
             }
         }        
     }
