@@ -161,27 +161,13 @@ namespace PELTELOR.ElreVia.Ethercat.EL6224
             if(!string.IsNullOrEmpty(stValue))
             {
                 int.TryParse(stValue, out int iValue);
-                if(iValue != 0)
-                {
-                    _ckbCheckVendor.Checked = true;
-                }
-                else
-                {
-                    _ckbCheckVendor.Checked = false;
-                }
+                _ckbCheckVendor.Checked = iValue != 0;
             }
             stValue = parIO.SubElements["DeviceID"]?.Value;
             if(!string.IsNullOrEmpty(stValue))
             {
                 int.TryParse(stValue, out int iValue);
-                if(iValue != 0)
-                {
-                    _ckbDeviceID.Checked = true;
-                }
-                else
-                {
-                    _ckbDeviceID.Checked = false;
-                }
+                _ckbDeviceID.Checked = iValue != 0;
             }
 
             stValue = parIO.SubElements["CycleTime"]?.Value;
