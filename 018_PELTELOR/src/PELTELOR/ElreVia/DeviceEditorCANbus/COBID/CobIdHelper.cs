@@ -257,11 +257,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.COBID
                 }
                 // For tristate the stored bit 31 overrides: set if stored set, cleared if stored
                 // clear; an explicit on/off state is kept.
-                if (state == Tristate.tristate && (uiValueExist & 0x80000000) != 0)
-                    uiValue |= 0x80000000;
-
-                if (state == Tristate.tristate && ((uiValue & 0x80000000) != 0) && ((uiValueExist & 0x80000000) == 0))
-                    uiValue &= ~0x80000000;
+                if (state == Tristate.tristate)
+                    uiValue = (uiValue & 0x7fffffff) | (uiValueExist & 0x80000000);
 
                 String stHex = converter.GetInteger(uiValue, TypeClass.UDInt);
                 uiCobId = uiValue;
