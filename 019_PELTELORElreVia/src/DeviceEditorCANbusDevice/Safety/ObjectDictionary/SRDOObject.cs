@@ -382,11 +382,12 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.ObjectDictionary
                     subobj = devCfg.SubObjectList[0];
                 }
 
+                bool bSignatureExists = devCfg.SubObjectList.Contains(uiIndex - 0x1300);
                 // The count is taken before this message's own signature is added, so that entry
                 // is counted in advance when it does not exist yet.
-                subobj.DefaultValue = EDSHelper.ConvertStringAsHex((ulong)(devCfg.SubObjectList.Count - (devCfg.SubObjectList.Contains(uiIndex - 0x1300) ? 1 : 0)), 2);
+                subobj.DefaultValue = EDSHelper.ConvertStringAsHex((ulong)(devCfg.SubObjectList.Count - (bSignatureExists ? 1 : 0)), 2);
 
-                if (!devCfg.SubObjectList.Contains(uiIndex - 0x1300))
+                if (!bSignatureExists)
                 {
                     if (database != null)
                     {
