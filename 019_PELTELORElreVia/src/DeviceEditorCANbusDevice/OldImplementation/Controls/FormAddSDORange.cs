@@ -35,7 +35,6 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.OldImplementation.Controls
             // Closes with OK only if the name is a valid identifier that is not used yet.
             if (!IECHelper.CheckIecIdentifier(_tbRangeName.Text) || !checkRangeName(_tbRangeName.Text))
             {
-                this.DialogResult = DialogResult.None;
                 return;
             }
             this.DialogResult = DialogResult.OK;
