@@ -309,7 +309,6 @@ namespace ImportExport.Commands
         [SuppressMessage("Microsoft.Reliability", "CA2000:DisposeObjectsBeforeLosingScope", Justification = "TODO: Fix and remove this when possible.")]
         public string Export(IDeviceAdapter deviceAdapter, int projectHandle, IEnumerable<Guid> objectGuids)
         {
-            bool objectForExport = false;
             IEnumerable<IDeviceBinding> devices = deviceAdapter.LoadDevices(projectHandle, objectGuids);
             IProgressCallback progressCallback = AP.Deps.Engine.StartLengthyOperation();
             // Export cannot be aborted, so the shared table list is never left half built.
@@ -590,13 +589,9 @@ namespace ImportExport.Commands
                 }
             }
 
-            objectForExport = allPousAndInfo.Length > 0;
             foreach (string pou in allPousAndInfo)
             {
-                if (objectForExport)
-                {
-                    sb.Insert(sb.Length, pou);
-                }
+                sb.Insert(sb.Length, pou);
             }
 
             progressCallback.Finish();
