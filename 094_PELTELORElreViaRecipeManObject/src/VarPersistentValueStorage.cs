@@ -502,6 +502,9 @@ namespace PELTELOR.ElreVia.RecipeManObject
                                         {
                                             stillExploding = true;
                                         }
+                                        // Members are recorded here so that later rounds recognize
+                                        // them.
+                                        exploded.Add(explodableMember);
 
                                         bool isUserdef;
                                         if (explodableMember.TypeUserdef == TypeClass.Userdef.ToString())
@@ -509,12 +512,9 @@ namespace PELTELOR.ElreVia.RecipeManObject
                                             // user defined data type: struct data type or array of struct
                                             ICompileContext cc = APEnvironment.LanguageModelMgr.GetCompileContext(appStub.ObjectGuid);
                                             // Without a compile context, scope or parser the
-                                            // member is skipped and recorded as exploded.
+                                            // member is skipped; it is already recorded as exploded.
                                             if (cc == null)
-                                            {
-                                                exploded.Add(explodableMember);
                                                 continue;
-                                            }
                                             var rootScope = cc.CreateGlobalIScope() as IScope2;
                                             // The type name is parsed as an expression so that its
                                             // declaration can be looked up in the global scope.
@@ -522,10 +522,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
                                             var scan = APEnvironment.LanguageModelMgr.CreateScanner(explodableMember.Type, false, false, false, false);
                                             var parser = APEnvironment.LanguageModelMgr.CreateParser(scan) as IParser4;
                                             if (parser == null || rootScope == null)
-                                            {
-                                                exploded.Add(explodableMember);
                                                 continue;
-                                            }
 
                                             var expression = parser.ParseExpression(); 
                                             var signatures = rootScope.FindSignature(expression);
@@ -535,10 +532,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
                                                 signat = signatures[0];
                                             }
                                             if (signat == null)
-                                            {
-                                                exploded.Add(explodableMember);
                                                 continue;
-                                            }
                                             
                                             foreach(var explosionMember in signat.All)
                                             {
@@ -597,9 +591,6 @@ namespace PELTELOR.ElreVia.RecipeManObject
                                                 }
                                             }
                                         }
-                                        // Members are recorded here so that later rounds recognize
-                                        // them.
-                                        exploded.Add(explodableMember);
                                     }
                                     // Copy the members exploded for another depth to the next list
                                     toExplode.Clear();
