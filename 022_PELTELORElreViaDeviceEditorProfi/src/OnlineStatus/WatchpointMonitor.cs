@@ -165,19 +165,10 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.OnlineStatus
                 onlineApp.OperatingStateChanged += OnOperatingStateChanged;
                 onlineApp.AfterApplicationLogin += OnAfterApplicationLogin;
                 onlineApp.AfterApplicationLogout += OnAfterApplicationLogout;
-                // Start fires here on login only when the application is in Run; otherwise
-                // pending defers it, as in OnAfterApplicationLogin.
+                // An application already logged in is started as in OnAfterApplicationLogin.
                 if (onlineApp.IsLoggedIn)
                 {
-                    if ((onlineApp.OperatingState & OperatingState.Run) != 0)
-                    {
-                        pending = false;
-                        FireStart();
-                    }
-                    else
-                    {
-                        pending = true;
-                    }
+                    StartWhenRunning();
                 }
             }
         }
@@ -221,20 +212,25 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.OnlineStatus
 
         private void OnAfterApplicationLogin(object sender, OnlineEventArgs e)
         {
-            // If the application is not yet in Run, pending defers the start until
-            // OnOperatingStateChanged reports Run.
             if (e.GuidObject == appGuid)
             {
-                // operatingState is not up to date when AfterApplicationLogin is called
-                if ((onlineApp.OperatingState & OperatingState.Run) != 0)
-                {
-                    pending = false;
-                    FireStart();
-                }
-                else
-                {
-                    pending = true;
-                }
+                StartWhenRunning();
+            }
+        }
+
+        private void StartWhenRunning()
+        {
+            // If the application is not yet in Run, pending defers the start until
+            // OnOperatingStateChanged reports Run.
+            // operatingState is not up to date when AfterApplicationLogin is called
+            if ((onlineApp.OperatingState & OperatingState.Run) != 0)
+            {
+                pending = false;
+                FireStart();
+            }
+            else
+            {
+                pending = true;
             }
         }
         
