@@ -13,7 +13,7 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
 	internal static class CallbackAdministrator
 	{
 		#region Fields
-		private static Dictionary<int,Object> _dictCallbacks = new Dictionary<int,Object>();
+		private static List<Object> _callbacks = new List<Object>();
 		private static Object _lock = new Object();
 		private static readonly TimeSpan SCAN_CALLBACK_LIFETIME = new TimeSpan(0, 0, 0, 15); 
 		private static Object _lockForTimedCallbacks = new Object();
@@ -22,27 +22,16 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
 		#endregion
 		#region Privates
 		/// <summary>
-		/// Keyed by hash code: delegates with an equal hash share one entry, and a failure is
+		/// Each registration is kept until a deregistration of the same delegate, and a failure is
 		/// only logged.
 		/// </summary>
 		internal static void RegisterCallback(PFASYNCCALLBACK callback)
 		{
 			try
 			{
-				int hashCode = callback.GetHashCode();
 				lock (_lock)
 				{
-					Object entry;
-					if (!_dictCallbacks.TryGetValue(hashCode, out entry))
-					{
-						List<Object> list = new List<Object>();
-						list.Add(callback);
-						_dictCallbacks.Add(hashCode, list);
-					}
-					else
-					{
-						((List<Object>)entry).Add(callback);
-					}
+					_callbacks.Add(callback);
 				}
 			}
 			catch (Exception e)
@@ -56,26 +45,16 @@ namespace PELTELOR.ElreVia.DefaultGatewayClient
 			{
 				if (callback is PFASYNCCALLBACK)
 				{
-					int hashCode = ((PFASYNCCALLBACK)callback).GetHashCode();
 					lock (_lock)
 					{
 						
-						Object entry;
-						if (_dictCallbacks.TryGetValue(hashCode, out entry))
+						int index = _callbacks.FindIndex(delegate(Object o) { return Object.ReferenceEquals(o, callback); });
+						if (index >= 0)
 						{
 							// Keeps the delegate alive up to this point so it cannot be collected
 							// before its entry is removed.
 							GC.KeepAlive(callback);
-							List<Object> list = (List<Object>)entry;
-							int index = list.FindIndex(delegate(Object o) { return Object.ReferenceEquals(o, callback); });
-							if (index >= 0)
-							{
-								list.RemoveAt(index);
-							}
-							if (list.Count == 0)
-							{
-								_dictCallbacks.Remove(hashCode);
-							}
+							_callbacks.RemoveAt(index);
 						}
 					}
 				}
