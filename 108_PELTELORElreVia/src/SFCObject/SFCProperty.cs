@@ -367,19 +367,11 @@ namespace PELTELOR.ElreVia.SFCObject
 			{
 				if(info != null && info.GetTargetVersion(this) < new Version(3, 5, 17, 0))
 				{
-					LDictionary<Flags, ISFCPropertyFlagData> dictionary;
-					if(info.GetTargetVersion(this) < new Version(3, 5, 3, 0))
+					LDictionary<Flags, ISFCPropertyFlagData> dictionary = new LDictionary<Flags, ISFCPropertyFlagData>(_flags);
+					if(info.GetTargetVersion(this) < new Version(3, 5, 3, 0) && _bUseDefaults)
 					{
-						dictionary = new LDictionary<Flags, ISFCPropertyFlagData>(_flags);
-						if(_bUseDefaults)
-						{
-							foreach(Flags flag in _flags.Keys)
-								dictionary[flag] = AddFlagGlobal(flag);
-						}
-					}
-					else
-					{
-						dictionary = new LDictionary<Flags, ISFCPropertyFlagData>(_flags);
+						foreach(Flags flag in _flags.Keys)
+							dictionary[flag] = AddFlagGlobal(flag);
 					}
 					//remove this flag as it is saved separately
 					if(dictionary.ContainsKey(Flags.CurrentSteps))
