@@ -170,10 +170,25 @@ namespace PELTELOR.ElreVia.SFCObject
         {
             get
             {
-                bool bFirstRead = !_bClosed;
                 if (!_bClosed)
                 {
                     GeneratePendingElements();
+
+                    // On newer compilers the activation and deactivation code is built here, once
+                    // per action, sorted by ActionComparer. This makes the output order independent
+                    // of the order in which actions were visited. Older compilers built it during the
+                    // visit.
+                    if (APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 2, 1, 20))
+                    {
+                        LList<ISFCActionAssociation> lActions = new LList<ISFCActionAssociation>(_actions.Values);
+                        lActions.Sort(ActionComparer.Default);
+
+                        foreach (ISFCActionAssociation aa in lActions)
+                        {
+                            GenerateActionActivation(aa);
+                            GenerateActionDeactivation(aa);
+                        }
+                    }
                 }
                 _bClosed = true;
 
@@ -219,21 +234,6 @@ namespace PELTELOR.ElreVia.SFCObject
                 sb.Append(_sbMainActions);
                 sb.Append(_sbPostActions);
                 sb.Append(_sbIecActions);
-
-                // On newer compilers the activation and deactivation code is built here, once per
-                // action, sorted by ActionComparer. This makes the output order independent of the
-                // order in which actions were visited. Older compilers built it during the visit.
-                if (bFirstRead && APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 2, 1, 20))
-                {
-                    LList<ISFCActionAssociation> lActions = new LList<ISFCActionAssociation>(_actions.Values);
-                    lActions.Sort(ActionComparer.Default);
-
-                    foreach (ISFCActionAssociation aa in lActions)
-                    {
-                        GenerateActionActivation(aa);
-                        GenerateActionDeactivation(aa);
-                    }
-                }
 
                 // Deactivation comes before activation, so an action leaving one step and entering
                 // another runs its final call before the new activation.
