@@ -432,9 +432,8 @@ namespace PELTELOR.ElreVia.ScriptDriverOnline
 						failedExpressions.Add(forcedVarRef.Expression.ToString());
 					}
 				}
-				foreach (IOnlineVarRef forcedVarRef in Application.GetForcedVarRefs())
+				foreach (string expr in get_forced_expressions())
 				{
-					string expr = forcedVarRef.Expression.ToString();
 					if (!failedExpressions.Contains(expr))
 					{
 						failedExpressions.Add(expr);
