@@ -43,7 +43,6 @@ namespace PELTELOR.ElreVia.Redundancy
             resources.ApplyResources(this._okButton, "_okButton");
             this._okButton.DialogResult = System.Windows.Forms.DialogResult.OK;
             this._okButton.Name = "_okButton";
-            this._okButton.Click += new System.EventHandler(this.OnOkButtonClick);
             // 
             // _adapterTree
             // 

@@ -99,14 +99,9 @@ namespace PELTELOR.ElreVia.Redundancy
         #region Event Handling
 
         /// <summary>
-        /// OK closes the form and Cancel closes by disposing. The result comes from each button's
-        /// DialogResult: OK, or Abort for Cancel.
+        /// OK has no handler; its DialogResult (OK) closes the dialog. Cancel closes by disposing,
+        /// and its DialogResult is Abort.
         /// </summary>
-        private void OnOkButtonClick(object sender, EventArgs e)
-        {
-            this.DialogResult = DialogResult.OK;
-            this.Close();
-        }
         private void OnCancelButtonClick(object sender, EventArgs e)
         {
             Dispose();
