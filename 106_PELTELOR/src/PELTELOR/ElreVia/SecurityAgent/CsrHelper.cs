@@ -201,7 +201,7 @@ namespace PELTELOR.ElreVia.SecurityAgent
             {
                 // A failed listing ends the connection. A successful call on an empty folder
                 // returns true and keeps the connection.
-                if (!succeeded && 0 == dirInfo.Length) // avoid NPEs with restricted access to certificate config files. (Hint: Only causes extra error messages for users)
+                if (!succeeded) // avoid NPEs with restricted access to certificate config files. (Hint: Only causes extra error messages for users)
                 {
                     CleanUp();
                 }
