@@ -400,7 +400,7 @@ namespace Product.Tests
 						((PELTELOR.ElreVia.Controls.Controls.ITreeTableNode)rows.GetChild(rows.ChildCount - 1)).SetValue(0, "0x" + (0x10000 + entry.LocationPOU.Offset).ToString("X"));
 					}
 					var model = ((PELTELOR.ElreVia.Controls.Controls.ITreeTableModel)Field(callstack, "_tableModel")).Sentinel;
-					var pous = ((HostCompileContext)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>().GetCompileContext(project.ActiveApplication)).AllPOUs;
+					var pous = context.AllPOUs;
 					Assert.Equal(new[] { pous[1].Name + " 0x10", pous[0].Name + " 0x20" }, Enumerable.Range(0, model.ChildCount).Select(i => model.GetChild(i).GetValue(1) + " " + model.GetChild(i).GetValue(2)));
 				}
 				finally
