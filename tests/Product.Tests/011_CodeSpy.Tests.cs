@@ -62,7 +62,7 @@ namespace Product.Tests
 		{
 			Assert.Equal("00000000 E3A00001: MOV R0, #0x00000001|00000004 E0800001: ADD R0, R0, R1|00000008 E12FFF1E: BX R14", Decode("{CC6D601F-AB32-4991-AC54-1EE1B3E1C871}", false, false, 0x01, 0x00, 0xA0, 0xE3, 0x01, 0x00, 0x80, 0xE0, 0x1E, 0xFF, 0x2F, 0xE1));
 			Assert.Equal("00000000 D2800020: movz x0, #0x1|00000004 D65F03C0: ret lr", Decode("{a371ae3c-17da-4847-ae8b-e9ec561c936c}", false, false, 0x20, 0x00, 0x80, 0xD2, 0xC0, 0x03, 0x5F, 0xD6));
-			Assert.Equal("00000000 4F03F600: fmov v0.4S, #1|00000004 6F000420: mvni v0.4S, #1, LSL #0|00000008 4DFFC840: ld2r v0.4S - v1.4S, [x2], #8|0000000C A8410440: ldnp x0, x1, [x2, #16]|00000010 0E0C3C20: umov w0, v1.S[1]", Decode("{a371ae3c-17da-4847-ae8b-e9ec561c936c}", false, false, 0x00, 0xF6, 0x03, 0x4F, 0x20, 0x04, 0x00, 0x6F, 0x40, 0xC8, 0xFF, 0x4D, 0x40, 0x04, 0x41, 0xA8, 0x20, 0x3C, 0x0C, 0x0E));
+			Assert.Equal("00000000 4F03F600: fmov v0.4S, #1|00000004 6F000420: mvni v0.4S, #1, LSL #0|00000008 4DFFC840: ld2r v0.4S - v1.4S, [x2], #8|0000000C A8410440: ldnp x0, x1, [x2, #16]|00000010 0E0C3C20: umov w0, v1.S[1]", Decode("{a371ae3c-17da-4847-ae8b-e9ec561c936c}", false, false, Words(0x4F03F600, 0x6F000420, 0x4DFFC840, 0xA8410440, 0x0E0C3C20)));
 			Assert.Equal("00000000 2001 : MOV R0, #1|00000002 4770 : BX LR", Decode("{66f31c7b-3df3-4493-9c8c-546fc2f5fbf6}", false, false, 0x01, 0x20, 0x70, 0x47));
 			Assert.Equal("00000000 B801000000 : mov eax,1|00000005 C3 : ret", Decode("{976ae257-c47e-4874-b5e9-5090fb4b8d5b}", false, false, 0xB8, 0x01, 0x00, 0x00, 0x00, 0xC3));
 			Assert.Equal("00000000 4889C8 : mov rax,rcx|00000003 C3 : ret", Decode("{c746dd9c-011f-4ab9-a555-eb14c69f50cf}", false, true, 0x48, 0x89, 0xC8, 0xC3));
