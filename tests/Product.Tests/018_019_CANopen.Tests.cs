@@ -822,9 +822,13 @@ public class CANopenTests
         control.Controls.Find(toolStrip, true).OfType<ToolStrip>().Single().Items[button].PerformClick();
 
     // Shows the editor of a local device of configuration version 3.5.4.0 and hands its frame and object dictionary to the test.
-    private static void ShownLocalDevice(Action<HostDeviceEditorFrame, CANObjectDictionary> test)
+    private static void ShownLocalDevice(Action<HostDeviceEditorFrame, CANObjectDictionary> test) =>
+        ShownDevice(Device(17, "Local Device", Connector(17, "child", ConfigVersion353)), test);
+
+    // Shows the editor of a device of the description given and hands its frame and object dictionary to the test.
+    private static void ShownDevice(string description, Action<HostDeviceEditorFrame, CANObjectDictionary> test)
     {
-        WithDevices(new[] { Device(17, "Local Device", Connector(17, "child", ConfigVersion353)) }, (handle, devices) =>
+        WithDevices(new[] { description }, (handle, devices) =>
         {
             var frame = Open(handle, devices[0]);
             Shown(frame, () => test(frame, frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter.OD));
@@ -840,6 +844,17 @@ public class CANopenTests
             .Cast<ListViewItem>().First(item => ((PDOObject)item.Tag).uiIndex == 0x1801).Checked = true))
             Click(tpdos, "_toolStrip", "_btAddPDO");
         return tpdos;
+    }
+
+    // Adds the first SRDO that the add dialog of the SRDO page offers as a receive SRDO and hands back the page's receive SRDO editor.
+    private static Control AddReceiveSrdo(HostDeviceEditorFrame frame)
+    {
+        ((TabControl)frame.Control).SelectedIndex = 1;
+        var editor = frame.Pages[1].Control.Controls.Find("_RSRDOEditor", true).Single();
+        using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.Forms.AddSRDOForm>(dialog =>
+            dialog.Controls.Find("_SRDOView", true).OfType<PELTELOR.ElreVia.Controls.Controls.TreeTableView>().Single().Nodes[0].Selected = true))
+            Click(editor, "_toolStrip", "_btAddSRDO");
+        return editor;
     }
 
     // Adds the object Speed (16#2000) to the dictionary and maps it into the transmit PDO 16#1801 added through the PDO page; hands back the
@@ -1251,19 +1266,11 @@ public class CANopenTests
     [Fact]
     public void SrdoPage_AnAddedSrdoGetsItsSignatureEntryAndTheEntryCount()
     {
-        WithDevices(new[] { Device(26, "Safety Device", Connector(17, "child", NodeId(5)) + Connector(26, "child", "", 2)) }, (handle, devices) =>
+        ShownDevice(Device(26, "Safety Device", Connector(17, "child", NodeId(5)) + Connector(26, "child", "", 2)), (frame, od) =>
         {
-            var frame = Open(handle, devices[0]);
-            Shown(frame, () =>
-            {
-                var od = frame.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter.OD;
-                ((TabControl)frame.Control).SelectedIndex = 1;
-                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.Forms.AddSRDOForm>(dialog =>
-                    dialog.Controls.Find("_SRDOView", true).OfType<PELTELOR.ElreVia.Controls.Controls.TreeTableView>().Single().Nodes[0].Selected = true))
-                    Click(frame.Pages[1].Control.Controls.Find("_RSRDOEditor", true).Single(), "_toolStrip", "_btAddSRDO");
-                // The first SRDO (16#1301) makes the signature object 16#13FF with one entry, sub 1, its signature, at 0.
-                Assert.Equal(new[] { "0x01", "0" }, new[] { 0, 1 }.Select(sub => ((ISimpleObject)od.GetObject(0x13FF, sub)).DefaultValue).ToArray());
-            });
+            AddReceiveSrdo(frame);
+            // The first SRDO (16#1301) makes the signature object 16#13FF with one entry, sub 1, its signature, at 0.
+            Assert.Equal(new[] { "0x01", "0" }, new[] { 0, 1 }.Select(sub => ((ISimpleObject)od.GetObject(0x13FF, sub)).DefaultValue).ToArray());
         });
     }
 
@@ -1282,11 +1289,7 @@ public class CANopenTests
                 var speed = od.AddSimpleObject("Speed", 0x2000, ObjectTypes.VAR, DataTypes.INTEGER16, AccessTypes.ACCESS_RW, ObjectOwner.User);
                 var inverse = od.AddSimpleObject("Speed_Inverted", 0x2001, ObjectTypes.VAR, DataTypes.INTEGER16, AccessTypes.ACCESS_RW, ObjectOwner.User);
                 var limit = od.AddSimpleObject("Limit", 0x2002, ObjectTypes.VAR, DataTypes.INTEGER32, AccessTypes.ACCESS_RW, ObjectOwner.User);
-                ((TabControl)frame.Control).SelectedIndex = 1;
-                var editor = frame.Pages[1].Control.Controls.Find("_RSRDOEditor", true).Single();
-                using (Answer<PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.Forms.AddSRDOForm>(dialog =>
-                    dialog.Controls.Find("_SRDOView", true).OfType<PELTELOR.ElreVia.Controls.Controls.TreeTableView>().Single().Nodes[0].Selected = true))
-                    Click(editor, "_toolStrip", "_btAddSRDO");
+                var editor = AddReceiveSrdo(frame);
                 var rows = editor.Controls.Find("_SRDOView", true).OfType<ListView>().Single();
                 rows.Items[0].Selected = true;
                 var checks = new System.Collections.Generic.List<object[]>();
