@@ -69,11 +69,11 @@ namespace Product.Tests
 
 		// Adds a controller, a client under its NET 1 and what the script lines add, selects the object whose guid the script names in the
 		// devices view as the host opens it, and chooses the command in the view's context menu, its file dialog answered with the station
-		// file; where asked, the project is then saved and reopened through the host's save and open. check is given the project's handle,
-		// the script's scope and the devices view's tree.
-		private static void RunCommand(string command, string add, string selected, bool bReopen, Action<int, IScriptScope, System.Windows.Forms.TreeView> check)
+		// file, which holds stScl; where asked, the project is then saved and reopened through the host's save and open. check is given the
+		// project's handle, the script's scope and the devices view's tree.
+		private static void RunCommand(string command, string add, string selected, bool bReopen, Action<int, IScriptScope, System.Windows.Forms.TreeView> check, string stScl = Station)
 		{
-			string stScd = ScriptHost.WriteFile("Station.scd", Station);
+			string stScd = ScriptHost.WriteFile("Station.scd", stScl);
 			string[] files =
 			{
 				ScriptHost.WriteFile("ScdPlc.devdesc.xml", "<DeviceDescription><Device><DeviceIdentification><Type>4096</Type><Id>Scd PLC</Id><Version>1.0</Version></DeviceIdentification><DeviceInfo><Name>PLC</Name></DeviceInfo>" +
@@ -225,8 +225,8 @@ namespace Product.Tests
 		[Fact]
 		public void ImportSclCommand_OfAnXmlThatIsNoScl_LeavesTheIedAsItWas()
 		{
-			RunCommand("Import scl file command", "with open(r'" + ScriptHost.WriteFile("Station.scd", "") + "', 'w') as f: f.write('<x/>')\np.find('Client', True)[0].add('Ied', DeviceID(43512, '160E 1851', '1.0'), None)\nied = p.find('Ied', True)[0].guid\n", "ied", false,
-				(handle, scope, tree) => Assert.Equal("Ied", ComponentManager.Singleton.GetSystemInstance<IObjectManager>().GetMetaObjectStub(handle, scope.GetVariable<Guid>("ied")).Name));
+			RunCommand("Import scl file command", "p.find('Client', True)[0].add('Ied', DeviceID(43512, '160E 1851', '1.0'), None)\nied = p.find('Ied', True)[0].guid\n", "ied", false,
+				(handle, scope, tree) => Assert.Equal("Ied", ComponentManager.Singleton.GetSystemInstance<IObjectManager>().GetMetaObjectStub(handle, scope.GetVariable<Guid>("ied")).Name), "<x/>");
 		}
 	}
 }
