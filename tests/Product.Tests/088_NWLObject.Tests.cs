@@ -272,6 +272,18 @@ namespace Product.Tests
 			return (INWLImplementationObject)((IPOUObject)meta.Object).Implementation;
 		}
 
+		// The host's PLCopenXML import of a program stName whose FBD body is stFbd, read by 088's FBD reader; returns what it reported.
+		private static Reporter ImportFbd(string stName, string stFbd)
+		{
+			string xml = "<project xmlns='http://www.plcopen.org/xml/tc6_0200'><types><pous><pou name='" + stName + "' guid='" + Guid.NewGuid() + "' parentGuid='" + Guid.Empty + "'>"
+				+ "<interface><textDeclaration>PROGRAM " + stName + "</textDeclaration></interface><body><FBD xmlns=''>" + stFbd + "</FBD></body></pou></pous></types></project>";
+			var import = ComponentManager.Singleton.CreateInstance<IPLCopenXMLImportService>(new Guid("{8F3A5B94-AD6E-4B1F-8C4A-3B4C5D6E7F80}"));
+			var reporter = new Reporter();
+			IPLCopenXMLFile file = import.Open(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(xml)));
+			import.Import(88, Guid.Empty, file, file.Objects, true, reporter);
+			return reporter;
+		}
+
 		[Fact]
 		public void FbdBody_OfThreeBoxesIsExportedAndReadBack()
 		{
@@ -373,16 +385,10 @@ namespace Product.Tests
 		[Fact]
 		public void FbdImport_ReportsUnknownElementsAndRepeatedLocalIds()
 		{
-			string xml = "<project xmlns='http://www.plcopen.org/xml/tc6_0200'><types><pous><pou name='PRG_BAD' guid='" + Guid.NewGuid() + "' parentGuid='" + Guid.Empty + "'>"
-				+ "<interface><textDeclaration>PROGRAM PRG_BAD</textDeclaration></interface><body><FBD xmlns=''>"
-				+ "<inVariable localId='1'><expression>a</expression></inVariable>"
+			var reporter = ImportFbd("PRG_BAD", "<inVariable localId='1'><expression>a</expression></inVariable>"
 				+ "<inVariable localId='1'><expression>b</expression></inVariable>"
 				+ "<outVariable localId='2'><connectionPointIn><connection refLocalId='1'/></connectionPointIn><expression>x</expression></outVariable>"
-				+ "<wire localId='3'/></FBD></body></pou></pous></types></project>";
-			var import = ComponentManager.Singleton.CreateInstance<IPLCopenXMLImportService>(new Guid("{8F3A5B94-AD6E-4B1F-8C4A-3B4C5D6E7F80}"));
-			var reporter = new Reporter();
-			IPLCopenXMLFile file = import.Open(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(xml)));
-			import.Import(88, Guid.Empty, file, file.Objects, true, reporter);
+				+ "<wire localId='3'/>");
 			var read = Imported("PRG_BAD");
 			Remove((HostNWLImplementationObject)read);
 
@@ -396,17 +402,10 @@ namespace Product.Tests
 		public void FbdImport_ReportsABlockOutputFedBackToItsOwnInput()
 		{
 			Func<int, string> input = nId => "<variable formalParameter=''><connectionPointIn><connection refLocalId='" + nId + "'/></connectionPointIn></variable>";
-			string xml = "<project xmlns='http://www.plcopen.org/xml/tc6_0200'><types><pous><pou name='PRG_LOOP' guid='" + Guid.NewGuid() + "' parentGuid='" + Guid.Empty + "'>"
-				+ "<interface><textDeclaration>PROGRAM PRG_LOOP</textDeclaration></interface><body><FBD xmlns=''>"
-				+ "<inVariable localId='1'><expression>a</expression></inVariable>"
+			var reporter = ImportFbd("PRG_LOOP", "<inVariable localId='1'><expression>a</expression></inVariable>"
 				+ "<block localId='2' typeName='ADD'><inputVariables>" + input(1) + input(2) + "</inputVariables><inOutVariables/>"
 				+ "<outputVariables><variable formalParameter=''><connectionPointOut/></variable></outputVariables></block>"
-				+ "<outVariable localId='3'><connectionPointIn><connection refLocalId='2'/></connectionPointIn><expression>x</expression></outVariable>"
-				+ "</FBD></body></pou></pous></types></project>";
-			var import = ComponentManager.Singleton.CreateInstance<IPLCopenXMLImportService>(new Guid("{8F3A5B94-AD6E-4B1F-8C4A-3B4C5D6E7F80}"));
-			var reporter = new Reporter();
-			IPLCopenXMLFile file = import.Open(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(xml)));
-			import.Import(88, Guid.Empty, file, file.Objects, true, reporter);
+				+ "<outVariable localId='3'><connectionPointIn><connection refLocalId='2'/></connectionPointIn><expression>x</expression></outVariable>");
 
 			Assert.Contains("The connection is not supported: 2", reporter.Messages);
 		}
