@@ -56,6 +56,10 @@ namespace Product.Tests
 			"<Parameter ParameterId='" + (1879052336 + n) + "' type='std:UINT'><Attributes/><Default>" + nPeerPort + "</Default></Parameter>" +
 			"<Parameter ParameterId='" + (1879052352 + n) + "' type='std:BOOL'><Attributes/><Default>" + (bDisabled ? "TRUE" : "FALSE") + "</Default></Parameter>";
 
+		// A device's RT class 3 (IRT) and its reduction ratio.
+		private static string Irt(int nRatio) =>
+			"<Parameter ParameterId='1879052305' type='std:UINT'><Attributes/><Default>3</Default></Parameter><Parameter ParameterId='1879052303' type='std:UINT'><Attributes/><Default>" + nRatio + "</Default></Parameter>";
+
 		private static IParameter SlaveStationName(int handle, Guid slave) =>
 			((IDeviceObject)Get<IObjectManager>().GetObjectToRead(handle, slave).Object).Connectors.Cast<IConnector>().Single(c => c.ModuleType == 81).HostParameterSet.GetParameter(1879052289);
 
@@ -338,8 +342,7 @@ namespace Product.Tests
 		public void IrtValidation_BuildReportsAnIrtDeviceLinkedToNoMasterAndItsReductionRatio()
 		{
 			Controller();
-			const string Irt = "<Parameter ParameterId='1879052305' type='std:UINT'><Attributes/><Default>3</Default></Parameter><Parameter ParameterId='1879052303' type='std:UINT'><Attributes/><Default>32</Default></Parameter>";
-			WithMaster(new[] { Slave("PN IO A", "io-a", stPorts: Irt) }, (handle, plc, master, slaves) =>
+			WithMaster(new[] { Slave("PN IO A", "io-a", stPorts: Irt(32)) }, (handle, plc, master, slaves) =>
 			{
 				// With no root linked to the master, the master and the device are both reported as outside the IRT domain.
 				Assert.Equal(new[] { "IRT-Config: Reduction Ratio > 16 not allowed", "IRT-Planning: IRT planning is not available", "IRT-Topology: No IRT-device linked to master !",
@@ -352,9 +355,8 @@ namespace Product.Tests
 		public void IrtValidation_BuildChecksTheDevicesLinkedBehindTheRootDevice()
 		{
 			Controller();
-			Func<int, string> irt = nRatio => "<Parameter ParameterId='1879052305' type='std:UINT'><Attributes/><Default>3</Default></Parameter><Parameter ParameterId='1879052303' type='std:UINT'><Attributes/><Default>" + nRatio + "</Default></Parameter>";
-			string a = Slave("PN IO A", "io-a", stPorts: irt(1) + Port(1, "controller", 1) + Port(2, "io-b", 1));
-			string b = Slave("PN IO B", "io-b", stPorts: irt(32) + Port(1, "io-a", 2));
+			string a = Slave("PN IO A", "io-a", stPorts: Irt(1) + Port(1, "controller", 1) + Port(2, "io-b", 1));
+			string b = Slave("PN IO B", "io-b", stPorts: Irt(32) + Port(1, "io-a", 2));
 			WithMaster(new[] { a, b }, (handle, plc, master, slaves) =>
 			{
 				// io-a is the root (its port 1 leads to the master) and io-b is linked behind it: io-b's ports and reduction ratio are checked too.
