@@ -404,19 +404,6 @@ namespace CodeBase.Helper
             return false;
         }
 
-        [SuppressMessage("Microsoft.Design", "CA1021:AvoidOutParameters",
-            Justification = "Out parameter needed to return a value and a bool to informing if was converted successfully")]
-        private static bool ConvertStringToFloat(NumberStyles numberStyle, string value, out float result)
-        {
-            if(float.TryParse(value, numberStyle, CultureInfo.InvariantCulture, out result))
-            {
-                return true;
-            }
-
-            result = 0;
-            return false;
-        }
-
         private static VerificationsResult VerifyIsDecimalAndBetweenRange(IPropertyDescription propertyDescription, string value)
         {
             NumberStyles numberStyles = VerifyNumberStyle(propertyDescription.BaseType);
