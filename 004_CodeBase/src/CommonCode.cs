@@ -649,31 +649,13 @@ namespace CodeBase
         public static int GetArrayVarSize(IVariable3 variableArray, ISignature signature, IScope scope, int projectHandle)
         {
             var arrayVariable = variableArray;
-            int x = 0;
             ExpressionResumeFactory factory = new ExpressionResumeFactory(projectHandle);
             // When the expression resolves, its size is used; the fallback below is taken only
             // when it does not.
             ExpressionResume resume = factory.GetExpression(string.Join(".", signature.OrgName, arrayVariable.OrgName));
             if (resume == null)
             {
-                // The variable's type is assumed to be an array; any other type throws a
-                // NullReferenceException on Dimensions.
-                var idx = (arrayVariable.Type as IArrayType).Dimensions;
-                for (int j = 0; j < idx.Length; j++)
-                {
-                    int count = Convert.ToInt32(idx[j].UpperBorder.Literal(scope).SignedLong)
-                        - Convert.ToInt32(idx[j].LowerBorder.Literal(scope).SignedLong)
-                        + 1;
-                    x = j == 0 ? count : x * count;
-                }
-
-                if (x != 0)
-                {
-                    return ((IVariable)arrayVariable).CompiledType.BaseType.Size(scope) * x;
-                }
-
-                // An array type with no dimensions gives size 0.
-                return 0;
+                return GetArraySizeFromDimensions(arrayVariable, scope);
             }
             else
             {
@@ -692,28 +674,13 @@ namespace CodeBase
         public static int GetArrayVarSize(IMetaObjectStub applicationStub, IVariable3 variableArray, ISignature signature, IScope scope)
         {
             var arrayVariable = variableArray;
-            int x = 0;
             ExpressionResumeFactory factory = new ExpressionResumeFactory(applicationStub);
             // Works like the obsolete overload, but the lookup goes through the given application
             // stub.
             ExpressionResume resume = factory.GetExpression(string.Join(".", signature.OrgName, arrayVariable.OrgName));
             if (resume == null)
             {
-                var idx = (arrayVariable.Type as IArrayType).Dimensions;
-                for (int j = 0; j < idx.Length; j++)
-                {
-                    int count = Convert.ToInt32(idx[j].UpperBorder.Literal(scope).SignedLong)
-                        - Convert.ToInt32(idx[j].LowerBorder.Literal(scope).SignedLong)
-                        + 1;
-                    x = j == 0 ? count : x * count;
-                }
-
-                if (x != 0)
-                {
-                    return ((IVariable)arrayVariable).CompiledType.BaseType.Size(scope) * x;
-                }
-
-                return 0;
+                return GetArraySizeFromDimensions(arrayVariable, scope);
             }
             else
             {
@@ -913,6 +880,36 @@ namespace CodeBase
         {
             string libraryPath = identifierInfo.Signature.LibraryPath;
             return CommonCode._expectedLibraryPath.IsMatch(libraryPath);
+        }
+
+        /// <summary>
+        /// Gets the size of an array from its declared dimensions, for when its expression does not
+        /// resolve.
+        /// </summary>
+        /// <param name="arrayVariable">Simple array.</param>
+        /// <param name="scope">Scope.</param>
+        /// <returns>The size of the array.</returns>
+        private static int GetArraySizeFromDimensions(IVariable3 arrayVariable, IScope scope)
+        {
+            int x = 0;
+            // The variable's type is assumed to be an array; any other type throws a
+            // NullReferenceException on Dimensions.
+            var idx = (arrayVariable.Type as IArrayType).Dimensions;
+            for (int j = 0; j < idx.Length; j++)
+            {
+                int count = Convert.ToInt32(idx[j].UpperBorder.Literal(scope).SignedLong)
+                    - Convert.ToInt32(idx[j].LowerBorder.Literal(scope).SignedLong)
+                    + 1;
+                x = j == 0 ? count : x * count;
+            }
+
+            if (x != 0)
+            {
+                return ((IVariable)arrayVariable).CompiledType.BaseType.Size(scope) * x;
+            }
+
+            // An array type with no dimensions gives size 0.
+            return 0;
         }
     }
 }
