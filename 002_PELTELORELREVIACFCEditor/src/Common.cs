@@ -301,7 +301,6 @@ namespace PELTELOR.ElreVia.CFCEditor
             // Elements with a single text, such as inputs and outputs, use that text instead.
             int nElementTextIndex = owner.Inputs.Count + owner.Outputs.Count;
             string result = (nElementTextIndex < owner.Texts.Count) ? ((ICFCText)owner.Texts[nElementTextIndex]).Text : ((ICFCText)owner.Texts[0]).Text;
-            string pou = (nElementTextIndex + 1 < owner.Texts.Count) ? ((ICFCText)owner.Texts[nElementTextIndex + 1]).Text : String.Empty;
             // Falls back to the pin direction when the pin has no name of its own.
             string var = pin.Direction.ToString();
             Guid ownerType = TypeGuidAttribute.FromObject(owner).Guid;
