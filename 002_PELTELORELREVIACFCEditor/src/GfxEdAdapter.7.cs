@@ -193,7 +193,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 				}
 				else
 				{
-					DragDropProcessStringDataOther(cell, stText, stVariable);
+					DragDropProcessStringDataOther(cell, stText);
 				}
 			}
 		}
@@ -246,7 +246,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 			}
 		}
 
-		private void DragDropProcessStringDataOther(CFCCell cfcCell, string stText, string stVariable)
+		private void DragDropProcessStringDataOther(CFCCell cfcCell, string stText)
 		{
 			IScanner scanner = APEnvironment.LanguageModelMgr.CreateScanner(stText, false, false, false, false);
 			IParser2 parser = APEnvironment.LanguageModelMgr.CreateParser(scanner) as IParser2;
