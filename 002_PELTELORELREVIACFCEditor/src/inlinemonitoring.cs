@@ -148,25 +148,30 @@ namespace PELTELOR.ElreVia.CFCEditor
                     ICFCItem key1 = _elementToWatchBox.FirstOrDefault(p => p.Value == watchBox).Key;
                     if (key1 != null && !(key1 is ICFCElement))
                     {
-                        _elementToWatchBox.Remove(key1);
-                        _onlineVarRefToWatchBox.Remove(watchBox.OnlineVarRef);
-                        watchBox.OnlineVarRef.Changed -= _handler;
-                        watchBox.OnlineVarRef.Release();
+                        DropWatchBox(key1, watchBox);
                         break;
                     }
 
                     ICFCItem key2 = _elementToWatchBox.FirstOrDefault(p => p.Value == current).Key;
                     if (key2 != null && !(key2 is ICFCElement))
                     {
-                        _elementToWatchBox.Remove(key2);
-                        _onlineVarRefToWatchBox.Remove(current.OnlineVarRef);
-                        current.OnlineVarRef.Changed -= _handler;
-                        current.OnlineVarRef.Release();
+                        DropWatchBox(key2, current);
                         break;
                     }
                 }
             }
             return b;
+        }
+
+        /// <summary>
+        /// Drops the map entries of an overlapping watch box and releases its online variable.
+        /// </summary>
+        private void DropWatchBox(ICFCItem key, WatchBox box)
+        {
+            _elementToWatchBox.Remove(key);
+            _onlineVarRefToWatchBox.Remove(box.OnlineVarRef);
+            box.OnlineVarRef.Changed -= _handler;
+            box.OnlineVarRef.Release();
         }
 
         /// <summary>
