@@ -305,14 +305,16 @@ namespace PELTELOR.ElreVia.CFCEditor
 
         /// <summary>
         /// Clears the group id on every item that has the current group, across the whole diagram
-        /// and not only the selection.
+        /// and not only the selection, and returns the ids of those items.
         /// </summary>
-        protected void Ungroup()
+        protected long[] Ungroup()
         {
-            foreach (ICFCItem5 item in _host.ImplementationObject.Items.OfType<ICFCItem5>().Where(item => item.ElementGroupId == _groupId))
+            ICFCItem5[] items = _host.ImplementationObject.Items.OfType<ICFCItem5>().Where(item => item.ElementGroupId == _groupId).ToArray();
+            foreach (ICFCItem5 item in items)
             {
                 item.ElementGroupId = (Guid?)null;
             }
+            return items.Select(item => item.Id).ToArray();
         }
 
         protected object Group()
@@ -397,8 +399,8 @@ namespace PELTELOR.ElreVia.CFCEditor
 
         public override object Redo()
         {
-            _selectedItems = _groupId.HasValue ? _host.ImplementationObject.Items.OfType<ICFCItem5>().Where(item => item.ElementGroupId == _groupId).Select(item => item.Id).ToArray() : new long[0];
-            Ungroup();
+            long[] ungroupedItems = Ungroup();
+            _selectedItems = _groupId.HasValue ? ungroupedItems : new long[0];
             return null;
         }
 
