@@ -300,9 +300,6 @@ namespace PELTELOR.ElreVia.CFCEditor
 						if (sourcePin == null || destPin == null)
 							continue;
 						
-						Debug.Assert(sourcePin != null);
-						Debug.Assert(destPin != null);
-						
 						conn.SourcePin = sourcePin;
 						conn.DestinationPin = destPin;
 
