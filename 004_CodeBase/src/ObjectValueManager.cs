@@ -99,7 +99,7 @@ namespace CodeBase
 			// The cache is first made to hold this project's entries. The values are copied to an
 			// array so entries can be removed from the dictionary inside the loop.
 			ReloadCache( projectHandle );
-			IEnumerable<ObjectInfo> objectInfos = objectInfosCache?.Values.ToArray() ?? Enumerable.Empty<ObjectInfo>();
+			IEnumerable<ObjectInfo> objectInfos = objectInfosCache.Values.ToArray();
 
 			foreach( ObjectInfo objectInfo in objectInfos )
 			{
