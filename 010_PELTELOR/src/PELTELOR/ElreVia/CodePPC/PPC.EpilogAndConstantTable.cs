@@ -11,8 +11,8 @@ namespace PELTELOR.ElreVia.CodePPC
             // m_InstrPouProlog at the end. The frame size is not known until every save has been
             // emitted.
             this.m_CurrentInstructionEntry = this.m_InstrPouProlog;
-            MultipleInstructionEntry multipleInstructionEntry = new MultipleInstructionEntry();
-            this.m_CurrentInstructionEntry = multipleInstructionEntry;
+            MultipleInstructionEntry registerStores = new MultipleInstructionEntry();
+            this.m_CurrentInstructionEntry = registerStores;
             this.m_nMaxStackFrame += this.m_nMaxCalleeSize;
             int iIndexReturn = 12;
             // These 12 bytes lie above the callee area. Offset +8 holds R_FP, and the register
@@ -60,8 +60,8 @@ namespace PELTELOR.ElreVia.CodePPC
             {
                 this.m_nMaxStackFrame += 4;
             }
-            MultipleInstructionEntry entry = new MultipleInstructionEntry();
-            this.m_CurrentInstructionEntry = entry;
+            MultipleInstructionEntry frameAllocation = new MultipleInstructionEntry();
+            this.m_CurrentInstructionEntry = frameAllocation;
             this.CodeMoveLinkRegisterTo(this.R_HELP);
             // A store with update allocates the frame and writes the back chain in one
             // instruction. R_HELP2 is passed as scratch for a displacement that does not fit.
@@ -88,8 +88,8 @@ namespace PELTELOR.ElreVia.CodePPC
             // The frame-allocation entry is added before the register-save entry, so at run time
             // the frame exists before anything is stored into it, even though the saves were
             // generated first.
-            this.m_InstrPouProlog.AddRange(entry);
-            this.m_InstrPouProlog.AddRange(multipleInstructionEntry);
+            this.m_InstrPouProlog.AddRange(frameAllocation);
+            this.m_InstrPouProlog.AddRange(registerStores);
             // Cleared so the exit sequence below is appended to the main code, not to the prolog.
             this.m_CurrentInstructionEntry = null;
             // The link register is restored through R_HELP before the GP restore, while R_HELP is
@@ -295,10 +295,10 @@ namespace PELTELOR.ElreVia.CodePPC
                         nOffset += 12;
                         if (this.FitsInShort(nOffset + 4))
                         {
-                            bool flag = this.CodeOperatorConst(Operator.Minus, TypeClass.UDINT, this.R_CONSTANTTABLE, nOffset + 4, ref this.R_CONSTANTTABLE, false);
+                            bool bCoded = this.CodeOperatorConst(Operator.Minus, TypeClass.UDINT, this.R_CONSTANTTABLE, nOffset + 4, ref this.R_CONSTANTTABLE, false);
                             // FitsInShort has already passed, so a failure here means the
                             // immediate form could not be produced at all.
-                            this.Assert(flag, "Can't initialize constant table pointer");
+                            this.Assert(bCoded, "Can't initialize constant table pointer");
                         }
                         else
                         {

@@ -47,8 +47,8 @@ namespace PELTELOR.ElreVia.CodePPC
 			// The link register is stored at offset 4 of the caller's stack pointer, before the
 			// frame is allocated.
 			this.CodeStore(TypeClass.DWord, this.R_SP, null, 4, this.R_PARAM, -1);
-			MultipleInstructionEntry multipleInstructionEntry = new MultipleInstructionEntry();
-			this.m_CurrentInstructionEntry = multipleInstructionEntry;
+			MultipleInstructionEntry registerStores = new MultipleInstructionEntry();
+			this.m_CurrentInstructionEntry = registerStores;
 			// Saved registers are placed above the callee area plus 12 bytes. Their size is added
 			// to the frame first so the allocation below sees the final total.
 			this.m_nMaxStackFrame += this.EpilogCodeStoreUsedGPRegister(bSystemExit, this.m_nMaxCalleeSize + 12);
@@ -59,8 +59,8 @@ namespace PELTELOR.ElreVia.CodePPC
 			{
 				this.m_nMaxStackFrame += 4;
 			}
-			MultipleInstructionEntry multipleInstructionEntry2 = new MultipleInstructionEntry();
-			this.m_CurrentInstructionEntry = multipleInstructionEntry2;
+			MultipleInstructionEntry frameAllocation = new MultipleInstructionEntry();
+			this.m_CurrentInstructionEntry = frameAllocation;
 			this.CodeStoreWithUpdate(this.R_SP, this.R_SP, -this.m_nMaxStackFrame, this.R_PARAM);
 			// The old frame pointer is saved at m_nMaxCalleeSize + 8 in the new frame.
 			this.CodeStore(TypeClass.DWord, this.R_SP, null, this.m_nMaxCalleeSize + 8, this.R_FP, -1);
@@ -73,8 +73,8 @@ namespace PELTELOR.ElreVia.CodePPC
 			}
 			// Frame allocation is appended ahead of the register stores, although it was generated
 			// after them.
-			this.m_InstrPouProlog.AddRange(multipleInstructionEntry2);
-			this.m_InstrPouProlog.AddRange(multipleInstructionEntry);
+			this.m_InstrPouProlog.AddRange(frameAllocation);
+			this.m_InstrPouProlog.AddRange(registerStores);
 			this.m_CurrentInstructionEntry = null;
 			// Loading through the frame pointer at offset 4 reads back the link register stored on
 			// entry.
@@ -114,62 +114,62 @@ namespace PELTELOR.ElreVia.CodePPC
 			this.CodeStoreWithUpdate(this.R_FP, this.R_SP, -8, null);
 			this.CodeStore(TypeClass.DWord, this.R_SP, null, 4, this.R_PARAM, -1);
 			this.CodeMove(this.R_SP, this.R_FP);
-			List<IRegister> list = new List<IRegister>();
-			foreach (IRegister current in this.m_RegMan.GetRegisterList(RegisterType.Direct))
+			List<IRegister> savedRegs = new List<IRegister>();
+			foreach (IRegister reg in this.m_RegMan.GetRegisterList(RegisterType.Direct))
 			{
-				if (current.EverUsed)
+				if (reg.EverUsed)
 				{
-					list.Add(current);
+					savedRegs.Add(reg);
 				}
 			}
 			if (this.m_bInstancePointerUsed)
 			{
-				list.Add(this.R_IP);
+				savedRegs.Add(this.R_IP);
 			}
 			if (!this.m_constantTable.Empty)
 			{
-				list.Add(this.R_CONSTANTTABLE);
+				savedRegs.Add(this.R_CONSTANTTABLE);
 			}
 			if (bSystemExit)
 			{
 				if (this.IsCalleeSavedRegister(this.R_GP1))
 				{
-					list.Add(this.R_GP1);
+					savedRegs.Add(this.R_GP1);
 				}
 				if (this.IsCalleeSavedRegister(this.R_GP_FLOATING))
 				{
-					list.Add(this.R_GP_FLOATING);
+					savedRegs.Add(this.R_GP_FLOATING);
 				}
 			}
 			// Each saved register takes 4 bytes, rounded up to 8. Three registers give 12, rounded
 			// to 16.
-			int num = list.Count * 4;
-			if (num % 8 != 0)
+			int nRegSaveSize = savedRegs.Count * 4;
+			if (nRegSaveSize % 8 != 0)
 			{
-				num += 4;
+				nRegSaveSize += 4;
 			}
-			this.m_nMaxStackFrame += num;
+			this.m_nMaxStackFrame += nRegSaveSize;
 			this.m_CurrentInstructionEntry = this.m_InstrPouProlog;
 			if (this.EABIStackFrame)
 			{
 				this.m_nMaxStackFrame += 8;
 			}
-			int num2 = 0;
-			int num3 = 0;
+			int nFirstStoreIndex = 0;
+			int nStoreOffset = 0;
 			if (this.EABIStackFrame)
 			{
-				num3 = 8;
+				nStoreOffset = 8;
 			}
 			// When the frame fits a signed 8-bit offset and at least one register is saved, the
 			// first register store also decrements SP. The remaining stores then start at offset
-			// 4, skipping list[0].
-			if (FitsInSigned8((uint)this.m_nMaxStackFrame) && list.Count > 0)
+			// 4, skipping savedRegs[0].
+			if (FitsInSigned8((uint)this.m_nMaxStackFrame) && savedRegs.Count > 0)
 			{
-				this.CodeStoreWithUpdate(list[0], this.R_SP, -this.m_nMaxStackFrame, null);
-				num2 = 1;
+				this.CodeStoreWithUpdate(savedRegs[0], this.R_SP, -this.m_nMaxStackFrame, null);
+				nFirstStoreIndex = 1;
 				if (!this.EABIStackFrame)
 				{
-					num3 = 4;
+					nStoreOffset = 4;
 				}
 			}
 			else if (FitsInShort(this.m_nMaxStackFrame))
@@ -198,28 +198,28 @@ namespace PELTELOR.ElreVia.CodePPC
 				}
 				this.CodeStore(TypeClass.DWord, this.R_SP, null, 0, this.R_PARAM, -1);
 			}
-			if (num > 0)
+			if (nRegSaveSize > 0)
 			{
-				for (int i = num2; i < list.Count; i++)
+				for (int i = nFirstStoreIndex; i < savedRegs.Count; i++)
 				{
-					this.CodeStore(TypeClass.DWord, this.R_SP, null, num3, list[i], -1);
-					num3 += 4;
+					this.CodeStore(TypeClass.DWord, this.R_SP, null, nStoreOffset, savedRegs[i], -1);
+					nStoreOffset += 4;
 				}
 			}
 			this.m_CurrentInstructionEntry = null;
-			if (num > 0)
+			if (nRegSaveSize > 0)
 			{
-				int num4 = 0;
+				int nLoadOffset = 0;
 				if (this.EABIStackFrame)
 				{
-					num4 = 8;
+					nLoadOffset = 8;
 				}
-				// Restores every register, list[0] included, from offset 0 upward, matching the
+				// Restores every register, savedRegs[0] included, from offset 0 upward, matching the
 				// store layout.
-				for (int j = 0; j < list.Count; j++)
+				for (int j = 0; j < savedRegs.Count; j++)
 				{
-					this.CodeLoad(TypeClass.DWord, this.R_SP, null, num4, list[j], -1);
-					num4 += 4;
+					this.CodeLoad(TypeClass.DWord, this.R_SP, null, nLoadOffset, savedRegs[j], -1);
+					nLoadOffset += 4;
 				}
 			}
 			this.CodeLoad(TypeClass.DWord, this.R_FP, null, 4, this.R_PARAM, -1);
@@ -246,24 +246,24 @@ namespace PELTELOR.ElreVia.CodePPC
 		private void OptimizeVLEJumpInstructions()
 		{
 			IList<IRiscCompiledCodeEntry> instructionList = this.m_code.InstructionList;
-			ICollection<IRiscLabel> values = this.m_code.LabelTable.Values;
-			bool flag;
+			ICollection<IRiscLabel> labels = this.m_code.LabelTable.Values;
+			bool bChanged;
 			// Shortening one branch changes the distances seen by every other branch. So the whole
 			// label table is walked again until a full pass where no branch's Code call returns
 			// true.
 			do
 			{
-				flag = false;
-				using (IEnumerator<IRiscLabel> enumerator = values.GetEnumerator())
+				bChanged = false;
+				using (IEnumerator<IRiscLabel> enumerator = labels.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
-						IRiscLabel current = enumerator.Current;
-						int[] usages = current.Usages;
-						int instructionIndex = current.InstructionIndex;
+						IRiscLabel label = enumerator.Current;
+						int[] usages = label.Usages;
+						int instructionIndex = label.InstructionIndex;
 						for (int i = 0; i < usages.Length; i++)
 						{
-							int num = usages[i];
+							int nUsage = usages[i];
 							VLEBranchInstruction vLEBranchInstruction = instructionList[usages[i]] as VLEBranchInstruction;
 							if (vLEBranchInstruction == null)
 							{
@@ -277,17 +277,17 @@ namespace PELTELOR.ElreVia.CodePPC
 								// The distance runs from the label's instruction to the entry just
 								// before the branch (usage index minus one), not to the branch
 								// itself.
-								int distance = ((IRiscCompiledCode)this.m_code).GetDistance(instructionIndex, num - 1);
+								int distance = ((IRiscCompiledCode)this.m_code).GetDistance(instructionIndex, nUsage - 1);
 								if (vLEBranchInstruction.Code(distance, this))
 								{
-									flag = true;
+									bChanged = true;
 								}
 							}
 						}
 					}
 				}
 			}
-			while (flag);
+			while (bChanged);
 		}
 
 		private bool VLE_CodeOperatorConst(Operator op, TypeClass tc, IRegister Reg1, long l, ref IRegister RegDest)
@@ -298,8 +298,8 @@ namespace PELTELOR.ElreVia.CodePPC
 			{
 				return false;
 			}
-			ushort val = 0;
-			uint val2 = 0u;
+			ushort usInstruction = 0;
+			uint uiInstruction = 0u;
 			switch (op)
 			{
 			case Operator.OP_And:
@@ -312,10 +312,10 @@ namespace PELTELOR.ElreVia.CodePPC
 				// field, so the register goes through GetVLERegNum.
 				if (FitsInUI5(l))
 				{
-					val = InsertBitsShort(0, 23u, 0, 7);
-					val = InsertBitsShort(val, (uint)l, 7, 5);
-					val = InsertBitsShort(val, GetVLERegNum(RegDest.Num), 12, 4);
-					this.AppendVLE16Instruction(val);
+					usInstruction = InsertBitsShort(0, 23u, 0, 7);
+					usInstruction = InsertBitsShort(usInstruction, (uint)l, 7, 5);
+					usInstruction = InsertBitsShort(usInstruction, GetVLERegNum(RegDest.Num), 12, 4);
+					this.AppendVLE16Instruction(usInstruction);
 					return true;
 				}
 				// A 32-bit constant with one zero half can be carried as a 16-bit immediate. When
@@ -323,22 +323,22 @@ namespace PELTELOR.ElreVia.CodePPC
 				// chosen. Example: 0x00FF0000 becomes 0x00FF.
 				if (BitHelper.LoWord((uint)((int)l)) == 0 || BitHelper.HiWord((uint)((int)l)) == 0)
 				{
-					val2 = InsertBits(0u, 28u, 0, 6);
+					uiInstruction = InsertBits(0u, 28u, 0, 6);
 					if (BitHelper.LoWord((uint)((int)l)) == 0)
 					{
 						l >>= 16;
-						val2 = InsertBits(val2, 29u, 16, 5);
+						uiInstruction = InsertBits(uiInstruction, 29u, 16, 5);
 					}
 					else
 					{
-						val2 = InsertBits(val2, 25u, 16, 5);
+						uiInstruction = InsertBits(uiInstruction, 25u, 16, 5);
 					}
-					val2 = InsertBits(val2, RegDest.Num, 6, 5);
+					uiInstruction = InsertBits(uiInstruction, RegDest.Num, 6, 5);
 					// The 16-bit immediate is split into two fields: bits 11..15 of the value go
 					// to bit position 11, and bits 0..10 go to position 21.
-					val2 = InsertBits(val2, BitHelper.GetBits((uint)l, 11, 5), 11, 5);
-					val2 = InsertBits(val2, BitHelper.GetBits((uint)l, 0, 11), 21, 11);
-					this.AppendVLE32Instruction(val2);
+					uiInstruction = InsertBits(uiInstruction, BitHelper.GetBits((uint)l, 11, 5), 11, 5);
+					uiInstruction = InsertBits(uiInstruction, BitHelper.GetBits((uint)l, 0, 11), 21, 11);
+					this.AppendVLE32Instruction(uiInstruction);
 					return true;
 				}
 				return false;
@@ -350,12 +350,12 @@ namespace PELTELOR.ElreVia.CodePPC
 				}
 				if (FitsInUI8(l))
 				{
-					val2 = InsertBits(0u, 6u, 0, 6);
-					val2 = InsertBits(val2, Reg1.Num, 6, 5);
-					val2 = InsertBits(val2, RegDest.Num, 11, 5);
-					val2 = InsertBits(val2, 14u, 16, 4);
-					val2 = InsertBits(val2, (byte)l, 24, 8);
-					this.AppendVLE32Instruction(val2);
+					uiInstruction = InsertBits(0u, 6u, 0, 6);
+					uiInstruction = InsertBits(uiInstruction, Reg1.Num, 6, 5);
+					uiInstruction = InsertBits(uiInstruction, RegDest.Num, 11, 5);
+					uiInstruction = InsertBits(uiInstruction, 14u, 16, 4);
+					uiInstruction = InsertBits(uiInstruction, (byte)l, 24, 8);
+					this.AppendVLE32Instruction(uiInstruction);
 					return true;
 				}
 				return false;
@@ -367,20 +367,20 @@ namespace PELTELOR.ElreVia.CodePPC
 				}
 				if (BitHelper.LoWord((uint)((int)l)) == 0 || BitHelper.HiWord((uint)((int)l)) == 0)
 				{
-					val2 = InsertBits(0u, 28u, 0, 6);
+					uiInstruction = InsertBits(0u, 28u, 0, 6);
 					if (BitHelper.LoWord((uint)((int)l)) == 0)
 					{
 						l >>= 16;
-						val2 = InsertBits(val2, 26u, 16, 5);
+						uiInstruction = InsertBits(uiInstruction, 26u, 16, 5);
 					}
 					else
 					{
-						val2 = InsertBits(val2, 24u, 16, 5);
+						uiInstruction = InsertBits(uiInstruction, 24u, 16, 5);
 					}
-					val2 = InsertBits(val2, RegDest.Num, 6, 5);
-					val2 = InsertBits(val2, BitHelper.GetBits((uint)l, 11, 5), 11, 5);
-					val2 = InsertBits(val2, BitHelper.GetBits((uint)l, 0, 11), 21, 11);
-					this.AppendVLE32Instruction(val2);
+					uiInstruction = InsertBits(uiInstruction, RegDest.Num, 6, 5);
+					uiInstruction = InsertBits(uiInstruction, BitHelper.GetBits((uint)l, 11, 5), 11, 5);
+					uiInstruction = InsertBits(uiInstruction, BitHelper.GetBits((uint)l, 0, 11), 21, 11);
+					this.AppendVLE32Instruction(uiInstruction);
 					return true;
 				}
 				return false;
@@ -400,10 +400,10 @@ namespace PELTELOR.ElreVia.CodePPC
 					{
 						return false;
 					}
-					val = InsertBitsShort(0, 53u, 0, 7);
-					val = InsertBitsShort(val, (uint)l, 7, 5);
-					val = InsertBitsShort(val, GetVLERegNum(RegDest.Num), 12, 4);
-					this.AppendVLE16Instruction(val);
+					usInstruction = InsertBitsShort(0, 53u, 0, 7);
+					usInstruction = InsertBitsShort(usInstruction, (uint)l, 7, 5);
+					usInstruction = InsertBitsShort(usInstruction, GetVLERegNum(RegDest.Num), 12, 4);
+					this.AppendVLE16Instruction(usInstruction);
 					return true;
 				}
 				switch (tc)
@@ -416,12 +416,12 @@ namespace PELTELOR.ElreVia.CodePPC
 					{
 						return false;
 					}
-					val2 = InsertBits(0u, 29u, 0, 6);
-					val2 = InsertBits(val2, Reg1.Num, 6, 5);
-					val2 = InsertBits(val2, RegDest.Num, 11, 5);
-					uint value = 0u;
-					uint value2 = 0u;
-					uint value3 = 0u;
+					uiInstruction = InsertBits(0u, 29u, 0, 6);
+					uiInstruction = InsertBits(uiInstruction, Reg1.Num, 6, 5);
+					uiInstruction = InsertBits(uiInstruction, RegDest.Num, 11, 5);
+					uint uiRotate = 0u;
+					uint uiMaskBegin = 0u;
+					uint uiMaskEnd = 0u;
 					switch (op)
 					{
 					case Operator.OP_ShiftRight:
@@ -429,32 +429,32 @@ namespace PELTELOR.ElreVia.CodePPC
 						// a right shift by 4: rotate 28, keep bits 4..31. For a left shift by 4:
 						// rotate 4, keep bits 0..27. Rotate right by 8 becomes rotate left by 24
 						// with the full mask 0..31.
-						value = (uint)(32L - l);
-						value2 = (uint)l;
-						value3 = 31u;
+						uiRotate = (uint)(32L - l);
+						uiMaskBegin = (uint)l;
+						uiMaskEnd = 31u;
 						break;
 					case Operator.OP_ShiftLeft:
-						value = (uint)l;
-						value2 = 0u;
-						value3 = (uint)(31L - l);
+						uiRotate = (uint)l;
+						uiMaskBegin = 0u;
+						uiMaskEnd = (uint)(31L - l);
 						break;
 					case Operator.OP_ROL:
-						value = (uint)l;
-						value2 = 0u;
-						value3 = 31u;
+						uiRotate = (uint)l;
+						uiMaskBegin = 0u;
+						uiMaskEnd = 31u;
 						break;
 					case Operator.OP_ROR:
-						value = (uint)(32L - l);
-						value2 = 0u;
-						value3 = 31u;
+						uiRotate = (uint)(32L - l);
+						uiMaskBegin = 0u;
+						uiMaskEnd = 31u;
 						break;
 					}
-					val2 = InsertBits(val2, value, 16, 5);
-					val2 = InsertBits(val2, value2, 21, 5);
-					val2 = InsertBits(val2, value3, 26, 5);
+					uiInstruction = InsertBits(uiInstruction, uiRotate, 16, 5);
+					uiInstruction = InsertBits(uiInstruction, uiMaskBegin, 21, 5);
+					uiInstruction = InsertBits(uiInstruction, uiMaskEnd, 26, 5);
 					// Bit 31 is set in every form built in this switch.
-					val2 = InsertBits(val2, 1u, 31, 1);
-					this.AppendVLE32Instruction(val2);
+					uiInstruction = InsertBits(uiInstruction, 1u, 31, 1);
+					this.AppendVLE32Instruction(uiInstruction);
 					return true;
 				}
 				return false;
@@ -482,12 +482,12 @@ namespace PELTELOR.ElreVia.CodePPC
 				}
 				if (FitsInSignedShort(l))
 				{
-					val2 = InsertBits(0u, 28u, 0, 6);
-					val2 = InsertBits(val2, 20u, 16, 5);
-					val2 = InsertBits(val2, RegDest.Num, 11, 5);
-					val2 = InsertBits(val2, BitHelper.GetBits((uint)l, 11, 5), 6, 5);
-					val2 = InsertBits(val2, BitHelper.GetBits((uint)l, 0, 11), 21, 11);
-					this.AppendVLE32Instruction(val2);
+					uiInstruction = InsertBits(0u, 28u, 0, 6);
+					uiInstruction = InsertBits(uiInstruction, 20u, 16, 5);
+					uiInstruction = InsertBits(uiInstruction, RegDest.Num, 11, 5);
+					uiInstruction = InsertBits(uiInstruction, BitHelper.GetBits((uint)l, 11, 5), 6, 5);
+					uiInstruction = InsertBits(uiInstruction, BitHelper.GetBits((uint)l, 0, 11), 21, 11);
+					this.AppendVLE32Instruction(uiInstruction);
 					return true;
 				}
 				return false;
@@ -512,20 +512,20 @@ namespace PELTELOR.ElreVia.CodePPC
 			// Selects which bit the last instruction extracts. Lt and Ge use 1, Gt and Le use 2,
 			// Eq and Ne use 3. Each operator shares its bit with its complement, and bNegate adds
 			// one extra instruction in between.
-			uint num = 1u;
+			uint uiConditionBit = 1u;
 			switch (op)
 			{
 			case Operator.OP_Gt:
 			case Operator.OP_Le:
 			case Operator.OP_CmpGt:
 			case Operator.OP_CmpLe:
-				num = 2u;
+				uiConditionBit = 2u;
 				break;
 			case Operator.OP_Eq:
 			case Operator.OP_Ne:
 			case Operator.OP_CmpEq:
 			case Operator.OP_CmpNe:
-				num = 3u;
+				uiConditionBit = 3u;
 				break;
 			}
 			// Only the compare itself depends on the constant. If it can't be encoded, nothing has
@@ -534,40 +534,40 @@ namespace PELTELOR.ElreVia.CodePPC
 			{
 				return false;
 			}
-			uint val2 = InsertBits(0u, 31u, 0, 6);
-			val2 = InsertBits(val2, RegDest.Num, 6, 5);
-			val2 = InsertBits(val2, 19u, 21, 10);
-			this.AppendPPCInstruction(val2);
+			uint uiInstruction = InsertBits(0u, 31u, 0, 6);
+			uiInstruction = InsertBits(uiInstruction, RegDest.Num, 6, 5);
+			uiInstruction = InsertBits(uiInstruction, 19u, 21, 10);
+			this.AppendPPCInstruction(uiInstruction);
 			// The negating instruction uses RegDest for all three register fields.
 			if (bNegate)
 			{
-				val2 = InsertBits(0u, 31u, 0, 6);
-				val2 = InsertBits(val2, RegDest.Num, 6, 5);
-				val2 = InsertBits(val2, RegDest.Num, 11, 5);
-				val2 = InsertBits(val2, RegDest.Num, 16, 5);
-				val2 = InsertBits(val2, 476u, 21, 10);
-				this.AppendPPCInstruction(val2);
+				uiInstruction = InsertBits(0u, 31u, 0, 6);
+				uiInstruction = InsertBits(uiInstruction, RegDest.Num, 6, 5);
+				uiInstruction = InsertBits(uiInstruction, RegDest.Num, 11, 5);
+				uiInstruction = InsertBits(uiInstruction, RegDest.Num, 16, 5);
+				uiInstruction = InsertBits(uiInstruction, 476u, 21, 10);
+				this.AppendPPCInstruction(uiInstruction);
 			}
 			if (this.VLE)
 			{
-				val2 = InsertBits(0u, 29u, 0, 6);
-				val2 = InsertBits(val2, RegDest.Num, 6, 5);
-				val2 = InsertBits(val2, RegDest.Num, 11, 5);
-				val2 = InsertBits(val2, num, 16, 5);
-				val2 = InsertBits(val2, 31u, 21, 5);
-				val2 = InsertBits(val2, 31u, 26, 5);
-				val2 = InsertBits(val2, 1u, 31, 1);
-				this.AppendVLE32Instruction(val2);
+				uiInstruction = InsertBits(0u, 29u, 0, 6);
+				uiInstruction = InsertBits(uiInstruction, RegDest.Num, 6, 5);
+				uiInstruction = InsertBits(uiInstruction, RegDest.Num, 11, 5);
+				uiInstruction = InsertBits(uiInstruction, uiConditionBit, 16, 5);
+				uiInstruction = InsertBits(uiInstruction, 31u, 21, 5);
+				uiInstruction = InsertBits(uiInstruction, 31u, 26, 5);
+				uiInstruction = InsertBits(uiInstruction, 1u, 31, 1);
+				this.AppendVLE32Instruction(uiInstruction);
 			}
 			else
 			{
-				val2 = InsertBits(0u, 21u, 0, 6);
-				val2 = InsertBits(val2, RegDest.Num, 6, 5);
-				val2 = InsertBits(val2, RegDest.Num, 11, 5);
-				val2 = InsertBits(val2, num, 16, 5);
-				val2 = InsertBits(val2, 31u, 21, 5);
-				val2 = InsertBits(val2, 31u, 26, 5);
-				this.AppendPPCInstruction(val2);
+				uiInstruction = InsertBits(0u, 21u, 0, 6);
+				uiInstruction = InsertBits(uiInstruction, RegDest.Num, 6, 5);
+				uiInstruction = InsertBits(uiInstruction, RegDest.Num, 11, 5);
+				uiInstruction = InsertBits(uiInstruction, uiConditionBit, 16, 5);
+				uiInstruction = InsertBits(uiInstruction, 31u, 21, 5);
+				uiInstruction = InsertBits(uiInstruction, 31u, 26, 5);
+				this.AppendPPCInstruction(uiInstruction);
 			}
 			return true;
 		}
@@ -586,20 +586,20 @@ namespace PELTELOR.ElreVia.CodePPC
 			// The 16-bit form stores l - 1, so it covers 1..32. For example, 32 is stored as 31.
 			if (l > 0L && l < 33L)
 			{
-				ushort val = InsertBitsShort(0, 16u, 0, 7);
-				val = InsertBitsShort(val, (uint)l - 1u, 7, 5);
-				val = InsertBitsShort(val, GetVLERegNum(RegDest.Num), 12, 4);
-				this.AppendVLE16Instruction(val);
+				ushort usInstruction = InsertBitsShort(0, 16u, 0, 7);
+				usInstruction = InsertBitsShort(usInstruction, (uint)l - 1u, 7, 5);
+				usInstruction = InsertBitsShort(usInstruction, GetVLERegNum(RegDest.Num), 12, 4);
+				this.AppendVLE16Instruction(usInstruction);
 				return true;
 			}
-			uint val2;
+			uint uiInstruction;
 			if (FitsInSignedShort(l))
 			{
-				val2 = InsertBits(0u, 7u, 0, 6);
-				val2 = InsertBits(val2, RegDest.Num, 6, 5);
-				val2 = InsertBits(val2, Reg1.Num, 11, 5);
-				val2 = InsertBits(val2, (ushort)((int)l), 16, 16);
-				this.AppendVLE32Instruction(val2);
+				uiInstruction = InsertBits(0u, 7u, 0, 6);
+				uiInstruction = InsertBits(uiInstruction, RegDest.Num, 6, 5);
+				uiInstruction = InsertBits(uiInstruction, Reg1.Num, 11, 5);
+				uiInstruction = InsertBits(uiInstruction, (ushort)((int)l), 16, 16);
+				this.AppendVLE32Instruction(uiInstruction);
 				return true;
 			}
 			// A constant with a zero low half has its own 32-bit form. It returns false when
@@ -610,12 +610,12 @@ namespace PELTELOR.ElreVia.CodePPC
 				{
 					return false;
 				}
-				val2 = InsertBits(0u, 28u, 0, 6);
-				val2 = InsertBits(val2, RegDest.Num, 11, 5);
-				val2 = InsertBits(val2, 18u, 16, 5);
-				val2 = InsertBits(val2, BitHelper.GetBits((uint)(l >> 16), 11, 5), 6, 5);
-				val2 = InsertBits(val2, BitHelper.GetBits((uint)(l >> 16), 0, 11), 21, 11);
-				this.AppendVLE32Instruction(val2);
+				uiInstruction = InsertBits(0u, 28u, 0, 6);
+				uiInstruction = InsertBits(uiInstruction, RegDest.Num, 11, 5);
+				uiInstruction = InsertBits(uiInstruction, 18u, 16, 5);
+				uiInstruction = InsertBits(uiInstruction, BitHelper.GetBits((uint)(l >> 16), 11, 5), 6, 5);
+				uiInstruction = InsertBits(uiInstruction, BitHelper.GetBits((uint)(l >> 16), 0, 11), 21, 11);
+				this.AppendVLE32Instruction(uiInstruction);
 				return true;
 			}
 			return false;
@@ -630,36 +630,36 @@ namespace PELTELOR.ElreVia.CodePPC
 			}
 			// An unsigned type with a nonzero constant uses the unsigned compare. When
 			// bVersionGreaterEqualV351300 is set, a zero constant takes that path too.
-			bool flag = !this.Adapter.IsSigned(tc) && l != 0L;
+			bool bUnsignedCompare = !this.Adapter.IsSigned(tc) && l != 0L;
 			if (this.bVersionGreaterEqualV351300)
 			{
-				flag = !this.Adapter.IsSigned(tc);
+				bUnsignedCompare = !this.Adapter.IsSigned(tc);
 			}
-			if (flag)
+			if (bUnsignedCompare)
 			{
 				// The 16-bit unsigned compare stores l - 1, so it accepts 1..32. The version flag
 				// also requires l > 0.
-				bool flag2 = FitsInUI5(l - 1L);
+				bool bShortForm = FitsInUI5(l - 1L);
 				if (this.bVersionGreaterEqualV351300)
 				{
-					flag2 = (l > 0L & flag2);
+					bShortForm = (l > 0L & bShortForm);
 				}
-				if (flag2)
+				if (bShortForm)
 				{
-					ushort val = InsertBitsShort(0, 17u, 0, 7);
-					val = InsertBitsShort(val, (uint)(l - 1L), 7, 5);
-					val = InsertBitsShort(val, GetVLERegNum(Reg.Num), 12, 4);
-					this.AppendVLE16Instruction(val);
+					ushort usInstruction = InsertBitsShort(0, 17u, 0, 7);
+					usInstruction = InsertBitsShort(usInstruction, (uint)(l - 1L), 7, 5);
+					usInstruction = InsertBitsShort(usInstruction, GetVLERegNum(Reg.Num), 12, 4);
+					this.AppendVLE16Instruction(usInstruction);
 					return true;
 				}
 				if (FitsInUShort(l))
 				{
-					uint val2 = InsertBits(0u, 28u, 0, 6);
-					val2 = InsertBits(val2, 21u, 16, 5);
-					val2 = InsertBits(val2, Reg.Num, 11, 5);
-					val2 = InsertBits(val2, BitHelper.GetBits((uint)l, 11, 5), 6, 5);
-					val2 = InsertBits(val2, BitHelper.GetBits((uint)l, 0, 11), 21, 11);
-					this.AppendVLE32Instruction(val2);
+					uint uiInstruction = InsertBits(0u, 28u, 0, 6);
+					uiInstruction = InsertBits(uiInstruction, 21u, 16, 5);
+					uiInstruction = InsertBits(uiInstruction, Reg.Num, 11, 5);
+					uiInstruction = InsertBits(uiInstruction, BitHelper.GetBits((uint)l, 11, 5), 6, 5);
+					uiInstruction = InsertBits(uiInstruction, BitHelper.GetBits((uint)l, 0, 11), 21, 11);
+					this.AppendVLE32Instruction(uiInstruction);
 					return true;
 				}
 				return false;
@@ -670,20 +670,20 @@ namespace PELTELOR.ElreVia.CodePPC
 				// clear, store the 5-bit constant directly.
 				if (FitsInUI5(l))
 				{
-					ushort val3 = InsertBitsShort(0, 21u, 0, 7);
-					val3 = InsertBitsShort(val3, (uint)l, 7, 5);
-					val3 = InsertBitsShort(val3, GetVLERegNum(Reg.Num), 12, 4);
-					this.AppendVLE16Instruction(val3);
+					ushort usInstruction = InsertBitsShort(0, 21u, 0, 7);
+					usInstruction = InsertBitsShort(usInstruction, (uint)l, 7, 5);
+					usInstruction = InsertBitsShort(usInstruction, GetVLERegNum(Reg.Num), 12, 4);
+					this.AppendVLE16Instruction(usInstruction);
 					return true;
 				}
 				if (FitsInSignedShort(l))
 				{
-					uint val4 = InsertBits(0u, 28u, 0, 6);
-					val4 = InsertBits(val4, 19u, 16, 5);
-					val4 = InsertBits(val4, Reg.Num, 11, 5);
-					val4 = InsertBits(val4, BitHelper.GetBits((uint)l, 11, 5), 6, 5);
-					val4 = InsertBits(val4, BitHelper.GetBits((uint)l, 0, 11), 21, 11);
-					this.AppendVLE32Instruction(val4);
+					uint uiInstruction = InsertBits(0u, 28u, 0, 6);
+					uiInstruction = InsertBits(uiInstruction, 19u, 16, 5);
+					uiInstruction = InsertBits(uiInstruction, Reg.Num, 11, 5);
+					uiInstruction = InsertBits(uiInstruction, BitHelper.GetBits((uint)l, 11, 5), 6, 5);
+					uiInstruction = InsertBits(uiInstruction, BitHelper.GetBits((uint)l, 0, 11), 21, 11);
+					this.AppendVLE32Instruction(uiInstruction);
 					return true;
 				}
 				return false;
