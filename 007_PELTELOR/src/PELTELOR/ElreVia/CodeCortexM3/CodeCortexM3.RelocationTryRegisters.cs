@@ -651,7 +651,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
                 {
                     IAssignmentExpression assign = inputAssigns[i];
 
-                    // #34930: Only the last parameter has to be read. the others should be called to evaluate the expressions
+                    // Only the last parameter has to be read. the others should be called to evaluate the expressions
                     if (!isMain || (isMain && i == inputAssigns.Length - 1) )
                     {
                         IVariableExpression2 lvalue = assign.LValue as IVariableExpression2;
@@ -742,7 +742,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
             {
                 bool IsLType = Adapter.IsLType(tc);
 
-                // #34775: when use Clang a gap of 4 bytes may be generated
+                // when use Clang a gap of 4 bytes may be generated
                 if (Clang && IsLType && (iParsProcessed % 8) != 0)
                 {
                     SetRegister(ref usMask, (uint)(iParsProcessed / 4));
