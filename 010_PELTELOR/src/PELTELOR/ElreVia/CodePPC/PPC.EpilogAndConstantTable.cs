@@ -115,8 +115,7 @@ namespace PELTELOR.ElreVia.CodePPC
             }
             // The return instruction's index is passed on so the constant table can be placed
             // directly after it.
-            int iIndex = this.m_code.AppendEntry(new PPCInstructionEntry(0x4e800020u));
-            this.AddConstantTable(iIndex);
+            this.AddConstantTable(this.m_code.AppendEntry(new PPCInstructionEntry(0x4e800020u)));
             this.m_CurrentInstructionEntry = null;
             (this.Adapter.CurrentPOU as ICompiledPOU5).CodeGeneratorStackSize = this.m_nMaxStackFrame - nStackSize;
         }

@@ -88,10 +88,9 @@ namespace PELTELOR.ElreVia.CodePPC
 				this.VLE_CodeLoadConstant((uint)this.m_nMaxStackFrame, this.R_PARAM, false, -1);
 				this.CodeOperator(Operator.OP_Add, TypeClass.DInt, this.R_SP, this.R_PARAM, ref this.R_SP);
 			}
-			int index = ((IRiscCompiledCode)this.m_code).AppendEntry(new VLE16InstructionEntry(4));
-			this.AddConstantTable(index);
+			this.AddConstantTable(this.m_code.AppendEntry(new VLE16InstructionEntry(4)));
 			this.m_CurrentInstructionEntry = null;
-			((this.Adapter.CurrentPOU as ICompiledPOU) as ICompiledPOU5).CodeGeneratorStackSize = this.m_nMaxStackFrame - nStackSize;
+			(this.Adapter.CurrentPOU as ICompiledPOU5).CodeGeneratorStackSize = this.m_nMaxStackFrame - nStackSize;
 		}
 
 		private void VLE_GeneratePOUEpilog(bool bSystemExit, int nStackSize)
@@ -235,10 +234,9 @@ namespace PELTELOR.ElreVia.CodePPC
 				this.CodeLoadConstant((uint)(this.m_nMaxStackFrame + 8), this.R_PARAM, false, -1);
 				this.CodeOperator(Operator.OP_Add, TypeClass.DInt, this.R_SP, this.R_PARAM, ref this.R_SP);
 			}
-			int index = ((IRiscCompiledCode)this.m_code).AppendEntry(new VLE16InstructionEntry(4));
-			this.AddConstantTable(index);
+			this.AddConstantTable(this.m_code.AppendEntry(new VLE16InstructionEntry(4)));
 			this.m_CurrentInstructionEntry = null;
-			((this.Adapter.CurrentPOU as ICompiledPOU) as ICompiledPOU5).CodeGeneratorStackSize = this.m_nMaxStackFrame - nStackSize;
+			(this.Adapter.CurrentPOU as ICompiledPOU5).CodeGeneratorStackSize = this.m_nMaxStackFrame - nStackSize;
 			// Reset so the next routine starts without an instance-pointer save.
 			this.m_bInstancePointerUsed = false;
 		}
@@ -277,7 +275,7 @@ namespace PELTELOR.ElreVia.CodePPC
 								// The distance runs from the label's instruction to the entry just
 								// before the branch (usage index minus one), not to the branch
 								// itself.
-								int distance = ((IRiscCompiledCode)this.m_code).GetDistance(instructionIndex, nUsage - 1);
+								int distance = this.m_code.GetDistance(instructionIndex, nUsage - 1);
 								if (vLEBranchInstruction.Code(distance, this))
 								{
 									bChanged = true;
