@@ -61,8 +61,7 @@ namespace ImportExport
             get
             {
                 var p = _parameters[name];
-                string result = _deviceEditor[p.ConnectorId, p.ParameterId, p.SubElements, true];
-                return result;
+                return _deviceEditor[p.ConnectorId, p.ParameterId, p.SubElements, true];
             }
 
             set

@@ -2502,8 +2502,7 @@ namespace ImportExport.Commands
             }
 
             IPSNode node = PouHelper.CreatePou(projectHandle, parentGuid, Guid.NewGuid(), pouName, string.Empty, string.Empty);
-            IPOUObject pouObject = (IPOUObject)node.GetObject(false);
-            return pouObject;
+            return (IPOUObject)node.GetObject(false);
         }
 
         /// <summary>  
@@ -2922,8 +2921,7 @@ namespace ImportExport.Commands
                                                                 select subObjects.mos.ToMetaObject();
                         // SingleOrDefault throws if two connectors under the device have the same
                         // name.
-                        var metaObject = iMetaObjects.SingleOrDefault();
-                        return metaObject;
+                        return iMetaObjects.SingleOrDefault();
                     }
 
                     return iMetaObjectStub.ToMetaObject();
@@ -2964,8 +2962,7 @@ namespace ImportExport.Commands
             private static IDeviceAdapter CreateAdapter()
             {
                 IStoreExportableDeviceBinding storeExportableDeviceBinding = ComponentManager.Singleton.InstanceFactory.GetSystemInstance<IStoreExportableDeviceBinding>();
-                IDeviceAdapter retVal = AP.Deps.DeviceAdapterFactory.Create(storeExportableDeviceBinding.GetTypes().ToArray());
-                return retVal;
+                return AP.Deps.DeviceAdapterFactory.Create(storeExportableDeviceBinding.GetTypes().ToArray());
             }
 
             /// <summary>
