@@ -592,7 +592,7 @@ namespace ImportExport.Commands
                     }
                 }
 
-                bool hasError = false;
+                bool objectFound = false;
 
                 List<string> fullDeclaration = new List<string>();
                 string currentScope = string.Empty;
@@ -604,9 +604,7 @@ namespace ImportExport.Commands
                     {
                         // Finds a POU or GVL that has the signature's name. Only the selected
                         // object is written. A signature for any other object is skipped, and
-                        // hasError stays false, which triggers the not-found message at the end.
-                        // Despite its name, hasError set to true means a matching object was
-                        // found.
+                        // objectFound stays false, which triggers the not-found message at the end.
                         Guid[] guids = AP.Deps.ObjectMgr.GetAllObjects(projectHandle, signature.Name);
                         Guid selectedGuid = Guid.Empty;
                         foreach (Guid guid in guids)
@@ -625,7 +623,7 @@ namespace ImportExport.Commands
                             continue;
                         }
 
-                        hasError = true;
+                        objectFound = true;
                     }
 
                     foreach (Variable var in variables)
@@ -928,7 +926,7 @@ namespace ImportExport.Commands
                     }
                 }
 
-                if (!hasError)
+                if (!objectFound)
                 {
                     // Reaching this point without a match reports the object as not found. Names
                     // starting with FUN or PRO are shown as "POU". currentTable.Substring throws
