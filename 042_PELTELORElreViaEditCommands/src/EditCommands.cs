@@ -52,8 +52,7 @@ namespace PELTELOR.ElreVia.EditCommands
 							{
 								var pi = ctlTextEdit.GetType().GetProperty("CanUndo");
 								var mi = pi.GetGetMethod(); 
-								var fEnabled = (bool) mi.Invoke(ctlTextEdit, null);
-								return fEnabled;
+								return (bool) mi.Invoke(ctlTextEdit, null);
 							}
 							break;
 				}
@@ -231,8 +230,7 @@ namespace PELTELOR.ElreVia.EditCommands
 							{
 								var pi = ctlTextEdit.GetType().GetProperty("CanCut");
 								var mi = pi.GetGetMethod(); 
-								var fEnabled = (bool) mi.Invoke(ctlTextEdit, null);
-								return fEnabled;
+								return (bool) mi.Invoke(ctlTextEdit, null);
 							}
 							break;
 				}
@@ -327,8 +325,7 @@ namespace PELTELOR.ElreVia.EditCommands
 						{
 							var pi = ctlTextEdit.GetType().GetProperty("CanCopy");
 							var mi = pi.GetGetMethod(); 
-							var fEnabled = (bool) mi.Invoke(ctlTextEdit, null);
-							return fEnabled;
+							return (bool) mi.Invoke(ctlTextEdit, null);
 						}
 						break;
 				}
@@ -415,8 +412,7 @@ namespace PELTELOR.ElreVia.EditCommands
 						{
 							var pi = ctlTextEdit.GetType().GetProperty("CanPaste");
 							var mi = pi.GetGetMethod(); 
-							var fEnabled = (bool) mi.Invoke(ctlTextEdit, null);
-							return fEnabled;
+							return (bool) mi.Invoke(ctlTextEdit, null);
 						}
 						break;
 				}
@@ -503,8 +499,7 @@ namespace PELTELOR.ElreVia.EditCommands
 						{
 							var pi = ctlTextEdit.GetType().GetProperty("CanDelete");
 							var mi = pi.GetGetMethod(); 
-							var fEnabled = (bool) mi.Invoke(ctlTextEdit, null);
-							return fEnabled;
+							return (bool) mi.Invoke(ctlTextEdit, null);
 						}
 						break;
 				}
@@ -597,8 +592,7 @@ namespace PELTELOR.ElreVia.EditCommands
 						{
 							var pi = ctlTextEdit.GetType().GetProperty("CanSelectAll");
 							var mi = pi.GetGetMethod(); 
-							var fEnabled = (bool) mi.Invoke(ctlTextEdit, null);
-							return fEnabled;
+							return (bool) mi.Invoke(ctlTextEdit, null);
 						}
 						break;
 				}
