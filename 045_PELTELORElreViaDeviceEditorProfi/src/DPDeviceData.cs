@@ -88,10 +88,10 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibusSlave
         {
             DPDevice dpDevice = new DPDevice();
             ParameterSetAdapter slaveParameterSet = new ParameterSetAdapter(slaveCon.HostParameterSet as IParameterSet2);
-            dpDevice.address = (byte)slaveParameterSet.ReadNumber<byte>(100).NumericValue;
-            dpDevice.baudrate = (uint)slaveParameterSet.ReadNumber<uint>(101).NumericValue;
-            dpDevice.maxInputLen = slaveParameterSet.ReadNumber<ushort>(102).NumericValue;
-            dpDevice.maxOutputLen = slaveParameterSet.ReadNumber<ushort>(103).NumericValue;
+            dpDevice.address = (byte)slaveParameterSet.ReadNumber<byte>(ParamIDs.Address).NumericValue;
+            dpDevice.baudrate = (uint)slaveParameterSet.ReadNumber<uint>(ParamIDs.Baudrate).NumericValue;
+            dpDevice.maxInputLen = slaveParameterSet.ReadNumber<ushort>(ParamIDs.MaxInputLen).NumericValue;
+            dpDevice.maxOutputLen = slaveParameterSet.ReadNumber<ushort>(ParamIDs.MaxOutputLen).NumericValue;
             // A device without the modular-station parameter counts as non-modular, overriding the
             // field default of true.
             if (slaveCon.HostParameterSet.GetParameter((long)EnumParameters.modularStation) != null)
