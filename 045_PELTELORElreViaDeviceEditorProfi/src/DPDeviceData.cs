@@ -88,8 +88,8 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibusSlave
         {
             DPDevice dpDevice = new DPDevice();
             ParameterSetAdapter slaveParameterSet = new ParameterSetAdapter(slaveCon.HostParameterSet as IParameterSet2);
-            dpDevice.address = (byte)slaveParameterSet.ReadNumber<byte>(ParamIDs.Address).NumericValue;
-            dpDevice.baudrate = (uint)slaveParameterSet.ReadNumber<uint>(ParamIDs.Baudrate).NumericValue;
+            dpDevice.address = slaveParameterSet.ReadNumber<byte>(ParamIDs.Address).NumericValue;
+            dpDevice.baudrate = slaveParameterSet.ReadNumber<uint>(ParamIDs.Baudrate).NumericValue;
             dpDevice.maxInputLen = slaveParameterSet.ReadNumber<ushort>(ParamIDs.MaxInputLen).NumericValue;
             dpDevice.maxOutputLen = slaveParameterSet.ReadNumber<ushort>(ParamIDs.MaxOutputLen).NumericValue;
             // A device without the modular-station parameter counts as non-modular, overriding the
