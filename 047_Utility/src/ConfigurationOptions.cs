@@ -52,7 +52,7 @@ namespace Utility
         /// <paramref name="defaultValue"/>.
         /// </returns>
         public static bool GetValueBoolean(string optionName, bool defaultValue = false)
-            => GetValue(optionName, (int)(defaultValue == false ? 0 : 1), RegistryValueKind.DWord) != 0;
+            => GetValue(optionName, defaultValue == false ? 0 : 1, RegistryValueKind.DWord) != 0;
 
         private static T GetValue<T>(string optionName, T defaultValue, RegistryValueKind valueKind)
         {
