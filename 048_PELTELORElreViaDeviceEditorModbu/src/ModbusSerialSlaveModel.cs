@@ -114,51 +114,51 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusSerialSlave
         public override void LoadData(IConnector con)
         {
             ParameterSetAdapter ps = new ParameterSetAdapter(con.HostParameterSet as IParameterSet2);
-            InputAssemblySize = ps.ReadNumber<UInt16>(12L).NumericValue;
-            if (ps.ReadBool(15L).Exists)
+            InputAssemblySize = ps.ReadNumber<UInt16>(ParamIDs.InputAssemblySize).NumericValue;
+            if (ps.ReadBool(ParamIDs.UpdateableHolding).Exists)
             {
                 // Becomes true only once a load finds parameter 15; a later load without it leaves
                 // the previous value.
                 this.UpdateableHoldingEnabled = true;
-                UpdateableHolding = (bool)ps.ReadBool(15L);
+                UpdateableHolding = (bool)ps.ReadBool(ParamIDs.UpdateableHolding);
             }
-            OutputAssemblySize = ps.ReadNumber<UInt16>(13L).NumericValue;
-            TimeOut = ps.ReadNumber<UInt32>(11L).NumericValue;
+            OutputAssemblySize = ps.ReadNumber<UInt16>(ParamIDs.OutputAssemblySize).NumericValue;
+            TimeOut = ps.ReadNumber<UInt32>(ParamIDs.Timeout).NumericValue;
             // A stored timeout of 0 means the timeout is not selected; SaveData writes 0 for that
             // case.
             TimeOutSelected = TimeOut != 0;
 
-            UnitID = ps.ReadNumber<byte>(10L).NumericValue;
+            UnitID = ps.ReadNumber<byte>(ParamIDs.UnitID).NumericValue;
 
-            DistinctBitAreas = ps.ReadBool(16L).BooleanValue;
+            DistinctBitAreas = ps.ReadBool(ParamIDs.DistinctBitAreas).BooleanValue;
             // Whether parameter 16 exists decides whether SaveData writes the bit area parameters
             // 16 to 18.
-            DistinctBitAreasEditable = ps.ReadBool(16L).Exists;
-            CoilSize = ps.ReadNumber<UInt16>(17L).NumericValue;
-            DiscreteInputsSize = ps.ReadNumber<UInt16>(18L).NumericValue;
+            DistinctBitAreasEditable = ps.ReadBool(ParamIDs.DistinctBitAreas).Exists;
+            CoilSize = ps.ReadNumber<UInt16>(ParamIDs.CoilSize).NumericValue;
+            DiscreteInputsSize = ps.ReadNumber<UInt16>(ParamIDs.DiscreteInputsSize).NumericValue;
             
         }
 
         public override void SaveData(IConnector con)
         {
             ParameterSetAdapter ps = new ParameterSetAdapter(con.HostParameterSet as IParameterSet2);
-            ps.Write(12L, this.InputAssemblySize);
-            ps.Write(15L, this.UpdateableHolding);
-            ps.Write(13L, OutputAssemblySize);
+            ps.Write(ParamIDs.InputAssemblySize, this.InputAssemblySize);
+            ps.Write(ParamIDs.UpdateableHolding, this.UpdateableHolding);
+            ps.Write(ParamIDs.OutputAssemblySize, OutputAssemblySize);
             if (TimeOutSelected)
-                ps.Write(11L, TimeOut);
+                ps.Write(ParamIDs.Timeout, TimeOut);
             else
-                ps.Write(11L, 0);
+                ps.Write(ParamIDs.Timeout, 0);
 
-            ps.Write(10L, UnitID);
+            ps.Write(ParamIDs.UnitID, UnitID);
             // Runs after the register sizes are written, so the channels are resized to the values
             // just saved.
             AdjustIOAssemblySize(con, UpdateableHolding);
             if (DistinctBitAreasEditable)
             {
-                ps.Write(16L, DistinctBitAreas);
-                ps.Write(17L, CoilSize);
-                ps.Write(18L, DiscreteInputsSize);
+                ps.Write(ParamIDs.DistinctBitAreas, DistinctBitAreas);
+                ps.Write(ParamIDs.CoilSize, CoilSize);
+                ps.Write(ParamIDs.DiscreteInputsSize, DiscreteInputsSize);
             }
             // Runs even when parameters 16 to 18 were not written, using the model's current bit
             // values.
