@@ -12,14 +12,10 @@ namespace NextoXF
     	public const int DeviceType = 0xAAB4;
     	public const int IoModulesType = 0xAAB6;
 		public const int BusConnectorModuleType = 0xEA66;
-	    /// <summary>
-	    /// The last argument repeats DeviceType as a literal; changing DeviceType alone leaves
-	    /// these entries on the old value.
-	    /// </summary>
-	    public static TargetCpuPair XF300 { get; } = new TargetCpuPair("XF300",  "160E F300", "160E F300", 0xAAB4);
-        public static TargetCpuPair XF300B { get; } = new TargetCpuPair("XF300-B", "160E F301", "160E F301", 0xAAB4);
-        public static TargetCpuPair XF315 { get; } = new TargetCpuPair("XF315", "160E F315", "160E F315", 0xAAB4);
-        public static TargetCpuPair XF325 { get; } = new TargetCpuPair("XF325", "160E F325", "160E F325", 0xAAB4);
-        public static TargetCpuPair XF325W { get; } = new TargetCpuPair("XF325-W", "160E F326", "160E F326", 0xAAB4);
+	    public static TargetCpuPair XF300 { get; } = new TargetCpuPair("XF300",  "160E F300", "160E F300", DeviceType);
+        public static TargetCpuPair XF300B { get; } = new TargetCpuPair("XF300-B", "160E F301", "160E F301", DeviceType);
+        public static TargetCpuPair XF315 { get; } = new TargetCpuPair("XF315", "160E F315", "160E F315", DeviceType);
+        public static TargetCpuPair XF325 { get; } = new TargetCpuPair("XF325", "160E F325", "160E F325", DeviceType);
+        public static TargetCpuPair XF325W { get; } = new TargetCpuPair("XF325-W", "160E F326", "160E F326", DeviceType);
     }
 }
