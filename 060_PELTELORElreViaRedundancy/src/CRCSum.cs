@@ -48,7 +48,7 @@ namespace PELTELOR.ElreVia.Redundancy
                 // Table-driven reflected step: the low byte of the running CRC, XORed with the
                 // input byte, indexes the table, and the result is combined with the CRC shifted
                 // right by 8.
-                uiCRCSum = (uint)((uiCRCSum >> 8) ^ _crcTable[(uiCRCSum & (uint)0xFF) ^ (bBuffer[i])]);
+                uiCRCSum = (uiCRCSum >> 8) ^ _crcTable[(uiCRCSum & (uint)0xFF) ^ (bBuffer[i])];
 
                 iSize--;
                 i++;

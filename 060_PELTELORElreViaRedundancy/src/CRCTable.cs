@@ -51,8 +51,8 @@ namespace PELTELOR.ElreVia.Redundancy
                      * that the polynomial was rewritten with the high bit dropped for the more compact CRC
                      * calculation.
                      */
-                    if ((uiValue & ((UInt32)0x80000000)) != 0)
-                        uiValue = (UInt32)((uiValue << 1) ^ polynomial);
+                    if ((uiValue & 0x80000000) != 0)
+                        uiValue = (uiValue << 1) ^ polynomial;
                     else
                         uiValue <<= 1;
                 }
