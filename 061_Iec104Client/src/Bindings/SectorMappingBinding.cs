@@ -239,8 +239,7 @@ namespace Iec104.Client.Bindings
         {
             // The map range starts at ObjectAddress and spans Size addresses, the same span that
             // the Range text shows.
-            var mapRange = new MapRange(this, 1, this.ObjectAddress, this.Size, this.Range);
-            return mapRange;
+            return new MapRange(this, 1, this.ObjectAddress, this.Size, this.Range);
         }
 
         /// <inheritdoc />
