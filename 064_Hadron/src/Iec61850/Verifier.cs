@@ -104,8 +104,7 @@ namespace Hadron.Iec61850
         private string CreateLogicalNodeKey(LogicalNode logicalNode)
         {
             // Example: name "MMXU" and index "1" give "MMXU_1"; a null name gives "_1".
-            string nodeKey = logicalNode.NodeName + "_" + logicalNode.SLNIndex;
-            return nodeKey;
+            return logicalNode.NodeName + "_" + logicalNode.SLNIndex;
         }
 
         private void VerifyLogicalDevice(IEC61850Device iec61850Device)
