@@ -568,49 +568,49 @@ namespace Hadron.Bindings
       var array = inputs.ToArray();
       // A full-length buffer of empty strings. Slots past the new count are reset to empty, so
       // names left over from a longer previous list do not survive.
-      var dummy = Enumerable.Repeat(string.Empty, CpuEventsGroupingBinding.MaxElements).ToArray();
+      var slots = Enumerable.Repeat(string.Empty, CpuEventsGroupingBinding.MaxElements).ToArray();
 
       const int InputMappingVariableIndex = 0;
       // Copies the supplied names over the start of the buffer. With more than 32 names,
       // Array.Copy throws ArgumentException before any slot is written. Example: 3 names fill
       // slots 0 to 2 and leave slots 3 to 31 empty.
-      Array.Copy(array, sourceIndex: InputMappingVariableIndex, dummy, destinationIndex: InputMappingVariableIndex, length: array.Length);
+      Array.Copy(array, sourceIndex: InputMappingVariableIndex, slots, destinationIndex: InputMappingVariableIndex, length: array.Length);
 
-      // The assignments go strictly in slot order, matching GetInputsMappingVariables, so dummy[k]
+      // The assignments go strictly in slot order, matching GetInputsMappingVariables, so slots[k]
       // always lands in InputKK.
       int i = 0;
-      Input00 = dummy[i++];
-      Input01 = dummy[i++];
-      Input02 = dummy[i++];
-      Input03 = dummy[i++];
-      Input04 = dummy[i++];
-      Input05 = dummy[i++];
-      Input06 = dummy[i++];
-      Input07 = dummy[i++];
-      Input08 = dummy[i++];
-      Input09 = dummy[i++];
-      Input10 = dummy[i++];
-      Input11 = dummy[i++];
-      Input12 = dummy[i++];
-      Input13 = dummy[i++];
-      Input14 = dummy[i++];
-      Input15 = dummy[i++];
-      Input16 = dummy[i++];
-      Input17 = dummy[i++];
-      Input18 = dummy[i++];
-      Input19 = dummy[i++];
-      Input20 = dummy[i++];
-      Input21 = dummy[i++];
-      Input22 = dummy[i++];
-      Input23 = dummy[i++];
-      Input24 = dummy[i++];
-      Input25 = dummy[i++];
-      Input26 = dummy[i++];
-      Input27 = dummy[i++];
-      Input28 = dummy[i++];
-      Input29 = dummy[i++];
-      Input30 = dummy[i++];
-      Input31 = dummy[i++];
+      Input00 = slots[i++];
+      Input01 = slots[i++];
+      Input02 = slots[i++];
+      Input03 = slots[i++];
+      Input04 = slots[i++];
+      Input05 = slots[i++];
+      Input06 = slots[i++];
+      Input07 = slots[i++];
+      Input08 = slots[i++];
+      Input09 = slots[i++];
+      Input10 = slots[i++];
+      Input11 = slots[i++];
+      Input12 = slots[i++];
+      Input13 = slots[i++];
+      Input14 = slots[i++];
+      Input15 = slots[i++];
+      Input16 = slots[i++];
+      Input17 = slots[i++];
+      Input18 = slots[i++];
+      Input19 = slots[i++];
+      Input20 = slots[i++];
+      Input21 = slots[i++];
+      Input22 = slots[i++];
+      Input23 = slots[i++];
+      Input24 = slots[i++];
+      Input25 = slots[i++];
+      Input26 = slots[i++];
+      Input27 = slots[i++];
+      Input28 = slots[i++];
+      Input29 = slots[i++];
+      Input30 = slots[i++];
+      Input31 = slots[i++];
 
       // The count is set last, after every slot holds its new name, so Inputs never exposes a
       // count that is ahead of the names.
