@@ -36,7 +36,7 @@ namespace LantaLor.ShapeMakers.ShapeMakers.DevicesBase
            shape.Name = Name;
            shape.RouteObstacleType = RouteObstacleType.AlwaysObstacle;
 
-           IDeviceBaseWrapper deviceBaseWrapper = (IDeviceBaseWrapper)DeviceBaseWrapper;
+           IDeviceBaseWrapper deviceBaseWrapper = DeviceBaseWrapper;
            Bitmap bitmap = deviceBaseWrapper.GetBackgroundImage();
 
            // It is important here to create rectangle corresponding to graphical element which is aligns ports
