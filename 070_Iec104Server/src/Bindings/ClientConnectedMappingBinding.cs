@@ -27,8 +27,8 @@ namespace Iec104.Server.Bindings
 	[TypeGuid("{17539061-B50C-4E70-A40F-963091B6A800}")]
 	[DeviceBind(Iec104ServerCommon.DeviceId, Iec104ServerCommon.ConnectedClientModuleId)]
 	[ConnectorBind(Iec104ServerCommon.ConnectorInterfaceName)]
-	[ParametersListHeader(10000)]
-	[Point(10002, 0, 9)]
+	[ParametersListHeader(Iec104ServerCommon.ConnectedClientParameterListCountId)]
+	[Point(Iec104ServerCommon.ConnectedClientFirstParameterId, Iec104ServerCommon.ConnectedClientValueVariableOffSet, Iec104ServerCommon.ConnectedClientSizeOffSet)]
 	[DeviceExportable("Iec104ServerClientMapping")]
 	public sealed class ClientConnectedMappingBinding : IIec104MappingBinding, IMapRangeable, IHasMappingVariable, IPropertyReload
 	{
@@ -153,7 +153,7 @@ namespace Iec104.Server.Bindings
 		/// </summary>
 		[PropertyDescription(ParameterSubElementName = "VariableName")]
 		[MappingVariableNameVerifier("MappingVariable")]
-		[PositionId(10002, 0)]
+		[PositionId(Iec104ServerCommon.ConnectedClientFirstParameterId, Iec104ServerCommon.ConnectedClientValueVariableOffSet)]
 		[ConstantVerifier(typeof(MappingProvider))]
 		[VisibleInGrid]
 		[Exportable]
@@ -179,14 +179,14 @@ namespace Iec104.Server.Bindings
 		#region IIec104MappingBinding implementation
 
 		[ParameterBind("Iec104Type")]
-		[PositionId(10002, 1)]
+		[PositionId(Iec104ServerCommon.ConnectedClientFirstParameterId, Iec104ServerCommon.ConnectedClientIec104TypeOffSet)]
 		[VisibleInGrid]
 		[Iec104TypeVerifier]
 		[Exportable]
 		public int ObjectType { get; set; }
 
 		[ParameterBind("Iec104IOA")]
-		[PositionId(10002, 2)]
+		[PositionId(Iec104ServerCommon.ConnectedClientFirstParameterId, Iec104ServerCommon.ConnectedClientIec104IoaOffSet)]
 		[VisibleInGrid]
 		[MaxRangeVerifier]
 		[Exportable]
@@ -196,7 +196,7 @@ namespace Iec104.Server.Bindings
 		/// Read-only and derived from MappingVariable; Range and GetMapRange both depend on it.
 		/// </summary>
 		[DisplayNameLocalized(typeof(Strings), "Iec104ServerMapping_Size")]
-		[PositionId(10002, 9)]
+		[PositionId(Iec104ServerCommon.ConnectedClientFirstParameterId, Iec104ServerCommon.ConnectedClientSizeOffSet)]
 		[VisibleInGrid]
 		[ReadOnlyProperty]
 		public int Size { get { return MappingVariable.Size; } }
@@ -216,7 +216,7 @@ namespace Iec104.Server.Bindings
 		/// Unlike ValueVariable, the counter name may be left empty.
 		/// </summary>
 		[PropertyDescription(ParameterSubElementName = "CounterVariableName")]
-		[PositionId(10002, 3)]
+		[PositionId(Iec104ServerCommon.ConnectedClientFirstParameterId, Iec104ServerCommon.ConnectedClientCounterVariableNameOffSet)]
 		[MappingVariableNameVerifier("CounterMappingVariable", AcceptEmptyValue = true)]
 		[VisibleInGrid]
 		[CounterVerifier]
@@ -241,7 +241,7 @@ namespace Iec104.Server.Bindings
 		/// The dead-band name may also be left empty.
 		/// </summary>
 		[PropertyDescription(ParameterSubElementName = "DeadBandVariableName")]
-		[PositionId(10002, 4)]
+		[PositionId(Iec104ServerCommon.ConnectedClientFirstParameterId, Iec104ServerCommon.ConnectedClientDeadBandVariableNameOffSet)]
 		[MappingVariableNameVerifier("DeadBandMappingVariable", AcceptEmptyValue = true)]
 		[VisibleInGrid]
 		[DeadBandVerifier]
@@ -263,7 +263,7 @@ namespace Iec104.Server.Bindings
 		}
 
 		[ParameterBind("DeadBandType")]
-		[PositionId(10002, 5)]
+		[PositionId(Iec104ServerCommon.ConnectedClientFirstParameterId, Iec104ServerCommon.ConnectedClientDeadBandTypeOffSet)]
 		[VisibleInGrid]
 		[DeadBandTypeVerifier]
 		[Exportable]
@@ -274,7 +274,7 @@ namespace Iec104.Server.Bindings
 		/// position changes. The same holds for ShortPulse with 7 and LongPulse with 8.
 		/// </summary>
 		[ParameterBind("SelectRequired")]
-		[PositionId(10002, 6)]
+		[PositionId(Iec104ServerCommon.ConnectedClientFirstParameterId, Iec104ServerCommon.ConnectedClientSelectRequiredOffSet)]
 		[VisibleInGrid]
         [ReadOnlyPropertyVerifier(6)]
         [ObfuscatedPropertyVerifier(6)]
@@ -282,7 +282,7 @@ namespace Iec104.Server.Bindings
 		public Iec104SelectRequiredOption SelectRequired { get; set; }
 
 		[ParameterBind("ShortPulse")]
-		[PositionId(10002, 7)]
+		[PositionId(Iec104ServerCommon.ConnectedClientFirstParameterId, Iec104ServerCommon.ConnectedClientShortPulseOffSet)]
 		[VisibleInGrid]
         [ReadOnlyPropertyVerifier(7)]
         [ObfuscatedPropertyVerifier(7)]
@@ -290,7 +290,7 @@ namespace Iec104.Server.Bindings
 		public int ShortPulse { get; set; }
 
 		[ParameterBind("LongPulse")]
-		[PositionId(10002, 8)]
+		[PositionId(Iec104ServerCommon.ConnectedClientFirstParameterId, Iec104ServerCommon.ConnectedClientLongPulseOffSet)]
 		[VisibleInGrid]
         [ReadOnlyPropertyVerifier(8)]
         [ObfuscatedPropertyVerifier(8)]
