@@ -37,9 +37,9 @@ namespace Hadron
                                  .Cast<IConnector>()
                                  .First(SelectConnector)
                                  .ConnectorId;
-      FixBoolParameter(deviceEditor, deviceId, 2147484929L, "SNTP_SERVICE_ENABLE_DISABLE");
-      FixBoolParameter(deviceEditor, deviceId, 2147484933L, "IRIGB_SERVICE_ENABLE_DISABLE");
-      FixBoolParameter(deviceEditor, deviceId, 2147484934L, "SERVICE_ENABLE_DISABLE");
+      FixBoolParameter(deviceEditor, deviceId, CpuCommon.SntpParameterId, "SNTP_SERVICE_ENABLE_DISABLE");
+      FixBoolParameter(deviceEditor, deviceId, CpuCommon.IrigBParameterId, "IRIGB_SERVICE_ENABLE_DISABLE");
+      FixBoolParameter(deviceEditor, deviceId, CpuCommon.ControlCenterConfigurationParameterId, "SERVICE_ENABLE_DISABLE");
       // Saved once, after all three parameters are adjusted.
       deviceEditor.Save(true);
     }
@@ -49,7 +49,7 @@ namespace Hadron
     {
       // This parameter is always forced to "TRUE". The other two keep their value, only
       // upper-cased.
-      if (parameterId.Equals(2147484934L))
+      if (parameterId.Equals(CpuCommon.ControlCenterConfigurationParameterId))
       {
         // true.ToString() gives "True"; upper-casing makes it "TRUE".
         string upper = true.ToString().ToUpperInvariant();
