@@ -41,65 +41,65 @@ namespace PELTELOR.ElreVia.CodeSpy
 
             BreakpointNode bpNode1 = (BreakpointNode)o1;
             BreakpointNode bpNode2 = (BreakpointNode)o2;
-            string str1 = String.Empty;
-            string str2 = String.Empty;
-            string str3 = String.Empty;
-            string str4 = String.Empty;
-            string str5 = String.Empty;
-            string str6 = String.Empty;
-            string str7 = String.Empty;
-            string str8 = String.Empty;
-            string str9 = String.Empty;
-            string str10 = String.Empty;
-            string str11 = String.Empty;
-            string str12 = String.Empty;
-            string str13 = String.Empty;
-            string str14 = String.Empty;
-            string str15 = String.Empty;
-            string str16 = String.Empty;
+            string stIndex1 = String.Empty;
+            string stIndex2 = String.Empty;
+            string stCodeOffset1 = String.Empty;
+            string stCodeOffset2 = String.Empty;
+            string stSPPos1 = String.Empty;
+            string stSPPos2 = String.Empty;
+            string stSPOffset1 = String.Empty;
+            string stSPOffset2 = String.Empty;
+            string stLength1 = String.Empty;
+            string stLength2 = String.Empty;
+            string stAssemblySuccessors1 = String.Empty;
+            string stAssemblySuccessors2 = String.Empty;
+            string stSuccessors1 = String.Empty;
+            string stSuccessors2 = String.Empty;
+            string stStepInSuccessors1 = String.Empty;
+            string stStepInSuccessors2 = String.Empty;
             switch (_iColumn)
             {
                 case 0:
-                    str1 = bpNode1.Index;
-                    str2 = bpNode2.Index;
+                    stIndex1 = bpNode1.Index;
+                    stIndex2 = bpNode2.Index;
                     // Columns are compared as strings, not numbers, so "10" sorts before "9".
-                    iCompResult = str1.CompareTo(str2);
+                    iCompResult = stIndex1.CompareTo(stIndex2);
                     break;
                 case 1:
-                    str3 = bpNode1.CodeOffset;
-                    str4 = bpNode2.CodeOffset;
-                    iCompResult = str3.CompareTo(str4);
+                    stCodeOffset1 = bpNode1.CodeOffset;
+                    stCodeOffset2 = bpNode2.CodeOffset;
+                    iCompResult = stCodeOffset1.CompareTo(stCodeOffset2);
                     break;
                 case 2:
-                    str5 = bpNode1.SP_Pos;
-                    str6 = bpNode2.SP_Pos;
-                    iCompResult = str5.CompareTo(str6);
+                    stSPPos1 = bpNode1.SP_Pos;
+                    stSPPos2 = bpNode2.SP_Pos;
+                    iCompResult = stSPPos1.CompareTo(stSPPos2);
                     break;
                 case 3:
-                    str7 = bpNode1.SP_Offset;
-                    str8 = bpNode2.SP_Offset;
-                    iCompResult = str7.CompareTo(str8);
+                    stSPOffset1 = bpNode1.SP_Offset;
+                    stSPOffset2 = bpNode2.SP_Offset;
+                    iCompResult = stSPOffset1.CompareTo(stSPOffset2);
                     break;
                 case 4:
-                    str9 = bpNode1.Length;
-                    str10 = bpNode2.Length;
-                    iCompResult = str9.CompareTo(str10);
+                    stLength1 = bpNode1.Length;
+                    stLength2 = bpNode2.Length;
+                    iCompResult = stLength1.CompareTo(stLength2);
                     break;
                 case 5:
-                    str11 = bpNode1.Assembly_Successors;
-                    str12 = bpNode2.Assembly_Successors;
-                    iCompResult = str11.CompareTo(str12);
+                    stAssemblySuccessors1 = bpNode1.Assembly_Successors;
+                    stAssemblySuccessors2 = bpNode2.Assembly_Successors;
+                    iCompResult = stAssemblySuccessors1.CompareTo(stAssemblySuccessors2);
                     break;
                 case 6:
-                    str13 = bpNode1.Successors;
-                    str14 = bpNode2.Successors;
-                    iCompResult = str13.CompareTo(str14);
+                    stSuccessors1 = bpNode1.Successors;
+                    stSuccessors2 = bpNode2.Successors;
+                    iCompResult = stSuccessors1.CompareTo(stSuccessors2);
                     break;
                 case 7:
                     // StepInSuccessors is read through its string form, so it sorts by that text.
-                    str15 = bpNode1.StepInSuccessors.GetStringRepresentation();
-                    str16 = bpNode2.StepInSuccessors.GetStringRepresentation();
-                    iCompResult = str15.CompareTo(str16);
+                    stStepInSuccessors1 = bpNode1.StepInSuccessors.GetStringRepresentation();
+                    stStepInSuccessors2 = bpNode2.StepInSuccessors.GetStringRepresentation();
+                    iCompResult = stStepInSuccessors1.CompareTo(stStepInSuccessors2);
                     break;
                 default:
                     // A column index outside 0 to 7 is only detected here, on the first
