@@ -37,9 +37,9 @@ namespace PELTELOR.ElreVia.CodeSpy.Common
 
         internal void ExportNodes(StreamWriter sw, string stDelimiter)
         {
-            // Despite its name, this flag becomes true once the first node has been written. After
-            // that, it puts a line break between root rows.
-            bool bFirst = false;
+            // This flag becomes true once the first node has been written. After that, it puts a
+            // line break between root rows.
+            bool bNodeWritten = false;
             ITreeTableNode treeNode = UnderlyingModel.Sentinel;
             for (int rootIndex = 0; rootIndex < treeNode.ChildCount; rootIndex++)
             {
@@ -48,12 +48,12 @@ namespace PELTELOR.ElreVia.CodeSpy.Common
                 AbstractExportableNode node = treeNode.GetChild(rootIndex) as AbstractExportableNode;
                 if (node != null)
                 {
-                    if (bFirst)
+                    if (bNodeWritten)
                     {
                         sw.WriteLine();
                     }
                     node.ExportNodeValues(sw, stDelimiter);
-                    bFirst = true;
+                    bNodeWritten = true;
                 }
             }
         }

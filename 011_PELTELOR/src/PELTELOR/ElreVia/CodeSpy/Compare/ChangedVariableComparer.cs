@@ -31,7 +31,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Compare
 			ChangedVariableNode csn1 = (ChangedVariableNode)o1;
 			ChangedVariableNode csn2 = (ChangedVariableNode)o2;
 
-			bool stringCaseInsensitiveCompare = false;
+			bool stringCompare = false;
 			string s1 = String.Empty;
 			string s2 = String.Empty;
 			switch (_iColumn)
@@ -45,16 +45,15 @@ namespace PELTELOR.ElreVia.CodeSpy.Compare
                 case (int)ChangedVariableNode.COLIDX_CHANGETYPE:
 					s1 = csn1.GetValue(_iColumn).ToString();
 					s2 = csn2.GetValue(_iColumn).ToString();
-					stringCaseInsensitiveCompare = true;
+					stringCompare = true;
 					break;
 				// An unknown column makes every pair equal and skips the name tie breaker.
 				default:
 					return 0;
 			}
-			if (stringCaseInsensitiveCompare){
+			if (stringCompare){
 				if (_bAscending){
-					// String.CompareTo is culture sensitive and case sensitive, despite the flag
-					// name.
+					// String.CompareTo is culture sensitive and case sensitive.
 					result = s1.CompareTo(s2);
 				}else{
 					result = s2.CompareTo(s1);

@@ -29,8 +29,8 @@ namespace PELTELOR.ElreVia.CodeSpy.Compare
 			MissingNode csn1 = (MissingNode)o1;
 			MissingNode csn2 = (MissingNode)o2;
 
-			bool stringCaseInsensitiveCompare = false;
-			bool stringCaseSensitiveCompare = false;
+			bool stringCompare = false;
+			bool numericCompare = false;
 			string s1 = String.Empty;
 			string s2 = String.Empty;
             int i1 = 0;
@@ -42,32 +42,31 @@ namespace PELTELOR.ElreVia.CodeSpy.Compare
                     // another type throws InvalidCastException.
                     s1 = (string)csn1.GetValue(_iColumn);
                     s2 = (string)csn2.GetValue(_iColumn);
-                    stringCaseInsensitiveCompare = true;
+                    stringCompare = true;
                     break;
                 case MissingNode.COLIDX_LIB:
                     s1 = (string)csn1.GetValue(_iColumn);
                     s2 = (string)csn2.GetValue(_iColumn);
-                    stringCaseInsensitiveCompare = true;
+                    stringCompare = true;
                     break;
                 case MissingNode.COLIDX_CODES:
                     i1 = (int)csn1.GetValue(_iColumn);
                     i2 = (int)csn2.GetValue(_iColumn);
-                    // Despite its name this flag selects the numeric comparison of code sizes.
-                    stringCaseSensitiveCompare = true;
+                    numericCompare = true;
                     break;
 				default:
                     // Unlike ChangedVariableComparer, an unknown column throws instead of treating
                     // rows as equal.
                     throw new ArgumentOutOfRangeException("nColumnIndex");
 			}
-            if (stringCaseSensitiveCompare) {
+            if (numericCompare) {
                 if (_bAscending){
                     result = i1.CompareTo(i2);
                 } else {
                     result = (i2).CompareTo(i1);
                 }
             }
-            if (stringCaseInsensitiveCompare){
+            if (stringCompare){
                 if (_bAscending){
                     result = s1.CompareTo(s2);
                 }else{
