@@ -17,7 +17,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
 			bool op = GetBit(uiInstruction, 30);
 			uint a = GetBits(uiInstruction, 29, 1);
 			uint b = GetBits(uiInstruction, 16, 3);
-			uint cella = GetBits(uiInstruction, 12, 4);
+			uint cmodeLow = GetBits(uiInstruction, 12, 4);
 			uint o2 = GetBits(uiInstruction, 11, 1);
 			uint cmode_03 = GetBits(uiInstruction, 5, 5);
 			uint Rd = GetRd(uiInstruction);
@@ -25,9 +25,9 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
 			// "???" is what the caller gets whenever no branch below matches.
 			string sInstr = "???";
 
-			// << binds tighter than |, so this is cella | (a << 4). Example: cella 0b0110 and a 1
+			// << binds tighter than |, so this is cmodeLow | (a << 4). Example: cmodeLow 0b0110 and a 1
 			// give 0b10110.
-			uint cmode = cella | a << 4;
+			uint cmode = cmodeLow | a << 4;
 			// Places the 3-bit b above the 5-bit cmode_03, giving an 8-bit value 0..255. Example:
 			// b 0b101 and cmode_03 0b00011 give 0b10100011 = 163.
 			uint imm8 = b << 5 | cmode_03;
@@ -45,21 +45,21 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
 				else if ((cmode & 0b11101) == 0b01000)
 				{
 					//16-bit shift #0,#8
-					sInstr = String.Format("{0,-8}{1}.{2}, #{3}, LSL #{4}", "movi", GetFPURegName(Rd), GetT(op, 1), imm8, (((cella & 0b0010) == 0) ? 0 : 8));
+					sInstr = String.Format("{0,-8}{1}.{2}, #{3}, LSL #{4}", "movi", GetFPURegName(Rd), GetT(op, 1), imm8, (((cmodeLow & 0b0010) == 0) ? 0 : 8));
 				}
 				else if ((cmode & 0b11001) == 0b00000)
 				{
 					//32-bit shift #0, #8, #16, #24
-					uint shift = ((cella & 0b0110) == 0) ? 0 : ((cella & 0b0110) == 2) ? (uint)8 : ((cella & 0b0110) == 4) ? (uint)16 : (uint)24;
-					// The shift above is 8 × bits 1..2 of cella. Masking with 0b0110 gives 0, 2, 4
-					// or 6, which maps to 0, 8, 16 or 24. Example: cella 0b0100 prints LSL #16.
+					uint shift = ((cmodeLow & 0b0110) == 0) ? 0 : ((cmodeLow & 0b0110) == 2) ? (uint)8 : ((cmodeLow & 0b0110) == 4) ? (uint)16 : (uint)24;
+					// The shift above is 8 × bits 1..2 of cmodeLow. Masking with 0b0110 gives 0, 2, 4
+					// or 6, which maps to 0, 8, 16 or 24. Example: cmodeLow 0b0100 prints LSL #16.
 					sInstr = String.Format("{0,-8}{1}.{2}, #{3}, LSL #{4}", "movi", GetFPURegName(Rd), GetT(op, 2), imm8, shift);
 				}
 				else if ((cmode & 0b11110) == 0b01100)
 				{
 					//32-bit shifting, Shifting ones 
-					uint shiftWord = ((cella & 0b0001) == 0) ? (uint)8 : (uint)16;
-					// The MSL amount depends on cella bit 0 alone: 0 gives 8 and 1 gives 16.
+					uint shiftWord = ((cmodeLow & 0b0001) == 0) ? (uint)8 : (uint)16;
+					// The MSL amount depends on cmodeLow bit 0 alone: 0 gives 8 and 1 gives 16.
 					sInstr = String.Format("{0,-8}{1}.{2}, #{3}, MSL #{4}", "movi", GetFPURegName(Rd), GetT(op, 2), imm8, shiftWord);
 				}
 				else if ((cmode & 0b11111) == 0b11110)
@@ -68,57 +68,57 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
 					// when true. Both print the same AdvancedSIMDExpandImm result.
 					if (op == false)
 					{
-						sInstr = String.Format("{0,-8}{1}, #{2}", "movi", GetFPURegName(Rd, FPUSize.D), AdvancedSIMDExpandImm(a, cella, imm8));
+						sInstr = String.Format("{0,-8}{1}, #{2}", "movi", GetFPURegName(Rd, FPUSize.D), AdvancedSIMDExpandImm(a, cmodeLow, imm8));
 					}
 					else
 					{
-						sInstr = String.Format("{0,-8}{1}.2D, #{2}", "movi", GetFPURegName(Rd), AdvancedSIMDExpandImm(a, cella, imm8));
+						sInstr = String.Format("{0,-8}{1}.2D, #{2}", "movi", GetFPURegName(Rd), AdvancedSIMDExpandImm(a, cmodeLow, imm8));
 					}
 				}
 				else if ((cmode & 0b11101) == 0b11000)
 				{
 					//16-bit shift #0,#8
-					sInstr = String.Format("{0,-8}{1}.{2}, #{3}, LSL #{4}", "mvni", GetFPURegName(Rd), GetT(op, 1), imm8, (((cella & 0b0010) == 0) ? 0 : 8));
+					sInstr = String.Format("{0,-8}{1}.{2}, #{3}, LSL #{4}", "mvni", GetFPURegName(Rd), GetT(op, 1), imm8, (((cmodeLow & 0b0010) == 0) ? 0 : 8));
 				}
 				else if ((cmode & 0b11001) == 0b10000)
 				{
 					//32-bit shift #0, #8, #16, #24
-					uint shift = ((cella & 0b0110) == 0) ? 0 : ((cella & 0b0110) == 2) ? (uint)8 : ((cella & 0b0110) == 4) ? (uint)16 : (uint)24;
+					uint shift = ((cmodeLow & 0b0110) == 0) ? 0 : ((cmodeLow & 0b0110) == 2) ? (uint)8 : ((cmodeLow & 0b0110) == 4) ? (uint)16 : (uint)24;
 					sInstr = String.Format("{0,-8}{1}.{2}, #{3}, LSL #{4}", "mvni", GetFPURegName(Rd), GetT(op, 2), imm8, shift);
 				}
 				else if ((cmode & 0b11110) == 0b11100)
 				{
 					//32-bit shifting, Shifting ones 
-					uint shiftWord = ((cella & 0b0001) == 0) ? (uint)8 : (uint)16;
+					uint shiftWord = ((cmodeLow & 0b0001) == 0) ? (uint)8 : (uint)16;
 					sInstr = String.Format("{0,-8}{1}.{2}, #{3}, MSL #{4}", "mvni", GetFPURegName(Rd), GetT(op, 2), imm8, shiftWord);
 				}
 				else if ((cmode & 0b11101) == 0b01001)
 				{
 					//16-bit shift #0,#8
-					uint shift = ((cella & 0b0010) == 0) ? 0 : (uint)8;
+					uint shift = ((cmodeLow & 0b0010) == 0) ? 0 : (uint)8;
 
-					// The 16-bit shift depends only on cella bit 1: 0b0010 set gives LSL #8, clear
+					// The 16-bit shift depends only on cmodeLow bit 1: 0b0010 set gives LSL #8, clear
 					// gives #0.
 					sInstr = String.Format("{0,-8}{1}.{2}, #{3}, LSL #{4}", "orr", GetFPURegName(Rd), GetT(op, 1), imm8, shift);
 				}
 				else if ((cmode & 0b11001) == 0b00001)
 				{
 					//32-bit shift #0, #8, #16, #24
-					uint shift = ((cella & 0b0110) == 0) ? 0 : ((cella & 0b0110) == 2) ? (uint)8 : ((cella & 0b0110) == 4) ? (uint)16 : (uint)24;
+					uint shift = ((cmodeLow & 0b0110) == 0) ? 0 : ((cmodeLow & 0b0110) == 2) ? (uint)8 : ((cmodeLow & 0b0110) == 4) ? (uint)16 : (uint)24;
 
 					sInstr = String.Format("{0,-8}{1}.{2}, #{3}, LSL #{4}", "orr", GetFPURegName(Rd), GetT(op, 2), imm8, shift);
 				}
 				else if ((cmode & 0b11101) == 0b11001)
 				{
 					//16-bit shift #0, #8
-					uint shift = ((cella & 0b0010) == 0) ? 0 : (uint)8;
+					uint shift = ((cmodeLow & 0b0010) == 0) ? 0 : (uint)8;
 
 					sInstr = String.Format("{0,-8}{1}.{2}, #{3}, LSL #{4}", "bic", GetFPURegName(Rd), GetT(op, 1), imm8, shift);
 				}
 				else if ((cmode & 0b11001) == 0b10001)
 				{
 					//32_shift #0, #8, #16, #24
-					uint shift = ((cella & 0b0110) == 0) ? 0 : ((cella & 0b0110) == 2) ? (uint)8 : ((cella & 0b0110) == 4) ? (uint)16 : (uint)24;
+					uint shift = ((cmodeLow & 0b0110) == 0) ? 0 : ((cmodeLow & 0b0110) == 2) ? (uint)8 : ((cmodeLow & 0b0110) == 4) ? (uint)16 : (uint)24;
 
 					sInstr = String.Format("{0,-8}{1}.{2}, #{3}, LSL #{4}", "bic", GetFPURegName(Rd), GetT(op, 2), imm8, shift);
 				}

@@ -754,10 +754,10 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
             //  Instruction  | sf | op | S | (0x1e2 << 21) | (rmode << 19) | (opcode << 16) | Rn | Rd |
 
             var strWreg_size_64Bit_0 = GetRd(uiInstruction, false, false); // fcvt[nums] Wd,
-            // Despite the name, this is the 64-bit name of Rd because b64Bit is true; the "_0"
+            // This is the 64-bit name of Rd because b64Bit is true; the "_0"
             // variant is the 32-bit name. bZeroReg is false for all four general-register names
             // here, so register 31 prints as "sp" or "wsp".
-            var strWreg_size_64Bit_1 = GetRd(uiInstruction, true,  false); // fcvt[nums] Xd,
+            var strXreg_size_64Bit_1 = GetRd(uiInstruction, true,  false); // fcvt[nums] Xd,
 
             // The S and D names come from the same bits 0..4 as the W and X names above. Each case
             // decides which register is general and which is FP. The fcvt forms put the general
@@ -879,11 +879,11 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
                     break;
 
                 case 256:
-                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtns", strWreg_size_64Bit_1, strSreg_size_64Bit_2);
+                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtns", strXreg_size_64Bit_1, strSreg_size_64Bit_2);
                     break;
 
                 case 257:
-                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtnu", strWreg_size_64Bit_1, strSreg_size_64Bit_2);
+                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtnu", strXreg_size_64Bit_1, strSreg_size_64Bit_2);
                     break;
 
                 case 258:
@@ -895,43 +895,43 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
                     break;
 
                 case 260:
-                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtas", strWreg_size_64Bit_1, strSreg_size_64Bit_2);
+                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtas", strXreg_size_64Bit_1, strSreg_size_64Bit_2);
                     break;
 
                 case 261:
-                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtau", strWreg_size_64Bit_1, strSreg_size_64Bit_2);
+                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtau", strXreg_size_64Bit_1, strSreg_size_64Bit_2);
                     break;
 
                 case 264:
-                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtps", strWreg_size_64Bit_1, strSreg_size_64Bit_2);
+                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtps", strXreg_size_64Bit_1, strSreg_size_64Bit_2);
                     break;
 
                 case 265:
-                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtpu", strWreg_size_64Bit_1, strSreg_size_64Bit_2);
+                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtpu", strXreg_size_64Bit_1, strSreg_size_64Bit_2);
                     break;
 
                 case 272:
-                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtms", strWreg_size_64Bit_1, strSreg_size_64Bit_2);
+                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtms", strXreg_size_64Bit_1, strSreg_size_64Bit_2);
                     break;
 
                 case 273:
-                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtmu", strWreg_size_64Bit_1, strSreg_size_64Bit_2);
+                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtmu", strXreg_size_64Bit_1, strSreg_size_64Bit_2);
                     break;
 
                 case 280:
-                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtzs", strWreg_size_64Bit_1, strSreg_size_64Bit_2);
+                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtzs", strXreg_size_64Bit_1, strSreg_size_64Bit_2);
                     break;
 
                 case 281:
-                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtzu", strWreg_size_64Bit_1, strSreg_size_64Bit_2);
+                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtzu", strXreg_size_64Bit_1, strSreg_size_64Bit_2);
                     break;
 
                 case 288:
-                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtns", strWreg_size_64Bit_1, strDreg_size_64Bit_2);
+                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtns", strXreg_size_64Bit_1, strDreg_size_64Bit_2);
                     break;
 
                 case 289:
-                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtnu", strWreg_size_64Bit_1, strDreg_size_64Bit_2);
+                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtnu", strXreg_size_64Bit_1, strDreg_size_64Bit_2);
                     break;
 
                 case 290:
@@ -943,15 +943,15 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
                     break;
 
                 case 292:
-                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtas", strWreg_size_64Bit_1, strDreg_size_64Bit_2);
+                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtas", strXreg_size_64Bit_1, strDreg_size_64Bit_2);
                     break;
 
                 case 293:
-                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtau", strWreg_size_64Bit_1, strDreg_size_64Bit_2);
+                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtau", strXreg_size_64Bit_1, strDreg_size_64Bit_2);
                     break;
 
                 case 294:
-                    strDisasm = String.Format("{0,-8}{1}, {2}", "fmov", strWreg_size_64Bit_1, strDreg_size_64Bit_2);
+                    strDisasm = String.Format("{0,-8}{1}, {2}", "fmov", strXreg_size_64Bit_1, strDreg_size_64Bit_2);
                     break;
 
                 case 295:
@@ -959,31 +959,31 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
                     break;
 
                 case 296:
-                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtps", strWreg_size_64Bit_1, strDreg_size_64Bit_2);
+                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtps", strXreg_size_64Bit_1, strDreg_size_64Bit_2);
                     break;
 
                 case 297:
-                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtpu", strWreg_size_64Bit_1, strDreg_size_64Bit_2);
+                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtpu", strXreg_size_64Bit_1, strDreg_size_64Bit_2);
                     break;
 
                 case 304:
-                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtms", strWreg_size_64Bit_1, strDreg_size_64Bit_2);
+                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtms", strXreg_size_64Bit_1, strDreg_size_64Bit_2);
                     break;
 
                 case 305:
-                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtmu", strWreg_size_64Bit_1, strDreg_size_64Bit_2);
+                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtmu", strXreg_size_64Bit_1, strDreg_size_64Bit_2);
                     break;
 
                 case 312:
-                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtzs", strWreg_size_64Bit_1, strDreg_size_64Bit_2);
+                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtzs", strXreg_size_64Bit_1, strDreg_size_64Bit_2);
                     break;
 
                 case 313:
-                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtzu", strWreg_size_64Bit_1, strDreg_size_64Bit_2);
+                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvtzu", strXreg_size_64Bit_1, strDreg_size_64Bit_2);
                     break;
 
                 case 334:
-                    strDisasm = String.Format("{0,-8}{1}, {2}.D[1]", "fmov", strWreg_size_64Bit_1, GetFPURn(uiInstruction, FPUSize.None));
+                    strDisasm = String.Format("{0,-8}{1}, {2}.D[1]", "fmov", strXreg_size_64Bit_1, GetFPURn(uiInstruction, FPUSize.None));
                     break;
 
                 case 335:
