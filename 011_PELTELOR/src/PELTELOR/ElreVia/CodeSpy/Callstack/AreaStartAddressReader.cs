@@ -780,7 +780,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Callstack
 				{
 					_preparedValue = null;
 					if (value != null && value.Length == 1)
-						_preparedValue = (byte)value[0];
+						_preparedValue = value[0];
 				}
 			}
 
@@ -1077,7 +1077,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Callstack
 			{
 				get
 				{
-					return _var.Expression as IExpression;
+					return _var.Expression;
 				}
 			}
 

@@ -17,8 +17,8 @@ namespace PELTELOR.ElreVia.CodeSpy.Compare
 			_bAscending = bAscending;
             // Only non-name columns get a tie breaker, so the chain never recurses beyond one
             // level.
-            if (iColumnIndex != (int)ChangedVariableNode.COLIDX_NAME){
-                _comparer2ndLevel = new ChangedVariableComparer((int)ChangedVariableNode.COLIDX_NAME, true);
+            if (iColumnIndex != ChangedVariableNode.COLIDX_NAME){
+                _comparer2ndLevel = new ChangedVariableComparer(ChangedVariableNode.COLIDX_NAME, true);
             }
 		}
 
@@ -36,13 +36,13 @@ namespace PELTELOR.ElreVia.CodeSpy.Compare
 			string s2 = String.Empty;
 			switch (_iColumn)
 			{
-                case (int)ChangedVariableNode.COLIDX_NAME:
-                case (int)ChangedVariableNode.COLIDX_TYPE:
-                case (int)ChangedVariableNode.COLIDX_VALUEOLD:
-                case (int)ChangedVariableNode.COLIDX_VALUENEW:
+                case ChangedVariableNode.COLIDX_NAME:
+                case ChangedVariableNode.COLIDX_TYPE:
+                case ChangedVariableNode.COLIDX_VALUEOLD:
+                case ChangedVariableNode.COLIDX_VALUENEW:
                 // All five columns are compared as the text of their value, so the change type
                 // sorts by its name rather than its numeric value.
-                case (int)ChangedVariableNode.COLIDX_CHANGETYPE:
+                case ChangedVariableNode.COLIDX_CHANGETYPE:
 					s1 = csn1.GetValue(_iColumn).ToString();
 					s2 = csn2.GetValue(_iColumn).ToString();
 					stringCompare = true;

@@ -282,7 +282,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Compare
                 // A library absent from the first build keeps 0 percent instead of dividing by
                 // zero; otherwise old 200, new 250 gives 25.
                 if (kvp.CodeSize1.CodeSize != 0) {
-                    percent = (double)(((double)iDelta * 100.0) / (double)kvp.CodeSize1.CodeSize);
+                    percent = ((double)iDelta * 100.0) / (double)kvp.CodeSize1.CodeSize;
                 }
                 tableModel.AddNode(String.Format("{0}",kvp.CodeSize1.Library), String.Format("{0}",kvp.CodeSize2.Library), bLibversionEqual, kvp.CodeSize1.CodeSize, kvp.CodeSize2.CodeSize, iDelta, percent, tableModel);
             }

@@ -16,8 +16,8 @@ namespace PELTELOR.ElreVia.CodeSpy.Compare
 			_iColumn = iColumnIndex;
             _bAscending = bAscending;
             // The unit column gets no tie breaker, keeping the chain at one level.
-            if (iColumnIndex != (int)MissingNode.COLIDX_POU){
-                _comparer2ndLevel = new MissingComparer((int)MissingNode.COLIDX_POU, true);
+            if (iColumnIndex != MissingNode.COLIDX_POU){
+                _comparer2ndLevel = new MissingComparer(MissingNode.COLIDX_POU, true);
             }
         }
 

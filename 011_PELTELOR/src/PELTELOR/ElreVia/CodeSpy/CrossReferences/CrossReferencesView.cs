@@ -351,7 +351,7 @@ namespace PELTELOR.ElreVia.CodeSpy.CrossReferences
 
 		internal POUInformation(ISignature4 sign)
 		{
-			_sign = (ISignature4)sign;
+			_sign = sign;
 		}
 	}
 

@@ -145,7 +145,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
                 string opc = GetBit(uiInstruction, 31) ? "bl" : "b";
                 // The field counts 4-byte words, and multiplying by 4 gives the byte offset.
                 // Example: field 3 at address 0x1000 prints #12 and @0000100C.
-                int imm = (int)GetImm26(uiInstruction) * 4;
+                int imm = GetImm26(uiInstruction) * 4;
 
                 // Adding a uint address and an int offset is done in long arithmetic. The int cast
                 // keeps the low 32 bits, so X8 always prints exactly 8 digits, even when a
@@ -155,7 +155,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
             else if (GetBits(uiInstruction, 25, 6) == 26)
             {
                 string opc = GetBit(uiInstruction, 24) ? "cbnz" : "cbz";
-                int imm = (int)GetImm19(uiInstruction) * 4;
+                int imm = GetImm19(uiInstruction) * 4;
                 string xt = GetRt(uiInstruction, GetBit(uiInstruction, 31));
 
                 result = $"{opc,-8}{xt}, #{imm}    (@{(int)(uiInstructionAddress + imm):X8})";
@@ -164,7 +164,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
             {
                 string opc = GetBit(uiInstruction, 24) ? "tbnz" : "tbz";
                 string xt = GetRt(uiInstruction, GetBit(uiInstruction, 31), true);
-                int imm = (int)GetImm14(uiInstruction) * 4;
+                int imm = GetImm14(uiInstruction) * 4;
                 uint b5 = GetBits(uiInstruction, 31, 1);
                 uint b40 = GetBits(uiInstruction, 19, 5);
 
@@ -175,7 +175,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
                 // Only o1 (bit 24) and o0 (bit 4) both clear give b.cond. Other values stay "???".
                 if (!GetBit(uiInstruction, 24) && !GetBit(uiInstruction, 4))
                 {
-                    int imm = (int)GetImm19(uiInstruction) * 4;
+                    int imm = GetImm19(uiInstruction) * 4;
                     string cond = GetCondition(uiInstruction, 0);
 
                     result = $"{"b." + cond,-8}#{imm}    (@{(int)(uiInstructionAddress + imm):X8})";
