@@ -29,11 +29,11 @@ namespace PELTELOR.ElreVia.CodeSpy.Compare
         {
             _iColumn = iColumnIndex;
             _bAscending = bAscending;
-            if (iColumnIndex != 0)
+            if (iColumnIndex != ChangedNode.COLIDX_POU)
             {
                 // Column 0 itself has no second level, which keeps this nesting to one extra
                 // comparer.
-                _comparer2ndLevel = new ChangedComparer(0, true);
+                _comparer2ndLevel = new ChangedComparer(ChangedNode.COLIDX_POU, true);
             }
         }
         #endregion Constructor
@@ -59,15 +59,15 @@ namespace PELTELOR.ElreVia.CodeSpy.Compare
             // Columns 0 and 1 must hold strings and 2 to 4 must hold ints; any other index throws.
             switch (_iColumn)
             {
-                case 0:
-                case 1:                
+                case ChangedNode.COLIDX_POU:
+                case ChangedNode.COLIDX_LIBPOU:                
                     s1 = (String)LHS.GetValue(_iColumn);
                     s2 = (String)RHS.GetValue(_iColumn);
                     bStringCompare = true;                
                     break;
-                case 2:                
-                case 3:                    
-                case 4:                
+                case ChangedNode.COLIDX_CODESIZE1:                
+                case ChangedNode.COLIDX_CODESIZE2:                    
+                case ChangedNode.COLIDX_DELTSIZE:                
                     n1 = (int)LHS.GetValue(_iColumn);
                     n2 = (int)RHS.GetValue(_iColumn);
                     bNumericCompare = true;

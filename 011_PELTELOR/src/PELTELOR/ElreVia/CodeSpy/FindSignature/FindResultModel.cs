@@ -31,9 +31,9 @@ namespace PELTELOR.ElreVia.CodeSpy.FindSignature
 			_bAscending = bAscending;
 
 			// Sorting by name breaks ties by path in the same direction.
-			if (iColumnIndex == 0)
+			if (iColumnIndex == BPStepInsNode.COLUMNINDEX_NAME)
 			{
-				_comparer2ndLevel = new BPComparer(1, bAscending);
+				_comparer2ndLevel = new BPComparer(BPStepInsNode.COLUMNINDEX_PATH, bAscending);
 			}
 		}
 
@@ -61,7 +61,7 @@ namespace PELTELOR.ElreVia.CodeSpy.FindSignature
 
 			switch (_iColumn)
 			{
-				case 0:
+				case BPStepInsNode.COLUMNINDEX_NAME:
 					// Name:
 					string Name1 = BPNode1.Name;
 					stValue2 = BPNode2.Name;
@@ -69,7 +69,7 @@ namespace PELTELOR.ElreVia.CodeSpy.FindSignature
 					iRet = Name1.CompareTo(stValue2);
 					break;
 
-				case 1:
+				case BPStepInsNode.COLUMNINDEX_PATH:
 					// path: 
 					string Path1 = BPNode1.Path;
 					stValue2 = BPNode2.Path;

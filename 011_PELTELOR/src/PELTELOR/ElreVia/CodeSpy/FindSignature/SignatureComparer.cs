@@ -21,9 +21,9 @@ namespace PELTELOR.ElreVia.CodeSpy.FindSignature
 			_bAscending = bAscending;
 
 			// Path ties are broken by name, which always sorts ascending.
-			if (iColumnIndex == 1)
+			if (iColumnIndex == FindResultSignatureNode.COLUMNINDEX_PATH)
 			{
-				_comparer2ndLevel = new SignatureComparer(0, true);
+				_comparer2ndLevel = new SignatureComparer(FindResultSignatureNode.COLUMNINDEX_NAME, true);
 					// Name ist dann immer aufsteigend
 			}
 		}
@@ -47,14 +47,14 @@ namespace PELTELOR.ElreVia.CodeSpy.FindSignature
 
 			switch (_iColumn)
 			{
-				case 0:
+				case FindResultSignatureNode.COLUMNINDEX_NAME:
 					// Name:
 					string Name1 = SigNode1.Name;
 					stValue2 = SigNode2.Name;
 					iRet = Name1.CompareTo(stValue2);
 					break;
 
-				case 1:
+				case FindResultSignatureNode.COLUMNINDEX_PATH:
 					// Path: 
 					string Path1 = SigNode1.Path;
 					stValue2 = SigNode2.Path;
