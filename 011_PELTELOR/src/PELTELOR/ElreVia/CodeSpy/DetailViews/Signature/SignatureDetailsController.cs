@@ -1405,8 +1405,7 @@ namespace PELTELOR.ElreVia.CodeSpy.DetailViews.Signature
             int ir = (int)Clamp(R * 256.0, 0, 255);
             int ig = (int)Clamp(G * 256.0, 0, 255);
             int ib = (int)Clamp(B * 256.0, 0, 255);
-            Color ret = Color.FromArgb(ir, ig, ib);
-            return ret;
+            return Color.FromArgb(ir, ig, ib);
         }
 
         private static HSV RGBToHSV(Color c)
