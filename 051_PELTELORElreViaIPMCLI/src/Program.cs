@@ -10,7 +10,7 @@ namespace PELTELOR.ElreVia.IPMCLI
 		[STAThread]
 		static int Main(string[] args)
 		{
-			return Foo.InnerMain(args);
+			return IpmCliCommands.InnerMain(args);
 		}
 	}
 }

@@ -27,7 +27,7 @@ using Debug = System.Diagnostics.Debug;
 
 namespace PELTELOR.ElreVia.IPMCLI
 {
-	class Foo
+	class IpmCliCommands
 	{
 		static Mutex	s_mutex = null;
 
