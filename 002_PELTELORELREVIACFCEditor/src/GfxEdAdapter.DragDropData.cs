@@ -471,8 +471,8 @@ namespace PELTELOR.ElreVia.CFCEditor
 				ICFCPin pinSrcOld;
 				ICFCPin pinDestOld;
 				GetConnectionPinsAtGridPoint(pointGrid, out pinSrcOld, out pinDestOld);
-				ICFCText text0;
-				long? id = InsertNewObject(typeToUse, pointControl, out text0, "???");
+				ICFCText primaryText;
+				long? id = InsertNewObject(typeToUse, pointControl, out primaryText, "???");
 				
 				if (id.HasValue)
 				{
@@ -768,8 +768,8 @@ namespace PELTELOR.ElreVia.CFCEditor
 				{
 					Host.BeginCompoundAction();
 					Control.BeginUpdate();
-					ICFCText text0;
-					long? id = InsertNewObject(ItemType.ValueIcon, _lastContextMenuOpenPoint, out text0, "???");
+					ICFCText primaryText;
+					long? id = InsertNewObject(ItemType.ValueIcon, _lastContextMenuOpenPoint, out primaryText, "???");
 					if (id.HasValue)
 					{
 						ICFCElement cfcElement = Host.ImplementationObject.Find(id.Value) as ICFCElement;
@@ -799,8 +799,8 @@ namespace PELTELOR.ElreVia.CFCEditor
 					// Control.BeginUpdate(). It is still closed by Control.EndUpdate() in finally.
 					BeginUpdate(false);
 
-					ICFCText text0;
-					long? id = InsertNewObject(ItemType.OutVarIcon, _lastContextMenuOpenPoint, out text0, "???");
+					ICFCText primaryText;
+					long? id = InsertNewObject(ItemType.OutVarIcon, _lastContextMenuOpenPoint, out primaryText, "???");
 
 					if (id.HasValue)
 					{

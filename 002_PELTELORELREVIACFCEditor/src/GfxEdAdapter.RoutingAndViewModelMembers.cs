@@ -1052,10 +1052,10 @@ namespace PELTELOR.ElreVia.CFCEditor
         /// </summary>
         internal string GetPreselectedType(long nPosition)
         {
-            string str1;
-            string str2;
-            this.GetOnlinePreselection(nPosition, out str1, out str2);
-            return str1;
+            string stPreselectedType;
+            string stInstancePath;
+            this.GetOnlinePreselection(nPosition, out stPreselectedType, out stInstancePath);
+            return stPreselectedType;
         }
 
         /// <summary>

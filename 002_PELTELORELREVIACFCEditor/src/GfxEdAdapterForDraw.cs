@@ -62,13 +62,13 @@ namespace PELTELOR.ElreVia.CFCEditor
         }
 
         /// <summary>
-        /// This returns only the preselection part. The spec part is discarded.
+        /// Returns only the instance path of the online preselection. The type text is discarded.
         /// </summary>
         internal string GetInstancePath(long nPosition)
         {
-            string spec, preselection;
-            this.GetOnlinePreselection(nPosition, out spec, out preselection);
-            return preselection;
+            string stPreselectedType, stInstancePath;
+            this.GetOnlinePreselection(nPosition, out stPreselectedType, out stInstancePath);
+            return stInstancePath;
         }
 
         internal void RefreshThemedDrawingItems()
