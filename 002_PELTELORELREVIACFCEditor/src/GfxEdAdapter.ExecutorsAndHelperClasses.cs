@@ -174,8 +174,7 @@ namespace PELTELOR.ElreVia.CFCEditor
         {
           isConnectionMark = true;
         }
-        bool can = isPin || isConnectionMark;
-        return can;
+        return isPin || isConnectionMark;
       }
 
       public bool Is()

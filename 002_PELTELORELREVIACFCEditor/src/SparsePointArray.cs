@@ -159,8 +159,7 @@ namespace PELTELOR.ElreVia.CFCEditor
             }
 
             // Distinct is lazy, so the result is evaluated when the caller enumerates it.
-            IEnumerable<int> arrCollisionConnectionIndices = collisionConnectionIndices.Distinct();
-            return arrCollisionConnectionIndices;
+            return collisionConnectionIndices.Distinct();
         }
 
         /// <summary>
