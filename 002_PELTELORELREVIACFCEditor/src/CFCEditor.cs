@@ -895,7 +895,7 @@ namespace PELTELOR.ElreVia.CFCEditor
                 Debug.Assert(page != null);
                 // A page without a stored width, or with a non-positive width, falls back to the
                 // option default. The same applies to the margin below.
-                int nPageWidth = (int)((ICFCItem)page).Bounds.Size.Width;
+                int nPageWidth = ((ICFCItem)page).Bounds.Size.Width;
                 if (nPageWidth <= 0)
                 {
                     nPageWidth = OptionsHelper.DefaultPageWidth;
@@ -1921,7 +1921,7 @@ namespace PELTELOR.ElreVia.CFCEditor
                 else
                 {
                     // Within the same item, the sub-positions decide the order.
-                    return (int)(nSubpos1 - nSubpos2);
+                    return nSubpos1 - nSubpos2;
                 }
             }
             else
@@ -3615,7 +3615,7 @@ namespace PELTELOR.ElreVia.CFCEditor
                 {
                     using (Graphics graphic = this.Control.CreateGraphics())
                     {
-                        nWidth = (int)graphic.MeasureString(itemText, this.Font).ToSize().Width;
+                        nWidth = graphic.MeasureString(itemText, this.Font).ToSize().Width;
                     }
                 }
 

@@ -9,8 +9,8 @@ namespace PELTELOR.ElreVia.CFCEditor
 {
     public partial class CFCExecutioOrderPropertyControl : System.Windows.Forms.UserControl, PELTELOR.ElreVia.Core.Views.IPropertiesEditorView
     {
-        private static System.Drawing.Bitmap s_ImageAutoDataFlowMode = (System.Drawing.Bitmap)Strings.AutoDataFlowMode;
-        private static System.Drawing.Bitmap s_ImageExplicitExecutionOrder = (System.Drawing.Bitmap)Strings.ExplicitExecutionOrder;
+        private static System.Drawing.Bitmap s_ImageAutoDataFlowMode = Strings.AutoDataFlowMode;
+        private static System.Drawing.Bitmap s_ImageExplicitExecutionOrder = Strings.ExplicitExecutionOrder;
 
         private class PleaseSelectComboBoxItem
         {

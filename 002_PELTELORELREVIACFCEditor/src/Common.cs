@@ -550,7 +550,7 @@ namespace PELTELOR.ElreVia.CFCEditor
         {
             foreach (var itemElement in implObj.Items.OfType<ICFCConnection>())
             {
-                ICFCConnection connection = itemElement as ICFCConnection;
+                ICFCConnection connection = itemElement;
 
                 if (null != connection)
                 {
@@ -888,7 +888,7 @@ namespace PELTELOR.ElreVia.CFCEditor
             LList<ICFCConnection> returnConnections = new LList<ICFCConnection>();
             foreach (ICFCConnection item in implObj.Items.OfType<ICFCConnection>())
             {
-                ICFCConnection conn = item as ICFCConnection;
+                ICFCConnection conn = item;
                 if (null != conn)
                 {
                     // A connection belongs to the element if either end lies in its input or

@@ -1675,7 +1675,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 			// => Verbindung nicht realisierbar
 			if (!bHorizontal && ((int)nFlags & 10) != 0
 				&& ((int)nFlags & (int)PointFlags.BendEnabled) == 0
-				&& ((int)nFlags & (int)SHL) == 0)
+				&& ((int)nFlags & SHL) == 0)
 			{
 				return false;
 			}

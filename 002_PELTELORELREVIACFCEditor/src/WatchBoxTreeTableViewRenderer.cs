@@ -165,7 +165,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 
             ParameterNode modelNode = node.View.GetModelNode(node) as ParameterNode;
             if (modelNode != null)
-                if ((modelNode as ParameterNode).WatchBox == null)
+                if (modelNode.WatchBox == null)
                     return rect;
                 else
                 {
@@ -209,7 +209,7 @@ namespace PELTELOR.ElreVia.CFCEditor
                 // gives it a size to measure.
                 if (modeNode.WatchBox.Size == Size.Empty)
                     modeNode.WatchBox.Paint(g, s_WatchBoxHeight, s_WatchBoxBackgroundColor);
-                return nTextWidth + (modeNode as ParameterNode).WatchBox.Size.Width + 5 + nCurrentValueWidth + iWidthFromBaseClass;
+                return nTextWidth + modeNode.WatchBox.Size.Width + 5 + nCurrentValueWidth + iWidthFromBaseClass;
             }
             return iWidthFromBaseClass;
         }
