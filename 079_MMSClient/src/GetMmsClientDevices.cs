@@ -26,7 +26,7 @@ namespace MMS.Client
             return Devicer.GetExplicitConnectors(plcStub)
                 .Where(explicitConn => Devicer.IsExplicitConnector(explicitConn, 60000))             
                 .SelectMany(explicitConn => explicitConn.GetChildren<IDeviceObject>(), (explicitConn, child) => new { explicitConn, child})
-                .Where(b => Devicer.IsDevice(b.child, 43514, "160E 1850"))
+                .Where(b => Devicer.IsDevice(b.child, MmsConstants.ClientDeviceType, MmsConstants.ClientDeviceId))
                 .Select(b => b.child)
                 .ToList();
         }

@@ -20,13 +20,13 @@ namespace MMS.Client
             var parameters = GetIedConnector(iedStub);
             // String parameters are stored wrapped in single quotes, for example "'IED1'".
             // Trimming the quotes gives "IED1". A missing value gives an empty string.
-            return AP.Deps.ParameterHelper.GetValue(parameters, 1, string.Empty).Trim('\'');
+            return AP.Deps.ParameterHelper.GetValue(parameters, MmsConstants.IEDNameParameterId, string.Empty).Trim('\'');
         }
 
         public string GetIpAddress(IMetaObjectStub iedStub)
         {
             var parameters = GetIedConnector(iedStub);
-            var ipAddress = AP.Deps.ParameterHelper.GetValue(parameters, 2, "0.0.0.0");
+            var ipAddress = AP.Deps.ParameterHelper.GetValue(parameters, MmsConstants.IEDIpAddressParameterId, "0.0.0.0");
             return AP.Deps.GetIpAddress.GetFormattedIpAddress(ipAddress).ToString();
         }
 
@@ -34,7 +34,7 @@ namespace MMS.Client
         {
             var parameters = GetIedConnector(iedStub);
             // 102 is the default TCP port for MMS over ISO transport (RFC 1006).
-            var port = AP.Deps.ParameterHelper.GetInt32Value(parameters, 3, 102);
+            var port = AP.Deps.ParameterHelper.GetInt32Value(parameters, MmsConstants.IEDTcpPortParameterId, MmsConstants.DefaultPort);
             return port;
         }
 

@@ -31,12 +31,12 @@ namespace MMS.Client
             var hashMd5 = new HashMD5(filePath);
             // Parameter 7 holds the hash and parameter 6 holds the SCD name. Both are stored
             // quoted by SaveStringParameterValue.
-            SaveStringParameterValue(mmsClientStub, hashMd5.Hash, 7);
+            SaveStringParameterValue(mmsClientStub, hashMd5.Hash, MmsConstants.MD5HashParameterId);
         }
 
         public void SaveScdNameParameter(IMetaObjectStub mmsClientStub, string guidString)
         {
-            SaveStringParameterValue(mmsClientStub, guidString, 6);
+            SaveStringParameterValue(mmsClientStub, guidString, MmsConstants.ScdNameParameterId);
         }
 
         public void SaveNetAddress(IMetaObjectStub mmsClientStub)

@@ -64,7 +64,7 @@ namespace MMS.Client.Commands
         /// <summary>
         /// Enabled is re-evaluated against the current selection each time it is read.
         /// </summary>
-        public bool Enabled => AP.Deps.ImportCommandHelper.IsCommandEnable(43514);
+        public bool Enabled => AP.Deps.ImportCommandHelper.IsCommandEnable(MmsConstants.ClientDeviceType);
 
         public string[] BatchCommand => null;
 
@@ -76,12 +76,12 @@ namespace MMS.Client.Commands
         public void ExecuteBatch(string[] arguments)
         {
             // If the selection has changed to another device type, nothing is exported.
-            AP.Deps.ImportCommandHelper.ExecuteAction(43514, AP.Deps.ExportSCDService.Export);
+            AP.Deps.ImportCommandHelper.ExecuteAction(MmsConstants.ClientDeviceType, AP.Deps.ExportSCDService.Export);
         }
 
         public bool IsVisible(bool bContextMenu)
         {
-            return bContextMenu && AP.Deps.ImportCommandHelper.IsCommandEnable(43514);
+            return bContextMenu && AP.Deps.ImportCommandHelper.IsCommandEnable(MmsConstants.ClientDeviceType);
         }
 
         public void RemovedFromUI()

@@ -64,7 +64,7 @@ namespace MMS.Client.Commands
         /// <summary>
         /// Enabled is recomputed against the current selection each time it is read.
         /// </summary>
-        public bool Enabled => AP.Deps.ImportCommandHelper.IsCommandEnable(43514);
+        public bool Enabled => AP.Deps.ImportCommandHelper.IsCommandEnable(MmsConstants.ClientDeviceType);
 
         public string[] BatchCommand => null;
 
@@ -77,12 +77,12 @@ namespace MMS.Client.Commands
         {
             // The action runs only if the selected node is still a device of type 43514 at this
             // moment.
-            AP.Deps.ImportCommandHelper.ExecuteAction(43514, AP.Deps.ImportSCDService.Import);
+            AP.Deps.ImportCommandHelper.ExecuteAction(MmsConstants.ClientDeviceType, AP.Deps.ImportSCDService.Import);
         }
 
         public bool IsVisible(bool bContextMenu)
         {
-            return bContextMenu && AP.Deps.ImportCommandHelper.IsCommandEnable(43514);
+            return bContextMenu && AP.Deps.ImportCommandHelper.IsCommandEnable(MmsConstants.ClientDeviceType);
         }
 
         public void RemovedFromUI()

@@ -64,7 +64,7 @@ namespace MMS.Client.Commands
         /// <summary>
         /// Uses type 43512, not the client type 43514 that the station-file commands use.
         /// </summary>
-        public bool Enabled => AP.Deps.ImportCommandHelper.IsCommandEnable(43512);
+        public bool Enabled => AP.Deps.ImportCommandHelper.IsCommandEnable(MmsConstants.IedDeviceType);
 
         public string[] BatchCommand => null;
 
@@ -76,12 +76,12 @@ namespace MMS.Client.Commands
         public void ExecuteBatch(string[] arguments)
         {
             // Nothing is imported unless the current selection is a device of type 43512.
-            AP.Deps.ImportCommandHelper.ExecuteAction(43512, AP.Deps.ImportSCLService.Import);
+            AP.Deps.ImportCommandHelper.ExecuteAction(MmsConstants.IedDeviceType, AP.Deps.ImportSCLService.Import);
         }
 
         public bool IsVisible(bool bContextMenu)
         {
-            return bContextMenu && AP.Deps.ImportCommandHelper.IsCommandEnable(43512);
+            return bContextMenu && AP.Deps.ImportCommandHelper.IsCommandEnable(MmsConstants.IedDeviceType);
         }
 
         public void RemovedFromUI()

@@ -14,7 +14,7 @@ namespace MMS.Client.IEDs
             if (referenceStub is null)
             {
                 // 102 is the fallback port used whenever no port can be read.
-                return 102;
+                return MmsConstants.DefaultPort;
             }
 
             var sclNode = AP.Deps.SCLProvider.GetSclNodeCacheFrom(referenceStub);
@@ -36,7 +36,7 @@ namespace MMS.Client.IEDs
 
             // FirstOrDefault on ints gives 0 when nothing matches, so 0 is returned rather than
             // 102; the null fallback applies only when the communication chain is missing.
-            return portValue ?? 102;
+            return portValue ?? MmsConstants.DefaultPort;
         }
 
         private int GetPort(ConnectedAP connectedAP)
@@ -48,7 +48,7 @@ namespace MMS.Client.IEDs
             // A missing or non-numeric MMS-Port value falls back to 102.
             if (!int.TryParse(tcpPort, out int port))
             {
-                return 102;
+                return MmsConstants.DefaultPort;
             }
 
             return port;

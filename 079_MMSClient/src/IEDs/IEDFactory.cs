@@ -39,7 +39,7 @@ namespace MMS.Client.IEDs
         {
             // The newest installed version of the description is used, so the result depends on
             // which versions are installed.
-            return CdsObjectsHelper.AP.Deps.GetNewestDeviceDescription.Execute(43512, "160E 1851")?.DeviceIdentification;
+            return CdsObjectsHelper.AP.Deps.GetNewestDeviceDescription.Execute(MmsConstants.IedDeviceType, MmsConstants.IedDeviceId)?.DeviceIdentification;
         }
     }
 }

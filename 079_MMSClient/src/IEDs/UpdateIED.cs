@@ -52,7 +52,7 @@ namespace MMS.Client.IEDs
 		{
 			var port = GetPort(referenceStub, ied);
 			// The port is the only integer parameter and is written to parameter id 3.
-			AP.Deps.ParameterHelper.TrySetInt32Value(port, connector, 3);
+			AP.Deps.ParameterHelper.TrySetInt32Value(port, connector, MmsConstants.IEDTcpPortParameterId);
 		}
 
 		/// <summary>
@@ -70,12 +70,12 @@ namespace MMS.Client.IEDs
 		private Dictionary<int, string> GetProperties(PELTELOR.ElreVia.Core.Objects.IMetaObjectStub referenceStub, IED ied)
 			=> new Dictionary<int, string>
 			{
-				{ 2, GetParseIpAddress(referenceStub, ied) },
-				{ 1, ied.Name ?? string.Empty },
-				{ 4, ied.Type ?? string.Empty },
-				{ 5, ied.Manufacturer ?? string.Empty },
-				{ 6, ied.Description ?? string.Empty },
-				{ 7, ied.ConfigVersion ?? string.Empty }
+				{ MmsConstants.IEDIpAddressParameterId, GetParseIpAddress(referenceStub, ied) },
+				{ MmsConstants.IEDNameParameterId, ied.Name ?? string.Empty },
+				{ MmsConstants.IEDTypeParameterId, ied.Type ?? string.Empty },
+				{ MmsConstants.IEDManufacturerParameterId, ied.Manufacturer ?? string.Empty },
+				{ MmsConstants.IEDDescriptionParameterId, ied.Description ?? string.Empty },
+				{ MmsConstants.IEDVersionParameterId, ied.ConfigVersion ?? string.Empty }
 			};
 
 		private string GetParseIpAddress(PELTELOR.ElreVia.Core.Objects.IMetaObjectStub referenceStub, IED ied)

@@ -30,7 +30,7 @@ namespace MMS.Client.ModulePages
     /// </summary>
     public int GetMatch(IDeviceObject deviceObject)
     {
-      if (!Devicer.IsDevice(deviceObject.DeviceIdentification, 43514, "160E 1850"))
+      if (!Devicer.IsDevice(deviceObject.DeviceIdentification, MmsConstants.ClientDeviceType, MmsConstants.ClientDeviceId))
       {
         return -1;
       }

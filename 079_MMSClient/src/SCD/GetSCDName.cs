@@ -20,7 +20,7 @@ namespace MMS.Client.SCD
             IConnector connector = deviceObject?.Connectors.GetConnector(43514, ConnectorRole.Parent);
 
             // A missing device, connector or parameter yields Guid.Empty.
-            if (!AP.Deps.ParameterHelper.TryGetValue(connector, 6, out string name))
+            if (!AP.Deps.ParameterHelper.TryGetValue(connector, MmsConstants.ScdNameParameterId, out string name))
             {
                 return Guid.Empty;
             }

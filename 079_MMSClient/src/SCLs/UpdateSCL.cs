@@ -139,21 +139,21 @@ namespace MMS.Client.SCLs
 
     private ParameterUpdate GetIpParameterUpdate(IConnector connector)
     {
-      var ipParameterValue = AP.Deps.ParameterHelper.GetValue(connector, 2L, "0.0.0.0");
+      var ipParameterValue = AP.Deps.ParameterHelper.GetValue(connector, MmsConstants.IEDIpAddressParameterId, "0.0.0.0");
       var ipParameterStringValue = AP.Deps.GetIpAddress.GetFormattedIpAddress(ipParameterValue).ToString();
       var iedIpAddress = AP.Deps.GetIpAddress.GetIpByIEDName(iedStub, iedName);
 
-      return new ParameterUpdate(2L, "IP", ipParameterStringValue, iedIpAddress);
+      return new ParameterUpdate(MmsConstants.IEDIpAddressParameterId, "IP", ipParameterStringValue, iedIpAddress);
     }
 
     private ParameterUpdate GetTcpPortParameterUpdate(IConnector connector)
     {
       // Parameter 3 defaults to 102. Both sides use the current culture, so equal ports give equal
       // strings, e.g. "102" and "102".
-      var tcpPortParameterStringValue = AP.Deps.ParameterHelper.GetInt32Value(connector, 3L, 102).ToString(CultureInfo.CurrentCulture);
+      var tcpPortParameterStringValue = AP.Deps.ParameterHelper.GetInt32Value(connector, MmsConstants.IEDTcpPortParameterId, MmsConstants.DefaultPort).ToString(CultureInfo.CurrentCulture);
       var tcpPort = AP.Deps.GetTcpPort.Execute(iedStub, iedName).ToString(CultureInfo.CurrentCulture);
 
-      return new ParameterUpdate(3L, "MMS-Port", tcpPortParameterStringValue, tcpPort);
+      return new ParameterUpdate(MmsConstants.IEDTcpPortParameterId, "MMS-Port", tcpPortParameterStringValue, tcpPort);
     }
 
     private void UpdateOrCreatePElement(XElement connectedApElement, ParameterUpdate parameterUpdate)

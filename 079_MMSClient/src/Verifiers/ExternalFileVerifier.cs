@@ -44,7 +44,7 @@ namespace MMS.Client.Verifiers
             if (removedObject is null)
                 return;
 
-            if (!Devicer.IsDevice(removedObject.DeviceIdentification, 43512, 43514))
+            if (!Devicer.IsDevice(removedObject.DeviceIdentification, MmsConstants.IedDeviceType, MmsConstants.ClientDeviceType))
                 return;
 
             AP.Deps.UpdateSCL.NeedUpdate = true;
@@ -53,7 +53,7 @@ namespace MMS.Client.Verifiers
         private void OnObjectModified(object sender, ObjectModifiedEventArgs e)
         {
             IMetaObjectStub stub = e.ProjectHandle.ToStub(e.ObjectGuid);
-            if (!Devicer.IsDevice(stub, 43512))
+            if (!Devicer.IsDevice(stub, MmsConstants.IedDeviceType))
                 return;
 
             AP.Deps.RefreshSclUpdateStatus.Execute(stub);
@@ -68,7 +68,7 @@ namespace MMS.Client.Verifiers
 
         private void TryProcessMmsClientInformation(IMetaObjectStub objectAddedStub)
         {
-            if (Devicer.IsDevice(objectAddedStub, 43514))
+            if (Devicer.IsDevice(objectAddedStub, MmsConstants.ClientDeviceType))
             {
                 AP.Deps.MMSClientService.SaveNetAddress(objectAddedStub);
             }

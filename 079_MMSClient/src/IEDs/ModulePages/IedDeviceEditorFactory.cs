@@ -17,7 +17,7 @@ namespace MMS.Client.IEDs.ModulePages
 		{
 			// A device that does not match this connector id and identification gets -1, meaning
 			// the factory declines it; a match gets 1000, a fixed high priority.
-			if(!Devicer.IsDevice(deviceObject.DeviceIdentification, 43512, "160E 1851")) return -1;
+			if(!Devicer.IsDevice(deviceObject.DeviceIdentification, MmsConstants.IedDeviceType, MmsConstants.IedDeviceId)) return -1;
 
 			return 1000;
 		}

@@ -109,7 +109,7 @@ namespace MMS.Client.IEDs.ModulePages
             // checkbox, the value and its label are hidden together.
             var deviceObject = this.iedStub.To<IDeviceObject>();
             var connector = deviceObject.Connectors.GetById(2);
-            var visibilityParameter = ParameterHelper.GetConnectorParameter(8, connector);
+            var visibilityParameter = ParameterHelper.GetConnectorParameter(MmsConstants.EnableStatusCheckParameterId, connector);
             var isStatusCheckHidden = ParameterHelper.IsHidden(visibilityParameter);
             this.SetStatusCheckVisibility(!isStatusCheckHidden);
 

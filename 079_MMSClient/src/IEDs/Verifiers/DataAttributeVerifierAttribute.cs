@@ -111,7 +111,7 @@ namespace MMS.Client.IEDs.Verifiers
         private void CheckDataAttributeLength(string dataAttribute)
         {
             // Any path longer than 129 characters is rejected; exactly 129 passes.
-            if (dataAttribute.Length > 129)
+            if (dataAttribute.Length > MmsConstants.MaxDataAttributeLength)
             {
                 var deviceMessage = messager.CreateError(Strings.DataAttributeLengthError, Strings.DataAttributeLengthError);
                 messages.Add(deviceMessage);
