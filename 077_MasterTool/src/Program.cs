@@ -589,7 +589,7 @@ namespace MasterTool
         private void Form_Shown(object sender, EventArgs e)
         {
             var form = sender as Form;
-            form.Activate();//#4283 issue in win10 where after opening a form from a splash it would not focused, making the user have to click before interacting.
+            form.Activate();// In win10 a form opened from a splash would not be focused, making the user have to click before interacting.
         }
 
         private void Engine_UIReady()
