@@ -87,7 +87,7 @@ namespace MT9000
         private static IEnumerable<Control> GetControls(Control.ControlCollection collection)
         {
             // Yields each control followed by all its descendants, depth first.
-            return collection.OfType<Control>().SelectMany(control => GetControls(control), (control0, control1) => control1);
+            return collection.OfType<Control>().SelectMany(control => GetControls(control), (parent, control) => control);
         }
 
         private static IEnumerable<Control> GetControls(Control control)
