@@ -302,10 +302,10 @@ namespace PELTELOR.ElreVia.RecipeManObject
             }
 
             // start progress indicator
-            var obj2 = APEnvironment.Engine.StartLengthyOperation();
+            var lengthyOperation = APEnvironment.Engine.StartLengthyOperation();
             try
             {
-                obj2.NextTask(APEnvironment.Engine.ResourceManager.GetString(
+                lengthyOperation.NextTask(APEnvironment.Engine.ResourceManager.GetString(
                     typeof(Strings), "SavingPersistentValues"), 1, string.Empty);
 
                 // Storing PersistentVariables in RecipeObject
@@ -745,7 +745,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
             finally
             {
                 // stop progress indicator
-                obj2.Finish();
+                lengthyOperation.Finish();
             }
             
             return 0;
