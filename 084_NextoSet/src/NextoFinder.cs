@@ -77,27 +77,21 @@ namespace NextoSet
     {
       if (!IsTarget) return null;
 
-      var ref1 = this.TargetDeviceRef;
-      var stub = this.stubber.ToStub(ref1);
-      return stub;
+      return this.stubber.ToStub(this.TargetDeviceRef);
     }
 
     public IMetaObjectStub GetBusDeviceStub()
     {
       if (!IsTarget) return null;
 
-      var ref1 = this.BusDeviceRef;
-      var stub = this.stubber.ToStub(ref1);
-      return stub;
+      return this.stubber.ToStub(this.BusDeviceRef);
     }
 
     public IMetaObjectStub GetCpuDeviceStub()
     {
       if (!IsTarget) return null;
 
-      var ref1 = this.CpuDeviceRef;
-      var stub = this.stubber.ToStub(ref1);
-      return stub;
+      return this.stubber.ToStub(this.CpuDeviceRef);
     }
 
     public IEnumerable<IMetaObjectStub> GetModulesStubs()
@@ -111,24 +105,21 @@ namespace NextoSet
     {
       if (!IsTarget) return null;
 
-      var ref1 = this.TargetDeviceRef;
-      return GetEditorDevice(ref1);
+      return GetEditorDevice(this.TargetDeviceRef);
     }
 
     public IEditorDevice GetBusDeviceEditor()
     {
       if (!IsTarget) return null;
 
-      var ref1 = this.BusDeviceRef;
-      return GetEditorDevice(ref1);
+      return GetEditorDevice(this.BusDeviceRef);
     }
 
     public IEditorDevice GetCpuDeviceEditor()
     {
       if (!IsTarget) return null;
 
-      var ref1 = this.CpuDeviceRef;
-      return GetEditorDevice(ref1);
+      return GetEditorDevice(this.CpuDeviceRef);
     }
 
     public IEditorDevice GetModuleDeviceEditor(ObjectRef moduleRef)
@@ -155,17 +146,15 @@ namespace NextoSet
       // for an editor.
       if (!Finder.ExistsObject(deviceRef)) return null;
 
-      var editorDevice = Editors.GetEditorDevice(deviceRef);
-      return editorDevice;
+      return Editors.GetEditorDevice(deviceRef);
     }
 
     private IList<ObjectRef> CreateModulesList()
     {
       var plcDevice = this.Finder.PlcDeviceStub;
-      var modulesRefs = this.nextoSet.GetModulesFrom(plcDevice)
+      return this.nextoSet.GetModulesFrom(plcDevice)
         .Select(ObjectRef.ToObjectRef)
         .ToReadOnlyCollection();
-      return modulesRefs;
     }
 
     private HashSet<ObjectRef> CreateModulesSet()
@@ -190,8 +179,7 @@ namespace NextoSet
       var stub = getStub(plcStub);
       // A missing device gives the default reference rather than an exception.
       if (stub is null) return default;
-      var ref1 = ObjectRef.ToObjectRef(stub);
-      return ref1;
+      return ObjectRef.ToObjectRef(stub);
     }
   }
 
