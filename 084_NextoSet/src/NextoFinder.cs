@@ -169,10 +169,10 @@ namespace NextoSet
         // Builds a readable family list, e.g. tags A, B, C give "A, B or C". A single tag gives "
         // or A", and no tags makes Last() throw.
         var tagNames = Tags.Select(t => t.Name).ToArray();
-        var last = tagNames.Length;
+        var tagCount = tagNames.Length;
 
-        var orFalse = string.Join(" or ", string.Join(", ", tagNames.Take(last - 1)), tagNames.Last());
-        throw new System.InvalidOperationException("The current target device is not compatible with targets from " + orFalse);
+        var tagList = string.Join(" or ", string.Join(", ", tagNames.Take(tagCount - 1)), tagNames.Last());
+        throw new System.InvalidOperationException("The current target device is not compatible with targets from " + tagList);
       }
 
       var plcStub = this.Finder.PlcDeviceStub;
