@@ -136,8 +136,7 @@ namespace Protocols.DataLocation
 			{
 				// Trimming the slashes means an empty first part yields just the field name, for
 				// example "SizeInBits" rather than "/SizeInBits".
-				string combined = string.Join("/", first, second).Trim('/');
-				return combined;
+				return string.Join("/", first, second).Trim('/');
 			}
 
 			private readonly ParameterReference _paramRef;

@@ -58,14 +58,12 @@ namespace Protocols.PreventModification
       ObjectRef legacyObjRef = CreateLegacyObject(projectHandle);
       // The legacy object comes first, so it wins over tagged objects when several exist under the
       // same controller; objects that no longer exist are dropped.
-      IEnumerable<ObjectRef> objRefs = Protocols.AP.Deps.PreventObjectModification.GetObjectRefs(projectHandle, ObjectTag).Prepend(legacyObjRef).Where(o => o.Exists());
-      return objRefs;
+      return Protocols.AP.Deps.PreventObjectModification.GetObjectRefs(projectHandle, ObjectTag).Prepend(legacyObjRef).Where(o => o.Exists());
     }
 
     public ObjectRef CreateLegacyObject(int projectHandle)
     {
-      ObjectRef objRef = new ObjectRef(projectHandle, LegacyObjectGuid);
-      return objRef;
+      return new ObjectRef(projectHandle, LegacyObjectGuid);
     }
 
     public IMetaObjectStub GetStubFromPlc(IMetaObjectStub referenceStub)

@@ -98,8 +98,7 @@ namespace Protocols.PreventModification
     public ModificationOption GetModificationOption(int projectHandle, System.Guid objectGuid)
     {
       ObjectRef objRef = new ObjectRef(projectHandle, objectGuid);
-      ModificationOption option = GetModificationOption(objRef);
-      return option;
+      return GetModificationOption(objRef);
     }
 
     public ModificationOption GetModificationOption(ObjectRef objRef)
@@ -110,8 +109,7 @@ namespace Protocols.PreventModification
         return ModificationOption.Off;
       }
 
-      ModificationOption option = optionsByObjectCache.GetValueOrCreate(objRef, LoadModificationOption);
-      return option;
+      return optionsByObjectCache.GetValueOrCreate(objRef, LoadModificationOption);
     }
 
     private static void ValidateStubForRegister(IMetaObjectStub stub)
@@ -137,8 +135,7 @@ namespace Protocols.PreventModification
       string xmlText = device.Attributes[AttributeName];
       if (xmlText != null)
       {
-        Names names = ParseNames(xmlText);
-        return names;
+        return ParseNames(xmlText);
       }
 
       return new Names();
@@ -186,8 +183,7 @@ namespace Protocols.PreventModification
                                           , e =>
                                           {
                                             string optionText = e.Attribute("Option").Value;
-                                            ModificationOption option = (ModificationOption)int.Parse(optionText, CultureInfo.InvariantCulture);
-                                            return option;
+                                            return (ModificationOption)int.Parse(optionText, CultureInfo.InvariantCulture);
                                           });
 
       return new Names(options);
@@ -269,8 +265,7 @@ namespace Protocols.PreventModification
     private ModificationOption LoadModificationOption(ObjectRef objectRef)
     {
       IMetaObjectStub stub = Stubber.ToStub(objectRef);
-      ModificationOption option = LoadModificationOption(stub);
-      return option;
+      return LoadModificationOption(stub);
     }
 
     private ModificationOption LoadModificationOption(IMetaObjectStub stub)
@@ -280,8 +275,7 @@ namespace Protocols.PreventModification
         return ModificationOption.Off;
       }
 
-      ModificationOption option = GetModificationOption(stub, out Names names, out IMetaObjectStub plcStub);
-      return option;
+      return GetModificationOption(stub, out Names names, out IMetaObjectStub plcStub);
     }
 
     private bool TryGetNamesFrom(IMetaObjectStub referenceStub, out Names names, out IMetaObjectStub plcStub)

@@ -116,8 +116,7 @@ namespace Protocols.PreventModification
 		/// <inheritdoc />
 		public IEnumerable<IMetaObjectStub> GetStubsFromPlc(IMetaObjectStub referenceStub, string tag)
 		{
-			var result = GetStubs(referenceStub.ProjectHandle, tag).WhereAreDescendantsFromPlc(referenceStub);
-			return result;
+			return GetStubs(referenceStub.ProjectHandle, tag).WhereAreDescendantsFromPlc(referenceStub);
 		}
 
 		public void RegisterCodeObject(IMetaObjectStub stub, ModificationOption modificationOption = ModificationOption.All)
@@ -181,8 +180,7 @@ namespace Protocols.PreventModification
 				return true;
 			}
 
-			var result = _suspendedGuidList.Contains(objectGuid);
-			return result;
+			return _suspendedGuidList.Contains(objectGuid);
 		}
 
 		/// <inheritdoc/>
@@ -263,8 +261,7 @@ namespace Protocols.PreventModification
 				// early and also clears every per-object suspension.
 				SuspendAll();
 
-				var result = action(parameters);
-				return result;
+				return action(parameters);
 			}
 			finally
 			{
@@ -302,14 +299,12 @@ namespace Protocols.PreventModification
 
 		public IPreventModificationProperty CreateModificationProperty(ModificationOption options)
 		{
-			IPreventModificationProperty objectsProperty = new PreventModificationProperty(options);
-			return objectsProperty;
+			return new PreventModificationProperty(options);
 		}
 
 		public IObjectService CreateObjectService(Guid legacyObjectGuid, string objectTag, string objectName, string folderName, ModificationOption modificationOption, ObjectType objectType)
 		{
-			IObjectService objectService = new ObjectService(legacyObjectGuid, objectTag, objectName, folderName, modificationOption, objectType);
-			return objectService;
+			return new ObjectService(legacyObjectGuid, objectTag, objectName, folderName, modificationOption, objectType);
 		}
 
 		private void OnAfterPrimaryProjectSwitched(IProject oldProject, IProject newProject)
@@ -333,8 +328,7 @@ namespace Protocols.PreventModification
 			var overridePreventModification = Deps.OverridePreventModifications.Where(o=>o.IsMatch(stub)).FirstOrDefault();
 			if (overridePreventModification != null)
 			{
-				var result = overridePreventModification.Override(original);
-				return result;
+				return overridePreventModification.Override(original);
 			}
 			else
 			{
@@ -367,8 +361,7 @@ namespace Protocols.PreventModification
 			if (this.objectValueMgr.TryGetValue(projectHandle, objectGuid, out var valueString) &&
 			    int.TryParse(valueString, out var value))
 			{
-				var option = (ModificationOption)value;
-				return option;
+				return (ModificationOption)value;
 			}
 
 			return ModificationOption.None;

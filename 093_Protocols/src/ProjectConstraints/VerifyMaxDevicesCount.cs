@@ -204,8 +204,7 @@ namespace Protocols.ProjectConstraints
             /// <returns>True if matches. Otherwise, false.</returns>
             public bool IsMatch(IDeviceIdentification deviceIdentification)
             {
-                bool isMatch = CodeBase.DeviceHelper.IsMatch(deviceIdentification, this.DeviceId, this.ModuleId);
-                return isMatch;
+                return CodeBase.DeviceHelper.IsMatch(deviceIdentification, this.DeviceId, this.ModuleId);
             }
         }
     }

@@ -106,8 +106,7 @@ namespace Protocols.UpdateParameters
         private static bool ContainsDeviceDescription(IDeviceIdentification deviceIdentification)
         {
             IDeviceDescription devDesc = Protocols.AP.Deps.DeviceRepository.GetDevice(deviceIdentification);
-            bool contains = devDesc != null;
-            return contains;
+            return devDesc != null;
         }
     }
 }
