@@ -34,8 +34,7 @@ namespace MMS.Client
         {
             var parameters = GetIedConnector(iedStub);
             // 102 is the default TCP port for MMS over ISO transport (RFC 1006).
-            var port = AP.Deps.ParameterHelper.GetInt32Value(parameters, MmsConstants.IEDTcpPortParameterId, MmsConstants.DefaultPort);
-            return port;
+            return AP.Deps.ParameterHelper.GetInt32Value(parameters, MmsConstants.IEDTcpPortParameterId, MmsConstants.DefaultPort);
         }
 
         private IConnector GetIedConnector(IMetaObjectStub iedStub)
