@@ -164,8 +164,7 @@ namespace RestorePoints.RestorePoint
         {
             string projectId = RestorePoints.Helper.RestorePointHelper.GetProjectId();
             // The comparison ignores case. A null id from the parser would throw here.
-            bool result = sourceId.Equals(projectId, StringComparison.InvariantCultureIgnoreCase);
-            return result;
+            return sourceId.Equals(projectId, StringComparison.InvariantCultureIgnoreCase);
         }
 
         /// <summary>
