@@ -66,8 +66,7 @@ namespace TargetWizard
             // location "C:\Work" and name "Line1" give "C:\Work\Line1". No extension is added
             // here.
             var projectFile = Path.Combine(stProjectLocation, stProjectName);
-            var project = createProject.Execute(projectFile, wizardXml);
-            return project;
+            return createProject.Execute(projectFile, wizardXml);
         }
     }
 

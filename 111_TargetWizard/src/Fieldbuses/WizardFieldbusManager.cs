@@ -50,8 +50,7 @@ namespace TargetWizard.Fieldbuses
 
             // The first matching provider wins, so registration order decides any overlaps.
             var provider = providers.FirstOrDefault(p => p.Match(targetModel));
-            var fieldbus = provider?.GetFieldbus(targetModel);
-            return fieldbus;
+            return provider?.GetFieldbus(targetModel);
         }
     }
 }

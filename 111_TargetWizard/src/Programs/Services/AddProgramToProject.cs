@@ -44,8 +44,7 @@ namespace TargetWizard.Programs.Services
         private string GetInterfaceText(string name, string comment)
         {
             IEnumerable<string> interfaceLines = GetInterfaceLines(name, comment);
-            string text = string.Join("\n", interfaceLines);
-            return text;
+            return string.Join("\n", interfaceLines);
         }
 
         /// <summary>
