@@ -107,8 +107,7 @@ namespace UIFactory.Modbus
 			// propagates out of the constructor. Output is four uppercase hex digits: "255" gives
 			// "0x00FF".
 			ushort uValue = ushort.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
-			string hexVal = string.Format(System.Globalization.CultureInfo.InvariantCulture, "0x{0:X04}", uValue);
-			return hexVal;
+			return string.Format(System.Globalization.CultureInfo.InvariantCulture, "0x{0:X04}", uValue);
 		}
 		#endregion
 
