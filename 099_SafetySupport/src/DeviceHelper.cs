@@ -13,14 +13,12 @@ namespace SafetySupport
     {
         public static bool IsDevice(IMetaObjectStub deviceStub, string deviceId)
         {
-            var isDevice = IsDevice(deviceStub.Properties, deviceId);
-            return isDevice;
+            return IsDevice(deviceStub.Properties, deviceId);
         }
 
         public static bool IsDevice(IObjectProperty[] properties, int type)
         {
-            var isDevice = IsDevice(properties, p => p.DeviceIdentification.Type == type);
-            return isDevice;
+            return IsDevice(properties, p => p.DeviceIdentification.Type == type);
         }
 
         /// <summary>
@@ -29,8 +27,7 @@ namespace SafetySupport
         public static bool IsDevice(this IObjectProperty[] properties, string id)
         {
             var compare = StringComparer.OrdinalIgnoreCase;
-            var isDevice = IsDevice(properties, p => compare.Equals(p.DeviceIdentification.Id, id));
-            return isDevice;
+            return IsDevice(properties, p => compare.Equals(p.DeviceIdentification.Id, id));
         }
 
         /// <summary>
@@ -53,14 +50,12 @@ namespace SafetySupport
 
         public static bool IsSafetyCpuDevice(IMetaObjectStub stub)
         {
-            var isSafetyCpuDevice = IsDevice(stub, NX3810.DeviceIdentificationId);
-            return isSafetyCpuDevice;
+            return IsDevice(stub, NX3810.DeviceIdentificationId);
         }
 
         public static bool IsSafetyCpuDevice(IDeviceObject deviceObject)
         {
-            var isSafetyCpuDevice = IsDevice(deviceObject.MetaObject.Properties, NX3810.DeviceIdentificationId);
-            return isSafetyCpuDevice;
+            return IsDevice(deviceObject.MetaObject.Properties, NX3810.DeviceIdentificationId);
         }
     }
 }

@@ -59,8 +59,7 @@ namespace SafetySupport
                     if (StringComparer.OrdinalIgnoreCase.Equals(childNode.GetName(false), name)
                         && childNode.IsFolder)
                     {
-                        var resultNode = CreateFolders(childNode, folders);
-                        return resultNode;
+                        return CreateFolders(childNode, folders);
                     }
                 }
 

@@ -305,8 +305,7 @@ namespace SafetySupport
       {
         // Ordering compares only the guid, so two entries for the same module at different rack
         // positions compare as equal.
-        Int32 res = this.ObjectGuid.CompareTo(other.ObjectGuid);
-        return res;
+        return this.ObjectGuid.CompareTo(other.ObjectGuid);
       }
     }
 
@@ -372,15 +371,13 @@ namespace SafetySupport
     // Ermittelt, ob ein Objekt importiert wurde.
     public Boolean IsObjectImported(IMetaObjectStub stub)
     {
-      Boolean isImported = this.IsObjectImported(stub.ProjectHandle, stub.ObjectGuid);
-      return isImported;
+      return this.IsObjectImported(stub.ProjectHandle, stub.ObjectGuid);
     }
 
     // Ermittelt, ob ein Objekt importiert wurde.
     public Boolean IsObjectImported(IMetaObject metaObject)
     {
-      Boolean isImported = this.IsObjectImported(metaObject.ProjectHandle, metaObject.ObjectGuid);
-      return isImported;
+      return this.IsObjectImported(metaObject.ProjectHandle, metaObject.ObjectGuid);
     }
 
     // Ermittelt, ob ein Objekt importiert wurde.
@@ -427,8 +424,7 @@ namespace SafetySupport
         {
           // When not suspended, only the list written by the last Save or loaded from the project
           // decides.
-          Boolean isImported = this._objectsImportedList.Contains(objectGuid);
-          return isImported;
+          return this._objectsImportedList.Contains(objectGuid);
         }
       }
 
@@ -536,8 +532,7 @@ namespace SafetySupport
         // The finally block always reattaches it.
         AP.Deps.ObjectMgr.ObjectModificationRequested -= this.OnObjectModificationRequested;
 
-        IMetaObject metaObjectToModify = AP.Deps.ObjectMgr.GetObjectToModify(projectHandle, objectGuid);
-        return metaObjectToModify;
+        return AP.Deps.ObjectMgr.GetObjectToModify(projectHandle, objectGuid);
       }
       // Wiederherstellung
       finally
@@ -548,8 +543,7 @@ namespace SafetySupport
 
     public IMetaObject GetObjectToModify(IMetaObjectStub stub)
     {
-      IMetaObject metaObject = this.GetObjectToModify(stub.ProjectHandle, stub.ObjectGuid);
-      return metaObject;
+      return this.GetObjectToModify(stub.ProjectHandle, stub.ObjectGuid);
     }
 
     public IMetaObject GetObjectToModify(IMetaObject metaObject)
@@ -619,8 +613,7 @@ namespace SafetySupport
         Boolean isNX3810 = (deviceObj.DeviceIdentification.Id == NX3810.DeviceIdentificationId);
 
         // Man kann nicht hinzufügen, wenn das Safety-Device haben möchte.
-        Boolean isRelevantDevice = isNX3810 || isIdenticalToDevice;
-        return isRelevantDevice;
+        return isNX3810 || isIdenticalToDevice;
       }
 
       return false;
@@ -628,8 +621,7 @@ namespace SafetySupport
 
     private Boolean IsSuspend(Guid objectGuid)
     {
-      Boolean isSuspend = this._isSuspend || this._objectsSuspendedList.Contains(objectGuid);
-      return isSuspend;
+      return this._isSuspend || this._objectsSuspendedList.Contains(objectGuid);
     }
 
     private void ClearObjectsList()

@@ -429,8 +429,7 @@ namespace SafetySupport.Commands
                                                };
             // ToDictionary throws when two safety CPUs share a rack slot; CheckModulesConflict
             // reports such overlaps earlier and aborts the import.
-            Dictionary<int, Guid> dictionary = safetyCpuIOsByRackSlotNumber.ToDictionary(l => l.RackSlot, l => l.logicalIoGuid);
-            return dictionary;
+            return safetyCpuIOsByRackSlotNumber.ToDictionary(l => l.RackSlot, l => l.logicalIoGuid);
         }
 
         private static Guid CreateSafetyCpu(CpuDataBase cpuData, ModuleInfo safetyCpuModuleInfo)
@@ -490,8 +489,7 @@ namespace SafetySupport.Commands
                                                                  .FirstOrDefault();
             if (safetyCpuApp != null && safetyProjectLogicalIo != null)
             {
-                Guid logicalIoGuid = ImportSafetyProjectCommand.LogicalIOObjectFactory.AddObject(safetyCpuApp, safetyProjectLogicalIo.ObjectGuid);
-                return logicalIoGuid;
+                return ImportSafetyProjectCommand.LogicalIOObjectFactory.AddObject(safetyCpuApp, safetyProjectLogicalIo.ObjectGuid);
             }
 
             // Reached when the new safety CPU has no application or the safety project has no
@@ -802,14 +800,12 @@ namespace SafetySupport.Commands
                     return false;
                 }
 
-                bool equals = StringComparer.OrdinalIgnoreCase.Equals(x.Name, y.Name);
-                return equals;
+                return StringComparer.OrdinalIgnoreCase.Equals(x.Name, y.Name);
             }
 
             public int GetHashCode(IMetaObjectStub obj)
             {
-                int hashCode = obj.Name.GetHashCode();
-                return hashCode;
+                return obj.Name.GetHashCode();
             }
         }
 
@@ -829,8 +825,7 @@ namespace SafetySupport.Commands
 
                 bool rackNumEquals = x.RackNum.Equals(y.RackNum);
                 bool rackSlotEquals = x.RackSlot.Equals(y.RackSlot);
-                bool equals = rackNumEquals && rackSlotEquals;
-                return equals;
+                return rackNumEquals && rackSlotEquals;
             }
 
             public int GetHashCode(ModuleInfo obj)
@@ -838,8 +833,7 @@ namespace SafetySupport.Commands
                 int rackNumHash = obj.RackNum.GetHashCode();
                 int slotNumHash = obj.RackSlot.GetHashCode();
                 // Rack and slot hashes are combined by XOR; collisions are resolved by Equals.
-                int hashCode = rackNumHash ^ slotNumHash;
-                return hashCode;
+                return rackNumHash ^ slotNumHash;
             }
         }
 
@@ -857,14 +851,12 @@ namespace SafetySupport.Commands
                     return false;
                 }
 
-                bool equals = x.ObjectGuid.Equals(y.ObjectGuid);
-                return equals;
+                return x.ObjectGuid.Equals(y.ObjectGuid);
             }
 
             public int GetHashCode(ModuleInfo obj)
             {
-                int hashCode = obj.ObjectGuid.GetHashCode();
-                return hashCode;
+                return obj.ObjectGuid.GetHashCode();
             }
         }
 
@@ -1190,14 +1182,12 @@ namespace SafetySupport.Commands
 
                 public IMetaObjectStub GetLogicalDeviceAsStub()
                 {
-                    IMetaObjectStub logicalDeviceStub = AP.Deps.ObjectMgr.GetMetaObjectStub(this.ProjectHandle, this.LogicalDeviceGuid);
-                    return logicalDeviceStub;
+                    return AP.Deps.ObjectMgr.GetMetaObjectStub(this.ProjectHandle, this.LogicalDeviceGuid);
                 }
 
                 public IMetaObjectStub GetPhysicalDeviceAsStub()
                 {
-                    IMetaObjectStub physicalDeviceStub = AP.Deps.ObjectMgr.GetMetaObjectStub(this.ProjectHandle, this.PhysicalDeviceGuid);
-                    return physicalDeviceStub;
+                    return AP.Deps.ObjectMgr.GetMetaObjectStub(this.ProjectHandle, this.PhysicalDeviceGuid);
                 }
             }
         }
