@@ -61,8 +61,7 @@ namespace PELTELOR.ElreVia.ScriptDriverProjects
         {
             if (OptionKey.HasValue(SOURCEDOWNLOAD_CONTENT2, typeof(Guid[])))
             {
-                Guid[] ret = (Guid[])OptionKey[SOURCEDOWNLOAD_CONTENT2];
-                return ret;
+                return (Guid[])OptionKey[SOURCEDOWNLOAD_CONTENT2];
             }
             else if (OptionKey.HasValue(SOURCEDOWNLOAD_CONTENT, typeof(int)))
             {
