@@ -1,5 +1,5 @@
 // Stands in for the host framework's namespaces that the parts name in using directives but take no type from.
-// DO NOT declare PELTELOR.ElreVia.Core.Object here: it hides System.Object inside PELTELOR.ElreVia.Core.* namespaces and breaks 053 (admitted). A part that says "using PELTELOR.ElreVia.Core.Object;" gets that using line dropped instead.
+// DO NOT declare PELTELOR.ElreVia.Core.Object here: it hides System.Object inside PELTELOR.ElreVia.Core.* namespaces and breaks 053. A part that says "using PELTELOR.ElreVia.Core.Object;" gets that using line dropped instead.
 namespace PELTELOR.ElreVia.ApplicationObject { }
 namespace PELTELOR.ElreVia.Commands { }
 namespace PELTELOR.ElreVia.Compiler { }
