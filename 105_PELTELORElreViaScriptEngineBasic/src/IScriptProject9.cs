@@ -36,7 +36,7 @@ namespace PELTELOR.ElreVia.ScriptEngine.BasicFunctionality
         /// <param name="ext_path">The ext_path.</param>
         /// <returns>The exported string in xml format.</returns>
         [DispId((int) ProjectDispatchId.export_doc_new)]
-        string export_doc([Optional] string path, [Optional] string ext_path, Formatting formatting = (Formatting)2);
+        string export_doc([Optional] string path, [Optional] string ext_path, Formatting formatting = Formatting.Pretty);
 
         #region export xml
         /// <summary>
