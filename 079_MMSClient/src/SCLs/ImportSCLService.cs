@@ -34,7 +34,7 @@ public class ImportSCLService : IImportSCLService
 
         LoadAndUpdateInformation(mmsClientStub, iedDeviceStub, sclFilePath);
 
-        // The flag value passed here is not explained by the shown code.
+        // Forced: the SCL is rewritten even when NeedUpdate is not set.
         AP.Deps.UpdateSCL.Execute(mmsClientStub, true);
     }
 
