@@ -1260,7 +1260,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 							(param as IDataElement).SubElements[CANConstants.CAN_GENERALOPTIONS_FLAG_RESETNODE].Value = bReset.ToString().ToUpperInvariant();
 					}
 
-					// CANfix #6036, #6016 - RESET command mandatory
+					// CANfix - RESET command mandatory
 					// if mandatory RESET option is not enabled in the edsfile, modify this setting
 					//    - The access attribute of subindex 2 of index 0x1011 is Read Only, then ElreVia shall not allow user to configure RESET command also in main Property page
 					//    - but the sub parameter is not removed from the enumeration PLCOpenParam for canfix devices.

@@ -2473,7 +2473,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 		    {				
 				SetAutomaticCOBIDs(Device, retVal);
             }
-			else // task #7244: check, if COB-IDs are available in both pre-defined set and connection set, if not generate them
+			else // check, if COB-IDs are available in both pre-defined set and connection set, if not generate them
 			{
 				// For transmit PDOs an invalid COB-ID triggers a fresh generation. Automatic
 				// COB-IDs are then assigned on the fresh list and again on both lists together, so
