@@ -1265,7 +1265,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus {
 						}
 						// The type bytes already read have been subtracted from nLen, so only the
 						// rest is skipped.
-						if (nLen < (int)15) {
+						if (nLen < 15) {
 							idx += nLen;
 						}
 
@@ -1285,7 +1285,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus {
 							nInputs++;
 
 						}
-						if (nLen < (int)15) {
+						if (nLen < 15) {
 							idx += nLen;
 						}
 					}
