@@ -80,8 +80,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
         public List<System.Windows.Forms.Control> GetAdditionalControls(int iDeviceType)
         {
             // no controls
-            List<System.Windows.Forms.Control> controllist = new List<Control>();
-            return controllist;
+            return new List<Control>();
         }
 
         public List<DeviceScanAdditionalParameters> GetAdditionalParameters(int iDeviceType)
@@ -203,8 +202,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 
         public byte[] ConvertParameterToData(int iDeviceType, DeviceScanAdditionalParameters param, ref bool bUseDefaultConverter)
         {
-            byte[] byData = new byte[0];
-            return byData;
+            return new byte[0];
         }
 
         public string GetDeviceType(int iDeviceType, int iVendorID, int iProductID, int iRevision, List<DeviceScanAdditionalParameters> paramlist)

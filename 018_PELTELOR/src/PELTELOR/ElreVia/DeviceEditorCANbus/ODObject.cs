@@ -370,8 +370,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
         /// </summary>
         public object Clone()
         {
-            ODObject o = (ODObject) MemberwiseClone();
-            return o;
+            return MemberwiseClone();
         }
     }
     

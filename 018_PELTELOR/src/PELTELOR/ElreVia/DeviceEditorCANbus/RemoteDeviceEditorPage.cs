@@ -130,8 +130,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
         {
             get
             {
-                Version configVersion = CANConfigVersionManager.GetConfigVersion(CANHelper.GetCanOpenManagerDevice(ConnectorEditorFrame.GetAssociatedDeviceObject(false)));
-                return configVersion;
+                return CANConfigVersionManager.GetConfigVersion(CANHelper.GetCanOpenManagerDevice(ConnectorEditorFrame.GetAssociatedDeviceObject(false)));
             }
         }
 
