@@ -84,8 +84,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus
 			{
 				// Array covariance lets the page array be returned as IEditorPage[] without
 				// copying.
-				IEditorPage[] pages = _pages;
-				return pages;
+				return _pages;
 			}
 		}
 

@@ -77,8 +77,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus
             { 
                 // A fresh empty list is returned on every call, so no control on this page is
                 // excluded when the online mode is entered.
-                System.Collections.Generic.List<Control> exceptionControls = new System.Collections.Generic.List<Control>();
-                return exceptionControls;
+                return new System.Collections.Generic.List<Control>();
             }
         }
 

@@ -775,8 +775,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Config
                 }
             }
             bufferWriter.Flush();
-            byte[] abChecksum = System.Security.Cryptography.MD5.Create().ComputeHash(bufferStream.ToArray());
-            return abChecksum;
+            return System.Security.Cryptography.MD5.Create().ComputeHash(bufferStream.ToArray());
         }
     }
 }

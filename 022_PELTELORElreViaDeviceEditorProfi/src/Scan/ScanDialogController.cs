@@ -400,8 +400,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Scan
 					IDeviceManagerInfo dmInfo = APEnvironment.DeviceMgr.CreateInfo(primaryProject.Handle, slave.guid);
 					if (dmInfo != null && dmInfo.IsDevice)
 					{
-						GsdFile gsdFile = APEnvironment.ProfibusConfigController.GsdBuffer.GetGsd(dmInfo.Object as IDeviceObject);
-						return gsdFile;
+						return APEnvironment.ProfibusConfigController.GsdBuffer.GetGsd(dmInfo.Object as IDeviceObject);
 					}
 				}
 			}
