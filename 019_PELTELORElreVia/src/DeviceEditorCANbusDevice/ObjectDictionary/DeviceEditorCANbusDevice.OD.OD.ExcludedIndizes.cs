@@ -1,3 +1,0 @@
-namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
-{
-}
