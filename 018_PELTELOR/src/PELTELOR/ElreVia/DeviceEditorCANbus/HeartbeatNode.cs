@@ -156,7 +156,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 				return false;
 			}
 
-			if(nColumnIndex == 0)
+			if(nColumnIndex == COLUMN_ENABLE)
 			{
 				return true;
 			}

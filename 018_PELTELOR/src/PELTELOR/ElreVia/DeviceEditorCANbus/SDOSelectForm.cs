@@ -1075,9 +1075,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 				{
 					// Channel and both COB-ID columns are always drawn lightened, and turn light
 					// red when the ID conflicts.
-					case 0:
-					case 3:
-					case 4:
+					case SDOChannelNode.COLUMN_CHANNEL:
+					case SDOChannelNode.COLUMN_CLIENTCOBID:
+					case SDOChannelNode.COLUMN_SERVERCOBID:
 						if (item.DoubleNodeID)
 							return new SolidBrush(ControlPaint.LightLight(Color.Red));
 						return new SolidBrush(ControlPaint.LightLight(node.View.ForeColor));
