@@ -229,7 +229,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                     pdomap.stName = stName;
                     pdomap.uiIndex = uiIndex;
                     pdomap.usSubIndex = uiSubIndex;
-                    pdomap.uiLength = (uint)(uiObjectAttr & 0xFF);
+                    pdomap.uiLength = uiObjectAttr & 0xFF;
 
                     // subchannels
                     List<DTMProcessChannel> lstMuxChannels = new List<DTMProcessChannel>();

@@ -782,7 +782,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 							(ushort)_uiTransmitID,
 							(ushort)_uiReceiveID,
 							(ushort)_uiIndex,
-							(byte) _bySubIndex,
+							_bySubIndex,
 							data,
 							new AsyncCallback(SdoServiceFinished));
 
@@ -803,7 +803,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 							(ushort)_uiTransmitID,
 							(ushort)_uiReceiveID,
 							(ushort)_uiIndex,
-							(byte) _bySubIndex,
+							_bySubIndex,
 							new AsyncCallback(SdoServiceFinished));
 
 						if (!bSent)
@@ -820,7 +820,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 							(ushort)_uiTransmitID,
 							(ushort)_uiReceiveID,
 							(ushort)_uiIndex,
-							(byte) _bySubIndex,
+							_bySubIndex,
 							new AsyncCallback(SdoServiceFinished));
 
 						if (!bSent)

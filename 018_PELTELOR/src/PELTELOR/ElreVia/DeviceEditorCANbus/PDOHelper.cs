@@ -921,8 +921,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                             iChannels++;
 
                             long IOMappingAddress = lParamID + 256 + (iChannels - 1) * 2;
-                            uint newStartBit = (uint)uiStartbit;
-                            uint uiEndbit = (uint) (uiStartbit + pdoMapping.uiBitLength -1);
+                            uint newStartBit = uiStartbit;
+                            uint uiEndbit = uiStartbit + pdoMapping.uiBitLength -1;
                             subparamItem = null;
 						    
 							// wenn name des mappings nicht dem eintrag im konfigfile entspricht, löschen.

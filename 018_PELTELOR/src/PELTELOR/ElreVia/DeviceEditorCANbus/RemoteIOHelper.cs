@@ -26,7 +26,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
             // Packs 16 bits of index, 8 of subindex and 8 of length, e.g. index 0x6000, subindex
             // 1, length 8 gives 0x60000108. Index values above 0xFFFF spill out of the top 16
             // bits.
-            get { return (uint)(uiIndex << 16) + ((uint)usSubIndex << 8) + (uint)uiLength; }
+            get { return (uiIndex << 16) + ((uint)usSubIndex << 8) + uiLength; }
             set
             {
                 // Only 16 bits of index are kept, so an index above 0xFFFF does not survive a

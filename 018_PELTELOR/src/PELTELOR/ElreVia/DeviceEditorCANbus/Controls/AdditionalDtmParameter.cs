@@ -826,7 +826,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.Controls
 
 					try
 					{
-						conv.GetInteger(((IDataElement)genericSync).Value, out param, out typeclass);
+						conv.GetInteger(genericSync.Value, out param, out typeclass);
 						uiCobId = Convert.ToUInt32(param);
 					}
 					catch

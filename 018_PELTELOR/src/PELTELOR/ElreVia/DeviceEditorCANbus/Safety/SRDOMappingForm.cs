@@ -121,8 +121,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.Safety
         {
             // The data type comes from the displayed child row. An unset side yields an empty
             // string.
-            string PlainDataType = (plainnode.GetChild(0) as SRDOMappingNode)?.GetValue((int)SRDOMappingNodeModel.COLUMN_DATATYPE) as string ??string.Empty;
-            string InverseDataType = (inversenode.GetChild(0) as SRDOMappingNode)?.GetValue((int)SRDOMappingNodeModel.COLUMN_DATATYPE) as string ?? string.Empty;
+            string PlainDataType = (plainnode.GetChild(0) as SRDOMappingNode)?.GetValue(SRDOMappingNodeModel.COLUMN_DATATYPE) as string ??string.Empty;
+            string InverseDataType = (inversenode.GetChild(0) as SRDOMappingNode)?.GetValue(SRDOMappingNodeModel.COLUMN_DATATYPE) as string ?? string.Empty;
 
             string Errors = GetErrors(PlainDataType, InverseDataType);
             if (!string.IsNullOrEmpty(Errors))

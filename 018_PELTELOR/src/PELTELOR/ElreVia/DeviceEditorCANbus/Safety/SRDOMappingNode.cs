@@ -75,11 +75,11 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.Safety
             {
                 switch (nColumnIndex)
                 {
-                    case (int)SRDOMappingNodeModel.COLUMN_NAME:
+                    case SRDOMappingNodeModel.COLUMN_NAME:
                         return Strings.DataObjectNotSet;
-                    case (int)SRDOMappingNodeModel.COLUMN_OBJECT:
+                    case SRDOMappingNodeModel.COLUMN_OBJECT:
                         return string.Empty;
-                    case (int)SRDOMappingNodeModel.COLUMN_DATATYPE:
+                    case SRDOMappingNodeModel.COLUMN_DATATYPE:
                         return string.Empty;
                     case (int)SRDOMappingNodeModel.COLUMN_BITLENGTH:
                         return string.Empty;
