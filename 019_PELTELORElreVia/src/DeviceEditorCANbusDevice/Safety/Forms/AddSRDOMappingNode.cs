@@ -142,7 +142,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety.Forms
 
                 if (mapping != null)
                 {
-                    mappingEntry = (PDOMappingEntry) mapping;
+                    mappingEntry = mapping;
                     // Integer division: a 16-bit entry gives 2 bytes, and entries under 8 bits
                     // give 0. This size is credited back so that the entry being replaced is not
                     // counted twice.
