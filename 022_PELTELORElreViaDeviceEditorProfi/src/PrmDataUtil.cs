@@ -88,7 +88,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus
 			for (int i = 0; i < (nLastBit - nFirstBit + 1); i++)
 				nMask = (nMask | (1 << i));
 
-			return (int)(nMask << nFirstBit);
+			return nMask << nFirstBit;
 		}
 	}
 	internal abstract class BaseUsrPrmFactory : IUsrPrmFactory

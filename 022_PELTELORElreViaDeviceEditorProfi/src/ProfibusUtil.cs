@@ -575,13 +575,13 @@
                     // parameters and F-parameters.
                     Int32 prmDataLen = 0;
                     if (config.slavePrmData.userPrmData != null)
-                        prmDataLen += (Int32)config.slavePrmData.userPrmData.Length;
+                        prmDataLen += config.slavePrmData.userPrmData.Length;
 
                     Int32 totalCfgDataLen = 0;
                     foreach (ModuleDevice module in config.modules)
                     {
                         if (module.module.userParam != null)
-                            prmDataLen += (Int32)module.module.userParam.Length;
+                            prmDataLen += module.module.userParam.Length;
                         if (module.module.fParam != null)
                             prmDataLen += (Int32)module.module.fParam.Length;
                         if (module.module.ioConfig != null)
