@@ -166,8 +166,7 @@ namespace PELTELOR.ElreVia.BasicOperatingMode
 
                     // The fixed start page GUID keeps this path the same across runs, so WebView2
                     // reuses its user data.
-                    var result = Path.Combine(sNewPath, "WebViewOptions" + sSuffix, s_GuidStartPage.ToString());
-                    return result;
+                    return Path.Combine(sNewPath, "WebViewOptions" + sSuffix, s_GuidStartPage.ToString());
                 }
             }
             catch
