@@ -246,8 +246,7 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
 			}
 			if (targets[0] == null)
 				return null;
-			BoxTreeAssign assign = new BoxTreeAssign(Input(Inputs(current), new HashSet<ulong>()), new OperandList(targets.ToArray()));
-			return assign;
+			return new BoxTreeAssign(Input(Inputs(current), new HashSet<ulong>()), new OperandList(targets.ToArray()));
 		}
 
 		private Operand Target(GraphicalObjectBase gob)
