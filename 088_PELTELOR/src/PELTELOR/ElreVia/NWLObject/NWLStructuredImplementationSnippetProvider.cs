@@ -248,7 +248,7 @@ namespace PELTELOR.ElreVia.NWLObject
             {
                 if (APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 2, 0))
                 {
-                    IFlags2 fInputEn = (((object)ibtb) as IBoxTreeBox6).InputFlags[0];
+                    IFlags2 fInputEn = (ibtb as IBoxTreeBox6).InputFlags[0];
 
                     if (expressions[0] == null)
                     {
@@ -263,7 +263,7 @@ namespace PELTELOR.ElreVia.NWLObject
                     }
                     else if (fInputEn.Rtrig || fInputEn.Ftrig)
                     {
-                        Trigger(((object)ibtb) as IBoxTreeBox6, 0, expressions[0]);
+                        Trigger(ibtb as IBoxTreeBox6, 0, expressions[0]);
                         exprEn = _exprLast;
                     }
                     else
@@ -331,7 +331,7 @@ namespace PELTELOR.ElreVia.NWLObject
                 if (APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3, 5, 2, 0))
                 {
                     SetPosition(@params[i], 0);
-                    IFlags2 f = (((object)ibtb) as IBoxTreeBox6).InputFlags[i];
+                    IFlags2 f = (ibtb as IBoxTreeBox6).InputFlags[i];
 
                     if (f.Negation2)
                     {
@@ -339,7 +339,7 @@ namespace PELTELOR.ElreVia.NWLObject
                     }
                     else if (f.Rtrig || f.Ftrig)
                     {
-                        Trigger(((object)ibtb) as IBoxTreeBox6, i, expressions[i]);
+                        Trigger(ibtb as IBoxTreeBox6, i, expressions[i]);
                         exprInputs.Add(_exprLast);
                     }
                     else
