@@ -629,7 +629,7 @@ namespace PELTELOR.ElreVia.ScriptDriverOnline
                 foreach (var id in driverParams.Ids)
                 {
                     var value = driverParams[id];
-                    dict.Add((object)id, (object)value);
+                    dict.Add(id, value);
                 }
 
                 return dict;
