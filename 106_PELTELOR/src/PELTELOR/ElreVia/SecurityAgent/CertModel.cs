@@ -540,28 +540,28 @@ namespace PELTELOR.ElreVia.SecurityAgent
 		{
 			switch (nColumnIndex)
 			{
-				case 0:
+				case TabDeviceCertificates.COLUMN_ICON:
 					return _iconData;
-				case 1:
+				case TabDeviceCertificates.COLUMN_COMMON_NAME:
 					if (_cert != null)
 					{
 						// false selects the subject and true selects the issuer name.
 						return _cert.GetNameInfo(X509NameType.SimpleName, false);
 					}
 					return string.Empty;
-				case 2:
+				case TabDeviceCertificates.COLUMN_ISSUER_NAME:
 					if (_cert != null)
 					{
 						return _cert.GetNameInfo(X509NameType.SimpleName, true);
 					}
 					return string.Empty;
-				case 3:
+				case TabDeviceCertificates.COLUMN_VALID_FROM:
 					if (_cert != null)
 					{
 						return _cert.GetEffectiveDateString();
 					}
 					return string.Empty;
-				case 4:
+				case TabDeviceCertificates.COLUMN_VALID_TO:
 					if (_cert != null)
 					{
 						// Days are rounded up, so 30 minutes left shows 1 day and an expired
@@ -590,7 +590,7 @@ namespace PELTELOR.ElreVia.SecurityAgent
 						return _cert.GetExpirationDateString() + " (" + stDaysInfo + ")";
 					}
 					return string.Empty;
-				case 5:
+				case TabDeviceCertificates.COLUMN_THUMBPRINT:
 					if (_cert != null)
 					{
 						return _cert.Thumbprint;
