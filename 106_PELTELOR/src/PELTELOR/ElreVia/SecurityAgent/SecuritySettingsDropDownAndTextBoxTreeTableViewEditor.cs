@@ -151,7 +151,7 @@ namespace PELTELOR.ElreVia.SecurityAgent
         public bool OneClickEdit(TreeTableViewNode node, int nColumnIndex)
         {
             // No editing for certain fields
-            if (nColumnIndex == 1 && node.Parent != null)
+            if (nColumnIndex == SecuritySettingsDialog.ColumnValue && node.Parent != null)
                 return true;
 
             return false;

@@ -32,7 +32,7 @@ namespace PELTELOR.ElreVia.SecurityAgent
                 if ((view?.GetModelNode(node) as SecuritySettingsNode).ChangedInIDE)
                 {
                     // Only the name column is made bold; other columns use the base style.
-                    if (nColumnIndex == 0)
+                    if (nColumnIndex == SecuritySettingsDialog.ColumnComponentKey)
                         return FontStyle.Bold;
                 }
             }

@@ -31,7 +31,7 @@ namespace PELTELOR.ElreVia.SecurityAgent
             {
                 if ((view?.GetModelNode(node) as SecuritySettingsNode).ChangedInIDE)
                 {
-                    if (nColumnIndex == 1)
+                    if (nColumnIndex == SecuritySettingsDialog.ColumnValue)
                         return FontStyle.Bold;
                 }
             }

@@ -199,7 +199,7 @@ namespace PELTELOR.ElreVia.SecurityAgent
             if (_parent == null)
             {
                 // A root node has only a name cell: a folder icon with the component name.
-                if (nColumnIndex == 0)
+                if (nColumnIndex == SecuritySettingsDialog.ColumnComponentKey)
                     return new IconLabelTreeTableViewCellData(Resources.IconFolder.ToBitmap(), _setting.Component);
 
                 return string.Empty;    // not display the value of other columns, therefore empty string
@@ -207,13 +207,13 @@ namespace PELTELOR.ElreVia.SecurityAgent
 
             switch (nColumnIndex)
             {
-                case 0: // 0 for "object/setting name"
+                case SecuritySettingsDialog.ColumnComponentKey: // 0 for "object/setting name"
                     // Removes every "SECURITY." occurrence from the key, not only a leading one,
                     // to shorten the name shown.
                     string settingName = _setting.Key.Replace("SECURITY.", "");
                     return new IconLabelTreeTableViewCellData(Resources.IconSetting.ToBitmap(), settingName);
 
-                case 1: // 1 for "value"
+                case SecuritySettingsDialog.ColumnValue: // 1 for "value"
                     switch (_settingType)
                     {
                         case SecuritySettingType.IntegerType:
@@ -228,7 +228,7 @@ namespace PELTELOR.ElreVia.SecurityAgent
                             return "<invalid data>";
                     }
 
-                case 2: // 2 for "description"
+                case SecuritySettingsDialog.ColumnDescription: // 2 for "description"
 
                     // For list values return tooltip
                     if (_settingType == SecuritySettingType.ListType)
@@ -257,7 +257,7 @@ namespace PELTELOR.ElreVia.SecurityAgent
         public bool IsEditable(int nColumnIndex)
         {
             // No editing for certain fields
-            if (nColumnIndex == 1 && Parent != null)
+            if (nColumnIndex == SecuritySettingsDialog.ColumnValue && Parent != null)
                 return true;
 
             // Only the value column of child nodes can be edited; this matches OneClickEdit in the
