@@ -58,20 +58,20 @@ namespace PELTELOR.ElreVia.SFCObject
         {
             // Only the two boolean columns, Use and Declare, can be edited. Variable and
             // Description come from fixed tables.
-            return nColumnIndex == 0 || nColumnIndex == 2;
+            return nColumnIndex == FlagsTreeModel.COLIDX_USE || nColumnIndex == FlagsTreeModel.COLIDX_DECLARE;
         }
 
         public object GetValue(int nColumnIndex)
         {
             switch (nColumnIndex)
             {
-                case 0:
+                case FlagsTreeModel.COLIDX_USE:
                     return _model.Provider[_idx].Use;
-                case 1:
+                case FlagsTreeModel.COLIDX_VARIABLE:
                     return _model.Provider[_idx].Variable;
-                case 2:
+                case FlagsTreeModel.COLIDX_DECLARE:
                     return _model.Provider[_idx].Declare;
-                case 3:
+                case FlagsTreeModel.COLIDX_DESCRIPTION:
                     return _model.Provider[_idx].Description;
                 default:
                     // Any column other than 0 to 3 shows an empty cell instead of throwing.
@@ -84,13 +84,13 @@ namespace PELTELOR.ElreVia.SFCObject
             bool bChanged = false;
             switch (nColumnIndex)
             {
-                case 0:
+                case FlagsTreeModel.COLIDX_USE:
                     // The value must be a boxed bool, or the cast throws InvalidCastException
                     // before any change is made.
                     _model.Provider[_idx].Use = (bool)value;
                     bChanged = true;
                     break;
-                case 2:
+                case FlagsTreeModel.COLIDX_DECLARE:
                     _model.Provider[_idx].Declare = (bool)value;
                     bChanged = true;
                     break;
