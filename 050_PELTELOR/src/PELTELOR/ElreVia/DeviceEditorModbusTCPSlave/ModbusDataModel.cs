@@ -57,14 +57,14 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave
 		}
 
 		/// <summary>
-		/// Only parameters 20 and 21 feed this model, so a change to any other parameter needs no
-		/// reload here.
+		/// Only the StartAddresses and DataModel parameters feed this model, so a change to any
+		/// other parameter needs no reload here.
 		/// </summary>
 		public override bool CheckReload(object sender, ParameterChangedEventArgs e)
         {
             long id = e.Parameter.Id;
-			if (id == 20) return true;
-			if (id == 21) return true;
+			if (id == ParamIDs.StartAddresses) return true;
+			if (id == ParamIDs.DataModel) return true;
 			return false;
 		}
 		
@@ -72,9 +72,9 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave
         {
 			ParameterSetAdapter parSetAdapter = new ParameterSetAdapter(con.HostParameterSet as IParameterSet2);
 
-			StructParameter startAddressParam = parSetAdapter.ReadStruct(20);
-			// When parameter 20 is absent the start address fields keep their previous values and
-			// are not written back on save.
+			StructParameter startAddressParam = parSetAdapter.ReadStruct(ParamIDs.StartAddresses);
+			// When the StartAddresses parameter is absent the start address fields keep their
+			// previous values and are not written back on save.
 			StartAddressesEnabled = startAddressParam.Exists;
 			if (startAddressParam.Exists)
 			{
@@ -84,7 +84,7 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave
 				StartAddressInputRegister = (ushort)startAddressParam.ReadNumber<ushort>("InputRegister");
 			}
 
-			var oooEnableParam = parSetAdapter.ReadNumber<uint>(21);
+			var oooEnableParam = parSetAdapter.ReadNumber<uint>(ParamIDs.DataModel);
 			OverlayIOEnabled = oooEnableParam.Exists;
 			// Any stored value other than 1 reads as overlay off.
 			OverlayIO = (uint)oooEnableParam == 1;
@@ -96,7 +96,7 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave
 
 			// Rereads the struct so that nothing is written into a device whose description lacks
 			// it.
-			StructParameter startAddressParam = parSetAdapter.ReadStruct(20);
+			StructParameter startAddressParam = parSetAdapter.ReadStruct(ParamIDs.StartAddresses);
 			if (startAddressParam.Exists)
 			{
 				startAddressParam.Write("Coils", StartAddressCoils);
@@ -105,9 +105,9 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave
 				startAddressParam.Write("InputRegister", StartAddressInputRegister);
 			}
 
-			// Parameter 21 is written even when LoadData found it missing, unlike the start
-			// address struct.
-			parSetAdapter.Write(21, OverlayIO ? 1 : 0);
+			// The DataModel parameter is written even when LoadData found it missing, unlike the
+			// start address struct.
+			parSetAdapter.Write(ParamIDs.DataModel, OverlayIO ? 1 : 0);
 		}
 	}
 }

@@ -149,8 +149,8 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave
 			var sizes = new ParameterSetAdapter(paramSet);
 			// Input registers start at parameter id 1000 and output registers at 2000, one
 			// parameter per register; they are read before the model's load resizes the channels.
-			RegisterIOMapping inputIoMapping = GetRegisterMapping(con, 1000, sizes.ReadNumber<ushort>(3).NumericValue);
-			RegisterIOMapping outputIoMapping = GetRegisterMapping(con, 2000, sizes.ReadNumber<ushort>(4).NumericValue);
+			RegisterIOMapping inputIoMapping = GetRegisterMapping(con, 1000, sizes.ReadNumber<ushort>(ParamIDs.InputAssemblySize).NumericValue);
+			RegisterIOMapping outputIoMapping = GetRegisterMapping(con, 2000, sizes.ReadNumber<ushort>(ParamIDs.OutputAssemblySize).NumericValue);
 
 			var model = new ModbusTCPSlaveModel();
 			model.LoadData(con);

@@ -185,18 +185,18 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave
 		public override bool CheckReload(object sender, ParameterChangedEventArgs e)
         {
             long id = e.Parameter.Id;
-			if (id == 0
-				|| id == 22
-				|| id == 1
-				|| id == 2
-				|| id == 3
-				|| id == 4
-				|| id == 6
-				|| id == 8
-				|| id == 11
-				|| id == 12
-				|| id == 13
-				|| id == 14)
+			if (id == ParamIDs.Timeout
+				|| id == ParamIDs.CloseTCPsocketAtTimeout
+				|| id == ParamIDs.IOScannerActivity
+				|| id == ParamIDs.IPMasterAddress
+				|| id == ParamIDs.InputAssemblySize
+				|| id == ParamIDs.OutputAssemblySize
+				|| id == ParamIDs.Port
+				|| id == ParamIDs.BindPort
+				|| id == ParamIDs.UpdateableHolding
+				|| id == ParamIDs.DistinctBitAreas
+				|| id == ParamIDs.CoilSize
+				|| id == ParamIDs.DiscreteInputsSize)
 				return true;
 			return false;
 		}
@@ -209,39 +209,39 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave
             // parameter set does not gain or lose these entries.
             if (!_bInit)
             {
-            	PortEditable = parSetAdapter.ReadNumber<ushort>(6).Exists;
-                IOScannerVisible = parSetAdapter.ReadBool(1).Exists;
-                IPMasterVisible = parSetAdapter.ReadArray<byte>(2).Exists;
+            	PortEditable = parSetAdapter.ReadNumber<ushort>(ParamIDs.Port).Exists;
+                IOScannerVisible = parSetAdapter.ReadBool(ParamIDs.IOScannerActivity).Exists;
+                IPMasterVisible = parSetAdapter.ReadArray<byte>(ParamIDs.IPMasterAddress).Exists;
                 _bInit = true;
             }
-			InputAssemblySize = parSetAdapter.ReadNumber<ushort>(3).NumericValue;
-            UpdateableHolding = (bool)parSetAdapter.ReadBool(11);
-            OutputAssemblySize = parSetAdapter.ReadNumber<ushort>(4).NumericValue;
+			InputAssemblySize = parSetAdapter.ReadNumber<ushort>(ParamIDs.InputAssemblySize).NumericValue;
+            UpdateableHolding = (bool)parSetAdapter.ReadBool(ParamIDs.UpdateableHolding);
+            OutputAssemblySize = parSetAdapter.ReadNumber<ushort>(ParamIDs.OutputAssemblySize).NumericValue;
 
-            TimeOut = parSetAdapter.ReadNumber<uint>(0).NumericValue;
+            TimeOut = parSetAdapter.ReadNumber<uint>(ParamIDs.Timeout).NumericValue;
             // workaround, deactivate timeout by writing timeout = 0 instead of writing timeoutselected = FALSE
 			TimeOutSelected = (TimeOut != 0);
 
-			CloseTCPsocketAtTimeout = (bool)parSetAdapter.ReadBool(22);
-			IOScannerActivity = (bool)parSetAdapter.ReadBool(1);
+			CloseTCPsocketAtTimeout = (bool)parSetAdapter.ReadBool(ParamIDs.CloseTCPsocketAtTimeout);
+			IOScannerActivity = (bool)parSetAdapter.ReadBool(ParamIDs.IOScannerActivity);
 
-			IPMasterAddress = (byte[])(parSetAdapter.ReadArray<byte>(2));
+			IPMasterAddress = (byte[])(parSetAdapter.ReadArray<byte>(ParamIDs.IPMasterAddress));
 
-			Port = parSetAdapter.ReadNumber<ushort>(6).NumericValue;
-			BindPortEditable = parSetAdapter.ReadBool(8).Exists;
-			BindPort = (bool)parSetAdapter.ReadBool(8);
+			Port = parSetAdapter.ReadNumber<ushort>(ParamIDs.Port).NumericValue;
+			BindPortEditable = parSetAdapter.ReadBool(ParamIDs.BindPort).Exists;
+			BindPort = (bool)parSetAdapter.ReadBool(ParamIDs.BindPort);
 			
-			byte unitID = parSetAdapter.ReadNumber<byte>(7).NumericValue;
+			byte unitID = parSetAdapter.ReadNumber<byte>(ParamIDs.UnitID).NumericValue;
 			// Unit ID 0 leaves the previous text in place, so the field can stay empty.
 			if (unitID != 0)
 				UnitID = unitID.ToString();
 
-			UnitIDVisible = parSetAdapter.ReadNumber<byte>(7).Exists;
+			UnitIDVisible = parSetAdapter.ReadNumber<byte>(ParamIDs.UnitID).Exists;
 
-			DistinctBitAreas = (bool)parSetAdapter.ReadBool(12);
-			DistinctBitAreasEditable = parSetAdapter.ReadBool(12).Exists;
-			CoilSize = parSetAdapter.ReadNumber<ushort>(13).NumericValue;
-            DiscreteInputsSize = parSetAdapter.ReadNumber<ushort>(14).NumericValue;
+			DistinctBitAreas = (bool)parSetAdapter.ReadBool(ParamIDs.DistinctBitAreas);
+			DistinctBitAreasEditable = parSetAdapter.ReadBool(ParamIDs.DistinctBitAreas).Exists;
+			CoilSize = parSetAdapter.ReadNumber<ushort>(ParamIDs.CoilSize).NumericValue;
+            DiscreteInputsSize = parSetAdapter.ReadNumber<ushort>(ParamIDs.DiscreteInputsSize).NumericValue;
 
             // Reloading also resizes the channels, so loading data changes the parameter set.
             AdjustIOAssemblySize(con, UpdateableHolding);
@@ -251,35 +251,35 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave
         {
             ParameterSetAdapter parSetAdapter = new ParameterSetAdapter(con.HostParameterSet as IParameterSet2);
 
-            parSetAdapter.Write(3, InputAssemblySize);
-            parSetAdapter.Write(11, UpdateableHolding);
-			parSetAdapter.Write(4, OutputAssemblySize);
+            parSetAdapter.Write(ParamIDs.InputAssemblySize, InputAssemblySize);
+            parSetAdapter.Write(ParamIDs.UpdateableHolding, UpdateableHolding);
+			parSetAdapter.Write(ParamIDs.OutputAssemblySize, OutputAssemblySize);
 			if (TimeOutSelected)
 			{
-				parSetAdapter.Write(0, TimeOut);
+				parSetAdapter.Write(ParamIDs.Timeout, TimeOut);
 			}
 			else
 			{
-				parSetAdapter.Write(0, 0);
+				parSetAdapter.Write(ParamIDs.Timeout, 0);
 			}
-            parSetAdapter.Write(22, CloseTCPsocketAtTimeout);
+            parSetAdapter.Write(ParamIDs.CloseTCPsocketAtTimeout, CloseTCPsocketAtTimeout);
 
             if (IOScannerVisible)
-                parSetAdapter.Write(1, IOScannerActivity);
+                parSetAdapter.Write(ParamIDs.IOScannerActivity, IOScannerActivity);
 			if (IPMasterVisible)
-				parSetAdapter.Write(2, IPMasterAddress);
+				parSetAdapter.Write(ParamIDs.IPMasterAddress, IPMasterAddress);
 
-			parSetAdapter.Write(6, Port);
+			parSetAdapter.Write(ParamIDs.Port, Port);
 			if (BindPortEditable)
 			{
-				parSetAdapter.Write(8, BindPort);
+				parSetAdapter.Write(ParamIDs.BindPort, BindPort);
 			}
 
 			byte unitID = 0;
-			// Text that does not parse leaves parameter 7 as it was, so range errors shown by
-			// validation are not saved.
+			// Text that does not parse leaves the UnitID parameter as it was, so range errors shown
+			// by validation are not saved.
 			if (ConvertIEC.TryParseNumeric(UnitID, out unitID))
-				parSetAdapter.Write(7, unitID);
+				parSetAdapter.Write(ParamIDs.UnitID, unitID);
 
 			// Word channels are resized before the bit area parameters are written, and the bit
 			// channels after.
@@ -287,9 +287,9 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave
 
 			if (DistinctBitAreasEditable)
 			{
-				parSetAdapter.Write(12, DistinctBitAreas);
-				parSetAdapter.Write(13, CoilSize);
-				parSetAdapter.Write(14, DiscreteInputsSize);
+				parSetAdapter.Write(ParamIDs.DistinctBitAreas, DistinctBitAreas);
+				parSetAdapter.Write(ParamIDs.CoilSize, CoilSize);
+				parSetAdapter.Write(ParamIDs.DiscreteInputsSize, DiscreteInputsSize);
 			}
 
 			AdjustIOAssemblySizeBitArea(con, UpdateableHolding, DistinctBitAreas);

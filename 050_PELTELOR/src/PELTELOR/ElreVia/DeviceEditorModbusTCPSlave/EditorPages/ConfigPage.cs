@@ -147,7 +147,7 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave.EditorPages {
             //  Get the host parameter set of the device  
             ParameterSetAdapter hostParameterSetAdapter = new ParameterSetAdapter(con.HostParameterSet as IParameterSet2);
             // get the time_out min and max
-            RangeParameter<uint> timeOut_min_max = hostParameterSetAdapter.ReadRange<uint>(0L);
+            RangeParameter<uint> timeOut_min_max = hostParameterSetAdapter.ReadRange<uint>(ParamIDs.Timeout);
             // Without this parameter the timeout control keeps its designer range.
             if (timeOut_min_max.Exists){
                 timeOut.DecimalPlaces = 0;
@@ -168,11 +168,11 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave.EditorPages {
             // get the input assembly min and max
             ushort maximumSize = 1000;
             // Configurations at or above this version allow areas of up to 4096 instead of 1000.
-            if (ModbusTCPSlaveModel.GetConfigVersion(con) >= 50659584u)
+            if (ModbusTCPSlaveModel.GetConfigVersion(con) >= ModbusTCPSlaveModel.ConfigVersion3510)
             {
                 maximumSize = 4096;
             }
-            RangeParameter<ushort> inputAssemblySize_min_max = hostParameterSetAdapter.ReadRange<ushort>(3L);
+            RangeParameter<ushort> inputAssemblySize_min_max = hostParameterSetAdapter.ReadRange<ushort>(ParamIDs.InputAssemblySize);
             if (inputAssemblySize_min_max.Exists) {
                 // Device maximum capped at maximumSize. For example, a device range of 1..2000 on
                 // an older version gives 1..1000.
@@ -185,12 +185,13 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave.EditorPages {
             }
 
             // check if write is possible
-            RangeParameter<ushort> writeable = hostParameterSetAdapter.ReadRange<ushort>(11L);
-            // Writable holding registers can only be chosen when the device defines parameter 11.
+            RangeParameter<ushort> writeable = hostParameterSetAdapter.ReadRange<ushort>(ParamIDs.UpdateableHolding);
+            // Writable holding registers can only be chosen when the device defines the
+            // UpdateableHolding parameter.
             writableCheckBox.Enabled = writeable.Exists;
 
             // get the outputassembly size min and max
-            RangeParameter<ushort>  outputassemblySize_min_max =  hostParameterSetAdapter.ReadRange<ushort>(4L);
+            RangeParameter<ushort>  outputassemblySize_min_max =  hostParameterSetAdapter.ReadRange<ushort>(ParamIDs.OutputAssemblySize);
             if (outputassemblySize_min_max.Exists)
             {
                 ushort maximum = outputassemblySize_min_max.Maximum < maximumSize ? outputassemblySize_min_max.Maximum : maximumSize;
@@ -201,7 +202,7 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave.EditorPages {
             
 
             // get if monitoring must be enable or not
-            BooleanParameter status = hostParameterSetAdapter.ReadBool(200L);
+            BooleanParameter status = hostParameterSetAdapter.ReadBool(StatusParamIDs.OnlineStatusScreenEnabled);
             // register reads this flag right after this method returns.
             this.OnlineStatusScreenEnabled = status.BooleanValue;
         }
