@@ -831,7 +831,7 @@ namespace PELTELOR.ElreVia.SFCObject
                         stDest.Append("$T");
                         break;
 
-                    case (char)(int)0x0C:  // CRTL+L
+                    case (char)0x0C:  // CRTL+L
                         stDest.Append("$P");
                         break;
 
@@ -853,11 +853,11 @@ namespace PELTELOR.ElreVia.SFCObject
                         stDest.Append("$$");
                         break;
 
-                    case (char)(int)0x0B: // CRTL+K
+                    case (char)0x0B: // CRTL+K
                     default:
                         // Only characters below 0x20 are hex-escaped; characters from 0x20 upward,
                         // including non-ASCII, are copied as they are.
-                        if (c < (char)(int)0x20 && c >= (char)(int)0x0)
+                        if (c < (char)0x20 && c >= (char)0x0)
                         {
                             stDest.AppendFormat("${0:X2}", (int)c);
                         }

@@ -94,7 +94,7 @@ namespace PELTELOR.ElreVia.SFCObject
 					// is still true.
 					for (int i=1; i<m_initSteps.Count; i++) 
 					{
-						ISFCStep sfcstep = m_initSteps[i] as ISFCStep;
+						ISFCStep sfcstep = m_initSteps[i];
 						if (sfcstep!=null) 
 						{
 							// error: more than one init step
