@@ -565,9 +565,9 @@ namespace PELTELOR.ElreVia.ScriptDriverOnline
                 // By default the initial user can change his password
                 var flags = unchecked((DeviceUserManagementFlags)~0x80);
                 if(!can_change_password)
-                    flags &= unchecked((DeviceUserManagementFlags)~DeviceUserManagementFlags.NoChangePasswordAllowed);
+                    flags &= ~DeviceUserManagementFlags.NoChangePasswordAllowed;
                 if (must_change_password)
-                    flags &= unchecked((DeviceUserManagementFlags)~DeviceUserManagementFlags.MustChangePassword);
+                    flags &= ~DeviceUserManagementFlags.MustChangePassword;
                 _initialUserData = new InitialDeviceUserData(username, password, flags);
                 // The callback being replaced is kept so Dispose can put it back; calling this
                 // twice overwrites the saved value with this object's own callback.
@@ -659,10 +659,9 @@ namespace PELTELOR.ElreVia.ScriptDriverOnline
         {
             if (target != null)
             {
-                var scriptDev = (IScriptOnlineDevice)target;
                 // The key pairs the project handle with the object guid and must match what
                 // QueryForCredentials builds from the args.
-                return Tuple.Create(scriptDev.device.BaseObject.handle, scriptDev.device.BaseObject.guid);
+                return Tuple.Create(target.device.BaseObject.handle, target.device.BaseObject.guid);
             }
             throw new InvalidOperationException(String.Format("Cannot find corresponding device for {0}", target));
         }
