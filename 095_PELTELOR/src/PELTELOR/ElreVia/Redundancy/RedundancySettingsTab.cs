@@ -145,7 +145,7 @@ namespace PELTELOR.ElreVia.Redundancy
             if (!(metaObject.Object is IRedundancyObject)) { return; }
             IRedundancyObject refObj = metaObject.Object as IRedundancyObject;
 
-            if (refObj.Settings.StandbyWaitTime != (Decimal)_standbyWaitTimeNumericUpDown.Value)
+            if (refObj.Settings.StandbyWaitTime != _standbyWaitTimeNumericUpDown.Value)
             {
                 metaObject = _settingsPage.GetMetaObject(true);
                 if (metaObject == null) { return; }
