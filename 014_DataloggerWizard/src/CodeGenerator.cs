@@ -158,8 +158,7 @@ namespace DataloggerWizard
 			{
 				while (enumerator.MoveNext())
 				{
-					XElement obj = enumerator.Current;
-					BuildElement(obj);
+					BuildElement(enumerator.Current);
 				}
 			}
 			return stCode.ToString();

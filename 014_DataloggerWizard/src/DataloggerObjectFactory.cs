@@ -29,8 +29,7 @@ namespace DataloggerWizard
 		/// </summary>
 		public DataloggerObjectFactory()
 		{
-			bool flag = DataloggerObjectFactory._pouObjectFactory == null;
-			if (flag)
+			if (DataloggerObjectFactory._pouObjectFactory == null)
 			{
 				DataloggerObjectFactory._pouObjectFactory = ComponentManager.Singleton.CreateInstance<IObjectFactory2>(new Guid("{39C4ED2B-903C-464c-9041-7DF4ECEE9609}"));
 			}
@@ -145,8 +144,7 @@ namespace DataloggerWizard
 			// If the application has a redundancy object, the new unit is registered as a
 			// non-redundant area and saved.
 			IRedundancyObject redundancyObject = CodeObject.Finder.GetApplicationChildFrom<IRedundancyObject>(CodeObject.Stubber.ToStub(nProjectHandle, guidObject))?.To<IRedundancyObject>(false);
-			bool flag = redundancyObject != null;
-			if (flag)
+			if (redundancyObject != null)
 			{
 				IRedundancyObject modifyCopy = (IRedundancyObject)redundancyObject.MetaObject.GetModifyCopy().Object;
 				modifyCopy.RegisterNonRedundantArea(guidObject);
@@ -158,42 +156,32 @@ namespace DataloggerWizard
 
 		public bool AcceptsParentObject(IObject parentObject)
 		{
-			bool flag = parentObject == null;
 			// Accepts only application objects that belong to a Nexto target device.
-			return !flag && CodeObject.Stubber.ToStub(parentObject).IsType<IApplicationObject>() & AP.NextoSystem.GetTargetDeviceFrom(CodeObject.Stubber.ToStub(parentObject)) != null;
+			return parentObject != null && CodeObject.Stubber.ToStub(parentObject).IsType<IApplicationObject>() & AP.NextoSystem.GetTargetDeviceFrom(CodeObject.Stubber.ToStub(parentObject)) != null;
 		}
 
 		private void ValidateBatchArguments(string[] stBatchArguments)
 		{
-			bool flag = stBatchArguments == null;
-			if (flag)
+			if (stBatchArguments == null)
 			{
 				throw new ArgumentNullException("stBatchArguments");
 			}
 			// Five arguments are required; index 1 must be the ST implementation factory guid and
 			// index 4 an integer.
-			bool flag2 = stBatchArguments.Length < 5;
-			if (flag2)
+			if (stBatchArguments.Length < 5)
 			{
-				string[] array = new string[0];
-				int num = stBatchArguments.Length;
-				int num2 = 5;
-				throw new BatchTooFewArgumentsException(array, num, num2);
+				throw new BatchTooFewArgumentsException(new string[0], stBatchArguments.Length, 5);
 			}
 			Guid guid;
-			bool flag3 = !Guid.TryParse(stBatchArguments[1], out guid);
-			if (flag3)
+			if (!Guid.TryParse(stBatchArguments[1], out guid))
 			{
 				throw new BatchWrongArgumentTypeException(new string[0], 1, "Guid");
 			}
-			bool flag4 = !(guid == CodeBase.Guids.ObjectGuids.STImplementationObjectFactoryGuid);
-			if (flag4)
+			if (guid != CodeBase.Guids.ObjectGuids.STImplementationObjectFactoryGuid)
 			{
 				throw new BatchExecutionException(new string[0], "The 2nd argument must be the Guid of STImplementationObjectFactory");
 			}
-			int num3;
-			bool flag5 = !int.TryParse(stBatchArguments[4], NumberStyles.Integer, CultureInfo.InvariantCulture, out num3);
-			if (flag5)
+			if (!int.TryParse(stBatchArguments[4], NumberStyles.Integer, CultureInfo.InvariantCulture, out _))
 			{
 				throw new BatchWrongArgumentTypeException(new string[0], 4, "Int32");
 			}
@@ -232,8 +220,7 @@ namespace DataloggerWizard
 			int handle = AP.PrimaryProject.Handle;
 			// Checks existence first, since the unit may already be gone when the dialog is
 			// cancelled.
-			bool flag = AP.Deps.ObjectMgr.ExistsObject(handle, _currentPouGuid);
-			if (flag)
+			if (AP.Deps.ObjectMgr.ExistsObject(handle, _currentPouGuid))
 			{
 				AP.Deps.ObjectMgr.RemoveObject(handle, _currentPouGuid);
 			}
@@ -242,12 +229,10 @@ namespace DataloggerWizard
 		private void WizardPage_HandleDestroyed(object sender, EventArgs e)
 		{
 			// Empty guid means no POU was created, so the dialog is skipped.
-			bool flag = this._currentPouGuid == Guid.Empty;
-			if (!flag)
+			if (this._currentPouGuid != Guid.Empty)
 			{
 				this._wizardConfigurationPageControl = new DataloggerWizardConfigurationPageForm();
-				bool flag2 = this._wizardConfigurationPageControl.ShowDialog() == DialogResult.OK;
-				if (flag2)
+				if (this._wizardConfigurationPageControl.ShowDialog() == DialogResult.OK)
 				{
 					this.Poupulate();
 				}
