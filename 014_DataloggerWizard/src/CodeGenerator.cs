@@ -25,21 +25,21 @@ namespace DataloggerWizard
 			XmlNodeList xmlNodeList = xmlDocument.SelectNodes("//Variable");
 			StringBuilder stringBuilder = new StringBuilder();
 			StringBuilder localVariablesCode = new StringBuilder();
-			Action<XmlNodeList> action = null;
+			Action<XmlNodeList> BuildTemplateDeclaration = null;
 			// Template nodes with a Type become declarations; nodes without one are emitted as
 			// comment lines, keeping template order.
-			action = delegate(XmlNodeList nodes)
+			BuildTemplateDeclaration = delegate(XmlNodeList nodes)
 			{
 				foreach (XmlNode xmlNode in nodes)
 				{
-					string value = xmlNode.Attributes["Name"]?.Value;
+					string nodeName = xmlNode.Attributes["Name"]?.Value;
 					if (((xmlNode.Attributes["Type"]?.Value !=null)))
 					{
 						CodeGenerator.GenerateNodeDeclaration(xmlNode, parameters, stringBuilder, pouStub);
 					}
 					else
 					{
-						stringBuilder.AppendLine("	" + CodeGenerator.FormatComment(value));
+						stringBuilder.AppendLine("	" + CodeGenerator.FormatComment(nodeName));
 					}
 				}
 			};
@@ -60,7 +60,7 @@ namespace DataloggerWizard
 			// END_VAR closes the single VAR block.
 			stringBuilder.AppendLine("PROGRAM " + pouStub.Name);
 			stringBuilder.AppendLine("VAR");
-			action(xmlNodeList);
+			BuildTemplateDeclaration(xmlNodeList);
 			BuildInputDeclaration();
 			stringBuilder.AppendLine("	" + Resources.DataloggerCodeGenerator_LocalVariables);
 			stringBuilder.Append(localVariablesCode.ToString());
@@ -74,7 +74,7 @@ namespace DataloggerWizard
 			Action<XElement> BuildElement = null;
 			Action BuildInputElement = delegate()
 			{
-				int num = 1;
+				int inputNumber = 1;
 				foreach (InputParameters inputParameters in parameters.InputsParameters)
 				{
 					string propertyValue = CodeGenerator.GetPropertyValue(inputParameters, "InputTag");
@@ -82,28 +82,28 @@ namespace DataloggerWizard
 					{
 						// Pads the input index to three digits, e.g. 7 gives Input007 and 42 gives
 						// Input042; numbers from 1000 on get no padding.
-						string text = (num < 10) ? string.Format("00{0}", num) : ((num < 100) ? string.Format("0{0}", num) : string.Format("{0}", num));
-						stCode.AppendLine("Input" + text + " := ANY_TO_REAL(" + propertyValue + "),");
+						string paddedNumber = (inputNumber < 10) ? string.Format("00{0}", inputNumber) : ((inputNumber < 100) ? string.Format("0{0}", inputNumber) : string.Format("{0}", inputNumber));
+						stCode.AppendLine("Input" + paddedNumber + " := ANY_TO_REAL(" + propertyValue + "),");
 					}
 					// Incremented even for inputs without a tag, so each input keeps its list
 					// position as its number, e.g. the third input is Input003 even if the second
 					// is empty.
-					num++;
+					inputNumber++;
 				}
 			};
-			List<XElement> list = XDocument.Parse(Resources.implementation).Root.Elements().ToList<XElement>();
+			List<XElement> templateElements = XDocument.Parse(Resources.implementation).Root.Elements().ToList<XElement>();
 			BuildElement = delegate(XElement childNode)
 			{
-				string text = childNode.Value;
-				bool valueOrDefault = ((bool?)childNode.Attribute("Diagnostic")).GetValueOrDefault();
-				bool valueOrDefault2 = ((bool?)childNode.Attribute("IsOutput")).GetValueOrDefault();
+				string nodeText = childNode.Value;
+				bool isDiagnostic = ((bool?)childNode.Attribute("Diagnostic")).GetValueOrDefault();
+				bool isOutput = ((bool?)childNode.Attribute("IsOutput")).GetValueOrDefault();
 				// The INPUTS placeholder expands into one assignment line per tagged input.
 				if (childNode.Name == "INPUTS")
 				{
 					BuildInputElement();
 					return;
 				}
-				if (valueOrDefault2)
+				if (isOutput)
 				{
 					// An output with no configured value falls through and emits nothing, so the
 					// argument is omitted from the call.
@@ -116,13 +116,13 @@ namespace DataloggerWizard
 				}
 				else
 				{
-					if (valueOrDefault)
+					if (isDiagnostic)
 					{
-						string propertyValue2 = CodeGenerator.GetPropertyValue(parameters.DiagnosticsParameters, childNode.Value);
+						string diagnosticTag = CodeGenerator.GetPropertyValue(parameters.DiagnosticsParameters, childNode.Value);
 						// A diagnostic with no user tag is assigned to the template's default
 						// variable name instead.
-						text = (string.IsNullOrWhiteSpace(propertyValue2) ? text : propertyValue2);
-						stCode.AppendLine(string.Format("{0} := Datalogger.{1};", text, childNode.Name));
+						nodeText = (string.IsNullOrWhiteSpace(diagnosticTag) ? nodeText : diagnosticTag);
+						stCode.AppendLine(string.Format("{0} := Datalogger.{1};", nodeText, childNode.Name));
 						return;
 					}
 					if (childNode.Name == "COMMENT")
@@ -132,29 +132,29 @@ namespace DataloggerWizard
 					}
 					if (childNode.Name == "DECLARATION")
 					{
-						stCode.AppendLine(text ?? "");
+						stCode.AppendLine(nodeText ?? "");
 						return;
 					}
 					if (childNode.Name == "ENABLE")
 					{
 						// ENABLE uses the configured value when present, otherwise the template
 						// text as the literal expression.
-						string propertyValue3 = CodeGenerator.GetPropertyValue(parameters.ConfigurationParameters, text);
-						if (string.IsNullOrEmpty(propertyValue3))
+						string configuredValue = CodeGenerator.GetPropertyValue(parameters.ConfigurationParameters, nodeText);
+						if (string.IsNullOrEmpty(configuredValue))
 						{
-							stCode.AppendLine(string.Format("{0} := {1},", childNode.Name, text));
+							stCode.AppendLine(string.Format("{0} := {1},", childNode.Name, nodeText));
 							return;
 						}
-						stCode.AppendLine(string.Format("{0} := {1},", childNode.Name, propertyValue3));
+						stCode.AppendLine(string.Format("{0} := {1},", childNode.Name, configuredValue));
 						return;
 					}
 					else
 					{
-						stCode.AppendLine(string.Format("{0} := {1},", childNode.Name, text));
+						stCode.AppendLine(string.Format("{0} := {1},", childNode.Name, nodeText));
 					}
 				}
 			};
-			using (List<XElement>.Enumerator enumerator = list.GetEnumerator())
+			using (List<XElement>.Enumerator enumerator = templateElements.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
@@ -271,16 +271,16 @@ namespace DataloggerWizard
 		/// </summary>
 		private static string RemoveHungarianNotation(string variableName)
 		{
-			int num = 0;
+			int prefixLength = 0;
 			for (int i = 0; i < variableName.Length; i++)
 			{
 				if (char.IsUpper(variableName[i]))
 				{
-					num = i;
+					prefixLength = i;
 					break;
 				}
 			}
-			return variableName.Substring(num);
+			return variableName.Substring(prefixLength);
 		}
 
 		private static string GetVariableTypeFormatter(string type)

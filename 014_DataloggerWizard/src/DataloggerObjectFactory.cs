@@ -203,7 +203,7 @@ namespace DataloggerWizard
 			};
 		}
 
-		private void Poupulate()
+		private void Populate()
 		{
 			// Library first, so generated declarations that name LibDatalogger types resolve, then
 			// declaration, code and task assignment.
@@ -234,7 +234,7 @@ namespace DataloggerWizard
 				this._wizardConfigurationPageControl = new DataloggerWizardConfigurationPageForm();
 				if (this._wizardConfigurationPageControl.ShowDialog() == DialogResult.OK)
 				{
-					this.Poupulate();
+					this.Populate();
 				}
 				else
 				{

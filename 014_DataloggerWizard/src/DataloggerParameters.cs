@@ -17,17 +17,17 @@ namespace DataloggerWizard
 			{
                 // Empty when no input has a header; otherwise every input contributes, even empty
                 // ones, keeping columns aligned.
-                bool flag = this.InputsParameters.Any((InputParameters input) => !string.IsNullOrEmpty(input.Header));
+                bool anyHeader = this.InputsParameters.Any((InputParameters input) => !string.IsNullOrEmpty(input.Header));
                 string result;
-				if (flag)
+				if (anyHeader)
 				{
 					StringBuilder stringBuilder = new StringBuilder();
 					// The separator follows CommaDelimiter: comma when set, semicolon otherwise.
-					char value = (this.ConfigurationParameters.CommaDelimiter ? ',' : ';');
+					char separator = (this.ConfigurationParameters.CommaDelimiter ? ',' : ';');
 					foreach (InputParameters inputParameters in InputsParameters)
 					{
 						stringBuilder.Append(inputParameters.Header);
-						stringBuilder.Append(value);
+						stringBuilder.Append(separator);
 					}
 					// Drops the trailing separator; safe because the branch guarantees at least
 					// one input.
