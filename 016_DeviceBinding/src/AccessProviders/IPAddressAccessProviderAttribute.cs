@@ -25,8 +25,7 @@ namespace DeviceBinding.AccessProviders
         public void SetValue(IDeviceEditorWrapper deviceEditor, ParameterReference paramRef, object value)
         {
             // Null converts to an empty string.
-            string value2 = Convert.ToString(value, CultureInfo.InvariantCulture);
-            deviceEditor.SetDataElementValue(value2, paramRef);
+            deviceEditor.SetDataElementValue(Convert.ToString(value, CultureInfo.InvariantCulture), paramRef);
         }
     }
 }

@@ -68,15 +68,11 @@ namespace DeviceBinding.AccessProviders
 
             if (newValue)
             {
-                string text1;
-                text1 = Convert.ToString(curValue | Mask, CultureInfo.InvariantCulture);
-                deviceEditor.SetDataElementValue(text1, paramRef);
+                deviceEditor.SetDataElementValue(Convert.ToString(curValue | Mask, CultureInfo.InvariantCulture), paramRef);
             }
             else
             {
-                string text2;
-                text2 = Convert.ToString(curValue & (~Mask), CultureInfo.InvariantCulture);
-                deviceEditor.SetDataElementValue(text2, paramRef);
+                deviceEditor.SetDataElementValue(Convert.ToString(curValue & (~Mask), CultureInfo.InvariantCulture), paramRef);
             }
         }
     }

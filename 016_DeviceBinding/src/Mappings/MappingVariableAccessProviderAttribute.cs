@@ -126,8 +126,7 @@ namespace DeviceBinding.Mappings
             IMappingVariable toMappingVariable = ConvertToMappingVariable(toObject);
             // Writes back the extracted expression, so a bit index comes back joined with a dot,
             // as "a.3".
-            string text = (string)GetValue(deviceEditor, paramRef);
-            toMappingVariable.VariableName = text;
+            toMappingVariable.VariableName = (string)GetValue(deviceEditor, paramRef);
         }
 
         public object GetValue(IDeviceEditorWrapper deviceEditor, ParameterReference paramRef)
@@ -157,8 +156,7 @@ namespace DeviceBinding.Mappings
 
             if (isError)
             {
-                string text = string.Format(CultureInfo.InvariantCulture, "0(*{0}*)", variableName);
-                deviceEditor.SetDataElementValue(text, paramRef2);
+                deviceEditor.SetDataElementValue(string.Format(CultureInfo.InvariantCulture, "0(*{0}*)", variableName), paramRef2);
                 return;
             }
 

@@ -27,8 +27,7 @@ namespace DeviceBinding.Mappings
 
         public void SetValue(IDeviceEditorWrapper deviceEditor, ParameterReference paramRef, object value)
         {
-            string value2 = FormatValue(value);
-            deviceEditor.SetDataElementValue(value2, paramRef);
+            deviceEditor.SetDataElementValue(FormatValue(value), paramRef);
         }
     }
 }
