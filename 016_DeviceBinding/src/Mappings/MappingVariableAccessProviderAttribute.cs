@@ -85,7 +85,7 @@ namespace DeviceBinding.Mappings
             IMappingVariable mappingVariable = ConvertToMappingVariable(value);
             string variableName = mappingVariable.VariableName;
             bool hasErrorText = !string.IsNullOrWhiteSpace(mappingVariable.ErrorText);
-            ParameterReference paramRef2 = GetAddressParameterReference(paramRef);
+            ParameterReference addressParamRef = GetAddressParameterReference(paramRef);
 
             if (hasErrorText)
             {
@@ -131,10 +131,10 @@ namespace DeviceBinding.Mappings
 
         public object GetValue(IDeviceEditorWrapper deviceEditor, ParameterReference paramRef)
         {
-            ParameterReference paramRef2 = GetAddressParameterReference(paramRef);
+            ParameterReference addressParamRef = GetAddressParameterReference(paramRef);
             // A missing address element reads as empty, giving an empty result.
-            string value = deviceEditor.ContainsDataElement(paramRef2)
-                    ? deviceEditor.GetDataElementValue(paramRef2)
+            string value = deviceEditor.ContainsDataElement(addressParamRef)
+                    ? deviceEditor.GetDataElementValue(addressParamRef)
                     : string.Empty;
 
             return ExtractExpression(value);
@@ -152,11 +152,11 @@ namespace DeviceBinding.Mappings
         public void SetValue(IDeviceEditorWrapper deviceEditor, ParameterReference paramRef, string variableName, bool isError = false)
         {
             // Same encoding as FormatValue, but written to the "Address" sub-element.
-            ParameterReference paramRef2 = GetAddressParameterReference(paramRef);
+            ParameterReference addressParamRef = GetAddressParameterReference(paramRef);
 
             if (isError)
             {
-                deviceEditor.SetDataElementValue(string.Format(CultureInfo.InvariantCulture, "0(*{0}*)", variableName), paramRef2);
+                deviceEditor.SetDataElementValue(string.Format(CultureInfo.InvariantCulture, "0(*{0}*)", variableName), addressParamRef);
                 return;
             }
 
@@ -176,11 +176,11 @@ namespace DeviceBinding.Mappings
 
                 string format = isValidBitIndex ? "ADR({0})(*BitIndex:{1}*)" : "ADR({0})";
                 string equation = string.Format(CultureInfo.InvariantCulture, format, parsedVariableName, parsedBitIndex);
-                deviceEditor.SetDataElementValue(equation, paramRef2);
+                deviceEditor.SetDataElementValue(equation, addressParamRef);
                 return;
             }
 
-            deviceEditor.SetDataElementValue("0", paramRef2);
+            deviceEditor.SetDataElementValue("0", addressParamRef);
         }
 
         /// <summary>
