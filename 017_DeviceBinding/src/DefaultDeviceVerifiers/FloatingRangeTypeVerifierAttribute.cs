@@ -60,7 +60,6 @@ namespace DeviceBinding.DefaultDeviceVerifiers
                 if (TypeHelper.VerifyIsValidValue(PropertyDescription, value) != VerificationsResult.NoError)
                 {
                     // An out-of-range value always blocks saving.
-                    bool flag = true;
                     var message = string.Format(CultureInfo.InvariantCulture,
                         Strings.DeviceDataGrid_OutOfRange, value,
                         MinValue.ToString(CultureInfo.InvariantCulture),
@@ -68,7 +67,7 @@ namespace DeviceBinding.DefaultDeviceVerifiers
                     FullMessage = message;
                     ShortMessage = message;
                     Severity = Severity.Error;
-                    IsDeniedSave = flag;
+                    IsDeniedSave = true;
                     return false;
                 }
             }

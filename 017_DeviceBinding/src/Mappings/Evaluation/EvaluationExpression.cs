@@ -750,8 +750,7 @@ namespace DeviceBinding.Mappings.Evaluation
             {
                 if (variable.Initial != null)
                 {
-                    IExpression subExp0 = variable.Initial;
-                    var eval = new EvaluationExpression(this._context, subExp0);
+                    var eval = new EvaluationExpression(this._context, variable.Initial);
                     return this.GetInitialValue(eval);
                 }
 
