@@ -48,9 +48,9 @@ namespace DeviceBinding.DefaultDeviceVerifiers
         /// </summary>
         public bool Verifier(IDeviceBinding deviceBinding)
         {
-            Type x = deviceBinding.GetType();
+            Type bindingType = deviceBinding.GetType();
             // if property not found, give up verification
-              PropertyInfo property = x.GetProperties().FirstOrDefault(
+              PropertyInfo property = bindingType.GetProperties().FirstOrDefault(
                 candidate => candidate.Name == PropertyName);
             if (property != null)
             {

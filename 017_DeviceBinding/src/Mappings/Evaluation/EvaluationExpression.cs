@@ -630,15 +630,15 @@ namespace DeviceBinding.Mappings.Evaluation
                 // The type of the accessed variable decides the bit width. For example, a 2-byte
                 // type gives 16 bits, so indexes 0 to 15 are valid.
                 var bitIndexInfo = this._context.GetIdentifierInfo(literalExp.ToString());
-                int num = (int)literalExp.LongValue;
+                int bitIndex = (int)literalExp.LongValue;
                 var type = bitIndexInfo.Type as ICompiledType;
 
                 bool isInt = type.IsInteger;
                 int size = TypeHelper.GetSize(this._identifierInfo.Type.Class) * 8;
 
-                if (isInt && num >= 0 && num < size)
+                if (isInt && bitIndex >= 0 && bitIndex < size)
                 {
-                    this._bitAddress = num;
+                    this._bitAddress = bitIndex;
                     // After a bit index, the identifier info is switched to that of TRUE, so Type
                     // reports a boolean instead of the type of the containing variable.
                     this._identifierInfo = this._context.GetIdentifierInfo("TRUE");
