@@ -66,23 +66,23 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ECUPages
             if (g == null) throw new ArgumentNullException(nameof(g));
             var view = node.View;
             if (view == null) throw new ArgumentException("The node is not associated with a view.");
-            var flag = false;
+            var readOnly = false;
             // The cell is drawn in the read-only color when the view is read-only or the cell is
             // not editable.
             if (_bConsiderReadOnly)
             {
-                flag = node.View.ReadOnly;
-                if (!flag && node.View != null)
+                readOnly = node.View.ReadOnly;
+                if (!readOnly && node.View != null)
                 {
                     var modelNode = node.View.GetModelNode(node);
                     if (modelNode != null)
-                        flag |= !modelNode.IsEditable(nModelColumnIndex);
+                        readOnly |= !modelNode.IsEditable(nModelColumnIndex);
                 }
             }
-            Draw(node, nModelColumnIndex, g, flag, view);
+            Draw(node, nModelColumnIndex, g, readOnly, view);
         }
 
-        private void Draw(TreeTableViewNode node, int nModelColumnIndex, Graphics g, bool flag, TreeTableView view)
+        private void Draw(TreeTableViewNode node, int nModelColumnIndex, Graphics g, bool readOnly, TreeTableView view)
         {
             var text = ConvertToString(GetStringRepresentation(node, nModelColumnIndex));
             // Nothing is drawn, not even the background, when the text converts to null.
@@ -96,7 +96,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ECUPages
             rect.Width -= 2;
             using (Brush backColorBrush = GetBackColorBrush(node, nModelColumnIndex))
                 g.FillRectangle(backColorBrush, rect);
-            using (var foreColorBrush = flag ? GetReadOnlyForeColorBrush(node, nModelColumnIndex) : GetForeColorBrush(node, nModelColumnIndex))
+            using (var foreColorBrush = readOnly ? GetReadOnlyForeColorBrush(node, nModelColumnIndex) : GetForeColorBrush(node, nModelColumnIndex))
             using (var font = new Font(view.Font, GetFontStyle(node, nModelColumnIndex)))
             {
                 // Long strings are cut before drawing to bound the measuring and drawing work.

@@ -363,9 +363,9 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ECUPages
                 case ColumnBitposition:
                     // Splits the absolute bit offset back into byte and bit, e.g. 19 gives byte 2
                     // bit 3; the value must be a boxed uint or the cast throws.
-                    var val = (uint) value;
-                    ItemData.PropertyList[ConfigSignal.BitpositionId].Value = (byte) (val % 8);
-                    ItemData.PropertyList[ConfigSignal.BytepositionId].Value = val / 8;
+                    var bitOffset = (uint) value;
+                    ItemData.PropertyList[ConfigSignal.BitpositionId].Value = (byte) (bitOffset % 8);
+                    ItemData.PropertyList[ConfigSignal.BytepositionId].Value = bitOffset / 8;
                     break;
             }
             // Passes the group as parent so the model rechecks that group.
