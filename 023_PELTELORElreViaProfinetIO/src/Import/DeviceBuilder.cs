@@ -2180,11 +2180,11 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 			// SlotManager groups the slots; each group becomes one connector named after its slot
 			// range.
 			List<ModuleGroup> groups = manager.GroupSlots(iecSlots, modRefs, maxSlot);
-			ModuleConnectorManager manager2 = new ModuleConnectorManager(this, gsd);
+			ModuleConnectorManager connectorManager = new ModuleConnectorManager(this, gsd);
 			foreach (ModuleGroup group in groups)
 			{
 				string name = CreateSlotGroupName(group.Slots.ToArray());
-				string interfaceName = manager2.CreateMainInterfaceName(dapItem) + name;
+				string interfaceName = connectorManager.CreateMainInterfaceName(dapItem) + name;
 				List<string> names = new List<string>();
 				foreach (ModuleRef modRef in group.ModuleRefs)
 				{
@@ -2220,10 +2220,10 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 									{
 										break;
 									}
-									string name2 = TextFactory.CreateIOName(slot.TextId);
+									string slotName = TextFactory.CreateIOName(slot.TextId);
 									if (ownedModule is IBuilderModule2)
 									{
-										(ownedModule as IBuilderModule2).SetBasename(name2);
+										(ownedModule as IBuilderModule2).SetBasename(slotName);
 									}
 									break;
 								}
@@ -2232,86 +2232,86 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 					}
 					if (moduleList != null)
 					{
-						IBuilderFixedAdapter adapter2 = ((IBuilderDeviceModuleElements)moduleDevice).CreateFixedAdapter(moduleList);
-						IBuilderConnector3 connector2 = manager2.CreateConnector(moduleDevice, interfaceName, adapter2, names);
+						IBuilderFixedAdapter fixedAdapter = ((IBuilderDeviceModuleElements)moduleDevice).CreateFixedAdapter(moduleList);
+						IBuilderConnector3 connector = connectorManager.CreateConnector(moduleDevice, interfaceName, fixedAdapter, names);
 					}
 				}
 				else if (group.AdapterType == SlotType.Slot)
 				{
 					// Slot groups get one slot adapter per slot. The first creates the connector
 					// and the others are added to it.
-					IBuilderConnector3 connector3 = null;
-					for (int i2 = 0; i2 < group.Slots.Count; i2++)
+					IBuilderConnector3 connector = null;
+					for (int i = 0; i < group.Slots.Count; i++)
 					{
-						ushort slotNr3 = group.Slots[i2];
-						IBuilderSlotAdapter2 adapter3;
+						ushort slotNr = group.Slots[i];
+						IBuilderSlotAdapter2 slotAdapter;
 						if (moduleDevice is IBuilderDeviceModuleElements5)
 						{
-							adapter3 = (moduleDevice as IBuilderDeviceModuleElements5).CreateSlotAdapter(1, true, slotNr3) as IBuilderSlotAdapter2;
+							slotAdapter = (moduleDevice as IBuilderDeviceModuleElements5).CreateSlotAdapter(1, true, slotNr) as IBuilderSlotAdapter2;
 						}
 						else
 						{
-							adapter3 = moduleDevice.CreateSlotAdapter(1, true) as IBuilderSlotAdapter2;
+							slotAdapter = moduleDevice.CreateSlotAdapter(1, true) as IBuilderSlotAdapter2;
 						}
-						SlotListTSlotItem slot3 = slotList.Find(x => x.SlotNumber == slotNr3);
-						if (slot3 != null)
+						SlotListTSlotItem slot = slotList.Find(x => x.SlotNumber == slotNr);
+						if (slot != null)
 						{
-							string name3 = TextFactory.CreateIOName(slot3.TextId);
-							adapter3.AddSlotName(name3);
+							string slotName = TextFactory.CreateIOName(slot.TextId);
+							slotAdapter.AddSlotName(slotName);
 						}
-						foreach (ModuleRef modRef2 in group.ModuleRefs)
+						foreach (ModuleRef modRef in group.ModuleRefs)
 						{
-							if (modRef2.usedInSlots.Contains(slotNr3))
+							if (modRef.usedInSlots.Contains(slotNr))
 							{
-								ModuleItemT moduleItem3 = gsd.GetModuleItem(modRef2.moduleItemTarget);
-								IBuilderModule ownedModule3 = CreateGlobalModule(moduleItem3);
-								IBuilderModuleList moduleList2 = Device.CreateModuleList(ownedModule3);
-								adapter3.SetModuleList(moduleList2);
+								ModuleItemT moduleItem = gsd.GetModuleItem(modRef.moduleItemTarget);
+								IBuilderModule ownedModule = CreateGlobalModule(moduleItem);
+								IBuilderModuleList moduleList = Device.CreateModuleList(ownedModule);
+								slotAdapter.SetModuleList(moduleList);
 								break;
 							}
 						}
-						if (connector3 == null)
+						if (connector == null)
 						{
-							connector3 = manager2.CreateConnector(moduleDevice, interfaceName, adapter3, names);
+							connector = connectorManager.CreateConnector(moduleDevice, interfaceName, slotAdapter, names);
 							continue;
 						}
-						connector3.AddAdapter(adapter3);
+						connector.AddAdapter(slotAdapter);
 					}
 				}
 				else if (group.AdapterType == SlotType.Auto)
 				{
 					// Auto groups get one var adapter with room for every slot in the group. Its
 					// module list holds the first module found for each slot.
-					IBuilderModuleList moduleList3 = null;
+					IBuilderModuleList moduleList = null;
 					for (int j = 0; j < group.Slots.Count; j++)
 					{
-						ushort slotNr5 = group.Slots[j];
-						foreach (ModuleRef modRef3 in group.ModuleRefs)
+						ushort slotNr = group.Slots[j];
+						foreach (ModuleRef modRef in group.ModuleRefs)
 						{
-							IBuilderModule ownedModule5 = null;
-							if (modRef3.usedInSlots.Contains(slotNr5))
+							IBuilderModule ownedModule = null;
+							if (modRef.usedInSlots.Contains(slotNr))
 							{
-								ModuleItemT moduleItem5 = gsd.GetModuleItem(modRef3.moduleItemTarget);
-								ownedModule5 = CreateGlobalModule(moduleItem5);
-								if (moduleList3 == null)
+								ModuleItemT moduleItem = gsd.GetModuleItem(modRef.moduleItemTarget);
+								ownedModule = CreateGlobalModule(moduleItem);
+								if (moduleList == null)
 								{
-									moduleList3 = Device.CreateModuleList(ownedModule5);
+									moduleList = Device.CreateModuleList(ownedModule);
 									break;
 								}
-								moduleList3.AddModule(ownedModule5);
+								moduleList.AddModule(ownedModule);
 								break;
 							}
 						}
 					}
-					IBuilderVarAdapter adapter5 = ((IBuilderDeviceModuleElements)moduleDevice).CreateVarAdapter();
-					adapter5.SetMax(group.Slots.Count);
+					IBuilderVarAdapter varAdapter = ((IBuilderDeviceModuleElements)moduleDevice).CreateVarAdapter();
+					varAdapter.SetMax(group.Slots.Count);
 					// Placeholder objects are turned on for DAP auto groups.
-					SetSupportPlaceholderObjects(adapter5, true);
-					if (adapter5 is IBuilderVarAdapter2 && moduleList3 != null)
+					SetSupportPlaceholderObjects(varAdapter, true);
+					if (varAdapter is IBuilderVarAdapter2 && moduleList != null)
 					{
-						((IBuilderVarAdapter2)adapter5).SetModuleList(moduleList3);
+						((IBuilderVarAdapter2)varAdapter).SetModuleList(moduleList);
 					}
-					IBuilderConnector3 connector4 = manager2.CreateConnector(moduleDevice, interfaceName, adapter5, names);
+					IBuilderConnector3 connector = connectorManager.CreateConnector(moduleDevice, interfaceName, varAdapter, names);
 				}
 			}
 		}
@@ -2378,11 +2378,11 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 			}
 
 			List<ModuleGroup> groups = manager.GroupSlots(iecSlots, modRefs, maxSlot);
-			SubmoduleConnectorManager manager2 = new SubmoduleConnectorManager(this, gsd);
+			SubmoduleConnectorManager connectorManager = new SubmoduleConnectorManager(this, gsd);
 			foreach (ModuleGroup group in groups)
 			{
 				string name = CreateSlotGroupName(group.Slots.ToArray());
-				string interfaceName = manager2.CreateMainInterfaceName(moduleItem) + name;
+				string interfaceName = connectorManager.CreateMainInterfaceName(moduleItem) + name;
 				List<string> names = new List<string>();
 				foreach (ModuleRef modRef in group.ModuleRefs)
 				{
@@ -2418,10 +2418,10 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 									{
 										break;
 									}
-									string name2 = TextFactory.CreateIOName(slot.TextId);
+									string slotName = TextFactory.CreateIOName(slot.TextId);
 									if (ownedModule is IBuilderModule2)
 									{
-										(ownedModule as IBuilderModule2).SetBasename(name2);
+										(ownedModule as IBuilderModule2).SetBasename(slotName);
 									}
 									break;
 								}
@@ -2430,88 +2430,88 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 					}
 					if (moduleList != null)
 					{
-						IBuilderFixedAdapter adapter2 = ((IBuilderDeviceModuleElements)moduleDevice).CreateFixedAdapter(moduleList);
-						IBuilderConnector3 connector2 = manager2.CreateConnector(hostPath, moduleDevice, interfaceName, adapter2, names);
+						IBuilderFixedAdapter fixedAdapter = ((IBuilderDeviceModuleElements)moduleDevice).CreateFixedAdapter(moduleList);
+						IBuilderConnector3 connector = connectorManager.CreateConnector(hostPath, moduleDevice, interfaceName, fixedAdapter, names);
 					}
 				}
 				else if (group.AdapterType == SlotType.Slot)
 				{
-					IBuilderConnector3 connector3 = null;
-					for (int i2 = 0; i2 < group.Slots.Count; i2++)
+					IBuilderConnector3 connector = null;
+					for (int i = 0; i < group.Slots.Count; i++)
 					{
-						ushort slotNr3 = group.Slots[i2];
-						IBuilderSlotAdapter2 adapter3;
+						ushort slotNr = group.Slots[i];
+						IBuilderSlotAdapter2 slotAdapter;
 						if (moduleDevice is IBuilderDeviceModuleElements5)
 						{
-							adapter3 = (moduleDevice as IBuilderDeviceModuleElements5).CreateSlotAdapter(1, true, slotNr3) as IBuilderSlotAdapter2;
+							slotAdapter = (moduleDevice as IBuilderDeviceModuleElements5).CreateSlotAdapter(1, true, slotNr) as IBuilderSlotAdapter2;
 						}
 						else
 						{
-							adapter3 = moduleDevice.CreateSlotAdapter(1, true) as IBuilderSlotAdapter2;
+							slotAdapter = moduleDevice.CreateSlotAdapter(1, true) as IBuilderSlotAdapter2;
 						}
-						SubslotListTSubslotItem slot3 = slotList.Find(x => x.SubslotNumber == slotNr3);
-						if (slot3 != null)
+						SubslotListTSubslotItem slot = slotList.Find(x => x.SubslotNumber == slotNr);
+						if (slot != null)
 						{
-							string name3 = TextFactory.CreateIOName(slot3.TextId);
-							adapter3.AddSlotName(name3);
+							string slotName = TextFactory.CreateIOName(slot.TextId);
+							slotAdapter.AddSlotName(slotName);
 						}
-						foreach (ModuleRef modRef2 in group.ModuleRefs)
+						foreach (ModuleRef modRef in group.ModuleRefs)
 						{
-							if (modRef2.usedInSlots.Contains(slotNr3))
+							if (modRef.usedInSlots.Contains(slotNr))
 							{
-								SubmoduleItemT subModule3 = gsd.GetSubmoduleItem(modRef2.moduleItemTarget) as SubmoduleItemT;
-								if (subModule3 != null)
+								SubmoduleItemT subModule = gsd.GetSubmoduleItem(modRef.moduleItemTarget) as SubmoduleItemT;
+								if (subModule != null)
 								{
-									IBuilderModule ownedModule3 = CreateGlobalSubmodule(subModule3);
-									IBuilderModuleList moduleList2 = Device.CreateModuleList(ownedModule3);
-									adapter3.SetModuleList(moduleList2);
+									IBuilderModule ownedModule = CreateGlobalSubmodule(subModule);
+									IBuilderModuleList moduleList = Device.CreateModuleList(ownedModule);
+									slotAdapter.SetModuleList(moduleList);
 									break;
 								}
 							}
 						}
-						if (connector3 == null)
+						if (connector == null)
 						{
-							connector3 = manager2.CreateConnector(hostPath, moduleDevice, interfaceName, adapter3, names);
+							connector = connectorManager.CreateConnector(hostPath, moduleDevice, interfaceName, slotAdapter, names);
 						}
 						else
 						{
-							connector3.AddAdapter(adapter3);
+							connector.AddAdapter(slotAdapter);
 						}
 					}
 				}
 				else if (group.AdapterType == SlotType.Auto)
 				{
-					IBuilderModuleList moduleList3 = null;
+					IBuilderModuleList moduleList = null;
 					for (int j = 0; j < group.Slots.Count; j++)
 					{
-						ushort slotNr5 = group.Slots[j];
-						foreach (ModuleRef modRef3 in group.ModuleRefs)
+						ushort slotNr = group.Slots[j];
+						foreach (ModuleRef modRef in group.ModuleRefs)
 						{
-							IBuilderModule ownedModule5 = null;
-							if (modRef3.usedInSlots.Contains(slotNr5))
+							IBuilderModule ownedModule = null;
+							if (modRef.usedInSlots.Contains(slotNr))
 							{
-								SubmoduleItemT subModule5 = gsd.GetSubmoduleItem(modRef3.moduleItemTarget) as SubmoduleItemT;
-								if (subModule5 != null)
+								SubmoduleItemT subModule = gsd.GetSubmoduleItem(modRef.moduleItemTarget) as SubmoduleItemT;
+								if (subModule != null)
 								{
-									ownedModule5 = CreateGlobalSubmodule(subModule5);
-									if (moduleList3 == null)
+									ownedModule = CreateGlobalSubmodule(subModule);
+									if (moduleList == null)
 									{
-										moduleList3 = Device.CreateModuleList(ownedModule5);
+										moduleList = Device.CreateModuleList(ownedModule);
 										break;
 									}
-									moduleList3.AddModule(ownedModule5);
+									moduleList.AddModule(ownedModule);
 									break;
 								}
 							}
 						}
 					}
-					IBuilderVarAdapter adapter5 = ((IBuilderDeviceModuleElements)moduleDevice).CreateVarAdapter();
-					adapter5.SetMax(group.Slots.Count);
-					if (adapter5 is IBuilderVarAdapter2 && moduleList3 != null)
+					IBuilderVarAdapter varAdapter = ((IBuilderDeviceModuleElements)moduleDevice).CreateVarAdapter();
+					varAdapter.SetMax(group.Slots.Count);
+					if (varAdapter is IBuilderVarAdapter2 && moduleList != null)
 					{
-						((IBuilderVarAdapter2)adapter5).SetModuleList(moduleList3);
+						((IBuilderVarAdapter2)varAdapter).SetModuleList(moduleList);
 					}
-					IBuilderConnector3 connector4 = manager2.CreateConnector(hostPath, moduleDevice, interfaceName, adapter5, names);
+					IBuilderConnector3 connector = connectorManager.CreateConnector(hostPath, moduleDevice, interfaceName, varAdapter, names);
 				}
 			}
 		} // CreateModuleSubmoduleConnectors()
