@@ -145,11 +145,11 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ECUPages
 		private bool CheckValidPosition(uint bitPosition, uint bitLength, bool bigEndian)
 		{
 			// A zero length gives 0 here, so every position fails the bound check.
-			int bitLengthPg = usLength * 8;
+			int bitLengthPg = usLength * J1939Constants.ONE_BYTE;
 			if (bigEndian)
 			{
 				// If big endian: check that the start index is in the PG and the length fits the byte-based limit
-				return bitPosition < bitLengthPg && ((int)(bitPosition / 8) * 8 + 8 - bitPosition % 8) >= (int)bitLength;
+				return bitPosition < bitLengthPg && ((int)(bitPosition / J1939Constants.ONE_BYTE) * J1939Constants.ONE_BYTE + J1939Constants.ONE_BYTE - bitPosition % J1939Constants.ONE_BYTE) >= (int)bitLength;
 			}
 			else
 			{

@@ -313,7 +313,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ECUPages
                     return new IconLabelTreeTableViewCellData(string.IsNullOrEmpty(ErrorText) ? null : ConfigPgSelectModel.WarningIcon, ItemData.sName);
                 case ColumnBitposition:
                     // Shown as one absolute bit offset, e.g. byte 2 bit 3 gives 19.
-                    return ItemData.BytePosition*8+ItemData.BitPosition;
+                    return ItemData.BytePosition*J1939Constants.ONE_BYTE+ItemData.BitPosition;
                 case ColumnLength:
                     return ItemData.usBitSize;
                 case ColumnType:
@@ -364,8 +364,8 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ECUPages
                     // Splits the absolute bit offset back into byte and bit, e.g. 19 gives byte 2
                     // bit 3; the value must be a boxed uint or the cast throws.
                     var bitOffset = (uint) value;
-                    ItemData.PropertyList[ConfigSignal.BitpositionId].Value = (byte) (bitOffset % 8);
-                    ItemData.PropertyList[ConfigSignal.BytepositionId].Value = bitOffset / 8;
+                    ItemData.PropertyList[ConfigSignal.BitpositionId].Value = (byte) (bitOffset % J1939Constants.ONE_BYTE);
+                    ItemData.PropertyList[ConfigSignal.BytepositionId].Value = bitOffset / J1939Constants.ONE_BYTE;
                     break;
             }
             // Passes the group as parent so the model rechecks that group.
