@@ -34,23 +34,23 @@ namespace DeviceService
 			case AddDeviceContext.CheckAssocViaInstantiation:
 			{
 				IDeviceIdentification plcDeviceIdentificationFrom = Finder.GetPlcDeviceIdentificationFrom(mos);
-				bool flag;
+				bool ruleApplies;
 				bool parentChildAcceptable;
 				// A catalogue custom can claim the relationship for the parent. Then the rule is
 				// looked up from the parent device and its connector instead of the PLC.
 				if (AP.Deps.TryCreateDeviceCatalogueCustoms().Any((IDeviceCatalogueCustom c) => c.IsRelationshipForParent(mos)))
 				{
-					IDeviceIdentification deviceIdentification2 = Devicer.GetDeviceIdentification(mos.GetParent());
+					IDeviceIdentification parentDeviceIdentification = Devicer.GetDeviceIdentification(mos.GetParent());
 					IExplicitConnector explicitConnector = mos.To<IExplicitConnector>(false);
-					flag = AP.Deps.DeviceConstraintsService.VerifyParentChildRelationshipForPlc(deviceIdentification2, explicitConnector, deviceIdentification, out parentChildAcceptable);
+					ruleApplies = AP.Deps.DeviceConstraintsService.VerifyParentChildRelationshipForPlc(parentDeviceIdentification, explicitConnector, deviceIdentification, out parentChildAcceptable);
 				}
 				else
 				{
-					flag = AP.Deps.DeviceConstraintsService.VerifyParentChildRelationshipForPlc(plcDeviceIdentificationFrom, mos, deviceIdentification, out parentChildAcceptable);
+					ruleApplies = AP.Deps.DeviceConstraintsService.VerifyParentChildRelationshipForPlc(plcDeviceIdentificationFrom, mos, deviceIdentification, out parentChildAcceptable);
 				}
 				// Hide only when a rule applied and rejected the child. When no rule applies, the
 				// device stays visible.
-				bDoNotShowDevice = flag && !parentChildAcceptable;
+				bDoNotShowDevice = ruleApplies && !parentChildAcceptable;
 				// The return value always equals bDoNotShowDevice.
 				return bDoNotShowDevice;
 			}
