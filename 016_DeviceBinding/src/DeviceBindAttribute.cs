@@ -48,8 +48,8 @@ namespace DeviceBinding
                 {
                     // Public static property is preferred; the field is used only when no such
                     // property exists.
-                    var prop = _classProvider.GetProperty(_memberName, BindingFlags.Static | BindingFlags.Public) as PropertyInfo;
-                    var @field = _classProvider.GetField(_memberName, BindingFlags.Static | BindingFlags.Public) as FieldInfo;
+                    var prop = _classProvider.GetProperty(_memberName, BindingFlags.Static | BindingFlags.Public);
+                    var @field = _classProvider.GetField(_memberName, BindingFlags.Static | BindingFlags.Public);
                     var member = prop != null ? prop.GetValue(null, null) : @field.GetValue(null);
                     // A non-string member value gives null, so the lookup runs again on the next
                     // read.
