@@ -834,7 +834,7 @@ namespace DeviceBinding
             long pos = posIdAttrib.Position;
             
             // A missing offset is encoded as -1 here, while error messages use 0.
-            short offset = (short)(posIdAttrib.Offset ?? -1);
+            short offset = posIdAttrib.Offset ?? -1;
             
             
             // Indexed items are shifted by their list index, in the same way as GetPositionOffset.
