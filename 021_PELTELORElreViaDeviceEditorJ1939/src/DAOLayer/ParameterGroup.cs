@@ -40,7 +40,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.DAOLayer
             get
             {
                 // Bit 16 of the PGN; for example, PGN 0x1FEF1 gives 1 and 0x0FEF1 gives 0.
-                return (byte)((uint)(this.uiPGN >> 16) & 0x01);
+                return (byte)((this.uiPGN >> 16) & 0x01);
             }
         }
 

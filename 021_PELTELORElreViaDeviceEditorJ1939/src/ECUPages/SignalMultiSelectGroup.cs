@@ -72,10 +72,9 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ECUPages
                         // property is read-only keep their current value.
                         foreach (var signal in _signalList)
                         {
-                            var item = (ConfigSignal)signal;
-                            if (!item.PropertyList[EnableconvId].IsReadOnly)
+                            if (!signal.PropertyList[EnableconvId].IsReadOnly)
                             {
-                                item.PropertyList[EnableconvId].Value = prop.Value;
+                                signal.PropertyList[EnableconvId].Value = prop.Value;
                             }
                         }
                     }
