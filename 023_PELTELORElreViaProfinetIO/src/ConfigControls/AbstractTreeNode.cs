@@ -125,7 +125,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.ConfigControls
         public ITreeTableNode GetChild(int nIndex)
         {
             // Throws for an index outside 0 to ChildCount - 1.
-            return (ITreeTableNode)_children[nIndex];
+            return _children[nIndex];
         }
 
         /// <summary>

@@ -2089,7 +2089,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 						// e.g. "PROFINET_MOD_002A_0101_" plus the category ID as an identifier.
 						// SubCategory1 hangs under that ID.
 						string parentID = string.Format("PROFINET_MOD_{0:X4}_{1:X4}_{2}", vendorID, deviceID, Online.PNScanInfo.BuildIecIdentifier(item.ID));
-						((IBuilderDeviceInfo3)(di as IBuilderDeviceInfo3)).AddSubCategory(nameRef, parentID);
+						(di as IBuilderDeviceInfo3).AddSubCategory(nameRef, parentID);
 						if(moduleInfo.SubCategory1Ref != null)
 						{
 							CategoryItemT item2 = (CategoryItemT)gsd.GetCategoryItem(moduleInfo.SubCategory1Ref);
