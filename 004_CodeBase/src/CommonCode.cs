@@ -182,7 +182,7 @@ namespace CodeBase
                             {
                                 // The access path is built in the same text form the precompile
                                 // context resolves, so the element type can be looked up.
-                                string variableAccesName = string.Empty;
+                                string variableAccessName = string.Empty;
                                 var arrayType = variable.Type as IArrayType;
                                 if (arrayType != null)
                                 {
@@ -199,17 +199,17 @@ namespace CodeBase
                                     }
 
                                     var bordersList = border.Select(i => i.ToString(CultureInfo.InvariantCulture)).ToArray();
-                                    variableAccesName = string.Format(CultureInfo.InvariantCulture, "{0}[{1}].{2}", variableName, string.Join(", ", bordersList), elementName);
+                                    variableAccessName = string.Format(CultureInfo.InvariantCulture, "{0}[{1}].{2}", variableName, string.Join(", ", bordersList), elementName);
                                 }
                                 else
                                 {
-                                    variableAccesName = string.Format(CultureInfo.InvariantCulture, "{0}.{1}", variableName, elementName);
+                                    variableAccessName = string.Format(CultureInfo.InvariantCulture, "{0}.{1}", variableName, elementName);
                                 }
 
                                 // The lookup is run in the scope of the signature where the
                                 // variable was found, not the one the caller named.
-                                var identifiersAccesInfo = precompileContext.GetIdentifierInfo(sig.ObjectGuid, variableAccesName);
-                                var info = identifiersAccesInfo.FirstOrDefault();
+                                var identifiersAccessInfo = precompileContext.GetIdentifierInfo(sig.ObjectGuid, variableAccessName);
+                                var info = identifiersAccessInfo.FirstOrDefault();
                                 // A null signature means the path did not resolve to a structured
                                 // type; the search then goes on with the next variable.
                                 if (info.Signature != null)

@@ -37,10 +37,10 @@ namespace CodeBase.IoMappings
 
             foreach (var deviceObj in deviceObjects)
             {
-                var ioMappinsPerMetaObject = new List<IoMapping>();
+                var ioMappingsPerMetaObject = new List<IoMapping>();
                 // The list is registered before it is filled, so a device with no connectors or
                 // mappings still gets a key with an empty list.
-                ioMappingsPerDevice[deviceObj.MetaObject] = ioMappinsPerMetaObject;
+                ioMappingsPerDevice[deviceObj.MetaObject] = ioMappingsPerMetaObject;
 
                 // One entry is added per variable mapping, so a sub-element with several mapped
                 // variables yields several entries sharing the same offsets.
@@ -55,7 +55,7 @@ namespace CodeBase.IoMappings
                                 // The byte offset comes from the parameter's visible name and the
                                 // bit offset from the sub-element; both go through the invariant
                                 // culture so the result does not depend on the user's locale.
-                                ioMappinsPerMetaObject.Add(new IoMapping(
+                                ioMappingsPerMetaObject.Add(new IoMapping(
                                     varMap.Variable,
                                     CommonCode.GetByteOffset(par.VisibleName),
                                     int.Parse(subElement.GetBitOffset().ToString(CultureInfo.InvariantCulture), CultureInfo.InvariantCulture),

@@ -79,14 +79,14 @@ namespace CodeBase.Mappings
             try
             {
                 _helper.OpenTransaction(_projectHandle, _gvlId);
-                var savingDeviceRepostiory = AP.Deps.DeviceAdapterFactory.CreateSavingDeviceRepository();
+                var savingDeviceRepository = AP.Deps.DeviceAdapterFactory.CreateSavingDeviceRepository();
 
                 foreach (var element in GenerationStorage.Mappings)
                 {
                     // Get object for saving
                     var mapping = element;
                     var saveMode = SaveMode.SaveWithDependencies;
-                    ISavingDevice savingDevice = savingDeviceRepostiory.GetSavingDevice2(mapping, saveMode);
+                    ISavingDevice savingDevice = savingDeviceRepository.GetSavingDevice2(mapping, saveMode);
                     // A mapping whose editor yields no modifiable object aborts the whole run;
                     // nothing is saved because success stays false.
                     success = (savingDevice.DeviceEditor as IEditor).GetObjectToModify() != null;
@@ -181,14 +181,14 @@ namespace CodeBase.Mappings
             try
             {
                 _helper.OpenTransaction(_projectHandle, _gvlId);
-                var savingDeviceRepostiory = AP.Deps.DeviceAdapterFactory.CreateSavingDeviceRepository();
+                var savingDeviceRepository = AP.Deps.DeviceAdapterFactory.CreateSavingDeviceRepository();
 
                 foreach (var element in GenerationStorage.Mappings)
                 {
                     // Get object for saving
                     var mapping = element;
                     var saveMode = SaveMode.SaveWithDependencies;
-                    ISavingDevice savingDevice = savingDeviceRepostiory.GetSavingDevice2(mapping, saveMode);
+                    ISavingDevice savingDevice = savingDeviceRepository.GetSavingDevice2(mapping, saveMode);
                     isSuccess = (savingDevice.DeviceEditor as IEditor).GetObjectToModify() != null;
                     if (!isSuccess)
                     {
