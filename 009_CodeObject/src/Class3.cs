@@ -84,10 +84,10 @@ namespace CodeObject
         {
             stub.RequireArgNotNull("stub");
 
-            var identfication = Devicer.GetDeviceIdentification(stub);
+            var identification = Devicer.GetDeviceIdentification(stub);
             // Only device objects with an identification are accepted; anything else throws, so
             // callers must pass device stubs only.
-            if (identfication == null || !stub.IsType<IDeviceObject>())
+            if (identification == null || !stub.IsType<IDeviceObject>())
                 throw new ArgumentException("The argument must be a device object.", "stub");
 
 
@@ -97,7 +97,7 @@ namespace CodeObject
             ObjectGuid = stub.ObjectGuid;
 
             Stub = stub;
-            DeviceIdentification = identfication;
+            DeviceIdentification = identification;
         }
 
 
