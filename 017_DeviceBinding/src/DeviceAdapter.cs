@@ -1220,7 +1220,7 @@ namespace DeviceBinding
             // Property bindings read the device match registered above, so matches must be added
             // first.
             this.SetPropertyBind(deviceBindType);
-            this.SetEverthingOrNothing(deviceBindType);
+            this.SetEverythingOrNothing(deviceBindType);
             // -----------------------------------------------
 
             // Verifier things
@@ -1254,7 +1254,7 @@ namespace DeviceBinding
             }
         }
 
-        private void SetEverthingOrNothing(Type deviceBindType)
+        private void SetEverythingOrNothing(Type deviceBindType)
         {
             // All-or-nothing types reject a binding as soon as any required parameter is missing.
             if (deviceBindType.GetCustomAttributes(typeof(EverythingOrNothingAttribute), true).Length != 0)

@@ -91,24 +91,24 @@ namespace DeviceBinding.Mappings.Verifiers
             IMappingVariable mappingVariable = GetMappingVariable(deviceBinding);
 
             ////// validate attributes with device binding
-            string valitationError = null;
+            string validationError = null;
             // Only an empty or null name fails here; whitespace-only text passes this check, and
             // validation does not flag it as an error either.
             if (AcceptEmptyValue == false && string.IsNullOrEmpty(mappingVariable.VariableName))
             {
-                valitationError = Strings.VariableNameVerifier_VariableNameShouldBeInformed;
+                validationError = Strings.VariableNameVerifier_VariableNameShouldBeInformed;
             }
 
             // when an evaluation occurs, this error happens
             if (!string.IsNullOrEmpty(mappingVariable.ErrorText))
             {
-                valitationError = mappingVariable.ErrorText;
+                validationError = mappingVariable.ErrorText;
             }
 
-            if (!string.IsNullOrEmpty(valitationError))
+            if (!string.IsNullOrEmpty(validationError))
             {
-                this.FullMessage = valitationError;
-                this.ShortMessage = valitationError;
+                this.FullMessage = validationError;
+                this.ShortMessage = validationError;
                 this.Severity = Severity.Error;
                 // Failures are reported as errors but still allow saving.
                 this.IsDeniedSave = false;
