@@ -913,7 +913,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
 										}
 										updateFBInfo = !ConfigManager.CheckFB(connector as IConnector2, pnConfig.masterConfig.requiredLib, pnConfig.masterConfig.slaveFB, slavePair.deviceName);
 
-                                        ioLogMappingChanged = !CheckLogialMapping(slavePair, slavePair.internalSubmodules, connector);
+                                        ioLogMappingChanged = !CheckLogicalMapping(slavePair, slavePair.internalSubmodules, connector);
 									}
 
 									// The undo compound action is opened lazily, only when a write
@@ -959,7 +959,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                                                                 slavePair.slaveParams.SendClock = comModel.SendClock;
                                                                 slavePair.slaveParams.ReductionRatio = comModel.Reduction;
                                                                 slavePair.slaveParams.WatchdogInterval = comModel.DataholdFactor;
-                                                                SlaveData.SaveSlaveParamters(connector, slavePair.slaveParams);
+                                                                SlaveData.SaveSlaveParameters(connector, slavePair.slaveParams);
                                                             }
                                                             catch (Exception) { }
                                                         }
@@ -1028,7 +1028,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                                             }
                                             List<Submodule> submodules = new List<Submodule>();
                                             submodules.Add(subslotPair.submodule);
-                                            updateSubmoduleLogMapInfo = !CheckLogialMapping(subslotPair, submodules, connector);
+                                            updateSubmoduleLogMapInfo = !CheckLogicalMapping(subslotPair, submodules, connector);
 										}
 
 										if (updateSubslot || updateSubmoduleSwappingInfo || updateSubmoduleIOxS || updateSubmoduleLogMapInfo)
@@ -1072,7 +1072,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                                             {
                                                 updateModuleIOxS = true;
                                             }
-                                            updateModuleLogMapInfo = !CheckLogialMapping(slotPair, slotPair.internalSubmodules, connector);
+                                            updateModuleLogMapInfo = !CheckLogicalMapping(slotPair, slotPair.internalSubmodules, connector);
 										}
 
 										if (updateSlotNumber || updateModuleSwappingInfo || updateModuleIOxS || updateModuleLogMapInfo)
@@ -1152,7 +1152,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                                                 }
                                                 List<Submodule> submodules = new List<Submodule>();
                                                 submodules.Add(subslotPair.submodule);
-                                                updateSubmoduleLogMapInfo = !CheckLogialMapping(subslotPair, submodules, connector);
+                                                updateSubmoduleLogMapInfo = !CheckLogicalMapping(subslotPair, submodules, connector);
 											}
 
 											if (updateSubslot || updateSubmoduleSwappingInfo || updateSubmoduleIOxS || updateSubmoduleLogMapInfo)
@@ -1694,7 +1694,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
 				}
 			}
 
-			CheckRedundanyConfig(projectHandle);
+			CheckRedundancyConfig(projectHandle);
 
             if (changedDevices.Count > 0 && PNConfigReloaded != null)
             {
@@ -1704,7 +1704,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
 			return changedDevices;
 		}
 
-		private void CheckRedundanyConfig(int projectHandle)
+		private void CheckRedundancyConfig(int projectHandle)
 		{
 			foreach (PNIOConfig pnIOConfig in PNConfigs.Values)
 			{
@@ -1792,7 +1792,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
 		/// devices. Only when both agree are the submodules checked against the loaded safety
 		/// configs; when neither applies the result stays true.
 		/// </summary>
-		private bool CheckLogialMapping(PNIODevice device, List<Submodule> internalSubmodules, IConnector con)
+		private bool CheckLogicalMapping(PNIODevice device, List<Submodule> internalSubmodules, IConnector con)
         {
             bool result = true;
             if (device.mappedDevices.Count > 0 && !device.mappingPossible ||

@@ -49,7 +49,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
             }
         }
 
-        internal static void SaveSlaveParamters(IConnector connector, SlaveParams slaveParams)
+        internal static void SaveSlaveParameters(IConnector connector, SlaveParams slaveParams)
         {
             ConfigManager.SetParam(connector, ConfigParamID.sendClockID, "UINT", slaveParams.SendClock.ToString(CultureInfo.InvariantCulture));
             ConfigManager.SetParam(connector, ConfigParamID.reductionRatioID, "UINT", slaveParams.ReductionRatio.ToString(CultureInfo.InvariantCulture));

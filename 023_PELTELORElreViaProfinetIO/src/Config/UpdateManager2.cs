@@ -102,7 +102,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
                     identification.IPAddress = new System.Net.IPAddress(slaveConfig.PNIODeviceID.IPAddress).ToString();
                 }
                 SlaveData.UpdateSlaveIdentification(connector, identification);
-                SlaveData.SaveSlaveParamters(connector, slaveConfig.slaveParams);
+                SlaveData.SaveSlaveParameters(connector, slaveConfig.slaveParams);
             });
         }
 

@@ -365,8 +365,8 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 				// RT class 3 properties, 52 timing, 53 IRT timing. They must stay distinct,
 				// because all of them go into the same submodule parameter range.
 				int iStaticParamID = ParamIDFactory.CreateSubmoduleConfigID(submoduleNr) + 50;
-				IBuilderParameter portoParameter = section.AddParameter(iStaticParamID, Types.TPortSubmodule, stringRefAdd, valueTypePort);
-				portoParameter.SetAttributeOfflineAccess(AccessRight.Read);
+				IBuilderParameter portParameter = section.AddParameter(iStaticParamID, Types.TPortSubmodule, stringRefAdd, valueTypePort);
+				portParameter.SetAttributeOfflineAccess(AccessRight.Read);
 			}
 			else if (virtualSubmodule.interfaceSubmoduleItem != null)
 			{
@@ -578,7 +578,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 			// Registers the F-parameter record type with the builder before the parameter that
 			// uses it is added.
 			Types.AddF_ParameterRecordDataType(Builder);
-			IBuilderValueType fParamaterValue = this._valueFactory.CreateFParameter(fRecordData);
+			IBuilderValueType fParameterValue = this._valueFactory.CreateFParameter(fRecordData);
 			int paramId = ParamIDFactory.CreateFParamRecordDataID(submoduleNr);
 			IBuilderStringRef name = this.GetStringRef("", "F_ParameterRecordData", "F_ParameterRecordData");
 
@@ -588,7 +588,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 				paramId,
 				Types.TF_ParameterRecordData,
 				name,
-				fParamaterValue);
+				fParameterValue);
 			// Downloaded, but read-only both offline and online.
 			fParameter.SetAttributeDownload(true);
 			fParameter.SetAttributeOfflineAccess(AccessRight.Read);
@@ -997,7 +997,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 							CreateSubmoduleIOLinkConnector(moduleDevice, (int)IOLinkConstants.IOL_Profile, 1);
 						}
 
-						CreatLogicalSubmoduleDevice(dapItem, moduleDevice, submod);
+						CreateLogicalSubmoduleDevice(dapItem, moduleDevice, submod);
 					}
 
 					// A list entry that is not SubmoduleItemT is tried as a port submodule.
@@ -1039,7 +1039,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 
 						CreateSubmodules(connector, submods, false);
 
-						CreatLogicalSubmoduleDevice(dapItem, moduleDevice, submod);
+						CreateLogicalSubmoduleDevice(dapItem, moduleDevice, submod);
                     }
 
 
@@ -1056,7 +1056,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 		/// <param name="dapItem"></param>
 		/// <param name="moduleDevice"></param>
 		/// <param name="submod"></param>
-		private void CreatLogicalSubmoduleDevice(DeviceAccessPointItemT dapItem, IBuilderModuleDevice2 moduleDevice, GsdSubmodule submod)
+		private void CreateLogicalSubmoduleDevice(DeviceAccessPointItemT dapItem, IBuilderModuleDevice2 moduleDevice, GsdSubmodule submod)
 		{
 			// Does nothing unless logical devices are enabled in the options.
 			if (!Options.OptionsHelper.CreateaLogicalDevices)
@@ -1084,11 +1084,11 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 
 					// Also declares the logical device as a dependent device, so both get
 					// installed together.
-					var dedepDevice = moduleDevice as IBuilderDependentDevice;
-					if (dedepDevice != null)
+					var dependentDevice = moduleDevice as IBuilderDependentDevice;
+					if (dependentDevice != null)
 					{
 						IBuilderDeviceIdentification id = Builder.CreateDeviceIdentification(type.type, type.id, type.version);
-						dedepDevice.AddDependentDevice(id);
+						dependentDevice.AddDependentDevice(id);
 					}
 				}
 			}

@@ -23,7 +23,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.OnlineStatus
       private readonly AlarmSpecifier alarmSpecifier;
       private OnlineServices.DiagMessageFactory _diagFactory;
       private string message = string.Empty;
-      string tootip = string.Empty;
+      string tooltip = string.Empty;
 
       /// <summary>
       /// Starts as an empty list so the node still holds a payload when the alarm has no USI and
@@ -109,9 +109,9 @@ namespace PELTELOR.ElreVia.ProfinetIO.OnlineStatus
          if (diagMessage.hasExtDiag && !string.IsNullOrEmpty(diagMessage.extMessage))
             this.message += " - " + diagMessage.extMessage;
          if (!string.IsNullOrEmpty(diagMessage.help))
-            tootip = diagMessage.help;
+            tooltip = diagMessage.help;
          if (diagMessage.hasExtDiag && !string.IsNullOrEmpty(diagMessage.extHelp))
-            tootip += " - " + diagMessage.extHelp;
+            tooltip += " - " + diagMessage.extHelp;
       }
 
       internal OnlineServices.DiagMessageFactory DiagFactory
@@ -286,7 +286,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.OnlineStatus
                      return string.Empty;
                }
             case 6:
-               return this.tootip;
+               return this.tooltip;
          }
          return string.Empty;
       }

@@ -7,7 +7,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.OnlineStatus
    class AlarmNodeBase : ConfigControls.AbstractTreeNode, Controls.Controls.ITreeTableNode2,  Controls.Controls.ITreeTableNode
    {
       private string message = string.Empty;
-      string tootip = string.Empty;
+      string tooltip = string.Empty;
 
       public AlarmNodeBase(Controls.Controls.ITreeTableModel treeTableModel, Controls.Controls.ITreeTableNode parent, OnlineServices.DiagMessage diagMessage)
          : base(treeTableModel, parent)
@@ -32,7 +32,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.OnlineStatus
       {
          if (nColumnIndex == 6)
          {
-            return tootip;
+            return tooltip;
          }
          return string.Empty;
       }
@@ -53,11 +53,11 @@ namespace PELTELOR.ElreVia.ProfinetIO.OnlineStatus
             this.message += " - " + diagMessage.extMessage;
 
          if (!string.IsNullOrEmpty(diagMessage.help))
-            tootip = diagMessage.help;
+            tooltip = diagMessage.help;
          // When extended help is present it replaces the plain help rather than being appended to
          // it.
          if (diagMessage.hasExtDiag && !string.IsNullOrEmpty(diagMessage.extHelp))
-            tootip = diagMessage.extHelp;
+            tooltip = diagMessage.extHelp;
       }
    }
 }
