@@ -103,10 +103,10 @@ namespace DevicesShapeMakers.ShapeMakers.DevicesBase
                 (Name, moduleNameShape.UniqueId, 0, true, true);
             l.Name = "RackNo_label";
 
-            NTextStyle lableStyle = new NTextStyle(new Font(new FontFamily("Arial"), 14f, FontStyle.Bold | FontStyle.Italic), Color.Black);
-            lableStyle.StringFormatStyle.HorzAlign = HorzAlign.Center;
-            lableStyle.Offset = new NPointL(-10, -10);
-            NStyle.SetTextStyle(l, lableStyle);
+            NTextStyle labelStyle = new NTextStyle(new Font(new FontFamily("Arial"), 14f, FontStyle.Bold | FontStyle.Italic), Color.Black);
+            labelStyle.StringFormatStyle.HorzAlign = HorzAlign.Center;
+            labelStyle.Offset = new NPointL(-10, -10);
+            NStyle.SetTextStyle(l, labelStyle);
 
             moduleNameShape.Labels.AddChild(l);
 
