@@ -70,8 +70,7 @@ namespace CdsObjectsHelper.Devices.Services
             string[] addArgs = this.createArguments.Execute(deviceIdentification);
             // The object is created through the device object factory; this method does no
             // uniqueness check of its own on baseName.
-            ObjectRef deviceRef = this.addNewObject.Execute(parentRef, baseName, ObjectGuids.DeviceObjectFactoryGuid, AddOptions.None, addArgs);
-            return deviceRef;
+            return this.addNewObject.Execute(parentRef, baseName, ObjectGuids.DeviceObjectFactoryGuid, AddOptions.None, addArgs);
         }
 
         /// <summary>
@@ -95,8 +94,7 @@ namespace CdsObjectsHelper.Devices.Services
         public ObjectRef Execute(ObjectRef parentRef, string baseName, int deviceType, string deviceId)
         {
             IDeviceDescription newestDeviceDescription = this.getNewestDeviceDescription.Execute(deviceType, deviceId);
-            ObjectRef deviceRef = this.Execute(parentRef, baseName, newestDeviceDescription);
-            return deviceRef;
+            return this.Execute(parentRef, baseName, newestDeviceDescription);
         }
 
         /// <summary>
@@ -105,8 +103,7 @@ namespace CdsObjectsHelper.Devices.Services
         public ObjectRef Execute(ObjectRef parentRef, string baseName, int deviceType, string deviceId, string deviceSemanticVersion)
         {
             IDeviceDescription newestDeviceDescription = this.getNewestDeviceDescription.Execute(deviceType, deviceId, deviceSemanticVersion);
-            ObjectRef deviceRef = this.Execute(parentRef, baseName, newestDeviceDescription);
-            return deviceRef;
+            return this.Execute(parentRef, baseName, newestDeviceDescription);
         }
 
         /// <summary>
@@ -118,8 +115,7 @@ namespace CdsObjectsHelper.Devices.Services
             Guard.IsNotNull(criteria, nameof(criteria));
 
             IDeviceDescription newestDeviceDescription = this.getNewestDeviceDescription.Execute(criteria);
-            ObjectRef deviceRef = this.Execute(parentRef, baseName, newestDeviceDescription);
-            return deviceRef;
+            return this.Execute(parentRef, baseName, newestDeviceDescription);
         }
     }
 }

@@ -44,8 +44,7 @@ namespace CdsObjectsHelper.Devices.Services
         {
             IDeviceDescription newestModuleDescription =
                 this.getNewestModuleDescription.Execute(deviceType, deviceId, moduleId);
-            ObjectRef deviceRef = this.addNewDevice.Execute(parentRef, baseName, newestModuleDescription);
-            return deviceRef;
+            return this.addNewDevice.Execute(parentRef, baseName, newestModuleDescription);
         }
 
         /// <summary>
@@ -55,8 +54,7 @@ namespace CdsObjectsHelper.Devices.Services
         {
             IDeviceDescription newestModuleDescription =
                 this.getNewestModuleDescription.Execute(deviceType, deviceId, moduleId, deviceSemanticVersion);
-            ObjectRef deviceRef = this.addNewDevice.Execute(parentRef, baseName, newestModuleDescription);
-            return deviceRef;
+            return this.addNewDevice.Execute(parentRef, baseName, newestModuleDescription);
         }
     }
 }

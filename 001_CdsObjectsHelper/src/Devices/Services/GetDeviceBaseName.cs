@@ -36,8 +36,7 @@ namespace CdsObjectsHelper.Devices.Services
             // The default instance name is preferred when the info supports it and returns
             // non-null; otherwise the device name is used.
             string candidateName = (deviceInfo as IDeviceInfo2)?.DefaultInstanceName ?? deviceInfo.Name;
-            string newName = this.rebuildAsIdentifierName.Execute(candidateName);
-            return newName;
+            return this.rebuildAsIdentifierName.Execute(candidateName);
         }
     }
 }

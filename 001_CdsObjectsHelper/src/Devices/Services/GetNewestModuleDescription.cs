@@ -37,15 +37,13 @@ namespace CdsObjectsHelper.Devices.Services
         public IDeviceDescription Execute(int deviceType, string deviceId, string moduleId)
         {
             IDeviceDescription newest = this.getNewestDeviceDescription.Execute(deviceType, deviceId);
-            IDeviceDescription module = this.Execute(newest, moduleId);
-            return module;
+            return this.Execute(newest, moduleId);
         }
 
         public IDeviceDescription Execute(int deviceType, string deviceId, string deviceSemanticVersion, string moduleId)
         {
             IDeviceDescription newest = this.getNewestDeviceDescription.Execute(deviceType, deviceId, deviceSemanticVersion);
-            IDeviceDescription module = this.Execute(newest, moduleId);
-            return module;
+            return this.Execute(newest, moduleId);
         }
 
         /// <summary>
@@ -64,8 +62,7 @@ namespace CdsObjectsHelper.Devices.Services
                 version,
                 moduleId);
 
-            IDeviceDescription moduleDescription = this.deviceRepository.GetDevice(moduleIdentification);
-            return moduleDescription;
+            return this.deviceRepository.GetDevice(moduleIdentification);
         }
     }
 }

@@ -49,8 +49,7 @@ namespace CdsObjectsHelper.Objects.Services
         {
             // Uses a no-op initializer, so the object is created exactly as the factory returns
             // it.
-            var objectRef = Execute<object>(baseName, objectFactoryGuid, options, arguments, _ => { });
-            return objectRef;
+            return Execute<object>(baseName, objectFactoryGuid, options, arguments, _ => { });
         }
     }
 }

@@ -73,8 +73,7 @@ namespace CdsObjectsHelper.Objects.Services
             AddOptions options = AddOptions.None,
             string[] arguments = null)
         {
-            var objectRef = Execute<object>(path, baseName, objectFactoryGuid, options, arguments, _ => { });
-            return objectRef;
+            return Execute<object>(path, baseName, objectFactoryGuid, options, arguments, _ => { });
         }
     }
 }

@@ -69,8 +69,7 @@ namespace CdsObjectsHelper.Objects.Services
             AddOptions options = AddOptions.None,
             string[] arguments = null)
         {
-            var objectRef = Execute<object>(parentRef, baseName, objectFactoryGuid, options, arguments, _ => { });
-            return objectRef;
+            return Execute<object>(parentRef, baseName, objectFactoryGuid, options, arguments, _ => { });
         }
     }
 }

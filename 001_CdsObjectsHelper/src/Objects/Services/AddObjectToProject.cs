@@ -65,8 +65,7 @@ namespace CdsObjectsHelper.Objects.Services
             // node's handle and GUID.
             InitializeObject(objectFactory, newNode, options, arguments);
 
-            var objectRef = new CodeObject.ObjectRef(newNode.ProjectHandle, newNode.ObjectGuid);
-            return objectRef;
+            return new CodeObject.ObjectRef(newNode.ProjectHandle, newNode.ObjectGuid);
         }
 
         public CodeObject.ObjectRef Execute(
@@ -76,8 +75,7 @@ namespace CdsObjectsHelper.Objects.Services
             IObject newObject,
             params string[] arguments)
         {
-            var objectRef = Execute(parentRef, baseName, objectFactory, newObject, AddOptions.None, arguments);
-            return objectRef;
+            return Execute(parentRef, baseName, objectFactory, newObject, AddOptions.None, arguments);
         }
 
         private IPSNode CreateObjectNode(

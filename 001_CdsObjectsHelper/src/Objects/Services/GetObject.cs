@@ -44,8 +44,7 @@ namespace CdsObjectsHelper.Objects.Services
             // A null stub gives null.
             if (stub == null) return null;
             var objectRef = CodeObject.ObjectRef.ToObjectRef(stub);
-            var obj = Execute<TObject>(objectRef);
-            return obj;
+            return Execute<TObject>(objectRef);
         }
     }
 }
