@@ -34,8 +34,7 @@ namespace CodeBase
 			// Only the simple name picks the file; version and token go into the folder path
 			// instead.
 			var assemblyFileName = $"{assemblyName.Name}.dll";
-			var assembly = TryResolveLacBinaries(assemblyName, assemblyFileName);
-			return assembly;
+			return TryResolveLacBinaries(assemblyName, assemblyFileName);
 		}
 
 		//

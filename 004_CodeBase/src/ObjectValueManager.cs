@@ -51,8 +51,7 @@ namespace CodeBase
 			}
 
 			value = null;
-			bool result = false;
-			return result;
+			return false;
 		}
 
 		public IEnumerable<IMetaObjectStub> GetStubs( int projectHandle, string tag )
