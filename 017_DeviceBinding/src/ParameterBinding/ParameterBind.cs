@@ -25,8 +25,7 @@ namespace DeviceBinding.ParameterBinding
 		/// <inheritdoc />
 		public override IDataElement GetDataElement(IConnector connector)
 		{
-			var wrapper = AP.Deps.DeviceEditorWrapperFactory.GetDataElement(connector, Id, SubElementPath);
-			return wrapper;
+			return AP.Deps.DeviceEditorWrapperFactory.GetDataElement(connector, Id, SubElementPath);
 		}
 
 		/// <inheritdoc />

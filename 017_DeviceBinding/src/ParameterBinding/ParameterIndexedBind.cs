@@ -29,8 +29,7 @@ namespace DeviceBinding.ParameterBinding
 			// The data element is taken from the list's default parameter, which serves as a
 			// template for all items.
 			ParametersListHeader listHeader = ParametersListHeader.GetParametersListHeader(connector, HeaderId);
-			var wrapper = AP.Deps.DeviceEditorWrapperFactory.GetDataElement(connector, listHeader.DefaultParameterId, SubElementPath);
-			return wrapper;
+			return AP.Deps.DeviceEditorWrapperFactory.GetDataElement(connector, listHeader.DefaultParameterId, SubElementPath);
 		}
 
 		/// <inheritdoc />

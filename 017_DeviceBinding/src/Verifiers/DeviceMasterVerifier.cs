@@ -125,8 +125,7 @@ namespace DeviceBinding.Verifiers
             // one-property master context.
             var propertyContext = new DeviceVerifierContext(masterContext, deviceIndex: 0, propertyIndex: 0);
 
-            var message = VerifyProperty(masterContext, propertyContext).FirstOrDefault();
-            return message;
+            return VerifyProperty(masterContext, propertyContext).FirstOrDefault();
         }
 
         /// <summary>

@@ -126,8 +126,7 @@ namespace DeviceBinding.Verifiers
             var deviceBinding = this.GetDeviceBinding(deviceIndex);
             var propertyName = this.GetPropertyBinding(deviceBinding, propertyIndex).PropertyName;
 
-            var propertyDescription = this.DeviceAdapter.GetPropertyDescription(deviceBinding, propertyName);
-            return propertyDescription;
+            return this.DeviceAdapter.GetPropertyDescription(deviceBinding, propertyName);
         }
 
         public IList<IDeviceBinding> GetDeviceBindingsOfType(Type deviceBindingType)
