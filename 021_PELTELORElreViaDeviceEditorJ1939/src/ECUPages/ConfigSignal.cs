@@ -695,8 +695,7 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.ECUPages
             var digitsAfterComma = d.ToString("0." + new string('#', 339)).Split(new[] { ',', '.' })[1].Length;
             // Seven fractional digits are treated as the most a float can hold for scaling or
             // offset.
-            bool result = digitsAfterComma <= 7;
-            return result;
+            return digitsAfterComma <= 7;
         }
 
         public string IoChannelDataType
