@@ -1781,8 +1781,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Config
             List<SafetyConfig> inputSC = ConfigManager.LoadSafetyConfigs(projectHandle, con.ConnectorId, pnDevice.mappedDevices);
             bool isMapped = pnDevice.mappedDevices.Count > 0;
 
-            bool result = configManager.AdjustLogicalMapping(meta.Object as IDeviceObject, con, isMapped, inputSC);
-            return result;
+            return configManager.AdjustLogicalMapping(meta.Object as IDeviceObject, con, isMapped, inputSC);
         }
 
 

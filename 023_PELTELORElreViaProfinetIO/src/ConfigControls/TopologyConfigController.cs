@@ -235,8 +235,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.ConfigControls
     /// </summary>
     internal SlaveConfig FindStation(string stationName)
     {
-      SlaveConfig slaveConfig = PNConfig.slaveDevices.Find(x => string.Equals(x.slaveCom.StationName, stationName, StringComparison.InvariantCultureIgnoreCase));
-      return slaveConfig;
+      return PNConfig.slaveDevices.Find(x => string.Equals(x.slaveCom.StationName, stationName, StringComparison.InvariantCultureIgnoreCase));
     }
 
     /// <summary>

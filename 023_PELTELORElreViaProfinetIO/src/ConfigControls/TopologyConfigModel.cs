@@ -457,8 +457,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.ConfigControls
       if (modelNode != null && control is TopologyPopupControl)
       {
         var popup = control as TopologyPopupControl;
-        var peerNode = popup.SelectedPeerNode;
-        return peerNode;
+        return popup.SelectedPeerNode;
       }
       return null;
     }

@@ -1598,8 +1598,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 			IBuilderFileRef iconRef = this.GraphicsFactory.GetIcon(submoduleItem);
 			IBuilderFileRef imageRef = this.GraphicsFactory.GetImage(submoduleItem.Graphics);
 
-			IBuilderDeviceInfo i_BuilderDeviceInfo = Builder.CreateDeviceInfo(nameRef, infoRef, vendorRef, orderID, imageRef, iconRef);
-			return i_BuilderDeviceInfo;
+			return Builder.CreateDeviceInfo(nameRef, infoRef, vendorRef, orderID, imageRef, iconRef);
 		}
         #endregion
         #region Slot / DAP / Module
@@ -2129,8 +2128,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
         ///0007359
         internal IBuilderModule CreateGlobalPortSubmodule(PortSubmoduleItemT defaultItem)
         {
-            IBuilderModule module = this.Device.CreateModuleDevice(defaultItem.ID);
-            return module;
+            return this.Device.CreateModuleDevice(defaultItem.ID);
         }
 
 		/// <summary>
@@ -2545,8 +2543,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
             {
                 sb.AppendFormat("{0:X2}", hashByte);
             } // foreach
-            string hash = sb.ToString();
-            return hash;
+            return sb.ToString();
         } // CreateMD5String()
 
         /// <summary> add c funciton for profisafe communication</summary>
