@@ -259,8 +259,7 @@ namespace DeviceService
         {
             var childrenObjectStubs = CodeBase.Extensions.MetaObjectStubExtension.GetChildren(explicitConnector.ToStub());
             // Counts only existing children that are the same device as the candidate child.
-            var count = childrenObjectStubs.Where(i => CodeObject.Devicer.IsDevice(childDevIdent, i)).Count();
-            return count;
+            return childrenObjectStubs.Where(i => CodeObject.Devicer.IsDevice(childDevIdent, i)).Count();
         }
 
         private bool HasLibExcept(ILibraryExclude libExclude, string libFullName)
