@@ -57,8 +57,7 @@ namespace Dnp3.Client.ModulePages
     {
       // Builds "<help file>::/<topic>", the compiled-help form of a file plus a topic path.
       // Invariant culture keeps the text the same whatever the UI language is.
-      string result = string.Format(CultureInfo.InvariantCulture, "{0}::/General_Parameters.htm", "Veltebex.Hadron.Dnp3.Client.chm");
-      return result;
+      return string.Format(CultureInfo.InvariantCulture, "{0}::/General_Parameters.htm", "Veltebex.Hadron.Dnp3.Client.chm");
     }
     #endregion
 

@@ -90,8 +90,7 @@ namespace Dnp3.Client.ModulePages
     [SuppressMessage("Microsoft.Design", "CA1055:UriReturnValuesShouldNotBeStrings", Justification = "The return type must be string to match interface implementation.")]
     public string GetOnlineHelpUrl()
     {
-      string result = string.Format(CultureInfo.InvariantCulture, "{0}::/Custom_Requests.htm", "Veltebex.Hadron.Dnp3.Client.chm");
-      return result;
+      return string.Format(CultureInfo.InvariantCulture, "{0}::/Custom_Requests.htm", "Veltebex.Hadron.Dnp3.Client.chm");
     }
     #endregion
 
@@ -111,8 +110,7 @@ namespace Dnp3.Client.ModulePages
     #region Text Editor Integration
     public bool CanSelectPosition(long position, int length)
     {
-      bool result = customRequestGrid.CanSelectPosition(position, length);
-      return result;
+      return customRequestGrid.CanSelectPosition(position, length);
     }
 
     public void SelectPosition(long position, int length)

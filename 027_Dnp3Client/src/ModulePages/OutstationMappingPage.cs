@@ -79,8 +79,7 @@ namespace Dnp3.Client.ModulePages
     [SuppressMessage("Microsoft.Design", "CA1055:UriReturnValuesShouldNotBeStrings", Justification = "The return type must be string to match interface implementation.")]
     public string GetOnlineHelpUrl()
     {
-      string result = string.Format(CultureInfo.InvariantCulture, "{0}::/Mappings.htm", "Veltebex.Hadron.Dnp3.Client.chm");
-      return result;
+      return string.Format(CultureInfo.InvariantCulture, "{0}::/Mappings.htm", "Veltebex.Hadron.Dnp3.Client.chm");
     }
     #endregion
 
@@ -100,8 +99,7 @@ namespace Dnp3.Client.ModulePages
     #region Text Editor Integration
     public bool CanSelectPosition(long position, int length)
     {
-      bool result = mappingGrid.CanSelectPosition(position, length);
-      return result;
+      return mappingGrid.CanSelectPosition(position, length);
     }
 
     public void SelectPosition(long position, int length)
