@@ -42,7 +42,7 @@ namespace PELTELOR.ElreVia.CFCEditor
             // implementation.
             foreach (ICFCPin selectedPin in _selectedPins)
             {
-                // CDS-29132: need to skip connected pins, otherwise we would create duplicate connections
+                // need to skip connected pins, otherwise we would create duplicate connections
                 if (selectedPin.Direction == PinDirection.Output || !_connectedInputPins.ContainsKey(selectedPin))
                 { 
                 GfxCell cell = _adapter.GetCellForItem(selectedPin.Id);
@@ -53,7 +53,7 @@ namespace PELTELOR.ElreVia.CFCEditor
                     Point loc = _adapter.PixelToGrid(cell.AbsoluteLocation);
                     foreach (ICFCPin otherPin in _allPins)
                     {
-                        // CDS-29132: need to skip connected pins, otherwise we would create duplicate connections
+                        // need to skip connected pins, otherwise we would create duplicate connections
                         if (otherPin.Direction == PinDirection.Output || !_connectedInputPins.ContainsKey(otherPin))
                         {
                             // Exactly one side must be an output. Input and inout pins both count
@@ -74,7 +74,7 @@ namespace PELTELOR.ElreVia.CFCEditor
                                     {
                                     ICFCConnection connection = APEnvironment.CreateCFCConnection();
                                     Debug.Assert(connection != null);
-                                    // CDS-27286: have to crack the connection now
+                                    // have to crack the connection now
                                     if (cell is CFCPinCell && ((CFCPinCell)cell).PretendsToBeConnected)
                                         ((CFCPinCell)cell).PretendsToBeConnected = false;
                                     if (otherCell is CFCPinCell && ((CFCPinCell)otherCell).PretendsToBeConnected)

@@ -417,7 +417,7 @@ namespace PELTELOR.ElreVia.CFCEditor
             if (Adapter.Host.OnlineState.OnlineApplication == System.Guid.Empty)
                 return;
 
-            // get breakpoint // Bug 3-5721
+            // get breakpoint
             IBPManager7 bpmgr = APEnvironment.BPMgrOrNull;
             if (bpmgr != null)
             {

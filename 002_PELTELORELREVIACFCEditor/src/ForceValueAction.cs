@@ -160,7 +160,7 @@ namespace PELTELOR.ElreVia.CFCEditor
                             _existingBP.CodeToExecute = _stStatement;
 
                         _existingBP = TryToAssureStepintoBP(_existingBP);
-                        //Clear Breakpoint due to existing bug#276679
+                        //Clear Breakpoint
                         APEnvironment.BPMgrOrNull.ClearBreakpoint(_existingBP);
                         SetBreakpoint(_existingBP);
                     }

@@ -208,7 +208,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 					ICFCItem5 item = Host.GetReducedImplementationObject(false).Find(cId) as ICFCItem5;
 					if (item != null && item is ICFCConnection)
 					{
-						// #33196: Deal with mixed networks
+						// Deal with mixed networks
 						Controls.Controls.GfxCell clickCell = Control.GetCellAt(GridToPixel(pointGrid));
 						Controls.Controls.GfxCell destCell = GetCellForItem(((ICFCConnection)item).DestinationPinId);
 						// The destination cell is selected only when the click hit no cell, so
@@ -407,7 +407,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 		{
 			if (_lineSegment != null)
 			{
-				// #32208: Deal with Icons which are part of a group
+				// Deal with Icons which are part of a group
 
 				IEnumerable<long> connectionsIds = _routingTable.GetConnectionIds(pointGrid.X, pointGrid.Y);
 				foreach (long cId in connectionsIds)
@@ -430,7 +430,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 		/// </summary>
 		private bool MouseMoveProcessToolBox(MouseEventArgs e)
 		{
-			// #540270 If an element is going to be dragged in any case set prevent drag reset to false,
+			// If an element is going to be dragged in any case set prevent drag reset to false,
 			// otherwise show a cross if we have a toolbox item which is going to be dropped
 			bool bIsCross = false;
 
@@ -464,7 +464,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 
 		private bool MouseMoveSubProcessCrosshairForItemType(ItemType tbi, MouseEventArgs e)
 		{
-			// #540270 If an element is going to be dragged in any case set prevent drag reset to false,
+			// If an element is going to be dragged in any case set prevent drag reset to false,
 			// otherwise show a cross if we have a toolbox item which is going to be dropped
 			bool bIsCross = false;
 			Point pointCanvas = Control.PointToCanvas(new Point(e.X, e.Y));
@@ -535,7 +535,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 			// rectangle means no drag is pending.
 			if (_dragLimitRect != Rectangle.Empty && _dragLimitRect.Contains(e.X, e.Y) != true)
 			{
-				// #318348 Begin: for dragging single pins (hold left mouse button on one pin)
+				// Begin: for dragging single pins (hold left mouse button on one pin)
 				Point clientPosArgs = new Point(e.X, e.Y);
 				Point canvasPosArgs = Control.PointToCanvas(clientPosArgs);
 				CFCCell pointedCell = Control.GetCellAt(canvasPosArgs) as CFCCell;
@@ -555,7 +555,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 					MouseMoveSubProcessSinglePinCell(pointedCell);
 					return;
 				}
-				// #318348 End: for dragging single pins
+				// End: for dragging single pins
 
 				// Determine element which is beneath mouse pointer
 				LList<Controls.Controls.GfxCell> draggingProxyCells = new LList<Controls.Controls.GfxCell>();
@@ -596,7 +596,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 			Control.DoDragDrop(pointedCell, DragDropEffects.Move | DragDropEffects.Link);
 			Control.EraseRubberbandLine();
 
-			// #323026 Update connections which cross 2 editors
+			// Update connections which cross 2 editors
 			if (DragAndDropHelper.Singleton.DnDConnectionTo2ndEditorGuid != Guid.Empty)
 			{
 				ICFCRoutedViewModel secondEditor = Common.GetImplementationViewModelFromObject(Host.ProjectHandle, DragAndDropHelper.Singleton.DnDConnectionTo2ndEditorGuid);
@@ -627,7 +627,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 			}
 			else if (cell.Parent is CFCBoxElementCell)
 			{
-				/// #342738 Do not drag box elements (moving box elements inside an area is specialized below)
+				/// Do not drag box elements (moving box elements inside an area is specialized below)
 				CFCProxyCell proxyCell = new CFCProxyCell(cell, true);
 				Point pointWithSnap = SnapToGrid(pointCanvas);
 				// Box elements get an empty proxy so they travel with the drag without being moved
@@ -664,7 +664,6 @@ namespace PELTELOR.ElreVia.CFCEditor
 				return false;
 			}
 
-			// according to #516501
 			ICFCElement2 element2 = Host.ImplementationObject.Find(cell.ItemId) as ICFCElement2;
 			if (element2 == null)
 			{
@@ -721,7 +720,6 @@ namespace PELTELOR.ElreVia.CFCEditor
 			}
 			else if (area.Value != currentElementPageArea)
 			{
-				//#540428
 				if (area.Value == PageArea.InnerPage && (currentElementPageArea == PageArea.InOuterMargin || currentElementPageArea == PageArea.OutOuterMargin))
 				{
 					return true;
@@ -759,11 +757,9 @@ namespace PELTELOR.ElreVia.CFCEditor
 		{
 			if (Control.SelectedCells.Count < 1)
 			{
-				//#95231
 				CFCSynEdTextCell textCell = pointedCell as CFCSynEdTextCell;
 				if (textCell != null)
 				{
-					//#58910
 					CFCReturnElementCell returnCell = textCell.Parent as CFCReturnElementCell;
 					if (returnCell != null)
 					{
@@ -814,7 +810,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 		{
 			DataObject data = new DataObject(draggingProxyCells);
 
-			// #349207 evaluation of ItemInfos
+			// evaluation of ItemInfos
 			if (itemInfos.Count > 0 && Host.OnlineState.OnlineApplication != Guid.Empty)
 			{
 				// With online monitoring, the instance path of the first text item is offered to
@@ -846,12 +842,11 @@ namespace PELTELOR.ElreVia.CFCEditor
 
 		private bool AddDraggedItemsToListOnlyOnce(CFCProxyCell proxyCell, CFCCell cellToAdd, ref LList<Controls.Controls.GfxCell> draggingProxyCells, ref LList<long> itemIds, ref PageArea? area)
 		{
-			long itemId = proxyCell.Cell.ItemId;  // fix for #202
+			long itemId = proxyCell.Cell.ItemId;
 			if (itemIds.Contains(itemId) != true)
 			{
 				draggingProxyCells.Add(proxyCell);
 				itemIds.Add(proxyCell.Cell.ItemId);
-				// #318472
 				if (Host.SelectedPageIds != null && Host.SelectedPageIds.Length == 1 &&
 					MouseMoveProcessCellProhibitDragDropForDifferentAreas(cellToAdd, ref area))
 				{

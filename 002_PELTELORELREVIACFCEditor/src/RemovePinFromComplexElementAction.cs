@@ -104,7 +104,7 @@ namespace PELTELOR.ElreVia.CFCEditor
          // Acts only when the implementation object is also an ICFCRoutingImplementationObject,
          // which the cast then relies on.
          if (implObj is ICFCRoutingImplementationObject) { // ==> ElreVia 2.3.9.55
-            // routing table may store connections, that are not stored in implementation object -> see #32410
+            // routing table may store connections, that are not stored in implementation object
             Common.RemoveAllAssociatedConnectionsOutOfRoutingTable((ICFCRoutingImplementationObject)implObj, element);
          }
       }

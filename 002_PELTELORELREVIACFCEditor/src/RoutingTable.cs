@@ -866,7 +866,6 @@ namespace PELTELOR.ElreVia.CFCEditor
 					{
 						flags = _points.GetPointFlags(routePoint);
 						//delete this flag BEFORE cfc point is created
-						//bug 640
 						flags &= ~PointFlags.Obstacle;
 						ICFCPoint cfcRoutePoint = CreateCFCPoint(routePoint, flags);
 						CheckPointFlags(cfcRoutePoint);

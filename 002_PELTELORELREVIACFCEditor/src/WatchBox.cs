@@ -1083,7 +1083,6 @@ namespace PELTELOR.ElreVia.CFCEditor
 					"CouldNotPrepareOrForceConstants");
 				return;
 			}
-			// Bug 16668
 			object value;
 			if (onlineVarRef.Expression.Type.Class == TypeClass.Enum && onlineVarRef is IOnlineVarRef6)
 			{
@@ -1103,7 +1102,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 			{
 				if (((IOnlineVarRef6)onlineVarRef).Writeable && _varRef.AddressInfo != null && !(_varRef.AddressInfo is IStackRelativeAddressInfo))
 				{
-					// #16744 use original online var ref to unforce but suspended online var ref for changing/forcing value.
+					// use original online var ref to unforce but suspended online var ref for changing/forcing value.
 					string path = _onlineState.InstancePath + "." + onlineVarRef.Expression.ToString();
 					IVarRef varRef = APEnvironment.LanguageModelMgr.GetVarReference(path);
 					onlineVarRef = APEnvironment.OnlineMgr.CreateWatch(varRef);
