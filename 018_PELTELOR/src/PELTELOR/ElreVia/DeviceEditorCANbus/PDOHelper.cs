@@ -2484,7 +2484,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 				{
 					if (!CobIdHelper.CheckPdoCobId(pdo.pdodata.uiCobID))
 					{
-						addedPDOs = usedMethod(con, OD, false); //task 7359: Even the COBID was not existed, we should always clean the normal pdo list.
+						addedPDOs = usedMethod(con, OD, false); //Even the COBID was not existed, we should always clean the normal pdo list.
 						SetAutomaticCOBIDs(Device, addedPDOs);
 						allPDOs.AddRange(addedPDOs);
 						allPDOs.AddRange(retVal);
