@@ -215,7 +215,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 		internal IBuilderConnector CreateDeviceChildConnector(int connectorID, string interfaceName)
 		{
 			// One slot with a fixed size, so exactly one child can hang on this connector.
-			IBuilderSlotAdapter varAdapter ///0007159
+			IBuilderSlotAdapter varAdapter
 				= Device.CreateSlotAdapter(1, false);
 
 			IBuilderConnector connector = Device.AddConnector(
@@ -256,7 +256,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 		internal IBuilderConnector CreateModuleChildConnector(IBuilderModuleDevice2 moduleDevice, int connectorID, string moduleInterface)
 		{
 			// add slot adapter for children
-			IBuilderSlotAdapter varAdapter ///0007159
+			IBuilderSlotAdapter varAdapter
 				= moduleDevice.CreateSlotAdapter(1, false);
 			// and connector itself
 			IBuilderConnector connector = moduleDevice.AddConnector(
@@ -276,7 +276,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 		internal IBuilderConnector CreateSubmoduleChildConnector(IBuilderModuleDevice2 moduleDevice, int connectorID, string moduleInterface)
 		{
 			// add slot adapter for children
-			IBuilderSlotAdapter varAdapter ///0007159
+			IBuilderSlotAdapter varAdapter
 				= moduleDevice.CreateSlotAdapter(1, false);
 			// and connector itself
 			IBuilderConnector connector = moduleDevice.AddConnector(
@@ -319,7 +319,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 		/// <param name="connector">Connectors.</param>
 		/// <param name="submoduleNr">Submodule nr.</param>
 		/// <param name="virtualSubmodule">The submodule configuration items be created.</param>
-		private void CreateSubmodule(IBuilderConnector connector, int submoduleNr, GsdSubmodule virtualSubmodule  ///0007159
+		private void CreateSubmodule(IBuilderConnector connector, int submoduleNr, GsdSubmodule virtualSubmodule
 				, IBuilderParameterSection section, bool internalSubmodule)
 		{
 			// Internal submodules (DAP or module content) and global submodule devices get
@@ -792,7 +792,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 		/// <param name="connector">Connectors.</param>
 		/// <param name="moduleItem">The module item configurations be created.</param>
 		/// <param name="gsd">The GSD.</param>
-		internal void CreateModuleData(IBuilderConnector connector, ModuleItemT moduleItem, ISO15745Profile gsd    ///0007159
+		internal void CreateModuleData(IBuilderConnector connector, ModuleItemT moduleItem, ISO15745Profile gsd
 			)
 		{
 			// Same order as CreateDAPData. Modules get no physical slot parameter; only subslots
@@ -921,7 +921,6 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 		} // CreateRecordData()
         #endregion submodules
 
-        ///0007359
 
         /// <summary>
         /// Create the fixed global submodul adapter and the global prifinet submodules
@@ -936,8 +935,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 			{
 				foreach (var submodule in gsd.ProfileBody.ApplicationProcess.SubmoduleList)
 				{
-					///0005318 
-					SubmoduleItemT sm ///0007159
+					SubmoduleItemT sm
 					= submodule as SubmoduleItemT;
 
 					if (sm != null)
@@ -947,13 +945,13 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
                         // imported.
                         if (_devdescConverter != null)
                         {
-                            ///0006340 filter by schema version
+                            ///filter by schema version
                             if (!_devdescConverter.CheckSchemaVersion(sm))
                             {
                                 continue;
                             }
                         }
-						IBuilderDeviceInfo deviceInfo ///0007159
+						IBuilderDeviceInfo deviceInfo
 							= CreateSubmoduleInfo(
 						Builder, dapItem, sm);
 						AddSubCategory(Builder, deviceInfo, gsd, sm.ModuleInfo);
@@ -977,10 +975,10 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 							, GsdmlDeviceDescriptionConverter.NATIVE_DESCRIPTION, FileName);
 						deviceInfo.AddFileRef(GsdmlDeviceDescriptionConverter.NATIVE_DESCRIPTION, fileref);
 
-						string interfaceName ///0007159
+						string interfaceName
 							= SubmoduleConnectorManager
 							.CreateInterfaceName(gsd, dapItem, sm.ID);
-						IBuilderConnector connector ///0007159
+						IBuilderConnector connector
 							= CreateSubmoduleChildConnector(moduleDevice, 1, interfaceName);
 
 						// A global submodule is built as a list with one entry, so it gets
@@ -1002,12 +1000,12 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 
 					// A list entry that is not SubmoduleItemT is tried as a port submodule.
 					// Entries of any other kind are skipped.
-					PortSubmoduleItemT psm ///0007159
+					PortSubmoduleItemT psm
 						= submodule as PortSubmoduleItemT;
 
 					if (psm != null)
 					{
-						IBuilderDeviceInfo deviceInfo ///0007159
+						IBuilderDeviceInfo deviceInfo
 						      = CreatePortSubmoduleInfo(Builder, dapItem, psm);
 						AddSubCategory(Builder, deviceInfo, gsd, psm.ModuleInfo);
 
@@ -1020,16 +1018,16 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 
 						IBuilderModuleDevice2 moduleDevice
 							= ((IBuilder2)Builder).AddModuleDevice2(globalID, deviceInfo);
-						IBuilderFileRef fileref ///0007159
+						IBuilderFileRef fileref
 							= Builder.AddFileRef("", "local",
 							GsdmlDeviceDescriptionConverter.NATIVE_DESCRIPTION, FileName);
 						deviceInfo.AddFileRef(GsdmlDeviceDescriptionConverter.NATIVE_DESCRIPTION, fileref);
 
-						string interfaceName ///0007159
+						string interfaceName
 							= SubmoduleConnectorManager
 							.CreateInterfaceName(gsd, dapItem, psm.ID);
 
-						IBuilderConnector connector ///0007159
+						IBuilderConnector connector
 							= CreateSubmoduleChildConnector(moduleDevice, 1, interfaceName);
 
 						GsdSubmodule submod =
@@ -1378,7 +1376,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 				}
             }
 			IBuilderAddCustomType addCustomType = deviceInfo as IBuilderAddCustomType;
-			if (addCustomType != null)///0007943
+			if (addCustomType != null)
 			{
 				SafetyConfig config = new ExternalConverter.Config.SafetyConfig();
 				config.ConnectorID = moduleConnectorID;
@@ -1389,9 +1387,9 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 				config.MappingParameter = new MappingParameter();
 				config.MappingParameter.Inputs.StartID = inputID;
 				// Each direction reserves 2048 consecutive IDs, from index 0 through 2047.
-				config.MappingParameter.Inputs.EndID = inputID + (2048 - 1);//0007659
+				config.MappingParameter.Inputs.EndID = inputID + (2048 - 1);
 				config.MappingParameter.Outputs.StartID = outputID;
-				config.MappingParameter.Outputs.EndID = outputID + (2048 - 1);//0007659
+				config.MappingParameter.Outputs.EndID = outputID + (2048 - 1);
 				if(bSafe)
                 {
 					{//safe parameters
@@ -1604,7 +1602,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
         #region Slot / DAP / Module
 
         internal void CreateDAPSubmoduleConnector
-			(IBuilderDevice2 device ///0007159
+			(IBuilderDevice2 device
 			, IBuilder3 builder,
 			DeviceAccessPointItemT dapItem, ISO15745Profile gsd)
 		{
@@ -1712,14 +1710,13 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 				{
 					IBuilderModule ownedModule = null;
 					IBuilderModuleList moduleList = null;
-					//00007159 prevent NullReferenceException
+					//prevent NullReferenceException
 					SubmoduleItemT submoduleItem = gsd.GetSubmoduleItem(moduleRef.moduleItemTarget) as SubmoduleItemT;
 					if (submoduleItem != null)
 					{
 						ownedModule = CreateGlobalSubmodule(submoduleItem);
 						moduleList = device.CreateModuleList(ownedModule);
 					}
-					///0007359
 					PortSubmoduleItemT moduleItem = gsd.GetSubmoduleItem(moduleRef.moduleItemTarget) as PortSubmoduleItemT;
 					if (moduleItem != null)
 					{
@@ -1767,7 +1764,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 					if (device is IBuilderDeviceModuleElements5)
 					{
 						adapter = (device as IBuilderDeviceModuleElements5).CreateSlotAdapter(1, true, slotNr
-							) as IBuilderSlotAdapter2;//0007359
+							) as IBuilderSlotAdapter2;
 					}
 					else
 					{
@@ -1777,7 +1774,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 					moduleRef = refs.Find(x => x.usedInSlots.Contains(slotNr));
 					if (moduleRef != null)
 					{
-						//00007159 prevent NullReferenceException
+						//prevent NullReferenceException
 						SubmoduleItemT submoduleItem = gsd.GetSubmoduleItem(moduleRef.moduleItemTarget) as SubmoduleItemT;
 						if (submoduleItem != null)
 						{
@@ -1785,7 +1782,6 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 							IBuilderModuleList moduleList = device.CreateModuleList(ownedModule);
 							adapter.SetModuleList(moduleList);
 						}
-						///0007359
 						PortSubmoduleItemT portsubmoduleItem = gsd.GetSubmoduleItem(moduleRef.moduleItemTarget) as PortSubmoduleItemT;
 						if (portsubmoduleItem != null)
 						{
@@ -1954,7 +1950,7 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 		/// <param name="dapItem">Device access point item.</param>
 		/// <param name="submoduleItem">Submodule item.</param>
 		/// <returns></returns>
-		private IBuilderDeviceInfo CreateSubmoduleInfo(IBuilder2 builder, DeviceAccessPointItemT dapItem, SubmoduleItemT submoduleItem)///0007159
+		private IBuilderDeviceInfo CreateSubmoduleInfo(IBuilder2 builder, DeviceAccessPointItemT dapItem, SubmoduleItemT submoduleItem)
 		{
 			ModuleInfoT moduleInfo = submoduleItem.ModuleInfo;
 			if (moduleInfo == null)
@@ -1977,7 +1973,6 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 			i_BuilderDeviceInfo.AddCategory(84);
 			return i_BuilderDeviceInfo;
 		}
-		/// 0007359
 		private IBuilderDeviceInfo CreatePortSubmoduleInfo(IBuilder2 builder, DeviceAccessPointItemT dapItem,
 							PortSubmoduleItemT submoduleItem)
 		{
@@ -2111,7 +2106,6 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 		/// </summary>
 		/// <param name="defaultItem"></param>
 		/// <returns></returns>
-		///0007159
 		internal IBuilderModule CreateGlobalSubmodule(SubmoduleItemT defaultItem)
 		{
 			IBuilderModule module = null;
@@ -2125,7 +2119,6 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
         /// </summary>
         /// <param name="defaultItem"></param>
         /// <returns></returns>
-        ///0007359
         internal IBuilderModule CreateGlobalPortSubmodule(PortSubmoduleItemT defaultItem)
         {
             return this.Device.CreateModuleDevice(defaultItem.ID);
@@ -2136,7 +2129,6 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 		/// </summary>
 		/// <param name="defaultItem"></param>
 		/// <returns></returns>
-		///0007159
 		internal IBuilderModule CreateGlobalModule(ModuleItemT defaultItem)
 		{
 			IBuilderModule module = null;
@@ -2153,7 +2145,6 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 			IBuilder3 builder,
 			DeviceAccessPointItemT dapItem, ISO15745Profile gsd)
 		{
-			/// 0007159
 			SlotManager manager = new SlotManager(dapItem, gsd);
 			List<UInt16> iecSlots = manager.PhysicalSlots;
 			List<ModuleRef> modRefs = manager.ModuleRefs;
@@ -2352,7 +2343,6 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 			IBuilderModuleDevice2 moduleDevice,
 			ModuleItemT moduleItem, ISO15745Profile gsd)
 		{
-			/// 0007159
 			SlotManager manager = new SlotManager(moduleItem, gsd);
 			List<UInt16> iecSlots = manager.PhysicalSlots;
 			List<ModuleRef> modRefs = manager.ModuleRefs;
