@@ -270,7 +270,7 @@ namespace PELTELOR.ElreVia.FileCommands
 			ICommandManager2 cmdMgr = APEnvironment.Engine.CommandManager as ICommandManager2;
 			if (cmdMgr != null)
 			{
-				// Don't ask whether to stop debugging/simulation/online. See #40080.
+				// Don't ask whether to stop debugging/simulation/online.
 				cmdMgr.ExecuteCommand(APEnvironment.CleanAllCommandTypeGuid, new string[] { "--force" });
 			}
 			else
