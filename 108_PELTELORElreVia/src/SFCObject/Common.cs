@@ -381,7 +381,7 @@ namespace PELTELOR.ElreVia.SFCObject
             {
                 switch (chr)
                 {
-                    // H#734695 Escape character
+                    // Escape character
                     case '\'':
                         builder.Append("$'");
                         break;
@@ -498,7 +498,7 @@ namespace PELTELOR.ElreVia.SFCObject
             {
                 switch (chr)
                 {
-                    // H#734695 Escape character
+                    // Escape character
                     case '\'':
                         // Only the single quote is escaped; a $ in the text is written through
                         // unchanged.
@@ -711,7 +711,7 @@ namespace PELTELOR.ElreVia.SFCObject
                 IScanner pScanner = APEnvironment.LanguageModelMgr.CreateScanner(st, false, false, false, false);
                 // Several underscores in a row are accepted here so that such names still yield an
                 // identifier instead of an empty string.
-                pScanner.AllowMultipleUnderlines = true; // robust identifier; H#534179
+                pScanner.AllowMultipleUnderlines = true; // robust identifier
                 IParser pParser = APEnvironment.LanguageModelMgr.CreateParser(pScanner);
                 Debug.Assert(pParser != null);
 
@@ -776,7 +776,7 @@ namespace PELTELOR.ElreVia.SFCObject
             if (!string.IsNullOrEmpty(stExpression))
             {
                 IScanner pScanner = APEnvironment.LanguageModelMgr.CreateScanner(stExpression, false, false, false, false);
-                // Not the best solution but no time for more (H#276410):
+                // Not the best solution but no time for more:
 #pragma warning disable 0252    // This warning documents that the comparison of reference types (or classes) is done on reference level and not on contents. Ignore this warning if this is the desired behaviour.
                 IParser2 pParser = APEnvironment.LanguageModelMgr.CreateParser(pScanner) as IParser2;
 #pragma warning restore 0252
