@@ -45,7 +45,7 @@ namespace PELTELOR.ElreVia.CFCEditor
             Common.RemoveConnectionOutOfRoutingTable(((ICFCRoutingImplementationObject)implObj).RoutingPaths, (ICFCConnection)_item, true); // true => include also implicit connections
             ICFCPin pin = implObj.Find(con.SourcePinId) as ICFCPin;
             if (pin != null) {
-               // Search Connections with itemIds under CommentHook (Fixed with ST-381000, assert exception #2.1.2016, assert errors reoccurred rarely #4.4.2016)
+               // Search Connections with itemIds under CommentHook
                System.Collections.Generic.IList<ICFCConnection> conns = Common.GetAssociatedConnections(implObj, pin, false);
                if (conns != null && conns.Count > 0) {                  
                   foreach (ICFCConnection c in conns) {
