@@ -24,7 +24,6 @@ namespace MasterTool
 {
     public class Program
     {
-        // #MT-7280
         /// <summary>
         /// Identifier used to create 3S Core product frame
         /// </summary>
