@@ -497,7 +497,7 @@ namespace PELTELOR.ElreVia.NWLObject
                 }
                 else
                 {
-                    // In methods we must use non-static variables. This is a policy change in PELCAP (CR7172) - The question is if the static code shall
+                    // In methods we must use non-static variables. This is a policy change in PELCAP - The question is if the static code shall
                     // be buildable from day 0 (besides of attributes).
                     ImplicitVariable iv = _implVars.AddTrigger(ibt.Id, ibt.Flags.Rtrig);
                     if (IsPouMethod && iv != null)
@@ -558,7 +558,7 @@ namespace PELTELOR.ElreVia.NWLObject
                     }
                     else
                     {
-                        // In methods we must use non-static variables. This is a policy change in PELCAP (CR7172) - The question is if the static code shall
+                        // In methods we must use non-static variables. This is a policy change in PELCAP - The question is if the static code shall
                         // be buildable from day 0 (besides of attributes).
                         ImplicitVariable iv = _implVars.AddTrigger(ibtb.Id, nInputPinIndex, flags2.Rtrig);
                         if (IsPouMethod && iv != null)
