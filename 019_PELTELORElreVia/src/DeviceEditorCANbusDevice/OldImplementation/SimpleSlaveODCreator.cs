@@ -521,25 +521,24 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.OldImplementation {
         /// <param name="eType">Type of the e.</param>
         /// <returns></returns>
         private static UInt32 CalcNumberBytesPdos(List<IoRangeBase> liIoRange, IoRangeType eType) {
-            // The count is kept in bits even though the name says bytes. GetSizeOfDataType is used
-            // as a bit size here, and the total is returned without dividing by 8.
+            // The count is in bytes, as GetSizeOfDataType gives them; a PDO carries 8 of them.
             UInt32 uiByteCount = 0;
 
             foreach(IoRangeBase range in liIoRange) {
                 if(range.IOType == eType) {
-                    // Bits already used in the current byte.
-                    UInt32 uiBitsInByte = uiByteCount % 8;
+                    // Bytes already used in the current PDO.
+                    UInt32 uiBytesInPdo = uiByteCount % 8;
                     //is it necessary to start at new byte?
-                    if(range.bForceNewTelegram && uiBitsInByte != 0) {
-                        // Rounds up to the next byte boundary, e.g. 13 becomes 16.
+                    if(range.bForceNewTelegram && uiBytesInPdo != 0) {
+                        // Rounds up to the next PDO boundary, e.g. 13 becomes 16.
                         uiByteCount = ((uiByteCount + 7) / 8) * 8;
-                        uiBitsInByte = 0;
+                        uiBytesInPdo = 0;
                     }
 
                     UInt32 uiSizeOfType = CompilerHelper.GetSizeOfDataType(range.stDatatype);
                     for(int i = 0; i < range.nCount; i++) {
                         //will there be more bytes used?
-                        if(uiBitsInByte + uiSizeOfType > 8) {
+                        if(uiBytesInPdo + uiSizeOfType > 8) {
                             uiByteCount = ((uiByteCount + 7) / 8) * 8;
                         }
 
