@@ -11,7 +11,7 @@ using InternalPoints.Bindings.Verifiers;
 namespace InternalPoints.Bindings
 {
   /// <summary>
-  /// The list header and PositionId group share the same id, tying the grid columns to this
+  /// The list header and the PositionId group, two ids apart, tie the grid columns to this
   /// parameter list.
   /// </summary>
   [TypeGuid("{8270A222-7B0B-4861-9E80-648BDD5CBEF4}"),
