@@ -921,7 +921,6 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 		} // CreateRecordData()
         #endregion submodules
 
-
         /// <summary>
         /// Create the fixed global submodul adapter and the global prifinet submodules
         /// </summary>
