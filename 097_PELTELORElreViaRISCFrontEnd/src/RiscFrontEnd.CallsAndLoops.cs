@@ -40,7 +40,7 @@ namespace PELTELOR.ElreVia.RISCFrontEnd
 					// A false condition jumps past the entire call to the label defined at the end
 					// of this method.
 					sConditionLabel = Adapter.MakeUniqueLabel(Adapter.GetOperatorText(Operator.CONDITIONAL_CALL));
-					GenerateConditionalJump(call.Condition, sConditionLabel as string, true);
+					GenerateConditionalJump(call.Condition, sConditionLabel, true);
 				}
 
 				bool bFlagAllowBreakpoint = signToCall.GetFlag(SignatureFlag.ALLOWBREAKPOINT);
@@ -343,7 +343,7 @@ namespace PELTELOR.ElreVia.RISCFrontEnd
 			if (call.Condition != null)
 			{
 				sConditionLabel = Adapter.MakeUniqueLabel(Adapter.GetOperatorText(Operator.CONDITIONAL_CALL));
-				GenerateConditionalJump(call.Condition, sConditionLabel as string, true);
+				GenerateConditionalJump(call.Condition, sConditionLabel, true);
 			}
 
 			bool bFlagAllowBreakpoint = signToCall.GetFlag(SignatureFlag.ALLOWBREAKPOINT); ;
@@ -630,7 +630,7 @@ namespace PELTELOR.ElreVia.RISCFrontEnd
 			string sExitLabel = Adapter.MakeUniqueLabel(sEnd);
 			// The condition is tested at the top, so a body whose condition is false at entry is
 			// never run; CONTINUE jumps back to this test.
-			GenerateConditionalJump(whilst.Condition, sExitLabel as string, true);
+			GenerateConditionalJump(whilst.Condition, sExitLabel, true);
 
 			// The outer exit and continue labels are saved and restored around the body, so EXIT
 			// and CONTINUE in nested loops target the innermost loop, and after the loop they
@@ -698,7 +698,7 @@ namespace PELTELOR.ElreVia.RISCFrontEnd
 			BackEnd.DefineLabel(stContinueLabel);
 			// The jump back to the loop head is taken when the UNTIL condition fails; when it
 			// holds, control falls through to the exit label.
-			GenerateConditionalJump(repeat.Condition, sLoopLabel as string, true);
+			GenerateConditionalJump(repeat.Condition, sLoopLabel, true);
 			AppendComment(sUntil);
 			BackEnd.DefineLabel(sExitLabel);
 			return true;
@@ -731,7 +731,7 @@ namespace PELTELOR.ElreVia.RISCFrontEnd
 
 			string sLoopLabel = BackEnd.DefineLabel(Adapter.MakeUniqueLabel(stFor));
 			BackEnd.DefineBreakpoint(forloop.Condition);
-			GenerateConditionalJump(forloop.Condition, sExitLabel as string, true);
+			GenerateConditionalJump(forloop.Condition, sExitLabel, true);
 
 			// if a continue occurs in loop, then the continue label is the count label!
 			string stOldExit = m_stExitLabel;
@@ -762,7 +762,7 @@ namespace PELTELOR.ElreVia.RISCFrontEnd
 
 			PopAttributes();
 
-			BackEnd.CodeJump(sLoopLabel as string);
+			BackEnd.CodeJump(sLoopLabel);
 
 			BackEnd.DefineLabel(sExitLabel);
 			AppendComment(stEnd);
@@ -774,14 +774,14 @@ namespace PELTELOR.ElreVia.RISCFrontEnd
 			// EXIT and CONTINUE are valid only inside a loop body, where the loop generators have
 			// set these labels; outside one the label is null and the assertion fails.
 			BackEnd.Assert(m_stExitLabel != null, "Exit label not defined!");
-			BackEnd.CodeJump(m_stExitLabel as string);
+			BackEnd.CodeJump(m_stExitLabel);
 			return true;
 		}
 
 		public bool Generate(IContinueStatement cont)
 		{
 			BackEnd.Assert(m_stContinueLabel != null, "Continue label not defined!");
-			BackEnd.CodeJump(m_stContinueLabel as string);
+			BackEnd.CodeJump(m_stContinueLabel);
 			return true;
 		}
 		#endregion
