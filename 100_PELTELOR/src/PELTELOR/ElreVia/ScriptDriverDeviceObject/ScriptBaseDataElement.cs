@@ -271,8 +271,8 @@ namespace PELTELOR.ElreVia.ScriptDriverDeviceObject
                 IEnumerationDataElement element = (IEnumerationDataElement)DataElement;
                 int index;
                 IEnumerationValue enumValue = element.GetEnumerationValue(value.value, out index);
-                string value2 = element.GetValueForEnumeration(enumValue);
-                this.value = value2;
+                string valueText = element.GetValueForEnumeration(enumValue);
+                this.value = valueText;
             }
         }
 
@@ -304,7 +304,7 @@ namespace PELTELOR.ElreVia.ScriptDriverDeviceObject
         /// The setter indexes EnumerationValues directly, so an index outside the list throws
         /// before the value changes.
         /// </summary>
-        public int value_index { get { return ((IEnumerationDataElement)DataElement).GetValueEnumerationIndex(); } set { IEnumerationDataElement element = (IEnumerationDataElement)DataElement; IEnumerationValue enumValue = element.EnumerationValues[value]; string value2 = element.GetValueForEnumeration(enumValue); this.value = value2; } }
+        public int value_index { get { return ((IEnumerationDataElement)DataElement).GetValueEnumerationIndex(); } set { IEnumerationDataElement element = (IEnumerationDataElement)DataElement; IEnumerationValue enumValue = element.EnumerationValues[value]; string valueText = element.GetValueForEnumeration(enumValue); this.value = valueText; } }
 
         #endregion
 
