@@ -53,7 +53,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
             }
             // Incremental PC counter (r15) points to current instruction + 4,
             // so we have to round up 
-            Breakpoint.AddAssemblySuccessor(nCurrentOffset + (int)_nDistance + 2);
+            Breakpoint.AddAssemblySuccessor(nCurrentOffset + _nDistance + 2);
         }
 
         private bool IsConditional()

@@ -59,7 +59,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
             }
             // Uses _nDistance as given, without the +2 that the 16-bit branch adds; before
             // resolution it is Int32.MinValue.
-            Breakpoint.AddAssemblySuccessor(nCurrentOffset + (int)_nDistance);
+            Breakpoint.AddAssemblySuccessor(nCurrentOffset + _nDistance);
         }
 
         public Condition GetCondition()

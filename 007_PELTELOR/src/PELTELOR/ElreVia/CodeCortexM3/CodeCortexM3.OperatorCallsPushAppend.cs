@@ -460,7 +460,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
 		{
 			// Branch placeholders reserve their full code size, which can differ from a plain
 			// instruction.
-			CheckConstantTable ((uint)branchPlaceholder.CodeSize);
+			CheckConstantTable (branchPlaceholder.CodeSize);
 			m_code.AppendEntry (branchPlaceholder);
 		}
 

@@ -649,7 +649,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
 			if (m_globaldatainfo.IsAreaValid(iArea))
 			{
 				// load address with old loaded address 
-				int nOffsetNew = nAddress - (int)m_globaldatainfo.CurrentLoadedAddress;
+				int nOffsetNew = nAddress - m_globaldatainfo.CurrentLoadedAddress;
 
 				// check for valid offset value at address
 				if (Adapter.IsReal(tc) && bFPU(tc))

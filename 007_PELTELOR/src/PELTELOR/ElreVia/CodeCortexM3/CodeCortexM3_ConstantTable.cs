@@ -58,7 +58,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
             {
                 // The branch skips the rest of the table, so its distance is the full size less
                 // the branch itself.
-                ushort iBranch = (ushort)code.m_16Bit.MakeBranchInstruction(Condition.AL, (int)CodeSize - 2);
+                ushort iBranch = code.m_16Bit.MakeBranchInstruction(Condition.AL, (int)CodeSize - 2);
                 // The branch is kept so that Disassemble can print it, which means WriteCode must
                 // run before Disassemble when a branch is used.
                 _ieBranch = new Instruction16(iBranch);
