@@ -240,7 +240,7 @@ namespace PELTELOR.ElreVia.CodePPC
                     // gives 14%8 = 6, so the argument is 2.
                     if ((offset + 4) % 8 != 0)
                     {
-                        this.CodeNops((int)(8 - ((offset + 4) % 8)));
+                        this.CodeNops(8 - ((offset + 4) % 8));
                     }
                 }
                 // The table-pointer setup is emitted into the prolog, not at the current code

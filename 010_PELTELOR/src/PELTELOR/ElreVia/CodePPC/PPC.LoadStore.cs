@@ -157,7 +157,7 @@ namespace PELTELOR.ElreVia.CodePPC
             // The DAPU displacement is an unsigned 5-bit count of doublewords. It can reach only
             // multiples of 8 from 0 to 248, so in that case the 16-bit rule is replaced.
             if (DAPU && tc == TypeClass.real64) {     //check also for dapu, number has to be divisible by 8 byte
-                bFitsShort = (nOffset % 8 == 0) && FitsInUIMM5((int)(nOffset / 8));
+                bFitsShort = (nOffset % 8 == 0) && FitsInUIMM5(nOffset / 8);
             }
 
             // If the offset does not fit and there is no index, the offset becomes the index. The
@@ -547,7 +547,7 @@ namespace PELTELOR.ElreVia.CodePPC
             // uimm5 doubleword count in the DAPU case.
             bFitsShort = FitsInShort(nOffset + 4);
             if (DAPU && tc == TypeClass.real64) {     //check also for dapu, number has to be divisible by 8 byte
-                bFitsShort = (nOffset % 8 == 0) && FitsInUIMM5((int)(nOffset / 8));
+                bFitsShort = (nOffset % 8 == 0) && FitsInUIMM5(nOffset / 8);
             }
 
             if (!bFitsShort && RegIndex == null) {

@@ -50,9 +50,9 @@ namespace PELTELOR.ElreVia.CodePPC
 			//se_li rD, constant
 			if (ui <= 127)
 			{
-				ushort us = (ushort)InsertBitsShort(0, 9, 0, 5);
-				us = (ushort)InsertBitsShort(us, ui, 5, 7);
-				us = (ushort)InsertBitsShort(us, GetVLERegNum(RegDest.Num), 12, 4);
+				ushort us = InsertBitsShort(0, 9, 0, 5);
+				us = InsertBitsShort(us, ui, 5, 7);
+				us = InsertBitsShort(us, GetVLERegNum(RegDest.Num), 12, 4);
 				AppendVLE16Instruction(us);
 				return;
 			}

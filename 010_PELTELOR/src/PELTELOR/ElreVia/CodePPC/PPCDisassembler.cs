@@ -101,8 +101,8 @@ namespace PELTELOR.ElreVia.CodePPC
 			ushort extendedOpcodeXO = (ushort)((uiInstruction << 21) >> 21);
 			// Reinterprets the same 16 bits as signed. For example, 0xFFFF prints as -1.
 			short simm = (short)uiImmediateUnsigned;
-			bool AA = ((uint)ExtractBitsPPC(uiInstruction, 30, 1) == 1);
-			bool LK = ((uint)ExtractBitsPPC(uiInstruction, 31, 1) == 1);
+			bool AA = (ExtractBitsPPC(uiInstruction, 30, 1) == 1);
+			bool LK = (ExtractBitsPPC(uiInstruction, 31, 1) == 1);
 			string strAL = string.Empty;
 			// The suffix is built in the order "l" then "a", so a word with both bits set gives
 			// "la", as in "bcla".
@@ -599,7 +599,7 @@ namespace PELTELOR.ElreVia.CodePPC
 
 					// Bit 21 is OE in XO-form instructions. This suffix is only used by the first
 					// switch.
-					bool fOv = ((uint)ExtractBitsPPC(uiInstruction, 21, 1) == 1);
+					bool fOv = (ExtractBitsPPC(uiInstruction, 21, 1) == 1);
 					string strOv = string.Empty;
 					if (fOv)
 					{
@@ -813,7 +813,7 @@ namespace PELTELOR.ElreVia.CodePPC
 						case 371://mftb
 							// Bit 20 selects which time-base mnemonic is printed, and the raw spr
 							// field is shown as a number.
-							if ((uint)ExtractBitsPPC(uiInstruction, 20, 1) == 1)
+							if (ExtractBitsPPC(uiInstruction, 20, 1) == 1)
 							{
 								sb.AppendFormat("mftbu\tr{0:D}, {1:D}", rD, spr);//mftbu
 							}
@@ -1608,7 +1608,7 @@ namespace PELTELOR.ElreVia.CodePPC
 			// the primary-opcode switch, because case 30 there only handles the e_bc pattern.
 			if ((byte)ExtractBitsPPC(uiInstruction, 0, 7) == 60)
 			{
-				bool LK = ((uint)ExtractBitsPPC(uiInstruction, 31, 1) == 1);
+				bool LK = (ExtractBitsPPC(uiInstruction, 31, 1) == 1);
 				// The 24-bit displacement is doubled into a 25-bit byte offset.
 				int bd = (int)ExtractBitsPPC(uiInstruction, 7, 24) << 1;
 				// Shifting left 7 and then arithmetically right 7 sign-extends bit 24. For
@@ -2083,7 +2083,7 @@ namespace PELTELOR.ElreVia.CodePPC
 					strRc = (".");
 				}
 
-				bool fOv = ((uint)ExtractBitsPPC(uiInstruction, 21, 1) == 1);
+				bool fOv = (ExtractBitsPPC(uiInstruction, 21, 1) == 1);
 				string strOv = string.Empty;
 				if (fOv)
 				{
