@@ -183,13 +183,13 @@ namespace PELTELOR.ElreVia.CFCEditor
 
 				CFCCell cell = Control.GetCellAt(pointCanvas) as CFCCell;
 
-                IType type2;
-                string stVariable = Common.GetVariableToDeclare(stText, out type2);
+                IType type;
+                string stVariable = Common.GetVariableToDeclare(stText, out type);
                 // A declarable variable with a known type goes to the declaration path. Anything
                 // else is parsed as an expression and applied as a label.
-                if (!string.IsNullOrEmpty(stVariable) && type2 != null)
+                if (!string.IsNullOrEmpty(stVariable) && type != null)
 				{
-					DragDropProcessStringDataPotentialDeclaration(cell, type2, stVariable, pointControl);
+					DragDropProcessStringDataPotentialDeclaration(cell, type, stVariable, pointControl);
 				}
 				else
 				{

@@ -238,9 +238,9 @@ namespace PELTELOR.ElreVia.CFCEditor
             if (this._routingTable != null)
             {
                 IEnumerable<long> list = this._routingTable.GetCollisionConnectionIds();
-                foreach (long id1 in list)
+                foreach (long connectionId in list)
                 {
-                    ICFCItem5 item = this.Host.ImplementationObject.Find(id1) as ICFCItem5;
+                    ICFCItem5 item = this.Host.ImplementationObject.Find(connectionId) as ICFCItem5;
                     if ((item != null) && item.IsPartOfAGroup)
                     {
                         nRet++;

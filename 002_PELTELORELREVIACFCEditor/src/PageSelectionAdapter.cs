@@ -446,13 +446,13 @@ namespace PELTELOR.ElreVia.CFCEditor
                 marginWidth = OptionsHelper.DefaultMarginWidth;
             }
 
-            ICFCPage page2 = APEnvironment.CreateCFCPage();
-            page2.Name.Text = string.Empty;
-            page2.Description.Text = string.Empty;
-            page2.Bounds = new Rectangle(Point.Empty, size);
-            page2.MarginWidth = marginWidth;
-            Host.PerformAction(new AddAction(Host, page2, pageIndex, true, true), true, false, true);
-            return page2;
+            ICFCPage newPage = APEnvironment.CreateCFCPage();
+            newPage.Name.Text = string.Empty;
+            newPage.Description.Text = string.Empty;
+            newPage.Bounds = new Rectangle(Point.Empty, size);
+            newPage.MarginWidth = marginWidth;
+            Host.PerformAction(new AddAction(Host, newPage, pageIndex, true, true), true, false, true);
+            return newPage;
         }
 
         private void OnDrawItem(object sender, DrawListViewItemEventArgs e)
@@ -488,26 +488,26 @@ namespace PELTELOR.ElreVia.CFCEditor
             // change frame.
             if ((page != null) && (page is ICFCModification) && ((ICFCModification)page).IsModified)
             {
-                Color pen = Color.Empty;
+                Color frameColor = Color.Empty;
                 if (((ICFCModification)page).Added)
                 {
-                    pen = Color.Green;
+                    frameColor = Color.Green;
                 }
                 else if (((ICFCModification)page).Changed)
                 {
-                    pen = Color.Red;
+                    frameColor = Color.Red;
                 }
                 else if (((ICFCModification)page).Deleted)
                 {
-                    pen = Color.Blue;
+                    frameColor = Color.Blue;
                 }
                 else if (((ICFCModification)page).Accepted)
                 {
-                    pen = Color.Gold;
+                    frameColor = Color.Gold;
                 }
-                using (Pen pen2 = new Pen(pen, 2.5f))
+                using (Pen framePen = new Pen(frameColor, 2.5f))
                 {
-                    e.Graphics.DrawRectangle(pen2, new Rectangle(bounds.Location, new Size(bounds.Width - 2, bounds.Height - 3)));
+                    e.Graphics.DrawRectangle(framePen, new Rectangle(bounds.Location, new Size(bounds.Width - 2, bounds.Height - 3)));
                 }
             }
             else if (e.Item.Focused && ListView.ContainsFocus)
