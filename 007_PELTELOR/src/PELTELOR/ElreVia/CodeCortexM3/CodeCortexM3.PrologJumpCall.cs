@@ -109,9 +109,9 @@ namespace PELTELOR.ElreVia.CodeCortexM3
 					AppendInstruction(GetPushPopFPURegs(false, R_SP, FirstFPUReg, FPURegCount), false);
 				}
 			}
-			System.Collections.ArrayList list2 = RegMan.GetRegisterList(RegisterType.GPR);
+			System.Collections.ArrayList gprList = RegMan.GetRegisterList(RegisterType.GPR);
 			_regList.Clear();
-			foreach (IRegister register in list2) {
+			foreach (IRegister register in gprList) {
 				if (!(!bVersionGreaterEqualV34120 & bSystemExit) || IsCalleeSavedRegister(register)) {
 					// In C++ compatible mode, R0-R3 are left out because they belong to the C++
 					// prolog/epilog handling.
@@ -409,8 +409,8 @@ namespace PELTELOR.ElreVia.CodeCortexM3
 
 			if (bFPU(TypeClass.REAL) || bFPU(TypeClass.LREAL))
 			{
-				System.Collections.ArrayList list2 = RegMan.GetRegisterList(RegisterType.FPUType);
-				foreach (IRegister reg in list2)
+				System.Collections.ArrayList fpuList = RegMan.GetRegisterList(RegisterType.FPUType);
+				foreach (IRegister reg in fpuList)
 				{
 					if (reg.Usage > 0 && !IsCalleeSavedRegister(reg))
 					{
@@ -598,8 +598,8 @@ namespace PELTELOR.ElreVia.CodeCortexM3
 
 				if (bFPU(TypeClass.REAL) || bFPU(TypeClass.LREAL))
 				{
-					System.Collections.ArrayList list2 = RegMan.GetRegisterList(RegisterType.FPUType);
-					foreach (IRegister reg in list2)
+					System.Collections.ArrayList fpuList = RegMan.GetRegisterList(RegisterType.FPUType);
+					foreach (IRegister reg in fpuList)
 					{
 						if (reg.Usage > 0 && !IsCalleeSavedRegister(reg))
 						{
