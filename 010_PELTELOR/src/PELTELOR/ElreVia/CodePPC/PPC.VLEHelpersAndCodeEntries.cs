@@ -1136,12 +1136,12 @@ namespace PELTELOR.ElreVia.CodePPC
 					}
 				case TypeClass.LREAL:
 					{
-						ulong ulong0 = m_union.m_ulong;
+						ulong ul = m_union.m_ulong;
 						if (bMotorola)
 						{
-							BitHelper.Swap(ref ulong0);
+							BitHelper.Swap(ref ul);
 						}
-						sb.AppendFormat("{0:X8}    {1:X16}:   {2}\r\n", uiStartAddress, ulong0, m_union.m_double.ToString());
+						sb.AppendFormat("{0:X8}    {1:X16}:   {2}\r\n", uiStartAddress, ul, m_union.m_double.ToString());
 						break;
 					}
 				case TypeClass.STRING:
