@@ -662,7 +662,7 @@ namespace PELTELOR.ElreVia.RISCFrontEnd
                 ICodeAdapter6 v6 = m_codeadapter as ICodeAdapter6;
                 if (v6 != null)
                 {
-                    object o = v6.GetExpressionProperty(ExpressionProperties.EXPRPROP_USED_EXPR_IS_RESULT_OF_SUBEXPR, (IExpression)expr);
+                    object o = v6.GetExpressionProperty(ExpressionProperties.EXPRPROP_USED_EXPR_IS_RESULT_OF_SUBEXPR, expr);
                     if (o != null && o is bool)
                     {
                         return (bool)o;
