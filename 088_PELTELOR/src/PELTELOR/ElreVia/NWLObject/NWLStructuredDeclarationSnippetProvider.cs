@@ -428,7 +428,7 @@ namespace PELTELOR.ElreVia.NWLObject
                 {
                     // In an action the object name is passed through, and with it the scope of the
                     // declarations. Otherwise null is passed.
-                    IVariableDeclarationListStatement declList = ((INWLLanguageModelBuilder)Builder).CreateImplicitVariableDeclarations(
+                    IVariableDeclarationListStatement declList = Builder.CreateImplicitVariableDeclarations(
                         _implVars.List,                                                                                           
                         IsAction ? ObjectName : null);
                     Res.AddStatement(declList);
