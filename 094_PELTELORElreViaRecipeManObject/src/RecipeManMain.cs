@@ -45,7 +45,7 @@ namespace PELTELOR.ElreVia.RecipeManObject
             // Device-specific resolutions are then looked up under that key.
             foreach (PELTELOR.ElreVia.LibManObject.ILibManObject libman in GetLibMans(nProj, gdApp))
             {
-                if (TryFindSignatureInLibMan((PELTELOR.ElreVia.LibManObject.ILibManObject)libman, stLibId, pouType, stPouName, libLoader11, resolutionContext, gdDevice))
+                if (TryFindSignatureInLibMan(libman, stLibId, pouType, stPouName, libLoader11, resolutionContext, gdDevice))
                     return true;
             }
 
