@@ -25,11 +25,11 @@ namespace OEMSettings
 			var comparer = new DeviceIdentificationEqualityComparer();
 
 			// Settings
-			var defaultSettings2 = new DefaultSettingsSource(defaultSettings);
+			var defaultSettingsSource = new DefaultSettingsSource(defaultSettings);
 			this.targets = new OEMSettingsTargets(defaultSettings, targetSettings);
 
 			// Cache
-			this.defaultSettingsCached = new SettingsSourceCached(defaultSettings2);
+			this.defaultSettingsCached = new SettingsSourceCached(defaultSettingsSource);
 			// Per-device caches start empty and are created on first request for that device.
 			this.targetSettingsCached = new Dictionary<IDeviceIdentification, SettingsSourceCached>(comparer);
 		}
