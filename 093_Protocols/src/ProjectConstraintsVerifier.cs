@@ -87,8 +87,8 @@ namespace Protocols
 					if (needsVerification)
 					{
 						var message = string.Format(CultureInfo.InvariantCulture, Strings.PortListen_PortAlreadyUsed, port1.Description.Protocol, port1.Description.Port, port2.DeviceName);
-						var message2 = new Message(port1.DeviceRef.ProjectHandle, port1.DeviceRef.ObjectGuid, message, Severity.Error, false, port1.Description.PositionId, 0, 0);
-						CompilationMessageStore.AddMessage(message2);
+						var compilationMessage = new Message(port1.DeviceRef.ProjectHandle, port1.DeviceRef.ObjectGuid, message, Severity.Error, false, port1.Description.PositionId, 0, 0);
+						CompilationMessageStore.AddMessage(compilationMessage);
 					}
 				}
 			}

@@ -125,8 +125,8 @@ namespace Protocols.Verifiers
 					if (startByte <= lastMaxByteOffset || origin.DataLocation.IsBitLocation && (currentBitMask & bitMask) > 0)
 					{
 						var message = string.Format(CultureInfo.InvariantCulture, Protocols.Strings.VerifyOriginVariables_VariableInMoreThanOneOrigin, origin.VariableName);
-						var message2 = new Message(origin.ProjectHandle, origin.ObjectGuid, message, Severity.Error, false, origin.PositionId, origin.PositionOffset, 0);
-						CompilationMessageStore.AddMessage(message2);
+						var compilationMessage = new Message(origin.ProjectHandle, origin.ObjectGuid, message, Severity.Error, false, origin.PositionId, origin.PositionOffset, 0);
+						CompilationMessageStore.AddMessage(compilationMessage);
 					}
 
 					if (origin.DataLocation.IsBitLocation)
