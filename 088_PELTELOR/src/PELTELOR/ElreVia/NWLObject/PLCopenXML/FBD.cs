@@ -1396,11 +1396,11 @@ namespace PELTELOR.ElreVia.NWLObject.PLCopenXML
                     // own. It is queued as an intermediate and processed after the real terminals.
                     if (cpo != null && _map.TryGetValue(cpo.RefLocalId, out LList<ulong> connections))
                     {
-                        foreach (ulong otherConnection2 in connections)
+                        foreach (ulong otherLocalId in connections)
                         {
-                            if (otherConnection2 != gob.LocalId)
+                            if (otherLocalId != gob.LocalId)
                             {
-                                Block block = this._table[otherConnection2] as Block;
+                                Block block = this._table[otherLocalId] as Block;
                                 if (block != null)
                                 {
                                     bCreateNetwork = false;
