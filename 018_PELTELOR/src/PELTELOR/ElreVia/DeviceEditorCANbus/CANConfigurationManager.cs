@@ -917,10 +917,10 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
             IConnector manager;
             if (CANHelper.IsCANopenSlave(device.MetaObject))
             {
-               IConnector device1 = CANHelper.GetRemoteDeviceConnector(device);
+               IConnector deviceConnector = CANHelper.GetRemoteDeviceConnector(device);
                manager = CANHelper.GetCANManagerConnector(CANHelper.GetCanOpenManagerDevice(device));
                
-               IParameter ptimeConnector = device1.HostParameterSet.GetParameter(CANConstants.CAN_DEVICE_SYNC);
+               IParameter ptimeConnector = deviceConnector.HostParameterSet.GetParameter(CANConstants.CAN_DEVICE_SYNC);
                
                if (ptimeConnector != null)
                {

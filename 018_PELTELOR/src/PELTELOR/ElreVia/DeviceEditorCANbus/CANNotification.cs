@@ -762,8 +762,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 
 										if (module != null)
 										{
-											string name1 = CANHelper.BuildIecIdentifier(module.DeviceInfo.Name);
-											string newName = CANHelper.CreateUniqueIdentifier(nProjectHandle, name1, DeviceObjectHelper.GetHostStub(nProjectHandle, metaobject.ParentObjectGuid));
+											string iecName = CANHelper.BuildIecIdentifier(module.DeviceInfo.Name);
+											string newName = CANHelper.CreateUniqueIdentifier(nProjectHandle, iecName, DeviceObjectHelper.GetHostStub(nProjectHandle, metaobject.ParentObjectGuid));
 											Guid moduleGuid = APEnvironment.ObjectMgr.AddObject(nProjectHandle, metaobject.ObjectGuid, Guid.NewGuid(), module, newName, i);
 											if (moduleGuid != Guid.Empty)
 											{

@@ -652,12 +652,12 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 										// only allow download if guardTime and lifeTimeFactor are both set
 										try
 										{
-											object val1;
+											object integerValue;
 											TypeClass dummy;
-											iconverter.GetInteger(cANParam.SubElements[CANConstants.CAN_NODEGUARDING_GUARDTIME].Value, out val1, out dummy);
-											uint heartbeatNodeGuardingGuardTime = Convert.ToUInt32(val1);
-											iconverter.GetInteger(cANParam.SubElements[CANConstants.CAN_NODEGUARDING_LIFETIMEFACTOR].Value, out val1, out dummy);
-											ushort heartbeatNodeGuardingLifeTimeFactor = Convert.ToUInt16(val1);
+											iconverter.GetInteger(cANParam.SubElements[CANConstants.CAN_NODEGUARDING_GUARDTIME].Value, out integerValue, out dummy);
+											uint heartbeatNodeGuardingGuardTime = Convert.ToUInt32(integerValue);
+											iconverter.GetInteger(cANParam.SubElements[CANConstants.CAN_NODEGUARDING_LIFETIMEFACTOR].Value, out integerValue, out dummy);
+											ushort heartbeatNodeGuardingLifeTimeFactor = Convert.ToUInt16(integerValue);
 
 											bool enableNodeGuarding = heartbeatNodeGuardingGuardTime != 0 && heartbeatNodeGuardingLifeTimeFactor != 0;
 

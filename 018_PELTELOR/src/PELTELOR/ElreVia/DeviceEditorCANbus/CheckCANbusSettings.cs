@@ -1288,10 +1288,10 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 
 					if (supFun.bEMCY && paraSet.Contains(CANConstants.CAN_DEVICE_EMERGENCY))
 					{
-						IParameter param2 = paraSet.GetParameter(CANConstants.CAN_DEVICE_EMERGENCY);
-						if (param2.IsWritable())
+						IParameter emcyParam = paraSet.GetParameter(CANConstants.CAN_DEVICE_EMERGENCY);
+						if (emcyParam.IsWritable())
 						{
-							param2.SubElements[CANConstants.CAN_EMERGENCY_ENABLE].Value = convertorToIEC.GetBoolean(bEMCY);
+							emcyParam.SubElements[CANConstants.CAN_EMERGENCY_ENABLE].Value = convertorToIEC.GetBoolean(bEMCY);
 						}
 					}
 					bool bHeartbeatProducer = false;

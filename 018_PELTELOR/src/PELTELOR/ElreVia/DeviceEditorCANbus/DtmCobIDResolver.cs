@@ -86,9 +86,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                     XmlNode pdolist = CANopenCreateDevDescFactory.FindXmlNodeRecursive(node, prefix + "PDOParameterList");
                     foreach (XmlNode pdonode in pdolist.ChildNodes)
                     {
-                        uint value2;
-                        UInt32.TryParse(pdonode.Attributes?["index"].Value, out value2);
-                        if (value2 != index) continue;
+                        uint pdoIndex;
+                        UInt32.TryParse(pdonode.Attributes?["index"].Value, out pdoIndex);
+                        if (pdoIndex != index) continue;
                         foreach (XmlNode cobnode in pdonode.ChildNodes)
                         {
                             if (cobnode.Name != prefix + "COBId") continue;

@@ -407,20 +407,20 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 								{
 									pdo.eCOBIDAccess = item.eAccessRights;
 								}
-								ODObject item1 = OD.GetObject((int)pdo.uiPDOIndex, 2);
-								if (item1 != null)
+								ODObject transmissionTypeEntry = OD.GetObject((int)pdo.uiPDOIndex, 2);
+								if (transmissionTypeEntry != null)
 								{
-									pdo.eTransmissionTypeAccess = item1.eAccessRights;
+									pdo.eTransmissionTypeAccess = transmissionTypeEntry.eAccessRights;
 								}
-								ODObject item2 = OD.GetObject((int)pdo.uiPDOIndex, 3);
-								if (item2 != null)
+								ODObject inhibitTimeEntry = OD.GetObject((int)pdo.uiPDOIndex, 3);
+								if (inhibitTimeEntry != null)
 								{
-									pdo.eInhibitTimeAccess = item2.eAccessRights;
+									pdo.eInhibitTimeAccess = inhibitTimeEntry.eAccessRights;
 								}
-								ODObject item3 = OD.GetObject((int)pdo.uiPDOIndex, 5);
-								if (item3 != null)
+								ODObject eventTimeEntry = OD.GetObject((int)pdo.uiPDOIndex, 5);
+								if (eventTimeEntry != null)
 								{
-									pdo.eEventTimeAccess = item3.eAccessRights;
+									pdo.eEventTimeAccess = eventTimeEntry.eAccessRights;
 								}
 								// The mapping parameter object is at the communication index +
 								// 512, for example 0x1400 -> 0x1600.
@@ -2653,18 +2653,18 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 					}
 				}
 
-				ODObject item1 = OD.GetObject((int)pdo.uiPDOIndex, 1);
+				ODObject subEntry = OD.GetObject((int)pdo.uiPDOIndex, 1);
 				// Access rights default to read-only for subindices the EDS does not define.
-				pdo.eCOBIDAccess = item1 != null ? item1.eAccessRights : EdsFiles.AccessType.ReadOnly;
+				pdo.eCOBIDAccess = subEntry != null ? subEntry.eAccessRights : EdsFiles.AccessType.ReadOnly;
 
-				ODObject item2 = OD.GetObject((int)pdo.uiPDOIndex, 2);
-				pdo.eTransmissionTypeAccess = item2 != null ? item2.eAccessRights : EdsFiles.AccessType.ReadOnly;
+				ODObject transmissionTypeEntry = OD.GetObject((int)pdo.uiPDOIndex, 2);
+				pdo.eTransmissionTypeAccess = transmissionTypeEntry != null ? transmissionTypeEntry.eAccessRights : EdsFiles.AccessType.ReadOnly;
 
-				ODObject item3 = OD.GetObject((int)pdo.uiPDOIndex, 3);
-				pdo.eInhibitTimeAccess = item3 != null ? item3.eAccessRights : EdsFiles.AccessType.ReadOnly;
+				ODObject inhibitTimeEntry = OD.GetObject((int)pdo.uiPDOIndex, 3);
+				pdo.eInhibitTimeAccess = inhibitTimeEntry != null ? inhibitTimeEntry.eAccessRights : EdsFiles.AccessType.ReadOnly;
 
-				ODObject item4 = OD.GetObject((int)pdo.uiPDOIndex, 5);
-				pdo.eEventTimeAccess = item4 != null ? item4.eAccessRights : EdsFiles.AccessType.ReadOnly;
+				ODObject eventTimeEntry = OD.GetObject((int)pdo.uiPDOIndex, 5);
+				pdo.eEventTimeAccess = eventTimeEntry != null ? eventTimeEntry.eAccessRights : EdsFiles.AccessType.ReadOnly;
 
                 ODObject odMapParamEntry = OD.GetObject((int)(pdo.uiPDOIndex) + 0x200, 0);
 				pdo.ePDOMappingAccessType = odMapParamEntry != null ? odMapParamEntry.eAccessRights : EdsFiles.AccessType.ReadOnly;
@@ -2688,19 +2688,19 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 				}
 
 				// get Inhibit Time
-				item1 = OD.GetObject(iObjIndex, 3);
-				if (item1 != null)
+				subEntry = OD.GetObject(iObjIndex, 3);
+				if (subEntry != null)
 				{
 					pdo.pdodata.bPDOInhibitTimeAvailable = true;
-					pdo.pdodata.uiInhibitTime = item1.GetUintValue(0);
+					pdo.pdodata.uiInhibitTime = subEntry.GetUintValue(0);
 				}
 
 				// get Event Time
-				item1 = OD.GetObject(iObjIndex, 5);
-				if (item1 != null)
+				subEntry = OD.GetObject(iObjIndex, 5);
+				if (subEntry != null)
 				{
 					pdo.pdodata.bPDOEventTimerAvailable = true;
-					pdo.pdodata.uiEventTimer = item1.GetUintValue(0);
+					pdo.pdodata.uiEventTimer = subEntry.GetUintValue(0);
 				}
 
                 // Get Transmission Type + Limits

@@ -218,12 +218,12 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
             }
             if (needExplicitDisablePDO && !pdo.IsCOBIDReadonly)
             {
-                ODObject oDObject = factory.CreateImplicitSDO(pdo.uiPDOIndex, 1);
-                oDObject.uiBitSize = 32u;
-                oDObject.sName = "Disable PDO";
+                ODObject disableSdo = factory.CreateImplicitSDO(pdo.uiPDOIndex, 1);
+                disableSdo.uiBitSize = 32u;
+                disableSdo.sName = "Disable PDO";
                 // Setting bit 31 marks the COB-ID invalid. For example, 0x181 becomes 0x80000181.
-                oDObject.sValue = converterToIEC.GetInteger(pdo.pdodata.uiCobID | 2147483648u, TypeClass.UDInt);
-                lSDOList.Add(oDObject);
+                disableSdo.sValue = converterToIEC.GetInteger(pdo.pdodata.uiCobID | 2147483648u, TypeClass.UDInt);
+                lSDOList.Add(disableSdo);
             }
             // A disabled PDO gets only the disable write above. It is never re-enabled.
             if (!pdo.Enabled)
@@ -232,65 +232,65 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
             }
             if (!pdo.IsTransmissionTypeReadonly)
             {
-                ODObject oDObject2 = factory.CreateImplicitSDO(pdo.uiPDOIndex, 2);
-                oDObject2.uiBitSize = 8u;
-                oDObject2.sName = "Set transmission type";
-                oDObject2.sValue = converterToIEC.GetInteger(pdo.pdodata.usTransmissionType, TypeClass.USInt);
-                lSDOList.Add(oDObject2);
+                ODObject transmissionTypeSdo = factory.CreateImplicitSDO(pdo.uiPDOIndex, 2);
+                transmissionTypeSdo.uiBitSize = 8u;
+                transmissionTypeSdo.sName = "Set transmission type";
+                transmissionTypeSdo.sValue = converterToIEC.GetInteger(pdo.pdodata.usTransmissionType, TypeClass.USInt);
+                lSDOList.Add(transmissionTypeSdo);
             }
             if (pdo.pdodata.bPDOInhibitTimeAvailable && !pdo.IsInhibitTimeReadonly)
             {
-                ODObject oDObject3 = factory.CreateImplicitSDO(pdo.uiPDOIndex, 3);
-                oDObject3.uiBitSize = 16u;
-                oDObject3.sName = "Set inhibit time";
-                oDObject3.sValue = converterToIEC.GetInteger(pdo.pdodata.uiInhibitTime, TypeClass.UInt);
-                lSDOList.Add(oDObject3);
+                ODObject inhibitTimeSdo = factory.CreateImplicitSDO(pdo.uiPDOIndex, 3);
+                inhibitTimeSdo.uiBitSize = 16u;
+                inhibitTimeSdo.sName = "Set inhibit time";
+                inhibitTimeSdo.sValue = converterToIEC.GetInteger(pdo.pdodata.uiInhibitTime, TypeClass.UInt);
+                lSDOList.Add(inhibitTimeSdo);
             }
             if (pdo.pdodata.bPDOEventTimerAvailable && !pdo.IsEventTimeReadonly)
             {
-                ODObject oDObject4 = factory.CreateImplicitSDO(pdo.uiPDOIndex, 5);
-                oDObject4.uiBitSize = 16u;
-                oDObject4.sName = "Set event time";
-                oDObject4.sValue = converterToIEC.GetInteger(pdo.pdodata.uiEventTimer, TypeClass.UInt);
-                lSDOList.Add(oDObject4);
+                ODObject eventTimeSdo = factory.CreateImplicitSDO(pdo.uiPDOIndex, 5);
+                eventTimeSdo.uiBitSize = 16u;
+                eventTimeSdo.sName = "Set event time";
+                eventTimeSdo.sValue = converterToIEC.GetInteger(pdo.pdodata.uiEventTimer, TypeClass.UInt);
+                lSDOList.Add(eventTimeSdo);
             }
 
             if (!pdo.IsPDOMappingReadonly)
             {
                 // The mapping object is at the communication index + 200h. For example, 1800h maps
                 // to 1A00h.
-                ODObject oDObject5 = factory.CreateImplicitSDO(pdo.uiPDOIndex + 512u, 0);
-                oDObject5.uiBitSize = 8u;
-                oDObject5.sName = "Clear pdo mapping";
-                oDObject5.sValue = "16#0";
-                lSDOList.Add(oDObject5);
+                ODObject mappingSdo = factory.CreateImplicitSDO(pdo.uiPDOIndex + 512u, 0);
+                mappingSdo.uiBitSize = 8u;
+                mappingSdo.sName = "Clear pdo mapping";
+                mappingSdo.sValue = "16#0";
+                lSDOList.Add(mappingSdo);
 
                 // Mapping subindices are one-based and follow the order of pdomapping.
                 for (int j = 0; j < pdo.uiNumberOfPdoMapping; j++)
                 {
                     PDOMapping pDOMapping = pdo.pdomapping[j];
-                    oDObject5 = factory.CreateImplicitSDO(pdo.uiPDOIndex + 512u, (ushort)(j + 1));
-                    oDObject5.uiBitSize = 32u;
-                    oDObject5.sName = "Set Mapping";
-                    oDObject5.sValue = converterToIEC.GetInteger(pDOMapping.ODMappingEntry, TypeClass.UDInt);
-                    lSDOList.Add(oDObject5);
+                    mappingSdo = factory.CreateImplicitSDO(pdo.uiPDOIndex + 512u, (ushort)(j + 1));
+                    mappingSdo.uiBitSize = 32u;
+                    mappingSdo.sName = "Set Mapping";
+                    mappingSdo.sValue = converterToIEC.GetInteger(pDOMapping.ODMappingEntry, TypeClass.UDInt);
+                    lSDOList.Add(mappingSdo);
                 }
 
-                oDObject5 = factory.CreateImplicitSDO(pdo.uiPDOIndex + 512u, 0);
-                oDObject5.uiBitSize = 8u;
-                oDObject5.sName = "Set number of mappings";
-                oDObject5.sValue = converterToIEC.GetInteger(pdo.uiNumberOfPdoMapping, TypeClass.USInt);
-                lSDOList.Add(oDObject5);
+                mappingSdo = factory.CreateImplicitSDO(pdo.uiPDOIndex + 512u, 0);
+                mappingSdo.uiBitSize = 8u;
+                mappingSdo.sName = "Set number of mappings";
+                mappingSdo.sValue = converterToIEC.GetInteger(pdo.uiNumberOfPdoMapping, TypeClass.USInt);
+                lSDOList.Add(mappingSdo);
             }
             if (!pdo.IsCOBIDReadonly)
             {
-                ODObject oDObject6 = factory.CreateImplicitSDO(pdo.uiPDOIndex, 1);
-                oDObject6.uiBitSize = 32u;
-                oDObject6.sName = "Set and enable COB-ID";
+                ODObject enableSdo = factory.CreateImplicitSDO(pdo.uiPDOIndex, 1);
+                enableSdo.uiBitSize = 32u;
+                enableSdo.sName = "Set and enable COB-ID";
                 // Clearing bit 31 makes the COB-ID valid again. For example, 0x80000181 becomes
                 // 0x181.
-                oDObject6.sValue = converterToIEC.GetInteger(pdo.pdodata.uiCobID & 2147483647u, TypeClass.UDInt);
-                lSDOList.Add(oDObject6);
+                enableSdo.sValue = converterToIEC.GetInteger(pdo.pdodata.uiCobID & 2147483647u, TypeClass.UDInt);
+                lSDOList.Add(enableSdo);
             }
         }
 
