@@ -536,9 +536,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
                                 index = Convert.ToUInt32(value);
                                 break;
                             case "bysubcnt":
-                                object value2; LanguageModel.TypeClass valueType2;
-                                converter.GetInteger(entry.RValue.ToString(), out value2, out valueType2);
-                                subcnt = Convert.ToUInt32(value2);
+                                object subcntValue; LanguageModel.TypeClass subcntValueType;
+                                converter.GetInteger(entry.RValue.ToString(), out subcntValue, out subcntValueType);
+                                subcnt = Convert.ToUInt32(subcntValue);
                                 break;
                         }
                     }
@@ -578,9 +578,9 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
                                     datatype = (DataTypes)(Convert.ToUInt32(value));
                                     break;
                                 case "bysubidx":
-                                    object value2; LanguageModel.TypeClass valueType2;
-                                    converter.GetInteger(entry.RValue.ToString(), out value2, out valueType2);
-                                    subindex = Convert.ToUInt32(value2); ;
+                                    object subindexValue; LanguageModel.TypeClass subindexValueType;
+                                    converter.GetInteger(entry.RValue.ToString(), out subindexValue, out subindexValueType);
+                                    subindex = Convert.ToUInt32(subindexValue); ;
                                     break;
                             }
                         }
@@ -988,8 +988,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
 
             // Removed and re-added on every save so the type is always SRDO_DIRECTION_TYPE.
             SafeConToModify.HostParameterSet.RemoveParameter(CANopenSafetyConstants.SRDO_DIRECTION_ID);
-            IParameter param2 = SafeConToModify.HostParameterSet.AddParameter(CANopenSafetyConstants.SRDO_DIRECTION_ID, "SRDO Direction", AccessRight.Read, AccessRight.Read, ChannelType.None, CANopenSafetyConstants.SRDO_DIRECTION_TYPE);
-            param2.Value = "[" + conv.GetInteger(n, TypeClass.DWord) + ", " + conv.GetInteger(n2, TypeClass.DWord) + "]";
+            IParameter directionParam = SafeConToModify.HostParameterSet.AddParameter(CANopenSafetyConstants.SRDO_DIRECTION_ID, "SRDO Direction", AccessRight.Read, AccessRight.Read, ChannelType.None, CANopenSafetyConstants.SRDO_DIRECTION_TYPE);
+            directionParam.Value = "[" + conv.GetInteger(n, TypeClass.DWord) + ", " + conv.GetInteger(n2, TypeClass.DWord) + "]";
         }
 
         public void UpdateIOChannels(IConnector conToModify)
@@ -1326,14 +1326,14 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.ObjectDictionary
                     // beyond the list, and null entries, are left alone.
                     if (subindex < obj.IoChannelDescription.SubVariableMapping.Count)
                     {
-                        VariableMapping mapping2 = obj.IoChannelDescription.SubVariableMapping[subindex];
-                        if (mapping2 != null)
+                        VariableMapping subMapping = obj.IoChannelDescription.SubVariableMapping[subindex];
+                        if (subMapping != null)
                         {
                             if (subelement.IoMapping.VariableMappings.Count == 0)
-                                subelement.IoMapping.VariableMappings.AddMapping(mapping2.stVariable, mapping2.bCreateVariable);
+                                subelement.IoMapping.VariableMappings.AddMapping(subMapping.stVariable, subMapping.bCreateVariable);
 
                             if (subelement.IoMapping.VariableMappings[0] is IVariableMapping2)
-                                (subelement.IoMapping.VariableMappings[0] as IVariableMapping2).DefaultVariable = mapping2.stDefaultVariable;
+                                (subelement.IoMapping.VariableMappings[0] as IVariableMapping2).DefaultVariable = subMapping.stDefaultVariable;
                         }
 
                     }
