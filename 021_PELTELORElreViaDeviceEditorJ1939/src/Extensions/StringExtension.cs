@@ -14,24 +14,24 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939.Extensions
         /// </summary>
         public static string HexToDecimalString(this string text)
         {
-            var text16 = text;
+            var hexDigits = text;
             bool hexFlagFound = false;
             // The "16#" prefix is case-sensitive, while the "0x" check ignores case.
-            if (text16.StartsWith("16#"))
+            if (hexDigits.StartsWith("16#"))
             {
-                text16 = text.Substring(3);
+                hexDigits = text.Substring(3);
                 hexFlagFound = true;
             }
-            else if (text16.StartsWith("0x", StringComparison.InvariantCultureIgnoreCase))
+            else if (hexDigits.StartsWith("0x", StringComparison.InvariantCultureIgnoreCase))
             {
-                text16 = text16.Substring(2);
+                hexDigits = hexDigits.Substring(2);
                 hexFlagFound = true;
             }
 
             uint ui;
             // Hex values above uint.MaxValue fail TryParse, so the original text is returned.
             if (hexFlagFound
-                && uint.TryParse(text16, System.Globalization.NumberStyles.AllowHexSpecifier, null, out ui))
+                && uint.TryParse(hexDigits, System.Globalization.NumberStyles.AllowHexSpecifier, null, out ui))
             {
                 text = ui.ToString();
             }
