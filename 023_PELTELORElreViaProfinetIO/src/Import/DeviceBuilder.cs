@@ -2085,12 +2085,12 @@ namespace PELTELOR.ElreVia.ProfinetIO.Import
 						(di as IBuilderDeviceInfo3).AddSubCategory(nameRef, parentID);
 						if(moduleInfo.SubCategory1Ref != null)
 						{
-							CategoryItemT item2 = (CategoryItemT)gsd.GetCategoryItem(moduleInfo.SubCategory1Ref);
-							if (item2 != null)
+							CategoryItemT subCategory = (CategoryItemT)gsd.GetCategoryItem(moduleInfo.SubCategory1Ref);
+							if (subCategory != null)
 							{
-								IBuilderStringRef nameRef2 = TextFactory.CreateStringRef(item2);
-								string subParentID = string.Format("PROFINET_MOD_{0:X4}_{1:X4}_{2}", vendorID, deviceID, Online.PNScanInfo.BuildIecIdentifier(item2.ID));
-								(di as IBuilderDeviceInfo3).AddSubCategory(nameRef2, subParentID, parentID);
+								IBuilderStringRef subNameRef = TextFactory.CreateStringRef(subCategory);
+								string subParentID = string.Format("PROFINET_MOD_{0:X4}_{1:X4}_{2}", vendorID, deviceID, Online.PNScanInfo.BuildIecIdentifier(subCategory.ID));
+								(di as IBuilderDeviceInfo3).AddSubCategory(subNameRef, subParentID, parentID);
 							}
 						}
                     }
