@@ -59,13 +59,13 @@ namespace ELREVIA.ProjectLanguageModelProvider
                 return null;
             // The checksum is computed before reading, from the current project state; a mismatch
             // rejects the cache.
-            long num = CalculateProjectChecksum(Project.Handle);
+            long projectChecksum = CalculateProjectChecksum(Project.Handle);
             ChunkedMemoryStream stream = ReadCacheFile();
             stream.Position = 0L;
             BinaryReader reader = new BinaryReader(stream);
             BinaryWriter writer = new BinaryWriter(stream);
             long storedCrc32 = reader.ReadInt64();
-            if(reader.ReadInt64() != num)
+            if(reader.ReadInt64() != projectChecksum)
                 throw new InvalidDataException("Invalid project checksum");
             if (reader.ReadString() != this.CompilerVersion.ToString())
                 throw new InvalidDataException("Invalid compilerversion");
