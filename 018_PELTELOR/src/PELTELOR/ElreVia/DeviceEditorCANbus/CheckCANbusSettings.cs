@@ -1613,7 +1613,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 
 			// The check is done in uint, so event times above about 4294 ms overflow when
 			// multiplied by 1000.
-			uint milliseconds = (uint)pdo.EventTime;
+			uint milliseconds = pdo.EventTime;
 			milliseconds *= 1000;
 			if (milliseconds != 0 && CycleTime != 0)
 			{

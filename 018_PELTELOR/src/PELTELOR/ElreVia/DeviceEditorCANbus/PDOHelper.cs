@@ -2971,7 +2971,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                                             // Add the new mapping
                                             PDOMapping loopmapping = new PDOMapping();
                                             loopmapping.uiIndex = mapping.uiIndex;
-                                            loopmapping.usSubIndex = (ushort)mapping.usSubIndex;
+                                            loopmapping.usSubIndex = mapping.usSubIndex;
                                             loopmapping.stName = mapping.sName;
                                             loopmapping.uiLength = length;
                                             loopmapping.usStartbit = 0;

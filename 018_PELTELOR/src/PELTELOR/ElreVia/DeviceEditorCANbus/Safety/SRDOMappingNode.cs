@@ -81,7 +81,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.Safety
                         return string.Empty;
                     case SRDOMappingNodeModel.COLUMN_DATATYPE:
                         return string.Empty;
-                    case (int)SRDOMappingNodeModel.COLUMN_BITLENGTH:
+                    case SRDOMappingNodeModel.COLUMN_BITLENGTH:
                         return string.Empty;
                     default:
                         return string.Empty;
@@ -90,13 +90,13 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus.Safety
 
             switch (nColumnIndex)
             {
-                case (int)SRDOMappingNodeModel.COLUMN_NAME:
+                case SRDOMappingNodeModel.COLUMN_NAME:
                     return this._LabelNode.Mapping.stName;
-                case (int)SRDOMappingNodeModel.COLUMN_OBJECT:
+                case SRDOMappingNodeModel.COLUMN_OBJECT:
                     return this._LabelNode.Mapping.DisplayString;
-                case (int)SRDOMappingNodeModel.COLUMN_DATATYPE:
+                case SRDOMappingNodeModel.COLUMN_DATATYPE:
                     return this._sDatatype;
-                case (int)SRDOMappingNodeModel.COLUMN_BITLENGTH:
+                case SRDOMappingNodeModel.COLUMN_BITLENGTH:
                     return this._LabelNode.Mapping.uiLength;
                 default:
                     return string.Empty;
