@@ -169,7 +169,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.EditorPages
                         // The profile field shows only the low 16 bits of object 0x1000. For
                         // example, 0x00030191 shows 401. This matches the 0..65535 range set on
                         // _numProfile.
-                        _numProfile.Value = (uint)ODValueConverter.GetUIntValue(o, 0u) & 0xFFFF;
+                        _numProfile.Value = ODValueConverter.GetUIntValue(o, 0u) & 0xFFFF;
                     }     
                 }
                 return ;

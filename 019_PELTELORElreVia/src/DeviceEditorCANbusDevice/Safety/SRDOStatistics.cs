@@ -34,8 +34,8 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.Safety
                         config.LoadFromConfig(con);
 
                         var srdoInfo = new SRDOInfo(config);
-                        MaxTxSRDOCount = Math.Max(MaxTxSRDOCount, (uint)srdoInfo.uiNrOfTxSRDOs);
-                        MaxRxSRDOCount = Math.Max(MaxRxSRDOCount, (uint)srdoInfo.uiNrOfRxSRDOs);
+                        MaxTxSRDOCount = Math.Max(MaxTxSRDOCount, srdoInfo.uiNrOfTxSRDOs);
+                        MaxRxSRDOCount = Math.Max(MaxRxSRDOCount, srdoInfo.uiNrOfRxSRDOs);
                     }
                 }
             }
