@@ -583,9 +583,9 @@
                         if (module.module.userParam != null)
                             prmDataLen += module.module.userParam.Length;
                         if (module.module.fParam != null)
-                            prmDataLen += (Int32)module.module.fParam.Length;
+                            prmDataLen += module.module.fParam.Length;
                         if (module.module.ioConfig != null)
-                            totalCfgDataLen += (Int32)module.module.ioConfig.Length;
+                            totalCfgDataLen += module.module.ioConfig.Length;
                     }
 
                     Guid id = slaveDevice.MetaObject.ObjectGuid;

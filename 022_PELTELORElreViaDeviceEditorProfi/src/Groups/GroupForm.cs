@@ -310,7 +310,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Groups
                     // CurrentGroup is a bit mask, so a slave counts as assigned when its group
                     // byte shares any bit with it. For example, group byte 0x05 and current group
                     // 0x04 give checked.
-                    return (slave.slavePrmData.group & (byte)Controller.CurrentGroup) > 0;
+                    return (slave.slavePrmData.group & Controller.CurrentGroup) > 0;
                 case 1:
                     return new IconLabelTreeTableViewCellData(Icon.ToBitmap(), slave.name);
                 case 2:
@@ -336,11 +336,11 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Groups
                             // Only the current group's bit is set or cleared, so memberships in
                             // other groups survive. For example, 0x05 with current group 0x04
                             // unchecked becomes 0x01.
-                            slave.slavePrmData.group |= (byte)Controller.CurrentGroup;
+                            slave.slavePrmData.group |= Controller.CurrentGroup;
                         }
                         else
                         {
-                            slave.slavePrmData.group &= (byte)~(byte)Controller.CurrentGroup;
+                            slave.slavePrmData.group &= (byte)~Controller.CurrentGroup;
                         }
                     }
                     break;
@@ -414,7 +414,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus.Groups
             {
                 // Membership is tested against groupNumber bits while the label shows the
                 // zero-based index plus one. For example, index 2 is listed as "3: name".
-                if ((slave.slavePrmData.group & (byte)group.groupNumber) > 0)
+                if ((slave.slavePrmData.group & group.groupNumber) > 0)
                 {
                     toolTip += string.Format("{0}: {1}\n", group.index + 1, group.groupName);
                 }
