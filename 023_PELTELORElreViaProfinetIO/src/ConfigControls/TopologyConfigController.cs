@@ -325,12 +325,12 @@ namespace PELTELOR.ElreVia.ProfinetIO.ConfigControls
                               {
                                 if (portData.peerPort.CableDelay < peerPortConfig.CableDelay)
                                 {
-                                  cableDelay = (uint)peerPortConfig.CableDelay;
+                                  cableDelay = peerPortConfig.CableDelay;
                                 }
                               }
                               else
                               {
-                                cableDelay = (uint)peerPortConfig.CableDelay;
+                                cableDelay = peerPortConfig.CableDelay;
                               }
                             }
                           }
@@ -384,12 +384,12 @@ namespace PELTELOR.ElreVia.ProfinetIO.ConfigControls
                           {
                             if (portData.peerPort.CableDelay < peerPortConfig.CableDelay)
                             {
-                              cableDelay = (uint)peerPortConfig.CableDelay;
+                              cableDelay = peerPortConfig.CableDelay;
                             }
                           }
                           else
                           {
-                            cableDelay = (uint)peerPortConfig.CableDelay;
+                            cableDelay = peerPortConfig.CableDelay;
                           }
                         }
                       }
