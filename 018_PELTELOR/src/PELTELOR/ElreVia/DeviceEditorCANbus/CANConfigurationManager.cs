@@ -722,7 +722,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
             {
                IConnector deviceConnector = CANHelper.GetCANManagerConnector(device);
 
-               IParameter ptime = deviceConnector.HostParameterSet.GetParameter(291L);
+               IParameter ptime = deviceConnector.HostParameterSet.GetParameter((long)CANConstants.CAN_TIMEPRODUCERINTERVALL);
                if (ptime != null)
                {
                   object oValue;
@@ -733,7 +733,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
 
 
 
-                  ptime = deviceConnector.HostParameterSet.GetParameter(290L);
+                  ptime = deviceConnector.HostParameterSet.GetParameter((long)CANConstants.CAN_TIMEPRODUCERCOBID);
 
                   convIEC.GetInteger(ptime.Value, out oValue, out tc);
                   timeParameters.CanId = Convert.ToUInt32(oValue);
@@ -772,13 +772,13 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
             {
                IConnector deviceConnector = CANHelper.GetCANManagerConnector(deviceToModify);
 
-               IParameter4 ptimeProducerTime = deviceConnector.HostParameterSet.GetParameter(291L) as IParameter4;
+               IParameter4 ptimeProducerTime = deviceConnector.HostParameterSet.GetParameter((long)CANConstants.CAN_TIMEPRODUCERINTERVALL) as IParameter4;
                // Both manager parameters are marked for download whenever TimeType has a nonzero
                // numeric value. ReadTimeParameter then reports any downloaded value as Producing.
                ptimeProducerTime.SetDownload((uint)timeParameters.TimeType != 0);
                ptimeProducerTime.Value = conv.GetInteger(timeParameters.ProducerTime, TypeClass.WORD);
 
-               IParameter4 ptimeID = deviceConnector.HostParameterSet.GetParameter(290L) as IParameter4;
+               IParameter4 ptimeID = deviceConnector.HostParameterSet.GetParameter((long)CANConstants.CAN_TIMEPRODUCERCOBID) as IParameter4;
                ptimeID.SetDownload((uint)timeParameters.TimeType != 0);
                ptimeID.Value = conv.GetInteger(timeParameters.CanId, TypeClass.DWORD);
 

@@ -1229,11 +1229,11 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                     // The time producer uses parameters 290 and 291, and both must exist. The box
                     // shows the Download flag of 290, and toggling the box sets that flag on both
                     // parameters.
-                    if (Connector.HostParameterSet.Contains(290L) &&
-                        Connector.HostParameterSet.Contains(291L))
+                    if (Connector.HostParameterSet.Contains((long)CANConstants.CAN_TIMEPRODUCERCOBID) &&
+                        Connector.HostParameterSet.Contains((long)CANConstants.CAN_TIMEPRODUCERINTERVALL))
                     {
                         // Producer enabled:
-                        IParameter4 param2 = Connector.HostParameterSet.GetParameter(290L) as IParameter4;
+                        IParameter4 param2 = Connector.HostParameterSet.GetParameter((long)CANConstants.CAN_TIMEPRODUCERCOBID) as IParameter4;
                         _ckbTIMEProducing.Checked = param2.Download;
                         _numTIMECOBID.Enabled = _numTIMEProducerTime.Enabled = _ckbTIMEProducing.Checked;
                         // Producer Cob-ID:
@@ -1246,7 +1246,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                             _numTIMECOBID.Value = Convert.ToInt32(timeProdCobId);
                         }
                         // Producer Time:
-                        param2 = Connector.HostParameterSet.GetParameter(291L) as IParameter4;
+                        param2 = Connector.HostParameterSet.GetParameter((long)CANConstants.CAN_TIMEPRODUCERINTERVALL) as IParameter4;
                         if (!string.IsNullOrWhiteSpace(param2.Value))
                         {
                             object producerTime; TypeClass type;
@@ -1822,7 +1822,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
             _numTIMECOBID.Enabled = _numTIMEProducerTime.Enabled = _ckbTIMEProducing.Checked;
             // Control Producer Cob-ID:
             IParameter4 param2;
-            param2 = Connector.HostParameterSet.GetParameter(290L) as IParameter4;
+            param2 = Connector.HostParameterSet.GetParameter((long)CANConstants.CAN_TIMEPRODUCERCOBID) as IParameter4;
             if (param2 != null)
             {
                 param2.SetDownload(_ckbTIMEProducing.Checked);
@@ -1834,7 +1834,7 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
                 }
             }
             // Control Producer Time:
-            param2 = Connector.HostParameterSet.GetParameter(291L) as IParameter4;
+            param2 = Connector.HostParameterSet.GetParameter((long)CANConstants.CAN_TIMEPRODUCERINTERVALL) as IParameter4;
             if (param2 != null)
             {
                 param2.SetDownload(_ckbTIMEProducing.Checked);
@@ -1849,12 +1849,12 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbus
         {
             // There is no _bReloadActive test here. SetParameter goes through SetProjectChange,
             // which returns null during Reload, so loading these values writes nothing.
-            SetParameter(290L, _numTIMECOBID.Value.ToString());
+            SetParameter((long)CANConstants.CAN_TIMEPRODUCERCOBID, _numTIMECOBID.Value.ToString());
         }
 
         private void _numTIMEProducerTime_ValueChanged(object sender, EventArgs e)
         {
-            SetParameter(291L, _numTIMEProducerTime.Value.ToString());
+            SetParameter((long)CANConstants.CAN_TIMEPRODUCERINTERVALL, _numTIMEProducerTime.Value.ToString());
         }
 
         public bool IsHidden
