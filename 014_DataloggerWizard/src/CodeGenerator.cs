@@ -25,10 +25,10 @@ namespace DataloggerWizard
 			XmlNodeList xmlNodeList = xmlDocument.SelectNodes("//Variable");
 			StringBuilder stringBuilder = new StringBuilder();
 			StringBuilder localVariablesCode = new StringBuilder();
-			Action<XmlNodeList> BuildTemplateDeclaration = null;
+			Action<XmlNodeList> buildTemplateDeclaration = null;
 			// Template nodes with a Type become declarations; nodes without one are emitted as
 			// comment lines, keeping template order.
-			BuildTemplateDeclaration = delegate(XmlNodeList nodes)
+			buildTemplateDeclaration = delegate(XmlNodeList nodes)
 			{
 				foreach (XmlNode xmlNode in nodes)
 				{
@@ -60,7 +60,7 @@ namespace DataloggerWizard
 			// END_VAR closes the single VAR block.
 			stringBuilder.AppendLine("PROGRAM " + pouStub.Name);
 			stringBuilder.AppendLine("VAR");
-			BuildTemplateDeclaration(xmlNodeList);
+			buildTemplateDeclaration(xmlNodeList);
 			BuildInputDeclaration();
 			stringBuilder.AppendLine("	" + Resources.DataloggerCodeGenerator_LocalVariables);
 			stringBuilder.Append(localVariablesCode.ToString());
