@@ -157,8 +157,8 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
                         // same choice.
                         String s = bQ ? "xtn2" : "xtn";
                         strDisasm = String.Format("{0,-8}{1}.{2}, {3}.{4}", s,
-                            ARM64Disassembler.GetFPURegName(uiRd, FPUSize.None), strTa,
-                            ARM64Disassembler.GetFPURegName(uiRn, FPUSize.None), strTb);
+                            ARM64Disassembler.GetFPURegName(uiRd, FPUSize.None), strTb,
+                            ARM64Disassembler.GetFPURegName(uiRn, FPUSize.None), strTa);
                     }
                     break;
                 case 20:
