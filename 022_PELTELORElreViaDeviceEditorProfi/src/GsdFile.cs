@@ -1638,6 +1638,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus
 				stKeyword = GetNextParameter(scanner);
 			}
 			
+			module.AddDataArea(dataArea);
 			scanner.ReadEndOfLine(true);
 		}
 
