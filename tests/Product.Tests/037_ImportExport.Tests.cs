@@ -130,6 +130,38 @@ namespace Product.Tests
 		}
 
 		[Fact]
+		public void SignatureExport_ThenImport_KeepsTheDoubleQuotesOfTheProgramsCode()
+		{
+			var engine = ComponentManager.Singleton.GetSystemInstance<IEngine>();
+			var projects = (HostProjects)engine.Projects;
+			var lmm = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
+			var objects = ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.Objects.IObjectManager>();
+			IProject old = projects.PrimaryProject;
+			IProject project = projects.CreateProject(Path.GetTempPath(), "ImportExport" + Guid.NewGuid().ToString("N"));
+			projects.PrimaryProject = project;
+			Guid app = Guid.NewGuid();
+			project.ActiveApplication = app;
+			var program = new PELTELOR.ElreVia.POUObject.HostPOUObject();
+			((PELTELOR.ElreVia.STObject.ISTImplementationObject)program.Implementation).TextDocument.Text = "s := \"ab\";\r\nx := 1;";
+			Guid pou = objects.AddObject(project.Handle, Guid.Empty, Guid.NewGuid(), program, "P_A", -1);
+			ISignature signature = Fake<ISignature>.Of("OrgName", "P_A", "Name", "P_A", "POUType", Operator.Program, "ObjectGuid", pou, "Messages", new IMessage[0], "Attributes", new string[0], "All", new IVariable[0]);
+			lmm.PrecompileContexts[app] = Fake<IPreCompileContext>.Of("GetSignature", (Func<object[], object>)(args => Equals(args[0], pou) ? signature : null));
+			try
+			{
+				string csv = SignatureRoutines.Export(project.Handle, pou, string.Empty, true);
+				Assert.Equal(string.Empty, SignatureRoutines.Import("p.csv", csv, project.Handle, pou, string.Empty, true));
+				var imported = (PELTELOR.ElreVia.POUObject.IPOUObject)objects.GetObjectToRead(project.Handle, pou).Object;
+				Assert.Equal("s := \"ab\";\nx := 1;", ((PELTELOR.ElreVia.STObject.ISTImplementationObject)imported.Implementation).TextDocument.Text);
+			}
+			finally
+			{
+				lmm.PrecompileContexts.Remove(app);
+				projects.PrimaryProject = old;
+				projects.Remove(project);
+			}
+		}
+
+		[Fact]
 		public void ImportMainMenuCommand_ReadsTheFileIntoThePrimaryProjectAndReportsARowWithoutDevice()
 		{
 			var engine = ComponentManager.Singleton.GetSystemInstance<IEngine>();

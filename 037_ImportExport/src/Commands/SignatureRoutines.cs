@@ -1694,9 +1694,9 @@ namespace ImportExport.Commands
                 codeContent = text;
             }
 
-            // Double quotes in the code become single quotes, so the code can be wrapped in quotes
-            // without escaping. This change carries through to any later import.
-            codeContent = codeContent.Replace("\"", "'");
+            // As for comments, line breaks are reduced to "\n" and quotes are doubled, so that
+            // the code can be wrapped in quotes and the import reads its quotes back.
+            codeContent = codeContent.Replace(CsvBreakLine, BreakLine).Replace("\"", "\"\"");
             string var = "\"";
             codeContent = var + codeContent + var;
 
