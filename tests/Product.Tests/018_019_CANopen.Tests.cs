@@ -924,6 +924,19 @@ public class CANopenTests
     }
 
     [Fact]
+    public void ExtendedErrorProvider_AnErrorClearedWithAnEmptyTextLeavesNoErrorBesideTheWarningStoredUnderIt()
+    {
+        using (var box = new TextBox())
+        using (var provider = new PELTELOR.ElreVia.CANopenCommon.Controls.ExtendedErrorProvider())
+        {
+            provider.SetWarning(box, "Outside the range");
+            provider.SetError(box, "Invalid value");
+            provider.SetError(box, "");
+            Assert.Equal("", provider.GetError(box));
+        }
+    }
+
+    [Fact]
     public void ObjectDictionaryPage_AddsAnObjectClonesItAndAsksBeforeReplacingOne()
     {
         ShownLocalDevice((frame, od) =>

@@ -94,11 +94,10 @@ namespace PELTELOR.ElreVia.CANopenCommon.Controls
                 _aErrorControls.Remove(control);
 
             // When the control has a stored warning, the warning is shown again; the error icon
-            // itself is only cleared in the other branch.
+            // is cleared either way.
             if (_htWarnings.ContainsKey(control))
                 _WarningProvider.SetError(control, _htWarnings[control]);
-            else
-                base.SetError(control, "");
+            base.SetError(control, "");
         }
 
         /// <summary>
