@@ -151,7 +151,8 @@ public class CANopenTests
     [Fact]
     public void GeneralConfiguration_SavesTheIoRangeAddedThroughItsDialogsIntoTheConnectorAndReadsItBack_RefusingATakenNameOrIndex()
     {
-        WithDevices(new[] { Device(17, "Local Device", Connector(17, "child", ConfigVersion353)).Replace("<Types namespace='localTypes'/>", IoRangeType) }, (handle, devices) =>
+        WithDevices(new[] { Device(17, "Local Device", Connector(17, "child", ConfigVersion353)).Replace("<Types namespace='localTypes'/>",
+            OfflineInfoTypes.Replace("<Types namespace='localTypes'>", IoRangeType.Replace("</Types>", ""))) }, (handle, devices) =>
         {
             var frame = Open(handle, devices[0]);
             var okEnabled = new System.Collections.Generic.List<bool>();
@@ -190,6 +191,8 @@ public class CANopenTests
             var range = reopened.BaseDeviceEditors.OfType<PELTELOR.ElreVia.DeviceEditorCANbusDevice.CANBusLocalDeviceEditor>().Single().SlaveParameter.IoRangeMgr.IoRanges.Single();
             Assert.Equal(new object[] { "Inputs", "UINT", 3, PELTELOR.ElreVia.DeviceEditorCANbusDevice.IoRanges.IoRangeType.Input, 0x3800u },
                 new object[] { range.stRangeName, range.stDatatype, range.nCount, range.IOType, range.uiIndex });
+            // The dictionary the device keeps holds the transmit PDO its three UINTs were mapped into; the range finds it again.
+            Assert.Equal(new[] { 0x1800u }, range.PDOs.Select(pdo => pdo.uiIndex).ToArray());
         });
     }
 

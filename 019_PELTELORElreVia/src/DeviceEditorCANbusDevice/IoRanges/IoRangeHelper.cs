@@ -72,15 +72,15 @@ namespace PELTELOR.ElreVia.DeviceEditorCANbusDevice.IoRanges
 				{
 					startIndex = CANConstants.CAN_DEVICE_INPUTIORANGESTARTID;
 					wasInput = true;
-					// Input ranges are matched against the Rx PDO list here, while AutoMapRanges
-					// places inputs into Tx PDOs; the two lists differ.
-					relevantPdoList = pdoInfo.lRxPDOList;
+					// Input ranges are matched against the Tx PDO list, where AutoMapRanges places
+					// them; outputs against the Rx PDO list.
+					relevantPdoList = pdoInfo.lTxPDOList;
 				}
 				else
 				{
 					startIndex = CANConstants.CAN_DEVICE_OUTPUTIORANGESTARTID;
 					wasInput = false;
-					relevantPdoList = pdoInfo.lTxPDOList;
+					relevantPdoList = pdoInfo.lRxPDOList;
 				}
 				// Parameters are read in consecutive order until the first missing id, so a gap
 				// ends the block. At most 32768 entries are read per direction.
