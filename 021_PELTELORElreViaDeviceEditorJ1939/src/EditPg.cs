@@ -23,9 +23,10 @@ namespace PELTELOR.ElreVia.DeviceEditorJ1939
             SelectedPg = parameterGroup;
             EditorPage = editorPage;
             PgIndex = pgIndex;
-            // This uses only SelectedPg and EditorPage, so both must be assigned before this call.
-            UpdateWindowTitle();
             InitializeComponent();
+            // This uses only SelectedPg and EditorPage, so both must be assigned before this call;
+            // it follows InitializeComponent, whose resources would replace the title.
+            UpdateWindowTitle();
         }
 
         public ConfigParameterGroup SelectedPg { get; set; }

@@ -288,7 +288,7 @@ public class DeviceEditorJ1939Tests
                 var editor = Application.OpenForms.OfType<EditPg>().Single();
                 try
                 {
-                    Assert.Equal("CCVS", editor.SelectedPg.sName);
+                    Assert.Equal(new[] { "CCVS", "Data layout of CCVS (Ecu0)" }, new[] { editor.SelectedPg.sName, editor.Text });
                     Application.DoEvents();
                     var memory = editor.Controls.Find("_memoryView", true).Cast<PELTELOR.ElreVia.DeviceEditorJ1939.Controls.MemoryView.MemoryView>().Single();
                     foreach (var spn in new[] { 595u, 70u })
