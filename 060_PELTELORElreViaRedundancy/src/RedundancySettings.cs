@@ -384,14 +384,10 @@ namespace PELTELOR.ElreVia.Redundancy
 		/// </summary>
 		public uint GetLockTimeout( int nProjectHandle, Guid appGuid )
 		{
-			if( nProjectHandle < 0 && appGuid == Guid.Empty )
+			if( nProjectHandle < 0 || appGuid == Guid.Empty || _stRedundancyTaskName == null || _stRedundancyTaskName == string.Empty )
 			{
-				// The early exit applies only when the handle is negative, the GUID is empty and
-				// no task name is set.
-				if( _stRedundancyTaskName == null || _stRedundancyTaskName == string.Empty )
-				{
-					return 0;
-				}
+				// No application or no task name: there is no task to look up.
+				return 0;
 			}
 
 			IMetaObjectStub appStub = APEnvironment.ObjectMgr.GetMetaObjectStub( nProjectHandle, appGuid );

@@ -163,6 +163,18 @@ namespace Product.Tests
 			Assert.False(settings.IsEqual(copy));
 		}
 
+		// Without an application (a negative project handle or an empty application guid) there is no task to look up: the lock
+		// timeout is 0, as for an application without a task configuration.
+		[Fact]
+		public void Settings_LockTimeoutWithoutAnApplication_IsZero()
+		{
+			RedundancyTestProject project = new RedundancyTestProject();
+			IRedundancySettings settings = project.Read().Settings;
+			Assert.Equal(0u, settings.GetLockTimeout(project.Handle, project.Application));
+			Assert.Equal(0u, settings.GetLockTimeout(-1, project.Application));
+			Assert.Equal(0u, settings.GetLockTimeout(project.Handle, Guid.Empty));
+		}
+
 		[Fact]
 		public void MemoryAllocationCallback_PutsOnlyTheRegisteredObjectsIntoTheExclusiveSegment()
 		{
