@@ -213,6 +213,51 @@ namespace Product.Tests
 			});
 		}
 
+		// The device editor frame saves the IED's editor while a TCP port the user typed is still in its field: the field keeps the
+		// port, and the port is stored once the field takes it.
+		[Fact]
+		public void IedEditor_SavedWhileAPortIsTyped_KeepsAndStoresThePort()
+		{
+			var objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
+			string[] files = { ScriptHost.WriteFile("Plc.devdesc.xml", "<DeviceDescription><Device><DeviceIdentification><Type>4096</Type><Id>1000 0001</Id><Version>1.0</Version></DeviceIdentification><DeviceInfo><Name>Plc</Name></DeviceInfo></Device></DeviceDescription>"),
+				ScriptHost.WriteFile("Ied.devdesc.xml", BindingDevices.Description(43512, new[] { Type.GetType("MMS.Client.IEDs.Bindings.IedDeviceBinding, Product"), typeof(MMS.Client.IEDs.Bindings.IedReportsBinding), typeof(MMS.Client.IEDs.Bindings.IedMappingBinding) }, new string[0])) };
+			IScriptScope scope = null;
+			ScriptHost.Run(() =>
+			{
+				using (var executor = (IScriptExecutor4)ScriptHost.Engine.CreateScriptExecutor(null))
+				{
+					executor.LoadDrivers();
+					executor.ProvideObjectForScript("files", files);
+					executor.ExecuteSource("for f in files: device_repository.import_device(f, device_repository.sources[0])\n" +
+						"p = projects.create(r'" + Path.Combine(Path.GetTempPath(), "ScriptEngineTests", "Ied.project") + "', True)\n" +
+						"p.add('Plc', DeviceID(4096, '1000 0001', '1.0'))\np.find('Plc')[0].add('Ied', DeviceID(43512, '160E 1851', '1.0'), None)\n" +
+						"handle, ied = p.handle, p.find('Ied', True)[0].guid\n");
+					scope = executor.ScriptScope;
+				}
+			});
+			int handle = scope.GetVariable<int>("handle");
+			Guid ied = scope.GetVariable<Guid>("ied");
+			try
+			{
+				PELTELOR.ElreVia.Core.Views.IEditorView view = new PELTELOR.ElreVia.Core.Views.HostFrame().OpenEditorView(objectMgr.GetMetaObjectStub(handle, ied), Guid.Empty, null);
+				view.Editor.Reload();
+				var port = (System.Windows.Forms.NumericUpDown)((IDeviceEditorFrame2)view).BaseDeviceEditors.Single().Pages[0].Control.Controls.Find("TcpPortNmeric", true).Single();
+				foreach (string typed in new[] { "5", "50", "500", "5000" })
+					port.Controls.OfType<System.Windows.Forms.TextBox>().Single().Text = typed;
+				view.Editor.Save(true);
+				Assert.Equal(5000m, port.Value);
+				Assert.Equal("5000", ((IDeviceObject)objectMgr.GetObjectToRead(handle, ied).Object).Connectors.Cast<IConnector>().Single().HostParameterSet.GetParameter(3).Value);
+			}
+			finally
+			{
+				foreach (IDeviceDescription description in repository.GetAllDevices().Cast<IDeviceDescription>().ToList())
+					repository.RemoveDevice(description.DeviceIdentification, repository.Sources[0], false);
+				foreach (IProject project in ((HostProjects)ScriptHost.HostEngine.Projects).Projects.Where(p => p.Handle == handle).ToArray())
+					project.Close();
+			}
+		}
+
 		// "Import SCL" of a file whose IED another IED of the client is named after is refused: the IED keeps its name.
 		[Fact]
 		public void ImportSclCommand_RefusesAnIedThatAnotherIedOfTheClientIsNamedAfter()

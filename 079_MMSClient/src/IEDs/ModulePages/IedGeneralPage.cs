@@ -102,7 +102,7 @@ namespace MMS.Client.IEDs.ModulePages
 
         public void Save()
         {
-            this.control.Reload();
+            this.control.Save();
         }
 
         public void Select(long nPosition, int nLength)
