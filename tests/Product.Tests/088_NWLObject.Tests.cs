@@ -154,6 +154,23 @@ namespace Product.Tests
 			Assert.Equal(new[] { "__ImpVar" + jmp.Id, "__ImpVar" + network.Id }, names);
 		}
 
+		// An empty line of an IL network, with no operator and no operand object, is skipped: the value loaded before it and
+		// stored after it needs no variable.
+		[Fact]
+		public void ImplicitVariables_OfAnIlNetworkSkipAnEmptyLine()
+		{
+			var body = CreateFbdBody("PRG_IL_EMPTY", "PROGRAM PRG_IL_EMPTY\r\nVAR\r\nEND_VAR\r\n");
+			var network = new Network { ILActive = true };
+			network.AppendILLine(new ILStatement(null, "LD", "a", null));
+			network.AppendILLine(Product.Tests.Redundancy.Fake<IILStatement>.Of("PreFix", "", "PostFix", ""));
+			network.AppendILLine(new ILStatement(null, "ST", "b", null));
+			body.AppendNetwork(network);
+			var names = WithCompilerVersion(new Version(3, 5, 16, 0), () => body.ImplicitVariables.Select(v => v.Name).ToArray());
+			Remove(body);
+
+			Assert.Empty(names);
+		}
+
 		// A network calling the block instance t1 (its output Q to q) and a network assigning a AND b to x, compiled to ST.
 		[Fact]
 		public void ImplementationSnippet_CompilesABoxCallAndAnAssignment()

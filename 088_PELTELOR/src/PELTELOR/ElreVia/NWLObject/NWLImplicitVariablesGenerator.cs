@@ -58,9 +58,8 @@ namespace PELTELOR.ElreVia.NWLObject
                     ilOperand = ilLine.Operand.OperandExpr.Trim();
                 }
                 // Lines with no operator, no operand text and no prefix are skipped and leave the
-                // scan state unchanged. This test reads ilLine.Operand without a null check,
-                // unlike the guarded read just above it.
-                if (!(ilOperator == "") || (ilLine.Operand.OperandExpr != null && !(ilLine.Operand.OperandExpr.TrimEnd() == "")) || (ilLine.PreFix != null && !(ilLine.PreFix.TrimEnd() == "")))
+                // scan state unchanged.
+                if (!(ilOperator == "") || (ilLine.Operand != null && ilLine.Operand.OperandExpr != null && !(ilLine.Operand.OperandExpr.TrimEnd() == "")) || (ilLine.PreFix != null && !(ilLine.PreFix.TrimEnd() == "")))
                 {
                     if (ilOperator == "LD" || ilOperator == "LDN")
                     {
