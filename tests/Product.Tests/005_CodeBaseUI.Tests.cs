@@ -9,6 +9,7 @@ using CodeBaseUI.Grid;
 using CodeBaseUI.Loader;
 using CodeBaseUI.OnlineMode;
 using DeviceBinding;
+using DeviceBinding.Verifiers;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.Objects;
 using PELTELOR.ElreVia.DeviceEditorModbusSerialSlave.Util;
@@ -19,6 +20,7 @@ namespace Product.Tests
 {
 	[DeviceBind("dev-005")]
 	[ConnectorBind("Test.Bus")]
+	[SpeedVerifier005]
 	public class PanelBinding005 : IDeviceBinding
 	{
 		[ParameterBind(100)]
@@ -45,6 +47,17 @@ namespace Product.Tests
 		public IMetaObject MetaObject { get; private set; }
 
 		public void SetDeviceBinding(IMetaObject metaObject) => MetaObject = metaObject;
+	}
+
+	// A device verifier: a speed above 50 is an error of the Speed property.
+	[AttributeUsage(AttributeTargets.Class)]
+	public class SpeedVerifier005Attribute : Attribute, IDeviceVerifier
+	{
+		public IEnumerable<IDeviceMessage> Verify(DeviceVerifierContext context)
+		{
+			if (((PanelBinding005)context.GetDeviceBinding()).Speed > 50)
+				yield return context.Messager.CreateError("Speed", "Too fast", "Too fast");
+		}
 	}
 
 	public enum Mode005
@@ -133,6 +146,23 @@ namespace Product.Tests
 			var missing = new TextBox();
 			loader.LoadControl("Nothing", missing, label);
 			Assert.False(missing.Visible || label.Visible);
+		}
+
+		// A page validates its controls as they are reloaded: the device's messages are those of the values read again.
+		[Fact]
+		public void Loader_ValidatesReloadedControlsAgainstTheReloadedDevice()
+		{
+			TestDevice017 device = Device();
+			FormParameterLoader loader = Loader(device, 505);
+			var box = new TextBox();
+			loader.LoadControl("Speed", box);
+			loader.ControlReloaded += (s, e) => loader.ValidateControl(e.PropertyName);
+			device.Parameters[100].Value = "60";
+			loader.Reload();
+			Assert.Equal(("60", "Too fast"), (box.Text, loader.ErrProvider.GetError(box)));
+			device.Parameters[100].Value = "9";
+			loader.Reload();
+			Assert.Equal("", loader.ErrProvider.GetError(box));
 		}
 
 		[Fact]

@@ -174,12 +174,12 @@ namespace CodeBaseUI.Loader
         {
             try
             {
-                // Verification runs before the binding is reloaded, so messages describe the
-                // binding held before the reload.
-                currentPropertiesMessages = VerifyDeviceProperties();
                 IsReloading = true;
 
                 LoadDeviceBinding();
+                // Verification runs after the binding is reloaded, so messages describe the
+                // reloaded binding.
+                currentPropertiesMessages = VerifyDeviceProperties();
 
                 foreach (var args in _parameters.Values)
                 {
