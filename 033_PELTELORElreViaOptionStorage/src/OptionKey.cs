@@ -205,16 +205,15 @@ namespace PELTELOR.ElreVia.OptionStorage
         /// </remarks>
         public IOptionKey CreateSubKey(string stSubKey, bool bShared)
         {
-            // This overwrites the flag of this key itself, not only of the new subkey, so a later
-            // call with false turns live access off for this key.
-            this._isLiveOptionKey = bShared;
-
-            // Checked after the flag was already set, so the flag stays true when the exception is
-            // thrown.
+            // Checked before the flag is set, so the project root never turns live.
             if (bShared && Name == "<ProjectRoot>")
             {
                 throw new NotSupportedException("LiveOptions are not allowed for the project root!");
             }
+
+            // A shared subkey turns this key live as well, so it finds the subkey in the live
+            // folder; a non-shared subkey leaves this key's flag as it is.
+            this._isLiveOptionKey |= bShared;
 
             // An existing subkey is returned as it is, even if bShared asks for a different mode.
             if (HasSubKey(stSubKey))

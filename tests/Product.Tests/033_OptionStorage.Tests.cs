@@ -95,5 +95,22 @@ namespace Product.Tests
 			parent.DeleteSubKey("T033Shared");
 			Assert.False(other.HasSubKey("T033Shared"));
 		}
+
+		// An ordinary subkey, as an import's merge creates one, leaves a key with a shared subkey live; the project root refuses a
+		// shared subkey and keeps its own subkeys.
+		[Fact]
+		public void SharedKey_StaysSeenAfterAnOrdinarySubKeyAndTheProjectRootStaysLocal()
+		{
+			var parent = (IOptionKey2)Storage.GetRootKey(OptionRoot.User).CreateSubKey("T033LiveMix");
+			parent.CreateSubKey("T033MixShared", true)["Counter"] = 3;
+			parent.CreateSubKey("Plain");
+			Assert.Equal(3, parent.OpenSubKey("T033MixShared")["Counter"]);
+			parent.DeleteSubKey("T033MixShared");
+
+			var root = (IOptionKey2)Storage.GetRootKey(OptionRoot.Project);
+			root.CreateSubKey("T033Local")["Size"] = 1;
+			Assert.Throws<NotSupportedException>(() => root.CreateSubKey("T033Shared", true));
+			Assert.Equal(1, root.OpenSubKey("T033Local")["Size"]);
+		}
 	}
 }
