@@ -323,13 +323,15 @@ namespace PELTELOR.ElreVia.CFCEditor
                     break;
                 case KindOfTextCell.PageDescription:
                     cell = new CFCPlainTextCell(_adapter, ((ICFCItem)text).Id, false, false, StringAlignment.Near, Strings.EnterThePageDescriptionHere);
-                    // This sets the shared page-description attribute set that AddCell assigns to
-                    // the cell just after, so the colour reaches the cell through that set.
-                    SetModificationToAttribute(text, _adapter.CstPaintColorItems.PageDescriptionAttributes);
+                    // The cell gets a set of its own on top of the shared page-description set,
+                    // which AddCell keeps, so the modification colour reaches this cell alone.
+                    cell.Attributes = new GfxCellAttributes(_adapter.CstPaintColorItems.PageDescriptionAttributes);
+                    SetModificationToAttribute(text, cell.Attributes);
                     break;
                 case KindOfTextCell.PageName:
                     cell = new CFCPlainTextCell(_adapter, ((ICFCItem)text).Id, false, false, StringAlignment.Near, Strings.EnterThePageNameHere);
-                    SetModificationToAttribute(text, _adapter.CstPaintColorItems.PageNameAttributes);
+                    cell.Attributes = new GfxCellAttributes(_adapter.CstPaintColorItems.PageNameAttributes);
+                    SetModificationToAttribute(text, cell.Attributes);
                     break;
                 case KindOfTextCell.ConnectionMark:
                     cell = new CFCSynEdTextCell(_adapter, ((ICFCItem)text).Id);
@@ -488,10 +490,9 @@ namespace PELTELOR.ElreVia.CFCEditor
                     cell.Attributes = _adapter.CstPaintColorItems.CommentAttributes;
                     break;
                 case KindOfTextCell.PageDescription:
-                    cell.Attributes = _adapter.CstPaintColorItems.PageDescriptionAttributes;
-                    break;
                 case KindOfTextCell.PageName:
-                    cell.Attributes = _adapter.CstPaintColorItems.PageNameAttributes;
+                    // Page names and descriptions keep the set of their own that AddCellForText
+                    // gave them.
                     break;
                 case KindOfTextCell.Standard:
                 case KindOfTextCell.ConnectionMark:
