@@ -507,8 +507,18 @@ namespace PELTELOR.ElreVia.CFCEditor
             // Do not relay on AcceptState in other objects 
 			_cfcDiff.SetAcceptState(nVirtualElement, acceptState, impl);
 
-			// Call this to delete/add items out of impl and clear the DiffId of the impl Items
-			SetAcceptState(impl, nVirtualElement);
+			// Call this to delete/add items out of impl and clear the DiffId of the impl Items. The
+			// left view shows impl, so it is kept in an update meanwhile, as while an editor action
+			// runs, and is drawn again once all items are in place.
+			_leftCFCViewer.Adapter.BeginUpdate(true);
+			try
+			{
+				SetAcceptState(impl, nVirtualElement);
+			}
+			finally
+			{
+				_leftCFCViewer.Adapter.EndUpdate(true);
+			}
 
 			if (impl == null)
 			{

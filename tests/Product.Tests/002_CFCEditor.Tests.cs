@@ -602,6 +602,41 @@ namespace Product.Tests
 			}));
 		}
 
+		// The job changes the body of the program in the project, which is stored after it.
+		private static void Modify(int nProjectHandle, Guid guid, Action<ICFCImplementationObject> job)
+		{
+			IObjectManager objects = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
+			IMetaObject mo = objects.GetObjectToModify(nProjectHandle, guid);
+			job((ICFCImplementationObject)((HostPOUObject)mo.Object).Implementation);
+			objects.SetObject(mo, true, null);
+		}
+
+		// The host's compare of the program with the one in the older project, in the CFC viewer
+		// that the POU factory hands it.
+		private static CFCEmbeddedDiffViewer CompareViewer(IProject project, IProject older, Guid guid)
+		{
+			var diffs = (HostProjectDiffService)ComponentManager.Singleton.GetSystemInstance<IProjectDiffService>();
+			var viewer = (CFCEmbeddedDiffViewer)((HostPOUEmbeddedDiffViewer)diffs.CreateEmbeddedDiffViewer(project.Handle, guid, older.Handle, guid, diffs.CreateDiffOptions())).ImplementationViewer;
+			viewer.UpdateContents(false);
+			return viewer;
+		}
+
+		// A box that only the older version holds is taken into the program by accepting it.
+		[Fact]
+		public void ProjectCompare_AcceptsAnAddedBox()
+		{
+			WithThreeBoxes((cfc, body, boxes) => { }, (project, guid) => Reopened(project, older =>
+			{
+				Modify(project.Handle, guid, body => body.Items.Remove(body.Items.OfType<ICFCElement>().Last()));
+				CFCEmbeddedDiffViewer viewer = CompareViewer(project, older, guid);
+				Assert.Equal(1, viewer.AdditionsCount);
+
+				viewer.SetAllAcceptStates(AcceptState.Accepted);
+				viewer.Finish(true);
+				Assert.Equal(3, Body(project.Handle, guid).Items.OfType<ICFCElement>().Count());
+			}));
+		}
+
 		// The host prints the editor through its IPrintableEx: divided into pages or as a poster,
 		// the boxes are painted onto the sheet.
 		[Fact]
