@@ -623,10 +623,20 @@ namespace PELTELOR.ElreVia.CFCEditor
 				Rectangle bounds;
 				int indexInDiffSet;
 				
-				// An item that exists only on the left is removed together with its diff id.
-				PerformDelete(diff.LeftItem as ICFCItem, impl, false, out bounds, out indexImplementationObject, out indexInDiffSet);
+				// An item that exists only on the left is removed together with its diff id when
+				// accepted; un-accepting puts it back before the first item that followed it in the
+				// left body, under its diff id again.
+				if (acceptState != AcceptState.NotAccepted)
+				{
+					PerformDelete(diff.LeftItem as ICFCItem, impl, false, out bounds, out indexImplementationObject, out indexInDiffSet);
 
-				_cfcDiff.RemoveLeftDiffId((diff.LeftItem as ICFCItem).Id);
+					_cfcDiff.RemoveLeftDiffId((diff.LeftItem as ICFCItem).Id);
+				}
+				else if (impl.Find((diff.LeftItem as ICFCItem).Id) == null)
+				{
+					impl.Items.Insert(impl.Items.Cast<ICFCItem>().TakeWhile(other => _cfcDiff.GetLeftDiffIndex(other.Id) < nVirtualElement).Count(), diff.LeftItem as ICFCItem);
+					_cfcDiff.ReplaceLeftDiffId((diff.LeftItem as ICFCItem).Id, (diff.LeftItem as ICFCItem).Id, nVirtualElement);
+				}
 			}
 			else if (diff.RightItem != null && diff.LeftItem != null)
 			{

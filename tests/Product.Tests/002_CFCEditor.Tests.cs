@@ -637,6 +637,30 @@ namespace Product.Tests
 			}));
 		}
 
+		// Compare with an older version where a wired box is gone: set to not accepted, the box and its
+		// wire stay in (or, accepted before, come back to) the body that the compare writes back, at
+		// their places.
+		[Fact]
+		public void ProjectCompare_NotAcceptedDeletedBoxStaysInTheBody()
+		{
+			WithThreeBoxes((cfc, body, boxes) => Connect(cfc, boxes[1].Outputs[0], boxes[2].Inputs[0]), (project, guid) => Reopened(project, older =>
+			{
+				Modify(older.Handle, guid, body =>
+				{
+					body.Items.Remove(body.Items.OfType<ICFCConnection>().Single());
+					body.Items.Remove(body.Items.OfType<ICFCElement>().Last());
+				});
+				CFCEmbeddedDiffViewer viewer = CompareViewer(project, older, guid);
+				Func<IEnumerable<long>> left = () => ((CFCEditor)((CFCViewer)viewer.Panes[0]).Editor).ImplementationObject.Items.Cast<ICFCItem>().Select(item => item.Id);
+				long[] all = Body(project.Handle, guid).Items.Cast<ICFCItem>().Select(item => item.Id).ToArray();
+				foreach (AcceptState state in new[] { AcceptState.NotAccepted, AcceptState.Accepted, AcceptState.NotAccepted })
+				{
+					viewer.SetAllAcceptStates(state);
+					Assert.Equal(state == AcceptState.Accepted ? all.Take(2) : all, left());
+				}
+			}));
+		}
+
 		// The host prints the editor through its IPrintableEx: divided into pages or as a poster,
 		// the boxes are painted onto the sheet.
 		[Fact]
