@@ -646,6 +646,13 @@ namespace PELTELOR.ElreVia.CFCEditor
                     return null;
 				}
 
+				// Set to not accepted while no earlier accept has replaced it, the left item stays as
+				// it is.
+				if (acceptState == AcceptState.NotAccepted && !_acceptedItems.ContainsKey(nVirtualElement))
+				{
+					return null;
+				}
+
 				if (diff.LeftItem is ICFCElement)
 				{
                     // The left item, or a copy added by an earlier accept, is removed first and

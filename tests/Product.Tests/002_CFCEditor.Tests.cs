@@ -661,6 +661,23 @@ namespace Product.Tests
 			}));
 		}
 
+		// Compare with an older version where a box lies elsewhere: set to not accepted, the box stays
+		// as it is in the body that the compare writes back.
+		[Fact]
+		public void ProjectCompare_NotAcceptedChangedBoxStaysAsItIs()
+		{
+			WithThreeBoxes((cfc, body, boxes) => { }, (project, guid) => Reopened(project, older =>
+			{
+				Modify(older.Handle, guid, body => body.Items.OfType<ICFCElement>().Last().Bounds = new Rectangle(20, 20, 4, 4));
+				CFCEmbeddedDiffViewer viewer = CompareViewer(project, older, guid);
+				Assert.Equal(1, viewer.ChangesCount);
+
+				viewer.SetAllAcceptStates(AcceptState.NotAccepted);
+				Func<ICFCImplementationObject, IEnumerable<string>> items = body => body.Items.Cast<ICFCItem>().Select(item => item.Id + "@" + item.Bounds);
+				Assert.Equal(items(Body(project.Handle, guid)), items(((CFCEditor)((CFCViewer)viewer.Panes[0]).Editor).ImplementationObject));
+			}));
+		}
+
 		// The host prints the editor through its IPrintableEx: divided into pages or as a poster,
 		// the boxes are painted onto the sheet.
 		[Fact]
