@@ -584,21 +584,13 @@ namespace Product.Tests
 		{
 			WithThreeBoxes((cfc, body, boxes) => { }, (project, guid) => Reopened(project, older =>
 			{
-				IObjectManager objects = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
-				IMetaObject mo = objects.GetObjectToModify(older.Handle, guid);
-				var olderBody = (ICFCImplementationObject)((HostPOUObject)mo.Object).Implementation;
-				olderBody.Items.Remove(olderBody.Items.OfType<ICFCElement>().Last());
-				objects.SetObject(mo, true, null);
-
-				var diffs = (HostProjectDiffService)ComponentManager.Singleton.GetSystemInstance<IProjectDiffService>();
-				var pouViewer = Assert.IsType<HostPOUEmbeddedDiffViewer>(diffs.CreateEmbeddedDiffViewer(project.Handle, guid, older.Handle, guid, diffs.CreateDiffOptions()));
-				var viewer = Assert.IsType<CFCEmbeddedDiffViewer>(pouViewer.ImplementationViewer);
-				viewer.UpdateContents(false);
+				Modify(older.Handle, guid, body => body.Items.Remove(body.Items.OfType<ICFCElement>().Last()));
+				CFCEmbeddedDiffViewer viewer = CompareViewer(project, older, guid);
 				Assert.Equal(new[] { 0, 1, 0 }, new[] { viewer.AdditionsCount, viewer.DeletionsCount, viewer.ChangesCount });
 
 				viewer.SetAllAcceptStates(AcceptState.Accepted);
 				viewer.Finish(true);
-				Assert.Equal(olderBody.Items.OfType<ICFCElement>().Select(box => box.Id), Body(project.Handle, guid).Items.OfType<ICFCElement>().Select(box => box.Id));
+				Assert.Equal(Body(older.Handle, guid).Items.OfType<ICFCElement>().Select(box => box.Id), Body(project.Handle, guid).Items.OfType<ICFCElement>().Select(box => box.Id));
 			}));
 		}
 
@@ -616,7 +608,8 @@ namespace Product.Tests
 		private static CFCEmbeddedDiffViewer CompareViewer(IProject project, IProject older, Guid guid)
 		{
 			var diffs = (HostProjectDiffService)ComponentManager.Singleton.GetSystemInstance<IProjectDiffService>();
-			var viewer = (CFCEmbeddedDiffViewer)((HostPOUEmbeddedDiffViewer)diffs.CreateEmbeddedDiffViewer(project.Handle, guid, older.Handle, guid, diffs.CreateDiffOptions())).ImplementationViewer;
+			var pouViewer = Assert.IsType<HostPOUEmbeddedDiffViewer>(diffs.CreateEmbeddedDiffViewer(project.Handle, guid, older.Handle, guid, diffs.CreateDiffOptions()));
+			var viewer = Assert.IsType<CFCEmbeddedDiffViewer>(pouViewer.ImplementationViewer);
 			viewer.UpdateContents(false);
 			return viewer;
 		}
