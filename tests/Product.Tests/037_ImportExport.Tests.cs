@@ -91,35 +91,23 @@ namespace Product.Tests
 			}
 		}
 
-		[Fact]
-		public void SignatureExport_WritesTheVariablesDeclaredInTheFunctionItself()
+		// The test is given a POU added to a new primary project, whose active application's precompile context gives the POU's
+		// signature.
+		private static void WithSignedPou(PELTELOR.ElreVia.POUObject.HostPOUObject pou, string stName, Func<Guid, ISignature> signatureOf, Action<IProject, Guid> test)
 		{
-			var engine = ComponentManager.Singleton.GetSystemInstance<IEngine>();
-			var projects = (HostProjects)engine.Projects;
+			var projects = (HostProjects)ComponentManager.Singleton.GetSystemInstance<IEngine>().Projects;
 			var lmm = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
 			IProject old = projects.PrimaryProject;
 			IProject project = projects.CreateProject(Path.GetTempPath(), "ImportExport" + Guid.NewGuid().ToString("N"));
 			projects.PrimaryProject = project;
 			Guid app = Guid.NewGuid();
 			project.ActiveApplication = app;
-			Guid function = ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.Objects.IObjectManager>().AddObject(project.Handle, Guid.Empty, Guid.NewGuid(), new PELTELOR.ElreVia.POUObject.HostPOUObject(), "F_A", -1);
-			// The return value and the input are declared in the function's own source.
-			Func<string, string, VarFlag, IVariable> variable = (stName, stType, flag) => Fake<IVariable>.Of("OrgName", stName, "Type", Fake<ICompiledType>.Of("ToString", stType),
-				"SourcePosition", Fake<ISourcePosition>.Of("ObjectGuid", function), "Attributes", new string[0], "GetFlag", (Func<VarFlag, bool>)(f => f == flag));
-			IVariable result = variable("F_A", "BOOL", VarFlag.Output), count = variable("count", "INT", VarFlag.Input);
-			IVariable[] none = new IVariable[0];
-			ISignature signature = Fake<ISignature>.Of("OrgName", "F_A", "Name", "F_A", "POUType", Operator.Function, "ObjectGuid", function, "Messages", new IMessage[0], "Attributes", new string[0],
-				"All", new[] { result, count }, "Outputs", new[] { result }, "Inputs", new[] { count }, "InOuts", none, "Statics", none, "Temps", none, "Locals", none);
-			lmm.PrecompileContexts[app] = Fake<IPreCompileContext>.Of("GetSignature", (Func<object[], object>)(args => Equals(args[0], function) ? signature : null));
+			Guid guid = ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.Objects.IObjectManager>().AddObject(project.Handle, Guid.Empty, Guid.NewGuid(), pou, stName, -1);
+			ISignature signature = signatureOf(guid);
+			lmm.PrecompileContexts[app] = Fake<IPreCompileContext>.Of("GetSignature", (Func<object[], object>)(args => Equals(args[0], guid) ? signature : null));
 			try
 			{
-				Assert.Equal(new[]
-				{
-					"#FUNCTION;Attributes;Return;Code;",
-					"F_A;;BOOL;\"\"",
-					"#FUNCTION_Variables;Scope;Name;Address;Datatype;Initialization;Comment;Attributes;",
-					"F_A;VarInput;count;;INT;;;",
-				}, SignatureRoutines.Export(project.Handle, function, string.Empty, true).Split(new[] { "\r\n" }, StringSplitOptions.None));
+				test(project, guid);
 			}
 			finally
 			{
@@ -130,35 +118,41 @@ namespace Product.Tests
 		}
 
 		[Fact]
+		public void SignatureExport_WritesTheVariablesDeclaredInTheFunctionItself()
+		{
+			WithSignedPou(new PELTELOR.ElreVia.POUObject.HostPOUObject(), "F_A", function =>
+			{
+				// The return value and the input are declared in the function's own source.
+				Func<string, string, VarFlag, IVariable> variable = (stName, stType, flag) => Fake<IVariable>.Of("OrgName", stName, "Type", Fake<ICompiledType>.Of("ToString", stType),
+					"SourcePosition", Fake<ISourcePosition>.Of("ObjectGuid", function), "Attributes", new string[0], "GetFlag", (Func<VarFlag, bool>)(f => f == flag));
+				IVariable result = variable("F_A", "BOOL", VarFlag.Output), count = variable("count", "INT", VarFlag.Input);
+				IVariable[] none = new IVariable[0];
+				return Fake<ISignature>.Of("OrgName", "F_A", "Name", "F_A", "POUType", Operator.Function, "ObjectGuid", function, "Messages", new IMessage[0], "Attributes", new string[0],
+					"All", new[] { result, count }, "Outputs", new[] { result }, "Inputs", new[] { count }, "InOuts", none, "Statics", none, "Temps", none, "Locals", none);
+			}, (project, function) =>
+			{
+				Assert.Equal(new[]
+				{
+					"#FUNCTION;Attributes;Return;Code;",
+					"F_A;;BOOL;\"\"",
+					"#FUNCTION_Variables;Scope;Name;Address;Datatype;Initialization;Comment;Attributes;",
+					"F_A;VarInput;count;;INT;;;",
+				}, SignatureRoutines.Export(project.Handle, function, string.Empty, true).Split(new[] { "\r\n" }, StringSplitOptions.None));
+			});
+		}
+
+		[Fact]
 		public void SignatureExport_ThenImport_KeepsTheDoubleQuotesOfTheProgramsCode()
 		{
-			var engine = ComponentManager.Singleton.GetSystemInstance<IEngine>();
-			var projects = (HostProjects)engine.Projects;
-			var lmm = (HostLanguageModelManager)ComponentManager.Singleton.GetSystemInstance<ILanguageModelManager>();
-			var objects = ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.Objects.IObjectManager>();
-			IProject old = projects.PrimaryProject;
-			IProject project = projects.CreateProject(Path.GetTempPath(), "ImportExport" + Guid.NewGuid().ToString("N"));
-			projects.PrimaryProject = project;
-			Guid app = Guid.NewGuid();
-			project.ActiveApplication = app;
 			var program = new PELTELOR.ElreVia.POUObject.HostPOUObject();
 			((PELTELOR.ElreVia.STObject.ISTImplementationObject)program.Implementation).TextDocument.Text = "s := \"ab\";\r\nx := 1;";
-			Guid pou = objects.AddObject(project.Handle, Guid.Empty, Guid.NewGuid(), program, "P_A", -1);
-			ISignature signature = Fake<ISignature>.Of("OrgName", "P_A", "Name", "P_A", "POUType", Operator.Program, "ObjectGuid", pou, "Messages", new IMessage[0], "Attributes", new string[0], "All", new IVariable[0]);
-			lmm.PrecompileContexts[app] = Fake<IPreCompileContext>.Of("GetSignature", (Func<object[], object>)(args => Equals(args[0], pou) ? signature : null));
-			try
+			WithSignedPou(program, "P_A", pou => Fake<ISignature>.Of("OrgName", "P_A", "Name", "P_A", "POUType", Operator.Program, "ObjectGuid", pou, "Messages", new IMessage[0], "Attributes", new string[0], "All", new IVariable[0]), (project, pou) =>
 			{
 				string csv = SignatureRoutines.Export(project.Handle, pou, string.Empty, true);
 				Assert.Equal(string.Empty, SignatureRoutines.Import("p.csv", csv, project.Handle, pou, string.Empty, true));
-				var imported = (PELTELOR.ElreVia.POUObject.IPOUObject)objects.GetObjectToRead(project.Handle, pou).Object;
+				var imported = (PELTELOR.ElreVia.POUObject.IPOUObject)ComponentManager.Singleton.GetSystemInstance<PELTELOR.ElreVia.Core.Objects.IObjectManager>().GetObjectToRead(project.Handle, pou).Object;
 				Assert.Equal("s := \"ab\";\nx := 1;", ((PELTELOR.ElreVia.STObject.ISTImplementationObject)imported.Implementation).TextDocument.Text);
-			}
-			finally
-			{
-				lmm.PrecompileContexts.Remove(app);
-				projects.PrimaryProject = old;
-				projects.Remove(project);
-			}
+			});
 		}
 
 		[Fact]
