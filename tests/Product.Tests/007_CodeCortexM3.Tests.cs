@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using PELTELOR.ElreVia.CodeCortexM3;
 using PELTELOR.ElreVia.Core.Components;
 using PELTELOR.ElreVia.Core.LanguageModel;
 using PELTELOR.ElreVia.Core.TargetSettings;
@@ -43,6 +46,27 @@ namespace Product.Tests
 			string loop = System.Text.RegularExpressions.Regex.Match(code, @"([0-9A-F]{8})\s+[0-9A-F]{8}:\s+STR\s+R\d+, \[R7, #-0x0008\]").Groups[1].Value;
 			Assert.Matches(@"[0-9A-F]{8}:\s+BNE\s+-\d+ \(0x" + loop + @"\)", code);
 			Assert.Matches(@"\s[0-9A-F]{4}:\s+B\s+-2 \(0x", code);
+		}
+
+		[Fact]
+		public void GivesABranchBeyondTheConditionalReachItsTargetAndTheNextInstructionAsSuccessors()
+		{
+			var cpu = (CodeCortexM3)Start(new DeviceSettings(), out RiscTestCompiler compiler);
+			var code = (IRiscCompiledCode2)compiler.FrontEnd.CreateDefaultCompiledCode();
+			var successors = new List<int>();
+			code.AppendEntry(new BranchPlaceholderInstruction(Condition.NE)
+				{ Breakpoint = LmObject.Of<IBreakpoint>(new Dictionary<string, object> { ["AddAssemblySuccessor"] = (Action<int>)successors.Add }) });
+			code.UseLabel("FAR");
+			// 1 MB of NOP.W puts FAR out of reach of the 32-bit conditional branch.
+			for (int i = 0; i < 0x40000; i++)
+				code.AppendEntry(new Instruction32(0xF3AF8000));
+			code.DefineLabel("FAR");
+			BranchInstructionReplacer.ReplaceBranchInstructions(code, cpu);
+			code.Generate(compiler.Pou);
+
+			Assert.IsType<CombinedBranchInstruction>(code.InstructionList[0]);
+			// The instruction after the 6-byte pair, and FAR.
+			Assert.Equal(new[] { 6, 6 + 0x100000 }, successors);
 		}
 
 		[Fact]

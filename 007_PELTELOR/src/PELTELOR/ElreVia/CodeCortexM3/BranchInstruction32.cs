@@ -67,6 +67,11 @@ namespace PELTELOR.ElreVia.CodeCortexM3
             return _condition;
         }
 
+        public int GetDistance()
+        {
+            return _nDistance;
+        }
+
         public bool IsConditional()
         {
             if (_condition == Condition.AL)

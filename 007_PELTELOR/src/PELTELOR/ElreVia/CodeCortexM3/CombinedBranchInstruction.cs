@@ -64,9 +64,10 @@ namespace PELTELOR.ElreVia.CodeCortexM3
 
         public void AddBreakpointSuccessors(int nCurrentOffset, IRiscCompiledCode rcc)
         {
-            // Successors are taken from the 16-bit branch, so its breakpoint and distance decide
-            // the result.
-            _conditionalBranch.AddBreakpointSuccessors(nCurrentOffset, rcc);
+            // When the condition fails the 16-bit branch skips the 32-bit one, so execution goes
+            // on after the pair; else the 32-bit branch jumps by its distance from the pair's end.
+            Breakpoint.AddAssemblySuccessor(nCurrentOffset + (int)CodeSize);
+            Breakpoint.AddAssemblySuccessor(nCurrentOffset + (int)CodeSize + _unconditionalBranch.GetDistance());
         }
 
         public bool Disassemble(uint uiStartAddress, StringBuilder sb, IRiscBackEnd BackEnd)
@@ -84,7 +85,7 @@ namespace PELTELOR.ElreVia.CodeCortexM3
         public uint CodeSize { get { return _conditionalBranch.CodeSize + _unconditionalBranch.CodeSize; } }
         public IBreakpoint Breakpoint
         {
-            // Stored on the 16-bit part, because AddBreakpointSuccessors uses it there.
+            // Stored on the 16-bit part, the first instruction of the pair.
             get { return _conditionalBranch.Breakpoint; }
             set {_conditionalBranch.Breakpoint = value;}
         }
