@@ -70,6 +70,30 @@ namespace Product.Tests
 		}
 
 		[Fact]
+		public void GivesAFarJumpItsTargetAsSuccessor()
+		{
+			IRiscBackEnd cpu = Start(new DeviceSettings(), out RiscTestCompiler compiler);
+			var successors = new List<int>();
+			IBreakpoint bp = LmObject.Of<IBreakpoint2>(new Dictionary<string, object> { ["AddAssemblySuccessor"] = (Action<int>)successors.Add });
+			cpu.GeneratePOUProlog(false, 0, 0, compiler.Pou);
+			IRegister r = cpu.AllocateRegister(TypeClass.T_DINT);
+			cpu.CodeLoadConstant(1, TypeClass.T_DINT, r);
+			cpu.DefineBreakpoint(LmObject.Of<ICallExpression2>(new Dictionary<string, object> { ["SetCallBreakpoint"] = (Func<int, int, IBreakpoint>)((nLine, nColumn) => bp) }));
+			cpu.CodeJump("END");
+			// 600 four-byte stores keep END out of reach of the 16-bit branch.
+			for (int i = 0; i < 600; i++)
+				cpu.CodeStore(TypeClass.T_DINT, cpu.FramePointer, null, -8, r);
+			cpu.DefineLabel("END");
+			cpu.FreeRegister(r);
+			cpu.GeneratePOUEpilog(false, 0);
+			string code = RiscTestCompiler.Disassemble(cpu.GenerateCode(compiler.Pou));
+
+			Assert.Empty(compiler.Errors);
+			string end = System.Text.RegularExpressions.Regex.Match(code, @" BP [0-9A-F]{8}:\s+B(\.W)?\s+\d+ \(0x([0-9A-F]{8})\)").Groups[2].Value;
+			Assert.Equal(new[] { Convert.ToInt32(end, 16) }, successors);
+		}
+
+		[Fact]
 		public void AllocatesAndFreesTheLocalsFrame()
 		{
 			IRiscBackEnd cpu = Start(new DeviceSettings(), out RiscTestCompiler compiler);

@@ -57,9 +57,9 @@ namespace PELTELOR.ElreVia.CodeCortexM3
             {
                 Breakpoint.AddAssemblySuccessor(nCurrentOffset + (int)CodeSize);
             }
-            // Uses _nDistance as given, without the +2 that the 16-bit branch adds; before
+            // The distance counts from the end of the instruction, as in the 16-bit branch; before
             // resolution it is Int32.MinValue.
-            Breakpoint.AddAssemblySuccessor(nCurrentOffset + _nDistance);
+            Breakpoint.AddAssemblySuccessor(nCurrentOffset + _nDistance + (int)CodeSize);
         }
 
         public Condition GetCondition()
