@@ -77,6 +77,10 @@ namespace Product.Tests
 				Assert.True(commands.IsCommandEnabled(CommandGuids.AddObjectCommand));
 				prevent.Add(9201, guid, ModificationOption.Modify | ModificationOption.Add);
 				Assert.False(commands.IsCommandEnabled(CommandGuids.AddObjectCommand));
+
+				// A code object outside any controller has no table to hold a registered option.
+				Guid loose = objectMgr.AddObject(9201, Guid.Empty, Guid.NewGuid(), new PELTELOR.ElreVia.GVLObject.HostGVLObject(), "GVL_Loose", -1);
+				Assert.Throws<ArgumentException>(() => prevent.RegisterCodeObject(objectMgr.GetMetaObjectStub(9201, loose)));
 			}
 			finally
 			{

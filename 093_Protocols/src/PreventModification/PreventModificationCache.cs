@@ -46,6 +46,12 @@ namespace Protocols.PreventModification
       // nothing.
       if (GetModificationOption(stub, out Names names, out IMetaObjectStub plcStub) != modificationOption)
       {
+        // The table lives on the controller, so an object outside any controller can't hold an option.
+        if (plcStub is null)
+        {
+          throw new ArgumentException("The object isn`t below any controller.", nameof(stub));
+        }
+
         names[stub.Name] = modificationOption;
         Save(plcStub, names);
         // The whole per-object cache is cleared because the entry is keyed by name and may affect
