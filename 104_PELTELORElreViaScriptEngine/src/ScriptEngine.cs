@@ -500,8 +500,8 @@ namespace PELTELOR.ElreVia.ScriptEngine
             {
                 CODECS = MakeCodecsDict();
             }
-            // A name not in the dictionary throws KeyNotFoundException rather than returning null.
-            return CODECS[stName].GetEncoding();
+            // A name not in the dictionary is no declaration: null is returned.
+            return CODECS.TryGetValue(stName, out EncodingInfo codec) ? codec.GetEncoding() : null;
         }
 
         /// <summary>

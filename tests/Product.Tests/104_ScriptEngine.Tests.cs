@@ -60,6 +60,8 @@ namespace Product.Tests
 				IScriptEngine5 engine = ScriptHost.Engine;
 				Assert.Equal(Encoding.GetEncoding("iso-8859-1").CodePage, engine.ParseEncodingMarkers("#!/usr/bin/python\n# -*- coding: latin-1 -*-\n").CodePage);
 				Assert.Null(engine.ParseEncodingMarkers("x = 1\ny = 2\n# coding: latin-1\n"));
+				Assert.Null(engine.ParseEncodingMarkers("# coding: klingon\n"));
+				Assert.Equal(Encoding.ASCII, engine.GuessEncodingMarkers("# decoding: a, b\nx = 1"));
 				Assert.Equal(Encoding.ASCII, engine.GuessEncodingMarkers("x = 1"));
 				Assert.Equal(Encoding.UTF8.CodePage, engine.GuessEncodingMarkers("x = 'é'").CodePage);
 				using (var stream = new MemoryStream(new byte[] { 0xef, 0xbb, 0xbf }.Concat(Encoding.ASCII.GetBytes("# coding: latin-1\n")).ToArray()))
