@@ -6,10 +6,10 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus
 	public class GsdEndOfBlockException : GsdException
 	{
 		/// <summary>
-		/// Always carries END_OF_BLOCK_SN, whatever arguments are passed.
+		/// Always carries END_OF_BLOCK_SN and the line it is given; the block name is not kept.
 		/// </summary>
 		public GsdEndOfBlockException(string stBlock, int nLine) : 
-			base(GsdErrorID.END_OF_BLOCK_SN)
+			base(GsdErrorID.END_OF_BLOCK_SN, nLine)
 		{
 		}
 	}

@@ -9,7 +9,7 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus
     public class GsdException : Exception
     {
         /// <summary>
-        /// A value of -1 means no source line is known. Only the setter changes it.
+        /// A value of -1 means no source line is known.
         /// </summary>
         private int lineNr = -1;
         private GsdErrorID errorID;
@@ -30,16 +30,15 @@ namespace PELTELOR.ElreVia.DeviceEditorProfibus
         {
         }
 
-        /// <summary>
-        /// Neither the error id nor the line number is stored here. Callers set them afterwards
-        /// through the properties.
-        /// </summary>
         public GsdException(GsdErrorID errorID)
         {
+            this.errorID = errorID;
         }
 
         public GsdException(GsdErrorID errorID, int lineNr)
         {
+            this.errorID = errorID;
+            this.lineNr = lineNr;
         }
     }
 }

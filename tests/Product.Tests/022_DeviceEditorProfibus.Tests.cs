@@ -207,6 +207,26 @@ namespace Product.Tests
 			Assert.Contains("bad.gsd: dpv1_slave = 0  <--> c1_read_write_supp = 1 ", messages);
 		}
 
+		// A parameter block that ends before its data type line, and a second block of a reference already defined: the GSD converter
+		// reports each error at its line of the file.
+		[Fact]
+		public void GsdImport_ReportsABlockEndedEarlyAndADuplicateReferenceAtTheirLines()
+		{
+			string stGsd = ModularSlave + "ExtUserPrmData=2 \"Broken\"\nEndExtUserPrmData\nExtUserPrmData=1 \"Again\"\nBit(0) 1 0-1\nEndExtUserPrmData\n";
+			IDeviceDescriptionConverter converter = ComponentManager.Singleton.CreateInstance<IDeviceDescriptionConverterFactory>(new Guid("{BC118CC4-7273-4ba0-AD4C-07EB2B94F315}")).Create();
+			try
+			{
+				using (MemoryStream stream = new MemoryStream(System.Text.Encoding.ASCII.GetBytes(stGsd)))
+					Assert.True(converter.Import(stream, "lines.gsd"));
+				// The modular slave takes lines 1 to 36; the blocks added end at lines 38 and 41.
+				Assert.Equal(new[] { "Line 38", "Line 41" }, ((IDeviceDescriptionConverterMessages)converter).Messages.Select(m => m.Message.Split(':')[0]).ToArray());
+			}
+			finally
+			{
+				converter.CleanUp();
+			}
+		}
+
 		[Fact]
 		public void GsdImport_OfAFileThatEndsInsideAPrmTextBlock_InstallsWhatItRead()
 		{
