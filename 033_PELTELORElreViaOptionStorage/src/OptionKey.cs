@@ -211,6 +211,10 @@ namespace PELTELOR.ElreVia.OptionStorage
                 throw new NotSupportedException("LiveOptions are not allowed for the project root!");
             }
 
+            // Without a storage there is no live folder: the subkey is created non-shared and kept
+            // in this key's own table, which the storage takes over when the key joins one.
+            bShared &= _storage != null;
+
             // A shared subkey turns this key live as well, so it finds the subkey in the live
             // folder; a non-shared subkey leaves this key's flag as it is.
             this._isLiveOptionKey |= bShared;

@@ -97,7 +97,8 @@ namespace Product.Tests
 		}
 
 		// An ordinary subkey, as an import's merge creates one, leaves a key with a shared subkey live; the project root refuses a
-		// shared subkey and keeps its own subkeys.
+		// shared subkey and keeps its own subkeys; a key not yet in a storage (as the serializer makes one) keeps a shared subkey as
+		// an ordinary one.
 		[Fact]
 		public void SharedKey_StaysSeenAfterAnOrdinarySubKeyAndTheProjectRootStaysLocal()
 		{
@@ -111,6 +112,10 @@ namespace Product.Tests
 			root.CreateSubKey("T033Local")["Size"] = 1;
 			Assert.Throws<NotSupportedException>(() => root.CreateSubKey("T033Shared", true));
 			Assert.Equal(1, root.OpenSubKey("T033Local")["Size"]);
+
+			var loose = new OptionKey();
+			loose.CreateSubKey("T033Loose", true)["Size"] = 2;
+			Assert.Equal(2, loose.OpenSubKey("T033Loose")["Size"]);
 		}
 	}
 }
