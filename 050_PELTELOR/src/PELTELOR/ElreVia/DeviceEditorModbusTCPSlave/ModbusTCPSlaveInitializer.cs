@@ -64,8 +64,7 @@ namespace PELTELOR.ElreVia.DeviceEditorModbusTCPSlave
 						{
 							ModbusTCPSlaveModel model = new ModbusTCPSlaveModel();
 							model.LoadData(con);
-                            // Passes false for bidirectional, whatever parameter 11 holds.
-                            model.AdjustIOAssemblySize(con, false);
+                            model.AdjustIOAssemblySize(con, model.UpdateableHolding);
                             return true;
 						}
 					}
