@@ -74,6 +74,8 @@ namespace Product.Tests
 			Assert.Equal("00000000 36180040: tbz w0, #3, #8 (@00000008)|00000004 0E628020: smlal v0.4S, v1.4H, v2.4H|00000008 4E221C20: and v0.16B, v1.16B, v2.16B|0000000C EB2163FF: cmp sp, x1, lsl|00000010 4FA21020: fmla v0.4S, v1.4S, v2.S[1]|00000014 4CDF7020: ld1 v0.16B,[x1], #16", Decode("{a371ae3c-17da-4847-ae8b-e9ec561c936c}", false, false, Words(0x36180040, 0x0E628020, 0x4E221C20, 0xEB2163FF, 0x4FA21020, 0x4CDF7020)));
 			// A narrowing move names the narrow destination before the wide source, as its saturating form does.
 			Assert.Equal("00000000 0E612820: xtn v0.4H, v1.4S|00000004 4EA12820: xtn2 v0.4S, v1.2D|00000008 0E614820: sqxtn v0.4H, v1.4S", Decode("{a371ae3c-17da-4847-ae8b-e9ec561c936c}", false, false, Words(0x0E612820, 0x4EA12820, 0x0E614820)));
+			// A saturating absolute value keeps the element width: source and destination share one arrangement.
+			Assert.Equal("00000000 0EA07820: sqabs v0.2S, v1.2S|00000004 4E207820: sqabs v0.16B, v1.16B", Decode("{a371ae3c-17da-4847-ae8b-e9ec561c936c}", false, false, Words(0x0EA07820, 0x4E207820)));
 		}
 
 		// Runs the view command found by its guid in a frame and gives the view it made active.

@@ -113,8 +113,8 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
                     if ((uiSize != 3) || bQ)
                         strDisasm = String.Format("{0,-8}{1}.{2}, {3}.{4}",
                             "sqabs",
-                            ARM64Disassembler.GetFPURegName(uiRd, FPUSize.None), strTa,
-                            ARM64Disassembler.GetFPURegName(uiRn, FPUSize.None), strTb);
+                            ARM64Disassembler.GetFPURegName(uiRd, FPUSize.None), strT,
+                            ARM64Disassembler.GetFPURegName(uiRn, FPUSize.None), strT);
                     break;
                 case 8:
                     // CMGT (zero)
