@@ -283,7 +283,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
                     break;
                 case 12:
                     // FCMGT (zero)
-                    if ((uiSize & 2) == 0)
+                    if ((uiSize & 2) != 0)
                         strDisasm = String.Format("{0,-8}{1}.{2}, {3}.{4}, #0",
                             "fcmgt",
                             ARM64Disassembler.GetFPURegName(uiRd, FPUSize.None), strTfp,
