@@ -581,7 +581,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
             // Selector layout: bit 31 at 0x200, bit 29 at 0x100, type at bits 6..7, and opcode
             // bits 15..20 in bits 0..5. Type 0 uses cases 0..15, type 1 uses 64..79 and type 3
             // uses 192 upward. Example: type 3 with opcode 5 is 192 + 5 = 197, printed as fcvt
-            // with an H destination and a D source. Opcodes without a case, and type 2, print
+            // with a D destination and an H source. Opcodes without a case, and type 2, print
             // "???".
             UInt32 uiOp = 0;
 
@@ -621,11 +621,11 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
                     break;
 
                 case 5:
-                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvt", strSreg_size_4_0Rd, strDreg_size_9_8Rn);
+                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvt", strDreg_size_4_0Rd, strSreg_size_9_8Rn);
                     break;
 
                 case 7:
-                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvt", strSreg_size_4_0Rd, strHreg_size_9_8Rn);
+                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvt", strHreg_size_4_0Rd, strSreg_size_9_8Rn);
                     break;
 
                 case 8:
@@ -673,11 +673,11 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
                     break;
 
                 case 68:
-                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvt", strDreg_size_4_0Rd, strSreg_size_9_8Rn);
+                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvt", strSreg_size_4_0Rd, strDreg_size_9_8Rn);
                     break;
 
                 case 71:
-                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvt", strDreg_size_4_0Rd, strHreg_size_9_8Rn);
+                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvt", strHreg_size_4_0Rd, strDreg_size_9_8Rn);
                     break;
 
                 case 72:
@@ -709,11 +709,11 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
                     break;
 
                 case 196:
-                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvt", strHreg_size_4_0Rd, strSreg_size_9_8Rn);
+                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvt", strSreg_size_4_0Rd, strHreg_size_9_8Rn);
                     break;
 
                 case 197:
-                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvt", strHreg_size_4_0Rd, strDreg_size_9_8Rn);
+                    strDisasm = String.Format("{0,-8}{1}, {2}", "fcvt", strDreg_size_4_0Rd, strHreg_size_9_8Rn);
                     break;
 
                 default:
