@@ -80,6 +80,8 @@ namespace Product.Tests
 			Assert.Equal("00000000 4EA0C820: fcmgt v0.4S, v1.4S, #0|00000004 4EE0C820: fcmgt v0.2D, v1.2D, #0|00000008 4E20C820: ??? (failed)|0000000C 4EA0D820: fcmeq v0.4S, v1.4S, #0", Decode("{a371ae3c-17da-4847-ae8b-e9ec561c936c}", false, false, Words(0x4EA0C820, 0x4EE0C820, 0x4E20C820, 0x4EA0D820)));
 			// A precision conversion writes the precision of opc from the precision of type.
 			Assert.Equal("00000000 1E22C020: fcvt d0, s1|00000004 1E23C020: fcvt h0, s1|00000008 1E624020: fcvt s0, d1|0000000C 1E63C020: fcvt h0, d1|00000010 1EE24020: fcvt s0, h1|00000014 1EE2C020: fcvt d0, h1", Decode("{a371ae3c-17da-4847-ae8b-e9ec561c936c}", false, false, Words(0x1E22C020, 0x1E23C020, 0x1E624020, 0x1E63C020, 0x1EE24020, 0x1EE2C020)));
+			// A floating-point conditional compare gives the flags it sets when the condition fails as a number.
+			Assert.Equal("00000000 1E220424: fccmp s1, s2, #4, eq|00000004 1E62B43B: fccmpe d1, d2, #11, lt", Decode("{a371ae3c-17da-4847-ae8b-e9ec561c936c}", false, false, Words(0x1E220424, 0x1E62B43B)));
 		}
 
 		// Runs the view command found by its guid in a frame and gives the view it made active.

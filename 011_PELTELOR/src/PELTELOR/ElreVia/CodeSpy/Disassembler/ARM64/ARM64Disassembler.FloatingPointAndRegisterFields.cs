@@ -267,26 +267,26 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
             var strDreg_size_9_8Rn             = GetFPURn(uiInstruction, FPUSize.D);
             var strDreg_size_20_16             = GetFPURm(uiInstruction, FPUSize.D);
             var strCondition12_15              = GetCondition(uiInstruction, 12, false);
-            var strCondition0_3                = GetCondition(uiInstruction, 0, false);
+            var uiNzcv0_3                      = GetBits(uiInstruction, 0, 4);
 
             switch (uiOp)
             {
                 case 0:
-                    // Operand order is Rn, Rm, then the field from bits 0..3 behind a '#', then
-                    // the condition from bits 12..15.
-                    strDisasm = String.Format("{0,-8}{1}, {2}, #{3}, {4}", "fccmp", strSreg_size_9_8Rn, strSreg_size_20_16, strCondition0_3, strCondition12_15);
+                    // Operand order is Rn, Rm, then the nzcv value from bits 0..3 behind a '#',
+                    // then the condition from bits 12..15.
+                    strDisasm = String.Format("{0,-8}{1}, {2}, #{3}, {4}", "fccmp", strSreg_size_9_8Rn, strSreg_size_20_16, uiNzcv0_3, strCondition12_15);
                     break;
 
                 case 1:
-                    strDisasm = String.Format("{0,-8}{1}, {2}, #{3}, {4}", "fccmpe", strSreg_size_9_8Rn, strSreg_size_20_16, strCondition0_3, strCondition12_15);
+                    strDisasm = String.Format("{0,-8}{1}, {2}, #{3}, {4}", "fccmpe", strSreg_size_9_8Rn, strSreg_size_20_16, uiNzcv0_3, strCondition12_15);
                     break;
 
                 case 2:
-                    strDisasm = String.Format("{0,-8}{1}, {2}, #{3}, {4}", "fccmp", strDreg_size_9_8Rn, strDreg_size_20_16, strCondition0_3, strCondition12_15);
+                    strDisasm = String.Format("{0,-8}{1}, {2}, #{3}, {4}", "fccmp", strDreg_size_9_8Rn, strDreg_size_20_16, uiNzcv0_3, strCondition12_15);
                     break;
 
                 case 3:
-                    strDisasm = String.Format("{0,-8}{1}, {2}, #{3}, {4}", "fccmpe", strDreg_size_9_8Rn, strDreg_size_20_16, strCondition0_3, strCondition12_15);
+                    strDisasm = String.Format("{0,-8}{1}, {2}, #{3}, {4}", "fccmpe", strDreg_size_9_8Rn, strDreg_size_20_16, uiNzcv0_3, strCondition12_15);
                     break;
 
                 default:
