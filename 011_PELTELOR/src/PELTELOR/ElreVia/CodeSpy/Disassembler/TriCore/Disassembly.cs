@@ -347,10 +347,11 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.TriCore
 						}
 					}
 				}
-				// Every operand appends a trailing ", ", and this removes only the comma, so the
-				// text ends in a space; with an empty word list this would remove the tab and the
-				// last mnemonic character instead.
-				sb.Remove(sb.Length-2, 1);
+				// Every operand but a bracketed address register appends a trailing ", ", and this
+				// removes only that comma, so the text ends in a space; after a bracket (or with an
+				// empty word list) there is no comma to remove and nothing is removed.
+				if(sb[sb.Length-2] == ',')
+					sb.Remove(sb.Length-2, 1);
 			}
 		}
 
