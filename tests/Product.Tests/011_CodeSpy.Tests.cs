@@ -78,6 +78,8 @@ namespace Product.Tests
 			Assert.Equal("00000000 0E612820: xtn v0.4H, v1.4S|00000004 4EA12820: xtn2 v0.4S, v1.2D|00000008 0E614820: sqxtn v0.4H, v1.4S", Decode("{a371ae3c-17da-4847-ae8b-e9ec561c936c}", false, false, Words(0x0E612820, 0x4EA12820, 0x0E614820)));
 			// A saturating absolute value keeps the element width: source and destination share one arrangement.
 			Assert.Equal("00000000 0EA07820: sqabs v0.2S, v1.2S|00000004 4E207820: sqabs v0.16B, v1.16B", Decode("{a371ae3c-17da-4847-ae8b-e9ec561c936c}", false, false, Words(0x0EA07820, 0x4E207820)));
+			// The integer compares with zero take every element size but a single 64-bit lane, as CMGE and CMLE do.
+			Assert.Equal("00000000 4E208820: cmgt v0.16B, v1.16B, #0|00000004 4EA09820: cmeq v0.4S, v1.4S, #0|00000008 0E60A820: cmlt v0.4H, v1.4H, #0|0000000C 4EE09820: cmeq v0.2D, v1.2D, #0|00000010 0EE09820: ??? (failed)|00000014 6E208820: cmge v0.16B, v1.16B, #0", Decode("{a371ae3c-17da-4847-ae8b-e9ec561c936c}", false, false, Words(0x4E208820, 0x4EA09820, 0x0E60A820, 0x4EE09820, 0x0EE09820, 0x6E208820)));
 			// The floating-point compares with zero take the sizes with bit 1 set, FCMGT as FCMEQ does.
 			Assert.Equal("00000000 4EA0C820: fcmgt v0.4S, v1.4S, #0|00000004 4EE0C820: fcmgt v0.2D, v1.2D, #0|00000008 4E20C820: ??? (failed)|0000000C 4EA0D820: fcmeq v0.4S, v1.4S, #0", Decode("{a371ae3c-17da-4847-ae8b-e9ec561c936c}", false, false, Words(0x4EA0C820, 0x4EE0C820, 0x4E20C820, 0x4EA0D820)));
 			// A precision conversion writes the precision of opc from the precision of type.

@@ -118,7 +118,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
                     break;
                 case 8:
                     // CMGT (zero)
-                    if (uiSize == 3)
+                    if ((uiSize != 3) || bQ)
                         strDisasm = String.Format("{0,-8}{1}.{2}, {3}.{4}, #0",
                             "cmgt",
                             ARM64Disassembler.GetFPURegName(uiRd, FPUSize.None), strT,
@@ -126,7 +126,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
                     break;
                 case 9:
                     // CMEQ (zero)
-                    if (uiSize == 3)
+                    if ((uiSize != 3) || bQ)
                         strDisasm = String.Format("{0,-8}{1}.{2}, {3}.{4}, #0",
                             "cmeq",
                             ARM64Disassembler.GetFPURegName(uiRd, FPUSize.None), strT,
@@ -134,7 +134,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
                     break;
                 case 10:
                     // CMLT (zero)
-                    if (uiSize == 3)
+                    if ((uiSize != 3) || bQ)
                         strDisasm = String.Format("{0,-8}{1}.{2}, {3}.{4}, #0",
                             "cmlt",
                             ARM64Disassembler.GetFPURegName(uiRd, FPUSize.None), strT,
