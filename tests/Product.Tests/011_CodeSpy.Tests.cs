@@ -71,6 +71,8 @@ namespace Product.Tests
 			Assert.StartsWith("00000000 900005DA: 16_MOV D15, 5", Decode("{E08C90CC-88B2-46a3-8363-4B2EC483F27E}", false, false, 0xDA, 0x05, 0x00, 0x90));
 			// A bracketed address register as the last operand keeps its closing characters.
 			Assert.StartsWith("00000000 00008254: 16_LD.W D2, [A8] ", Decode("{E08C90CC-88B2-46a3-8363-4B2EC483F27E}", false, false, Words(0x00008254)));
+			// An address register pair names its addressing mode: bit-reverse (r) or circular (c).
+			Assert.Equal("00000000 01008229: LD.W D2, [A8/A9+r]|00000004 05008229: LD.W D2, [A8/A9+c]0", Decode("{E08C90CC-88B2-46a3-8363-4B2EC483F27E}", false, false, Words(0x01008229, 0x05008229)));
 			// MSR field masks, the ^ of a block load against its write-back, a single-precision float-to-integer destination.
 			Assert.Equal("00000000 E121F000: MSR CPSR_c, R0|00000004 E129F000: MSR CPSR_fc, R0|00000008 E8D00002: LDMIA R0, 0x0002^ {R1}|0000000C E8B00002: LDMIA R0!, 0x0002 {R1}|00000010 EEBD1A40: FTOSIS S2, S0", Decode("{CC6D601F-AB32-4991-AC54-1EE1B3E1C871}", false, false, Words(0xE121F000, 0xE129F000, 0xE8D00002, 0xE8B00002, 0xEEBD1A40)));
 			Assert.Equal("00000000 36180040: tbz w0, #3, #8 (@00000008)|00000004 0E628020: smlal v0.4S, v1.4H, v2.4H|00000008 4E221C20: and v0.16B, v1.16B, v2.16B|0000000C EB2163FF: cmp sp, x1, lsl|00000010 4FA21020: fmla v0.4S, v1.4S, v2.S[1]|00000014 4CDF7020: ld1 v0.16B,[x1], #16", Decode("{a371ae3c-17da-4847-ae8b-e9ec561c936c}", false, false, Words(0x36180040, 0x0E628020, 0x4E221C20, 0xEB2163FF, 0x4FA21020, 0x4CDF7020)));

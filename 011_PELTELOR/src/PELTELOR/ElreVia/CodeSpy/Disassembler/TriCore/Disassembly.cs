@@ -326,10 +326,10 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.TriCore
 								else if(word.StartsWith("[Ab/Ab+"))
 								{
 									byAddrReg = (byte)BitHelper.GetBits(m_uiInstruction, 12, 04);
-									// The eighth character of the token is printed after the plus
-									// sign, so tokens of this form must be at least eight
-									// characters long.
-									PrintRegCombA(sb, byAddrReg, cArray[7]);
+									// The tenth character of the token (r, c or i after "+1+") is
+									// printed after the plus sign, so tokens of this form must be
+									// at least ten characters long.
+									PrintRegCombA(sb, byAddrReg, cArray[9]);
 								}
 								else if(word.StartsWith("[Aa"))
 								{
