@@ -84,6 +84,8 @@ namespace Product.Tests
 			Assert.Equal("00000000 4E208820: cmgt v0.16B, v1.16B, #0|00000004 4EA09820: cmeq v0.4S, v1.4S, #0|00000008 0E60A820: cmlt v0.4H, v1.4H, #0|0000000C 4EE09820: cmeq v0.2D, v1.2D, #0|00000010 0EE09820: ??? (failed)|00000014 6E208820: cmge v0.16B, v1.16B, #0", Decode("{a371ae3c-17da-4847-ae8b-e9ec561c936c}", false, false, Words(0x4E208820, 0x4EA09820, 0x0E60A820, 0x4EE09820, 0x0EE09820, 0x6E208820)));
 			// The floating-point compares with zero take the sizes with bit 1 set, FCMGT as FCMEQ does.
 			Assert.Equal("00000000 4EA0C820: fcmgt v0.4S, v1.4S, #0|00000004 4EE0C820: fcmgt v0.2D, v1.2D, #0|00000008 4E20C820: ??? (failed)|0000000C 4EA0D820: fcmeq v0.4S, v1.4S, #0", Decode("{a371ae3c-17da-4847-ae8b-e9ec561c936c}", false, false, Words(0x4EA0C820, 0x4EE0C820, 0x4E20C820, 0x4EA0D820)));
+			// The vector rounding forms bear the names of their scalar forms.
+			Assert.Equal("00000000 6E218820: frinta v0.4S, v1.4S|00000004 6E219820: frintx v0.4S, v1.4S|00000008 6EA19820: frinti v0.4S, v1.4S", Decode("{a371ae3c-17da-4847-ae8b-e9ec561c936c}", false, false, Words(0x6E218820, 0x6E219820, 0x6EA19820)));
 			// A precision conversion writes the precision of opc from the precision of type.
 			Assert.Equal("00000000 1E22C020: fcvt d0, s1|00000004 1E23C020: fcvt h0, s1|00000008 1E624020: fcvt s0, d1|0000000C 1E63C020: fcvt h0, d1|00000010 1EE24020: fcvt s0, h1|00000014 1EE2C020: fcvt d0, h1", Decode("{a371ae3c-17da-4847-ae8b-e9ec561c936c}", false, false, Words(0x1E22C020, 0x1E23C020, 0x1E624020, 0x1E63C020, 0x1EE24020, 0x1EE2C020)));
 			// A floating-point conditional compare gives the flags it sets when the condition fails as a number.

@@ -518,7 +518,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
                         // GetT(false, 3). Cases 153 to 157 repeat this test.
                         if ((uiSize != 1) || bQ)
                             strDisasm = String.Format("{0,-8}{1}.{2}, {3}.{4}",
-                                "fprinta",
+                                "frinta",
                                 ARM64Disassembler.GetFPURegName(uiRd, FPUSize.None), strTfp,
                                 ARM64Disassembler.GetFPURegName(uiRn, FPUSize.None), strTfp);
                     }
@@ -528,7 +528,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
                     {
                         if ((uiSize != 1) || bQ)
                             strDisasm = String.Format("{0,-8}{1}.{2}, {3}.{4}",
-                                "fprintx",
+                                "frintx",
                                 ARM64Disassembler.GetFPURegName(uiRd, FPUSize.None), strTfp,
                                 ARM64Disassembler.GetFPURegName(uiRn, FPUSize.None), strTfp);
                     }
@@ -541,7 +541,7 @@ namespace PELTELOR.ElreVia.CodeSpy.Disassembler.ARM64
                         uiSize &= 1;
                         if (uiSize != 1 || bQ)
                             strDisasm = String.Format("{0,-8}{1}.{2}, {3}.{4}",
-                                "fprinti",
+                                "frinti",
                                 ARM64Disassembler.GetFPURegName(uiRd, FPUSize.None), strTfp,
                                 ARM64Disassembler.GetFPURegName(uiRn, FPUSize.None), strTfp);
                     }
