@@ -185,7 +185,7 @@ namespace PELTELOR.ElreVia.CFCEditor
                 IEnumerable<ICFCRoutingConnection2> noPageConns = list.Cast<ICFCRoutingConnection2>();
                 if (noPageConns != null)
                 {
-                    lockedConns = lockedConns.Concat(noPageConns);
+                    connIds.AddRange(noPageConns.Select(p => p.ConnectionId));
                 }
             }
 

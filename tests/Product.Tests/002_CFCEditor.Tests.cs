@@ -405,6 +405,53 @@ namespace Product.Tests
 			});
 		}
 
+		// "Route all connections" on one page of a page-oriented program routes the wires of that
+		// page and keeps the paths of the wires on the other pages.
+		[Fact]
+		public void RouteAll_OnAPage_KeepsThePathsOfTheOtherPages()
+		{
+			WithProject(project =>
+			{
+				Guid guid = AddPOU(project.Handle, Guid.Empty, PagedCFCLanguage, "PROGRAM CFC_PAGES\nVAR\nEND_VAR");
+				InEditor(project.Handle, guid, (cfc, form) =>
+				{
+					ICFCImplementationObject body = Body(project.Handle, guid);
+					IUniqueIdGenerator ids = ((IEmbeddedObject)body).OwnerObject.UniqueIdGenerator;
+					ICFCPage first = body.Items.OfType<ICFCPage>().Single();
+					var second = new CFCPage { Id = ids.GetNext(true), Bounds = first.Bounds, MarginWidth = first.MarginWidth };
+					second.Name.Id = ids.GetNext(true);
+					second.Description.Id = ids.GetNext(true);
+					body.Items.Add(second);
+
+					// Two boxes on the page, wired and routed there; returns the wire.
+					Func<ICFCPage, ICFCConnection> routedWire = page =>
+					{
+						cfc.SelectedPageIds = new[] { page.Id };
+						for (int i = 0; i < 2; i++)
+							Run(cfc, "cfc", "insert", "emptybox");
+						ICFCElement[] boxes = body.Items.OfType<ICFCElement>().Where(box => ((ICFCElement2)box).OwningPageId == page.Id).ToArray();
+						Assert.Equal(2, boxes.Length);
+						Connect(cfc, boxes[0].Outputs[0], boxes[1].Inputs[0]);
+						Run(cfc, "cfc", "routeallconnections");
+						return body.Items.OfType<ICFCConnection>().Single(wire => wire.SourcePin == boxes[0].Outputs[0]);
+					};
+					Func<ICFCConnection, ICFCPoint[]> path = wire =>
+					{
+						var paths = (ICFCConnectionPathTable3)((ICFCRoutingImplementationObject)body).RoutingPaths;
+						ICFCRoutingConnection routed = paths.GetConnection(wire.Id);
+						return routed == null ? new ICFCPoint[0] : paths.GetPoints(routed);
+					};
+					ICFCConnection onSecond = routedWire(second);
+					ICFCPoint[] secondPath = path(onSecond);
+					Assert.True(secondPath.Length >= 2);
+
+					ICFCConnection onFirst = routedWire(first);
+					Assert.True(path(onFirst).Length >= 2);
+					Assert.Equal(secondPath.Select(point => point.ToPoint()), path(onSecond).Select(point => point.ToPoint()));
+				});
+			});
+		}
+
 		// The host's undo, passed on by the POU editor, takes the wire away again, and redo puts it
 		// back between the same pins.
 		[Fact]
