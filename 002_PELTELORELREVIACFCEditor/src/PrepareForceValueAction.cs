@@ -131,8 +131,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 		/// <returns>The identifier identifiers of the selected CFC elements. </returns>
 		public override object Undo()
 		{
-			// Undo runs the same sub-actions as Redo, because each sub-action sets a fixed state
-			// rather than toggling it.
+			// Each sub-action gives its element back the forced state it had before the step.
 			ICFCImplementationObject implObj = GetModifiableImplementationObject();
 			Debug.Assert(implObj != null);
 

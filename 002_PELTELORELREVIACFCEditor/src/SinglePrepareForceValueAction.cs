@@ -37,6 +37,11 @@ namespace PELTELOR.ElreVia.CFCEditor
 
 		private bool _bPrepare;
 
+		/// <summary>
+		/// The element's forced state before this step, which Undo sets back.
+		/// </summary>
+		private bool _bForcedBefore;
+
         /// <summary>
 		/// Contructs a new instance of <see cref="SinglePrepareForceValueAction"/>.
 		/// </summary>
@@ -57,6 +62,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 			_host = host;
 			_nItemId = element.Id;
 			_bPrepare = bPrepare;
+			_bForcedBefore = element.Forced;
             _sign = sign;
 		}
 
@@ -75,7 +81,12 @@ namespace PELTELOR.ElreVia.CFCEditor
 		/// <param name="implObj">Implementation object that contains all CFC elements.</param>
 		public void Undo(ICFCImplementationObject implObj)
 		{
-			SetCanBeForcedValue(implObj);
+			Debug.Assert(implObj != null);
+			ICFCElement6 element = implObj.Find(_nItemId) as ICFCElement6;
+			Debug.Assert(element != null);
+			// The element gets back the forced state it had before the step; pins converted by Redo
+			// stay in-out pins, as they do when the element is unprepared.
+			element.Forced = _bForcedBefore;
 		}
 
 		// Set and reset the CanBeForcedValue action for the given CFC element.
@@ -84,8 +95,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 			Debug.Assert(implObj != null);
 			ICFCElement6 element = implObj.Find(_nItemId) as ICFCElement6;
 			Debug.Assert(element != null);
-            // Forced is assigned the captured flag on both Undo and Redo, so this step does not
-            // restore an earlier value.
+            // Forced is assigned the batch-wide flag; Undo sets back the element's own earlier value.
             element.Forced = _bPrepare;
             // Pins are converted only when preparing and only when a signature was resolved;
             // unpreparing leaves the pin types unchanged.
