@@ -119,7 +119,9 @@ namespace PELTELOR.ElreVia.CFCEditor
                             // can be moved onto the new pin afterwards.
                             var assocConn = Common.GetAssociatedConnections(implObj, element.Inputs[inOutIndex] as ICFCPin, false).FirstOrDefault();
                             element.Inputs.RemoveAt(inOutIndex);
-                            var inOutPin = APEnvironment.CreateCFCInOutPin();
+                            // The new pin gets an id of the body, as the wire moved onto it finds
+                            // its pin by that id.
+                            var inOutPin = AbstractAction.CreateCloneOfPrototypeItem(APEnvironment.CreateCFCInOutPin(), implObj, false);
                             // The replacement pin goes back at the same index so the pin order
                             // keeps matching the texts.
                             element.Inputs.Insert(inOutIndex, inOutPin);
