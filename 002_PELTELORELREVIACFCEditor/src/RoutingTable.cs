@@ -576,8 +576,11 @@ namespace PELTELOR.ElreVia.CFCEditor
 					break;
 				}
 				// Rebuilds the flags of already routed lines after the wave, so the trace sees
-				// existing paths and can join them.
-				InitFromPathTable(endPointsWithContact.Contains(startPointOriginal) ? (Point?)startPointOriginal : null, implObject.RoutingPaths, false);
+				// existing paths and can join them; without a routing object there is no path table.
+				if (implObject != null)
+				{
+					InitFromPathTable(endPointsWithContact.Contains(startPointOriginal) ? (Point?)startPointOriginal : null, implObject.RoutingPaths, false);
+				}
 
 				// End points with the same grid cell; every repeat beyond the first is marked
 				// BendEnabled so a later line can merge into it. PerformJoint reads this set as
@@ -657,7 +660,10 @@ namespace PELTELOR.ElreVia.CFCEditor
 							((LList<Point>)points).Insert(0, startPointOriginal);
 						}
 					}
-					FillRoutingPathTable(_connectionIds[_originalEndPoints.IndexOf(kv.Value)], points, implObject.RoutingPaths);
+					if (implObject != null)
+					{
+						FillRoutingPathTable(_connectionIds[_originalEndPoints.IndexOf(kv.Value)], points, implObject.RoutingPaths);
+					}
 					Func<IUnroutableConnection, bool> pred = p => p.StartPoint == startPoint && p.EndPoint == kv.Value;
 					if (_unroutableConnections.Any(pred))
 					{
@@ -669,7 +675,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 				// point.
 				_points.ClearPointFlags(PointFlags.Blocked);
 			}
-			if (connectionCount > 0)
+			if (connectionCount > 0 && implObject != null)
 			{
 				CheckJointsOnLockedConnections(implObject, nPageId);
 			}
@@ -682,7 +688,7 @@ namespace PELTELOR.ElreVia.CFCEditor
 				/// connection will still be valid. This is no performance tweak, there would be errors if the flags will
 				/// be computed.
 				///</summary>
-				if (_startPoints.Count > 0)
+				if (_startPoints.Count > 0 && implObject != null)
 				{
 					InitFromPathTable(null, implObject.RoutingPaths, false);
 				}
@@ -707,7 +713,10 @@ namespace PELTELOR.ElreVia.CFCEditor
 			// Collisions are collected before unroutable lines are saved, and saving rebuilds the
 			// grid with cleared flags.
 			CheckCollisions();
-			SaveUnroutableConnections(implObject);
+			if (implObject != null)
+			{
+				SaveUnroutableConnections(implObject);
+			}
 			return nOk;
 		}
 
