@@ -450,8 +450,10 @@ namespace PELTELOR.ElreVia.CFCEditor
             catch (Exception)
             {
                 // On any exception the re-entry flag is reset, so later selection changes are not
-                // ignored forever. The exception itself is swallowed.
+                // ignored forever, and the cached selection is cleared, so the event below and
+                // SelectedItems give the selection the cells hold. The exception itself is swallowed.
                 _bDuringSelectionChanged = false;
+                _cachedSelection = null;
             }
             // protect from the raising if not necessary
             if (!_shouldSuppressSelectionChangedEvent)
