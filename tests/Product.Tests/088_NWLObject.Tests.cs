@@ -171,6 +171,25 @@ namespace Product.Tests
 			Assert.Empty(names);
 		}
 
+		// An operator box with an open input (no tree at it) passes the implicit variables and the declaration snippet; its other
+		// inputs are still read: the rising edge of a is declared.
+		[Fact]
+		public void ImplicitVariablesAndDeclarationSnippet_PassAnOpenInputOfAnOperatorBox()
+		{
+			var body = CreateFbdBody("PLC_PRG", "PROGRAM PLC_PRG\r\nVAR\r\nEND_VAR\r\n");
+			var a = new BoxTreeOperand(new Operand("a"));
+			a.Flags.Rtrig = true;
+			var network = new Network();
+			network.AppendTree(new BoxTreeAssign(new BoxTreeBox("ADD", Operator.None, null, new IBoxTree[] { null, a }, null, null, null), new OperandList(new Operand("x"))));
+			body.AppendNetwork(network);
+			var names = WithCompilerVersion(new Version(3, 5, 16, 0), () => body.ImplicitVariables.Select(v => v.Name).ToArray());
+			string decl = WithCompilerVersion(new Version(3, 5, 16, 0), () => body.GetDeclarationSnippet());
+			Remove(body);
+
+			Assert.Empty(names);
+			Assert.Equal("VAR\r\n\t{implicit on}\r\n\t{attribute 'hide'} __RT" + a.Id + " : R_TRIG;\r\nEND_VAR\r\n", decl);
+		}
+
 		// A network calling the block instance t1 (its output Q to q) and a network assigning a AND b to x, compiled to ST.
 		[Fact]
 		public void ImplementationSnippet_CompilesABoxCallAndAnAssignment()

@@ -350,11 +350,14 @@ namespace PELTELOR.ElreVia.NWLObject
 
 
                 
-                    // Operator-like boxes visit every remaining input unfiltered and return, so
-                    // the function and FB rules below never apply to them.
+                    // Operator-like boxes visit every remaining input that is there (an empty
+                    // operand too) and return, so the function and FB rules below never apply to them.
                     for (int i = startValue; i < PassedParam.Length; i++)
                     {
-                        PassedParam[i].Visit(this);
+                        if (PassedParam[i] != null)
+                        {
+                            PassedParam[i].Visit(this);
+                        }
                     }
                
                 return;

@@ -322,7 +322,8 @@ namespace PELTELOR.ElreVia.NWLObject
 
 			for (int k = 0; k < inputs.Length; k++)
 			{
-				inputs[k].Visit(this);
+				if (inputs[k] != null)
+					inputs[k].Visit(this);
 			}
 		}
 
