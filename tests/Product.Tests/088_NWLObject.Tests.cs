@@ -134,6 +134,18 @@ namespace Product.Tests
 
 			var move = (IBoxTreeBox)body.GetNetwork(2).GetTree(0);
 			Assert.Equal(new[] { "__ImpVar" + move.Id, "__ImpVar" + move.Outputs.List[1].Id }, names);
+
+			// A box with ENO and no EN names them as well.
+			body = CreateFbdBody("PLC_PRG", "PROGRAM PLC_PRG\r\nVAR\r\nEND_VAR\r\n");
+			var network = new Network();
+			move = new BoxTreeBox("MOVE", Operator.None, null, new IBoxTree[] { new BoxTreeOperand(new Operand("d")) }, null,
+				null, new OperandList(new Operand("y"), new Operand("?"))) { En = false, Eno = true };
+			network.AppendTree(move);
+			body.AppendNetwork(network);
+			names = WithCompilerVersion(new Version(3, 5, 16, 0), () => body.ImplicitVariables.Select(v => v.Name).ToArray());
+			Remove(body);
+
+			Assert.Equal(new[] { "__ImpVar" + move.Id, "__ImpVar" + move.Outputs.List[1].Id }, names);
 		}
 
 		// In an IL network a value loaded and not stored before an unconditional jump, and one still open at the end, need a variable;

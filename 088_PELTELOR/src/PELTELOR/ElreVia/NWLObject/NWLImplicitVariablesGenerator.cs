@@ -271,8 +271,8 @@ namespace PELTELOR.ElreVia.NWLObject
             bool bOperatorCall = (ibtb.CallType == PELTELOR.ElreVia.Core.LanguageModel.Operator.OperatorCall) && APEnvironment.CompilerVersionMgr.CompilerVersionGreaterEq(3,4,1,0); //older compiler: additional EN input was not used
             bool useEN = Common.GetEnByPropertyOrParam(ibtb);
             bool useENO = Common.GetEnoByPropertyOrParam(ibtb); ;
-            // True only when both EN and ENO are used.
-            bool useEnOrEnoProperty = useEN && useENO;
+            // True when EN or ENO is used.
+            bool useEnOrEnoProperty = useEN || useENO;
             int startValue = 0;
             // Within the version range checked by CompilerVersionInVersionsRangeB, a box that is
             // the direct value of a top-level assignment and uses EN without ENO gets a variable.
