@@ -480,27 +480,34 @@ namespace PELTELOR.ElreVia.RISCFrontEnd
                 if (bComparison)
                 {
                     // Swapping the operands mirrors the comparison: 5 < x becomes x > 5. Equality
-                    // operators need no change. After that, the signed and unsigned forms of the
-                    // same relation become the same operator.
+                    // operators need no change. A signed comparison stays signed.
                     if (bSwapped)
                     {
                         switch (op)
                         {
                             case Operator.LESS:
-                            case Operator.SLESS:
                                 op = Operator.GREATER;
                                 break;
+                            case Operator.SLESS:
+                                op = Operator.SGREATER;
+                                break;
                             case Operator.LESSEQ:
-                            case Operator.SLESSEQ:
                                 op = Operator.GREATEREQ;
                                 break;
+                            case Operator.SLESSEQ:
+                                op = Operator.SGREATEREQ;
+                                break;
                             case Operator.GREATER:
-                            case Operator.SGREATER:
                                 op = Operator.LESS;
                                 break;
+                            case Operator.SGREATER:
+                                op = Operator.SLESS;
+                                break;
                             case Operator.GREATEREQ:
-                            case Operator.SGREATEREQ:
                                 op = Operator.LESSEQ;
+                                break;
+                            case Operator.SGREATEREQ:
+                                op = Operator.SLESSEQ;
                                 break;
                         }
                         bSwapped = false;
