@@ -102,19 +102,24 @@ namespace Product.Tests
 		// add-device command; the test gets the ids of its host parameters.
 		internal static long[] AddedSlaveParameterIds(int nHandle, int nType, string stId, string stInterface, long nInputs, long nHoldings)
 		{
+			return AddedSlaveParameters(nHandle, nType, stId, stInterface, nInputs, nHoldings).Cast<IParameter>().Select(p => p.Id).OrderBy(p => p).ToArray();
+		}
+
+		// The same slave with the further host parameters given; the test gets its host parameters.
+		internal static IParameterSet AddedSlaveParameters(int nHandle, int nType, string stId, string stInterface, long nInputs, long nHoldings, string stMoreParameters = "")
+		{
 			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
 			IDeviceIdentification id = repository.ImportDevice(new MemoryStream(Encoding.UTF8.GetBytes(
 				$"<DeviceDescription><Device><DeviceIdentification><Type>{nType}</Type><Id>{stId}</Id><Version>1.0</Version></DeviceIdentification><DeviceInfo><Name>Slave</Name></DeviceInfo>" +
 				$"<Connector moduleType='{nType}' interface='{stInterface}' role='child' connectorId='1'><HostParameterSet><Parameter ParameterId='{nInputs}' type='std:UINT'><Default>2</Default></Parameter>" +
-				$"<Parameter ParameterId='{nHoldings}' type='std:UINT'><Default>1</Default></Parameter></HostParameterSet></Connector></Device></DeviceDescription>")), repository.Sources[0], "slave.devdesc.xml", false);
+				$"<Parameter ParameterId='{nHoldings}' type='std:UINT'><Default>1</Default></Parameter>{stMoreParameters}</HostParameterSet></Connector></Device></DeviceDescription>")), repository.Sources[0], "slave.devdesc.xml", false);
 			try
 			{
 				((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{B3FFC7BE-394A-4e9c-8E85-2FE445849EF6}"),
 					nHandle.ToString(), Guid.Empty.ToString(), "-1", nType.ToString(), stId, "1.0", "Slave");
 				IObjectManager objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
 				IDeviceObject device = (IDeviceObject)objectMgr.GetObjectToRead(nHandle, objectMgr.GetAllObjects(nHandle, "Slave").Single()).Object;
-				IParameterSet parameters = device.Connectors.Cast<IConnector>().Single().HostParameterSet;
-				return parameters.Cast<IParameter>().Select(p => p.Id).OrderBy(p => p).ToArray();
+				return device.Connectors.Cast<IConnector>().Single().HostParameterSet;
 			}
 			finally
 			{

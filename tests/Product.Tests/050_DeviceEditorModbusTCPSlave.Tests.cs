@@ -123,24 +123,9 @@ namespace Product.Tests
 		public void Initializer_GivesAnAddedSlaveWithUpdateableHoldingRegistersABidirectionalInputChannel()
 		{
 			ComponentManager.Singleton.GetSystemInstance<IModbusTCPSlaveInitializer>();
-			var repository = ComponentManager.Singleton.GetSystemInstance<IDeviceRepository5>();
-			IDeviceIdentification id = repository.ImportDevice(new MemoryStream(Encoding.UTF8.GetBytes(
-				"<DeviceDescription><Device><DeviceIdentification><Type>115</Type><Id>Slave_050b</Id><Version>1.0</Version></DeviceIdentification><DeviceInfo><Name>Slave</Name></DeviceInfo>" +
-				"<Connector moduleType='115' interface='Common.ModbusTCPSlave' role='child' connectorId='1'><HostParameterSet><Parameter ParameterId='3' type='std:UINT'><Default>2</Default></Parameter>" +
-				"<Parameter ParameterId='4' type='std:UINT'><Default>1</Default></Parameter><Parameter ParameterId='11' type='std:BOOL'><Default>TRUE</Default></Parameter>" +
-				"<Parameter ParameterId='1879052288' type='std:UDINT'><Default>50659584</Default></Parameter></HostParameterSet></Connector></Device></DeviceDescription>")), repository.Sources[0], "slave.devdesc.xml", false);
-			try
-			{
-				((ICommandManager2)ComponentManager.Singleton.GetSystemInstance<IEngine>().CommandManager).ExecuteCommand(new Guid("{B3FFC7BE-394A-4e9c-8E85-2FE445849EF6}"),
-					"5002", Guid.Empty.ToString(), "-1", "115", "Slave_050b", "1.0", "Slave");
-				IObjectManager objectMgr = ComponentManager.Singleton.GetSystemInstance<IObjectManager>();
-				IDeviceObject device = (IDeviceObject)objectMgr.GetObjectToRead(5002, objectMgr.GetAllObjects(5002, "Slave").Single()).Object;
-				Assert.Equal(ChannelType.Output, device.Connectors.Cast<IConnector>().Single().HostParameterSet.GetParameter(1000).ChannelType);
-			}
-			finally
-			{
-				repository.RemoveDevice(id, repository.Sources[0], false);
-			}
+			IParameterSet parameters = ModbusSerialSlaveTests.AddedSlaveParameters(5002, 115, "Slave_050b", "Common.ModbusTCPSlave", 3, 4,
+				"<Parameter ParameterId='11' type='std:BOOL'><Default>TRUE</Default></Parameter><Parameter ParameterId='1879052288' type='std:UDINT'><Default>50659584</Default></Parameter>");
+			Assert.Equal(ChannelType.Output, parameters.GetParameter(1000).ChannelType);
 		}
 
 		// From the program's start: a slave added from a description without a configuration version (one word channel a register),
