@@ -106,7 +106,7 @@ namespace Product.Tests
 			}
 		}
 
-		// updateplugins with a files list that ends with a semicolon checks the files it names and goes on to the end.
+		// updateplugins with a files list that ends with a semicolon checks the files it names and goes on to the end; -directory names a folder.
 		[Fact]
 		public void UpdatePlugins_AFilesListEndingWithASemicolon_ChecksTheFilesItNames()
 		{
@@ -117,6 +117,10 @@ namespace Product.Tests
 				var result = Run("updateplugins", "-profile:" + name, "-f:" + Path.Combine(folder, "none.dll") + ";");
 				Assert.Equal(0, result.Code);
 				Assert.Contains("Success=0, Skipped=0, Fails=1", result.Out);
+				// The folder is taken by the long option name as well; it holds no plug-in.
+				result = Run("updateplugins", "-profile:" + name, "-directory:" + folder);
+				Assert.Equal(0, result.Code);
+				Assert.Contains("Success=0, Skipped=0, Fails=0", result.Out);
 			}
 			finally
 			{

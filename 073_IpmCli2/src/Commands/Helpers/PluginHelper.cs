@@ -20,7 +20,7 @@ namespace IpmCli2.Commands.Helpers
             // A directory that exists takes priority over -files; one that does not exist falls
             // back to -files silently.
             string pluginsOption = commandOptions.TryRetrieveOption("files", "f");
-            string dirPath = commandOptions.TryRetrieveOption("diretory", "d");
+            string dirPath = commandOptions.TryRetrieveOption("directory", "d");
 
             if (dirPath != null && Directory.Exists(dirPath))
                 return Directory.GetFiles(dirPath, "*.plugin.dll");
