@@ -165,7 +165,7 @@ namespace Dnp3.Client.Bindings
 
         /// <summary>
         /// Confirmation timeout (7) and maximum retries (8) are only verified while
-        /// SendsConfirmedUserDataFrames is not Disabled.
+        /// SendsConfirmedUserDataFrames is not Never.
         /// </summary>
         private readonly long[] _parametersDependentsOfConfirmationMode = { 8L, 7L };
         /// <summary>
